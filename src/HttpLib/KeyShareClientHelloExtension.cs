@@ -1,0 +1,105 @@
+using System;
+using Rebex.Net.Tls13;
+
+namespace HttpLib
+{
+	internal class KeyShareClientHelloExtension : Extension, IEquatable<KeyShareClientHelloExtension>
+	{
+		private ReadOnlyList<KeyShareEntry> mClientShares;
+		private ushort mExtensionRawLength;
+		private int mClientSharesRawLength;
+
+		public KeyShareClientHelloExtension(ReadOnlyList<KeyShareEntry> clientShares, HandshakeType handshakeType)
+			: base(ExtensionType.KeyShare, handshakeType)
+		{
+			this.mClientShares = clientShares;
+		}
+
+		public KeyShareClientHelloExtension(ReadOnlyArray<byte> rawData, HandshakeType handshakeType)
+			: base(ExtensionType.KeyShare, rawData, handshakeType)
+		{
+			this.Parse();
+		}
+
+		public ReadOnlyList<KeyShareEntry> ClientShares
+		{
+			get
+			{
+				return this.mClientShares;
+			}
+		}
+
+		private void Parse()
+		{
+			using (BigEndianDataReader reader = DataReaderProvider.Instance.CreateReader(this.mRawData))
+			{
+				if (reader.ReadUInt16() < 2)
+				{
+					base.ThrowParseError(null, null);
+				}
+				this.mClientShares = (ReadOnlyList<KeyShareEntry>)ReadClientShares(reader);
+				if (!Tls13ProtocolHelper.IsAtEnd(reader))
+				{
+					base.ThrowParseError(null, null);
+				}
+			}
+		}
+
+		public bool Equals(KeyShareClientHelloExtension other)
+		{
+			return this.ClientShares.Equals(other.ClientShares);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (object.ReferenceEquals(null, obj))
+			{
+				return false;
+			}
+			return obj is KeyShareClientHelloExtension && this.Equals((KeyShareClientHelloExtension)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.ClientShares.GetHashCode();
+		}
+
+		protected override ushort OnGetRawLength()
+		{
+			this.mClientSharesRawLength = 0;
+			foreach (KeyShareEntry item in this.ClientShares)
+			{
+				this.mClientSharesRawLength += item.GetRawLength();
+			}
+			this.mExtensionRawLength = (ushort)(this.mClientSharesRawLength + 2);
+			return this.mExtensionRawLength;
+		}
+
+		protected override void OnPackExtensionData(PacketStream stream)
+		{
+			stream.WriteUInt16(this.mExtensionRawLength);
+			stream.WriteUInt16((ushort)this.mClientSharesRawLength);
+			foreach (KeyShareEntry item in this.ClientShares)
+			{
+				item.PackTo(stream);
+			}
+		}
+
+		private static ReadOnlyArray<KeyShareEntry> ReadClientShares(BigEndianDataReader reader)
+		{
+			ushort length = reader.ReadUInt16();
+			if (length == 0)
+			{
+				return ReadOnlyArray<KeyShareEntry>.Empty;
+			}
+			return Tls13ProtocolHelper.ReadStructureList<KeyShareEntry>(reader, sEntryReader, length);
+		}
+
+		private static KeyShareEntry ReadEntry(BigEndianDataReader reader)
+		{
+			return KeyShareEntry.ReadFrom(reader);
+		}
+
+		private static Func<BigEndianDataReader, KeyShareEntry> sEntryReader = new Func<BigEndianDataReader, KeyShareEntry>(ReadEntry);
+	}
+}

@@ -1,0 +1,86 @@
+using System;
+using Rebex.Net.Tls13;
+
+namespace HttpLib
+{
+	internal class KeyShareServerHelloExtension : Extension, IEquatable<KeyShareServerHelloExtension>
+	{
+		private KeyShareEntry mServerShare;
+		private ushort mExtensionRawlength;
+
+		public KeyShareServerHelloExtension(KeyShareEntry serverShare, HandshakeType handshakeType)
+			: base(ExtensionType.KeyShare, handshakeType)
+		{
+			if (!serverShare.IsValid)
+			{
+				throw new ArgumentNullException("serverShare");
+			}
+			this.mServerShare = serverShare;
+		}
+
+		public KeyShareServerHelloExtension(ReadOnlyArray<byte> rawData, HandshakeType handshakeType)
+			: base(ExtensionType.KeyShare, rawData, handshakeType)
+		{
+			this.Parse();
+		}
+
+		public KeyShareEntry ServerShare
+		{
+			get
+			{
+				return this.mServerShare;
+			}
+		}
+
+		private void Parse()
+		{
+			using (BigEndianDataReader reader = DataReaderProvider.Instance.CreateReader(this.mRawData))
+			{
+				if (reader.ReadUInt16() == 0)
+				{
+					base.ThrowParseError(null, null);
+				}
+				this.mServerShare = KeyShareEntry.ReadFrom(reader);
+				if (!Tls13ProtocolHelper.IsAtEnd(reader))
+				{
+					base.ThrowParseError(null, null);
+				}
+			}
+		}
+
+		public bool Equals(KeyShareServerHelloExtension other)
+		{
+			return this.ServerShare.Equals(other.ServerShare);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (object.ReferenceEquals(null, obj))
+			{
+				return false;
+			}
+			return obj is KeyShareServerHelloExtension && this.Equals((KeyShareServerHelloExtension)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.ServerShare.GetHashCode();
+		}
+
+		protected override ushort OnGetRawLength()
+		{
+			this.mExtensionRawlength = this.mServerShare.GetRawLength();
+			return this.mExtensionRawlength;
+		}
+
+		protected override void OnPackExtensionData(PacketStream stream)
+		{
+			if (!this.ServerShare.IsValid)
+			{
+				throw new InvalidOperationException("Invalid (uninitialized) extension.");
+			}
+			stream.WriteUInt16(this.mExtensionRawlength);
+			this.mServerShare.PackTo(stream);
+		}
+	}
+}

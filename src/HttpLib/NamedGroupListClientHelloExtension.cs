@@ -1,0 +1,112 @@
+using System;
+using Rebex.Net.Tls13;
+
+namespace HttpLib
+{
+	internal class NamedGroupListClientHelloExtension : Extension, IEquatable<NamedGroupListClientHelloExtension>
+	{
+		private ReadOnlyArray<NamedGroup> mList;
+		private int mNamedGroupsSectionRawLength;
+		private ushort mRawExtensionLength;
+		public const int MinListLength = 2;
+		public const int MaxListLength = 65535;
+
+		public NamedGroupListClientHelloExtension(ReadOnlyArray<NamedGroup> list, HandshakeType handshakeType)
+			: base(ExtensionType.SupportedGroups, handshakeType)
+		{
+			if (list.IsNull)
+			{
+				throw new ArgumentNullException("list");
+			}
+			this.mList = list;
+		}
+
+		public NamedGroupListClientHelloExtension(ReadOnlyArray<byte> rawData, HandshakeType handshakeType)
+			: base(ExtensionType.SupportedGroups, rawData, handshakeType)
+		{
+			this.Parse();
+		}
+
+		public ReadOnlyArray<NamedGroup> NamedGroups
+		{
+			get
+			{
+				return this.mList;
+			}
+		}
+
+		private void Parse()
+		{
+			using (BigEndianDataReader reader = DataReaderProvider.Instance.CreateReader(this.mRawData))
+			{
+				if (reader.ReadUInt16() < 2)
+				{
+					base.ThrowParseError(null, null);
+				}
+				ushort length = reader.ReadUInt16();
+				if (length == 0)
+				{
+					base.ThrowParseError(null, " Received empty extension.");
+				}
+				if (length < 2 || length > MaxListLength || IsOdd(length))
+				{
+					base.ThrowParseError(null, null);
+				}
+				int count = length / 2;
+				this.mList = (ReadOnlyArray<NamedGroup>)Tls13ProtocolHelper.ReadStructureArray<NamedGroup>(reader, sNamedGroupReader, count);
+				if (!Tls13ProtocolHelper.IsAtEnd(reader))
+				{
+					base.ThrowParseError(null, null);
+				}
+			}
+		}
+
+		private static NamedGroup ReadNamedGroup(BigEndianDataReader reader)
+		{
+			return (NamedGroup)reader.ReadUInt16();
+		}
+
+		private static bool IsOdd(ushort value)
+		{
+			return value % 2 != 0;
+		}
+
+		public bool Equals(NamedGroupListClientHelloExtension other)
+		{
+			return this.NamedGroups.Equals(other.NamedGroups);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (object.ReferenceEquals(null, obj))
+			{
+				return false;
+			}
+			return obj is NamedGroupListClientHelloExtension && this.Equals((NamedGroupListClientHelloExtension)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.NamedGroups.GetHashCode();
+		}
+
+		protected override ushort OnGetRawLength()
+		{
+			this.mNamedGroupsSectionRawLength = (ushort)this.NamedGroups.Length * 2;
+			this.mRawExtensionLength = (ushort)(this.mNamedGroupsSectionRawLength + 2);
+			return this.mRawExtensionLength;
+		}
+
+		protected override void OnPackExtensionData(PacketStream stream)
+		{
+			stream.WriteUInt16(this.mRawExtensionLength);
+			stream.WriteUInt16((ushort)this.mNamedGroupsSectionRawLength);
+			foreach (NamedGroup item in this.mList)
+			{
+				stream.WriteUInt16((ushort)item);
+			}
+		}
+
+		private static readonly Func<BigEndianDataReader, NamedGroup> sNamedGroupReader = new Func<BigEndianDataReader, NamedGroup>(ReadNamedGroup);
+	}
+}

@@ -1,0 +1,47 @@
+using System;
+using Rebex.Net.Tls13;
+
+namespace HttpLib
+{
+	internal class OidFiltersCertificateRequestExtension : Extension, IEquatable<OidFiltersCertificateRequestExtension>
+	{
+		private readonly ReadOnlyArray<OfferedTlsExtension> mFilters;
+
+		public OidFiltersCertificateRequestExtension(ReadOnlyArray<OfferedTlsExtension> filters, HandshakeType handshakeType)
+			: base(ExtensionType.OidFilters, handshakeType)
+		{
+			if (filters.IsNull)
+			{
+				throw new ArgumentNullException("filters");
+			}
+			this.mFilters = filters;
+		}
+
+		public ReadOnlyArray<OfferedTlsExtension> Filters
+		{
+			get
+			{
+				return this.mFilters;
+			}
+		}
+
+		public bool Equals(OidFiltersCertificateRequestExtension other)
+		{
+			return this.Filters.Equals(other.Filters);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (object.ReferenceEquals(null, obj))
+			{
+				return false;
+			}
+			return obj is OidFiltersCertificateRequestExtension && this.Equals((OidFiltersCertificateRequestExtension)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.Filters.GetHashCode();
+		}
+	}
+}

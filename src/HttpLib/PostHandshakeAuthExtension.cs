@@ -1,0 +1,71 @@
+using System;
+using Rebex.Net.Tls13;
+
+namespace HttpLib
+{
+	internal class PostHandshakeAuthExtension : Extension, IEquatable<PostHandshakeAuthExtension>
+	{
+		private const ushort DataLength = 0;
+
+		public PostHandshakeAuthExtension(HandshakeType handshakeType)
+			: base(ExtensionType.PostHandshakeAuth, handshakeType, DataLength)
+		{
+		}
+
+		public PostHandshakeAuthExtension(ReadOnlyArray<byte> rawData, HandshakeType handshakeType)
+			: base(ExtensionType.PostHandshakeAuth, rawData, handshakeType)
+		{
+			this.Parse();
+		}
+
+		public static PostHandshakeAuthExtension Instance
+		{
+			get
+			{
+				return PostHandshakeAuthExtension.sInstance;
+			}
+		}
+
+		public bool Equals(PostHandshakeAuthExtension other)
+		{
+			return true;
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (object.ReferenceEquals(null, obj))
+			{
+				return false;
+			}
+			return obj is PostHandshakeAuthExtension && this.Equals((PostHandshakeAuthExtension)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return base.GetType().GetHashCode();
+		}
+
+		protected override ushort OnGetRawLength()
+		{
+			return 0;
+		}
+
+		protected override void OnPackExtensionData(PacketStream stream)
+		{
+			stream.WriteUInt16(0);
+		}
+
+		private void Parse()
+		{
+			using (BigEndianDataReader reader = DataReaderProvider.Instance.CreateReader(this.mRawData))
+			{
+				if (reader.ReadUInt16() != 0 || !Tls13ProtocolHelper.IsAtEnd(reader))
+				{
+					base.ThrowParseError(null, null);
+				}
+			}
+		}
+
+		private static readonly PostHandshakeAuthExtension sInstance = new PostHandshakeAuthExtension(HandshakeType.ClientHello);
+	}
+}

@@ -1,0 +1,98 @@
+using System;
+
+namespace HttpLib
+{
+	internal struct PskBinder : IEquatable<PskBinder>
+	{
+		public const int MaxLength = 255;
+
+		public const int MinLength = 32;
+
+		private readonly bool mIsValid;
+
+		private readonly ReadOnlyArray<byte> mValue;
+
+		public PskBinder(ReadOnlyArray<byte> value)
+		{
+			this = default(PskBinder);
+			if (value.IsNull || value.Length < MinLength || value.Length > MaxLength)
+			{
+				throw new ArgumentException("value");
+			}
+			this.mValue = value;
+			this.mIsValid = true;
+		}
+
+		public ReadOnlyArray<byte> Value
+		{
+			get
+			{
+				return this.mValue;
+			}
+		}
+
+		public bool IsValid
+		{
+			get
+			{
+				return this.mIsValid;
+			}
+		}
+
+		public bool Equals(PskBinder other)
+		{
+			return this.Value.Equals(other.Value);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (object.ReferenceEquals(null, obj))
+			{
+				return false;
+			}
+			return obj is PskBinder && this.Equals((PskBinder)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.Value.GetHashCode();
+		}
+
+		public int GetRawLength()
+		{
+			ThrowIfUninitialized();
+			return 1 + this.Value.Length;
+		}
+
+		public void PackTo(PacketStream packetStream)
+		{
+			if (packetStream == null)
+			{
+				throw new ArgumentNullException("packetStream");
+			}
+			ThrowIfUninitialized();
+			packetStream.WriteByte((byte)this.mValue.Length);
+			DataStream.WriteBytes(packetStream, this.mValue);
+		}
+
+		public static PskBinder FromReader(BigEndianDataReader reader)
+		{
+			if (reader == null)
+			{
+				throw new ArgumentNullException("bigEndianDataReader");
+			}
+			byte length = reader.ReadByte();
+			return new PskBinder(reader.ReadBytes(length));
+		}
+
+		private void ThrowIfUninitialized()
+		{
+			if (!IsValid)
+			{
+				InitializationExceptionFactory.ThrowForUninitializedStruct<PskBinder>();
+			}
+		}
+
+		public static Func<BigEndianDataReader, PskBinder> ReaderFunc = new Func<BigEndianDataReader, PskBinder>(FromReader);
+	}
+}

@@ -1,0 +1,116 @@
+using System;
+
+namespace HttpLib
+{
+	internal struct PskIdentity : IEquatable<PskIdentity>
+	{
+		public const int MaxLength = 65535;
+
+		public const int MinLength = 1;
+
+		private readonly bool mIsValid;
+
+		private readonly ReadOnlyArray<byte> mIdentity;
+
+		private readonly uint mObfuscatedTicketAge;
+
+		public PskIdentity(ReadOnlyArray<byte> identity, uint obfuscatedTicketAge)
+		{
+			this = default(PskIdentity);
+			if (identity.IsNull || identity.Length > MaxLength || identity.Length < 1)
+			{
+				throw new ArgumentException("identity");
+			}
+			this.mIdentity = identity;
+			this.mObfuscatedTicketAge = obfuscatedTicketAge;
+			this.mIsValid = true;
+		}
+
+		public bool IsValid
+		{
+			get
+			{
+				return this.mIsValid;
+			}
+		}
+
+		public ReadOnlyArray<byte> Identity
+		{
+			get
+			{
+				return this.mIdentity;
+			}
+		}
+
+		public uint ObfuscatedTicketAge
+		{
+			get
+			{
+				return this.mObfuscatedTicketAge;
+			}
+		}
+
+		public bool Equals(PskIdentity other)
+		{
+			if (this.Identity.Equals(other.Identity))
+			{
+				return this.ObfuscatedTicketAge == other.ObfuscatedTicketAge;
+			}
+			return false;
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (object.ReferenceEquals(null, obj))
+			{
+				return false;
+			}
+			return obj is PskIdentity && this.Equals((PskIdentity)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.Identity.GetHashCode() * 397 ^ (int)this.ObfuscatedTicketAge;
+		}
+
+		public int GetRawLength()
+		{
+			ThrowIfUninitialized();
+			return 2 + this.mIdentity.Length + 4;
+		}
+
+		public static PskIdentity FromReader(BigEndianDataReader reader)
+		{
+			if (reader == null)
+			{
+				throw new ArgumentNullException("bigEndianDataReader");
+			}
+			ushort length = reader.ReadUInt16();
+			ReadOnlyArray<byte> identity = reader.ReadBytes(length);
+			uint obfuscatedTicketAge = reader.ReadUInt32();
+			return new PskIdentity(identity, obfuscatedTicketAge);
+		}
+
+		public void PackTo(PacketStream stream)
+		{
+			if (stream == null)
+			{
+				throw new ArgumentNullException("stream");
+			}
+			ThrowIfUninitialized();
+			stream.WriteUInt16((ushort)this.mIdentity.Length);
+			DataStream.WriteBytes(stream, this.mIdentity);
+			stream.WriteUInt32(this.mObfuscatedTicketAge);
+		}
+
+		private void ThrowIfUninitialized()
+		{
+			if (!IsValid)
+			{
+				InitializationExceptionFactory.ThrowForUninitializedStruct<PskIdentity>();
+			}
+		}
+
+		public static Func<BigEndianDataReader, PskIdentity> ReaderFunc = new Func<BigEndianDataReader, PskIdentity>(FromReader);
+	}
+}

@@ -1,0 +1,267 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using pririvia;
+
+namespace Rebex.Net {
+
+	/// <summary>
+	/// Data send stream.
+	/// </summary>
+	[Obfuscation(Exclude = true)]
+	internal sealed class SshChannelWriteStream : pririvia.qhnjb, pririvia.ervld, pririvia.dttlb, IDisposable, pririvia.ytzxs, pririvia.txsrf {
+		public const pririvia.kqsby DEFAULT_STREAM_BEHAVIORS = pririvia.kqsby.smfna;
+
+		public SshChannelWriteStream(pririvia.gquqe sender, pririvia.fmjpz streamOwner = null, qaqcb callSenderEndOfFileSwitch = null, pririvia.kqsby channelStreamBehavior = pririvia.kqsby.smfna, int type = -1) {
+			if (sender == null) { throw new ArgumentNullException("sender"); }
+
+			this.sender = sender;
+			this.streamOwner = streamOwner;
+			this.streamBehavior = channelStreamBehavior;
+			this.type = type;
+
+			cancellationTokenSource = new CancellationTokenSource();
+			callSenderEndOfFileSwitchInternal = callSenderEndOfFileSwitch ?? new qaqcb();
+
+
+			if (callSenderEndOfFileSwitch == null) {
+				callSenderEndOfFileSwitchInternal.dedpc();
+			}
+
+			stopIoCompletionSource = new myzzp<vyelb>();
+			callDisposableDerivedClass = new qaqcb();
+		}
+
+		public Task StopIoCompleted {
+			get {
+				return this.stopIoCompletionSource.ralkf;
+			}
+		}
+
+		bool txsrf.fxuuw {
+			get {
+				return true;
+			}
+		}
+
+		public async Task WriteAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken) {
+			qkoax();
+
+			var segment = new tzply<byte>(buffer, "buffer", offset, "offset", count, "count");
+			await WriteCoreAsync(segment, cancellationToken).ConfigureAwait(false);
+		}
+
+		async Task<int> ervld.SendAsync(ArraySegment<byte> segment) {
+			qkoax();
+
+			await WriteCoreAsync((tzply<byte>)segment, CancellationToken.None).ConfigureAwait(false);
+			return segment.Count;
+		}
+
+		/// <inheritdoc />
+		public override void Write(byte[] buffer, int offset, int count) {
+			qkoax();
+
+			var segment = new tzply<byte>(buffer, "buffer", offset, "offset", count, "count");
+			lsbzh.ihzso(lsbzh.lapaa(WriteCoreAsync(segment, CancellationToken.None)));
+		}
+
+		/// <inheritdoc />
+		public override IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state) {
+			Task task = this.WriteAsync(buffer, offset, count, CancellationToken.None);
+			return sqkme.fiklv(callback, state, task);
+		}
+
+		/// <inheritdoc />
+		public override void EndWrite(IAsyncResult asyncResult) {
+			qkoax();
+
+			sqkme.mfziw(asyncResult);
+		}
+
+		/// <inheritdoc />
+		public override void Flush() {
+			qkoax();
+		}
+
+		async Task ervld.ShutdownAsync() {
+			qkoax();
+
+			await StopIoAsync().ConfigureAwait(false);
+		}
+
+		protected override async Task<bool> kbtik() {
+			await StopIoAsync().ConfigureAwait(false);
+
+			if (gdeht.xlyat(streamBehavior) && streamOwner != null) {
+				try {
+					await streamOwner.lkdtz(this).ConfigureAwait(false);
+				}
+				catch (Exception) {
+					// well... ignore
+				}
+			}
+
+			streamOwner = null;
+
+			cancellationTokenSource.Dispose();
+			return true;
+		}
+
+		/// <inheritdoc />
+		protected override void aywmb() {
+			lsbzh.ihzso(StopIoAsync());
+
+			if (gdeht.xlyat(streamBehavior) && streamOwner != null) {
+				try {
+					lsbzh.ihzso(streamOwner.lkdtz(this));
+				}
+				catch (Exception) {
+					// well... ignore
+				}
+			}
+
+			streamOwner = null;
+
+			cancellationTokenSource.Dispose();
+		}
+
+		public override bool CanRead {
+			get {
+				return false;
+			}
+		}
+
+		public override bool CanSeek {
+			get {
+				return false;
+			}
+		}
+
+		public override bool CanWrite {
+			get {
+				return true;
+			}
+		}
+
+		public override long Length {
+			get {
+				throw new NotSupportedException();
+			}
+		}
+
+		public override long Position {
+			get {
+				throw new NotSupportedException();
+			}
+			set {
+				throw new NotSupportedException();
+			}
+		}
+
+		public override long Seek(long offset, SeekOrigin origin) {
+			throw new NotSupportedException();
+		}
+
+		public override void SetLength(long value) {
+			throw new NotSupportedException();
+		}
+
+		public override int Read(byte[] buffer, int offset, int count) {
+			throw new NotSupportedException();
+		}
+
+		public override IAsyncResult BeginRead(byte[] buffer, int offset, int count, AsyncCallback callback, object state) {
+			throw new NotSupportedException();
+		}
+		public override int EndRead(IAsyncResult asyncResult) {
+			throw new NotSupportedException();
+		}
+
+		public async Task StopIoAsync() {
+			cancellationTokenSource.Cancel();
+
+			if (!stopIoCompletionSource.ralkf.IsCompleted) {
+				if (callDisposableDerivedClass.dedpc()) {
+					stopIoCompletionSource.fsfru(vyelb.tayck);
+				}
+				else {
+					await stopIoCompletionSource.ralkf.ConfigureAwait(false);
+				}
+			}
+
+			if (gdeht.zfvbx(streamBehavior) && callSenderEndOfFileSwitchInternal.mpqxd && callSenderEndOfFileSwitchInternal.aenzy()) {
+				try {
+					await sender.hnzej().ConfigureAwait(false);
+				}
+				catch (Exception) {
+				}
+			}
+		}
+
+		private readonly pririvia.gquqe sender;
+		private pririvia.fmjpz streamOwner;
+		private readonly pririvia.kqsby streamBehavior;
+		private readonly int type;
+
+		private readonly CancellationTokenSource cancellationTokenSource;
+		private readonly qaqcb callSenderEndOfFileSwitchInternal;
+
+		private const string PreviousWriteOperationStillRunningMessage = "Another Write/Send operation in progress.";
+		private readonly myzzp<vyelb> stopIoCompletionSource;
+		private readonly qaqcb callDisposableDerivedClass;
+
+		private async Task WriteCoreAsync(tzply<byte> segment, CancellationToken cancellationToken) {
+			CancellationTokenSource tokenSource = cancellationTokenSource;
+			try {
+				if (!callDisposableDerivedClass.dedpc()) {
+					throw new InvalidOperationException(PreviousWriteOperationStillRunningMessage);
+				}
+
+				tokenSource.Token.ThrowIfCancellationRequested();
+				cancellationToken.ThrowIfCancellationRequested();
+
+				if (cancellationToken.CanBeCanceled) {
+					tokenSource = CancellationTokenSource.CreateLinkedTokenSource(tokenSource.Token, cancellationToken);
+				}
+
+				CancellationToken token = tokenSource.Token;
+
+				try {
+					while (!segment.ejzto) {
+						token.ThrowIfCancellationRequested();
+
+						int bytesWritten = await sender.oeaao(type, segment, token).ConfigureAwait(false);
+						if (bytesWritten == 0) {
+							throw new ObjectDisposedException("SshChannelWriteStream");
+						}
+
+						segment = segment.jlatj(bytesWritten);
+					}
+				}
+				catch (OperationCanceledException) {
+					throw new ObjectDisposedException("SshChannelWriteStream");
+				}
+				catch (Exception exception) {
+					if (exception is ObjectDisposedException) {
+						throw;
+					}
+					throw new IOException(exception.Message, exception);
+				}
+			}
+			finally {
+				if (cancellationTokenSource != tokenSource) {
+					tokenSource.Dispose();
+				}
+
+				callDisposableDerivedClass.aenzy();
+
+				if (cancellationTokenSource.IsCancellationRequested) {
+					stopIoCompletionSource.fsfru(vyelb.tayck);
+				}
+			}
+		}
+	}
+}

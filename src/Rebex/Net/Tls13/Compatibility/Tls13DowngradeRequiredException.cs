@@ -1,0 +1,78 @@
+using System;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading.Tasks;
+using pririvia;
+
+namespace Rebex.Net.Tls13.Compatibility
+{
+	
+	
+	[Obfuscation(Exclude = true)]
+	internal class Tls13DowngradeRequiredException : Tls13Exception
+	{
+		
+		
+		public const string TLS13_DOWNGRADE_REQUIRED_ERROR = "{0} requested downgrade to {1}.";
+		
+		
+		public Tls13DowngradeRequiredException(kzcfd endPointRole, sfjwy requestedTlsVersion, tzply<byte> clientHelloRawData, tzply<byte> replayReceivedData) : base(fpyaw.glxin(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.fuvas(requestedTlsVersion)))
+		{
+			if (clientHelloRawData.ejzto)
+			{
+				throw new ArgumentException("clientHelloRawData");
+			}
+			if (replayReceivedData.ejzto)
+			{
+				throw new ArgumentException("replayReceivedData");
+			}
+			this.EndPointRole = endPointRole;
+			this.RequestedTlsVersion = requestedTlsVersion;
+			this.ReplayReceivedData = replayReceivedData;
+			this.ClientHelloRawData = clientHelloRawData;
+		}
+		
+		
+		private static string GetRoleName(kzcfd endPointRole)
+		{
+			if (endPointRole == kzcfd.txvgr)
+			{
+				return "Server";
+			}
+			if (endPointRole == kzcfd.botwi)
+			{
+				return "Client";
+			}
+			throw new ArgumentException("endPointRole");
+		}
+		
+		
+		protected Tls13DowngradeRequiredException(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+		
+		
+		public tzply<byte> ClientHelloRawData { get; private set; }
+		
+		
+		public override cwqph Type
+		{
+			get
+			{
+				return cwqph.rjrop;
+			}
+		}
+		
+		
+		public kzcfd EndPointRole { get; private set; }
+		
+		
+		public sfjwy RequestedTlsVersion { get; private set; }
+		
+		
+		public tzply<byte> ReplayReceivedData { get; private set; }
+		
+		
+		public Task Tls13Completion { get; internal set; }
+	}
+}

@@ -1,0 +1,54 @@
+using System;
+using Rebex.Security.Cryptography;
+
+namespace Rebex.Net.Tls13
+{
+	internal class DefaultRandomGeneratorFactory : IRandomGeneratorFactory, IDisposable
+	{
+		#region Dispose
+
+		private bool disposed;
+
+		#endregion
+
+		public ArraySlice<byte> GetRandomBytes(int numberOfBytes)
+		{
+			OnDisposeCheck();
+			if (numberOfBytes <= 0)
+				throw new ArgumentOutOfRangeException("numberOfBytes");
+			return (ArraySlice<byte>)CryptoHelper.GetRandomBytes(numberOfBytes);
+		}
+
+		public UInt32 GetUInt32()
+		{
+			return BitConverter.ToUInt32(GetRandomBytes(sizeof(UInt32)).GetUnderlyingUnsafe(), 0);
+		}
+
+		public UInt32 NextValue(UInt32 maxDistinctValues)
+		{
+			return GetUInt32() % maxDistinctValues;
+		}
+
+
+		#region Disposable
+
+		public void Dispose()
+		{
+			if (disposed)
+				return;
+			OnDispose(true);
+			disposed = true;
+		}
+
+		protected void OnDispose(bool disposing)
+		{
+		}
+
+		protected virtual void OnDisposeCheck()
+		{
+			if (disposed)
+				ThrowHelper.ThrowObjectDisposed(GetType());
+		}
+		#endregion
+	}
+}

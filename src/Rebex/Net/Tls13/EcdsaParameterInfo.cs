@@ -1,0 +1,43 @@
+using System;
+using Rebex.Security.Cryptography;
+
+namespace Rebex.Net.Tls13
+{
+    internal class EcdsaParameterInfo : PublicKeyInfo
+    {
+        private readonly AsymmetricKeyAlgorithmId curveId;
+
+        public EcdsaParameterInfo(
+            AsymmetricKeyAlgorithmId curveId,
+            Optional<AsymmetricKeyAlgorithm> signKeyAlgorithm,
+            MemorySegment<byte> rawPublicKey)
+            : base(rawPublicKey)
+        {
+            this.curveId = curveId;
+            SignKeyAlgorithm = signKeyAlgorithm;
+        }
+
+        /// <summary>
+        /// Gets the asymmetric key algorithm ID.
+        /// </summary>
+        public AsymmetricKeyAlgorithmId PublicKeyInfoId
+        {
+            get
+            {
+                return curveId;
+            }
+        }
+
+        public override PublicKeyInfo Update(
+            MemorySegment<byte> newPublicKey,
+            KeyShareContext context,
+            KeyShareOptions options
+            )
+        {
+            if (newPublicKey.IsNull)
+                throw new ArgumentException("Invalid newPublicKey", "newPublicKey");
+
+            return new EcdsaParameterInfo(curveId, SignKeyAlgorithm, newPublicKey);
+        }
+    }
+}

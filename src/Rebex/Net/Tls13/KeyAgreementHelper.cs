@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using Rebex.Security.Cryptography;
+
+namespace Rebex.Net.Tls13
+{
+    /// <summary>
+    /// Provides a default implementation of <see cref="IKeyAgreementHelper"/> which declares the supported named groups for TLS key agreement and creates server keys for them.
+    /// </summary>
+    internal class KeyAgreementHelper : IKeyAgreementHelper, IDisposable
+    {
+        private const string UnsupportedNamedGroup = "Unsupported named group ('{0}').";
+        private List<NamedGroup> supportedAlgorithms;
+        private bool disposed;
+
+        public KeyAgreementHelper()
+        {
+            this.ResetSupportedAlgorithms();
+
+            this.disposed = false;
+        }
+
+        public ServerKey CreateServerKey(TransportRole role, NamedGroup namedGroup,
+            Option<AsymmetricKeyAlgorithm> privateKey)
+        {
+            this.EnsureNotDisposed();
+
+            if (!this.IsNamedGroupSupported(namedGroup))
+            {
+                throw new ArgumentException(StringUtil.Format(UnsupportedNamedGroup, EnumUtil.Describe((NamedGroup?)namedGroup)));
+            }
+
+            if (privateKey.NothingPresent)
+            {
+                throw new ArgumentException("privateKey");
+            }
+
+            return new AsymmetricKey(privateKey.GetValue(), namedGroup);
+        }
+
+        public ServerKey CreateServerKey(TransportRole role, PrivatePublicKeyForNamedGroup privatePublicKeyForNamedGroup)
+        {
+            this.EnsureNotDisposed();
+
+            if (privatePublicKeyForNamedGroup == null)
+            {
+                throw new ArgumentNullException("privatePublicKeyForNamedGroup");
+            }
+
+            if (!privatePublicKeyForNamedGroup.Data.HasNoValue && privatePublicKeyForNamedGroup.PrivateKey.HasValue)
+            {
+                return this.CreateServerKey(role, privatePublicKeyForNamedGroup.NamedGroup,
+                    privatePublicKeyForNamedGroup.PrivateKey);
+            }
+
+            if (!this.IsNamedGroupSupported(privatePublicKeyForNamedGroup.NamedGroup))
+            {
+                throw new ArgumentException(StringUtil.Format(UnsupportedNamedGroup,
+                    EnumUtil.Describe((NamedGroup?)privatePublicKeyForNamedGroup.NamedGroup)));
+            }
+
+            return new KeyExchange(role, privatePublicKeyForNamedGroup);
+        }
+
+        /// <summary>
+        /// Determines whether specified named group is supported
+        /// </summary>
+        public bool IsNamedGroupSupported(NamedGroup namedGroup)
+        {
+            this.EnsureNotDisposed();
+
+            return this.supportedAlgorithms.Contains(namedGroup);
+        }
+
+        public void Dispose()
+        {
+            if (this.disposed)
+            {
+                return;
+            }
+
+            DisposeImpl(true);
+
+            this.disposed = true;
+        }
+
+        protected void DisposeImpl(bool disposing)
+        {
+            if (disposing)
+            {
+                this.supportedAlgorithms.Clear();
+            }
+        }
+
+        protected virtual void EnsureNotDisposed()
+        {
+            if (this.disposed)
+            {
+                DisposableObject.RaiseDisposedObjectDisposeException(this.GetType());
+            }
+        }
+
+        private void ResetSupportedAlgorithms()
+        {
+            this.supportedAlgorithms = new List<NamedGroup>
+            {
+                NamedGroup.secp256r1,
+                NamedGroup.secp384r1,
+                NamedGroup.secp521r1,
+                NamedGroup.brainpoolP256r1tls13,
+                NamedGroup.brainpoolP384r1tls13,
+                NamedGroup.brainpoolP512r1tls13,
+                NamedGroup.ffdhe2048,
+                NamedGroup.ffdhe3072,
+                NamedGroup.ffdhe4096,
+                NamedGroup.ffdhe6144,
+                NamedGroup.ffdhe8192,
+                NamedGroup.x25519,
+                NamedGroup.X25519MLKEM768,
+                NamedGroup.SecP256r1MLKEM768,
+                NamedGroup.SecP384r1MLKEM1024,
+            };
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Diagnostics;
+
+namespace Rebex.Net.Tls13
+{
+	internal class RecordProtector : IRecordProtector, IDisposable
+	{
+		private readonly SecureBuffer additionalData;
+		private ArraySlice<byte> iv;
+		private bool disposed;
+		private ArraySlice<byte> nonce;
+
+		public RecordProtector()
+		{
+			additionalData = SecureBufferRegistry.Instance.Register((ArraySlice<byte>)new byte[5]);
+			disposed = false;
+		}
+
+		protected ArraySlice<byte> NonceBuffer
+		{
+			get { return nonce; }
+			set { nonce = value; }
+		}
+
+		public ArraySlice<byte> Iv
+		{
+			get { return iv; }
+			set { iv = value; }
+		}
+
+		public SecureBuffer GetAdditionalData()
+		{
+			return additionalData;
+		}
+
+		public ArraySlice<byte> Nonce
+		{
+			get { return nonce; }
+		}
+
+		public void Dispose()
+		{
+			if (disposed)
+				return;
+			OnDispose(true);
+			disposed = true;
+		}
+
+		public RecordProtectorState State { get { return new RecordProtectorState(16); } }
+
+		protected virtual void OnDispose(bool disposing)
+		{
+			SecureBufferRegistry.Instance.Release(additionalData);
+		}
+
+		[Conditional("DEBUG")]
+		protected virtual void OnDisposeCheck()
+		{
+			if (disposed)
+				ThrowHelper.ThrowObjectDisposed(GetType());
+		}
+
+		protected void ApplyIV(ArraySlice<byte> p)
+		{
+			iv = p;
+			if (nonce.Count != iv.Count)
+				nonce = (ArraySlice<byte>)new byte[iv.Count];
+		}
+	}
+}

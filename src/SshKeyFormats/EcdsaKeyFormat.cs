@@ -1,0 +1,51 @@
+/*
+ * Converts ECDSA keys. Reading skips a leading blob, takes the private value and then the public
+ * value, and looks up the curve OID from the algorithm name. Writing produces a private blob of
+ * key type, public point and private scalar, and a public blob of encoding, key type and public
+ * point.
+ */
+namespace SshKeyFormats
+{
+    internal class EcdsaKeyFormat : IKeyBlobFormat
+    {
+        public Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo ReadPrivateKey(SshDataBuffer dp, string name)
+        {
+            dp.SkipBlob(); // ignore the (already pre-read) encoding
+            byte[] privateKey = dp.ReadBlob();
+            byte[] publicKey = dp.ReadBlob();
+            var oid = AlgorithmNames.GetCurveOid(name);
+
+            return new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(new EcPrivateKey(
+                publicKey, privateKey, (Rebex.Security.Cryptography.ObjectIdentifier)oid
+                ), Rebex.Security.Cryptography.AsymmetricKeyAlgorithmId.ECDsa);
+        }
+
+        public KeyBlobPair CreateKeyBlobs(Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo key, string encoding)
+        {
+            byte[] publicKey = key.GetPublicKey().ToBytes();
+
+            // private key blob
+            string keyType = AlgorithmNames.GetSshKeyType(key.KeyAlgorithm);
+
+            SshDataBuffer privateBlob = new SshDataBuffer();
+            privateBlob.WriteString(keyType);
+            privateBlob.WriteBytes(publicKey);
+
+            // The raw private key is an ASN.1 EC private key structure, so it is decoded here to
+            // reach the bare scalar that goes into the private blob as an mpint.
+            byte[] privateKey = key.GetRawPrivateKey();
+            var parsed = new EcPrivateKey();
+            AsnSerializer.Decode(parsed, privateKey);
+
+            privateBlob.WriteMpint(parsed.PrivateKey.Value);
+
+            // encoded public key
+            SshDataBuffer publicBlob = new SshDataBuffer();
+            publicBlob.WriteString(encoding);
+            publicBlob.WriteString(keyType);
+            publicBlob.WriteBytes(publicKey);
+
+            return new KeyBlobPair(publicBlob.ToArray(), privateBlob.ToArray());
+        }
+    }
+}

@@ -1,0 +1,352 @@
+/*
+ * Holds nothing, one item or an array, tagged by kind, and lets callers read, compare and
+ * enumerate it without caring which it holds. medna builds instances, and implicit conversions
+ * turn an item, an array or a tzply view into one, with a null array becoming the empty default.
+ * Emptiness covers both the empty kind and a zero-length array, and equality, hashing and
+ * enumeration all treat those two alike. The nested enumerator copies the value when it is created
+ * and walks an array through tzply's own enumerator.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Diagnostics.Contracts;
+using Rebex;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Helper class for creating <see cref="jxaao{T}"/> instances.
+	/// </summary>
+	internal struct medna
+	{
+		#region Public/internal methods/properties
+
+		[Pure]
+		public static jxaao<T> ijplf<T>(T oneItem)
+		{
+			return new jxaao<T>(oneItem);
+		}
+
+		[Pure]
+		public static jxaao<T> jukum<T>(T[] items)
+		{
+			return new jxaao<T>(items);
+		}
+
+		[Pure]
+		public static jxaao<T> rrboy<T>()
+		{
+			return new jxaao<T>();
+		}
+		#endregion
+	}
+
+	/// <summary>
+	/// Structure that combines capacity of keeping single item of type <typeparamref name="T0"/> or array of <typeparamref name="T0"/> values.
+	/// </summary>
+	/// <typeparam name="T0">Element type.</typeparam>
+	/// <inheritdoc />
+	internal struct jxaao<T0> : IEquatable<jxaao<T0>>, IEnumerable<T0>
+	{
+		#region Private members
+
+		[ommug]
+		private T0[] array;
+		[ommug]
+		private T0 singleItem;
+		[ommug]
+		private jeutf kind;
+
+		#endregion
+
+		#region Constructor
+
+		public jxaao(T0 oneItem)
+			: this()
+		{
+			singleItem = oneItem;
+			kind = jeutf.cvnpz;
+		}
+
+		public jxaao(T0[] items)
+			: this()
+		{
+			array = items;
+			kind = jeutf.zbbyn;
+		}
+
+		#endregion
+
+		#region Public/internal methods/properties
+
+		public bool ozjnt
+		{
+			get { return kind == jeutf.cvnpz; }
+		}
+
+		public bool lempn
+		{
+			get { return kind == jeutf.zbbyn; }
+		}
+
+		public bool lhfrp
+		{
+			// True for the empty kind and also for an array of length zero, so a value built from
+			// new T0[0] counts as empty.
+			get { return kind == jeutf.rjdze || blagq == 0; }
+		}
+
+		public T0 wfbgf
+		{
+			get { return singleItem; }
+		}
+
+		public T0[] ynqqe
+		{
+			get { return array; }
+		}
+
+		public int blagq
+		{
+			get
+			{
+				switch (kind)
+				{
+					case jeutf.rjdze: return 0;
+					case jeutf.cvnpz: return 1;
+					case jeutf.zbbyn: return array.Length;
+					default:
+						throw new ArgumentOutOfRangeException();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Turns array into <see cref="tzply{T}"/>.
+		/// </summary>
+		[Pure]
+		public tzply<T0> qzdkg
+		{
+			get { return new tzply<T0>(ynqqe); }
+		}
+
+		public T0 this[int index]
+		{
+			get
+			{
+				// A single item answers only index 0, and an array index goes straight to the
+				// array, which throws for out-of-range values; an empty value throws for any
+				// index.
+				if (!lhfrp)
+				{
+					if (ozjnt)
+					{
+						if (index != 0)
+						{
+							throw new IndexOutOfRangeException("index");
+						}
+						return singleItem;
+					}
+
+					return array[index];
+				}
+
+				throw new IndexOutOfRangeException("index");
+			}
+		}
+
+		#endregion
+
+		#region Operators/conversion
+
+		[SuppressMessage("ReSharper", "CompareNonConstrainedGenericWithNull")]
+		public static implicit operator jxaao<T0>(T0 oneItem)
+		{
+			// Even a null item becomes a single-item value, unlike a null array, which becomes the
+			// empty value.
+			return new jxaao<T0>(oneItem);
+		}
+
+		[SuppressMessage("ReSharper", "CompareNonConstrainedGenericWithNull")]
+		public static implicit operator jxaao<T0>(T0[] items)
+		{
+			if (items == null)
+			{
+				return medna.rrboy<T0>();
+			}
+
+			return new jxaao<T0>(items);
+		}
+
+		[Pure]
+		public static implicit operator jxaao<T0>(tzply<T0> itemsView)
+		{
+			return new jxaao<T0>(itemsView.dtjxj());
+		}
+
+		[Pure]
+		public static explicit operator T0(jxaao<T0> oneItemOrArray)
+		{
+			// Returns the stored item whatever the kind, so a value holding an array yields
+			// default(T0).
+			return oneItemOrArray.wfbgf;
+		}
+
+		[Pure]
+		public static explicit operator T0[](jxaao<T0> oneItemOrArray)
+		{
+			return oneItemOrArray.ynqqe;
+		}
+
+		[Pure]
+		public static explicit operator tzply<T0>(jxaao<T0> oneItemOrArray)
+		{
+			return (tzply<T0>)oneItemOrArray.ynqqe;
+		}
+		#endregion
+
+		#region Public methods
+
+		public bool Equals(jxaao<T0> other)
+		{
+			// Any two empty values are equal regardless of kind, so the default value equals one
+			// that wraps a zero-length array.
+			if (lhfrp && other.lhfrp)
+			{
+				return true;
+			}
+
+			// Arrays compare by reference and not by content, so two distinct arrays with the same
+			// elements are unequal.
+			return Equals(array, other.array) && EqualityComparer<T0>.Default.Equals(singleItem, other.singleItem) && kind == other.kind;
+		}
+
+		public ygooa fbfeh()
+		{
+			return new ygooa(this);
+		}
+
+		IEnumerator<T0> IEnumerable<T0>.GetEnumerator()
+		{
+			return fbfeh();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return fbfeh();
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (ReferenceEquals(null, obj))
+			{
+				return false;
+			}
+
+			return obj is jxaao<T0> && Equals((jxaao<T0>)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			// All empty values hash to 0 to match Equals; otherwise the array's reference hash,
+			// the item hash and the kind are folded together using the multiplier 397.
+			if (lhfrp)
+			{
+				return 0;
+			}
+
+			unchecked
+			{
+				var hashCode = array != null ? array.GetHashCode() : 0;
+				hashCode = (hashCode * 397) ^ EqualityComparer<T0>.Default.GetHashCode(singleItem);
+				hashCode = (hashCode * 397) ^ (int)kind;
+				return hashCode;
+			}
+		}
+		#endregion
+
+		public struct ygooa : IEnumerator<T0>
+		{
+			#region Private members
+
+			[ommug]
+			private jxaao<T0> owner;
+			[ommug]
+			private tzply<T0>.krvfz arrayEnumerator;
+			[ommug]
+			private bool finished;
+
+			#endregion
+
+			#region Constructor
+
+			public ygooa(jxaao<T0> oneItemOrArray)
+			{
+				owner = oneItemOrArray;
+				arrayEnumerator = oneItemOrArray.lempn ?
+								oneItemOrArray.qzdkg.fyqxn() : default(tzply<T0>.krvfz);
+				// Empty values start finished, so MoveNext returns false at once.
+				finished = oneItemOrArray.lhfrp;
+			}
+
+			#endregion
+
+			#region Public methods/properties
+
+			public void Dispose()
+			{
+				arrayEnumerator.Dispose();
+			}
+
+			public bool MoveNext()
+			{
+				if (finished)
+				{
+					return false;
+				}
+
+				// A single item is reported once: the first call sets finished and returns true,
+				// and the next call returns false.
+				if (owner.ozjnt)
+				{
+					finished = true;
+					return true;
+				}
+
+				var r = arrayEnumerator.MoveNext();
+				finished = !r;
+				return r;
+			}
+
+			public void Reset()
+			{
+				throw new InvalidOperationException();
+			}
+
+			public T0 Current
+			{
+				get
+				{
+					if (owner.lhfrp)
+					{
+						throw new InvalidOperationException();
+					}
+
+					if (owner.ozjnt)
+					{
+						return owner.wfbgf;
+					}
+
+					return arrayEnumerator.Current;
+				}
+			}
+
+			object IEnumerator.Current
+			{
+				get { return Current; }
+			}
+			#endregion
+		}
+	}
+}

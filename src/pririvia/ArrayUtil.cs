@@ -1,0 +1,128 @@
+/*
+ * Checks that an array is not null, then wraps it in a tzply<T>, either whole or from a start
+ * index with an optional length; the AsMemory and AsReadOnlyMemory forms return that same view.
+ * Resize passes straight through to Array.Resize. The IndexOfAny methods search an array, or a
+ * range of it, for any of several values.
+ */
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Array helpers.
+	/// </summary>
+	internal static class ArrayUtil
+	{
+		public static void Resize<T>(ref T[] array, int newSize)
+		{
+			Array.Resize<T>(ref array, newSize);
+		}
+
+		public static tzply<T> AsSpan<T>(this T[] array, int start)
+		{
+			if (array == null)
+			{
+				throw new ArgumentNullException("array");
+			}
+
+			return new tzply<T>(array, start);
+		}
+
+		public static tzply<T> AsSpan<T>(this T[] array)
+		{
+			if (array == null)
+			{
+				throw new ArgumentNullException("array");
+			}
+
+			return new tzply<T>(array);
+		}
+
+		public static tzply<T> AsSpan<T>(this T[] array, int start, int length)
+		{
+			if (array == null)
+			{
+				throw new ArgumentNullException("array");
+			}
+
+			return new tzply<T>(array, start, length);
+		}
+
+		/// <summary>
+		/// All AsMemory and AsReadOnlyMemory overloads return the AsSpan result, so they share its
+		/// null check.
+		/// </summary>
+		public static tzply<T> AsMemory<T>(this T[] array)
+		{
+			return AsSpan<T>(array);
+		}
+
+		public static tzply<T> AsMemory<T>(this T[] array, int start)
+		{
+			return AsSpan<T>(array, start);
+		}
+
+		public static tzply<T> AsMemory<T>(this T[] array, int start, int length)
+		{
+			return AsSpan<T>(array, start, length);
+		}
+
+		public static tzply<T> AsReadOnlyMemory<T>(this T[] array)
+		{
+			return AsSpan<T>(array);
+		}
+
+		public static tzply<T> AsReadOnlyMemory<T>(this T[] array, int start)
+		{
+			return AsSpan<T>(array, start);
+		}
+
+		public static tzply<T> AsReadOnlyMemory<T>(this T[] array, int start, int length)
+		{
+			return AsSpan<T>(array, start, length);
+		}
+
+		public static int IndexOfAny<T>(this T[] array, params T[] values)
+		{
+			if (array == null)
+			{
+				throw new ArgumentNullException("array");
+			}
+
+			return IndexOfAnyInRange<T>(array, 0, array.Length, values);
+		}
+
+		public static int IndexOfAnyInRange<T>(this T[] array, int start, int count, params T[] values)
+		{
+			if (array == null)
+			{
+				throw new ArgumentNullException("array");
+			}
+
+			if (values == null)
+			{
+				throw new ArgumentNullException("values");
+			}
+
+			if (values.Length == 0)
+			{
+				throw new ArgumentException("At least one argument is required.", "values");
+			}
+
+			// Values are tried in order and the first one found wins, so for { 5, 7 } and values
+			// (7, 5) the result is 1, not 0; Array.IndexOf throws when start and count run past
+			// the array.
+			foreach (T value in values)
+			{
+				int index = Array.IndexOf<T>(array, value, start, count);
+
+				if (index >= 0)
+				{
+					return index;
+				}
+			}
+
+			return -1;
+		}
+	}
+}

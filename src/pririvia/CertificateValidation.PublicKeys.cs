@@ -1,0 +1,472 @@
+/*
+ * Wraps a certificate's public key and an optional private key behind one object that encrypts,
+ * decrypts, signs, verifies and exports key info. For RSA keys, each operation first asks whether
+ * the wrapped key can handle the parameters itself. If it can't, the key is exported and
+ * re-imported into another provider, chosen by the string the exported key info reports, and that
+ * provider is cached in one of four fields. MD5SHA1 signatures and verifications with fgqxb equal
+ * to rawde.zkugw go to a separate legacy provider. When cstlj is set, the provider is RSAManaged,
+ * unless FIPS-only mode is on. Dispose releases the wrapped keys and all cached providers.
+ */
+using Rebex.Net;
+using Rebex.Security.Certificates;
+using Rebex.Security.Cryptography;
+using Rebex.Security.Cryptography.Pkcs;
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.Security.Cryptography;
+
+namespace pririvia
+{
+    /// <summary>
+    /// Combines a public key algorithm with an optional private key algorithm
+    /// and uses a more capable implementation where one is needed (e.g. MD5SHA1).
+    /// </summary>
+    /// <remarks>
+    /// For RSA keys, operations the current implementation cannot handle are delegated to
+    /// a provider the key is transferred to; otherwise the current public or private key implementation is used.
+    /// </remarks>
+    internal sealed class ypnfr : jltkn, ingjl, yjhbj, wmxlt, IDisposable
+    {
+        // A public key.
+        private readonly jltkn publicKeyAlgorithm;
+
+        // A key algorithm identifier.
+        private readonly AsymmetricKeyAlgorithmId keyAlgorithmIdentifier;
+
+        // A private key (optional).
+        private readonly kmlnu privateKeyAlgorithm;
+
+        /// <summary>
+        /// Cache for the public key provider built by GetPublicKeyAlgorithm. It holds either an
+        /// RSAManaged copy or one from imujt.pbhdq.
+        /// </summary>
+        private jltkn managedAlgorithm;
+        /// <summary>
+        /// Cache for the private key provider built by GetPrivateKeyAlgorithm, with the same two
+        /// possible kinds as managedAlgorithm.
+        /// </summary>
+        private jltkn systemAlgorithm;
+        /// <summary>
+        /// Cache for the legacy private key provider, used only for MD5SHA1 signing.
+        /// </summary>
+        private jltkn systemAlgorithmLegacy;
+        /// <summary>
+        /// Cache for the legacy public key provider, used only for MD5SHA1 verification.
+        /// </summary>
+        private jltkn systemAlgorithmLegacyPublic;
+        /// <summary>
+        /// Makes repeated Dispose calls do nothing.
+        /// </summary>
+        private bool disposed;
+
+        /// <summary>
+        /// The public key is required, but the private key may be null. In that case every private
+        /// key operation throws through EnsurePrivateKey.
+        /// </summary>
+        public ypnfr(jltkn publicKeyAlgorithm, kmlnu privateKeyAlgorithm)
+        {
+            CryptoHelper.vstjz("CertificateKeyAlgorithm");
+            if (publicKeyAlgorithm == null)
+                throw new ArgumentNullException("publicKeyAlgorithm");
+
+            this.publicKeyAlgorithm = publicKeyAlgorithm;
+            // Every broker method compares this identifier to Rsa, so keys of any other type are
+            // never transferred and always use their own implementation.
+            this.keyAlgorithmIdentifier = publicKeyAlgorithm.kukge;
+            this.privateKeyAlgorithm = privateKeyAlgorithm;
+        }
+
+        /// <summary>
+        /// Must run before the broker methods for private operations, because GetDecryptionProvider
+        /// and GetSigningProvider call privateKeyAlgorithm without a null check.
+        /// </summary>
+        private void EnsurePrivateKey()
+        {
+            if (privateKeyAlgorithm == null)
+                throw new CryptographicException("Private key not available.");
+        }
+
+        public string nxkel => publicKeyAlgorithm.nxkel;
+        public int KeySize => publicKeyAlgorithm.KeySize;
+        public AsymmetricKeyAlgorithmId kukge => keyAlgorithmIdentifier;
+
+
+        #region yjhbj
+
+        /// <summary>
+        /// Accepts every parameter set. An unsupported case only fails when the operation itself
+        /// runs.
+        /// </summary>
+        bool yjhbj.rutke(ucuop parameters) => true;
+
+        /// <summary>
+        /// Tries the broker provider first and then the wrapped public key. It throws only when
+        /// neither is available.
+        /// </summary>
+        byte[] yjhbj.xruzr(byte[] input, ucuop parameters)
+        {
+            // prefer public key algorithm
+            var provider = GetEncryptionProvider(parameters);
+
+            if (provider is null)
+            {
+                provider = publicKeyAlgorithm as yjhbj;
+                if (provider is null)
+                    throw new CryptographicException(@"Not supported for this key algorithm.");
+            }
+
+            return provider.xruzr(input, parameters);
+        }
+
+        byte[] yjhbj.qyobp(byte[] input, ucuop parameters)
+        {
+            EnsurePrivateKey();
+
+            // prefer key algorithm
+            var provider = GetDecryptionProvider(parameters);
+            // A null provider means the key is not RSA, the private key prefers to handle the
+            // parameters itself, or no transfer was possible.
+            if (provider != null)
+                return provider.qyobp(input, parameters);
+
+            return privateKeyAlgorithm.qyobp(input, parameters);
+        }
+        #endregion
+
+        #region ingjl
+        bool ingjl.obvtf(jczsk parameters) => true;
+        byte[] ingjl.hgrdf(byte[] hash, jczsk parameters)
+        {
+            EnsurePrivateKey();
+
+            // prefer key algorithm
+            var provider = GetSigningProvider(parameters);
+            if (provider != null)
+                return provider.hgrdf(hash, parameters);
+
+            return privateKeyAlgorithm.hgrdf(hash, parameters);
+        }
+
+        /// <summary>
+        /// Verification resolves its provider like encryption does: broker first, then the wrapped
+        /// public key.
+        /// </summary>
+        bool ingjl.munri(byte[] hash, byte[] signature, jczsk parameters)
+        {
+            // prefer public key algorithm
+            var provider = GetVerificationProvider(parameters);
+            if (provider is null)
+            {
+                provider = publicKeyAlgorithm as ingjl;
+                if (provider is null)
+                    throw new CryptographicException(@"Not supported for this key algorithm.");
+            }
+
+            return provider.munri(hash, signature, parameters);
+        }
+        #endregion
+
+        #region wmxlt
+
+        /// <summary>
+        /// Public key info is only ever taken from the wrapped public key, never from a cached
+        /// provider.
+        /// </summary>
+        Rebex.Security.Cryptography.Pkcs.PublicKeyInfo wmxlt.envjc()
+        {
+            // prefer public key algorithm
+            if (publicKeyAlgorithm is wmxlt pki)
+                return pki.envjc();
+
+            throw new CryptographicException(@"Not supported for this key algorithm.");
+        }
+
+        Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo wmxlt.xdjto(bool allowUnsafeExport)
+        {
+            EnsurePrivateKey();
+
+            // prefer our private key implementation (may have included unsupported bits, like RSA MD5SHA1)
+            return privateKeyAlgorithm.xdjto(allowUnsafeExport);
+        }
+
+
+        /// <summary>
+        /// CSP parameters come straight from the private key; this throws when there is none.
+        /// </summary>
+        System.Security.Cryptography.CspParameters wmxlt.vaxno()
+        {
+            EnsurePrivateKey();
+
+            return privateKeyAlgorithm.vaxno();
+        }
+        #endregion
+
+        #region var broker
+
+        /// <summary>
+        /// Returns null for non-RSA keys or when gnirb reports that the private key prefers these
+        /// parameters. Otherwise the result may still be null, under FIPS-only mode or with no
+        /// factory, and the caller then falls back to the private key.
+        /// </summary>
+        private yjhbj GetDecryptionProvider(ucuop parameters)
+        {
+            // only pure RSA = AsymmetricKeyAlgorithmId.Rsa
+            if (keyAlgorithmIdentifier != AsymmetricKeyAlgorithmId.Rsa)
+                return null;
+
+            // if private key algorithm prefers RSA encode hash, use it
+            if (privateKeyAlgorithm.gnirb(parameters, true))
+                return null;
+
+            return GetPrivateKeyAlgorithm(parameters) as yjhbj;
+        }
+
+        private ingjl GetSigningProvider(jczsk parameters)
+        {
+            if (keyAlgorithmIdentifier != AsymmetricKeyAlgorithmId.Rsa)
+                return null;
+
+            // if private key algorithm prefers hash encode, use it
+            if (privateKeyAlgorithm.apiiv(parameters, true))
+                return null;
+
+            // For MD5SHA1, only fgqxb equal to rawde.zkugw selects the legacy provider. Any other
+            // value returns null and leaves signing to the private key.
+            if (parameters.srdin == SignatureHashAlgorithm.MD5SHA1)
+            {
+                if (parameters.fgqxb != rawde.zkugw)
+                    return null;
+                return GetLegacyPrivateKeyAlgorithm() as ingjl;
+            }
+
+            return GetPrivateKeyAlgorithm(parameters) as ingjl;
+        }
+
+        /// <summary>
+        /// Exports the private key as PrivateKeyInfo, with unsafe export allowed whenever
+        /// CryptoHelper.hrzpb is false, and wraps any export failure. The string from rpqxd selects
+        /// the factory. A null factory yields null, which callers store, so the next call tries the
+        /// transfer again.
+        /// </summary>
+        private static jltkn TransferPrivateKey(kmlnu source, Func<string, azvxa> getFactory, string providerKind)
+        {
+            PrivateKeyInfo pki;
+            try
+            {
+                bool unsafeKeyExport = !CryptoHelper.hrzpb;
+                pki = source.xdjto(unsafeKeyExport);
+            }
+            catch (Exception ex)
+            {
+                throw new CryptographicException("Unable to transfer private key to a " + providerKind + " provider.", ex);
+            }
+
+            string cult = pki.rpqxd();
+            azvxa f = getFactory(cult);
+            if (f is null)
+            {
+                return null;
+            }
+
+            return f.yotoz(pki);
+        }
+
+        /// <summary>
+        /// Example: a first call without cstlj caches a pbhdq provider. A second call with cstlj
+        /// disposes it and caches an RSAManaged copy. A third call without cstlj then returns that
+        /// RSAManaged copy, because any cached value is reused.
+        /// </summary>
+        private jltkn GetPrivateKeyAlgorithm(mjqpt parameters)
+        {
+            // fast path for repeated attempts to tranfer my private key
+            jltkn alg = systemAlgorithm;
+
+            if (parameters.cstlj)
+            {
+                if (CryptoHelper.UseFipsAlgorithmsOnly)
+                    return null;
+
+                if (alg is RSAManaged)
+                    return alg;
+
+                alg = TransferPrivateKey(privateKeyAlgorithm, RSAManaged.biear, "managed");
+                // The replaced provider is disposed before the field is overwritten, so the only
+                // reference to it is not lost.
+                if (systemAlgorithm is IDisposable d)
+                    d.Dispose();
+                systemAlgorithm = alg;
+            }
+            else
+            if (alg is null)
+            {
+                alg = TransferPrivateKey(privateKeyAlgorithm, imujt.pbhdq, "more capable");
+                systemAlgorithm = alg;
+            }
+
+            return alg;
+        }
+
+        /// <summary>
+        /// Transfers at most once per successful result. A null result is retried on the next call.
+        /// </summary>
+        private jltkn GetLegacyPrivateKeyAlgorithm()
+        {
+            jltkn alg = systemAlgorithmLegacy;
+
+            if (alg is null)
+            {
+                alg = TransferPrivateKey(privateKeyAlgorithm, imujt.euszw, "legacy");
+                systemAlgorithmLegacy = alg;
+            }
+
+            return alg;
+        }
+
+        /// <summary>
+        /// Returns null when the wrapped public key's own obvtf accepts the parameters. The MD5SHA1
+        /// rule is the same one used for signing.
+        /// </summary>
+        private ingjl GetVerificationProvider(jczsk parameters)
+        {
+            if (keyAlgorithmIdentifier != AsymmetricKeyAlgorithmId.Rsa)
+                return null;
+
+            // prefer public key algorithm capable of encode hash
+            if (publicKeyAlgorithm is ingjl pai && pai.obvtf(parameters))
+                return null;
+
+            if (parameters.srdin == SignatureHashAlgorithm.MD5SHA1)
+            {
+                if (parameters.fgqxb != rawde.zkugw)
+                    return null;
+                return GetLegacyPublicKeyAlgorithm() as ingjl;
+            }
+
+            return GetPublicKeyAlgorithm(parameters) as ingjl;
+        }
+
+        /// <summary>
+        /// Besides requiring RSA and the public key declining the parameters, this also requires
+        /// panab to equal lofqj.ururl. In every other case the public key is used directly.
+        /// </summary>
+        private yjhbj GetEncryptionProvider(ucuop parameters)
+        {
+            // only pure RSA = AsymmetricKeyAlgorithmId.Rsa
+            if (keyAlgorithmIdentifier != AsymmetricKeyAlgorithmId.Rsa)
+                return null;
+
+            // prefer public key algorithm capable of encode hash
+            if (publicKeyAlgorithm is yjhbj pay && pay.rutke(parameters))
+                return null;
+
+            if (parameters.panab != lofqj.ururl)
+                return null;
+
+            return GetPublicKeyAlgorithm(parameters) as yjhbj;
+        }
+
+        /// <summary>
+        /// Unlike TransferPrivateKey, this also throws when the source does not implement wmxlt or
+        /// returns no info, and the caught exception, if any, becomes the inner exception. The
+        /// factory is chosen by ssqqg.
+        /// </summary>
+        private static jltkn TransferPublicKey(jltkn source, Func<string, azvxa> getFactory, string providerKind)
+        {
+            PublicKeyInfo pki = null;
+            Exception ex = null;
+            try
+            {
+                if (source is wmxlt pkpi)
+                {
+                    pki = pkpi.envjc();
+                }
+            }
+            catch (Exception cex)
+            {
+                ex = cex;
+            }
+
+            if (pki is null)
+            {
+                throw new CryptographicException("Unable to transfer public key to a " + providerKind + " provider.", ex);
+            }
+
+            string cult = pki.ssqqg();
+            azvxa f = getFactory(cult);
+            if (f is null)
+            {
+                return null;
+            }
+
+            return f.jyscm(pki);
+        }
+
+        /// <summary>
+        /// Mirrors GetPrivateKeyAlgorithm for the public key, including FIPS-only mode returning
+        /// null and disposing a replaced cached provider.
+        /// </summary>
+        private jltkn GetPublicKeyAlgorithm(mjqpt parameters)
+        {
+            // fast path for repeated attempts to tranfer public key
+            jltkn alg = managedAlgorithm;
+
+            if (parameters.cstlj)
+            {
+                if (CryptoHelper.UseFipsAlgorithmsOnly)
+                    return null;
+
+                if (alg is RSAManaged)
+                    return alg;
+
+                alg = TransferPublicKey(publicKeyAlgorithm, RSAManaged.biear, "managed");
+                if (managedAlgorithm is IDisposable d)
+                    d.Dispose();
+                managedAlgorithm = alg;
+            }
+            else
+            if (alg is null)
+            {
+                alg = TransferPublicKey(publicKeyAlgorithm, imujt.pbhdq, "more capable");
+                managedAlgorithm = alg;
+            }
+
+            return alg;
+        }
+
+        private jltkn GetLegacyPublicKeyAlgorithm()
+        {
+            jltkn alg = systemAlgorithmLegacyPublic;
+
+            if (alg is null)
+            {
+                alg = TransferPublicKey(publicKeyAlgorithm, imujt.euszw, "legacy");
+                systemAlgorithmLegacyPublic = alg;
+            }
+
+            return alg;
+        }
+
+        #endregion
+
+        #region IDisposable
+
+        /// <summary>
+        /// Passes both constructor keys and all four caches to xjexe.mczso, so the wrapper is
+        /// treated as owning the keys it was given.
+        /// </summary>
+        public void Dispose()
+        {
+            if (disposed)
+                return;
+            disposed = true;
+
+            xjexe.mczso(privateKeyAlgorithm);
+            xjexe.mczso(publicKeyAlgorithm);
+            xjexe.mczso(systemAlgorithm);
+            xjexe.mczso(managedAlgorithm);
+            xjexe.mczso(systemAlgorithmLegacy);
+            xjexe.mczso(systemAlgorithmLegacyPublic);
+        }
+        #endregion
+    }
+}

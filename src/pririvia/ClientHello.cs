@@ -1,0 +1,163 @@
+using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
+using Rebex.Net.Tls13;
+using Rebex;
+
+namespace pririvia
+{
+	internal class qwglw : rzeio<ggiib>
+	{
+		protected override void pqyon(jxiyp writer, ggiib value)
+		{
+			writer.zzlll((byte)value.iyahv.igxxi);
+			ayice.pggai(writer, value.iyahv);
+			
+			xgsnu(writer, value);
+		}
+	}
+
+	internal class nyagi : rzeio<hvhzr>
+	{
+		protected override void pqyon(jxiyp writer, hvhzr value)
+		{
+			writer.zzlll((byte)value.usmuj.igxxi);
+			ayice.pggai(writer, value.usmuj);
+
+			ayice.bolqp(writer,(usbcb)dtzun.gvppe(value.uzkbw));
+			tzply<pvikx>.krvfz enumerator = value.uzkbw.fyqxn();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					pvikx cookie = enumerator.Current;
+					tzply<byte> extensionValue = cookie.yjunp();
+					
+					ayice.bolqp(writer,(usbcb)extensionValue.igxxi);
+					ayice.pggai(writer, extensionValue);
+					
+					xgsnu(writer, cookie.gzqgl);
+				}
+			}
+			finally
+			{
+				enumerator.Dispose();
+			}
+		}
+	}
+	
+	internal class qqeel : rzeio<qiibd>
+	{
+		protected override void pqyon(jxiyp writer, qiibd value)
+		{
+			writer.ykihl((ushort)value.jlnjp);
+			writer.ykihl((ushort)value.ptjze.igxxi);
+			ayice.pggai(writer, value.ptjze);
+		}
+	}
+
+	/// <summary>
+	/// Writes the Client Hello message.
+	/// </summary>
+	internal class xssfv : rzeio<bnhng>
+	{
+		protected override void pqyon(jxiyp writer, bnhng value)
+		{
+			writer.ykihl((ushort)value.palwr);
+
+			ayice.pggai(writer, value.jbjal);
+			
+			writer.zzlll((byte)value.otemy.igxxi);
+			ayice.pggai(writer, value.otemy);
+
+			writer.ykihl((ushort)(value.vknbe.igxxi * 2));
+
+			tzply<ushort>.krvfz enumerator = value.vknbe.fyqxn();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					ushort extensionValue = enumerator.Current;
+					writer.ykihl(extensionValue);
+				}
+			}
+			finally
+			{
+				enumerator.Dispose();
+			}
+
+			// Compression method.
+			writer.zzlll(1);
+			ayice.pggai(writer, value.ewwbk);
+			
+			xgsnu(writer, value);
+
+			if (value.iglvy.nfdht)
+			{
+				writer.kmzrg -= value.iglvy.bxzeb().aucuy();
+			}
+		}
+	}
+
+	internal struct tujim<T0> where T0 : hzdzu
+	{
+		[ommug]
+		private snefs<vsylb> lqcky;
+		[ommug]
+		private snefs<T0> mxlai;
+		[ommug]
+		private tzply<byte> mfgam;
+		
+		public tujim(snefs<T0> extension, tzply<byte> cookie)
+		{
+			mxlai = extension;
+			lqcky = extension.nfdht
+				? (snefs<vsylb>)extension.bxzeb().naimd
+				: snefs<vsylb>.mxgcc;
+			mfgam = cookie;
+		}
+
+		/// <summary>
+		/// Constructs an object.
+		/// </summary>
+		/// <param name="cipherInfo">Cipher with info to process the extension.</param>
+		/// <param name="cookie">Cookie bytes.</param>
+		public tujim(snefs<vsylb> cipherInfo, tzply<byte> cookie)
+		{
+			lqcky = cipherInfo;
+			mxlai = snefs<T0>.mxgcc;
+			mfgam = cookie;
+		}
+
+		/// <summary>
+		/// Gets the cipher, which contains the info about the extension to process.
+		/// </summary>
+		public snefs<vsylb> gigkx => lqcky;
+
+		/// <summary>
+		/// Gets an extension instance.
+		/// </summary>
+		public snefs<T0> glner => mxlai;
+		
+		/// <summary>
+		/// Gets the cookie.
+		/// </summary>
+		public tzply<byte> cnbvr => mfgam;
+	}
+
+	internal class ojlbm : rzeio<kybxk>
+	{
+		protected override void pqyon(jxiyp writer, kybxk value)
+		{
+			xgsnu(writer, value);
+		}
+	}
+	
+	/// <summary>
+	/// No op writer.
+	/// </summary>
+	internal class xvnlh : rzeio<cwezp>
+	{
+		protected override void pqyon(jxiyp writer, cwezp value)
+		{
+		}
+	}
+}

@@ -1,0 +1,552 @@
+namespace pririvia
+{
+    using System;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using Rebex;
+    using Rebex.Net;
+    using Rebex.Net.Tls13;
+
+    internal class DataflowHandshakeController : wbkzq, ytzxs, IDisposable
+    {
+        public const string dfvez = "Could not start handshake. Handshake dataflow node rejected initial message.";
+
+        public const string ncuzg = "Handshake task is not available. Use method StartHandshakeAsync first!";
+
+        public const string ewbaw = "Handshake failed for unknown reason.";
+
+        public const string xmvwi = "Handshake failed due to: ";
+
+        public const string nllex = "The handshake has timed out.";
+
+        private const string DefaultControllerName = "DataflowHandshakeController";
+
+        private readonly ucnbm<myzzp<flzud<TlsVersion>>> _initiateHandshake;
+
+        private readonly Func<flzud<hzdzu>, prhbq, Task<int>> _sendMessageAsync;
+
+        private string _controllerName;
+
+        private readonly uiixp _tlsDataFlowChannel;
+
+        private volatile bool _isClosed;
+
+        private volatile kpxxc _handshakeStateAfterStart;
+
+        private int? _keyUpdatesWaitForAcknowledgement;
+
+        private readonly kzcfd _endPointRole;
+
+        private readonly lbkas _tlsConnectionInfo;
+
+        private readonly bool _singleKeyUpdateAcbxFix;
+
+        private tydyl _lastAlertReceived;
+
+        private rbyea _observedKeyUpdate;
+
+        private CancellationTokenSource _errorCheckCancellationSource;
+
+        private Task<flzud<TlsVersion>> _handshakeCompletionSourceTask;
+
+        private readonly qaqcb _disposalState;
+
+        private readonly htbxx _timeoutInfo;
+
+        public DataflowHandshakeController(uiixp tlsDataFlowChannel, htbxx timeoutInfo, Func<flzud<hzdzu>, prhbq, Task<int>> handshakeMessageNode, kzcfd endPointRole, lbkas tlsConnectionInfo, bool singleKeyUpdateAcbxFix = false)
+        {
+            if (tlsDataFlowChannel == null)
+            {
+                throw new ArgumentNullException("tlsDataFlowChannel");
+            }
+
+            if (timeoutInfo == null)
+            {
+                throw new ArgumentNullException("timeoutInfo");
+            }
+
+            if (handshakeMessageNode == null)
+            {
+                throw new ArgumentNullException("handshakeMessageNode");
+            }
+
+            if (tlsConnectionInfo == null)
+            {
+                throw new ArgumentNullException("tlsConnectionInfo");
+            }
+
+            if (endPointRole == default(kzcfd))
+            {
+                throw new ArgumentException("endPointRole");
+            }
+
+            _tlsDataFlowChannel = tlsDataFlowChannel;
+            _timeoutInfo = timeoutInfo;
+            _sendMessageAsync = handshakeMessageNode;
+            _endPointRole = endPointRole;
+            _tlsConnectionInfo = tlsConnectionInfo;
+            _singleKeyUpdateAcbxFix = singleKeyUpdateAcbxFix;
+            _handshakeStateAfterStart = kpxxc.voeog;
+            _initiateHandshake = new ucnbm<myzzp<flzud<TlsVersion>>>();
+            _isClosed = false;
+            _keyUpdatesWaitForAcknowledgement = null;
+
+            {
+                this._lastAlertReceived = null;
+                this._observedKeyUpdate = null;
+                this._errorCheckCancellationSource = null;
+                this._disposalState = new qaqcb();
+            }
+        }
+
+        /// <inheritdoc />
+        public virtual Task<kpxxc> vkoli()
+        {
+            vbpzu();
+            return lsbzh.gjjuz<kpxxc>(_handshakeStateAfterStart);
+        }
+
+        /// <inheritdoc />
+        public virtual Task<flzud<TlsVersion>> rosku(jlhvt handshakeSettings)
+        {
+            vbpzu();
+            if (handshakeSettings == null)
+            {
+                throw new ArgumentNullException("handshakeSettings");
+            }
+
+            myzzp<flzud<TlsVersion>> started = _initiateHandshake.xteme;
+            if (started != null)
+            {
+                return started.ralkf;
+            }
+
+            if (_initiateHandshake.qnray(new myzzp<flzud<TlsVersion>>(), (current, candidate) => current == null))
+            {
+                _handshakeCompletionSourceTask = DoHandshakeAsync(handshakeSettings);
+            }
+
+            return _initiateHandshake.xteme.ralkf;
+        }
+
+        /// <inheritdoc />
+        public async Task gemde(flzud<qoeut> received, prhbq policy)
+        {
+            try
+            {
+                if (received.xphpp)
+                {
+                    await lsbzh.zptzx(ProcessMessageAsync(aadvv.rsrod<rmjbh>(received.dubsm), policy), false);
+                    return;
+                }
+
+                qoeut messages = received.swmhi;
+                int count = messages.jibcn.Count;
+                for (int i = 0; i < count; i++)
+                {
+                    rmjbh message = messages.jibcn[i];
+                    await lsbzh.zptzx(ProcessMessageAsync(message, policy), false);
+                }
+
+                if (!_initiateHandshake.xteme.ralkf.IsCompleted)
+                {
+                    policy.tmvfy.zpafd(-2);
+                }
+            }
+            catch (Exception ex)
+            {
+                iegiq.fwcon(policy.rkdhy, LogLevel.Error, "TLS", "An error occurred during handshake:", ex);
+                CompleteHandshakeTask(ex);
+                policy.tmvfy.xubhe(ex);
+            }
+        }
+
+        /// <inheritdoc />
+        public async Task byetq()
+        {
+            vbpzu();
+            await lsbzh.zptzx(otqgi, false);
+            try
+            {
+                prhbq policy = await lsbzh.ebolp(_tlsDataFlowChannel.norpz(), false);
+                await lsbzh.ebolp(_sendMessageAsync.Invoke(aadvv.pnsdd<hzdzu>(kjcgq.khfnw), policy), false);
+                await lsbzh.ebolp(policy.tmvfy.zjdfm, false);
+            }
+            catch (Exception ex)
+            {
+                feynk.ponpo("HandshakeController-SendNewSessionTicketAsync method failed", ex);
+                throw;
+            }
+        }
+
+        /// <inheritdoc />
+        public async Task DisposeAsync()
+        {
+            await lsbzh.zptzx(uvboe(), false);
+        }
+
+        /// <inheritdoc />
+        public void Dispose()
+        {
+            lsbzh.lapaa(DisposeAsync()).Wait();
+        }
+
+        /// <inheritdoc />
+        public string eypgn
+        {
+            get
+            {
+                vbpzu();
+                return _controllerName ?? DefaultControllerName;
+            }
+
+            set
+            {
+                vbpzu();
+                if (string.IsNullOrEmpty(value))
+                {
+                    throw new ArgumentException("value");
+                }
+
+                _controllerName = value;
+            }
+        }
+
+        /// <inheritdoc />
+        public Task otqgi
+        {
+            get
+            {
+                vbpzu();
+                var taskNotNull = _initiateHandshake.xteme;
+                if (taskNotNull == null)
+                {
+                    throw new InvalidOperationException(ncuzg);
+                }
+
+                return taskNotNull.ralkf;
+            }
+        }
+
+        /// <inheritdoc />
+        public override string ToString()
+        {
+            vbpzu();
+            return eypgn ?? DefaultControllerName;
+        }
+
+        protected virtual void vbpzu()
+        {
+            if (_isClosed)
+            {
+                feynk.xfdoq(GetType());
+            }
+        }
+
+        protected virtual async Task uvboe()
+        {
+            _disposalState.dedpc();
+            CancellationTokenSource errorCheck = _errorCheckCancellationSource;
+            if (errorCheck != null)
+            {
+                errorCheck.Cancel();
+            }
+
+            ucnbm<myzzp<flzud<TlsVersion>>> initiateHandshake = _initiateHandshake;
+            if (initiateHandshake != null)
+            {
+                myzzp<flzud<TlsVersion>> completion = initiateHandshake.xteme;
+                if (completion != null)
+                {
+                    try
+                    {
+                        try
+                        {
+                            await lsbzh.ebolp(rxgpo.mtexy<flzud<TlsVersion>>(_handshakeCompletionSourceTask, _timeoutInfo.scutk), false);
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                    finally
+                    {
+                        completion.glkfo();
+                    }
+
+                    try
+                    {
+                        await lsbzh.ebolp(_handshakeCompletionSourceTask, false);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            }
+
+            _isClosed = true;
+        }
+
+        /// <returns>Negotiated TLS version.</returns>
+        private async Task<flzud<TlsVersion>> DoHandshakeAsync(jlhvt handshakeSettings)
+        {
+            try
+            {
+                prhbq policy = await lsbzh.ebolp(_tlsDataFlowChannel.norpz(), false);
+                hzdzu hello;
+                if (_endPointRole != kzcfd.txvgr)
+                {
+                    hello = new wvcwy(handshakeSettings);
+                }
+                else
+                {
+                    hello = new kggoj(handshakeSettings);
+                }
+
+                Task<int> sendTask = _sendMessageAsync.Invoke(aadvv.pnsdd<hzdzu>(hello), policy);
+                Task first = await lsbzh.ebolp(tykzg.fgpcs(sendTask, _initiateHandshake.xteme.ralkf), false);
+                if (first == sendTask)
+                {
+                    await lsbzh.ebolp(sendTask, false);
+                }
+            }
+            catch (Exception ex)
+            {
+                CompleteHandshakeTask(ex);
+            }
+
+            return await lsbzh.ebolp(_initiateHandshake.xteme.ralkf, false);
+        }
+
+        private async Task ProcessMessageAsync(flzud<rmjbh> message, prhbq policy)
+        {
+            try
+            {
+                if (_initiateHandshake.xteme == null)
+                {
+                    return;
+                }
+
+                if (_disposalState.mpqxd)
+                {
+                    _initiateHandshake.xteme.glkfo();
+                    return;
+                }
+
+                Task<flzud<TlsVersion>> handshakeCompletion = _initiateHandshake.xteme.ralkf;
+                if (handshakeCompletion.IsCompleted)
+                {
+                    if (message.uuzwo)
+                    {
+                        _handshakeStateAfterStart = message.swmhi.iflct;
+                    }
+
+                    ObserveKeyUpdate(message);
+                    return;
+                }
+
+                await lsbzh.zptzx(message.homst<Task>(alert => HandleAlertAsync(alert, policy.tmvfy), item => HandleMessageAsync(item, policy)), false);
+                if (handshakeCompletion.IsCompleted)
+                {
+                    ObserveKeyUpdate(message);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogLevel level = ex is OperationCanceledException ? LogLevel.Info : LogLevel.Error;
+                iegiq.fwcon(policy.rkdhy, level, "TLS", "An error occurred during handshake:", ex);
+                CompleteHandshakeTask(ex);
+            }
+        }
+
+        private void ObserveKeyUpdate(flzud<rmjbh> message)
+        {
+            if (message.xphpp || message.swmhi.iflct == kpxxc.qfxoc || message.swmhi.iflct == kpxxc.yruqt || message.swmhi.jrbre.wihny)
+            {
+                return;
+            }
+
+            rbyea keyUpdate = message.swmhi.jrbre.bxzeb().mnvef;
+            if (ReferenceEquals(_observedKeyUpdate, keyUpdate))
+            {
+                return;
+            }
+
+            if (_errorCheckCancellationSource != null)
+            {
+                _errorCheckCancellationSource.Cancel();
+            }
+
+            _errorCheckCancellationSource = new CancellationTokenSource();
+            lsbzh.crxyn(lsbzh.cwocw<bfdop, Task>(rxgpo.kagtw<bfdop>(keyUpdate.ndqbe, _errorCheckCancellationSource.Token), OnRecordLimitTaskCompletedAsync));
+            _observedKeyUpdate = keyUpdate;
+        }
+
+        private async Task OnRecordLimitTaskCompletedAsync(Task<bfdop> recordLimitTask)
+        {
+            try
+            {
+                if (recordLimitTask.IsCanceled || recordLimitTask.IsFaulted)
+                {
+                    feynk.ponpo("HandshakeController-initiateKeyUpdate maxRecordsReachedTask failed", recordLimitTask.Exception);
+                    return;
+                }
+
+                prhbq policy = await lsbzh.ebolp(_tlsDataFlowChannel.norpz(), false);
+                await lsbzh.ebolp(_sendMessageAsync.Invoke(aadvv.pnsdd<hzdzu>(new dntlj()), policy), false);
+            }
+            catch (Exception ex)
+            {
+                feynk.ponpo("HandshakeController-initiateKeyUpdate method failed", ex);
+            }
+        }
+
+        private async Task HandleMessageAsync(rmjbh message, prhbq policy)
+        {
+            try
+            {
+                _handshakeStateAfterStart = message.iflct;
+                UpdateHandshakeCompletionFromState();
+                if (_initiateHandshake.xteme.ralkf.IsCompleted)
+                {
+                    if (!_singleKeyUpdateAcbxFix)
+                    {
+                        policy.uwuak();
+                    }
+
+                    return;
+                }
+
+                if (CheckKeyUpdateThresholdAndReport(policy) && !_singleKeyUpdateAcbxFix)
+                {
+                    policy.uwuak();
+                    await lsbzh.ebolp(_tlsDataFlowChannel.cvade(ftjoc.udqgf), false);
+                }
+            }
+            catch (Exception ex)
+            {
+                CompleteHandshakeTask(ex);
+            }
+        }
+
+        private bool CheckKeyUpdateThresholdAndReport(prhbq policy)
+        {
+            if (_keyUpdatesWaitForAcknowledgement == null)
+            {
+                _keyUpdatesWaitForAcknowledgement = policy.tmvfy.fbfel;
+            }
+            _keyUpdatesWaitForAcknowledgement = _keyUpdatesWaitForAcknowledgement - 1;
+            if (_keyUpdatesWaitForAcknowledgement == 0)
+            {
+                _keyUpdatesWaitForAcknowledgement = null;
+                return true;
+            }
+
+            return false;
+        }
+
+        private void UpdateHandshakeCompletionFromState()
+        {
+            switch (_handshakeStateAfterStart)
+            {
+                case kpxxc.opdko:
+                case kpxxc.uwerr:
+                    _tlsConnectionInfo.ogbzv();
+                    if (!_initiateHandshake.xteme.fsfru(TlsVersion.TLS13)
+                    && (_initiateHandshake.xteme.ralkf.IsFaulted || _initiateHandshake.xteme.ralkf.IsCanceled))
+                    {
+                        _tlsConnectionInfo.zxokt();
+                    }
+
+                    break;
+                case kpxxc.yruqt:
+                case kpxxc.qfxoc:
+                    {
+                        CompleteHandshakeTask(null);
+                    }
+
+                    break;
+            }
+        }
+
+        private async Task HandleAlertAsync(tydyl alert, pzuks session)
+        {
+            try
+            {
+                if (session.onvyv == bfdop.hqhcf
+                && (_handshakeStateAfterStart == kpxxc.fdkwt || _handshakeStateAfterStart == kpxxc.vlthb))
+                {
+                    if (_lastAlertReceived == null && !zupzv.myabb(alert))
+                    {
+                        _lastAlertReceived = alert;
+                    }
+
+                    return;
+                }
+
+                if (zupzv.eoeof(alert))
+                {
+                    if (session.zjdfm != null)
+                    {
+                        await lsbzh.ebolp(rnjtp.ctstc<int>(() => session.zjdfm), false);
+                    }
+
+                    _initiateHandshake.xteme.fsfru(alert);
+                    return;
+                }
+
+                Exception error = alert.nriii.oqxwy(new Tls13Exception(alert.pmgrk.xsyee<string>(description => description.ToString(), () => ewbaw)));
+                if (_lastAlertReceived != null && _lastAlertReceived.nriii.nfdht && !zupzv.myabb(alert))
+                {
+                    error = new AggregateException(error, _lastAlertReceived.nriii.bxzeb());
+                }
+
+                CompleteHandshakeTask(error);
+            }
+            catch (Exception ex)
+            {
+                CompleteHandshakeTask(ex);
+            }
+        }
+
+        private void CompleteHandshakeTask(Exception error)
+        {
+            var manualCompletion = _initiateHandshake.xteme;
+            if (manualCompletion == null || manualCompletion.ralkf.IsCompleted)
+            {
+                return;
+            }
+
+            if (error != null)
+            {
+                feynk.ponpo("Handshake task completed - exception: ", error);
+            }
+
+            if (error is ObjectDisposedException)
+            {
+                _initiateHandshake.xteme.glkfo();
+                return;
+            }
+
+            Tls13HandshakeException handshakeError;
+            if (hglay.ravpq(error))
+            {
+                handshakeError = new Tls13HandshakeException(nllex, error, NetworkSessionExceptionStatus.Timeout);
+            }
+            else if (hglay.qeeeh(error))
+            {
+                handshakeError = new Tls13HandshakeException("Connection was closed by the remote connection end.", error, NetworkSessionExceptionStatus.ConnectionClosed);
+            }
+            else
+            {
+                handshakeError = new Tls13HandshakeException(CreateReasonMessage(error), error);
+            }
+
+            _initiateHandshake.xteme.oswpx(handshakeError);
+        }
+
+        private static string CreateReasonMessage(Exception error)
+        {
+            return error == null ? ewbaw : fpyaw.glxin("{0}{1}", xmvwi, error.Message);
+        }
+    }
+}

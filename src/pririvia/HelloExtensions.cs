@@ -1,0 +1,403 @@
+using System;
+using Rebex.Security.Certificates;
+// ReSharper disable CheckNamespace, UnusedMember.Global, MemberCanBePrivate.Global
+
+namespace pririvia
+{
+	internal static class HelloExtensions
+	{
+		public static void WriteExtendedMasterSecret(jxiyp writer)
+		{
+			writer.ykihl(23); // extension type (extended_master_secret)
+			writer.ykihl(0); // extension length
+		}
+
+		public static void WriteRenegotiationInfo(jxiyp writer, byte[] clientVerifyData, byte[] serverVerifyData)
+		{
+			int length = (clientVerifyData != null ? clientVerifyData.Length : 0) + (serverVerifyData != null ? serverVerifyData.Length : 0);
+
+			// extension type (renegotiation_info)
+			writer.ykihl(65281);
+			// extension length
+			writer.ykihl((ushort)(length + 1));
+			// renegotiated connection length
+			writer.zzlll((byte)length);
+
+			// client verify data
+			if (clientVerifyData != null)
+				writer.rkxnm(clientVerifyData);
+
+			// server verify data
+			if (serverVerifyData != null)
+				writer.rkxnm(serverVerifyData);
+		}
+
+		public static void WriteSignatureAlgorithms(jxiyp writer, Rebex.Net.TlsParameters parameters, Rebex.Net.TlsCipherSuite suites)
+		{
+			// extension type 13
+			writer.ykihl(13);
+
+			// skip extension length
+			int position = writer.nkkoq;
+			writer.tjzrq(0);
+
+			int count = 0;
+			var dict = parameters.txdpo().ntnhz;
+
+			bool rsaSupported = ((suites & (
+				Rebex.Net.TlsCipherSuite.RSA_EXPORT_WITH_RC4_40_MD5 |
+				Rebex.Net.TlsCipherSuite.RSA_WITH_RC4_128_MD5 |
+				Rebex.Net.TlsCipherSuite.RSA_WITH_RC4_128_SHA |
+				Rebex.Net.TlsCipherSuite.RSA_EXPORT_WITH_RC2_CBC_40_MD5 |
+				Rebex.Net.TlsCipherSuite.RSA_EXPORT_WITH_DES40_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.RSA_WITH_DES_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.RSA_WITH_3DES_EDE_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.RSA_EXPORT1024_WITH_DES_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.RSA_EXPORT1024_WITH_RC4_56_SHA |
+				Rebex.Net.TlsCipherSuite.RSA_WITH_AES_128_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.RSA_WITH_AES_256_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_RSA_EXPORT_WITH_DES40_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_RSA_WITH_DES_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_RSA_WITH_3DES_EDE_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_RSA_WITH_AES_128_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_RSA_WITH_AES_256_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.RSA_WITH_AES_128_CBC_SHA256 |
+				Rebex.Net.TlsCipherSuite.RSA_WITH_AES_256_CBC_SHA256 |
+				Rebex.Net.TlsCipherSuite.DHE_RSA_WITH_AES_128_CBC_SHA256 |
+				Rebex.Net.TlsCipherSuite.DHE_RSA_WITH_AES_256_CBC_SHA256 |
+				Rebex.Net.TlsCipherSuite.ECDHE_RSA_WITH_AES_128_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.ECDHE_RSA_WITH_AES_256_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.ECDHE_RSA_WITH_AES_128_CBC_SHA256 |
+				Rebex.Net.TlsCipherSuite.ECDHE_RSA_WITH_AES_256_CBC_SHA384 |
+				Rebex.Net.TlsCipherSuite.ECDHE_RSA_WITH_3DES_EDE_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.ECDHE_RSA_WITH_RC4_128_SHA |
+				Rebex.Net.TlsCipherSuite.RSA_WITH_AES_128_GCM_SHA256 |
+				Rebex.Net.TlsCipherSuite.RSA_WITH_AES_256_GCM_SHA384 |
+				Rebex.Net.TlsCipherSuite.DHE_RSA_WITH_AES_128_GCM_SHA256 |
+				Rebex.Net.TlsCipherSuite.DHE_RSA_WITH_AES_256_GCM_SHA384 |
+				Rebex.Net.TlsCipherSuite.ECDHE_RSA_WITH_AES_128_GCM_SHA256 |
+				Rebex.Net.TlsCipherSuite.ECDHE_RSA_WITH_AES_256_GCM_SHA384 |
+				Rebex.Net.TlsCipherSuite.ECDHE_RSA_WITH_CHACHA20_POLY1305_SHA256 |
+				Rebex.Net.TlsCipherSuite.DHE_RSA_WITH_CHACHA20_POLY1305_SHA256
+			)) != 0);
+
+			bool dsaSupported = ((suites & (
+				Rebex.Net.TlsCipherSuite.DHE_DSS_EXPORT_WITH_DES40_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_DSS_WITH_DES_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_DSS_WITH_3DES_EDE_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_DSS_WITH_AES_128_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_DSS_WITH_AES_256_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_DSS_EXPORT1024_WITH_DES_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_DSS_EXPORT1024_WITH_RC4_56_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_DSS_WITH_RC4_128_SHA |
+				Rebex.Net.TlsCipherSuite.DHE_DSS_WITH_AES_128_CBC_SHA256 |
+				Rebex.Net.TlsCipherSuite.DHE_DSS_WITH_AES_256_CBC_SHA256 |
+				Rebex.Net.TlsCipherSuite.DHE_DSS_WITH_AES_128_GCM_SHA256 |
+				Rebex.Net.TlsCipherSuite.DHE_DSS_WITH_AES_256_GCM_SHA384
+			)) != 0);
+
+			bool ecdsaSupported = ((suites & (
+				Rebex.Net.TlsCipherSuite.ECDHE_ECDSA_WITH_AES_128_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.ECDHE_ECDSA_WITH_AES_256_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.ECDHE_ECDSA_WITH_AES_128_CBC_SHA256 |
+				Rebex.Net.TlsCipherSuite.ECDHE_ECDSA_WITH_AES_256_CBC_SHA384 |
+				Rebex.Net.TlsCipherSuite.ECDHE_ECDSA_WITH_3DES_EDE_CBC_SHA |
+				Rebex.Net.TlsCipherSuite.ECDHE_ECDSA_WITH_RC4_128_SHA |
+				Rebex.Net.TlsCipherSuite.ECDHE_ECDSA_WITH_AES_128_GCM_SHA256 |
+				Rebex.Net.TlsCipherSuite.ECDHE_ECDSA_WITH_AES_256_GCM_SHA384 |
+				Rebex.Net.TlsCipherSuite.ECDHE_ECDSA_WITH_CHACHA20_POLY1305_SHA256
+			)) != 0);
+
+			if (rsaSupported)
+				count += WriteSignatureScheme(dmwmb.vdyfq, writer, dict);
+			if (ecdsaSupported)
+				count += WriteSignatureScheme(dmwmb.rkgzz, writer, dict);
+
+			if (rsaSupported)
+				count += WriteSignatureScheme(dmwmb.shgey, writer, dict);
+			if (ecdsaSupported)
+				count += WriteSignatureScheme(dmwmb.lruwf, writer, dict);
+
+			if (rsaSupported)
+				count += WriteSignatureScheme(dmwmb.dnmlh, writer, dict);
+			if (ecdsaSupported)
+				count += WriteSignatureScheme(dmwmb.gqyjd, writer, dict);
+
+			if (rsaSupported)
+				count += WriteSignatureScheme(dmwmb.gbems, writer, dict);
+			if (ecdsaSupported)
+				count += WriteSignatureScheme(dmwmb.wsbdu, writer, dict);
+
+			if (dsaSupported)
+				count += WriteSignatureScheme(dmwmb.dvmre, writer, dict);
+			if (ecdsaSupported)
+				count += WriteSignatureScheme(dmwmb.fobql, writer, dict);
+
+			if (count == 0)
+			{
+				throw new Rebex.Net.TlsException(tcpcj.xywjm, szats.hnzfa, "All usable signature algorithms have been disabled.", null);
+			}
+
+			// fill extension length and list length
+			int position2 = writer.nkkoq;
+			writer.nkkoq = position;
+
+			writer.ykihl((ushort)(count * 2 + 2)); // extension length
+			writer.ykihl((ushort)(count * 2)); // signature schemes length
+
+			writer.nkkoq = position2;
+		}
+
+		private static int WriteSignatureScheme(dmwmb key, jxiyp writer, System.Collections.Generic.Dictionary<dmwmb, Rebex.Net.TlsSignatureScheme> dict)
+		{
+			var schemeNull = misic.kucbh(dict, key);
+			if (schemeNull.wihny)
+				return 0;
+
+			var scheme = schemeNull.bxzeb();
+			if (!scheme.IsAvailableInTLS12)
+				return 0;
+
+			writer.ykihl((ushort)scheme.hxjrj.bxzeb());
+			return 1;
+		}
+
+		public static bool WriteSupportedGroups(jxiyp writer, Rebex.Net.TlsProtocol protocol, Rebex.Net.TlsParameters parameters)
+		{
+			// temporarily save position
+			int tempPos = writer.nkkoq;
+
+			// extension type 10
+			writer.ykihl(10);
+
+			// skip extension length
+			int position = writer.nkkoq;
+			writer.tjzrq(0);
+
+			int count = 0;
+			var supported = new[] { bjitn.cojnw, bjitn.xkbyb, bjitn.fwgcz, bjitn.lwiez, bjitn.nsgkr, bjitn.xiwtw, bjitn.oqkvp };
+
+			bool skipP521 = parameters.ytyhn;
+
+			bool x25519Added = false;
+
+			foreach (var curve in supported)
+			{
+				// do not offer NIST P-521 once X25519 has been offered
+				if (skipP521 && x25519Added && (curve == bjitn.lwiez))
+					continue;
+
+				if (parameters.rgjwg(curve, protocol) == false)
+					continue;
+
+				if (curve == bjitn.cojnw)
+					x25519Added = true;
+
+				writer.ykihl((ushort)curve);
+				count++;
+			}
+
+			// fill extension length and list length
+			int position2 = writer.nkkoq;
+			writer.nkkoq = position;
+
+			writer.ykihl((ushort)(count * 2 + 2)); // extension length
+			writer.ykihl((ushort)(count * 2)); // curve list length
+
+			writer.nkkoq = position2;
+
+			// if no curves are supported, return false and remove this extension
+			if (count == 0)
+			{
+				writer.kmzrg = tempPos;
+				return false;
+			}
+
+			writer.ykihl(11); // ec_point_formats extension
+			writer.ykihl(2); // extension length
+			writer.zzlll(1); // formats list length
+			writer.zzlll(0); // uncompressed
+
+			return true;
+		}
+
+		public static void WriteAlpn(jxiyp writer, string[] alpn)
+		{
+			if (alpn != null && alpn.Length > 0)
+				ycfkp.neadq(writer, alpn);
+		}
+
+		public static void WriteServerName(jxiyp writer, string serverName)
+		{
+			if (serverName != null && serverName.Length > 0)
+				ycfkp.iqmkn(writer, serverName);
+		}
+
+		public static void WriteCommonExtensions(jxiyp writer)
+		{
+			ycfkp.qidhw(writer);
+		}
+
+		public static byte[] PadDiffieHellmanValue(byte[] data, int bitsize, Rebex.Security.Cryptography.DiffieHellmanParameters p)
+		{
+			if (data.Length * 8 < bitsize && IsStandardGroup(p))
+			{
+				int length = (bitsize + 7) >> 3;
+				data = ahynv.pcdvb(data, length);
+			}
+			return data;
+		}
+
+		private static bool IsStandardGroup(System.Nullable<Rebex.Security.Cryptography.DiffieHellmanParameters> p)
+		{
+			bool result = false;
+			byte[] p1 = p.Value.P;
+			byte[] g1 = p.Value.G;
+			if (p1.Length == g1.Length && p1.Length > 8)
+			{
+				result = true;
+				for (int i = 0; i < 8; i++)
+				{
+					if (g1[i] != 0 || p1[i] != 255)
+					{
+						result = false;
+						break;
+					}
+				}
+			}
+			return result;
+		}
+
+		public static bool IsCurveSupported(Rebex.Net.TlsProtocol protocol, bjitn curveType)
+		{
+			Rebex.Net.TlsEllipticCurve curve;
+			string algorithmOid;
+			string description;
+			int size;
+
+			if (GetCurveInfo(curveType, out curve, out algorithmOid, out description, out size) == false)
+				return false;
+
+			return IsEcdhCurveSupported(protocol, algorithmOid);
+		}
+
+		public static bool IsEcdhCurveSupported(Rebex.Net.TlsProtocol protocol, string algoritmOid)
+		{
+			switch (Rebex.Security.Cryptography.AsymmetricKeyAlgorithm.zkxmd(Rebex.Security.Cryptography.AsymmetricKeyAlgorithmId.ECDH, algoritmOid, 0))
+			{
+				case jluej.ifqqo: return true;
+				case jluej.xxohk: return false;
+				case jluej.sxerr:
+					if (System.Environment.OSVersion.Platform != System.PlatformID.Win32NT)
+						return false;
+
+					System.Version v = System.Environment.OSVersion.Version;
+
+					if (v.Major > 6)
+						return true;
+
+					if (v.Major == 6 && v.Minor >= 1) // Windows 7 or newer
+						return true;
+
+					if (protocol == Rebex.Net.TlsProtocol.TLS12)
+						return false;
+
+					return true;
+
+				default: return false;
+			}
+		}
+
+		public static bool HasSupportedCurve(Rebex.Security.Certificates.Certificate cert)
+		{
+			string oid = cert.cdudn();
+
+			if (oid == "1.2.840.10045.3.1.7" || oid == "1.3.132.0.34" || oid == "1.3.132.0.35" || oid == "1.3.36.3.3.2.8.1.1.7" || oid == "1.3.36.3.3.2.8.1.1.11" || oid == "1.3.36.3.3.2.8.1.1.13")
+				return true;
+
+			return false;
+		}
+
+		public static bjitn GetCertificateCurve(Rebex.Security.Certificates.Certificate cert)
+		{
+			string oid = cert.cdudn();
+
+			switch (oid)
+			{
+				case "1.2.840.10045.3.1.7": return bjitn.xkbyb; // secp256r1 // aka NIST P-256
+				case "1.3.132.0.34": return bjitn.fwgcz; // aka NIST P-384
+				case "1.3.132.0.35": return bjitn.lwiez; // secp521r1 // aka NIST P-521
+				case "1.3.36.3.3.2.8.1.1.7": return bjitn.nsgkr; // brainpoolP256r1
+				case "1.3.36.3.3.2.8.1.1.11": return bjitn.xiwtw; // brainpoolP384r1
+				case "1.3.36.3.3.2.8.1.1.13": return bjitn.oqkvp; // brainpoolP512r1
+				default: return 0;
+			}
+		}
+
+		public static bool GetCurveInfo(bjitn group, out Rebex.Net.TlsEllipticCurve curve, out string oid, out string description, out int size)
+		{
+			switch (group)
+			{
+				case bjitn.xkbyb:
+					curve = Rebex.Net.TlsEllipticCurve.NistP256;
+					oid = "1.2.840.10045.3.1.7"; // secp256r1
+					description = "NIST P-256 curve"; // aka secp256r1 aka prime256v1
+					size = 32;
+					return true;
+				case bjitn.fwgcz:
+					curve = Rebex.Net.TlsEllipticCurve.NistP384;
+					oid = "1.3.132.0.34"; // secp384r1
+					size = 48;
+					description = "NIST P-384 curve"; // aka secp384r1
+					return true;
+				case bjitn.lwiez:
+					curve = Rebex.Net.TlsEllipticCurve.NistP521;
+					oid = "1.3.132.0.35"; // secp521r1
+					size = 66;
+					description = "NIST P-521 curve"; // aka secp521r1
+					return true;
+				case bjitn.nsgkr: // brainpoolP256r1
+					curve = Rebex.Net.TlsEllipticCurve.BrainpoolP256R1;
+					oid = "1.3.36.3.3.2.8.1.1.7";
+					description = "Brainpool P-256 R1 curve";
+					size = 32;
+					return true;
+				case bjitn.xiwtw: // brainpoolP384r1
+					curve = Rebex.Net.TlsEllipticCurve.BrainpoolP384R1;
+					oid = "1.3.36.3.3.2.8.1.1.11";
+					size = 48;
+					description = "Brainpool P-384 R1 curve";
+					return true;
+				case bjitn.oqkvp: // brainpoolP512r1
+					curve = Rebex.Net.TlsEllipticCurve.BrainpoolP512R1;
+					oid = "1.3.36.3.3.2.8.1.1.13";
+					size = 64;
+					description = "Brainpool P-512 R1 curve";
+					return true;
+				case bjitn.cojnw:
+					curve = Rebex.Net.TlsEllipticCurve.Curve25519;
+					oid = "curve25519";
+					size = 32;
+					description = "Curve 25519";
+					return true;
+				default:
+					curve = Rebex.Net.TlsEllipticCurve.None;
+					oid = null;
+					size = 0;
+					description = null;
+					return false;
+			}
+		}
+
+		public static void ApplyStapledResponse(CertificateChain serverCertificateChain, yntxi stapling)
+		{
+			if (stapling == null)
+				return;
+
+			if (stapling.iufjd == null || stapling.iufjd.grwmm != 0)
+				throw new Rebex.Net.TlsException(szats.sccah);
+
+			serverCertificateChain[0].byiqj = stapling.iufjd;
+		}
+	}
+}

@@ -1,0 +1,463 @@
+using System;
+using System.Threading.Tasks;
+using Rebex;
+using Rebex.Net;
+using Rebex.Net.Tls13;
+
+namespace pririvia
+{
+	internal static class hfcod
+	{
+		private const int HeaderLength = 5;
+		public const int tomxv = 16640;
+		private const int LengthHighByteOffset = 3;
+		private const int LengthLowByteOffset = 4;
+		private const int VersionHighByteOffset = 1;
+		private const int VersionLowByteOffset = 2;
+		public static Func<ftqrp, klrzh, prhbq, Task<crlac<klrzh, flzud<tzply<byte>>>>> hdwsc(afufr receiveChannel)
+		{
+			if (receiveChannel == null)
+			{
+				throw new ArgumentNullException("receiveChannel");
+			}
+
+			Func<ftqrp, klrzh, prhbq, Task<crlac<klrzh, flzud<tzply<byte>>>>> asyncReceiveFunc = null;
+
+			asyncReceiveFunc = (channelInputState, ignoredState, cancellationToken) =>
+			{
+				npcug asyncSocketChannel = null;
+
+				if (caubj.wiadw)
+				{
+					var wrappedChannel = receiveChannel as qnova;
+					if (wrappedChannel != null) asyncSocketChannel = wrappedChannel.scfau<npcug>();
+					if (asyncSocketChannel == null) asyncSocketChannel = receiveChannel as npcug;
+				}
+
+				asyncReceiveFunc = asyncSocketChannel == null
+					? new Func<ftqrp, klrzh, prhbq, Task<crlac<klrzh, flzud<tzply<byte>>>>>(ReceiveCoreAsyncNonblockingChannelBased)
+					: ReceiveCoreAsyncBlockingChannelBased;
+
+				var receiveState = new klrzh(receiveChannel, asyncSocketChannel, false);
+
+				return asyncReceiveFunc(channelInputState, receiveState, cancellationToken);
+			};
+
+			return (channelInputState, receiveState, cancellationToken) =>
+				rxgpo.zywzy(asyncReceiveFunc(channelInputState, receiveState, cancellationToken), channelInputState.zxvhm, channelInputState.zdrcs);
+		}
+
+        public static bool khmpz(flzud<ftqrp> isFirstRecord, prhbq cancellationToken)
+        {
+	        return isFirstRecord.xphpp || isFirstRecord.swmhi.bjovb > 0 || !isFirstRecord.swmhi.mdxwp;
+        }
+
+		internal struct klrzh
+	    {
+			[ommug]
+			public bool mgiiv;
+
+			[ommug]
+            public npcug zywpm;
+
+			[ommug]
+			public afufr dbvav;
+
+			[ommug]
+			public bool ycspe;
+
+			public klrzh(afufr receiveChannel, npcug asyncSocketChannel, bool sslV2HelloReceived = false)
+			{
+				this = default(klrzh);
+
+				if (receiveChannel == null)
+				{
+					throw new ArgumentNullException("receiveChannel");
+				}
+
+				mgiiv = true;
+
+				this.zywpm = asyncSocketChannel;
+				this.dbvav = receiveChannel;
+				ycspe = sslV2HelloReceived;
+			}
+	    }
+
+		private static async Task<crlac<klrzh, flzud<tzply<byte>>>> ReceiveCoreAsyncBlockingChannelBased(ftqrp receiveParams, klrzh receiveState, prhbq cancellationToken)
+		{
+			int remaining = HeaderLength;
+			bool readingHeader = true;
+
+			var buffer = hadhw.jakqg(mehoe<byte>.zjdur.ammrv(tomxv), 0, tomxv);
+			int received = 0;
+
+			var segment = buffer.etzdn(0, remaining);
+			var socketChannel = receiveState.zywpm;
+
+			while (remaining > 0)
+			{
+				int count = await socketChannel.jmdxm(segment);
+				received += count;
+				remaining -= count;
+				if (count == 0)
+				{
+					var closedError = new tydyl(iengl.bbten<xxazr>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
+					return mywqf.ynlfr(default(klrzh), aadvv.rsrod<tzply<byte>>(closedError));
+				}
+				segment = segment.jlatj(count);
+				if (readingHeader && remaining == 0)
+				{
+					readingHeader = false;
+					if (!receiveState.ycspe)
+					{
+						receiveState = new klrzh(receiveState.dbvav, receiveState.zywpm, true);
+						if (!mqvco.xfztc((sfjwy) (ushort) (buffer[1] << 8 | buffer[2])))
+						{
+							return mywqf.ynlfr(receiveState, CreateUnsupportedVersionError(buffer));
+						}
+					}
+					ushort length = (ushort) (buffer[3] << 8 | buffer[4]);
+					if (!njqrw.uenuk(length))
+					{
+						break;
+					}
+					remaining = length;
+					segment = buffer.etzdn(received, remaining);
+				}
+			}
+
+			receiveParams.bjovb = 0;
+
+			var info = aadvv.pnsdd<tzply<byte>>(buffer.etzdn(0, received));
+			return mywqf.ynlfr(receiveState, info);
+		}
+
+		private static async Task<crlac<klrzh, flzud<tzply<byte>>>> ReceiveCoreAsyncNonblockingChannelBased(ftqrp receiveParams, klrzh receiveState, prhbq cancellationToken)
+		{
+			int remaining = HeaderLength;
+			bool readingHeader = true;
+
+			var buffer = hadhw.jakqg(mehoe<byte>.zjdur.ammrv(tomxv), 0, tomxv);
+			int received = 0;
+
+			var segment = buffer.etzdn(0, remaining);
+
+			while (remaining > 0)
+			{
+				int count = await lsbzh.ebolp<int>(receiveState.dbvav.ReceiveAsync(segment), false);
+				received += count;
+				remaining -= count;
+				if (count == 0)
+				{
+					var closedError = new tydyl(iengl.bbten<xxazr>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
+					return mywqf.ynlfr(default(klrzh), aadvv.rsrod<tzply<byte>>(closedError));
+				}
+				segment = segment.jlatj(count);
+				if (readingHeader && remaining == 0)
+				{
+					readingHeader = false;
+					if (!receiveState.ycspe)
+					{
+						receiveState = new klrzh(receiveState.dbvav, receiveState.zywpm, true);
+						if (!mqvco.xfztc((sfjwy) (ushort) (buffer[1] << 8 | buffer[2])))
+						{
+							return mywqf.ynlfr(receiveState, CreateUnsupportedVersionError(buffer));
+						}
+					}
+					ushort length = (ushort) (buffer[3] << 8 | buffer[4]);
+					if (!njqrw.uenuk(length))
+					{
+						break;
+					}
+					remaining = length;
+					segment = buffer.etzdn(received, remaining);
+				}
+			}
+
+			receiveParams.bjovb = 0;
+
+			var info = aadvv.pnsdd<tzply<byte>>(buffer.etzdn(0, received));
+			return mywqf.ynlfr(receiveState, info);
+		}
+
+		private static flzud<tzply<byte>> CreateUnsupportedVersionError(tzply<byte> bytes)
+		{
+			var result = tydyl.dnghv("Client is trying to use a version of TLS/SSL protocol that is not supported by the server.", lavsw.krnfa, null);
+
+            result.nriii.allxi(delegate(Exception exception)
+            {
+                ((TlsException) exception).zkpvo(bytes.dtjxj(), 0, 4);
+            }, delegate { });
+			return result;
+		}
+	}
+
+	internal static class qonau
+	{
+        public class kcspd
+        {
+            #region fields
+            private bool limitExceeded;
+            #endregion
+
+            #region constructors and destructors
+            public kcspd()
+            {
+                fdzvt = false;
+            }
+            #endregion
+
+            #region properties
+
+            public bool fdzvt
+            {
+                get
+                {
+                    return limitExceeded;
+                }
+
+                set
+                {
+                    limitExceeded = value;
+                }
+            }
+
+            #endregion
+        }
+
+        public static Func<tzply<byte>, kcspd, prhbq, crlac<kcspd, flzud<dvapn>>> rvccj(fxgul deserializer, volla log)
+		{
+			if (deserializer == null)
+			{
+				throw new ArgumentNullException("deserializer");
+			}
+			if (log == null)
+			{
+				throw new ArgumentNullException("log");
+			}
+
+			return (recordBytes, resultValue, cancellationToken) =>
+			{
+				if (resultValue == null)
+				{
+					resultValue = new kcspd();
+				}
+                var channelInputState = cancellationToken.tmvfy as ftqrp;
+			    
+                flzud<dvapn> result;
+
+				if ((result = deserializer.lkepp(recordBytes, snefs<njqrw>.mxgcc, channelInputState.ujmxr, channelInputState.xbyqd)).uuzwo && channelInputState.frvxm)
+				{
+				    // the number of 0-RTT bytes received exceeded the limit, turning the rest bytes (starting at this record) into 1-RTT bytes
+					resultValue.fdzvt = true;
+				}
+
+				if (channelInputState.frvxm && !resultValue.fdzvt && result.xphpp && zupzv.wrcsn(result.dubsm))
+				{
+					log.mqlaf(LogLevel.Info, "TLS", "Error while decrypting data (skipping O-RTT data).");
+				}
+
+				if (result.uuzwo)
+				{
+					var message = result.swmhi;
+					channelInputState.euwix(message);
+
+					if (log.eucat(LogLevel.Verbose))
+					{
+						LogReceivedRecord(log, message);
+					}
+				}
+
+				return mywqf.ynlfr<flzud<dvapn>, kcspd>(resultValue, result);
+			};
+		}
+
+		private static void LogReceivedRecord(volla log, dvapn message)
+		{
+			iegiq.gaqur(log, LogLevel.Verbose, "TLS", fpyaw.qkhgj("Received TLS packet ({0}):", mqvco.uztfz(message.ajzmt)), message.uizqx);
+		}
+	}
+
+	internal static class eltky
+	{
+		public static shihk<qrwuv, flzud<qrwuv>> ypacs(uflfq recordSerializer, dwcfb channelSettings, volla log)
+		{
+		    if (recordSerializer == null)
+			{
+				throw new ArgumentNullException("recordSerializer");
+			}
+		    if (channelSettings == null)
+		    {
+                throw new ArgumentNullException("channelSettings");
+		    }
+			if (log == null)
+			{
+				throw new ArgumentNullException("log");
+			}
+
+			return sendDataRequest =>
+			{
+				try
+				{
+					Log(log, sendDataRequest);
+
+					var symmetricCipher = sendDataRequest.oaoli(channelSettings);
+
+					return aadvv.xrvzh(
+						recordSerializer.qxdan(
+							sendDataRequest.vopyh,
+							sendDataRequest.symfh,
+							symmetricCipher,
+							sendDataRequest.wpmtl,
+							sendDataRequest.zyfcq
+						),
+						serialized => sendDataRequest.fksba(serialized.ytpad));
+				}
+				finally
+				{
+					sendDataRequest.lcpul();
+				}
+
+			};
+		}
+
+		private static void Log(volla log, qrwuv sendDataRequest)
+		{
+		    if (!log.eucat(LogLevel.Verbose))
+		    {
+		        return;
+		    }
+
+			iegiq.gaqur(log, LogLevel.Verbose, "TLS", fpyaw.qkhgj("Sending TLS packet ({0}):", mqvco.uztfz(sendDataRequest.symfh)), sendDataRequest.vopyh);
+
+			if (sendDataRequest.symfh == nxyxe.xgrru)
+			{
+				var message = sendDataRequest.obdou.oqxwy(null) as xxazr;
+
+				if (message != null)
+				{
+					log.ravyb(LogLevel.Verbose, "TLS", "Sending {0}.", message);
+				}
+			}
+			else if (sendDataRequest.symfh == nxyxe.lcxqf)
+			{
+				var message = sendDataRequest.obdou.oqxwy(null) as mziyi;
+
+				if (message != null)
+				{
+					log.ravyb(LogLevel.Verbose, "TLS", "Sending {0}.", message.ngwki.ToString());
+				}
+			}
+		}
+	}
+
+	internal static class lknnc
+	{
+		public const string qoqcg = "ChangeCipherSpec record is not allowed.";
+
+		public const string ydkbs = "Handshake messages must not be interleaved with other record types.";
+
+		public const string uxllp = "Application data record is not allowed." +
+									"Reason: Handshake is not completed or/and application data are not protected.";
+		private static readonly Func<dvapn, Func<Task>, flzud<dvapn>> applicationDataValidator = ValidateApplicationData;
+
+		private static readonly Func<dvapn, Func<Task>, flzud<dvapn>> changeCipherSpecValidator = ValidateChangeCipherSpec;
+
+		private static readonly Func<dvapn, dvapn, flzud<dvapn>> interleavingValidator = ValidateNotInterleaved;
+
+
+		public static Func<flzud<dvapn>, dvapn, prhbq, crlac<dvapn, flzud<dvapn>>> mdxhp(Func<Task> handshakeTaskFunc)
+		{
+			if (handshakeTaskFunc == null)
+			{
+				throw new ArgumentNullException("handshakeTaskFunc");
+			}
+
+			return (received, lastProcessed, cancellationToken) =>
+			{
+				if (received.xphpp)
+				{
+					return mywqf.ynlfr(lastProcessed, received);
+				}
+
+				var result = aadvv.izgdt(
+					aadvv.izgdt(
+						lknnc.applicationDataValidator(received.swmhi, handshakeTaskFunc),
+						lknnc.changeCipherSpecValidator,
+						handshakeTaskFunc),
+					lknnc.interleavingValidator,
+					lastProcessed);
+
+				return mywqf.ynlfr(received.swmhi, result);
+			};
+		}
+
+		private static flzud<dvapn> ValidateChangeCipherSpec(dvapn info, Func<Task> handshakeTaskFunc)
+		{
+			var handshakeTask = handshakeTaskFunc();
+
+			if (info.ajzmt == nxyxe.hauqx)
+			{
+				if (info.yoeks.Value || handshakeTask.IsCompleted)
+				{
+					return tydyl
+						.dmlcd("RecordValidatorNode/changeCipherSpecDataAllowed - ChangeCipherSpec record is not allowed.");
+				}
+			}
+
+			return info;
+		}
+		public static bool gofkl(flzud<dvapn> serverFuture, prhbq cancellationToken)
+		{
+			return serverFuture.homst(error => true, rec => rec.gindu == jhimg.bbsac);
+		}
+
+		private static flzud<dvapn> ValidateNotInterleaved(dvapn info, dvapn lastProcessed)
+		{
+			if (lastProcessed != null
+				&& lastProcessed.ixsgk
+				&& info.ajzmt != nxyxe.lcxqf)
+			{
+				return tydyl
+					.dmlcd("RecordValidatorNode/isNotHandshakeRecordInterleavedWithOtherProtocolRecord - Handshake messages must not be interleaved with other record types.");
+			}
+
+			return info;
+		}
+
+		private static flzud<dvapn> ValidateApplicationData(dvapn info, Func<Task> handshakeTaskFunc)
+		{
+			var handshakeTask = handshakeTaskFunc();
+
+			if (info.ajzmt == nxyxe.tnmgc)
+			{
+				if (!handshakeTask.IsCompleted || !info.yoeks.Value)
+				{
+					return tydyl
+						.dmlcd(
+							"RecordValidatorNode/propagationOfTheAppDataAllowed  - Application data record is not allowed." +
+							"Reason: Handshake is not completed or/and application data are not protected.");
+				}
+			}
+
+			return info;
+		}
+	}
+
+	internal static class tozgj
+	{
+		public static sfjwy oaoli(this qrwuv sendDataRequest, dwcfb channelSettings)
+		{
+			if (sendDataRequest == null)
+			{
+				throw new ArgumentNullException("sendDataRequest");
+			}
+
+			var hrm = sendDataRequest.zmyas.uhutk
+					&& channelSettings.qwqay == kzcfd.txvgr
+				? sfjwy.rsczs
+				: sfjwy.ksvou;
+			return hrm;
+		}
+	}
+}

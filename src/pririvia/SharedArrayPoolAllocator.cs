@@ -1,0 +1,35 @@
+/*
+ * Gets arrays from zgzgz<T>.xjpiu.ammrv and hands them back through awylk with true, either bare
+ * or wrapped in a pxdkp<T> that holds a tzply<T> over the same array.
+ */
+namespace pririvia
+{
+	/// <summary>
+	/// Allocates buffers from the shared array pool and returns them to it.
+	/// </summary>
+	internal struct SharedArrayPoolAllocator<T>
+		: uypao<T>
+	{
+		public pxdkp<T> qejmx(int minimumLength)
+		{
+			var array = zgzgz<T>.xjpiu.ammrv(minimumLength);
+
+			return new pxdkp<T>(new tzply<T>(array), array);
+		}
+
+		public void kzcab(pxdkp<T> owner)
+		{
+			zgzgz<T>.xjpiu.awylk(owner.cwwcc, true);
+		}
+
+		public T[] hfjrv(int minimumLength)
+		{
+			return zgzgz<T>.xjpiu.ammrv(minimumLength);
+		}
+
+		public void dfexi(T[] array)
+		{
+			zgzgz<T>.xjpiu.awylk(array, true);
+		}
+	}
+}

@@ -1,0 +1,378 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace pririvia
+{
+	// Extensions to channel types with timeout operation methods.
+	internal static class SocketExtensions
+	{
+		#region SendReceiveAsync extensions...
+
+		// Execute ReceiveAsync operation within specified timeout
+		public static Task<int> ReceiveWithTimeoutAsync(this afufr channel, ArraySegment<byte> buffer, int timeoutMs)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.ReceiveAsync(buffer).mtexy(TimeSpan.FromMilliseconds(timeoutMs)));
+		}
+	
+		// Execute ReceiveAsync operation within specified timeout
+		public static Task<int> ReceiveWithTimeoutAsync(this afufr channel, ArraySegment<byte> buffer, TimeSpan timeout)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.ReceiveAsync(buffer).mtexy(timeout));
+		}
+	
+		// Execute ReceiveAsync operation with cancellation support
+		public static Task<int> ReceiveWithCancellationAsync(this afufr channel, ArraySegment<byte> buffer, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.ReceiveAsync(buffer).kagtw(cancellation));
+		}
+
+		// Execute ReceiveAsync operation within specified timeout with cancellation support
+		public static Task<int> ReceiveWithTimeoutAsync(this afufr channel, ArraySegment<byte> buffer, int timeoutMs, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.ReceiveAsync(buffer).zywzy(TimeSpan.FromMilliseconds(timeoutMs), cancellation));
+		}
+	
+		// Execute ReceiveAsync operation within specified timeout with cancellation support
+		public static Task<int> ReceiveWithTimeoutAsync(this afufr channel, ArraySegment<byte> buffer, TimeSpan timeout, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.ReceiveAsync(buffer).zywzy(timeout, cancellation));
+		}
+
+		#region Extensions for ISocketChannel channels...
+
+		// Extensions for ISocketChannel channels
+
+		// Execute SendAsync asynchronous operation within specified timeout
+		public static Task<int> SendWithTimeoutAsync(this ervld channel, ArraySegment<byte> buffer, int timeoutMs)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return channel.SendAsync(buffer).mtexy(TimeSpan.FromMilliseconds(timeoutMs));
+		}
+
+		// Execute SendAsync asynchronous operation within specified timeout
+		public static Task<int> SendWithTimeoutAsync(this ervld channel, ArraySegment<byte> buffer, TimeSpan timeout)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return channel.SendAsync(buffer).mtexy(timeout);
+		}
+
+		// Execute SendAsync asynchronous operation with cancellation support
+		public static Task<int> SendWithCancellationAsync(this ervld channel, ArraySegment<byte> buffer, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return channel.SendAsync(buffer).kagtw(cancellation);
+		}
+
+		// Execute SendAsync operation within specified timeout with cancellation support
+		public static Task<int> SendWithTimeoutAsync(this ervld channel, ArraySegment<byte> buffer, TimeSpan timeout, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return channel.SendAsync(buffer).zywzy(timeout, cancellation);
+		}
+
+		// Execute SendAsync operation within specified timeout with cancellation support
+		public static Task<int> SendWithTimeoutAsync(this ervld channel, ArraySegment<byte> buffer, int timeoutMs, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return channel.SendAsync(buffer).zywzy(TimeSpan.FromMilliseconds(timeoutMs), cancellation);
+		}
+	
+		#endregion
+	
+		#endregion
+
+		#region Receive/Send timeout extensions for Channels...
+
+		// Execute Channel::ReceiveAsync operation within specified timeout with cancellation support
+		public static Task<int> ReceiveDisposingOnTimeoutAsync(this afufr channel, ArraySegment<byte> buffer, int timeoutMs, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.ReceiveAsync(buffer).zywzy(TimeSpan.FromMilliseconds(timeoutMs), cancellation).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+		}
+
+		// Execute Channel::ReceiveAsync operation within specified timeout with cancellation support
+		public static Task<int> ReceiveDisposingOnTimeoutAsync(this afufr channel, ArraySegment<byte> buffer, TimeSpan timeout, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.ReceiveAsync(buffer).zywzy(timeout, cancellation).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+		}
+
+		// Execute Channel::ReceiveAsync operation within specified timeout
+		public static Task<int> ReceiveDisposingOnTimeoutAsync(this afufr channel, ArraySegment<byte> buffer, int timeoutMs)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.ReceiveAsync(buffer).mtexy(TimeSpan.FromMilliseconds(timeoutMs)).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+		}
+	
+		// Execute Channel::ReceiveAsync operation within specified timeout
+		public static Task<int> ReceiveDisposingOnTimeoutAsync(this afufr channel, ArraySegment<byte> buffer, TimeSpan timeout)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.ReceiveAsync(buffer).mtexy(timeout).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+		}
+	
+		#region Extensions to Channel::SendAync for ISocketChannel type...
+
+		// Execute Channel::SendAync operation within specified timeout with cancellation support
+		public static Task<int> SendDisposingOnTimeoutAsync(this ervld channel, ArraySegment<byte> buffer, int timeoutMs, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.SendAsync(buffer).zywzy(TimeSpan.FromMilliseconds(timeoutMs), cancellation).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+		}
+
+		// Execute Channel::SendAync operation within specified timeout with cancellation support
+		public static Task<int> SendDisposingOnTimeoutAsync(this ervld channel, ArraySegment<byte> buffer, TimeSpan timeout, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.SendAsync(buffer).zywzy(timeout, cancellation).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+		}
+
+		// Execute Channel::SendAync operation within specified timeout
+		public static Task<int> SendDisposingOnTimeoutAsync(this ervld channel, ArraySegment<byte> buffer, TimeSpan timeout)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.SendAsync(buffer).mtexy(timeout).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+		}
+	
+		// Execute Channel::SendAync operation within specified timeout
+		public static Task<int> SendDisposingOnTimeoutAsync(this ervld channel, ArraySegment<byte> buffer, int timeoutMs)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (channel.SendAsync(buffer).mtexy(TimeSpan.FromMilliseconds(timeoutMs)).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+		}
+
+		#endregion Extensions to Channel::SendAsync for ISocketChannel type
+
+		#region Extensions to Channel::ReceiveAsync<byte> for ISimpleChannel type
+
+		// Receive data until the whole buffer is filled
+		public static async Task ReceiveAllAsync(this afufr channel, tzply<byte> data)
+		{
+			int remaining = data.igxxi;
+			while (remaining > 0)
+			{
+				int bytesRead = await channel.ReceiveAsync((ArraySegment<byte>)data.jlatj(data.igxxi - remaining)).ebolp(false);
+				remaining -= bytesRead;
+			}
+		}
+
+		#endregion Extensions to Channel::ReceiveAsync<byte> for ISimpleChannel type
+
+		#region Extensions to send a whole buffer for ISocketChannel type
+
+		// Send the whole buffer
+		public static Task SendAllAsync(this ervld channel, tzply<byte> data)
+		{
+			return (SendAllCoreAsync(channel, data, CancellationToken.None));
+		}
+
+		// Send the whole buffer with cancellation support
+		public static Task SendAllAsync(this ervld channel, tzply<byte> data, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (SendAllCoreAsync(channel, data, cancellation).vrhia(cancellation));
+		}
+
+		// Send the whole buffer within specified timeout
+		public static Task SendAllAsync(this ervld channel, tzply<byte> data, int timeoutMs)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (SendAllAsync(channel, data).ynsnk(TimeSpan.FromMilliseconds(timeoutMs)));
+		}
+
+		// Send the whole buffer within specified timeout
+		public static Task SendAllAsync(this ervld channel, tzply<byte> data, TimeSpan timeout)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (SendAllAsync(channel, data).ynsnk(timeout));
+		}
+
+		// Send the whole buffer with cancellation support
+		public static Task SendAllAsync(this ervld channel, ArraySegment<byte> data, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			if (data.Array == null)
+			{
+				throw new ArgumentException("Array cannot be null.", "data");
+			}
+			return (SendAllCoreAsync(channel, (tzply<byte>)data, cancellation).vrhia(cancellation));
+		}
+
+		// Send the whole buffer within specified timeout with cancellation support
+		public static Task SendAllAsync(this ervld channel, tzply<byte> data, TimeSpan timeout, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (SendAllCoreAsync(channel, data, cancellation).xawxf(timeout, cancellation));
+		}
+
+		// Send the whole buffer within specified timeout with cancellation support
+		public static Task SendAllAsync(this ervld channel, tzply<byte> data, int timeoutMs, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (SendAllCoreAsync(channel, data, cancellation).xawxf(TimeSpan.FromMilliseconds(timeoutMs), cancellation));
+		}
+
+		// Send the whole buffer within specified timeout with cancellation support, the channel is disposed on timeout
+		public static Task SendAllDisposingOnTimeoutAsync(this ervld channel, ArraySegment<byte> data, int timeoutMs, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (SendAllAsync(channel, data, cancellation).xawxf(TimeSpan.FromMilliseconds(timeoutMs), cancellation).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
+		}
+
+		// Send the whole buffer within specified timeout with cancellation support, the channel is disposed on timeout
+		public static Task SendAllDisposingOnTimeoutAsync(this ervld channel, ArraySegment<byte> data, TimeSpan timeout, CancellationToken cancellation)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (SendAllAsync(channel, data, cancellation).xawxf(timeout, cancellation).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
+		}
+
+		// Send the whole buffer within specified timeout, the channel is disposed on timeout
+		public static Task SendAllDisposingOnTimeoutAsync(this ervld channel, ArraySegment<byte> data, TimeSpan timeout)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (SendAllAsync(channel, (tzply<byte>)data).ynsnk(timeout).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
+		}
+
+		// Send the whole buffer within specified timeout, the channel is disposed on timeout
+		public static Task SendAllDisposingOnTimeoutAsync(this ervld channel, ArraySegment<byte> data, int timeoutMs)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return (SendAllAsync(channel, (tzply<byte>)data).ynsnk(TimeSpan.FromMilliseconds(timeoutMs)).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
+		}
+
+		#endregion Extensions to send a whole buffer for ISocketChannel type
+
+		#endregion Receive/Send timeout extensions for Channels...
+
+		#region Helpers...
+
+		// Dispose the channel on timeout, then return the operation result
+		private static int GetResultOrDisposeOnTimeout(IDisposable channel, Task<int> task)
+		{
+			if (IsTimedOut(task))
+			{
+				channel.Dispose(); // IMPORTANT!!! Dispose the channel to not let asynchronous operation to be executed in background!!!
+			}
+			lsbzh.ihzso(task);
+			return (task.Result);
+		}
+
+		// Dispose the channel on timeout
+		private static void DisposeOnTimeout(IDisposable channel, Task task)
+		{
+			if (IsTimedOut(task))
+			{
+				channel.Dispose(); // IMPORTANT!!! Dispose the channel to not let asynchronous operation to be executed in background!!!
+			}
+		}
+
+		// Did the operation fail with a timeout?
+		private static bool IsTimedOut(Task task)
+		{
+			return (task.IsFaulted && task.Exception != null && task.Exception.InnerExceptions != null && task.Exception.InnerExceptions.Count > 0 && task.Exception.InnerExceptions[0] is TimeoutException);
+		}
+
+		// Send data until the whole buffer is written
+		private static async Task SendAllCoreAsync(ervld channel, tzply<byte> data, CancellationToken cancellation)
+		{
+			while (!data.ejzto)
+			{
+				cancellation.ThrowIfCancellationRequested();
+				int bytesWritten = await channel.SendAsync((ArraySegment<byte>)data).ebolp(false);
+				data = data.jlatj(bytesWritten);
+			}
+		}
+
+		#endregion Helpers...
+	}
+}

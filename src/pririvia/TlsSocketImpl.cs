@@ -1,0 +1,1036 @@
+namespace pririvia {
+	using System;
+	using System.Net;
+	using System.Net.Sockets;
+	using System.Threading.Tasks;
+
+	using Rebex;
+	using Rebex.Net;
+	using Rebex.Net.Tls13;
+	using Rebex.Security.Certificates;
+	using Rebex.Security.Authentication;
+
+	internal class TlsSocketImpl : bpbbn, lirsq, vrmhf, IDisposable, ytzxs, njiub, ervld, dttlb, afufr
+	{
+
+		public const int nsnyo = 60000;
+
+		// result of a polling read signalling that decrypted data are available
+		private const int DataAvailableResult = -255;
+
+		private const string NotSupportedMessage = "This functionality is not supported by this socket type.";
+
+		private const string RenegotiationNotSupportedMessage = "Renegotiation is not supported by the TLS 1.3 protocol.";
+
+		private const string NoLongerSupportedMessage = "This method is no longer supported.";
+
+		private readonly pczeh tlsContext;
+
+		private readonly volla logger;
+
+		private readonly njiub innerChannel;
+
+		private readonly qaqcb securedFlag;
+
+		private readonly qaqcb endOfStreamFlag;
+
+		private readonly TlsSocket tlsSocket;
+
+		private readonly bool ownsTlsSocket;
+
+		private readonly ISocket socket;
+
+		private readonly ptwwx channelHolder;
+
+		private Task<int> pendingRead;
+
+		private TlsParameters parameters;
+
+		private readonly ynauw timeouts;
+
+		private snefs<nwnjh> activeChannel;
+
+		private snefs<nwnjh> secureChannel;
+
+		private rooav serverName;
+
+		private readonly qaqcb receiveShutdownFlag;
+
+		private snefs<lbkas> sessionState;
+
+		private readonly ISocketExt socketExt;
+
+		private ILogWriter logWriter;
+
+		private static readonly Task<int> CompletedPollTask = tykzg.illmn<int>(1);
+
+		// channel binding types supported by this secure socket ("tls-server-end-point" is the only supported type)
+		private static tzply<ChannelBindingType> SupportedChannelBindingTypes = hadhw.ncvgn<ChannelBindingType>(new ChannelBindingType[]
+			{
+				ChannelBindingType.TlsServerEndPoint,
+			});
+
+		public TlsSocketImpl(uohnj options, volla logger) {
+			this.innerChannel = options.mdemm;
+			this.socket = options.trbup;
+			this.tlsContext = options.zqrxe;
+
+			this.timeouts = new ynauw(TimeSpan.MaxValue, TimeSpan.MaxValue, TimeSpan.FromMilliseconds(nsnyo));
+
+			this.channelHolder = ptwwx.vuukd(this.innerChannel);
+
+			this.sessionState = snefs<lbkas>.mxgcc;
+
+			this.tlsSocket = options.fpihj ?? TlsSocket.mqbqd();
+			this.ownsTlsSocket = options.fpihj == null;
+
+			this.activeChannel = this.secureChannel = snefs<nwnjh>.mxgcc;
+
+			this.hjtib = this.tlsSocket.Parameters;
+
+			this.socketExt = this.socket as ISocketExt;
+
+			this.securedFlag = new qaqcb();
+
+			// start with a completed task representing full polling slice
+			this.pendingRead = CompletedPollTask;
+
+			this.logger = logger;
+
+			this.endOfStreamFlag = new qaqcb();
+			this.receiveShutdownFlag = new qaqcb();
+		}
+
+		public bool Poll(int microSeconds, SocketSelectMode mode) {
+			try {
+
+				if (this.activeChannel.nfdht) {
+					// poll the secure channel for more data
+					return this.PollChannel(microSeconds, this.activeChannel.bxzeb());
+				}
+
+				// poll always returns true when end of stream was received
+				return this.endOfStreamFlag.mpqxd || this.socket.Poll(microSeconds, mode);
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			} catch (ObjectDisposedException) {
+				throw new OperationCanceledException();
+			}
+		}
+
+		private bool PollChannel(int microSeconds, iiwgt channel) {
+			int start = Environment.TickCount;
+			int now = start;
+
+			while (true) {
+
+				if (this.pendingRead == null) {
+					// create a new read task to poll for more data
+
+					if (microSeconds == 0 && this.GetAvailable() == 0 && !this.socket.Poll(0, SocketSelectMode.SelectRead)) {
+						// just check whether there is some data to receive
+						return false;
+					}
+
+					this.pendingRead = channel.kzsdv(ftjoc.mbgyq, htbxx.nbqrj.iroar);
+				}
+
+				// wait for more data
+				if (!this.pendingRead.IsCompleted) {
+					long elapsed = (now - start) * 1000L;
+
+					// there are no more data & polling slice cannot be extended more
+					if (microSeconds == 0 || (microSeconds > 0 && elapsed > microSeconds)) {
+						return false;
+					}
+
+					// extend polling slice according to remaining time
+					TimeSpan remaining = microSeconds > 0 ?
+						TimeSpan.FromMilliseconds((microSeconds - elapsed) * 0.001) : TimeSpan.FromMilliseconds(htbxx.nbqrj.dtmyv);
+
+					// this can't be awaited because of the synchronous contract
+					if (!lsbzh.tldne(this.pendingRead, remaining) && !this.pendingRead.IsCompleted) {
+						return false;
+					}
+				} else {
+					// let the exception (if any) be thrown
+					lsbzh.ihzso(this.pendingRead);
+				}
+
+				int result = this.pendingRead.Result;
+				this.pendingRead = null;
+
+				if (result == DataAvailableResult || this.GetAvailable() > 0) {
+					return true;
+				} else if (result == 0) {
+					// end of stream read
+					this.endOfStreamFlag.dedpc();
+					this.DeactivateChannel();
+					return true;
+				}
+
+				// continue polling
+				now = Environment.TickCount;
+			}
+		}
+
+		public int vtcrr(byte[] buffer) {
+			return Send(buffer, 0, buffer.Length, SocketFlags.None);
+		}
+
+		public int sbsmp(byte[] buffer, SocketFlags socketFlags) {
+			return Send(buffer, 0, buffer.Length, socketFlags);
+		}
+
+		public int keunz(byte[] buffer, int size, SocketFlags socketFlags) {
+			return Send(buffer, 0, size, socketFlags);
+		}
+
+		public int Send(byte[] buffer, int offset, int size) {
+			return Send(buffer, offset, size, SocketFlags.None);
+		}
+
+		public int gtrrj(ArraySegment<byte> bufferSegment) {
+			return Send(bufferSegment.Array, bufferSegment.Offset, bufferSegment.Count, SocketFlags.None);
+		}
+
+		public int Send(byte[] buffer, int offset, int size, SocketFlags socketFlags) {
+			try {
+
+				Task<int> sendTask = this.StartSend(buffer, offset, size);
+				lsbzh.ihzso(sendTask);
+
+				return sendTask.Result;
+
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			} catch (ObjectDisposedException) {
+				throw new OperationCanceledException();
+			}
+		}
+
+		public int msqul(byte[] buffer) {
+			return Receive(buffer, 0, buffer.Length, SocketFlags.None);
+		}
+
+		public int mocbh(byte[] buffer, SocketFlags socketFlags) {
+			return Receive(buffer, 0, buffer.Length, socketFlags);
+		}
+
+		public int dysgs(byte[] buffer, int size, SocketFlags socketFlags) {
+			return Receive(buffer, 0, size, socketFlags);
+		}
+
+		public int Receive(byte[] buffer, int offset, int size) {
+			return Receive(buffer, offset, size, SocketFlags.None);
+		}
+
+		public int kobyq(ArraySegment<byte> bufferSegment) {
+			return Receive(bufferSegment.Array, bufferSegment.Offset, bufferSegment.Count, SocketFlags.None);
+		}
+
+		public int Receive(byte[] buffer, int offset, int size, SocketFlags socketFlags) {
+			try {
+
+				Task<int> receiveTask = this.StartReceive(buffer, offset, size);
+				lsbzh.ihzso(receiveTask);
+
+				return receiveTask.Result;
+
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			} catch (ObjectDisposedException) {
+				throw new OperationCanceledException();
+			}
+		}
+
+		public void mnmpt() {
+			lsbzh.ihzso(this.NegotiateCoreAsync());
+		}
+
+		public flzud<TlsVersion> hcuzr() {
+			Task<flzud<TlsVersion>> negotiation = this.NegotiateCoreAsync();
+			lsbzh.ihzso(negotiation);
+
+			return negotiation.Result;
+		}
+
+		public void fzajp() {
+			throw new InvalidOperationException(RenegotiationNotSupportedMessage);
+		}
+
+		public void rhenm() {
+			try {
+				if (!this.securedFlag.aenzy()) {
+					throw new InvalidOperationException("Socket has not been secured yet.");
+				}
+
+				snefs<nwnjh> channel = this.activeChannel;
+				this.DeactivateChannel();
+
+				if (channel.nfdht) {
+					channel.bxzeb().Dispose();
+				}
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			}
+		}
+
+		public void Connect(EndPoint remoteEP) {
+			this.SetServerName(remoteEP);
+			this.socket.Connect(remoteEP);
+		}
+
+		public void Connect(string serverName, int serverPort) {
+			this.serverName = new rooav(serverName);
+			this.socket.Connect(serverName, serverPort);
+		}
+
+		public void Shutdown(SocketShutdown how) {
+			this.ShutdownCoreAsync(how).Wait();
+		}
+
+		public void Close() {
+			try {
+				this.DeactivateChannel();
+
+				if (this.secureChannel.nfdht) {
+					this.secureChannel.bxzeb().Dispose();
+				} else {
+					this.socket.Close();
+				}
+				if (this.ownsTlsSocket) {
+					this.tlsSocket.Close();
+				}
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			}
+		}
+
+		public string vcxxj {
+			get {
+				// return empty if target host is empty or null, otherwise return it
+				return this.serverName.klpdt ? this.serverName.gqhzd : string.Empty;
+			}
+			set {
+				this.serverName = string.IsNullOrEmpty(value) ? default(rooav) : new rooav(value);
+			}
+		}
+
+		public void Dispose() {
+			this.Close();
+		}
+
+		#region Unsupported socket interfaces
+
+		public EndPoint nszrd(ISocket socket) {
+			throw new NotSupportedException(NoLongerSupportedMessage);
+		}
+
+		public ISocket ynvew() {
+			throw new NotSupportedException(NoLongerSupportedMessage);
+		}
+
+		#endregion
+
+		/// <summary>
+		/// Gets the underlying <see cref="Socket"/> if possible.
+		/// Returns null when no underlying <see cref="Socket"/> is available.
+		/// </summary>
+		public Socket rtlna {
+			get {
+				return ztmnx.uwscv(this.socket).srovw.oqxwy(null);
+			}
+		}
+
+		public int Timeout {
+			get {
+				return this.timeouts.hytzi;
+			}
+			set {
+				this.timeouts.hlptx(value);
+				this.socket.Timeout = this.timeouts.dtmyv;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the socket receive timeout.
+		/// </summary>
+		public int xenav {
+			get {
+				return this.timeouts.hytzi;
+			}
+			set {
+				this.timeouts.iriih(value);
+
+				snefs<Socket> nativeSocket = ztmnx.uwscv(this.socket).srovw;
+				if (nativeSocket.nfdht)
+					nativeSocket.bxzeb().ReceiveTimeout = this.timeouts.dtmyv;
+				else
+					this.socket.Timeout = this.timeouts.dtmyv;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the socket send timeout.
+		/// </summary>
+		public int odtac {
+			get {
+				return this.timeouts.giihh;
+			}
+			set {
+				this.timeouts.wwvtz(value);
+
+				snefs<Socket> nativeSocket = ztmnx.uwscv(this.socket).srovw;
+				if (nativeSocket.nfdht)
+					nativeSocket.bxzeb().SendTimeout = this.timeouts.rpdft;
+				else
+					this.socket.Timeout = this.timeouts.rpdft;
+			}
+		}
+
+		/// <summary>
+		/// Returns remote endpoint.
+		/// </summary>
+		public EndPoint RemoteEndPoint {
+			get {
+				return this.socket.RemoteEndPoint;
+			}
+		}
+
+		/// <summary>
+		/// Returns local endpoint.
+		/// </summary>
+		public EndPoint LocalEndPoint {
+			get {
+				return this.socket.LocalEndPoint;
+			}
+		}
+
+		/// <summary>
+		/// Returns wrapped socket information.
+		/// </summary>
+		public Rebex.Net.SocketInformation Information {
+			get {
+				return new Rebex.Net.SocketInformation(this.socket);
+			}
+		}
+
+		public bool Connected {
+			get {
+				return this.socket.Connected;
+			}
+		}
+
+		public TlsSession fquoz {
+			get {
+				try {
+					snefs<TlsSession> session = zoozl.nzpfb<pnjfi, TlsSession>(
+						zoozl.nzpfb<lbkas, pnjfi>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.aotnq),
+						x => new TlsSession(x));
+
+					return session.oqxwy(null);
+				} catch (Tls13Exception e) {
+					throw TlsException.umfjs(e);
+				}
+			}
+		}
+
+		public TlsCipher awhqm {
+			get {
+				try {
+					if (!this.sessionState.wihny) {
+						snefs<TlsCipher> cipher = zoozl.ujuae<TlsCipher>(
+							zoozl.nzpfb<lbkas, snefs<TlsCipher>>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.coorl));
+						return cipher.oqxwy(null);
+					} else {
+						return TlsCipher.ctyld;
+					}
+				} catch (Tls13Exception e) {
+					throw TlsException.umfjs(e);
+				}
+			}
+		}
+
+		public byte[] qdgnz() {
+			try {
+				// this should be available only to the client
+				if (this.hjtib.Entity == TlsConnectionEnd.Server) {
+					return null;
+				}
+
+				// return null if there is no encryption
+				return this.sessionState.wihny ?
+					null :
+					zoozl.nzpfb<lbkas, byte[]>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.aanjd.dtjxj()).oqxwy(null);
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			}
+		}
+
+		public string mobtw {
+			get {
+				try {
+					snefs<string> name = zoozl.nzpfb<lbkas, string>(
+						zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi),
+						x => string.IsNullOrEmpty(x.ceozc) ? null : x.ceozc);
+
+					return name.gltzr(() => null);
+				} catch (Tls13Exception e) {
+					throw TlsException.umfjs(e);
+				}
+			}
+		}
+
+		public CertificateChain nayun {
+			get {
+				try {
+					snefs<CertificateChain> chain = zoozl.ujuae<CertificateChain>(
+						zoozl.nzpfb<lbkas, snefs<CertificateChain>>(
+							zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi),
+							x => zoozl.ujuae<CertificateChain>(zoozl.nzpfb<kozse, snefs<CertificateChain>>(x.aypbj, y => y.xkcip))));
+
+					return chain.oqxwy(null);
+				} catch (Tls13Exception e) {
+					throw TlsException.umfjs(e);
+				}
+			}
+		}
+
+		public CertificateChain gpiqs {
+			get {
+				try {
+					snefs<CertificateChain> chain = zoozl.ujuae<CertificateChain>(
+						zoozl.nzpfb<lbkas, snefs<CertificateChain>>(
+							zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi),
+							x => zoozl.ujuae<CertificateChain>(zoozl.nzpfb<kozse, snefs<CertificateChain>>(x.aypbj, y => y.rhmob))));
+
+					return chain.oqxwy(null);
+				} catch (Tls13Exception e) {
+					throw TlsException.umfjs(e);
+				}
+			}
+		}
+
+		public bool ovyud {
+			get {
+				return this.activeChannel.nfdht;
+			}
+		}
+
+		/// <summary>
+		/// See <see cref="TlsSocket.ConnectionEnd"/>.
+		/// </summary>
+		public TlsConnectionEnd xjesv {
+			get { return this.hjtib.Entity; }
+		}
+
+		public TlsCompressionMethod caxrf {
+			get { return TlsCompressionMethod.None; }
+		}
+
+		public TlsParameters hjtib {
+			get {
+				return this.parameters;
+			}
+			set {
+				if (this.parameters != null && this.parameters.tavso) {
+					throw new InvalidOperationException("Cannot change parameters that are being used for a socket at the moment.");
+				}
+
+				if (value == null) {
+					value = new TlsParameters();
+				}
+
+				// make a clone if the parameters are in use
+				this.parameters = value.tavso ? value.Clone() : value;
+			}
+		}
+
+		public ILogWriter rcmiw {
+			get {
+				return this.logWriter;
+			}
+			set {
+				this.logWriter = value;
+			}
+		}
+
+		/// <summary>
+		/// Returns socket factory.
+		/// </summary>
+		public ISocketFactory Factory {
+			get {
+				throw new NotSupportedException(NotSupportedMessage);
+			}
+		}
+
+		public int Available {
+			get {
+				try {
+					return this.GetAvailable();
+				} catch (Tls13Exception e) {
+					throw TlsException.umfjs(e);
+				}
+			}
+		}
+
+		public string uxzon {
+			get {
+				return null;
+			}
+		}
+
+		public bool yuyrl(int microSeconds) {
+			return this.Poll(microSeconds, SocketSelectMode.SelectRead);
+		}
+
+		#region Private methods (helper functions)
+
+		private void SetServerName(EndPoint endPoint) {
+
+			IPEndPoint ipEndPoint = endPoint as IPEndPoint;
+
+			if (ipEndPoint == null || ipEndPoint.Address == null) {
+				this.serverName = default(rooav);
+			} else {
+				this.serverName = new rooav(ipEndPoint.Address.ToString());
+			}
+		}
+
+		private jlhvt CreateNegotiationParameters() {
+
+			hqsjc state = new hqsjc();
+			state.vpeow = this.tlsSocket.fvtku;
+			this.sessionState = (lbkas)state;
+
+			TlsParameters.autro versions = this.parameters.hmfeh();
+			TlsParameters.mfviz groups = this.parameters.cnunh();
+
+			// throw an exception if there are no usable named groups
+			tzply<TlsNamedGroup> namedGroups = groups.siasy;
+			if (namedGroups.ejzto) {
+				throw new TlsException(
+						tcpcj.Fatal, szats.HandshakeFailure, "Unable to use TLS 1.3. No usable named groups are available.", (Exception)null);
+			}
+
+			// throw an exception if there are no usable signature algorithms
+			tzply<bqhyc> signatureAlgorithms = this.parameters.txdpo().uoohq;
+			if (signatureAlgorithms.ejzto) {
+				throw new TlsException(
+						tcpcj.Fatal, szats.HandshakeFailure, "All usable signature algorithms have been disabled.", (Exception)null);
+			}
+
+			jxaao<sfjwy> cipherSuites = fhfqi.mloza(this.parameters);
+
+			// load the stored sessions (if any)
+			jxaao<pnjfi> sessions;
+			if (this.parameters.Session != null && this.parameters.Session.dpfge) {
+				sessions = (jxaao<pnjfi>)this.parameters.Session.kiugj.bxzeb();
+			} else {
+				sessions = medna.rrboy<pnjfi>();
+			}
+
+			teaol certificateHandler = new teaol(this.tlsSocket, this.parameters);
+
+			fydpc certificateValidator = new fydpc(this.parameters);
+
+			// describe negotiation parameters
+			jlhvt negotiation = new jlhvt(versions.qdtor, versions.aeffa, groups.mvyty, groups.mmekt, signatureAlgorithms);
+			negotiation.vsosv = cipherSuites;
+
+			// use the common name from parameters if set, otherwise the requested server name
+			negotiation.lqxkc = !string.IsNullOrEmpty(this.parameters.CommonName) ?
+				new rooav(this.parameters.CommonName) : this.serverName;
+
+			negotiation.bseze = (snefs<TlsParameters>)this.parameters;
+			negotiation.hbknm = true;
+			negotiation.gnuzd = sessions;
+			negotiation.ncuwj = this.parameters.vkayu();
+			negotiation.lmmvh = this.parameters.SendOcspStatusRequest;
+			negotiation.kldmw.yjjtd = (uzttb)certificateHandler;
+			negotiation.kldmw.zvaab = (eggcg)certificateHandler;
+			negotiation.kldmw.hoanm = (ypqje)certificateValidator;
+			negotiation.kldmw.xqecj = this.sessionState;
+
+			return negotiation;
+		}
+
+		private void DeactivateChannel() {
+			this.activeChannel = snefs<nwnjh>.mxgcc;
+
+			if (this.channelHolder != null) {
+				this.channelHolder.idxec = null;
+			}
+		}
+
+		private ISocketExt GetSocketExt() {
+
+			if (this.socketExt == null) {
+				throw new NotSupportedException(NotSupportedMessage);
+			}
+
+			return this.socketExt;
+		}
+
+		/// <summary>
+		/// Returns the number of bytes available in the underlying secure channel.
+		/// </summary>
+		private int GetAvailable() {
+			Task<int> availableTask = this.channelHolder.kcdcu();
+			lsbzh.ihzso(availableTask);
+			return availableTask.Result;
+		}
+
+		public SocketState GetConnectionState() {
+			try {
+				return (hglay.qagvv(this.socket) == SocketState.Connected || this.HasAvailableData()) ?
+					SocketState.Connected :
+					default(SocketState);
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			}
+		}
+
+		private bool HasAvailableData() {
+			return this.GetAvailable() > 0;
+		}
+
+		#endregion
+
+		#region Asynchronous methods
+
+		public IAsyncResult BeginConnect(EndPoint remoteEP, AsyncCallback callback, object state) {
+			this.SetServerName(remoteEP);
+			return this.GetSocketExt().BeginConnect(remoteEP, callback, state);
+		}
+
+		public IAsyncResult BeginConnect(string serverName, int serverPort, AsyncCallback callback, object state) {
+			return this.GetSocketExt().BeginConnect(serverName, serverPort, callback, state);
+		}
+
+		public void EndConnect(IAsyncResult asyncResult) {
+			this.GetSocketExt();
+			this.socketExt.EndConnect(asyncResult);
+		}
+
+		public IAsyncResult nyzoa(ISocket socket, AsyncCallback callback, object state) {
+			throw new NotSupportedException(NoLongerSupportedMessage);
+		}
+
+		public EndPoint xclyw(IAsyncResult asyncResult) {
+			throw new NotSupportedException(NoLongerSupportedMessage);
+		}
+
+		public IAsyncResult midmg(AsyncCallback callback, object state) {
+			throw new NotSupportedException(NoLongerSupportedMessage);
+		}
+
+		public ISocket xkbdo(IAsyncResult asyncResult) {
+			throw new NotSupportedException(NoLongerSupportedMessage);
+		}
+
+		public IAsyncResult BeginSend(byte[] buffer, int offset, int size, SocketFlags socketFlags, AsyncCallback callback, object state) {
+
+			tzply<byte> segment = hadhw.jakqg<byte>(buffer, offset, size);
+
+			try {
+
+				Task sendTask = this.activeChannel.nfdht ?
+					this.activeChannel.bxzeb().SendAsync((ArraySegment<byte>)segment) :
+					rxgpo.mtexy<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
+
+				return sqkme.fiklv(callback, state, sendTask);
+
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			}
+		}
+
+		public int EndSend(IAsyncResult asyncResult) {
+			try {
+				return sqkme.lncal<int>(asyncResult);
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			}
+		}
+
+		public IAsyncResult BeginReceive(byte[] buffer, int offset, int size, SocketFlags socketFlags, AsyncCallback callback, object state) {
+
+			tzply<byte> segment = hadhw.jakqg<byte>(buffer, offset, size);
+
+			try {
+
+				Task receiveTask = this.activeChannel.nfdht ?
+					this.activeChannel.bxzeb().ReceiveAsync((ArraySegment<byte>)segment) :
+					rxgpo.mtexy<int>(this.innerChannel.ReceiveAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
+
+				return sqkme.fiklv(callback, state, receiveTask);
+
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			}
+		}
+
+		public int EndReceive(IAsyncResult asyncResult) {
+			try {
+				return sqkme.lncal<int>(asyncResult);
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			}
+		}
+
+		public IAsyncResult oevvc(AsyncCallback callback, object state) {
+			Task negotiation = this.rynez();
+			return sqkme.fiklv(callback, state, negotiation);
+		}
+
+		public void agcxn(IAsyncResult asyncResult) {
+			sqkme.mfziw(asyncResult);
+		}
+
+		public async Task rynez() {
+			await lsbzh.ebolp(this.NegotiateCoreAsync(), false);
+		}
+
+		public Task<flzud<TlsVersion>> rpkae() {
+			return this.NegotiateCoreAsync();
+		}
+
+		public Task yhsnd() {
+
+			// check if the connection was secured, otherwise throw an exception
+			if (this.activeChannel.wihny) {
+				throw new InvalidOperationException("Cannot send session ticket because the connection has not been secured. Call NegotiateAsync method first.");
+			}
+
+			try {
+				return this.activeChannel.bxzeb().ukftg();
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			} catch (ObjectDisposedException) {
+				throw new OperationCanceledException();
+			}
+		}
+
+		public Task<int> ReceiveAsync(ArraySegment<byte> buffer) {
+			return this.StartReceive(buffer.Array, buffer.Offset, buffer.Count);
+		}
+
+		public async Task<int> SendAsync(ArraySegment<byte> buffer) {
+			try {
+				return await lsbzh.ebolp(this.StartSend(buffer.Array, buffer.Offset, buffer.Count), false);
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			} catch (ObjectDisposedException) {
+				throw new OperationCanceledException();
+			}
+		}
+
+		public async Task ShutdownAsync() {
+			try {
+				await lsbzh.zptzx(this.ShutdownCoreAsync(SocketShutdown.Send), false);
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			}
+		}
+
+		private async Task<flzud<TlsVersion>> NegotiateCoreAsync() {
+
+			if (!this.securedFlag.dedpc()) {
+				throw new InvalidOperationException("Socket is already secured.");
+			}
+
+			this.parameters = this.parameters.thbhu();
+
+			// validate parameters
+			this.parameters.jbpvy();
+
+			jlhvt negotiation = this.CreateNegotiationParameters();
+
+			// determine client or server role according to TlsParameters
+			kzcfd role = this.hjtib.Entity != TlsConnectionEnd.Client ? kzcfd.Server : kzcfd.Client;
+
+			dwcfb settings = new dwcfb(
+				role, (htbxx)this.timeouts, fhfqi.mloza(this.parameters), negotiation.kldmw);
+
+			// instantiate the secure channel
+			djwae channel = new djwae(this.innerChannel, this.tlsContext, this.logger, settings);
+
+			// assign the secure channel
+			this.channelHolder.idxec = channel;
+			this.activeChannel = this.secureChannel = (nwnjh)channel;
+			this.sessionState.bxzeb().kzjcf = channel.wektl;
+
+			flzud<TlsVersion> version = await lsbzh.ebolp(channel.gtfza(negotiation), false);
+
+			if (version.uuzwo) {
+				iegiq.ravyb(this.logger, LogLevel.Info, "TLS", "Connection secured using cipher: {0}.", this.awhqm);
+			}
+
+			return version;
+		}
+
+		private Task<int> StartReceive(byte[] buffer, int offset, int size) {
+
+			tzply<byte> segment = hadhw.jakqg<byte>(buffer, offset, size);
+
+			if (this.receiveShutdownFlag.mpqxd) {
+				throw new TlsException("Could not receive data. (Receive) channel is invalid/disposed.");
+			} else if (this.endOfStreamFlag.mpqxd) {
+				return tykzg.slhuu;
+			}
+
+			return this.ReceiveAfterPollAsync(buffer, offset, size, segment);
+		}
+
+		private async Task<int> ReceiveAfterPollAsync(byte[] buffer, int offset, int size, tzply<byte> segment) {
+			try {
+				// if a polling read was initiated, wait until it finishes
+				// to be sure that data read order is consistent
+				if (this.pendingRead != null) {
+					if (this.pendingRead.IsCompleted) {
+						await lsbzh.ebolp(this.pendingRead, false);
+					} else {
+						await lsbzh.ebolp(rxgpo.mtexy<int>(this.pendingRead, this.timeouts.iroar), false);
+					}
+
+					this.pendingRead = null;
+				}
+
+				int received = await lsbzh.ebolp(
+					this.activeChannel.nfdht ?
+						this.activeChannel.bxzeb().ReceiveAsync((ArraySegment<byte>)segment) :
+						lsbzh.gjjuz<int>(this.socket.Receive(buffer, offset, size, SocketFlags.None)),
+					false);
+
+				if (received == 0) {
+					this.endOfStreamFlag.dedpc();
+				}
+
+				return received;
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			} catch (ObjectDisposedException) {
+				throw new OperationCanceledException();
+			}
+		}
+
+		private Task<int> StartSend(byte[] buffer, int offset, int size) {
+
+			tzply<byte> segment = hadhw.jakqg<byte>(buffer, offset, size);
+
+			if (!this.activeChannel.nfdht) {
+				return rxgpo.mtexy<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
+			}
+
+			return this.activeChannel.bxzeb().SendAsync((ArraySegment<byte>)segment);
+		}
+
+		private async Task ShutdownCoreAsync(SocketShutdown how) {
+			try {
+				if (how == SocketShutdown.Receive) {
+					this.receiveShutdownFlag.dedpc();
+					return;
+				}
+
+				if (this.activeChannel.nfdht) {
+					await lsbzh.zptzx(this.activeChannel.bxzeb().ShutdownAsync(), false);
+				} else {
+					rnjtp.tffhl(() => this.socket.Shutdown(how));
+				}
+			} finally {
+				if (how == SocketShutdown.Both) {
+					this.receiveShutdownFlag.dedpc();
+				}
+			}
+		}
+
+		public async Task DisposeAsync() {
+			try {
+				this.DeactivateChannel();
+
+				if (this.secureChannel.nfdht) {
+					await lsbzh.zptzx(this.secureChannel.bxzeb().DisposeAsync(), false);
+				} else {
+					this.socket.Close();
+				}
+
+				if (this.ownsTlsSocket) {
+					await lsbzh.zptzx(this.tlsSocket.CloseAsync(), false);
+				}
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			}
+		}
+
+		#endregion
+
+		#region ISslHost implementation
+
+		public ChannelBinding vfmpm(zgxdx bindingSpecification) {
+
+			if (bindingSpecification == null) {
+				throw new ArgumentNullException("bindingSpecification");
+			}
+
+			ChannelBindingType bindingType = bindingSpecification.rfgwp;
+
+			// if there is no encryption, return default object
+			if (!this.ovyud) {
+				return ChannelBinding.eldfh(bindingSpecification);
+			}
+
+			// we currently support only the "tls-server-end-point" channel binding type,
+			// which effectively corresponds to the leaf certificate from the server-side certificate chain
+
+			if (bindingType == ChannelBindingType.TlsServerEndPoint) {
+
+				CertificateChain chain = this.nayun;
+
+				// return default if the leaf certificate wasn't found
+				if (chain == null || chain.LeafCertificate == null) {
+					return ChannelBinding.eldfh(bindingSpecification);
+				}
+
+				// get binding from the leaf certificate
+				return chain.LeafCertificate.znuxc(zgxdx.kqqzu);
+
+			} else {
+				// unknown binding type... return default
+				return ChannelBinding.eldfh(bindingSpecification);
+			}
+		}
+
+		public bool rwlqd(zgxdx bindingSpecification) {
+
+			if (bindingSpecification == null) {
+				throw new ArgumentNullException("bindingSpecification");
+			}
+
+			// just check if the channel has encryption and if requested channel binding is supported
+			return this.ovyud && SupportedChannelBindingTypes.bofex(bindingSpecification.rfgwp);
+		}
+
+		#endregion
+
+		/// <summary>
+		/// Get channel binding as instructed by ChannelBindingType.
+		/// 
+		/// Currently only ChannelBindingType.TlsServerEndPoint supported as specified by RFC5929 section 4
+		/// Check HasChannelBinding for runtime support before using this method
+		/// </summary>
+		public ChannelBinding GetChannelBinding(ChannelBindingType bindingType) {
+			return this.vfmpm(zgxdx.ypufs(bindingType));
+		}
+
+		/// <summary>
+		/// Check to see if the object currently has the required channel binding available
+		/// 
+		/// Currently only ChannelBindingType.TlsServerEndPoint supported as specified by RFC5929 section 4
+		/// </summary>
+		public bool HasChannelBinding(ChannelBindingType bindingType) {
+			return this.rwlqd(zgxdx.ypufs(bindingType));
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using Rebex.Net.Tls13;
+using System;
+
+namespace pririvia
+{
+    internal interface bchqb : oihmz, npesy, IDisposable
+    {
+        void nhcgg(wuesd p0);
+    }
+}

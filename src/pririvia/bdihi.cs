@@ -1,0 +1,13 @@
+using Rebex.Net.Tls13;
+using System;
+
+namespace pririvia
+{
+    internal interface bdihi : ctfry, IDisposable
+    {
+        isycf mkfon(StandardCipherSuite p0, nuyfi p1, rkamy p2);
+        isycf kdheu(StandardCipherSuite p0, nuyfi p1);
+        oekgw ecgfz(StandardCipherSuite p0, nuyfi p1, rkamy p2);
+        oekgw udkbx(StandardCipherSuite p0, nuyfi p1);
+    }
+}

@@ -1,0 +1,16 @@
+using Rebex.Net;
+using System;
+using System.Threading.Tasks;
+
+namespace pririvia
+{
+    internal interface bpbbn : IDisposable, lirsq, vrmhf, ytzxs
+    {
+        Task rynez();
+        Task<int> ReceiveAsync(ArraySegment<byte> buffer);
+        Task<int> SendAsync(ArraySegment<byte> buffer);
+        Task ShutdownAsync();
+        Task<flzud<TlsVersion>> rpkae();
+        Task yhsnd();
+    }
+}

@@ -1,0 +1,14 @@
+using Rebex.Net;
+
+namespace pririvia
+{
+    internal interface bpmdl
+    {
+        SshPrivateKey kdrzd();
+        string atjsm
+        {
+            get; 
+        }
+        string pbtkr();
+    }
+}

@@ -1,0 +1,39 @@
+using Rebex.Security.Cryptography;
+
+namespace pririvia
+{
+	internal static class czfez
+	{
+		public static ivwhy czdqm(ivwhy secret, mvtgn label, yamrj context, HashingAlgorithmId hash)
+		{
+			int outLen = (int)rnazv.yknkl(hash);
+			return czfez.tmwyj(secret, label, (tzupz)context, outLen, hash);
+		}
+
+		public static ivwhy tmwyj(ivwhy secret, mvtgn label, tzupz context, int outLen, HashingAlgorithmId hash)
+		{
+			tzply<byte> hkdfLabel = czfez.kzqgj(label, context, outLen);
+			mbbih derived = nhizn.pbpar((szrfj)secret, hkdfLabel, (int)rnazv.yknkl(hash), outLen, hash);
+			vvfyb.cjowx(hkdfLabel);
+			return (ivwhy)derived;
+		}
+
+		private static tzply<byte> kzqgj(mvtgn label, tzupz context, int outLen)
+		{
+			int contextLength = context.epxml.igxxi;
+			int labelLength = label.succi.igxxi;
+			int num = 4 + labelLength + contextLength;
+			byte[] array = mehoe<byte>.zjdur.ammrv(num);
+			tzply<byte> hkdfLabel = hadhw.jakqg<byte>(array, 0, num);
+			using (jxiyp writer = lcclm.frcfx.ehtzr(hkdfLabel))
+			{
+				writer.ykihl((ushort)outLen);
+				writer.zzlll((byte)labelLength);
+				ayice.pggai(writer, label);
+				writer.zzlll((byte)contextLength);
+				ayice.pggai(writer, context);
+			}
+			return hkdfLabel;
+		}
+	}
+}

@@ -1,0 +1,30 @@
+/*
+ * Builds and parses message 3, which carries a single sequence number.
+ */
+namespace pririvia {
+    using System.Text;
+
+    internal class dgxvm : mzhhu {
+        private int sequenceNumber;
+        public override void bfpkr(hxgas writer) {
+            mzhhu.ifmfx(writer, 3);
+            // The number is written through ybygg and read back through hbckj, so the same int
+            // makes the round trip.
+            mzhhu.ybygg(writer, sequenceNumber);
+        }
+
+        public dgxvm(int number) {
+            sequenceNumber = number;
+        }
+
+        public dgxvm(byte[] data, int offset, int count, Encoding encoding) {
+            mndbn reader = new mndbn(data, offset, count, encoding);
+            byte packetType = reader.jwwfv();
+            if (packetType != 3) {
+                throw new Rebex.Net.SshException(laxeo.pdysz,
+                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+            }
+            sequenceNumber = reader.hbckj();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace pririvia
+{
+    internal interface dkfdl : iydoa
+    {
+        ulong pfsvp();
+    }
+}

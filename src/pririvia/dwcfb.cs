@@ -1,0 +1,70 @@
+using System;
+using System.Net.Security;
+using System.Runtime.CompilerServices;
+using Rebex;
+using Rebex.Net;
+
+namespace pririvia {
+internal class dwcfb {
+htbxx timeouts;
+jxaao<sfjwy> allowedTlsVersions;
+ijnsf scopedServices;
+kzcfd endPointRole;
+
+public dwcfb (kzcfd endPointRole) : this (endPointRole, htbxx.nbqrj, (jxaao<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
+}
+public dwcfb (kzcfd endPointRole, htbxx timeouts) : this (endPointRole, timeouts, (jxaao<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
+}
+public dwcfb (kzcfd endPointRole, htbxx timeouts, jxaao<sfjwy> allowedTlsVersions, ijnsf scopedServices) {
+if (timeouts == null) {
+throw new ArgumentNullException ("timeouts");
+}
+if (scopedServices == null) {
+throw new ArgumentNullException ("scopedServices");
+}
+if (endPointRole == kzcfd.cnwjg) {
+throw new ArgumentException ("endPointRole");
+}
+if (allowedTlsVersions.lhfrp || ( allowedTlsVersions.ozjnt && allowedTlsVersions.wfbgf != sfjwy.qwamk || allowedTlsVersions.lempn && !allowedTlsVersions.qzdkg.fivkg (IsTls13) )) {
+throw new ArgumentException ("TLS 1.3 is not allowed.", "allowedTlsVersions");
+}
+qwqay = endPointRole;
+vwfif = timeouts;
+ipaxg = allowedTlsVersions;
+psavi = scopedServices;
+}
+
+public htbxx vwfif {
+get {
+return timeouts;
+}
+private set {
+timeouts = value;
+}
+}
+public jxaao<sfjwy> ipaxg {
+get {
+return allowedTlsVersions;
+}
+private set {
+allowedTlsVersions = value;
+}
+}
+public ijnsf psavi {
+get {
+return scopedServices;
+}
+private set {
+scopedServices = value;
+}
+}
+public kzcfd qwqay {
+get {
+return endPointRole;
+}
+private set {
+endPointRole = value;
+}
+}
+static readonly Func<sfjwy, bool> IsTls13 = version => version == sfjwy.qwamk;
+}}

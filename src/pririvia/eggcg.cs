@@ -1,0 +1,9 @@
+using System;
+
+namespace pririvia
+{
+    internal interface eggcg : IDisposable, uzttb
+    {
+        tzply<Rebex.Security.Certificates.DistinguishedName> lfecl(rooav p0);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace pririvia
+{
+    [Flags]
+    internal enum ejhiu : int
+    {
+        nmhye = 0,
+        crgbx = 1
+    }
+}

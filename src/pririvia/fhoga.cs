@@ -1,0 +1,35 @@
+/*
+ * Parses message 51: the authentication methods that may continue, exposed by rhwsu, and the
+ * partial-success flag, exposed by oxida.
+ */
+namespace pririvia {
+    using System.Text;
+
+    internal class fhoga : mzhhu {
+        private string[] authenticationMethods;
+        private bool partialSuccess;
+        public string[] rhwsu {
+            get {
+                return authenticationMethods;
+            }
+        }
+
+        public bool oxida {
+            get {
+                return partialSuccess;
+            }
+        }
+
+        public fhoga(byte[] data, int offset, int count, Encoding encoding) {
+            mndbn reader = new mndbn(data, offset, count, encoding);
+            byte packetType = reader.jwwfv();
+            if (packetType != 51) {
+                throw new Rebex.Net.SshException(laxeo.pdysz,
+                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+            }
+            // The name list comes before the boolean on the wire, so the read order matters.
+            authenticationMethods = reader.fllyf();
+            partialSuccess = reader.ogzjs();
+        }
+    }
+}

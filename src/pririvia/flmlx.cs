@@ -1,0 +1,86 @@
+using System;
+using System.Threading.Tasks;
+using System.Threading;
+
+namespace pririvia
+{
+	class flmlx : IDisposable
+	{
+		Task task = tykzg.dxwdp;
+		readonly CancellationTokenSource cts = new CancellationTokenSource();
+
+		private
+		async Task<TaskCompletionSource<object>> AcquireAsync()
+		{
+			cts.Token.ThrowIfCancellationRequested();
+
+			var tcs = new TaskCompletionSource<object>();
+			var oldTask = Interlocked.Exchange(ref this.task, tcs.Task);
+
+			try
+			{
+				await lsbzh.zptzx(oldTask, false);
+			}
+			catch
+			{
+				// Ignore.
+			}
+
+			DisposeIfCanceled(tcs);
+			return tcs;
+		}
+
+		private
+		void DisposeIfCanceled(TaskCompletionSource<object> tcs)
+		{
+			if (cts.IsCancellationRequested)
+			{
+				// Object disposed.
+				tcs.SetCanceled();
+				cts.Token.ThrowIfCancellationRequested();
+			}
+		}
+
+		public
+		async Task zpjvk(Func<Task> operation, Action<Task> done = null)
+		{
+			var entry = await lsbzh.ebolp(this.AcquireAsync(), false);
+			try
+			{
+				var task = operation();
+				await lsbzh.zptzx(task, false);
+
+				done?.Invoke(task);
+			}
+			finally
+			{
+				entry.SetResult(null);
+			}
+		}
+
+		public
+		async Task<T> wnryc<T>(Func<Task<T>> operation, Action<Task<T>> done = null)
+		{
+			var entry = await lsbzh.ebolp(this.AcquireAsync(), false);
+
+			try
+			{
+				var task = operation();
+				await lsbzh.ebolp(task, false);
+
+				done?.Invoke(task);
+
+				return task.Result;
+			}
+			finally
+			{
+				entry.SetResult(null);
+			}
+		}
+
+		public void Dispose()
+		{
+			cts.Cancel();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace pririvia
+{
+    internal interface fnboo
+    {
+        byte[] qzvks();
+    }
+}

@@ -1,0 +1,8 @@
+namespace pririvia
+{
+    internal struct giwdy
+    {
+        public string oluox;
+        public bool csznm;
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using Rebex;
+using Rebex.Net.Tls13;
+using Rebex.Security.Cryptography;
+
+namespace pririvia
+{
+    internal class gxcgy : xvrmk, IDisposable {
+        public const int mkohp = 32;
+        public const int pfjas = 64;
+        public const int lvnuy = 64;
+        public const int qbacc = 80;
+
+        private readonly kzcfd endpointRole;
+        private readonly icdfv hybridKeyPair;
+        private bool disposed;
+
+        public gxcgy(kzcfd role, icdfv hybridPrivatePublicKeyPair) {
+            if (hybridPrivatePublicKeyPair == null) {
+                throw new ArgumentNullException("hybridPrivatePublicKeyPair");
+            }
+
+            endpointRole = role;
+            hybridKeyPair = hybridPrivatePublicKeyPair;
+        }
+
+        public ivwhy cymic(tzply<byte> peerKeyShare, KeyDerivationParameters parameters, out tzply<byte>? extraSecret) {
+            ThrowIfDisposed();
+            extraSecret = null;
+            ihvgf type = hybridKeyPair.qguky;
+            if (type == ihvgf.vcnod || type == ihvgf.rjlln || type == ihvgf.bqlpa) {
+                sgkzn keyPair = (sgkzn)(object)hybridKeyPair.qqrfb;
+                byte[] classicalSecret = keyPair.jhkju.bxzeb().dilvg(keyPair.ghwyu.xfnjs.dtjxj());
+                if (hybridKeyPair.qguky == ihvgf.vcnod && ahynv.fxoyp((tzply<byte>)classicalSecret, (tzply<byte>)lmhsz.scxgm)) {
+                    throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<xxazr>)new xxazr((siagx)(byte)2, (lavsw)(byte)47));
+                }
+                byte[] kemSecret;
+                if (endpointRole == kzcfd.txvgr) {
+                    kemSecret = keyPair.axdvu.xzaik.bxzeb().qoizv(keyPair.axdvu.jothe.dtjxj());
+                } else {
+                    kemSecret = keyPair.axdvu.bfufb.dtjxj();
+                }
+                tzply<byte> combinedSecret;
+                switch (hybridKeyPair.qguky)
+                {
+                    case ihvgf.vcnod: combinedSecret = hadhw.ncvgn(kemSecret).dbmed((tzply<byte>)classicalSecret); break;
+                    case ihvgf.rjlln:
+                    case ihvgf.bqlpa: combinedSecret = hadhw.ncvgn(classicalSecret).dbmed(hadhw.ncvgn(kemSecret)); break;
+                    default: throw new ArgumentOutOfRangeException();
+                }
+
+                return new ivwhy((tzply<byte>)nhizn.ezdhc((tzply<byte>)parameters.HmacKey, new fpvae(combinedSecret), (int)rnazv.yknkl(parameters.HashAlgorithm), parameters.HashAlgorithm));
+            }
+
+            throw new ArgumentOutOfRangeException();
+        }
+
+        public void Dispose() {
+            if (disposed) {
+                return;
+            }
+
+            hybridKeyPair?.Dispose();
+            disposed = true;
+        }
+
+        private void ThrowIfDisposed() {
+            if (disposed) {
+                feynk.xfdoq(GetType());
+            }
+        }
+    }
+}

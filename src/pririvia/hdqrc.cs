@@ -1,0 +1,7 @@
+namespace pririvia
+{
+    internal interface hdqrc
+    {
+        void khyiz(jxiyp p0);
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace pririvia
+{
+    internal interface hdtfg : nwxne
+    {
+        [System.Security.SecurityCritical]
+        void lhjzl(Action p0);
+    }
+}

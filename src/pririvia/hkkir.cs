@@ -1,0 +1,8 @@
+namespace pririvia
+{
+    internal interface hkkir
+    {
+        void ofajn(bool p0);
+        void nohqn(mtcmg p0);
+    }
+}

@@ -1,0 +1,25 @@
+/*
+ * Message 21 has no body: the writer emits only its type byte, and the parse constructor only
+ * checks that byte.
+ */
+namespace pririvia {
+    using System.Text;
+
+    internal class hmzqb : mzhhu {
+        public override void bfpkr(hxgas writer) {
+            mzhhu.ifmfx(writer, 21);
+        }
+
+        public hmzqb() {
+        }
+
+        public hmzqb(byte[] data, int offset, int count, Encoding encoding) {
+            mndbn reader = new mndbn(data, offset, count, encoding);
+            byte packetType = reader.jwwfv();
+            if (packetType != 21) {
+                throw new Rebex.Net.SshException(laxeo.pdysz,
+                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+            }
+        }
+    }
+}

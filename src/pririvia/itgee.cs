@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace pririvia
+{
+    internal interface itgee
+    {
+        Task tghpu(uiixp p0);
+    }
+}

@@ -1,0 +1,11 @@
+namespace pririvia
+{
+    internal interface iydoa
+    {
+        ulong eccag
+        {
+            get; 
+        }
+
+    }
+}

@@ -1,0 +1,13 @@
+using Rebex.Net.Tls13;
+using System;
+
+namespace pririvia
+{
+    internal interface jdxon : IDisposable, ctfry
+    {
+        jvepg isfch(StandardCipherSuite p0, nuyfi p1, rkamy p2);
+        jvepg fnrjj(StandardCipherSuite p0, nuyfi p1);
+        bratk capjx(StandardCipherSuite p0, nuyfi p1, rkamy p2);
+        bratk emrck(StandardCipherSuite p0, nuyfi p1);
+    }
+}

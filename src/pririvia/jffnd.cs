@@ -1,0 +1,156 @@
+using System;
+using System.Threading.Tasks;
+using Rebex;
+using Rebex.Net;
+using Rebex.Security.Cryptography;
+
+namespace pririvia {
+    internal class jffnd : dpwzn {
+        private readonly bool isGroupExchange;
+
+        private readonly dtxsw groupStore;
+
+        protected readonly dqubd lmvla;
+
+        protected readonly pgvzi ponid;
+
+        private int stage;
+
+        private DiffieHellmanParameters parameters;
+
+        private byte[] sharedSecret;
+
+        private byte[] exchangeHash;
+
+        private uvydi groupRequest;
+
+        public override byte[] rfgyb {
+            get {
+                return sharedSecret;
+            }
+        }
+
+        public override byte[] tdosf {
+            get {
+                return exchangeHash;
+            }
+        }
+
+        public jffnd(dqubd transport, dtxsw buffer, pgvzi provider, int keyLength)
+            : this(transport, buffer, provider) {
+            isGroupExchange = false;
+            parameters = rzbyw.mnpkh(keyLength);
+        }
+
+        public jffnd(dqubd transport, dtxsw buffer, pgvzi provider) {
+            isGroupExchange = true;
+            lmvla = transport;
+            groupStore = buffer;
+            ponid = provider;
+        }
+
+        public override async Task<bool> ahvnf(qygfb packetType, jxiyp buffer) {
+            if (stage == 0 && isGroupExchange) {
+                qygfb replyType;
+                switch (packetType) {
+                    case qygfb.ivhfv:
+                    case qygfb.cuiwv:
+                        replyType = qygfb.zvomx;
+                        break;
+                    case qygfb.mouaa:
+                        replyType = qygfb.wmupy;
+                        break;
+                    default:
+                        throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
+                }
+                groupRequest = new uvydi(buffer, packetType);
+                int[] supportedSizes = groupStore.iguve();
+                int preferredSize = groupRequest.dehsl;
+                int selectedSize = 0;
+                int[] sizes = supportedSizes;
+                int i;
+                for (i = 0; i < sizes.Length; i++) {
+                    int size = sizes[i];
+                    if (groupRequest.zgdih <= size && size <= groupRequest.jyizd) {
+                        selectedSize = size;
+                        if (selectedSize >= preferredSize) {
+                            break;
+                        }
+                    }
+                }
+                if (selectedSize == 0 || !groupStore.aqjoa(selectedSize, out parameters)) {
+                    throw new SshException(true, laxeo.pdysz, fpyaw.kzskv("Requested key size [{0},{1},{2}] is not supported.", groupRequest.zgdih, groupRequest.dehsl, groupRequest.jyizd));
+                }
+                lmvla.sglbh(LogLevel.Debug, "Using {0}-bit ephemeral Diffie-Hellman key.", selectedSize);
+                sqtjg groupPacket = new sqtjg(parameters.P, parameters.G, replyType);
+                await lmvla.fcsrj(groupPacket).ConfigureAwait(false);
+                stage++;
+                return true;
+            }
+            kkznd exchangeParams;
+            byte[] bufK;
+            byte[] bufQ;
+            byte[] hostKey;
+            byte[] signature;
+            pqahz reply;
+            if (isGroupExchange) {
+                if (packetType != qygfb.luwgn) {
+                    throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
+                }
+                exchangeParams = new fdpjn(buffer);
+            }
+            else {
+                if (packetType != qygfb.ivhfv) {
+                    throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
+                }
+                exchangeParams = new tugxs(buffer);
+            }
+            atewo(exchangeParams, out bufK, out bufQ);
+            hostKey = ponid.hkila();
+            ceuyz(hostKey, bufK, bufQ);
+            signature = ponid.agofq(tdosf);
+            if (isGroupExchange) {
+                reply = new ovswe(hostKey, bufQ, signature);
+            }
+            else {
+                reply = new vhyql(hostKey, bufQ, signature);
+            }
+            await lmvla.fcsrj(reply).ConfigureAwait(false);
+            return false;
+        }
+
+        protected void atewo(kkznd params1, out byte[] bufK, out byte[] bufQ) {
+            using (AsymmetricKeyAlgorithm asymmetricKeyAlgorithm = new AsymmetricKeyAlgorithm()) {
+                asymmetricKeyAlgorithm.ImportKey(parameters);
+                bufK = params1.hjcee;
+                byte[] bufY = asymmetricKeyAlgorithm.dilvg(bufK);
+                sharedSecret = ahynv.xchlf(bufY);
+                bufQ = asymmetricKeyAlgorithm.tewpl();
+            }
+        }
+
+        protected void ceuyz(byte[] hostKeyAndCert, byte[] bufK, byte[] bufQ) {
+            jxiyp writer = new jxiyp();
+            writer.aiftd(augie);
+            writer.aiftd(tflwb);
+            writer.aiftd(bphwr);
+            writer.aiftd(bfobg);
+            writer.aiftd(hostKeyAndCert);
+            if (isGroupExchange) {
+                if (!groupRequest.cwofv) {
+                    writer.hihor(groupRequest.zgdih);
+                }
+                writer.hihor(groupRequest.dehsl);
+                if (!groupRequest.cwofv) {
+                    writer.hihor(groupRequest.jyizd);
+                }
+                writer.krxez(parameters.P);
+                writer.krxez(parameters.G);
+            }
+            writer.krxez(bufK);
+            writer.krxez(bufQ);
+            writer.aiftd(sharedSecret);
+            exchangeHash = qscbw.ComputeHash(writer.xswxd(), 0, writer.kmzrg);
+        }
+    }
+}

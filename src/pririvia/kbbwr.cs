@@ -1,0 +1,421 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Runtime.ExceptionServices;
+using System.Runtime.CompilerServices;
+#pragma warning disable
+
+namespace pririvia
+{
+    internal class kbbwr : pczeh, ytzxs
+    {
+        private const int BufferPoolSize = 5;
+        private const int BufferPoolIncrement = 1;
+
+        public kbbwr(atlwj handshakeConnectionStateFactory)
+        {
+            if (handshakeConnectionStateFactory == null) throw new ArgumentNullException(nameof(handshakeConnectionStateFactory));
+
+            _sslExceptionSerializer = new uflfq(new tyiwo());
+            _state = CreateMemoryBufferFactory();
+            _stateManager = new mbtwu(_state);
+            _handshakeConnectionStateFactory = handshakeConnectionStateFactory;
+            _messageBufferFactory = CreateMemoryBufferFactory();
+            _messageSerializers = CreateMessageSerializers(_messageBufferFactory);
+            _stateActionManager = new larry();
+            _messageProcessorProvider = new pgucq();
+            _signedMessageProcessorFactory = new lewbo();
+        }
+
+        public static pczeh nfckk => _instance;
+
+        public hjjsz jrnkj(njiub lowerLayerChannel, int bufferSize, volla log, dwcfb channelSettings)
+        {
+            ThrowIfDisposed();
+
+            if (lowerLayerChannel == null) throw new ArgumentNullException(nameof(lowerLayerChannel));
+            if (log == null) throw new ArgumentNullException(nameof(log));
+            if (channelSettings == null) throw new ArgumentNullException(nameof(channelSettings));
+
+            znmca<bkunh> bufferPool = new znmca<bkunh>(BufferPoolSize, CreatePooledBuffer);
+            bkunh applicationDataBuffer = null;
+            bkunh handshakeBuffer = null;
+            uvzjw connectionState = null;
+
+            Func<pzuks, prhbq> getBuffer = bufferType =>
+            {
+                switch (bufferType.onvyv)
+                {
+                    case bfdop.tiglb:
+                        applicationDataBuffer = applicationDataBuffer ?? CreateBuffer(bufferSize, log, bufferType);
+                        return applicationDataBuffer;
+                    case bfdop.hqhcf:
+                        handshakeBuffer = handshakeBuffer ?? CreateBuffer(bufferSize, log, bufferType);
+                        return handshakeBuffer;
+                    default:
+                        bkunh pooledBuffer = bufferPool.ojgda();
+                        pooledBuffer.wydba(bufferSize, "TLS 1.3", bufferType, false, log, BufferPoolIncrement, bufferPool);
+                        return pooledBuffer;
+                }
+            };
+
+            nzyoa handshakeState;
+            if (channelSettings.qwqay != kzcfd.txvgr)
+                handshakeState = _handshakeConnectionStateFactory.xesto(bufferSize, channelSettings.psavi, log);
+            else
+                handshakeState = _handshakeConnectionStateFactory.screr(bufferSize, channelSettings.psavi, log);
+
+            Func<ftqrp, hfcod.klrzh, prhbq, Task<crlac<hfcod.klrzh, flzud<tzply<byte>>>>> readRecordAction = hfcod.hdwsc(lowerLayerChannel);
+            Func<qrwuv, fgyks.txpdy, prhbq, Task<crlac<fgyks.txpdy, itgee>>> writeRecordAction = fgyks.knyxm(lowerLayerChannel, log);
+            shihk<qrwuv, flzud<qrwuv>> outgoingMessageConverter = eltky.ypacs(_sslExceptionSerializer, channelSettings, log);
+            Func<tzply<byte>, qonau.kcspd, prhbq, crlac<qonau.kcspd, flzud<dvapn>>> messageParsingAction = qonau.rvccj(_stateManager, log);
+
+            yqxla bufferSettings = new yqxla(bufferSize, () => tykzg.dxwdp, getBuffer, CompletedCallback, channelSettings, log);
+            ehfdg wrapper = new ehfdg(bufferSettings);
+            Func<hzdzu, nzyoa, crlac<nzyoa, flzud<rmjbh>>> handshakeProcessingAction =
+                kecyo.siuia(handshakeState, _handshakeConnectionStateFactory, _signedMessageProcessorFactory);
+            aihpx roleInfo = aihpx.aqhpb(channelSettings.qwqay);
+            Func<flzud<hzdzu>, vyelb, prhbq, crlac<vyelb, flzud<hzdzu>>> incomingRecordAction = excld.jaqqx(roleInfo);
+            Func<flzud<rmjbh>, vyelb, prhbq, crlac<vyelb, flzud<rmjbh>>> incomingHandshakeAction = excld.lfrex(roleInfo);
+
+            if (channelSettings.psavi.xqecj.wihny)
+                channelSettings.psavi.xqecj = (lbkas)new hqsjc();
+
+            connectionState = new uvzjw(wrapper, bufferSettings.vzesi.vwfif, wrapper.svtfj, channelSettings.qwqay,
+                channelSettings.psavi.xqecj.bxzeb(), true);
+
+            Func<flzud<dvapn>, flzud<xxazr>> forwardedMessageFactory = fllab.pdlqu(_stateActionManager, log);
+            Func<flzud<xxazr>, vyelb, prhbq, Task<crlac<vyelb, flzud<xxazr>>>> forwardedMessageSendAction =
+                avlbj.wnwvq<xxazr>(wrapper, CompletedCallback, _messageProcessorProvider, log);
+            Func<dvapn, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> handshakeMessageSendAction = ycmba.pqpni(false);
+            Func<dvapn, tujim<hzdzu>, prhbq, crlac<tujim<hzdzu>, flzud<hzdzu>>> messageSplittingAction = ynmpk.glokp(_messageSerializers, log);
+            Func<rmjbh, vuavw.gunof, crlac<vuavw.gunof, flzud<rmjbh>>> handshakeFlightAction = vuavw.zqqqx(wrapper);
+            Func<xxazr, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> forwardedMessageResponseAction = ycmba.dzcsd(false);
+            Func<rmjbh, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> handshakeResponseAction = ycmba.ldlvw();
+            Func<flzud<dvapn>, dvapn, prhbq, crlac<dvapn, flzud<dvapn>>> messageOrderingAction = lknnc.mdxhp(() => connectionState.otqgi);
+            Func<flzud<itgee>, vyelb, prhbq, Task<crlac<vyelb, flzud<itgee>>>> outgoingSendAction =
+                avlbj.wnwvq<itgee>(wrapper, CompletedCallback, _messageProcessorProvider, log);
+            Func<flzud<itgee>, vyelb, prhbq, Task<crlac<vyelb, flzud<itgee>>>> alertSendAction =
+                avlbj.wnwvq<itgee>(wrapper, CompletedCallback, _messageProcessorProvider, log);
+            mroem processingResult = new mroem();
+
+            jamvo context = new jamvo(log, readRecordAction, messageParsingAction, messageOrderingAction, messageSplittingAction,
+                handshakeProcessingAction, handshakeFlightAction, alertSendAction, forwardedMessageFactory, forwardedMessageSendAction,
+                forwardedMessageResponseAction, handshakeResponseAction, handshakeMessageSendAction, incomingRecordAction,
+                incomingHandshakeAction, processingResult);
+
+            Func<flzud<ftqrp>, prhbq, Task<flzud<itgee>>> handshakeMessageHandler = CreateHandshakeMessageHandler(context);
+            Func<flzud<qrwuv>, prhbq, Task<flzud<itgee>>> outgoingMessageHandler =
+                CreateOutgoingMessageHandler(log, outgoingMessageConverter, writeRecordAction, outgoingSendAction);
+            Func<flzud<hzdzu>, prhbq, Task<flzud<mroem>>> recordHandler = CreateRecordHandler(context);
+            ehfdg.ecrlp handlers = new ehfdg.ecrlp(connectionState, handshakeMessageHandler, outgoingMessageHandler, recordHandler);
+            wrapper.avwpg(handlers);
+
+            return new hjjsz(wrapper, wrapper, connectionState, processingResult);
+        }
+
+        private static Tls13Buffer CreateBuffer(int bufferSize, volla log, pzuks bufferType)
+            => new Tls13Buffer(bufferSize, "TLS 1.3", bufferType, false, log);
+
+        private static Func<flzud<ftqrp>, prhbq, Task<flzud<itgee>>> CreateHandshakeMessageHandler(jamvo context)
+        {
+            hfcod.klrzh readState = default(hfcod.klrzh);
+            qonau.kcspd parseState = null;
+            dvapn lastMessage = null;
+            mroem result = context.plhkx;
+
+            return async (message, buffer) =>
+            {
+                result.vaqlk = false;
+                result.izcsc = null;
+                try
+                {
+                    flzud<mroem> status = (flzud<mroem>)result;
+                    do
+                    {
+                        crlac<hfcod.klrzh, flzud<tzply<byte>>> readResult =
+                            await lsbzh.ebolp(context.nevxk(message.swmhi, readState, buffer), false);
+                        readState = readResult.uwdeu;
+                        if (readResult.fezia.xphpp) return (flzud<itgee>)readResult.fezia.dubsm;
+
+                        crlac<qonau.kcspd, flzud<dvapn>> parseResult = context.wqojw(readResult.fezia.swmhi, parseState, buffer);
+                        if (parseResult.fezia.xphpp) return (flzud<itgee>)parseResult.fezia.dubsm;
+                        parseState = parseResult.uwdeu;
+
+                        crlac<dvapn, flzud<dvapn>> orderResult = context.unlhc(parseResult.fezia, lastMessage, buffer);
+                        lastMessage = orderResult.uwdeu;
+                        if (orderResult.fezia.xphpp) return (flzud<itgee>)orderResult.fezia.dubsm;
+
+                        dvapn parsedMessage = orderResult.fezia.swmhi;
+                        switch (parsedMessage.ajzmt)
+                        {
+                            case nxyxe.tnmgc:
+                                flzud<itgee> response = context.keqxt(parsedMessage, vyelb.tayck, buffer).fezia;
+                                if (response.xphpp)
+                                {
+                                    status = aadvv.rsrod<mroem>(response.dubsm);
+                                    break;
+                                }
+                                result.vaqlk = true;
+                                result.izcsc = response.swmhi;
+                                break;
+                            case nxyxe.hauqx:
+                                result.vaqlk = false;
+                                break;
+                            case nxyxe.xgrru:
+                                status = await lsbzh.ebolp(ProcessForwardedMessageAsync(buffer, (flzud<dvapn>)parsedMessage, context), false);
+                                break;
+                            case nxyxe.lcxqf:
+                                status = await lsbzh.ebolp(ProcessMessageRecordsAsync(buffer, parsedMessage, context), false);
+                                break;
+                            default:
+                                throw new ArgumentOutOfRangeException();
+                        }
+                    }
+                    while (status.uuzwo && !status.swmhi.vaqlk);
+
+                    if (!status.xphpp) return aadvv.pnsdd<itgee>(status.swmhi.izcsc);
+
+                    flzud<itgee> alertMessage = new flzud<itgee>(status.dubsm);
+                    await lsbzh.ebolp(context.ffbwk(alertMessage, vyelb.tayck, buffer), false);
+                    return alertMessage;
+                }
+                catch (Exception exception)
+                {
+                    flzud<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, context.zzpnr);
+                    await lsbzh.ebolp(context.ffbwk(failure, vyelb.tayck, buffer), false);
+                    return failure;
+                }
+            };
+        }
+
+        private static async Task<flzud<mroem>> ProcessMessageRecordsAsync(prhbq buffer, dvapn message, jamvo context)
+        {
+            mroem result = context.plhkx;
+            crlac<tujim<hzdzu>, flzud<hzdzu>> splitResult = context.xvffc(message, result.hxigr, buffer);
+            result.hxigr = splitResult.uwdeu;
+
+            foreach (flzud<hzdzu> record in splitResult.lihpl)
+            {
+                if (record.xphpp) return (flzud<mroem>)record.dubsm;
+
+                if (record.uuzwo && record.swmhi.naimd.ooixu == nkpvi.ngsbd)
+                {
+                    result.vaqlk = false;
+                    return (flzud<mroem>)result;
+                }
+
+                flzud<mroem> recordResult = await lsbzh.ebolp(ProcessRecordAsync(record, buffer, context), false);
+                if (recordResult.xphpp || recordResult.swmhi.vaqlk) return recordResult;
+            }
+
+            throw new Rebex.Net.Tls13.Tls13Exception("TLS 1.3 - Unexpected error.");
+        }
+
+        private static async Task<flzud<mroem>> ProcessForwardedMessageAsync(prhbq buffer, flzud<dvapn> message, jamvo context)
+        {
+            mroem result = context.plhkx;
+            result.vaqlk = true;
+
+            crlac<vyelb, flzud<xxazr>> sendResult = await lsbzh.ebolp(context.obtae(context.hvaws(message), vyelb.tayck, buffer), false);
+            if (sendResult.fezia.xphpp) return (flzud<mroem>)sendResult.fezia.dubsm;
+
+            flzud<itgee> response = context.xjuif(sendResult.fezia.swmhi, vyelb.tayck, buffer).fezia;
+            if (response.xphpp) return (flzud<mroem>)response.dubsm;
+
+            result.izcsc = response.swmhi;
+            return (flzud<mroem>)result;
+        }
+
+        private static Func<flzud<hzdzu>, prhbq, Task<flzud<mroem>>> CreateRecordHandler(jamvo context)
+            => (record, buffer) => ProcessRecordAsync(record, buffer, context);
+
+        private static async Task<flzud<mroem>> ProcessRecordAsync(flzud<hzdzu> record, prhbq buffer, jamvo context)
+        {
+            mroem result = context.plhkx;
+
+            flzud<crlac<nzyoa, flzud<rmjbh>>> handshakeResult = aadvv.camxz<hzdzu, nzyoa, crlac<nzyoa, flzud<rmjbh>>>(
+                context.zgxau(record, vyelb.tayck, buffer).fezia, context.avadk, result.rtuib);
+            if (!handshakeResult.uuzwo) return (flzud<mroem>)handshakeResult.dubsm;
+            result.rtuib = handshakeResult.swmhi.uwdeu;
+
+            flzud<rmjbh> handshakeMessage = handshakeResult.swmhi.fezia;
+            if (handshakeMessage.xphpp) return (flzud<mroem>)handshakeMessage.dubsm;
+
+            crlac<vyelb, flzud<rmjbh>> incomingResult = context.cbkii(handshakeMessage, vyelb.tayck, buffer);
+            flzud<crlac<vuavw.gunof, flzud<rmjbh>>> flightResult = aadvv.camxz<rmjbh, vuavw.gunof, crlac<vuavw.gunof, flzud<rmjbh>>>(
+                incomingResult.fezia, context.ospii, result.unuqb);
+            if (flightResult.xphpp || flightResult.swmhi.fezia.xphpp) return (flzud<mroem>)flightResult.dubsm;
+            result.unuqb = flightResult.swmhi.uwdeu;
+
+            if (result.unuqb.cavud.Count > 0)
+            {
+                try
+                {
+                    await lsbzh.zptzx(tykzg.wrnqu(result.unuqb.cavud), false);
+                }
+                catch (Exception exception)
+                {
+                    feynk.urqrt(exception);
+                    throw;
+                }
+            }
+
+            flzud<crlac<vyelb, flzud<itgee>>> responseResult = aadvv.hawrx<rmjbh, vyelb, prhbq, crlac<vyelb, flzud<itgee>>>(
+                flightResult.swmhi.fezia, context.xketa, vyelb.tayck, buffer);
+            if (responseResult.uuzwo && responseResult.swmhi.hrcps && responseResult.swmhi.fezia.uuzwo)
+            {
+                itgee response = responseResult.swmhi.fezia.swmhi;
+                result.vaqlk = response != null;
+                result.izcsc = response;
+            }
+
+            return (flzud<mroem>)result;
+        }
+
+        private Func<flzud<qrwuv>, prhbq, Task<flzud<itgee>>> CreateOutgoingMessageHandler(volla log,
+            shihk<qrwuv, flzud<qrwuv>> messageConverter,
+            Func<qrwuv, fgyks.txpdy, prhbq, Task<crlac<fgyks.txpdy, itgee>>> writeAction,
+            Func<flzud<itgee>, vyelb, prhbq, Task<crlac<vyelb, flzud<itgee>>>> alertSendAction)
+        {
+            fgyks.txpdy writeState = default(fgyks.txpdy);
+
+            return async (message, buffer) =>
+            {
+                try
+                {
+                    if (message.xphpp)
+                    {
+                        await lsbzh.ebolp(alertSendAction((flzud<itgee>)message.dubsm, vyelb.tayck, buffer), false);
+                        return aadvv.rsrod<itgee>(message.dubsm);
+                    }
+
+                    flzud<qrwuv> convertedMessage = messageConverter(message.swmhi);
+                    if (convertedMessage.xphpp)
+                    {
+                        await lsbzh.ebolp(alertSendAction((flzud<itgee>)convertedMessage.dubsm, vyelb.tayck, buffer), false);
+                        return aadvv.rsrod<itgee>(convertedMessage.dubsm);
+                    }
+
+                    crlac<fgyks.txpdy, itgee> writeResult = await lsbzh.ebolp(writeAction(convertedMessage.swmhi, writeState, buffer), false);
+                    writeState = writeResult.uwdeu;
+                    return aadvv.pnsdd<itgee>(writeResult.fezia);
+                }
+                catch (Exception exception)
+                {
+                    flzud<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, log);
+                    await lsbzh.ebolp(alertSendAction(failure, vyelb.tayck, buffer), false);
+                    return failure;
+                }
+            };
+        }
+
+        public async Task DisposeAsync()
+        {
+            await lsbzh.zptzx(DisposeAsyncCore(), false);
+            _isDisposed = true;
+        }
+
+        protected virtual Task DisposeAsyncCore()
+        {
+            _sslExceptionSerializer.Dispose();
+            _state.Dispose();
+            _messageBufferFactory.Dispose();
+            _handshakeConnectionStateFactory.Dispose();
+            return tykzg.dxwdp;
+        }
+
+        protected void ThrowIfDisposed()
+        {
+            if (_isDisposed) feynk.xfdoq(GetType());
+        }
+
+        private static repnk CreateMessageSerializers(momci binaryRepresentationBufferFactory)
+        {
+            onidu peerAcceptableProtocolVersions = new onidu();
+
+            return new llzyy(new Dictionary<nkpvi, repnk>()
+            {
+                {
+                    nkpvi.Certificate,
+                    new inlxk(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
+                },
+                {
+                    nkpvi.CertificateRequest,
+                    new tgirj(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
+                },
+                {
+                    nkpvi.CertificateVerify,
+                    new renng(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
+                },
+                {
+                    nkpvi.ClientHello,
+                    new azozo(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
+                },
+                {
+                    nkpvi.ServerHello,
+                    new owddi(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
+                },
+                {
+                    nkpvi.EncryptedExtensions,
+                    new ambeg(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
+                },
+                {
+                    nkpvi.EndOfEarlyData,
+                    new kzdug(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
+                },
+                {
+                    nkpvi.Finished,
+                    new srrde(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
+                },
+                {
+                    nkpvi.KeyUpdate,
+                    new odhlm(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
+                },
+                {
+                    nkpvi.NewSessionTicket,
+                    new bmdgc(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
+                },
+            }, peerAcceptableProtocolVersions, binaryRepresentationBufferFactory);
+        }
+
+        private static momci CreateMemoryBufferFactory()
+        {
+            return
+                !caubj.omofe
+                    ? (momci)new eprpk()
+                    : new lcclm();
+        }
+
+        private static readonly Func<bkunh> CreatePooledBuffer = bkunh.wjkbr;
+
+        private static readonly Func<tydyl, prhbq, Task> CompletedCallback = (alert, buffer) => tykzg.dxwdp;
+
+        private static readonly pczeh _instance = new kbbwr(new nfiqc());
+
+        private class Tls13Buffer : bkunh
+        {
+            public Tls13Buffer(int minIncomingBufferSize, string protocolName, pzuks bufferType, bool supportShuttingDown, volla log) :
+                base(minIncomingBufferSize, protocolName, bufferType, supportShuttingDown, log)
+            {
+            }
+
+            protected override void mrldh()
+            {
+                tmvfy.ydost();
+            }
+        }
+
+        private bool _isDisposed;
+
+        private readonly uflfq _sslExceptionSerializer;
+        private readonly momci _state;
+        private readonly mbtwu _stateManager;
+        private readonly atlwj _handshakeConnectionStateFactory;
+        private readonly repnk _messageSerializers;
+        private readonly momci _messageBufferFactory;
+        private readonly larry _stateActionManager;
+        private readonly pgucq _messageProcessorProvider;
+        private readonly bixhn _signedMessageProcessorFactory;
+    }
+}

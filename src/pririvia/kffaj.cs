@@ -1,0 +1,13 @@
+using Rebex.Net.Tls13;
+using System;
+
+namespace pririvia
+{
+    internal interface kffaj :IDisposable, ctfry
+    {
+        bchqb vcxcd(StandardCipherSuite p0, tkpic p1, rkamy p2);
+        bchqb fxxmg(StandardCipherSuite p0, tkpic p1);
+        oekgw pgfdf(StandardCipherSuite p0, tkpic p1, rkamy p2);
+        oekgw vpzwn(StandardCipherSuite p0, tkpic p1);
+    }
+}

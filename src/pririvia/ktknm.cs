@@ -1,0 +1,101 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace pririvia
+{
+	internal struct ktknm : IEquatable<ktknm>
+	{
+		public ktknm(ivwhy secretValue, rzpls hashHashSizeInBytes)
+		{
+			secretValue.qduig();
+			hashHashSizeInBytes.phhfq();
+			this.secret = secretValue;
+			this.hashSizeInBytes = hashHashSizeInBytes;
+			bool flag3 = secretValue.teufm.igxxi != (int)hashHashSizeInBytes;
+			if (flag3)
+			{
+				throw new ArgumentException("secret");
+			}
+			this.isValid = true;
+		}
+
+		public bool kluun
+		{
+			get
+			{
+				return this.isValid;
+			}
+		}
+
+		public void marqg()
+		{
+			bool flag = !this.kluun;
+			if (flag)
+			{
+				feynk.ndxuc<ktknm>();
+			}
+		}
+
+		public tzply<byte> nectw
+		{
+			get
+			{
+				return this.secret.teufm;
+			}
+		}
+
+		public rzpls lsgmm
+		{
+			get
+			{
+				return this.hashSizeInBytes;
+			}
+		}
+
+		public bool Equals(ktknm other)
+		{
+			return this.secret.Equals(other.secret) && this.hashSizeInBytes.Equals(other.hashSizeInBytes);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (obj == null)
+			{
+				return false;
+			}
+			bool flag = obj is ktknm;
+			return flag && this.Equals((ktknm)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.secret.GetHashCode() * 397 ^ this.hashSizeInBytes.GetHashCode();
+		}
+
+		public override string ToString()
+		{
+			return fpyaw.glxin("BinderSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
+		}
+
+		public static implicit operator ivwhy(ktknm binderSecret)
+		{
+			binderSecret.marqg();
+			return binderSecret.secret;
+		}
+
+		public static implicit operator tzply<byte>(ktknm binderSecret)
+		{
+			binderSecret.marqg();
+			return binderSecret.nectw;
+		}
+
+		[ommug]
+		private ivwhy secret;
+
+		[ommug]
+		private rzpls hashSizeInBytes;
+
+		[ommug]
+		private bool isValid;
+	}
+}

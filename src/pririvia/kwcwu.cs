@@ -1,0 +1,11 @@
+namespace pririvia
+{
+    internal interface kwcwu
+    {
+        mncfr jkwlm
+        {
+            get; 
+        }
+
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using Rebex.Net.Tls13;
+using Rebex.Security.Cryptography;
+
+namespace pririvia
+{
+    internal class ltttx : xvrmk, IDisposable
+    {
+        private readonly AsymmetricKeyAlgorithm keyAlgorithm;
+        private readonly ihvgf namedGroup;
+        private bool disposed;
+
+        public AsymmetricKeyAlgorithm smaqd {
+            get {
+                ThrowIfDisposed();
+                return keyAlgorithm;
+            }
+        }
+
+        public ltttx(AsymmetricKeyAlgorithm asymmetricKeyAlgorithm, ihvgf group) {
+            if (asymmetricKeyAlgorithm == null) {
+                throw new ArgumentNullException("asymmetricKeyAlgorithm");
+            }
+
+            keyAlgorithm = asymmetricKeyAlgorithm;
+            namedGroup = group;
+            disposed = false;
+        }
+
+        public ivwhy cymic(tzply<byte> peerPublicKey, KeyDerivationParameters parameters, out System.Nullable<tzply<byte>> extraSecret) {
+            ThrowIfDisposed();
+            extraSecret = null;
+            if (smaqd.Algorithm != AsymmetricKeyAlgorithmId.DiffieHellman) {
+                return DeriveAgreedSecret(peerPublicKey, parameters);
+            }
+
+            return DeriveFfdheSecret(peerPublicKey, parameters);
+        }
+
+        public void Dispose() {
+            if (disposed) {
+                return;
+            }
+
+            smaqd?.Dispose();
+            disposed = true;
+        }
+
+        private ivwhy DeriveAgreedSecret(tzply<byte> peerPublicKey, KeyDerivationParameters parameters) {
+            using KeyMaterialDeriver keyMaterialDeriver = smaqd.GetKeyMaterialDeriver(peerPublicKey.dtjxj());
+            byte[] array = keyMaterialDeriver.DeriveKeyMaterial(parameters);
+            if (namedGroup == ihvgf.ruyck && ahynv.fxoyp((tzply<byte>)array, (tzply<byte>)lmhsz.scxgm)) {
+                throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<xxazr>)new xxazr((siagx)(byte)2, (lavsw)47));
+            }
+
+            return new ivwhy((tzply<byte>)array);
+        }
+
+        private ivwhy DeriveFfdheSecret(tzply<byte> peerPublicKey, KeyDerivationParameters parameters) {
+            if (!rzbyw.xfign(plrpz.fuhaq(namedGroup), out DiffieHellmanParameters groupParameters))
+                throw new Tls13HandshakeException("Unsupported FFDHE group.");
+
+            byte[] p = smaqd.dilvg(peerPublicKey.dtjxj());
+            p = ahynv.pcdvb(p, groupParameters.P.Length);
+            return new ivwhy((tzply<byte>)nhizn.ezdhc((tzply<byte>)parameters.HmacKey, new fpvae((tzply<byte>)p), (int)rnazv.yknkl(parameters.HashAlgorithm), parameters.HashAlgorithm));
+        }
+
+        private void ThrowIfDisposed() {
+            if (disposed) {
+                feynk.xfdoq(GetType());
+            }
+        }
+    }
+}

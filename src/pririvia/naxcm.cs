@@ -1,0 +1,1042 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Rebex;
+using Rebex.Net.Tls13;
+using Rebex.Net.Tls13.Compatibility;
+
+namespace pririvia
+{
+
+    internal abstract class naxcm : uiixp, njiub, ervld, dttlb, IDisposable, ytzxs, afufr, iiwgt, vmgjl
+    {
+
+        public const string lqfjc = "Send operation failed. Data for handshake message/alert should not be empty.";
+
+        private static readonly string DisposedInstanceMessage = fpyaw.qkhgj("TLS 1.3: Cannot access a disposed instance ({0}).", "TlsDataFlowChannelBase");
+
+        public const int tkmeg = 3;
+
+        protected static readonly zdajc xkqlp = CreateCloseNotifyData();
+
+        protected static readonly Func<Exception, Exception> isrzu = Tls13Exception.CreateGeneralTls13Exception;
+
+        private tzply<byte> pendingData;
+
+        private tzply<byte> pendingBuffer;
+
+        private long lastOperationId;
+
+        private bool lastReceiveFlag;
+
+        private qrwuv lastSendOperation;
+
+        private IEnumerable<pzuks> abandonedOperations;
+
+        private readonly vcvlg state;
+
+        private readonly Func<pzuks, prhbq> contextFactory;
+
+        private readonly Queue<tzply<byte>> receivedQueue;
+
+        private readonly List<bsaeg> activeOperations;
+
+        private readonly htbxx options;
+
+        private readonly int channelId;
+
+        private CancellationTokenSource dataFlowCts;
+
+        private CancellationTokenSource channelCts;
+
+        private Func<tydyl, prhbq, Task> errorHandler;
+
+        private snefs<jpvze> sendOptions;
+
+        private volla logWriter;
+
+        private ucnbm<Task> completion;
+
+        private bool receivePending;
+
+        public abstract string gmkam
+        {
+            get;
+        }
+
+        protected abstract bool zeolf
+        {
+            get;
+        }
+
+        public abstract Task<int> kcdcu();
+
+        protected abstract Task<int> qdhsb(itgee item, myzzp<int> itemCompletion, ftjoc flowMode);
+
+        protected abstract Task<int> saxcp(tzply<byte> buffer, ftjoc flowMode, CancellationToken cancellationToken, TimeSpan timeout);
+
+        protected abstract Task<int> jqunu(zdajc sendDataInfo, snefs<jpvze> currentOptions, snefs<jpvze> nextOptions, bool flag);
+
+        protected abstract Task<int> sajtr(flzud<qrwuv> operation, prhbq context);
+
+        protected abstract Task<Task> yhvmy();
+
+        protected abstract ftqrp fscxq(tzply<byte> buffer, snefs<jpvze> currentOptions, myzzp<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout, bool flag);
+
+        protected abstract qrwuv bxywn(zdajc sendDataInfo, snefs<jpvze> currentOptions, myzzp<int> sendCompletion, CancellationToken cancellationToken);
+
+        protected abstract Task<int> ixkxo(flzud<ftqrp> operation, prhbq context);
+
+        protected naxcm(yqxla tlsDataFlowChannelData)
+        {
+            if (tlsDataFlowChannelData == null) { throw new ArgumentNullException("tlsDataFlowChannelData"); }
+            this.channelId = tlsDataFlowChannelData.opfwz;
+            this.state = new vcvlg();
+            this.yosur = snefs<jpvze>.mxgcc;
+            this.frcyj = tlsDataFlowChannelData.xtvxf;
+            this.contextFactory = tlsDataFlowChannelData.dnahi;
+            this.jxyzw = rnjtp.tiszk<tydyl, prhbq>(tlsDataFlowChannelData.zvxmn);
+            this.options = tlsDataFlowChannelData.vzesi.vwfif;
+            this.receivedQueue = new Queue<tzply<byte>>();
+            this.rehzw = new ucnbm<Task>(tykzg.dxwdp);
+            this.lastOperationId = -1L;
+            this.activeOperations = new List<bsaeg>();
+            this.vnkmy = false;
+            this.lgnll = new CancellationTokenSource();
+            this.ovhyq = new CancellationTokenSource();
+            this.abandonedOperations = Enumerable.Empty<pzuks>();
+            this.pendingData = this.pendingBuffer = tzply<byte>.mlqfs;
+        }
+
+        public int fjnxj
+        {
+            get
+            {
+                return this.channelId;
+            }
+        }
+
+        protected vcvlg vvoiz
+        {
+            get
+            {
+                return this.state;
+            }
+        }
+
+        protected CancellationTokenSource ovhyq
+        {
+            get
+            {
+                return this.dataFlowCts;
+            }
+            private set
+            {
+                this.dataFlowCts = value;
+            }
+        }
+
+        public CancellationTokenSource lgnll
+        {
+            get
+            {
+                return this.channelCts;
+            }
+            private set
+            {
+                this.channelCts = value;
+            }
+        }
+
+        protected Func<pzuks, prhbq> rcooo
+        {
+            get
+            {
+                return this.contextFactory;
+            }
+        }
+
+        protected Queue<tzply<byte>> baxzb
+        {
+            get
+            {
+                return this.receivedQueue;
+            }
+        }
+
+        protected Func<tydyl, prhbq, Task> jxyzw
+        {
+            get
+            {
+                return this.errorHandler;
+            }
+            private set
+            {
+                this.errorHandler = value;
+            }
+        }
+
+        protected snefs<jpvze> yosur
+        {
+            get
+            {
+                return this.sendOptions;
+            }
+            set
+            {
+                this.sendOptions = value;
+            }
+        }
+
+        protected volla frcyj
+        {
+            get
+            {
+                return this.logWriter;
+            }
+            private set
+            {
+                this.logWriter = value;
+            }
+        }
+
+        public virtual Task<int> ReceiveAsync(ArraySegment<byte> data)
+        {
+            if (data.Count == 0)
+            {
+                return tykzg.slhuu;
+            }
+            return saxcp((tzply<byte>)data, ftjoc.mbgyq, CancellationToken.None, this.options.iroar);
+        }
+
+        public virtual Task<int> SendAsync(ArraySegment<byte> data)
+        {
+            return xmofr(new zdajc(data, nxyxe.tnmgc), snefs<jpvze>.mxgcc, snefs<jpvze>.mxgcc, false);
+        }
+
+        public virtual async Task ShutdownAsync()
+        {
+            if (!this.state.xzolw())
+            {
+                await this.state.hosob.ConfigureAwait(false);
+                return;
+            }
+            try
+            {
+                try
+                {
+                    this.frcyj.mqlaf(LogLevel.Verbose, "TLS", "TlsDataFlowChannel - awaiting last send task.");
+                    try
+                    {
+                        await this.rehzw.xteme.ConfigureAwait(false);
+                    }
+                    catch (Exception ex)
+                    {
+                        this.frcyj.mqlaf(LogLevel.Verbose, "TLS", ex.ToString());
+                    }
+                    myzzp<int> shutdownCompletion = new myzzp<int>();
+                    await this.ajvux(async () => await this.onbef(shutdownCompletion).ConfigureAwait(false), shutdownCompletion, ftjoc.mbgyq).ConfigureAwait(false);
+                    await rxgpo.ynsnk(this.state.hosob, this.options.scutk).ConfigureAwait(false);
+                }
+                catch (Exception ex)
+                {
+                    iegiq.ravyb(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - Exception while shutdown: {0}", ex);
+                }
+            }
+            finally
+            {
+                this.state.myaju();
+                this.lgnll.Cancel();
+            }
+        }
+
+        public virtual Task<int> cvade(ftjoc flowMode)
+        {
+            return kzsdv(flowMode, options.iroar);
+        }
+
+        public Task<int> kzsdv(ftjoc flowMode, TimeSpan timeout)
+        {
+            return saxcp(tzply<byte>.mlqfs, flowMode, CancellationToken.None, timeout);
+        }
+
+        public async Task qdzah(qoeut receivedMessage)
+        {
+            this.dmtsu();
+            if (receivedMessage == null)
+            {
+                throw new ArgumentNullException("receivedMessage");
+            }
+            if (receivedMessage.tctoe.onvyv == bfdop.lvqhm)
+            {
+                receivedMessage.tctoe.zpafd(-1);
+                return;
+            }
+            ftqrp operation = receivedMessage.ehjkh;
+            this.lastReceiveFlag = operation.mdxwp;
+            Exception error = null;
+            try
+            {
+                this.state.iwkyq = true;
+                tzply<byte> data = receivedMessage.rtwpx;
+                int received = 0;
+                if (receivedMessage.xzknm == nxyxe.tnmgc)
+                {
+                    if (data.ejzto)
+                    {
+                        this.frcyj.mqlaf(LogLevel.Verbose, "TLS", "TlsDataFlowChannel - Received empty application data.");
+                        if (!this.zeolf)
+                        {
+                            operation.zpafd(-2);
+                            return;
+                        }
+                        naxcm.crlzu next = this.oheon(operation.vopyh, this.yosur, operation.inotm, operation.zdrcs, operation.zxvhm);
+                        await this.ixkxo((flzud<ftqrp>)next.jkbnv, next.yymuk).ConfigureAwait(false);
+                        return;
+                    }
+                    if (this.ShouldQueueData(operation, received, data))
+                    {
+                        received = -255;
+                        this.lvquv(data);
+                    }
+                    else
+                    {
+                        received = this.nfvmi(receivedMessage.tctoe.vopyh, data);
+                    }
+                    operation.ujwwn();
+                }
+                else
+                {
+                    received = (operation.fyjhj ? 1 : -1);
+                    if (naxcm.IsNotCompleted(operation))
+                    {
+                        if (!this.zeolf)
+                        {
+                            operation.zpafd(-2);
+                            return;
+                        }
+                        naxcm.crlzu next = this.oheon(operation.vopyh, this.yosur, operation.inotm, operation.zdrcs, operation.zxvhm);
+                        await this.ixkxo((flzud<ftqrp>)next.jkbnv, next.yymuk).ConfigureAwait(false);
+                        return;
+                    }
+                }
+                operation.zpafd(received);
+                await this.asnct().ConfigureAwait(false);
+            }
+            catch (Exception ex)
+            {
+                error = ex;
+            }
+            if (error != null)
+            {
+                operation.xubhe(error);
+                await this.jrwtu(error, operation.inotm, null).ConfigureAwait(false);
+            }
+        }
+
+        public async Task duyyk(rmnlk sendMessage)
+        {
+            this.dmtsu();
+            if (sendMessage == null)
+            {
+                throw new ArgumentNullException("sendMessage");
+            }
+            qrwuv operation = sendMessage.pgpuk;
+            Exception error = null;
+            try
+            {
+                this.state.iwkyq = true;
+                operation.zpafd(sendMessage.wrekt);
+            }
+            catch (Exception ex)
+            {
+                error = ex;
+            }
+            if (error != null)
+            {
+                await this.jrwtu(error, operation.inotm, null).ConfigureAwait(false);
+            }
+        }
+
+        public async Task gbieg(wdwwu message)
+        {
+            this.dmtsu();
+            Exception error = null;
+            if (message == null)
+            {
+                throw new ArgumentNullException("message");
+            }
+            try
+            {
+                await message.ceaxt().ConfigureAwait(false);
+            }
+            catch (Exception ex)
+            {
+                error = ex;
+            }
+            if (error != null)
+            {
+                await this.jrwtu(error, message.sexfw, message.faeaa()).ConfigureAwait(false);
+                message.sexfw.oswpx(error);
+            }
+            try
+            {
+                message.enbsy();
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        public virtual Task<int> xmofr(zdajc sendDataInfo, snefs<jpvze> currentOptions, snefs<jpvze> nextOptions, bool flag)
+        {
+            this.twpgk();
+            return this.jqunu(sendDataInfo, currentOptions, nextOptions, flag);
+        }
+
+        public Task<int> bzoqp(zdajc sendDataInfo, snefs<jpvze> currentOptions, snefs<jpvze> nextOptions)
+        {
+            return xmofr(sendDataInfo, currentOptions, nextOptions, false);
+        }
+
+        public virtual async Task<prhbq> norpz()
+        {
+            this.dmtsu();
+            prhbq context = null;
+            await this.wxxpv(delegate
+            {
+                somve operation = this.canyb();
+                context = this.contextFactory(operation);
+                this.wsgur(operation);
+                return tykzg.dxwdp;
+            }, ftjoc.mbgyq).ConfigureAwait(false);
+            return context;
+        }
+
+        protected ucnbm<Task> rehzw
+        {
+            get
+            {
+                return this.completion;
+            }
+            private set
+            {
+                this.completion = value;
+            }
+        }
+
+        protected bool vnkmy
+        {
+            get
+            {
+                return this.receivePending;
+            }
+            set
+            {
+                this.receivePending = value;
+            }
+        }
+
+        protected long yufee
+        {
+            get
+            {
+                return this.lastOperationId;
+            }
+            set
+            {
+                this.lastOperationId = value;
+            }
+        }
+
+        protected IEnumerable<pzuks> pjssw
+        {
+            get
+            {
+                return this.abandonedOperations;
+            }
+            set
+            {
+                this.abandonedOperations = value;
+            }
+        }
+
+        protected htbxx hwstd
+        {
+            get
+            {
+                return this.options;
+            }
+        }
+
+        public virtual Task ylyvt(snefs<jpvze> newOptions)
+        {
+            return wxxpv(delegate
+            {
+                if (this.yosur.nfdht)
+                {
+                    if (this.activeOperations.Count == 0 || this.lastSendOperation == null)
+                    {
+                        this.yosur.bxzeb().hduza().Dispose();
+                    }
+                    else
+                    {
+                        this.lastSendOperation.xutbh();
+                    }
+                }
+                this.yosur = newOptions;
+                return tykzg.dxwdp;
+            }, ftjoc.udqgf);
+        }
+
+        public virtual void zgomu()
+        {
+        }
+
+        public void Dispose()
+        {
+            lsbzh.lapaa(DisposeAsync()).Wait();
+        }
+
+        public async Task DisposeAsync()
+        {
+            Task pendingTask = await rxgpo.mtexy<Task>(this.yhvmy(), this.options.scutk).ConfigureAwait(false);
+            await rxgpo.ynsnk(pendingTask, this.options.scutk).ConfigureAwait(false);
+        }
+
+        protected virtual async Task onbef(myzzp<int> alertCompletion)
+        {
+            myzzp<int> stateCompletion = this.state.mzitt;
+            try
+            {
+                if (!this.state.qkbue || !this.state.inche.mpqxd)
+                {
+                    alertCompletion.fsfru(-1);
+                    stateCompletion.fsfru(-1);
+                    return;
+                }
+                flzud<qrwuv> alert = this.khlpk();
+                qrwuv operation = this.bxywn(naxcm.xkqlp, snefs<jpvze>.mxgcc, alertCompletion, CancellationToken.None);
+                prhbq context = this.contextFactory(operation);
+                this.wsgur(operation);
+                if (this.zeolf)
+                {
+                    await this.sajtr(alert, context).ConfigureAwait(false);
+                }
+                else
+                {
+                    lsbzh.crxyn(this.sajtr(alert, context));
+                    alertCompletion.imgfp(-1);
+                }
+            }
+            catch (Exception ex)
+            {
+                alertCompletion.oswpx(ex);
+                stateCompletion.oswpx(ex);
+            }
+        }
+
+        private static zdajc CreateCloseNotifyData()
+        {
+            pgucq writer = new pgucq();
+            using (jxiyp buffer = lcclm.frcfx.jdilj())
+            {
+                xxazr alert = CreateCloseNotifyAlert();
+                writer.mojwk(alert, buffer);
+                return new zdajc((tzply<byte>)buffer.dexif(), nxyxe.lcxqf, alert);
+            }
+        }
+
+        protected flzud<qrwuv> khlpk()
+        {
+            return aadvv.rsrod<qrwuv>(new tydyl(CreateCloseNotifyAlert()));
+        }
+
+        protected virtual Task asnct()
+        {
+            this.vnkmy = false;
+            return tykzg.dxwdp;
+        }
+
+
+        protected virtual Task<int> wxxpv(Func<Task> action, ftjoc flowMode)
+        {
+            var item = new jxgfx(action);
+            return this.qdhsb(item, item.sexfw, flowMode);
+        }
+
+
+        protected virtual Task<int> ajvux(Func<Task> action, myzzp<int> itemCompletion, ftjoc flowMode)
+        {
+            return this.qdhsb(new jxgfx(action), itemCompletion, flowMode);
+        }
+
+        protected Task jrwtu(Exception exception, myzzp<int> failedCompletion, prhbq context = null)
+        {
+            Exception reported = exception;
+            try
+            {
+                iegiq.ravyb(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - An exception occurred: {0}", exception);
+                reported = Tls13Exception.WrapAsTls13Exception(exception);
+                return edxms(exception, context);
+            }
+            finally
+            {
+                if (failedCompletion != null)
+                {
+                    failedCompletion.oswpx(reported);
+                }
+            }
+        }
+
+        protected void hfweb()
+        {
+            vvfyb.cjowx(this.pendingBuffer);
+            while (this.receivedQueue.Count > 0)
+            {
+                vvfyb.cjowx(this.receivedQueue.Dequeue());
+            }
+        }
+
+        protected Task edxms(Exception exception, prhbq context)
+        {
+            try
+            {
+                this.state.imzew();
+                this.ezugs();
+            }
+            catch (Exception ex)
+            {
+                iegiq.ravyb(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - Exception while invalidating channel: {0}", ex);
+            }
+            finally
+            {
+                this.state.ynirg = exception;
+                this.state.myaju();
+            }
+            return this.jxyzw((tydyl)exception, context ?? iolih.hhhtf);
+        }
+
+        protected virtual void ezugs()
+        {
+            this.ovhyq.Cancel();
+            if (this.activeOperations.Count > 0)
+            {
+                this.abandonedOperations = this.abandonedOperations.Concat(this.activeOperations.ToArray());
+            }
+            this.activeOperations.Clear();
+        }
+
+        protected int bqrxv()
+        {
+            return this.receivedQueue.Sum((tzply<byte> segment) => segment.igxxi) + this.pendingData.igxxi;
+        }
+
+        protected virtual void wsgur(bsaeg operation)
+        {
+            this.activeOperations.Add(operation);
+        }
+
+        protected virtual void yyutm(bsaeg operation)
+        {
+            this.activeOperations.Remove(operation);
+        }
+
+        protected virtual somve canyb()
+        {
+            return new somve(default(tzply<byte>), this.fjnxj, this.ptnch(), this.ovhyq);
+        }
+
+        protected virtual long ptnch()
+        {
+            long result = this.lastOperationId + 1L;
+            this.lastOperationId = result;
+            return result;
+        }
+
+        protected virtual void lvquv(tzply<byte> data)
+        {
+            this.receivedQueue.Enqueue(data);
+        }
+
+        protected bool kzvfi()
+        {
+            return !this.pendingData.ejzto || this.receivedQueue.Count > 0;
+        }
+
+        protected virtual Task qjvlc(itgee item, prhbq context)
+        {
+            try
+            {
+                return item.tghpu(this);
+            }
+            catch (Exception ex)
+            {
+                throw Tls13Exception.CreateGeneralTls13Exception(ex);
+            }
+        }
+
+        protected virtual int nfvmi(tzply<byte> target, tzply<byte> data)
+        {
+            int copied = 0;
+            bool hasData = this.kzvfi();
+            if (!data.ejzto)
+            {
+                if (!hasData)
+                {
+                    this.pendingData = this.pendingBuffer = data;
+                    hasData = true;
+                }
+                else
+                {
+                    this.lvquv(data);
+                }
+            }
+            int requested = target.bclaz;
+            while (hasData)
+            {
+                if (this.pendingData.ejzto)
+                {
+                    this.pendingData = this.pendingBuffer = this.receivedQueue.Dequeue();
+                }
+                int chunk = Math.Min(target.igxxi, this.pendingData.igxxi);
+                this.pendingData.etzdn(0, chunk).rmlud(target);
+                copied += chunk;
+                this.pendingData = this.pendingData.jlatj(chunk);
+                if (this.pendingData.ejzto)
+                {
+                    vvfyb.cjowx(this.pendingBuffer);
+                    this.pendingBuffer = tzply<byte>.mlqfs;
+                }
+                if (requested == copied)
+                {
+                    return copied;
+                }
+                target.etzdn(0, chunk);
+                hasData = this.kzvfi();
+            }
+            return copied;
+        }
+
+        protected static naxcm.ksfnz qnckk(CancellationToken cancellationToken, CancellationTokenSource dataFlowCts)
+        {
+            CancellationTokenSource linkedCts = dataFlowCts;
+            if (cancellationToken.CanBeCanceled)
+            {
+                linkedCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, dataFlowCts.Token);
+            }
+            return new naxcm.ksfnz(dataFlowCts, linkedCts);
+        }
+
+        [Conditional("DEBUG")]
+        protected void pzazc()
+        {
+            this.state.vjobd<naxcm>(DisposedInstanceMessage);
+        }
+
+        protected void twpgk()
+        {
+            this.state.ngylm(isrzu);
+        }
+
+        protected void ieoaa()
+        {
+            if (this.kzvfi())
+            {
+                return;
+            }
+            this.state.vzpwq(isrzu);
+        }
+
+        protected virtual void dmtsu()
+        {
+        }
+
+        protected async Task oqcwm(flzud<itgee> result, prhbq context)
+        {
+            bsaeg operation = context.tmvfy as bsaeg;
+            Exception error = null;
+            try
+            {
+                try
+                {
+                    if (!context.joksh && operation.pctzv)
+                    {
+                        return;
+                    }
+                    if (result.xphpp)
+                    {
+                        await this.uhhlt(result.dubsm, operation, context).ConfigureAwait(false);
+                    }
+                    else
+                    {
+                        await this.qjvlc(result.swmhi, context).ConfigureAwait(false);
+                        context.uwuak();
+                    }
+                    this.yyutm(operation);
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+            }
+            finally
+            {
+                if (this.lastSendOperation != null && this.lastSendOperation.knopm == operation.knopm)
+                {
+                    this.lastSendOperation = null;
+                }
+            }
+            try
+            {
+                if (error != null)
+                {
+                    await this.jrwtu(error, operation.inotm, null).ConfigureAwait(false);
+                    operation.xubhe(error);
+                }
+            }
+            finally
+            {
+                if (operation.gwmkt != this.ovhyq && operation.gwmkt != this.lgnll)
+                {
+                    operation.gwmkt.Dispose();
+                }
+            }
+        }
+
+        protected virtual async Task uhhlt(tydyl error, bsaeg operation, prhbq context)
+        {
+            Exception failure = null;
+            try
+            {
+                try
+                {
+                    iegiq.ravyb(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - An exception occurred: {0}", error);
+                    Exception channelException = zupzv.qhnlz(error, operation);
+                    bool isClosure = zupzv.pqufu(error);
+                    if (naxcm.IsIgnoredReceiveError(operation, isClosure))
+                    {
+                        this.state.wishc(null);
+                        operation.zpafd(-1);
+                        return;
+                    }
+                    if (zupzv.eoeof(error))
+                    {
+                        this.state.ynirg = error.nriii;
+                        this.state.inche.aenzy();
+                        ((Tls13DowngradeRequiredException)channelException).Tls13Completion = (Task)this.rehzw;
+                        operation.zpafd(-3);
+                        return;
+                    }
+                    if (zupzv.iukvz(error))
+                    {
+                        operation.zpafd(0);
+                        return;
+                    }
+                    if (zupzv.nxgav(error, operation) | isClosure)
+                    {
+                        if (operation.onvyv == bfdop.tiglb)
+                        {
+                            if (isClosure)
+                            {
+                                this.state.wlssa();
+                                myzzp<int> alertCompletion = new myzzp<int>();
+                                if (this.state.xzolw())
+                                {
+                                    await this.onbef(alertCompletion).ConfigureAwait(false);
+                                }
+                                operation.zpafd(0);
+                            }
+                            else
+                            {
+                                await this.asnct().ConfigureAwait(false);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        await this.jrwtu(channelException, operation.inotm, context).ConfigureAwait(false);
+                    }
+                    operation.xubhe(channelException);
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                }
+            }
+            finally
+            {
+                if (operation.onvyv == bfdop.tiglb)
+                {
+                    this.vnkmy = false;
+                }
+            }
+            if (failure != null)
+            {
+                await this.jrwtu(failure, operation.inotm, null).ConfigureAwait(false);
+                operation.xubhe(failure);
+            }
+        }
+
+        protected virtual naxcm.crlzu oheon(tzply<byte> buffer, snefs<jpvze> currentOptions, myzzp<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout)
+        {
+            this.ieoaa();
+            if (!buffer.ejzto && this.kzvfi())
+            {
+                int copied = this.nfvmi(buffer, tzply<byte>.mlqfs);
+                if (receiveCompletion != null)
+                {
+                    receiveCompletion.fsfru(copied);
+                }
+                return new naxcm.crlzu
+                {
+                    jkbnv = null,
+                    dymbz = copied
+                };
+            }
+            if (buffer.ejzto && !this.vvoiz.vavxr)
+            {
+                this.state.vzpwq(isrzu);
+            }
+            if (buffer.ejzto && this.kzvfi())
+            {
+                if (receiveCompletion != null)
+                {
+                    receiveCompletion.fsfru(-255);
+                }
+                return new naxcm.crlzu
+                {
+                    jkbnv = null,
+                    dymbz = -255
+                };
+            }
+            ftqrp operation = this.fscxq(buffer, currentOptions, receiveCompletion, cancellationToken, timeout, this.lastReceiveFlag);
+            prhbq context = this.contextFactory(operation);
+            this.wsgur(operation);
+            this.vnkmy = true;
+            return new naxcm.crlzu
+            {
+                dymbz = -1,
+                jkbnv = operation,
+                yymuk = context
+            };
+        }
+
+        protected virtual naxcm.cowbb ygeri(zdajc sendDataInfo, snefs<jpvze> currentOptions, myzzp<int> sendCompletion, CancellationToken cancellationToken)
+        {
+            this.twpgk();
+            if (sendDataInfo == null)
+            {
+                throw new ArgumentNullException("sendDataInfo");
+            }
+            tzply<byte> data = sendDataInfo.emdfw;
+            if (data.ejzto)
+            {
+                if (sendDataInfo.wbjoj == nxyxe.xgrru || sendDataInfo.wbjoj == nxyxe.lcxqf)
+                {
+                    throw new Tls13Exception("Send operation failed. Data for handshake message/alert should not be empty.");
+                }
+            }
+            qrwuv operation = this.bxywn(sendDataInfo, currentOptions, sendCompletion, cancellationToken);
+            this.lastSendOperation = operation;
+            aadvv.pnsdd<qrwuv>(operation);
+            prhbq context = this.contextFactory(operation);
+            this.wsgur(operation);
+            return new naxcm.cowbb
+            {
+                tgjzz = operation,
+                xoyhc = context
+            };
+        }
+
+        protected async Task zsdet()
+        {
+            await this.wxxpv(this.InvalidateOperations, ftjoc.mbgyq).ConfigureAwait(false);
+        }
+
+        private static bool IsIgnoredReceiveError(pzuks operation, bool isClosure)
+        {
+            return isClosure && operation.onvyv == bfdop.hqhcf;
+        }
+
+        private bool ShouldQueueData(pzuks operation, int received, tzply<byte> data)
+        {
+            return operation.rfbjs && received == 0 && (!data.ejzto || this.kzvfi());
+        }
+
+        private static bool IsNotCompleted(pzuks operation)
+        {
+            return !operation.rfbjs;
+        }
+
+        private Task InvalidateOperations()
+        {
+            ezugs();
+            return tykzg.dxwdp;
+        }
+
+        private static xxazr CreateCloseNotifyAlert()
+        {
+            return new xxazr(siagx.mfydd, lavsw.vphxy);
+        }
+
+        protected struct ksfnz
+        {
+            private CancellationTokenSource dataFlowSource;
+
+            private CancellationTokenSource linkedSource;
+
+            public ksfnz(CancellationTokenSource dataFlowCts, CancellationTokenSource linkedCts)
+            {
+                this = default(naxcm.ksfnz);
+                if (dataFlowCts == null) { throw new ArgumentNullException("dataFlowCts"); }
+                this.scpjw = linkedCts;
+                this.sudrt = dataFlowCts;
+            }
+
+            public CancellationTokenSource sudrt
+            {
+                get
+                {
+                    return this.dataFlowSource;
+                }
+                private set
+                {
+                    this.dataFlowSource = value;
+                }
+            }
+
+            public CancellationTokenSource scpjw
+            {
+                get
+                {
+                    return this.linkedSource;
+                }
+                private set
+                {
+                    this.linkedSource = value;
+                }
+            }
+        }
+
+        protected struct cowbb
+        {
+            public qrwuv tgjzz;
+
+            public prhbq xoyhc;
+        }
+
+
+        protected struct crlzu
+        {
+            public ftqrp jkbnv;
+
+            public int dymbz;
+
+            public prhbq yymuk;
+        }
+    }
+}

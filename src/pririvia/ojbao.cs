@@ -1,0 +1,35 @@
+using Rebex.Net.Tls13.CryptoServices.KeySchedule;
+using System;
+using pririvia;
+
+namespace pririvia
+{
+	internal static class ojbao
+	{
+		
+		
+		public static njiub jileb(this njiub channel, tzply<byte> initialData, kzcfd role)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			zwwqv wrapped = new zwwqv(channel, initialData);
+			if (role == kzcfd.botwi)
+			{
+				wrapped.qycft();
+			}
+			return wrapped;
+		}
+		
+		
+		public static njiub htcoj(this njiub channel, qaqcb suppressCleanupSwitch)
+		{
+			if (channel == null)
+			{
+				throw new ArgumentNullException("channel");
+			}
+			return new quivn(channel, suppressCleanupSwitch);
+		}
+	}
+}

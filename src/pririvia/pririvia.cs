@@ -1,0 +1,865 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace pririvia /* TLS 1.3 IMPLEMENTATION */
+{
+
+    internal class cawsf : rwkzy, System.IEquatable<cawsf>
+{
+        public const string imemn = "PskKeyExchangeModesExtension - PskKeyExchangeMode '{0}' is undefined.";
+
+        [ommug]
+        private jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> modes;
+        private ushort extensionLength;
+        private int listLength;
+
+        public cawsf(jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> keModes, nkpvi side) : base((ulljb)(ushort)45, side)
+        {
+            if (keModes.lhfrp)
+            {
+                throw new System.ArgumentException("keModes");
+            }
+            modes = keModes;
+        }
+
+        public cawsf(tzply<byte> data, nkpvi side) : base((ulljb)(ushort)45, data, side)
+        {
+            Parse();
+        }
+
+        public jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> hibds
+        {
+            get
+            {
+                return modes;
+            }
+        }
+
+        public bool cswhn()
+        {
+            return ContainsMode(Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode.psk_ke);
+        }
+
+        public bool mqpxg()
+        {
+            return ContainsMode(Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode.psk_dhe_ke);
+        }
+
+        private bool ContainsMode(Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode expected)
+        {
+            if (modes.ozjnt)
+            {
+                return modes.wfbgf == expected;
+            }
+            foreach (Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode mode in modes.ynqqe)
+            {
+                if (mode == expected)
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        private void Parse()
+        {
+            using (zzbec reader = lcclm.cdvvz.eavur(lwzgu))
+            {
+                if (reader.nuioy() < 1)
+                {
+                    tzvlt(null, null);
+                }
+                byte count = reader.chgzi();
+                modes = ((count == 1) ? (jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)ReadMode(reader) : (jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)gmdog.ykied<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(reader, modeReader, (int)count));
+                if (!gmdog.wsobb(reader))
+                {
+                    tzvlt(null, null);
+                }
+            }
+        }
+
+        [ommug]
+        private static System.Func<zzbec, Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> modeReader = new System.Func<zzbec, Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(ReadMode);
+
+        private static Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode ReadMode(zzbec reader)
+        {
+            Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode pskKeyExchangeMode = (Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode)reader.chgzi();
+            if (!mqvco.aobcy(pskKeyExchangeMode))
+            {
+                throw new Rebex.Net.Tls13.Tls13SyntaxException(fpyaw.qkhgj("PskKeyExchangeModesExtension - PskKeyExchangeMode '{0}' is undefined.", (object)pskKeyExchangeMode));
+            }
+            return pskKeyExchangeMode;
+        }
+
+        public bool Equals(cawsf other)
+        {
+            return hibds.Equals(other.hibds);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+            return obj is cawsf && Equals((cawsf)obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return hibds.GetHashCode();
+        }
+
+        protected override ushort vdvta()
+        {
+            listLength = hibds.blagq;
+            extensionLength = (ushort)(listLength + 1);
+            return extensionLength;
+        }
+
+        protected override void eezzs(jxiyp writer)
+        {
+            writer.ykihl(extensionLength);
+            writer.zzlll((byte)listLength);
+#pragma warning disable 168
+            using (jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>.ygooa enumerator = modes.fbfeh())
+            {
+                while (enumerator.MoveNext())
+                {
+                    Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode pskKeyExchangeMode = enumerator.Current;
+                    writer.zzlll((byte)pskKeyExchangeMode);
+                }
+            }
+
+#pragma warning restore 168
+        }
+
+    }
+
+    internal struct rooav : System.IEquatable<rooav>
+{
+        [ommug] private mewcz serverNameType;
+        private bool valid;
+
+        private string hostName;
+
+        public rooav(string name, mewcz type)
+        {
+            this = default(rooav);
+            if (string.IsNullOrEmpty(name))
+            {
+                throw new ArgumentException("name");
+            }
+            serverNameType = type;
+            gqhzd = name;
+            klpdt = true;
+        }
+
+        public rooav(string name) : this(name, (mewcz)(byte)0)
+        {
+        }
+
+        public bool klpdt
+        {
+            get
+            {
+                return valid;
+            }
+            private set
+            {
+                valid = value;
+            }
+        }
+
+        public string gqhzd
+        {
+            get
+            {
+                return hostName;
+            }
+            private set
+            {
+                hostName = value;
+            }
+        }
+
+        public int ljgvx
+        {
+            get
+            {
+                return gqhzd.Length;
+            }
+        }
+
+        public mewcz pzqjf
+        {
+            get
+            {
+                return serverNameType;
+            }
+        }
+
+        public static implicit operator string(rooav serverName)
+        {
+            if (!serverName.klpdt)
+            {
+                throw new ArgumentException("serverName");
+            }
+            return serverName.gqhzd;
+        }
+
+        public static implicit operator rooav(string serverName)
+        {
+            return new rooav(serverName);
+        }
+
+        public bool Equals(rooav other)
+        {
+            return klpdt == other.klpdt && string.Equals(gqhzd, other.gqhzd);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+            return obj is rooav && Equals((rooav)obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return klpdt.GetHashCode() * 397 ^ ((gqhzd != null) ? gqhzd.GetHashCode() : 0);
+        }
+
+        public override string ToString()
+        {
+            return gqhzd;
+        }
+    }
+
+    internal class jtygs : rwkzy, System.IEquatable<jtygs>
+{
+        public const int lbvkc = 2;
+
+        public const int wnrli = 65534;
+
+        [ommug]
+        private tzply<bqhyc> algorithms;
+        private ushort listLength;
+        private ushort extensionLength;
+
+        public jtygs(ulljb extensionType, tzply<bqhyc> supportedSignatureAlgorithms, nkpvi side) : base(extensionType, side)
+        {
+            switch (extensionType)
+            {
+            case ulljb.nvxap:
+            case ulljb.dwhji:
+            {
+                if (supportedSignatureAlgorithms.ejzto)
+                {
+                    throw new ArgumentNullException("supportedSignatureAlgorithms");
+                }
+                algorithms = supportedSignatureAlgorithms;
+                break;
+            }
+            default:
+                throw new ArgumentException("extensionType");
+            }
+        }
+
+        public jtygs(ulljb extensionType, tzply<byte> data, nkpvi side) : base(extensionType, data, side)
+        {
+            switch (extensionType)
+            {
+
+            case ulljb.nvxap:
+            case ulljb.dwhji:
+            {
+                Parse();
+                break;
+            }
+            default:
+                throw new ArgumentException("extensionType");
+            }
+        }
+
+        public tzply<bqhyc> ybgyw
+        {
+            get
+            {
+                return algorithms;
+            }
+        }
+
+        private void Parse()
+        {
+            using (zzbec reader = lcclm.cdvvz.eavur(lwzgu))
+            {
+                if (reader.nuioy() < 2)
+                {
+                    tzvlt(null, null);
+                }
+                ushort num;
+                if ((num = reader.nuioy()) == 0)
+                {
+                    tzvlt(null, " Received empty extension.");
+                }
+                if (num < 2 || num > 65534 || IsOdd(num))
+                {
+                    tzvlt(null, null);
+                }
+                int count = (int)(num / 2);
+                algorithms = (tzply<bqhyc>)gmdog.ykied<bqhyc>(reader, algorithmReader, count);
+                if (!gmdog.wsobb(reader))
+                {
+                    tzvlt(null, null);
+                }
+            }
+        }
+
+        public bool Equals(jtygs other)
+        {
+            return ybgyw.Equals(other.ybgyw);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+            return obj is jtygs && Equals((jtygs)obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return ybgyw.GetHashCode();
+        }
+
+        protected override ushort vdvta()
+        {
+            listLength = (ushort)(ybgyw.igxxi * 2);
+            extensionLength = (ushort)(listLength + 2);
+            return extensionLength;
+        }
+
+        protected override void eezzs(jxiyp writer)
+        {
+            writer.ykihl(extensionLength);
+            writer.ykihl(listLength);
+            tzply<bqhyc>.krvfz enumerator = ybgyw.fyqxn();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    bqhyc algorithm = enumerator.Current;
+                    writer.ykihl((ushort)algorithm);
+                }
+            }
+            finally {
+               enumerator.Dispose();
+            }
+        }
+
+        private static bool IsOdd(ushort value)
+        {
+            return (value & 1) != 0;
+        }
+
+        private static bqhyc ReadAlgorithm(zzbec reader)
+        {
+            return (bqhyc)reader.nuioy();
+        }
+
+        [ommug]
+        private static System.Func<zzbec, bqhyc> algorithmReader = new System.Func<zzbec, bqhyc>(ReadAlgorithm);
+    }
+
+    internal class yxgxg : rwkzy, System.IEquatable<yxgxg>
+{
+        private const ushort ServerNameExtensionType = 0;
+        public const int mqoyn = 1;
+        public const int cyiry = 65535;
+
+        public const int xhdnn = 1;
+        public const int yqgjr = 65535;
+
+        public const int avmxx = 1;
+
+        public const int jgxce = 2;
+
+        public const int nfhgb = 2;
+
+        [ommug]
+        private jxaao<rooav> serverNames;
+        private ushort listLength;
+        private ushort extensionLength;
+
+        private const string InvalidNameLengthMessage = "SniExtension - invalid name length.";
+
+        public yxgxg(jxaao<rooav> names, nkpvi side) : base((ulljb)(ushort)0, side)
+        {
+#pragma warning disable 168
+            using (jxaao<rooav>.ygooa enumerator = names.fbfeh())
+            {
+                while (enumerator.MoveNext())
+                {
+                    if (!enumerator.Current.klpdt)
+                    {
+                        throw new ArgumentException("Host name must be valid.");
+                    }
+                }
+            }
+
+#pragma warning restore 168
+            serverNames = names;
+        }
+
+        public yxgxg(tzply<byte> data, nkpvi side) : base((ulljb)(ushort)0, data, side)
+        {
+            Parse();
+        }
+
+        public jxaao<rooav> oaiep
+        {
+            get
+            {
+                return serverNames;
+            }
+        }
+
+        public bool ivzid()
+        {
+            return oaiep.lhfrp;
+        }
+
+        public bool fqjqv
+        {
+            get
+            {
+                if (serverNames.ozjnt)
+                {
+                    return true;
+                }
+                return !((IEnumerable<rooav>)serverNames).GroupBy(name => name.pzqjf).Any(group => group.Count() > 1);
+            }
+        }
+
+        private void Parse()
+        {
+            using (zzbec reader = lcclm.cdvvz.eavur(lwzgu))
+            {
+                ushort num;
+                if ((num = reader.nuioy()) == 0)
+                {
+                    serverNames = (jxaao<rooav>)tzply<rooav>.mlqfs;
+                    return;
+                }
+                if (num < 2)
+                {
+                    tzvlt(null, null);
+                }
+                int num2;
+                if ((num2 = (int)reader.nuioy()) < 1 || num2 > 65535 || 4 + num2 != lwzgu.igxxi)
+                {
+                    tzvlt(null, null);
+                }
+                serverNames = (jxaao<rooav>)gmdog.mdnbo<rooav>(reader, serverNameReader, num2);
+                if (!gmdog.wsobb(reader))
+                {
+                    tzvlt(null, null);
+                }
+            }
+        }
+
+        public bool Equals(yxgxg other)
+        {
+            return serverNames.Equals(other.serverNames);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+            return obj is yxgxg && Equals((yxgxg)obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return serverNames.GetHashCode();
+        }
+
+        protected override ushort vdvta()
+        {
+            if (serverNames.lhfrp)
+            {
+                return 0;
+            }
+            listLength = (ushort)(oaiep.ozjnt ? (3 + oaiep.wfbgf.ljgvx) : ((IEnumerable<rooav>)oaiep.ynqqe).Aggregate(0, (total, name) => total + 1 + 2 + name.ljgvx));
+            extensionLength = (ushort)(listLength + 2);
+            return extensionLength;
+        }
+
+        protected override void eezzs(jxiyp writer)
+        {
+            writer.ykihl(extensionLength);
+            if (extensionLength == 0)
+            {
+                return;
+            }
+            writer.ykihl(listLength);
+            using (jxaao<rooav>.ygooa enumerator = serverNames.fbfeh())
+            {
+                while (enumerator.MoveNext())
+                {
+                    rooav name = enumerator.Current;
+                    writer.zzlll((byte)name.pzqjf);
+                    writer.ykihl((ushort)name.ljgvx);
+                    writer.rkxnm(Rebex.EncodingTools.ASCII.GetBytes((string)name));
+                }
+            }
+        }
+
+
+        private static rooav ReadServerName(zzbec reader)
+        {
+            mewcz nameType = (mewcz)reader.chgzi();
+            if (!mqvco.kqgxm(nameType))
+            {
+                throw new Rebex.Net.Tls13.Tls13SemanticException("Unsupported SNI name type.");
+            }
+            int num;
+            if ((num = (int)reader.nuioy()) < 1 || num > 65535)
+            {
+                throw new Rebex.Net.Tls13.Tls13SyntaxException("SniExtension - invalid name length.");
+            }
+            return new rooav(gmdog.oyrmi(reader, num), nameType);
+        }
+
+        [ommug]
+        private static System.Func<zzbec, rooav> serverNameReader = new System.Func<zzbec, rooav>(ReadServerName);
+    }
+
+    internal class xwuwx : rwkzy, System.IEquatable<xwuwx>
+{
+        private const int MinLength = 2;
+        private const int MaxLength = 254;
+
+        [ommug]
+        private jxaao<sfjwy> versions;
+        private ushort extensionLength;
+        private int listLength;
+
+        public xwuwx(jxaao<sfjwy> supportedVersions, nkpvi side) : base((ulljb)(ushort)43, side)
+        {
+            if (supportedVersions.lhfrp)
+            {
+                throw new ArgumentNullException("versions");
+            }
+            versions = supportedVersions;
+        }
+
+        public xwuwx(tzply<byte> data, nkpvi side) : base((ulljb)(ushort)43, data, side)
+        {
+            Parse();
+        }
+
+        public jxaao<sfjwy> wqcqm
+        {
+            get
+            {
+                return versions;
+            }
+        }
+
+        public sfjwy xjras
+        {
+            get
+            {
+                return versions.wfbgf;
+            }
+        }
+
+        public bool bjlpu
+        {
+            get
+            {
+                return lrvpb == nkpvi.ziyzf;
+            }
+        }
+
+        public bool qmlsx
+        {
+            get
+            {
+                return lrvpb == nkpvi.cljfe && versions.ozjnt;
+            }
+        }
+
+        public bool visqd()
+        {
+            if (versions.ozjnt)
+            {
+                return versions.wfbgf == sfjwy.qwamk;
+            }
+#pragma warning disable 168
+            using (jxaao<sfjwy>.ygooa enumerator = wqcqm.fbfeh())
+            {
+                while (enumerator.MoveNext())
+                {
+                    if (enumerator.Current == sfjwy.qwamk)
+                    {
+                        return true;
+                    }
+                }
+            }
+
+#pragma warning restore 168
+            return false;
+        }
+
+
+        public bool Equals(xwuwx other)
+        {
+            return wqcqm.Equals(other.wqcqm) && xjras == other.xjras && bjlpu == other.bjlpu && qmlsx == other.qmlsx;
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+            return obj is xwuwx && Equals((xwuwx)obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return ((wqcqm.GetHashCode() * 397 ^ (ushort)xjras) * 397 ^ bjlpu.GetHashCode()) * 397 ^ qmlsx.GetHashCode();
+        }
+
+        protected override ushort vdvta()
+        {
+            if (qmlsx)
+            {
+                extensionLength = 2;
+            }
+            else
+            {
+                listLength = wqcqm.blagq * 2;
+                extensionLength = (ushort)(listLength + 1);
+            }
+            return extensionLength;
+        }
+
+        protected override void eezzs(jxiyp writer)
+        {
+            if (qmlsx)
+            {
+                writer.ykihl(extensionLength);
+                writer.ykihl((ushort)versions.wfbgf);
+            }
+            else
+            {
+                writer.ykihl(extensionLength);
+                writer.zzlll((byte)listLength);
+                using (jxaao<sfjwy>.ygooa enumerator = versions.fbfeh())
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        sfjwy version = enumerator.Current;
+                        writer.ykihl((ushort)version);
+                    }
+                }
+            }
+        }
+
+        private void Parse()
+        {
+            if (lrvpb == nkpvi.cljfe)
+            {
+                ParseSelectedVersion();
+            }
+            else
+            {
+                ParseVersionList();
+            }
+        }
+
+        private void ParseVersionList()
+        {
+            using (zzbec reader = lcclm.cdvvz.eavur(lwzgu))
+            {
+                short num;
+                if ((num = reader.mezlg()) < 2 || num > MaxLength)
+                {
+                    tzvlt(null, null);
+                }
+                byte length;
+                if (IsOdd(length = reader.chgzi()))
+                {
+                    tzvlt(null, null);
+                }
+                int count = (int)(length / 2);
+                versions = ((count == 1) ? (jxaao<sfjwy>)ReadVersion(reader) : (jxaao<sfjwy>)gmdog.ykied<sfjwy>(reader, versionReader, count));
+                if (!gmdog.wsobb(reader))
+                {
+                    tzvlt(null, null);
+                }
+            }
+        }
+
+        private static sfjwy ReadVersion(zzbec reader)
+        {
+            return (sfjwy)reader.nuioy();
+        }
+
+        private static bool IsOdd(byte value)
+        {
+            return value % 2 != 0;
+        }
+
+        private void ParseSelectedVersion()
+        {
+            using (zzbec reader = lcclm.cdvvz.eavur(lwzgu))
+            {
+                short num;
+                if ((num = reader.mezlg()) < 2 || num > MaxLength)
+                {
+                    tzvlt(null, null);
+                }
+                versions = (jxaao<sfjwy>)(sfjwy)reader.nuioy();
+            }
+        }
+
+        [ommug]
+        private static System.Func<zzbec, sfjwy> versionReader = new System.Func<zzbec, sfjwy>(ReadVersion);
+    }
+
+    internal struct iukck : System.IEquatable<iukck>
+    {
+        private bool valid;
+        private tzply<byte> xCoordinate;
+        private tzply<byte> yCoordinate;
+        public iukck(tzply<byte> x, tzply<byte> y)
+        {
+            this = default(iukck);
+            if (x.ejzto)
+            {
+                throw new ArgumentNullException("x");
+            }
+            if (y.ejzto)
+            {
+                throw new ArgumentNullException("y");
+            }
+            fvzxt = x;
+            higps = y;
+            boydz = true;
+        }
+
+        public bool boydz
+        {
+            get
+            {
+                return valid;
+            }
+            private set
+            {
+                valid = value;
+            }
+        }
+
+        public byte ybqrt
+        {
+            get
+            {
+                return 4;
+            }
+        }
+
+        public tzply<byte> fvzxt
+        {
+            get
+            {
+                return xCoordinate;
+            }
+            private set
+            {
+                xCoordinate = value;
+            }
+        }
+
+        public tzply<byte> higps
+        {
+            get
+            {
+                return yCoordinate;
+            }
+            private set
+            {
+                yCoordinate = value;
+            }
+        }
+
+        public bool Equals(iukck other)
+        {
+            return boydz == other.boydz && fvzxt.Equals(other.fvzxt) && higps.Equals(other.higps);
+        }
+        public override bool Equals(object obj)
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+            return obj is iukck && Equals((iukck)obj);
+        }
+        public override int GetHashCode()
+        {
+            return (boydz.GetHashCode() * 397 ^ fvzxt.GetHashCode()) * 397 ^ higps.GetHashCode();
+        }
+
+    }
+
+    internal class gaqiz : rwkzy
+{
+        private const string UnknownExtensionMessage = "Could not process unknown extension {0}.";
+
+        public gaqiz(ulljb extensionType, tzply<byte> data, nkpvi side) : base(extensionType, data, side)
+        {
+        }
+
+        protected override void eezzs(jxiyp writer)
+        {
+            throw new NotImplementedException(fpyaw.qkhgj("Could not process unknown extension {0}.", (object)dgqqr));
+        }
+
+        protected override ushort vdvta()
+        {
+            throw new NotImplementedException(fpyaw.qkhgj("Could not process unknown extension {0}.", (object)dgqqr));
+        }
+    }
+
+    internal class lewbo : bixhn
+{
+        public bool ppyfa(kpxxc offered, kpxxc selected, nkpvi side)
+        {
+            return true;
+        }
+
+        public bool nkwbo(nzyoa offered, nzyoa selected, nkpvi side)
+        {
+            return true;
+        }
+
+        public bool fqlqr(nzyoa offered, nzyoa selected, hzdzu context)
+        {
+            return true;
+        }
+    }
+
+}

@@ -1,0 +1,30 @@
+/*
+ * Parses message 31, whose two blobs are read in order into the prime and generator fields that
+ * yurmn and tokwx return.
+ */
+namespace pririvia {
+    using System.Text;
+
+    internal class qavqy : mzhhu {
+        private readonly byte[] prime;
+        private readonly byte[] generator;
+        public byte[] yurmn() {
+            return this.prime;
+        }
+
+        public byte[] tokwx() {
+            return this.generator;
+        }
+
+        public qavqy(byte[] data, int offset, int count, Encoding encoding) {
+            mndbn reader = new mndbn(data, offset, count, encoding);
+            byte packetType = reader.jwwfv();
+            if (packetType != 31) {
+                throw new Rebex.Net.SshException(laxeo.pdysz,
+                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+            }
+            prime = reader.kexvf();
+            generator = reader.kexvf();
+        }
+    }
+}

@@ -1,0 +1,384 @@
+using System;
+using System.Diagnostics;
+using Rebex.Net.Tls13;
+using Rebex.Net.Tls13.CryptoServices.KeySchedule;
+using Rebex.Security.Cryptography;
+using pririvia;
+
+namespace pririvia
+{
+	
+	
+	internal sealed class qgjyf : ttztn, IDisposable
+	{
+		
+		
+		public qgjyf(axgcx handshakeSecretDeriverProvider, vgxlw tlsAeadTransformProvider) : base()
+		{
+			if (handshakeSecretDeriverProvider == null)
+			{
+				throw new ArgumentNullException("handshakeSecretDeriverProvider");
+			}
+			if (tlsAeadTransformProvider == null)
+			{
+				throw new ArgumentNullException("tlsAeadTransformProvider");
+			}
+			this.handshakeSecretDeriverProvider = handshakeSecretDeriverProvider;
+			this.aeadTransformProvider = tlsAeadTransformProvider;
+		}
+		
+		
+		public jpvze vkyvn(kzcfd role, fpvae psk, retps hashService, rbyea trafficState = null)
+		{
+			if (role == default(kzcfd))
+			{
+				throw new ArgumentException("role");
+			}
+			if (!psk.kvopw)
+			{
+				throw new ArgumentException("psk");
+			}
+			if (hashService == null)
+			{
+				throw new ArgumentNullException("hashService");
+			}
+			rzpls hashLength = hashService.yzutt;
+			yklat salt = yklat.rnzas(hashService.dmcyi);
+			fpvae effectivePsk = psk.hnfdr.ejzto ? new fpvae(hashService.dmcyi.wcoaq()) : psk;
+			vhdvp earlySecret = new vhdvp(nhizn.ezdhc((tzply<byte>)salt, effectivePsk, (int)hashLength, hashService.dmcyi), hashLength);
+			slzdx clientEarlyTrafficSecret = new slzdx(czfez.czdqm((ivwhy)earlySecret, mhqsw.tfzkq, hashService.oydnr, hashService.dmcyi), hashLength);
+			ktknm earlyExporterSecret = new ktknm(czfez.czdqm((ivwhy)earlySecret, mhqsw.cgift, hashService.yhlkm, hashService.dmcyi), hashLength);
+			rqadu secrets = new rqadu(earlySecret, clientEarlyTrafficSecret, default(dchbc), earlyExporterSecret, default(eosff));
+			return new otoyy(role, KeyScheduleType.EarlyData, snefs<oekgw>.mxgcc, snefs<bratk>.mxgcc, secrets, hashService.dmcyi, default(StandardCipherSuite), trafficState).lzver();
+		}
+		
+		
+		public jpvze yhvne(jpvze lastKeyScheduleResult, retps hashService)
+		{
+			ValidateArguments(lastKeyScheduleResult, hashService);
+			if (lastKeyScheduleResult.krmps != KeyScheduleType.Application)
+			{
+				throw new ArgumentException("lastKeyScheduleResult");
+			}
+			rqadu secrets = lastKeyScheduleResult.gjwzy;
+			eosff resumptionSecret = new eosff(czfez.czdqm((ivwhy)secrets.fpvfw, mhqsw.mfguq, hashService.oydnr, hashService.dmcyi), hashService.yzutt);
+			rqadu updatedSecrets = new rqadu(secrets.fpvfw, secrets.suijr, secrets.opuvg, secrets.ypqon, resumptionSecret);
+			return new otoyy(lastKeyScheduleResult.oxkck, KeyScheduleType.Application, lastKeyScheduleResult.zkklu, lastKeyScheduleResult.gmmob, updatedSecrets, lastKeyScheduleResult.umuex, lastKeyScheduleResult.ijuub, lastKeyScheduleResult.mnvef).lzver();
+		}
+		
+		
+		public jpvze dhcdb(jpvze lastKeyScheduleResult, retps hashService, snefs<icdfv> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite)
+		{
+			return this.DeriveHandshakeSecrets(lastKeyScheduleResult, hashService, keyShare, keyExchangeInfo, cipherSuite, KeyScheduleType.HandshakeLimited);
+		}
+		
+		
+		public jpvze tjtoq(jpvze lastKeyScheduleResult, retps hashService, snefs<icdfv> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite)
+		{
+			return this.DeriveHandshakeSecrets(lastKeyScheduleResult, hashService, keyShare, keyExchangeInfo, cipherSuite, KeyScheduleType.Handshake);
+		}
+		
+		
+		public jpvze iyazq(jpvze handshakeSecrets, jpvze appSecrets)
+		{
+			if (handshakeSecrets == null)
+			{
+				throw new ArgumentNullException("handshakeSecrets");
+			}
+			if (appSecrets == null)
+			{
+				throw new ArgumentNullException("appSecrets");
+			}
+			if (handshakeSecrets.krmps != KeyScheduleType.Handshake || handshakeSecrets.oxkck != kzcfd.botwi)
+			{
+				throw new ArgumentException("handshakeSecrets");
+			}
+			if (appSecrets.krmps != KeyScheduleType.Application || appSecrets.oxkck != kzcfd.botwi)
+			{
+				throw new ArgumentException("appSecrets");
+			}
+			kzcfd role = handshakeSecrets.oxkck;
+			snefs<oekgw> decryptor = appSecrets.zkklu;
+			snefs<bratk> encryptor = handshakeSecrets.gmmob;
+			snefs<oekgw> pendingDecryptor = snefs<oekgw>.mxgcc;
+			snefs<bratk> pendingEncryptor = snefs<bratk>.mxgcc;
+			rqadu secrets = handshakeSecrets.gjwzy;
+			HashingAlgorithmId hashAlgorithm = handshakeSecrets.umuex;
+			StandardCipherSuite cipherSuite = handshakeSecrets.ijuub;
+			snefs<jpvze> appSecretsEncryptor = (snefs<jpvze>)appSecrets;
+			rbyea trafficState = handshakeSecrets.mnvef;
+			ulong? appCounter = new ulong?(appSecrets.mnvef.pmcuv);
+			otoyy result = new otoyy(role, KeyScheduleType.HandshakeWithAppSecretsEncryptor, decryptor, encryptor, pendingDecryptor, pendingEncryptor, secrets, hashAlgorithm, cipherSuite, appSecretsEncryptor, trafficState.edwdb(default(ulong?), appCounter, default(ulong?)), default(tzply<byte>?));
+			result.yifvl();
+			return result;
+		}
+		
+		
+		public jpvze orauu(jpvze lastKeyScheduleResult)
+		{
+			if (lastKeyScheduleResult == null)
+			{
+				throw new ArgumentNullException("lastKeyScheduleResult");
+			}
+			if (lastKeyScheduleResult.krmps != KeyScheduleType.HandshakeLimited && lastKeyScheduleResult.krmps != KeyScheduleType.Handshake)
+			{
+				throw new ArgumentException("lastKeyScheduleResult");
+			}
+			if (lastKeyScheduleResult.krmps == KeyScheduleType.Handshake)
+			{
+				return lastKeyScheduleResult;
+			}
+			bool isServer = lastKeyScheduleResult.oxkck == kzcfd.txvgr;
+			rqadu secrets = lastKeyScheduleResult.gjwzy;
+			return new otoyy(lastKeyScheduleResult.oxkck, KeyScheduleType.Handshake, isServer ? lastKeyScheduleResult.haoto : lastKeyScheduleResult.zkklu, isServer ? lastKeyScheduleResult.gmmob : lastKeyScheduleResult.fuwct, new rqadu(secrets.fpvfw, secrets.suijr, secrets.opuvg, default(ktknm), default(eosff)), lastKeyScheduleResult.umuex, lastKeyScheduleResult.ijuub, lastKeyScheduleResult.mnvef.xdnae()).lzver();
+		}
+		
+		
+		public jpvze mgrmi(jpvze lastKeyScheduleResult, retps hashService)
+		{
+			ValidateArguments(lastKeyScheduleResult, hashService);
+			yklat salt = DeriveNextSalt(lastKeyScheduleResult.gjwzy.fpvfw, hashService);
+			vhdvp masterSecret = new vhdvp(nhizn.ezdhc((tzply<byte>)salt, new fpvae(hashService.dmcyi.wcoaq()), (int)hashService.yzutt, hashService.dmcyi), hashService.yzutt);
+			return this.DeriveTrafficSecrets(lastKeyScheduleResult, KeyScheduleType.Application, hashService, lastKeyScheduleResult.ijuub, masterSecret, mhqsw.kplxo, mhqsw.xfqwd, default(tzply<byte>?));
+		}
+		
+		
+		public jpvze pbujs(jpvze lastKeyScheduleResult)
+		{
+			rqadu secrets = lastKeyScheduleResult.gjwzy;
+			slzdx clientSecret = UpdateClientSecret(secrets.suijr, lastKeyScheduleResult.umuex);
+			dchbc serverSecret = UpdateServerSecret(secrets.opuvg, lastKeyScheduleResult.umuex);
+			return this.CreateKeySchedule(lastKeyScheduleResult, KeyScheduleType.Application, lastKeyScheduleResult.ijuub, secrets.fpvfw, clientSecret, serverSecret, default(tzply<byte>?));
+		}
+		
+		
+		public jpvze nnrdw(jpvze current)
+		{
+			jpvze updated = this.pbujs(current);
+			jpvze result = new otoyy(updated.oxkck, updated.krmps, updated.zkklu, current.gmmob, snefs<oekgw>.mxgcc, snefs<bratk>.mxgcc, new rqadu(current.gjwzy.fpvfw, updated.gjwzy.suijr, current.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (snefs<jpvze>)(jpvze)null, current.mnvef.mlkea(), default(tzply<byte>?)).lzver();
+			current.cgogt();
+			updated.yifvl();
+			return result;
+		}
+		
+		
+		public jpvze vwspn(jpvze current)
+		{
+			jpvze updated = this.pbujs(current);
+			jpvze result = new otoyy(updated.oxkck, updated.krmps, current.zkklu, updated.gmmob, snefs<oekgw>.mxgcc, snefs<bratk>.mxgcc, new rqadu(current.gjwzy.fpvfw, current.gjwzy.suijr, updated.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (snefs<jpvze>)(jpvze)null, current.mnvef.wzner(), default(tzply<byte>?)).lzver();
+			current.yifvl();
+			updated.cgogt();
+			return result;
+		}
+		
+		
+		public jpvze sukjw(jpvze handshakeSecretsWithAppSecretsEncryptor)
+		{
+			if (handshakeSecretsWithAppSecretsEncryptor == null)
+			{
+				throw new ArgumentNullException("handshakeSecretsWithAppSecretsEncryptor");
+			}
+			if (handshakeSecretsWithAppSecretsEncryptor.krmps != KeyScheduleType.HandshakeWithAppSecretsEncryptor || handshakeSecretsWithAppSecretsEncryptor.ecfwz.wihny || handshakeSecretsWithAppSecretsEncryptor.ecfwz.bxzeb().krmps != KeyScheduleType.Application)
+			{
+				throw new ArgumentException("handshakeSecretsWithAppSecretsEncryptor");
+			}
+			return handshakeSecretsWithAppSecretsEncryptor.ecfwz.bxzeb();
+		}
+		
+		
+		public void Dispose()
+		{
+			if (this.disposed)
+			{
+				return;
+			}
+			this.disposed = true;
+		}
+		
+		
+		[Conditional("DEBUG")]
+		private void CheckDisposed()
+		{
+			if (this.disposed)
+			{
+				feynk.xfdoq(base.GetType());
+			}
+		}
+		
+		
+		private const string HmacKeyDerivationFunction = "HMAC";
+		
+		
+		private static slzdx UpdateClientSecret(slzdx secret, HashingAlgorithmId hashAlgorithm)
+		{
+			rzpls hashLength = rnazv.yknkl(hashAlgorithm);
+			return new slzdx(czfez.tmwyj((ivwhy)secret, mhqsw.outbm, new tzupz(tzply<byte>.mlqfs), (int)hashLength, hashAlgorithm), hashLength);
+		}
+		
+		
+		private static dchbc UpdateServerSecret(dchbc secret, HashingAlgorithmId hashAlgorithm)
+		{
+			rzpls hashLength = rnazv.yknkl(hashAlgorithm);
+			return new dchbc(czfez.tmwyj((ivwhy)secret, mhqsw.outbm, new tzupz(tzply<byte>.mlqfs), (int)hashLength, hashAlgorithm), hashLength);
+		}
+		
+		
+		private static void ValidateArguments(jpvze lastKeyScheduleResult, retps hashService)
+		{
+			if (lastKeyScheduleResult == null)
+			{
+				throw new ArgumentNullException("lastKeyScheduleResult");
+			}
+			if (hashService == null)
+			{
+				throw new ArgumentNullException("hashService");
+			}
+		}
+		
+		
+		private jpvze DeriveHandshakeSecrets(jpvze lastKeyScheduleResult, retps hashService, snefs<icdfv> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite, KeyScheduleType keyScheduleType)
+		{
+			ValidateArguments(lastKeyScheduleResult, hashService);
+			yklat salt = DeriveNextSalt(lastKeyScheduleResult.gjwzy.fpvfw, hashService);
+			kzcfd role = lastKeyScheduleResult.oxkck;
+			tzply<byte>? sharedSecret = default(tzply<byte>?);
+			ivwhy handshakeSecret = keyShare.nfdht ? this.DeriveSharedSecret(role, hashService, keyShare.bxzeb(), salt, out sharedSecret) : ExtractWithoutKeyShare(hashService, salt);
+			vhdvp secret = new vhdvp((szrfj)handshakeSecret, hashService.yzutt);
+			return this.DeriveTrafficSecrets(lastKeyScheduleResult, keyScheduleType, hashService, cipherSuite, secret, mhqsw.qmsye, mhqsw.quqdk, sharedSecret);
+		}
+		
+		
+		private jpvze DeriveTrafficSecrets(jpvze lastKeyScheduleResult, KeyScheduleType keyScheduleType, retps hashService, StandardCipherSuite cipherSuite, vhdvp secret, mvtgn clientLabel, mvtgn serverLabel, tzply<byte>? sharedSecret = null)
+		{
+			rzpls hashLength = hashService.yzutt;
+			slzdx clientSecret = new slzdx(czfez.czdqm((ivwhy)secret, clientLabel, hashService.oydnr, hashService.dmcyi), hashLength);
+			dchbc serverSecret = new dchbc(czfez.czdqm((ivwhy)secret, serverLabel, hashService.oydnr, hashService.dmcyi), hashLength);
+			return this.CreateKeySchedule(lastKeyScheduleResult, keyScheduleType, cipherSuite, secret, clientSecret, serverSecret, sharedSecret);
+		}
+		
+		
+		private jpvze CreateKeySchedule(jpvze lastKeyScheduleResult, KeyScheduleType keyScheduleType, StandardCipherSuite cipherSuite, vhdvp secret, slzdx clientSecret, dchbc serverSecret, tzply<byte>? sharedSecret = null)
+		{
+			tzwar keyLength = this.aeadTransformProvider.hmqdg(cipherSuite);
+			HashingAlgorithmId hashAlgorithm = lastKeyScheduleResult.umuex;
+			nuyfi clientKey = this.DeriveClientKey(clientSecret, keyLength, hashAlgorithm);
+			cjfch ivLength = this.aeadTransformProvider.yfnut(cipherSuite);
+			cuusc clientIv = DeriveClientIv(clientSecret, ivLength, hashAlgorithm);
+			tkpic serverKey = DeriveServerKey(serverSecret, keyLength, hashAlgorithm);
+			wuesd serverIv = DeriveServerIv(serverSecret, ivLength, hashAlgorithm);
+			kzcfd role = lastKeyScheduleResult.oxkck;
+			bool isServer = role == kzcfd.txvgr;
+			oekgw decryptor = isServer ? CreateClientDecryptor(this.aeadTransformProvider, cipherSuite, clientKey, clientIv) : CreateServerDecryptor(this.aeadTransformProvider, cipherSuite, serverKey, serverIv);
+			bratk encryptor = isServer ? CreateServerEncryptor(this.aeadTransformProvider, cipherSuite, serverKey, serverIv) : CreateClientEncryptor(this.aeadTransformProvider, cipherSuite, clientKey, clientIv);
+			bool deferDecryptor = isServer && keyScheduleType == KeyScheduleType.HandshakeLimited;
+			bool deferEncryptor = !isServer && keyScheduleType == KeyScheduleType.HandshakeLimited;
+			rqadu previousSecrets = lastKeyScheduleResult.gjwzy;
+			return new otoyy(role, keyScheduleType, deferDecryptor ? snefs<oekgw>.mxgcc : iengl.fjyaq<oekgw>(decryptor), deferEncryptor ? snefs<bratk>.mxgcc : iengl.fjyaq<bratk>(encryptor), deferDecryptor ? iengl.fjyaq<oekgw>(decryptor) : snefs<oekgw>.mxgcc, deferEncryptor ? iengl.fjyaq<bratk>(encryptor) : snefs<bratk>.mxgcc, new rqadu(secret, clientSecret, serverSecret, previousSecrets.ypqon, previousSecrets.bqvvp), hashAlgorithm, cipherSuite, (snefs<jpvze>)(jpvze)null, lastKeyScheduleResult.mnvef.edwdb(new ulong?(0UL), new ulong?(0UL), default(ulong?)), sharedSecret).lzver();
+		}
+		
+		
+		private static bratk CreateServerEncryptor(tsgbu provider, StandardCipherSuite cipherSuite, tkpic key, wuesd iv)
+		{
+			bratk encryptor = provider.dwxqq(cipherSuite, key);
+			encryptor.glbro(iv);
+			return encryptor;
+		}
+		
+		
+		private static bratk CreateClientEncryptor(jdxon provider, StandardCipherSuite cipherSuite, nuyfi key, cuusc iv)
+		{
+			bratk encryptor = provider.emrck(cipherSuite, key);
+			encryptor.jjroq(iv);
+			return encryptor;
+		}
+		
+		
+		private static oekgw CreateServerDecryptor(kffaj provider, StandardCipherSuite cipherSuite, tkpic key, wuesd iv)
+		{
+			oekgw decryptor = provider.vpzwn(cipherSuite, key);
+			decryptor.nhcgg(iv);
+			return decryptor;
+		}
+		
+		
+		private static oekgw CreateClientDecryptor(bdihi provider, StandardCipherSuite cipherSuite, nuyfi key, cuusc iv)
+		{
+			oekgw decryptor = provider.udkbx(cipherSuite, key);
+			decryptor.ntdoi(iv);
+			return decryptor;
+		}
+		
+		
+		private static wuesd DeriveServerIv(dchbc secret, cjfch ivLength, HashingAlgorithmId hashAlgorithm)
+		{
+			return new wuesd(DeriveIv((ivwhy)secret, hashAlgorithm, ivLength), ivLength);
+		}
+		
+		
+		private static cuusc DeriveClientIv(slzdx secret, cjfch ivLength, HashingAlgorithmId hashAlgorithm)
+		{
+			return new cuusc(DeriveIv((ivwhy)secret, hashAlgorithm, ivLength), ivLength);
+		}
+		
+		
+		private static tkpic DeriveServerKey(dchbc secret, tzwar keyLength, HashingAlgorithmId hashAlgorithm)
+		{
+			return new tkpic(DeriveKey((ivwhy)secret, hashAlgorithm, keyLength), keyLength);
+		}
+		
+		
+		private nuyfi DeriveClientKey(slzdx secret, tzwar keyLength, HashingAlgorithmId hashAlgorithm)
+		{
+			return new nuyfi(DeriveKey((ivwhy)secret, hashAlgorithm, keyLength), keyLength);
+		}
+		
+		
+		private static tzply<byte> DeriveIv(ivwhy secret, HashingAlgorithmId hashAlgorithm, cjfch ivLength)
+		{
+			return (tzply<byte>)czfez.tmwyj(secret, mhqsw.nwuqn, new tzupz(tzply<byte>.mlqfs), (int)ivLength, hashAlgorithm);
+		}
+		
+		
+		private static tzply<byte> DeriveKey(ivwhy secret, HashingAlgorithmId hashAlgorithm, tzwar keyLength)
+		{
+			return (tzply<byte>)czfez.tmwyj(secret, mhqsw.lajrq, new tzupz(tzply<byte>.mlqfs), keyLength.lshqa, hashAlgorithm);
+		}
+		
+		
+		private static yklat DeriveNextSalt(vhdvp secret, retps hashService)
+		{
+			return new yklat(czfez.czdqm((ivwhy)secret, mhqsw.eyqyf, hashService.yhlkm, hashService.dmcyi), hashService.yzutt);
+		}
+		
+		
+		private static ivwhy ExtractWithoutKeyShare(retps hashService, yklat salt)
+		{
+			return (ivwhy)nhizn.ezdhc((tzply<byte>)salt, new fpvae(hashService.dmcyi.wcoaq()), (int)hashService.yzutt, hashService.dmcyi);
+		}
+		
+		
+		private ivwhy DeriveSharedSecret(kzcfd role, retps hashService, icdfv keyShare, yklat salt, out tzply<byte>? sharedSecret)
+		{
+			ivwhy secret;
+			using (xvrmk deriver = this.handshakeSecretDeriverProvider.drtiy(role, keyShare))
+			{
+				secret = deriver.cymic(keyShare.wrtrm, new KeyDerivationParameters
+				{
+					HashAlgorithm = hashService.dmcyi,
+					HmacKey = salt.rozsl.dtjxj(),
+					KeyDerivationFunction = HmacKeyDerivationFunction
+				}, out sharedSecret);
+			}
+			return secret;
+		}
+		
+		
+		private readonly axgcx handshakeSecretDeriverProvider;
+		
+		
+		private readonly vgxlw aeadTransformProvider;
+		
+		
+		private bool disposed;
+	}
+}

@@ -1,0 +1,98 @@
+using Rebex.Net.Tls13.CryptoServices.KeySchedule;
+using System;
+using System.Threading.Tasks;
+using pririvia;
+
+namespace pririvia
+{
+	internal class quivn : njiub, ervld, dttlb, IDisposable, ytzxs, afufr, qnova
+	{
+		
+		
+		public quivn(njiub innerChannel, qaqcb suppressCleanupSwitch) : base()
+		{
+			if (innerChannel == null)
+			{
+				throw new ArgumentNullException("innerChannel");
+			}
+			if (suppressCleanupSwitch == null)
+			{
+				throw new ArgumentNullException("suppressCleanupSwitch");
+			}
+			this.innerChannel = innerChannel;
+			this.suppressCleanupSwitch = suppressCleanupSwitch;
+		}
+		
+		
+		public njiub dlizw
+		{
+			get
+			{
+				return this.innerChannel;
+			}
+		}
+		
+		
+		public void Dispose()
+		{
+			if (this.suppressCleanupSwitch.mpqxd)
+			{
+				return;
+			}
+			this.innerChannel.Dispose();
+		}
+		
+		
+		public Task DisposeAsync()
+		{
+			if (!this.suppressCleanupSwitch.mpqxd)
+			{
+				return this.innerChannel.DisposeAsync();
+			}
+			return tykzg.cmwba;
+		}
+		
+		
+		public Task<int> ReceiveAsync(ArraySegment<byte> data)
+		{
+			return this.innerChannel.ReceiveAsync(data);
+		}
+		
+		
+		public Task<int> SendAsync(ArraySegment<byte> data)
+		{
+			return this.innerChannel.SendAsync(data);
+		}
+		
+		
+		public Task ShutdownAsync()
+		{
+			if (!this.suppressCleanupSwitch.mpqxd)
+			{
+				return this.innerChannel.ShutdownAsync();
+			}
+			return tykzg.dxwdp;
+		}
+		
+		
+		public TInterface scfau<TInterface>() where TInterface : class
+		{
+			qnova provider = this.innerChannel as qnova;
+			if (provider != null)
+			{
+				TInterface result = provider.scfau<TInterface>();
+				if (result != null)
+				{
+					return result;
+				}
+			}
+			return this.innerChannel as TInterface;
+		}
+		
+		
+		private readonly njiub innerChannel;
+		
+		
+		private readonly qaqcb suppressCleanupSwitch;
+	}
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Concurrent;
+using System.Net.Sockets;
+using Rebex.Security.Cryptography;
+using pririvia;
+
+namespace pririvia
+{
+	internal static class rnazv
+	{
+		
+		
+		public static rzpls yknkl(this HashingAlgorithmId algorithm)
+		{
+			return new rzpls(HashingAlgorithm.crtil(algorithm).Value);
+		}
+		
+		
+		public static tzply<byte> wcoaq(this HashingAlgorithmId algorithm)
+		{
+			return rnazv.zeroBuffers.GetOrAdd(algorithm, rnazv.createZeroBuffer);
+		}
+		
+		
+		private static readonly ConcurrentDictionary<HashingAlgorithmId, tzply<byte>> zeroBuffers = new ConcurrentDictionary<HashingAlgorithmId, tzply<byte>>();
+		
+		
+		private static readonly Func<HashingAlgorithmId, tzply<byte>> createZeroBuffer = (HashingAlgorithmId algorithm) => (tzply<byte>)new byte[(int)algorithm.yknkl()];
+	}
+}

@@ -1,0 +1,184 @@
+using System;
+using Rebex;
+using Rebex.Net.Tls13;
+
+namespace pririvia
+{
+    internal class sgkzn : rzgrt
+    {
+        private const int X25519MlKem768CiphertextLength = 1120;
+        private const int X25519MlKem768PublicKeyLength = 1216;
+        private const int X25519KeyLength = 32;
+        private const int MlKem768CiphertextLength = 1088;
+        private const int MlKem768PublicKeyLength = 1184;
+        private const int MlKem1024CiphertextLength = 1568;
+        private const int MlKem1024PublicKeyLength = 1568;
+        private const int P256MlKem768CiphertextLength = 1153;
+        private const int P256MlKem768PublicKeyLength = 1249;
+        private const int P384MlKem1024CiphertextLength = 1665;
+        private const int P384MlKem1024PublicKeyLength = 1665;
+        public const int viwyk = 65;
+        private const int P384PointLength = 97;
+        private const string InvalidPublicKeyLengthMessage = "Invalid 'newPublicKey' length.";
+        private readonly gskpv classicalKeyPair;
+        private readonly olqcg mlKemKeyPair;
+
+        public gskpv ghwyu => classicalKeyPair;
+
+        public olqcg axdvu => mlKemKeyPair;
+
+        public sgkzn(tzply<byte> keyShare, gskpv firstKeyPair, olqcg secondKeyPair)
+            : base(keyShare)
+        {
+            if (firstKeyPair == null) {
+                throw new ArgumentNullException("firstKeyPair");
+            }
+
+            if (secondKeyPair == null) {
+                throw new ArgumentNullException("secondKeyPair");
+            }
+
+            classicalKeyPair = firstKeyPair;
+            mlKemKeyPair = secondKeyPair;
+            jhkju = firstKeyPair.jhkju;
+            xzaik = secondKeyPair.xzaik;
+            kwvod = true;
+            jdpju = firstKeyPair.jdpju && (secondKeyPair.jdpju || secondKeyPair.jothe.ddcck());
+            hubhl = true;
+        }
+
+        public override tzply<byte> njwdx(rzgrt peer, ihvgf namedGroup)
+        {
+            sgkzn peerPair;
+            tzply<byte> combined;
+
+            switch (namedGroup) {
+                case ihvgf.vcnod:
+                    peerPair = (sgkzn)(object)peer;
+                    combined = mlKemKeyPair.njwdx(peer, namedGroup);
+                    combined = combined.dbmed(peerPair.ghwyu.njwdx(peer, namedGroup));
+                    return (tzply<byte>)combined.dvclg();
+
+                case ihvgf.rjlln:
+                case ihvgf.bqlpa:
+                    combined = ((sgkzn)(object)peer).ghwyu.njwdx(peer, namedGroup);
+                    combined = combined.dbmed(mlKemKeyPair.njwdx(peer, namedGroup));
+                    return (tzply<byte>)combined.dvclg();
+
+                default:
+                    throw new ArgumentOutOfRangeException("namedGroup", namedGroup, null);
+            }
+        }
+
+        public override rzgrt siqcx(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
+            switch (namedGroup) {
+                case ihvgf.vcnod:
+                    return CreateX25519Hybrid(newPublicKey, namedGroup, role);
+                case ihvgf.rjlln:
+                    return CreateP256Hybrid(newPublicKey, namedGroup, role);
+                case ihvgf.bqlpa:
+                    return CreateP384Hybrid(newPublicKey, namedGroup, role);
+                default:
+                    throw new ArgumentOutOfRangeException("namedGroup", namedGroup, null);
+            }
+        }
+
+        public static bool luixo(kzcfd role, tzply<byte> keyShare) {
+            if (role == kzcfd.txvgr && keyShare.bclaz == X25519MlKem768CiphertextLength) {
+                return true;
+            }
+
+            return role == kzcfd.botwi && keyShare.bclaz == X25519MlKem768PublicKeyLength;
+        }
+
+        public static bool izsrm(kzcfd role, tzply<byte> keyShare) {
+            if (role == kzcfd.txvgr && keyShare.bclaz == P256MlKem768CiphertextLength) {
+                return true;
+            }
+
+            return role == kzcfd.botwi && keyShare.bclaz == P256MlKem768PublicKeyLength;
+        }
+
+        public static bool zdior(kzcfd role, tzply<byte> keyShare) {
+            if (role == kzcfd.txvgr && keyShare.bclaz == 1665) {
+                return true;
+            }
+
+            return role == kzcfd.botwi && keyShare.bclaz == 1665;
+        }
+
+        public override void acjkn() {
+            mlKemKeyPair.acjkn();
+        }
+
+        protected override void lgftd(bool disposing) {  // overrides base
+            if (disposing) {
+                classicalKeyPair.Dispose();
+                mlKemKeyPair.Dispose();
+            }
+        }
+
+        private rzgrt CreateP384Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
+            if (role == kzcfd.txvgr && newPublicKey.bclaz == 1665) {
+                tzply<byte> ciphertext = newPublicKey.jlatj(97);
+                tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
+                snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
+                olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
+                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 97), namedGroup, role);
+                return new sgkzn(newPublicKey, classicalPart, mlKemPart);
+            }
+
+            if (role == kzcfd.botwi && newPublicKey.bclaz == 1665) {
+                tzply<byte> mlKemPublicKey = newPublicKey.jlatj(97);
+                olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
+                mlKemPart.acjkn();
+                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 97), namedGroup, role);
+                return new sgkzn(classicalPart.xfnjs.dbmed(mlKemPart.xfnjs), classicalPart, mlKemPart);
+            }
+
+            throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
+        }
+
+        private rzgrt CreateP256Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
+            if (role == kzcfd.txvgr && newPublicKey.bclaz == P256MlKem768CiphertextLength) {
+                tzply<byte> ciphertext = newPublicKey.jlatj(65);
+                tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
+                snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
+                olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
+                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 65), namedGroup, role);
+                return new sgkzn(newPublicKey, classicalPart, mlKemPart);
+            }
+
+            if (role == kzcfd.botwi && newPublicKey.bclaz == P256MlKem768PublicKeyLength) {
+                tzply<byte> mlKemPublicKey = newPublicKey.jlatj(65);
+                olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
+                mlKemPart.acjkn();
+                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 65), namedGroup, role);
+                return new sgkzn(classicalPart.xfnjs.dbmed(mlKemPart.xfnjs), classicalPart, mlKemPart);
+            }
+
+            throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
+        }
+
+        private rzgrt CreateX25519Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
+            if (role == kzcfd.txvgr && newPublicKey.bclaz == X25519MlKem768CiphertextLength) {
+                tzply<byte> ciphertext = newPublicKey.etzdn(0, 1088);
+                tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
+                snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
+                olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
+                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.jlatj(1088), namedGroup, role);
+                return new sgkzn(newPublicKey, classicalPart, mlKemPart);
+            }
+
+            if (role == kzcfd.botwi && newPublicKey.bclaz == X25519MlKem768PublicKeyLength) {
+                tzply<byte> mlKemPublicKey = newPublicKey.etzdn(0, 1184);
+                olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
+                mlKemPart.acjkn();
+                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.jlatj(1184), namedGroup, role);
+                return new sgkzn(mlKemPart.xfnjs.dbmed(classicalPart.xfnjs), classicalPart, mlKemPart);
+            }
+
+            throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace pririvia
+{
+	internal struct slzdx : IEquatable<slzdx>
+	{
+		public slzdx(ivwhy secretValue, rzpls hashHashSizeInBytes)
+		{
+			secretValue.qduig();
+			hashHashSizeInBytes.phhfq();
+			this.secret = secretValue;
+			this.hashSizeInBytes = hashHashSizeInBytes;
+			bool flag3 = secretValue.teufm.igxxi != (int)hashHashSizeInBytes;
+			if (flag3)
+			{
+				throw new ArgumentException("secret");
+			}
+			this.isValid = true;
+		}
+
+		public bool sjpum
+		{
+			get
+			{
+				return this.isValid;
+			}
+		}
+
+		public void axkro()
+		{
+			bool flag = !this.sjpum;
+			if (flag)
+			{
+				feynk.ndxuc<slzdx>();
+			}
+		}
+
+		public tzply<byte> itvzj
+		{
+			get
+			{
+				return this.secret.teufm;
+			}
+		}
+
+		public rzpls xoxig
+		{
+			get
+			{
+				return this.hashSizeInBytes;
+			}
+		}
+
+		public bool Equals(slzdx other)
+		{
+			return this.secret.Equals(other.secret) && this.hashSizeInBytes.Equals(other.hashSizeInBytes);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (obj == null)
+			{
+				return false;
+			}
+			bool flag = obj is slzdx;
+			return flag && this.Equals((slzdx)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.secret.GetHashCode() * 397 ^ this.hashSizeInBytes.GetHashCode();
+		}
+
+		public override string ToString()
+		{
+			return fpyaw.glxin("ClientSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
+		}
+
+		public static implicit operator ivwhy(slzdx clientSecret)
+		{
+			clientSecret.axkro();
+			return clientSecret.secret;
+		}
+
+		public static implicit operator tzply<byte>(slzdx clientSecret)
+		{
+			clientSecret.axkro();
+			return clientSecret.itvzj;
+		}
+
+		[ommug]
+		private ivwhy secret;
+
+		[ommug]
+		private rzpls hashSizeInBytes;
+
+		[ommug]
+		private bool isValid;
+	}
+}

@@ -1,0 +1,96 @@
+using System;
+using Rebex;
+
+namespace pririvia
+{
+    #region encoder
+
+    /// <summary>
+    /// Represents the SSH Packet Encoder (version 2).
+    /// </summary>
+    internal class spizu : qfxbe
+    {
+        private readonly ppvms _cipher;
+        private readonly int _blockSize;
+        private readonly byte[] _keys;
+        private readonly byte[] _lengthBytes;
+        private long _sequenceNumber;
+        [ommug]
+        private tzply<byte> _keySegment;
+        [ommug]
+        private tzply<byte> _lengthSegment;
+
+        /// <summary>
+        /// Initializes a new instance of the Encoder class.
+        /// </summary>
+        public spizu(hpmje conn, ppvms cipher, byte[] keys, int? option)
+            : base(conn, null, option)
+        {
+            this._cipher = cipher;
+            this._blockSize = Math.Max(16, 8);
+            this._keys = keys;
+            this._keySegment = keys;
+            _sequenceNumber = ahynv.prixo(keys, 4);
+            this._lengthBytes = new byte[4];
+            this._lengthSegment = _lengthBytes;
+        }
+
+        /// <summary>
+        /// Gets length of data after encoding.
+        /// </summary>
+        public override int dizyu(byte[] packet, int offset, byte[] view)
+        {
+            int mac_pos = touuz(packet, offset, view, 0);
+
+            // pad
+            int packet_length = WritePadding(view, mac_pos);
+
+            // sequence number
+            ahynv.zmlxu(_keys, 4, _sequenceNumber);
+            _sequenceNumber++;
+
+            // encrypt
+            Array.Copy(view, 0, _lengthBytes, 0, 4);
+            tzply<byte> in_data = new tzply<byte>(view, 4, packet_length);
+            tzply<byte> out_data = new tzply<byte>(view, 4 + in_data.bclaz, 16);
+            packet_length = this._cipher.affdt(in_data, in_data, _keySegment, out_data, _lengthSegment);
+
+            aypry();
+            return packet_length + 4 + 16; // packet_length + length + mac_length
+        }
+
+        private int WritePadding(byte[] view, int length)
+        {
+            int total_length = (length / _blockSize + 1) * _blockSize;
+            int pad_length = total_length - length - 1;
+            if (pad_length < 4)
+            {
+                total_length += _blockSize;
+                pad_length += _blockSize;
+            }
+
+            int packet_length = length + pad_length + 1;
+            if (packet_length > 16777215)
+            {
+                throw new Rebex.Net.SshException(laxeo.pdysz, fpyaw.qkhgj("Attempt to send a packet that is too long - {0} bytes.", packet_length));
+            }
+
+            ahynv.xcfps(view, 0, packet_length);
+            view[4] = (byte)pad_length;
+
+            yigqh(view, 5 + length, pad_length);
+            return total_length;
+        }
+
+        /// <summary>
+        /// Releases the resources used by this Encoder.
+        /// </summary>
+        public override void ibfab()
+        {
+            _cipher.Dispose();
+            base.ibfab();
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace pririvia
+{
+	internal struct tzupz : IEquatable<tzupz>
+	{
+		public tzupz(tzply<byte> context)
+		{
+			this = default(tzupz);
+			this.context = context;
+			this.isValid = true;
+		}
+
+		public bool qoish
+		{
+			get
+			{
+				return this.isValid;
+			}
+		}
+
+		public tzply<byte> epxml
+		{
+			get
+			{
+				return this.context;
+			}
+		}
+
+		public bool Equals(tzupz other)
+		{
+			return this.epxml.Equals(other.epxml);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (obj == null)
+			{
+				return false;
+			}
+			bool flag = obj is tzupz;
+			return flag && this.Equals((tzupz)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.epxml.GetHashCode();
+		}
+
+		public static implicit operator tzply<byte>(tzupz context)
+		{
+			bool flag = !context.qoish;
+			if (flag)
+			{
+				feynk.ndxuc<tzupz>();
+			}
+			return context.epxml;
+		}
+
+		[ommug]
+		private tzply<byte> context;
+
+		[ommug]
+		private bool isValid;
+	}
+}

@@ -1,0 +1,121 @@
+using Rebex;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace pririvia
+{
+	internal static class vuavw
+	{
+		public class gunof
+		{
+			private const int DefaultTaskCapacity = 8;
+
+			public snefs<jpvze> tkkad
+			{
+				get;
+				set;
+			}
+
+			public bool rwgiu
+			{
+				get;
+				set;
+			}
+
+			public bool qjvfh
+			{
+				get;
+				set;
+			}
+
+			public bool smxld()
+			{
+				return !this.qjvfh && this.rwgiu;
+			}
+
+			public List<Task> cavud
+			{
+				get;
+				set;
+			}
+
+			public gunof()
+			{
+				this.rwgiu = false;
+				this.tkkad = snefs<jpvze>.mxgcc;
+				this.qjvfh = false;
+				this.cavud = new List<Task>(DefaultTaskCapacity);
+			}
+		}
+
+		public static Func<rmjbh, vuavw.gunof, crlac<vuavw.gunof, flzud<rmjbh>>> zqqqx(uiixp dataFlowChannel)
+		{
+			if (dataFlowChannel == null)
+			{
+				throw new ArgumentNullException("dataFlowChannel");
+			}
+			return delegate(rmjbh nextDataHandshakeState, vuavw.gunof unsentData)
+			{
+				if (unsentData == null)
+				{
+					unsentData = new vuavw.gunof();
+				}
+				vuavw.gunof pending = unsentData;
+				pending.cavud.Clear();
+				bool keyChanged = vuavw.IsDifferent(nextDataHandshakeState.jrbre, pending.tkkad);
+				jxaao<mziyi> pendingMessages = nextDataHandshakeState.pcggc;
+				int count = pendingMessages.blagq;
+				for (int i = 0; i < count; i++)
+				{
+					pendingMessages = nextDataHandshakeState.pcggc;
+					mziyi item = pendingMessages[i];
+					if (!item.ngwki.tgtud)
+					{
+						snefs<jpvze> currentKey = item.cjtav;
+						item.ibrad();
+						hzdzu message = item.ngwki;
+						bool isLast = vuavw.IsLastIndex(count, i);
+						snefs<jpvze> nextKey = (!(isLast & keyChanged)) ? snefs<jpvze>.mxgcc : nextDataHandshakeState.jrbre;
+						vuavw.WriteChangeCipherSpec(dataFlowChannel, pending);
+						Task<int> task = dataFlowChannel.bzoqp(new zdajc(message.jqwbb, nxyxe.Handshake, item, !pending.rwgiu), currentKey, nextKey);
+						pending.cavud.Add(task);
+						pending.rwgiu = true;
+						if (isLast)
+						{
+							keyChanged = false;
+						}
+					}
+				}
+				if (keyChanged)
+				{
+					Task keyTask = dataFlowChannel.ylyvt(nextDataHandshakeState.jrbre);
+					pending.cavud.Add(keyTask);
+				}
+				pending.tkkad = nextDataHandshakeState.jrbre;
+				return mywqf.ynlfr<flzud<rmjbh>, vuavw.gunof>(pending, aadvv.pnsdd<rmjbh>(nextDataHandshakeState));
+			};
+		}
+
+		private static void WriteChangeCipherSpec(uiixp dataFlowChannel, vuavw.gunof pending)
+		{
+			if (!pending.smxld())
+			{
+				return;
+			}
+			Task<int> item = dataFlowChannel.bzoqp(new zdajc((ArraySegment<byte>)rxqaz.zmnol.azjaz, nxyxe.lcxqf), snefs<jpvze>.mxgcc, snefs<jpvze>.mxgcc);
+			pending.cavud.Add(item);
+			pending.qjvfh = true;
+		}
+
+		private static bool IsDifferent(snefs<jpvze> first, snefs<jpvze> second)
+		{
+			return !first.xxpdn(second);
+		}
+
+		private static bool IsLastIndex(int count, int index)
+		{
+			return index == count - 1;
+		}
+	}
+}

@@ -1,0 +1,47 @@
+namespace pririvia
+{
+    using System.Collections.Generic;
+    using Hdd=System.Collections.Generic.HashSet<byte[]>;
+
+    /// <summary>
+    /// Support operation with data in <see cref="tzply{T}"/>.
+    /// </summary>
+    internal static class vvfyb
+    {
+        /// <summary>
+        /// Clears data in buffer.
+        /// </summary>
+        /// <param name="p0">The data.</param>
+        public static void cjowx(this tzply<byte> p0)
+        {
+            if (!caubj.hunqx) return;
+            if (p0.ejzto) return;
+            if (p0.thgji)
+            {
+                mehoe<byte>.zjdur.awylk(p0.cdgnk, caubj.ycrza);
+            }
+            else
+            {
+                var overlaps = new Hdd();
+                CollectBuffers(p0, overlaps);
+                foreach (var overlap in overlaps)
+                {
+                    if (overlap == null) continue;
+                    mehoe<byte>.zjdur.awylk(overlap, caubj.ycrza);
+                }
+            }
+        }
+        private static void CollectBuffers(tzply<byte> p0, Hdd p1)
+        {
+            foreach (var part in p0.dmqmd)
+            {
+                if (part.smspx)
+                {
+                    CollectBuffers(part, p1);
+                    continue;
+                }
+                p1.Add(part.cdgnk);
+            }
+        }
+    }
+}

@@ -1,0 +1,64 @@
+/*
+ * Builds and parses message 1 of the SSH transport protocol, a disconnect carrying a reason code,
+ * a description and a language tag, in that wire order.
+ */
+namespace pririvia {
+    using System;
+    using System.Collections.Concurrent;
+    using System.Text;
+    using Rebex.Net;
+    using Rebex.Security.Cryptography;
+
+    internal class vztkn : mzhhu {
+        private uint reasonCode;
+        private string description;
+
+        private string language;
+        /// <summary>
+        /// Casts the raw uint to laxeo without checking that the value is a defined member.
+        /// </summary>
+        public laxeo npekl {
+            get {
+                return (laxeo)reasonCode;
+            }
+        }
+
+        public string qowbw {
+            get {
+                return description;
+            }
+        }
+
+        /// <summary>
+        /// Writes type byte 1, the code as a uint32, then the description and language as strings,
+        /// in the same order the parse constructor reads them.
+        /// </summary>
+        public override void bfpkr(hxgas writer) {
+            mzhhu.ifmfx(writer, 1);
+            mzhhu.nqpei(writer, reasonCode);
+            mzhhu.lzohi(writer, description);
+            mzhhu.lzohi(writer, language);
+        }
+
+        public vztkn(uint code, string text) {
+            reasonCode = code;
+            // Trailing periods are removed, so "Connection closed." is sent as "Connection
+            // closed"; a null text throws here. Outgoing messages never set a language.
+            description = text.TrimEnd(new char[] { '.' });
+            language = "";
+        }
+
+        public vztkn(byte[] data, int offset, int count, Encoding encoding) {
+            mndbn reader = new mndbn(data, offset, count, encoding);
+            byte packetType = reader.jwwfv();
+            // Any other first byte raises SshException with laxeo.pdysz and names the byte.
+            if (packetType != 1) {
+                throw new SshException(laxeo.pdysz,
+                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+            }
+            reasonCode = reader.znlyi();
+            description = reader.nrpal();
+            language = reader.nrpal();
+        }
+    }
+}

@@ -1,0 +1,211 @@
+using System;
+using Rebex;
+using Rebex.Net;
+using Rebex.Security.Certificates;
+
+namespace pririvia
+{
+	internal class wmfvy : gqvsh
+	{
+		public wmfvy(atlwj owner, gqvsh previousState, rwcgu channel, uzttb certificateService, lbkas tlsConnectionInfo) : base(owner, channel, previousState, kpxxc.qmhch)
+		{
+			if (certificateService == null)
+			{
+				throw new ArgumentNullException("certificateService");
+			}
+			if (tlsConnectionInfo == null)
+			{
+				throw new ArgumentNullException("tlsConnectionInfo");
+			}
+			this.certificateService = certificateService;
+			this.tlsConnectionInfo = tlsConnectionInfo;
+		}
+
+		protected override pririvia.flzud<pririvia.rmjbh> bitmh(qiibd certificateVerify)
+		{
+			return pririvia.aadvv.xrvzh<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa>, pririvia.rmjbh>(
+				pririvia.aadvv.xrvzh<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa>>(
+					pririvia.aadvv.mhmwv<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb, pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>>(
+						pririvia.aadvv.mhmwv<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb, pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>>(
+							pririvia.aadvv.mhmwv<CertificateChain, pririvia.hzdzu, pririvia.ylzzy<CertificateChain, pririvia.hzdzu>>(
+								this.ParseCertificate(certificateVerify),
+								new pririvia.shihk<CertificateChain, pririvia.flzud<pririvia.hzdzu>>(delegate(CertificateChain chain)
+								{
+									return this.jfnwm(certificateVerify);
+								}),
+								(CertificateChain chain, pririvia.hzdzu next) => new pririvia.ylzzy<CertificateChain, pririvia.hzdzu>(chain, next)),
+							new pririvia.shihk<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.flzud<pririvia.vyelb>>(delegate(pririvia.ylzzy<CertificateChain, pririvia.hzdzu> previous)
+							{
+								return this.StoreServerCertificate(previous.qjgde);
+							}),
+							(pririvia.ylzzy<CertificateChain, pririvia.hzdzu> previous, pririvia.vyelb unit) => new pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>(previous, unit)),
+						new pririvia.shihk<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.flzud<pririvia.vyelb>>(delegate(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb> previous)
+						{
+							return this.UpdateCipherSignatureAlgorithm(certificateVerify.jlnjp);
+						}),
+						(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb> previous, pririvia.vyelb unit) => new pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>(previous, unit)),
+					new pririvia.shihk<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa>>(delegate(pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb> previous)
+					{
+						return new pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa>(previous, this.wzqxg.iobgr(this, kpxxc.fdkwt, this.uqytf));
+					})),
+				new pririvia.shihk<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa>, pririvia.rmjbh>((pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa> previous) => new pririvia.rmjbh(previous.keyot)));
+		}
+
+		private pririvia.flzud<pririvia.vyelb> UpdateCipherSignatureAlgorithm(bqhyc signatureAlgorithm)
+		{
+			if (this.tlsConnectionInfo.coorl.nfdht)
+			{
+				this.tlsConnectionInfo.coorl = this.tlsConnectionInfo.coorl.bxzeb().pweuj(mqvco.afhlb(signatureAlgorithm));
+			}
+			return pririvia.vyelb.tayck;
+		}
+
+		private pririvia.flzud<CertificateChain> ParseCertificate(qiibd certificateVerify)
+		{
+			kggoj state = base.dcxdw<kggoj>(nkpvi.edfob).bxzeb();
+			pririvia.snefs<bnhng> clientHelloOption = this.edsnv;
+			bnhng clientHello = clientHelloOption.bxzeb();
+			pririvia.snefs<hvhzr> certificateOption = base.dcxdw<hvhzr>(nkpvi.ttdtw);
+			hvhzr certificateMessage = certificateOption.bxzeb();
+			jlhvt settings = state.fkcdy;
+			bqhyc signatureAlgorithm = certificateVerify.jlnjp;
+			pririvia.snefs<rwkzy> extension = clientHello.wxrpn(ulljb.nvxap);
+			pririvia.tzply<bqhyc> offeredAlgorithms = extension.bxzeb().balyw<jtygs>().ybgyw;
+			if (!offeredAlgorithms.fivkg((bqhyc algorithm) => algorithm == signatureAlgorithm))
+			{
+				return pririvia.tydyl.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not allowed by the ClientHello-SignatureAlgorithms extension.");
+			}
+			if (!this.certificateService.trskg(signatureAlgorithm))
+			{
+				return pririvia.tydyl.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not allowed by TLS 1.3 protocol.");
+			}
+			pririvia.snefs<CertificateChain> chainOption = this.certificateService.jhelu(certificateMessage.uzkbw);
+			if (chainOption.wihny)
+			{
+				return pririvia.tydyl.wnpzp("ClientWaitForCertificateVerifyState/parseCertificate  - Cannot build valid certificate chain.");
+			}
+			CertificateChain chain = chainOption.bxzeb();
+			pririvia.flzud<CertificateChain> result;
+			try
+			{
+				if (!this.certificateService.pnrjp(chain, signatureAlgorithm))
+				{
+					result = pririvia.tydyl.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not compatible with the provided certificate's public key.");
+				}
+				else
+				{
+					result = pririvia.aadvv.xrvzh<pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain>, CertificateChain>(
+						pririvia.aadvv.xrvzh<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain>>(
+							pririvia.aadvv.mhmwv<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb, pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>>(
+								pririvia.aadvv.xrvzh<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>>(
+									pririvia.aadvv.mhmwv<pririvia.vyelb, pririvia.vyelb, pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>>(
+										this.TryAssociateOcspResponseWithCertificate(certificateMessage, chain),
+										new pririvia.shihk<pririvia.vyelb, pririvia.flzud<pririvia.vyelb>>((pririvia.vyelb unit) => this.VerifyCertificate(this.certificateService, certificateMessage, chain, settings.lqxkc)),
+										(pririvia.vyelb first, pririvia.vyelb second) => new pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>(first, second)),
+									new pririvia.shihk<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>>(delegate(pririvia.hdgei<pririvia.vyelb, pririvia.vyelb> previous)
+									{
+										return new pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>(previous, this.enxnb.bxzeb().oydnr);
+									})),
+								new pririvia.shihk<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.flzud<pririvia.vyelb>>((pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj> previous) => this.ValidateSignature(chain, certificateVerify, (pririvia.tzply<byte>)previous.sygkw)),
+								(pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj> previous, pririvia.vyelb unit) => new pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>(previous, unit)),
+							new pririvia.shihk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain>>((pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb> previous) => new pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain>(previous, chain.sdusw()))),
+						new pririvia.shihk<pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain>, CertificateChain>((pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain> previous) => previous.vgvur));
+				}
+			}
+			finally
+			{
+				if (chain != null)
+				{
+					((IDisposable)chain).Dispose();
+				}
+			}
+			return result;
+		}
+
+		private pririvia.flzud<pririvia.vyelb> StoreServerCertificate(CertificateChain chain)
+		{
+			this.kqyvz = chain.sdusw();
+			this.tlsConnectionInfo.aypbj = new kozse(zoozl.ujuae<CertificateChain>(zoozl.nzpfb<kozse, pririvia.snefs<CertificateChain>>(this.tlsConnectionInfo.aypbj, (kozse info) => info.rhmob)), chain.sdusw());
+			return pririvia.vyelb.tayck;
+		}
+
+		private pririvia.flzud<pririvia.vyelb> VerifyCertificate(uzttb service, hvhzr certificateMessage, CertificateChain chain, rooav verificationOptions)
+		{
+			if (chain.LeafCertificate == null)
+			{
+				this.lfkpo.mqlaf(LogLevel.Debug, "TLS", "Verifying server certificate.");
+			}
+			else
+			{
+				iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Verifying server certificate ('{0}').", chain.LeafCertificate.GetSubjectName());
+			}
+			TlsCertificateAcceptance tlsCertificateAcceptance = service.skbpj(chain, verificationOptions);
+			iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Certificate verification result: {0}.", tlsCertificateAcceptance);
+			if (tlsCertificateAcceptance != TlsCertificateAcceptance.Accept)
+			{
+				return pririvia.tydyl.dnghv("ClientWaitForCertificateVerifyState/verifyCertificate - " + fpyaw.qkhgj(CertificateValidationFailedMessage, tlsCertificateAcceptance), mqvco.zdjma(tlsCertificateAcceptance), CertificateVerifier.oniju(tlsCertificateAcceptance, "server", chain, verificationOptions.gqhzd));
+			}
+			return pririvia.vyelb.tayck;
+		}
+
+		private pririvia.flzud<pririvia.vyelb> TryAssociateOcspResponseWithCertificate(hvhzr certificateMessage, CertificateChain chain)
+		{
+			pririvia.snefs<pririvia.rwkzy> statusExtension = certificateMessage.uzkbw.pgsey().wxrpn(ulljb.szfsf);
+			if (statusExtension.wihny)
+			{
+				return pririvia.vyelb.tayck;
+			}
+			if (!this.edsnv.bxzeb().fejid(ulljb.szfsf) && statusExtension.nfdht)
+			{
+				return pririvia.tydyl.avcil("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - CertificateEntry contains StatusRequest extension (OCSP) but ClientHello did not offer StatusRequest extension.");
+			}
+			wcjoh statusRequest = statusExtension.bxzeb().balyw<wcjoh>();
+			if (!statusRequest.riqov)
+			{
+				return pririvia.tydyl.zaiij("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - StatusRequest extension does not contain OSCP response.");
+			}
+			kvtrp ocspResponse = statusRequest.jtoag.bxzeb();
+			if (ocspResponse.grwmm != kfxpl.xqtmt)
+			{
+				return pririvia.tydyl.zaiij("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - " + fpyaw.qkhgj(OcspStatusMessage, ocspResponse.grwmm));
+			}
+			chain[0].byiqj = ocspResponse;
+			return pririvia.vyelb.tayck;
+		}
+
+		private pririvia.flzud<pririvia.vyelb> ValidateSignature(CertificateChain chain, qiibd certificateVerify, pririvia.tzply<byte> signedContent)
+		{
+			if (iegiq.eucat(this.lfkpo, LogLevel.Debug))
+			{
+				iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Verifying server identity (CertificateVerify message with {0} signature).", mqvco.dfjch(certificateVerify.jlnjp));
+			}
+			if (!this.certificateService.dvnrv(chain.LeafCertificate, certificateVerify.ptjze, certificateVerify.jlnjp, signedContent, kzcfd.txvgr))
+			{
+				return pririvia.tydyl.qsxhk("ClientWaitForCertificateVerifyState/validateSignature - Bad Server CertificateVerify.Signature.");
+			}
+			return pririvia.vyelb.tayck;
+		}
+
+		private const string SignatureAlgorithmNotOfferedMessage = "CertificateVerify signature uses signature algorithm which is not allowed by the ClientHello-SignatureAlgorithms extension.";
+
+		private const string SignatureAlgorithmNotAllowedMessage = "CertificateVerify signature uses signature algorithm which is not allowed by TLS 1.3 protocol.";
+
+		private const string SignatureAlgorithmIncompatibleMessage = "CertificateVerify signature uses signature algorithm which is not compatible with the provided certificate's public key.";
+
+		private const string CertificateValidationFailedMessage = "Validation of Server Certificate failed with: {0}.";
+
+		private const string BadSignatureMessage = "Bad Server CertificateVerify.Signature.";
+
+		private const string CertificateChainMessage = "Cannot build valid certificate chain.";
+
+		private const string OcspStatusMessage = "OCSP response status is: '{0}'. Expected 'Success' status.";
+
+		private const string MissingOcspResponseMessage = "StatusRequest extension does not contain OSCP response.";
+
+		private const string UnexpectedStatusRequestMessage = "CertificateEntry contains StatusRequest extension (OCSP) but ClientHello did not offer StatusRequest extension.";
+
+		private readonly uzttb certificateService;
+
+		private readonly lbkas tlsConnectionInfo;
+	}
+}

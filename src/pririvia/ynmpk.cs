@@ -1,0 +1,105 @@
+using Rebex;
+using Rebex.Net;
+using System;
+using System.Collections.Generic;
+
+namespace pririvia
+{
+	internal static class ynmpk
+	{
+		public static Func<dvapn, tujim<hzdzu>, prhbq, crlac<tujim<hzdzu>, flzud<hzdzu>>> glokp(repnk deserializer, volla log)
+		{
+			if (deserializer == null)
+			{
+				throw new ArgumentNullException("deserializer");
+			}
+			if (log == null)
+			{
+				throw new ArgumentNullException("log");
+			}
+			return delegate(dvapn layerProtocol, tujim<hzdzu> previousState, prhbq context)
+			{
+				ynmpk.ReadResult result = ynmpk.ReadMessages(deserializer, previousState, layerProtocol, context, log);
+				tujim<hzdzu> state = result.State;
+				if (!state.cnbvr.ejzto)
+				{
+					layerProtocol.ipuss();
+				}
+				return mywqf.njsjz<flzud<hzdzu>, tujim<hzdzu>>(state, result.Messages);
+			};
+		}
+
+		public static bool aufhu(flzud<dvapn> result, prhbq context)
+		{
+			return result.homst((tydyl error) => true, (dvapn layerProtocol) => (layerProtocol.gindu == jhimg.bbsac && layerProtocol.ajzmt == nxyxe.lcxqf));
+		}
+
+		private static ynmpk.ReadResult ReadMessages(repnk deserializer, tujim<hzdzu> previousState, dvapn layerProtocol, prhbq context, volla log)
+		{
+			List<flzud<hzdzu>> messages = new List<flzud<hzdzu>>();
+			tujim<hzdzu> state = previousState;
+			tzply<byte> data = ynmpk.CombineData(layerProtocol, state);
+			bool messageRead;
+			bool finished = false;
+			do
+			{
+				state = ((!state.gigkx.nfdht) ? deserializer.pnvjz(data) : deserializer.yqgco(data, state.gigkx.bxzeb()));
+				messageRead = false;
+				if (state.glner.nfdht)
+				{
+					hzdzu message = state.glner.bxzeb();
+					ynmpk.LogReceived(log, message);
+					messages.Add(message);
+					finished = message.ipiqy().nfdht;
+					state = new tujim<hzdzu>(snefs<vsylb>.mxgcc, state.cnbvr);
+					messageRead = true;
+				}
+				data = state.cnbvr;
+			}
+			while (messageRead && !data.ejzto && !finished);
+			int count = messages.Count;
+			if (messages.Count == 0)
+			{
+				messages.Add((hzdzu)tflqt.gvdpj);
+			}
+			else if (count > 1)
+			{
+				int amount = messages.Count - 1;
+				context.tmvfy.bqmlc(amount);
+			}
+			return new ynmpk.ReadResult(messages, state);
+		}
+
+		private static void LogReceived(volla log, hzdzu message)
+		{
+			if (iegiq.eucat(log, LogLevel.Debug))
+			{
+				iegiq.ravyb(log, LogLevel.Debug, "TLS", "HandshakeMessage:{0} was received.", message.bctmp());
+			}
+			iegiq.ravyb(log, LogLevel.Verbose, "TLS", "Received {0}.", message);
+		}
+
+		private static tzply<byte> CombineData(dvapn layerProtocol, tujim<hzdzu> state)
+		{
+			if (state.cnbvr.ejzto)
+			{
+				return layerProtocol.uizqx;
+			}
+			return jaqwi.unemq<byte>(state.cnbvr, layerProtocol.uizqx);
+		}
+
+		private struct ReadResult
+		{
+			public ReadResult(IEnumerable<flzud<hzdzu>> messages, tujim<hzdzu> state)
+			{
+				this = default(ynmpk.ReadResult);
+				this.Messages = messages;
+				this.State = state;
+			}
+
+			public IEnumerable<flzud<hzdzu>> Messages { get; private set; }
+
+			public tujim<hzdzu> State { get; private set; }
+		}
+	}
+}
