@@ -14,12 +14,6 @@ using Rebex.Security.Cryptography;
 using Rebex.Security.Cryptography.Pkcs;
 
 namespace HttpLib {
-    interface IBufferPool<T> {
-        pxdkp<T> RentSegment(int size);
-        void ReturnSegment(pxdkp<T> segment);
-        T[] RentArray(int size);
-        void ReturnArray(T[] array);
-    }
     interface ICertificateProvider : System.IDisposable {
         tzply<pvikx> EncodeChainWithOptions(Rebex.Security.Certificates.CertificateChain chain, nsrvw options);
         tzply<pvikx> EncodeChain(Rebex.Security.Certificates.CertificateChain chain);

@@ -15,7 +15,7 @@ namespace HttpLib
 			this.mClientShares = clientShares;
 		}
 
-		public KeyShareClientHelloExtension(ReadOnlyArray<byte> rawData, HandshakeType handshakeType)
+		public KeyShareClientHelloExtension(pririvia.tzply<byte> rawData, HandshakeType handshakeType)
 			: base(ExtensionType.KeyShare, rawData, handshakeType)
 		{
 			this.Parse();
@@ -85,12 +85,12 @@ namespace HttpLib
 			}
 		}
 
-		private static ReadOnlyArray<KeyShareEntry> ReadClientShares(BigEndianDataReader reader)
+		private static pririvia.tzply<KeyShareEntry> ReadClientShares(BigEndianDataReader reader)
 		{
 			ushort length = reader.ReadUInt16();
 			if (length == 0)
 			{
-				return ReadOnlyArray<KeyShareEntry>.Empty;
+				return pririvia.tzply<KeyShareEntry>.Empty;
 			}
 			return Tls13ProtocolHelper.ReadStructureList<KeyShareEntry>(reader, sEntryReader, length);
 		}

@@ -16,7 +16,7 @@ namespace HttpLib
 			this.mNamedGroup = selectedGroup;
 		}
 
-		public KeyShareClientHelloRetryRequestExtension(ReadOnlyArray<byte> rawData, HandshakeType handshakeType)
+		public KeyShareClientHelloRetryRequestExtension(pririvia.tzply<byte> rawData, HandshakeType handshakeType)
 			: base(ExtensionType.KeyShare, rawData, handshakeType)
 		{
 			this.Parse();

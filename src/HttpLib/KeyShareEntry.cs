@@ -7,7 +7,7 @@ namespace HttpLib
 	{
 		private readonly NamedGroup mGroup;
 
-		private readonly ReadOnlyArray<byte> mKeyExchange;
+		private readonly pririvia.tzply<byte> mKeyExchange;
 
 		private readonly bool mIsValid;
 
@@ -15,7 +15,7 @@ namespace HttpLib
 
 		public const int MaxKeyExchangeLength = 65535;
 
-		public KeyShareEntry(NamedGroup group, ReadOnlyArray<byte> keyExchange)
+		public KeyShareEntry(NamedGroup group, pririvia.tzply<byte> keyExchange)
 		{
 			this = default(KeyShareEntry);
 			if (keyExchange.IsNull)
@@ -35,7 +35,7 @@ namespace HttpLib
 			}
 		}
 
-		public ReadOnlyArray<byte> KeyExchange
+		public pririvia.tzply<byte> KeyExchange
 		{
 			get
 			{
@@ -83,7 +83,7 @@ namespace HttpLib
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
-			ReadOnlyArray<byte> keyExchange = reader.ReadBytes(length);
+			pririvia.tzply<byte> keyExchange = reader.ReadBytes(length);
 			return new KeyShareEntry((NamedGroup)group, keyExchange);
 		}
 

@@ -18,7 +18,7 @@ namespace HttpLib
 			this.mServerShare = serverShare;
 		}
 
-		public KeyShareServerHelloExtension(ReadOnlyArray<byte> rawData, HandshakeType handshakeType)
+		public KeyShareServerHelloExtension(pririvia.tzply<byte> rawData, HandshakeType handshakeType)
 			: base(ExtensionType.KeyShare, rawData, handshakeType)
 		{
 			this.Parse();

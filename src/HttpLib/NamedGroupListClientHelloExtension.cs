@@ -5,13 +5,13 @@ namespace HttpLib
 {
 	internal class NamedGroupListClientHelloExtension : Extension, IEquatable<NamedGroupListClientHelloExtension>
 	{
-		private ReadOnlyArray<NamedGroup> mList;
+		private pririvia.tzply<NamedGroup> mList;
 		private int mNamedGroupsSectionRawLength;
 		private ushort mRawExtensionLength;
 		public const int MinListLength = 2;
 		public const int MaxListLength = 65535;
 
-		public NamedGroupListClientHelloExtension(ReadOnlyArray<NamedGroup> list, HandshakeType handshakeType)
+		public NamedGroupListClientHelloExtension(pririvia.tzply<NamedGroup> list, HandshakeType handshakeType)
 			: base(ExtensionType.SupportedGroups, handshakeType)
 		{
 			if (list.IsNull)
@@ -21,13 +21,13 @@ namespace HttpLib
 			this.mList = list;
 		}
 
-		public NamedGroupListClientHelloExtension(ReadOnlyArray<byte> rawData, HandshakeType handshakeType)
+		public NamedGroupListClientHelloExtension(pririvia.tzply<byte> rawData, HandshakeType handshakeType)
 			: base(ExtensionType.SupportedGroups, rawData, handshakeType)
 		{
 			this.Parse();
 		}
 
-		public ReadOnlyArray<NamedGroup> NamedGroups
+		public pririvia.tzply<NamedGroup> NamedGroups
 		{
 			get
 			{
@@ -53,7 +53,7 @@ namespace HttpLib
 					base.ThrowParseError(null, null);
 				}
 				int count = length / 2;
-				this.mList = (ReadOnlyArray<NamedGroup>)Tls13ProtocolHelper.ReadStructureArray<NamedGroup>(reader, sNamedGroupReader, count);
+				this.mList = (pririvia.tzply<NamedGroup>)Tls13ProtocolHelper.ReadStructureArray<NamedGroup>(reader, sNamedGroupReader, count);
 				if (!Tls13ProtocolHelper.IsAtEnd(reader))
 				{
 					base.ThrowParseError(null, null);

@@ -151,13 +151,13 @@ namespace HttpLib
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
-			ReadOnlyArray<PskIdentity> identities = Tls13ProtocolHelper.ReadStructureList<PskIdentity>(reader, PskIdentity.ReaderFunc, identitiesLength);
+			pririvia.tzply<PskIdentity> identities = Tls13ProtocolHelper.ReadStructureList<PskIdentity>(reader, PskIdentity.ReaderFunc, identitiesLength);
 			ushort bindersLength = reader.ReadUInt16();
 			if (bindersLength < MinBindersLength || bindersLength > 65535)
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
-			ReadOnlyArray<PskBinder> binders = Tls13ProtocolHelper.ReadStructureList<PskBinder>(reader, PskBinder.ReaderFunc, bindersLength);
+			pririvia.tzply<PskBinder> binders = Tls13ProtocolHelper.ReadStructureList<PskBinder>(reader, PskBinder.ReaderFunc, bindersLength);
 			return new OfferedPskEntry((ReadOnlyList<PskIdentity>)identities, (ReadOnlyList<PskBinder>)binders);
 		}
 

@@ -7,9 +7,9 @@ namespace HttpLib
 	{
 		private readonly bool mIsInitialized;
 
-		private readonly ReadOnlyArray<byte> mCertificateExtensionOid;
+		private readonly pririvia.tzply<byte> mCertificateExtensionOid;
 
-		private readonly ReadOnlyArray<byte> mCertificateExtendionValues;
+		private readonly pririvia.tzply<byte> mCertificateExtendionValues;
 
 		public bool IsInitialized
 		{
@@ -19,7 +19,7 @@ namespace HttpLib
 			}
 		}
 
-		public ReadOnlyArray<byte> CertificateExtensionOid
+		public pririvia.tzply<byte> CertificateExtensionOid
 		{
 			get
 			{
@@ -27,7 +27,7 @@ namespace HttpLib
 			}
 		}
 
-		public ReadOnlyArray<byte> CertificateExtendionValues
+		public pririvia.tzply<byte> CertificateExtendionValues
 		{
 			get
 			{
@@ -35,14 +35,14 @@ namespace HttpLib
 			}
 		}
 
-		public OfferedTlsExtension(ReadOnlyArray<byte> certificateExtensionOid, ReadOnlyArray<byte> certificateExtensionValues)
+		public OfferedTlsExtension(pririvia.tzply<byte> certificateExtensionOid, pririvia.tzply<byte> certificateExtensionValues)
 		{
 			this = default(OfferedTlsExtension);
-			if (certificateExtensionOid == (ReadOnlyArray<byte>)(byte[])null)
+			if (certificateExtensionOid.IsNull)
 			{
 				throw new ArgumentNullException("certificateExtensionOid");
 			}
-			if (certificateExtensionValues == (ReadOnlyArray<byte>)(byte[])null)
+			if (certificateExtensionValues.IsNull)
 			{
 				throw new ArgumentNullException("certificateExtensionValues");
 			}

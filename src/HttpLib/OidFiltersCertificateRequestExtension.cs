@@ -5,9 +5,9 @@ namespace HttpLib
 {
 	internal class OidFiltersCertificateRequestExtension : Extension, IEquatable<OidFiltersCertificateRequestExtension>
 	{
-		private readonly ReadOnlyArray<OfferedTlsExtension> mFilters;
+		private readonly pririvia.tzply<OfferedTlsExtension> mFilters;
 
-		public OidFiltersCertificateRequestExtension(ReadOnlyArray<OfferedTlsExtension> filters, HandshakeType handshakeType)
+		public OidFiltersCertificateRequestExtension(pririvia.tzply<OfferedTlsExtension> filters, HandshakeType handshakeType)
 			: base(ExtensionType.OidFilters, handshakeType)
 		{
 			if (filters.IsNull)
@@ -17,7 +17,7 @@ namespace HttpLib
 			this.mFilters = filters;
 		}
 
-		public ReadOnlyArray<OfferedTlsExtension> Filters
+		public pririvia.tzply<OfferedTlsExtension> Filters
 		{
 			get
 			{

@@ -12,7 +12,7 @@ namespace HttpLib
 		{
 		}
 
-		public PostHandshakeAuthExtension(ReadOnlyArray<byte> rawData, HandshakeType handshakeType)
+		public PostHandshakeAuthExtension(pririvia.tzply<byte> rawData, HandshakeType handshakeType)
 			: base(ExtensionType.PostHandshakeAuth, rawData, handshakeType)
 		{
 			this.Parse();

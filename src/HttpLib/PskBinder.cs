@@ -10,9 +10,9 @@ namespace HttpLib
 
 		private readonly bool mIsValid;
 
-		private readonly ReadOnlyArray<byte> mValue;
+		private readonly pririvia.tzply<byte> mValue;
 
-		public PskBinder(ReadOnlyArray<byte> value)
+		public PskBinder(pririvia.tzply<byte> value)
 		{
 			this = default(PskBinder);
 			if (value.IsNull || value.Length < MinLength || value.Length > MaxLength)
@@ -23,7 +23,7 @@ namespace HttpLib
 			this.mIsValid = true;
 		}
 
-		public ReadOnlyArray<byte> Value
+		public pririvia.tzply<byte> Value
 		{
 			get
 			{

@@ -10,11 +10,11 @@ namespace HttpLib
 
 		private readonly bool mIsValid;
 
-		private readonly ReadOnlyArray<byte> mIdentity;
+		private readonly pririvia.tzply<byte> mIdentity;
 
 		private readonly uint mObfuscatedTicketAge;
 
-		public PskIdentity(ReadOnlyArray<byte> identity, uint obfuscatedTicketAge)
+		public PskIdentity(pririvia.tzply<byte> identity, uint obfuscatedTicketAge)
 		{
 			this = default(PskIdentity);
 			if (identity.IsNull || identity.Length > MaxLength || identity.Length < 1)
@@ -34,7 +34,7 @@ namespace HttpLib
 			}
 		}
 
-		public ReadOnlyArray<byte> Identity
+		public pririvia.tzply<byte> Identity
 		{
 			get
 			{
@@ -86,7 +86,7 @@ namespace HttpLib
 				throw new ArgumentNullException("bigEndianDataReader");
 			}
 			ushort length = reader.ReadUInt16();
-			ReadOnlyArray<byte> identity = reader.ReadBytes(length);
+			pririvia.tzply<byte> identity = reader.ReadBytes(length);
 			uint obfuscatedTicketAge = reader.ReadUInt32();
 			return new PskIdentity(identity, obfuscatedTicketAge);
 		}

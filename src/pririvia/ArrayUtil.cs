@@ -11,7 +11,7 @@ namespace pririvia
 	/// <summary>
 	/// Array helpers.
 	/// </summary>
-	internal static class ArrayUtil
+	internal static class hadhw
 	{
 		public static void Resize<T>(ref T[] array, int newSize)
 		{
@@ -28,7 +28,7 @@ namespace pririvia
 			return new tzply<T>(array, start);
 		}
 
-		public static tzply<T> AsSpan<T>(this T[] array)
+		public static tzply<T> ckvin<T>(this T[] array)
 		{
 			if (array == null)
 			{
@@ -52,32 +52,32 @@ namespace pririvia
 		/// All AsMemory and AsReadOnlyMemory overloads return the AsSpan result, so they share its
 		/// null check.
 		/// </summary>
-		public static tzply<T> AsMemory<T>(this T[] array)
+		public static tzply<T> ncvgn<T>(this T[] array)
 		{
-			return AsSpan<T>(array);
+			return ckvin<T>(array);
 		}
 
-		public static tzply<T> AsMemory<T>(this T[] array, int start)
+		public static tzply<T> bgehh<T>(this T[] array, int start)
 		{
 			return AsSpan<T>(array, start);
 		}
 
-		public static tzply<T> AsMemory<T>(this T[] array, int start, int length)
+		public static tzply<T> jakqg<T>(this T[] array, int start, int length)
 		{
 			return AsSpan<T>(array, start, length);
 		}
 
-		public static tzply<T> AsReadOnlyMemory<T>(this T[] array)
+		public static tzply<T> cppfq<T>(this T[] array)
 		{
-			return AsSpan<T>(array);
+			return ckvin<T>(array);
 		}
 
-		public static tzply<T> AsReadOnlyMemory<T>(this T[] array, int start)
+		public static tzply<T> lehrj<T>(this T[] array, int start)
 		{
 			return AsSpan<T>(array, start);
 		}
 
-		public static tzply<T> AsReadOnlyMemory<T>(this T[] array, int start, int length)
+		public static tzply<T> dbapz<T>(this T[] array, int start, int length)
 		{
 			return AsSpan<T>(array, start, length);
 		}

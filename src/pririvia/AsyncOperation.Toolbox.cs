@@ -293,30 +293,30 @@ namespace pririvia
             // For arrays of lengths 3 and 5, the total is 8 and the segment covers [0, 8) of the
             // pooled buffer. The count comes from the summed lengths, not from the buffer's
             // length.
-            return WrapSegment(joined.Item1, 0, joined.Item2, zgzgz<T>.xjpiu);
+            return WrapSegment(joined.Item1, 0, joined.Item2, mehoe<T>.zjdur);
         }
         public static bzcau<tzply<T>> ConcatSlice<T>(params T[][] arrays)
         {
             var joined = Concatenate<T>(arrays);
-            return WrapSlice(joined.Item1, 0, joined.Item2, zgzgz<T>.xjpiu);
+            return WrapSlice(joined.Item1, 0, joined.Item2, mehoe<T>.zjdur);
         }
         public static bzcau<ArraySegment<T>> RentSegment<T>(int length)
         {
-            return RentSegmentFrom<T>(zgzgz<T>.xjpiu, length);
+            return RentSegmentFrom<T>(mehoe<T>.zjdur, length);
         }
-        public static bzcau<ArraySegment<T>> RentSegmentFrom<T>(this zgzgz<T> pool, int length)
+        public static bzcau<ArraySegment<T>> RentSegmentFrom<T>(this mehoe<T> pool, int length)
         {
             return WrapSegment(pool.ammrv(length), 0, length, pool);
         }
         public static bzcau<tzply<T>> RentSlice<T>(int length)
         {
-            return RentSliceFrom<T>(zgzgz<T>.xjpiu, length);
+            return RentSliceFrom<T>(mehoe<T>.zjdur, length);
         }
-        public static bzcau<tzply<T>> RentSliceFrom<T>(this zgzgz<T> pool, int length)
+        public static bzcau<tzply<T>> RentSliceFrom<T>(this mehoe<T> pool, int length)
         {
             return WrapSlice(pool.ammrv(length), 0, length, pool);
         }
-        public static bzcau<ArraySegment<T>> WrapSegment<T>(T[] array, int offset, int count, zgzgz<T> pool)
+        public static bzcau<ArraySegment<T>> WrapSegment<T>(T[] array, int offset, int count, mehoe<T> pool)
         {
             return new bzcau<ArraySegment<T>>(new ArraySegment<T>(array, offset, count), _ =>
             {
@@ -334,7 +334,7 @@ namespace pririvia
                 pool.Return(stream);
             });
         }
-        public static bzcau<tzply<T>> WrapSlice<T>(T[] array, int offset, int count, zgzgz<T> pool)
+        public static bzcau<tzply<T>> WrapSlice<T>(T[] array, int offset, int count, mehoe<T> pool)
         {
             return new bzcau<tzply<T>>(new tzply<T>(array, offset, count), _ =>
             {
@@ -345,7 +345,7 @@ namespace pririvia
         {
             // A null element among the arrays makes Sum throw before anything is rented.
             var total = arrays.Sum(_ => _.Length);
-            var buffer = zgzgz<T>.xjpiu.ammrv(total);
+            var buffer = mehoe<T>.zjdur.ammrv(total);
             var position = 0;
             foreach (var array in arrays)
             {

@@ -3,8 +3,8 @@
  * decrypts, signs, verifies and exports key info. For RSA keys, each operation first asks whether
  * the wrapped key can handle the parameters itself. If it can't, the key is exported and
  * re-imported into another provider, chosen by the string the exported key info reports, and that
- * provider is cached in one of four fields. MD5SHA1 signatures and verifications with fgqxb equal
- * to rawde.zkugw go to a separate legacy provider. When cstlj is set, the provider is RSAManaged,
+ * provider is cached in one of four fields. MD5SHA1 signatures and verifications with PaddingScheme equal
+ * to SignaturePadding.Pkcs1 go to a separate legacy provider. When IsNotFipsApproved is set, the provider is RSAManaged,
  * unless FIPS-only mode is on. Dispose releases the wrapped keys and all cached providers.
  */
 using Rebex.Net;
@@ -65,7 +65,7 @@ namespace pririvia
         /// </summary>
         public ypnfr(jltkn publicKeyAlgorithm, kmlnu privateKeyAlgorithm)
         {
-            CryptoHelper.vstjz("CertificateKeyAlgorithm");
+            CryptoHelper.RecordUnsafeAlgorithmUse("CertificateKeyAlgorithm");
             if (publicKeyAlgorithm == null)
                 throw new ArgumentNullException("publicKeyAlgorithm");
 
@@ -134,8 +134,8 @@ namespace pririvia
         #endregion
 
         #region ingjl
-        bool ingjl.obvtf(jczsk parameters) => true;
-        byte[] ingjl.hgrdf(byte[] hash, jczsk parameters)
+        bool ingjl.obvtf(SignatureParameters parameters) => true;
+        byte[] ingjl.hgrdf(byte[] hash, SignatureParameters parameters)
         {
             EnsurePrivateKey();
 
@@ -151,7 +151,7 @@ namespace pririvia
         /// Verification resolves its provider like encryption does: broker first, then the wrapped
         /// public key.
         /// </summary>
-        bool ingjl.munri(byte[] hash, byte[] signature, jczsk parameters)
+        bool ingjl.munri(byte[] hash, byte[] signature, SignatureParameters parameters)
         {
             // prefer public key algorithm
             var provider = GetVerificationProvider(parameters);
@@ -221,7 +221,7 @@ namespace pririvia
             return GetPrivateKeyAlgorithm(parameters) as yjhbj;
         }
 
-        private ingjl GetSigningProvider(jczsk parameters)
+        private ingjl GetSigningProvider(SignatureParameters parameters)
         {
             if (keyAlgorithmIdentifier != AsymmetricKeyAlgorithmId.Rsa)
                 return null;
@@ -230,11 +230,11 @@ namespace pririvia
             if (privateKeyAlgorithm.apiiv(parameters, true))
                 return null;
 
-            // For MD5SHA1, only fgqxb equal to rawde.zkugw selects the legacy provider. Any other
+            // For MD5SHA1, only PaddingScheme equal to SignaturePadding.Pkcs1 selects the legacy provider. Any other
             // value returns null and leaves signing to the private key.
-            if (parameters.srdin == SignatureHashAlgorithm.MD5SHA1)
+            if (parameters.HashAlgorithm == SignatureHashAlgorithm.MD5SHA1)
             {
-                if (parameters.fgqxb != rawde.zkugw)
+                if (parameters.PaddingScheme != SignaturePadding.Pkcs1)
                     return null;
                 return GetLegacyPrivateKeyAlgorithm() as ingjl;
             }
@@ -244,7 +244,7 @@ namespace pririvia
 
         /// <summary>
         /// Exports the private key as PrivateKeyInfo, with unsafe export allowed whenever
-        /// CryptoHelper.hrzpb is false, and wraps any export failure. The string from rpqxd selects
+        /// CryptoHelper.IsStrictFipsMode is false, and wraps any export failure. The string from rpqxd selects
         /// the factory. A null factory yields null, which callers store, so the next call tries the
         /// transfer again.
         /// </summary>
@@ -253,7 +253,7 @@ namespace pririvia
             PrivateKeyInfo pki;
             try
             {
-                bool unsafeKeyExport = !CryptoHelper.hrzpb;
+                bool unsafeKeyExport = !CryptoHelper.IsStrictFipsMode;
                 pki = source.xdjto(unsafeKeyExport);
             }
             catch (Exception ex)
@@ -272,16 +272,16 @@ namespace pririvia
         }
 
         /// <summary>
-        /// Example: a first call without cstlj caches a pbhdq provider. A second call with cstlj
-        /// disposes it and caches an RSAManaged copy. A third call without cstlj then returns that
+        /// Example: a first call without IsNotFipsApproved caches a pbhdq provider. A second call with IsNotFipsApproved
+        /// disposes it and caches an RSAManaged copy. A third call without IsNotFipsApproved then returns that
         /// RSAManaged copy, because any cached value is reused.
         /// </summary>
-        private jltkn GetPrivateKeyAlgorithm(mjqpt parameters)
+        private jltkn GetPrivateKeyAlgorithm(ISignatureParameters parameters)
         {
             // fast path for repeated attempts to tranfer my private key
             jltkn alg = systemAlgorithm;
 
-            if (parameters.cstlj)
+            if (parameters.IsNotFipsApproved)
             {
                 if (CryptoHelper.UseFipsAlgorithmsOnly)
                     return null;
@@ -326,7 +326,7 @@ namespace pririvia
         /// Returns null when the wrapped public key's own obvtf accepts the parameters. The MD5SHA1
         /// rule is the same one used for signing.
         /// </summary>
-        private ingjl GetVerificationProvider(jczsk parameters)
+        private ingjl GetVerificationProvider(SignatureParameters parameters)
         {
             if (keyAlgorithmIdentifier != AsymmetricKeyAlgorithmId.Rsa)
                 return null;
@@ -335,9 +335,9 @@ namespace pririvia
             if (publicKeyAlgorithm is ingjl pai && pai.obvtf(parameters))
                 return null;
 
-            if (parameters.srdin == SignatureHashAlgorithm.MD5SHA1)
+            if (parameters.HashAlgorithm == SignatureHashAlgorithm.MD5SHA1)
             {
-                if (parameters.fgqxb != rawde.zkugw)
+                if (parameters.PaddingScheme != SignaturePadding.Pkcs1)
                     return null;
                 return GetLegacyPublicKeyAlgorithm() as ingjl;
             }
@@ -405,12 +405,12 @@ namespace pririvia
         /// Mirrors GetPrivateKeyAlgorithm for the public key, including FIPS-only mode returning
         /// null and disposing a replaced cached provider.
         /// </summary>
-        private jltkn GetPublicKeyAlgorithm(mjqpt parameters)
+        private jltkn GetPublicKeyAlgorithm(ISignatureParameters parameters)
         {
             // fast path for repeated attempts to tranfer public key
             jltkn alg = managedAlgorithm;
 
-            if (parameters.cstlj)
+            if (parameters.IsNotFipsApproved)
             {
                 if (CryptoHelper.UseFipsAlgorithmsOnly)
                     return null;

@@ -63,8 +63,8 @@ namespace pririvia
 			ClientHandshakeParameters parameters = innerContext.Parameters;
 			handshakeParameters = parameters;
 
-			ReadOnlyArray<byte> random = randomBytesGenerator.GetRandomBytes(32);
-			ReadOnlyArray<byte> sessionId = randomBytesGenerator.GetRandomBytes(32);
+			tzply<byte> random = randomBytesGenerator.GetRandomBytes(32);
+			tzply<byte> sessionId = randomBytesGenerator.GetRandomBytes(32);
 			OneOrMany<KeyShareEntry> keyShares = default(OneOrMany<KeyShareEntry>);
 
 			if (parameters.SupportsTls13)
@@ -165,7 +165,7 @@ namespace pririvia
 				preSharedKey = (Optional<PreSharedKeyExtension>)preSharedKeyExtension;
 			}
 
-			ClientHello clientHello = new ClientHello(ProtocolVersion.Tls12, random, sessionId, innerContext.CipherSuites, (ReadOnlyArray<byte>)ClientHello.NullCompression, (ExtensionList)extensions, preSharedKey);
+			ClientHello clientHello = new ClientHello(ProtocolVersion.Tls12, random, sessionId, innerContext.CipherSuites, (tzply<byte>)ClientHello.NullCompression, (ExtensionList)extensions, preSharedKey);
 			ClientHello result;
 
 			if (hasLegacyParameters && legacyParameters.SupportsAnyVersion(TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12))
@@ -203,7 +203,7 @@ namespace pririvia
 
 		private AsyncValue<ClientHello> ComputeBinders(ClientHello clientHello, ClientHandshakeParameters parameters, Optional<PreSharedKeyExtension> preSharedKey, OneOrMany<PskTicket> tickets)
 		{
-			ReadOnlyArray<byte> encoded = HandshakeEncoder.Encode(clientHello);
+			tzply<byte> encoded = HandshakeEncoder.Encode(clientHello);
 			clientHello.EncodedBytes = encoded;
 
 			OneOrMany<PskIdentity> identities = preSharedKey.GetValue().Offer.Identities;

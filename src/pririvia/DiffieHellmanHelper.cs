@@ -153,26 +153,26 @@ namespace pririvia
 		/// </summary>
 		public static void ValidatePublicKey(byte[] Y, byte[] P)
 		{
-			// Both arrays are converted with xgfdl.iqxta so the overload below can compare them as
+			// Both arrays are converted with BigInteger.iqxta so the overload below can compare them as
 			// numbers.
-			xgfdl BY = xgfdl.iqxta(Y);
-			xgfdl BP = xgfdl.iqxta(P);
+			BigInteger BY = BigInteger.iqxta(Y);
+			BigInteger BP = BigInteger.iqxta(P);
 			ValidatePublicKey(BY, BP);
 		}
 
 		/// <summary>
 		/// Validates the public key.
 		/// </summary>
-		public static void ValidatePublicKey(xgfdl Y, xgfdl P)
+		public static void ValidatePublicKey(BigInteger Y, BigInteger P)
 		{
 			// although one would want to check that BigInteger.ModPow(Y,Q,P) == 1,
 			// it requires (P-1) is divisible by (Q),
 			// thus checking only for valid range
 
-			xgfdl upper = P - xgfdl.ncswu;
-			// Throws rather than returning a flag when Y is at or below xgfdl.ncswu, or at or
-			// above P minus xgfdl.ncswu.
-			if (Y <= xgfdl.ncswu || Y >= upper)
+			BigInteger upper = P - BigInteger.One;
+			// Throws rather than returning a flag when Y is at or below BigInteger.One, or at or
+			// above P minus BigInteger.One.
+			if (Y <= BigInteger.One || Y >= upper)
 				throw new CryptographicException("Public key is invalid.");
 		}
 
@@ -184,13 +184,13 @@ namespace pririvia
 		{
 			byte[] P = parameters.P;
 
-			xgfdl BP = xgfdl.iqxta(P);
-			xgfdl BY = xgfdl.iqxta(Y.dtjxj());
+			BigInteger BP = BigInteger.iqxta(P);
+			BigInteger BY = BigInteger.iqxta(Y.dtjxj());
 
 			// The range test keeps 1 < Y < P - 1; for P = 23 that allows 2 to 21.
 			bool validLength = Y.bclaz == P.Length;
-			bool validRange = BY > (xgfdl)1 &&
-			                  BY < BP - (xgfdl)1;
+			bool validRange = BY > (BigInteger)1 &&
+			                  BY < BP - (BigInteger)1;
 
 			return validLength && validRange;
 		}

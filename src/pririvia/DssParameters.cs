@@ -4,6 +4,7 @@
  * Decode parses bytes into a fresh instance and adds the derived J.
  */
 using System.Security.Cryptography;
+using Rebex.Security.Cryptography;
 
 namespace pririvia
 {
@@ -75,11 +76,11 @@ namespace pririvia
 			DssParameters parameters = new DssParameters();
 			mcnos.iyfpu(parameters, data);
 			DSAParameters dsaParameters = parameters.ToDsaParameters();
-			xgfdl p = xgfdl.iqxta(dsaParameters.P);
-			xgfdl q = xgfdl.iqxta(dsaParameters.Q);
+			BigInteger p = BigInteger.iqxta(dsaParameters.P);
+			BigInteger q = BigInteger.iqxta(dsaParameters.Q);
 			// J is (P - 1) / Q; for P = 23 and Q = 11 that gives 22 / 11 = 2.
-			xgfdl j = (p - 1) / q;
-			dsaParameters.J = j.pdqda(false);
+			BigInteger j = (p - 1) / q;
+			dsaParameters.J = j.ToByteArray(false);
 			return dsaParameters;
 		}
 

@@ -290,7 +290,7 @@ namespace pririvia
                 // A MemoryStream is read with the synchronous Read; every other stream goes
                 // through the awaited bkqaa.qolgg call.
                 System.IO.MemoryStream memoryStream = (object)stream as System.IO.MemoryStream;
-                byte[] buffer = zgzgz<byte>.xjpiu.ammrv(chunkSize);
+                byte[] buffer = mehoe<byte>.zjdur.ammrv(chunkSize);
                 try
                 {
                     bool endOfStream = false;
@@ -329,7 +329,7 @@ namespace pririvia
                 {
                     if (buffer != null)
                     {
-                        zgzgz<byte>.xjpiu.awylk(buffer, true);
+                        mehoe<byte>.zjdur.awylk(buffer, true);
                     }
                 }
             }

@@ -160,7 +160,7 @@ namespace pririvia
                 throw new FilesystemException(FilesystemExceptionStatus.InvalidPath, "Path contains invalid characters.");
 
             // path components (root first when rooted)
-            frkks<string, evmti<string>> components = tjbqw.eoibk<string>(8);
+            frkks<string, SharedArrayPoolAllocator<string>> components = tjbqw.eoibk<string>(8);
 
             bool keepFirst;
             // A rooted relativePath replaces path entirely. Its text up to the first separator

@@ -19,7 +19,7 @@ namespace pririvia
 		/// </summary>
 		public Poly1305Managed()
 		{
-			CryptoHelper.vstjz("Poly1305Managed");
+			CryptoHelper.RecordUnsafeAlgorithmUse("Poly1305Managed");
 		}
 
 		/// <summary>

@@ -1,6 +1,7 @@
 namespace pririvia
 {
     using System;
+    using Rebex.Net.Protocol;
 
     using System.Diagnostics;
     using System.Threading;
@@ -37,7 +38,7 @@ namespace pririvia
 
         public abstract ihqgd[] GetDependencies();
 
-        protected internal abstract Task HandleAsync(qygfb request, jxiyp context, int index);
+        protected internal abstract Task HandleAsync(PacketType request, jxiyp context, int index);
 
         protected abstract Task OnShutdownAsync();
 

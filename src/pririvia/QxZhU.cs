@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Rebex;
 using Rebex.Net;
 using Rebex.Security.Cryptography;
+using Rebex.Net.Protocol;
 
 namespace pririvia
 {
@@ -445,11 +446,11 @@ namespace pririvia
 			this.keysReady = true;
 		}
 
-		internal async Task hqepv(qygfb messageType, jxiyp packet)
+		internal async Task hqepv(PacketType messageType, jxiyp packet)
 		{
 			try
 			{
-				if (messageType == qygfb.xetfi)
+				if (messageType == PacketType.NewKeys)
 				{
 					if (this.keysReady)
 					{

@@ -286,7 +286,7 @@ namespace pririvia
 					throw new SshException(fpyaw.qkhgj(UnexpectedSuccessResponseMessage, messageType));
 				}
 
-				frkks<string, evmti<string>> names = tjbqw.hcxcx<string>(8);
+				frkks<string, SharedArrayPoolAllocator<string>> names = tjbqw.hcxcx<string>(8);
 				// The rest of the reply is a sequence of length-prefixed UTF-8 extension names,
 				// read until gmdog.wsobb(reader) returns true.
 				while (!gmdog.wsobb(reader))

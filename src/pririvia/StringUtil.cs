@@ -18,7 +18,7 @@ namespace pririvia
 	/// <summary>
 	/// String, hexadecimal and base32 helpers.
 	/// </summary>
-	internal static class StringUtil
+	internal static class fpyaw
 	{
 		/// <summary>
 		/// Indexes 0 to 31 map 5-bit values to characters: 'A' to 'Z' are 0 to 25 and '2' to '7'
@@ -94,7 +94,7 @@ namespace pririvia
 			return str.LastIndexOf(value);
 		}
 
-		public static int LastIndexOfAny(string str, params char[] anyOf)
+		public static int xyeam(string str, params char[] anyOf)
 		{
 			if (str == null)
 			{
@@ -145,7 +145,7 @@ namespace pririvia
 		/// With no args the format text is returned untouched, so braces in it such as "{x}" cause
 		/// no FormatException; with args it is formatted with the invariant culture.
 		/// </summary>
-		public static string FormatOptional(string format, params object[] args)
+		public static string agmtm(string format, params object[] args)
 		{
 			if (args == null || args.Length == 0)
 			{
@@ -197,7 +197,7 @@ namespace pririvia
 			return sb.ToString();
 		}
 
-		public static string Format(string format, params object[] args)
+		public static string pyzlz(string format, params object[] args)
 		{
 			return string.Format(CultureInfo.InvariantCulture, format, args);
 		}
@@ -206,17 +206,17 @@ namespace pririvia
 		/// The fixed-arity overloads build the argument array themselves and format with the
 		/// invariant culture, just like the params overload.
 		/// </summary>
-		public static string Format(string format, object arg0)
+		public static string qkhgj(string format, object arg0)
 		{
 			return string.Format(CultureInfo.InvariantCulture, format, new object[] { arg0 });
 		}
 
-		public static string Format(string format, object arg0, object arg1)
+		public static string glxin(string format, object arg0, object arg1)
 		{
 			return string.Format(CultureInfo.InvariantCulture, format, new object[] { arg0, arg1 });
 		}
 
-		public static string Format(string format, object arg0, object arg1, object arg2)
+		public static string kzskv(string format, object arg0, object arg1, object arg2)
 		{
 			return string.Format(CultureInfo.InvariantCulture, format, new object[] { arg0, arg1, arg2 });
 		}
@@ -295,14 +295,14 @@ namespace pririvia
 				return c - 'A' + 10;
 			}
 
-			throw new FormatException(Format("Character at position {0} is not a valid hexadecimal digit.", position));
+			throw new FormatException(qkhgj("Character at position {0} is not a valid hexadecimal digit.", position));
 		}
 
 		/// <summary>
 		/// Passes each byte to jvuae.gnxor with the two-digit lowercase hex format "{0:x2}", which
 		/// makes this the reverse of FromHex.
 		/// </summary>
-		public static string ToHex(byte[] data)
+		public static string bvnfv(byte[] data)
 		{
 			var sb = new StringBuilder();
 
@@ -372,7 +372,7 @@ namespace pririvia
 				case "PDT":
 					return new TimeSpan(-7, 0, 0);
 				default:
-					throw new qcrpw(Format("Unknown time zone ({0}).", zone));
+					throw new qcrpw(qkhgj("Unknown time zone ({0}).", zone));
 			}
 		}
 
@@ -844,7 +844,7 @@ namespace pririvia
 			return string.Equals(a, b, StringComparison.Ordinal);
 		}
 
-		public static bool EqualsIgnoreCase(this string a, string b)
+		public static bool xznah(this string a, string b)
 		{
 			return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 		}

@@ -64,7 +64,7 @@ namespace pririvia
 
         #endregion
 
-        public abstract bool obvtf(jczsk parameters);
+        public abstract bool obvtf(SignatureParameters parameters);
 
         public ejjws wzywy
         {
@@ -224,7 +224,7 @@ namespace pririvia
             ckluf = false;
         }
 
-        protected virtual byte[] jjlzj(byte[] hash, jczsk signVerifyParameters)
+        protected virtual byte[] jjlzj(byte[] hash, SignatureParameters signVerifyParameters)
         {
             if( hash == null )
             {
@@ -245,7 +245,7 @@ namespace pririvia
                 return signature;
             }
         }
-        protected virtual bool enlwr(byte[] hash, byte[] signature, jczsk signVerifyParameters)
+        protected virtual bool enlwr(byte[] hash, byte[] signature, SignatureParameters signVerifyParameters)
         {
             if( hash == null )
             {
@@ -674,32 +674,32 @@ namespace pririvia
             kwkuw.bvucq(kwkuw.BCryptExportKey(fhmun, emptyKeyHandle, blobType, blob, size, out size, 0));
             return blob;
         }
-        private PaddingInfo CreatePaddingInfo(jczsk parameters)
+        private PaddingInfo CreatePaddingInfo(SignatureParameters parameters)
         {
-            if( parameters.fgqxb == rawde.pmlph )
+            if( parameters.PaddingScheme == SignaturePadding.None )
             {
-                if( parameters.tusrk != null )
+                if( parameters.Context != null )
                 {
-                    return new PaddingInfo(fhhzj.tthvc(parameters.tusrk), PadPqDsa);
+                    return new PaddingInfo(fhhzj.tthvc(parameters.Context), PadPqDsa);
                 }
                 return new PaddingInfo(null, IntPtr.Zero, 0);
             }
 
-            if( parameters.srdin == Rebex.Security.Certificates.SignatureHashAlgorithm.SHA224 )
+            if( parameters.HashAlgorithm == Rebex.Security.Certificates.SignatureHashAlgorithm.SHA224 )
             {
                 throw new CryptographicException("RSA/PSS with SHA-224 is not supported for this key.");
             }
-            if( parameters.fgqxb == rawde.zkugw )
+            if( parameters.PaddingScheme == SignaturePadding.Pkcs1 )
             {
-                ogypw pkcs1Info = new ogypw(parameters.srdin);
+                ogypw pkcs1Info = new ogypw(parameters.HashAlgorithm);
                 return new PaddingInfo(pkcs1Info, pkcs1Info.yujvl(), PadPkcs1);
             }
 
-            if( parameters.srdin != parameters.ofmqh )
+            if( parameters.HashAlgorithm != parameters.MgfHashAlgorithm )
             {
                 throw new CryptographicException("RSA/PSS with mismatched hash algorithms is not supported for this key.");
             }
-            hawzm pssInfo = new hawzm(parameters.srdin, parameters.elxqv);
+            hawzm pssInfo = new hawzm(parameters.HashAlgorithm, parameters.SaltLength);
             return new PaddingInfo(pssInfo, pssInfo.dvpds(), PadPss);
         }
 
@@ -707,7 +707,7 @@ namespace pririvia
 
         private static jluej ResolveSupport(SupportKey key)
         {
-            if( !Rebex.Security.Cryptography.CryptoHelper.amoox )
+            if( !Rebex.Security.Cryptography.CryptoHelper.IsBCryptSupported )
             {
                 return jluej.xxohk;
             }

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Rebex.Net;
 using Rebex.Security.Cryptography;
+using Rebex.Net.Protocol;
 
 namespace pririvia {
     internal class cligp : dpwzn {
@@ -42,7 +43,7 @@ namespace pririvia {
             this.compositeBinderHashId = compositeBinderHashId;
         }
 
-        public override async Task<bool> ahvnf(qygfb packetType, jxiyp buffer) {
+        public override async Task<bool> ahvnf(PacketType packetType, jxiyp buffer) {
             ykoet(new riukq(buffer), out var clientPublicKey, out var serverPublicKey);
             byte[] hostKey = mdmpu.hkila();
             ofaye(hostKey, clientPublicKey, serverPublicKey);

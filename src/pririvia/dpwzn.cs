@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Rebex.Net;
 using Rebex.Security.Cryptography;
+using Rebex.Net.Protocol;
 
 namespace pririvia {
     internal abstract class dpwzn : ytzxs {
@@ -57,6 +58,6 @@ namespace pririvia {
             }
         }
 
-        public abstract Task<bool> ahvnf(qygfb packetType, jxiyp buffer);
+        public abstract Task<bool> ahvnf(PacketType packetType, jxiyp buffer);
     }
 }

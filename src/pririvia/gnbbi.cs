@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Rebex.Net.Protocol;
 
 namespace pririvia
 {
@@ -1105,7 +1106,7 @@ namespace pririvia
 
 		private async Task SendPacketCoreAsync(tpajv packet, Action afterSend)
 		{
-			qygfb type = packet.gkggg;
+			PacketType type = packet.gkggg;
 			if (GetState() == miutx.xspqa)
 			{
 				throw new OperationCanceledException("Unable to send packed because the session has been closed.");
@@ -1163,7 +1164,7 @@ namespace pririvia
 							}
 							break;
 						case miutx.gfuqe:
-							if (type != qygfb.ijogj)
+							if (type != PacketType.Disconnect)
 							{
 								sglbh(Rebex.LogLevel.Debug, "Ignoring outgoing packet {0}.", pldlt.fcqbw(type));
 								return;
@@ -1177,7 +1178,7 @@ namespace pririvia
 						}
 						if (negotiationTask != null)
 						{
-							if (packet.gkggg != qygfb.ohbdn)
+							if (packet.gkggg != PacketType.ChannelWindowAdjust)
 							{
 								continue;
 							}
@@ -1210,7 +1211,7 @@ namespace pririvia
 							}
 							else if ((int)kind == 0 && (int)log.Level <= 10)
 							{
-								if ((type == qygfb.zziex || type == qygfb.dnpbt) && !IsSensitiveLoggingAllowed(log))
+								if ((type == PacketType.UserAuthRequest || type == PacketType.UserAuthInfoResponse) && !IsSensitiveLoggingAllowed(log))
 								{
 									string hiddenMessage = fpyaw.glxin("Sending packet {0} ({1} hidden bytes).", pldlt.fcqbw(type), length);
 									log.Write(Rebex.LogLevel.Verbose, sourceType, sourceId, "SSH", hiddenMessage);
@@ -1239,7 +1240,7 @@ namespace pririvia
 								log.Write((Rebex.LogLevel)0, sourceType, sourceId, "SSH", "Sent packet data:", logData, 0, logData.Length);
 							}
 						}
-						if (type == qygfb.ijogj)
+						if (type == PacketType.Disconnect)
 						{
 							try
 							{
@@ -1495,7 +1496,7 @@ namespace pririvia
 
 		private async Task<int> ProcessSafeAsync()
 		{
-			qygfb type = default(qygfb);
+			PacketType type = default(PacketType);
 			Exception error = null;
 			Rebex.Net.SshException sshError = null;
 			try
@@ -1535,9 +1536,9 @@ namespace pririvia
 					int sequence = receiveCipher.ghcrk;
 					receiveBuffer.sklwb(packetLength);
 					epidi reader = packetReader;
-					type = (qygfb)reader.chgzi();
+					type = (PacketType)reader.chgzi();
 					result = await lsbzh.ebolp<diwko>(DispatchPacketAsync(reader, type, sequence), false);
-					type = default(qygfb);
+					type = default(PacketType);
 				}
 				switch (result)
 				{
@@ -1577,7 +1578,7 @@ namespace pririvia
 			{
 				error = ex;
 				sshError = null;
-				if (type == default(qygfb))
+				if (type == default(PacketType))
 				{
 					sglbh(Rebex.LogLevel.Error, "Error while processing packet: {0}", error);
 				}
@@ -1749,14 +1750,14 @@ namespace pririvia
 			}
 		}
 
-		private async Task<diwko> DispatchPacketAsync(jxiyp reader, qygfb type, int sequence)
+		private async Task<diwko> DispatchPacketAsync(jxiyp reader, PacketType type, int sequence)
 		{
 			int now = Environment.TickCount;
 			lock (syncRoot)
 			{
 				lastActivityTick = now;
 			}
-			if (type == qygfb.ijogj)
+			if (type == PacketType.Disconnect)
 			{
 				lock (syncRoot)
 				{
@@ -1786,13 +1787,13 @@ namespace pririvia
 				else if ((int)log.Level <= (int)packetLogLevel)
 				{
 					fuxnm(packetLogLevel, "Received packet {0} ({1} bytes).", pldlt.fcqbw(type), reader.kmzrg);
-					if ((int)log.Level < (int)packetLogLevel && ((type != qygfb.zziex && type != qygfb.dnpbt) || IsSensitiveLoggingAllowed(log)))
+					if ((int)log.Level < (int)packetLogLevel && ((type != PacketType.UserAuthRequest && type != PacketType.UserAuthInfoResponse) || IsSensitiveLoggingAllowed(log)))
 					{
 						log.Write((Rebex.LogLevel)0, sourceType, sourceId, "SSH", "Received packet data:", reader.xswxd(), 0, reader.kmzrg);
 					}
 				}
 			}
-			if (type != qygfb.msdfr && !kexInitReceived)
+			if (type != PacketType.KexInit && !kexInitReceived)
 			{
 				nonKexPacketReceived = true;
 			}
@@ -1873,7 +1874,7 @@ namespace pririvia
 			}
 		}
 
-		private async Task<diwko> ProcessTransportPacketAsync(qygfb type, jxiyp reader, int sequence)
+		private async Task<diwko> ProcessTransportPacketAsync(PacketType type, jxiyp reader, int sequence)
 		{
 			bool strict;
 			lock (syncRoot)
@@ -1884,13 +1885,13 @@ namespace pririvia
 			bool unsupported = false;
 			switch (type)
 			{
-			case default(qygfb):
+			case default(PacketType):
 				unexpected = true;
 				break;
-			case qygfb.wilcx:
+			case PacketType.Ignore:
 				unexpected = strict;
 				break;
-			case qygfb.tglee:
+			case PacketType.Unimplemented:
 				if (strict)
 				{
 					unexpected = true;
@@ -1900,7 +1901,7 @@ namespace pririvia
 				sglbh(Rebex.LogLevel.Info, "Received SSH_MSG_UNIMPLEMENTED packet.", peerName);
 				await lsbzh.zptzx(SendDisconnectAsync("Closing connection.", laxeo.bfkcq), false);
 				throw new Rebex.Net.SshException(false, laxeo.bfkcq, "Not implemented by the " + peerName + ".").cjdgr();
-			case qygfb.wgmmt:
+			case PacketType.Debug:
 				if (strict)
 				{
 					unexpected = true;
@@ -1908,7 +1909,7 @@ namespace pririvia
 				}
 				new gmzoh(reader);
 				break;
-			case qygfb.vfeow:
+			case PacketType.ServiceRequest:
 			{
 				if (strict)
 				{
@@ -1950,7 +1951,7 @@ namespace pririvia
 				await lsbzh.zptzx(fcsrj(accept), false);
 				break;
 			}
-			case qygfb.muyin:
+			case PacketType.ServiceAccept:
 			{
 				if (strict)
 				{
@@ -1974,7 +1975,7 @@ namespace pririvia
 				await lsbzh.ebolp<bool>(authentication.dvqhw(type, reader), false);
 				break;
 			}
-			case qygfb.msdfr:
+			case PacketType.KexInit:
 			{
 				iypql kexInit;
 				lock (syncRoot)
@@ -2057,7 +2058,7 @@ namespace pririvia
 				}
 				break;
 			}
-			case qygfb.xetfi:
+			case PacketType.NewKeys:
 			{
 				qxzhu negotiation;
 				lock (syncRoot)
@@ -2072,7 +2073,7 @@ namespace pririvia
 				await lsbzh.zptzx(CompleteNegotiationAsync(), false);
 				break;
 			}
-			case qygfb.vlajd:
+			case PacketType.ExtInfo:
 			{
 				if (kind == piwub.skjwq)
 				{
@@ -2098,7 +2099,7 @@ namespace pririvia
 				qvqya(Rebex.LogLevel.Debug, "Server supports extension negotiation.");
 				break;
 			}
-			case qygfb.ijogj:
+			case PacketType.Disconnect:
 				lock (syncRoot)
 				{
 					sessionStatus = etdgt.ypuvx;

@@ -1,10 +1,11 @@
 /*
  * Parses a host key, a server public key and a signature, in that order, checking the first byte
- * against huerf.DhGexGroup unless a subclass passes another type. Unlike vbdlr.jdzny, symhs
+ * against PacketType.KexDhGexGroup unless a subclass passes another type. Unlike vbdlr.jdzny, symhs
  * returns the signature exactly as received, with no rewrapping for any algorithm.
  */
 namespace pririvia {
     using System.Text;
+    using Rebex.Net.Protocol;
 
     internal class guioa : mzhhu {
         private byte[] hostKey;
@@ -25,7 +26,7 @@ namespace pririvia {
         /// <summary>
         /// Protected so that a subclass can pick the expected message type.
         /// </summary>
-        protected guioa(byte[] data, int offset, int count, huerf expectedType, Encoding encoding) {
+        protected guioa(byte[] data, int offset, int count, PacketType expectedType, Encoding encoding) {
             mndbn reader = new mndbn(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != (byte)expectedType) {
@@ -37,7 +38,7 @@ namespace pririvia {
             signature = reader.kexvf();
         }
 
-        public guioa(byte[] data, int offset, int count, Encoding encoding) : this(data, offset, count, huerf.DhGexGroup, encoding) {
+        public guioa(byte[] data, int offset, int count, Encoding encoding) : this(data, offset, count, PacketType.KexDhGexGroup, encoding) {
         }
     }
 }

@@ -2,8 +2,8 @@ namespace pririvia
 {
     internal interface ingjl
     {
-        bool obvtf(jczsk p0);
-        byte[] hgrdf(byte[] p0, jczsk p1);
-        bool munri(byte[] p0, byte[] p1, jczsk p2);
+        bool obvtf(Rebex.Security.Cryptography.SignatureParameters p0);
+        byte[] hgrdf(byte[] p0, Rebex.Security.Cryptography.SignatureParameters p1);
+        bool munri(byte[] p0, byte[] p1, Rebex.Security.Cryptography.SignatureParameters p2);
     }
 }

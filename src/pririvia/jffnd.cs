@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Rebex;
 using Rebex.Net;
 using Rebex.Security.Cryptography;
+using Rebex.Net.Protocol;
 
 namespace pririvia {
     internal class jffnd : dpwzn {
@@ -49,16 +50,16 @@ namespace pririvia {
             ponid = provider;
         }
 
-        public override async Task<bool> ahvnf(qygfb packetType, jxiyp buffer) {
+        public override async Task<bool> ahvnf(PacketType packetType, jxiyp buffer) {
             if (stage == 0 && isGroupExchange) {
-                qygfb replyType;
+                PacketType replyType;
                 switch (packetType) {
-                    case qygfb.ivhfv:
-                    case qygfb.cuiwv:
-                        replyType = qygfb.zvomx;
+                    case PacketType.KexDhInit:
+                    case PacketType.KexDhGexRequest:
+                        replyType = PacketType.KexDhGexGroup;
                         break;
-                    case qygfb.mouaa:
-                        replyType = qygfb.wmupy;
+                    case PacketType.KexGssGroupRequest:
+                        replyType = PacketType.KexGssGroup;
                         break;
                     default:
                         throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
@@ -94,13 +95,13 @@ namespace pririvia {
             byte[] signature;
             pqahz reply;
             if (isGroupExchange) {
-                if (packetType != qygfb.luwgn) {
+                if (packetType != PacketType.KexDhGexInit) {
                     throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
                 }
                 exchangeParams = new fdpjn(buffer);
             }
             else {
-                if (packetType != qygfb.ivhfv) {
+                if (packetType != PacketType.KexDhInit) {
                     throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
                 }
                 exchangeParams = new tugxs(buffer);

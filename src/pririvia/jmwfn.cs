@@ -3,6 +3,7 @@ using System.Threading;
 namespace pririvia
 {
 	using System;
+	using Rebex.Net.Protocol;
 	using Rebex;
 	using Rebex.Security.Cryptography;
 	using Rebex.Net;
@@ -143,7 +144,7 @@ namespace pririvia
 					writer.pgreb(payload.cdgnk, payload.mszdr, payload.igxxi);
 				}
 			}
-			public ChannelPacket(int recipientChannel) : base(default(qygfb))
+			public ChannelPacket(int recipientChannel) : base(default(PacketType))
 			{
 				this.recipientChannel = recipientChannel;
 			}
@@ -153,7 +154,7 @@ namespace pririvia
 				this.data = null;
 				this.gkggg = message.jmdpr;
 			}
-			public void SetType(qygfb type)
+			public void SetType(PacketType type)
 			{
 				this.message = null;
 				this.data = null;
@@ -169,7 +170,7 @@ namespace pririvia
 				this.message = null;
 				this.dataTypeCode = dataTypeCode;
 				this.data = data;
-				this.gkggg = (dataTypeCode == -1) ? qygfb.fqjle : qygfb.kfbnz;
+				this.gkggg = (dataTypeCode == -1) ? PacketType.ChannelData : PacketType.ChannelExtendedData;
 			}
 			public override bool nnahb
 			{
@@ -241,7 +242,7 @@ namespace pririvia
 					await lsbzh.zptzx(this.SendEofAsync(true), false);
 				}
 			}
-			await lsbzh.zptzx(this.SendSimpleMessageAsync(qygfb.mobop), false);
+			await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelClose), false);
 		}
 
 		/// <summary> Sends an EOF message unless one has already been sent. </summary>
@@ -265,7 +266,7 @@ namespace pririvia
 				}
 				this.state |= drvnp.lhrfq;
 			}
-			await lsbzh.zptzx(this.SendSimpleMessageAsync(qygfb.eswoo), false);
+			await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelEof), false);
 		}
 
 		#region data-reception
@@ -351,7 +352,7 @@ namespace pririvia
 		}
 		#endregion
 
-		private Task SendSimpleMessageAsync(qygfb type)
+		private Task SendSimpleMessageAsync(PacketType type)
 		{
 			OutgoingPacket packet = new OutgoingPacket(type);
 			return this.SendAsync(packet);
@@ -521,13 +522,13 @@ namespace pririvia
 				this.session.fuxnm(LogLevel.Error, "Error while initializing subsystem '{0}': {1}", name, error);
 				if (wantReply)
 				{
-					await lsbzh.zptzx(this.SendSimpleMessageAsync(qygfb.cfwuk), false);
+					await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelFailure), false);
 				}
 				return false;
 			}
 			if (wantReply)
 			{
-				await lsbzh.zptzx(this.SendSimpleMessageAsync(qygfb.lhhui), false);
+				await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelSuccess), false);
 			}
 			lock (this.syncRoot)
 			{
@@ -596,7 +597,7 @@ namespace pririvia
 				this.state |= drvnp.zpsxm;
 			}
 		}
-		internal Task wicln(qygfb messageType, jxiyp reader, int packetNumber)
+		internal Task wicln(PacketType messageType, jxiyp reader, int packetNumber)
 		{
 			if ((this.state & drvnp.ayxia) == drvnp.ayxia)
 			{
@@ -604,7 +605,7 @@ namespace pririvia
 			}
 			switch (messageType)
 			{
-				case qygfb.ohbdn:
+				case PacketType.ChannelWindowAdjust:
 					{
 						uint increment = reader.onhyf();
 						long windowSize;
@@ -624,8 +625,8 @@ namespace pririvia
 						}
 						return tykzg.cmwba;
 					}
-				case qygfb.fqjle:
-				case qygfb.kfbnz:
+				case PacketType.ChannelData:
+				case PacketType.ChannelExtendedData:
 					{
 						int length = reader.nbtge();
 						if (length == 0)
@@ -656,7 +657,7 @@ namespace pririvia
 						}
 						return tykzg.cmwba;
 					}
-				case qygfb.eswoo:
+				case PacketType.ChannelEof:
 					bool noSubsystemOnEof;
 					lock (this.syncRoot)
 					{
@@ -672,7 +673,7 @@ namespace pririvia
 						return lsbzh.syggc(this.bohwq(null));
 					}
 					return lsbzh.syggc(this.subsystem.ylxyd());
-				case qygfb.mobop:
+				case PacketType.ChannelClose:
 					bool noSubsystemOnClose;
 					lock (this.syncRoot)
 					{
@@ -692,10 +693,10 @@ namespace pririvia
 						return tykzg.cmwba;
 					return lsbzh.syggc(this.subsystem.gevdi());
 
-				case qygfb.mwytq:
+				case PacketType.ChannelRequest:
 					return this.ProcessRequestAsync(reader);
-				case qygfb.lhhui:
-				case qygfb.cfwuk:
+				case PacketType.ChannelSuccess:
+				case PacketType.ChannelFailure:
 					myzzp<bool> request;
 					lock (this.syncRoot)
 					{
@@ -706,7 +707,7 @@ namespace pririvia
 						}
 						this.pendingRequest = null;
 					}
-					request.imgfp(messageType == qygfb.lhhui);
+					request.imgfp(messageType == PacketType.ChannelSuccess);
 					return tykzg.cmwba;
 
 				default:
@@ -746,7 +747,7 @@ namespace pririvia
 					this.terminalType = request.cjkkr;
 					if (request.ndkyk)
 					{
-						await lsbzh.zptzx(this.SendSimpleMessageAsync(qygfb.lhhui), false);
+						await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelSuccess), false);
 					}
 					return;
 				case "window-change":
@@ -784,7 +785,7 @@ namespace pririvia
 				{
 					this.session.sglbh(LogLevel.Debug, "Received {0} with wrong want-reply.", request.pgvad);
 				}
-				await lsbzh.zptzx(this.SendSimpleMessageAsync(qygfb.cfwuk), false);
+				await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelFailure), false);
 			}
 		}
 
@@ -906,7 +907,7 @@ namespace pririvia
 			[ommug]
 			public readonly vwpls RawPacket;
 			[ommug]
-			public readonly qygfb? Type;
+			public readonly PacketType? Type;
 			[ommug]
 			public xfkga Message;
 			[ommug]
@@ -919,7 +920,7 @@ namespace pririvia
 				this.Message = message;
 				this.Type = message.jmdpr;
 			}
-			public OutgoingPacket(qygfb type)
+			public OutgoingPacket(PacketType type)
 			{
 				this = default(OutgoingPacket);
 				this.Type = type;
@@ -935,9 +936,9 @@ namespace pririvia
 				this = default(OutgoingPacket);
 				this.RawPacket = rawPacket;
 			}
-			public bool IsExitStatus => this.Type == qygfb.mwytq && this.Message != null && ((lbjep)this.Message).pgvad == "exit-status";
-			public bool IsClose => this.Type == qygfb.mobop;
-			public bool IsEof() => this.Type == qygfb.eswoo;
+			public bool IsExitStatus => this.Type == PacketType.ChannelRequest && this.Message != null && ((lbjep)this.Message).pgvad == "exit-status";
+			public bool IsClose => this.Type == PacketType.ChannelClose;
+			public bool IsEof() => this.Type == PacketType.ChannelEof;
 			public void ApplyTo(ChannelPacket packet)
 			{
 				if (this.Message != null)

@@ -57,7 +57,7 @@ namespace pririvia
             return new Rebex.Security.Cryptography.Pkcs.PublicKeyInfo(AlgorithmIdentifier.xzrrr(this.keyGenerationAlgorithmId), keyData);
         }
 
-        public byte[] vykhh(byte[] data, jczsk parameters)
+        public byte[] vykhh(byte[] data, SignatureParameters parameters)
         {
             return base.hflmr(data, parameters);
         }
@@ -65,13 +65,13 @@ namespace pririvia
         /// <summary>
         /// Signing a hash is not supported by this implementation.
         /// </summary>
-        public override byte[] hgrdf(byte[] hash, jczsk parameters)
+        public override byte[] hgrdf(byte[] hash, SignatureParameters parameters)
         {
             // Callers must sign the data itself through vykhh.
             throw new NotSupportedException();
         }
 
-        public bool tzrdt(byte[] hash, byte[] signature, jczsk parameters)
+        public bool tzrdt(byte[] hash, byte[] signature, SignatureParameters parameters)
         {
             return this.mbmyp(hash, signature, parameters);
         }

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
+using Rebex.Net.Protocol;
 namespace pririvia
 {
     internal class shdyg : dyqnd<shdyg>
@@ -321,13 +322,13 @@ namespace pririvia
     internal sealed class puewb
     {
 
-        public static sfozp<wcifz<byte>> obwmu => hxnmn;
+        public static sfozp<SharedArrayPoolAllocator<byte>> obwmu => hxnmn;
 
         public static sfozp<jdwds<byte>> xjzgz => fdcfr;
 
         public static bool ghngu => false;
 
-        private static readonly sfozp<wcifz<byte>> hxnmn = new sfozp<wcifz<byte>>();
+        private static readonly sfozp<SharedArrayPoolAllocator<byte>> hxnmn = new sfozp<SharedArrayPoolAllocator<byte>>();
 
         private static readonly sfozp<jdwds<byte>> fdcfr = new sfozp<jdwds<byte>>();
     }
@@ -551,7 +552,7 @@ namespace pririvia
 
         private int disposeState;
 
-        public abstract System.Threading.Tasks.Task<bool> dvqhw(qygfb context, jxiyp payload);
+        public abstract System.Threading.Tasks.Task<bool> dvqhw(PacketType context, jxiyp payload);
 
         public abstract eehoh gmxdl();
 

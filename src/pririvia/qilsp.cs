@@ -1,11 +1,12 @@
 /*
- * Reuses vbdlr's reply parsing with huerf.DhGexReply as the expected type.
+ * Reuses vbdlr's reply parsing with PacketType.KexDhGexReply as the expected type.
  */
 namespace pririvia {
     using System.Text;
+    using Rebex.Net.Protocol;
 
     internal class qilsp : vbdlr {
-        public qilsp(byte[] data, int offset, int count, Encoding encoding) : base(data, offset, count, huerf.DhGexReply, encoding) {
+        public qilsp(byte[] data, int offset, int count, Encoding encoding) : base(data, offset, count, PacketType.KexDhGexReply, encoding) {
         }
     }
 }

@@ -69,7 +69,7 @@ namespace pririvia
 		/// </returns>
 		private async Task CopyAsync(njiub source, njiub target, int bufferSize, bool fromClient)
 		{
-			using (bzcau<ArraySegment<byte>> rented = nxavl.qkfum<byte>(zgzgz<byte>.xjpiu, bufferSize))
+			using (bzcau<ArraySegment<byte>> rented = nxavl.qkfum<byte>(mehoe<byte>.zjdur, bufferSize))
 			{
 				ArraySegment<byte> segment = rented.pwpyg;
 				while (true)
@@ -297,7 +297,7 @@ namespace pririvia
 			ushort port;
 			byte[] address = EncodeEndPoint(endPoint, out addressType, out port);
 			int length = 6 + address.Length;
-			byte[] reply = zgzgz<byte>.xjpiu.ammrv(length);
+			byte[] reply = mehoe<byte>.zjdur.ammrv(length);
 			try
 			{
 				reply[0] = SocksVersion;
@@ -310,7 +310,7 @@ namespace pririvia
 			}
 			finally
 			{
-				zgzgz<byte>.xjpiu.awylk(reply, false);
+				mehoe<byte>.zjdur.awylk(reply, false);
 			}
 		}
 
@@ -349,7 +349,7 @@ namespace pririvia
 		/// </returns>
 		private static async Task SendCodeAsync(ervld channel, byte code, byte code2)
 		{
-			byte[] data = zgzgz<byte>.xjpiu.ammrv(2);
+			byte[] data = mehoe<byte>.zjdur.ammrv(2);
 			data[0] = code;
 			data[1] = code2;
 			try
@@ -358,7 +358,7 @@ namespace pririvia
 			}
 			finally
 			{
-				zgzgz<byte>.xjpiu.awylk(data, false);
+				mehoe<byte>.zjdur.awylk(data, false);
 			}
 		}
 

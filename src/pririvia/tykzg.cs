@@ -27,7 +27,7 @@ namespace pririvia
     /// Provides helper methods for working with tasks.
     /// </summary>
     [DebuggerStepThrough]
-    internal static class TaskHelper
+    internal static class tykzg
     {
         /// <summary>
         /// Holds minus one millisecond, set in the static constructor. Delay treats it as "never
@@ -153,7 +153,7 @@ namespace pririvia
         /// ]]>
         /// </code>
         /// </remarks>
-        public static Task<TResult> StartNewFunc<TResult>(Func<TResult> function)
+        public static Task<TResult> dnadp<TResult>(Func<TResult> function)
         {
             return Task.Factory.StartNew<TResult>(function, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.Default);
         }
@@ -227,7 +227,7 @@ namespace pririvia
         /// </summary>
         /// <param name="exception">An exception that belongs to the Task</param>
         /// <returns>A faulted task.</returns>
-        public static Task FromException(Exception exception)
+        public static Task gxgyu(Exception exception)
         {
             // Task<object> derives from Task, so the generic overload serves this one; the
             // exception is later reported wrapped in the task's AggregateException.
@@ -257,7 +257,7 @@ namespace pririvia
         /// <typeparam name="TResult">The type of the result created by the task.</typeparam>
         /// <param name="result">The result of the task.</param>
         /// <returns>A <see cref="Task{TResult}"/> whose result is set to <paramref name="result"/>.</returns>
-        public static Task<TResult> FromResult<TResult>(TResult result)
+        public static Task<TResult> illmn<TResult>(TResult result)
         {
             TaskCompletionSource<TResult> source;
             source = new TaskCompletionSource<TResult>();
@@ -307,7 +307,7 @@ namespace pririvia
         {
             // As in FromFunction, a null function yields a faulted task instead of throwing.
             if (originalFunction == null)
-                return FromException(new ArgumentNullException("originalFunction"));
+                return gxgyu(new ArgumentNullException("originalFunction"));
 
             try
             {
@@ -357,7 +357,7 @@ namespace pririvia
         /// Gets an already completed task.
         /// </summary>
         /// <value>An already completed task.</value>
-        public static Task CompletedTask
+        public static Task dxwdp
         {
             get { return completedTask; }
         }
@@ -388,7 +388,7 @@ namespace pririvia
         /// Gets a task representing the <see cref="Int32"/> value 0.
         /// </summary>
         /// <value>The task that represents the <see cref="Int32"/> value of 0.</value>
-        public static Task<int> ZeroTask
+        public static Task<int> slhuu
         {
             get { return zeroTask; }
         }
@@ -397,7 +397,7 @@ namespace pririvia
         /// Gets a task representing the <see cref="Boolean"/> value <c>true</c>.
         /// </summary>
         /// <value>The task that represents the <see cref="Boolean"/> value of <c>true</c>.</value>
-        public static Task<bool> TrueTask
+        public static Task<bool> mordz
         {
             get { return trueTask; }
         }
@@ -406,7 +406,7 @@ namespace pririvia
         /// Gets a task representing the <see cref="Boolean"/> value <c>false</c>.
         /// </summary>
         /// <value>The task that represents the <see cref="Boolean"/> value of <c>false</c>.</value>
-        public static Task<bool> FalseTask
+        public static Task<bool> tauxd
         {
             get { return falseTask; }
         }
@@ -415,10 +415,10 @@ namespace pririvia
         /// Gets a task representing <see cref="TimeSpan.Zero"/>.
         /// </summary>
         /// <value>The task that represents a delay of <see cref="TimeSpan.Zero"/>.</value>
-        public static Task ZeroDelay
+        public static Task cmwba
         {
             // Returns the same shared instance that Delay returns for a zero delay.
-            get { return CompletedTask; }
+            get { return dxwdp; }
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace pririvia
         /// <para>-or-</para>
         /// <para><paramref name="milliseconds"/> is less than <c>-1</c>.</para>
         /// </exception>
-        public static Task Delay(int milliseconds)
+        public static Task afmcs(int milliseconds)
         {
             // -1 is let through because new TimeSpan(0, 0, 0, 0, -1) equals Infinite. For example,
             // 250 becomes a 250 ms TimeSpan, while -2 throws the exception built by fcvop.fsbrm.
@@ -464,7 +464,7 @@ namespace pririvia
             if (delay <= TimeSpan.Zero)
             {
                 if (delay == TimeSpan.Zero)
-                    return CompletedTask;
+                    return dxwdp;
                 if (delay != Infinite)
                     throw fcvop.fsbrm("delay", delay, "Invalid argument.");
             }
@@ -522,7 +522,7 @@ namespace pririvia
             if (delay <= TimeSpan.Zero)
             {
                 if (delay == TimeSpan.Zero)
-                    return CompletedTask;
+                    return dxwdp;
                 if (delay != Infinite)
                     throw fcvop.fsbrm("delay", delay, "Invalid argument.");
             }
@@ -582,7 +582,7 @@ namespace pririvia
         /// </returns>
         /// <exception cref="T:System.ArgumentNullException"><paramref name="tasks"/> is <c>null</c>.</exception>
         /// <exception cref="T:System.ArgumentException"><paramref name="tasks"/> contains <c>null</c>.</exception>
-        public static Task WhenAll(IEnumerable<Task> tasks)
+        public static Task wrnqu(IEnumerable<Task> tasks)
         {
             // Null is rejected here, so the exception is thrown synchronously by the call rather
             // than stored in the returned task; a null element throws from WhenAllCore the same
@@ -621,14 +621,14 @@ namespace pririvia
         /// </returns>
         /// <exception cref="T:System.ArgumentNullException"><paramref name="tasks"/> is <c>null</c>.</exception>
         /// <exception cref="T:System.ArgumentException"><paramref name="tasks"/> contains <c>null</c>.</exception>
-        public static Task WhenAll(params Task[] tasks)
+        public static Task ixvgr(params Task[] tasks)
         {
             if (tasks == null)
                 throw new ArgumentNullException("tasks");
             // Only this overload returns the shared CompletedTask for no tasks; the other
             // overloads go through WhenAllCore and finish with an empty array.
             if (tasks.Length == 0)
-                return CompletedTask;
+                return dxwdp;
             
             return WhenAllCore<object>(tasks);
         }
@@ -754,7 +754,7 @@ namespace pririvia
         /// and the result it holds will be the first task that has ended.
         /// </returns>
         /// <exception cref="T:System.ArgumentNullException"><paramref name="task1"/> or <paramref name="task2"/> is <c>null</c>.</exception>
-        public static Task<Task> WhenAny(Task task1, Task task2)
+        public static Task<Task> fgpcs(Task task1, Task task2)
         {
             if (task1 == null)
                 throw new ArgumentNullException("task1");
@@ -1244,14 +1244,14 @@ namespace pririvia
         /// at once because a static bool starts as false. The handler is therefore attached on
         /// first use of the class.
         /// </summary>
-        static TaskHelper()
+        static tykzg()
         {
             // -1 ms, the same value Delay(int) builds from -1, so both overloads treat it alike.
             Infinite = new TimeSpan(0, 0, 0, 0, -1);
-            completedTask = FromResult<object>(null);
-            zeroTask = FromResult<int>(0);
-            trueTask = FromResult<bool>(true);
-            falseTask = FromResult<bool>(false);
+            completedTask = illmn<object>(null);
+            zeroTask = illmn<int>(0);
+            trueTask = illmn<bool>(true);
+            falseTask = illmn<bool>(false);
 
             // The delegates below receive their target as a state argument instead of capturing
             // it, so each is created once here and shared by every call.

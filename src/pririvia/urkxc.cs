@@ -6,6 +6,7 @@ using Rebex;
 using Rebex.Net;
 using Rebex.Security.Authentication;
 using Rebex.Security.Cryptography;
+using Rebex.Net.Protocol;
 
 
 namespace pririvia
@@ -54,13 +55,13 @@ namespace pririvia
 			}
 		}
 
-		public override async Task<bool> dvqhw(qygfb messageType, jxiyp payload)
+		public override async Task<bool> dvqhw(PacketType messageType, jxiyp payload)
 		{
 			switch (messageType)
 			{
-			case qygfb.zziex:
+			case PacketType.UserAuthRequest:
 				return await lsbzh.ebolp<bool>(this.HandleRequestAsync(new uirvc(payload)), false);
-			case qygfb.dnpbt:
+			case PacketType.UserAuthInfoResponse:
 				if (this.keyboardInteractiveHandler != null)
 				{
 					return await lsbzh.ebolp<bool>(this.HandleInfoResponseAsync(new zesqm(payload)), false);
@@ -70,9 +71,9 @@ namespace pririvia
 					return await lsbzh.ebolp<bool>(this.HandleGssapiTokenAsync(new lsujn(payload)), false);
 				}
 				break;
-			case qygfb.dlyft:
+			case PacketType.UserAuthGssapiMic:
 				return await lsbzh.ebolp<bool>(this.HandleGssapiMicAsync(new txrfk(payload)), false);
-			case qygfb.vebpm:
+			case PacketType.UserAuthGssapiErrorToken:
 				return true;
 			}
 			this.session.sglbh(LogLevel.Error, "Unexpected packet {0}", pldlt.fcqbw(messageType));

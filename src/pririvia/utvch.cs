@@ -115,20 +115,20 @@ namespace pririvia
         }
 
         /// <summary>
-        /// Determines whether the <see cref="jczsk"/> padding scheme is supported by this key.
+        /// Determines whether the <see cref="SignatureParameters"/> padding scheme is supported by this key.
         /// </summary>
         /// <param name="padding">The padding scheme to check.</param>
         /// <param name="isSigning">Indicates whether the key is used for signing.</param>
         /// <returns>
         ///         <c>true</c> if the specified padding scheme is supported; otherwise, <c>false</c>.
         /// </returns>
-        public override bool apiiv(jczsk padding, bool isSigning)
+        public override bool apiiv(SignatureParameters padding, bool isSigning)
         {
-            // For ECDsa keys only the padding kind rawde.pmlph is accepted, and isSigning is not
+            // For ECDsa keys only the padding kind SignaturePadding.None is accepted, and isSigning is not
             // consulted. ECDH keys defer to the base rule.
             if (msuiv is ECDsa)
             {
-                return padding.fgqxb == rawde.pmlph;
+                return padding.PaddingScheme == SignaturePadding.None;
             }
             else
             {
@@ -145,7 +145,7 @@ namespace pririvia
         /// The resulting signature.
         /// </returns>
         /// <exception cref="System.Security.Cryptography.CryptographicException">The padding scheme is not supported for this algorithm.</exception>
-        public override byte[] hgrdf(byte[] hash, jczsk padding)
+        public override byte[] hgrdf(byte[] hash, SignatureParameters padding)
         {
             // ReSharper disable once SuspiciousTypeConversion.Global
             ECDsa ecdsa = msuiv as ECDsa;
@@ -153,7 +153,7 @@ namespace pririvia
             {
                 // Any other padding throws rather than being ignored, which keeps hgrdf consistent
                 // with apiiv.
-                if (padding.fgqxb != rawde.pmlph)
+                if (padding.PaddingScheme != SignaturePadding.None)
                 {
                     throw new CryptographicException("Padding scheme is not supported for this algorithm.");
                 }
@@ -174,7 +174,7 @@ namespace pririvia
         ///   <c>true</c> if the specified signature is valid; otherwise, <c>false</c>.
         /// </returns>
         /// <exception cref="System.Security.Cryptography.CryptographicException">The padding scheme is not supported for this algorithm.</exception>
-        public override bool munri(byte[] hash, byte[] signature, jczsk padding)
+        public override bool munri(byte[] hash, byte[] signature, SignatureParameters padding)
         {
             // ReSharper disable once SuspiciousTypeConversion.Global
             ECDsa ecdsa = msuiv as ECDsa;
@@ -182,7 +182,7 @@ namespace pririvia
             {
                 // Uses the same padding rule as hgrdf, so a signature from hgrdf verifies only
                 // when the same padding kind is passed.
-                if (padding.fgqxb != rawde.pmlph)
+                if (padding.PaddingScheme != SignaturePadding.None)
                 {
                     throw new CryptographicException("Padding scheme is not supported for this algorithm.");
                 }

@@ -1,9 +1,10 @@
 /*
  * Parses a key-exchange reply carrying a host key, a server public value and a signature, in that
- * order, checked by default against huerf.DhGexGroup.
+ * order, checked by default against PacketType.KexDhGexGroup.
  */
 namespace pririvia {
     using System.Text;
+    using Rebex.Net.Protocol;
 
     internal class vbdlr : mzhhu {
         private byte[] hostKey;
@@ -40,7 +41,7 @@ namespace pririvia {
         /// <summary>
         /// Protected so that subclasses such as qilsp can pass a different expected type.
         /// </summary>
-        protected vbdlr(byte[] data, int offset, int count, huerf expectedType, Encoding encoding) {
+        protected vbdlr(byte[] data, int offset, int count, PacketType expectedType, Encoding encoding) {
             mndbn reader = new mndbn(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != (byte)expectedType) {
@@ -52,7 +53,7 @@ namespace pririvia {
             this.signature = reader.kexvf();
         }
 
-        public vbdlr(byte[] data, int offset, int count, Encoding encoding) : this(data, offset, count, huerf.DhGexGroup, encoding) {
+        public vbdlr(byte[] data, int offset, int count, Encoding encoding) : this(data, offset, count, PacketType.KexDhGexGroup, encoding) {
         }
     }
 }

@@ -4,13 +4,13 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace Daldafen.Threading
+namespace pririvia
 {
     /// <summary>
     /// Task extension NET 4.0.
     /// </summary>
     [System.Diagnostics.DebuggerStepThrough]
-    internal static class TaskExtensions
+    internal static class lsbzh
     {
         /// <summary>
         /// Gets an awaiter for the task.
@@ -19,7 +19,7 @@ namespace Daldafen.Threading
         /// <returns>The awaiter.</returns>
         public static TaskAwaiter GetAwaiter(this Task task)
         {
-            return new TaskAwaiter(task, true);
+            return task.GetAwaiter();
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace Daldafen.Threading
         /// <returns>The awaiter.</returns>
         public static TaskAwaiter<TResult> GetAwaiter<TResult>(this Task<TResult> task)
         {
-            return new TaskAwaiter<TResult>(task, true);
+            return task.GetAwaiter();
         }
 
         /// <summary>
@@ -39,9 +39,9 @@ namespace Daldafen.Threading
         /// <param name="task">The task to await.</param>
         /// <param name="continueOnCapturedContext">True to continue on the captured context.</param>
         /// <returns>The awaitable.</returns>
-        public static ConfiguredTaskAwaitable ConfigureAwait(this Task task, bool continueOnCapturedContext)
+        public static ConfiguredTaskAwaitable zptzx(this Task task, bool continueOnCapturedContext)
         {
-            return new ConfiguredTaskAwaitable(task, continueOnCapturedContext);
+            return task.ConfigureAwait(continueOnCapturedContext);
         }
 
         /// <summary>
@@ -51,9 +51,9 @@ namespace Daldafen.Threading
         /// <param name="task">The task to await.</param>
         /// <param name="continueOnCapturedContext">True to continue on the captured context.</param>
         /// <returns>The awaitable.</returns>
-        public static ConfiguredTaskAwaitable<TResult> ConfigureAwait<TResult>(this Task<TResult> task, bool continueOnCapturedContext)
+        public static ConfiguredTaskAwaitable<TResult> ebolp<TResult>(this Task<TResult> task, bool continueOnCapturedContext)
         {
-            return new ConfiguredTaskAwaitable<TResult>(task, continueOnCapturedContext);
+            return task.ConfigureAwait(continueOnCapturedContext);
         }
 
         /// <summary>
@@ -62,9 +62,9 @@ namespace Daldafen.Threading
         /// <typeparam name="TResult">The result type.</typeparam>
         /// <param name="task">The task.</param>
         /// <returns>The result.</returns>
-        public static TResult WaitForResult<TResult>(this Task<TResult> task)
+        public static TResult hiryu<TResult>(this Task<TResult> task)
         {
-            WaitAndUnwrap(task);
+            ihzso(task);
             return task.Result;
         }
 
@@ -78,7 +78,7 @@ namespace Daldafen.Threading
         /// <returns>True if the task completed within the timeout.</returns>
         public static bool TryGetResult<TResult>(this Task<TResult> task, int millisecondsTimeout, out TResult result)
         {
-            if (!WaitAndUnwrap(task, millisecondsTimeout))
+            if (!tldne(task, millisecondsTimeout))
             {
                 result = default(TResult);
                 return false;
@@ -91,7 +91,7 @@ namespace Daldafen.Threading
         /// Waits for the task, rethrowing the inner exception.
         /// </summary>
         /// <param name="task">The task.</param>
-        public static void WaitAndUnwrap(this Task task)
+        public static void ihzso(this Task task)
         {
             try
             {
@@ -99,7 +99,7 @@ namespace Daldafen.Threading
             }
             catch (AggregateException ex)
             {
-                ExceptionHelper.Rethrow(ex.InnerException ?? ex);
+                fcvop.Rethrow(ex.InnerException ?? ex);
             }
             EnsureRanToCompletion(task);
         }
@@ -110,7 +110,7 @@ namespace Daldafen.Threading
         /// <param name="task">The task.</param>
         /// <param name="millisecondsTimeout">The timeout in milliseconds.</param>
         /// <returns>True if the task completed within the timeout.</returns>
-        public static bool WaitAndUnwrap(this Task task, int millisecondsTimeout)
+        public static bool tldne(this Task task, int millisecondsTimeout)
         {
             try
             {
@@ -119,7 +119,7 @@ namespace Daldafen.Threading
             }
             catch (AggregateException ex)
             {
-                ExceptionHelper.Rethrow(ex.InnerException ?? ex);
+                fcvop.Rethrow(ex.InnerException ?? ex);
             }
             EnsureRanToCompletion(task);
             return true;
@@ -161,7 +161,7 @@ namespace Daldafen.Threading
         /// </summary>
         /// <param name="task">The task.</param>
         /// <returns>True if successful.</returns>
-        public static bool IsSucceeded(this Task task)
+        public static bool ljzfj(this Task task)
         {
             if (task == null)
                 throw new ArgumentNullException("task");
@@ -186,7 +186,7 @@ namespace Daldafen.Threading
         /// <param name="task">The task.</param>
         /// <param name="continuation">The continuation.</param>
         /// <returns>The continuation task.</returns>
-        public static Task ContinueOnDefault(this Task task, Action<Task> continuation)
+        public static Task cukbe(this Task task, Action<Task> continuation)
         {
             if (task == null)
                 throw new ArgumentNullException("task");
@@ -202,7 +202,7 @@ namespace Daldafen.Threading
         /// <param name="continuation">The continuation.</param>
         /// <param name="state">The state passed to the continuation.</param>
         /// <returns>The continuation task.</returns>
-        public static Task ContinueOnDefault(this Task task, Action<Task, object> continuation, object state)
+        public static Task tkysw(this Task task, Action<Task, object> continuation, object state)
         {
             if (task == null)
                 throw new ArgumentNullException("task");
@@ -235,7 +235,7 @@ namespace Daldafen.Threading
         /// <param name="task">The task.</param>
         /// <param name="continuation">The continuation.</param>
         /// <returns>The continuation task.</returns>
-        public static Task<TContinuationResult> ContinueOnDefault<TOriginalResult, TContinuationResult>(this Task<TOriginalResult> task, Func<Task<TOriginalResult>, TContinuationResult> continuation)
+        public static Task<TContinuationResult> cwocw<TOriginalResult, TContinuationResult>(this Task<TOriginalResult> task, Func<Task<TOriginalResult>, TContinuationResult> continuation)
         {
             if (task == null)
                 throw new ArgumentNullException("task");
@@ -250,9 +250,9 @@ namespace Daldafen.Threading
         /// <typeparam name="TValue">The value type.</typeparam>
         /// <param name="value">The value.</param>
         /// <returns>The completed task.</returns>
-        public static Task<TValue> ToCompletedTask<TValue>(this TValue value)
+        public static Task<TValue> gjjuz<TValue>(this TValue value)
         {
-            return TaskHelper.FromResult<TValue>(value);
+            return tykzg.illmn<TValue>(value);
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace Daldafen.Threading
         /// </summary>
         /// <param name="task">The task.</param>
         /// <returns>The task.</returns>
-        public static Task AsTask(this Task task)
+        public static Task lapaa(this Task task)
         {
             return task;
         }
@@ -270,7 +270,7 @@ namespace Daldafen.Threading
         /// </summary>
         /// <param name="task">The task.</param>
         /// <returns>The task.</returns>
-        public static Task AsPlainTask(this Task task)
+        public static Task syggc(this Task task)
         {
             return task;
         }
@@ -279,7 +279,7 @@ namespace Daldafen.Threading
         /// Waits for the task, rethrowing the first inner exception.
         /// </summary>
         /// <param name="task">The task.</param>
-        public static void WaitAndRethrow(this Task task)
+        public static void pccwf(this Task task)
         {
             try
             {
@@ -287,7 +287,7 @@ namespace Daldafen.Threading
             }
             catch (AggregateException ex)
             {
-                ExceptionHelper.Rethrow(ex.InnerExceptions.First());
+                fcvop.Rethrow(ex.InnerExceptions.First());
             }
         }
 
@@ -305,7 +305,7 @@ namespace Daldafen.Threading
             }
             catch (AggregateException ex)
             {
-                ExceptionHelper.Rethrow(ex.InnerExceptions.First());
+                fcvop.Rethrow(ex.InnerExceptions.First());
                 return false;
             }
         }
@@ -390,7 +390,7 @@ namespace Daldafen.Threading
                 throw new ArgumentNullException("selectManyFunc");
             if (projectionFunc == null)
                 throw new ArgumentNullException("projectionFunc");
-            return SelectMany<TA1, TR>(sourceTask, a => SelectMany<TA2, TR>(selectManyFunc(a), b => ToCompletedTask<TR>(projectionFunc(a, b))));
+            return SelectMany<TA1, TR>(sourceTask, a => SelectMany<TA2, TR>(selectManyFunc(a), b => gjjuz<TR>(projectionFunc(a, b))));
         }
 
         /// <summary>
@@ -410,7 +410,7 @@ namespace Daldafen.Threading
         /// Lets the task run without waiting for it.
         /// </summary>
         /// <param name="task">The task.</param>
-        public static void Forget(this Task task)
+        public static void crxyn(this Task task)
         {
             if (task == null)
                 throw new ArgumentNullException("task");
@@ -420,7 +420,7 @@ namespace Daldafen.Threading
                 _ = task.IsFaulted;
                 return;
             }
-            ContinueOnDefault(task, t => { _ = t.IsFaulted; });
+            cukbe(task, t => { _ = t.IsFaulted; });
         }
 
         private static Task ContinueWithDefault(Task task, Action<Task> continuation, CancellationToken cancellationToken, TaskContinuationOptions continuationOptions)

@@ -5,20 +5,20 @@ namespace Rebex.Net
 	[Serializable]
 	public class SshServerInfo : SshEntityInfo
 	{
-		internal SshServerInfo(SshProtocol.KexInit p0)
+		internal SshServerInfo(Rebex.Net.Protocol.MSG_KEXINIT p0)
 		{
-CompressionAlgorithmsClientToServer = (string[])p0.CompressionClientToServer.Clone();
-			CompressionAlgorithmsServerToClient = (string[])p0.CompressionServerToClient.Clone();
-			EncryptionAlgorithmsClientToServer = (string[])p0.EncryptionClientToServer.Clone();
-			EncryptionAlgorithmsServerToClient = (string[])p0.EncryptionServerToClient.Clone();
-			KeyExchangeAlgorithms = (string[])p0.KeyExchange.Clone();
-			MacAlgorithmsClientToServer = (string[])p0.MacClientToServer.Clone();
-			MacAlgorithmsServerToClient = (string[])p0.MacServerToClient.Clone();
-			ServerHostKeyAlgorithms = (string[])p0.ServerHostKey.Clone();
+CompressionAlgorithmsClientToServer = (string[])p0.CompressionAlgorithmsClientToServer.Clone();
+			CompressionAlgorithmsServerToClient = (string[])p0.CompressionAlgorithmsServerToClient.Clone();
+			EncryptionAlgorithmsClientToServer = (string[])p0.EncryptionAlgorithmsClientToServer.Clone();
+			EncryptionAlgorithmsServerToClient = (string[])p0.EncryptionAlgorithmsServerToClient.Clone();
+			KeyExchangeAlgorithms = (string[])p0.KexAlgorithms.Clone();
+			MacAlgorithmsClientToServer = (string[])p0.MacAlgorithmsClientToServer.Clone();
+			MacAlgorithmsServerToClient = (string[])p0.MacAlgorithmsServerToClient.Clone();
+			ServerHostKeyAlgorithms = (string[])p0.HostKeyAlgorithms.Clone();
 		}
 		private SshServerInfo(byte[] p0)
 		{
-SshProtocol.DataBuffer a = new SshProtocol.DataBuffer(p0);
+Rebex.Net.Protocol.PacketBuffer a = new Rebex.Net.Protocol.PacketBuffer(p0);
 			KeyExchangeAlgorithms = a.ReadNameList();
 			ServerHostKeyAlgorithms = a.ReadNameList();
 			EncryptionAlgorithmsClientToServer = a.ReadNameList();
@@ -34,7 +34,7 @@ return new SshServerInfo(p0);
 		}
 		internal byte[] Serialize()
 		{
-SshProtocol.DataBuffer a = new SshProtocol.DataBuffer();
+Rebex.Net.Protocol.PacketBuffer a = new Rebex.Net.Protocol.PacketBuffer();
 			a.WriteNameList(KeyExchangeAlgorithms);
 			a.WriteNameList(ServerHostKeyAlgorithms);
 			a.WriteNameList(EncryptionAlgorithmsClientToServer);

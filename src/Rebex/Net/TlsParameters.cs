@@ -1436,13 +1436,13 @@ namespace Rebex.Net
 			{
 				mfviz groups = namedGroupConfig;
 				int cmp = groups.orcuo;
-				if (Rebex.Security.Cryptography.CryptoHelper.mlhly(ref cmp))
+				if (Rebex.Security.Cryptography.CryptoHelper.CheckConfigurationChanged(ref cmp))
 				{
 					groups = RefreshNamedGroupConfig(cmp);
 				}
 				ideoz schemes = signatureSchemeConfig;
 				int cmp2 = schemes.vpmqe;
-				if (Rebex.Security.Cryptography.CryptoHelper.mlhly(ref cmp2))
+				if (Rebex.Security.Cryptography.CryptoHelper.CheckConfigurationChanged(ref cmp2))
 				{
 					schemes = RefreshSignatureSchemeConfig(cmp2);
 				}

@@ -147,13 +147,13 @@ namespace Rebex.Net {
 				if (TlsSession.sessionCache.Count < TlsSession.CleanupThreshold) {
 					return;
 				}
-				pririvia.frkks<string, pririvia.evmti<string>> expiredIds = pririvia.tjbqw.hcxcx<string>(8);
+				pririvia.frkks<string, pririvia.SharedArrayPoolAllocator<string>> expiredIds = pririvia.tjbqw.hcxcx<string>(8);
 				foreach (TlsSession tlsSession in TlsSession.sessionCache.Values) {
 					if (TlsSession.IsExpired(tlsSession, now)) {
 						expiredIds.iqvzq(tlsSession.Id);
 					}
 				}
-				using (pririvia.frkks<string, pririvia.evmti<string>>.sbefc enumerator = expiredIds.cyjer()) {
+				using (pririvia.frkks<string, pririvia.SharedArrayPoolAllocator<string>>.sbefc enumerator = expiredIds.cyjer()) {
 					while (enumerator.MoveNext()) {
 						string current = enumerator.Current;
 						TlsSession.sessionCache.Remove(current);

@@ -6,6 +6,7 @@
 using Rebex;
 using Rebex.Net;
 using Rebex.Security.Cryptography;
+using pririvia;
 
 namespace Rebex.Net.Protocol
 {
@@ -49,15 +50,15 @@ namespace Rebex.Net.Protocol
 			{
 				// Reached only when the reason code itself cannot be read, because failures on the
 				// strings are caught by the inner handler.
-				throw new SshException(false, SshProblem.PacketParseError, "Error while parsing packet.", ex);
+				throw new SshException(false, laxeo.pdysz, "Error while parsing packet.", ex);
 			}
 		}
 
 		/// <summary>
-		/// The SshProblem value is cast to its integer and used as the reason code; the language
+		/// The reason value is cast to its integer and used as the reason code; the language
 		/// tag is always empty.
 		/// </summary>
-		public MSG_DISCONNECT(SshProblem reason, string description) : base(PacketType.Disconnect)
+		public MSG_DISCONNECT(laxeo reason, string description) : base(PacketType.Disconnect)
 		{
 			this.reasonCode = (int)reason;
 			this.description = description;

@@ -2,6 +2,8 @@
  * Carries one public key for the elliptic-curve key exchange init message under the KexDhInit type
  * code, written and read as a single length-prefixed binary string.
  */
+using pririvia;
+
 namespace Rebex.Net.Protocol
 {
 	internal class MSG_KEXECDH_INIT : Packet
@@ -23,7 +25,7 @@ namespace Rebex.Net.Protocol
 			{
 				// Any read failure, such as a truncated body, is rethrown as an SshException with
 				// PacketParseError, keeping the reader error as the inner exception.
-				throw new SshException(false, SshProblem.PacketParseError, "Error while parsing packet.", ex);
+				throw new SshException(false, laxeo.pdysz, "Error while parsing packet.", ex);
 			}
 		}
 

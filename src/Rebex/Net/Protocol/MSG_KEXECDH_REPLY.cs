@@ -3,6 +3,8 @@
  * exchange hash, each a length-prefixed binary string, under the KexDhReply type code. The same
  * fixed order is used for writing and reading.
  */
+using pririvia;
+
 namespace Rebex.Net.Protocol
 {
 	internal class MSG_KEXECDH_REPLY : Packet
@@ -34,7 +36,7 @@ namespace Rebex.Net.Protocol
 			}
 			catch (ReaderException ex)
 			{
-				throw new SshException(false, SshProblem.PacketParseError, "Error while parsing packet.", ex);
+				throw new SshException(false, laxeo.pdysz, "Error while parsing packet.", ex);
 			}
 		}
 

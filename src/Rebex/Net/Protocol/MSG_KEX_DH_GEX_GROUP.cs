@@ -3,6 +3,8 @@
  * written and read in that order. The type code comes from the caller, so the same layout serves
  * more than one message.
  */
+using pririvia;
+
 namespace Rebex.Net.Protocol
 {
 	internal class MSG_KEX_DH_GEX_GROUP : Packet
@@ -35,7 +37,7 @@ namespace Rebex.Net.Protocol
 			}
 			catch (ReaderException ex)
 			{
-				throw new SshException(false, SshProblem.PacketParseError, "Error while parsing packet.", ex);
+				throw new SshException(false, laxeo.pdysz, "Error while parsing packet.", ex);
 			}
 		}
 

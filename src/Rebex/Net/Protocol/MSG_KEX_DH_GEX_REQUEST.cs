@@ -5,6 +5,7 @@
  * bounds are filled in locally, so MinGroupSize and MaxGroupSize always hold values.
  */
 using System;
+using pririvia;
 
 namespace Rebex.Net.Protocol
 {
@@ -75,7 +76,7 @@ namespace Rebex.Net.Protocol
 			}
 			catch (ReaderException ex)
 			{
-				throw new SshException(false, SshProblem.PacketParseError, "Error while parsing packet.", ex);
+				throw new SshException(false, laxeo.pdysz, "Error while parsing packet.", ex);
 			}
 		}
 

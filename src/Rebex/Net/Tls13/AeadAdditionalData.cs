@@ -8,7 +8,7 @@ namespace Rebex.Net.Tls13
     internal struct AeadAdditionalData : IEquatable<AeadAdditionalData>
     {
         [Preserve]
-        MemorySegment<byte> bytes;
+        pririvia.tzply<byte> bytes;
 
         /// <summary>
         /// True when the value was created from valid data.
@@ -20,7 +20,7 @@ namespace Rebex.Net.Tls13
         [Preserve]
         bool isValid;
 
-        public AeadAdditionalData(MemorySegment<byte> value)
+        public AeadAdditionalData(pririvia.tzply<byte> value)
         {
             if (value.Count != 5)
                 throw new ArgumentException("value");
@@ -29,7 +29,7 @@ namespace Rebex.Net.Tls13
             isValid = true;
         }
 
-        public MemorySegment<byte> Bytes
+        public pririvia.tzply<byte> Bytes
         {
             get { return bytes; }
         }
@@ -41,7 +41,7 @@ namespace Rebex.Net.Tls13
                 ExceptionThrowHelper.ThrowInvalidValue<AeadAdditionalData>();
         }
 
-        public static implicit operator MemorySegment<byte>(AeadAdditionalData aeadAdditionalData)
+        public static implicit operator pririvia.tzply<byte>(AeadAdditionalData aeadAdditionalData)
         {
             return aeadAdditionalData.Bytes;
         }

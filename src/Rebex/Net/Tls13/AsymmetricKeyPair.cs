@@ -8,7 +8,7 @@ namespace Rebex.Net.Tls13
 	internal abstract class AsymmetricKeyPair : IDisposable
 	{
 		[EarlyDisposable]
-		private ArraySlice<byte> publicKey;
+		private pririvia.tzply<byte> publicKey;
 		[EarlyDisposable]
 		private SafeAccessor<AsymmetricKeyAlgorithm> algorithm;
 		[EarlyDisposable]
@@ -18,9 +18,9 @@ namespace Rebex.Net.Tls13
 		private bool hasPrivateKey;
 		private bool isPostQuantum;
 
-		public abstract AsymmetricKeyPair GenerateForNamedGroup(ArraySlice<byte> otherPartyPublicKey, NamedGroup p, ConnectionEnd connectionEnd);
+		public abstract AsymmetricKeyPair GenerateForNamedGroup(pririvia.tzply<byte> otherPartyPublicKey, NamedGroup p, ConnectionEnd connectionEnd);
 
-		protected AsymmetricKeyPair(ArraySlice<byte> publicKey)
+		protected AsymmetricKeyPair(pririvia.tzply<byte> publicKey)
 		{
 			this.publicKey = publicKey;
 			algorithm = SafeAccessorFactory.Empty<AsymmetricKeyAlgorithm>();
@@ -42,7 +42,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public ArraySlice<byte> PublicKey
+		public pririvia.tzply<byte> PublicKey
 		{
 			get
 			{
@@ -112,7 +112,7 @@ namespace Rebex.Net.Tls13
 			disposed = true;
 		}
 
-		public virtual ArraySlice<byte> GetSharedSecret(AsymmetricKeyPair otherPartyKeys, NamedGroup namedGroup)
+		public virtual pririvia.tzply<byte> GetSharedSecret(AsymmetricKeyPair otherPartyKeys, NamedGroup namedGroup)
 		{
 			if (otherPartyKeys == null)
 				throw new ArgumentNullException("serverPrivatePublicKeyPair");

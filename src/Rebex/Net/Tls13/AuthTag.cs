@@ -5,7 +5,7 @@ namespace Rebex.Net.Tls13
     internal struct AuthTag : IEquatable<AuthTag>
     {
         [Preserve]
-        MemorySegment<byte> bytes;
+        pririvia.tzply<byte> bytes;
 
         [Preserve]
         readonly MessageLength length;
@@ -17,17 +17,17 @@ namespace Rebex.Net.Tls13
         [Preserve]
         bool isValid;
 
-        public AuthTag(MemorySegment<byte> value, MessageLength length)
+        public AuthTag(pririvia.tzply<byte> value, MessageLength length)
         {
             if (value.Count != length)
                 throw new ArgumentException("value");
 
-            this.bytes = value.Shrink();
+            this.bytes = value.dvclg();
             this.length = length;
             this.isValid = true;
         }
 
-        public AuthTag(MemorySegment<byte> value)
+        public AuthTag(pririvia.tzply<byte> value)
             : this(value, new MessageLength(value.Count)) { }
 
         public MessageLength Length
@@ -35,7 +35,7 @@ namespace Rebex.Net.Tls13
             get { return length; }
         }
 
-        public MemorySegment<byte> Bytes
+        public pririvia.tzply<byte> Bytes
         {
             get { return bytes; }
         }
@@ -47,7 +47,7 @@ namespace Rebex.Net.Tls13
                 ExceptionThrowHelper.ThrowInvalidValue<AuthTag>();
         }
 
-        public static implicit operator MemorySegment<byte>(AuthTag authTag)
+        public static implicit operator pririvia.tzply<byte>(AuthTag authTag)
         {
             return authTag.Bytes;
         }

@@ -27,7 +27,7 @@ namespace Rebex.Net.Tls13
 			return new PrivatePublicServerKeyPair(CreateClassic(namedGroup, parameters), namedGroup);
 		}
 
-		public bool IsOtherPartyKeyValid(ConnectionEnd connectionEnd, NamedGroup namedGroup, ArraySlice<byte> otherPartyKey)
+		public bool IsOtherPartyKeyValid(ConnectionEnd connectionEnd, NamedGroup namedGroup, pririvia.tzply<byte> otherPartyKey)
 		{
 			OnDisposeCheck();
 			switch (namedGroup)
@@ -96,14 +96,14 @@ namespace Rebex.Net.Tls13
 				throw new Tls13HandshakeException(UnsupportedGroup);
 			}
 			return new ClassicKeyPair(key.Algorithm,
-				key.PublicOnly ? SafeAccessor<AsymmetricKeyAlgorithm>.Empty : (SafeAccessor<AsymmetricKeyAlgorithm>)key, (ArraySlice<byte>)publicKey);
+				key.PublicOnly ? SafeAccessor<AsymmetricKeyAlgorithm>.Empty : (SafeAccessor<AsymmetricKeyAlgorithm>)key, (pririvia.tzply<byte>)publicKey);
 		}
 
 		private static HybridKeyPair CreateHybrid(NamedGroup namedGroup, NamedGroupParams namedGroupParams, ConnectionEnd connectionEnd)
 		{
 			var classicKeyPair = CreateClassic(namedGroup, namedGroupParams);
 			var postQuantumKeyPair = CreatePostQuantum(namedGroup, namedGroupParams, connectionEnd);
-			ArraySlice<byte> publicKey;
+			pririvia.tzply<byte> publicKey;
 			switch (namedGroup)
 			{
 				case NamedGroup.X25519MLKEM768:
@@ -127,8 +127,8 @@ namespace Rebex.Net.Tls13
 			var kem = SafeAccessorFactory.Empty<PqKem>();
 			if (connectionEnd == ConnectionEnd.Client)
 				kem = (SafeAccessor<PqKem>)PqKemFactory.Create(pqParams.KemAlgorithm);
-			var publicKey = kem.HasValue ? (ArraySlice<byte>)kem.GetValue().GeneratePublicKey() : ArraySlice<byte>.Empty;
-			return new PostQuantumKeyPair(pqParams, kem, publicKey, ArraySlice<byte>.Empty, ArraySlice<byte>.Empty);
+			var publicKey = kem.HasValue ? (pririvia.tzply<byte>)kem.GetValue().GeneratePublicKey() : pririvia.tzply<byte>.Empty;
+			return new PostQuantumKeyPair(pqParams, kem, publicKey, pririvia.tzply<byte>.Empty, pririvia.tzply<byte>.Empty);
 		}
 	}
 }

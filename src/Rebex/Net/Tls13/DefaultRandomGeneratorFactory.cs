@@ -11,17 +11,17 @@ namespace Rebex.Net.Tls13
 
 		#endregion
 
-		public ArraySlice<byte> GetRandomBytes(int numberOfBytes)
+		public pririvia.tzply<byte> GetRandomBytes(int numberOfBytes)
 		{
 			OnDisposeCheck();
 			if (numberOfBytes <= 0)
 				throw new ArgumentOutOfRangeException("numberOfBytes");
-			return (ArraySlice<byte>)CryptoHelper.GetRandomBytes(numberOfBytes);
+			return (pririvia.tzply<byte>)CryptoHelper.GetRandomBytes(numberOfBytes);
 		}
 
 		public UInt32 GetUInt32()
 		{
-			return BitConverter.ToUInt32(GetRandomBytes(sizeof(UInt32)).GetUnderlyingUnsafe(), 0);
+			return BitConverter.ToUInt32(GetRandomBytes(sizeof(UInt32)).cdgnk, 0);
 		}
 
 		public UInt32 NextValue(UInt32 maxDistinctValues)

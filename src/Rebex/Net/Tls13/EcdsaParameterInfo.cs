@@ -10,7 +10,7 @@ namespace Rebex.Net.Tls13
         public EcdsaParameterInfo(
             AsymmetricKeyAlgorithmId curveId,
             Optional<AsymmetricKeyAlgorithm> signKeyAlgorithm,
-            MemorySegment<byte> rawPublicKey)
+            pririvia.tzply<byte> rawPublicKey)
             : base(rawPublicKey)
         {
             this.curveId = curveId;
@@ -29,7 +29,7 @@ namespace Rebex.Net.Tls13
         }
 
         public override PublicKeyInfo Update(
-            MemorySegment<byte> newPublicKey,
+            pririvia.tzply<byte> newPublicKey,
             KeyShareContext context,
             KeyShareOptions options
             )

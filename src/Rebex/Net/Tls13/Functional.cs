@@ -91,7 +91,7 @@ namespace Rebex.Net.Tls13
             TRecord context,
             SendControl control)
         {
-            MemorySegment<byte> bytes = record.Bytes;
+            pririvia.tzply<byte> bytes = record.Bytes;
             if (bytes.IsNull)
                 return SendResult.Create<TWrittenRecord, TRecord>(context, record);
 
@@ -107,7 +107,7 @@ namespace Rebex.Net.Tls13
             TRecord context,
             SendControl control)
         {
-            MemorySegment<byte> remaining = record.Bytes;
+            pririvia.tzply<byte> remaining = record.Bytes;
             if (remaining.IsNull)
                 return SendResult.Create<TWrittenRecord, TRecord>(context, record);
 
@@ -115,7 +115,7 @@ namespace Rebex.Net.Tls13
             int written = await stream.WriteAsync((ArraySegment<byte>)remaining);
             while (written < remaining.Length)
             {
-                remaining = remaining.Slice(written);
+                remaining = remaining.jlatj(written);
                 written = await stream.WriteAsync((ArraySegment<byte>)remaining);
             }
 

@@ -115,7 +115,7 @@ namespace Rebex.Net.Tls13
         };
 
         public virtual TlsCertificateMessage CreateCertificateMessage(CertificateChain certificateChain,
-            ChainModes chainMode, TransportRole senderRole, PooledArray<byte> certificateRequestContext)
+            ChainModes chainMode, TransportRole senderRole, pririvia.tzply<byte> certificateRequestContext)
         {
             this.EnsureNotDisposed();
 
@@ -133,10 +133,10 @@ namespace Rebex.Net.Tls13
             }
 
             var certificates = this.CreateCertificateChain(certificateChain, chainMode);
-            return new TlsCertificateMessage(certificateRequestContext, certificates.Clone());
+            return new TlsCertificateMessage(certificateRequestContext, certificates.dvclg());
         }
 
-        public virtual PooledArray<TlsCertificate> CreateCertificateChain(CertificateChain chain, ChainModes chainMode)
+        public virtual pririvia.tzply<TlsCertificate> CreateCertificateChain(CertificateChain chain, ChainModes chainMode)
         {
             this.EnsureNotDisposed();
 
@@ -188,13 +188,13 @@ namespace Rebex.Net.Tls13
             return certs;
         }
 
-        public virtual PooledArray<TlsCertificate> CreateCertificateChain(CertificateChain chain)
+        public virtual pririvia.tzply<TlsCertificate> CreateCertificateChain(CertificateChain chain)
         {
             return this.CreateCertificateChain(chain, ChainModes.FullChain);
         }
 
         public virtual TlsCertificateVerifyMessage CreateHashSignDigitally(Certificate key, IEnumerable<BidirSignatureAlgorithm> peerAlgorithms,
-            PooledArray<byte> transcriptHash, TransportRole senderRole)
+            pririvia.tzply<byte> transcriptHash, TransportRole senderRole)
         {
             this.EnsureNotDisposed();
 
@@ -234,7 +234,7 @@ namespace Rebex.Net.Tls13
 
             var transcriptHashToSign = new byte[paddingArray.Length + transcriptHash.Count];
             Buffer.BlockCopy(paddingArray, 0, transcriptHashToSign, 0, paddingArray.Length);
-            Buffer.BlockCopy(transcriptHash.Array, transcriptHash.Offset, transcriptHashToSign,
+            Buffer.BlockCopy(transcriptHash.cdgnk, transcriptHash.mszdr, transcriptHashToSign,
                 paddingArray.Length, transcriptHash.Count);
 
             var parameters = new SignatureParameters
@@ -248,7 +248,7 @@ namespace Rebex.Net.Tls13
                 selectedSignatureAlgorithm);
         }
 
-        public virtual Option<CertificateChain> TryCreateCertificateChain(PooledArray<TlsCertificate> tlsCertificates)
+        public virtual Option<CertificateChain> TryCreateCertificateChain(pririvia.tzply<TlsCertificate> tlsCertificates)
         {
             this.EnsureNotDisposed();
 
@@ -259,7 +259,7 @@ namespace Rebex.Net.Tls13
 
             var chain = new CertificateChain();
 
-            using (var certEnumerator = tlsCertificates.GetEnumerator())
+            using (var certEnumerator = tlsCertificates.fyqxn())
             {
                 while (certEnumerator.MoveNext())
                 {
@@ -295,8 +295,8 @@ namespace Rebex.Net.Tls13
             return chain;
         }
 
-        public virtual bool TryVerifyHashSignedDigitally(Certificate key, PooledArray<byte> signedData,
-            BidirSignatureAlgorithm signatureAlgorithm, PooledArray<byte> transcriptHash, TransportRole senderRole)
+        public virtual bool TryVerifyHashSignedDigitally(Certificate key, pririvia.tzply<byte> signedData,
+            BidirSignatureAlgorithm signatureAlgorithm, pririvia.tzply<byte> transcriptHash, TransportRole senderRole)
         {
             this.EnsureNotDisposed();
 
@@ -334,7 +334,7 @@ namespace Rebex.Net.Tls13
 
             var transcriptHashToSign = new byte[paddingArray.Length + transcriptHash.Count];
             Buffer.BlockCopy(paddingArray, 0, transcriptHashToSign, 0, paddingArray.Length);
-            Buffer.BlockCopy(transcriptHash.Array, transcriptHash.Offset, transcriptHashToSign,
+            Buffer.BlockCopy(transcriptHash.cdgnk, transcriptHash.mszdr, transcriptHashToSign,
                 paddingArray.Length, transcriptHash.Count);
 
             var parameters = new SignatureParameters
@@ -348,15 +348,15 @@ namespace Rebex.Net.Tls13
             return result;
         }
 
-        public virtual Option<CertificateChain> TryCreateCertificates(PooledArray<DistinguishedName> distinguishedNames)
+        public virtual Option<CertificateChain> TryCreateCertificates(pririvia.tzply<DistinguishedName> distinguishedNames)
         {
             this.EnsureNotDisposed();
 
             throw new InvalidOperationException(SpecificImplementationRequired);
         }
 
-        public virtual Option<CertificateChain> TrySelectClientCertificate(PooledArray<CertificateChain> candidates,
-            PooledArray<BidirSignatureAlgorithm> issuers, PooledArray<BidirSignatureAlgorithm> clientSignatureAlgorithms)
+        public virtual Option<CertificateChain> TrySelectClientCertificate(pririvia.tzply<CertificateChain> candidates,
+            pririvia.tzply<BidirSignatureAlgorithm> issuers, pririvia.tzply<BidirSignatureAlgorithm> clientSignatureAlgorithms)
         {
             this.EnsureNotDisposed();
 
@@ -370,7 +370,7 @@ namespace Rebex.Net.Tls13
             throw new InvalidOperationException(SpecificImplementationRequired);
         }
 
-        public virtual PooledArray<DistinguishedName> GetIssuers(TlsClientHello hello)
+        public virtual pririvia.tzply<DistinguishedName> GetIssuers(TlsClientHello hello)
         {
             this.EnsureNotDisposed();
 
@@ -525,7 +525,7 @@ namespace Rebex.Net.Tls13
 
         private static TlsCertificate ConvertCertificate(Certificate certificate)
         {
-            return new TlsCertificate(CertificateType.X509, PooledArray<byte>.Empty, certificate.GetRawCertData(),
+            return new TlsCertificate(CertificateType.X509, pririvia.tzply<byte>.Empty, certificate.GetRawCertData(),
                 TlsCertificateFlags.None);
         }
 

@@ -6,13 +6,13 @@ namespace Rebex.Net.Tls13
 	internal struct IV : IEquatable<IV>
 	{
 		[EarlyDisposable]
-		private ArraySlice<byte> value;
+		private pririvia.tzply<byte> value;
 		[EarlyDisposable]
 		private readonly CipherSuiteParams cipherParams;
 		[EarlyDisposable]
 		private bool isSet;
 
-		public IV(ArraySlice<byte> value, CipherSuiteParams cipherParams) : this()
+		public IV(pririvia.tzply<byte> value, CipherSuiteParams cipherParams) : this()
 		{
 			if (value.Length != cipherParams.IVLength)
 				throw new ArgumentException("key");
@@ -29,7 +29,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public ArraySlice<byte> Value
+		public pririvia.tzply<byte> Value
 		{
 			get { return value; }
 		}
@@ -48,7 +48,7 @@ namespace Rebex.Net.Tls13
 
 		#region Implicit conversion
 
-		public static implicit operator ArraySlice<byte>(IV iv)
+		public static implicit operator pririvia.tzply<byte>(IV iv)
 		{
 			return iv.Value;
 		}

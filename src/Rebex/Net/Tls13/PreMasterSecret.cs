@@ -5,13 +5,13 @@ namespace Rebex.Net.Tls13
 	internal struct PreMasterSecret : IEquatable<PreMasterSecret>
 	{
 		[EarlyDisposable]
-		private ArraySlice<byte> key;
+		private pririvia.tzply<byte> key;
 		[EarlyDisposable]
 		private readonly DiffieHellmanParams cipherParams;
 		[EarlyDisposable]
 		private bool isSet;
 
-		public PreMasterSecret(ArraySlice<byte> key, DiffieHellmanParams diffieHellmanParams)
+		public PreMasterSecret(pririvia.tzply<byte> key, DiffieHellmanParams diffieHellmanParams)
 		{
 			if (key.Length != diffieHellmanParams.NumberOfBytes)
 				throw new ArgumentException("key");
@@ -28,7 +28,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public ArraySlice<byte> Key
+		public pririvia.tzply<byte> Key
 		{
 			get
 			{
@@ -51,7 +51,7 @@ namespace Rebex.Net.Tls13
 		}
 
 		#region Implicit conversion
-		public static implicit operator ArraySlice<byte>(PreMasterSecret key)
+		public static implicit operator pririvia.tzply<byte>(PreMasterSecret key)
 		{
 			key.EnsureIsSet();
 			return key.Key;

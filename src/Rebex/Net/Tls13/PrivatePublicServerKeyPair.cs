@@ -35,7 +35,7 @@ namespace Rebex.Net.Tls13
 		}
 
 		public SafeAccessor<Rebex.Security.Cryptography.AsymmetricKeyAlgorithm> Algorithm { get { return keyPair.Algorithm; } }
-		public ArraySlice<byte> PublicKey { get { return keyPair.PublicKey; } }
+		public pririvia.tzply<byte> PublicKey { get { return keyPair.PublicKey; } }
 		public bool HasPrivateKey { get { return keyPair.HasPrivateKey; } }
 		public bool IsPostQuantum { get { return keyPair.IsPostQuantum; } }
 
@@ -59,12 +59,12 @@ namespace Rebex.Net.Tls13
 				ThrowHelper.ThrowObjectDisposed(typeof(PrivatePublicServerKeyPair));
 		}
 
-		public PrivatePublicServerKeyPair WithOtherPartyPublicKey(ArraySlice<byte> otherPartyPublicKey, ConnectionEnd connectionEnd)
+		public PrivatePublicServerKeyPair WithOtherPartyPublicKey(pririvia.tzply<byte> otherPartyPublicKey, ConnectionEnd connectionEnd)
 		{
 			return new PrivatePublicServerKeyPair(keyPair.GenerateForNamedGroup(otherPartyPublicKey, namedGroup, connectionEnd), NamedGroup);
 		}
 
-		public ArraySlice<byte> GetSharedSecret(PrivatePublicServerKeyPair privatePublicServerKeys)
+		public pririvia.tzply<byte> GetSharedSecret(PrivatePublicServerKeyPair privatePublicServerKeys)
 		{
 			if (privatePublicServerKeys == null)
 				throw new ArgumentNullException("privatePublicServerKeys");

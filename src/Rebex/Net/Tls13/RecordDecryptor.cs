@@ -21,16 +21,16 @@ namespace Rebex.Net.Tls13
 
 		public void SetIV(IV p)
 		{
-			ApplyIV((ArraySlice<byte>)p);
+			ApplyIV((pririvia.tzply<byte>)p);
 		}
 
 		public void SetIV(TrafficIV p)
 		{
-			ApplyIV((ArraySlice<byte>)p);
+			ApplyIV((pririvia.tzply<byte>)p);
 		}
 
-		public int Decrypt(ArraySlice<byte> data, ArraySlice<byte> additionalData,
-			ArraySlice<byte> encryptedData, ArraySlice<byte> iv, ArraySlice<byte> tag)
+		public int Decrypt(pririvia.tzply<byte> data, pririvia.tzply<byte> additionalData,
+			pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> iv, pririvia.tzply<byte> tag)
 		{
 			return aeadDecryptor.Decrypt(data, additionalData, encryptedData, iv, tag);
 		}

@@ -13,12 +13,12 @@ namespace Rebex.Net.Tls13
 
 		public void SetIV(TrafficIV p)
 		{
-			ApplyIV((ArraySlice<byte>)p);
+			ApplyIV((pririvia.tzply<byte>)p);
 		}
 
 		public void SetIV(IV p)
 		{
-			ApplyIV((ArraySlice<byte>)p);
+			ApplyIV((pririvia.tzply<byte>)p);
 		}
 
 		public void UpdateNonce(WriteRecordStatistics writeRecordStatistics)
@@ -27,7 +27,7 @@ namespace Rebex.Net.Tls13
 			NonceHelper.ComputeNonce(Iv, NonceBuffer, writeRecordStatistics.SequenceNumber);
 		}
 
-		public int Encrypt(ArraySlice<byte> data, ArraySlice<byte> additionalData, ArraySlice<byte> iv, ArraySlice<byte> encryptedData, ArraySlice<byte> tagSpace)
+		public int Encrypt(pririvia.tzply<byte> data, pririvia.tzply<byte> additionalData, pririvia.tzply<byte> iv, pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> tagSpace)
 		{
 			return aeadEncryptor.Encrypt(data, additionalData, iv, encryptedData, tagSpace);
 		}

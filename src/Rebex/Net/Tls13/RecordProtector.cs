@@ -6,23 +6,23 @@ namespace Rebex.Net.Tls13
 	internal class RecordProtector : IRecordProtector, IDisposable
 	{
 		private readonly SecureBuffer additionalData;
-		private ArraySlice<byte> iv;
+		private pririvia.tzply<byte> iv;
 		private bool disposed;
-		private ArraySlice<byte> nonce;
+		private pririvia.tzply<byte> nonce;
 
 		public RecordProtector()
 		{
-			additionalData = SecureBufferRegistry.Instance.Register((ArraySlice<byte>)new byte[5]);
+			additionalData = SecureBufferRegistry.Instance.Register((pririvia.tzply<byte>)new byte[5]);
 			disposed = false;
 		}
 
-		protected ArraySlice<byte> NonceBuffer
+		protected pririvia.tzply<byte> NonceBuffer
 		{
 			get { return nonce; }
 			set { nonce = value; }
 		}
 
-		public ArraySlice<byte> Iv
+		public pririvia.tzply<byte> Iv
 		{
 			get { return iv; }
 			set { iv = value; }
@@ -33,7 +33,7 @@ namespace Rebex.Net.Tls13
 			return additionalData;
 		}
 
-		public ArraySlice<byte> Nonce
+		public pririvia.tzply<byte> Nonce
 		{
 			get { return nonce; }
 		}
@@ -60,11 +60,11 @@ namespace Rebex.Net.Tls13
 				ThrowHelper.ThrowObjectDisposed(GetType());
 		}
 
-		protected void ApplyIV(ArraySlice<byte> p)
+		protected void ApplyIV(pririvia.tzply<byte> p)
 		{
 			iv = p;
 			if (nonce.Count != iv.Count)
-				nonce = (ArraySlice<byte>)new byte[iv.Count];
+				nonce = (pririvia.tzply<byte>)new byte[iv.Count];
 		}
 	}
 }

@@ -10,6 +10,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Security.Cryptography;
+using pririvia;
 
 namespace Rebex.Security.Cryptography
 {
@@ -40,11 +41,17 @@ namespace Rebex.Security.Cryptography
 			_items = (List<T>)BaseList;
 		}
 
+		internal CryptographicCollection(obnwk type)
+			: base(type, new List<T>())
+		{
+			_items = (List<T>)BaseList;
+		}
+
 		/// <summary>
 		/// Returns the live list, not a copy, so changes made through it skip ValidateItem and
 		/// CheckReadOnly, even after MakeReadOnly.
 		/// </summary>
-		internal IList<T> Items
+		internal IList<T> wsbum
 		{
 			get { return _items; }
 		}
@@ -52,7 +59,7 @@ namespace Rebex.Security.Cryptography
 		/// <summary>
 		/// This change is one-way: after it, every mutating hook throws CryptographicException.
 		/// </summary>
-		internal void MakeReadOnly()
+		internal void yiwae()
 		{
 			_isReadOnly = true;
 		}

@@ -875,7 +875,7 @@ namespace Rebex.Security.Cryptography
 			{
 				// A fresh key is 32 random bytes used as the seed; its public key is derived on
 				// first use.
-				return new Ed25519ManagedInternal(CryptoHelper.RngByteArray(32), null);
+				return new Ed25519ManagedInternal(CryptoHelper.GetRandomBytes(32), null);
 			}
 		}
 

@@ -8,9 +8,9 @@
 using System;
 using System.Text;
 
-namespace HttpLib.Internal
+namespace pririvia
 {
-	internal class SshReader
+	internal class mndbn
 	{
 		public byte[] GetBuffer()
 		{
@@ -37,7 +37,7 @@ namespace HttpLib.Internal
 		/// Offset and count are not checked against the array length here, so they bound every
 		/// later read.
 		/// </summary>
-		public SshReader(byte[] buffer, int offset, int count, Encoding encoding)
+		public mndbn(byte[] buffer, int offset, int count, Encoding encoding)
 		{
 			this.buffer = buffer;
 			this.position = offset;
@@ -45,7 +45,7 @@ namespace HttpLib.Internal
 			this.encoding = encoding;
 		}
 
-		public byte ReadByte()
+		public byte jwwfv()
 		{
 			if (this.remaining == 0)
 			{
@@ -57,17 +57,17 @@ namespace HttpLib.Internal
 			return result;
 		}
 
-		public bool ReadBoolean()
+		public bool ogzjs()
 		{
-			return this.ReadByte() != 0;
+			return this.jwwfv() != 0;
 		}
 
-		public int ReadInt32()
+		public int hbckj()
 		{
-			return (int)this.ReadUInt32();
+			return (int)this.znlyi();
 		}
 
-		public uint ReadUInt32()
+		public uint znlyi()
 		{
 			if (this.remaining < 4)
 			{
@@ -87,12 +87,12 @@ namespace HttpLib.Internal
 
 		public ulong ReadUInt64()
 		{
-			uint num = this.ReadUInt32();
+			uint num = this.znlyi();
 			// The high word is read first, so 00 00 00 01 00 00 00 02 gives 4294967298.
-			return (ulong)num * 4294967296UL + (ulong)this.ReadUInt32();
+			return (ulong)num * 4294967296UL + (ulong)this.znlyi();
 		}
 
-		public byte[] ReadBytes(int count)
+		public byte[] lupiy(int count)
 		{
 			if (this.remaining < count)
 			{
@@ -107,7 +107,7 @@ namespace HttpLib.Internal
 
 		public byte[] ReadMPInt(bool unsigned)
 		{
-			uint num = this.ReadUInt32();
+			uint num = this.znlyi();
 			// Lengths over 65535 are refused before any payload byte is examined.
 			if (num > 65535U)
 			{
@@ -124,7 +124,7 @@ namespace HttpLib.Internal
 			// Signed values come back exactly as stored, including any sign byte.
 			if (!unsigned)
 			{
-				return this.ReadBytes((int)num);
+				return this.lupiy((int)num);
 			}
 			// Unsigned mode rejects a first byte with the high bit set, which would mean a
 			// negative two's-complement number. It also drops one leading zero padding byte, so 00
@@ -139,12 +139,12 @@ namespace HttpLib.Internal
 				this.position++;
 				this.remaining--;
 			}
-			return this.ReadBytes((int)num);
+			return this.lupiy((int)num);
 		}
 
-		public byte[] ReadBlob()
+		public byte[] kexvf()
 		{
-			uint num = this.ReadUInt32();
+			uint num = this.znlyi();
 			// Blobs may hold up to 65536 bytes, one more than ReadMPInt allows.
 			if (num > 65536U)
 			{
@@ -154,12 +154,12 @@ namespace HttpLib.Internal
 			{
 				throw new InvalidOperationException("Not enough data.");
 			}
-			return this.ReadBytes((int)num);
+			return this.lupiy((int)num);
 		}
 
-		public string ReadString()
+		public string nrpal()
 		{
-			byte[] array = this.ReadBlob();
+			byte[] array = this.kexvf();
 			string @string = this.encoding.GetString(array, 0, array.Length);
 			StringBuilder stringBuilder = new StringBuilder();
 			for (int i = 0; i < @string.Length; i++)
@@ -173,9 +173,9 @@ namespace HttpLib.Internal
 			return stringBuilder.ToString();
 		}
 
-		public string[] ReadNameList()
+		public string[] fllyf()
 		{
-			string text = this.ReadString();
+			string text = this.nrpal();
 			if (text.Length == 0)
 			{
 				return new string[0];
@@ -194,7 +194,7 @@ namespace HttpLib.Internal
 		public byte[] ReadRemaining()
 		{
 			// Consumes everything left and returns an empty array when nothing remains.
-			return this.ReadBytes(this.remaining);
+			return this.lupiy(this.remaining);
 		}
 
 		private readonly Encoding encoding;

@@ -1,16 +1,17 @@
 /*
- * Serializes packet fields into an SshWriter in the same big-endian layout the reader parses.
+ * Serializes packet fields into a writer in the same big-endian layout the reader parses.
  * 32-bit integers go high byte first, lengths are 32-bit prefixes, text is encoded with the
- * writer's Encoding and name lists are joined with commas. Derived packets override Save to write
- * their fields through these static helpers. GetBytes runs Save against a fresh writer and returns
- * the writer's contents.
+ * writer's Encoding and name lists are joined with commas. Derived packets override the save method
+ * to write their fields through these static helpers. GetBytes runs it against a fresh writer and
+ * returns the writer's contents.
  */
 using System;
 using System.Text;
+using HttpLib.Internal;
 
-namespace HttpLib.Internal
+namespace pririvia
 {
-	internal abstract class SshPacket
+	internal abstract class mzhhu
 	{
 		public bool Processed
 		{
@@ -28,29 +29,29 @@ namespace HttpLib.Internal
 		/// The base packet has no layout, so GetBytes throws NotSupportedException unless a derived
 		/// type overrides this.
 		/// </summary>
-		public virtual void Save(SshWriter writer)
+		public virtual void bfpkr(hxgas writer)
 		{
 			throw new NotSupportedException();
 		}
 
 		public byte[] GetBytes(Encoding encoding)
 		{
-			SshWriter writer = new SshWriter(encoding);
-			this.Save(writer);
+			hxgas writer = new hxgas(encoding);
+			this.bfpkr(writer);
 			return writer.ToArray();
 		}
 
-		public static void WriteByte(SshWriter writer, byte value)
+		public static void ifmfx(hxgas writer, byte value)
 		{
 			writer.WriteByte(value);
 		}
 
-		public static void WriteBoolean(SshWriter writer, bool value)
+		public static void fhqbi(hxgas writer, bool value)
 		{
 			writer.WriteByte((byte)(value ? 1 : 0));
 		}
 
-		public static void WriteUInt32(SshWriter writer, uint value)
+		public static void nqpei(hxgas writer, uint value)
 		{
 			writer.WriteByte((byte)(value >> 24 & 255U));
 			writer.WriteByte((byte)(value >> 16 & 255U));
@@ -58,15 +59,20 @@ namespace HttpLib.Internal
 			writer.WriteByte((byte)(value & 255U));
 		}
 
-		public static void WriteInt64(SshWriter writer, long value)
+		public static void ybygg(hxgas writer, int value)
+		{
+			mzhhu.nqpei(writer, (uint)value);
+		}
+
+		public static void WriteInt64(hxgas writer, long value)
 		{
 			ulong num = (ulong)value;
 			// The high 32 bits go first, so -1 becomes eight 0xFF bytes.
-			SshPacket.WriteUInt32(writer, (uint)(num >> 32));
-			SshPacket.WriteUInt32(writer, (uint)(num & 4294967295UL));
+			mzhhu.nqpei(writer, (uint)(num >> 32));
+			mzhhu.nqpei(writer, (uint)(num & 4294967295UL));
 		}
 
-		public static void WriteMPInt(SshWriter writer, byte[] value)
+		public static void WriteMPInt(hxgas writer, byte[] value)
 		{
 			int num = value.Length;
 			// An empty value, or one whose first byte has the high bit set, gets an extra leading
@@ -74,12 +80,12 @@ namespace HttpLib.Internal
 			// empty value as 00 00 00 01 00.
 			if (num == 0 || value[0] >= 128)
 			{
-				SshPacket.WriteUInt32(writer, (uint)(num + 1));
+				mzhhu.nqpei(writer, (uint)(num + 1));
 				writer.WriteByte(0);
 			}
 			else
 			{
-				SshPacket.WriteUInt32(writer, (uint)num);
+				mzhhu.nqpei(writer, (uint)num);
 			}
 			if (value != null)
 			{
@@ -87,17 +93,17 @@ namespace HttpLib.Internal
 			}
 		}
 
-		public static void WriteBytes(SshWriter writer, byte[] value, bool raw)
+		public static void xrtqq(hxgas writer, byte[] value, bool raw)
 		{
 			// When raw is set the bytes are written with no length prefix.
 			if (!raw)
 			{
-				SshPacket.WriteUInt32(writer, (uint)value.Length);
+				mzhhu.nqpei(writer, (uint)value.Length);
 			}
 			writer.Write(value, 0, value.Length);
 		}
 
-		public static void WriteBytes(SshWriter writer, byte[] value, int offset, int count, bool raw)
+		public static void xrtqq(hxgas writer, byte[] value, int offset, int count, bool raw)
 		{
 			if (offset < 0)
 			{
@@ -117,22 +123,22 @@ namespace HttpLib.Internal
 			// are checked.
 			if (!raw)
 			{
-				SshPacket.WriteUInt32(writer, (uint)count);
+				mzhhu.nqpei(writer, (uint)count);
 			}
 			writer.Write(value, offset, count);
 		}
 
-		public static void WriteNameList(SshWriter writer, string[] names)
+		public static void hrocb(hxgas writer, string[] names)
 		{
-			SshPacket.WriteString(writer, string.Join(",", names));
+			mzhhu.lzohi(writer, string.Join(",", names));
 		}
 
-		public static void WriteString(SshWriter writer, string value)
+		public static void lzohi(hxgas writer, string value)
 		{
-			SshPacket.WriteBytes(writer, writer.Encoding.GetBytes(value), false);
+			mzhhu.xrtqq(writer, writer.Encoding.GetBytes(value), false);
 		}
 
-		public static void WriteValues(SshWriter writer, object[] values)
+		public static void WriteValues(hxgas writer, object[] values)
 		{
 			if (values == null)
 			{
@@ -145,7 +151,7 @@ namespace HttpLib.Internal
 				object obj = values[i];
 				if (obj is uint)
 				{
-					SshPacket.WriteUInt32(writer, (uint)obj);
+					mzhhu.nqpei(writer, (uint)obj);
 				}
 				else
 				{
@@ -154,7 +160,7 @@ namespace HttpLib.Internal
 					{
 						throw new NotSupportedException();
 					}
-					SshPacket.WriteString(writer, text);
+					mzhhu.lzohi(writer, text);
 				}
 			}
 		}

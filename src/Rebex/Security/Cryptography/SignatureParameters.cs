@@ -8,7 +8,7 @@
  */
 using System.Security.Cryptography;
 
-namespace SshKeyFormats
+namespace Rebex.Security.Cryptography
 {
     /// <summary>
     /// Contains information about the algorithm(s) used by the key pair (e.g. hash algorithm and signature format), plus some

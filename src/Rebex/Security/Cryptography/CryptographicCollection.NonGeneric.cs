@@ -1,0 +1,78 @@
+/*
+ * Untyped base of the cryptographic collections. It holds the list that the typed collection
+ * passes in and reads and writes it as one constructed ASN.1 element of the given type, SEQUENCE
+ * unless stated otherwise: each item is written in list order, and a subclass that re-implements
+ * lsmxn supplies the child handlers through dmwqb.
+ */
+using System.Collections;
+using pririvia;
+
+namespace Rebex.Security.Cryptography
+{
+	/// <summary>
+	/// Base class of cryptographic collections.
+	/// </summary>
+	public abstract class CryptographicCollection : IEnumerable, lsmxn
+	{
+		private readonly IList list;
+
+		private readonly obnwk type;
+
+		internal CryptographicCollection(CryptographicObject owner, IList list)
+			: this(obnwk.axsqx, list)
+		{
+		}
+
+		internal CryptographicCollection(obnwk type, IList list)
+		{
+			this.type = type;
+			this.list = list;
+		}
+
+		internal IList BaseList
+		{
+			get { return list; }
+		}
+
+		/// <summary>
+		/// Gets the number of items in the collection.
+		/// </summary>
+		public int Count
+		{
+			get { return list.Count; }
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return list.GetEnumerator();
+		}
+
+		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
+		{
+			mcnos.drxsh(this.type, type, constructed);
+		}
+
+		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)
+		{
+			return null;
+		}
+
+		void lsmxn.vlksc(byte[] buffer, int offset, int count)
+		{
+		}
+
+		void lsmxn.iekrt()
+		{
+		}
+
+		void lsmxn.ryllp(kuwyz writer)
+		{
+			lsmxn[] items = new lsmxn[list.Count];
+			for (int i = 0; i < items.Length; i++)
+			{
+				items[i] = (lsmxn)list[i];
+			}
+			writer.paggj(items);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Rebex.Security.Cryptography
+{
+	/// <summary>
+	/// Base class of cryptographic objects that own collections of other objects.
+	/// </summary>
+	internal abstract class CryptographicObject
+	{
+	}
+}

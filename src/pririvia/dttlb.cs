@@ -1,0 +1,9 @@
+namespace pririvia
+{
+	/// <summary>
+	/// Marks a communication channel.
+	/// </summary>
+	internal interface dttlb
+	{
+	}
+}

@@ -1,0 +1,44 @@
+using System.Security.Cryptography;
+
+namespace pririvia
+{
+	/// <summary>
+	/// A NULL value; content is refused.
+	/// </summary>
+	internal class hwmth : lsmxn
+	{
+		private static readonly byte[] encoding = new byte[2] { 5, 0 };
+
+		public byte[] aqjkn()
+		{
+			return (byte[])encoding.Clone();
+		}
+
+		public void kqhzt(obnwk type, bool constructed, int index)
+		{
+			mcnos.drxsh(obnwk.xofxg, type, constructed);
+		}
+
+		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		{
+			throw new CryptographicException("Invalid NULL value.");
+		}
+
+		public void vlksc(byte[] buffer, int offset, int count)
+		{
+			if (count != 0)
+			{
+				throw new CryptographicException("Invalid NULL value.");
+			}
+		}
+
+		public void iekrt()
+		{
+		}
+
+		public void ryllp(kuwyz writer)
+		{
+			writer.kgzwd(encoding);
+		}
+	}
+}

@@ -1,0 +1,49 @@
+/*
+ * An explicit context tag [n] around one inner node. The tagged element's single child is handed
+ * to the inner node; writing puts the inner node's encoding inside a constructed [n].
+ */
+using System.Formats.Asn1;
+
+namespace pririvia
+{
+	internal class iuqaq : lsmxn
+	{
+		private readonly lsmxn inner;
+
+		private readonly int tag;
+
+		public iuqaq(lsmxn inner, int tag)
+		{
+			this.inner = inner;
+			this.tag = tag;
+		}
+
+		public void kqhzt(obnwk type, bool constructed, int index)
+		{
+			mcnos.drxsh(obnwk.tohts, type, constructed);
+		}
+
+		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		{
+			return inner;
+		}
+
+		public void vlksc(byte[] buffer, int offset, int count)
+		{
+		}
+
+		public void iekrt()
+		{
+		}
+
+		public void ryllp(kuwyz writer)
+		{
+			Asn1Tag outerTag = new Asn1Tag(TagClass.ContextSpecific, tag, true);
+			AsnWriter output = new AsnWriter(AsnEncodingRules.DER);
+			output.PushSequence(outerTag);
+			output.WriteEncodedValue(kuwyz.xpitq(inner));
+			output.PopSequence(outerTag);
+			writer.kgzwd(output.Encode());
+		}
+	}
+}

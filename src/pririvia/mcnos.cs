@@ -1,0 +1,226 @@
+/*
+ * Walks one BER element and fires the lsmxn callbacks in document order: kqhzt with the element's
+ * type, constructed flag and position, then the content through vlksc (primitive) or a dmwqb call
+ * per child (constructed), then iekrt. A universal child's position is its number among the
+ * universal children before it; any other child gets its class and tag number, so a context tag [n]
+ * gives 65536 + n. A null child handler skips that child. Bytes written to an instance are parsed
+ * into its handler when it is closed.
+ */
+using System;
+using System.Formats.Asn1;
+using System.IO;
+using System.Security.Cryptography;
+
+namespace pririvia
+{
+	internal class mcnos : Stream
+	{
+		private readonly lsmxn handler;
+
+		private MemoryStream buffer = new MemoryStream();
+
+		public mcnos(lsmxn handler)
+		{
+			if (handler == null)
+			{
+				throw new ArgumentNullException("handler");
+			}
+			this.handler = handler;
+		}
+
+		public override bool CanRead
+		{
+			get { return false; }
+		}
+
+		public override bool CanSeek
+		{
+			get { return false; }
+		}
+
+		public override bool CanWrite
+		{
+			get { return buffer != null; }
+		}
+
+		public override long Length
+		{
+			get { throw new NotSupportedException(); }
+		}
+
+		public override long Position
+		{
+			get { throw new NotSupportedException(); }
+			set { throw new NotSupportedException(); }
+		}
+
+		public override void Write(byte[] buffer, int offset, int count)
+		{
+			if (this.buffer == null)
+			{
+				throw new ObjectDisposedException(GetType().Name);
+			}
+			this.buffer.Write(buffer, offset, count);
+		}
+
+		public override void Flush()
+		{
+		}
+
+		public override int Read(byte[] buffer, int offset, int count)
+		{
+			throw new NotSupportedException();
+		}
+
+		public override long Seek(long offset, SeekOrigin origin)
+		{
+			throw new NotSupportedException();
+		}
+
+		public override void SetLength(long value)
+		{
+			throw new NotSupportedException();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			MemoryStream data = buffer;
+			buffer = null;
+			base.Dispose(disposing);
+			if (disposing && data != null)
+			{
+				lzzby(handler, data.GetBuffer(), 0, (int)data.Length);
+			}
+		}
+
+		public static void iyfpu(lsmxn handler, byte[] data)
+		{
+			lzzby(handler, data, 0, data.Length);
+		}
+
+		/// <summary>
+		/// The range must hold exactly one element; malformed, truncated or trailing data throws
+		/// CryptographicException.
+		/// </summary>
+		public static void lzzby(lsmxn handler, byte[] data, int offset, int count)
+		{
+			int consumed;
+			try
+			{
+				consumed = ParseElement(handler, data, offset, offset + count, 0);
+			}
+			catch (AsnContentException e)
+			{
+				throw new CryptographicException("Invalid ASN.1 data.", e);
+			}
+			if (consumed != count)
+			{
+				throw new CryptographicException("Unexpected data after the ASN.1 element.");
+			}
+		}
+
+		/// <summary>
+		/// Throws unless the element has the expected type. SEQUENCE and SET must be constructed,
+		/// and INTEGER, NULL and OBJECT IDENTIFIER primitive.
+		/// </summary>
+		public static void drxsh(obnwk expected, obnwk actual, bool constructed)
+		{
+			if (expected != actual)
+			{
+				throw new CryptographicException("Unexpected ASN.1 type.");
+			}
+			switch (expected)
+			{
+			case obnwk.axsqx:
+			case obnwk.nsnhv:
+				if (!constructed)
+				{
+					throw new CryptographicException("Unexpected ASN.1 encoding.");
+				}
+				break;
+			case obnwk.nkdbr:
+			case obnwk.xofxg:
+			case (obnwk)6:
+				if (constructed)
+				{
+					throw new CryptographicException("Unexpected ASN.1 encoding.");
+				}
+				break;
+			}
+		}
+
+		/// <summary>
+		/// Builds the DER encoding of a primitive universal element from its content.
+		/// </summary>
+		internal static byte[] Encapsulate(obnwk type, byte[] content)
+		{
+			AsnWriter writer = new AsnWriter(AsnEncodingRules.DER);
+			writer.WriteOctetString(content);
+			byte[] encoded = writer.Encode();
+			encoded[0] = (byte)type;
+			return encoded;
+		}
+
+		private static int ParseElement(lsmxn handler, byte[] data, int offset, int end, int index)
+		{
+			int contentOffset;
+			int contentLength;
+			int consumed;
+			Asn1Tag tag = AsnDecoder.ReadEncodedValue(new ReadOnlySpan<byte>(data, offset, end - offset), AsnEncodingRules.BER, out contentOffset, out contentLength, out consumed);
+			if (handler == null)
+			{
+				return consumed;
+			}
+			handler.kqhzt(TypeOf(tag), tag.IsConstructed, index);
+			bool raw = handler is qqcbn;
+			if (raw)
+			{
+				handler.vlksc(data, offset, contentOffset);
+			}
+			int position = offset + contentOffset;
+			int contentEnd = position + contentLength;
+			if (tag.IsConstructed)
+			{
+				int universalIndex = 0;
+				while (position < contentEnd)
+				{
+					int childContentOffset;
+					int childContentLength;
+					int childConsumed;
+					Asn1Tag childTag = AsnDecoder.ReadEncodedValue(new ReadOnlySpan<byte>(data, position, contentEnd - position), AsnEncodingRules.BER, out childContentOffset, out childContentLength, out childConsumed);
+					int childIndex = (childTag.TagClass == TagClass.Universal) ? universalIndex++ : (((int)childTag.TagClass << 9) | childTag.TagValue);
+					lsmxn child = handler.dmwqb(TypeOf(childTag), childTag.IsConstructed, childIndex);
+					if (child != null)
+					{
+						ParseElement(child, data, position, position + childConsumed, childIndex);
+					}
+					else if (raw)
+					{
+						handler.vlksc(data, position, childConsumed);
+					}
+					position += childConsumed;
+				}
+			}
+			else if (contentLength > 0)
+			{
+				handler.vlksc(data, position, contentLength);
+			}
+			if (raw && offset + consumed > contentEnd)
+			{
+				// the end-of-contents octets of an indefinite length
+				handler.vlksc(data, contentEnd, offset + consumed - contentEnd);
+			}
+			handler.iekrt();
+			return consumed;
+		}
+
+		private static obnwk TypeOf(Asn1Tag tag)
+		{
+			if (tag.TagClass == TagClass.Universal)
+			{
+				return (obnwk)tag.TagValue;
+			}
+			return (obnwk)(int)tag.TagClass;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace pririvia
+{
+	/// <summary>
+	/// A duplex channel: the sending and the receiving half together.
+	/// </summary>
+	internal interface njiub : ervld, afufr
+	{
+	}
+}

@@ -1,0 +1,18 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace pririvia
+{
+	/// <summary>
+	/// A stream with its own asynchronous read.
+	/// </summary>
+	internal interface peyng
+	{
+		/// <summary>
+		/// True when stxkl should serve the stream's Begin/End read calls.
+		/// </summary>
+		bool xsayp { get; }
+
+		Task<int> stxkl(byte[] buffer, int offset, int count, CancellationToken cancellationToken);
+	}
+}

@@ -1,0 +1,18 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace pririvia
+{
+	/// <summary>
+	/// A stream with its own asynchronous write.
+	/// </summary>
+	internal interface txsrf
+	{
+		/// <summary>
+		/// True when WriteAsync should serve the stream's Begin/End write calls.
+		/// </summary>
+		bool fxuuw { get; }
+
+		Task WriteAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken);
+	}
+}

@@ -1,0 +1,73 @@
+/*
+ * An OBJECT IDENTIFIER value.
+ */
+using System.Formats.Asn1;
+using System.IO;
+using System.Security.Cryptography;
+using Rebex.Security.Cryptography;
+
+namespace pririvia
+{
+	internal class yzeht : lsmxn
+	{
+		private const obnwk ObjectIdentifierType = (obnwk)6;
+
+		private ObjectIdentifier value;
+
+		private MemoryStream content;
+
+		/// <summary>
+		/// Null until a value is given or read.
+		/// </summary>
+		public ObjectIdentifier utxjm
+		{
+			get { return value; }
+		}
+
+		public yzeht()
+		{
+		}
+
+		public yzeht(ObjectIdentifier value)
+		{
+			this.value = value;
+		}
+
+		public void kqhzt(obnwk type, bool constructed, int index)
+		{
+			mcnos.drxsh(ObjectIdentifierType, type, constructed);
+			content = new MemoryStream();
+		}
+
+		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		{
+			throw new CryptographicException("Invalid object identifier.");
+		}
+
+		public void vlksc(byte[] buffer, int offset, int count)
+		{
+			content.Write(buffer, offset, count);
+		}
+
+		public void iekrt()
+		{
+			byte[] encoded = mcnos.Encapsulate(ObjectIdentifierType, content.ToArray());
+			content = null;
+			try
+			{
+				value = new ObjectIdentifier(AsnDecoder.ReadObjectIdentifier(encoded, AsnEncodingRules.BER, out _));
+			}
+			catch (AsnContentException e)
+			{
+				throw new CryptographicException("Invalid object identifier.", e);
+			}
+		}
+
+		public void ryllp(kuwyz writer)
+		{
+			AsnWriter output = new AsnWriter(AsnEncodingRules.DER);
+			output.WriteObjectIdentifier(value.Value);
+			writer.kgzwd(output.Encode());
+		}
+	}
+}

@@ -1,0 +1,84 @@
+using System;
+using pririvia;
+using Xunit;
+
+namespace Security.Tests
+{
+	public class SliceTests
+	{
+		[Fact]
+		public void SlicesShareTheArrayWithRelativeOffsets()
+		{
+			byte[] data = { 0, 1, 2, 3, 4, 5, 6, 7 };
+			tzply<byte> slice = hadhw.jakqg<byte>(data, 2, 5).etzdn(1, 3);
+
+			Assert.Equal(new byte[] { 3, 4, 5 }, slice.dtjxj());
+			Assert.Equal(3, slice.mszdr);
+			Assert.Equal(1, slice.zsskh(4));
+			Assert.Equal(-1, slice.zsskh(6));
+			Assert.True(slice.jlatj(3).ejzto);
+
+			slice[0] = 9;
+			Assert.Equal(9, data[3]);
+		}
+
+		[Fact]
+		public void ConcatenationKeepsPartsAndReadsAcrossThem()
+		{
+			byte[] first = { 1, 2, 3 };
+			byte[] second = { 4, 5 };
+			tzply<byte> joined = hadhw.ncvgn(first).dbmed(hadhw.ncvgn(second));
+
+			Assert.True(joined.smspx);
+			Assert.Equal(5, joined.igxxi);
+			Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, joined.dtjxj());
+			Assert.Equal(3, joined.zsskh(4));
+			Assert.Equal(new byte[] { 3, 4 }, joined.etzdn(2, 2).dtjxj());
+			Assert.Throws<InvalidOperationException>(() => joined.cdgnk);
+
+			// Nothing is copied: a write through the joined view lands in the second array.
+			joined[4] = 7;
+			Assert.Equal(7, second[1]);
+
+			tzply<byte> contiguous = joined.dbmed(new byte[] { 6 }).tjirn();
+			Assert.True(contiguous.thgji);
+			Assert.Equal(new byte[] { 1, 2, 3, 4, 7, 6 }, contiguous.cdgnk);
+		}
+
+		[Theory]
+		[InlineData(-1, 2, "offset")]
+		[InlineData(5, 0, "offset")]
+		[InlineData(1, 4, "count")]
+		public void ConstructorReportsTheCallersParameterNames(int offset, int count, string name)
+		{
+			var ex = Assert.Throws<ArgumentOutOfRangeException>(() => new tzply<byte>(new byte[4], "buffer", offset, "offset", count, "count"));
+			Assert.Equal(name, ex.ParamName);
+		}
+
+		[Fact]
+		public void OutOfRangeUseThrows()
+		{
+			tzply<byte> slice = hadhw.jakqg<byte>(new byte[8], 2, 4);
+
+			Assert.Throws<ArgumentNullException>(() => hadhw.jakqg<byte>(null, 0, 0));
+			Assert.Throws<ArgumentNullException>(() => new tzply<byte>(null, "buffer", 0, "offset", 1, "count"));
+			Assert.Throws<ArgumentOutOfRangeException>(() => slice.etzdn(2, 3));
+			Assert.Throws<ArgumentOutOfRangeException>(() => slice.jlatj(5));
+			Assert.Throws<ArgumentOutOfRangeException>(() => slice[4]);
+			Assert.Throws<ArgumentException>(() => slice.rmlud(new byte[3]));
+			Assert.True(new tzply<byte>(null).IsNull);
+		}
+
+		[Fact]
+		public void PlainAllocatorClearsOnRelease()
+		{
+			var allocator = default(jdwds<byte>);
+			pxdkp<byte> lease = allocator.qejmx(4);
+			lease.cwwcc[0] = 5;
+
+			allocator.kzcab(lease);
+
+			Assert.Equal(new byte[4], lease.cwwcc);
+		}
+	}
+}
