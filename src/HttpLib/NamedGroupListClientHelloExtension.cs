@@ -1,3 +1,6 @@
+using NamedGroup = pririvia.ihvgf;
+using ExtensionType = pririvia.ulljb;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using Rebex.Net.Tls13;
 

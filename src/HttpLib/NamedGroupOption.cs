@@ -1,3 +1,4 @@
+using NamedGroup = pririvia.ihvgf;
 using System;
 using System.Collections.Generic;
 

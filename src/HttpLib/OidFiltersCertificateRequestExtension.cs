@@ -1,3 +1,5 @@
+using ExtensionType = pririvia.ulljb;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using Rebex.Net.Tls13;
 

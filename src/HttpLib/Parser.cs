@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using pririvia;
 
 namespace HttpLib
 {
@@ -10,31 +11,31 @@ namespace HttpLib
     {
         private const int BUFSIZE = 16384;
 
-        public static Producer StreamingBorrow(Stream stream)
+        public static bvoun StreamingBorrow(Stream stream)
         {
             return new StreamingBorrowProducer(stream);
         }
 
-        public static Producer FixedBorrow(HP sg) // array segment
+        public static bvoun FixedBorrow(HP sg) // array segment
         {
             return new FixedBorrowProducer(sg);
         }
 
-        private class StreamingBorrowProducer : Producer
+        private class StreamingBorrowProducer : bvoun
         {
             private readonly Stream innerStream;
 
-            public bool IsCarrier { get { return innerStream is VectorStream; } }
-            public long Length { get { return innerStream.Length; } }
+            public bool iqibf { get { return innerStream is gmfka; } }
+            public long tfnmb { get { return innerStream.Length; } }
 
-            public bool IsNull { get { return innerStream == System.IO.Stream.Null; } }
+            public bool flxgk { get { return innerStream == System.IO.Stream.Null; } }
 
-            public Vector<byte> ToVector()
+            public uwjic<byte> twvdm()
             {
-                var vector = innerStream as VectorStream;
+                var vector = innerStream as gmfka;
                 return (vector != null)
                     ? vector
-                    : innerStream.ToVector(BUFSIZE);
+                    : innerStream.AsSegmentSource(BUFSIZE);
             }
 
             public StreamingBorrowProducer(Stream stream)
@@ -43,23 +44,23 @@ namespace HttpLib
             }
         }
 
-        private class FixedBorrowProducer : Producer, Vector<byte>
+        private class FixedBorrowProducer : bvoun, uwjic<byte>
         {
             private readonly HP segment;
             
-            public bool IsCarrier { get { return true; } }
-            public long Length { get { return segment.Count; } }
+            public bool iqibf { get { return true; } }
+            public long tfnmb { get { return segment.Count; } }
 
-            public bool IsNull { get { return false; } }
+            public bool flxgk { get { return false; } }
 
-            public Vector<byte> ToVector()
+            public uwjic<byte> twvdm()
             {
                 return this;
             }
 
-            Task Vector<byte>.CopyToAsync(Func<HP, object, Task> handler, object state)
+            Task uwjic<byte>.lajmp(Func<HP, object, Task> handler, object state)
             {
-                return segment.Parmap(handler, state, BUFSIZE);
+                return segment.ForEachChunkAsync(handler, state, BUFSIZE);
             }
 
             public FixedBorrowProducer(HP p0)

@@ -15,7 +15,7 @@ namespace SshKeyFormats
             byte[] publicKey = dp.ReadBlob();
             var oid = AlgorithmNames.GetCurveOid(name);
 
-            return new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(new EcPrivateKey(
+            return new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(new Rebex.Security.Cryptography.Pkcs.EcPrivateKey(
                 publicKey, privateKey, (Rebex.Security.Cryptography.ObjectIdentifier)oid
                 ), Rebex.Security.Cryptography.AsymmetricKeyAlgorithmId.ECDsa);
         }
@@ -34,10 +34,10 @@ namespace SshKeyFormats
             // The raw private key is an ASN.1 EC private key structure, so it is decoded here to
             // reach the bare scalar that goes into the private blob as an mpint.
             byte[] privateKey = key.GetRawPrivateKey();
-            var parsed = new EcPrivateKey();
-            AsnSerializer.Decode(parsed, privateKey);
+            var parsed = new Rebex.Security.Cryptography.Pkcs.EcPrivateKey();
+            pririvia.mcnos.iyfpu(parsed, privateKey);
 
-            privateBlob.WriteMpint(parsed.PrivateKey.Value);
+            privateBlob.WriteMpint(parsed.PrivateKey);
 
             // encoded public key
             SshDataBuffer publicBlob = new SshDataBuffer();

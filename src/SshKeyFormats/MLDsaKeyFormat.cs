@@ -29,7 +29,7 @@ namespace SshKeyFormats
 
             var oid = Rebex.Security.Cryptography.Pkcs.AlgorithmIdentifier.FromAlgorithmName(name);
 
-            return new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(new MLDsaPrivateKey(
+            return new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(new pririvia.MlDsaPrivateKey(
                 name, null, seed
                 ), publicKey, oid);
         }

@@ -1,3 +1,4 @@
+using nkpvi = Rebex.Net.HandshakeType;
 #if !REBEX_PUBLIC
 using System;
 

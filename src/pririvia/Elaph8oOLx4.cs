@@ -9,7 +9,7 @@
  */
 namespace pririvia
 {
-    internal abstract class StreamBase : System.IO.Stream, ytzxs
+    internal abstract class qhnjb : System.IO.Stream, ytzxs
     {
         /// <summary>
         /// ThrowIfDisposed, DisposeInternalAsync and Dispose(bool) all consult this one object, so
@@ -17,11 +17,11 @@ namespace pririvia
         /// </summary>
         private readonly qaqcb disposeState = new qaqcb();
 
-        protected StreamBase()
+        protected qhnjb()
         {
         }
 
-        protected void ThrowIfDisposed()
+        protected void qkoax()
         {
             if (disposeState.mpqxd)
             {
@@ -57,9 +57,9 @@ namespace pririvia
             {
                 // A false result from OnDisposeAsync means the override did not handle cleanup
                 // asynchronously, so the synchronous OnDispose runs instead.
-                if (!await OnDisposeAsync().ConfigureAwait(false))
+                if (!await kbtik().ConfigureAwait(false))
                 {
-                    OnDispose();
+                    aywmb();
                 }
             }
         }
@@ -68,7 +68,7 @@ namespace pririvia
         /// Overrides that release their resources asynchronously should return a task with true;
         /// returning false sends DisposeInternalAsync on to OnDispose.
         /// </summary>
-        protected virtual System.Threading.Tasks.Task<bool> OnDisposeAsync()
+        protected virtual System.Threading.Tasks.Task<bool> kbtik()
         {
             return tykzg.tauxd;
         }
@@ -77,7 +77,7 @@ namespace pririvia
         /// Called from both disposal paths, so an override must not depend on being called with
         /// disposing true or from a particular thread.
         /// </summary>
-        protected virtual void OnDispose()
+        protected virtual void aywmb()
         {
         }
 
@@ -92,7 +92,7 @@ namespace pririvia
 
         /// <summary>
         /// When the stream implements peyng and its xsayp flag is set, the read runs as a task and
-        /// sqkme.fiklv wraps it as the IAsyncResult; otherwise the base Stream implementation is
+        /// HttpLib.AsyncTask.ToAsyncResult wraps it as the IAsyncResult; otherwise the base Stream implementation is
         /// used.
         /// </summary>
         public override System.IAsyncResult BeginRead(byte[] buffer, int offset, int count, System.AsyncCallback callback, object state)
@@ -101,7 +101,7 @@ namespace pririvia
             if (readable != null && readable.xsayp)
             {
                 System.Threading.Tasks.Task<int> task = readable.stxkl(buffer, offset, count, System.Threading.CancellationToken.None);
-                return sqkme.fiklv(callback, state, task);
+                return HttpLib.AsyncTask.ToAsyncResult(callback, state, task);
             }
             return base.BeginRead(buffer, offset, count, callback, state);
         }
@@ -116,7 +116,7 @@ namespace pririvia
             peyng readable = (object)this as peyng;
             if (readable != null && readable.xsayp)
             {
-                return sqkme.lncal<int>(asyncResult);
+                return HttpLib.AsyncTask.ExtractResult<int>(asyncResult);
             }
             return base.EndRead(asyncResult);
         }
@@ -131,7 +131,7 @@ namespace pririvia
             if (writable != null && writable.fxuuw)
             {
                 System.Threading.Tasks.Task task = writable.WriteAsync(buffer, offset, count, System.Threading.CancellationToken.None);
-                return sqkme.fiklv(callback, state, task);
+                return HttpLib.AsyncTask.ToAsyncResult(callback, state, task);
             }
             return base.BeginWrite(buffer, offset, count, callback, state);
         }
@@ -145,7 +145,7 @@ namespace pririvia
             txsrf writable = (object)this as txsrf;
             if (writable != null && writable.fxuuw)
             {
-                sqkme.mfziw(asyncResult);
+                HttpLib.AsyncTask.ExtractResult(asyncResult);
                 return;
             }
             base.EndWrite(asyncResult);
@@ -159,7 +159,7 @@ namespace pririvia
         {
             if (disposing && disposeState.dedpc())
             {
-                OnDispose();
+                aywmb();
             }
             base.Dispose(disposing);
         }
@@ -224,10 +224,10 @@ namespace pririvia
             try
             {
                 int read;
-                while ((read = await bkqaa.boooy(source, buffer, 0, buffer.Length, cancellationToken).ConfigureAwait(false)) > 0)
+                while ((read = await HttpLib.Impl.StreamExtensions.AsyncRead(source, buffer, 0, buffer.Length, cancellationToken).ConfigureAwait(false)) > 0)
                 {
                     cancellationToken.ThrowIfCancellationRequested();
-                    await bkqaa.vsdfn(destination, buffer, 0, read, cancellationToken).ConfigureAwait(false);
+                    await HttpLib.Impl.StreamExtensions.AsyncWrite(destination, buffer, 0, read, cancellationToken).ConfigureAwait(false);
                     cancellationToken.ThrowIfCancellationRequested();
                 }
             }
@@ -303,7 +303,7 @@ namespace pririvia
                         {
                             int read = memoryStream != null
                                 ? memoryStream.Read(buffer, offset, remaining)
-                                : await bkqaa.qolgg(stream, buffer, offset, remaining).ConfigureAwait(false);
+                                : await HttpLib.Impl.StreamExtensions.AsyncRead(stream, buffer, offset, remaining).ConfigureAwait(false);
                             // A zero read ends both loops after this pass. Bytes already gathered
                             // in this pass are still delivered below.
                             if (read == 0)

@@ -158,7 +158,7 @@ namespace pririvia
 			if (!scheme.IsAvailableInTLS12)
 				return 0;
 
-			writer.ykihl((ushort)scheme.hxjrj.bxzeb());
+			writer.ykihl((ushort)scheme.Tls12Algorithm.bxzeb());
 			return 1;
 		}
 

@@ -72,7 +72,7 @@ namespace pririvia
 			}
 			else
 			{
-				sshExchangeHash = ahynv.xchlf(server);
+				sshExchangeHash = ahynv.jevlu(server);
 			}
 
 			// k = shared secret

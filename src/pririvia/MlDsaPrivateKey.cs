@@ -48,7 +48,7 @@ namespace pririvia
 		/// </summary>
 		public MlDsaPrivateKey(string algName, byte[] seed, byte[] expandedKey)
 		{
-			if (!cvxwi.snpvu(algName))
+			if (!CryptoInternals.SignatureFormatHelper.IsMLDsaAlgorithm(algName))
 			{
 				throw new ArgumentException("ML-DSA algorithm expected.", "algName");
 			}
@@ -172,6 +172,7 @@ namespace pririvia
 			if (inner != null)
 			{
 				inner.ryllp(writer);
+				return;
 			}
 			// A seed alone is written through kxtzr with 0, a key alone through bagsm, and both as
 			// a two-element paggj sequence with the seed first.

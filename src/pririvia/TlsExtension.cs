@@ -1,3 +1,5 @@
+using ExtensionType = pririvia.ulljb;
+using nkpvi = Rebex.Net.HandshakeType;
 #if !REBEX_PUBLIC
 using System;
 using System.Text;

@@ -1,3 +1,4 @@
+using ExtensionType = pririvia.ulljb;
 #if !REBEX_PUBLIC
 using System;
 using System.Collections.Generic;

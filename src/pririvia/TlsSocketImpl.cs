@@ -625,8 +625,8 @@ namespace pririvia {
 
 			// load the stored sessions (if any)
 			jxaao<pnjfi> sessions;
-			if (this.parameters.Session != null && this.parameters.Session.dpfge) {
-				sessions = (jxaao<pnjfi>)this.parameters.Session.kiugj.bxzeb();
+			if (this.parameters.Session != null && this.parameters.Session.IsPsk) {
+				sessions = (jxaao<pnjfi>)this.parameters.Session.PskTicket.bxzeb();
 			} else {
 				sessions = medna.rrboy<pnjfi>();
 			}
@@ -740,7 +740,7 @@ namespace pririvia {
 					this.activeChannel.bxzeb().SendAsync((ArraySegment<byte>)segment) :
 					rxgpo.mtexy<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
 
-				return sqkme.fiklv(callback, state, sendTask);
+				return HttpLib.AsyncTask.ToAsyncResult(callback, state, sendTask);
 
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
@@ -749,7 +749,7 @@ namespace pririvia {
 
 		public int EndSend(IAsyncResult asyncResult) {
 			try {
-				return sqkme.lncal<int>(asyncResult);
+				return HttpLib.AsyncTask.ExtractResult<int>(asyncResult);
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
 			}
@@ -765,7 +765,7 @@ namespace pririvia {
 					this.activeChannel.bxzeb().ReceiveAsync((ArraySegment<byte>)segment) :
 					rxgpo.mtexy<int>(this.innerChannel.ReceiveAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
 
-				return sqkme.fiklv(callback, state, receiveTask);
+				return HttpLib.AsyncTask.ToAsyncResult(callback, state, receiveTask);
 
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
@@ -774,7 +774,7 @@ namespace pririvia {
 
 		public int EndReceive(IAsyncResult asyncResult) {
 			try {
-				return sqkme.lncal<int>(asyncResult);
+				return HttpLib.AsyncTask.ExtractResult<int>(asyncResult);
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
 			}
@@ -782,11 +782,11 @@ namespace pririvia {
 
 		public IAsyncResult oevvc(AsyncCallback callback, object state) {
 			Task negotiation = this.rynez();
-			return sqkme.fiklv(callback, state, negotiation);
+			return HttpLib.AsyncTask.ToAsyncResult(callback, state, negotiation);
 		}
 
 		public void agcxn(IAsyncResult asyncResult) {
-			sqkme.mfziw(asyncResult);
+			HttpLib.AsyncTask.ExtractResult(asyncResult);
 		}
 
 		public async Task rynez() {
@@ -849,7 +849,7 @@ namespace pririvia {
 			jlhvt negotiation = this.CreateNegotiationParameters();
 
 			// determine client or server role according to TlsParameters
-			kzcfd role = this.hjtib.Entity != TlsConnectionEnd.Client ? kzcfd.Server : kzcfd.Client;
+			kzcfd role = this.hjtib.Entity != TlsConnectionEnd.Client ? kzcfd.txvgr : kzcfd.botwi;
 
 			dwcfb settings = new dwcfb(
 				role, (htbxx)this.timeouts, fhfqi.mloza(this.parameters), negotiation.kldmw);

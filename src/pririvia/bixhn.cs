@@ -1,3 +1,4 @@
+using nkpvi = Rebex.Net.HandshakeType;
 using Rebex.Net.Tls13;
 
 namespace pririvia

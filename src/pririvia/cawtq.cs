@@ -29,7 +29,7 @@ namespace pririvia
                 throw new global::System.ArgumentNullException("privateKeyInfo");
             }
 
-            global::System.Security.Cryptography.DSAParameters parameters = privateKeyInfo.tbdqm();
+            global::System.Security.Cryptography.DSAParameters parameters = privateKeyInfo.GetDSAParameters();
             return this.Encode(ref parameters, true);
         }
 

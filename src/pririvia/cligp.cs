@@ -78,7 +78,7 @@ namespace pririvia {
                     bufQc = param.lrqtd();
                     evHostKey = asymmetricKeyAlgorithm.tewpl();
                     byte[] bufZ = asymmetricKeyAlgorithm.dilvg(bufQc);
-                    sharedSecret = ahynv.xchlf(bufZ);
+                    sharedSecret = ahynv.jevlu(bufZ);
                 }
             }
         }

@@ -82,7 +82,7 @@ namespace pririvia
                 throw new global::System.ArgumentNullException("privateKeyInfo");
             }
 
-            byte[] keyData = privateKeyInfo.qsvtn();
+            byte[] keyData = privateKeyInfo.GetRawPrivateKey();
 
             // determine algorithm identifier and make sure we support this curve type
             global::pririvia.qweuo curve = global::pririvia.xatbh.iklgp(this.algorithmName.ahklf);

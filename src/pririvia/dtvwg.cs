@@ -119,9 +119,9 @@ namespace pririvia
             return sb.ToString();
         }
 
-        private static IList<jzeib> ParseAttributes(string text, out bool hasErrors)
+        private static IList<HttpInternal.KeyValueList> ParseAttributes(string text, out bool hasErrors)
         {
-            return dkoaq.mjxho(
+            return HttpLib.CookieStringTokenizer.Parse(
                 text,
                 (index, name) => index <= 0 || !name.Equals("Expires", StringComparison.OrdinalIgnoreCase),
                 true,

@@ -297,13 +297,13 @@ namespace pririvia
 		/// </summary>
 		public Rebex.Net.TlsSession wwfau(byte[] data)
 		{
-			Rebex.Net.TlsSession.cqupf();
-			return Rebex.Net.TlsSession.kjapk(Rebex.Net.TlsSession.wkcit(data));
+			Rebex.Net.TlsSession.Cleanup();
+			return Rebex.Net.TlsSession.Find(Rebex.Net.TlsSession.GetId(data));
 		}
 
 		public void uwzrt(byte[] id, Rebex.Net.TlsSession session)
 		{
-			Rebex.Net.TlsSession.mqukw(Rebex.Net.TlsSession.wkcit(id), session);
+			Rebex.Net.TlsSession.Add(Rebex.Net.TlsSession.GetId(id), session);
 		}
 
 		private static readonly dswky instance = new DefaultSessionCache();

@@ -64,7 +64,7 @@ namespace pririvia {
             if (this.machine.gqfus > 0) {
                 this.machine.qzglk();
                 if (!this.stream.hzjzc(this.machine.gqfus * 1000)) {
-                    throw new Rebex.Net.HttpException("Response reading timeout.", wfoyi.mmmth);
+                    throw new Rebex.Net.HttpException("Response reading timeout.", HttpInternal.HttpExceptionStatus.Timeout);
                 }
             }
             this.machine.qzglk();
@@ -90,8 +90,8 @@ namespace pririvia {
             }
             // The receive task goes through rxgpo.mtexy when gqfus is positive and through
             // rxgpo.kagtw when the token can be canceled; the TimeoutException and
-            // OperationCanceledException caught below become HttpException with wfoyi.mmmth or
-            // wfoyi.ifxcr.
+            // OperationCanceledException caught below become HttpException with HttpExceptionStatus.Timeout or
+            // RequestCanceled.
             Task<int> receive = this.socket.ReceiveAsync((ArraySegment<byte>)buffer);
             if (this.machine.gqfus > 0) {
                 receive = rxgpo.mtexy<int>(receive, TimeSpan.FromMilliseconds((double)this.machine.gqfus));
@@ -109,9 +109,9 @@ namespace pririvia {
                 }
                 return num;
             } catch (TimeoutException) {
-                throw new Rebex.Net.HttpException("Response reading timeout.", wfoyi.mmmth);
+                throw new Rebex.Net.HttpException("Response reading timeout.", HttpInternal.HttpExceptionStatus.Timeout);
             } catch (OperationCanceledException) {
-                throw new Rebex.Net.HttpException("Operation was canceled.", wfoyi.ifxcr);
+                throw new Rebex.Net.HttpException("Operation was canceled.", HttpInternal.HttpExceptionStatus.RequestCanceled);
             }
         }
 

@@ -125,7 +125,7 @@ namespace pririvia {
                 asymmetricKeyAlgorithm.ImportKey(parameters);
                 bufK = params1.hjcee;
                 byte[] bufY = asymmetricKeyAlgorithm.dilvg(bufK);
-                sharedSecret = ahynv.xchlf(bufY);
+                sharedSecret = ahynv.jevlu(bufY);
                 bufQ = asymmetricKeyAlgorithm.tewpl();
             }
         }

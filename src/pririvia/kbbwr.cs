@@ -1,3 +1,4 @@
+using nkpvi = Rebex.Net.HandshakeType;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,3 +1,4 @@
+using nkpvi = Rebex.Net.HandshakeType;
 using Rebex;
 using Rebex.Net;
 using Rebex.Net.Tls13;

@@ -3,7 +3,7 @@ namespace pririvia
 
     internal enum kzcfd : int
     {
-        npuhj = 0,
+        cnwjg = 0,
         txvgr = 1,
         botwi = 2
     }

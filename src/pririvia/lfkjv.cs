@@ -168,7 +168,7 @@ namespace pririvia
                     // recorded and passed to writerSignal.oswpx.
                     if (contentLength != null && bytesWritten < contentLength.Value)
                     {
-                        failure = new HttpException("More data expected according to the specified ContentLength.", wfoyi.ifxcr);
+                        failure = new HttpException("More data expected according to the specified ContentLength.", HttpInternal.HttpExceptionStatus.RequestCanceled);
                         writerSignal.oswpx(failure);
                     }
                     else
@@ -182,7 +182,7 @@ namespace pririvia
             {
                 // Any error while closing still signals writerSignal, here with an HttpException
                 // carrying the error message.
-                writerSignal.fsfru(new HttpException(fpyaw.qkhgj("Http request failed: {0}", ex.Message), wfoyi.dyiis));
+                writerSignal.fsfru(new HttpException(fpyaw.qkhgj("Http request failed: {0}", ex.Message), HttpInternal.HttpExceptionStatus.UnknownError));
             }
             finally
             {
@@ -234,7 +234,7 @@ namespace pririvia
                     // none of it is sent; the stored failure also blocks later writes.
                     if (contentLength != null && bytesWritten + count > contentLength.Value)
                     {
-                        failure = new HttpException(zyzoj, wfoyi.ifxcr);
+                        failure = new HttpException(zyzoj, HttpInternal.HttpExceptionStatus.RequestCanceled);
                         throw new IOException(zyzoj);
                     }
 
@@ -273,12 +273,12 @@ namespace pririvia
         public override IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state)
         {
             Task result = WriteAsync(buffer, offset, count, CancellationToken.None);
-            return sqkme.fiklv(callback, state, result);
+            return HttpLib.AsyncTask.ToAsyncResult(callback, state, result);
         }
 
         public override void EndWrite(IAsyncResult asyncResult)
         {
-            sqkme.mfziw(asyncResult);
+            HttpLib.AsyncTask.ExtractResult(asyncResult);
         }
 
         /// <summary>

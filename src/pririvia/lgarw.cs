@@ -2,7 +2,7 @@
  * Write-only stream that collects the request body in a gmfka buffer until the request is sent.
  * Writes, flushes and async writes all pass through EnsureWritable, which rejects them after
  * cancellation or once tqxtj has run. tqxtj moves sendState from RequestNotSent to RequestSending
- * exactly once and hands the buffer to rfpgn.hxabw. From then on CanWrite is false and every write
+ * exactly once and hands the buffer to Parser.StreamingBorrow. From then on CanWrite is false and every write
  * throws.
  */
 using System;
@@ -48,7 +48,7 @@ namespace pririvia
 
             // Exchange reads the buffer and clears the field in one step, so this object keeps no
             // reference to the data it handed over.
-            return rfpgn.hxabw(Interlocked.Exchange(ref buffer, null));
+            return HttpLib.Parser.StreamingBorrow(Interlocked.Exchange(ref buffer, null));
         }
 
 

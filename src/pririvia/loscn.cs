@@ -54,7 +54,7 @@ namespace pririvia
             // name, then paired with the algorithm identifier built from the same id.
             var keyBlob = this.vvvdo(true, "PQDSAPUBLICBLOB", null, 2048);
             var keyData = fhhzj.phwvp(0x4B505344, this.mlDsaParameterSet, keyBlob);
-            return new Rebex.Security.Cryptography.Pkcs.PublicKeyInfo(AlgorithmIdentifier.xzrrr(this.keyGenerationAlgorithmId), keyData);
+            return new Rebex.Security.Cryptography.Pkcs.PublicKeyInfo(AlgorithmIdentifier.FromAlgorithmName(this.keyGenerationAlgorithmId), keyData);
         }
 
         public byte[] vykhh(byte[] data, SignatureParameters parameters)

@@ -107,14 +107,14 @@ namespace pririvia
 		{
 			if (offset < 0)
 			{
-				throw ExceptionHelper.ArgumentOutOfRange("offset", offset, StringHelper.Format("Negative offset ({0}).", new object[]
+				throw fcvop.fsbrm("offset", offset, fpyaw.pyzlz("Negative offset ({0}).", new object[]
 				{
 					offset
 				}));
 			}
 			if (count < 0)
 			{
-				throw ExceptionHelper.ArgumentOutOfRange("count", count, StringHelper.Format("Negative byte count ({0}).", new object[]
+				throw fcvop.fsbrm("count", count, fpyaw.pyzlz("Negative byte count ({0}).", new object[]
 				{
 					count
 				}));

@@ -1,5 +1,6 @@
+using nkpvi = Rebex.Net.HandshakeType;
 using Rebex;
-using Rebex.EncodingTools;
+using static Rebex.EncodingTools;
 using Rebex.Net;
 using Rebex.Net.Tls13;
 using Rebex.Security.Cryptography;

@@ -1097,6 +1097,15 @@ namespace pririvia
         }
 
         /// <summary>
+        /// Creates an awaitable that returns control to the caller when awaited; the rest of the
+        /// awaiting method then runs later, on the thread pool or the current context.
+        /// </summary>
+        public static System.Runtime.CompilerServices.YieldAwaitable didvs()
+        {
+            return Task.Yield();
+        }
+
+        /// <summary>
         /// Indicates whether TPL is available in the current app domain without the .NET 4.5 additions.
         /// </summary>
         /// <returns>

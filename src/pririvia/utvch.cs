@@ -239,7 +239,7 @@ namespace pririvia
                 byte[] keyData = xatbh.wmuks(publicKey.Export(CngKeyBlobFormat.EccPublicBlob), false);
                 // The algorithm identifier pairs the fixed OID with the curve OID, so the record
                 // names the curve as well as the key type.
-                return new PublicKeyInfo(AlgorithmIdentifier.mkaqh("1.2.840.10045.2.1", curveOid), keyData);
+                return new PublicKeyInfo(AlgorithmIdentifier.Create((ObjectIdentifier)"1.2.840.10045.2.1", (ObjectIdentifier)curveOid), keyData);
             }
             return base.envjc();
         }

@@ -137,7 +137,7 @@ namespace pririvia
                 return task;
 
             TimeSpan timeout = new TimeSpan(0, 0, 0, 0, millisecondsTimeout);
-            return TaskTimeout.TimeoutAfter(task, timeout);
+            return rxgpo.ynsnk(task, timeout);
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace pririvia
                 return task;
 
             TimeSpan timeout = new TimeSpan(0, 0, 0, 0, millisecondsTimeout);
-            return TaskTimeout.TimeoutAfter<T>(task, timeout);
+            return rxgpo.mtexy<T>(task, timeout);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using pririvia;
 
 namespace HttpLib.Impl
 {
@@ -329,7 +330,7 @@ namespace HttpLib.Impl
                         if (shrink > maxShrink)
                         {
                             exceptionHandler = exceptionHandler ?? (_ => new InvalidOperationException(_));
-                            throw exceptionHandler("The integer does not fit into the specified number of bytes ({0}, {1}).".FormatWith(shrink, maxShrink));
+                            throw exceptionHandler(fpyaw.glxin("The integer does not fit into the specified number of bytes ({0}, {1}).", shrink, maxShrink));
                         }
                         count = shrink;
                     }
@@ -455,7 +456,7 @@ namespace HttpLib.Impl
                     if (value[i] != 0)
                     {
                         throw new ArgumentException(
-                            "Value is too long. Expected {0}, got {1}.".FormatWith(requiredLength, value.Length));
+                            fpyaw.glxin("Value is too long. Expected {0}, got {1}.", requiredLength, value.Length));
                     }
                 }
 
@@ -547,8 +548,8 @@ namespace HttpLib.Impl
             if (x == null || y == null)
                 return false;
 
-            ArgumentChecks.CheckRange(x, ox, length);
-            ArgumentChecks.CheckRange(y, oy, length);
+            xjexe.iauve(x, ox, length);
+            xjexe.iauve(y, oy, length);
 
             int x0 = ox;
             int y0 = oy;
@@ -577,8 +578,8 @@ namespace HttpLib.Impl
             if (x == null || y == null)
                 return false;
 
-            ArgumentChecks.CheckRange(x, ox, length);
-            ArgumentChecks.CheckRange(y, oy, length);
+            xjexe.iauve(x, ox, length);
+            xjexe.iauve(y, oy, length);
 
             var b = false;
             for (int i = 0; i < length; i++)
@@ -655,7 +656,7 @@ namespace HttpLib.Impl
             if (buffer == null)
                 throw new ArgumentNullException("buffer");
 
-            ArgumentChecks.CheckRange(buffer, offset, count);
+            xjexe.iauve(buffer, offset, count);
 
             var ret = new byte[count];
             Array.Copy(buffer, offset, ret, 0, count);

@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Pipes;
 using System.Threading;
 using System.Threading.Tasks;
+using pririvia;
 
 namespace HttpLib.Impl
 {
@@ -44,15 +45,15 @@ namespace HttpLib.Impl
 
             Task<int> task;
 
-            var ss = stream as AsyncReadStream;
-            if (ss != null && ss.SupportsAsyncRead)
+            var ss = stream as peyng;
+            if (ss != null && ss.xsayp)
             {
-                task = ss.ReadAsync(buffer, offset, count, cancellationToken);
+                task = ss.stxkl(buffer, offset, count, cancellationToken);
             }
             else if ((stream is MemoryStream) || (stream is MemoryBufferStream))
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                return TaskResults.FromResult(stream.Read(buffer, offset, count));
+                return tykzg.illmn(stream.Read(buffer, offset, count));
             }
             else
             {
@@ -62,7 +63,7 @@ namespace HttpLib.Impl
             }
 
             if (cancellationToken.CanBeCanceled)
-                task = TaskCancellation.WithCancellation(task, cancellationToken);
+                task = rxgpo.kagtw(task, cancellationToken);
 
             return task;
         }
@@ -95,8 +96,8 @@ namespace HttpLib.Impl
 
             Task task;
 
-            var ss = stream as AsyncWriteStream;
-            if (ss != null && ss.SupportsAsyncWrite)
+            var ss = stream as txsrf;
+            if (ss != null && ss.fxuuw)
             {
                 task = ss.WriteAsync(buffer, offset, count, cancellationToken);
             }
@@ -104,7 +105,7 @@ namespace HttpLib.Impl
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 stream.Write(buffer, offset, count);
-                return TaskResults.Completed;
+                return tykzg.dxwdp;
             }
             else
             {
@@ -114,7 +115,7 @@ namespace HttpLib.Impl
             }
 
             if (cancellationToken.CanBeCanceled)
-                task = TaskCancellation.WithCancellation(task, cancellationToken);
+                task = rxgpo.kagtw(task, cancellationToken);
 
             return task;
         }
@@ -172,7 +173,7 @@ namespace HttpLib.Impl
             if (isa == null)
                 throw new InvalidOperationException(NotAsyncDisposableMessage);
 
-            return isa.DisposeAsync();
+            return isa.DisposeAsync().AsTask();
         }
     }
 }

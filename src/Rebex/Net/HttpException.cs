@@ -78,6 +78,15 @@ namespace Rebex.Net
 		}
 
 		/// <summary>
+		/// Gives the <see cref="System.Net.WebException"/> that reports this error together with
+		/// the response it came with.
+		/// </summary>
+		internal System.Net.WebException WithResponse(System.Net.WebResponse response)
+		{
+			return pririvia.urxwu.fsufx(this, response);
+		}
+
+		/// <summary>
 		/// Deserialization constructor; the HTTP status is kept in Data rather than in a field of
 		/// this class.
 		/// </summary>

@@ -101,7 +101,7 @@ namespace Rebex.Net
 			if (isSetCookie || isSetCookie2)
 			{
 				bool isGarbage;
-				var allParsedCookies = HttpCookie.ParseHttpCookies(value, out isGarbage);
+				var allParsedCookies = pririvia.dtvwg.oxmtk(value, out isGarbage);
 
 				// Nothing was parsed, so nothing reaches the container or the Cookies collection;
 				// the log says whether the text was unparseable or just empty.
@@ -121,8 +121,8 @@ namespace Rebex.Net
 
 				foreach (var cookieX in allParsedCookies)
 				{
-					var cookie = cookieX.NetCookie;
-					var validPorts = cookieX.Ports;
+					var cookie = cookieX.lcsqk;
+					var validPorts = cookieX.yhcxq;
 					try
 					{
 						response.logger.Log(LogLevel.Debug, "HTTP", "Received cookie: {0}", cookie);
@@ -156,7 +156,7 @@ namespace Rebex.Net
 						if (cookiePathNotSet)
 						{
 							// The default value of the path attribute is the path up to, but not including, the right-most / of the URI path
-							cookie.Path = HttpCookie.GetDefaultCookiePath(response.socketUri, isSetCookie2, cookie.Version);
+							cookie.Path = pririvia.dtvwg.tayfe(response.socketUri, isSetCookie2, cookie.Version);
 						}
 
 						// Finally, we add (see 3.2 - Server actions, http://tools.ietf.org/html/rfc2965) the cookie to response
@@ -365,7 +365,7 @@ namespace Rebex.Net
 						}
 						else
 						{
-							throw new ProtocolViolationException(StringHelper.Format("The value of the Last-Modified header is invalid ({0}).", lastModifiedHeader));
+							throw new ProtocolViolationException(pririvia.fpyaw.pyzlz("The value of the Last-Modified header is invalid ({0}).", lastModifiedHeader));
 						}
 					}
 				}

@@ -71,14 +71,14 @@ namespace Rebex.Net {
 		/// <inheritdoc />
 		public override IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state) {
 			Task task = this.WriteAsync(buffer, offset, count, CancellationToken.None);
-			return sqkme.fiklv(callback, state, task);
+			return HttpLib.AsyncTask.ToAsyncResult(callback, state, task);
 		}
 
 		/// <inheritdoc />
 		public override void EndWrite(IAsyncResult asyncResult) {
 			qkoax();
 
-			sqkme.mfziw(asyncResult);
+			HttpLib.AsyncTask.ExtractResult(asyncResult);
 		}
 
 		/// <inheritdoc />

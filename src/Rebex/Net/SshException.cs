@@ -1,7 +1,8 @@
 /*
- * Error raised by the SSH layers. Besides the message it carries the disconnect reason to send to
- * the peer, whether a DISCONNECT should be sent at all, and whether the error has already been
- * written to the log, so that outer handlers do not log it twice.
+ * Error raised by the SSH layers. Besides the message it carries the disconnect reason, whether the
+ * error arose on this side (and so is to be reported to the peer with a DISCONNECT), whether it has
+ * already been written to the log, so that outer handlers do not log it twice, and whether its
+ * message alone is enough for the log.
  */
 using System;
 using pririvia;
@@ -12,14 +13,17 @@ namespace Rebex.Net
 	/// Represents errors that occur in SSH sessions.
 	/// </summary>
 	[Serializable]
-	public class SshException : Exception
+	public class SshException : NetworkSessionException
 	{
-		private readonly bool sendDisconnect;
+		private readonly bool isLocal;
 
 		private readonly laxeo reason;
 
 		[NonSerialized]
 		private bool logged;
+
+		[NonSerialized]
+		private bool brief;
 
 		public SshException(string message) : base(message)
 		{
@@ -41,13 +45,13 @@ namespace Rebex.Net
 		{
 		}
 
-		internal SshException(bool sendDisconnect, laxeo reason, string message) : this(sendDisconnect, reason, message, null)
+		internal SshException(bool isLocal, laxeo reason, string message) : this(isLocal, reason, message, null)
 		{
 		}
 
-		internal SshException(bool sendDisconnect, laxeo reason, string message, Exception innerException) : base(message, innerException)
+		internal SshException(bool isLocal, laxeo reason, string message, Exception innerException) : base(message, innerException)
 		{
-			this.sendDisconnect = sendDisconnect;
+			this.isLocal = isLocal;
 			this.reason = reason;
 		}
 
@@ -55,7 +59,7 @@ namespace Rebex.Net
 		{
 			get
 			{
-				return this.sendDisconnect;
+				return this.isLocal;
 			}
 		}
 
@@ -76,19 +80,25 @@ namespace Rebex.Net
 		}
 
 		/// <summary>
-		/// True when the error stands on its own, so its message alone says enough for the log.
+		/// True when the message alone says enough for the log, without the exception details.
 		/// </summary>
 		internal bool vubmj
 		{
 			get
 			{
-				return base.InnerException == null;
+				return this.brief;
 			}
 		}
 
 		internal SshException cjdgr()
 		{
 			this.logged = true;
+			return this;
+		}
+
+		internal SshException xywza()
+		{
+			this.brief = true;
 			return this;
 		}
 	}

@@ -382,18 +382,18 @@ namespace Rebex.Net
 		internal override IAsyncResult BeginConnectCore(string serverName, int port, AsyncCallback callback, object state)
 		{
 			Task task = this.ConnectAsync(serverName, port);
-			return TaskApm.ToAsyncResult(callback, state, task);
+			return HttpLib.AsyncTask.ToAsyncResult(callback, state, task);
 		}
 
 		internal override IAsyncResult BeginConnectCore(EndPoint remoteEP, AsyncCallback callback, object state)
 		{
 			Task task = this.ConnectAsync(remoteEP);
-			return TaskApm.ToAsyncResult(callback, state, task);
+			return HttpLib.AsyncTask.ToAsyncResult(callback, state, task);
 		}
 
 		internal override void EndConnectCore(IAsyncResult asyncResult)
 		{
-			TaskApm.End(asyncResult);
+			HttpLib.AsyncTask.ExtractResult(asyncResult);
 		}
 
 		internal override bool BlockAuthorityCheck(TlsParameters parameters)

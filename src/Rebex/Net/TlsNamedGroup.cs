@@ -1,3 +1,4 @@
+using NamedGroup = pririvia.ihvgf;
 using System;
 using System.Collections.Generic;
 using pririvia;
@@ -162,9 +163,9 @@ namespace Rebex.Net
             isAvailable = null;
         }
 
-        internal TlsKeyShare CreateKeyShare()
+        internal lruqj citfm()
         {
-            return new TlsKeyShare(NamedGroup, GenerateKeyShareInClientHello);
+            return new lruqj(NamedGroup, GenerateKeyShareInClientHello);
         }
 
         internal static bool RequiredKeyPairsExist()

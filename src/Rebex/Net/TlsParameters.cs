@@ -510,7 +510,7 @@ namespace Rebex.Net
 				{
 					throw new System.ArgumentException(pririvia.fpyaw.qkhgj("The 'pskKeyExchangeModes' array contains a null item at index {0}.", i), "pskKeyExchangeModes");
 				}
-				Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode pskKeyExchangeMode = tlsPskKeyExchangeMode.xymyi();
+				Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode pskKeyExchangeMode = tlsPskKeyExchangeMode.GetMode();
 				if (pririvia.hadhw.jakqg(array, 0, i).bofex(pskKeyExchangeMode))
 				{
 					throw new System.ArgumentException(pririvia.fpyaw.qkhgj("Duplicate PSK key exchange mode '{0}'.", tlsPskKeyExchangeMode), "pskKeyExchangeModes");
@@ -846,7 +846,7 @@ namespace Rebex.Net
 				}
 				if (sessionId != null)
 				{
-					return TlsSession.kjapk(sessionId);
+					return TlsSession.Find(sessionId);
 				}
 				return null;
 			}
@@ -1334,7 +1334,7 @@ namespace Rebex.Net
 			{
 				return null;
 			}
-			return sorbe ?? pririvia.kkcil.wqruz;
+			return sorbe ?? pririvia.DefaultSessionCache.Default;
 		}
 
 		private static void InitializeCipherSuites()
@@ -1351,7 +1351,7 @@ namespace Rebex.Net
 		private static mfviz CreateDefaultNamedGroupConfig(mfviz previous, int revision)
 		{
 			mfviz config;
-			if (!TlsNamedGroup.ryiek())
+			if (!TlsNamedGroup.RequiredKeyPairsExist())
 			{
 				config = new mfviz(pririvia.tzply<TlsNamedGroup>.mlqfs, pririvia.tzply<pririvia.lruqj>.mlqfs, true, revision);
 			}
@@ -1408,9 +1408,9 @@ namespace Rebex.Net
 				TlsSignatureScheme.Rsa_pss_rsae_sha256,
 				TlsSignatureScheme.Rsa_pss_rsae_sha384,
 				TlsSignatureScheme.Rsa_pss_rsae_sha512,
-				TlsSignatureScheme.icefl,
-				TlsSignatureScheme.vkkym,
-				TlsSignatureScheme.xonuz,
+				TlsSignatureScheme.Ecdsa_brainpoolP256r1tls13_sha256,
+				TlsSignatureScheme.Ecdsa_brainpoolP384r1tls13_sha384,
+				TlsSignatureScheme.Ecdsa_brainpoolP512r1tls13_sha512,
 				TlsSignatureScheme.Rsa_pkcs1_sha256,
 				TlsSignatureScheme.Rsa_pkcs1_sha384,
 				TlsSignatureScheme.Rsa_pkcs1_sha512,
@@ -1453,7 +1453,7 @@ namespace Rebex.Net
 		private ideoz RefreshSignatureSchemeConfig(int revision)
 		{
 			ideoz previous = signatureSchemeConfig;
-			TlsSignatureScheme.teyru();
+			TlsSignatureScheme.RefreshAll();
 			ideoz result;
 			if (previous.iajzf.ejzto && previous.uityq)
 			{
@@ -1474,7 +1474,7 @@ namespace Rebex.Net
 		private mfviz RefreshNamedGroupConfig(int revision)
 		{
 			mfviz previous = namedGroupConfig;
-			TlsNamedGroup.pbqqi();
+			TlsNamedGroup.InitializeKeyPairs();
 			mfviz result;
 			if (previous.gkvzz && previous.vzxto.ejzto)
 			{
@@ -1578,8 +1578,8 @@ namespace Rebex.Net
 			public ideoz(pririvia.tzply<TlsSignatureScheme> schemes, bool isDefault, int revision)
 			{
 				iajzf = schemes;
-				uoohq = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(iajzf, scheme => scheme.IsAvailableInTLS13), scheme => scheme.kaxcn.bxzeb()));
-				ntnhz = System.Linq.Enumerable.ToDictionary(System.Linq.Enumerable.Where(schemes, scheme => scheme.hxjrj.nfdht), scheme => scheme.hxjrj.bxzeb());
+				uoohq = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(iajzf, scheme => scheme.IsAvailableInTLS13), scheme => scheme.Tls13Scheme.bxzeb()));
+				ntnhz = System.Linq.Enumerable.ToDictionary(System.Linq.Enumerable.Where(schemes, scheme => scheme.Tls12Algorithm.nfdht), scheme => scheme.Tls12Algorithm.bxzeb());
 				uityq = isDefault;
 				vpmqe = revision;
 			}

@@ -25,9 +25,9 @@ namespace Rebex.Net
 		private EventHandler<SslCertificateValidationEventArgs> validatingCertificate;
 		private EventHandler<TlsClientHelloReceivedEventArgs> clientHelloReceived;
 
-		private static TlsParameters.MiscellaneousParameters fallbackMiscData = new TlsParameters.MiscellaneousParameters(
-			ReadOnlyList<TlsNamedGroup>.Empty,
-			ReadOnlyList<EcCurve>.Empty,
+		private static TlsParameters.mfviz fallbackMiscData = new TlsParameters.mfviz(
+			pririvia.tzply<TlsNamedGroup>.mlqfs,
+			pririvia.tzply<pririvia.lruqj>.mlqfs,
 			false,
 			-1);
 
@@ -127,7 +127,7 @@ namespace Rebex.Net
 				}
 
 				parameters.CertificateVerifier = new DefaultCertificateValidator(this, parameters.CertificateVerifier);
-				parameters.ClientHelloHandler = new DefaultClientHelloHandler(this, this, parameters.ClientHelloHandler);
+				parameters.dhuaj = new pririvia.bbmyh(this, this, parameters.dhuaj);
 
 				this.Logger.Write(LogLevel.Info, "TLS", "Starting TLS negotiation.");
 				base.SetParameters(parameters);
@@ -263,16 +263,16 @@ namespace Rebex.Net
 			get { return this.Logger; }
 		}
 
-		private void SetFallbackMiscData(TlsParameters.MiscellaneousParameters value)
+		private void SetFallbackMiscData(TlsParameters.mfviz value)
 		{
-			TlsParameters.MiscellaneousParameters data = value;
-			int configVersion = data.ConfigVersion;
+			TlsParameters.mfviz data = value;
+			int configVersion = data.orcuo;
 
 			if (CryptoHelper.CheckConfigurationChanged(ref configVersion))
 			{
-				TlsNamedGroup[] supGroups = TlsNamedGroup.SupportedByClient().ToArray();
-				EcCurve[] eccurve = supGroups.Select(x => x.ToNamedCurve()).ToArray();
-				TlsParameters.MiscellaneousParameters configData = new TlsParameters.MiscellaneousParameters(
+				TlsNamedGroup[] supGroups = TlsNamedGroup.GetAll().ToArray();
+				pririvia.lruqj[] eccurve = supGroups.Select(x => x.citfm()).ToArray();
+				TlsParameters.mfviz configData = new TlsParameters.mfviz(
 					supGroups,
 					eccurve,
 					false,
@@ -282,7 +282,7 @@ namespace Rebex.Net
 				data = configData;
 			}
 
-			this.tlsParameters.SetMiscData(data);
+			this.tlsParameters.mteek(data);
 		}
 
 		private class EmptyTlsSettings : SslSettings

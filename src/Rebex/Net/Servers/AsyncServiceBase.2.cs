@@ -1,3 +1,5 @@
+using LogWriter = pririvia.volla;
+
 namespace Rebex.Net.Servers
 {
 	/// <summary>

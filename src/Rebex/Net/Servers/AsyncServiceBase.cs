@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using LogWriter = pririvia.volla;
+using pririvia;
 
 namespace Rebex.Net.Servers
 {
@@ -76,8 +78,8 @@ namespace Rebex.Net.Servers
 
 			try
 			{
-				if (LogWriterInternal.ShouldLog(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Entering '{0}' StartAsync method.", ServiceName));
+				if (LogWriterInternal.eucat(LogLevel.Debug))
+					LogWriterInternal.WriteLine(LogLevel.Debug, fpyaw.qkhgj("Entering '{0}' StartAsync method.", ServiceName));
 
 				await ChangeStateAsync(ServiceStatus.NotStarted, ServiceStatus.Starting)
 					.ConfigureAwait(false);
@@ -89,7 +91,7 @@ namespace Rebex.Net.Servers
 							CancellationTokenSource.CreateLinkedTokenSource(
 								CancellationTokenSource.Token, stopToken);
 
-				m_processingTask = TaskHelper.Run(() => RunAsync(cancellationTokenSource.Token));
+				m_processingTask = tykzg.StartNewUnwrapped(() => RunAsync(cancellationTokenSource.Token));
 
 				await ChangeStateAsync(ServiceStatus.Starting, ServiceStatus.Running)
 					.ConfigureAwait(false);
@@ -98,12 +100,12 @@ namespace Rebex.Net.Servers
 				if (m_processingTask.IsFaulted || m_processingTask.IsCanceled)
 					await m_processingTask.ConfigureAwait(false);
 
-				if (LogWriterInternal.ShouldLog(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Exiting '{0}' StartAsync method. Success.", ServiceName));
+				if (LogWriterInternal.eucat(LogLevel.Debug))
+					LogWriterInternal.WriteLine(LogLevel.Debug, fpyaw.qkhgj("Exiting '{0}' StartAsync method. Success.", ServiceName));
 			}
 			catch (Exception ex)
 			{
-				LogWriterInternal.WriteLine(LogLevel.Error, StringUtil.Format("Exiting '{0}' StartAsync method. Exception: {1}", ServiceName, ex));
+				LogWriterInternal.WriteLine(LogLevel.Error, fpyaw.glxin("Exiting '{0}' StartAsync method. Exception: {1}", ServiceName, ex));
 
 				exception = ex;
 			}
@@ -113,7 +115,7 @@ namespace Rebex.Net.Servers
 				await SwitchStateOnException(exception)
 					.ConfigureAwait(false);
 
-				ExceptionHelper.Rethrow(exception);
+				fcvop.Rethrow(exception);
 			}
 		}
 
@@ -126,8 +128,8 @@ namespace Rebex.Net.Servers
 
 			try
 			{
-				if (LogWriterInternal.ShouldLog(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Entering '{0}' StopAsync method.", ServiceName));
+				if (LogWriterInternal.eucat(LogLevel.Debug))
+					LogWriterInternal.WriteLine(LogLevel.Debug, fpyaw.qkhgj("Entering '{0}' StopAsync method.", ServiceName));
 
 				await ChangeStateAsync(ServiceStatus.Running, ServiceStatus.Stopping)
 					.ConfigureAwait(false);
@@ -140,18 +142,18 @@ namespace Rebex.Net.Servers
 				}
 				catch (Exception ex)
 				{
-					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Awaiting of processing task failed. Exception: {0}", ex));
+					LogWriterInternal.WriteLine(LogLevel.Debug, fpyaw.qkhgj("Awaiting of processing task failed. Exception: {0}", ex));
 				}
 
 				await ChangeStateAsync(ServiceStatus.Stopping, ServiceStatus.Stopped)
 					.ConfigureAwait(false);
 
-				if (LogWriterInternal.ShouldLog(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Exiting '{0}' StopAsync method. Success.", ServiceName));
+				if (LogWriterInternal.eucat(LogLevel.Debug))
+					LogWriterInternal.WriteLine(LogLevel.Debug, fpyaw.qkhgj("Exiting '{0}' StopAsync method. Success.", ServiceName));
 			}
 			catch (Exception ex)
 			{
-				LogWriterInternal.WriteLine(LogLevel.Error, StringUtil.Format("Exiting '{0}' StopAsync method. Exception: {1}", ServiceName, ex));
+				LogWriterInternal.WriteLine(LogLevel.Error, fpyaw.glxin("Exiting '{0}' StopAsync method. Exception: {1}", ServiceName, ex));
 
 				exception = ex;
 			}
@@ -161,7 +163,7 @@ namespace Rebex.Net.Servers
 				await SwitchStateOnException(exception)
 					.ConfigureAwait(false);
 
-				ExceptionHelper.Rethrow(exception);
+				fcvop.Rethrow(exception);
 			}
 		}
 
@@ -181,7 +183,7 @@ namespace Rebex.Net.Servers
 		/// <summary>
 		/// Releases resources.
 		/// </summary>
-		public async Task DisposeAsync()
+		public async ValueTask DisposeAsync()
 		{
 			await CleanupAsync().ConfigureAwait(false);
 			GC.SuppressFinalize(this);

@@ -1,3 +1,4 @@
+using NamedGroup = pririvia.ihvgf;
 using System;
 using Rebex.Net.Tls13.PostQuantum;
 using Rebex.Security.Cryptography;

@@ -1,3 +1,4 @@
+using ContentType = pririvia.nxyxe;
 using System;
 using System.Threading.Tasks;
 

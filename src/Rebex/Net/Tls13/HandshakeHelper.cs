@@ -1,3 +1,7 @@
+using Tls13AlertDescription = pririvia.lavsw;
+using Tls13AlertLevel = pririvia.siagx;
+using Tls13Alert = pririvia.xxazr;
+using BidirSignatureAlgorithm = pririvia.bqhyc;
 using System;
 using System.Collections.Generic;
 using System.Linq;

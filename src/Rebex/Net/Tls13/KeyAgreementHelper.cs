@@ -1,3 +1,4 @@
+using NamedGroup = pririvia.ihvgf;
 using System;
 using System.Collections.Generic;
 using Rebex.Security.Cryptography;
@@ -27,7 +28,7 @@ namespace Rebex.Net.Tls13
 
             if (!this.IsNamedGroupSupported(namedGroup))
             {
-                throw new ArgumentException(StringUtil.Format(UnsupportedNamedGroup, EnumUtil.Describe((NamedGroup?)namedGroup)));
+                throw new ArgumentException(pririvia.fpyaw.qkhgj(UnsupportedNamedGroup, EnumUtil.Describe((NamedGroup?)namedGroup)));
             }
 
             if (privateKey.NothingPresent)
@@ -55,7 +56,7 @@ namespace Rebex.Net.Tls13
 
             if (!this.IsNamedGroupSupported(privatePublicKeyForNamedGroup.NamedGroup))
             {
-                throw new ArgumentException(StringUtil.Format(UnsupportedNamedGroup,
+                throw new ArgumentException(pririvia.fpyaw.qkhgj(UnsupportedNamedGroup,
                     EnumUtil.Describe((NamedGroup?)privatePublicKeyForNamedGroup.NamedGroup)));
             }
 

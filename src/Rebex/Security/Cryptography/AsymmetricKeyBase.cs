@@ -9,25 +9,25 @@ using Rebex.Security.Cryptography.Pkcs;
 
 namespace Rebex.Security.Cryptography
 {
-	internal abstract class AsymmetricKeyBase : IDisposable
+	internal abstract class kmlnu : IDisposable
 	{
 		private bool disposed;
 
-		public abstract PrivateKeyInfo GetPrivateKeyInfo(bool includePublic);
+		public abstract PrivateKeyInfo xdjto(bool includePublic);
 
-		public abstract CspParameters GetCapiParameters();
+		public abstract CspParameters vaxno();
 
-		public abstract bool CanSign(SignatureParameters parameters, bool throwIfNotSupported);
+		public abstract bool apiiv(SignatureParameters parameters, bool throwIfNotSupported);
 
-		public abstract byte[] SignHash(byte[] value, SignatureParameters parameters);
+		public abstract byte[] hgrdf(byte[] value, SignatureParameters parameters);
 
-		public abstract bool CanDecrypt(EncryptionParameters parameters, bool throwIfNotSupported);
+		public abstract bool gnirb(EncryptionParameters parameters, bool throwIfNotSupported);
 
-		public abstract byte[] Decrypt(byte[] data, EncryptionParameters parameters);
+		public abstract byte[] qyobp(byte[] data, EncryptionParameters parameters);
 
 		protected abstract void DisposeCore(bool disposing);
 
-		protected AsymmetricKeyBase()
+		protected kmlnu()
 		{
 		}
 
@@ -39,7 +39,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		~AsymmetricKeyBase()
+		~kmlnu()
 		{
 			Dispose(false);
 		}

@@ -10,13 +10,14 @@
 using System;
 using System.Security.Cryptography;
 using Rebex.Security.Cryptography.Pkcs;
+using pririvia;
 
 namespace Rebex.Security.Cryptography
 {
 	/// <summary>
 	/// Pure managed implementation of the Ed25519 signature algorithm.
 	/// </summary>
-	internal sealed class Ed25519ManagedInternal : IAsymmetricKeyInternal, IKeyInfoProviderInternal, ISignerInternal
+	internal sealed class Ed25519ManagedInternal : jltkn, wmxlt, ingjl
 	{
 
 		#region Constants
@@ -158,7 +159,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		string IAsymmetricKeyInternal.AlgorithmName
+		string jltkn.nxkel
 		{
 			get
 			{
@@ -166,7 +167,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		AsymmetricKeyAlgorithmId IAsymmetricKeyInternal.AlgorithmId
+		AsymmetricKeyAlgorithmId jltkn.kukge
 		{
 			get
 			{
@@ -174,7 +175,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		int IAsymmetricKeyInternal.KeySize
+		int jltkn.KeySize
 		{
 			get
 			{
@@ -187,19 +188,19 @@ namespace Rebex.Security.Cryptography
 
 		#region Key info
 
-		CspParameters IKeyInfoProviderInternal.GetCapiParameters()
+		CspParameters wmxlt.vaxno()
 		{
 			return null;
 		}
 
-		PublicKeyInfo IKeyInfoProviderInternal.GetPublicKeyInfo()
+		PublicKeyInfo wmxlt.envjc()
 		{
 			// The same identifier fills both arguments, and reading PublicKey may first derive the
 			// public key from the seed.
 			return new PublicKeyInfo(AlgorithmIdentifier.Create((ObjectIdentifier)"1.3.101.112", (ObjectIdentifier)"1.3.101.112"), PublicKey);
 		}
 
-		PrivateKeyInfo IKeyInfoProviderInternal.GetPrivateKeyInfo(bool includePublic)
+		PrivateKeyInfo wmxlt.xdjto(bool includePublic)
 		{
 			if (privateKey == null)
 			{
@@ -216,6 +217,11 @@ namespace Rebex.Security.Cryptography
 
 		#region Private key operations
 
+		bool ingjl.obvtf(SignatureParameters parameters)
+		{
+			return true;
+		}
+
 		/// <summary>
 		/// Signs the specified message (the actual hashing is not performed, it is part of Ed25519 algorithm).
 		/// </summary>
@@ -230,7 +236,7 @@ namespace Rebex.Security.Cryptography
 		/// <remarks>
 		/// This implementation of Ed25519 based on RFC 8032. It uses SHA-512 hash function.
 		/// </remarks>
-		byte[] ISignerInternal.SignHash(byte[] value, SignatureParameters parameters)
+		byte[] ingjl.hgrdf(byte[] value, SignatureParameters parameters)
 		{
 			// According to RFC 8032, only SHA-512 is supported.
 			if (parameters.HashAlgorithm != Rebex.Security.Certificates.SignatureHashAlgorithm.SHA512)
@@ -298,7 +304,7 @@ namespace Rebex.Security.Cryptography
 		/// <remarks>
 		/// This implementation of Ed25519 based on RFC 8032. It uses SHA-512 hash function.
 		/// </remarks>
-		bool ISignerInternal.VerifyHash(byte[] value, byte[] signature, SignatureParameters parameters)
+		bool ingjl.munri(byte[] value, byte[] signature, SignatureParameters parameters)
 		{
 			// According to RFC 8032, only SHA-512 is supported.
 			if (parameters.HashAlgorithm != Rebex.Security.Certificates.SignatureHashAlgorithm.SHA512)
@@ -355,7 +361,7 @@ namespace Rebex.Security.Cryptography
 
 		#region Factory
 
-		internal static IAsymmetricKeyAlgorithmAdapterInternal CreateOrNull(string algorithm)
+		internal static azvxa CreateOrNull(string algorithm)
 		{
 			// Returns null rather than throwing when FIPS-only mode is on, when the name does not
 			// parse, or when it names another algorithm or key size.
@@ -857,21 +863,21 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		private class AlgorithmAdapter : IAsymmetricKeyAlgorithmAdapterInternal
+		private class AlgorithmAdapter : azvxa
 		{
-			public IAsymmetricKeyInternal FromPrivateKeyInfo(PrivateKeyInfo privateKeyInfo)
+			public jltkn yotoz(PrivateKeyInfo privateKeyInfo)
 			{
 				// A null public key lets the seed stand alone. Both keys null, or a length other
 				// than 32, throws ArgumentException in the constructor.
-				return new Ed25519ManagedInternal(privateKeyInfo.GetPrivateSeed(), privateKeyInfo.GetPublicKey());
+				return new Ed25519ManagedInternal(privateKeyInfo.GetPrivateSeed(), privateKeyInfo.GetPublicKey()?.ToBytes());
 			}
 
-			public IAsymmetricKeyInternal FromPublicKeyInfo(PublicKeyInfo publicKeyInfo)
+			public jltkn jyscm(PublicKeyInfo publicKeyInfo)
 			{
 				return new Ed25519ManagedInternal(null, publicKeyInfo.ToBytes());
 			}
 
-			public IAsymmetricKeyInternal CreateKey()
+			public jltkn tizbt()
 			{
 				// A fresh key is 32 random bytes used as the seed; its public key is derived on
 				// first use.

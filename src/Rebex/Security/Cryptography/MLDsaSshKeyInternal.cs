@@ -10,10 +10,11 @@
 using System;
 using System.Security.Cryptography;
 using Rebex.Security.Cryptography.Pkcs;
+using pririvia;
 
 namespace Rebex.Security.Cryptography
 {
-	internal class MLDsaSshKeyInternal : IAsymmetricKeyAlgorithmAdapterInternal
+	internal class MLDsaSshKeyInternal : azvxa
 	{
 		private readonly MLDsaMethods methods;
 		private readonly string algorithm;
@@ -28,7 +29,7 @@ namespace Rebex.Security.Cryptography
 			this.methods = methods;
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.FromPrivateKeyInfo(PrivateKeyInfo privateKeyInfo)
+		jltkn azvxa.yotoz(PrivateKeyInfo privateKeyInfo)
 		{
 			// A stored seed takes precedence; only without one is the expanded private key
 			// imported. The original PrivateKeyInfo is kept for export.
@@ -37,7 +38,7 @@ namespace Rebex.Security.Cryptography
 			return new MLDsaKey(algorithm, publicKeyLength, signatureLength, methods, key, privateKeyInfo);
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.FromPublicKeyInfo(PublicKeyInfo publicKeyInfo)
+		jltkn azvxa.jyscm(PublicKeyInfo publicKeyInfo)
 		{
 			// Public-only keys keep no PrivateKeyInfo, so exporting the private key from them
 			// throws.
@@ -45,19 +46,19 @@ namespace Rebex.Security.Cryptography
 			return new MLDsaKey(algorithm, publicKeyLength, signatureLength, methods, key, null);
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.CreateKey()
+		jltkn azvxa.tizbt()
 		{
 			// Seed, expanded private key and public key are all exported right away, so
 			// GetPrivateKeyInfo can later return them without calling the delegates.
 			object key = methods.GenerateKey();
 			var privateKeyInfo = new PrivateKeyInfo(
-				new MLDsaPrivateKeyData(algorithm, methods.ExportPrivateSeed(key), methods.ExportPrivateKey(key)),
+				new MlDsaPrivateKey(algorithm, methods.ExportPrivateSeed(key), methods.ExportPrivateKey(key)),
 				methods.ExportPublicKey(key),
 				AlgorithmIdentifier.FromAlgorithmName(algorithm));
 			return new MLDsaKey(algorithm, publicKeyLength, signatureLength, methods, key, privateKeyInfo);
 		}
 
-		internal static IAsymmetricKeyAlgorithmAdapterInternal CreateOrNull(
+		internal static azvxa CreateOrNull(
 			string algorithm,
 			object target)
 		{
@@ -128,7 +129,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		private class MLDsaKey : IAsymmetricKeyInternal, IKeyInfoProviderInternal, ISignerInternal
+		private class MLDsaKey : jltkn, wmxlt, ingjl
 		{
 			private readonly MLDsaMethods methods;
 			private readonly string algorithmName;
@@ -137,7 +138,7 @@ namespace Rebex.Security.Cryptography
 			private readonly object key;
 			private readonly PrivateKeyInfo privateKeyInfo;
 
-			public string AlgorithmName
+			public string nxkel
 			{
 				get
 				{
@@ -145,7 +146,7 @@ namespace Rebex.Security.Cryptography
 				}
 			}
 
-			public AsymmetricKeyAlgorithmId AlgorithmId
+			public AsymmetricKeyAlgorithmId kukge
 			{
 				get
 				{
@@ -171,14 +172,19 @@ namespace Rebex.Security.Cryptography
 				this.privateKeyInfo = privateKeyInfo;
 			}
 
-			public byte[] SignHash(byte[] value, SignatureParameters parameters)
+			public bool obvtf(SignatureParameters parameters)
+			{
+				return true;
+			}
+
+			public byte[] hgrdf(byte[] value, SignatureParameters parameters)
 			{
 				// The value is passed as the whole message, with the context from the signature
 				// parameters as the third argument.
 				return methods.SignMessage(key, value, parameters.Context);
 			}
 
-			public bool VerifyHash(byte[] value, byte[] signature, SignatureParameters parameters)
+			public bool munri(byte[] value, byte[] signature, SignatureParameters parameters)
 			{
 				// A signature of the wrong length is rejected without calling the delegate, e.g.
 				// anything other than 3309 bytes for mldsa65.
@@ -190,19 +196,19 @@ namespace Rebex.Security.Cryptography
 				return methods.VerifyMessage(key, value, signature, parameters.Context);
 			}
 
-			CspParameters IKeyInfoProviderInternal.GetCapiParameters()
+			CspParameters wmxlt.vaxno()
 			{
 				return null;
 			}
 
-			PublicKeyInfo IKeyInfoProviderInternal.GetPublicKeyInfo()
+			PublicKeyInfo wmxlt.envjc()
 			{
 				// The public key is exported anew on every call; nothing is cached.
 				byte[] publicKey = methods.ExportPublicKey(key);
-				return new PublicKeyInfo(AlgorithmIdentifier.FromAlgorithmName(AlgorithmName), publicKey);
+				return new PublicKeyInfo(AlgorithmIdentifier.FromAlgorithmName(nxkel), publicKey);
 			}
 
-			PrivateKeyInfo IKeyInfoProviderInternal.GetPrivateKeyInfo(bool includePublic)
+			PrivateKeyInfo wmxlt.xdjto(bool includePublic)
 			{
 				if (privateKeyInfo == null)
 				{

@@ -5,10 +5,11 @@
  * PlatformAsymmetricKey arguments, while public imports pass null as the second.
  */
 using Rebex.Security.Cryptography.Pkcs;
+using pririvia;
 
 namespace Rebex.Security.Cryptography
 {
-	internal class PlatformAsymmetricKeyAlgorithmAdapter : IAsymmetricKeyAlgorithmAdapterInternal
+	internal class PlatformAsymmetricKeyAlgorithmAdapter : azvxa
 	{
 		private readonly PlatformKeyFactory keyFactory;
 
@@ -17,7 +18,7 @@ namespace Rebex.Security.Cryptography
 			this.keyFactory = keyFactory;
 		}
 
-		public static IAsymmetricKeyAlgorithmAdapterInternal CreateOrNull(string algorithm)
+		public static azvxa CreateOrNull(string algorithm)
 		{
 			if (CryptoHelper.UseFipsAlgorithmsOnly)
 				return null;
@@ -29,18 +30,18 @@ namespace Rebex.Security.Cryptography
 			return new PlatformAsymmetricKeyAlgorithmAdapter(keyFactory);
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.FromPrivateKeyInfo(PrivateKeyInfo privateKeyInfo)
+		jltkn azvxa.yotoz(PrivateKeyInfo privateKeyInfo)
 		{
 			var key = keyFactory.ImportPrivateKey(privateKeyInfo);
 			return new PlatformAsymmetricKey(key, key);
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.FromPublicKeyInfo(PublicKeyInfo publicKeyInfo)
+		jltkn azvxa.jyscm(PublicKeyInfo publicKeyInfo)
 		{
 			return new PlatformAsymmetricKey(keyFactory.ImportPublicKey(publicKeyInfo), null);
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.CreateKey()
+		jltkn azvxa.tizbt()
 		{
 			var key = keyFactory.GenerateKey();
 			return new PlatformAsymmetricKey(key, key);

@@ -74,6 +74,34 @@ namespace Rebex.Security.Cryptography.Pkcs
 		}
 
 		/// <summary>
+		/// The key algorithm that the identifier names; an unknown one throws.
+		/// </summary>
+		internal AsymmetricKeyAlgorithmId uuhxz()
+		{
+			switch (Oid.Value)
+			{
+			case "1.2.840.113549.1.1.1":
+				return AsymmetricKeyAlgorithmId.RSA;
+			case "1.2.840.10040.4.1":
+				return AsymmetricKeyAlgorithmId.DSA;
+			case "1.2.840.113549.1.3.1":
+				return AsymmetricKeyAlgorithmId.DiffieHellman;
+			case "1.2.840.10045.2.1":
+				return AsymmetricKeyAlgorithmId.ECDsa;
+			case "1.3.101.110":
+				return AsymmetricKeyAlgorithmId.ECDH;
+			case "1.3.101.112":
+				return AsymmetricKeyAlgorithmId.EdDsa;
+			case "2.16.840.1.101.3.4.3.17":
+			case "2.16.840.1.101.3.4.3.18":
+			case "2.16.840.1.101.3.4.3.19":
+				return AsymmetricKeyAlgorithmId.MLDsa;
+			default:
+				throw new CryptographicException("Unsupported key algorithm '" + Oid.Value + "'.");
+			}
+		}
+
+		/// <summary>
 		/// The parameters are the second identifier, e.g. a named curve. An EdDSA key names its own
 		/// algorithm there, e.g. Create(1.3.101.112, 1.3.101.112), and gets no parameters.
 		/// </summary>

@@ -1,0 +1,10 @@
+namespace HttpLib
+{
+	/// <summary>
+	/// Identifies a component.
+	/// </summary>
+	internal enum ProductId
+	{
+		Http,
+	}
+}

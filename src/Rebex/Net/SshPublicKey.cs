@@ -1,0 +1,196 @@
+/*
+ * An SSH public key read from its key blob (RFC 4253 section 6.6): a string naming the algorithm
+ * followed by the algorithm's fields. The blob is kept as received; the algorithm, the key size
+ * and the fingerprint are worked out from it.
+ */
+using System;
+using System.Text;
+using pririvia;
+
+namespace Rebex.Net
+{
+	/// <summary>
+	/// Represents an SSH public key.
+	/// </summary>
+	[Serializable]
+	public class SshPublicKey
+	{
+		private readonly byte[] keyBlob;
+
+		private readonly string keyAlgorithmId;
+
+		private readonly SshHostKeyAlgorithm keyAlgorithm;
+
+		private readonly int keySize;
+
+		/// <summary>
+		/// Reads the key from an SSH public key blob.
+		/// </summary>
+		public SshPublicKey(byte[] key)
+		{
+			if (key == null)
+			{
+				throw new ArgumentNullException("key");
+			}
+			this.keyBlob = (byte[])key.Clone();
+			mndbn reader = new mndbn(this.keyBlob, 0, this.keyBlob.Length, Encoding.ASCII);
+			this.keyAlgorithmId = reader.nrpal();
+			this.keyAlgorithm = SshPublicKey.nmrhr(this.keyAlgorithmId);
+			switch (this.keyAlgorithm)
+			{
+			case SshHostKeyAlgorithm.RSA:
+				// ssh-rsa: e, then the modulus n.
+				reader.kexvf();
+				this.keySize = SshPublicKey.GetBitLength(reader.kexvf());
+				break;
+			case SshHostKeyAlgorithm.DSS:
+				// ssh-dss: p, q, g, y; the size is that of the prime p.
+				this.keySize = SshPublicKey.GetBitLength(reader.kexvf());
+				break;
+			case SshHostKeyAlgorithm.ECDsaNistP256:
+			case SshHostKeyAlgorithm.ECDsaSecp256k1:
+			case SshHostKeyAlgorithm.ED25519:
+				this.keySize = 256;
+				break;
+			case SshHostKeyAlgorithm.ECDsaNistP384:
+				this.keySize = 384;
+				break;
+			case SshHostKeyAlgorithm.ECDsaNistP521:
+				this.keySize = 521;
+				break;
+			case SshHostKeyAlgorithm.MLDsa44:
+			case SshHostKeyAlgorithm.MLDsa65:
+			case SshHostKeyAlgorithm.MLDsa87:
+				this.keySize = reader.kexvf().Length * 8;
+				break;
+			}
+		}
+
+		/// <summary>
+		/// Gets the algorithm of the key.
+		/// </summary>
+		public SshHostKeyAlgorithm KeyAlgorithm
+		{
+			get
+			{
+				return this.keyAlgorithm;
+			}
+		}
+
+		/// <summary>
+		/// Gets the algorithm name the key blob starts with, such as "ssh-ed25519".
+		/// </summary>
+		public string KeyAlgorithmId
+		{
+			get
+			{
+				return this.keyAlgorithmId;
+			}
+		}
+
+		/// <summary>
+		/// Gets the key size in bits.
+		/// </summary>
+		public int KeySize
+		{
+			get
+			{
+				return this.keySize;
+			}
+		}
+
+		/// <summary>
+		/// Gets the fingerprint of the key blob.
+		/// </summary>
+		public SshFingerprint Fingerprint
+		{
+			get
+			{
+				return new SshFingerprint(this.keyBlob);
+			}
+		}
+
+		/// <summary>
+		/// Returns the SSH public key blob.
+		/// </summary>
+		public byte[] GetPublicKey()
+		{
+			return (byte[])this.keyBlob.Clone();
+		}
+
+		/// <summary>
+		/// Returns the key blob to send with a signature made by the given algorithm. RSA keys keep
+		/// their "ssh-rsa" blob for the rsa-sha2 signatures (RFC 8332), so this is the key blob for
+		/// every algorithm of the key.
+		/// </summary>
+		internal byte[] epvbx(string algorithm)
+		{
+			return this.GetPublicKey();
+		}
+
+		internal static SshPublicKey picgo(byte[] keyBlob)
+		{
+			return new SshPublicKey(keyBlob);
+		}
+
+		/// <summary>
+		/// Maps a key or signature algorithm name to its kind; unknown names give None.
+		/// </summary>
+		internal static SshHostKeyAlgorithm nmrhr(string name)
+		{
+			if (name.EndsWith("-cert-v01@openssh.com", StringComparison.Ordinal))
+			{
+				return SshHostKeyAlgorithm.Certificate;
+			}
+			switch (name)
+			{
+			case "ssh-rsa":
+			case "rsa-sha2-256":
+			case "rsa-sha2-512":
+				return SshHostKeyAlgorithm.RSA;
+			case "ssh-dss":
+				return SshHostKeyAlgorithm.DSS;
+			case "ecdsa-sha2-nistp256":
+				return SshHostKeyAlgorithm.ECDsaNistP256;
+			case "ecdsa-sha2-nistp384":
+				return SshHostKeyAlgorithm.ECDsaNistP384;
+			case "ecdsa-sha2-nistp521":
+				return SshHostKeyAlgorithm.ECDsaNistP521;
+			case "ecdsa-sha2-1.3.132.0.10":
+				return SshHostKeyAlgorithm.ECDsaSecp256k1;
+			case "ssh-ed25519":
+				return SshHostKeyAlgorithm.ED25519;
+			case "ssh-mldsa-44":
+				return SshHostKeyAlgorithm.MLDsa44;
+			case "ssh-mldsa-65":
+				return SshHostKeyAlgorithm.MLDsa65;
+			case "ssh-mldsa-87":
+				return SshHostKeyAlgorithm.MLDsa87;
+			default:
+				return SshHostKeyAlgorithm.None;
+			}
+		}
+
+		/// <summary>
+		/// Bit length of an unsigned big-endian number stored as an mpint, leading zeros ignored.
+		/// </summary>
+		private static int GetBitLength(byte[] value)
+		{
+			int i = 0;
+			while (i < value.Length && value[i] == 0)
+			{
+				i++;
+			}
+			if (i == value.Length)
+			{
+				return 0;
+			}
+			int bits = (value.Length - i - 1) * 8;
+			for (int top = value[i]; top != 0; top >>= 1)
+			{
+				bits++;
+			}
+			return bits;
+		}
+	}
+}

@@ -1,0 +1,321 @@
+/*
+ * PKCS#8 PrivateKeyInfo (RFC 5958 OneAsymmetricKey): version, key algorithm, the private key
+ * OCTET STRING, optional attributes under [0] and an optional public key under [1]. Parsed keys
+ * keep every part as read, so they are written back unchanged. The private key bytes hold
+ * RSAPrivateKey for RSA, the INTEGER x for DSA, ECPrivateKey for EC keys, CurvePrivateKey for
+ * EdDSA and the ML-DSA private key structure for ML-DSA.
+ */
+using System;
+using System.Formats.Asn1;
+using System.Security.Cryptography;
+using pririvia;
+
+namespace Rebex.Security.Cryptography.Pkcs
+{
+	/// <summary>
+	/// Represents a PKCS#8 private key info.
+	/// </summary>
+	public class PrivateKeyInfo : lsmxn
+	{
+		internal enum wklwp
+		{
+			cvnhu,
+			mmxya,
+			vxfsd,
+			exulq,
+			qisar
+		}
+
+		private const string EcOid = "1.2.840.10045.2.1";
+
+		private qvmfl version;
+
+		private AlgorithmIdentifier algorithm;
+
+		private hpkkf privateKey;
+
+		private rhvol attributes;
+
+		private rhvol publicKeyNode;
+
+		private byte[] publicKey;
+
+		private AsymmetricKeyAlgorithmId algorithmId;
+
+		internal PrivateKeyInfo()
+		{
+		}
+
+		/// <summary>
+		/// publicKey may be null.
+		/// </summary>
+		internal PrivateKeyInfo(AlgorithmIdentifier algorithm, byte[] privateKey, byte[] publicKey, AsymmetricKeyAlgorithmId algorithmId)
+		{
+			this.algorithm = algorithm;
+			this.privateKey = new hpkkf(privateKey);
+			this.publicKey = publicKey;
+			this.algorithmId = algorithmId;
+		}
+
+		internal PrivateKeyInfo(RSAParameters parameters)
+			: this(AlgorithmIdentifier.FromOid(PublicKeyInfo.RsaOid), EncodeRsaPrivateKey(parameters), null, AsymmetricKeyAlgorithmId.RSA)
+		{
+		}
+
+		internal PrivateKeyInfo(DSAParameters parameters)
+			: this(new AlgorithmIdentifier(new ObjectIdentifier(PublicKeyInfo.DsaOid), PublicKeyInfo.EncodeDssParameters(parameters)), PublicKeyInfo.EncodeInteger(parameters.X), null, AsymmetricKeyAlgorithmId.DSA)
+		{
+		}
+
+		internal PrivateKeyInfo(EcPrivateKey key, AsymmetricKeyAlgorithmId algorithmId)
+			: this(AlgorithmIdentifier.Create(new ObjectIdentifier(EcOid), key.CurveOid), kuwyz.xpitq(key), null, algorithmId)
+		{
+		}
+
+		internal PrivateKeyInfo(MlDsaPrivateKey key, byte[] publicKey, AlgorithmIdentifier algorithm)
+			: this(algorithm, kuwyz.xpitq(key), publicKey, AsymmetricKeyAlgorithmId.MLDsa)
+		{
+		}
+
+		/// <summary>
+		/// Gets the key algorithm.
+		/// </summary>
+		public AlgorithmIdentifier KeyAlgorithm
+		{
+			get { return algorithm; }
+		}
+
+		/// <summary>
+		/// Returns the DER encoding of the private key info.
+		/// </summary>
+		public byte[] Encode()
+		{
+			return kuwyz.xpitq(this);
+		}
+
+		/// <summary>
+		/// The content of the private key OCTET STRING.
+		/// </summary>
+		internal byte[] GetRawPrivateKey()
+		{
+			return privateKey.jegdb;
+		}
+
+		/// <summary>
+		/// The 32-byte seed of an EdDSA or ML-DSA key, or null when the key holds none.
+		/// </summary>
+		internal byte[] GetPrivateSeed()
+		{
+			switch (algorithmId)
+			{
+			case AsymmetricKeyAlgorithmId.EdDsa:
+				byte[] key = privateKey.jegdb;
+				if (key.Length != 32 && key.Length != 64)
+				{
+					key = AsnDecoder.ReadOctetString(key, AsnEncodingRules.DER, out _);
+				}
+				if (key.Length == 64)
+				{
+					Array.Resize(ref key, 32);
+				}
+				return key;
+			case AsymmetricKeyAlgorithmId.MLDsa:
+				return GetMlDsaKey().Seed;
+			default:
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// The expanded private key of an ML-DSA key (or null), else the raw private key.
+		/// </summary>
+		internal byte[] GetPrivateKey()
+		{
+			if (algorithmId == AsymmetricKeyAlgorithmId.MLDsa)
+			{
+				return GetMlDsaKey().ExpandedKey;
+			}
+			return privateKey.jegdb;
+		}
+
+		/// <summary>
+		/// The public key from [1], or for an EC key from the ECPrivateKey; null when there is none.
+		/// </summary>
+		internal PublicKeyInfo GetPublicKey()
+		{
+			byte[] key = publicKey;
+			if (key == null && algorithm.Oid == EcOid)
+			{
+				EcPrivateKey ecKey = new EcPrivateKey();
+				mcnos.iyfpu(ecKey, privateKey.jegdb);
+				key = ecKey.PublicKey;
+			}
+			if (key == null)
+			{
+				return null;
+			}
+			return new PublicKeyInfo(algorithm, key);
+		}
+
+		internal RSAParameters GetRSAParameters()
+		{
+			if (algorithmId != AsymmetricKeyAlgorithmId.RSA)
+			{
+				throw new CryptographicException("Not an RSA key.");
+			}
+			try
+			{
+				AsnReader reader = new AsnReader(privateKey.jegdb, AsnEncodingRules.BER).ReadSequence();
+				reader.ReadInteger();
+				RSAParameters parameters = new RSAParameters();
+				parameters.Modulus = ReadUnsigned(reader);
+				parameters.Exponent = ReadUnsigned(reader);
+				parameters.D = ReadUnsigned(reader);
+				parameters.P = ReadUnsigned(reader);
+				parameters.Q = ReadUnsigned(reader);
+				parameters.DP = ReadUnsigned(reader);
+				parameters.DQ = ReadUnsigned(reader);
+				parameters.InverseQ = ReadUnsigned(reader);
+				return parameters;
+			}
+			catch (AsnContentException e)
+			{
+				throw new CryptographicException("Invalid RSA private key.", e);
+			}
+		}
+
+		/// <summary>
+		/// Y is computed from X when the key info holds no public key.
+		/// </summary>
+		internal DSAParameters GetDSAParameters()
+		{
+			if (algorithmId != AsymmetricKeyAlgorithmId.DSA || algorithm.Parameters == null)
+			{
+				throw new CryptographicException("Not a DSA key.");
+			}
+			DSAParameters parameters = DssParameters.Decode(algorithm.Parameters);
+			parameters.X = qvmfl.hahah(AsnDecoder.ReadIntegerBytes(privateKey.jegdb, AsnEncodingRules.DER, out _).ToArray());
+			if (publicKey != null)
+			{
+				parameters.Y = qvmfl.hahah(AsnDecoder.ReadIntegerBytes(publicKey, AsnEncodingRules.DER, out _).ToArray());
+			}
+			else
+			{
+				System.Numerics.BigInteger y = System.Numerics.BigInteger.ModPow(ToNumber(parameters.G), ToNumber(parameters.X), ToNumber(parameters.P));
+				parameters.Y = y.ToByteArray(true, true);
+			}
+			return parameters;
+		}
+
+		private MlDsaPrivateKey GetMlDsaKey()
+		{
+			MlDsaPrivateKey key = new MlDsaPrivateKey();
+			mcnos.iyfpu(key, privateKey.jegdb);
+			return key;
+		}
+
+		private static byte[] ReadUnsigned(AsnReader reader)
+		{
+			return qvmfl.hahah(reader.ReadIntegerBytes().ToArray());
+		}
+
+		private static System.Numerics.BigInteger ToNumber(byte[] value)
+		{
+			return new System.Numerics.BigInteger(value, true, true);
+		}
+
+		/// <summary>
+		/// DP and DQ are computed from D when they are missing, as in keys read from SSH.
+		/// </summary>
+		private static byte[] EncodeRsaPrivateKey(RSAParameters parameters)
+		{
+			System.Numerics.BigInteger d = ToNumber(parameters.D);
+			byte[] dp = parameters.DP ?? (d % (ToNumber(parameters.P) - 1)).ToByteArray(true, true);
+			byte[] dq = parameters.DQ ?? (d % (ToNumber(parameters.Q) - 1)).ToByteArray(true, true);
+			AsnWriter writer = new AsnWriter(AsnEncodingRules.DER);
+			writer.PushSequence();
+			writer.WriteInteger(0);
+			writer.WriteIntegerUnsigned(parameters.Modulus);
+			writer.WriteIntegerUnsigned(parameters.Exponent);
+			writer.WriteIntegerUnsigned(parameters.D);
+			writer.WriteIntegerUnsigned(parameters.P);
+			writer.WriteIntegerUnsigned(parameters.Q);
+			writer.WriteIntegerUnsigned(dp);
+			writer.WriteIntegerUnsigned(dq);
+			writer.WriteIntegerUnsigned(parameters.InverseQ);
+			writer.PopSequence();
+			return writer.Encode();
+		}
+
+		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
+		{
+			mcnos.drxsh(obnwk.axsqx, type, constructed);
+		}
+
+		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)
+		{
+			switch (index)
+			{
+			case 0:
+				version = new qvmfl();
+				return version;
+			case 1:
+				algorithm = new AlgorithmIdentifier();
+				return algorithm;
+			case 2:
+				privateKey = new hpkkf();
+				return privateKey;
+			case 65536:
+				attributes = new rhvol();
+				return attributes;
+			case 65537:
+				publicKeyNode = new rhvol();
+				return publicKeyNode;
+			default:
+				return null;
+			}
+		}
+
+		void lsmxn.vlksc(byte[] buffer, int offset, int count)
+		{
+		}
+
+		void lsmxn.iekrt()
+		{
+			if (version == null || algorithm == null || privateKey == null)
+			{
+				throw new CryptographicException("Invalid PrivateKeyInfo.");
+			}
+			if (publicKeyNode != null)
+			{
+				publicKey = AsnDecoder.ReadBitString(publicKeyNode.xrtrc, AsnEncodingRules.BER, out _, out _, new Asn1Tag(TagClass.ContextSpecific, 1));
+				publicKeyNode = null;
+			}
+			algorithmId = algorithm.uuhxz();
+		}
+
+		/// <summary>
+		/// Built keys get version 1 when they carry a public key, else 0.
+		/// </summary>
+		void lsmxn.ryllp(kuwyz writer)
+		{
+			AsnWriter output = new AsnWriter(AsnEncodingRules.DER);
+			output.WriteInteger((version != null) ? version.uxoyl() : ((publicKey != null) ? 1 : 0));
+			System.Collections.Generic.List<lsmxn> nodes = new System.Collections.Generic.List<lsmxn>();
+			nodes.Add(new rhvol(output.Encode()));
+			nodes.Add(algorithm);
+			nodes.Add(privateKey);
+			if (attributes != null)
+			{
+				nodes.Add(attributes);
+			}
+			if (publicKey != null)
+			{
+				output = new AsnWriter(AsnEncodingRules.DER);
+				output.WriteBitString(publicKey, 0, new Asn1Tag(TagClass.ContextSpecific, 1));
+				nodes.Add(new rhvol(output.Encode()));
+			}
+			writer.bjjej(nodes);
+		}
+	}
+}

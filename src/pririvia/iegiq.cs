@@ -1,0 +1,64 @@
+using System;
+using System.Globalization;
+using Rebex;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Logging shortcuts that do nothing for a missing logger and build the message only when its level is logged.
+	/// </summary>
+	internal static class iegiq
+	{
+		public static bool eucat(this volla log, LogLevel level)
+		{
+			return log != null && log.eucat(level);
+		}
+
+		public static void ravyb(this volla log, LogLevel level, string area, string format, object arg0)
+		{
+			if (eucat(log, level))
+			{
+				log.mqlaf(level, area, string.Format(CultureInfo.InvariantCulture, format, arg0));
+			}
+		}
+
+		public static void sxnlz(this volla log, LogLevel level, string area, string format, object arg0, object arg1)
+		{
+			if (eucat(log, level))
+			{
+				log.mqlaf(level, area, string.Format(CultureInfo.InvariantCulture, format, arg0, arg1));
+			}
+		}
+
+		public static void rcbdk(this volla log, LogLevel level, string area, string format, object[] args)
+		{
+			if (eucat(log, level))
+			{
+				log.mqlaf(level, area, string.Format(CultureInfo.InvariantCulture, format, args));
+			}
+		}
+
+		/// <summary>
+		/// Writes the message followed by the exception, its type, message and stack trace.
+		/// </summary>
+		public static void fwcon(this volla log, LogLevel level, string area, string message, Exception error)
+		{
+			if (eucat(log, level))
+			{
+				log.mqlaf(level, area, message + " " + error);
+			}
+		}
+
+		/// <summary>
+		/// Writes the message followed by a hex dump of the data.
+		/// </summary>
+		public static void gaqur(this volla log, LogLevel level, string area, string message, tzply<byte> data)
+		{
+			if (eucat(log, level))
+			{
+				ArraySegment<byte> segment = data;
+				log.WriteData(level, area, message, segment.Array, segment.Offset, segment.Count);
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace pririvia
+{
+	internal interface mgklr
+	{
+		void lhgom(string name, object value);
+
+		object ihjcm(string name);
+	}
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Dictionary helpers.
+	/// </summary>
+	internal static class misic
+	{
+		/// <summary>
+		/// Returns the value stored under the key, or no value when the key is absent.
+		/// </summary>
+		public static snefs<TValue> kucbh<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key)
+		{
+			TValue value;
+			if (dictionary.TryGetValue(key, out value))
+				return new snefs<TValue>(value);
+			return snefs<TValue>.mxgcc;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace pririvia
+{
+	internal interface momci : IDisposable
+	{
+		zzbec eavur(tzply<byte> p0);
+	}
+}

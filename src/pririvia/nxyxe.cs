@@ -1,0 +1,14 @@
+namespace pririvia
+{
+	internal enum nxyxe : byte
+	{
+		ChangeCipherSpec = 20,
+		hauqx = 20,
+		Alert = 21,
+		xgrru = 21,
+		Handshake = 22,
+		lcxqf = 22,
+		ApplicationData = 23,
+		tnmgc = 23
+	}
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Pins the array of a byte slice so native code can use its address; release it with
+	/// <see cref="tnctw"/>.
+	/// </summary>
+	internal struct ppdke
+	{
+		private GCHandle handle;
+
+		private readonly int offset;
+
+		private readonly int count;
+
+		private ppdke(tzply<byte> slice)
+		{
+			this.handle = GCHandle.Alloc(slice.cdgnk, GCHandleType.Pinned);
+			this.offset = slice.mszdr;
+			this.count = slice.bclaz;
+		}
+
+		public static explicit operator ppdke(tzply<byte> slice)
+		{
+			return new ppdke(slice);
+		}
+
+		/// <summary>
+		/// Gets the number of bytes of the slice.
+		/// </summary>
+		public int rdvxw
+		{
+			get { return this.count; }
+		}
+
+		/// <summary>
+		/// Returns the address of the first byte of the slice.
+		/// </summary>
+		public IntPtr wcevq()
+		{
+			return this.handle.AddrOfPinnedObject() + this.offset;
+		}
+
+		/// <summary>
+		/// Releases the pin.
+		/// </summary>
+		public void tnctw()
+		{
+			if (this.handle.IsAllocated)
+				this.handle.Free();
+		}
+	}
+}

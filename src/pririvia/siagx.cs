@@ -1,0 +1,9 @@
+namespace pririvia
+{
+	internal enum siagx : byte
+	{
+		mfydd = 1,
+		Fatal = 2,
+		_ipcg = 2
+	}
+}

@@ -1,0 +1,18 @@
+namespace pririvia
+{
+	internal enum szats : byte
+	{
+		fwcsd = 10,
+		DecryptionFailed = 21,
+		HandshakeFailure = 40,
+		hnzfa = 40,
+		IllegalParameter = 47,
+		DecodeError = 50,
+		qlsaz = 50,
+		lsghb = 50,
+		ProtocolVersion = 70,
+		InsufficientSecurity = 71,
+		sccah = 113,
+		ERR_ROCP_PARSING = 113
+	}
+}

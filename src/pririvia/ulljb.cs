@@ -1,0 +1,43 @@
+namespace pririvia
+{
+	internal enum ulljb : ushort
+	{
+		ServerName = 0,
+		jnhcz = 0,
+		MaxFragmentLength = 1,
+		StatusRequest = 5,
+		szfsf = 5,
+		SupportedGroups = 10,
+		wratu = 10,
+		SignatureAlgorithms = 13,
+		nvxap = 13,
+		UseSrtp = 14,
+		Heartbeat = 15,
+		ApplicationLayerProtocolNegotiation = 16,
+		ttuvh = 16,
+		SignedCertificateTimestamp = 18,
+		ClientCertificateType = 19,
+		ServerCertificateType = 20,
+		Padding = 21,
+		vdqmh = 21,
+		PreSharedKey = 41,
+		bdmnd = 41,
+		EarlyData = 42,
+		tqzzd = 42,
+		SupportedVersions = 43,
+		bgixh = 43,
+		Cookie = 44,
+		pkvjh = 44,
+		PskKeyExchangeModes = 45,
+		bxyrf = 45,
+		naneb = 46,
+		CertificateAuthorities = 47,
+		pljqn = 47,
+		OidFilters = 48,
+		PostHandshakeAuth = 49,
+		SignatureAlgorithmsCert = 50,
+		dwhji = 50,
+		KeyShare = 51,
+		ifyos = 51
+	}
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using Rebex;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The logger of one object: passes the object's messages, marked with its type and number,
+	/// to the log writer its owner assigned, if any, when the writer's level lets them through.
+	/// </summary>
+	internal class volla
+	{
+		private static int lastObjectId;
+
+		private readonly Type objectType;
+
+		private readonly int objectId;
+
+		private ILogWriter writer;
+
+		public volla(Type objectType)
+		{
+			this.objectType = objectType;
+			this.objectId = Interlocked.Increment(ref lastObjectId);
+		}
+
+		/// <summary>
+		/// Gets or sets the log writer; null logs nothing.
+		/// </summary>
+		public ILogWriter Writer
+		{
+			get
+			{
+				return this.writer;
+			}
+			set
+			{
+				this.writer = value;
+			}
+		}
+
+		public bool eucat(LogLevel level)
+		{
+			ILogWriter writer = this.writer;
+			return writer != null && writer.Level <= level;
+		}
+
+		public void mqlaf(LogLevel level, string area, string message)
+		{
+			ILogWriter writer = this.writer;
+			if (writer != null && writer.Level <= level)
+			{
+				writer.Write(level, this.objectType, this.objectId, area, message);
+			}
+		}
+
+		public void ravyb(LogLevel level, string area, string format, params object[] args)
+		{
+			if (this.eucat(level))
+			{
+				this.mqlaf(level, area, string.Format(CultureInfo.InvariantCulture, format, args));
+			}
+		}
+
+		/// <summary>
+		/// Writes a message of the general "Info" area.
+		/// </summary>
+		public void WriteLine(LogLevel level, string message)
+		{
+			this.mqlaf(level, "Info", message);
+		}
+
+		/// <summary>
+		/// Writes a message followed by a block of data.
+		/// </summary>
+		public void WriteData(LogLevel level, string area, string message, byte[] buffer, int offset, int count)
+		{
+			ILogWriter writer = this.writer;
+			if (writer != null && writer.Level <= level)
+			{
+				writer.Write(level, this.objectType, this.objectId, area, message, buffer, offset, count);
+			}
+		}
+	}
+}

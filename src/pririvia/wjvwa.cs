@@ -1,0 +1,7 @@
+namespace pririvia
+{
+	internal enum wjvwa
+	{
+		ijvlv = 1
+	}
+}

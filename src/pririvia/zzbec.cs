@@ -1,0 +1,171 @@
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Reads big-endian values from a byte range, front to back. Reading past the end throws
+	/// InvalidOperationException.
+	/// </summary>
+	internal class zzbec : IDisposable
+	{
+		protected byte[] buffer;
+
+		protected int start;
+
+		protected int position;
+
+		protected int length;
+
+		public zzbec()
+		{
+		}
+
+		public zzbec(tzply<byte> data)
+		{
+			this.efctj(data);
+		}
+
+		/// <summary>
+		/// Makes the range the data to read, from its first byte.
+		/// </summary>
+		protected void efctj(tzply<byte> data)
+		{
+			this.buffer = data.cdgnk;
+			this.start = data.mszdr;
+			this.position = 0;
+			this.length = data.bclaz;
+		}
+
+		/// <summary>
+		/// Offset of the next byte to read, from the start of the data.
+		/// </summary>
+		public int nkkoq
+		{
+			get
+			{
+				return this.position;
+			}
+			set
+			{
+				if (value < 0 || value > this.length)
+				{
+					throw new ArgumentOutOfRangeException("value");
+				}
+				this.position = value;
+			}
+		}
+
+		/// <summary>
+		/// Length of the data.
+		/// </summary>
+		public virtual int kmzrg
+		{
+			get
+			{
+				return this.length;
+			}
+			set
+			{
+				throw new NotSupportedException();
+			}
+		}
+
+		protected void Need(int count)
+		{
+			if (count < 0 || this.length - this.position < count)
+			{
+				throw new InvalidOperationException("Not enough data.");
+			}
+		}
+
+		public byte chgzi()
+		{
+			this.Need(1);
+			return this.buffer[this.start + this.position++];
+		}
+
+		public ushort nuioy()
+		{
+			this.Need(2);
+			int i = this.start + this.position;
+			this.position += 2;
+			return (ushort)(this.buffer[i] << 8 | this.buffer[i + 1]);
+		}
+
+		public short mezlg()
+		{
+			return (short)this.nuioy();
+		}
+
+		public int nbtge()
+		{
+			this.Need(4);
+			int i = this.start + this.position;
+			this.position += 4;
+			return this.buffer[i] << 24 | this.buffer[i + 1] << 16 | this.buffer[i + 2] << 8 | this.buffer[i + 3];
+		}
+
+		public uint onhyf()
+		{
+			return (uint)this.nbtge();
+		}
+
+		/// <summary>
+		/// Reads a little-endian 32-bit integer, as CNG key blobs store them.
+		/// </summary>
+		public int opjgf()
+		{
+			this.Need(4);
+			int i = this.start + this.position;
+			this.position += 4;
+			return this.buffer[i] | this.buffer[i + 1] << 8 | this.buffer[i + 2] << 16 | this.buffer[i + 3] << 24;
+		}
+
+		public byte[] hczkv(int count)
+		{
+			byte[] result = new byte[count];
+			this.krvov(result, 0, count);
+			return result;
+		}
+
+		public void krvov(byte[] destination, int offset, int count)
+		{
+			this.Need(count);
+			Buffer.BlockCopy(this.buffer, this.start + this.position, destination, offset, count);
+			this.position += count;
+		}
+
+		/// <summary>
+		/// Returns the next count bytes as a range of the data itself, without copying.
+		/// </summary>
+		public tzply<byte> pcoid(int count)
+		{
+			this.Need(count);
+			tzply<byte> result = new tzply<byte>(this.buffer, this.start + this.position, count);
+			this.position += count;
+			return result;
+		}
+
+		/// <summary>
+		/// Reads an SSH string: a 32-bit length and that many bytes.
+		/// </summary>
+		public byte[] zzcdx()
+		{
+			return this.hczkv(this.nbtge());
+		}
+
+		public void sklwb(int count)
+		{
+			this.Need(count);
+			this.position += count;
+		}
+
+		public virtual void Dispose()
+		{
+			this.buffer = null;
+			this.start = 0;
+			this.position = 0;
+			this.length = 0;
+		}
+	}
+}
