@@ -1,5 +1,5 @@
 /*
- * Converts ECDSA keys. Reading skips a leading blob, takes the private value and then the public
+ * Converts ECDSA keys. Reading skips a leading blob, takes the public value and then the private
  * value, and looks up the curve OID from the algorithm name. Writing produces a private blob of
  * key type, public point and private scalar, and a public blob of encoding, key type and public
  * point.
@@ -11,8 +11,8 @@ namespace SshKeyFormats
         public Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo ReadPrivateKey(SshDataBuffer dp, string name)
         {
             dp.SkipBlob(); // ignore the (already pre-read) encoding
-            byte[] privateKey = dp.ReadBlob();
             byte[] publicKey = dp.ReadBlob();
+            byte[] privateKey = dp.ReadBlob();
             var oid = AlgorithmNames.GetCurveOid(name);
 
             return new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(new Rebex.Security.Cryptography.Pkcs.EcPrivateKey(

@@ -359,7 +359,7 @@ namespace pririvia
             if (publicKeyAlgorithm is yjhbj pay && pay.rutke(parameters))
                 return null;
 
-            if (parameters.panab != lofqj.ururl)
+            if (parameters.panab != EncryptionPaddingScheme.Oaep)
                 return null;
 
             return GetPublicKeyAlgorithm(parameters) as yjhbj;

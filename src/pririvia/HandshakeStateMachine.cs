@@ -1,3 +1,4 @@
+using ysoir = pririvia.nxyxe;
 namespace pririvia
 {
 	internal abstract class HandshakeStateMachine

@@ -1,3 +1,5 @@
+using lirsq = Rebex.Net.ISocket;
+using vrmhf = Rebex.Net.ISocketExt;
 namespace pririvia {
 	using System;
 	using System.Net;
@@ -444,7 +446,7 @@ namespace pririvia {
 							zoozl.nzpfb<lbkas, snefs<TlsCipher>>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.coorl));
 						return cipher.oqxwy(null);
 					} else {
-						return TlsCipher.ctyld;
+						return TlsCipher.None;
 					}
 				} catch (Tls13Exception e) {
 					throw TlsException.umfjs(e);

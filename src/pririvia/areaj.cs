@@ -375,7 +375,7 @@ namespace pririvia
             {
                 throw new CryptographicException("RSA/OAEP with SHA-224 is not supported for this key.");
             }
-            bool useOaep = (parameters.panab == lofqj.ururl);
+            bool useOaep = (parameters.panab == EncryptionPaddingScheme.Oaep);
             bkgpv oaepInfo;
             if( useOaep )
             {

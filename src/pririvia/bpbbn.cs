@@ -1,3 +1,5 @@
+using lirsq = Rebex.Net.ISocket;
+using vrmhf = Rebex.Net.ISocketExt;
 using Rebex.Net;
 using System;
 using System.Threading.Tasks;

@@ -15,5 +15,13 @@ namespace pririvia
 		public hekuv(byte level, byte description) : this((tcpcj)level, (szats)description)
 		{
 		}
+
+		public szats Description
+		{
+			get
+			{
+				return this.description;
+			}
+		}
 	}
 }

@@ -19,7 +19,7 @@ namespace pririvia
 
 		public static azvxa mozzj(string algorithmName)
 		{
-			if (!eodht.ufbrf(algorithmName, out AsymmetricKeyAlgorithmId algorithm, out int keySize))
+			if (!AsymmetricKeyAlgorithmNames.TryParse(algorithmName, out AsymmetricKeyAlgorithmId algorithm, out int keySize))
 			{
 				return null;
 			}

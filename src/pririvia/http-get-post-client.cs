@@ -1,3 +1,4 @@
+using ysoir = pririvia.nxyxe;
 /*
  * Record ciphers turn one record held in a byte array into its protected form and back, in place,
  * and return the new total length including the 5-byte header. Each cipher keeps its own sequence

@@ -1,10 +1,10 @@
 /*
  * Walks one BER element and fires the lsmxn callbacks in document order: kqhzt with the element's
  * type, constructed flag and position, then the content through vlksc (primitive) or a dmwqb call
- * per child (constructed), then iekrt. A universal child's position is its number among the
- * universal children before it; any other child gets its class and tag number, so a context tag [n]
- * gives 65536 + n. A null child handler skips that child. Bytes written to an instance are parsed
- * into its handler when it is closed.
+ * per child (constructed), then iekrt. A universal element's position is its number among the
+ * universal siblings before it (0 for the outermost); any other element gets its class and tag
+ * number, so a context tag [n] gives 65536 + n. A null child handler skips that child. Bytes
+ * written to an instance are parsed into its handler when it is closed.
  */
 using System;
 using System.Formats.Asn1;
@@ -161,17 +161,16 @@ namespace pririvia
 			return encoded;
 		}
 
-		private static int ParseElement(lsmxn handler, byte[] data, int offset, int end, int index)
+		/// <summary>
+		/// universalIndex is the position the element has if it is universal.
+		/// </summary>
+		private static int ParseElement(lsmxn handler, byte[] data, int offset, int end, int universalIndex)
 		{
 			int contentOffset;
 			int contentLength;
 			int consumed;
 			Asn1Tag tag = AsnDecoder.ReadEncodedValue(new ReadOnlySpan<byte>(data, offset, end - offset), AsnEncodingRules.BER, out contentOffset, out contentLength, out consumed);
-			if (handler == null)
-			{
-				return consumed;
-			}
-			handler.kqhzt(TypeOf(tag), tag.IsConstructed, index);
+			handler.kqhzt(TypeOf(tag), tag.IsConstructed, IndexOf(tag, universalIndex));
 			bool raw = handler is qqcbn;
 			if (raw)
 			{
@@ -181,22 +180,25 @@ namespace pririvia
 			int contentEnd = position + contentLength;
 			if (tag.IsConstructed)
 			{
-				int universalIndex = 0;
+				universalIndex = 0;
 				while (position < contentEnd)
 				{
 					int childContentOffset;
 					int childContentLength;
 					int childConsumed;
 					Asn1Tag childTag = AsnDecoder.ReadEncodedValue(new ReadOnlySpan<byte>(data, position, contentEnd - position), AsnEncodingRules.BER, out childContentOffset, out childContentLength, out childConsumed);
-					int childIndex = (childTag.TagClass == TagClass.Universal) ? universalIndex++ : (((int)childTag.TagClass << 9) | childTag.TagValue);
-					lsmxn child = handler.dmwqb(TypeOf(childTag), childTag.IsConstructed, childIndex);
+					lsmxn child = handler.dmwqb(TypeOf(childTag), childTag.IsConstructed, IndexOf(childTag, universalIndex));
 					if (child != null)
 					{
-						ParseElement(child, data, position, position + childConsumed, childIndex);
+						ParseElement(child, data, position, position + childConsumed, universalIndex);
 					}
 					else if (raw)
 					{
 						handler.vlksc(data, position, childConsumed);
+					}
+					if (childTag.TagClass == TagClass.Universal)
+					{
+						universalIndex++;
 					}
 					position += childConsumed;
 				}
@@ -212,6 +214,15 @@ namespace pririvia
 			}
 			handler.iekrt();
 			return consumed;
+		}
+
+		private static int IndexOf(Asn1Tag tag, int universalIndex)
+		{
+			if (tag.TagClass == TagClass.Universal)
+			{
+				return universalIndex;
+			}
+			return ((int)tag.TagClass << 9) | tag.TagValue;
 		}
 
 		private static obnwk TypeOf(Asn1Tag tag)

@@ -7,7 +7,6 @@
  */
 using System;
 using System.Text;
-using HttpLib.Internal;
 
 namespace pririvia
 {

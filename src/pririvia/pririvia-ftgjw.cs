@@ -78,7 +78,7 @@ namespace pririvia
 			// an njgja private key; for example, ururl with SHA256 goes to the copy, while ururl
 			// with SHA1 goes straight to the private key. If no copy can be made, or it lacks
 			// yjhbj, the private key is used too.
-			if (parameters.panab == lofqj.ururl && parameters.fhtyp != HashingAlgorithmId.SHA1 && privateKey is njgja)
+			if (parameters.panab == EncryptionPaddingScheme.Oaep && parameters.fhtyp != HashingAlgorithmId.SHA1 && privateKey is njgja)
 			{
 				yjhbj decryptor = GetModernKey() as yjhbj;
 				if (decryptor != null)

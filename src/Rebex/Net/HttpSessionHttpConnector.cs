@@ -1,3 +1,4 @@
+using TlsAlertDescription = pririvia.szats;
 using System;
 using System.Net;
 using System.Net.Sockets;

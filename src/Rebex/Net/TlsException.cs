@@ -54,7 +54,7 @@ namespace Rebex.Net
 
 		internal TlsException(tcpcj level, szats description, string message, Exception innerException) : base(message, innerException)
 		{
-			this.wsdjf = new hekuv(level, description);
+			this.Alert = new hekuv(level, description);
 			this.yhcyw = level == tcpcj.Fatal;
 			this.Status = NetworkSessionExceptionStatus.ProtocolError;
 		}
@@ -68,7 +68,7 @@ namespace Rebex.Net
 		{
 		}
 
-		internal hekuv wsdjf
+		internal hekuv Alert
 		{
 			get
 			{

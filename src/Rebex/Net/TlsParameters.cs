@@ -1041,7 +1041,7 @@ namespace Rebex.Net
 			{
 				return false;
 			}
-			if (!pririvia.cryva.kyowo(curveId, out var curve, out var curveName, out var _, out var _))
+			if (!pririvia.HelloExtensions.GetCurveInfo(curveId, out var curve, out var curveName, out var _, out var _))
 			{
 				return false;
 			}
@@ -1049,7 +1049,7 @@ namespace Rebex.Net
 			{
 				return false;
 			}
-			return pririvia.cryva.htbek(protocol, curveName);
+			return pririvia.HelloExtensions.IsEcdhCurveSupported(protocol, curveName);
 		}
 
 		internal bool lgcjn(TlsVersion requested)
@@ -1251,7 +1251,7 @@ namespace Rebex.Net
 					switch (leafCertificate.KeyAlgorithm)
 					{
 					case Rebex.Security.Certificates.KeyAlgorithm.ECDsa:
-						if (!pririvia.cryva.jeztp(leafCertificate))
+						if (!pririvia.HelloExtensions.HasSupportedCurve(leafCertificate))
 						{
 							throw createException(pririvia.fpyaw.glxin("Server certificate at index {0} uses ECDSA algorithm with {1} curve which is not allowed in FIPS-only mode.", i, leafCertificate.cdudn()));
 						}

@@ -18,7 +18,7 @@ namespace Rebex.Net.Servers
 		private const string LifecycleErrorMessage = "Invalid AsyncServiceBase lifecycle.";
 
 		private ServiceStatus m_status;
-		private readonly CleanupHelper m_cleanup;
+		private readonly equtl m_cleanup;
 		private Exception m_taskException;
 		private Task m_processingTask;
 		private CancellationTokenSource m_externalStopRequestCancellationTokenSource;
@@ -44,7 +44,7 @@ namespace Rebex.Net.Servers
 		{
 			CancellationTokenSource = new CancellationTokenSource();
 			m_status = ServiceStatus.NotStarted;
-			m_cleanup = new CleanupHelper();
+			m_cleanup = new equtl();
 			m_logWriter = new LogWriter(typeof(AsyncServiceBase));
 			m_disposed = false;
 		}
@@ -54,7 +54,7 @@ namespace Rebex.Net.Servers
 			logWriter = logWriter ?? new LogWriter(typeof(AsyncServiceBase));
 			CancellationTokenSource = new CancellationTokenSource();
 			m_status = ServiceStatus.NotStarted;
-			m_cleanup = new CleanupHelper();
+			m_cleanup = new equtl();
 			m_logWriter = logWriter;
 		}
 
@@ -192,7 +192,7 @@ namespace Rebex.Net.Servers
 		protected virtual async Task CleanupAsync()
 		{
 			ServiceStatus status;
-			using (await m_cleanup.EnterSurroundedByCleanupAsync().ConfigureAwait(false))
+			using (await m_cleanup.beyxt().ConfigureAwait(false))
 			{
 				status = m_status;
 				if (m_disposed)
@@ -230,7 +230,7 @@ namespace Rebex.Net.Servers
 
 		private async Task SwitchStateOnException(Exception serviceException)
 		{
-			using (await m_cleanup.EnterSurroundedByCleanupAsync().ConfigureAwait(false))
+			using (await m_cleanup.beyxt().ConfigureAwait(false))
 			{
 				m_status = ServiceStatus.Faulted;
 
@@ -241,7 +241,7 @@ namespace Rebex.Net.Servers
 
 		private async Task ChangeStateAsync(ServiceStatus fromState, ServiceStatus toState)
 		{
-			using (await m_cleanup.EnterSurroundedByCleanupAsync().ConfigureAwait(false))
+			using (await m_cleanup.beyxt().ConfigureAwait(false))
 			{
 				if (m_status != fromState)
 				{

@@ -66,7 +66,7 @@ namespace Rebex.Net.Tls13
 			if (alert.nfdht)
 			{
 				var alertDescription = alert.bxzeb();
-				wsdjf = new hekuv((byte)alertDescription.aiazr, (byte)alertDescription.dmuvu);
+				Alert = new hekuv((byte)alertDescription.aiazr, (byte)alertDescription.dmuvu);
 				var severityFatal = alertDescription.lpcpu();
 				yhcyw = severityFatal;
 				Status = severityFatal ? NetworkSessionExceptionStatus.ProtocolError : NetworkSessionExceptionStatus.Aborted;

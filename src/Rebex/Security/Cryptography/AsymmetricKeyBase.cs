@@ -6,6 +6,7 @@
 using System;
 using System.Security.Cryptography;
 using Rebex.Security.Cryptography.Pkcs;
+using pririvia;
 
 namespace Rebex.Security.Cryptography
 {
@@ -21,9 +22,9 @@ namespace Rebex.Security.Cryptography
 
 		public abstract byte[] hgrdf(byte[] value, SignatureParameters parameters);
 
-		public abstract bool gnirb(EncryptionParameters parameters, bool throwIfNotSupported);
+		public abstract bool gnirb(ucuop parameters, bool throwIfNotSupported);
 
-		public abstract byte[] qyobp(byte[] data, EncryptionParameters parameters);
+		public abstract byte[] qyobp(byte[] data, ucuop parameters);
 
 		protected abstract void DisposeCore(bool disposing);
 

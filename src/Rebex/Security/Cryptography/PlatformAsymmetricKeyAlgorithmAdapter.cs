@@ -25,7 +25,7 @@ namespace Rebex.Security.Cryptography
 
 			var keyFactory = PlatformKeyFactory.CreateOrNull(algorithm);
 			if (keyFactory == null)
-				return RSAManaged.CreateAdapterOrNull(algorithm);
+				return RSAManaged.biear(algorithm);
 
 			return new PlatformAsymmetricKeyAlgorithmAdapter(keyFactory);
 		}

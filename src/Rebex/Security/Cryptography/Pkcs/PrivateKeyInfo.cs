@@ -94,11 +94,47 @@ namespace Rebex.Security.Cryptography.Pkcs
 		}
 
 		/// <summary>
-		/// The content of the private key OCTET STRING.
+		/// The private key in the form key blobs use: seed and public key (64 bytes, or the seed
+		/// alone without a public key) for EdDSA, the expanded key (else the seed) for ML-DSA, and
+		/// the content of the private key OCTET STRING for the others.
 		/// </summary>
 		internal byte[] GetRawPrivateKey()
 		{
-			return privateKey.jegdb;
+			switch (algorithmId)
+			{
+			case AsymmetricKeyAlgorithmId.EdDsa:
+				byte[] seed = GetPrivateSeed();
+				PublicKeyInfo publicKeyInfo = GetPublicKey();
+				if (publicKeyInfo == null)
+				{
+					return seed;
+				}
+				byte[] result = new byte[64];
+				seed.CopyTo(result, 0);
+				publicKeyInfo.ToBytes().CopyTo(result, 32);
+				return result;
+			case AsymmetricKeyAlgorithmId.MLDsa:
+				MlDsaPrivateKey key = GetMlDsaKey();
+				return key.ExpandedKey ?? key.Seed;
+			default:
+				return privateKey.jegdb;
+			}
+		}
+
+		/// <summary>
+		/// The content of the OCTET STRING that the private key bytes encode, as in RFC 8410 keys.
+		/// </summary>
+		internal byte[] ejred()
+		{
+			return AsnDecoder.ReadOctetString(privateKey.jegdb, AsnEncodingRules.DER, out _);
+		}
+
+		/// <summary>
+		/// Sets the key algorithm, e.g. ECDH for an EC key whose identifier does not tell.
+		/// </summary>
+		internal void dlqwu(AsymmetricKeyAlgorithmId algorithmId)
+		{
+			this.algorithmId = algorithmId;
 		}
 
 		/// <summary>
@@ -112,7 +148,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 				byte[] key = privateKey.jegdb;
 				if (key.Length != 32 && key.Length != 64)
 				{
-					key = AsnDecoder.ReadOctetString(key, AsnEncodingRules.DER, out _);
+					key = ejred();
 				}
 				if (key.Length == 64)
 				{
@@ -139,11 +175,17 @@ namespace Rebex.Security.Cryptography.Pkcs
 		}
 
 		/// <summary>
-		/// The public key from [1], or for an EC key from the ECPrivateKey; null when there is none.
+		/// The public key from [1], for an EC key from the ECPrivateKey, or for an EdDSA key held as
+		/// 64 bytes from their second half; null when there is none.
 		/// </summary>
 		internal PublicKeyInfo GetPublicKey()
 		{
 			byte[] key = publicKey;
+			if (key == null && algorithmId == AsymmetricKeyAlgorithmId.EdDsa && privateKey.qsjjo == 64)
+			{
+				key = new byte[32];
+				Array.Copy(privateKey.jegdb, 32, key, 0, 32);
+			}
 			if (key == null && algorithm.Oid == EcOid)
 			{
 				EcPrivateKey ecKey = new EcPrivateKey();
@@ -205,6 +247,28 @@ namespace Rebex.Security.Cryptography.Pkcs
 				parameters.Y = y.ToByteArray(true, true);
 			}
 			return parameters;
+		}
+
+		/// <summary>
+		/// The algorithm name that picks a key factory, e.g. "rsa-2048" or "ecdsa-sha2-nistp256".
+		/// </summary>
+		internal string rpqxd()
+		{
+			int keySize = 0;
+			if (algorithmId == AsymmetricKeyAlgorithmId.RSA)
+			{
+				keySize = BitLength(GetRSAParameters().Modulus);
+			}
+			else if (algorithmId == AsymmetricKeyAlgorithmId.DSA)
+			{
+				keySize = BitLength(GetDSAParameters().P);
+			}
+			return AsymmetricKeyAlgorithmNames.GetName(algorithm, algorithmId, keySize);
+		}
+
+		internal static int BitLength(byte[] value)
+		{
+			return (int)ToNumber(value).GetBitLength();
 		}
 
 		private MlDsaPrivateKey GetMlDsaKey()

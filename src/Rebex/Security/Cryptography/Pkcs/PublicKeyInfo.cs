@@ -107,6 +107,23 @@ namespace Rebex.Security.Cryptography.Pkcs
 			return parameters;
 		}
 
+		/// <summary>
+		/// The algorithm name that picks a key factory, e.g. "rsa-2048" or "ecdsa-sha2-nistp256".
+		/// </summary>
+		internal string ssqqg()
+		{
+			int keySize = 0;
+			if (algorithm.Oid == RsaOid)
+			{
+				keySize = PrivateKeyInfo.BitLength(GetRSAParameters().Modulus);
+			}
+			else if (algorithm.Oid == DsaOid)
+			{
+				keySize = PrivateKeyInfo.BitLength(GetDSAParameters().P);
+			}
+			return AsymmetricKeyAlgorithmNames.GetName(algorithm, AsymmetricKeyAlgorithmId.ECDsa, keySize);
+		}
+
 		internal static byte[] EncodeRsaPublicKey(RSAParameters parameters)
 		{
 			AsnWriter writer = new AsnWriter(AsnEncodingRules.DER);

@@ -1,0 +1,12 @@
+using System;
+
+namespace Rebex.Net
+{
+	/// <summary>
+	/// Option flags of SSH sessions.
+	/// </summary>
+	[Flags]
+	public enum SshOptions
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Rebex.Net
+{
+	internal enum TlsBulkCipherMode
+	{
+		None = 0,
+		CBC = 1,
+		GCM = 2
+	}
+}

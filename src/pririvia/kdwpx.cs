@@ -1,0 +1,88 @@
+using Rebex.Security.Certificates;
+
+namespace pririvia
+{
+	internal sealed class kdwpx
+	{
+		private readonly string serverName;
+
+		private readonly jxaao<string> applicationProtocols;
+
+		private readonly bool validateCertificates;
+
+		private tzply<CertificateChain> offeredCertificates;
+
+		private tzply<CertificateChain> selectedCertificates;
+
+		private string applicationProtocol;
+
+		public kdwpx(string serverName, jxaao<string> applicationProtocols, tzply<CertificateChain> certificates, bool validateCertificates)
+		{
+			this.serverName = serverName;
+			this.applicationProtocols = applicationProtocols;
+			this.offeredCertificates = certificates;
+			this.validateCertificates = validateCertificates;
+		}
+
+		public string lnhkk
+		{
+			get
+			{
+				return this.serverName;
+			}
+		}
+
+		public jxaao<string> nqiwc
+		{
+			get
+			{
+				return this.applicationProtocols;
+			}
+		}
+
+		public bool wjkfd
+		{
+			get
+			{
+				return this.validateCertificates;
+			}
+		}
+
+		public tzply<CertificateChain> thzvt
+		{
+			get
+			{
+				return this.offeredCertificates;
+			}
+		}
+
+		public tzply<CertificateChain> quxhz
+		{
+			get
+			{
+				return this.selectedCertificates;
+			}
+			set
+			{
+				this.selectedCertificates = value;
+			}
+		}
+
+		public string fhqpo
+		{
+			get
+			{
+				return this.applicationProtocol;
+			}
+			set
+			{
+				this.applicationProtocol = value;
+			}
+		}
+
+		public void mafmu(tzply<CertificateChain> certificates)
+		{
+			this.offeredCertificates = certificates;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace pririvia
+{
+	internal interface mfpdw
+	{
+	}
+}

@@ -1,0 +1,130 @@
+using System;
+using Rebex.Net.Tls13;
+
+namespace pririvia
+{
+	internal sealed class tydyl
+	{
+		[ommug]
+		private snefs<xxazr> alert;
+
+		[ommug]
+		private snefs<Exception> exception;
+
+		private readonly bool closure;
+
+		private readonly string message;
+
+		public tydyl(snefs<xxazr> alert, snefs<Exception> exception, bool closure) : this(alert, exception, closure, null)
+		{
+		}
+
+		public tydyl(xxazr alert) : this((snefs<xxazr>)alert, snefs<Exception>.mxgcc, alert.dmuvu == lavsw.vphxy, null)
+		{
+		}
+
+		private tydyl(snefs<xxazr> alert, snefs<Exception> exception, bool closure, string message)
+		{
+			this.alert = alert;
+			this.exception = exception;
+			this.closure = closure;
+			this.message = message;
+		}
+
+		public string rszvx
+		{
+			get
+			{
+				return this.message;
+			}
+		}
+
+		public snefs<Exception> nriii
+		{
+			get
+			{
+				return this.exception;
+			}
+		}
+
+		public snefs<xxazr> pmgrk
+		{
+			get
+			{
+				return this.alert;
+			}
+		}
+
+		public xxazr qlcza()
+		{
+			if (this.alert.nfdht)
+			{
+				return this.alert.bxzeb();
+			}
+			lavsw description = this.exception.nfdht ? this.exception.bxzeb().hnelf() : lavsw.okiri;
+			return new xxazr(siagx._ipcg, description);
+		}
+
+		public bool pqufu()
+		{
+			return this.closure;
+		}
+
+		public static tydyl oeipm(snefs<Exception> exception)
+		{
+			return new tydyl(snefs<xxazr>.mxgcc, exception, false);
+		}
+
+		public static tydyl yunbb(Exception exception)
+		{
+			return new tydyl((snefs<xxazr>)new xxazr(siagx._ipcg, (lavsw)20), (snefs<Exception>)exception, false, exception.Message);
+		}
+
+		public static tydyl dnghv(string message, lavsw description, Exception innerException)
+		{
+			xxazr alert = new xxazr(siagx._ipcg, description);
+			Exception error = new Tls13Exception(message, innerException, (snefs<xxazr>)alert);
+			return new tydyl((snefs<xxazr>)alert, (snefs<Exception>)error, false, message);
+		}
+
+		public static tydyl iwfdv(string message)
+		{
+			return dnghv(message, (lavsw)47, null);
+		}
+
+		public static tydyl wnpzp(string message)
+		{
+			return dnghv(message, (lavsw)42, null);
+		}
+
+		public static tydyl avcil(string message)
+		{
+			return dnghv(message, (lavsw)110, null);
+		}
+
+		public static tydyl zaiij(string message)
+		{
+			return dnghv(message, (lavsw)113, null);
+		}
+
+		public static tydyl qsxhk(string message)
+		{
+			return dnghv(message, lavsw._his, null);
+		}
+
+		public static tydyl pilbc(string message)
+		{
+			return dnghv(message, (lavsw)22, null);
+		}
+
+		public static tydyl dmlcd(string message)
+		{
+			return dnghv(message, (lavsw)10, null);
+		}
+
+		public static explicit operator tydyl(Exception exception)
+		{
+			return oeipm((snefs<Exception>)exception);
+		}
+	}
+}
