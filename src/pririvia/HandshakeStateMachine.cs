@@ -1,3 +1,4 @@
+using sqkza = pririvia.HandshakeMessage;
 using ysoir = pririvia.nxyxe;
 namespace pririvia
 {
@@ -27,7 +28,7 @@ namespace pririvia
 
 		internal static void ProcessReceived(ref uevbo currentState, sqkza message, Rebex.Net.TlsConnectionEnd localRole)
 		{
-			bool isInbound = message.hjgaj == ysoir.yilyy;
+			bool isInbound = message.MessageType == ysoir.yilyy;
 			var result = isInbound ? Current.ReceivedHandshake(currentState, (yjfte)message, localRole) : Current.ReceivedChangeCipherSpec(currentState, localRole);
 
 			if (result.ftwux)
@@ -38,7 +39,7 @@ namespace pririvia
 
 		internal static void ProcessSent(ref uevbo currentState, sqkza message, Rebex.Net.TlsConnectionEnd localRole)
 		{
-			bool isInbound = message.hjgaj == ysoir.yilyy;
+			bool isInbound = message.MessageType == ysoir.yilyy;
 			var result = isInbound ? Current.SentHandshake(currentState, (yjfte)message, localRole) : Current.SentChangeCipherSpec(currentState, localRole);
 
 			if (result.ftwux)

@@ -268,7 +268,7 @@ namespace pririvia
 			return result;
 		}
 
-		public static bool IsCurveSupported(Rebex.Net.TlsProtocol protocol, bjitn curveType)
+		public static bool IsProtocolSupported(Rebex.Net.TlsProtocol protocol, bjitn curveType)
 		{
 			Rebex.Net.TlsEllipticCurve curve;
 			string algorithmOid;

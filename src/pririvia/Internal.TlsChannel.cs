@@ -1,3 +1,4 @@
+using mqvco = Rebex.Net.Tls13.TlsUtils;
 using System;
 using System.Threading.Tasks;
 using Rebex;
@@ -111,7 +112,7 @@ namespace pririvia
 					if (!receiveState.ycspe)
 					{
 						receiveState = new klrzh(receiveState.dbvav, receiveState.zywpm, true);
-						if (!mqvco.xfztc((sfjwy) (ushort) (buffer[1] << 8 | buffer[2])))
+						if (!mqvco.IsSupportedVersion((sfjwy) (ushort) (buffer[1] << 8 | buffer[2])))
 						{
 							return mywqf.ynlfr(receiveState, CreateUnsupportedVersionError(buffer));
 						}
@@ -159,7 +160,7 @@ namespace pririvia
 					if (!receiveState.ycspe)
 					{
 						receiveState = new klrzh(receiveState.dbvav, receiveState.zywpm, true);
-						if (!mqvco.xfztc((sfjwy) (ushort) (buffer[1] << 8 | buffer[2])))
+						if (!mqvco.IsSupportedVersion((sfjwy) (ushort) (buffer[1] << 8 | buffer[2])))
 						{
 							return mywqf.ynlfr(receiveState, CreateUnsupportedVersionError(buffer));
 						}
@@ -274,7 +275,7 @@ namespace pririvia
 
 		private static void LogReceivedRecord(volla log, dvapn message)
 		{
-			iegiq.gaqur(log, LogLevel.Verbose, "TLS", fpyaw.qkhgj("Received TLS packet ({0}):", mqvco.uztfz(message.ajzmt)), message.uizqx);
+			iegiq.gaqur(log, LogLevel.Verbose, "TLS", fpyaw.qkhgj("Received TLS packet ({0}):", mqvco.ToString(message.ajzmt)), message.uizqx);
 		}
 	}
 
@@ -328,7 +329,7 @@ namespace pririvia
 		        return;
 		    }
 
-			iegiq.gaqur(log, LogLevel.Verbose, "TLS", fpyaw.qkhgj("Sending TLS packet ({0}):", mqvco.uztfz(sendDataRequest.symfh)), sendDataRequest.vopyh);
+			iegiq.gaqur(log, LogLevel.Verbose, "TLS", fpyaw.qkhgj("Sending TLS packet ({0}):", mqvco.ToString(sendDataRequest.symfh)), sendDataRequest.vopyh);
 
 			if (sendDataRequest.symfh == nxyxe.xgrru)
 			{

@@ -1,3 +1,4 @@
+using mqvco = Rebex.Net.Tls13.TlsUtils;
 using ExtensionType = pririvia.ulljb;
 using nkpvi = Rebex.Net.HandshakeType;
 #if !REBEX_PUBLIC
@@ -104,7 +105,7 @@ namespace pririvia
 		/// <summary>
 		/// Returns a value indicating whether an extension is a pre-shared key.
 		/// </summary>
-		public bool IsPreSharedKey => mqvco.qhqwu(extensionType);
+		public bool IsPreSharedKey => mqvco.IsPreSharedKey(extensionType);
 
 		/// <summary>
 		/// Gets an actual data of the extension.
@@ -231,7 +232,7 @@ namespace pririvia
 		/// <returns></returns>
 		public override string ToString()
 		{
-			return fpyaw.glxin("{0}: data=byte[{1}]", mqvco.ufdxk(ExtensionType), Data.igxxi);
+			return fpyaw.glxin("{0}: data=byte[{1}]", mqvco.ToString(ExtensionType), Data.igxxi);
 		}
 
 		protected virtual ushort? ComputeTotalLength()
@@ -243,7 +244,7 @@ namespace pririvia
 		{
 			prefix = prefix ?? string.Empty;
 			suffix = suffix ?? string.Empty;
-			throw new Tls13SyntaxException(fpyaw.kzskv(InvalidDataFormat, prefix, mqvco.ufdxk(ExtensionType), suffix));
+			throw new Tls13SyntaxException(fpyaw.kzskv(InvalidDataFormat, prefix, mqvco.ToString(ExtensionType), suffix));
 		}
 
 		private void EncodeBody(jxiyp stream)

@@ -268,7 +268,7 @@ namespace pririvia
         private int CountHashAlgorithm(
             global::Rebex.Security.Cryptography.KeyDerivationParameters parameters)
         {
-            if (parameters.HashAlgorithm == global::Rebex.Security.Cryptography.HashAlgorithmId.None)
+            if (parameters.HashAlgorithm == default(global::Rebex.Security.Cryptography.HashingAlgorithmId))
             {
                 return 0;
             }
@@ -313,7 +313,7 @@ namespace pririvia
             ref global::pririvia.frkks<global::pririvia.ahvtg, global::pririvia.xoiaq<global::pririvia.ahvtg>> iterator)
         {
             // BCRYPT_KDF_HASH_ALGORITHM: Name of the hash algorithm to use for this KDF
-            if (parameters.HashAlgorithm != global::Rebex.Security.Cryptography.HashAlgorithmId.None)
+            if (parameters.HashAlgorithm != default(global::Rebex.Security.Cryptography.HashingAlgorithmId))
             {
                 global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.kwkuw.bxcvw.yslfm, parameters.HashAlgorithm.ToString());
                 iterator.iqvzq(item);

@@ -43,10 +43,10 @@ namespace pririvia
             return System.BitConverter.ToInt32(buffer, 0);
         }
 
-        public static global::pririvia.kwkuw.eztus cjvpt(
+        public static global::pririvia.kwkuw.wzzsu cjvpt(
             global::pririvia.qlomz algorithmHandle)
         {
-            return global::pririvia.fhhzj.QueryProperty<global::pririvia.kwkuw.eztus>("AuthTagLength", algorithmHandle);
+            return global::pririvia.fhhzj.QueryProperty<global::pririvia.kwkuw.wzzsu>("AuthTagLength", algorithmHandle);
         }
 
         public static global::System.Security.Cryptography.KeySizes[] ksqea(

@@ -1139,7 +1139,7 @@ namespace pririvia
 					{
 						if (!lifetime.qkbue)
 						{
-							sglbh(Rebex.LogLevel.Debug, "Ignoring outgoing packet {0}.", pldlt.fcqbw(type));
+							sglbh(Rebex.LogLevel.Debug, "Ignoring outgoing packet {0}.", PacketTypeExtensions.GetProtocolName(type));
 						}
 						lifetime.ngylm(wrapSendError);
 						miutx state;
@@ -1166,12 +1166,12 @@ namespace pririvia
 						case miutx.gfuqe:
 							if (type != PacketType.Disconnect)
 							{
-								sglbh(Rebex.LogLevel.Debug, "Ignoring outgoing packet {0}.", pldlt.fcqbw(type));
+								sglbh(Rebex.LogLevel.Debug, "Ignoring outgoing packet {0}.", PacketTypeExtensions.GetProtocolName(type));
 								return;
 							}
 							break;
 						case miutx.xspqa:
-							sglbh(Rebex.LogLevel.Debug, "Ignoring outgoing packet {0}.", pldlt.fcqbw(type));
+							sglbh(Rebex.LogLevel.Debug, "Ignoring outgoing packet {0}.", PacketTypeExtensions.GetProtocolName(type));
 							return;
 						default:
 							throw new Rebex.Net.SshException(false, laxeo.bfkcq, "Cannot send packet over channel in invalid state.");
@@ -1213,13 +1213,13 @@ namespace pririvia
 							{
 								if ((type == PacketType.UserAuthRequest || type == PacketType.UserAuthInfoResponse) && !IsSensitiveLoggingAllowed(log))
 								{
-									string hiddenMessage = fpyaw.glxin("Sending packet {0} ({1} hidden bytes).", pldlt.fcqbw(type), length);
+									string hiddenMessage = fpyaw.glxin("Sending packet {0} ({1} hidden bytes).", PacketTypeExtensions.GetProtocolName(type), length);
 									log.Write(Rebex.LogLevel.Verbose, sourceType, sourceId, "SSH", hiddenMessage);
 								}
 								else
 								{
 									logData = sendBuffer.dexif();
-									string dataMessage = fpyaw.glxin("Sending packet {0} ({1} bytes).", pldlt.fcqbw(type), length);
+									string dataMessage = fpyaw.glxin("Sending packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), length);
 									log.Write(Rebex.LogLevel.Verbose, sourceType, sourceId, "SSH", dataMessage, logData, 0, logData.Length);
 								}
 								log = null;
@@ -1234,7 +1234,7 @@ namespace pririvia
 						}
 						if (log != null && (int)log.Level <= (int)packetLogLevel)
 						{
-							fuxnm(packetLogLevel, "Sent packet {0} ({1} bytes).", pldlt.fcqbw(type), length);
+							fuxnm(packetLogLevel, "Sent packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), length);
 							if (logData != null)
 							{
 								log.Write((Rebex.LogLevel)0, sourceType, sourceId, "SSH", "Sent packet data:", logData, 0, logData.Length);
@@ -1584,7 +1584,7 @@ namespace pririvia
 				}
 				else
 				{
-					fuxnm(Rebex.LogLevel.Error, "Error while processing packet {0}: {1}", pldlt.fcqbw(type), error);
+					fuxnm(Rebex.LogLevel.Error, "Error while processing packet {0}: {1}", PacketTypeExtensions.GetProtocolName(type), error);
 				}
 			}
 			try
@@ -1781,12 +1781,12 @@ namespace pririvia
 			{
 				if ((int)kind == 0 && (int)log.Level <= 10)
 				{
-					string message = fpyaw.glxin("Received packet {0} ({1} bytes).", pldlt.fcqbw(type), reader.kmzrg);
+					string message = fpyaw.glxin("Received packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), reader.kmzrg);
 					log.Write(Rebex.LogLevel.Verbose, sourceType, sourceId, "SSH", message, reader.xswxd(), 0, reader.kmzrg);
 				}
 				else if ((int)log.Level <= (int)packetLogLevel)
 				{
-					fuxnm(packetLogLevel, "Received packet {0} ({1} bytes).", pldlt.fcqbw(type), reader.kmzrg);
+					fuxnm(packetLogLevel, "Received packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), reader.kmzrg);
 					if ((int)log.Level < (int)packetLogLevel && ((type != PacketType.UserAuthRequest && type != PacketType.UserAuthInfoResponse) || IsSensitiveLoggingAllowed(log)))
 					{
 						log.Write((Rebex.LogLevel)0, sourceType, sourceId, "SSH", "Received packet data:", reader.xswxd(), 0, reader.kmzrg);
@@ -1797,7 +1797,7 @@ namespace pririvia
 			{
 				nonKexPacketReceived = true;
 			}
-			switch (pldlt.pcnxb(type))
+			switch (PacketTypeExtensions.GetCategory(type))
 			{
 			case 0:
 			case 1:
@@ -1861,9 +1861,9 @@ namespace pririvia
 				}
 				if (connection == null)
 				{
-					if (pldlt.uqmwz(type))
+					if (PacketTypeExtensions.IsKnown(type))
 					{
-						throw qabkm(laxeo.pdysz, "Received packet " + pldlt.fcqbw(type) + " before authentication.", true);
+						throw qabkm(laxeo.pdysz, "Received packet " + PacketTypeExtensions.GetProtocolName(type) + " before authentication.", true);
 					}
 					await lsbzh.zptzx(fcsrj(new vwpls(sequence)), false);
 					return diwko.myrps;

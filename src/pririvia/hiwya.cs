@@ -48,5 +48,15 @@ namespace pririvia
 			}
 			return njgja.ozwop(publicKey);
 		}
+
+		public jltkn tizbt()
+		{
+			throw new System.Security.Cryptography.CryptographicException("Only public keys are supported.");
+		}
+
+		public jltkn yotoz(Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo privateKey)
+		{
+			throw new System.Security.Cryptography.CryptographicException("Only public keys are supported.");
+		}
 	}
 }

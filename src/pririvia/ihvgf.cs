@@ -52,6 +52,15 @@ namespace pririvia
         X25519MLKEM768 = 4588,
         SecP384r1MLKEM1024 = 4589,
         SECP384R1MLKEM1024 = 4589,
-        privateUseFlagMask = 65024
+        privateUseFlagMask = 65024,
+        None = 0,
+        BrainpoolP256r1Tls13 = 31,
+        BrainpoolP384r1Tls13 = 32,
+        BrainpoolP512r1Tls13 = 33,
+        Ffdhe2048 = 256,
+        Ffdhe3072 = 257,
+        Ffdhe4096 = 258,
+        Ffdhe6144 = 259,
+        Ffdhe8192 = 260
     }
 }

@@ -58,6 +58,30 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// A position past the end of the data makes the bytes up to it part of the data.
+		/// </summary>
+		public override int nkkoq
+		{
+			get
+			{
+				return this.position;
+			}
+			set
+			{
+				if (value < 0)
+				{
+					throw new ArgumentOutOfRangeException("value");
+				}
+				this.efdvl(value);
+				this.position = value;
+				if (value > this.length)
+				{
+					this.length = value;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Setting the length grows the buffer when needed and pulls the position back inside it.
 		/// </summary>
 		public override int kmzrg
@@ -113,7 +137,8 @@ namespace pririvia
 
 		public void zzlll(byte value)
 		{
-			this.buffer[this.Advance(1)] = value;
+			int i = this.Advance(1);
+			this.buffer[i] = value;
 		}
 
 		public void quymd(bool value)
@@ -159,7 +184,8 @@ namespace pririvia
 		/// </summary>
 		public void rkxnm(byte[] data)
 		{
-			Buffer.BlockCopy(data, 0, this.buffer, this.Advance(data.Length), data.Length);
+			int i = this.Advance(data.Length);
+			Buffer.BlockCopy(data, 0, this.buffer, i, data.Length);
 		}
 
 		/// <summary>
@@ -188,7 +214,8 @@ namespace pririvia
 		public void pgreb(byte[] data, int offset, int count)
 		{
 			this.hihor(count);
-			Buffer.BlockCopy(data, offset, this.buffer, this.Advance(count), count);
+			int i = this.Advance(count);
+			Buffer.BlockCopy(data, offset, this.buffer, i, count);
 		}
 
 		public void aiftd(byte[] data)
@@ -219,7 +246,8 @@ namespace pririvia
 			{
 				this.zzlll(0);
 			}
-			Buffer.BlockCopy(value, first, this.buffer, this.Advance(count), count);
+			int i = this.Advance(count);
+			Buffer.BlockCopy(value, first, this.buffer, i, count);
 		}
 
 		/// <summary>

@@ -1,3 +1,4 @@
+using mqvco = Rebex.Net.Tls13.TlsUtils;
 using System;
 using System.Runtime.CompilerServices;
 using Rebex;
@@ -96,7 +97,7 @@ namespace pririvia
 
 		protected virtual flzud<vyelb> kmdln(nxyxe contentType)
 		{
-			if (mqvco.xhavp(contentType))
+			if (mqvco.IsContentType(contentType))
 			{
 				return vyelb.tayck;
 			}

@@ -4,6 +4,10 @@ namespace pririvia
 	{
 		fhpwz = 0,
 		wmmao = 1,
-		klagi = 2
+		klagi = 2,
+		WithoutRoot = 0,
+		LeafOnly = 1,
+		CurrentChain = 2,
+		WithRoot = 3
 	}
 }

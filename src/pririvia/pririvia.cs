@@ -1,3 +1,4 @@
+using mqvco = Rebex.Net.Tls13.TlsUtils;
 using nkpvi = Rebex.Net.HandshakeType;
 using System;
 using System.Collections.Generic;
@@ -87,7 +88,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private static Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode ReadMode(zzbec reader)
         {
             Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode pskKeyExchangeMode = (Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode)reader.chgzi();
-            if (!mqvco.aobcy(pskKeyExchangeMode))
+            if (!mqvco.IsPskKeyExchangeMode(pskKeyExchangeMode))
             {
                 throw new Rebex.Net.Tls13.Tls13SyntaxException(fpyaw.qkhgj("PskKeyExchangeModesExtension - PskKeyExchangeMode '{0}' is undefined.", (object)pskKeyExchangeMode));
             }
@@ -530,7 +531,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private static rooav ReadServerName(zzbec reader)
         {
             mewcz nameType = (mewcz)reader.chgzi();
-            if (!mqvco.kqgxm(nameType))
+            if (!mqvco.IsServerNameType(nameType))
             {
                 throw new Rebex.Net.Tls13.Tls13SemanticException("Unsupported SNI name type.");
             }

@@ -4,6 +4,7 @@ namespace pririvia
 	{
 		mfydd = 1,
 		Fatal = 2,
-		_ipcg = 2
+		_ipcg = 2,
+		Warning = 1
 	}
 }

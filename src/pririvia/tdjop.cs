@@ -1,3 +1,4 @@
+using lgsrb = pririvia.yjfte;
 using nkpvi = Rebex.Net.HandshakeType;
 using Rebex;
 using static Rebex.EncodingTools;

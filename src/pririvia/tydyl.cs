@@ -77,7 +77,7 @@ namespace pririvia
 
 		public static tydyl yunbb(Exception exception)
 		{
-			return new tydyl((snefs<xxazr>)new xxazr(siagx._ipcg, (lavsw)20), (snefs<Exception>)exception, false, exception.Message);
+			return new tydyl((snefs<xxazr>)new xxazr(siagx._ipcg, lavsw.BadRecordMac), (snefs<Exception>)exception, false, exception.Message);
 		}
 
 		public static tydyl dnghv(string message, lavsw description, Exception innerException)
@@ -89,22 +89,22 @@ namespace pririvia
 
 		public static tydyl iwfdv(string message)
 		{
-			return dnghv(message, (lavsw)47, null);
+			return dnghv(message, lavsw.IllegalParameter, null);
 		}
 
 		public static tydyl wnpzp(string message)
 		{
-			return dnghv(message, (lavsw)42, null);
+			return dnghv(message, lavsw.BadCertificate, null);
 		}
 
 		public static tydyl avcil(string message)
 		{
-			return dnghv(message, (lavsw)110, null);
+			return dnghv(message, lavsw.UnsupportedExtension, null);
 		}
 
 		public static tydyl zaiij(string message)
 		{
-			return dnghv(message, (lavsw)113, null);
+			return dnghv(message, lavsw.BadCertificateStatusResponse, null);
 		}
 
 		public static tydyl qsxhk(string message)
@@ -114,12 +114,12 @@ namespace pririvia
 
 		public static tydyl pilbc(string message)
 		{
-			return dnghv(message, (lavsw)22, null);
+			return dnghv(message, lavsw.RecordOverflow, null);
 		}
 
 		public static tydyl dmlcd(string message)
 		{
-			return dnghv(message, (lavsw)10, null);
+			return dnghv(message, lavsw.UnexpectedMessage, null);
 		}
 
 		public static explicit operator tydyl(Exception exception)

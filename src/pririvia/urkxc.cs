@@ -76,7 +76,7 @@ namespace pririvia
 			case PacketType.UserAuthGssapiErrorToken:
 				return true;
 			}
-			this.session.sglbh(LogLevel.Error, "Unexpected packet {0}", pldlt.fcqbw(messageType));
+			this.session.sglbh(LogLevel.Error, "Unexpected packet {0}", PacketTypeExtensions.GetProtocolName(messageType));
 			throw new SshException(true, laxeo.pdysz, "Unexpected packet.").cjdgr();
 		}
 

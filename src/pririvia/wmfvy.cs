@@ -1,3 +1,4 @@
+using mqvco = Rebex.Net.Tls13.TlsUtils;
 using nkpvi = Rebex.Net.HandshakeType;
 using System;
 using Rebex;
@@ -56,7 +57,7 @@ namespace pririvia
 		{
 			if (this.tlsConnectionInfo.coorl.nfdht)
 			{
-				this.tlsConnectionInfo.coorl = this.tlsConnectionInfo.coorl.bxzeb().pweuj(mqvco.afhlb(signatureAlgorithm));
+				this.tlsConnectionInfo.coorl = this.tlsConnectionInfo.coorl.bxzeb().pweuj(mqvco.ToKeyAlgorithm(signatureAlgorithm));
 			}
 			return pririvia.vyelb.tayck;
 		}
@@ -144,7 +145,7 @@ namespace pririvia
 			iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Certificate verification result: {0}.", tlsCertificateAcceptance);
 			if (tlsCertificateAcceptance != TlsCertificateAcceptance.Accept)
 			{
-				return pririvia.tydyl.dnghv("ClientWaitForCertificateVerifyState/verifyCertificate - " + fpyaw.qkhgj(CertificateValidationFailedMessage, tlsCertificateAcceptance), mqvco.zdjma(tlsCertificateAcceptance), CertificateVerifier.oniju(tlsCertificateAcceptance, "server", chain, verificationOptions.gqhzd));
+				return pririvia.tydyl.dnghv("ClientWaitForCertificateVerifyState/verifyCertificate - " + fpyaw.qkhgj(CertificateValidationFailedMessage, tlsCertificateAcceptance), mqvco.ToAlertDescription(tlsCertificateAcceptance), CertificateVerifier.oniju(tlsCertificateAcceptance, "server", chain, verificationOptions.gqhzd));
 			}
 			return pririvia.vyelb.tayck;
 		}
@@ -178,7 +179,7 @@ namespace pririvia
 		{
 			if (iegiq.eucat(this.lfkpo, LogLevel.Debug))
 			{
-				iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Verifying server identity (CertificateVerify message with {0} signature).", mqvco.dfjch(certificateVerify.jlnjp));
+				iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Verifying server identity (CertificateVerify message with {0} signature).", mqvco.ToString(certificateVerify.jlnjp));
 			}
 			if (!this.certificateService.dvnrv(chain.LeafCertificate, certificateVerify.ptjze, certificateVerify.jlnjp, signedContent, kzcfd.txvgr))
 			{

@@ -39,7 +39,7 @@ namespace pririvia
 		/// <summary>
 		/// Offset of the next byte to read, from the start of the data.
 		/// </summary>
-		public int nkkoq
+		public virtual int nkkoq
 		{
 			get
 			{
@@ -123,6 +123,7 @@ namespace pririvia
 
 		public byte[] hczkv(int count)
 		{
+			this.Need(count);
 			byte[] result = new byte[count];
 			this.krvov(result, 0, count);
 			return result;

@@ -25,6 +25,8 @@ namespace Rebex.Net
 		[NonSerialized]
 		private bool brief;
 
+		private string detail;
+
 		public SshException(string message) : base(message)
 		{
 		}
@@ -87,6 +89,21 @@ namespace Rebex.Net
 			get
 			{
 				return this.brief;
+			}
+		}
+
+		/// <summary>
+		/// Extra detail for the log, as a format whose {0} stands for the message.
+		/// </summary>
+		internal string vdeyh
+		{
+			get
+			{
+				return this.detail;
+			}
+			set
+			{
+				this.detail = value;
 			}
 		}
 

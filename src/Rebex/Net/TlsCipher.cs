@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Rebex.Net.Tls13.CryptoProtocol;
 using Rebex.Security.Certificates;
 
 namespace Rebex.Net

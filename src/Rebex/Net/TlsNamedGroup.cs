@@ -1,3 +1,5 @@
+using TlsProtocolSettings = pririvia.HelloExtensions;
+using CipherAlgorithm = pririvia.bjitn;
 using NamedGroup = pririvia.ihvgf;
 using System;
 using System.Collections.Generic;
@@ -147,7 +149,7 @@ namespace Rebex.Net
         /// Initializes a new instance of the <see cref="TlsNamedGroup"/> class with the specified NamedGroup name.
         /// </summary>
         public TlsNamedGroup(string name, bool generateKeyShareInClientHello = true)
-            : this(name, NamedGroupUtils.Parse(name), generateKeyShareInClientHello)
+            : this(name, Rebex.Net.Tls13.TlsUtils.ToTlsNamedCurve(name), generateKeyShareInClientHello)
         {
         }
 

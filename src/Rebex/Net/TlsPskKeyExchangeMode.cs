@@ -8,7 +8,7 @@ namespace Rebex.Net {
 			this.Name = name;
 			this.Mode = mode.bxzeb();
 		}
-		public TlsPskKeyExchangeMode(string name) : this(name, pririvia.mqvco.ilzyo(name)) {
+		public TlsPskKeyExchangeMode(string name) : this(name, Rebex.Net.Tls13.TlsUtils.ParsePskKeyExchangeMode(name)) {
 		}
 		public string Name {
 			get {

@@ -17,7 +17,7 @@ namespace Rebex.Net {
 			this.Tls13Scheme = tls13Scheme;
 			this.UpdateAvailability();
 		}
-		public TlsSignatureScheme(string name) : this(name, pririvia.ojcll.ifynx(name), pririvia.mqvco.fglqc(name)) {
+		public TlsSignatureScheme(string name) : this(name, pririvia.ojcll.ifynx(name), Rebex.Net.Tls13.TlsUtils.ParseTlsSignatureSchemeID(name)) {
 		}
 		public string Name {
 			get {

@@ -1,4 +1,4 @@
-namespace Rebex.Net
+namespace Rebex.Net.Tls13
 {
 	using System;
 	using System.Collections.Generic;
@@ -9,6 +9,17 @@ namespace Rebex.Net
 	using Rebex.Net.Tls13.CryptoProtocol;
 	using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 	using Rebex.Security.Certificates;
+	using AlertDescription = pririvia.lavsw;
+	using AlertLevel = pririvia.siagx;
+	using CertificateType = pririvia.vqcoy;
+	using CertificateVerificationType = pririvia.nsrvw;
+	using ContentType = pririvia.nxyxe;
+	using ExtensionType = pririvia.ulljb;
+	using LegacyNamedCurve = pririvia.bjitn;
+	using TlsConnectionEnd = Rebex.Net.Tls13.CryptoProtocol.TlsConnectionEnd;
+	using TlsNamedCurve = pririvia.ihvgf;
+	using TlsSignatureSchemeID = pririvia.bqhyc;
+	using TlsVersion = pririvia.sfjwy;
 
 	static class TlsUtils
 	{
@@ -383,6 +394,22 @@ namespace Rebex.Net
 			}
 		}
 
+		/// <summary>
+		/// Returns a value indicating whether the extension type is the pre-shared key extension.
+		/// </summary>
+		internal static bool IsPreSharedKey(ExtensionType value)
+		{
+			return value == ExtensionType.PreSharedKey;
+		}
+
+		/// <summary>
+		/// Returns a value indicating whether the server name type is host_name, the only type defined (RFC 6066).
+		/// </summary>
+		internal static bool IsServerNameType(pririvia.mewcz value)
+		{
+			return value == 0;
+		}
+
 		public static void CheckEnumValues(TlsSignatureSchemeID value)
 		{
 			switch (value)
@@ -652,7 +679,7 @@ namespace Rebex.Net
 				case EmptyRenegotiationInfoScsv:
 					return "TLS_EMPTY_RENEGOTIATION_INFO_SCSV";
 			}
-			TlsCipherSuite tlsCipherSuite = TlsCipher.GetCipherSuiteInternal((TlsCipherSuiteId)cs);
+			TlsCipherSuite tlsCipherSuite = TlsCipher.yhffz((TlsCipherSuiteId)cs);
 			if (tlsCipherSuite == 0)
 			{
 				return ToStringCore((ushort)cs, 2);

@@ -1,79 +1,47 @@
 /*
- * Reads and writes the SSH data types of RFC 4251 in big-endian order: bytes, booleans, 32-bit
- * integers, binary strings with a 32-bit length prefix, UTF-8 strings, comma-separated name lists
- * and multiple-precision integers. A buffer built over received bytes is read from the front; an
- * empty one grows as it is written and ToArray returns what was written. A read past the end of
- * the data throws ReaderException, which the message parsers turn into an SshException.
+ * The SSH data types of RFC 4251 under readable names, on top of the shared byte buffer: bytes,
+ * booleans, 32-bit integers, binary strings with a 32-bit length prefix, UTF-8 strings,
+ * comma-separated name lists and multiple-precision integers. A buffer built over received bytes
+ * is read from the front; an empty one grows as it is written and ToArray returns what was
+ * written. A read past the end of the data or a malformed field throws ReaderException, which the
+ * message parsers turn into an SshException.
  */
 using System;
 using System.Text;
+using pririvia;
 
 namespace Rebex.Net.Protocol
 {
-	internal class PacketBuffer
+	internal class PacketBuffer : jxiyp
 	{
-		private byte[] buffer;
-
-		private int position;
-
-		private int length;
+		private static readonly Encoding StrictUtf8 = new UTF8Encoding(false, true);
 
 		public PacketBuffer()
 		{
-			this.buffer = new byte[256];
 		}
 
-		public PacketBuffer(byte[] data)
+		public PacketBuffer(byte[] data) : base(data)
 		{
-			this.buffer = data;
-			this.length = data.Length;
 		}
 
 		public byte[] ToArray()
 		{
-			byte[] result = new byte[this.length];
-			Buffer.BlockCopy(this.buffer, 0, result, 0, this.length);
-			return result;
-		}
-
-		private void Reserve(int count)
-		{
-			if (this.length + count <= this.buffer.Length)
-			{
-				return;
-			}
-			byte[] larger = new byte[Math.Max(this.buffer.Length * 2, this.length + count)];
-			Buffer.BlockCopy(this.buffer, 0, larger, 0, this.length);
-			this.buffer = larger;
-		}
-
-		private void Need(int count)
-		{
-			if (count < 0 || this.length - this.position < count)
-			{
-				throw new ReaderException("Not enough data.");
-			}
+			return this.dexif();
 		}
 
 		public void WriteByte(byte value)
 		{
-			this.Reserve(1);
-			this.buffer[this.length++] = value;
+			this.zzlll(value);
 		}
 
 		public void WriteBoolean(bool value)
 		{
-			this.WriteByte((byte)(value ? 1 : 0));
+			this.quymd(value);
 		}
 
 		public void WriteInt32(int value)
 		{
-			this.Reserve(4);
-			this.buffer[this.length] = (byte)(value >> 24);
-			this.buffer[this.length + 1] = (byte)(value >> 16);
-			this.buffer[this.length + 2] = (byte)(value >> 8);
-			this.buffer[this.length + 3] = (byte)value;
-			this.length += 4;
+			this.hihor(value);
 		}
 
 		/// <summary>
@@ -81,56 +49,44 @@ namespace Rebex.Net.Protocol
 		/// </summary>
 		public void WriteRawBytes(byte[] data, int offset, int count)
 		{
-			this.Reserve(count);
-			Buffer.BlockCopy(data, offset, this.buffer, this.length, count);
-			this.length += count;
+			byte[] part = new byte[count];
+			Buffer.BlockCopy(data, offset, part, 0, count);
+			this.rkxnm(part);
 		}
 
 		public void WriteSsh2BinaryString(byte[] data)
 		{
-			this.WriteInt32(data.Length);
-			this.WriteRawBytes(data, 0, data.Length);
+			this.aiftd(data);
 		}
 
 		public void WriteSsh2String(string value)
 		{
-			this.WriteSsh2BinaryString(Encoding.UTF8.GetBytes(value));
+			this.mxvof(value);
 		}
 
 		public void WriteNameList(string[] names)
 		{
-			this.WriteSsh2String(string.Join(",", names));
+			this.mxvof(string.Join(",", names));
 		}
 
 		/// <summary>
-		/// Writes an unsigned big-endian value as an mpint: redundant leading zeros are dropped and
-		/// a zero byte is put in front when the top bit is set, so the value never reads as
-		/// negative. Zero is written with a zero length.
+		/// Writes an unsigned big-endian value as an mpint; zero is written with a zero length.
 		/// </summary>
 		public void WriteMpInt(byte[] value)
 		{
-			int start = 0;
-			while (start < value.Length && value[start] == 0)
-			{
-				start++;
-			}
-			int count = value.Length - start;
-			if (count > 0 && value[start] >= 128)
-			{
-				this.WriteInt32(count + 1);
-				this.WriteByte(0);
-			}
-			else
-			{
-				this.WriteInt32(count);
-			}
-			this.WriteRawBytes(value, start, count);
+			this.krxez(value);
 		}
 
 		public byte ReadByte()
 		{
-			this.Need(1);
-			return this.buffer[this.position++];
+			try
+			{
+				return this.chgzi();
+			}
+			catch (InvalidOperationException ex)
+			{
+				throw new ReaderException(ex.Message);
+			}
 		}
 
 		public bool ReadBoolean()
@@ -140,10 +96,14 @@ namespace Rebex.Net.Protocol
 
 		public int ReadInt32()
 		{
-			this.Need(4);
-			int value = this.buffer[this.position] << 24 | this.buffer[this.position + 1] << 16 | this.buffer[this.position + 2] << 8 | this.buffer[this.position + 3];
-			this.position += 4;
-			return value;
+			try
+			{
+				return this.nbtge();
+			}
+			catch (InvalidOperationException ex)
+			{
+				throw new ReaderException(ex.Message);
+			}
 		}
 
 		/// <summary>
@@ -156,11 +116,14 @@ namespace Rebex.Net.Protocol
 
 		public byte[] ReadBytes(int count)
 		{
-			this.Need(count);
-			byte[] result = new byte[count];
-			Buffer.BlockCopy(this.buffer, this.position, result, 0, count);
-			this.position += count;
-			return result;
+			try
+			{
+				return this.hczkv(count);
+			}
+			catch (InvalidOperationException ex)
+			{
+				throw new ReaderException(ex.Message);
+			}
 		}
 
 		/// <summary>
@@ -169,8 +132,7 @@ namespace Rebex.Net.Protocol
 		/// </summary>
 		public byte[] ReadSsh2BinaryString()
 		{
-			int count = this.ReadInt32();
-			return this.ReadBytes(count);
+			return this.ReadBytes(this.ReadInt32());
 		}
 
 		public string ReadSsh2String()
@@ -178,7 +140,7 @@ namespace Rebex.Net.Protocol
 			byte[] data = this.ReadSsh2BinaryString();
 			try
 			{
-				return new UTF8Encoding(false, true).GetString(data);
+				return StrictUtf8.GetString(data);
 			}
 			catch (DecoderFallbackException)
 			{

@@ -82,7 +82,7 @@ namespace Rebex.Net.Tls13
 				if (!FfdheHelper.TryGetDefaultParameters(namedGroup.ToFfdheGroup(), out ffdheParams))
 					throw new Tls13HandshakeException(UnsupportedFFDHEgroup);
 				key.ImportKey(ffdheParams);
-				publicKey = key.ExportSubjectPublicKey();
+				publicKey = key.tewpl();
 				var byteCount = ffdheParams.P.Length;
 				if (publicKey.Length < byteCount)
 					publicKey = publicKey.LeftPad(byteCount);
@@ -90,7 +90,7 @@ namespace Rebex.Net.Tls13
 			else if (namedGroupParams.IsEllipticCurve)
 			{
 				key.GenerateKey(algorithm.Value, (string)namedGroupParams.NamedCurve);
-				publicKey = key.ExportSubjectPublicKey();
+				publicKey = key.tewpl();
 			}
 			else
 			{

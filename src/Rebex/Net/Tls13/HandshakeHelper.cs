@@ -1,3 +1,4 @@
+using CertificateType = pririvia.vqcoy;
 using Tls13AlertDescription = pririvia.lavsw;
 using Tls13AlertLevel = pririvia.siagx;
 using Tls13Alert = pririvia.xxazr;

@@ -183,7 +183,7 @@ namespace Rebex.Security.Cryptography
 		/// <summary>
 		/// Gets the public key.
 		/// </summary>
-		public PublicKeyInfo GetPublicKey()
+		internal PublicKeyInfo GetPublicKey()
 		{
 			wmxlt provider = Key as wmxlt;
 			if (provider == null)

@@ -9,6 +9,7 @@ namespace Rebex.Security.Cryptography
 	public enum AsymmetricKeyAlgorithmId
 	{
 		RSA = 0,
+		Rsa = RSA,
 		DSA = 1,
 		DiffieHellman = 3,
 		ECDsa = 5,

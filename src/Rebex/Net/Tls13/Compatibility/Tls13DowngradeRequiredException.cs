@@ -1,3 +1,4 @@
+using mqvco = Rebex.Net.Tls13.TlsUtils;
 using System;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -16,7 +17,7 @@ namespace Rebex.Net.Tls13.Compatibility
 		public const string TLS13_DOWNGRADE_REQUIRED_ERROR = "{0} requested downgrade to {1}.";
 		
 		
-		public Tls13DowngradeRequiredException(kzcfd endPointRole, sfjwy requestedTlsVersion, tzply<byte> clientHelloRawData, tzply<byte> replayReceivedData) : base(fpyaw.glxin(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.fuvas(requestedTlsVersion)))
+		public Tls13DowngradeRequiredException(kzcfd endPointRole, sfjwy requestedTlsVersion, tzply<byte> clientHelloRawData, tzply<byte> replayReceivedData) : base(fpyaw.glxin(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.ToDescriptionString(requestedTlsVersion)))
 		{
 			if (clientHelloRawData.ejzto)
 			{

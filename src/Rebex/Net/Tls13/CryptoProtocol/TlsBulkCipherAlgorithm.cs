@@ -1,4 +1,4 @@
-namespace Rebex.Net
+namespace Rebex.Net.Tls13.CryptoProtocol
 {
 	internal enum TlsBulkCipherAlgorithm
 	{

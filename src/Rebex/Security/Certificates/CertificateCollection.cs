@@ -1,0 +1,54 @@
+/*
+ * A list of certificates that reads and writes itself as a SEQUENCE OF Certificate, or as a SET
+ * OF when made for one.
+ */
+using pririvia;
+using Rebex.Security.Cryptography;
+
+namespace Rebex.Security.Certificates
+{
+	/// <summary>
+	/// Represents a collection of certificates.
+	/// </summary>
+	public class CertificateCollection : CryptographicCollection<Certificate>, lsmxn
+	{
+		internal CertificateCollection(bool set)
+			: base(set ? obnwk.nsnhv : obnwk.axsqx)
+		{
+		}
+
+		/// <summary>
+		/// Each child is captured whole and becomes a Certificate when it ends.
+		/// </summary>
+		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)
+		{
+			return new Entry(this);
+		}
+
+		void lsmxn.ryllp(kuwyz writer)
+		{
+			lsmxn[] items = new lsmxn[Count];
+			for (int i = 0; i < items.Length; i++)
+			{
+				items[i] = new rhvol(this[i].GetRawCertData());
+			}
+			writer.paggj(items);
+		}
+
+		private class Entry : rhvol, lsmxn
+		{
+			private readonly CertificateCollection owner;
+
+			public Entry(CertificateCollection owner)
+			{
+				this.owner = owner;
+			}
+
+			public override void iekrt()
+			{
+				base.iekrt();
+				owner.wsbum.Add(new Certificate(xrtrc));
+			}
+		}
+	}
+}

@@ -1,0 +1,55 @@
+/*
+ * One parameter of a CNG key derivation: its buffer type and its bytes. Strings are held as
+ * null-terminated UTF-16 and integers as four little-endian bytes, as CNG reads them.
+ */
+using System;
+using System.Text;
+
+namespace pririvia
+{
+	internal struct ahvtg
+	{
+		private readonly kwkuw.bxcvw type;
+
+		private readonly byte[] data;
+
+		public ahvtg(kwkuw.bxcvw type, byte[] data)
+		{
+			this.type = type;
+			this.data = data ?? new byte[0];
+		}
+
+		public ahvtg(kwkuw.bxcvw type, string value)
+			: this(type, Encoding.Unicode.GetBytes(value + "\0"))
+		{
+		}
+
+		public ahvtg(kwkuw.bxcvw type, object value)
+			: this(type, ToBytes(value))
+		{
+		}
+
+		public kwkuw.bxcvw Type
+		{
+			get { return type; }
+		}
+
+		public byte[] Data
+		{
+			get { return data; }
+		}
+
+		private static byte[] ToBytes(object value)
+		{
+			if (value is byte[])
+			{
+				return (byte[])value;
+			}
+			if (value is string)
+			{
+				return Encoding.Unicode.GetBytes((string)value + "\0");
+			}
+			return BitConverter.GetBytes(Convert.ToInt32(value));
+		}
+	}
+}

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Helpers that read lists and ranges through a zzbec and take ranges of a jxiyp.
+	/// </summary>
+	internal static class gmdog
+	{
+		/// <summary>
+		/// True when every byte of the data has been read.
+		/// </summary>
+		public static bool wsobb(zzbec reader)
+		{
+			return reader.nkkoq == reader.kmzrg;
+		}
+
+		/// <summary>
+		/// The bytes not read yet, as a range of the data; the reader moves to the end.
+		/// </summary>
+		public static tzply<byte> znaqf(zzbec reader)
+		{
+			return reader.pcoid(reader.kmzrg - reader.nkkoq);
+		}
+
+		/// <summary>
+		/// Reads count items.
+		/// </summary>
+		public static tzply<T> ykied<T>(zzbec reader, Func<zzbec, T> itemReader, int count)
+		{
+			T[] items = new T[count];
+			for (int i = 0; i < count; i++)
+			{
+				items[i] = itemReader(reader);
+			}
+			return new tzply<T>(items);
+		}
+
+		/// <summary>
+		/// Reads items until exactly length bytes have been read; an item that runs past them
+		/// throws InvalidOperationException.
+		/// </summary>
+		public static tzply<T> mdnbo<T>(zzbec reader, Func<zzbec, T> itemReader, int length)
+		{
+			int end = reader.nkkoq + length;
+			if (length < 0 || end > reader.kmzrg)
+			{
+				throw new InvalidOperationException("Not enough data.");
+			}
+			List<T> items = new List<T>();
+			while (reader.nkkoq < end)
+			{
+				items.Add(itemReader(reader));
+			}
+			if (reader.nkkoq != end)
+			{
+				throw new InvalidOperationException("Invalid list length.");
+			}
+			return new tzply<T>(items.ToArray());
+		}
+
+		/// <summary>
+		/// Reads count bytes as ASCII text.
+		/// </summary>
+		public static string oyrmi(zzbec reader, int count)
+		{
+			return Encoding.ASCII.GetString(reader.hczkv(count));
+		}
+
+		/// <summary>
+		/// A range of the buffer that starts offset bytes after the writer's position, for data
+		/// that is filled in place; the buffer grows to hold it.
+		/// </summary>
+		public static tzply<byte> ynfms(jxiyp writer, int offset, int length)
+		{
+			int from = writer.nkkoq + offset;
+			writer.efdvl(from + length);
+			return writer.dxzmm().etzdn(from, length);
+		}
+	}
+}

@@ -1,0 +1,60 @@
+/*
+ * An AttributeTypeAndValue of a distinguished name: the type's object identifier and the value,
+ * kept as its complete encoding.
+ */
+using System.Security.Cryptography;
+using Rebex.Security.Cryptography;
+
+namespace pririvia
+{
+	internal class lhdwb : lsmxn
+	{
+		private yzeht type;
+
+		private rhvol value;
+
+		public ObjectIdentifier flfvl
+		{
+			get { return type.utxjm; }
+		}
+
+		public byte[] nugzx
+		{
+			get { return value.xrtrc; }
+		}
+
+		public void kqhzt(obnwk type, bool constructed, int index)
+		{
+			mcnos.drxsh(obnwk.axsqx, type, constructed);
+		}
+
+		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		{
+			switch (index)
+			{
+			case 0:
+				return this.type = new yzeht();
+			case 1:
+				return value = new rhvol();
+			}
+			return null;
+		}
+
+		public void vlksc(byte[] buffer, int offset, int count)
+		{
+		}
+
+		public void iekrt()
+		{
+			if (type == null || value == null)
+			{
+				throw new nvpam("Distinguished name in binary format is not correct. Incomplete 'Attribute Type and Value'.");
+			}
+		}
+
+		public void ryllp(kuwyz writer)
+		{
+			writer.paggj(new lsmxn[] { type, value });
+		}
+	}
+}

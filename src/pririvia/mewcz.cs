@@ -1,0 +1,6 @@
+namespace pririvia
+{
+	internal enum mewcz : byte
+	{
+	}
+}

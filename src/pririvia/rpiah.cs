@@ -1,0 +1,70 @@
+/*
+ * The native BCryptBufferDesc list of a CNG key derivation's parameters: the buffers and their
+ * data are copied to unmanaged memory, which Dispose frees.
+ */
+using System;
+using System.Runtime.InteropServices;
+
+namespace pririvia
+{
+	internal sealed class rpiah : IDisposable
+	{
+		/// <summary>
+		/// A descriptor without buffers.
+		/// </summary>
+		public static readonly kwkuw.mrkpk mxmsi = new kwkuw.mrkpk();
+
+		private readonly IntPtr[] dataPointers;
+
+		private IntPtr buffers;
+
+		private readonly int count;
+
+		public rpiah(tzply<ahvtg> parameters)
+		{
+			count = parameters.Count;
+			dataPointers = new IntPtr[count];
+			int bufferSize = Marshal.SizeOf(typeof(kwkuw.BCryptBuffer));
+			buffers = Marshal.AllocHGlobal(bufferSize * count);
+			for (int i = 0; i < count; i++)
+			{
+				ahvtg parameter = parameters[i];
+				dataPointers[i] = Marshal.AllocHGlobal(Math.Max(parameter.Data.Length, 1));
+				Marshal.Copy(parameter.Data, 0, dataPointers[i], parameter.Data.Length);
+				kwkuw.BCryptBuffer buffer = new kwkuw.BCryptBuffer();
+				buffer.BufferLength = parameter.Data.Length;
+				buffer.BufferType = parameter.Type;
+				buffer.Buffer = dataPointers[i];
+				Marshal.StructureToPtr(buffer, new IntPtr(buffers.ToInt64() + i * bufferSize), false);
+			}
+		}
+
+		/// <summary>
+		/// Gets the descriptor of the buffers.
+		/// </summary>
+		public kwkuw.mrkpk ljguy()
+		{
+			kwkuw.mrkpk descriptor = new kwkuw.mrkpk();
+			descriptor.BufferCount = count;
+			descriptor.Buffers = buffers;
+			return descriptor;
+		}
+
+		public void Dispose()
+		{
+			for (int i = 0; i < dataPointers.Length; i++)
+			{
+				if (dataPointers[i] != IntPtr.Zero)
+				{
+					Marshal.FreeHGlobal(dataPointers[i]);
+					dataPointers[i] = IntPtr.Zero;
+				}
+			}
+			if (buffers != IntPtr.Zero)
+			{
+				Marshal.FreeHGlobal(buffers);
+				buffers = IntPtr.Zero;
+			}
+		}
+	}
+}
