@@ -4,6 +4,8 @@
  * key type, public point and private scalar, and a public blob of encoding, key type and public
  * point.
  */
+using Rebex.Security.Cryptography;
+
 namespace SshKeyFormats
 {
     internal class EcdsaKeyFormat : IKeyBlobFormat

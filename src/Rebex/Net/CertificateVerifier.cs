@@ -5,6 +5,7 @@
  * most serious one decides the acceptance.
  */
 using System;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using pririvia;
@@ -109,9 +110,9 @@ namespace Rebex.Net
 				: string.Empty;
 			if (acceptance == TlsCertificateAcceptance.CommonNameMismatch)
 			{
-				return new CertificateException(fpyaw.glxin("The {0} certificate ('{1}') does not match the expected name '", side, subject) + serverName + "'.");
+				return new CertificateException(string.Format(CultureInfo.InvariantCulture, "The {0} certificate ('{1}') does not match the expected name '{2}'.", side, subject, serverName));
 			}
-			return new CertificateException(fpyaw.glxin("The {0} certificate ('{1}') was not accepted: ", side, subject) + acceptance + ".");
+			return new CertificateException(string.Format(CultureInfo.InvariantCulture, "The {0} certificate ('{1}') was not accepted: {2}.", side, subject, acceptance));
 		}
 	}
 }

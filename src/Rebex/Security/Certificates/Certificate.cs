@@ -8,7 +8,6 @@ using System.Formats.Asn1;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using pririvia;
-using Rebex.Security.Cryptography;
 using Rebex.Security.Cryptography.Pkcs;
 
 namespace Rebex.Security.Certificates

@@ -53,5 +53,48 @@ namespace Rebex.Security.Cryptography
 		{
 			return HashingAlgorithm.crtil(GetHashingAlgorithmId(algorithm)).Value;
 		}
+
+		/// <summary>
+		/// Returns the curve OID of an ECDSA SSH key type (RFC 5656 section 6.1): the three NIST
+		/// curves have short names, any other curve is named by its OID, as in
+		/// ecdsa-sha2-1.3.132.0.10.
+		/// </summary>
+		public static string GetCurveOid(string name)
+		{
+			const string prefix = "ecdsa-sha2-";
+			if (name == null || !name.StartsWith(prefix, System.StringComparison.Ordinal))
+			{
+				throw new CryptographicException("Not an ECDSA key type.");
+			}
+			string curve = name.Substring(prefix.Length);
+			switch (curve)
+			{
+				case "nistp256": return "1.2.840.10045.3.1.7";
+				case "nistp384": return "1.3.132.0.34";
+				case "nistp521": return "1.3.132.0.35";
+				default: return curve;
+			}
+		}
+
+		/// <summary>
+		/// Returns the curve identifier that SSH ECDSA key blobs carry after the key type, such as
+		/// nistp256, from the named curve in an EC key's algorithm parameters.
+		/// </summary>
+		public static string GetSshKeyType(Pkcs.AlgorithmIdentifier keyAlgorithm)
+		{
+			byte[] parameters = keyAlgorithm.Parameters;
+			if (parameters == null)
+			{
+				throw new CryptographicException("The key names no curve.");
+			}
+			string oid = System.Formats.Asn1.AsnDecoder.ReadObjectIdentifier(parameters, System.Formats.Asn1.AsnEncodingRules.DER, out _);
+			switch (oid)
+			{
+				case "1.2.840.10045.3.1.7": return "nistp256";
+				case "1.3.132.0.34": return "nistp384";
+				case "1.3.132.0.35": return "nistp521";
+				default: return oid;
+			}
+		}
 	}
 }

@@ -1,0 +1,135 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Rebex.Net;
+using Rebex.Net.Protocol;
+using Rebex.Security.Cryptography.Pkcs;
+using SshKeyFormats;
+using Xunit;
+
+namespace Security.Tests
+{
+	public class SshWireTests
+	{
+		private static string Run(string file, params string[] args)
+		{
+			ProcessStartInfo info = new ProcessStartInfo(file);
+			foreach (string arg in args)
+			{
+				info.ArgumentList.Add(arg);
+			}
+			info.RedirectStandardOutput = true;
+			info.RedirectStandardError = true;
+			using (Process process = Process.Start(info))
+			{
+				string output = process.StandardOutput.ReadToEnd();
+				process.StandardError.ReadToEnd();
+				process.WaitForExit();
+				Assert.Equal(0, process.ExitCode);
+				return output;
+			}
+		}
+
+		// Makes a key with ssh-keygen in a temporary directory and returns what "ssh-keygen -lf"
+		// prints ("<bits> SHA256:<hash> <comment> (<type>)"), the public key blob and the private
+		// section of the unencrypted OpenSSH key file, positioned after its key type.
+		private static string[] MakeKey(string type, string bits, out byte[] publicBlob, out SshDataBuffer privateSection, out string keyType)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "sshwire-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			try
+			{
+				string key = Path.Combine(dir, "key");
+				Run("ssh-keygen", "-q", "-t", type, "-b", bits, "-N", "", "-C", "test", "-f", key);
+				string[] fingerprint = Run("ssh-keygen", "-l", "-E", "sha256", "-f", key + ".pub").Split(' ');
+				publicBlob = Convert.FromBase64String(File.ReadAllText(key + ".pub").Split(' ')[1]);
+
+				string[] lines = File.ReadAllLines(key);
+				SshDataBuffer file = new SshDataBuffer(Convert.FromBase64String(string.Concat(lines[1..^1])));
+				file.ReadBytes(15); // "openssh-key-v1\0"
+				Assert.Equal("none", file.ReadSsh2String());
+				file.SkipBlob(); // kdf name
+				file.SkipBlob(); // kdf options
+				Assert.Equal(1, file.ReadInt32());
+				Assert.Equal(publicBlob, file.ReadBlob());
+				privateSection = new SshDataBuffer(file.ReadBlob());
+				Assert.Equal(privateSection.ReadInt32(), privateSection.ReadInt32());
+				keyType = privateSection.ReadSsh2String();
+				return fingerprint;
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+
+		[Theory]
+		[InlineData("rsa", "3072", SshHostKeyAlgorithm.RSA)]
+		[InlineData("ecdsa", "256", SshHostKeyAlgorithm.ECDsaNistP256)]
+		[InlineData("ed25519", "256", SshHostKeyAlgorithm.ED25519)]
+		public void KeysGiveSameFingerprintAsSshKeygen(string type, string bits, SshHostKeyAlgorithm algorithm)
+		{
+			string[] expected = MakeKey(type, bits, out byte[] blob, out SshDataBuffer privateSection, out string keyType);
+
+			SshPublicKey publicKey = new SshPublicKey(blob);
+			Assert.Equal(expected[1], publicKey.Fingerprint.ToString());
+			Assert.Equal(int.Parse(expected[0]), publicKey.KeySize);
+			Assert.Equal(algorithm, publicKey.KeyAlgorithm);
+
+			// The private key read through the key format gives back the same public key.
+			IKeyBlobFormat format = type == "rsa" ? new RsaKeyFormat() : type == "ecdsa" ? new EcdsaKeyFormat() : new Ed25519KeyFormat();
+			PrivateKeyInfo key = format.ReadPrivateKey(privateSection, keyType);
+			KeyBlobPair blobs = format.CreateKeyBlobs(key, keyType);
+			Assert.Equal(expected[1], new SshPublicKey(blobs.PublicBlob).Fingerprint.ToString());
+		}
+
+		private static byte[] Serialize(Packet packet)
+		{
+			PacketBuffer writer = new PacketBuffer();
+			((IPacket)packet).Serialize(writer);
+			return writer.ToArray();
+		}
+
+		[Fact]
+		public void KexInitKeepsNameListsThroughWriteAndRead()
+		{
+			MSG_KEXINIT sent = new MSG_KEXINIT(
+				new[] { "curve25519-sha256", "ext-info-s" },
+				new[] { "ssh-ed25519", "rsa-sha2-256" },
+				new[] { "aes128-ctr" },
+				new[] { "hmac-sha2-256", "hmac-sha2-512" },
+				new[] { "none" });
+			byte[] data = Serialize(sent);
+
+			PacketBuffer reader = new PacketBuffer(data);
+			Assert.Equal((byte)PacketType.KexInit, reader.ReadByte());
+			MSG_KEXINIT received = new MSG_KEXINIT(reader);
+
+			Assert.Equal(sent.KexAlgorithms, received.KexAlgorithms);
+			Assert.Equal(sent.HostKeyAlgorithms, received.HostKeyAlgorithms);
+			Assert.Equal(new[] { "aes128-ctr" }, received.EncryptionAlgorithmsServerToClient);
+			Assert.Equal(sent.MacAlgorithmsClientToServer, received.MacAlgorithmsClientToServer);
+			Assert.Equal(new[] { "none" }, received.CompressionAlgorithmsServerToClient);
+			Assert.False(received.FirstKexPacketFollows);
+			Assert.Equal("curve25519-sha256", sent.NegotiateKexAlgorithm(received));
+
+			// The server's offer survives SshServerInfo's own serialization too.
+			SshServerInfo info = SshServerInfo.Deserialize(new SshServerInfo(received).Serialize());
+			Assert.Equal(sent.MacAlgorithmsServerToClient, info.MacAlgorithmsServerToClient);
+			Assert.True(info.SupportsExtensionNegotiation);
+		}
+
+		[Fact]
+		public void TruncatedPacketRaisesParseError()
+		{
+			byte[] data = Serialize(new MSG_KEXINIT(new[] { "curve25519-sha256" }, new[] { "ssh-ed25519" }, new[] { "aes128-ctr" }, new[] { "hmac-sha2-256" }, new[] { "none" }));
+			byte[] truncated = new byte[data.Length - 6];
+			Array.Copy(data, truncated, truncated.Length);
+
+			PacketBuffer reader = new PacketBuffer(truncated);
+			reader.ReadByte();
+			SshException error = Assert.Throws<SshException>(() => new MSG_KEXINIT(reader));
+			Assert.IsType<ReaderException>(error.InnerException);
+		}
+	}
+}
