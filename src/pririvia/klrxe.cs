@@ -1,0 +1,13 @@
+namespace pririvia
+{
+	/// <summary>
+	/// An element of any type in a CryptographicObjectCollection, kept as its complete encoding
+	/// and written back unchanged.
+	/// </summary>
+	internal class klrxe : rhvol
+	{
+		internal klrxe()
+		{
+		}
+	}
+}
