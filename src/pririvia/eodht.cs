@@ -44,11 +44,11 @@ namespace pririvia
 				hashAlgorithm = HashingAlgorithmId.SHA256;
 				return true;
 			}
-			if (name.StartsWith(iavjk.bersy, StringComparison.Ordinal) || name.StartsWith(kwkuw.AlgEcdsa + "_", StringComparison.Ordinal))
+			if (name.StartsWith(iavjk.bersy, StringComparison.Ordinal) || name.StartsWith("ECDSA_", StringComparison.Ordinal))
 			{
 				algorithm = AsymmetricKeyAlgorithmId.ECDsa;
 			}
-			else if (name.StartsWith(iavjk.sjxcm, StringComparison.Ordinal) || name.StartsWith(kwkuw.AlgEcdh + "_", StringComparison.Ordinal))
+			else if (name.StartsWith(iavjk.sjxcm, StringComparison.Ordinal) || name.StartsWith("ECDH_", StringComparison.Ordinal))
 			{
 				algorithm = AsymmetricKeyAlgorithmId.ECDH;
 			}

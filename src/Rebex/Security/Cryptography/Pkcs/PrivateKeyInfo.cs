@@ -130,6 +130,19 @@ namespace Rebex.Security.Cryptography.Pkcs
 		}
 
 		/// <summary>
+		/// Reads an encoded private key info into this empty one; the key algorithm, when given,
+		/// replaces the one its identifier tells.
+		/// </summary>
+		internal void btwho(byte[] encoded, AsymmetricKeyAlgorithmId? algorithmId)
+		{
+			mcnos.iyfpu(this, encoded);
+			if (algorithmId.HasValue)
+			{
+				dlqwu(algorithmId.Value);
+			}
+		}
+
+		/// <summary>
 		/// Sets the key algorithm, e.g. ECDH for an EC key whose identifier does not tell.
 		/// </summary>
 		internal void dlqwu(AsymmetricKeyAlgorithmId algorithmId)
