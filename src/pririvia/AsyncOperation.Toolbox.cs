@@ -382,13 +382,6 @@ namespace pririvia
         }
 
     }
-    [AttributeUsage(AttributeTargets.Field)]
-    class FieldMarkerAttribute : Attribute
-    {
-        public FieldMarkerAttribute()
-        {
-        }
-    }
     class DisposableToken<T0> : token<T0> where T0 : class, IDisposable
     {
         /// <summary>

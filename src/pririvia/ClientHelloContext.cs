@@ -15,7 +15,7 @@ namespace pririvia
 		private readonly IPskBinderService pskBinderService;
 
 		public ClientHelloContext(TlsContext tlsContext, ConnectionInfo connectionInfo, int clientHelloSentTimeout, IRandomBytesGenerator randomBytesGenerator, IKeyPairGenerator keyPairGenerator, IPskTicketService pskTicketService, IPskBinderService pskBinderService)
-			: base(tlsContext, connectionInfo, ConnectionEnd.Client, HandshakeProcessingState.ClientHello, clientHelloSentTimeout, Optional<HelloRetryRequest>.None)
+			: base(tlsContext, connectionInfo, ConnectionEnd.Client, HandshakeProcessingState.ClientHello, clientHelloSentTimeout, pririvia.snefs<HelloRetryRequest>.None)
 		{
 			if (randomBytesGenerator == null)
 			{
@@ -152,7 +152,7 @@ namespace pririvia
 			OneOrMany<PskTicket> tickets = parameters.PskTickets;
 			bool sendPsk = hasPskModes && ((tickets.IsSingle && tickets.Single.IsUsable) || (tickets.IsMany && tickets.Many.Any(ticket => ticket.IsUsable)));
 
-			Optional<PreSharedKeyExtension> preSharedKey = Optional<PreSharedKeyExtension>.None;
+			pririvia.snefs<PreSharedKeyExtension> preSharedKey = pririvia.snefs<PreSharedKeyExtension>.None;
 
 			if (parameters.PaddingEnabled)
 			{
@@ -164,7 +164,7 @@ namespace pririvia
 			{
 				PreSharedKeyExtension preSharedKeyExtension = PskHelper.CreateExtension(tickets);
 				extensions.Add(preSharedKeyExtension);
-				preSharedKey = (Optional<PreSharedKeyExtension>)preSharedKeyExtension;
+				preSharedKey = (pririvia.snefs<PreSharedKeyExtension>)preSharedKeyExtension;
 			}
 
 			ClientHello clientHello = new ClientHello(ProtocolVersion.Tls12, random, sessionId, innerContext.CipherSuites, (tzply<byte>)ClientHello.NullCompression, (ExtensionList)extensions, preSharedKey);
@@ -203,7 +203,7 @@ namespace pririvia
 			return built;
 		}
 
-		private AsyncValue<ClientHello> ComputeBinders(ClientHello clientHello, ClientHandshakeParameters parameters, Optional<PreSharedKeyExtension> preSharedKey, OneOrMany<PskTicket> tickets)
+		private AsyncValue<ClientHello> ComputeBinders(ClientHello clientHello, ClientHandshakeParameters parameters, pririvia.snefs<PreSharedKeyExtension> preSharedKey, OneOrMany<PskTicket> tickets)
 		{
 			tzply<byte> encoded = HandshakeEncoder.Encode(clientHello);
 			clientHello.EncodedBytes = encoded;

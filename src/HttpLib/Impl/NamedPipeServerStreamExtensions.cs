@@ -19,20 +19,20 @@ namespace HttpLib.Impl
             if (namedPipeServerStream == null)
                 throw new ArgumentNullException("namedPipeServerStream");
 
-            var promise = new TaskCompletionSource<VoidResult>(namedPipeServerStream);
+            var promise = new TaskCompletionSource<pririvia.vyelb>(namedPipeServerStream);
             namedPipeServerStream.BeginWaitForConnection(WaitForConnectionCallback, promise);
             return promise.Task;
         }
 
         static void OnWaitForConnectionCompleted(IAsyncResult ar)
         {
-            var promise = ar.AsyncState as TaskCompletionSource<VoidResult>;
+            var promise = ar.AsyncState as TaskCompletionSource<pririvia.vyelb>;
             var npss = promise.Task.AsyncState as NamedPipeServerStream;
 
             try
             {
                 npss.EndWaitForConnection(ar);
-                promise.TrySetResult(VoidResult.Value);
+                promise.TrySetResult(pririvia.vyelb.tayck);
             }
             catch (Exception ex)
             {

@@ -109,7 +109,7 @@ namespace HttpLib.Impl
             }
             else
             {
-                var promise = new TaskCompletionSource<VoidResult>(stream);
+                var promise = new TaskCompletionSource<pririvia.vyelb>(stream);
                 stream.BeginWrite(buffer, offset, count, WriteCallback, promise);
                 task = promise.Task;
             }
@@ -143,13 +143,13 @@ namespace HttpLib.Impl
 
         static void OnWriteCompleted(IAsyncResult ar)
         {
-            var promise = ar.AsyncState as TaskCompletionSource<VoidResult>;
+            var promise = ar.AsyncState as TaskCompletionSource<pririvia.vyelb>;
             var stream = promise.Task.AsyncState as Stream;
 
             try
             {
                 stream.EndWrite(ar);
-                promise.TrySetResult(VoidResult.Value);
+                promise.TrySetResult(pririvia.vyelb.tayck);
             }
             catch (Exception ex)
             {

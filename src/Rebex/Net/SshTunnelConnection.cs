@@ -82,9 +82,9 @@ namespace Co.Rebex.Net
 
         private readonly string displayName;
 
-        private readonly TaskSource<VoidResult> tunnelStopped;
-        private readonly TaskSource<VoidResult> tunnelStarted;
-        private readonly TaskSource<VoidResult> stopCompleted;
+        private readonly TaskSource<pririvia.vyelb> tunnelStopped;
+        private readonly TaskSource<pririvia.vyelb> tunnelStarted;
+        private readonly TaskSource<pririvia.vyelb> stopCompleted;
 
         private Task receiveLoopTask;
         private Task sendLoopTask;
@@ -119,9 +119,9 @@ namespace Co.Rebex.Net
             toSendQueue = new AsyncQueue<Slice<byte>>(QueueSchedulerFactory.Default.Create(null, SendQueueName, (bool?)TunnelSettings.UseDedicatedThread));
             threadCancellationTokenSource = new CancellationTokenSource();
             isDisposed = 0;
-            tunnelStopped = new TaskSource<VoidResult>();
-            tunnelStarted = new TaskSource<VoidResult>();
-            stopCompleted = new TaskSource<VoidResult>();
+            tunnelStopped = new TaskSource<pririvia.vyelb>();
+            tunnelStarted = new TaskSource<pririvia.vyelb>();
+            stopCompleted = new TaskSource<pririvia.vyelb>();
             baseStopCalled = new AtomicFlag();
             remainingBufferSize = DefaultTunnelDataBufferSize;
             ServiceLogWriterField = this.logWriter;
@@ -526,7 +526,7 @@ namespace Co.Rebex.Net
             finally
             {
                 tunnelStarted.TrySetCanceled();
-                tunnelStopped.TrySetResult(VoidResult.Value);
+                tunnelStopped.TrySetResult(pririvia.vyelb.tayck);
             }
         }
 
@@ -620,7 +620,7 @@ namespace Co.Rebex.Net
             await base.DisposeCoreAsync().ConfigureAwait(false);
 
             tunnelStarted.TrySetCanceled();
-            tunnelStopped.TrySetResult(VoidResult.Value);
+            tunnelStopped.TrySetResult(pririvia.vyelb.tayck);
             toSendQueue.Dispose();
 
             try
@@ -658,7 +658,7 @@ namespace Co.Rebex.Net
                 CancellationToken token = threadCancellationTokenSource.Token;
                 receiveLoopTask = TaskEx.Run(() => ReceiveFromSocketLoopAsync(token));
                 sendLoopTask = TaskEx.Run(() => ProcessReceivedDataFromSocketLoopAsync(token));
-                tunnelStarted.TrySetResult(VoidResult.Value);
+                tunnelStarted.TrySetResult(pririvia.vyelb.tayck);
                 WriteToLogLocal(LogLevel.Info, "StartAsync method completed.");
             }
             catch (Exception x)
@@ -703,7 +703,7 @@ namespace Co.Rebex.Net
                 }
                 finally
                 {
-                    stopCompleted.TrySetResult(VoidResult.Value);
+                    stopCompleted.TrySetResult(pririvia.vyelb.tayck);
                 }
             }
             else

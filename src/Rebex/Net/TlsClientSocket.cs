@@ -26,10 +26,10 @@ namespace Rebex.Net
 		private readonly SslSettings tlsSettings;
 
 		private string resolvedServerName;
-		private Optional<LogWriterHandle> logWriterHandle;
+		private pririvia.snefs<LogWriterHandle> logWriterHandle;
 		private EventHandler<SslCertificateValidationEventArgs> validatingCertificate;
 
-		private static readonly Func<IAsyncResult, VoidResult> endSocketConnect = EndSocketConnect;
+		private static readonly Func<IAsyncResult, pririvia.vyelb> endSocketConnect = EndSocketConnect;
 
 		/// <summary>
 		/// Creates an unconnected TCP socket.
@@ -401,10 +401,10 @@ namespace Rebex.Net
 			return parameters.Version.HasFlag(TlsVersion.TLS13);
 		}
 
-		private static VoidResult EndSocketConnect(IAsyncResult asyncResult)
+		private static pririvia.vyelb EndSocketConnect(IAsyncResult asyncResult)
 		{
 			((System.Net.Sockets.Socket)asyncResult.AsyncState).EndConnect(asyncResult);
-			return VoidResult.Value;
+			return pririvia.vyelb.tayck;
 		}
 
 		/// <summary>

@@ -21,7 +21,7 @@ namespace Rebex.Net
 		private TlsParameters tlsParameters;
 		private readonly SslSettings tlsSettings;
 
-		private Optional<LogWriterHandle> logWriterHandle;
+		private pririvia.snefs<LogWriterHandle> logWriterHandle;
 		private EventHandler<SslCertificateValidationEventArgs> validatingCertificate;
 		private EventHandler<TlsClientHelloReceivedEventArgs> clientHelloReceived;
 

@@ -11,9 +11,9 @@ namespace Rebex.Net.Tls13
 		[EarlyDisposable]
 		private pririvia.tzply<byte> publicKey;
 		[EarlyDisposable]
-		private SafeAccessor<AsymmetricKeyAlgorithm> algorithm;
+		private pririvia.snefs<AsymmetricKeyAlgorithm> algorithm;
 		[EarlyDisposable]
-		private SafeAccessor<PqKem> kem;
+		private pririvia.snefs<PqKem> kem;
 		private bool publicOnly;
 		private bool disposed;
 		private bool hasPrivateKey;
@@ -51,7 +51,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public SafeAccessor<AsymmetricKeyAlgorithm> Algorithm
+		public pririvia.snefs<AsymmetricKeyAlgorithm> Algorithm
 		{
 			get
 			{
@@ -63,7 +63,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public SafeAccessor<PqKem> Kem
+		public pririvia.snefs<PqKem> Kem
 		{
 			get
 			{

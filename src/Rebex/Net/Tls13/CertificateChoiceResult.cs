@@ -4,22 +4,22 @@ namespace Rebex.Net.Tls13
 {
     internal class CertificateChoiceResult
     {
-        private Option<CertificateChain> certificateChain;
-        private Option<CertificateChain> capturedCertificates;
+        private pririvia.snefs<CertificateChain> certificateChain;
+        private pririvia.snefs<CertificateChain> capturedCertificates;
 
-        public CertificateChoiceResult(Option<CertificateChain> certificateChain, Option<CertificateChain> capturedCertificates)
+        public CertificateChoiceResult(pririvia.snefs<CertificateChain> certificateChain, pririvia.snefs<CertificateChain> capturedCertificates)
         {
             this.CertificateChain = certificateChain;
             this.CapturedCertificates = capturedCertificates;
         }
 
-        public Option<CertificateChain> CertificateChain
+        public pririvia.snefs<CertificateChain> CertificateChain
         {
             get { return this.certificateChain; }
             private set { this.certificateChain = value; }
         }
 
-        public Option<CertificateChain> CapturedCertificates
+        public pririvia.snefs<CertificateChain> CapturedCertificates
         {
             get { return this.capturedCertificates; }
             private set { this.capturedCertificates = value; }
@@ -31,6 +31,6 @@ namespace Rebex.Net.Tls13
         }
 
         private static readonly CertificateChoiceResult defaultEmpty =
-            new CertificateChoiceResult(Option<CertificateChain>.None, Option<CertificateChain>.None);
+            new CertificateChoiceResult(pririvia.snefs<CertificateChain>.None, pririvia.snefs<CertificateChain>.None);
     }
 }

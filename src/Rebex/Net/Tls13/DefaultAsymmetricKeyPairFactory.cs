@@ -97,7 +97,7 @@ namespace Rebex.Net.Tls13
 				throw new Tls13HandshakeException(UnsupportedGroup);
 			}
 			return new ClassicKeyPair(key.Algorithm,
-				key.PublicOnly ? SafeAccessor<AsymmetricKeyAlgorithm>.Empty : (SafeAccessor<AsymmetricKeyAlgorithm>)key, (pririvia.tzply<byte>)publicKey);
+				key.PublicOnly ? pririvia.snefs<AsymmetricKeyAlgorithm>.None : (pririvia.snefs<AsymmetricKeyAlgorithm>)key, (pririvia.tzply<byte>)publicKey);
 		}
 
 		private static HybridKeyPair CreateHybrid(NamedGroup namedGroup, NamedGroupParams namedGroupParams, ConnectionEnd connectionEnd)
@@ -127,7 +127,7 @@ namespace Rebex.Net.Tls13
 				throw new Tls13HandshakeException(UnsupportedGroup);
 			var kem = SafeAccessorFactory.Empty<PqKem>();
 			if (connectionEnd == ConnectionEnd.Client)
-				kem = (SafeAccessor<PqKem>)PqKemFactory.Create(pqParams.KemAlgorithm);
+				kem = (pririvia.snefs<PqKem>)PqKemFactory.Create(pqParams.KemAlgorithm);
 			var publicKey = kem.HasValue ? (pririvia.tzply<byte>)kem.GetValue().GeneratePublicKey() : pririvia.tzply<byte>.Empty;
 			return new PostQuantumKeyPair(pqParams, kem, publicKey, pririvia.tzply<byte>.Empty, pririvia.tzply<byte>.Empty);
 		}

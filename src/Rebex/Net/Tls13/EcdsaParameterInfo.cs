@@ -9,7 +9,7 @@ namespace Rebex.Net.Tls13
 
         public EcdsaParameterInfo(
             AsymmetricKeyAlgorithmId curveId,
-            Optional<AsymmetricKeyAlgorithm> signKeyAlgorithm,
+            pririvia.snefs<AsymmetricKeyAlgorithm> signKeyAlgorithm,
             pririvia.tzply<byte> rawPublicKey)
             : base(rawPublicKey)
         {

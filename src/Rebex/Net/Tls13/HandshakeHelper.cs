@@ -253,13 +253,13 @@ namespace Rebex.Net.Tls13
                 selectedSignatureAlgorithm);
         }
 
-        public virtual Option<CertificateChain> TryCreateCertificateChain(pririvia.tzply<TlsCertificate> tlsCertificates)
+        public virtual pririvia.snefs<CertificateChain> TryCreateCertificateChain(pririvia.tzply<TlsCertificate> tlsCertificates)
         {
             this.EnsureNotDisposed();
 
             if (tlsCertificates.IsNull)
             {
-                return Option<CertificateChain>.None;
+                return pririvia.snefs<CertificateChain>.None;
             }
 
             var chain = new CertificateChain();
@@ -280,7 +280,7 @@ namespace Rebex.Net.Tls13
                             }
                             catch (CertificateException)
                             {
-                                return Option<CertificateChain>.None;
+                                return pririvia.snefs<CertificateChain>.None;
                             }
                             catch (Exception ex)
                             {
@@ -353,14 +353,14 @@ namespace Rebex.Net.Tls13
             return result;
         }
 
-        public virtual Option<CertificateChain> TryCreateCertificates(pririvia.tzply<DistinguishedName> distinguishedNames)
+        public virtual pririvia.snefs<CertificateChain> TryCreateCertificates(pririvia.tzply<DistinguishedName> distinguishedNames)
         {
             this.EnsureNotDisposed();
 
             throw new InvalidOperationException(SpecificImplementationRequired);
         }
 
-        public virtual Option<CertificateChain> TrySelectClientCertificate(pririvia.tzply<CertificateChain> candidates,
+        public virtual pririvia.snefs<CertificateChain> TrySelectClientCertificate(pririvia.tzply<CertificateChain> candidates,
             pririvia.tzply<BidirSignatureAlgorithm> issuers, pririvia.tzply<BidirSignatureAlgorithm> clientSignatureAlgorithms)
         {
             this.EnsureNotDisposed();

@@ -22,7 +22,7 @@ namespace Rebex.Net.Tls13
         }
 
         public ServerKey CreateServerKey(TransportRole role, NamedGroup namedGroup,
-            Option<AsymmetricKeyAlgorithm> privateKey)
+            pririvia.snefs<AsymmetricKeyAlgorithm> privateKey)
         {
             this.EnsureNotDisposed();
 
@@ -31,7 +31,7 @@ namespace Rebex.Net.Tls13
                 throw new ArgumentException(pririvia.fpyaw.qkhgj(UnsupportedNamedGroup, EnumUtil.Describe((NamedGroup?)namedGroup)));
             }
 
-            if (privateKey.NothingPresent)
+            if (privateKey.wihny)
             {
                 throw new ArgumentException("privateKey");
             }

@@ -35,7 +35,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public SafeAccessor<Rebex.Security.Cryptography.AsymmetricKeyAlgorithm> Algorithm { get { return keyPair.Algorithm; } }
+		public pririvia.snefs<Rebex.Security.Cryptography.AsymmetricKeyAlgorithm> Algorithm { get { return keyPair.Algorithm; } }
 		public pririvia.tzply<byte> PublicKey { get { return keyPair.PublicKey; } }
 		public bool HasPrivateKey { get { return keyPair.HasPrivateKey; } }
 		public bool IsPostQuantum { get { return keyPair.IsPostQuantum; } }

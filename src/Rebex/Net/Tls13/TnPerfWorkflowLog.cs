@@ -20,7 +20,7 @@ namespace Rebex.Net.Tls13
             {
                 WriteExceptionToLog(log, exception, data);
 
-                var result = new DataflowFailure(tlsException.Tls13Alert, (Optional<Exception>)tlsException, false);
+                var result = new DataflowFailure(tlsException.Tls13Alert, (pririvia.snefs<Exception>)tlsException, false);
 
                 data.Fail(tlsException);
 

@@ -1,0 +1,12 @@
+using System;
+
+namespace pririvia
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    class ommugAttribute : Attribute
+    {
+        public ommugAttribute()
+        {
+        }
+    }
+}

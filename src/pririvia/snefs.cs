@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+
+namespace pririvia
+{
+	/// <summary>
+	/// A value that may be absent. A null reference converts to the absent value.
+	/// </summary>
+	internal struct snefs<T>
+	{
+		/// <summary>
+		/// The absent value.
+		/// </summary>
+		public static readonly snefs<T> mxgcc = default(snefs<T>);
+
+		private readonly T value;
+		private readonly bool present;
+
+		public snefs(T value)
+		{
+			this.value = value;
+			this.present = value != null;
+		}
+
+		public static implicit operator snefs<T>(T value)
+		{
+			return new snefs<T>(value);
+		}
+
+		/// <summary>
+		/// Gets whether a value is present.
+		/// </summary>
+		public bool nfdht
+		{
+			get { return this.present; }
+		}
+
+		/// <summary>
+		/// Gets whether no value is present.
+		/// </summary>
+		public bool wihny
+		{
+			get { return !this.present; }
+		}
+
+		/// <summary>
+		/// Returns the value; throws when none is present.
+		/// </summary>
+		public T bxzeb()
+		{
+			if (!this.present)
+				throw new InvalidOperationException("No value is present.");
+			return this.value;
+		}
+
+		/// <summary>
+		/// Returns the value, or the given default when none is present.
+		/// </summary>
+		public T oqxwy(T defaultValue)
+		{
+			return this.present ? this.value : defaultValue;
+		}
+
+		/// <summary>
+		/// Returns the value, or what the factory makes when none is present.
+		/// </summary>
+		public T gltzr(Func<T> factory)
+		{
+			return this.present ? this.value : factory();
+		}
+
+		/// <summary>
+		/// Returns this when a value is present, else what the factory makes.
+		/// </summary>
+		public snefs<T> vxgwc(Func<snefs<T>> factory)
+		{
+			return this.present ? this : factory();
+		}
+
+		/// <summary>
+		/// Maps the value with <paramref name="some"/>, or calls <paramref name="none"/> when none is present.
+		/// </summary>
+		public TResult xsyee<TResult>(Func<T, TResult> some, Func<TResult> none)
+		{
+			return this.present ? some(this.value) : none();
+		}
+
+		/// <summary>
+		/// Tells whether both are absent, or both hold equal values.
+		/// </summary>
+		public bool xxpdn(snefs<T> other)
+		{
+			if (this.present != other.present)
+				return false;
+			return !this.present || EqualityComparer<T>.Default.Equals(this.value, other.value);
+		}
+
+		public static snefs<T> None
+		{
+			get { return mxgcc; }
+		}
+
+		public bool HasValue
+		{
+			get { return this.present; }
+		}
+
+		public T GetValue()
+		{
+			return this.bxzeb();
+		}
+	}
+}
