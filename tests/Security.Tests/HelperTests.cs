@@ -1,0 +1,181 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using System.Threading.Tasks;
+using pririvia;
+using Rebex.Net.Servers;
+using Xunit;
+
+namespace Security.Tests
+{
+	public class HelperTests
+	{
+		[Fact]
+		public void OneShotFlagChangesOnlyOnceEachWay()
+		{
+			var flag = new qaqcb();
+			Assert.False(flag.aenzy());
+			Assert.True(flag.dedpc());
+			Assert.False(flag.dedpc());
+			Assert.True(flag.mpqxd);
+			Assert.True(flag.aenzy());
+			Assert.False(flag.aenzy());
+			Assert.False(flag.mpqxd);
+
+			// Of many threads racing to set it, exactly one wins.
+			var raced = new qaqcb();
+			int winners = 0;
+			Parallel.For(0, 64, _ => { if (raced.dedpc()) Interlocked.Increment(ref winners); });
+			Assert.Equal(1, winners);
+		}
+
+		[Fact]
+		public async Task TaskSourceKeepsTheFirstOutcome()
+		{
+			var done = new myzzp<int>();
+			Assert.True(done.fsfru(7));
+			Assert.False(done.fsfru(8));
+			Assert.False(done.oswpx(new InvalidOperationException()));
+			Assert.False(done.glkfo());
+			done.imgfp(9);
+			Assert.Equal(7, await done.ralkf);
+
+			var failed = new myzzp<int>();
+			var error = new MarkerException();
+			Assert.True(failed.oswpx(error));
+			Assert.Same(error, await Assert.ThrowsAsync<MarkerException>(() => failed.ralkf));
+
+			var cancelled = new myzzp<int>();
+			Assert.True(cancelled.glkfo());
+			Assert.True(cancelled.ralkf.IsCanceled);
+		}
+
+		[Fact]
+		public async Task TimeoutOfZeroOrLessMeansNone()
+		{
+			var pending = new TaskCompletionSource<int>().Task;
+			Assert.Same(pending, rxgpo.mtexy(pending, TimeSpan.Zero));
+			Assert.Same(pending, rxgpo.mtexy(pending, TimeSpan.FromMilliseconds(-1)));
+			await Assert.ThrowsAsync<TimeoutException>(() => rxgpo.mtexy(pending, TimeSpan.FromMilliseconds(20)));
+			await Assert.ThrowsAnyAsync<OperationCanceledException>(() => rxgpo.kagtw(pending, new CancellationToken(true)));
+			Assert.Equal(5, await rxgpo.mtexy(Task.FromResult(5), TimeSpan.FromSeconds(5)));
+		}
+
+		[Fact]
+		public void FormattingIsInvariantAndHexRoundTrips()
+		{
+			CultureInfo saved = CultureInfo.CurrentCulture;
+			try
+			{
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				Assert.Equal("a 1.5", fpyaw.qkhgj("a {0}", 1.5));
+				Assert.Equal("1.5-2", fpyaw.glxin("{0}-{1}", 1.5, 2));
+				Assert.Equal("1,2,3.5", fpyaw.kzskv("{0},{1},{2}", 1, 2, 3.5));
+				Assert.Equal("x 2.5", fpyaw.pyzlz("x {0}", new object[] { 2.5 }));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = saved;
+			}
+			// Without arguments the optional form leaves braces alone; the plain form rejects them.
+			Assert.Equal("{x}", fpyaw.agmtm("{x}", new object[0]));
+			Assert.Throws<FormatException>(() => fpyaw.pyzlz("{x}", new object[0]));
+
+			Assert.Equal("000aff", fpyaw.bvnfv(new byte[] { 0x00, 0x0A, 0xFF }));
+			Assert.Equal(new byte[] { 0x00, 0x0A, 0xFF }, fpyaw.FromHex("000aFF"));
+			Assert.Throws<ArgumentException>(() => fpyaw.FromHex("abc"));
+			Assert.Throws<FormatException>(() => fpyaw.FromHex("0g"));
+			Assert.Equal(3, fpyaw.xyeam("a/b\\c", '/', '\\'));
+			Assert.True(fpyaw.xznah("Content-Type", "content-type"));
+		}
+
+		[Fact]
+		public void WaitingUnwrapsTheTaskException()
+		{
+			var error = new MarkerException();
+			Assert.Same(error, Assert.Throws<MarkerException>(() => lsbzh.ihzso(Task.FromException(error))));
+			Assert.Same(error, Assert.Throws<MarkerException>(() => lsbzh.hiryu(Task.FromException<int>(error))));
+			Assert.Throws<TaskCanceledException>(() => lsbzh.ihzso(Task.FromCanceled(new CancellationToken(true))));
+			Assert.Equal(3, lsbzh.hiryu(lsbzh.gjjuz(3)));
+
+			var pending = new TaskCompletionSource<int>();
+			Assert.False(lsbzh.tldne(pending.Task, 10));
+			pending.SetResult(1);
+			Assert.True(lsbzh.tldne(pending.Task, 10));
+			Assert.True(lsbzh.ljzfj(pending.Task));
+		}
+
+		[Fact]
+		public async Task CombinatorsPropagateOutcomes()
+		{
+			var error = new MarkerException();
+			var gate = new TaskCompletionSource<int>();
+			Task all = tykzg.ixvgr(gate.Task, Task.FromException(error));
+			Assert.False(all.IsCompleted);
+			gate.SetResult(1);
+			Assert.Same(error, await Assert.ThrowsAsync<MarkerException>(() => all));
+			Assert.Same(tykzg.dxwdp, tykzg.ixvgr());
+			await tykzg.wrnqu(new[] { tykzg.dxwdp, Task.Delay(10) });
+
+			Task slow = new TaskCompletionSource<int>().Task;
+			Task delay = tykzg.afmcs(10);
+			Assert.Same(delay, await tykzg.fgpcs(slow, delay));
+			Action badDelay = () => tykzg.afmcs(-2);
+			Assert.Throws<ArgumentOutOfRangeException>(badDelay);
+			Assert.True(tykzg.afmcs(0).IsCompleted);
+
+			// A function that throws before returning its task yields a faulted task, not a throw.
+			Task thrown = tykzg.FromTaskFunction(() => { throw error; });
+			Assert.Same(error, thrown.Exception.InnerException);
+			Assert.Equal(4, await tykzg.dnadp(() => 4));
+		}
+
+		[Fact]
+		public async Task ServiceFollowsItsLifecycle()
+		{
+			var service = new IdleService();
+			Assert.Equal(ServiceStatus.NotStarted, service.Status);
+			await service.StartAsync(CancellationToken.None);
+			Assert.Equal(ServiceStatus.Running, service.Status);
+			await service.StopAsync();
+			Assert.Equal(ServiceStatus.Stopped, service.Status);
+			Assert.True(service.Stopped.Task.IsCompleted);
+
+			// Starting again breaks the lifecycle: the call throws and the service is faulted.
+			await Assert.ThrowsAsync<InvalidOperationException>(() => service.StartAsync(CancellationToken.None));
+			Assert.Equal(ServiceStatus.Faulted, service.Status);
+
+			// Disposing a running service stops it first.
+			var running = new IdleService();
+			await running.StartAsync(CancellationToken.None);
+			await running.DisposeAsync();
+			Assert.Equal(ServiceStatus.Stopped, running.Status);
+		}
+
+		private sealed class IdleService : AsyncServiceBase
+		{
+			public readonly TaskCompletionSource<bool> Stopped = new TaskCompletionSource<bool>();
+
+			public override string ServiceName
+			{
+				get { return "idle"; }
+			}
+
+			protected override async Task RunAsync(CancellationToken stopToken)
+			{
+				try
+				{
+					await Task.Delay(Timeout.Infinite, stopToken);
+				}
+				catch (OperationCanceledException)
+				{
+					this.Stopped.SetResult(true);
+				}
+			}
+		}
+
+		private sealed class MarkerException : Exception
+		{
+		}
+	}
+}
