@@ -7,11 +7,11 @@ namespace HttpLib
 {
 	internal class KeyShareClientHelloExtension : Extension, IEquatable<KeyShareClientHelloExtension>
 	{
-		private ReadOnlyList<KeyShareEntry> mClientShares;
+		private pririvia.jxaao<KeyShareEntry> mClientShares;
 		private ushort mExtensionRawLength;
 		private int mClientSharesRawLength;
 
-		public KeyShareClientHelloExtension(ReadOnlyList<KeyShareEntry> clientShares, HandshakeType handshakeType)
+		public KeyShareClientHelloExtension(pririvia.jxaao<KeyShareEntry> clientShares, HandshakeType handshakeType)
 			: base(ExtensionType.KeyShare, handshakeType)
 		{
 			this.mClientShares = clientShares;
@@ -23,7 +23,7 @@ namespace HttpLib
 			this.Parse();
 		}
 
-		public ReadOnlyList<KeyShareEntry> ClientShares
+		public pririvia.jxaao<KeyShareEntry> ClientShares
 		{
 			get
 			{
@@ -39,7 +39,7 @@ namespace HttpLib
 				{
 					base.ThrowParseError(null, null);
 				}
-				this.mClientShares = (ReadOnlyList<KeyShareEntry>)ReadClientShares(reader);
+				this.mClientShares = (pririvia.jxaao<KeyShareEntry>)ReadClientShares(reader);
 				if (!Tls13ProtocolHelper.IsAtEnd(reader))
 				{
 					base.ThrowParseError(null, null);

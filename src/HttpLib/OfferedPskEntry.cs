@@ -15,13 +15,13 @@ namespace HttpLib
 
 		public const string LengthMismatchMessage = "Identities and binders should have same length.";
 
-		private readonly ReadOnlyList<PskIdentity> mIdentities;
+		private readonly pririvia.jxaao<PskIdentity> mIdentities;
 
-		private readonly ReadOnlyList<PskBinder> mBinders;
+		private readonly pririvia.jxaao<PskBinder> mBinders;
 
 		private readonly bool mIsInitialized;
 
-		public OfferedPskEntry(ReadOnlyList<PskIdentity> identities, ReadOnlyList<PskBinder> binders)
+		public OfferedPskEntry(pririvia.jxaao<PskIdentity> identities, pririvia.jxaao<PskBinder> binders)
 		{
 			if (identities.IsNullOrEmpty || (identities.HasSingleItem && !identities.SoleItem.IsValid || identities.HasMultipleItems && !AreIdentitiesValid(identities)))
 			{
@@ -40,7 +40,7 @@ namespace HttpLib
 			this.mIsInitialized = true;
 		}
 
-		private static bool AreIdentitiesValid(ReadOnlyList<PskIdentity> identities)
+		private static bool AreIdentitiesValid(pririvia.jxaao<PskIdentity> identities)
 		{
 			foreach (PskIdentity item in identities)
 			{
@@ -52,7 +52,7 @@ namespace HttpLib
 			return true;
 		}
 
-		private static bool AreBindersValid(ReadOnlyList<PskBinder> binders)
+		private static bool AreBindersValid(pririvia.jxaao<PskBinder> binders)
 		{
 			foreach (PskBinder item in binders)
 			{
@@ -64,7 +64,7 @@ namespace HttpLib
 			return true;
 		}
 
-		public ReadOnlyList<PskIdentity> Identities
+		public pririvia.jxaao<PskIdentity> Identities
 		{
 			get
 			{
@@ -72,7 +72,7 @@ namespace HttpLib
 			}
 		}
 
-		public ReadOnlyList<PskBinder> Binders
+		public pririvia.jxaao<PskBinder> Binders
 		{
 			get
 			{
@@ -158,7 +158,7 @@ namespace HttpLib
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
 			pririvia.tzply<PskBinder> binders = Tls13ProtocolHelper.ReadStructureList<PskBinder>(reader, PskBinder.ReaderFunc, bindersLength);
-			return new OfferedPskEntry((ReadOnlyList<PskIdentity>)identities, (ReadOnlyList<PskBinder>)binders);
+			return new OfferedPskEntry((pririvia.jxaao<PskIdentity>)identities, (pririvia.jxaao<PskBinder>)binders);
 		}
 
 		public int GetBindersRawLength()

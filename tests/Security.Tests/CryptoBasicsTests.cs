@@ -238,6 +238,16 @@ namespace Security.Tests
 			Assert.Equal(k1[..16], deriver.DeriveKey('C', 16));
 		}
 
+		[Fact]
+		public void OAuth2SaslResponseEncodesUserAndToken()
+		{
+			string response = SecurityUtil.EncodeOAuth2SaslInitialClientResponse("joe@example.com", "ya29.token");
+			Assert.Equal("user=joe@example.com\u0001auth=Bearer ya29.token\u0001\u0001", Encoding.ASCII.GetString(Convert.FromBase64String(response)));
+
+			Assert.Equal("ya29.token", SecurityUtil.EncodeOAuth2SaslInitialClientResponse(null, "ya29.token"));
+			Assert.Throws<ArgumentException>(() => SecurityUtil.EncodeOAuth2SaslInitialClientResponse("joe", ""));
+		}
+
 		private static byte[] Concat(params byte[][] parts)
 		{
 			var result = new System.Collections.Generic.List<byte>();

@@ -1,0 +1,9 @@
+namespace pririvia
+{
+	/// <summary>
+	/// A state that <see cref="btrss"/> changes atomically.
+	/// </summary>
+	internal enum pzbdq
+	{
+	}
+}
