@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using pririvia;
 using Rebex.Net;
 using Rebex.Net.Protocol;
 using Rebex.Security.Cryptography.Pkcs;
@@ -130,6 +132,20 @@ namespace Security.Tests
 			reader.ReadByte();
 			SshException error = Assert.Throws<SshException>(() => new MSG_KEXINIT(reader));
 			Assert.IsType<ReaderException>(error.InnerException);
+		}
+	
+		[Fact]
+		public void DisconnectMessageRoundTripsAndRejectsTruncatedData()
+		{
+			byte[] data = new vztkn(11, "Connection closed.").GetBytes(Encoding.UTF8);
+
+			vztkn received = new vztkn(data, 0, data.Length, Encoding.UTF8);
+			Assert.Equal(laxeo.bfkcq, received.npekl);
+			Assert.Equal("Connection closed", received.qowbw);
+
+			Assert.Throws<InvalidOperationException>(() => new vztkn(data, 0, data.Length - 1, Encoding.UTF8));
+			SshException error = Assert.Throws<SshException>(() => new ecpid(data, 0, data.Length, Encoding.UTF8));
+			Assert.Equal(laxeo.pdysz, error.rxnfv);
 		}
 	}
 }

@@ -29,6 +29,7 @@ namespace Rebex.Security.Cryptography
 			Ed25519ManagedInternal.CreateOrNull,
 			X25519KeyInternal.CreateOrNull,
 			name => MLDsaSshKeyInternal.CreateOrNull(name, MLDsaSupport.GetMethods(name)),
+			aynaf.ppqoa,
 			xhzck.wwoln,
 			PlatformAsymmetricKeyAlgorithmAdapter.CreateOrNull,
 		};
