@@ -57,7 +57,7 @@ namespace HttpLib
 			return (ushort)(4 + this.KeyExchange.Length);
 		}
 
-		public void PackTo(PacketStream stream)
+		public void PackTo(pririvia.jxiyp stream)
 		{
 			if (stream == null)
 			{
@@ -65,26 +65,26 @@ namespace HttpLib
 			}
 			if (!this.IsValid)
 			{
-				InitializationExceptionFactory.ThrowForUninitializedStruct<KeyShareEntry>();
+				pririvia.feynk.ndxuc<KeyShareEntry>();
 			}
-			stream.WriteUInt16((ushort)this.Group);
-			stream.WriteUInt16((ushort)this.KeyExchange.Length);
-			DataStream.WriteBytes(stream, this.KeyExchange);
+			stream.ykihl((ushort)this.Group);
+			stream.ykihl((ushort)this.KeyExchange.Length);
+			stream.rkxnm(this.KeyExchange.dtjxj());
 		}
 
-		public static KeyShareEntry ReadFrom(BigEndianDataReader reader)
+		public static KeyShareEntry ReadFrom(pririvia.zzbec reader)
 		{
 			if (reader == null)
 			{
 				throw new ArgumentNullException("bigEndianReader");
 			}
-			ushort group = reader.ReadUInt16();
-			ushort length = reader.ReadUInt16();
+			ushort group = reader.nuioy();
+			ushort length = reader.nuioy();
 			if (length < 1 || length > MaxKeyExchangeLength)
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
-			pririvia.tzply<byte> keyExchange = reader.ReadBytes(length);
+			pririvia.tzply<byte> keyExchange = reader.pcoid(length);
 			return new KeyShareEntry((NamedGroup)group, keyExchange);
 		}
 

@@ -23,15 +23,15 @@ namespace HttpLib
 
 		public OfferedPskEntry(pririvia.jxaao<PskIdentity> identities, pririvia.jxaao<PskBinder> binders)
 		{
-			if (identities.IsNullOrEmpty || (identities.HasSingleItem && !identities.SoleItem.IsValid || identities.HasMultipleItems && !AreIdentitiesValid(identities)))
+			if (identities.lhfrp || (identities.ozjnt && !identities.wfbgf.IsValid || identities.lempn && !AreIdentitiesValid(identities)))
 			{
 				throw new ArgumentException("identities");
 			}
-			if (binders.IsNullOrEmpty || (binders.HasSingleItem && !binders.SoleItem.IsValid || binders.HasMultipleItems && !AreBindersValid(binders)))
+			if (binders.lhfrp || (binders.ozjnt && !binders.wfbgf.IsValid || binders.lempn && !AreBindersValid(binders)))
 			{
 				throw new ArgumentException("binders");
 			}
-			if (identities.Count != binders.Count)
+			if (identities.blagq != binders.blagq)
 			{
 				throw new ArgumentException(LengthMismatchMessage);
 			}
@@ -126,9 +126,9 @@ namespace HttpLib
 			ThrowIfNotInitialized();
 			PackJoinedIdentitiesTo(stream);
 			stream.WriteUInt16(GetJoinedBindersLength());
-			if (mBinders.HasSingleItem)
+			if (mBinders.ozjnt)
 			{
-				PskBinder soleItem = mBinders.SoleItem;
+				PskBinder soleItem = mBinders.wfbgf;
 				soleItem.PackTo(stream);
 			}
 			else
@@ -169,14 +169,14 @@ namespace HttpLib
 		private void PackJoinedIdentitiesTo(PacketStream stream)
 		{
 			stream.WriteUInt16(GetJoinedIdentitiesLength());
-			if (mIdentities.HasSingleItem)
+			if (mIdentities.ozjnt)
 			{
-				PskIdentity soleItem = mIdentities.SoleItem;
+				PskIdentity soleItem = mIdentities.wfbgf;
 				soleItem.PackTo(stream);
 			}
 			else
 			{
-				foreach (PskIdentity item in mIdentities.Items)
+				foreach (PskIdentity item in mIdentities.ynqqe)
 				{
 					item.PackTo(stream);
 				}
@@ -194,13 +194,13 @@ namespace HttpLib
 		private ushort GetJoinedBindersLength()
 		{
 			int total;
-			if (mBinders.HasSingleItem)
+			if (mBinders.ozjnt)
 			{
-				PskBinder soleItem = mBinders.SoleItem;
+				PskBinder soleItem = mBinders.wfbgf;
 				return (ushort)soleItem.GetRawLength();
 			}
 			total = 0;
-			foreach (PskBinder item in mBinders.Items)
+			foreach (PskBinder item in mBinders.ynqqe)
 			{
 				total += item.GetRawLength();
 			}
@@ -210,13 +210,13 @@ namespace HttpLib
 		private ushort GetJoinedIdentitiesLength()
 		{
 			int total;
-			if (mIdentities.HasSingleItem)
+			if (mIdentities.ozjnt)
 			{
-				PskIdentity soleItem = mIdentities.SoleItem;
+				PskIdentity soleItem = mIdentities.wfbgf;
 				return (ushort)soleItem.GetRawLength();
 			}
 			total = 0;
-			foreach (PskIdentity item in mIdentities.Items)
+			foreach (PskIdentity item in mIdentities.ynqqe)
 			{
 				total += item.GetRawLength();
 			}

@@ -64,35 +64,35 @@ namespace HttpLib
 			return 1 + this.Value.Length;
 		}
 
-		public void PackTo(PacketStream packetStream)
+		public void PackTo(pririvia.jxiyp packetStream)
 		{
 			if (packetStream == null)
 			{
 				throw new ArgumentNullException("packetStream");
 			}
 			ThrowIfUninitialized();
-			packetStream.WriteByte((byte)this.mValue.Length);
-			DataStream.WriteBytes(packetStream, this.mValue);
+			packetStream.zzlll((byte)this.mValue.Length);
+			packetStream.rkxnm(this.mValue.dtjxj());
 		}
 
-		public static PskBinder FromReader(BigEndianDataReader reader)
+		public static PskBinder FromReader(pririvia.zzbec reader)
 		{
 			if (reader == null)
 			{
 				throw new ArgumentNullException("bigEndianDataReader");
 			}
-			byte length = reader.ReadByte();
-			return new PskBinder(reader.ReadBytes(length));
+			byte length = reader.chgzi();
+			return new PskBinder(reader.pcoid(length));
 		}
 
 		private void ThrowIfUninitialized()
 		{
 			if (!IsValid)
 			{
-				InitializationExceptionFactory.ThrowForUninitializedStruct<PskBinder>();
+				pririvia.feynk.ndxuc<PskBinder>();
 			}
 		}
 
-		public static Func<BigEndianDataReader, PskBinder> ReaderFunc = new Func<BigEndianDataReader, PskBinder>(FromReader);
+		public static Func<pririvia.zzbec, PskBinder> ReaderFunc = new Func<pririvia.zzbec, PskBinder>(FromReader);
 	}
 }

@@ -79,38 +79,38 @@ namespace HttpLib
 			return 2 + this.mIdentity.Length + 4;
 		}
 
-		public static PskIdentity FromReader(BigEndianDataReader reader)
+		public static PskIdentity FromReader(pririvia.zzbec reader)
 		{
 			if (reader == null)
 			{
 				throw new ArgumentNullException("bigEndianDataReader");
 			}
-			ushort length = reader.ReadUInt16();
-			pririvia.tzply<byte> identity = reader.ReadBytes(length);
-			uint obfuscatedTicketAge = reader.ReadUInt32();
+			ushort length = reader.nuioy();
+			pririvia.tzply<byte> identity = reader.pcoid(length);
+			uint obfuscatedTicketAge = reader.onhyf();
 			return new PskIdentity(identity, obfuscatedTicketAge);
 		}
 
-		public void PackTo(PacketStream stream)
+		public void PackTo(pririvia.jxiyp stream)
 		{
 			if (stream == null)
 			{
 				throw new ArgumentNullException("stream");
 			}
 			ThrowIfUninitialized();
-			stream.WriteUInt16((ushort)this.mIdentity.Length);
-			DataStream.WriteBytes(stream, this.mIdentity);
-			stream.WriteUInt32(this.mObfuscatedTicketAge);
+			stream.ykihl((ushort)this.mIdentity.Length);
+			stream.rkxnm(this.mIdentity.dtjxj());
+			stream.tjzrq(this.mObfuscatedTicketAge);
 		}
 
 		private void ThrowIfUninitialized()
 		{
 			if (!IsValid)
 			{
-				InitializationExceptionFactory.ThrowForUninitializedStruct<PskIdentity>();
+				pririvia.feynk.ndxuc<PskIdentity>();
 			}
 		}
 
-		public static Func<BigEndianDataReader, PskIdentity> ReaderFunc = new Func<BigEndianDataReader, PskIdentity>(FromReader);
+		public static Func<pririvia.zzbec, PskIdentity> ReaderFunc = new Func<pririvia.zzbec, PskIdentity>(FromReader);
 	}
 }

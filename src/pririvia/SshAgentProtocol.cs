@@ -498,11 +498,11 @@ namespace pririvia
 						// copied before the initial buffer goes back to the pool.
 						if (messageLength + 4 > InitialResponseBufferSize)
 						{
-							tzply<byte> larger = hadhw.jakqg<byte>(mehoe<byte>.zjdur.ammrv(size), 0, size);
+							tzply<byte> larger = hadhw.jakqg<byte>(mehoe<byte>.zjdur.ammrv(size + 4), 0, size + 4);
 							tzply<byte> header = buffer.etzdn(0, SshAgentConstants.LengthPrefixSize);
 							header.rmlud(larger);
 							ReleaseBuffer(buffer);
-							buffer = larger.jlatj(SshAgentConstants.LengthPrefixSize);
+							buffer = larger;
 						}
 						// The second phase reads the body right after the prefix, and the loop
 						// ends once it is filled.

@@ -43,7 +43,7 @@ namespace pririvia
         }
 
         public override void acjkn() {
-            using gceld encapsulator = ydzqe.bnscl(algorithmInfo.bxzeb().yijcv, xfnjs.dtjxj());
+            using gceld encapsulator = ydzqe.bnscl(algorithmInfo.bxzeb().Id, xfnjs.dtjxj());
             encapsulator.ylgcd(out var encapsulated, out var secret);
             ciphertext = (tzply<byte>)encapsulated;
             sharedSecret = (tzply<byte>)secret;

@@ -1,13 +1,8 @@
 namespace pririvia
 {
-	internal interface ypqje
+	internal partial interface ypqje
 	{
 		void iayst(kdwpx info)
-		{
-			throw new System.NotSupportedException();
-		}
-
-		void iayst(CertificateRequestInfo info)
 		{
 			throw new System.NotSupportedException();
 		}

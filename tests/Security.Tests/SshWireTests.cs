@@ -147,5 +147,78 @@ namespace Security.Tests
 			SshException error = Assert.Throws<SshException>(() => new ecpid(data, 0, data.Length, Encoding.UTF8));
 			Assert.Equal(laxeo.pdysz, error.rxnfv);
 		}
+
+		private sealed class OpenSshAgentClient : SshAgentProtocolClient
+		{
+			public OpenSshAgentClient()
+				: base(SshAuthenticationAgentType.OpenSsh, 5000)
+			{
+			}
+
+			internal override AgentResponse SendRequest(tzply<byte> request)
+			{
+				return Exchange<byrex>(request, AgentType, Timeout);
+			}
+		}
+
+		[Fact]
+		public void AgentListsSignsLocksAndRemovesKeys()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "sshagent-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			// .NET opens the pipe "openssh-ssh-agent" as this socket on Linux.
+			string socket = Path.Combine(Path.GetTempPath(), "CoreFxPipe_openssh-ssh-agent");
+			File.Delete(socket);
+			Process agent = Process.Start("ssh-agent", new[] { "-D", "-a", socket });
+			try
+			{
+				string key = Path.Combine(dir, "key");
+				Run("ssh-keygen", "-q", "-t", "ed25519", "-N", "", "-C", "agent key", "-f", key);
+				string fingerprint = Run("ssh-keygen", "-l", "-E", "sha256", "-f", key + ".pub").Split(' ')[1];
+				for (int i = 0; i < 100 && !File.Exists(socket); i++)
+				{
+					System.Threading.Thread.Sleep(50);
+				}
+				ProcessStartInfo add = new ProcessStartInfo("ssh-add", key) { RedirectStandardError = true };
+				add.Environment["SSH_AUTH_SOCK"] = socket;
+				using (Process process = Process.Start(add))
+				{
+					process.WaitForExit();
+					Assert.Equal(0, process.ExitCode);
+				}
+
+				OpenSshAgentClient client = new OpenSshAgentClient();
+				jxaao<SshAgentKey> keys = client.GetKeys();
+				Assert.Equal(1, keys.blagq);
+				SshAgentKey listed = keys[0];
+				Assert.Equal(fingerprint, listed.rgdeq.ToString());
+				Assert.Equal("agent key", listed.weoko);
+
+				// The agent's signature verifies with the listed public key.
+				byte[] data = Encoding.ASCII.GetBytes("data to sign");
+				SshDataBuffer signature = new SshDataBuffer(listed.kqagi(data, "ssh-ed25519", false));
+				Assert.Equal("ssh-ed25519", signature.ReadSsh2String());
+				byte[] signatureBytes = signature.ReadBlob();
+				SshDataBuffer blob = new SshDataBuffer(listed.ppkfq());
+				blob.SkipBlob();
+				Assert.True(Org.BouncyCastle.Math.EC.Rfc8032.Ed25519.Verify(signatureBytes, 0, blob.ReadBlob(), 0, data, 0, data.Length));
+
+				// A locked agent lists nothing and refuses a wrong password.
+				client.Lock("secret");
+				Assert.Equal(0, client.GetKeys().blagq);
+				Assert.Throws<SshException>(() => client.Unlock("wrong"));
+				client.Unlock("secret");
+
+				client.RemoveIdentity(listed);
+				Assert.Equal(0, client.GetKeys().blagq);
+			}
+			finally
+			{
+				agent.Kill();
+				agent.WaitForExit();
+				File.Delete(socket);
+				Directory.Delete(dir, true);
+			}
+		}
 	}
 }

@@ -61,7 +61,7 @@ namespace HttpLib.KeyFormats
             formattingBuffer.SetBytes (exponent);
 
             // write modulus
-            byte [] modulus = Utils.ByteArray (rsaParams.Modulus, 0, rsaParams.Modulus.Length);
+            byte [] modulus = (byte []) rsaParams.Modulus.Clone ();
             Array.Reverse (modulus, 0, modulus.Length);
             formattingBuffer.SetBytes (modulus);
 

@@ -4,8 +4,10 @@
  * and the fingerprint are worked out from it.
  */
 using System;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using pririvia;
+using Rebex.Security.Certificates;
 
 namespace Rebex.Net
 {
@@ -22,6 +24,8 @@ namespace Rebex.Net
 		private readonly SshHostKeyAlgorithm keyAlgorithm;
 
 		private readonly int keySize;
+
+		private readonly Certificate certificate;
 
 		/// <summary>
 		/// Reads the key from an SSH public key blob.
@@ -63,6 +67,21 @@ namespace Rebex.Net
 			case SshHostKeyAlgorithm.MLDsa87:
 				this.keySize = reader.kexvf().Length * 8;
 				break;
+			}
+		}
+
+		private SshPublicKey(byte[] keyBlob, string algorithmId, byte[] certificateData)
+		{
+			this.keyBlob = keyBlob;
+			this.keyAlgorithmId = algorithmId;
+			this.keyAlgorithm = SshHostKeyAlgorithm.Certificate;
+			this.certificate = new Certificate(certificateData);
+			using (X509Certificate2 cert = X509CertificateLoader.LoadCertificate(certificateData))
+			{
+				this.keySize = cert.PublicKey.GetRSAPublicKey()?.KeySize
+					?? cert.PublicKey.GetDSAPublicKey()?.KeySize
+					?? cert.PublicKey.GetECDsaPublicKey()?.KeySize
+					?? 0;
 			}
 		}
 
@@ -128,6 +147,46 @@ namespace Rebex.Net
 			return this.GetPublicKey();
 		}
 
+		/// <summary>
+		/// Returns the X.509 certificate of an x509v3 key, or null for a plain key.
+		/// </summary>
+		public Certificate GetCertificate()
+		{
+			return this.certificate;
+		}
+
+		/// <summary>
+		/// Reads an X.509 key blob sent under the given x509v3 algorithm name. The older
+		/// x509v3-sign-* names send the DER certificate alone; the RFC 6187 names send the name,
+		/// a certificate count and the certificates, the key's own certificate first, then OCSP
+		/// responses. Returns null when the blob holds no readable certificate.
+		/// </summary>
+		internal static SshPublicKey uhssk(byte[] keyBlob, string algorithm)
+		{
+			byte[] certificateData = keyBlob;
+			try
+			{
+				if (!algorithm.StartsWith("x509v3-sign-", StringComparison.Ordinal))
+				{
+					mndbn reader = new mndbn(keyBlob, 0, keyBlob.Length, Encoding.ASCII);
+					if (reader.nrpal() != algorithm || reader.hbckj() < 1)
+					{
+						return null;
+					}
+					certificateData = reader.kexvf();
+				}
+				return new SshPublicKey((byte[])keyBlob.Clone(), algorithm, certificateData);
+			}
+			catch (InvalidOperationException)
+			{
+				return null;
+			}
+			catch (CertificateException)
+			{
+				return null;
+			}
+		}
+
 		internal static SshPublicKey picgo(byte[] keyBlob)
 		{
 			return new SshPublicKey(keyBlob);
@@ -138,7 +197,7 @@ namespace Rebex.Net
 		/// </summary>
 		internal static SshHostKeyAlgorithm nmrhr(string name)
 		{
-			if (name.EndsWith("-cert-v01@openssh.com", StringComparison.Ordinal))
+			if (name.StartsWith("x509v3-", StringComparison.Ordinal))
 			{
 				return SshHostKeyAlgorithm.Certificate;
 			}
