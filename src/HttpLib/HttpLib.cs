@@ -12,6 +12,7 @@ using Rebex.Net;
 using Rebex.Security;
 using Rebex.Security.Cryptography;
 using Rebex.Security.Cryptography.Pkcs;
+using pririvia;
 
 namespace HttpLib {
     interface ICertificateProvider : System.IDisposable {

@@ -86,7 +86,7 @@ namespace pririvia
 
 						innerContext.AddKeyPair(generatedKeyPair);
 
-						if (keyShares.IsEmpty)
+						if (keyShares.lhfrp)
 						{
 							keyShares = new jxaao<KeyShareEntry>(new KeyShareEntry(generatedKeyPair.NamedCurve, generatedKeyPair.Public));
 						}
@@ -98,7 +98,7 @@ namespace pririvia
 					keyShares = (jxaao<KeyShareEntry>)innerContext.KeyPairs.Select(keyPair => new KeyShareEntry(keyPair.NamedCurve, keyPair.Public)).ToArray();
 				}
 
-				if (keyShares.IsEmpty)
+				if (keyShares.lhfrp)
 				{
 					logger.Log(LogLevel.Debug, "TLS", "No key shares generated.");
 				}
@@ -150,7 +150,7 @@ namespace pririvia
 			}
 
 			jxaao<PskTicket> tickets = parameters.PskTickets;
-			bool sendPsk = hasPskModes && ((tickets.IsSingle && tickets.Single.IsUsable) || (tickets.IsMany && tickets.Many.Any(ticket => ticket.IsUsable)));
+			bool sendPsk = hasPskModes && ((tickets.ozjnt && tickets.wfbgf.IsUsable) || (tickets.lempn && tickets.ynqqe.Any(ticket => ticket.IsUsable)));
 
 			pririvia.snefs<PreSharedKeyExtension> preSharedKey = pririvia.snefs<PreSharedKeyExtension>.None;
 
@@ -216,13 +216,13 @@ namespace pririvia
 				PskBinderResult binderResult = binding.Result;
 				jxaao<BinderKey> keys = binderResult.Keys;
 
-				if (keys.IsSingle)
+				if (keys.ozjnt)
 				{
-					KeyMaterial.Clear(keys.Single);
+					KeyMaterial.Clear(keys.wfbgf);
 				}
 				else
 				{
-					KeyMaterial.ClearAll(keys.AllItems);
+					KeyMaterial.ClearAll(keys);
 				}
 
 				return (AsyncValue<ClientHello>)binderResult.ClientHello;

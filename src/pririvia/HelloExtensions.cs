@@ -4,7 +4,7 @@ using Rebex.Security.Certificates;
 
 namespace pririvia
 {
-	internal static class HelloExtensions
+	internal static partial class HelloExtensions
 	{
 		public static void WriteExtendedMasterSecret(jxiyp writer)
 		{
@@ -387,17 +387,6 @@ namespace pririvia
 					description = null;
 					return false;
 			}
-		}
-
-		public static void ApplyStapledResponse(CertificateChain serverCertificateChain, yntxi stapling)
-		{
-			if (stapling == null)
-				return;
-
-			if (stapling.iufjd == null || stapling.iufjd.grwmm != 0)
-				throw new Rebex.Net.TlsException(szats.sccah);
-
-			serverCertificateChain[0].byiqj = stapling.iufjd;
 		}
 	}
 }

@@ -32,6 +32,19 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// Gets the item at the given index.
+		/// </summary>
+		public T this[int index]
+		{
+			get
+			{
+				if (index < 0 || index >= this.count)
+					throw new ArgumentOutOfRangeException("index");
+				return this.items[index];
+			}
+		}
+
+		/// <summary>
 		/// Adds an item.
 		/// </summary>
 		public void iqvzq(T item)

@@ -139,6 +139,16 @@ namespace pririvia
 			}
 		}
 
+		public T[] Array
+		{
+			get { return cdgnk; }
+		}
+
+		public int Offset
+		{
+			get { return mszdr; }
+		}
+
 		public int bclaz
 		{
 			get { return count; }
@@ -164,6 +174,11 @@ namespace pririvia
 			get { return count == 0; }
 		}
 
+		public bool IsEmpty
+		{
+			get { return count == 0; }
+		}
+
 		/// <summary>
 		/// True for the default value and a view made from a null array.
 		/// </summary>
@@ -173,6 +188,11 @@ namespace pririvia
 		}
 
 		public bool thgji
+		{
+			get { return parts == null; }
+		}
+
+		public bool IsFlatArray
 		{
 			get { return parts == null; }
 		}
@@ -287,7 +307,7 @@ namespace pririvia
 					return -1;
 				}
 
-				int index = Array.IndexOf(array, value, offset, count);
+				int index = System.Array.IndexOf(array, value, offset, count);
 				return index < 0 ? -1 : index - offset;
 			}
 
@@ -398,7 +418,7 @@ namespace pririvia
 			}
 			else if (count != 0)
 			{
-				Array.Copy(array, offset, destination.array, destination.offset, count);
+				System.Array.Copy(array, offset, destination.array, destination.offset, count);
 			}
 		}
 

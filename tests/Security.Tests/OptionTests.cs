@@ -32,6 +32,19 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void OptionMapsFiltersAndFlattens()
+		{
+			snefs<string> some = "abc";
+			Assert.Equal(3, zoozl.nzpfb(some, s => s.Length).bxzeb());
+			Assert.True(zoozl.nzpfb(some, s => (object)null).wihny);
+			Assert.True(zoozl.nzpfb(snefs<string>.mxgcc, s => s.Length).wihny);
+			Assert.True(zoozl.omuxz(some, s => s.Length > 5).wihny);
+			Assert.Equal("abc", zoozl.omuxz(some, s => s.Length == 3).bxzeb());
+			Assert.True(zoozl.ujuae(new snefs<snefs<string>>(snefs<string>.mxgcc)).wihny);
+			Assert.Equal("abc", zoozl.ujuae(new snefs<snefs<string>>(some)).bxzeb());
+		}
+
+		[Fact]
 		public void EitherAndResultConvertBothWays()
 		{
 			mwpst<string, int> right = 5;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -75,6 +76,112 @@ namespace Security.Tests
 			{
 				listener.Stop();
 			}
+		}
+
+		[Theory]
+		[InlineData(false, TlsVersion.TLS12)]
+		[InlineData(true, TlsVersion.SSL30 | TlsVersion.TLS12)]
+		public void Ssl30IsUsableOnlyWhenDeprecatedVersionsAreAllowed(bool allowDeprecated, TlsVersion expected)
+		{
+			var parameters = new TlsParameters { Version = TlsVersion.SSL30 | TlsVersion.TLS12, AllowDeprecatedVersions = allowDeprecated };
+
+			Assert.Equal(expected, parameters.jaokh());
+			Assert.Equal(allowDeprecated, parameters.lgcjn(TlsVersion.SSL30));
+		}
+
+		[Theory]
+		[InlineData(TlsVersion.TLS13, true, true)]
+		[InlineData(TlsVersion.TLS12, true, false)]
+		[InlineData(TlsVersion.TLS13, false, false)]
+		public void Tls13IsNegotiatedOnlyWhenEnabledAndAllowedByVersion(TlsVersion version, bool enabled, bool expected)
+		{
+			var parameters = new TlsParameters { Version = version };
+			parameters.khybu = enabled;
+
+			Assert.Equal(expected, parameters.rqgad());
+		}
+
+		[Theory]
+		[InlineData(false, TlsCipherSuite.RSA_WITH_AES_128_CBC_SHA)]
+		[InlineData(true, TlsCipherSuite.RSA_WITH_AES_128_CBC_SHA | TlsCipherSuite.RSA_EXPORT_WITH_RC4_40_MD5)]
+		public void ExportSuitesAreFilteredOutUnlessVulnerableSuitesAreAllowed(bool allowVulnerable, TlsCipherSuite expected)
+		{
+			var parameters = new TlsParameters
+			{
+				AllowedSuites = TlsCipherSuite.RSA_WITH_AES_128_CBC_SHA | TlsCipherSuite.RSA_EXPORT_WITH_RC4_40_MD5,
+				AllowVulnerableSuites = allowVulnerable,
+			};
+
+			Assert.Equal(expected, parameters.jtiun());
+		}
+
+		[Fact]
+		public void PreferredSuitesKeepTheirOrderAndAreCopiedOut()
+		{
+			var parameters = new TlsParameters();
+			parameters.SetPreferredSuites(TlsCipherSuite.ECDHE_RSA_WITH_AES_256_GCM_SHA384, TlsCipherSuite.RSA_WITH_AES_128_CBC_SHA);
+
+			var preferred = parameters.GetPreferredSuites().ToArray();
+			Assert.Equal(new[] { TlsCipherSuite.ECDHE_RSA_WITH_AES_256_GCM_SHA384, TlsCipherSuite.RSA_WITH_AES_128_CBC_SHA }, preferred);
+			preferred[0] = TlsCipherSuite.RSA_WITH_AES_256_CBC_SHA;
+			Assert.Equal(TlsCipherSuite.ECDHE_RSA_WITH_AES_256_GCM_SHA384, parameters.GetPreferredSuites().First());
+			Assert.Throws<ArgumentNullException>(() => parameters.SetPreferredSuites(null));
+		}
+
+		[Fact]
+		public void NamedGroupsSchemesAndPskModesRoundTripAndRefuseDuplicates()
+		{
+			var parameters = new TlsParameters();
+			parameters.SetNamedGroups(TlsNamedGroup.Secp384r1, new TlsNamedGroup("x25519", false));
+			parameters.SetSignatureSchemes(TlsSignatureScheme.Rsa_pss_rsae_sha256, TlsSignatureScheme.Ecdsa_secp256r1_sha256);
+			parameters.SetPskKeyExchangeModes(TlsPskKeyExchangeMode.Psk_ke);
+
+			Assert.Equal(new[] { TlsNamedGroup.Secp384r1, new TlsNamedGroup("X25519", false) }, parameters.GetNamedGroups());
+			Assert.False(parameters.GetNamedGroups().Last().GenerateKeyShareInClientHello);
+			Assert.Equal(new[] { TlsSignatureScheme.Rsa_pss_rsae_sha256, TlsSignatureScheme.Ecdsa_secp256r1_sha256 }, parameters.GetSignatureSchemes());
+			Assert.Equal(new[] { TlsPskKeyExchangeMode.Psk_ke }, parameters.GetPskKeyExchangeModes());
+
+			Assert.Throws<ArgumentException>(() => parameters.SetNamedGroups(TlsNamedGroup.X25519, TlsNamedGroup.X25519));
+			Assert.Throws<ArgumentException>(() => parameters.SetSignatureSchemes(TlsSignatureScheme.Rsa_pkcs1_sha256, TlsSignatureScheme.Rsa_pkcs1_sha256));
+			Assert.Throws<ArgumentException>(() => parameters.SetPskKeyExchangeModes(TlsPskKeyExchangeMode.Psk_ke, TlsPskKeyExchangeMode.Psk_ke));
+			Assert.Throws<ArgumentException>(() => parameters.SetNamedGroups(TlsNamedGroup.X25519, null));
+			Assert.Equal(new[] { TlsSignatureScheme.Rsa_pss_rsae_sha256, TlsSignatureScheme.Ecdsa_secp256r1_sha256 }, parameters.GetSignatureSchemes());
+		}
+
+		[Fact]
+		public void CloneIsIndependentAndAnInUseCopyRefusesChanges()
+		{
+			var parameters = new TlsParameters { Version = TlsVersion.TLS12 | TlsVersion.TLS13 };
+			parameters.SetApplicationLayerProtocols("h2");
+			parameters.SetNamedGroups(TlsNamedGroup.Secp256r1);
+			var clone = parameters.Clone();
+
+			parameters.Version = TlsVersion.TLS12;
+			parameters.SetApplicationLayerProtocols("http/1.1");
+			parameters.SetNamedGroups(TlsNamedGroup.Secp521r1);
+
+			Assert.Equal(TlsVersion.TLS12 | TlsVersion.TLS13, clone.Version);
+			Assert.Equal(new[] { "h2" }, clone.GetApplicationLayerProtocols());
+			Assert.Equal(new[] { TlsNamedGroup.Secp256r1 }, clone.GetNamedGroups());
+
+			var inUse = parameters.thbhu();
+			Assert.Throws<InvalidOperationException>(() => inUse.Version = TlsVersion.TLS13);
+			Assert.Throws<InvalidOperationException>(() => inUse.SetNamedGroups(TlsNamedGroup.X25519));
+			inUse.Clone().Version = TlsVersion.TLS13;
+		}
+
+		[Fact]
+		public void SymmetricSuitesRefuseUnsupportedAndDuplicateOnesAndAnEmptySetFailsAtUse()
+		{
+			var parameters = new TlsParameters();
+			Assert.Throws<ArgumentException>(() => parameters.SetSymmetricCipherSuites(new TlsSymmetricCipherSuite("TLS_AES_128_CCM_SHA256")));
+			Assert.Throws<ArgumentException>(() => parameters.SetSymmetricCipherSuites(TlsSymmetricCipherSuite.TLS_AES_128_GCM_SHA256, TlsSymmetricCipherSuite.TLS_AES_128_GCM_SHA256));
+
+			parameters.SetSymmetricCipherSuites(TlsSymmetricCipherSuite.TLS_CHACHA20_POLY1305_SHA256);
+			Assert.Equal(new ushort[] { 0x1303 }, parameters.hmfeh().aeffa.ToArray());
+
+			parameters.SetSymmetricCipherSuites();
+			Assert.Throws<TlsException>(() => parameters.hmfeh());
 		}
 	}
 }

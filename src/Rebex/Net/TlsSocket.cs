@@ -3,7 +3,7 @@ using System;
 namespace Rebex.Net
 {
 	/// <summary>
-	/// Base of the TLS/SSL sockets (<see cref="TlsClientSocket"/> and <see cref="TlsServerSocket"/>).
+	/// Base of the TLS/SSL client and server sockets.
 	/// </summary>
 	public abstract class TlsSocket
 	{

@@ -124,9 +124,9 @@ namespace Rebex.Net.Tls13
 		{
 			if (!disposing)
 				return;
-			if (!algorithm.IsEmpty)
+			if (!algorithm.wihny)
 				algorithm.GetValue().Dispose();
-			if (!kem.IsEmpty)
+			if (!kem.wihny)
 				kem.GetValue().Dispose();
 		}
 

@@ -1,3 +1,4 @@
+using MlKemAlgorithmInfo = pririvia.tawsh;
 using System;
 using Rebex.Security.Cryptography;
 
