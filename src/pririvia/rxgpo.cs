@@ -11,31 +11,43 @@ namespace pririvia
 	/// </summary>
 	internal static class rxgpo
 	{
-		public static Task ynsnk(Task task, TimeSpan timeout)
+		public static Task ynsnk(this Task task, TimeSpan timeout)
 		{
 			if (timeout <= TimeSpan.Zero)
 				return task;
 			return task.WaitAsync(timeout);
 		}
 
-		public static Task<T> mtexy<T>(Task<T> task, TimeSpan timeout)
+		public static Task<T> mtexy<T>(this Task<T> task, TimeSpan timeout)
 		{
 			if (timeout <= TimeSpan.Zero)
 				return task;
 			return task.WaitAsync(timeout);
 		}
 
-		public static Task kagtw(Task task, CancellationToken cancellationToken)
+		public static Task kagtw(this Task task, CancellationToken cancellationToken)
 		{
 			return task.WaitAsync(cancellationToken);
 		}
 
-		public static Task<T> kagtw<T>(Task<T> task, CancellationToken cancellationToken)
+		public static Task<T> kagtw<T>(this Task<T> task, CancellationToken cancellationToken)
 		{
 			return task.WaitAsync(cancellationToken);
 		}
 
-		public static Task<T> zywzy<T>(Task<T> task, TimeSpan timeout, CancellationToken cancellationToken)
+		public static Task<T> zywzy<T>(this Task<T> task, TimeSpan timeout, CancellationToken cancellationToken)
+		{
+			if (timeout <= TimeSpan.Zero)
+				return task.WaitAsync(cancellationToken);
+			return task.WaitAsync(timeout, cancellationToken);
+		}
+
+		public static Task vrhia(this Task task, CancellationToken cancellationToken)
+		{
+			return kagtw(task, cancellationToken);
+		}
+
+		public static Task xawxf(this Task task, TimeSpan timeout, CancellationToken cancellationToken)
 		{
 			if (timeout <= TimeSpan.Zero)
 				return task.WaitAsync(cancellationToken);
