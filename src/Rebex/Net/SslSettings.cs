@@ -1,0 +1,32 @@
+using Rebex.Security.Certificates;
+
+namespace Rebex.Net
+{
+	/// <summary>
+	/// TLS settings of a session: how the server's certificate is checked, and the client certificate source.
+	/// </summary>
+	public abstract class SslSettings
+	{
+		/// <summary>
+		/// Gets or sets whether every server certificate is accepted without checking.
+		/// </summary>
+		public bool SslAcceptAllCertificates { get; set; }
+
+		/// <summary>
+		/// Gets or sets the verifier of server certificates.
+		/// </summary>
+		public ICertificateVerifier SslServerCertificateVerifier { get; set; } = CertificateVerifier.Default;
+
+		/// <summary>
+		/// Gets or sets the options of the built-in server certificate check.
+		/// </summary>
+		public ValidationOptions SslServerCertificateValidationOptions { get; set; }
+
+		/// <summary>
+		/// Gets or sets whether the built-in check applies the stricter key usage policy.
+		/// </summary>
+		public bool SslStrictKeyUsageValidation { get; set; }
+
+		internal abstract ClientCertificateDataProvider GetClientCertificateDataProvider();
+	}
+}

@@ -1,0 +1,24 @@
+namespace pririvia
+{
+	/// <summary>
+	/// Makes option values.
+	/// </summary>
+	internal static class iengl
+	{
+		/// <summary>
+		/// Returns an option that holds the value.
+		/// </summary>
+		public static snefs<T> fjyaq<T>(T value)
+		{
+			return new snefs<T>(value);
+		}
+
+		/// <summary>
+		/// Returns the empty option.
+		/// </summary>
+		public static snefs<T> bbten<T>()
+		{
+			return snefs<T>.mxgcc;
+		}
+	}
+}

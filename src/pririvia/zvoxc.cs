@@ -1,0 +1,14 @@
+using System.Net.Sockets;
+
+namespace pririvia
+{
+	/// <summary>
+	/// A channel that can tell which socket it runs on.
+	/// </summary>
+	internal interface zvoxc : njiub
+	{
+		snefs<Rebex.Net.ISocket> qvbad { get; }
+
+		snefs<Socket> opbnk { get; }
+	}
+}
