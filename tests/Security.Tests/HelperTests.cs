@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using pririvia;
@@ -172,6 +173,113 @@ namespace Security.Tests
 					this.Stopped.SetResult(true);
 				}
 			}
+		}
+
+		[Fact]
+		public void StreamAdapterTracksPositionOverANonSeekableStream()
+		{
+			var data = new byte[100];
+			for (int i = 0; i < data.Length; i++)
+				data[i] = (byte)i;
+
+			// Written bytes pass through to the wrapped stream and advance the adapter's position.
+			var target = new MemoryStream();
+			using (var writer = new StreamAdapter(target, false))
+			{
+				writer.Write(data, 0, 60);
+				writer.Write(data, 60, 40);
+				Assert.Equal(100, writer.Position);
+			}
+			Assert.Equal(data, target.ToArray());
+			Assert.True(target.CanRead); // not owned, so not disposed
+
+			var inner = new NonSeekableStream(new MemoryStream(data));
+			var reader = new StreamAdapter(inner, true);
+			Assert.Throws<NotSupportedException>(() => reader.Seek(100, SeekOrigin.Begin));
+			var read = new byte[150];
+			int total = 0, n;
+			while ((n = reader.Read(read, total, read.Length - total)) > 0)
+				total += n;
+			Assert.Equal(100, total);
+			Assert.Equal(100, reader.Position);
+
+			// Once the end is known, only a seek from the start to the end or past it is allowed.
+			Assert.Throws<NotSupportedException>(() => reader.Seek(50, SeekOrigin.Begin));
+			Assert.Equal(120, reader.Seek(120, SeekOrigin.Begin));
+			Assert.Equal(0, reader.Read(read, 0, 10));
+			reader.Dispose();
+			Assert.False(inner.CanRead); // owned, so disposed
+		}
+
+		[Fact]
+		public async Task SegmentSourceDeliversFullChunksThenTheRest()
+		{
+			var data = new byte[10000];
+			new Random(3).NextBytes(data);
+			var sizes = new System.Collections.Generic.List<int>();
+			var copy = new MemoryStream();
+			// A non-memory stream goes through the task-based reads.
+			var source = new NonSeekableStream(new MemoryStream(data)).AsSegmentSource(4096);
+			await source.lajmp(async (segment, state) =>
+			{
+				sizes.Add(segment.Count);
+				await copy.WriteAsync(segment.Array, segment.Offset, segment.Count);
+			}, null);
+			Assert.Equal(new[] { 4096, 4096, 1808 }, sizes);
+			Assert.Equal(data, copy.ToArray());
+
+			var copied = new MemoryStream();
+			await new NonSeekableStream(new MemoryStream(data)).CopyStreamAsync(copied, true);
+			Assert.Equal(data, copied.ToArray());
+		}
+
+		[Fact]
+		public void ContextCallbacksWaitForTheOwnerHandle()
+		{
+			int owner = Environment.CurrentManagedThreadId;
+			var ranOn = new System.Collections.Generic.List<int>();
+			var handle = CallbackDispatcher.GetContextHandle();
+			var dispatcher = CallbackDispatcher.FromCurrentThread();
+			Assert.True(dispatcher.IsAvailable);
+
+			// A post from another thread waits; a send on the owner thread runs at once.
+			var poster = new Thread(() => dispatcher.Post(id => ranOn.Add(id), 1));
+			poster.Start();
+			poster.Join();
+			Assert.Empty(ranOn);
+			dispatcher.Send(id => ranOn.Add(Environment.CurrentManagedThreadId), 0);
+			Assert.Equal(new[] { owner }, ranOn);
+
+			// Disposing the handle runs the queued callback on the owner thread and closes the context.
+			bool availableInside = true;
+			dispatcher.Post(_ => availableInside = dispatcher.IsAvailable, 0);
+			handle.Dispose();
+			Assert.Equal(new[] { owner, 1 }, ranOn);
+			Assert.False(availableInside);
+			var ex = Assert.Throws<InvalidOperationException>(() => dispatcher.Post(id => ranOn.Add(id), 2));
+			Assert.Equal("Operation already completed.", ex.Message);
+		}
+
+		private sealed class NonSeekableStream : Stream
+		{
+			private readonly Stream inner;
+
+			public NonSeekableStream(Stream inner)
+			{
+				this.inner = inner;
+			}
+
+			public override bool CanRead => inner.CanRead;
+			public override bool CanSeek => false;
+			public override bool CanWrite => false;
+			public override long Length => throw new NotSupportedException();
+			public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+			public override void Flush() { }
+			public override int Read(byte[] buffer, int offset, int count) => inner.Read(buffer, offset, Math.Min(count, 1000));
+			public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+			public override void SetLength(long value) => throw new NotSupportedException();
+			public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
+			protected override void Dispose(bool disposing) { if (disposing) inner.Dispose(); base.Dispose(disposing); }
 		}
 
 		private sealed class MarkerException : Exception
