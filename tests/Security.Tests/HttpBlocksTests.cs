@@ -113,5 +113,38 @@ namespace Security.Tests
 			body.Position = 0;
 			Assert.Equal(text, await HttpHelper.ReadStringAsync(body, Encoding.UTF8));
 		}
+
+		[Fact]
+		public async Task DirectBodyStreamEnforcesContentLength()
+		{
+			// Exactly the declared length reaches the consumer.
+			var received = new MemoryStream();
+			var exact = new lfkjv(4, CancellationToken.None);
+			Task consumer = ((uwjic<byte>)exact).lajmp((segment, state) =>
+			{
+				received.Write(segment.Array, segment.Offset, segment.Count);
+				return Task.CompletedTask;
+			}, null);
+			await exact.WriteAsync(new byte[] { 1, 2, 3 }, 0, 3, CancellationToken.None);
+			await exact.WriteAsync(new byte[] { 4 }, 0, 1, CancellationToken.None);
+			await exact.bxref();
+			await consumer;
+			Assert.Equal(new byte[] { 1, 2, 3, 4 }, received.ToArray());
+
+			// One byte too many is refused whole.
+			var tooLong = new lfkjv(4, CancellationToken.None);
+			consumer = ((uwjic<byte>)tooLong).lajmp((segment, state) => Task.CompletedTask, null);
+			await tooLong.WriteAsync(new byte[3], 0, 3, CancellationToken.None);
+			await Assert.ThrowsAsync<IOException>(() => tooLong.WriteAsync(new byte[2], 0, 2, CancellationToken.None));
+			await Assert.ThrowsAsync<HttpException>(() => tooLong.bxref());
+
+			// Closing short of the declared length fails both sides.
+			var tooShort = new lfkjv(4, CancellationToken.None);
+			consumer = ((uwjic<byte>)tooShort).lajmp((segment, state) => Task.CompletedTask, null);
+			await tooShort.WriteAsync(new byte[3], 0, 3, CancellationToken.None);
+			var error = await Assert.ThrowsAsync<HttpException>(() => tooShort.bxref());
+			Assert.Equal(HttpInternal.HttpExceptionStatus.RequestCanceled, error.Status);
+			Assert.Same(error, await Assert.ThrowsAsync<HttpException>(() => consumer));
+		}
 	}
 }
