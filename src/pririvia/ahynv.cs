@@ -11,8 +11,7 @@ namespace pririvia
 	{
 		public static void rclpj(byte[] buffer, int offset, ushort value)
 		{
-			buffer[offset] = (byte)(value >> 8);
-			buffer[offset + 1] = (byte)value;
+			HttpLib.Impl.BigIntegers.WriteUInt16BigEndian(buffer, offset, value);
 		}
 
 		public static void xcfps(byte[] buffer, int offset, int value)
@@ -22,26 +21,22 @@ namespace pririvia
 
 		public static void xxhgi(byte[] buffer, int offset, uint value)
 		{
-			buffer[offset] = (byte)(value >> 24);
-			buffer[offset + 1] = (byte)(value >> 16);
-			buffer[offset + 2] = (byte)(value >> 8);
-			buffer[offset + 3] = (byte)value;
+			HttpLib.Impl.BigIntegers.WriteUInt32BigEndian(buffer, offset, value);
 		}
 
 		public static uint gbwcb(byte[] buffer, int offset)
 		{
-			return (uint)(buffer[offset] << 24 | buffer[offset + 1] << 16 | buffer[offset + 2] << 8 | buffer[offset + 3]);
+			return HttpLib.Impl.BigIntegers.ReadUInt32BigEndian(buffer, offset);
 		}
 
 		public static void zmlxu(byte[] buffer, int offset, long value)
 		{
-			xxhgi(buffer, offset, (uint)(value >> 32));
-			xxhgi(buffer, offset + 4, (uint)value);
+			HttpLib.Impl.BigIntegers.WriteInt64BigEndian(buffer, offset, value);
 		}
 
 		public static long prixo(byte[] buffer, int offset)
 		{
-			return (long)gbwcb(buffer, offset) << 32 | gbwcb(buffer, offset + 4);
+			return HttpLib.Impl.BigIntegers.ReadInt64BigEndian(buffer, offset);
 		}
 
 		/// <summary>
@@ -49,10 +44,7 @@ namespace pririvia
 		/// </summary>
 		public static void tomtz(byte[] buffer, int offset, int value)
 		{
-			buffer[offset] = (byte)value;
-			buffer[offset + 1] = (byte)(value >> 8);
-			buffer[offset + 2] = (byte)(value >> 16);
-			buffer[offset + 3] = (byte)(value >> 24);
+			HttpLib.Impl.BigIntegers.WriteInt32LittleEndian(buffer, offset, value);
 		}
 
 		/// <summary>
@@ -88,12 +80,7 @@ namespace pririvia
 		/// </summary>
 		public static byte[] pcdvb(byte[] data, int length)
 		{
-			if (data.Length >= length)
-				return data;
-
-			byte[] result = new byte[length];
-			Array.Copy(data, 0, result, length - data.Length, data.Length);
-			return result;
+			return HttpLib.Impl.BigIntegers.PadLeft(data, length);
 		}
 
 		/// <summary>
@@ -113,10 +100,7 @@ namespace pririvia
 
 		public static bool hjjqi(byte[] a, byte[] b)
 		{
-			if (a == null || b == null)
-				return a == b;
-
-			return a.AsSpan().SequenceEqual(b);
+			return HttpLib.Impl.BigIntegers.AreEqual(a, b);
 		}
 
 		/// <summary>
@@ -129,10 +113,7 @@ namespace pririvia
 
 		public static byte[] dhset(byte[] first, byte[] second)
 		{
-			byte[] result = new byte[first.Length + second.Length];
-			Array.Copy(first, 0, result, 0, first.Length);
-			Array.Copy(second, 0, result, first.Length, second.Length);
-			return result;
+			return HttpLib.Impl.BigIntegers.Combine(first, second);
 		}
 	}
 }

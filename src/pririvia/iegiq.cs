@@ -32,9 +32,9 @@ namespace pririvia
 
 		public static void rcbdk(this volla log, LogLevel level, string area, string format, object[] args)
 		{
-			if (eucat(log, level))
+			if (log != null)
 			{
-				log.mqlaf(level, area, string.Format(CultureInfo.InvariantCulture, format, args));
+				log.ravyb(level, area, format, args);
 			}
 		}
 

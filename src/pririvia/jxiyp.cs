@@ -149,17 +149,13 @@ namespace pririvia
 		public void ykihl(ushort value)
 		{
 			int i = this.Advance(2);
-			this.buffer[i] = (byte)(value >> 8);
-			this.buffer[i + 1] = (byte)value;
+			ahynv.rclpj(this.buffer, i, value);
 		}
 
 		public void hihor(int value)
 		{
 			int i = this.Advance(4);
-			this.buffer[i] = (byte)(value >> 24);
-			this.buffer[i + 1] = (byte)(value >> 16);
-			this.buffer[i + 2] = (byte)(value >> 8);
-			this.buffer[i + 3] = (byte)value;
+			ahynv.xcfps(this.buffer, i, value);
 		}
 
 		public void tjzrq(uint value)
@@ -173,10 +169,7 @@ namespace pririvia
 		public void getrk(int value)
 		{
 			int i = this.Advance(4);
-			this.buffer[i] = (byte)value;
-			this.buffer[i + 1] = (byte)(value >> 8);
-			this.buffer[i + 2] = (byte)(value >> 16);
-			this.buffer[i + 3] = (byte)(value >> 24);
+			ahynv.tomtz(this.buffer, i, value);
 		}
 
 		/// <summary>

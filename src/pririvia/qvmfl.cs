@@ -42,11 +42,7 @@ namespace pririvia
 		/// </summary>
 		public static bool nhctx(byte[] a, byte[] b)
 		{
-			if (a == null || b == null)
-			{
-				return a == b;
-			}
-			return a.AsSpan().SequenceEqual(b);
+			return ahynv.hjjqi(a, b);
 		}
 
 		public int uxoyl()

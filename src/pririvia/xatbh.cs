@@ -129,7 +129,7 @@ namespace pririvia
 			{
 				ECParameters parameters = new ECParameters();
 				parameters.Curve = ECCurve.CreateFromValue(GetCurveOid(keySize));
-				parameters.D = Pad(d, length);
+				parameters.D = ahynv.pcdvb(d, length);
 				using (ECDsa ecdsa = ECDsa.Create(parameters))
 				{
 					ECParameters full = ecdsa.ExportParameters(false);
@@ -268,13 +268,6 @@ namespace pririvia
 			}
 			int digit = (keySize == 256) ? 1 : (keySize == 384) ? 3 : 5;
 			return 0x00004345 | (kind << 16) | (('0' + digit) << 24);
-		}
-
-		private static byte[] Pad(byte[] value, int length)
-		{
-			byte[] result = new byte[length];
-			value.CopyTo(result, length - value.Length);
-			return result;
 		}
 	}
 }

@@ -89,7 +89,7 @@ namespace pririvia
 			this.Need(2);
 			int i = this.start + this.position;
 			this.position += 2;
-			return (ushort)(this.buffer[i] << 8 | this.buffer[i + 1]);
+			return HttpLib.Impl.BigIntegers.ReadUInt16BigEndian(this.buffer, i);
 		}
 
 		public short mezlg()
@@ -102,7 +102,7 @@ namespace pririvia
 			this.Need(4);
 			int i = this.start + this.position;
 			this.position += 4;
-			return this.buffer[i] << 24 | this.buffer[i + 1] << 16 | this.buffer[i + 2] << 8 | this.buffer[i + 3];
+			return HttpLib.Impl.BigIntegers.ReadInt32BigEndian(this.buffer, i);
 		}
 
 		public uint onhyf()
@@ -118,7 +118,7 @@ namespace pririvia
 			this.Need(4);
 			int i = this.start + this.position;
 			this.position += 4;
-			return this.buffer[i] | this.buffer[i + 1] << 8 | this.buffer[i + 2] << 16 | this.buffer[i + 3] << 24;
+			return HttpLib.Impl.BigIntegers.ReadInt32LittleEndian(this.buffer, i);
 		}
 
 		public byte[] hczkv(int count)

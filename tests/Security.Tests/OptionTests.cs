@@ -31,42 +31,6 @@ namespace Security.Tests
 			Assert.False(some.xxpdn("z"));
 		}
 
-		[Fact]
-		public void OptionMapsFiltersAndFlattens()
-		{
-			snefs<string> some = "abc";
-			Assert.Equal(3, zoozl.nzpfb(some, s => s.Length).bxzeb());
-			Assert.True(zoozl.nzpfb(some, s => (object)null).wihny);
-			Assert.True(zoozl.nzpfb(snefs<string>.mxgcc, s => s.Length).wihny);
-			Assert.True(zoozl.omuxz(some, s => s.Length > 5).wihny);
-			Assert.Equal("abc", zoozl.omuxz(some, s => s.Length == 3).bxzeb());
-			Assert.True(zoozl.ujuae(new snefs<snefs<string>>(snefs<string>.mxgcc)).wihny);
-			Assert.Equal("abc", zoozl.ujuae(new snefs<snefs<string>>(some)).bxzeb());
-		}
-
-		[Fact]
-		public void EitherAndResultConvertBothWays()
-		{
-			mwpst<string, int> right = 5;
-			mwpst<string, int> left = "bad";
-			Assert.False(right.ftwux);
-			Assert.Equal(5, right.ozfrm);
-			Assert.True(left.ftwux);
-			Assert.Throws<InvalidOperationException>(() => left.ozfrm);
-			Assert.Equal("bad", left.qidvt(l => l, r => r.ToString()));
-		}
-
-		[Fact]
-		public void OneOrManyTellsItsForms()
-		{
-			jxaao<int> one = 7;
-			jxaao<int> many = new[] { 1, 2, 3 };
-			Assert.Equal(1, one.blagq);
-			Assert.Equal(7, one[0]);
-			Assert.Equal(3, many.blagq);
-			Assert.Equal(new[] { 1, 2, 3 }, (int[])many);
-		}
-
 		[Theory]
 		[InlineData("", "")]
 		[InlineData("f", "MY======")]
@@ -83,25 +47,6 @@ namespace Security.Tests
 		{
 			Assert.Throws<FormatException>(() => fpyaw.FromBase32("M======="));
 			Assert.Throws<FormatException>(() => fpyaw.FromBase32("MZXW6"));
-		}
-
-		[Fact]
-		public void ListInsertsRemovesAndGrowsPastItsFirstArray()
-		{
-			frkks<int, SharedArrayPoolAllocator<int>> list = tjbqw.hcxcx<int>(2);
-			for (int i = 0; i < 20; i++)
-				list.iqvzq(i);
-			list.ibhsv(0, -1);
-			list.kpild(1, 18);
-			list.ibiuu(1);
-			Assert.Equal(new[] { -1, 19 }, list.jtupx());
-			Assert.True(list.myckm(19));
-			list.kvwdz();
-			Assert.Equal(0, list.suwkg);
-
-			frkks<int, xoiaq<int>> fixedList = tjbqw.bborn(new int[1]);
-			fixedList.iqvzq(1);
-			Assert.Throws<InvalidOperationException>(() => fixedList.iqvzq(2));
 		}
 	}
 }

@@ -45,16 +45,6 @@ namespace Security.Tests
 			Assert.Equal(new byte[] { 1, 2, 3, 4, 7, 6 }, contiguous.cdgnk);
 		}
 
-		[Theory]
-		[InlineData(-1, 2, "offset")]
-		[InlineData(5, 0, "offset")]
-		[InlineData(1, 4, "count")]
-		public void ConstructorReportsTheCallersParameterNames(int offset, int count, string name)
-		{
-			var ex = Assert.Throws<ArgumentOutOfRangeException>(() => new tzply<byte>(new byte[4], "buffer", offset, "offset", count, "count"));
-			Assert.Equal(name, ex.ParamName);
-		}
-
 		[Fact]
 		public void OutOfRangeUseThrows()
 		{

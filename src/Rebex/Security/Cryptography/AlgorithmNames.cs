@@ -66,14 +66,7 @@ namespace Rebex.Security.Cryptography
 			{
 				throw new CryptographicException("Not an ECDSA key type.");
 			}
-			string curve = name.Substring(prefix.Length);
-			switch (curve)
-			{
-				case "nistp256": return "1.2.840.10045.3.1.7";
-				case "nistp384": return "1.3.132.0.34";
-				case "nistp521": return "1.3.132.0.35";
-				default: return curve;
-			}
+			return PlatformKeyFactory.GetCurveOid(name) ?? name.Substring(prefix.Length);
 		}
 
 		/// <summary>

@@ -308,32 +308,16 @@ namespace Rebex.Security.Cryptography
 			case AsymmetricKeyAlgorithmId.MLDsa:
 				return message;
 			}
-			switch (parameters.HashAlgorithm)
+			if (parameters.HashAlgorithm == SignatureHashAlgorithm.MD5SHA1)
 			{
-			case SignatureHashAlgorithm.MD5:
-				return HashingAlgorithm.ComputeHash(HashingAlgorithmId.MD5, message);
-			case SignatureHashAlgorithm.SHA1:
-				return HashingAlgorithm.ComputeHash(HashingAlgorithmId.SHA1, message);
-			case SignatureHashAlgorithm.MD5SHA1:
 				byte[] md5 = HashingAlgorithm.ComputeHash(HashingAlgorithmId.MD5, message);
 				byte[] sha1 = HashingAlgorithm.ComputeHash(HashingAlgorithmId.SHA1, message);
 				byte[] both = new byte[md5.Length + sha1.Length];
 				Buffer.BlockCopy(md5, 0, both, 0, md5.Length);
 				Buffer.BlockCopy(sha1, 0, both, md5.Length, sha1.Length);
 				return both;
-			case SignatureHashAlgorithm.SHA224:
-				return HashingAlgorithm.ComputeHash(HashingAlgorithmId.SHA224, message);
-			case SignatureHashAlgorithm.SHA256:
-				return HashingAlgorithm.ComputeHash(HashingAlgorithmId.SHA256, message);
-			case SignatureHashAlgorithm.SHA384:
-				return HashingAlgorithm.ComputeHash(HashingAlgorithmId.SHA384, message);
-			case SignatureHashAlgorithm.SHA512:
-				return HashingAlgorithm.ComputeHash(HashingAlgorithmId.SHA512, message);
-			case SignatureHashAlgorithm.MD4:
-				return HashingAlgorithm.ComputeHash(HashingAlgorithmId.MD4, message);
-			default:
-				throw new CryptographicException("Unsupported hash algorithm.");
 			}
+			return HashingAlgorithm.ComputeHash(AlgorithmNames.GetHashingAlgorithmId(parameters.HashAlgorithm), message);
 		}
 
 		private static azvxa GetFactory(string name)

@@ -107,7 +107,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		private static HashAlgorithmName GetName(HashingAlgorithmId algorithm)
+		internal static HashAlgorithmName GetName(HashingAlgorithmId algorithm)
 		{
 			switch (algorithm)
 			{

@@ -59,22 +59,16 @@ namespace Rebex.Security.Cryptography
 		/// </summary>
 		internal static HashAlgorithmName GetHashName(KeyDerivationParameters parameters)
 		{
-			switch (parameters.HashAlgorithm)
+			if (parameters.HashAlgorithm == default(HashingAlgorithmId))
 			{
-			case default(HashingAlgorithmId):
-			case HashingAlgorithmId.SHA1:
 				return HashAlgorithmName.SHA1;
-			case HashingAlgorithmId.SHA256:
-				return HashAlgorithmName.SHA256;
-			case HashingAlgorithmId.SHA384:
-				return HashAlgorithmName.SHA384;
-			case HashingAlgorithmId.SHA512:
-				return HashAlgorithmName.SHA512;
-			case HashingAlgorithmId.MD5:
-				return HashAlgorithmName.MD5;
-			default:
+			}
+			HashAlgorithmName name = HashingAlgorithm.GetName(parameters.HashAlgorithm);
+			if (name.Name == null)
+			{
 				throw new CryptographicException("Hash algorithm is not supported for key derivation.");
 			}
+			return name;
 		}
 
 		internal static void CheckTlsPrf(KeyDerivationParameters parameters)

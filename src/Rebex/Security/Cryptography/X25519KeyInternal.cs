@@ -113,7 +113,7 @@ namespace Rebex.Security.Cryptography
 				byte[] key = privateKeyInfo.GetRawPrivateKey();
 				if (key.Length != KeyLength)
 				{
-					key = AsnDecoder.ReadOctetString(key, AsnEncodingRules.DER, out _);
+					key = privateKeyInfo.ejred();
 				}
 				PublicKeyInfo publicKeyInfo = privateKeyInfo.GetPublicKey();
 				return new X25519KeyInternal(key, (publicKeyInfo != null) ? publicKeyInfo.ToBytes() : null);
