@@ -12,6 +12,57 @@ namespace Security.Tests
 	public class HelperTests
 	{
 		[Fact]
+		public void OneShotFlagChangesOnlyOnceEachWay()
+		{
+			var flag = new qaqcb();
+			Assert.False(flag.aenzy());
+			Assert.True(flag.dedpc());
+			Assert.False(flag.dedpc());
+			Assert.True(flag.mpqxd);
+			Assert.True(flag.aenzy());
+			Assert.False(flag.aenzy());
+			Assert.False(flag.mpqxd);
+
+			// Of many threads racing to set it, exactly one wins.
+			var raced = new qaqcb();
+			int winners = 0;
+			Parallel.For(0, 64, _ => { if (raced.dedpc()) Interlocked.Increment(ref winners); });
+			Assert.Equal(1, winners);
+		}
+
+		[Fact]
+		public async Task TaskSourceKeepsTheFirstOutcome()
+		{
+			var done = new myzzp<int>();
+			Assert.True(done.fsfru(7));
+			Assert.False(done.fsfru(8));
+			Assert.False(done.oswpx(new InvalidOperationException()));
+			Assert.False(done.glkfo());
+			done.imgfp(9);
+			Assert.Equal(7, await done.ralkf);
+
+			var failed = new myzzp<int>();
+			var error = new MarkerException();
+			Assert.True(failed.oswpx(error));
+			Assert.Same(error, await Assert.ThrowsAsync<MarkerException>(() => failed.ralkf));
+
+			var cancelled = new myzzp<int>();
+			Assert.True(cancelled.glkfo());
+			Assert.True(cancelled.ralkf.IsCanceled);
+		}
+
+		[Fact]
+		public async Task TimeoutOfZeroOrLessMeansNone()
+		{
+			var pending = new TaskCompletionSource<int>().Task;
+			Assert.Same(pending, rxgpo.mtexy(pending, TimeSpan.Zero));
+			Assert.Same(pending, rxgpo.mtexy(pending, TimeSpan.FromMilliseconds(-1)));
+			await Assert.ThrowsAsync<TimeoutException>(() => rxgpo.mtexy(pending, TimeSpan.FromMilliseconds(20)));
+			await Assert.ThrowsAnyAsync<OperationCanceledException>(() => rxgpo.kagtw(pending, new CancellationToken(true)));
+			Assert.Equal(5, await rxgpo.mtexy(Task.FromResult(5), TimeSpan.FromSeconds(5)));
+		}
+
+		[Fact]
 		public void FormattingIsInvariantAndHexRoundTrips()
 		{
 			CultureInfo saved = CultureInfo.CurrentCulture;

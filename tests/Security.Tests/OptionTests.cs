@@ -48,5 +48,24 @@ namespace Security.Tests
 			Assert.Throws<FormatException>(() => fpyaw.FromBase32("M======="));
 			Assert.Throws<FormatException>(() => fpyaw.FromBase32("MZXW6"));
 		}
+
+		[Fact]
+		public void ListInsertsRemovesAndGrowsPastItsFirstArray()
+		{
+			frkks<int, SharedArrayPoolAllocator<int>> list = tjbqw.hcxcx<int>(2);
+			for (int i = 0; i < 20; i++)
+				list.iqvzq(i);
+			list.ibhsv(0, -1);
+			list.kpild(1, 18);
+			list.ibiuu(1);
+			Assert.Equal(new[] { -1, 19 }, list.jtupx());
+			Assert.True(list.myckm(19));
+			list.kvwdz();
+			Assert.Equal(0, list.suwkg);
+
+			frkks<int, xoiaq<int>> fixedList = tjbqw.bborn(new int[1]);
+			fixedList.iqvzq(1);
+			Assert.Throws<InvalidOperationException>(() => fixedList.iqvzq(2));
+		}
 	}
 }
