@@ -5,7 +5,6 @@
  * v1.5 padding; PSS and OAEP are left to the platform.
  */
 using System;
-using System.Formats.Asn1;
 using System.Security.Cryptography;
 using Rebex.Security.Certificates;
 using Rebex.Security.Cryptography.Pkcs;
@@ -255,15 +254,7 @@ namespace Rebex.Security.Cryptography
 			default:
 				return null;
 			}
-			AsnWriter writer = new AsnWriter(AsnEncodingRules.DER);
-			writer.PushSequence();
-			writer.PushSequence();
-			writer.WriteObjectIdentifier(oid);
-			writer.WriteNull();
-			writer.PopSequence();
-			writer.WriteOctetString(new byte[length]);
-			writer.PopSequence();
-			byte[] encoded = writer.Encode();
+			byte[] encoded = kuwyz.xpitq(new DigestInfo((ObjectIdentifier)oid, new byte[length]));
 			Array.Resize(ref encoded, encoded.Length - length);
 			return encoded;
 		}
