@@ -70,6 +70,8 @@ namespace pririvia
 			CloseMapping();
 		}
 
+		void hlqwm.cmpkk() { CloseMapping(); }
+
 		[SecuritySafeCritical]
 		public void gfbyy(SshAuthenticationAgentType agentType, int timeout)
 		{

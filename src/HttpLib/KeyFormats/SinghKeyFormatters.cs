@@ -32,12 +32,12 @@ namespace HttpLib.KeyFormats
         public byte [] FormatPublicKey (PublicKeyInfo publicKeyInfo)
         {
             byte [] innerEncoding = publicKeyInfo.ToBytes ();
-            return KeyEnvelope.Wrap (KpsdTag, _keyFormatOid, innerEncoding);
+            return pririvia.fhhzj.srvtm (KpsdTag, _keyFormatOid, innerEncoding);
         }
 
         public PublicKeyInfo ParsePublicKey (byte [] bytes)
         {
-            byte [] innerEncoding = KeyEnvelope.Unwrap (KpsdTag, _keyFormatOid, bytes);
+            byte [] innerEncoding = pririvia.fhhzj.phwvp (KpsdTag, _keyFormatOid, bytes);
             return new PublicKeyInfo (AlgorithmIdentifier.FromOid (_algorithmOid), innerEncoding);
         }
     }
@@ -71,12 +71,12 @@ namespace HttpLib.KeyFormats
         public byte [] FormatPublicKey (PublicKeyInfo publicKeyInfo)
         {
             byte [] innerEncoding = publicKeyInfo.ToBytes ();
-            return KeyEnvelope.Wrap (PklmTag, _keyFormatOid, innerEncoding);
+            return pririvia.fhhzj.srvtm (PklmTag, _keyFormatOid, innerEncoding);
         }
 
         public PublicKeyInfo ParsePublicKey (byte [] bytes)
         {
-            byte [] innerEncoding = KeyEnvelope.Unwrap (PklmTag, _keyFormatOid, bytes);
+            byte [] innerEncoding = pririvia.fhhzj.phwvp (PklmTag, _keyFormatOid, bytes);
             return new PublicKeyInfo (AlgorithmIdentifier.FromOid (_algorithmOid), innerEncoding);
         }
     }
