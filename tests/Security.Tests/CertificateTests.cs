@@ -5,6 +5,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using pririvia;
+using Rebex.Net;
 using Rebex.Security.Certificates;
 using Rebex.Security.Cryptography;
 using Rebex.Security.Cryptography.Pkcs;
@@ -79,6 +80,20 @@ namespace Security.Tests
 			CertificateChain withoutRoot = chain.sdusw();
 			Assert.Equal(3, withoutRoot.Count);
 			Assert.Null(new CertificateChain().RootCertificate);
+		}
+
+		[Theory]
+		[InlineData(false, TlsCertificateAcceptance.UnknownAuthority)]
+		[InlineData(true, TlsCertificateAcceptance.Expired)]
+		public void DefaultVerifierRanksTheChainProblems(bool expired, TlsCertificateAcceptance expected)
+		{
+			CertificateChain chain = new CertificateChain();
+			chain.Add(new Certificate(CreateLeaf("server.test", expired).RawData));
+			chain.Add(new Certificate(Intermediate.RawData));
+			chain.Add(new Certificate(Root.RawData));
+
+			Assert.Equal(expected, CertificateVerifier.Default.Verify(null, "server.test", chain));
+			Assert.Equal(TlsCertificateAcceptance.Bad, CertificateVerifier.Default.Verify(null, "server.test", new CertificateChain()));
 		}
 
 		[Fact]
