@@ -222,38 +222,32 @@ namespace Rebex.Security.Cryptography
 		private static byte[] GetDigestPrefix(SignatureHashAlgorithm hashAlgorithm)
 		{
 			string oid;
-			int length;
 			switch (hashAlgorithm)
 			{
 			case SignatureHashAlgorithm.MD5SHA1:
 				return new byte[0];
 			case SignatureHashAlgorithm.MD5:
 				oid = "1.2.840.113549.2.5";
-				length = 16;
 				break;
 			case SignatureHashAlgorithm.SHA1:
 				oid = "1.3.14.3.2.26";
-				length = 20;
 				break;
 			case SignatureHashAlgorithm.SHA224:
 				oid = "2.16.840.1.101.3.4.2.4";
-				length = 28;
 				break;
 			case SignatureHashAlgorithm.SHA256:
 				oid = "2.16.840.1.101.3.4.2.1";
-				length = 32;
 				break;
 			case SignatureHashAlgorithm.SHA384:
 				oid = "2.16.840.1.101.3.4.2.2";
-				length = 48;
 				break;
 			case SignatureHashAlgorithm.SHA512:
 				oid = "2.16.840.1.101.3.4.2.3";
-				length = 64;
 				break;
 			default:
 				return null;
 			}
+			int length = AlgorithmNames.GetHashSize(hashAlgorithm);
 			byte[] encoded = kuwyz.xpitq(new DigestInfo((ObjectIdentifier)oid, new byte[length]));
 			Array.Resize(ref encoded, encoded.Length - length);
 			return encoded;
