@@ -150,6 +150,20 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void X25519AndItsHybridAreAvailableAndOfferedByDefault()
+		{
+			Assert.True(TlsNamedGroup.X25519.IsAvailable);
+			Assert.True(TlsNamedGroup.X25519MLKEM768.IsAvailable);
+			var parameters = new TlsParameters();
+			Assert.Equal(TlsNamedGroup.X25519, parameters.GetNamedGroups().First());
+
+			foreach (bjitn curve in new[] { bjitn.X25519, bjitn.Secp256r1, bjitn.Secp384r1, bjitn.Secp521r1 })
+			{
+				Assert.True(parameters.rgjwg(curve, TlsProtocol.TLS12), curve.ToString());
+			}
+		}
+
+		[Fact]
 		public void CloneIsIndependentAndAnInUseCopyRefusesChanges()
 		{
 			var parameters = new TlsParameters { Version = TlsVersion.TLS12 | TlsVersion.TLS13 };

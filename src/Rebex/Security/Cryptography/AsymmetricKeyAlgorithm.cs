@@ -364,7 +364,7 @@ namespace Rebex.Security.Cryptography
 				{
 					return null;
 				}
-				if (parameters == X25519Oid)
+				if (parameters == X25519Oid || parameters == "curve25519")
 				{
 					return (algorithm == AsymmetricKeyAlgorithmId.ECDH) ? iavjk.nyobj : null;
 				}
