@@ -1,3 +1,6 @@
+using Extension = pririvia.TlsExtension;
+using PacketStream = pririvia.jxiyp;
+using BigEndianDataReader = pririvia.zzbec;
 using ExtensionType = pririvia.ulljb;
 using HandshakeType = Rebex.Net.HandshakeType;
 using System;
@@ -33,16 +36,16 @@ namespace HttpLib
 
 		private void Parse()
 		{
-			using (BigEndianDataReader reader = DataReaderProvider.Instance.CreateReader(this.mRawData))
+			using (BigEndianDataReader reader = pririvia.lcclm.cdvvz.eavur(this.Data))
 			{
-				if (reader.ReadUInt16() < 2)
+				if (reader.nuioy() < 2)
 				{
-					base.ThrowParseError(null, null);
+					base.ThrowInvalidData(null, null);
 				}
 				this.mClientShares = (pririvia.jxaao<KeyShareEntry>)ReadClientShares(reader);
-				if (!Tls13ProtocolHelper.IsAtEnd(reader))
+				if (!pririvia.gmdog.wsobb(reader))
 				{
-					base.ThrowParseError(null, null);
+					base.ThrowInvalidData(null, null);
 				}
 			}
 		}
@@ -66,7 +69,7 @@ namespace HttpLib
 			return this.ClientShares.GetHashCode();
 		}
 
-		protected override ushort OnGetRawLength()
+		protected override ushort ComputeLength()
 		{
 			this.mClientSharesRawLength = 0;
 			foreach (KeyShareEntry item in this.ClientShares)
@@ -77,10 +80,10 @@ namespace HttpLib
 			return this.mExtensionRawLength;
 		}
 
-		protected override void OnPackExtensionData(PacketStream stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.WriteUInt16(this.mExtensionRawLength);
-			stream.WriteUInt16((ushort)this.mClientSharesRawLength);
+			stream.ykihl(this.mExtensionRawLength);
+			stream.ykihl((ushort)this.mClientSharesRawLength);
 			foreach (KeyShareEntry item in this.ClientShares)
 			{
 				item.PackTo(stream);
@@ -89,12 +92,12 @@ namespace HttpLib
 
 		private static pririvia.tzply<KeyShareEntry> ReadClientShares(BigEndianDataReader reader)
 		{
-			ushort length = reader.ReadUInt16();
+			ushort length = reader.nuioy();
 			if (length == 0)
 			{
 				return pririvia.tzply<KeyShareEntry>.Empty;
 			}
-			return Tls13ProtocolHelper.ReadStructureList<KeyShareEntry>(reader, sEntryReader, length);
+			return pririvia.gmdog.mdnbo<KeyShareEntry>(reader, sEntryReader, length);
 		}
 
 		private static KeyShareEntry ReadEntry(BigEndianDataReader reader)

@@ -1,3 +1,6 @@
+using Extension = pririvia.TlsExtension;
+using PacketStream = pririvia.jxiyp;
+using BigEndianDataReader = pririvia.zzbec;
 using NamedGroup = pririvia.ihvgf;
 using ExtensionType = pririvia.ulljb;
 using HandshakeType = Rebex.Net.HandshakeType;
@@ -35,16 +38,16 @@ namespace HttpLib
 
 		private void Parse()
 		{
-			using (BigEndianDataReader reader = DataReaderProvider.Instance.CreateReader(this.mRawData))
+			using (BigEndianDataReader reader = pririvia.lcclm.cdvvz.eavur(this.Data))
 			{
-				if (reader.ReadUInt16() != 2)
+				if (reader.nuioy() != 2)
 				{
-					base.ThrowParseError(null, null);
+					base.ThrowInvalidData(null, null);
 				}
-				this.mNamedGroup = (NamedGroup)reader.ReadUInt16();
-				if (!Tls13ProtocolHelper.IsAtEnd(reader))
+				this.mNamedGroup = (NamedGroup)reader.nuioy();
+				if (!pririvia.gmdog.wsobb(reader))
 				{
-					base.ThrowParseError(null, null);
+					base.ThrowInvalidData(null, null);
 				}
 			}
 		}
@@ -68,15 +71,15 @@ namespace HttpLib
 			return (ushort)this.SelectedGroup;
 		}
 
-		protected override ushort OnGetRawLength()
+		protected override ushort ComputeLength()
 		{
 			return 2;
 		}
 
-		protected override void OnPackExtensionData(PacketStream stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.WriteUInt16(2);
-			stream.WriteUInt16((ushort)this.mNamedGroup);
+			stream.ykihl(2);
+			stream.ykihl((ushort)this.mNamedGroup);
 		}
 	}
 }

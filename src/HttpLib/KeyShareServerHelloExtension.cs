@@ -1,3 +1,6 @@
+using Extension = pririvia.TlsExtension;
+using PacketStream = pririvia.jxiyp;
+using BigEndianDataReader = pririvia.zzbec;
 using ExtensionType = pririvia.ulljb;
 using HandshakeType = Rebex.Net.HandshakeType;
 using System;
@@ -36,16 +39,16 @@ namespace HttpLib
 
 		private void Parse()
 		{
-			using (BigEndianDataReader reader = DataReaderProvider.Instance.CreateReader(this.mRawData))
+			using (BigEndianDataReader reader = pririvia.lcclm.cdvvz.eavur(this.Data))
 			{
-				if (reader.ReadUInt16() == 0)
+				if (reader.nuioy() == 0)
 				{
-					base.ThrowParseError(null, null);
+					base.ThrowInvalidData(null, null);
 				}
 				this.mServerShare = KeyShareEntry.ReadFrom(reader);
-				if (!Tls13ProtocolHelper.IsAtEnd(reader))
+				if (!pririvia.gmdog.wsobb(reader))
 				{
-					base.ThrowParseError(null, null);
+					base.ThrowInvalidData(null, null);
 				}
 			}
 		}
@@ -69,19 +72,19 @@ namespace HttpLib
 			return this.ServerShare.GetHashCode();
 		}
 
-		protected override ushort OnGetRawLength()
+		protected override ushort ComputeLength()
 		{
 			this.mExtensionRawlength = this.mServerShare.GetRawLength();
 			return this.mExtensionRawlength;
 		}
 
-		protected override void OnPackExtensionData(PacketStream stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
 			if (!this.ServerShare.IsValid)
 			{
 				throw new InvalidOperationException("Invalid (uninitialized) extension.");
 			}
-			stream.WriteUInt16(this.mExtensionRawlength);
+			stream.ykihl(this.mExtensionRawlength);
 			this.mServerShare.PackTo(stream);
 		}
 	}

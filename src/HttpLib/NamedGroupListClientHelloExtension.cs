@@ -1,3 +1,6 @@
+using Extension = pririvia.TlsExtension;
+using PacketStream = pririvia.jxiyp;
+using BigEndianDataReader = pririvia.zzbec;
 using NamedGroup = pririvia.ihvgf;
 using ExtensionType = pririvia.ulljb;
 using HandshakeType = Rebex.Net.HandshakeType;
@@ -40,33 +43,33 @@ namespace HttpLib
 
 		private void Parse()
 		{
-			using (BigEndianDataReader reader = DataReaderProvider.Instance.CreateReader(this.mRawData))
+			using (BigEndianDataReader reader = pririvia.lcclm.cdvvz.eavur(this.Data))
 			{
-				if (reader.ReadUInt16() < 2)
+				if (reader.nuioy() < 2)
 				{
-					base.ThrowParseError(null, null);
+					base.ThrowInvalidData(null, null);
 				}
-				ushort length = reader.ReadUInt16();
+				ushort length = reader.nuioy();
 				if (length == 0)
 				{
-					base.ThrowParseError(null, " Received empty extension.");
+					base.ThrowInvalidData(null, " Received empty extension.");
 				}
 				if (length < 2 || length > MaxListLength || IsOdd(length))
 				{
-					base.ThrowParseError(null, null);
+					base.ThrowInvalidData(null, null);
 				}
 				int count = length / 2;
-				this.mList = (pririvia.tzply<NamedGroup>)Tls13ProtocolHelper.ReadStructureArray<NamedGroup>(reader, sNamedGroupReader, count);
-				if (!Tls13ProtocolHelper.IsAtEnd(reader))
+				this.mList = (pririvia.tzply<NamedGroup>)pririvia.gmdog.ykied<NamedGroup>(reader, sNamedGroupReader, count);
+				if (!pririvia.gmdog.wsobb(reader))
 				{
-					base.ThrowParseError(null, null);
+					base.ThrowInvalidData(null, null);
 				}
 			}
 		}
 
 		private static NamedGroup ReadNamedGroup(BigEndianDataReader reader)
 		{
-			return (NamedGroup)reader.ReadUInt16();
+			return (NamedGroup)reader.nuioy();
 		}
 
 		private static bool IsOdd(ushort value)
@@ -93,20 +96,20 @@ namespace HttpLib
 			return this.NamedGroups.GetHashCode();
 		}
 
-		protected override ushort OnGetRawLength()
+		protected override ushort ComputeLength()
 		{
 			this.mNamedGroupsSectionRawLength = (ushort)this.NamedGroups.Length * 2;
 			this.mRawExtensionLength = (ushort)(this.mNamedGroupsSectionRawLength + 2);
 			return this.mRawExtensionLength;
 		}
 
-		protected override void OnPackExtensionData(PacketStream stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.WriteUInt16(this.mRawExtensionLength);
-			stream.WriteUInt16((ushort)this.mNamedGroupsSectionRawLength);
+			stream.ykihl(this.mRawExtensionLength);
+			stream.ykihl((ushort)this.mNamedGroupsSectionRawLength);
 			foreach (NamedGroup item in this.mList)
 			{
-				stream.WriteUInt16((ushort)item);
+				stream.ykihl((ushort)item);
 			}
 		}
 

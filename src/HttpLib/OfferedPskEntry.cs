@@ -1,3 +1,5 @@
+using PacketStream = pririvia.jxiyp;
+using BigEndianDataReader = pririvia.zzbec;
 using System;
 using Rebex.Net.Tls13;
 
@@ -125,7 +127,7 @@ namespace HttpLib
 			}
 			ThrowIfNotInitialized();
 			PackJoinedIdentitiesTo(stream);
-			stream.WriteUInt16(GetJoinedBindersLength());
+			stream.ykihl(GetJoinedBindersLength());
 			if (mBinders.ozjnt)
 			{
 				PskBinder soleItem = mBinders.wfbgf;
@@ -146,18 +148,18 @@ namespace HttpLib
 			{
 				throw new ArgumentNullException("bigEndianDataReader");
 			}
-			ushort identitiesLength = reader.ReadUInt16();
+			ushort identitiesLength = reader.nuioy();
 			if (identitiesLength < 7 || identitiesLength > 65535)
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
-			pririvia.tzply<PskIdentity> identities = Tls13ProtocolHelper.ReadStructureList<PskIdentity>(reader, PskIdentity.ReaderFunc, identitiesLength);
-			ushort bindersLength = reader.ReadUInt16();
+			pririvia.tzply<PskIdentity> identities = pririvia.gmdog.mdnbo<PskIdentity>(reader, PskIdentity.ReaderFunc, identitiesLength);
+			ushort bindersLength = reader.nuioy();
 			if (bindersLength < MinBindersLength || bindersLength > 65535)
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
-			pririvia.tzply<PskBinder> binders = Tls13ProtocolHelper.ReadStructureList<PskBinder>(reader, PskBinder.ReaderFunc, bindersLength);
+			pririvia.tzply<PskBinder> binders = pririvia.gmdog.mdnbo<PskBinder>(reader, PskBinder.ReaderFunc, bindersLength);
 			return new OfferedPskEntry((pririvia.jxaao<PskIdentity>)identities, (pririvia.jxaao<PskBinder>)binders);
 		}
 
@@ -168,7 +170,7 @@ namespace HttpLib
 
 		private void PackJoinedIdentitiesTo(PacketStream stream)
 		{
-			stream.WriteUInt16(GetJoinedIdentitiesLength());
+			stream.ykihl(GetJoinedIdentitiesLength());
 			if (mIdentities.ozjnt)
 			{
 				PskIdentity soleItem = mIdentities.wfbgf;
@@ -187,7 +189,7 @@ namespace HttpLib
 		{
 			if (!IsInitialized)
 			{
-				InitializationExceptionFactory.ThrowForUninitializedStruct<OfferedPskEntry>();
+				pririvia.feynk.ndxuc<OfferedPskEntry>();
 			}
 		}
 

@@ -1,3 +1,4 @@
+using Extension = pririvia.TlsExtension;
 using ExtensionType = pririvia.ulljb;
 using HandshakeType = Rebex.Net.HandshakeType;
 using System;
@@ -44,6 +45,30 @@ namespace HttpLib
 		public override int GetHashCode()
 		{
 			return this.Filters.GetHashCode();
+		}
+
+		protected override ushort ComputeLength()
+		{
+			int length = 2;
+			foreach (OfferedTlsExtension filter in this.mFilters)
+			{
+				length += 1 + filter.CertificateExtensionOid.Length + 2 + filter.CertificateExtendionValues.Length;
+			}
+			return (ushort)length;
+		}
+
+		protected override void EncodeContent(pririvia.jxiyp stream)
+		{
+			ushort length = this.ComputeLength();
+			stream.ykihl(length);
+			stream.ykihl((ushort)(length - 2));
+			foreach (OfferedTlsExtension filter in this.mFilters)
+			{
+				stream.zzlll((byte)filter.CertificateExtensionOid.Length);
+				pririvia.ayice.pggai(stream, filter.CertificateExtensionOid);
+				stream.ykihl((ushort)filter.CertificateExtendionValues.Length);
+				pririvia.ayice.pggai(stream, filter.CertificateExtendionValues);
+			}
 		}
 	}
 }

@@ -1,3 +1,6 @@
+using Extension = pririvia.TlsExtension;
+using PacketStream = pririvia.jxiyp;
+using BigEndianDataReader = pririvia.zzbec;
 using ExtensionType = pririvia.ulljb;
 using HandshakeType = Rebex.Net.HandshakeType;
 using System;
@@ -47,23 +50,23 @@ namespace HttpLib
 			return base.GetType().GetHashCode();
 		}
 
-		protected override ushort OnGetRawLength()
+		protected override ushort ComputeLength()
 		{
 			return 0;
 		}
 
-		protected override void OnPackExtensionData(PacketStream stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.WriteUInt16(0);
+			stream.ykihl(0);
 		}
 
 		private void Parse()
 		{
-			using (BigEndianDataReader reader = DataReaderProvider.Instance.CreateReader(this.mRawData))
+			using (BigEndianDataReader reader = pririvia.lcclm.cdvvz.eavur(this.Data))
 			{
-				if (reader.ReadUInt16() != 0 || !Tls13ProtocolHelper.IsAtEnd(reader))
+				if (reader.nuioy() != 0 || !pririvia.gmdog.wsobb(reader))
 				{
-					base.ThrowParseError(null, null);
+					base.ThrowInvalidData(null, null);
 				}
 			}
 		}

@@ -1,3 +1,4 @@
+using pvikx = pririvia.CertificateEntry;
 using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 using Rebex.Net.Tls13;
 using Rebex;
@@ -29,12 +30,12 @@ namespace pririvia
 				while (enumerator.MoveNext())
 				{
 					pvikx cookie = enumerator.Current;
-					tzply<byte> extensionValue = cookie.yjunp();
+					tzply<byte> extensionValue = cookie.GetData();
 					
 					ayice.bolqp(writer,(usbcb)extensionValue.igxxi);
 					ayice.pggai(writer, extensionValue);
 					
-					xgsnu(writer, cookie.gzqgl);
+					xgsnu(writer, cookie.ExtensionHolder);
 				}
 			}
 			finally

@@ -1,6 +1,10 @@
 using mqvco = Rebex.Net.Tls13.TlsUtils;
 using ExtensionType = pririvia.ulljb;
 using nkpvi = Rebex.Net.HandshakeType;
+using nbtyr = HttpLib.KeyShareClientHelloExtension;
+using xglyr = HttpLib.KeyShareClientHelloRetryRequestExtension;
+using xvkyk = HttpLib.KeyShareServerHelloExtension;
+using zmsvy = HttpLib.NamedGroupListClientHelloExtension;
 #if !REBEX_PUBLIC
 using System;
 using System.Text;

@@ -1,3 +1,4 @@
+using rwkzy = pririvia.TlsExtension;
 using mqvco = Rebex.Net.Tls13.TlsUtils;
 using nkpvi = Rebex.Net.HandshakeType;
 using System;
@@ -67,17 +68,17 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void Parse()
         {
-            using (zzbec reader = lcclm.cdvvz.eavur(lwzgu))
+            using (zzbec reader = lcclm.cdvvz.eavur(Data))
             {
                 if (reader.nuioy() < 1)
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
                 byte count = reader.chgzi();
                 modes = ((count == 1) ? (jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)ReadMode(reader) : (jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)gmdog.ykied<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(reader, modeReader, (int)count));
                 if (!gmdog.wsobb(reader))
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
             }
         }
@@ -114,14 +115,14 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return hibds.GetHashCode();
         }
 
-        protected override ushort vdvta()
+        protected override ushort ComputeLength()
         {
             listLength = hibds.blagq;
             extensionLength = (ushort)(listLength + 1);
             return extensionLength;
         }
 
-        protected override void eezzs(jxiyp writer)
+        protected override void EncodeContent(jxiyp writer)
         {
             writer.ykihl(extensionLength);
             writer.zzlll((byte)listLength);
@@ -298,26 +299,26 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void Parse()
         {
-            using (zzbec reader = lcclm.cdvvz.eavur(lwzgu))
+            using (zzbec reader = lcclm.cdvvz.eavur(Data))
             {
                 if (reader.nuioy() < 2)
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
                 ushort num;
                 if ((num = reader.nuioy()) == 0)
                 {
-                    tzvlt(null, " Received empty extension.");
+                    ThrowInvalidData(null, " Received empty extension.");
                 }
                 if (num < 2 || num > 65534 || IsOdd(num))
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
                 int count = (int)(num / 2);
                 algorithms = (tzply<bqhyc>)gmdog.ykied<bqhyc>(reader, algorithmReader, count);
                 if (!gmdog.wsobb(reader))
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
             }
         }
@@ -341,14 +342,14 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return ybgyw.GetHashCode();
         }
 
-        protected override ushort vdvta()
+        protected override ushort ComputeLength()
         {
             listLength = (ushort)(ybgyw.igxxi * 2);
             extensionLength = (ushort)(listLength + 2);
             return extensionLength;
         }
 
-        protected override void eezzs(jxiyp writer)
+        protected override void EncodeContent(jxiyp writer)
         {
             writer.ykihl(extensionLength);
             writer.ykihl(listLength);
@@ -452,7 +453,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void Parse()
         {
-            using (zzbec reader = lcclm.cdvvz.eavur(lwzgu))
+            using (zzbec reader = lcclm.cdvvz.eavur(Data))
             {
                 ushort num;
                 if ((num = reader.nuioy()) == 0)
@@ -462,17 +463,17 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 }
                 if (num < 2)
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
                 int num2;
-                if ((num2 = (int)reader.nuioy()) < 1 || num2 > 65535 || 4 + num2 != lwzgu.igxxi)
+                if ((num2 = (int)reader.nuioy()) < 1 || num2 > 65535 || 4 + num2 != Data.igxxi)
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
                 serverNames = (jxaao<rooav>)gmdog.mdnbo<rooav>(reader, serverNameReader, num2);
                 if (!gmdog.wsobb(reader))
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
             }
         }
@@ -496,7 +497,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return serverNames.GetHashCode();
         }
 
-        protected override ushort vdvta()
+        protected override ushort ComputeLength()
         {
             if (serverNames.lhfrp)
             {
@@ -507,7 +508,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return extensionLength;
         }
 
-        protected override void eezzs(jxiyp writer)
+        protected override void EncodeContent(jxiyp writer)
         {
             writer.ykihl(extensionLength);
             if (extensionLength == 0)
@@ -591,7 +592,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
             get
             {
-                return lrvpb == nkpvi.ziyzf;
+                return Role == nkpvi.ziyzf;
             }
         }
 
@@ -599,7 +600,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
             get
             {
-                return lrvpb == nkpvi.cljfe && versions.ozjnt;
+                return Role == nkpvi.cljfe && versions.ozjnt;
             }
         }
 
@@ -645,7 +646,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return ((wqcqm.GetHashCode() * 397 ^ (ushort)xjras) * 397 ^ bjlpu.GetHashCode()) * 397 ^ qmlsx.GetHashCode();
         }
 
-        protected override ushort vdvta()
+        protected override ushort ComputeLength()
         {
             if (qmlsx)
             {
@@ -659,7 +660,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return extensionLength;
         }
 
-        protected override void eezzs(jxiyp writer)
+        protected override void EncodeContent(jxiyp writer)
         {
             if (qmlsx)
             {
@@ -683,7 +684,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void Parse()
         {
-            if (lrvpb == nkpvi.cljfe)
+            if (Role == nkpvi.cljfe)
             {
                 ParseSelectedVersion();
             }
@@ -695,23 +696,23 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void ParseVersionList()
         {
-            using (zzbec reader = lcclm.cdvvz.eavur(lwzgu))
+            using (zzbec reader = lcclm.cdvvz.eavur(Data))
             {
                 short num;
                 if ((num = reader.mezlg()) < 2 || num > MaxLength)
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
                 byte length;
                 if (IsOdd(length = reader.chgzi()))
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
                 int count = (int)(length / 2);
                 versions = ((count == 1) ? (jxaao<sfjwy>)ReadVersion(reader) : (jxaao<sfjwy>)gmdog.ykied<sfjwy>(reader, versionReader, count));
                 if (!gmdog.wsobb(reader))
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
             }
         }
@@ -728,12 +729,12 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void ParseSelectedVersion()
         {
-            using (zzbec reader = lcclm.cdvvz.eavur(lwzgu))
+            using (zzbec reader = lcclm.cdvvz.eavur(Data))
             {
                 short num;
                 if ((num = reader.mezlg()) < 2 || num > MaxLength)
                 {
-                    tzvlt(null, null);
+                    ThrowInvalidData(null, null);
                 }
                 versions = (jxaao<sfjwy>)(sfjwy)reader.nuioy();
             }
@@ -835,14 +836,14 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
         }
 
-        protected override void eezzs(jxiyp writer)
+        protected override void EncodeContent(jxiyp writer)
         {
-            throw new NotImplementedException(fpyaw.qkhgj("Could not process unknown extension {0}.", (object)dgqqr));
+            throw new NotImplementedException(fpyaw.qkhgj("Could not process unknown extension {0}.", (object)ExtensionType));
         }
 
-        protected override ushort vdvta()
+        protected override ushort ComputeLength()
         {
-            throw new NotImplementedException(fpyaw.qkhgj("Could not process unknown extension {0}.", (object)dgqqr));
+            throw new NotImplementedException(fpyaw.qkhgj("Could not process unknown extension {0}.", (object)ExtensionType));
         }
     }
 

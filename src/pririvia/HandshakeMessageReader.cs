@@ -1,0 +1,160 @@
+using nkpvi = Rebex.Net.HandshakeType;
+using System;
+using Rebex.Net.Tls13;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Reads handshake messages of one type. A body that runs short of its fields, or has bytes
+	/// left after them, throws Tls13SyntaxException; an extension that appears twice in a block
+	/// throws Tls13SemanticException.
+	/// </summary>
+	internal abstract class HandshakeMessageReader<T0> : repnk where T0 : hzdzu
+	{
+		public const string InvalidMessageFormat = "Invalid {0} message.";
+
+		private readonly onidu versions;
+
+		private readonly momci readers;
+
+		protected HandshakeMessageReader(onidu versions, momci readers)
+		{
+			if (versions == null)
+			{
+				throw new ArgumentNullException("versions");
+			}
+			if (readers == null)
+			{
+				throw new ArgumentNullException("readers");
+			}
+			this.versions = versions;
+			this.readers = readers;
+		}
+
+		/// <summary>
+		/// The protocol versions the peer may use.
+		/// </summary>
+		protected onidu Versions
+		{
+			get { return this.versions; }
+		}
+
+		/// <summary>
+		/// The type of the messages read.
+		/// </summary>
+		protected abstract nkpvi MessageType { get; }
+
+		/// <summary>
+		/// Reads the fields of the body; encoded is the whole message, header included.
+		/// </summary>
+		protected abstract T0 Read(zzbec reader, tzply<byte> encoded);
+
+		public tujim<hzdzu> pnvjz(tzply<byte> data)
+		{
+			snefs<vsylb> header = ReadHeader(data);
+			if (header.wihny)
+			{
+				return new tujim<hzdzu>(header, data);
+			}
+			return this.yqgco(data.jlatj(vsylb.HeaderLength), header.bxzeb());
+		}
+
+		public tujim<hzdzu> yqgco(tzply<byte> data, vsylb header)
+		{
+			if (header.ooixu != this.MessageType)
+			{
+				throw new ArgumentException("The header is not of a " + this.MessageType + " message.", "header");
+			}
+			if (data.igxxi < header.Length)
+			{
+				return new tujim<hzdzu>(header, data);
+			}
+			byte[] encoded = new byte[vsylb.HeaderLength + header.Length];
+			encoded[0] = (byte)header.ooixu;
+			encoded[1] = (byte)(header.Length >> 16);
+			encoded[2] = (byte)(header.Length >> 8);
+			encoded[3] = (byte)header.Length;
+			data.etzdn(0, header.Length).rmlud(new tzply<byte>(encoded, vsylb.HeaderLength, header.Length));
+			T0 message;
+			using (zzbec reader = this.readers.eavur(new tzply<byte>(encoded, vsylb.HeaderLength, header.Length)))
+			{
+				try
+				{
+					message = this.Read(reader, encoded);
+				}
+				catch (InvalidOperationException ex)
+				{
+					throw new Tls13SyntaxException(fpyaw.qkhgj(InvalidMessageFormat, this.MessageType), ex);
+				}
+				if (!gmdog.wsobb(reader))
+				{
+					message.Dispose();
+					throw new Tls13SyntaxException(fpyaw.qkhgj(InvalidMessageFormat, this.MessageType));
+				}
+			}
+			return new tujim<hzdzu>((hzdzu)message, data.jlatj(header.Length));
+		}
+
+		/// <summary>
+		/// Reads a message header, or returns none while fewer than four bytes are there.
+		/// </summary>
+		public static snefs<vsylb> ReadHeader(tzply<byte> data)
+		{
+			if (data.igxxi < vsylb.HeaderLength)
+			{
+				return snefs<vsylb>.mxgcc;
+			}
+			return new vsylb((nkpvi)data[0], (int)new usbcb(data[3], data[2], data[1]));
+		}
+
+		/// <summary>
+		/// Reads a vector with a one-byte length.
+		/// </summary>
+		protected static tzply<byte> ReadVector8(zzbec reader)
+		{
+			return reader.pcoid(reader.chgzi());
+		}
+
+		/// <summary>
+		/// Reads a vector with a two-byte length.
+		/// </summary>
+		protected static tzply<byte> ReadVector16(zzbec reader)
+		{
+			return reader.pcoid(reader.nuioy());
+		}
+
+		/// <summary>
+		/// Reads an extensions block into a new collection; role is the type of the message (or
+		/// Certificate for the block of a certificate entry).
+		/// </summary>
+		protected static rkqxa ReadExtensions(zzbec reader, nkpvi role)
+		{
+			int end = reader.nuioy() + reader.nkkoq;
+			if (end > reader.kmzrg)
+			{
+				throw new InvalidOperationException("Not enough data.");
+			}
+			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
+			try
+			{
+				while (reader.nkkoq < end)
+				{
+					ulljb type = (ulljb)reader.nuioy();
+					int length = reader.nuioy();
+					if (reader.nkkoq + length > end)
+					{
+						throw new InvalidOperationException("Not enough data.");
+					}
+					reader.nkkoq -= 2;
+					extensions.AddUnique(TlsExtension.Create(type, reader.pcoid(2 + length), role));
+				}
+			}
+			catch
+			{
+				extensions.Dispose();
+				throw;
+			}
+			return extensions;
+		}
+	}
+}

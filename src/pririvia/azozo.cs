@@ -1,0 +1,42 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Reads ClientHello messages (RFC 8446, 4.1.2).
+	/// </summary>
+	internal class azozo : HandshakeMessageReader<bnhng>
+	{
+		private const int RandomLength = 32;
+
+		public azozo(onidu versions, momci readers) : base(versions, readers)
+		{
+		}
+
+		protected override nkpvi MessageType
+		{
+			get { return nkpvi.ClientHello; }
+		}
+
+		protected override bnhng Read(zzbec reader, tzply<byte> encoded)
+		{
+			sfjwy version = (sfjwy)reader.nuioy();
+			tzply<byte> random = reader.pcoid(RandomLength);
+			tzply<byte> sessionId = ReadVector8(reader);
+			int suitesLength = reader.nuioy();
+			if (suitesLength % 2 != 0)
+			{
+				throw new Rebex.Net.Tls13.Tls13SyntaxException(fpyaw.qkhgj(InvalidMessageFormat, nkpvi.ClientHello));
+			}
+			tzply<ushort> cipherSuites = gmdog.ykied(reader, ReadCipherSuite, suitesLength / 2);
+			tzply<byte> compressionMethods = ReadVector8(reader);
+			rkqxa extensions = ReadExtensions(reader, nkpvi.ClientHello);
+			return new bnhng(version, random, sessionId, cipherSuites, compressionMethods, extensions, encoded);
+		}
+
+		private static ushort ReadCipherSuite(zzbec reader)
+		{
+			return reader.nuioy();
+		}
+	}
+}

@@ -1,0 +1,47 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The EndOfEarlyData message (RFC 8446, 4.5), which has no body.
+	/// </summary>
+	internal class cwezp : hzdzu
+	{
+		public const string MessageId = "EndOfEarlyData";
+
+		private static readonly xvnlh writer = new xvnlh();
+
+		public cwezp()
+		{
+		}
+
+		public cwezp(tzply<byte> encoded) : base(encoded)
+		{
+		}
+
+		public override string bctmp()
+		{
+			return MessageId;
+		}
+
+		protected override int wfrlc()
+		{
+			return 0;
+		}
+
+		protected override nkpvi yagfi()
+		{
+			return nkpvi.EndOfEarlyData;
+		}
+
+		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		{
+			return visitor.VisitEndOfEarlyData(this);
+		}
+
+		protected override tzply<byte> Encode()
+		{
+			return writer.Write(this);
+		}
+	}
+}

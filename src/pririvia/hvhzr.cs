@@ -1,0 +1,84 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The TLS 1.3 Certificate message (RFC 8446, 4.4.2).
+	/// </summary>
+	internal class hvhzr : hzdzu
+	{
+		public const string MessageId = "Certificate";
+
+		private static readonly nyagi writer = new nyagi();
+
+		[ommug]
+		private readonly tzply<byte> context;
+
+		[ommug]
+		private readonly tzply<CertificateEntry> entries;
+
+		public hvhzr(tzply<byte> context, tzply<CertificateEntry> entries)
+		{
+			this.context = context;
+			this.entries = entries;
+		}
+
+		public hvhzr(tzply<byte> context, tzply<CertificateEntry> entries, tzply<byte> encoded) : base(encoded)
+		{
+			this.context = context;
+			this.entries = entries;
+		}
+
+		/// <summary>
+		/// certificate_request_context.
+		/// </summary>
+		public tzply<byte> usmuj
+		{
+			get { return this.context; }
+		}
+
+		/// <summary>
+		/// The certificate entries, the end-entity one first.
+		/// </summary>
+		public tzply<CertificateEntry> uzkbw
+		{
+			get { return this.entries; }
+		}
+
+		public override string bctmp()
+		{
+			return MessageId;
+		}
+
+		protected override int wfrlc()
+		{
+			return 1 + this.context.igxxi + 3 + dtzun.gvppe(this.entries);
+		}
+
+		protected override nkpvi yagfi()
+		{
+			return nkpvi.Certificate;
+		}
+
+		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		{
+			return visitor.VisitCertificate(this);
+		}
+
+		protected override tzply<byte> Encode()
+		{
+			return writer.Write(this);
+		}
+
+		protected override void hhkra(bool disposing)
+		{
+			if (disposing)
+			{
+				foreach (CertificateEntry entry in this.entries)
+				{
+					entry.Dispose();
+				}
+			}
+		}
+	}
+}

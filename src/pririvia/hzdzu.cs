@@ -1,0 +1,127 @@
+using nkpvi = Rebex.Net.HandshakeType;
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// A TLS 1.3 handshake message, or an internal step that the handshake states pass along like
+	/// one. A state handles it through the visitor method that the message picks.
+	/// </summary>
+	internal abstract class hzdzu : IDisposable
+	{
+		private bool disposed;
+
+		private tzply<byte> encoded;
+
+		protected hzdzu()
+		{
+		}
+
+		/// <summary>
+		/// Makes a message that was received as the given bytes, header included.
+		/// </summary>
+		protected hzdzu(tzply<byte> encoded)
+		{
+			this.encoded = encoded;
+		}
+
+		/// <summary>
+		/// The header: type and body length.
+		/// </summary>
+		public vsylb naimd
+		{
+			get { return new vsylb(this.yagfi(), this.wfrlc()); }
+		}
+
+		/// <summary>
+		/// Whether the message is internal to the handshake and never sent.
+		/// </summary>
+		public virtual bool tgtud
+		{
+			get { return false; }
+		}
+
+		/// <summary>
+		/// The message as it goes on the wire, header included: the received bytes, or the
+		/// encoding of the values it was made from.
+		/// </summary>
+		public tzply<byte> jqwbb
+		{
+			get
+			{
+				this.plpwc();
+				if (this.encoded.IsNull)
+				{
+					this.encoded = this.Encode();
+				}
+				return this.encoded;
+			}
+		}
+
+		/// <summary>
+		/// The name of the message for logs and errors.
+		/// </summary>
+		public abstract string bctmp();
+
+		/// <summary>
+		/// Lets the state handle the message.
+		/// </summary>
+		public flzud<rmjbh> jajxd(nzyoa visitor)
+		{
+			this.plpwc();
+			if (visitor == null)
+			{
+				throw new ArgumentNullException("visitor");
+			}
+			return this.umvri(visitor);
+		}
+
+		/// <summary>
+		/// The length of the body.
+		/// </summary>
+		protected abstract int wfrlc();
+
+		/// <summary>
+		/// The message type.
+		/// </summary>
+		protected abstract nkpvi yagfi();
+
+		/// <summary>
+		/// Calls the visitor method for this message.
+		/// </summary>
+		protected abstract flzud<rmjbh> umvri(nzyoa visitor);
+
+		/// <summary>
+		/// Encodes a message made from values; a message that is never sent has no encoding.
+		/// </summary>
+		protected virtual tzply<byte> Encode()
+		{
+			throw new NotSupportedException(this.bctmp() + " is not sent.");
+		}
+
+		/// <summary>
+		/// Throws ObjectDisposedException once the message has been disposed.
+		/// </summary>
+		protected void plpwc()
+		{
+			if (this.disposed)
+			{
+				feynk.xfdoq(this.GetType());
+			}
+		}
+
+		protected virtual void hhkra(bool disposing)
+		{
+		}
+
+		public void Dispose()
+		{
+			if (this.disposed)
+			{
+				return;
+			}
+			this.hhkra(true);
+			this.disposed = true;
+		}
+	}
+}

@@ -1,0 +1,47 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The EncryptedExtensions message (RFC 8446, 4.3.1).
+	/// </summary>
+	internal class kybxk : ExtensionsHandshakeMessage
+	{
+		public const string MessageId = "EncryptedExtensions";
+
+		private static readonly ojlbm writer = new ojlbm();
+
+		public kybxk(rkqxa extensions) : base(extensions)
+		{
+		}
+
+		public kybxk(rkqxa extensions, tzply<byte> encoded) : base(extensions, encoded)
+		{
+		}
+
+		public override string bctmp()
+		{
+			return MessageId;
+		}
+
+		protected override int wfrlc()
+		{
+			return this.ExtensionsLength;
+		}
+
+		protected override nkpvi yagfi()
+		{
+			return nkpvi.EncryptedExtensions;
+		}
+
+		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		{
+			return visitor.VisitEncryptedExtensions(this);
+		}
+
+		protected override tzply<byte> Encode()
+		{
+			return writer.Write(this);
+		}
+	}
+}

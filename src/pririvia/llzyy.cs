@@ -1,0 +1,45 @@
+using nkpvi = Rebex.Net.HandshakeType;
+using System;
+using System.Collections.Generic;
+using Rebex.Net.Tls13;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Reads handshake messages of any type through the reader for each type. A message of a type
+	/// with no reader throws Tls13Exception with the unexpected_message alert.
+	/// </summary>
+	internal class llzyy : repnk
+	{
+		private readonly Dictionary<nkpvi, repnk> readers;
+
+		public llzyy(Dictionary<nkpvi, repnk> readers, onidu versions, momci buffers)
+		{
+			if (readers == null)
+			{
+				throw new ArgumentNullException("readers");
+			}
+			this.readers = readers;
+		}
+
+		public tujim<hzdzu> pnvjz(tzply<byte> data)
+		{
+			snefs<vsylb> header = HandshakeMessageReader<hzdzu>.ReadHeader(data);
+			if (header.wihny)
+			{
+				return new tujim<hzdzu>(header, data);
+			}
+			return this.yqgco(data.jlatj(vsylb.HeaderLength), header.bxzeb());
+		}
+
+		public tujim<hzdzu> yqgco(tzply<byte> data, vsylb header)
+		{
+			repnk reader;
+			if (!this.readers.TryGetValue(header.ooixu, out reader))
+			{
+				throw new Tls13Exception(fpyaw.qkhgj("Unexpected handshake message type {0}.", (byte)header.ooixu), new xxazr(siagx.Fatal, lavsw.UnexpectedMessage));
+			}
+			return reader.yqgco(data, header);
+		}
+	}
+}

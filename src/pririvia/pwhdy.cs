@@ -1,0 +1,105 @@
+using nkpvi = Rebex.Net.HandshakeType;
+using System;
+using HttpLib;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The pre_shared_key extension (RFC 8446, 4.2.11): the offered identities and their binders in
+	/// the ClientHello, the selected identity in the ServerHello.
+	/// </summary>
+	internal class pwhdy : TlsExtension
+	{
+		[ommug]
+		private OfferedPskEntry offered;
+
+		[ommug]
+		private ushort selectedIdentity;
+
+		/// <summary>
+		/// Makes the ClientHello form with the offered identities and binders.
+		/// </summary>
+		public pwhdy(OfferedPskEntry offeredPsks, nkpvi role) : base(ulljb.bdmnd, role)
+		{
+			if (!offeredPsks.IsInitialized)
+			{
+				throw new ArgumentException("offeredPsks");
+			}
+			offered = offeredPsks;
+		}
+
+		/// <summary>
+		/// Makes the ServerHello form with the index of the identity the server chose.
+		/// </summary>
+		public pwhdy(ushort selected, nkpvi role) : base(ulljb.bdmnd, role)
+		{
+			selectedIdentity = selected;
+		}
+
+		public pwhdy(tzply<byte> data, nkpvi role) : base(ulljb.bdmnd, data, role)
+		{
+			Decode();
+		}
+
+		/// <summary>
+		/// The offered identities and binders (ClientHello form).
+		/// </summary>
+		public OfferedPskEntry Offered => offered;
+
+		/// <summary>
+		/// The index of the chosen identity (ServerHello form).
+		/// </summary>
+		public ushort SelectedIdentity => selectedIdentity;
+
+		/// <summary>
+		/// The encoded length of the binders list, its two-byte length included: the part of the
+		/// ClientHello that the binders hash leaves out.
+		/// </summary>
+		public int aucuy()
+		{
+			return offered.GetBindersRawLength();
+		}
+
+		private void Decode()
+		{
+			using (var reader = lcclm.cdvvz.eavur(Data))
+			{
+				var length = reader.nuioy();
+				if (length + 2 != Data.igxxi)
+				{
+					ThrowInvalidData();
+				}
+				if (Role == nkpvi.ClientHello)
+				{
+					offered = OfferedPskEntry.ReadFrom(reader);
+				}
+				else
+				{
+					selectedIdentity = reader.nuioy();
+				}
+				if (!gmdog.wsobb(reader))
+				{
+					ThrowInvalidData();
+				}
+			}
+		}
+
+		protected override ushort ComputeLength()
+		{
+			return Role == nkpvi.ClientHello ? (ushort)offered.GetRawLength() : (ushort)2;
+		}
+
+		protected override void EncodeContent(jxiyp stream)
+		{
+			stream.ykihl(ComputeLength());
+			if (Role == nkpvi.ClientHello)
+			{
+				offered.PackTo(stream);
+			}
+			else
+			{
+				stream.ykihl(selectedIdentity);
+			}
+		}
+	}
+}

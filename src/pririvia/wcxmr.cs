@@ -1,0 +1,54 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The cookie extension (RFC 8446, 4.2.2) that a HelloRetryRequest carries and the second
+	/// ClientHello echoes.
+	/// </summary>
+	internal class wcxmr : TlsExtension
+	{
+		[ommug]
+		private tzply<byte> cookie;
+
+		public wcxmr(tzply<byte> data, nkpvi role) : base(ulljb.pkvjh, data, role)
+		{
+			Decode();
+		}
+
+		/// <summary>
+		/// The cookie bytes.
+		/// </summary>
+		public tzply<byte> Cookie => cookie;
+
+		private void Decode()
+		{
+			using (var reader = lcclm.cdvvz.eavur(Data))
+			{
+				var extensionLength = reader.nuioy();
+				var length = reader.nuioy();
+				if (length == 0 || length + 2 != extensionLength)
+				{
+					ThrowInvalidData();
+				}
+				cookie = reader.pcoid(length);
+				if (!gmdog.wsobb(reader))
+				{
+					ThrowInvalidData();
+				}
+			}
+		}
+
+		protected override ushort ComputeLength()
+		{
+			return (ushort)(2 + cookie.igxxi);
+		}
+
+		protected override void EncodeContent(jxiyp stream)
+		{
+			stream.ykihl(ComputeLength());
+			stream.ykihl((ushort)cookie.igxxi);
+			ayice.pggai(stream, cookie);
+		}
+	}
+}
