@@ -152,5 +152,39 @@ namespace Security.Tests
 			Tls13SemanticException error = Assert.Throws<Tls13SemanticException>(() => CreateReader().pnvjz(WithLength(doubled, doubled.Length)));
 			Assert.Contains("only one extension of the same type", error.Message);
 		}
+
+		[Fact]
+		public void ClientHelloForPskBindersEndsBeforeTheBindersAndKeepsTheWholeLength()
+		{
+			OfferedPskEntry offered = new OfferedPskEntry(new PskIdentity(new byte[] { 1, 2, 3 }, 7), new PskBinder(new byte[32]));
+			pwhdy psk = new pwhdy(offered, HandshakeType.ClientHello);
+			TlsExtensionCollection extensions = new TlsExtensionCollection();
+			extensions.AddUnique(new xwuwx(new[] { sfjwy.Tls13 }, HandshakeType.ClientHello));
+			extensions.AddUnique(psk);
+			byte[] whole = new bnhng(sfjwy.Tls12, new byte[32], new byte[0], new ushort[] { 0x1301 }, new byte[1], extensions).jqwbb.dtjxj();
+			byte[] truncated = new bnhng(sfjwy.Tls12, new byte[32], new byte[0], new ushort[] { 0x1301 }, new byte[1], extensions, psk).jqwbb.dtjxj();
+
+			Assert.Equal(2 + 1 + 32, psk.aucuy());
+			Assert.Equal(whole.Take(whole.Length - psk.aucuy()), truncated);
+			Assert.Equal(whole.Length - 4, truncated[1] << 16 | truncated[2] << 8 | truncated[3]);
+
+			pwhdy read = Get<pwhdy>(Read(whole), ulljb.PreSharedKey);
+			Assert.Equal(new byte[] { 1, 2, 3 }, read.Offered.Identities[0].Identity.dtjxj());
+			Assert.Equal(7u, read.Offered.Identities[0].ObfuscatedTicketAge);
+		}
+
+		[Fact]
+		public void StapledOcspResponseIsReadFromCertificateStatus()
+		{
+			// CertificateStatus: status_type ocsp, a 24-bit length, and an OCSPResponse with the
+			// status tryLater.
+			byte[] message = { 22, 0, 0, 9, 1, 0, 0, 5, 0x30, 0x03, 0x0A, 0x01, 0x03 };
+			CertificateStatusMessage status = new CertificateStatusMessage(message, 0, message.Length);
+			Assert.Equal(kfxpl.TryLater, status.OcspResponse.grwmm);
+			Assert.Throws<TlsException>(() => HelloExtensions.ApplyStapledResponse(null, status));
+
+			message[7] = 6;
+			Assert.Throws<TlsException>(() => new CertificateStatusMessage(message, 0, message.Length));
+		}
 	}
 }

@@ -323,6 +323,11 @@ namespace Rebex.Security.Certificates
 			return certificate;
 		}
 
+		/// <summary>
+		/// The OCSP response that a TLS server stapled to this certificate, or null.
+		/// </summary>
+		internal pririvia.kvtrp byiqj { get; set; }
+
 		private static KeyAlgorithm ToKeyAlgorithm(string oid)
 		{
 			switch (oid)
