@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using pririvia;
+using HttpLib.Agent;
 using Rebex.Net;
 using Rebex.Net.Protocol;
 using Rebex.Security.Cryptography.Pkcs;
@@ -148,19 +149,6 @@ namespace Security.Tests
 			Assert.Equal(laxeo.pdysz, error.rxnfv);
 		}
 
-		private sealed class OpenSshAgentClient : SshAgentProtocolClient
-		{
-			public OpenSshAgentClient()
-				: base(SshAuthenticationAgentType.OpenSsh, 5000)
-			{
-			}
-
-			internal override AgentResponse SendRequest(tzply<byte> request)
-			{
-				return Exchange<byrex>(request, AgentType, Timeout);
-			}
-		}
-
 		[Fact]
 		public void AgentListsSignsLocksAndRemovesKeys()
 		{
@@ -172,14 +160,15 @@ namespace Security.Tests
 			Process agent = Process.Start("ssh-agent", new[] { "-D", "-a", socket });
 			try
 			{
-				string key = Path.Combine(dir, "key");
-				Run("ssh-keygen", "-q", "-t", "ed25519", "-N", "", "-C", "agent key", "-f", key);
-				string fingerprint = Run("ssh-keygen", "-l", "-E", "sha256", "-f", key + ".pub").Split(' ')[1];
+				string ed25519 = Path.Combine(dir, "ed25519"), rsa = Path.Combine(dir, "rsa");
+				Run("ssh-keygen", "-q", "-t", "ed25519", "-N", "", "-C", "agent key", "-f", ed25519);
+				Run("ssh-keygen", "-q", "-t", "rsa", "-b", "2048", "-N", "", "-C", "rsa key", "-f", rsa);
+				string fingerprint = Run("ssh-keygen", "-l", "-E", "sha256", "-f", ed25519 + ".pub").Split(' ')[1];
 				for (int i = 0; i < 100 && !File.Exists(socket); i++)
 				{
 					System.Threading.Thread.Sleep(50);
 				}
-				ProcessStartInfo add = new ProcessStartInfo("ssh-add", key) { RedirectStandardError = true };
+				ProcessStartInfo add = new ProcessStartInfo("ssh-add") { ArgumentList = { ed25519, rsa }, RedirectStandardError = true };
 				add.Environment["SSH_AUTH_SOCK"] = socket;
 				using (Process process = Process.Start(add))
 				{
@@ -187,14 +176,15 @@ namespace Security.Tests
 					Assert.Equal(0, process.ExitCode);
 				}
 
-				OpenSshAgentClient client = new OpenSshAgentClient();
+				AgentMessageHandler<byrex> client = new AgentMessageHandler<byrex>(SshAuthenticationAgentType.OpenSsh);
 				jxaao<SshAgentKey> keys = client.GetKeys();
-				Assert.Equal(1, keys.blagq);
-				SshAgentKey listed = keys[0];
+				Assert.Equal(2, keys.blagq);
+				SshAgentKey listed = keys[0], rsaKey = keys[1];
 				Assert.Equal(fingerprint, listed.rgdeq.ToString());
 				Assert.Equal("agent key", listed.weoko);
+				Assert.Equal(SshHostKeyAlgorithm.RSA, rsaKey.ljxne);
 
-				// The agent's signature verifies with the listed public key.
+				// The agent's signatures verify with the listed public keys.
 				byte[] data = Encoding.ASCII.GetBytes("data to sign");
 				SshDataBuffer signature = new SshDataBuffer(listed.kqagi(data, "ssh-ed25519", false));
 				Assert.Equal("ssh-ed25519", signature.ReadSsh2String());
@@ -202,6 +192,16 @@ namespace Security.Tests
 				SshDataBuffer blob = new SshDataBuffer(listed.ppkfq());
 				blob.SkipBlob();
 				Assert.True(Org.BouncyCastle.Math.EC.Rfc8032.Ed25519.Verify(signatureBytes, 0, blob.ReadBlob(), 0, data, 0, data.Length));
+				signature = new SshDataBuffer(rsaKey.kqagi(data, "rsa-sha2-512", false));
+				Assert.Equal("rsa-sha2-512", signature.ReadSsh2String());
+				signatureBytes = signature.ReadBlob();
+				blob = new SshDataBuffer(rsaKey.ppkfq());
+				blob.SkipBlob();
+				System.Security.Cryptography.RSAParameters parameters = new System.Security.Cryptography.RSAParameters { Exponent = blob.ReadBlob(), Modulus = blob.ReadBlob()[1..] };
+				using (System.Security.Cryptography.RSA verifier = System.Security.Cryptography.RSA.Create(parameters))
+				{
+					Assert.True(verifier.VerifyData(data, signatureBytes, System.Security.Cryptography.HashAlgorithmName.SHA512, System.Security.Cryptography.RSASignaturePadding.Pkcs1));
+				}
 
 				// A locked agent lists nothing and refuses a wrong password.
 				client.Lock("secret");
@@ -210,7 +210,7 @@ namespace Security.Tests
 				client.Unlock("secret");
 
 				client.RemoveIdentity(listed);
-				Assert.Equal(0, client.GetKeys().blagq);
+				Assert.Equal(rsaKey.rgdeq.ToString(), client.GetKeys()[0].rgdeq.ToString());
 			}
 			finally
 			{

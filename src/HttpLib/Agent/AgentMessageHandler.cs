@@ -1,12 +1,13 @@
 /*
- * Binds parsing to one message type by handing each buffer, with the agent type and limit stored
- * at construction, to the base class's generic parser.
+ * Binds the agent exchange to one communicator type by handing each request, with the agent type
+ * and timeout stored at construction, to the base class's generic exchange.
  */
 using System.Net.Sockets;
+using pririvia;
 
 namespace HttpLib.Agent
 {
-    internal class AgentMessageHandler<TMessage> : AgentMessageHandlerBase where TMessage : AgentMessage
+    internal class AgentMessageHandler<TMessage> : SshAgentProtocolClient where TMessage : hlqwm
     {
 
         // Methods
@@ -14,10 +15,10 @@ namespace HttpLib.Agent
         {
         }
 
-        internal override AgentMessageHandlerBase.ParseResult ParseMessage(BufferSegment<byte> data)
+        internal override SshAgentProtocolClient.AgentResponse SendRequest(tzply<byte> data)
         {
-            // Limit is 200 unless the constructor was given another value.
-            return AgentMessageHandlerBase.ParseMessage<TMessage>(data, AgentType, Limit);
+            // Timeout is 200 unless the constructor was given another value.
+            return SshAgentProtocolClient.Exchange<TMessage>(data, AgentType, Timeout);
         }
 
     }
