@@ -86,6 +86,32 @@ namespace Security.Tests
 			Assert.Equal(expected[1], new SshPublicKey(blobs.PublicBlob).Fingerprint.ToString());
 		}
 
+		[Fact]
+		public void PrivateKeysLoadFromSshKeygenFiles()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "sshkey-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			try
+			{
+				string ed25519 = Path.Combine(dir, "ed25519"), rsa = Path.Combine(dir, "rsa");
+				Run("ssh-keygen", "-q", "-t", "ed25519", "-N", "", "-f", ed25519);
+				Run("ssh-keygen", "-q", "-t", "rsa", "-b", "2048", "-m", "PKCS8", "-N", "pass phrase", "-f", rsa);
+
+				SshPrivateKey key = new SshPrivateKey(ed25519, null);
+				Assert.Equal(SshHostKeyAlgorithm.ED25519, key.KeyAlgorithm);
+				Assert.Equal(Run("ssh-keygen", "-l", "-E", "sha256", "-f", ed25519).Split(' ')[1], key.Fingerprint.ToString());
+				key = new SshPrivateKey(rsa, "pass phrase");
+				Assert.Equal(SshHostKeyAlgorithm.RSA, key.KeyAlgorithm);
+				Assert.Equal(File.ReadAllText(rsa + ".pub").Split(' ')[1], Convert.ToBase64String(key.GetPublicKey()));
+				Assert.Throws<SshException>(() => new SshPrivateKey(rsa, "wrong phrase"));
+				Assert.Throws<SshException>(() => new SshPrivateKey(rsa, null));
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+
 		private static byte[] Serialize(Packet packet)
 		{
 			PacketBuffer writer = new PacketBuffer();
