@@ -6,6 +6,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Rebex;
 using Rebex.Net;
+using Rebex.Net.Servers;
+using pririvia;
 
 #if REBEX
 namespace Rebex.Net
@@ -50,15 +52,15 @@ namespace Co.Rebex.Net
 		private readonly ILogWriter logWriter;
 
         // Set once the tunnel shutdown has begun.
-        private readonly AtomicFlag stopRequested;
+        private readonly qaqcb stopRequested;
 
         // Set once the base StopAsync has been called.
-        private readonly AtomicFlag baseStopCalled;
+        private readonly qaqcb baseStopCalled;
 
 		/// <summary>
 		/// Socket side of the tunnel.
 		/// </summary>
-		private readonly ISocketChannel socket;
+		private readonly njiub socket;
 
         private readonly EndPoint remoteEndPointDescription;
 
@@ -71,20 +73,20 @@ namespace Co.Rebex.Net
         /// <summary>
         /// Occurs when the tunnel is closed.
         /// </summary>
-        public event EventHandler<EventArgs<Exception>> TunnelClosed;
+        public event EventHandler<ncsst<Exception>> TunnelClosed;
 
         #endregion events
 
         private int remainingBufferSize;
 
         // Queue of data to process.
-        private readonly AsyncQueue<Slice<byte>> toSendQueue;
+        private readonly gpuve<tzply<byte>> toSendQueue;
 
         private readonly string displayName;
 
-        private readonly TaskSource<pririvia.vyelb> tunnelStopped;
-        private readonly TaskSource<pririvia.vyelb> tunnelStarted;
-        private readonly TaskSource<pririvia.vyelb> stopCompleted;
+        private readonly myzzp<pririvia.vyelb> tunnelStopped;
+        private readonly myzzp<pririvia.vyelb> tunnelStarted;
+        private readonly myzzp<pririvia.vyelb> stopCompleted;
 
         private Task receiveLoopTask;
         private Task sendLoopTask;
@@ -93,7 +95,7 @@ namespace Co.Rebex.Net
 
         public SshTunnelConnection(
             string subsystemName,
-			ISocketChannel channel,
+			njiub channel,
             EndPoint remoteEndPoint,
             int tunnelId,
             Type objectType,
@@ -112,21 +114,21 @@ namespace Co.Rebex.Net
             this.tunnelId = tunnelId;
             displayName = "Tunnel " + this.tunnelId.ToString();
             this.objectType = objectType;
-            stopRequested = new AtomicFlag();
+            stopRequested = new qaqcb();
             socket = channel;
             remoteEndPointDescription = remoteEndPoint;
             this.logWriter = logWriter;
-            toSendQueue = new AsyncQueue<Slice<byte>>(QueueSchedulerFactory.Default.Create(null, SendQueueName, (bool?)TunnelSettings.UseDedicatedThread));
+            toSendQueue = new gpuve<tzply<byte>>();
             threadCancellationTokenSource = new CancellationTokenSource();
             isDisposed = 0;
-            tunnelStopped = new TaskSource<pririvia.vyelb>();
-            tunnelStarted = new TaskSource<pririvia.vyelb>();
-            stopCompleted = new TaskSource<pririvia.vyelb>();
-            baseStopCalled = new AtomicFlag();
+            tunnelStopped = new myzzp<pririvia.vyelb>();
+            tunnelStarted = new myzzp<pririvia.vyelb>();
+            stopCompleted = new myzzp<pririvia.vyelb>();
+            baseStopCalled = new qaqcb();
             remainingBufferSize = DefaultTunnelDataBufferSize;
-            ServiceLogWriterField = this.logWriter;
+            LogWriter = this.logWriter;
             disposed = false;
-            receiveLoopTask = sendLoopTask = TaskEx.CompletedTask;
+            receiveLoopTask = sendLoopTask = tykzg.dxwdp;
         }
 
         /// <summary>
@@ -158,7 +160,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, StringUtility.Format(fmt, arg1));
+            WriteToLog(level, fpyaw.qkhgj(fmt, arg1));
         }
 
         private void WriteToLogLocal(
@@ -173,7 +175,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, StringUtility.Format(fmt, arg1, arg2));
+            WriteToLog(level, fpyaw.glxin(fmt, arg1, arg2));
         }
 
         private void WriteToLogLocal(
@@ -189,7 +191,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, StringUtility.Format(fmt, arg1, arg2, arg3));
+            WriteToLog(level, fpyaw.kzskv(fmt, arg1, arg2, arg3));
         }
 
         private void WriteToLogLocal(
@@ -203,7 +205,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, StringUtility.Format(fmt, args));
+            WriteToLog(level, fpyaw.pyzlz(fmt, args));
         }
 
         [Conditional("SSH_CHECKED_BUILD")]
@@ -215,7 +217,7 @@ namespace Co.Rebex.Net
             if (level < logWriter.Level)
                 return;
 
-            WriteToLog(level, StringUtility.Format(fmt, arg1));
+            WriteToLog(level, fpyaw.qkhgj(fmt, arg1));
         }
 
         [Conditional("SSH_CHECKED_BUILD")]
@@ -267,7 +269,7 @@ namespace Co.Rebex.Net
         /// </summary>
         public Task TunnelStopped
         {
-            get { return tunnelStopped.Task; }
+            get { return tunnelStopped.ralkf; }
         }
 
         /// <summary>
@@ -275,7 +277,7 @@ namespace Co.Rebex.Net
         /// </summary>
         public Task TunnelStarted
         {
-            get { return tunnelStarted.Task; }
+            get { return tunnelStarted.ralkf; }
         }
 
         /// <summary>
@@ -291,10 +293,10 @@ namespace Co.Rebex.Net
             if (this.channel != null)
                 throw new InvalidOperationException("Already initialized.");
 
-            SshTunnelState localState = State;
+            ServiceStatus localState = Status;
 
-            if (localState != SshTunnelState.Created)
-                throw new InvalidOperationException(StringUtility.Format(
+            if (localState != ServiceStatus.NotStarted)
+                throw new InvalidOperationException(fpyaw.qkhgj(
                     "InitializeAsync should be be called only in 'Created' state. Current state: '{0}'.", localState));
 
             this.channel = channel;
@@ -304,7 +306,7 @@ namespace Co.Rebex.Net
                 this.tunnelId = clientChannel.LocalChannel;
 
             WriteToLogLocal(LogLevel.Info, "Started tunnel {0} to remote {1} on SSH channel {2}.", this.tunnelId, remoteEndPointDescription, channel.Id);
-            return TaskEx.CompletedTask;
+            return tykzg.dxwdp;
         }
 
         public Task StartAsync()
@@ -323,30 +325,30 @@ namespace Co.Rebex.Net
         public Task ReceiveChannelEndOfFileAsync()
         {
             WriteToLogLocal(LogLevel.Debug, "EOF received via SSH channel.");
-            SshTunnelState localState = State;
+            ServiceStatus localState = Status;
 
-            if (localState != SshTunnelState.Started)
+            if (localState != ServiceStatus.Running)
                 WriteToLogLocal(LogLevel.Error, "Ssh Channel EOF received in invalid Tunnel state. {0}. EOF ignored.", localState);
 
-            toSendQueue.Enqueue(Slice<byte>.Empty);
-            return TaskEx.CompletedTask;
+            toSendQueue.qqtrp(tzply<byte>.Empty);
+            return tykzg.dxwdp;
         }
 
         private async Task ProcessReceivedDataFromSocketLoopAsync(CancellationToken token)
         {
-            Slice<byte>[] leftovers = null;
+            tzply<byte>[] leftovers = null;
             Exception sendException = null;
 
             try
             {
-                await tunnelStarted.Task.ConfigureAwait(false);
+                await tunnelStarted.ralkf.ConfigureAwait(false);
                 token.ThrowIfCancellationRequested();
 
                 while (true)
                 {
-                    AsyncQueue<Slice<byte>>.Entry data = await toSendQueue.DequeueAsync(token);
+                    tzply<byte> data = await toSendQueue.vnznf(token);
 
-                    Slice<byte> item = data.Item;
+                    tzply<byte> item = data;
 
                     if (item.IsEmpty)
                         break; // here's the exit point - EOF was received
@@ -354,20 +356,20 @@ namespace Co.Rebex.Net
                     int queueItemBytesCount = item.Count;
 
                     WriteToLogLocal(LogLevel.Verbose, "Passing {0} bytes of data received via SSH channel to a socket.", queueItemBytesCount);
-                    await SocketChannelExtensions.SendAsync(socket, item, token).ConfigureAwait(false);
+                    await SocketExtensions.SendWithCancellationAsync(socket, item, token).ConfigureAwait(false);
                     WriteToLogLocal(LogLevel.Verbose, "Passed {0} bytes of data received via SSH channel to TCP socket.", queueItemBytesCount);
 
                     Interlocked.Add(ref this.remainingBufferSize, queueItemBytesCount);
                     await channel.AdjustWindowAsync().ConfigureAwait(false);
 
-                    BufferPool.Shared.Return(item.Array);
+                    mehoe<byte>.zjdur.awylk(item.Array, false);
                 }
             }
             catch (OperationCanceledException ex)
             {
                 sendException = ex;
                 WriteToLogLocal(LogLevel.Verbose, "RunSendToSocketAsyncLoop canceled.");
-                leftovers = toSendQueue.DrainItems();
+                leftovers = toSendQueue.pootg();
             }
             catch (Exception ex)
             {
@@ -376,7 +378,7 @@ namespace Co.Rebex.Net
                 // Catch socket expressions explicitly to log protocol error code
                 SocketException sockEx = ex as SocketException;
                 if (sockEx != null)
-                    WriteToLogLocal(LogLevel.Debug, "Error while sending tunnel data to TCP socket: {0} Error code {1}.", sockEx.Message, SocketExceptionExtensions.GetSocketErrorCode(sockEx));
+                    WriteToLogLocal(LogLevel.Debug, "Error while sending tunnel data to TCP socket: {0} Error code {1}.", sockEx.Message, sockEx.SocketErrorCode);
                 else
                     WriteToLogLocal(LogLevel.Debug, "Error while sending tunnel data to TCP socket: {0}", ex);
             }
@@ -389,8 +391,8 @@ namespace Co.Rebex.Net
                     // some data has not been processed yet, try to pass it on
                     for (; index < leftovers.Length; index++)
                     {
-                        Slice<byte> data = leftovers[index];
-                        await SocketChannelExtensions.SendAsync(socket, data, CancellationToken.None).ConfigureAwait(false);
+                        tzply<byte> data = leftovers[index];
+                        await SocketExtensions.SendWithCancellationAsync(socket, data, CancellationToken.None).ConfigureAwait(false);
                         WriteToLogLocal(LogLevel.Verbose, "Passed {0} bytes of data received via SSH channel to TCP socket.", data.Count);
 
                         Interlocked.Add(ref this.remainingBufferSize, data.Count);
@@ -410,17 +412,17 @@ namespace Co.Rebex.Net
             WriteToLogLocal(LogLevel.Debug, "RunSendToSocketLoopAsync finished.");
         }
 
-        public Task ProcessAsync(Slice<byte> data)
+        public Task ProcessAsync(tzply<byte> data)
         {
             if (data.IsEmpty)
-                return TaskEx.Done;
+                return tykzg.dxwdp;
 
             int dataToProcessLength = data.Count;
 
-            if (stopRequested.IsSet)
+            if (stopRequested.mpqxd)
             {
                 WriteToLogLocal(LogLevel.Debug, "Tunnel Stop requested. Data in Process method ignored.");
-                return TaskEx.Done;
+                return tykzg.dxwdp;
             }
 
             Interlocked.Add(ref this.remainingBufferSize, -dataToProcessLength);
@@ -429,7 +431,7 @@ namespace Co.Rebex.Net
 
             try
             {
-                toSendQueue.Enqueue(data);
+                toSendQueue.qqtrp(data);
             }
             catch (Exception x)
             {
@@ -439,9 +441,9 @@ namespace Co.Rebex.Net
 
             // rethrow only after the tunnel has been shut down
             if (sendEx != null)
-                return TaskHelper.Unwrap(TaskHelper.ContinueWith(TaskHelper.Wrap(ShutdownAsync(sendEx, CloseType.Abort)), task => ExceptionHelper.Rethrow(sendEx)));
+                return lsbzh.cukbe(ShutdownAsync(sendEx, CloseType.Abort), task => fcvop.Rethrow(sendEx));
 
-            return TaskEx.Done;
+            return tykzg.dxwdp;
         }
 
         void ITunnelConnection.ReceiveUnparsedReceiveWindowAdjust(string requestName, int wantReply, int wasParsed)
@@ -455,12 +457,12 @@ namespace Co.Rebex.Net
         /// <param name="closeType">Origin of the shutdown.</param>
         private async Task ShutdownAsync(Exception exception, CloseType closeType)
         {
-            if (!stopRequested.TrySet())
+            if (!stopRequested.dedpc())
             {
                 if (closeType == CloseType.Error || closeType == CloseType.Shutdown)
                     return;
 
-                await tunnelStopped.Task.ConfigureAwait(false);
+                await tunnelStopped.ralkf.ConfigureAwait(false);
                 return;
             }
 
@@ -468,7 +470,7 @@ namespace Co.Rebex.Net
             {
                 try
                 {
-                    tunnelStarted.TrySetCanceled();
+                    tunnelStarted.glkfo();
                     threadCancellationTokenSource.Cancel();
 
                     switch (closeType)
@@ -480,7 +482,7 @@ namespace Co.Rebex.Net
                             await sendLoopTask.ConfigureAwait(false);
                             break;
                         default:
-                            await TaskEx.WhenAll(new Task[] { sendLoopTask, receiveLoopTask }).ConfigureAwait(false);
+                            await tykzg.ixvgr(new Task[] { sendLoopTask, receiveLoopTask }).ConfigureAwait(false);
                             break;
                     }
 
@@ -512,9 +514,9 @@ namespace Co.Rebex.Net
                     if (exception is ObjectDisposedException)
                         exception = null;
 
-                    EventHandler<EventArgs<Exception>> handler = TunnelClosed;
+                    EventHandler<ncsst<Exception>> handler = TunnelClosed;
                     if (handler != null)
-                        handler(this, new EventArgs<Exception>(exception));
+                        handler(this, new ncsst<Exception>(exception));
 
                     WriteToLogLocal(LogLevel.Info, "Closed tunnel {0} on SSH channel {1}.", tunnelId, channel.Id);
                 }
@@ -525,8 +527,8 @@ namespace Co.Rebex.Net
             }
             finally
             {
-                tunnelStarted.TrySetCanceled();
-                tunnelStopped.TrySetResult(pririvia.vyelb.tayck);
+                tunnelStarted.glkfo();
+                tunnelStopped.fsfru(pririvia.vyelb.tayck);
             }
         }
 
@@ -534,7 +536,7 @@ namespace Co.Rebex.Net
         {
             try
             {
-                await tunnelStarted.Task.ConfigureAwait(false);
+                await tunnelStarted.ralkf.ConfigureAwait(false);
                 token.ThrowIfCancellationRequested();
 
                 var buffer = new byte[65536];
@@ -542,7 +544,7 @@ namespace Co.Rebex.Net
 
                 while (true)
                 {
-                    var bytesTransferred = await SocketChannelExtensions.ReceiveAsync(socket, bufferSegment, token).ConfigureAwait(false);
+                    var bytesTransferred = await SocketExtensions.ReceiveWithCancellationAsync(socket, bufferSegment, token).ConfigureAwait(false);
 
                     // EOF
                     if (bytesTransferred == 0)
@@ -552,12 +554,12 @@ namespace Co.Rebex.Net
                     }
 
                     WriteToLogLocal(LogLevel.Debug, "Passing {0} bytes of data received via TCP socket to SSH channel.", bytesTransferred);
-                    Slice<byte> byteArray = Slice.Create<byte>(buffer, 0, bytesTransferred);
+                    tzply<byte> byteArray = new tzply<byte>(buffer, 0, bytesTransferred);
                     while (!byteArray.IsEmpty)
                     {
                         int number = await channel.SendAsync(byteArray, token).ConfigureAwait(false);
                         WriteToLogLocal(LogLevel.Verbose, "Passed {0} bytes of data received via TCP socket to SSH channel.", number);
-                        byteArray = byteArray.Skip(number);
+                        byteArray = byteArray.jlatj(number);
                     }
                 }
             }
@@ -572,7 +574,7 @@ namespace Co.Rebex.Net
                 {
                     SocketException sockEx = ex as SocketException;
                     if (sockEx != null)
-                        WriteToLogLocal(LogLevel.Debug, "Error occured in tunnel receiver: {0} TCP error code {1}.", sockEx.Message, SocketExceptionExtensions.GetSocketErrorCode(sockEx));
+                        WriteToLogLocal(LogLevel.Debug, "Error occured in tunnel receiver: {0} TCP error code {1}.", sockEx.Message, sockEx.SocketErrorCode);
                     else
                     {
                         if (ex is SshException)
@@ -614,13 +616,13 @@ namespace Co.Rebex.Net
 		/// <summary>
 		/// Releases resources held by the tunnel connection.
 		/// </summary>
-		protected override async Task DisposeCoreAsync()
+		protected override async Task CleanupAsync()
 		{
             Interlocked.Increment(ref isDisposed);
-            await base.DisposeCoreAsync().ConfigureAwait(false);
+            await base.CleanupAsync().ConfigureAwait(false);
 
-            tunnelStarted.TrySetCanceled();
-            tunnelStopped.TrySetResult(pririvia.vyelb.tayck);
+            tunnelStarted.glkfo();
+            tunnelStopped.fsfru(pririvia.vyelb.tayck);
             toSendQueue.Dispose();
 
             try
@@ -638,14 +640,14 @@ namespace Co.Rebex.Net
         /// <summary>
         /// Starts the receiving and sending loops of the tunnel.
         /// </summary>
-        protected override Task StartCoreAsync(CancellationToken cancellationToken)
+        protected override Task RunAsync(CancellationToken cancellationToken)
         {
             if (channel == null)
             {
                 InvalidOperationException notInitialized = new InvalidOperationException(ChannelNotSetMessage);
-                tunnelStarted.TrySetException(notInitialized);
-                tunnelStopped.TrySetException(notInitialized);
-                return tunnelStopped.Task;
+                tunnelStarted.oswpx(notInitialized);
+                tunnelStopped.oswpx(notInitialized);
+                return tunnelStopped.ralkf;
             }
 
             WriteToLogLocal(LogLevel.Debug, "Starting tunnel.");
@@ -656,19 +658,19 @@ namespace Co.Rebex.Net
                     threadCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(threadCancellationTokenSource.Token, cancellationToken);
 
                 CancellationToken token = threadCancellationTokenSource.Token;
-                receiveLoopTask = TaskEx.Run(() => ReceiveFromSocketLoopAsync(token));
-                sendLoopTask = TaskEx.Run(() => ProcessReceivedDataFromSocketLoopAsync(token));
-                tunnelStarted.TrySetResult(pririvia.vyelb.tayck);
+                receiveLoopTask = tykzg.StartNewUnwrapped(() => ReceiveFromSocketLoopAsync(token));
+                sendLoopTask = tykzg.StartNewUnwrapped(() => ProcessReceivedDataFromSocketLoopAsync(token));
+                tunnelStarted.fsfru(pririvia.vyelb.tayck);
                 WriteToLogLocal(LogLevel.Info, "StartAsync method completed.");
             }
             catch (Exception x)
             {
-                tunnelStarted.TrySetException(x);
+                tunnelStarted.oswpx(x);
                 WriteToLogLocal(LogLevel.Error, "StartAsync method completed with error.{0}", x);
                 throw;
             }
 
-            return tunnelStopped.Task;
+            return tunnelStopped.ralkf;
         }
 
 		/// <summary>
@@ -676,8 +678,8 @@ namespace Co.Rebex.Net
 		/// </summary>
 		public override async Task StopAsync()
 		{
-            if (LogWriterExtensions.IsEnabled(ServiceLogWriter, LogLevel.Verbose))
-                ServiceLogWriter.Write(LogLevel.Verbose, StringUtility.Format("Entering '{0}' overridden StopAsync method.", ServiceName));
+            if (LogWriterInternal.eucat(LogLevel.Verbose))
+                LogWriterInternal.WriteLine(LogLevel.Verbose, fpyaw.qkhgj("Entering '{0}' overridden StopAsync method.", ServiceName));
 
             try
             {
@@ -688,7 +690,7 @@ namespace Co.Rebex.Net
                 WriteToLogLocal(LogLevel.Error, "An error occured while calling StopTunnelCoreAsync. {0}", x);
             }
 
-            if (baseStopCalled.TrySet())
+            if (baseStopCalled.dedpc())
             {
                 try
                 {
@@ -703,19 +705,19 @@ namespace Co.Rebex.Net
                 }
                 finally
                 {
-                    stopCompleted.TrySetResult(pririvia.vyelb.tayck);
+                    stopCompleted.fsfru(pririvia.vyelb.tayck);
                 }
             }
             else
             {
-                if (LogWriterExtensions.IsEnabled(ServiceLogWriter, LogLevel.Verbose))
-                    ServiceLogWriter.Write(LogLevel.Verbose, StringUtility.Format("Base '{0}' StopAsync method already called.", ServiceName));
+                if (LogWriterInternal.eucat(LogLevel.Verbose))
+                    LogWriterInternal.WriteLine(LogLevel.Verbose, fpyaw.qkhgj("Base '{0}' StopAsync method already called.", ServiceName));
             }
 
-            if (LogWriterExtensions.IsEnabled(ServiceLogWriter, LogLevel.Verbose))
-                ServiceLogWriter.Write(LogLevel.Verbose, StringUtility.Format("Exiting '{0}' overridden StopAsync method.", ServiceName));
+            if (LogWriterInternal.eucat(LogLevel.Verbose))
+                LogWriterInternal.WriteLine(LogLevel.Verbose, fpyaw.qkhgj("Exiting '{0}' overridden StopAsync method.", ServiceName));
 
-            await stopCompleted.Task.ConfigureAwait(false);
+            await stopCompleted.ralkf.ConfigureAwait(false);
 		}
 
         [Conditional("DEBUG")]

@@ -189,6 +189,14 @@ namespace Rebex.Net.Servers
 			GC.SuppressFinalize(this);
 		}
 
+		/// <summary>
+		/// Releases resources and waits until that is done.
+		/// </summary>
+		public void Dispose()
+		{
+			DisposeAsync().AsTask().GetAwaiter().GetResult();
+		}
+
 		protected virtual async Task CleanupAsync()
 		{
 			ServiceStatus status;
