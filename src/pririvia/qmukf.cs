@@ -444,7 +444,7 @@ namespace pririvia
 		}
 
 		public qmukf(Socket socket, bpmpu server)
-			: this(new nthnh(socket), server)
+			: this(new CommunicationChannel(socket), server)
 		{
 			if (socket == null)
 			{

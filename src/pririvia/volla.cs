@@ -25,6 +25,27 @@ namespace pririvia
 			this.objectId = Interlocked.Increment(ref lastObjectId);
 		}
 
+		private volla(Type objectType, int objectId, ILogWriter writer)
+		{
+			this.objectType = objectType;
+			this.objectId = objectId;
+			this.writer = writer;
+		}
+
+		/// <summary>
+		/// Creates the logger of another object, with the given number when there is one, writing to this logger's writer.
+		/// </summary>
+		public volla bgsir(Type objectType, int? objectId)
+		{
+			if (objectId == null)
+			{
+				volla logger = new volla(objectType);
+				logger.writer = this.writer;
+				return logger;
+			}
+			return new volla(objectType, objectId.Value, this.writer);
+		}
+
 		/// <summary>
 		/// Gets or sets the log writer; null logs nothing.
 		/// </summary>
