@@ -149,6 +149,38 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// Gets the parameters of an RFC 7919 group, which TLS 1.3 names ffdhe2048 to ffdhe8192.
+		/// </summary>
+		/// <returns><b>true</b> if group is available, <b>false</b> otherwise.</returns>
+		public static bool TryGetGroup(Rebex.Net.Tls13.FfdheGroup group, out DiffieHellmanParameters parameters)
+		{
+			parameters = new DiffieHellmanParameters();
+			switch (group)
+			{
+				case Rebex.Net.Tls13.FfdheGroup.Ffdhe2048:
+					parameters.P = hpchp.flvzy;
+					break;
+				case Rebex.Net.Tls13.FfdheGroup.Ffdhe3072:
+					parameters.P = hpchp.jilhr;
+					break;
+				case Rebex.Net.Tls13.FfdheGroup.Ffdhe4096:
+					parameters.P = hpchp.xvigq;
+					break;
+				case Rebex.Net.Tls13.FfdheGroup.Ffdhe6144:
+					parameters.P = hpchp.andqm;
+					break;
+				case Rebex.Net.Tls13.FfdheGroup.Ffdhe8192:
+					parameters.P = hpchp.cdszw;
+					break;
+				default:
+					return false;
+			}
+
+			parameters.G = hpchp.zpfif;
+			return true;
+		}
+
+		/// <summary>
 		/// Validates the public key.
 		/// </summary>
 		public static void ValidatePublicKey(byte[] Y, byte[] P)

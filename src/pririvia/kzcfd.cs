@@ -5,6 +5,8 @@ namespace pririvia
     {
         cnwjg = 0,
         txvgr = 1,
-        botwi = 2
+        botwi = 2,
+        Server = 1,
+        Client = 2
     }
 }

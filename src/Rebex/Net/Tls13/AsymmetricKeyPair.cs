@@ -1,12 +1,14 @@
 using NamedGroup = pririvia.ihvgf;
+using ConnectionEnd = pririvia.kzcfd;
+using EarlyDisposable = pririvia.ommugAttribute;
 using System;
 using System.Diagnostics;
-using Rebex.Net.Tls13.PostQuantum;
+using PqKem = pririvia.gceld;
 using Rebex.Security.Cryptography;
 
-namespace Rebex.Net.Tls13
+namespace pririvia
 {
-	internal abstract class AsymmetricKeyPair : IDisposable
+	internal abstract class rzgrt : IDisposable
 	{
 		[EarlyDisposable]
 		private pririvia.tzply<byte> publicKey;
@@ -19,19 +21,19 @@ namespace Rebex.Net.Tls13
 		private bool hasPrivateKey;
 		private bool isPostQuantum;
 
-		public abstract AsymmetricKeyPair GenerateForNamedGroup(pririvia.tzply<byte> otherPartyPublicKey, NamedGroup p, ConnectionEnd connectionEnd);
+		public abstract rzgrt siqcx(pririvia.tzply<byte> otherPartyPublicKey, NamedGroup p, ConnectionEnd connectionEnd);
 
-		protected AsymmetricKeyPair(pririvia.tzply<byte> publicKey)
+		protected rzgrt(pririvia.tzply<byte> publicKey)
 		{
 			this.publicKey = publicKey;
-			algorithm = SafeAccessorFactory.Empty<AsymmetricKeyAlgorithm>();
+			algorithm = iengl.bbten<AsymmetricKeyAlgorithm>();
 			publicOnly = false;
 			hasPrivateKey = publicKey.Count > 0;
 			isPostQuantum = false;
 			disposed = false;
 		}
 
-		public bool PublicOnly
+		public bool kwvod
 		{
 			get
 			{
@@ -43,7 +45,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public pririvia.tzply<byte> PublicKey
+		public pririvia.tzply<byte> xfnjs
 		{
 			get
 			{
@@ -51,7 +53,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public pririvia.snefs<AsymmetricKeyAlgorithm> Algorithm
+		public pririvia.snefs<AsymmetricKeyAlgorithm> jhkju
 		{
 			get
 			{
@@ -63,7 +65,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public pririvia.snefs<PqKem> Kem
+		public pririvia.snefs<PqKem> xzaik
 		{
 			get
 			{
@@ -76,7 +78,7 @@ namespace Rebex.Net.Tls13
 
 		}
 
-		public bool HasPrivateKey
+		public bool jdpju
 		{
 			get
 			{
@@ -88,7 +90,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public bool IsPostQuantum
+		public bool hubhl
 		{
 			get
 			{
@@ -101,7 +103,7 @@ namespace Rebex.Net.Tls13
 		}
 
 
-		public virtual void Validate()
+		public virtual void acjkn()
 		{
 		}
 
@@ -109,18 +111,18 @@ namespace Rebex.Net.Tls13
 		{
 			if (disposed)
 				return;
-			OnDispose(true);
+			lgftd(true);
 			disposed = true;
 		}
 
-		public virtual pririvia.tzply<byte> GetSharedSecret(AsymmetricKeyPair otherPartyKeys, NamedGroup namedGroup)
+		public virtual pririvia.tzply<byte> njwdx(rzgrt otherPartyKeys, NamedGroup namedGroup)
 		{
 			if (otherPartyKeys == null)
 				throw new ArgumentNullException("serverPrivatePublicKeyPair");
-			return otherPartyKeys.PublicKey;
+			return otherPartyKeys.xfnjs;
 		}
 
-		protected virtual void OnDispose(bool disposing)
+		protected virtual void lgftd(bool disposing)
 		{
 			if (!disposing)
 				return;
@@ -134,7 +136,7 @@ namespace Rebex.Net.Tls13
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				ThrowHelper.ThrowObjectDisposed(typeof(AsymmetricKeyPair));
+				feynk.xfdoq(typeof(rzgrt));
 		}
 	}
 }

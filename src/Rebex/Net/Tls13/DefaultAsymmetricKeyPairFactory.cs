@@ -1,6 +1,13 @@
 using NamedGroup = pririvia.ihvgf;
+using ConnectionEnd = pririvia.kzcfd;
+using IAsymmetricKeyPairFactory = pririvia.hfdbk;
+using PrivatePublicServerKeyPair = pririvia.icdfv;
+using ClassicKeyPair = pririvia.gskpv;
+using HybridKeyPair = pririvia.sgkzn;
+using PostQuantumKeyPair = pririvia.olqcg;
+using NamedGroupParams = Rebex.Net.Tls13.KeyExchangeInfo;
 using System;
-using Rebex.Net.Tls13.PostQuantum;
+using PqKem = pririvia.gceld;
 using Rebex.Security.Cryptography;
 
 namespace Rebex.Net.Tls13
@@ -23,7 +30,7 @@ namespace Rebex.Net.Tls13
 			var parameters = namedGroup.GetParams();
 			if (parameters.IsHybrid)
 				return new PrivatePublicServerKeyPair(CreateHybrid(namedGroup, parameters, connectionEnd), namedGroup);
-			if (parameters.IsPostQuantum)
+			if (parameters.IsMlKem)
 				return new PrivatePublicServerKeyPair(CreatePostQuantum(namedGroup, parameters, connectionEnd), namedGroup);
 			return new PrivatePublicServerKeyPair(CreateClassic(namedGroup, parameters), namedGroup);
 		}
@@ -39,18 +46,28 @@ namespace Rebex.Net.Tls13
 				case NamedGroup.ffdhe6144:
 				case NamedGroup.ffdhe8192:
 					DiffieHellmanParameters diffieHellmanParameters;
-					if (!FfdheHelper.TryGetDefaultParameters(namedGroup.ToFfdheGroup(), out diffieHellmanParameters))
+					if (!pririvia.DiffieHellmanHelper.TryGetGroup(namedGroup.ToFfdheGroup(), out diffieHellmanParameters))
 						return false;
-					return FfdheHelper.IsKeyValid(diffieHellmanParameters, otherPartyKey);
+					return pririvia.DiffieHellmanHelper.IsValidPublicKey(diffieHellmanParameters, otherPartyKey);
 				case NamedGroup.X25519MLKEM768:
-					return HybridKeyPair.IsValidX25519MLKem768Key(connectionEnd, otherPartyKey);
+					return HybridKeyPair.luixo(connectionEnd, otherPartyKey);
 				case NamedGroup.SecP256r1MLKEM768:
-					return HybridKeyPair.IsValidSecP256r1MLKem768Key(connectionEnd, otherPartyKey);
+					return HybridKeyPair.izsrm(connectionEnd, otherPartyKey);
 				case NamedGroup.SecP384r1MLKEM1024:
-					return HybridKeyPair.IsValidSecP384r1MLKem1024Key(connectionEnd, otherPartyKey);
+					return HybridKeyPair.zdior(connectionEnd, otherPartyKey);
 				default:
 					return true;
 			}
+		}
+
+		PrivatePublicServerKeyPair IAsymmetricKeyPairFactory.rvjjf(ConnectionEnd connectionEnd, NamedGroup namedGroup)
+		{
+			return Create(connectionEnd, namedGroup);
+		}
+
+		bool IAsymmetricKeyPairFactory.cpkdd(ConnectionEnd connectionEnd, NamedGroup namedGroup, pririvia.tzply<byte> otherPartyKey)
+		{
+			return IsOtherPartyKeyValid(connectionEnd, namedGroup, otherPartyKey);
 		}
 
 		public void Dispose()
@@ -68,28 +85,28 @@ namespace Rebex.Net.Tls13
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				ThrowHelper.ThrowObjectDisposed(GetType());
+				pririvia.feynk.xfdoq(GetType());
 		}
 
 		private static ClassicKeyPair CreateClassic(NamedGroup namedGroup, NamedGroupParams namedGroupParams)
 		{
 			var key = new AsymmetricKeyAlgorithm();
 			byte[] publicKey;
-			var algorithm = namedGroupParams.Algorithm;
+			var algorithm = namedGroupParams.AlgorithmId;
 			if (algorithm == AsymmetricKeyAlgorithmId.DiffieHellman && namedGroupParams.IsDiffieHellman)
 			{
 				DiffieHellmanParameters ffdheParams;
-				if (!FfdheHelper.TryGetDefaultParameters(namedGroup.ToFfdheGroup(), out ffdheParams))
+				if (!pririvia.DiffieHellmanHelper.TryGetGroup(namedGroup.ToFfdheGroup(), out ffdheParams))
 					throw new Tls13HandshakeException(UnsupportedFFDHEgroup);
 				key.ImportKey(ffdheParams);
 				publicKey = key.tewpl();
 				var byteCount = ffdheParams.P.Length;
 				if (publicKey.Length < byteCount)
-					publicKey = publicKey.LeftPad(byteCount);
+					publicKey = pririvia.ahynv.pcdvb(publicKey, byteCount);
 			}
 			else if (namedGroupParams.IsEllipticCurve)
 			{
-				key.GenerateKey(algorithm.Value, (string)namedGroupParams.NamedCurve);
+				key.GenerateKey(algorithm.Value, (string)namedGroupParams.CurveInfo);
 				publicKey = key.tewpl();
 			}
 			else
@@ -108,11 +125,11 @@ namespace Rebex.Net.Tls13
 			switch (namedGroup)
 			{
 				case NamedGroup.X25519MLKEM768:
-					publicKey = postQuantumKeyPair.PublicKey.ConcatWith(classicKeyPair.PublicKey);
+					publicKey = postQuantumKeyPair.xfnjs.dbmed(classicKeyPair.xfnjs);
 					break;
 				case NamedGroup.SecP256r1MLKEM768:
 				case NamedGroup.SecP384r1MLKEM1024:
-					publicKey = classicKeyPair.PublicKey.ConcatWith(postQuantumKeyPair.PublicKey);
+					publicKey = classicKeyPair.xfnjs.dbmed(postQuantumKeyPair.xfnjs);
 					break;
 				default:
 					throw new ArgumentOutOfRangeException("namedGroup", namedGroup, null);
@@ -122,13 +139,13 @@ namespace Rebex.Net.Tls13
 
 		private static PostQuantumKeyPair CreatePostQuantum(NamedGroup namedGroup, NamedGroupParams namedGroupParams, ConnectionEnd connectionEnd)
 		{
-			var pqParams = namedGroupParams.PostQuantumKem;
+			var pqParams = namedGroupParams.MlKemInfo;
 			if (pqParams == null)
 				throw new Tls13HandshakeException(UnsupportedGroup);
-			var kem = SafeAccessorFactory.Empty<PqKem>();
+			var kem = pririvia.iengl.bbten<PqKem>();
 			if (connectionEnd == ConnectionEnd.Client)
-				kem = (pririvia.snefs<PqKem>)PqKemFactory.Create(pqParams.KemAlgorithm);
-			var publicKey = kem.HasValue ? (pririvia.tzply<byte>)kem.GetValue().GeneratePublicKey() : pririvia.tzply<byte>.Empty;
+				kem = (pririvia.snefs<PqKem>)pririvia.ydzqe.npkws(pqParams.Id);
+			var publicKey = kem.HasValue ? (pririvia.tzply<byte>)kem.GetValue().xczov() : pririvia.tzply<byte>.Empty;
 			return new PostQuantumKeyPair(pqParams, kem, publicKey, pririvia.tzply<byte>.Empty, pririvia.tzply<byte>.Empty);
 		}
 	}

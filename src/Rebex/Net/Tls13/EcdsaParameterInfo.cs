@@ -1,20 +1,23 @@
+using PublicKeyInfo = pririvia.rzgrt;
+using KeyShareContext = pririvia.ihvgf;
+using KeyShareOptions = pririvia.kzcfd;
 using System;
 using Rebex.Security.Cryptography;
 
-namespace Rebex.Net.Tls13
+namespace pririvia
 {
-    internal class EcdsaParameterInfo : PublicKeyInfo
+    internal class gskpv : PublicKeyInfo
     {
         private readonly AsymmetricKeyAlgorithmId curveId;
 
-        public EcdsaParameterInfo(
+        public gskpv(
             AsymmetricKeyAlgorithmId curveId,
             pririvia.snefs<AsymmetricKeyAlgorithm> signKeyAlgorithm,
             pririvia.tzply<byte> rawPublicKey)
             : base(rawPublicKey)
         {
             this.curveId = curveId;
-            SignKeyAlgorithm = signKeyAlgorithm;
+            jhkju = signKeyAlgorithm;
         }
 
         /// <summary>
@@ -28,7 +31,7 @@ namespace Rebex.Net.Tls13
             }
         }
 
-        public override PublicKeyInfo Update(
+        public override PublicKeyInfo siqcx(
             pririvia.tzply<byte> newPublicKey,
             KeyShareContext context,
             KeyShareOptions options
@@ -37,7 +40,7 @@ namespace Rebex.Net.Tls13
             if (newPublicKey.IsNull)
                 throw new ArgumentException("Invalid newPublicKey", "newPublicKey");
 
-            return new EcdsaParameterInfo(curveId, SignKeyAlgorithm, newPublicKey);
+            return new gskpv(curveId, jhkju, newPublicKey);
         }
     }
 }

@@ -1,4 +1,10 @@
 using NamedGroup = pririvia.ihvgf;
+using TransportRole = pririvia.kzcfd;
+using IKeyAgreementHelper = pririvia.axgcx;
+using ServerKey = pririvia.xvrmk;
+using AsymmetricKey = pririvia.ltttx;
+using KeyExchange = pririvia.gxcgy;
+using PrivatePublicKeyForNamedGroup = pririvia.icdfv;
 using System;
 using System.Collections.Generic;
 using Rebex.Security.Cryptography;
@@ -28,7 +34,7 @@ namespace Rebex.Net.Tls13
 
             if (!this.IsNamedGroupSupported(namedGroup))
             {
-                throw new ArgumentException(pririvia.fpyaw.qkhgj(UnsupportedNamedGroup, EnumUtil.Describe((NamedGroup?)namedGroup)));
+                throw new ArgumentException(pririvia.fpyaw.qkhgj(UnsupportedNamedGroup, EnumUtil.ToLogString((NamedGroup?)namedGroup)));
             }
 
             if (privateKey.wihny)
@@ -48,16 +54,16 @@ namespace Rebex.Net.Tls13
                 throw new ArgumentNullException("privatePublicKeyForNamedGroup");
             }
 
-            if (!privatePublicKeyForNamedGroup.Data.HasNoValue && privatePublicKeyForNamedGroup.PrivateKey.HasValue)
+            if (!privatePublicKeyForNamedGroup.IsPostQuantum && privatePublicKeyForNamedGroup.Algorithm.HasValue)
             {
-                return this.CreateServerKey(role, privatePublicKeyForNamedGroup.NamedGroup,
-                    privatePublicKeyForNamedGroup.PrivateKey);
+                return this.CreateServerKey(role, privatePublicKeyForNamedGroup.qguky,
+                    privatePublicKeyForNamedGroup.Algorithm);
             }
 
-            if (!this.IsNamedGroupSupported(privatePublicKeyForNamedGroup.NamedGroup))
+            if (!this.IsNamedGroupSupported(privatePublicKeyForNamedGroup.qguky))
             {
                 throw new ArgumentException(pririvia.fpyaw.qkhgj(UnsupportedNamedGroup,
-                    EnumUtil.Describe((NamedGroup?)privatePublicKeyForNamedGroup.NamedGroup)));
+                    EnumUtil.ToLogString((NamedGroup?)privatePublicKeyForNamedGroup.qguky)));
             }
 
             return new KeyExchange(role, privatePublicKeyForNamedGroup);
@@ -71,6 +77,21 @@ namespace Rebex.Net.Tls13
             this.EnsureNotDisposed();
 
             return this.supportedAlgorithms.Contains(namedGroup);
+        }
+
+        ServerKey IKeyAgreementHelper.pripb(TransportRole role, NamedGroup namedGroup, pririvia.snefs<AsymmetricKeyAlgorithm> privateKey)
+        {
+            return this.CreateServerKey(role, namedGroup, privateKey);
+        }
+
+        ServerKey IKeyAgreementHelper.drtiy(TransportRole role, PrivatePublicKeyForNamedGroup privatePublicKeyForNamedGroup)
+        {
+            return this.CreateServerKey(role, privatePublicKeyForNamedGroup);
+        }
+
+        bool IKeyAgreementHelper.hqnnw(NamedGroup namedGroup)
+        {
+            return this.IsNamedGroupSupported(namedGroup);
         }
 
         public void Dispose()
@@ -97,7 +118,7 @@ namespace Rebex.Net.Tls13
         {
             if (this.disposed)
             {
-                DisposableObject.RaiseDisposedObjectDisposeException(this.GetType());
+                pririvia.feynk.xfdoq(this.GetType());
             }
         }
 

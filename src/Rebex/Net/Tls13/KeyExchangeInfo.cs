@@ -1,4 +1,6 @@
 using MlKemAlgorithmInfo = pririvia.tawsh;
+using DiffieHellmanGroupInfo = Rebex.Net.Tls13.DiffieHellmanParams;
+using EllipticCurveInfo = Rebex.Net.Tls13.EllipticCurveNameParams;
 using System;
 using Rebex.Security.Cryptography;
 

@@ -1,4 +1,5 @@
 using NamedGroup = pririvia.ihvgf;
+using NamedGroupParams = Rebex.Net.Tls13.KeyExchangeInfo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,15 +64,15 @@ namespace Rebex.Net.Tls13
 			},
 			{
 				NamedGroup.X25519MLKEM768,
-				new NamedGroupParams(Rebex.Security.Cryptography.AsymmetricKeyAlgorithmId.ECDH, new EllipticCurveNameParams("curve25519"), PostQuantumKemParams.MLKem768)
+				new NamedGroupParams(Rebex.Security.Cryptography.AsymmetricKeyAlgorithmId.ECDH, new EllipticCurveNameParams("curve25519"), Rebex.Security.Cryptography.MlKemAlgorithms.MlKem768)
 			},
 			{
 				NamedGroup.SecP256r1MLKEM768,
-				new NamedGroupParams(Rebex.Security.Cryptography.AsymmetricKeyAlgorithmId.ECDH, new EllipticCurveNameParams("secp256r1"), PostQuantumKemParams.MLKem768)
+				new NamedGroupParams(Rebex.Security.Cryptography.AsymmetricKeyAlgorithmId.ECDH, new EllipticCurveNameParams("secp256r1"), Rebex.Security.Cryptography.MlKemAlgorithms.MlKem768)
 			},
 			{
 				NamedGroup.SecP384r1MLKEM1024,
-				new NamedGroupParams(Rebex.Security.Cryptography.AsymmetricKeyAlgorithmId.ECDH, new EllipticCurveNameParams("secp384r1"), PostQuantumKemParams.MLKem1024)
+				new NamedGroupParams(Rebex.Security.Cryptography.AsymmetricKeyAlgorithmId.ECDH, new EllipticCurveNameParams("secp384r1"), Rebex.Security.Cryptography.MlKemAlgorithms.MlKem1024)
 			}
 		};
 		#endregion

@@ -1,3 +1,4 @@
+using EarlyDisposable = pririvia.ommugAttribute;
 using System;
 
 namespace Rebex.Net.Tls13
@@ -47,7 +48,7 @@ namespace Rebex.Net.Tls13
 		public void EnsureIsSet()
 		{
 			if (!IsSet)
-				ThrowHelper.ThrowMisuseOfStruct<PreMasterSecret>();
+				pririvia.feynk.ndxuc<PreMasterSecret>();
 		}
 
 		#region Implicit conversion

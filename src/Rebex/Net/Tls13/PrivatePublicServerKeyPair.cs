@@ -1,23 +1,26 @@
 using NamedGroup = pririvia.ihvgf;
+using ConnectionEnd = pririvia.kzcfd;
+using AsymmetricKeyPair = pririvia.rzgrt;
+using PrivatePublicServerKeyPair = pririvia.icdfv;
 using System;
 
-namespace Rebex.Net.Tls13
+namespace pririvia
 {
-	internal class PrivatePublicServerKeyPair : IDisposable
+	internal class icdfv : IDisposable
 	{
 		private const string PublicPartOfTheKeysDoesNotMatchFormat = "The named group of the provided keys does not match the named group of this instance.";
-		private readonly Rebex.Net.Tls13.AsymmetricKeyPair keyPair;
+		private readonly AsymmetricKeyPair keyPair;
 		private readonly NamedGroup namedGroup;
 		private bool disposed;
 
-		public PrivatePublicServerKeyPair(AsymmetricKeyPair keyPair, NamedGroup namedGroup)
+		public icdfv(AsymmetricKeyPair keyPair, NamedGroup namedGroup)
 		{
 			this.keyPair = keyPair;
 			this.namedGroup = namedGroup;
 			disposed = false;
 		}
 
-		public AsymmetricKeyPair KeyPair
+		public AsymmetricKeyPair qqrfb
 		{
 			get
 			{
@@ -26,7 +29,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public NamedGroup NamedGroup
+		public NamedGroup qguky
 		{
 			get
 			{
@@ -35,15 +38,15 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public pririvia.snefs<Rebex.Security.Cryptography.AsymmetricKeyAlgorithm> Algorithm { get { return keyPair.Algorithm; } }
-		public pririvia.tzply<byte> PublicKey { get { return keyPair.PublicKey; } }
-		public bool HasPrivateKey { get { return keyPair.HasPrivateKey; } }
-		public bool IsPostQuantum { get { return keyPair.IsPostQuantum; } }
+		public pririvia.snefs<Rebex.Security.Cryptography.AsymmetricKeyAlgorithm> Algorithm { get { return keyPair.jhkju; } }
+		public pririvia.tzply<byte> wrtrm { get { return keyPair.xfnjs; } }
+		public bool HasPrivateKey { get { return keyPair.jdpju; } }
+		public bool IsPostQuantum { get { return keyPair.hubhl; } }
 
 		protected virtual void OnDispose(bool disposing)
 		{
 			if (disposing)
-				KeyPair.Dispose();
+				qqrfb.Dispose();
 		}
 
 		public void Dispose()
@@ -57,21 +60,21 @@ namespace Rebex.Net.Tls13
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				ThrowHelper.ThrowObjectDisposed(typeof(PrivatePublicServerKeyPair));
+				feynk.xfdoq(typeof(PrivatePublicServerKeyPair));
 		}
 
 		public PrivatePublicServerKeyPair WithOtherPartyPublicKey(pririvia.tzply<byte> otherPartyPublicKey, ConnectionEnd connectionEnd)
 		{
-			return new PrivatePublicServerKeyPair(keyPair.GenerateForNamedGroup(otherPartyPublicKey, namedGroup, connectionEnd), NamedGroup);
+			return new PrivatePublicServerKeyPair(keyPair.siqcx(otherPartyPublicKey, namedGroup, connectionEnd), qguky);
 		}
 
 		public pririvia.tzply<byte> GetSharedSecret(PrivatePublicServerKeyPair privatePublicServerKeys)
 		{
 			if (privatePublicServerKeys == null)
 				throw new ArgumentNullException("privatePublicServerKeys");
-			if (namedGroup != privatePublicServerKeys.NamedGroup)
+			if (namedGroup != privatePublicServerKeys.qguky)
 				throw new ArgumentException(PublicPartOfTheKeysDoesNotMatchFormat, "privatePublicServerKeys");
-			return keyPair.GetSharedSecret(privatePublicServerKeys.KeyPair, namedGroup);
+			return keyPair.njwdx(privatePublicServerKeys.qqrfb, namedGroup);
 		}
 	}
 }
