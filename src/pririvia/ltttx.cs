@@ -57,7 +57,7 @@ namespace pririvia
         }
 
         private ivwhy DeriveFfdheSecret(tzply<byte> peerPublicKey, KeyDerivationParameters parameters) {
-            if (!rzbyw.xfign(plrpz.fuhaq(namedGroup), out DiffieHellmanParameters groupParameters))
+            if (!DiffieHellmanHelper.TryGetGroup(namedGroup.ToFfdheGroup(), out DiffieHellmanParameters groupParameters))
                 throw new Tls13HandshakeException("Unsupported FFDHE group.");
 
             byte[] p = smaqd.dilvg(peerPublicKey.dtjxj());

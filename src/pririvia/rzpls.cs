@@ -16,6 +16,15 @@ namespace pririvia
 			this.value = value;
 		}
 
+		/// <summary>
+		/// Throws unless the size was set.
+		/// </summary>
+		public void phhfq()
+		{
+			if (this.value == 0)
+				feynk.ndxuc<rzpls>();
+		}
+
 		public static explicit operator int(rzpls size)
 		{
 			return size.value;

@@ -1,0 +1,42 @@
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Output keying material: the output of HKDF-Expand.
+	/// </summary>
+	internal struct mbbih : IEquatable<mbbih>
+	{
+		[ommug]
+		private tzply<byte> value;
+
+		public mbbih(tzply<byte> value)
+		{
+			if (value.ejzto)
+			{
+				throw new ArgumentException("value");
+			}
+			this.value = value;
+		}
+
+		public tzply<byte> jnmri
+		{
+			get { return this.value; }
+		}
+
+		public bool Equals(mbbih other)
+		{
+			return this.value.Equals(other.value);
+		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is mbbih && this.Equals((mbbih)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.value.GetHashCode();
+		}
+	}
+}

@@ -1,0 +1,60 @@
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// A pseudorandom key: the output of HKDF-Extract.
+	/// </summary>
+	internal struct szrfj : IEquatable<szrfj>
+	{
+		[ommug]
+		private tzply<byte> value;
+
+		[ommug]
+		private bool isValid;
+
+		public szrfj(tzply<byte> value)
+		{
+			if (value.ejzto)
+			{
+				throw new ArgumentException("value");
+			}
+			this.value = value;
+			this.isValid = true;
+		}
+
+		public tzply<byte> qxtii
+		{
+			get { return this.value; }
+		}
+
+		public void zqtia()
+		{
+			if (!this.isValid)
+			{
+				feynk.ndxuc<szrfj>();
+			}
+		}
+
+		public bool Equals(szrfj other)
+		{
+			return this.value.Equals(other.value);
+		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is szrfj && this.Equals((szrfj)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.value.GetHashCode();
+		}
+
+		public static implicit operator tzply<byte>(szrfj pseudoRandomKey)
+		{
+			pseudoRandomKey.zqtia();
+			return pseudoRandomKey.value;
+		}
+	}
+}

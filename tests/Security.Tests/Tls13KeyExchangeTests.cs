@@ -1,0 +1,53 @@
+using System;
+using pririvia;
+using Rebex.Net.Tls13;
+using Rebex.Security.Cryptography;
+using Xunit;
+
+namespace Security.Tests
+{
+	public class Tls13KeyExchangeTests
+	{
+		// The client's key share goes to the server, whose answer goes back; each side then extracts
+		// the handshake secret from its own private key and the other's share.
+		[Theory]
+		[InlineData((ushort)ihvgf.secp256r1)]
+		[InlineData((ushort)ihvgf.ffdhe2048)]
+		[InlineData((ushort)ihvgf.X25519MLKEM768)]
+		public void ClientAndServerSharesAgree(ushort namedGroup)
+		{
+			var group = (ihvgf)namedGroup;
+			using (var factory = new DefaultAsymmetricKeyPairFactory())
+			{
+				hfdbk pairs = factory;
+				axgcx helper = new KeyAgreementHelper();
+				icdfv client = pairs.rvjjf(kzcfd.Client, group);
+				icdfv server = pairs.rvjjf(kzcfd.Server, group);
+				Assert.True(pairs.cpkdd(kzcfd.Client, group, client.wrtrm));
+
+				icdfv serverKeys = server.WithOtherPartyPublicKey(client.wrtrm, kzcfd.Client);
+				tzply<byte> serverShare = serverKeys.GetSharedSecret(server);
+				Assert.True(pairs.cpkdd(kzcfd.Server, group, serverShare));
+				icdfv clientKeys = client.WithOtherPartyPublicKey(serverShare, kzcfd.Server);
+
+				var parameters = new KeyDerivationParameters { KeyDerivationFunction = "HMAC", HashAlgorithm = HashingAlgorithmId.SHA256, HmacKey = new byte[32] };
+				ivwhy serverSecret = helper.drtiy(kzcfd.Client, serverKeys).cymic(serverKeys.wrtrm, parameters, out _);
+				ivwhy clientSecret = helper.drtiy(kzcfd.Server, clientKeys).cymic(clientKeys.wrtrm, parameters, out _);
+				Assert.Equal(32, serverSecret.teufm.igxxi);
+				Assert.Equal(serverSecret.teufm.dtjxj(), clientSecret.teufm.dtjxj());
+			}
+		}
+
+		[Fact]
+		public void HybridShareOfWrongLengthIsRefused()
+		{
+			using (var factory = new DefaultAsymmetricKeyPairFactory())
+			{
+				icdfv client = factory.Create(kzcfd.Client, ihvgf.X25519MLKEM768);
+				var shortShare = (tzply<byte>)new byte[1119];
+				Assert.False(factory.IsOtherPartyKeyValid(kzcfd.Server, ihvgf.X25519MLKEM768, shortShare));
+				Assert.Throws<Tls13SemanticException>(() => client.WithOtherPartyPublicKey(shortShare, kzcfd.Server));
+			}
+		}
+	}
+}
