@@ -72,6 +72,17 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// Writes a formatted message of the general "Info" area.
+		/// </summary>
+		public void WriteLine(LogLevel level, string format, params object[] args)
+		{
+			if (this.eucat(level))
+			{
+				this.WriteLine(level, string.Format(CultureInfo.InvariantCulture, format, args));
+			}
+		}
+
+		/// <summary>
 		/// Writes a message followed by a block of data.
 		/// </summary>
 		public void WriteData(LogLevel level, string area, string message, byte[] buffer, int offset, int count)

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Co.Rebex.Net;
 using pririvia;
 using Rebex.Net;
+using Rebex.Net.Protocols.Ssh;
 using Xunit;
 
 namespace Security.Tests
@@ -91,6 +92,48 @@ namespace Security.Tests
 				await tunnel.TunnelStopped.WaitAsync(TimeSpan.FromSeconds(10));
 				Assert.True(channel.Closed.Task.IsCompleted);
 			}
+		}
+
+		private sealed class Connection : SshBase
+		{
+			public Connection() : base(null, new volla(typeof(Connection))) { }
+
+			public Task CloseAsync() => ShutdownAsync();
+		}
+
+		private sealed class CountingChannel : Channel
+		{
+			public int Shutdowns, Disposals;
+
+			public CountingChannel(int number) : base(number) { }
+
+			public override Task ShutdownAsync() { Shutdowns++; return Task.CompletedTask; }
+
+			public override Task DisposeAsync() { Disposals++; return Task.CompletedTask; }
+		}
+
+		[Fact]
+		public async Task ConnectionKeepsChannelsUntilTheyAreRemoved()
+		{
+			Connection connection = new Connection();
+			Assert.Empty(connection.GetChannels());
+			CountingChannel first = new CountingChannel(connection.GetUnusedChannelNumber());
+			CountingChannel second = new CountingChannel(connection.GetUnusedChannelNumber());
+			Assert.NotEqual(first.Number, second.Number);
+			connection.RegisterChannel(first.Number, first);
+			connection.RegisterChannel(second.Number, second);
+			Assert.Equal(2, connection.GetChannels().Length);
+
+			// A removed channel is shut down and released; removing it again is an error.
+			Assert.True(await connection.UnregisterChannelAsync(first.Number));
+			Assert.Equal((1, 1), (first.Shutdowns, first.Disposals));
+			Action removeAgain = () => connection.UnregisterChannelAsync(first.Number);
+			SshException error = Assert.Throws<SshException>(removeAgain);
+			Assert.True(error.nstkt);
+
+			// Closing the connection shuts down and releases the channels left.
+			await connection.CloseAsync();
+			Assert.Equal((1, 1), (second.Shutdowns, second.Disposals));
 		}
 	}
 }

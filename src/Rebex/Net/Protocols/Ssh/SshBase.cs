@@ -9,6 +9,7 @@ namespace Rebex.Net.Protocols.Ssh
 	using System.Net.Sockets;
 	using System.Threading;
 	using System.Threading.Tasks;
+	using pririvia;
 	using Rebex.Net.Protocols.Ssh.Packets;
 
 	/// <summary>
@@ -36,7 +37,7 @@ namespace Rebex.Net.Protocols.Ssh
 			return channels.Values.Cast<IChannel>().ToArray();
 		}
 
-		protected SshBase(Session session, Logger iLogger)
+		protected SshBase(Session session, volla iLogger)
 			: base(iLogger)
 		{
 			channels = new ConcurrentDictionary<int, Channel>();
@@ -67,15 +68,15 @@ namespace Rebex.Net.Protocols.Ssh
 			ConcurrentDictionary<int, Channel> channels = this.channels;
 			if (channels == null)
 			{
-				return TaskResult.True;
+				return tykzg.mordz;
 			}
 
 			if (!channels.TryRemove(channelNumber, out Channel channel))
 			{
 				throw new SshException(
 					true,
-					SshErrorCode.InternalError,
-					Rm.Format("Channel {0} does not exist.", channelNumber));
+					laxeo.pdysz,
+					fpyaw.qkhgj("Channel {0} does not exist.", channelNumber));
 			}
 
 			if (channel != null)
@@ -83,7 +84,7 @@ namespace Rebex.Net.Protocols.Ssh
 				logger.WriteLine(LogLevel.Debug, "Removed channel {0}.", channel.Number);
 			}
 
-			return channel != null ? this.ShutdownChannelAsync(channel) : TaskResult.True;
+			return channel != null ? this.ShutdownChannelAsync(channel) : tykzg.mordz;
 		}
 
 		private async Task<bool> ShutdownChannelAsync(Channel channel)
