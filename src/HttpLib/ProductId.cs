@@ -6,5 +6,6 @@ namespace HttpLib
 	internal enum ProductId
 	{
 		Http,
+		Tls,
 	}
 }

@@ -19,5 +19,10 @@ namespace Rebex.IO
 		/// Writing failed.
 		/// </summary>
 		WriteFault,
+
+		/// <summary>
+		/// The file or directory does not exist.
+		/// </summary>
+		PathNotFound,
 	}
 }

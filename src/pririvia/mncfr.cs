@@ -1,0 +1,9 @@
+namespace pririvia
+{
+	/// <summary>
+	/// An item's information, kept by its holder.
+	/// </summary>
+	internal interface mncfr
+	{
+	}
+}

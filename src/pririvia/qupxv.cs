@@ -1,0 +1,9 @@
+namespace pririvia
+{
+	/// <summary>
+	/// The result of a file-system provider's operation on two paths.
+	/// </summary>
+	internal interface qupxv
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace pririvia
+{
+	/// <summary>
+	/// The description of a file-system provider's volume.
+	/// </summary>
+	internal interface uxfnd
+	{
+	}
+}
