@@ -1,0 +1,9 @@
+namespace pririvia
+{
+	/// <summary>
+	/// The context in which a virtual file system opens and resolves paths.
+	/// </summary>
+	internal interface vexjt
+	{
+	}
+}
