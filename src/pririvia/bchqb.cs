@@ -1,3 +1,4 @@
+using wuesd = Rebex.Net.Tls13.IV;
 using Rebex.Net.Tls13;
 using System;
 

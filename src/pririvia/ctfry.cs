@@ -1,3 +1,5 @@
+using zuetk = Rebex.Net.Tls13.MessageLength;
+using ukbez = Rebex.Security.Cryptography.HashingAlgorithmId;
 using Rebex.Net.Tls13;
 using System;
 

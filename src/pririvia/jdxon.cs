@@ -1,3 +1,4 @@
+using rkamy = Rebex.Net.Tls13.RecordProtectorState;
 using Rebex.Net.Tls13;
 using System;
 

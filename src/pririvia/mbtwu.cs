@@ -1,3 +1,5 @@
+using tocrq = Rebex.Net.Tls13.AeadAdditionalData;
+using nocpt = Rebex.Net.Tls13.AuthTag;
 using mqvco = Rebex.Net.Tls13.TlsUtils;
 using System;
 using System.Runtime.CompilerServices;

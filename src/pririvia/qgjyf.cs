@@ -1,3 +1,4 @@
+using wuesd = Rebex.Net.Tls13.IV;
 using System;
 using System.Diagnostics;
 using Rebex.Net.Tls13;

@@ -15,6 +15,11 @@ namespace pririvia
 
 		private readonly string message;
 
+		/// <summary>
+		/// The bytes that followed the record this error came from, not yet read.
+		/// </summary>
+		private tzply<byte> unread;
+
 		public tydyl(snefs<xxazr> alert, snefs<Exception> exception, bool closure) : this(alert, exception, closure, null)
 		{
 		}
@@ -68,6 +73,17 @@ namespace pririvia
 		public bool pqufu()
 		{
 			return this.closure;
+		}
+
+		/// <summary>
+		/// Returns this error with the bytes that follow the failed record, so that a reader that
+		/// skips the record can go on with them.
+		/// </summary>
+		public tydyl ssyxq(tzply<byte> unreadBytes)
+		{
+			tydyl result = new tydyl(this.alert, this.exception, this.closure, this.message);
+			result.unread = unreadBytes;
+			return result;
 		}
 
 		public static tydyl oeipm(snefs<Exception> exception)

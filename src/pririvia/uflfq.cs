@@ -1,3 +1,4 @@
+using tocrq = Rebex.Net.Tls13.AeadAdditionalData;
 using System;
 using System.Runtime.CompilerServices;
 using Rebex;

@@ -1,3 +1,4 @@
+using Preserve = pririvia.ommugAttribute;
 using System;
 
 namespace Rebex.Net.Tls13
@@ -38,7 +39,7 @@ namespace Rebex.Net.Tls13
         public void Debug_ThrowIfInvalid()
         {
             if (!IsValid)
-                ExceptionThrowHelper.ThrowInvalidValue<AeadAdditionalData>();
+                pririvia.feynk.ndxuc<AeadAdditionalData>();
         }
 
         public static implicit operator pririvia.tzply<byte>(AeadAdditionalData aeadAdditionalData)

@@ -1,3 +1,4 @@
+using Preserve = pririvia.ommugAttribute;
 using System;
 
 namespace Rebex.Net.Tls13
@@ -44,7 +45,7 @@ namespace Rebex.Net.Tls13
         public void Debug_ThrowIfInvalid()
         {
             if (!IsValid)
-                ExceptionThrowHelper.ThrowInvalidValue<AuthTag>();
+                pririvia.feynk.ndxuc<AuthTag>();
         }
 
         public static implicit operator pririvia.tzply<byte>(AuthTag authTag)

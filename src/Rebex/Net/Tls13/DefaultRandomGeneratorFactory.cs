@@ -1,3 +1,4 @@
+using IRandomGeneratorFactory = pririvia.nfahe;
 using System;
 using Rebex.Security.Cryptography;
 
@@ -30,6 +31,11 @@ namespace Rebex.Net.Tls13
 		}
 
 
+		uint IRandomGeneratorFactory.suigs(uint maxDistinctValues)
+		{
+			return NextValue(maxDistinctValues);
+		}
+
 		#region Disposable
 
 		public void Dispose()
@@ -47,7 +53,7 @@ namespace Rebex.Net.Tls13
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				ThrowHelper.ThrowObjectDisposed(GetType());
+				pririvia.feynk.xfdoq(GetType());
 		}
 		#endregion
 	}

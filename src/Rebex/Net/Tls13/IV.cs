@@ -1,3 +1,5 @@
+using CipherSuiteParams = pririvia.cjfch;
+using EarlyDisposable = pririvia.ommugAttribute;
 using System;
 using System.Diagnostics;
 
@@ -43,7 +45,7 @@ namespace Rebex.Net.Tls13
 		public void EnsureIsSet()
 		{
 			if (!IsSet)
-				ThrowHelper.ThrowMisuseOfStruct<IV>();
+				pririvia.feynk.ndxuc<IV>();
 		}
 
 		#region Implicit conversion

@@ -1,3 +1,8 @@
+using IRecordDecryption = pririvia.otnfj;
+using IReadIVSetter = pririvia.bratk;
+using IRecordProtector = pririvia.npesy;
+using TrafficIV = pririvia.cuusc;
+using ReadRecordStatistics = pririvia.dkfdl;
 using System;
 
 namespace Rebex.Net.Tls13
@@ -16,7 +21,7 @@ namespace Rebex.Net.Tls13
 		public void UpdateNonce(ReadRecordStatistics readRecordStatistics)
 		{
 			CheckStatistics(readRecordStatistics);
-			NonceHelper.ComputeNonce(Iv, NonceBuffer, readRecordStatistics.SequenceNumber);
+			pririvia.mvtep.adifu(Iv, NonceBuffer, readRecordStatistics.eccag);
 		}
 
 		public void SetIV(IV p)
@@ -33,6 +38,26 @@ namespace Rebex.Net.Tls13
 			pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> iv, pririvia.tzply<byte> tag)
 		{
 			return aeadDecryptor.Decrypt(data, additionalData, encryptedData, iv, tag);
+		}
+
+		MessageLength IRecordDecryption.ivzqc
+		{
+			get { return new MessageLength(aeadDecryptor.TagLength); }
+		}
+
+		int IRecordDecryption.gdahg(pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> data, pririvia.tzply<byte> nonce, AuthTag tag, AeadAdditionalData additionalData)
+		{
+			return Decrypt(data, additionalData, encryptedData, nonce, tag);
+		}
+
+		void pririvia.jvepg.jjroq(TrafficIV p)
+		{
+			SetIV(p);
+		}
+
+		void IReadIVSetter.glbro(IV p)
+		{
+			SetIV(p);
 		}
 
 		#region Implementation of IDisposable

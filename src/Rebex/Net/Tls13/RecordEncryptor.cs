@@ -1,3 +1,8 @@
+using IRecordEncryption = pririvia.oihmz;
+using IWriteIVSetter = pririvia.oekgw;
+using IRecordProtector = pririvia.npesy;
+using TrafficIV = pririvia.cuusc;
+using WriteRecordStatistics = pririvia.pcoaz;
 using System;
 
 namespace Rebex.Net.Tls13
@@ -24,12 +29,32 @@ namespace Rebex.Net.Tls13
 		public void UpdateNonce(WriteRecordStatistics writeRecordStatistics)
 		{
 			CheckStatistics(writeRecordStatistics);
-			NonceHelper.ComputeNonce(Iv, NonceBuffer, writeRecordStatistics.SequenceNumber);
+			pririvia.mvtep.adifu(Iv, NonceBuffer, writeRecordStatistics.pmcuv);
 		}
 
 		public int Encrypt(pririvia.tzply<byte> data, pririvia.tzply<byte> additionalData, pririvia.tzply<byte> iv, pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> tagSpace)
 		{
 			return aeadEncryptor.Encrypt(data, additionalData, iv, encryptedData, tagSpace);
+		}
+
+		MessageLength IRecordEncryption.ivzqc
+		{
+			get { return new MessageLength(aeadEncryptor.TagLength); }
+		}
+
+		int IRecordEncryption.xvebf(pririvia.tzply<byte> data, pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> nonce, pririvia.tzply<byte> tagSpace, AeadAdditionalData additionalData)
+		{
+			return Encrypt(data, additionalData, nonce, encryptedData, tagSpace);
+		}
+
+		void pririvia.isycf.ntdoi(TrafficIV p)
+		{
+			SetIV(p);
+		}
+
+		void pririvia.bchqb.nhcgg(IV p)
+		{
+			SetIV(p);
 		}
 
 		#region Implementation of IDisposable

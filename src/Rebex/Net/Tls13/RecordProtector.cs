@@ -1,3 +1,4 @@
+using IRecordProtector = pririvia.npesy;
 using System;
 using System.Diagnostics;
 
@@ -48,6 +49,15 @@ namespace Rebex.Net.Tls13
 
 		public RecordProtectorState State { get { return new RecordProtectorState(16); } }
 
+		pririvia.tzply<byte> IRecordProtector.swrlq { get { return iv; } }
+
+		pririvia.tzply<byte> IRecordProtector.lhnju { get { return nonce; } }
+
+		SecureBuffer IRecordProtector.kszpc()
+		{
+			return additionalData;
+		}
+
 		protected virtual void OnDispose(bool disposing)
 		{
 			SecureBufferRegistry.Instance.Release(additionalData);
@@ -57,7 +67,7 @@ namespace Rebex.Net.Tls13
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				ThrowHelper.ThrowObjectDisposed(GetType());
+				pririvia.feynk.xfdoq(GetType());
 		}
 
 		protected void ApplyIV(pririvia.tzply<byte> p)

@@ -1,0 +1,46 @@
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Chains steps that give a result or an error: each step runs on the value of the one before,
+	/// and an error skips the steps after it.
+	/// </summary>
+	internal static class aadvv
+	{
+		/// <summary>
+		/// A result that holds the value.
+		/// </summary>
+		public static flzud<T> pnsdd<T>(T value)
+		{
+			return new flzud<T>(value);
+		}
+
+		public static flzud<TResult> hwpzu<T, TResult>(flzud<T> result, shihk<T, flzud<TResult>> next)
+		{
+			if (next == null)
+			{
+				throw new ArgumentNullException("next");
+			}
+			return result.xphpp ? new flzud<TResult>(result.dubsm) : next(result.swmhi);
+		}
+
+		public static flzud<TResult> izgdt<T, T1, TResult>(flzud<T> result, Func<T, T1, flzud<TResult>> next, T1 arg1)
+		{
+			if (next == null)
+			{
+				throw new ArgumentNullException("next");
+			}
+			return result.xphpp ? new flzud<TResult>(result.dubsm) : next(result.swmhi, arg1);
+		}
+
+		public static flzud<TResult> enaoq<T, T1, T2, T3, TResult>(flzud<T> result, Func<T, T1, T2, T3, flzud<TResult>> next, T1 arg1, T2 arg2, T3 arg3)
+		{
+			if (next == null)
+			{
+				throw new ArgumentNullException("next");
+			}
+			return result.xphpp ? new flzud<TResult>(result.dubsm) : next(result.swmhi, arg1, arg2, arg3);
+		}
+	}
+}

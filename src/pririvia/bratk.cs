@@ -1,0 +1,13 @@
+using System;
+using wuesd = Rebex.Net.Tls13.IV;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The protection of the records an endpoint receives, keyed with the client's or the server's traffic key.
+	/// </summary>
+	internal interface bratk : jvepg, IDisposable
+	{
+		void glbro(wuesd p0);
+	}
+}

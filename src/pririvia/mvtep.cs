@@ -1,0 +1,29 @@
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The per-record nonce of TLS 1.3 (RFC 8446, section 5.3).
+	/// </summary>
+	internal static class mvtep
+	{
+		/// <summary>
+		/// Writes the nonce of the record with the sequence number into the nonce buffer: the IV
+		/// XORed with the sequence number, left-padded with zeros to the IV length.
+		/// </summary>
+		public static void adifu(tzply<byte> iv, tzply<byte> nonce, ulong sequenceNumber)
+		{
+			int length = iv.igxxi;
+			if (length < 8 || nonce.igxxi != length)
+			{
+				throw new ArgumentException("nonce");
+			}
+			iv.rmlud(nonce);
+			for (int i = 0; i < 8; i++)
+			{
+				int index = nonce.mszdr + length - 1 - i;
+				nonce.cdgnk[index] ^= (byte)(sequenceNumber >> (8 * i));
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// A source of random numbers.
+	/// </summary>
+	internal interface nfahe : IDisposable
+	{
+		uint suigs(uint p0);
+	}
+}

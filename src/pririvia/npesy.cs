@@ -1,0 +1,17 @@
+using Rebex.Net.Tls13;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The buffers of a record protection: the traffic IV, the per-record nonce made from it and the
+	/// additional data of the AEAD.
+	/// </summary>
+	internal interface npesy
+	{
+		tzply<byte> swrlq { get; }
+
+		tzply<byte> lhnju { get; }
+
+		SecureBuffer kszpc();
+	}
+}

@@ -1,0 +1,14 @@
+using Rebex.Net.Tls13;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Decrypts the encrypted record of TLS 1.3 and checks its tag.
+	/// </summary>
+	internal interface otnfj : npesy
+	{
+		MessageLength ivzqc { get; }
+
+		int gdahg(tzply<byte> p0, tzply<byte> p1, tzply<byte> p2, AuthTag p3, AeadAdditionalData p4);
+	}
+}

@@ -1,0 +1,10 @@
+namespace pririvia
+{
+	/// <summary>
+	/// The sequence number of the records written with the current keys.
+	/// </summary>
+	internal interface pcoaz : rnnbc
+	{
+		void intqi();
+	}
+}

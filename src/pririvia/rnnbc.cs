@@ -1,0 +1,13 @@
+namespace pririvia
+{
+	/// <summary>
+	/// The sequence number of the next record written with the current keys.
+	/// </summary>
+	internal interface rnnbc
+	{
+		ulong pmcuv
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,54 @@
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The server's traffic key.
+	/// </summary>
+	internal struct tkpic : IEquatable<tkpic>
+	{
+		[ommug]
+		private tzply<byte> key;
+
+		[ommug]
+		private tzwar keyLength;
+
+		[ommug]
+		private bool isValid;
+
+		public tkpic(tzply<byte> key, tzwar keyLength)
+		{
+			if (key.igxxi != keyLength.lshqa)
+			{
+				throw new ArgumentException("key");
+			}
+			this.key = key;
+			this.keyLength = keyLength;
+			this.isValid = true;
+		}
+
+		public static implicit operator tzply<byte>(tkpic key)
+		{
+			if (!key.isValid)
+			{
+				feynk.ndxuc<tkpic>();
+			}
+			return key.key;
+		}
+
+		public bool Equals(tkpic other)
+		{
+			return this.key.Equals(other.key) && this.keyLength.Equals(other.keyLength);
+		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is tkpic && this.Equals((tkpic)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return this.key.GetHashCode() * 397 ^ this.keyLength.GetHashCode();
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The header of a record to write and the fragment it carries.
+	/// </summary>
+	internal struct vbduc
+	{
+		[ommug]
+		private readonly nxyxe contentType;
+
+		[ommug]
+		private readonly tzply<byte> fragment;
+
+		[ommug]
+		private readonly sfjwy version;
+
+		public vbduc(nxyxe contentType, tzply<byte> fragment, sfjwy version)
+		{
+			if (fragment.igxxi > ushort.MaxValue)
+			{
+				throw new ArgumentOutOfRangeException("fragment");
+			}
+			this.contentType = contentType;
+			this.fragment = fragment;
+			this.version = version;
+		}
+
+		public nxyxe ttibt
+		{
+			get { return this.contentType; }
+		}
+
+		public sfjwy qglqr
+		{
+			get { return this.version; }
+		}
+
+		public ushort jzplc
+		{
+			get { return (ushort)this.fragment.igxxi; }
+		}
+
+		public tzply<byte> pbefv
+		{
+			get { return this.fragment; }
+		}
+	}
+}
