@@ -10,34 +10,34 @@ namespace pririvia
 	/// the records sent and received from now on, the protections that take over later, and the
 	/// record counters.
 	/// </summary>
-	internal interface jpvze
+	internal abstract class jpvze
 	{
-		kzcfd oxkck { get; }
+		public abstract kzcfd oxkck { get; }
 
-		KeyScheduleType krmps { get; }
+		public abstract KeyScheduleType krmps { get; }
 
-		snefs<oekgw> zkklu { get; }
+		public abstract snefs<oekgw> zkklu { get; }
 
-		snefs<bratk> gmmob { get; }
+		public abstract snefs<bratk> gmmob { get; }
 
-		snefs<oekgw> haoto { get; }
+		public abstract snefs<oekgw> haoto { get; }
 
-		snefs<bratk> fuwct { get; }
+		public abstract snefs<bratk> fuwct { get; }
 
-		rqadu gjwzy { get; }
+		public abstract rqadu gjwzy { get; }
 
-		HashingAlgorithmId umuex { get; }
+		public abstract HashingAlgorithmId umuex { get; }
 
-		StandardCipherSuite ijuub { get; }
+		public abstract StandardCipherSuite ijuub { get; }
 
-		snefs<jpvze> ecfwz { get; }
+		public abstract snefs<jpvze> ecfwz { get; }
 
-		rbyea mnvef { get; }
+		public abstract rbyea mnvef { get; }
 
-		void yifvl();
+		public abstract void yifvl();
 
-		void cgogt();
+		public abstract void cgogt();
 
-		IDisposable hduza();
+		public abstract IDisposable hduza();
 	}
 }

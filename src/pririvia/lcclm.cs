@@ -14,7 +14,9 @@ namespace pririvia
 		/// </summary>
 		public virtual jxiyp ehtzr(tzply<byte> p0)
 		{
-			return new jxiyp(p0);
+			jxiyp writer = new jxiyp(p0);
+			writer.kmzrg = 0;
+			return writer;
 		}
 
 		public virtual jxiyp jdilj()

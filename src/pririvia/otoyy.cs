@@ -66,57 +66,57 @@ namespace pririvia
 			this.ownsDecryptor = true;
 		}
 
-		public kzcfd oxkck
+		public override kzcfd oxkck
 		{
 			get { return this.role; }
 		}
 
-		public KeyScheduleType krmps
+		public override KeyScheduleType krmps
 		{
 			get { return this.type; }
 		}
 
-		public snefs<oekgw> zkklu
+		public override snefs<oekgw> zkklu
 		{
 			get { return this.encryptor; }
 		}
 
-		public snefs<bratk> gmmob
+		public override snefs<bratk> gmmob
 		{
 			get { return this.decryptor; }
 		}
 
-		public snefs<oekgw> haoto
+		public override snefs<oekgw> haoto
 		{
 			get { return this.pendingEncryptor; }
 		}
 
-		public snefs<bratk> fuwct
+		public override snefs<bratk> fuwct
 		{
 			get { return this.pendingDecryptor; }
 		}
 
-		public rqadu gjwzy
+		public override rqadu gjwzy
 		{
 			get { return this.secrets; }
 		}
 
-		public HashingAlgorithmId umuex
+		public override HashingAlgorithmId umuex
 		{
 			get { return this.hashAlgorithm; }
 		}
 
-		public StandardCipherSuite ijuub
+		public override StandardCipherSuite ijuub
 		{
 			get { return this.cipherSuite; }
 		}
 
-		public snefs<jpvze> ecfwz
+		public override snefs<jpvze> ecfwz
 		{
 			get { return this.applicationSecrets; }
 		}
 
-		public rbyea mnvef
+		public override rbyea mnvef
 		{
 			get { return this.counters; }
 		}
@@ -144,7 +144,7 @@ namespace pririvia
 		/// <summary>
 		/// The protection of the records sent belongs to another outcome.
 		/// </summary>
-		public void yifvl()
+		public override void yifvl()
 		{
 			this.ownsEncryptor = false;
 		}
@@ -152,7 +152,7 @@ namespace pririvia
 		/// <summary>
 		/// The protection of the records received belongs to another outcome.
 		/// </summary>
-		public void cgogt()
+		public override void cgogt()
 		{
 			this.ownsDecryptor = false;
 		}
@@ -160,7 +160,7 @@ namespace pririvia
 		/// <summary>
 		/// Returns what disposes the record protections this outcome owns.
 		/// </summary>
-		public IDisposable hduza()
+		public override IDisposable hduza()
 		{
 			return new OwnedProtections(this.ownsEncryptor ? this.encryptor : snefs<oekgw>.mxgcc, this.ownsDecryptor ? this.decryptor : snefs<bratk>.mxgcc);
 		}
