@@ -25,7 +25,7 @@ namespace pririvia
             get; 
             set; 
         }
-        rnugd zghxk
+        volla zghxk
         {
             get; 
         }

@@ -57,7 +57,7 @@ namespace pririvia
 			if (eucat(log, level))
 			{
 				ArraySegment<byte> segment = data;
-				log.WriteData(level, area, message, segment.Array, segment.Offset, segment.Count);
+				log.drvoq(level, area, message, segment.Array, segment.Offset, segment.Count);
 			}
 		}
 	}

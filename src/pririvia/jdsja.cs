@@ -401,7 +401,7 @@ namespace pririvia {
 
         private const int InfiniteTimeout = -1;
 
-        private rnugd Logger {
+        private volla Logger {
             get {
                 return this.machine.zghxk;
             }

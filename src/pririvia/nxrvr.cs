@@ -148,7 +148,7 @@ namespace pririvia
 			// Accept blocks until a peer connects, and then the listener is no longer needed.
 			Socket accept_socket = listen_socket.Accept();
 			listen_socket.Close();
-			var accept_cache = new otaea(accept_socket);
+			var accept_cache = new SocketAdapter(accept_socket);
 			uhuzx(accept_cache);
 
 			return accept_socket.RemoteEndPoint;

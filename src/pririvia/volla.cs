@@ -8,8 +8,9 @@ namespace pririvia
 	/// <summary>
 	/// The logger of one object: passes the object's messages, marked with its type and number,
 	/// to the log writer its owner assigned, if any, when the writer's level lets them through.
+	/// It is a log writer itself, so the objects its owner creates can log through it.
 	/// </summary>
-	internal class volla
+	internal class volla : ILogWriter
 	{
 		private static int lastObjectId;
 
@@ -61,6 +62,44 @@ namespace pririvia
 			}
 		}
 
+		/// <summary>
+		/// Gets or sets the level of the assigned writer; with none, only errors pass.
+		/// </summary>
+		public LogLevel Level
+		{
+			get
+			{
+				ILogWriter writer = this.writer;
+				return writer != null ? writer.Level : LogLevel.Error;
+			}
+			set
+			{
+				ILogWriter writer = this.writer;
+				if (writer != null)
+				{
+					writer.Level = value;
+				}
+			}
+		}
+
+		void ILogWriter.Write(LogLevel level, Type objectType, int objectId, string area, string message)
+		{
+			ILogWriter writer = this.writer;
+			if (writer != null && writer.Level <= level)
+			{
+				writer.Write(level, objectType, objectId, area, message);
+			}
+		}
+
+		void ILogWriter.Write(LogLevel level, Type objectType, int objectId, string area, string message, byte[] buffer, int offset, int length)
+		{
+			ILogWriter writer = this.writer;
+			if (writer != null && writer.Level <= level)
+			{
+				writer.Write(level, objectType, objectId, area, message, buffer, offset, length);
+			}
+		}
+
 		public bool eucat(LogLevel level)
 		{
 			ILogWriter writer = this.writer;
@@ -106,7 +145,7 @@ namespace pririvia
 		/// <summary>
 		/// Writes a message followed by a block of data.
 		/// </summary>
-		public void WriteData(LogLevel level, string area, string message, byte[] buffer, int offset, int count)
+		public void drvoq(LogLevel level, string area, string message, byte[] buffer, int offset, int count)
 		{
 			ILogWriter writer = this.writer;
 			if (writer != null && writer.Level <= level)

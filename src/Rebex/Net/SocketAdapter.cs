@@ -7,7 +7,7 @@ namespace Rebex.Net
 	/// <summary>
 	/// Adapts a <see cref="System.Net.Sockets.Socket"/> to <see cref="ISocket"/>.
 	/// </summary>
-	public class SocketAdapter : ISocket, ISocketExt
+	public class SocketAdapter : ISocket, ISocketExt, INetSocketProvider
 	{
 		private Socket socket;
 
@@ -42,6 +42,11 @@ namespace Rebex.Net
 			{
 				return this.socket;
 			}
+		}
+
+		Socket INetSocketProvider.GetNetSocket()
+		{
+			return this.socket;
 		}
 
 		internal void CreateSocket(AddressFamily addressFamily)
