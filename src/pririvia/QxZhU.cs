@@ -395,7 +395,7 @@ namespace pririvia
 				readMac = this.macServerToClient;
 			}
 
-			hpmje writeState = null;
+			PacketEncoder writeState = null;
 			await this.session.jzbok(new Action(() =>
 			{
 				int? compressionLevel;
@@ -408,12 +408,12 @@ namespace pririvia
 					compressionLevel = null;
 				}
 				writeState = writeEncryption.vuvsu(this.session.mxewn, writeMac, compressionLevel);
-				writeState.igigv = true;
+				writeState.UsePooledBuffers = true;
 				if (this.strictKeyExchange)
 				{
-					writeState.cmzsb();
+					writeState.ResetSequenceNumber();
 				}
-				writeState.gwfnx();
+				writeState.EnableCompression();
 				this.session.tbhgt(writeState);
 				this.state.imgfp(vyelb.tayck);
 			})).ConfigureAwait(false);
@@ -430,17 +430,17 @@ namespace pririvia
 			{
 				throw new SshException(false, laxeo.andnk, "Missing write state.");
 			}
-			writeState.zuiok();
+			writeState.EnableIgnorePackets();
 			this.session.yveee(LogLevel.Debug, "Cipher info: {0}", this.cipher);
 			this.activateReadState = new Action(() =>
 			{
-				hpmje readState = readEncryption.ilgxs(this.session.amyox, readMac, readCompression != "none");
-				readState.igigv = true;
+				PacketEncoder readState = readEncryption.ilgxs(this.session.amyox, readMac, readCompression != "none");
+				readState.UsePooledBuffers = true;
 				if (this.strictKeyExchange)
 				{
-					readState.cmzsb();
+					readState.ResetSequenceNumber();
 				}
-				readState.gwfnx();
+				readState.EnableCompression();
 				this.session.mnzsb(readState);
 			});
 			this.keysReady = true;

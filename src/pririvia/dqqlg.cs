@@ -8,7 +8,7 @@ namespace pririvia
     /// <summary>
     /// Represents the SSH Packet Decoder (version 2).
     /// </summary>
-    internal class dqqlg : qdfim
+    internal class dqqlg : DecompressingDecoder
     {
         private readonly djsmz _cipher;
         private readonly byte[] _keys;
@@ -23,7 +23,7 @@ namespace pririvia
         /// <summary>
         /// Initializes a new instance of the Decoder class.
         /// </summary>
-        public dqqlg(hpmje conn, djsmz cipher, byte[] keys, bool option)
+        public dqqlg(PacketEncoder conn, djsmz cipher, byte[] keys, bool option)
             : base(conn, null, option)
         {
             this._cipher = cipher;
@@ -39,7 +39,7 @@ namespace pririvia
         /// <summary>
         /// Gets the length of the block that can be and must be preliminarily decoded.
         /// </summary>
-        public override int eeutm
+        public override int PaddingBlockSize
         {
             get { return 4; }
         }
@@ -47,7 +47,7 @@ namespace pririvia
         /// <summary>
         /// Preliminarily decodes the specified data sequence and determines the length of the packet.
         /// </summary>
-        public override int zqzda(byte[] first_block, int length, int mac_length)
+        public override int GetHeadSize(byte[] first_block, int length, int mac_length)
         {
             if (_packetLength >= 0)
             {
@@ -60,11 +60,11 @@ namespace pririvia
         /// <summary>
         /// Preliminarily decodes the specified data sequence and determines the length of the packet.
         /// </summary>
-        public override int jvrmb(byte[] first_block, int length, int mac_length)
+        public override int DecodeLength(byte[] first_block, int length, int mac_length)
         {
             // first byte of the block must be 0.
             if (first_block[length] != 0)
-                throw azxpg();
+                throw CreateInvalidPacketException();
 
             // enough bytes received - get the packet length.
             int packet_length = first_block[length + 1] * 0x10000 + first_block[length + 2] * 0x100 + first_block[length + 3];
@@ -75,7 +75,7 @@ namespace pririvia
         /// <summary>
         /// Decodes the packet (the full length has been received).
         /// </summary>
-        public override int lezjs(ArraySegment<byte> packet, out byte[] rg_payload)
+        public override int DecodePayload(ArraySegment<byte> packet, out byte[] rg_payload)
         {
             if (this._packetLength < 0)
             {
@@ -99,11 +99,11 @@ namespace pririvia
 
                 // pad must be at least 4 bytes
                 if (pad_length < 4)
-                    throw azxpg();
+                    throw CreateInvalidPacketException();
 
                 payload_offset = this._packetLength - pad_length - 1;
                 if (payload_offset < 1)
-                    throw azxpg();
+                    throw CreateInvalidPacketException();
 
                 _packetLength = -1;
             }
@@ -112,17 +112,17 @@ namespace pririvia
                 throw new Rebex.Net.SshException(laxeo.dndft, "Error while decrypting data.", ex);
             }
 
-            aypry();
-            return czhhu(packet, out rg_payload, payload_offset);
+            IncrementSequenceNumber();
+            return DecompressPayload(packet, out rg_payload, payload_offset);
         }
 
         /// <summary>
         /// Releases the resources used by this Decoder.
         /// </summary>
-        public override void ibfab()
+        public override void Close()
         {
             _cipher.Dispose();
-            base.ibfab();
+            base.Close();
         }
     }
 

@@ -160,7 +160,7 @@ namespace pririvia
 
 		private readonly jxiyp receiveBuffer;
 
-		private hpmje receiveCipher;
+		private PacketEncoder receiveCipher;
 
 		private readonly equtl sendLock;
 
@@ -170,7 +170,7 @@ namespace pririvia
 
 		private byte[] sendData;
 
-		private hpmje sendCipher;
+		private PacketEncoder sendCipher;
 
 		private miutx sessionState;
 
@@ -1033,16 +1033,16 @@ namespace pririvia
 			this.remoteEndPoint = remoteEndPoint;
 			this.sessionNumber = sessionNumber;
 			receiveBuffer = new jxiyp();
-			receiveCipher = new pwqiq
+			receiveCipher = new NoneEncoder
 			{
-				igigv = true
+				UsePooledBuffers = true
 			};
 			sendLock = new equtl();
 			sendBuffer = new jxiyp();
 			sendData = new byte[0];
-			sendCipher = new pwqiq
+			sendCipher = new NoneEncoder
 			{
-				igigv = true
+				UsePooledBuffers = true
 			};
 			keepAlivePacket = new rbexn(new byte[4]);
 			timer = new Timer(OnTimer, null, -1, TimerPeriod);
@@ -1064,17 +1064,17 @@ namespace pririvia
 			delayedPackets = new lzqqj<DelayedPacket>();
 		}
 
-		internal void tbhgt(hpmje p0)
+		internal void tbhgt(PacketEncoder p0)
 		{
-			hpmje previous = sendCipher;
+			PacketEncoder previous = sendCipher;
 			if (previous != null)
 			{
-				previous.ibfab();
+				previous.Close();
 			}
 			sendCipher = p0;
 		}
 
-		internal hpmje mxewn
+		internal PacketEncoder mxewn
 		{
 			get
 			{
@@ -1082,16 +1082,16 @@ namespace pririvia
 			}
 		}
 
-		internal void mnzsb(hpmje p0)
+		internal void mnzsb(PacketEncoder p0)
 		{
 			if (receiveCipher != null)
 			{
-				receiveCipher.ibfab();
+				receiveCipher.Close();
 			}
 			receiveCipher = p0;
 		}
 
-		internal hpmje amyox
+		internal PacketEncoder amyox
 		{
 			get
 			{
@@ -1225,7 +1225,7 @@ namespace pririvia
 								log = null;
 							}
 						}
-						int sendLength = sendCipher.dizyu(sendBuffer.xswxd(), length, sendData);
+						int sendLength = sendCipher.Encode(sendBuffer.xswxd(), length, sendData);
 						await lsbzh.zptzx(fleuv.xqkbr(transport, (tzply<byte>)new ArraySegment<byte>(sendData, 0, sendLength)), false);
 						lock (syncRoot)
 						{
@@ -1513,13 +1513,13 @@ namespace pririvia
 				int offset = receiveBuffer.nkkoq;
 				if (packetLength == 0)
 				{
-					int headerLength = receiveCipher.zqzda(data, offset, receiveCipher.eeutm);
-					packetLength = receiveCipher.jvrmb(data, offset, headerLength);
+					int headerLength = receiveCipher.GetHeadSize(data, offset, receiveCipher.PaddingBlockSize);
+					packetLength = receiveCipher.DecodeLength(data, offset, headerLength);
 					if (packetLength > xzmpn)
 					{
 						throw new Rebex.Net.SshException(false, laxeo.pdysz, fpyaw.qkhgj("Received packet is too long ({0} bytes).", packetLength)).xywza();
 					}
-					if (packetLength < receiveCipher.eeutm)
+					if (packetLength < receiveCipher.PaddingBlockSize)
 					{
 						throw new Rebex.Net.SshException(false, laxeo.pdysz, fpyaw.qkhgj("Received packet is too short ({0} bytes).", packetLength)).xywza();
 					}
@@ -1529,11 +1529,11 @@ namespace pririvia
 					return packetLength;
 				}
 				byte[] decrypted;
-				int length = receiveCipher.lezjs(new ArraySegment<byte>(data, offset, packetLength), out decrypted);
+				int length = receiveCipher.DecodePayload(new ArraySegment<byte>(data, offset, packetLength), out decrypted);
 				diwko result;
 				using (epidi scope = packetReader.eygby(hadhw.jakqg<byte>(decrypted, 0, length)))
 				{
-					int sequence = receiveCipher.ghcrk;
+					int sequence = receiveCipher.SequenceNumber;
 					receiveBuffer.sklwb(packetLength);
 					epidi reader = packetReader;
 					type = (PacketType)reader.chgzi();
@@ -1550,7 +1550,7 @@ namespace pririvia
 					break;
 				case diwko.myrps:
 					packetLength = 0;
-					return receiveCipher.eeutm;
+					return receiveCipher.PaddingBlockSize;
 				default:
 					sglbh(Rebex.LogLevel.Error, "Stopping session. Unexpected result {0}.", result);
 					break;
@@ -1684,7 +1684,7 @@ namespace pririvia
 			}
 			ParseRemoteVersion(version);
 			await lsbzh.ebolp<qxzhu>(StartNegotiationAsync(), false);
-			return receiveCipher.eeutm;
+			return receiveCipher.PaddingBlockSize;
 		}
 
 		private void ParseRemoteVersion(string identification)
@@ -2519,8 +2519,8 @@ namespace pririvia
 				try
 				{
 					await lsbzh.zptzx(StopSessionCoreAsync(null, StopReason.Dispose), false);
-					hpmje sendTransform = sendCipher;
-					hpmje receiveTransform = receiveCipher;
+					PacketEncoder sendTransform = sendCipher;
+					PacketEncoder receiveTransform = receiveCipher;
 					jxiyp inputBuffer = receiveBuffer;
 					jxiyp outputBuffer = sendBuffer;
 					eehoh connection = connectionLayer;
@@ -2572,11 +2572,11 @@ namespace pririvia
 					}
 					if (sendTransform != null)
 					{
-						sendTransform.ibfab();
+						sendTransform.Close();
 					}
 					if (receiveTransform != null)
 					{
-						receiveTransform.ibfab();
+						receiveTransform.Close();
 					}
 					if (inputBuffer != null)
 					{

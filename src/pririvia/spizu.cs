@@ -8,7 +8,7 @@ namespace pririvia
     /// <summary>
     /// Represents the SSH Packet Encoder (version 2).
     /// </summary>
-    internal class spizu : qfxbe
+    internal class spizu : CompressingEncoder
     {
         private readonly ppvms _cipher;
         private readonly int _blockSize;
@@ -23,7 +23,7 @@ namespace pririvia
         /// <summary>
         /// Initializes a new instance of the Encoder class.
         /// </summary>
-        public spizu(hpmje conn, ppvms cipher, byte[] keys, int? option)
+        public spizu(PacketEncoder conn, ppvms cipher, byte[] keys, int? option)
             : base(conn, null, option)
         {
             this._cipher = cipher;
@@ -38,9 +38,9 @@ namespace pririvia
         /// <summary>
         /// Gets length of data after encoding.
         /// </summary>
-        public override int dizyu(byte[] packet, int offset, byte[] view)
+        public override int Encode(byte[] packet, int offset, byte[] view)
         {
-            int mac_pos = touuz(packet, offset, view, 0);
+            int mac_pos = CompressPayload(packet, offset, view, 0);
 
             // pad
             int packet_length = WritePadding(view, mac_pos);
@@ -55,7 +55,7 @@ namespace pririvia
             tzply<byte> out_data = new tzply<byte>(view, 4 + in_data.bclaz, 16);
             packet_length = this._cipher.affdt(in_data, in_data, _keySegment, out_data, _lengthSegment);
 
-            aypry();
+            IncrementSequenceNumber();
             return packet_length + 4 + 16; // packet_length + length + mac_length
         }
 
@@ -78,17 +78,17 @@ namespace pririvia
             ahynv.xcfps(view, 0, packet_length);
             view[4] = (byte)pad_length;
 
-            yigqh(view, 5 + length, pad_length);
+            FillPadding(view, 5 + length, pad_length);
             return total_length;
         }
 
         /// <summary>
         /// Releases the resources used by this Encoder.
         /// </summary>
-        public override void ibfab()
+        public override void Close()
         {
             _cipher.Dispose();
-            base.ibfab();
+            base.Close();
         }
     }
 

@@ -1,0 +1,43 @@
+using System;
+using System.Security.Cryptography;
+
+namespace pririvia
+{
+	/// <summary>
+	/// AES-GCM with a 16-byte tag over the platform's <see cref="AesGcm"/>: encrypts as
+	/// <see cref="ppvms"/> and decrypts, checking the tag, as <see cref="djsmz"/>.
+	/// </summary>
+	internal sealed class AesGcmTransform : ppvms, djsmz
+	{
+		private readonly AesGcm aes;
+
+		public AesGcmTransform(byte[] key)
+		{
+			this.aes = new AesGcm(key, 16);
+		}
+
+		/// <summary>
+		/// Encrypts the input into the output, writes the tag and returns the ciphertext length.
+		/// </summary>
+		public int affdt(tzply<byte> input, tzply<byte> output, tzply<byte> nonce, tzply<byte> tag, tzply<byte> additionalData)
+		{
+			this.aes.Encrypt(nonce.yrttp, input.yrttp, output.yrttp, tag.yrttp, additionalData.yrttp);
+			return input.bclaz;
+		}
+
+		/// <summary>
+		/// Checks the tag, decrypts the input into the output and returns the plaintext length;
+		/// a wrong tag throws.
+		/// </summary>
+		public int ixwkp(tzply<byte> input, tzply<byte> output, tzply<byte> nonce, tzply<byte> tag, tzply<byte> additionalData)
+		{
+			this.aes.Decrypt(nonce.yrttp, input.yrttp, tag.yrttp, output.yrttp, additionalData.yrttp);
+			return input.bclaz;
+		}
+
+		public void Dispose()
+		{
+			this.aes.Dispose();
+		}
+	}
+}
