@@ -49,7 +49,7 @@ namespace pririvia
         private ivwhy DeriveAgreedSecret(tzply<byte> peerPublicKey, KeyDerivationParameters parameters) {
             using KeyMaterialDeriver keyMaterialDeriver = smaqd.GetKeyMaterialDeriver(peerPublicKey.dtjxj());
             byte[] array = keyMaterialDeriver.DeriveKeyMaterial(parameters);
-            if (namedGroup == ihvgf.ruyck && ahynv.fxoyp((tzply<byte>)array, (tzply<byte>)lmhsz.scxgm)) {
+            if (namedGroup == ihvgf.ruyck && ahynv.fxoyp((tzply<byte>)smaqd.dilvg(peerPublicKey.dtjxj()), (tzply<byte>)lmhsz.scxgm)) {
                 throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<xxazr>)new xxazr((siagx)(byte)2, (lavsw)47));
             }
 

@@ -38,6 +38,20 @@ namespace Security.Tests
 			}
 		}
 
+		// RFC 8446, section 7.4.2: an X25519 share that gives the all-zero secret is refused.
+		[Fact]
+		public void X25519ShareGivingZeroSecretIsRefused()
+		{
+			using (var factory = new DefaultAsymmetricKeyPairFactory())
+			{
+				icdfv client = factory.Create(kzcfd.Client, ihvgf.x25519);
+				icdfv keys = client.WithOtherPartyPublicKey((tzply<byte>)new byte[32], kzcfd.Server);
+				var parameters = new KeyDerivationParameters { KeyDerivationFunction = "HMAC", HashAlgorithm = HashingAlgorithmId.SHA256, HmacKey = new byte[32] };
+				axgcx helper = new KeyAgreementHelper();
+				Assert.Throws<Tls13HandshakeException>(() => helper.drtiy(kzcfd.Server, keys).cymic(keys.wrtrm, parameters, out _));
+			}
+		}
+
 		[Fact]
 		public void HybridShareOfWrongLengthIsRefused()
 		{
