@@ -8,8 +8,9 @@ namespace pririvia
 	/// <summary>
 	/// The logger of one object: passes the object's messages, marked with its type and number,
 	/// to the log writer its owner assigned, if any, when the writer's level lets them through.
+	/// It is a log writer itself, so the objects its owner creates can log through it.
 	/// </summary>
-	internal class volla
+	internal class volla : ILogWriter
 	{
 		private static int lastObjectId;
 
@@ -25,6 +26,27 @@ namespace pririvia
 			this.objectId = Interlocked.Increment(ref lastObjectId);
 		}
 
+		private volla(Type objectType, int objectId, ILogWriter writer)
+		{
+			this.objectType = objectType;
+			this.objectId = objectId;
+			this.writer = writer;
+		}
+
+		/// <summary>
+		/// Creates the logger of another object, with the given number when there is one, writing to this logger's writer.
+		/// </summary>
+		public volla bgsir(Type objectType, int? objectId)
+		{
+			if (objectId == null)
+			{
+				volla logger = new volla(objectType);
+				logger.writer = this.writer;
+				return logger;
+			}
+			return new volla(objectType, objectId.Value, this.writer);
+		}
+
 		/// <summary>
 		/// Gets or sets the log writer; null logs nothing.
 		/// </summary>
@@ -37,6 +59,44 @@ namespace pririvia
 			set
 			{
 				this.writer = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the level of the assigned writer; with none, only errors pass.
+		/// </summary>
+		public LogLevel Level
+		{
+			get
+			{
+				ILogWriter writer = this.writer;
+				return writer != null ? writer.Level : LogLevel.Error;
+			}
+			set
+			{
+				ILogWriter writer = this.writer;
+				if (writer != null)
+				{
+					writer.Level = value;
+				}
+			}
+		}
+
+		void ILogWriter.Write(LogLevel level, Type objectType, int objectId, string area, string message)
+		{
+			ILogWriter writer = this.writer;
+			if (writer != null && writer.Level <= level)
+			{
+				writer.Write(level, objectType, objectId, area, message);
+			}
+		}
+
+		void ILogWriter.Write(LogLevel level, Type objectType, int objectId, string area, string message, byte[] buffer, int offset, int length)
+		{
+			ILogWriter writer = this.writer;
+			if (writer != null && writer.Level <= level)
+			{
+				writer.Write(level, objectType, objectId, area, message, buffer, offset, length);
 			}
 		}
 
@@ -72,9 +132,20 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// Writes a formatted message of the general "Info" area.
+		/// </summary>
+		public void WriteLine(LogLevel level, string format, params object[] args)
+		{
+			if (this.eucat(level))
+			{
+				this.WriteLine(level, string.Format(CultureInfo.InvariantCulture, format, args));
+			}
+		}
+
+		/// <summary>
 		/// Writes a message followed by a block of data.
 		/// </summary>
-		public void WriteData(LogLevel level, string area, string message, byte[] buffer, int offset, int count)
+		public void drvoq(LogLevel level, string area, string message, byte[] buffer, int offset, int count)
 		{
 			ILogWriter writer = this.writer;
 			if (writer != null && writer.Level <= level)
