@@ -13,8 +13,6 @@ namespace pririvia
 	{
 		public const string InvalidMessageFormat = "Invalid {0} message.";
 
-		private readonly onidu versions;
-
 		private readonly momci readers;
 
 		protected HandshakeMessageReader(onidu versions, momci readers)
@@ -27,16 +25,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("readers");
 			}
-			this.versions = versions;
 			this.readers = readers;
-		}
-
-		/// <summary>
-		/// The protocol versions the peer may use.
-		/// </summary>
-		protected onidu Versions
-		{
-			get { return this.versions; }
 		}
 
 		/// <summary>
