@@ -260,7 +260,7 @@ namespace pririvia
 			}
 			if (!length.HasValue)
 			{
-				length = ComputeLength();
+				length = ComputeTotalLength();
 			}
 			EncodeContent(stream);
 		}

@@ -186,5 +186,33 @@ namespace Security.Tests
 			message[7] = 6;
 			Assert.Throws<TlsException>(() => new CertificateStatusMessage(message, 0, message.Length));
 		}
+
+		private static byte[] Encode(TlsExtension extension)
+		{
+			jxiyp writer = new jxiyp();
+			extension.Encode(writer);
+			Assert.Equal(extension.GetLength(), writer.kmzrg);
+			return writer.dexif();
+		}
+
+		[Fact]
+		public void ServerHelloKeyShareAndVersionAreToldApartFromTheRetryRequestForm()
+		{
+			byte[] share = new byte[] { 0, 36, 0, 29, 0, 32 }.Concat(Enumerable.Range(1, 32).Select(i => (byte)i)).ToArray();
+			KeyShareServerHelloExtension server = Assert.IsType<KeyShareServerHelloExtension>(TlsExtension.Create(ulljb.KeyShare, share, HandshakeType.ServerHello));
+			Assert.Equal(ihvgf.x25519, server.ServerShare.Group);
+			Assert.Equal(new byte[] { 0, 51 }.Concat(share), Encode(new KeyShareServerHelloExtension(server.ServerShare, HandshakeType.ServerHello)));
+
+			byte[] retry = { 0, 2, 0, 23 };
+			KeyShareClientHelloRetryRequestExtension selected = Assert.IsType<KeyShareClientHelloRetryRequestExtension>(TlsExtension.Create(ulljb.KeyShare, retry, HandshakeType.ServerHello));
+			Assert.Equal(ihvgf.secp256r1, selected.SelectedGroup);
+			Assert.Equal(new byte[] { 0, 51 }.Concat(retry), Encode(new KeyShareClientHelloRetryRequestExtension(ihvgf.secp256r1, HandshakeType.ServerHello)));
+
+			byte[] version = { 0, 2, 3, 4 };
+			xwuwx versions = Assert.IsType<xwuwx>(TlsExtension.Create(ulljb.SupportedVersions, version, HandshakeType.ServerHello));
+			Assert.True(versions.qmlsx);
+			Assert.Equal(sfjwy.Tls13, versions.xjras);
+			Assert.Equal(new byte[] { 0, 43 }.Concat(version), Encode(new xwuwx(sfjwy.Tls13, HandshakeType.ServerHello)));
+		}
 	}
 }
