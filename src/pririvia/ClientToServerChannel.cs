@@ -202,6 +202,15 @@ namespace pririvia
 		private readonly njiub channel;
 		// Reference to inner channel...
 
+		// The inner channel: the network connection this chain runs on
+		public njiub NetworkConnection
+		{
+			get
+			{
+				return channel;
+			}
+		}
+
 		#endregion
 
 		#region Internal state...

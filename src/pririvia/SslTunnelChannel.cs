@@ -8,7 +8,7 @@ namespace pririvia
 	/// Provides a channel implementation over a secured tunnel socket.
 	/// </summary>
 	/// <threadsafety static="true" instance="false"/>
-	internal sealed class SslTunnelChannel : dttlb, zvoxc, gjvnh
+	internal sealed class SslTunnelChannel : dttlb, zvoxc, gjvnh, Rebex.Net.ISocketContainer
 	{
 		// ReSharper disable InconsistentNaming
 		private const int InterruptedError = 10004;
@@ -35,6 +35,14 @@ namespace pririvia
 			this.innerSocket = socket;
 			this.innerSocket.Timeout = -1;
 			guard = new grjwt<SslTunnelChannel>();
+		}
+
+		/// <summary>
+		/// Returns the secured socket when it is a <typeparamref name="T"/>.
+		/// </summary>
+		T Rebex.Net.ISocketContainer.GetSocket<T>()
+		{
+			return innerSocket as T;
 		}
 
 		#region INTERFACE IDisposable

@@ -9,6 +9,13 @@ using Rebex.Net;
 using Rebex.Security.Authentication;
 using Rebex.Security.Cryptography;
 using NetSocket = System.Net.Sockets.Socket;
+using HttpInternal;
+using pririvia;
+using IHttpChannel = pririvia.njiub;
+using IChannelControl = pririvia.gjvnh;
+using ConnectionChannel = pririvia.ClientToServerChannel;
+using NetSocketChannelAdapter = pririvia.CommunicationChannel;
+using RebexISocketChannelAdapter = pririvia.SslTunnelChannel;
 
 namespace Rebex.Net
 {
@@ -41,12 +48,12 @@ namespace Rebex.Net
 			}
 			if (port <= 0 || port > 65535)
 			{
-				throw StackTraceHiderCodeUnit.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName(nameof(port), port, "Port is out of range of valid values.");
+				throw fcvop.fsbrm(nameof(port), port, "Port is out of range of valid values.");
 			}
 
 			try
 			{
-				return new Uri("http{0}://{1}:{2}/".Build(https ? "s" : "", host, port));
+				return new Uri(fpyaw.pyzlz("http{0}://{1}:{2}/", https ? "s" : "", host, port));
 			}
 			catch (UriFormatException)
 			{
@@ -98,12 +105,12 @@ namespace Rebex.Net
 			if (proxy != null && proxy.ProxyType == ProxyType.None && proxy.GetType() == typeof(Proxy))
 			{
 				var endPoint = new DnsEndPoint(this.Hostname, this.Port);
-				var ds = (DirectSocket)proxy.Create(Timeout, endPoint);
+				var ds = (nxrvr)proxy.Create(Timeout, endPoint);
 				if (this.SendBufferSize > 0)
-					ds.SendBufferSize = this.SendBufferSize;
+					ds.vkmqa = this.SendBufferSize;
 				if (this.ReceiveBufferSize > 0)
-					ds.ReceiveBufferSize = this.ReceiveBufferSize;
-				await ds.ConnectAsync(endPoint).ConfigureAwait(false);
+					ds.xhfpp = this.ReceiveBufferSize;
+				await ds.jlcmk(endPoint).ConfigureAwait(false);
 				socket = ds.DetachSocket();
 				socket.Timeout = Timeout;
 			}
@@ -125,7 +132,7 @@ namespace Rebex.Net
 
 			if (EnableSSL)
 			{
-				if (this.LogWriter.IsEnabled(LogLevel.Debug))
+				if (this.LogWriter.eucat(LogLevel.Debug))
 					this.LogDebug("HTTP", "Creating TlsSocket.");
 
 				// switch to a secure connection using SSL
@@ -246,7 +253,7 @@ namespace Rebex.Net
 			// bind this connection to a secure channel (integrity protection)
 			// to protect NTLM and Negotiate mechanisms against man-in-the-middle attacks
 
-			if (!HttpTlsHelper.SecureChannelBindingsSupported)
+			if (!SspiAuthentication.IsSupported)
 				return;
 
 			var tls = this.TlsSocket;

@@ -46,6 +46,22 @@ namespace Rebex.Net.Internal
 		}
 
 		/// <summary>
+		/// Returns the values of every field with the name, in the order they arrived.
+		/// </summary>
+		public List<string> GetValues(string name)
+		{
+			List<string> values = new List<string>();
+			foreach (KeyValuePair<string, string> field in this.fields)
+			{
+				if (string.Equals(field.Key, name, StringComparison.OrdinalIgnoreCase))
+				{
+					values.Add(field.Value);
+				}
+			}
+			return values;
+		}
+
+		/// <summary>
 		/// Calls the handler with the state for every field received so far and for every later one.
 		/// </summary>
 		public void RegisterHandler(Action<string, string, object> handler, object state)
