@@ -528,11 +528,11 @@ namespace pririvia
             }
 
             Tls13HandshakeException handshakeError;
-            if (hglay.ravpq(error))
+            if (NetUtil.IsNetworkTimeout(error))
             {
                 handshakeError = new Tls13HandshakeException(nllex, error, NetworkSessionExceptionStatus.Timeout);
             }
-            else if (hglay.qeeeh(error))
+            else if (NetUtil.IsSocketDefinitivelyDisconnected(error))
             {
                 handshakeError = new Tls13HandshakeException("Connection was closed by the remote connection end.", error, NetworkSessionExceptionStatus.ConnectionClosed);
             }

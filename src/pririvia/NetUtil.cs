@@ -234,7 +234,7 @@ namespace pririvia
 			if (customStream != null) return customStream;
 
 			_ = caubj.bleeq;
-			TlsSocket secureSocket = TlsSocket.qgsxw(socket, settings.rpvcl);
+			TlsSocket secureSocket = TlsSocket.FromClientSocket(socket, settings.rpvcl);
 			// Parameters, timeout and log writer are all set before Negotiate is called.
 			secureSocket.Parameters = sslParams;
 

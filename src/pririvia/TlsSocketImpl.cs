@@ -686,7 +686,7 @@ namespace pririvia {
 
 		public SocketState GetConnectionState() {
 			try {
-				return (hglay.qagvv(this.socket) == SocketState.Connected || this.HasAvailableData()) ?
+				return (NetUtil.GetSocketState(this.socket) == SocketState.Connected || this.HasAvailableData()) ?
 					SocketState.Connected :
 					default(SocketState);
 			} catch (Tls13Exception e) {

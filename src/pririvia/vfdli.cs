@@ -1,7 +1,7 @@
 /*
  * Opens a connection to one host and port, optionally secures it with TLS, and reuses TLS sessions
- * saved in the creator per connection key. pgvqm chooses buffer sizes from the creator's settings
- * before the base class connects. ojikg then either returns a tunnel socket from hglay.rfxnv or
+ * saved in the creator per connection key. ConnectAsync chooses buffer sizes from the creator's settings
+ * before the base class connects. SecureSocketAsync then either returns a tunnel socket from NetUtil.UpgradeToSslUsingCustomSslStreamFactory or
  * negotiates TLS itself. In that case it looks up a cached session by key plus remote address,
  * then by key alone, then falls back to the settings' session. After a successful handshake a
  * pending callback saves the session under both keys, and qjzpg retries that save until a session
@@ -16,7 +16,7 @@ namespace pririvia
     using System.Net;
     using System.Threading.Tasks;
 
-    internal class vfdli : nrfuc
+    internal class vfdli : HttpSessionHttpConnector
     {
         /// <summary>
         /// Used as the cache key by itself and as the prefix of the per-address session key.
@@ -43,9 +43,9 @@ namespace pririvia
             this.credentialCache = creator.svnzv;
         }
 
-        protected override ISocketFactory vylqv(ISocketFactory socketFactory)
+        protected override ISocketFactory CreateSocketFactory(ISocketFactory socketFactory)
         {
-            return hglay.krsfr(socketFactory, zghxk);
+            return NetUtil.WithLogWriter(socketFactory, LogWriter);
         }
 
         public string ccxzt
@@ -59,25 +59,25 @@ namespace pririvia
             set { clientCertificates = value; }
         }
 
-        protected override Task<System.Tuple<njiub, gjvnh>> pgvqm()
+        protected override Task<System.Tuple<njiub, gjvnh>> ConnectAsync()
         {
             // Sizes are set before delegating so that the base call sees them: 4194304 bytes (4
             // MiB) with large buffers, otherwise null.
             if (creator.Settings.UseLargeBuffers)
             {
-                deqsi = 4194304;
-                ifjmg = 4194304;
+                SendBufferSize = 4194304;
+                ReceiveBufferSize = 4194304;
             }
             else
             {
-                deqsi = default(int?);
-                ifjmg = default(int?);
+                SendBufferSize = default(int?);
+                ReceiveBufferSize = default(int?);
             }
 
-            return base.pgvqm();
+            return base.ConnectAsync();
         }
 
-        protected override async Task<ISocket> ojikg(ISocket socket)
+        protected override async Task<ISocket> SecureSocketAsync(ISocket socket)
         {
             var settings = creator.Settings;
             var parameters = settings.vgfbq(
@@ -87,12 +87,12 @@ namespace pririvia
                 message => new WebException(message, WebExceptionStatus.RequestCanceled)
             );
             // Passes jqlaz and the handler already in the parameters to apcob, so client
-            // certificates must be assigned before ojikg runs; only http/1.1 is offered as the
+            // certificates must be assigned before SecureSocketAsync runs; only http/1.1 is offered as the
             // application protocol.
             parameters.CertificateRequestHandler = new apcob(jqlaz, parameters.CertificateRequestHandler);
             parameters.SetApplicationLayerProtocols(new[] { "http/1.1" });
 
-            var tunnel = hglay.rfxnv(null, settings, socket, parameters);
+            var tunnel = NetUtil.UpgradeToSslUsingCustomSslStreamFactory(null, settings, socket, parameters);
 
             // When a tunnel socket is returned, no session is looked up or stored.
             if (tunnel != null)
@@ -105,9 +105,9 @@ namespace pririvia
             TlsSession cachedSession = endPointKey == null ? null : creator.jwehz(endPointKey);
             parameters.Session = cachedSession ?? creator.jwehz(key) ?? settings.SslSession;
 
-            var tls = TlsSocket.qgsxw(socket, true);
-            tls.Timeout = gqfus;
-            tls.LogWriter = zghxk;
+            var tls = TlsSocket.FromClientSocket(socket, true);
+            tls.Timeout = Timeout;
+            tls.LogWriter = LogWriter;
             tls.Parameters = parameters;
             await tls.NegotiateAsync().ConfigureAwait(false);
 
@@ -149,12 +149,12 @@ namespace pririvia
 
         protected override void pmlzp(string userName, string password)
         {
-            credentialCache.psnzv(sapks, tzloe, pqndo, dkawo, yslok, userName, password);
+            credentialCache.psnzv(Hostname, Port, EnableSSL, dkawo, yslok, userName, password);
         }
 
         protected override bool rphsp(out string userName, out string password)
         {
-            return credentialCache.bpvuw(sapks, tzloe, pqndo, dkawo, yslok, out userName, out password);
+            return credentialCache.bpvuw(Hostname, Port, EnableSSL, dkawo, yslok, out userName, out password);
         }
     }
 }

@@ -21,6 +21,7 @@ namespace Rebex.Net
 		private readonly xxaon credentialCache;
 		private readonly Dictionary<string, Stack<HttpSessionConnector>> idleConnectors;
 		private readonly TimeoutDictionary<string, string> challenges;
+		private readonly TlsSessionCache tlsSessions;
 		private HttpSettings settings;
 
 		/// <summary>
@@ -33,6 +34,7 @@ namespace Rebex.Net
 			this.credentialCache = new xxaon();
 			this.idleConnectors = new Dictionary<string, Stack<HttpSessionConnector>>();
 			this.challenges = new TimeoutDictionary<string, string>(900 * 1000);
+			this.tlsSessions = new TlsSessionCache();
 			this.settings = new HttpSettings();
 		}
 
@@ -104,6 +106,22 @@ namespace Rebex.Net
 		internal xxaon svnzv
 		{
 			get { return this.credentialCache; }
+		}
+
+		/// <summary>
+		/// Returns the TLS session saved under the key, or null.
+		/// </summary>
+		internal TlsSession jwehz(string key)
+		{
+			return this.tlsSessions.CheckAndGet(key);
+		}
+
+		/// <summary>
+		/// Saves the TLS session under the key for connections that resume it.
+		/// </summary>
+		internal void rqwus(TlsSession session, string key)
+		{
+			this.tlsSessions.Add(key, session);
 		}
 
 		/// <summary>
