@@ -272,26 +272,42 @@ namespace Security.Tests
 			}
 		}
 
-		// Answers one connection with the bytes given, then closes it.
-		private static string RawServer(string answer)
+		// Answers each connection in turn with one of the answers given, then closes it.
+		private static string RawServer(params string[] answers)
 		{
 			var server = new TcpListener(IPAddress.Loopback, 0);
 			server.Start();
 			Task.Run(async () =>
 			{
-				using (var client = await server.AcceptTcpClientAsync())
+				foreach (string answer in answers)
 				{
-					var stream = client.GetStream();
-					var request = new StringBuilder();
-					var buffer = new byte[1024];
-					while (!request.ToString().Contains("\r\n\r\n"))
-						request.Append(Encoding.ASCII.GetString(buffer, 0, await stream.ReadAsync(buffer, 0, buffer.Length)));
-					byte[] data = Encoding.ASCII.GetBytes(answer);
-					await stream.WriteAsync(data, 0, data.Length);
+					using (var client = await server.AcceptTcpClientAsync())
+					{
+						var stream = client.GetStream();
+						var request = new StringBuilder();
+						var buffer = new byte[1024];
+						while (!request.ToString().Contains("\r\n\r\n"))
+							request.Append(Encoding.ASCII.GetString(buffer, 0, await stream.ReadAsync(buffer, 0, buffer.Length)));
+						byte[] data = Encoding.ASCII.GetBytes(answer);
+						await stream.WriteAsync(data, 0, data.Length);
+					}
 				}
 				server.Stop();
 			});
 			return "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/";
+		}
+
+		[Fact]
+		public void KeptAliveConnectionClosedByServerIsReplaced()
+		{
+			// The first connection says nothing of closing, so the client keeps it, but the server closes it.
+			string address = RawServer("HTTP/1.1 200 OK\r\nContent-Length: 3\r\n\r\none", "HTTP/1.1 200 OK\r\nContent-Length: 3\r\n\r\ntwo");
+			var creator = new HttpRequestCreator();
+			using (var response = creator.Create(address).GetResponse())
+				Assert.Equal("one", ReadAll(response));
+			Thread.Sleep(100);
+			using (var response = creator.Create(address).GetResponse())
+				Assert.Equal("two", ReadAll(response));
 		}
 
 		[Theory]

@@ -1,0 +1,9 @@
+namespace pririvia
+{
+	/// <summary>
+	/// The context of the request a <see cref="PendingResponse"/> tracks.
+	/// </summary>
+	internal interface tamli
+	{
+	}
+}
