@@ -87,6 +87,11 @@ namespace Rebex.Net.Internal
 			get { return !this.chunked && this.contentLength < 0 && this.HasBody; }
 		}
 
+		private long BodyLength
+		{
+			get { return this.HasBody ? this.contentLength : 0; }
+		}
+
 		private bool HasBody
 		{
 			get
@@ -182,7 +187,9 @@ namespace Rebex.Net.Internal
 
 			if (!this.HasBody)
 			{
-				this.contentLength = 0;
+				// A HEAD response declares the length its GET would have; no body follows.
+				long declared;
+				this.contentLength = long.TryParse(this.headers["Content-Length"], NumberStyles.None, CultureInfo.InvariantCulture, out declared) ? declared : 0;
 				return;
 			}
 
@@ -232,7 +239,7 @@ namespace Rebex.Net.Internal
 			}
 			if (this.responseStream == null)
 			{
-				this.body = new HttpResponseStream(this, this.reader, this.contentLength, this.chunked);
+				this.body = new HttpResponseStream(this, this.reader, this.BodyLength, this.chunked);
 				Stream stream = this.body;
 				string coding = this.headers["Content-Encoding"];
 				DecompressionMethods accepted = this.machine.ozotm;
@@ -264,7 +271,7 @@ namespace Rebex.Net.Internal
 		{
 			if (this.body == null)
 			{
-				this.body = new HttpResponseStream(this, this.reader, this.contentLength, this.chunked);
+				this.body = new HttpResponseStream(this, this.reader, this.BodyLength, this.chunked);
 			}
 			byte[] buffer = new byte[HttpHelper.ReadBufferSize];
 			while (await this.body.ReadAsync(buffer, 0, buffer.Length).ConfigureAwait(false) > 0)
@@ -283,7 +290,7 @@ namespace Rebex.Net.Internal
 				return;
 			}
 			this.closed = true;
-			bool reusable = this.keepAlive && (this.contentLength == 0 || (this.body != null && this.body.IsComplete));
+			bool reusable = this.keepAlive && (this.BodyLength == 0 || (this.body != null && this.body.IsComplete));
 			if (!reusable)
 			{
 				this.reader.Close();
