@@ -15,6 +15,12 @@ namespace SshKeyFormats
             dp.SkipBlob(); // ignore the (already pre-read) encoding
             byte[] publicKey = dp.ReadBlob();
             byte[] privateKey = dp.ReadBlob();
+            // The scalar comes as an mpint, with a zero byte in front when its top bit is set;
+            // the key holds it at the field size, which the public point (04 || x || y) gives.
+            byte[] scalar = new byte[(publicKey.Length - 1) / 2];
+            int count = System.Math.Min(scalar.Length, privateKey.Length);
+            System.Array.Copy(privateKey, privateKey.Length - count, scalar, scalar.Length - count, count);
+            privateKey = scalar;
             var oid = AlgorithmNames.GetCurveOid(name);
 
             return new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(new Rebex.Security.Cryptography.Pkcs.EcPrivateKey(

@@ -8,8 +8,9 @@ namespace pririvia
     using System.Threading.Tasks;
 
     using Rebex;
+    using Rebex.Net.Servers;
 
-    internal abstract class PooledService : vitvd, ytzxs
+    internal abstract class PooledService : IAsyncService, ytzxs
     {
         private const int DisposedFlag = 1;
         private const int ShutdownStartedFlag = 1;
@@ -23,7 +24,7 @@ namespace pririvia
         private int disposeCount;
         private int shutdownCount;
         private gnbbi session;
-        private wxjie state;
+        private ServiceStatus state;
         private readonly object stateLock;
         private readonly myzzp<vyelb> shutdownCompletion = new myzzp<vyelb>();
 
@@ -31,7 +32,7 @@ namespace pririvia
         {
             Session = session;
             stateLock = new object();
-            state = wxjie.uazcz;
+            state = ServiceStatus.NotStarted;
         }
 
         public abstract string ServiceName { get; }
@@ -48,7 +49,7 @@ namespace pririvia
             private set { session = value; }
         }
 
-        public wxjie State
+        public ServiceStatus Status
         {
             get
             {
@@ -72,21 +73,21 @@ namespace pririvia
 
         public virtual Task StartAsync(CancellationToken cancellationToken)
         {
-            TransitionTo(wxjie.sdszn);
-            TransitionTo(wxjie.dzdiw);
+            TransitionTo(ServiceStatus.Starting);
+            TransitionTo(ServiceStatus.Running);
             return tykzg.dxwdp;
         }
 
         public virtual async Task StopAsync()
         {
-            if (TransitionTo(wxjie.npiqy) == wxjie.uazcz)
+            if (TransitionTo(ServiceStatus.Stopping) == ServiceStatus.NotStarted)
             {
-                TransitionTo(wxjie.hcmie);
+                TransitionTo(ServiceStatus.Stopped);
                 return;
             }
 
             await ShutdownAsync().ConfigureAwait(false);
-            TransitionTo(wxjie.hcmie);
+            TransitionTo(ServiceStatus.Stopped);
         }
 
         protected internal virtual void StartWithSession(gnbbi newSession)
@@ -96,9 +97,9 @@ namespace pririvia
                 throw new ArgumentNullException("session");
             }
 
-            TransitionTo(wxjie.sdszn);
+            TransitionTo(ServiceStatus.Starting);
             Session = newSession;
-            TransitionTo(wxjie.dzdiw);
+            TransitionTo(ServiceStatus.Running);
         }
 
         private async Task ShutdownAsync()
@@ -150,9 +151,9 @@ namespace pririvia
             }
         }
 
-        private wxjie TransitionTo(wxjie newState)
+        private ServiceStatus TransitionTo(ServiceStatus newState)
         {
-            wxjie current;
+            ServiceStatus current;
             lock (stateLock)
             {
                 current = state;
@@ -176,22 +177,22 @@ namespace pririvia
             return current;
         }
 
-        private static bool IsTransitionAllowed(wxjie from, wxjie to)
+        private static bool IsTransitionAllowed(ServiceStatus from, ServiceStatus to)
         {
             switch (from)
             {
-                case wxjie.uazcz:
-                    return to == wxjie.sdszn || to == wxjie.npiqy;
-                case wxjie.sdszn:
-                    return to == wxjie.dzdiw || to == wxjie.btycg;
-                case wxjie.dzdiw:
-                    return to == wxjie.btycg || to == wxjie.npiqy;
-                case wxjie.npiqy:
-                    return to == wxjie.hcmie || to == wxjie.btycg;
-                case wxjie.hcmie:
-                case wxjie.btycg:
+                case ServiceStatus.NotStarted:
+                    return to == ServiceStatus.Starting || to == ServiceStatus.Stopping;
+                case ServiceStatus.Starting:
+                    return to == ServiceStatus.Running || to == ServiceStatus.Faulted;
+                case ServiceStatus.Running:
+                    return to == ServiceStatus.Faulted || to == ServiceStatus.Stopping;
+                case ServiceStatus.Stopping:
+                    return to == ServiceStatus.Stopped || to == ServiceStatus.Faulted;
+                case ServiceStatus.Stopped:
+                case ServiceStatus.Faulted:
                     return false;
-                case wxjie.btqon:
+                case ServiceStatus.Disposed:
                 default:
                     throw new ArgumentException(fpyaw.qkhgj("Invalid state {0}", (object)from));
             }

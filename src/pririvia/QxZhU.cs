@@ -103,7 +103,7 @@ namespace pririvia
 			this.disposed = Idle;
 		}
 
-		public iypql cxhan()
+		public MSG_KEXINIT cxhan()
 		{
 			string[] keyExchangeAlgorithms;
 			try
@@ -160,10 +160,10 @@ namespace pririvia
 				throw;
 			}
 
-			return new iypql(keyExchangeAlgorithms, hostKeyAlgorithms, encryptionAlgorithms, macAlgorithms, compressionAlgorithms);
+			return new MSG_KEXINIT(keyExchangeAlgorithms, hostKeyAlgorithms, encryptionAlgorithms, macAlgorithms, compressionAlgorithms);
 		}
 
-		public async Task<SshCipher> rmcal(byte[] localVersion, byte[] remoteVersion, iypql localInit, iypql remoteInit)
+		public async Task<SshCipher> rmcal(byte[] localVersion, byte[] remoteVersion, MSG_KEXINIT localInit, MSG_KEXINIT remoteInit)
 		{
 			if (Interlocked.Increment(ref this.negotiationStarted) != Active)
 			{
@@ -172,8 +172,8 @@ namespace pririvia
 
 			try
 			{
-				iypql clientInit;
-				iypql serverInit;
+				MSG_KEXINIT clientInit;
+				MSG_KEXINIT serverInit;
 				if (this.role == piwub.skjwq)
 				{
 					this.clientVersion = remoteVersion;
@@ -189,7 +189,7 @@ namespace pririvia
 					serverInit = remoteInit;
 				}
 
-				jxiyp writer = new jxiyp();
+				PacketBuffer writer = new PacketBuffer();
 				writer.lxcdh(serverInit);
 				this.serverInitPayload = writer.dexif();
 				writer.hyptn();
@@ -199,83 +199,83 @@ namespace pririvia
 
 				if (this.session.gcjpl == null)
 				{
-					this.sendExtensionInfo = serverInit.pttdd(clientInit);
-					this.strictKeyExchange = serverInit.zttvg(clientInit);
+					this.sendExtensionInfo = serverInit.SupportsExtInfo(clientInit);
+					this.strictKeyExchange = serverInit.SupportsStrictKex(clientInit);
 					if (this.strictKeyExchange)
 					{
 						this.session.rdyte(LogLevel.Debug, "Using strict key exchange.");
 					}
 				}
 
-				string keyExchangeAlgorithm = serverInit.bwene(clientInit);
-				string hostKeyAlgorithm = serverInit.bdjpr(clientInit);
+				string keyExchangeAlgorithm = serverInit.NegotiateKexAlgorithm(clientInit);
+				string hostKeyAlgorithm = serverInit.NegotiateHostKeyAlgorithm(clientInit);
 				if (hostKeyAlgorithm != null && keyExchangeAlgorithm != null)
 				{
 					this.keyExchange = this.session.toyln(keyExchangeAlgorithm, hostKeyAlgorithm);
 				}
 
-				string encryptionClientToServerName = serverInit.dsjso(clientInit);
-				string encryptionServerToClientName = serverInit.letdf(clientInit);
-				string macClientToServerName = serverInit.quwsr(clientInit);
-				string macServerToClientName = serverInit.qient(clientInit);
+				string encryptionClientToServerName = serverInit.NegotiateEncryptionClientToServer(clientInit);
+				string encryptionServerToClientName = serverInit.NegotiateEncryptionServerToClient(clientInit);
+				string macClientToServerName = serverInit.NegotiateMacClientToServer(clientInit);
+				string macServerToClientName = serverInit.NegotiateMacServerToClient(clientInit);
 				this.encryptionClientToServer = this.settings.fkrvb(encryptionClientToServerName, this.role != piwub.skjwq);
 				this.encryptionServerToClient = this.settings.fkrvb(encryptionServerToClientName, this.role == piwub.skjwq);
 				this.macClientToServer = ((this.encryptionClientToServer == null || !this.encryptionClientToServer.ylxfy) ? this.settings.xfweg(macClientToServerName) : null);
 				this.macServerToClient = ((this.encryptionServerToClient == null || !this.encryptionServerToClient.ylxfy) ? this.settings.xfweg(macServerToClientName) : null);
-				this.compressionClientToServer = serverInit.ymudr(clientInit);
-				this.compressionServerToClient = serverInit.drons(clientInit);
+				this.compressionClientToServer = serverInit.NegotiateCompressionClientToServer(clientInit);
+				this.compressionServerToClient = serverInit.NegotiateCompressionServerToClient(clientInit);
 
 				bool isServer = this.role == piwub.skjwq;
-				iypql peerInit = isServer ? clientInit : serverInit;
+				MSG_KEXINIT peerInit = isServer ? clientInit : serverInit;
 				string detail;
 				string algorithmKind;
 				if (hostKeyAlgorithm == null)
 				{
 					string[] supported = isServer ? null : SshParameters.GetSupportedHostKeyAlgorithms();
 					algorithmKind = "host key";
-					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.bnldx, supported);
+					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.HostKeyAlgorithms, supported);
 				}
 				else if (keyExchangeAlgorithm == null || this.keyExchange == null)
 				{
 					string[] supported = isServer ? null : SshParameters.GetSupportedKeyExchangeAlgorithms();
 					algorithmKind = "key exchange";
-					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.eovqo, supported);
+					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.KexAlgorithms, supported);
 				}
 				else if (this.encryptionClientToServer == null)
 				{
 					string[] supported = isServer ? null : SshParameters.GetSupportedEncryptionAlgorithms();
 					algorithmKind = isServer ? "client-to-server encryption" : "encryption";
-					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.ceckg, supported);
+					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.EncryptionAlgorithmsClientToServer, supported);
 				}
 				else if (this.encryptionServerToClient == null)
 				{
 					string[] supported = isServer ? null : SshParameters.GetSupportedEncryptionAlgorithms();
 					algorithmKind = isServer ? "server-to-client encryption" : "encryption";
-					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.cdsid, supported);
+					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.EncryptionAlgorithmsServerToClient, supported);
 				}
 				else if (this.macClientToServer == null && !this.encryptionClientToServer.ylxfy)
 				{
 					string[] supported = isServer ? null : SshParameters.GetSupportedMacAlgorithms();
 					algorithmKind = isServer ? "client-to-server MAC" : "MAC";
-					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.sjcpc, supported);
+					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.MacAlgorithmsClientToServer, supported);
 				}
 				else if (this.macServerToClient == null && !this.encryptionServerToClient.ylxfy)
 				{
 					string[] supported = isServer ? null : SshParameters.GetSupportedMacAlgorithms();
 					algorithmKind = isServer ? "server-to-client MAC" : "MAC";
-					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.jkyrs, supported);
+					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.MacAlgorithmsServerToClient, supported);
 				}
 				else if (this.compressionClientToServer == null)
 				{
 					string[] supported = isServer ? null : SshParameters.ykrjj();
 					algorithmKind = isServer ? "client-to-server compression" : "compression";
-					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.evtrj, supported);
+					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.CompressionAlgorithmsClientToServer, supported);
 				}
 				else if (this.compressionServerToClient == null)
 				{
 					string[] supported = isServer ? null : SshParameters.ykrjj();
 					algorithmKind = isServer ? "server-to-client compression" : "compression";
-					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.wcnxc, supported);
+					detail = this.ReportPeerAlgorithms(algorithmKind, peerInit.CompressionAlgorithmsServerToClient, supported);
 				}
 				else
 				{
@@ -295,8 +295,8 @@ namespace pririvia
 					throw error;
 				}
 
-				bool guessMismatch = serverInit.thlhz != clientInit.thlhz || serverInit.yqwoy != clientInit.yqwoy;
-				this.ignoreGuessedPacket = remoteInit.snxdv && guessMismatch;
+				bool guessMismatch = serverInit.PreferredKexAlgorithm != clientInit.PreferredKexAlgorithm || serverInit.PreferredHostKeyAlgorithm != clientInit.PreferredHostKeyAlgorithm;
+				this.ignoreGuessedPacket = remoteInit.FirstKexPacketFollows && guessMismatch;
 				this.hashAlgorithm = this.settings.fodas(keyExchangeAlgorithm);
 				if (this.hashAlgorithm == null)
 				{
@@ -310,7 +310,7 @@ namespace pririvia
 				SshKeyExchangeAlgorithm sshKeyExchangeAlgorithm = SshCipher.arybr(keyExchangeAlgorithm, out hashId, out keySizeInBits, out ivSizeInBits, out transform);
 				SshHostKeyAlgorithm sshHostKeyAlgorithm = SshCipher.oemkt(hostKeyAlgorithm);
 				this.cipher = new SshCipher(this.macServerToClient, this.macClientToServer, this.encryptionServerToClient, this.encryptionClientToServer, sshKeyExchangeAlgorithm, keyExchangeAlgorithm, sshHostKeyAlgorithm, hostKeyAlgorithm, this.compressionServerToClient != "none", this.compressionClientToServer != "none", this.strictKeyExchange);
-				this.session.blcti(LogLevel.Debug, "Performing key exchange using {0} with {1}.", new object[]
+				this.session.pymrt(LogLevel.Debug, "Performing key exchange using {0} with {1}.", new object[]
 				{
 					keyExchangeAlgorithm,
 					hostKeyAlgorithm
@@ -329,7 +329,7 @@ namespace pririvia
 		private string ReportPeerAlgorithms(string algorithmKind, string[] peerAlgorithms, string[] supportedAlgorithms)
 		{
 			string peer = (this.role != piwub.skjwq) ? "Server" : "Client";
-			this.session.jvtgd(LogLevel.Debug, "{0} supports {1} algorithms: {2}", new object[]
+			this.session.fombk(LogLevel.Debug, "{0} supports {1} algorithms: {2}", new object[]
 			{
 				peer,
 				algorithmKind,
@@ -356,18 +356,18 @@ namespace pririvia
 				sessionId = this.exchangeHash;
 			}
 
-			umtih keyDerivation = new umtih(new znygk(this.hashAlgorithm.Algorithm, this.keyExchange.rfgyb), this.exchangeHash, sessionId);
-			this.encryptionClientToServer.vrypt(keyDerivation.iqgob('A', this.encryptionClientToServer.gvblp));
-			this.encryptionServerToClient.vrypt(keyDerivation.iqgob('B', this.encryptionServerToClient.gvblp));
-			this.encryptionClientToServer.ytrgs(keyDerivation.iqgob('C', this.encryptionClientToServer.wmlfh));
-			this.encryptionServerToClient.ytrgs(keyDerivation.iqgob('D', this.encryptionServerToClient.wmlfh));
+			KeyDeriver keyDerivation = new KeyDeriver(new HashingSecretHasher(this.hashAlgorithm.Algorithm, this.keyExchange.rfgyb), this.exchangeHash, sessionId);
+			this.encryptionClientToServer.vrypt(keyDerivation.DeriveKey('A', this.encryptionClientToServer.gvblp));
+			this.encryptionServerToClient.vrypt(keyDerivation.DeriveKey('B', this.encryptionServerToClient.gvblp));
+			this.encryptionClientToServer.ytrgs(keyDerivation.DeriveKey('C', this.encryptionClientToServer.wmlfh));
+			this.encryptionServerToClient.ytrgs(keyDerivation.DeriveKey('D', this.encryptionServerToClient.wmlfh));
 			if (!this.encryptionClientToServer.ylxfy)
 			{
-				this.macClientToServer.hxvod = keyDerivation.iqgob('E', this.macClientToServer.djezv);
+				this.macClientToServer.hxvod = keyDerivation.DeriveKey('E', this.macClientToServer.djezv);
 			}
 			if (!this.encryptionServerToClient.ylxfy)
 			{
-				this.macServerToClient.hxvod = keyDerivation.iqgob('F', this.macServerToClient.djezv);
+				this.macServerToClient.hxvod = keyDerivation.DeriveKey('F', this.macServerToClient.djezv);
 			}
 
 			string writeCompression;
@@ -421,8 +421,8 @@ namespace pririvia
 			if (this.sendExtensionInfo && this.role == piwub.skjwq)
 			{
 				string[] extensions = this.settings.xmfhm();
-				wocqa extensionInfo = new wocqa();
-				extensionInfo.upurs(extensions);
+				MSG_EXT_INFO extensionInfo = new MSG_EXT_INFO();
+				extensionInfo.SetServerSignatureAlgorithms(extensions);
 				await this.session.fcsrj(extensionInfo).ConfigureAwait(false);
 			}
 
@@ -454,7 +454,7 @@ namespace pririvia
 				{
 					if (this.keysReady)
 					{
-						new kccvn(packet);
+						new MSG_NEWKEYS((PacketBuffer)packet);
 						this.activateReadState();
 						this.activateReadState = null;
 						return;
@@ -483,7 +483,7 @@ namespace pririvia
 			}
 			catch (Exception ex)
 			{
-				this.session.sglbh(LogLevel.Error, "Key exchange failed: {0}", new object[]
+				this.session.fombk(LogLevel.Error, "Key exchange failed: {0}", new object[]
 				{
 					ex
 				});

@@ -44,20 +44,20 @@ namespace pririvia {
         }
 
         public override async Task<bool> ahvnf(PacketType packetType, jxiyp buffer) {
-            ykoet(new riukq(buffer), out var clientPublicKey, out var serverPublicKey);
+            ykoet(new MSG_KEXECDH_INIT((PacketBuffer)buffer), out var clientPublicKey, out var serverPublicKey);
             byte[] hostKey = mdmpu.hkila();
             ofaye(hostKey, clientPublicKey, serverPublicKey);
             byte[] byBuffer = mdmpu.agofq(tdosf);
-            await jlwdv.fcsrj(new wskfo(hostKey, serverPublicKey, byBuffer)).ConfigureAwait(false);
+            await jlwdv.fcsrj(new MSG_KEXECDH_REPLY(hostKey, serverPublicKey, byBuffer)).ConfigureAwait(false);
             return false;
         }
 
-        protected void ykoet(riukq param, out byte[] bufQc, out byte[] evHostKey) {
+        protected void ykoet(MSG_KEXECDH_INIT param, out byte[] bufQc, out byte[] evHostKey) {
             using (AsymmetricKeyAlgorithm asymmetricKeyAlgorithm = new AsymmetricKeyAlgorithm()) {
                 asymmetricKeyAlgorithm.GenerateKey(AsymmetricKeyAlgorithmId.ECDH, curveName);
                 if (compositeCurveName != null) {
                     byte[] ownPublicKey = asymmetricKeyAlgorithm.tewpl();
-                    bufQc = param.lrqtd();
+                    bufQc = param.GetPublicKey();
                     int compositeLength = ydzqe.qqqlc(compositeCurveName);
                     int ecdhLength = bufQc.Length - compositeLength;
                     if (ecdhLength < 1) {
@@ -75,7 +75,7 @@ namespace pririvia {
                     }
                 }
                 else {
-                    bufQc = param.lrqtd();
+                    bufQc = param.GetPublicKey();
                     evHostKey = asymmetricKeyAlgorithm.tewpl();
                     byte[] bufZ = asymmetricKeyAlgorithm.dilvg(bufQc);
                     sharedSecret = ahynv.jevlu(bufZ);

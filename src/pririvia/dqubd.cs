@@ -72,15 +72,15 @@ namespace pririvia
 					return new jffnd(this, settings, serverKey, 2);
 				case "diffie-hellman-group14-sha256":
 				case "diffie-hellman-group14-sha1":
-					return new jffnd(this, settings, serverKey, 14);
+					return new jffnd(this, settings, serverKey, 2048);
 				case "diffie-hellman-group15-sha512":
-					return new jffnd(this, settings, serverKey, 15);
+					return new jffnd(this, settings, serverKey, 3072);
 				case "diffie-hellman-group16-sha512":
-					return new jffnd(this, settings, serverKey, 16);
+					return new jffnd(this, settings, serverKey, 4096);
 				case "diffie-hellman-group17-sha512":
-					return new jffnd(this, settings, serverKey, 17);
+					return new jffnd(this, settings, serverKey, 6144);
 				case "diffie-hellman-group18-sha512":
-					return new jffnd(this, settings, serverKey, 18);
+					return new jffnd(this, settings, serverKey, 8192);
 				default:
 					return null;
 			}
@@ -117,7 +117,7 @@ namespace pririvia
 			}
 		}
 
-		internal eehoh olcie(string serviceName, qqkjw owner)
+		internal PooledService olcie(string serviceName, qqkjw owner)
 		{
 			if (serviceName != "ssh-connection")
 			{

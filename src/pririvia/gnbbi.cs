@@ -19,12 +19,12 @@ namespace pririvia
 		{
 			/// <exclude/>
 			[ommug]
-			public tpajv Packet;
+			public Packet Packet;
 			/// <exclude/>
 			[ommug]
 			public qxzhu Negotiation;
 
-			public DelayedPacket(tpajv packet, qxzhu negotiation)
+			public DelayedPacket(Packet packet, qxzhu negotiation)
 			{
 				Packet = packet;
 				Negotiation = negotiation;
@@ -164,9 +164,9 @@ namespace pririvia
 
 		private readonly equtl sendLock;
 
-		private readonly rbexn keepAlivePacket;
+		private readonly MSG_IGNORE keepAlivePacket;
 
-		private readonly jxiyp sendBuffer;
+		private readonly PacketBuffer sendBuffer;
 
 		private byte[] sendData;
 
@@ -190,19 +190,19 @@ namespace pririvia
 
 		private byte[] sessionId;
 
-		private iypql localKexInit;
+		private MSG_KEXINIT localKexInit;
 
-		private iypql remoteKexInit;
+		private MSG_KEXINIT remoteKexInit;
 
 		private Rebex.Net.SshEntityInfo remoteInfo;
 
-		private wocqa extensionInfo;
+		private MSG_EXT_INFO extensionInfo;
 
 		private qxzhu activeNegotiation;
 
 		private hpphe activeAuthentication;
 
-		private eehoh connectionLayer;
+		private PooledService connectionLayer;
 
 		private int lastKeyExchangeTick;
 
@@ -458,7 +458,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the key exchange init received from the remote side during the ongoing negotiation (or <see langword="null" /> if no negotiation is in progress).
 		/// </summary>
-		internal iypql jpyah
+		internal MSG_KEXINIT jpyah
 		{
 			get
 			{
@@ -472,7 +472,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the last received extension info (or <see langword="null" /> if not available).
 		/// </summary>
-		internal wocqa qmqal
+		internal MSG_EXT_INFO qmqal
 		{
 			get
 			{
@@ -529,16 +529,16 @@ namespace pririvia
 
 		ihqgd[] ssxpg.ppspf()
 		{
-			eehoh connection;
+			PooledService connection;
 			lock (syncRoot)
 			{
 				connection = connectionLayer;
 			}
 			if (connection != null)
 			{
-				return connectionLayer.giqcr();
+				return connectionLayer.GetDependencies();
 			}
-			return eehoh.enkyo;
+			return PooledService.NoDependencies;
 		}
 
 		object ssxpg.cjugm
@@ -1038,13 +1038,13 @@ namespace pririvia
 				UsePooledBuffers = true
 			};
 			sendLock = new equtl();
-			sendBuffer = new jxiyp();
+			sendBuffer = new PacketBuffer();
 			sendData = new byte[0];
 			sendCipher = new NoneEncoder
 			{
 				UsePooledBuffers = true
 			};
-			keepAlivePacket = new rbexn(new byte[4]);
+			keepAlivePacket = new MSG_IGNORE(new byte[4]);
 			timer = new Timer(OnTimer, null, -1, TimerPeriod);
 			timeoutCheckGate = new qaqcb();
 			timeoutCheckTask = tykzg.dxwdp;
@@ -1099,14 +1099,14 @@ namespace pririvia
 			}
 		}
 
-		internal Task fcsrj(tpajv p0)
+		internal Task fcsrj(Packet p0)
 		{
 			return SendPacketCoreAsync(p0, null);
 		}
 
-		private async Task SendPacketCoreAsync(tpajv packet, Action afterSend)
+		private async Task SendPacketCoreAsync(Packet packet, Action afterSend)
 		{
-			PacketType type = packet.gkggg;
+			PacketType type = packet.MessageType;
 			if (GetState() == miutx.xspqa)
 			{
 				throw new OperationCanceledException("Unable to send packed because the session has been closed.");
@@ -1122,10 +1122,10 @@ namespace pririvia
 					{
 						try
 						{
-							rdyte(Rebex.LogLevel.Verbose, fpyaw.qkhgj("SendPacket waits for negotiation task. {0}", packet.gkggg));
+							rdyte(Rebex.LogLevel.Verbose, fpyaw.qkhgj("SendPacket waits for negotiation task. {0}", packet.MessageType));
 							await lsbzh.zptzx(negotiationTask, false);
 							negotiationTask = null;
-							rdyte(Rebex.LogLevel.Verbose, fpyaw.qkhgj("SendPacket waits for negotiation task. END {0}", packet.gkggg));
+							rdyte(Rebex.LogLevel.Verbose, fpyaw.qkhgj("SendPacket waits for negotiation task. END {0}", packet.MessageType));
 						}
 						catch (OperationCanceledException)
 						{
@@ -1178,17 +1178,17 @@ namespace pririvia
 						}
 						if (negotiationTask != null)
 						{
-							if (packet.gkggg != PacketType.ChannelWindowAdjust)
+							if (packet.MessageType != PacketType.ChannelWindowAdjust)
 							{
 								continue;
 							}
 							rdyte(Rebex.LogLevel.Debug, fpyaw.pyzlz("Delaying SSH_MSG_CHANNEL_WINDOW_ADJUST packet due to the ongoing negotiation.", new object[0]));
-							tpajv delayed = packet.jqply();
+							Packet delayed = packet.GetClone();
 							await lsbzh.zptzx(delayedPackets.dhrzc(new DelayedPacket(delayed, negotiation)), false);
 							return;
 						}
 						sendBuffer.hyptn();
-						((hdqrc)packet).khyiz(sendBuffer);
+						((IPacket)packet).Serialize(sendBuffer);
 						int length = sendBuffer.kmzrg;
 						if (length >= 35000)
 						{
@@ -1854,7 +1854,7 @@ namespace pririvia
 				{
 					throw qabkm(laxeo.pdysz, "Unexpected packet " + ((int)type).ToString() + ".", true);
 				}
-				eehoh connection;
+				PooledService connection;
 				lock (syncRoot)
 				{
 					connection = connectionLayer;
@@ -1865,10 +1865,10 @@ namespace pririvia
 					{
 						throw qabkm(laxeo.pdysz, "Received packet " + PacketTypeExtensions.GetProtocolName(type) + " before authentication.", true);
 					}
-					await lsbzh.zptzx(fcsrj(new vwpls(sequence)), false);
+					await lsbzh.zptzx(fcsrj(new MSG_UNIMPLEMENTED(sequence)), false);
 					return diwko.myrps;
 				}
-				await lsbzh.zptzx(connection.mihhq(type, reader, sequence), false);
+				await lsbzh.zptzx(connection.HandleAsync(type, reader, sequence), false);
 				return diwko.myrps;
 			}
 			}
@@ -1897,7 +1897,7 @@ namespace pririvia
 					unexpected = true;
 					break;
 				}
-				new vwpls(reader);
+				new MSG_UNIMPLEMENTED((PacketBuffer)reader);
 				sglbh(Rebex.LogLevel.Info, "Received SSH_MSG_UNIMPLEMENTED packet.", peerName);
 				await lsbzh.zptzx(SendDisconnectAsync("Closing connection.", laxeo.bfkcq), false);
 				throw new Rebex.Net.SshException(false, laxeo.bfkcq, "Not implemented by the " + peerName + ".").cjdgr();
@@ -1907,7 +1907,7 @@ namespace pririvia
 					unexpected = true;
 					break;
 				}
-				new gmzoh(reader);
+				new MSG_DEBUG((PacketBuffer)reader);
 				break;
 			case PacketType.ServiceRequest:
 			{
@@ -1935,8 +1935,8 @@ namespace pririvia
 				{
 					throw qabkm(laxeo.pdysz, "Authentication is already in progress.", true);
 				}
-				fvqvq request = new fvqvq(reader);
-				if (request.hawmq != "ssh-userauth")
+				MSG_SERVICE_REQUEST request = new MSG_SERVICE_REQUEST((PacketBuffer)reader);
+				if (request.ServiceName != "ssh-userauth")
 				{
 					throw qabkm(laxeo.wopwx, "Requested service not supported.", true);
 				}
@@ -1947,7 +1947,7 @@ namespace pririvia
 				{
 					activeAuthentication = authentication;
 				}
-				lsvlp accept = new lsvlp(request.hawmq);
+				MSG_SERVICE_ACCEPT accept = new MSG_SERVICE_ACCEPT(request.ServiceName);
 				await lsbzh.zptzx(fcsrj(accept), false);
 				break;
 			}
@@ -1977,7 +1977,7 @@ namespace pririvia
 			}
 			case PacketType.KexInit:
 			{
-				iypql kexInit;
+				MSG_KEXINIT kexInit;
 				lock (syncRoot)
 				{
 					kexInit = remoteKexInit;
@@ -1986,18 +1986,18 @@ namespace pririvia
 				{
 					throw qabkm(laxeo.pdysz, "Received redundant SSH_MSG_KEX_INIT packet.", true);
 				}
-				kexInit = new iypql(reader);
+				kexInit = new MSG_KEXINIT((PacketBuffer)reader);
 				bool renegotiation;
 				lock (syncRoot)
 				{
 					renegotiation = sessionId != null;
-					remoteInfo = kexInit.gawpj();
+					remoteInfo = kexInit.ToEntityInfo();
 					remoteKexInit = kexInit;
 				}
 				if (!kexInitReceived)
 				{
 					kexInitReceived = true;
-					if (kexInit.lyvia())
+					if (kexInit.IsStrictKexClient())
 					{
 						if (nonKexPacketReceived)
 						{
@@ -2042,8 +2042,8 @@ namespace pririvia
 				qxzhu negotiation = await lsbzh.ebolp<qxzhu>(StartNegotiationAsync(), false);
 				byte[] localId;
 				byte[] remoteId;
-				iypql localInit;
-				iypql remoteInit;
+				MSG_KEXINIT localInit;
+				MSG_KEXINIT remoteInit;
 				lock (syncRoot)
 				{
 					localId = localIdentification;
@@ -2090,7 +2090,7 @@ namespace pririvia
 						break;
 					}
 				}
-				wocqa info = new wocqa(reader);
+				MSG_EXT_INFO info = new MSG_EXT_INFO((PacketBuffer)reader);
 				lock (syncRoot)
 				{
 					extensionInfo = info;
@@ -2106,7 +2106,7 @@ namespace pririvia
 					sessionState = miutx.gfuqe;
 				}
 				sglbh(Rebex.LogLevel.Debug, "Disconnect requested by the {0}.", peerName);
-				new cmqpi(reader);
+				new MSG_DISCONNECT((PacketBuffer)reader);
 				await lsbzh.zptzx(SendDisconnectAsync("Closing connection.", laxeo.bfkcq), false);
 				return diwko.hlzhr;
 			default:
@@ -2125,14 +2125,14 @@ namespace pririvia
 			}
 			if (unsupported)
 			{
-				await lsbzh.zptzx(fcsrj(new vwpls(sequence)), false);
+				await lsbzh.zptzx(fcsrj(new MSG_UNIMPLEMENTED(sequence)), false);
 			}
 			return diwko.myrps;
 		}
 
 		protected virtual Task<ccqfx> calpe(bool p0)
 		{
-			return tykzg.illmn(new ccqfx(fovuv: true));
+			return tykzg.illmn(new ccqfx(isCompleted: true));
 		}
 
 		private async Task<qxzhu> StartNegotiationAsync()
@@ -2146,7 +2146,7 @@ namespace pririvia
 			}
 			qxzhu negotiation = xonbh(version, strict);
 			qxzhu existing = null;
-			iypql kexInit = negotiation.cxhan();
+			MSG_KEXINIT kexInit = negotiation.cxhan();
 			lock (syncRoot)
 			{
 				if (activeNegotiation == null)
@@ -2201,14 +2201,14 @@ namespace pririvia
 
 		internal async Task jzbok(Action p0)
 		{
-			kccvn packet = new kccvn();
+			MSG_NEWKEYS packet = new MSG_NEWKEYS();
 			await lsbzh.zptzx(SendPacketCoreAsync(packet, p0), false);
 		}
 
 		private async Task CompleteNegotiationAsync()
 		{
 			qxzhu negotiation;
-			eehoh connection;
+			PooledService connection;
 			lock (syncRoot)
 			{
 				negotiation = activeNegotiation;
@@ -2293,16 +2293,16 @@ namespace pririvia
 				authentication = activeAuthentication;
 			}
 			string userName = authentication.ttsyx;
-			eehoh connection = authentication.gmxdl();
-			blcti(Rebex.LogLevel.Debug, "Authenticated as '{0}' for '{1}'.", userName, connection.ggnua);
+			PooledService connection = authentication.gmxdl();
+			blcti(Rebex.LogLevel.Debug, "Authenticated as '{0}' for '{1}'.", userName, connection.ServiceName);
 			SetStatus(etdgt.zlhko);
 			if (kind == piwub.skjwq)
 			{
-				await lsbzh.zptzx(connection.fnlmf(CancellationToken.None), false);
+				await lsbzh.zptzx(connection.StartAsync(CancellationToken.None), false);
 			}
 			else
 			{
-				connection.ankwr(this);
+				connection.StartWithSession(this);
 			}
 			lock (syncRoot)
 			{
@@ -2402,7 +2402,7 @@ namespace pririvia
 						}
 						return;
 					}
-					eehoh connection;
+					PooledService connection;
 					int authTimeout;
 					int lastKeyExchange;
 					lock (syncRoot)
@@ -2463,7 +2463,7 @@ namespace pririvia
 						}
 					}
 					int keepAlive;
-					rbexn packet;
+					MSG_IGNORE packet;
 					lock (syncRoot)
 					{
 						keepAlive = keepAlivePeriod;
@@ -2472,7 +2472,7 @@ namespace pririvia
 					if (keepAlive >= 10 && idleSeconds >= keepAlive)
 					{
 						rdyte(Rebex.LogLevel.Debug, "Sending keep-alive packet.");
-						packet.bpipk();
+						packet.Randomize();
 						await lsbzh.zptzx(fcsrj(packet), false);
 					}
 				}
@@ -2523,7 +2523,7 @@ namespace pririvia
 					PacketEncoder receiveTransform = receiveCipher;
 					jxiyp inputBuffer = receiveBuffer;
 					jxiyp outputBuffer = sendBuffer;
-					eehoh connection = connectionLayer;
+					PooledService connection = connectionLayer;
 					List<Task> pending = null;
 					timer.Dispose();
 					Task timeoutTask = timeoutCheckTask;
@@ -2622,7 +2622,7 @@ namespace pririvia
 
 		private static bool IsSensitiveLoggingAllowed(Rebex.ILogWriter log)
 		{
-			rnugd writer = log as rnugd;
+			volla writer = log as volla;
 			return writer != null && writer.edbtj;
 		}
 
@@ -2647,7 +2647,7 @@ namespace pririvia
 					}
 					else if (state >= miutx.qpeaa && state <= miutx.gfuqe)
 					{
-						cmqpi packet = new cmqpi(code, description);
+						MSG_DISCONNECT packet = new MSG_DISCONNECT(code, description);
 						if (lifetime.yrxzc())
 						{
 							await lsbzh.zptzx(fcsrj(packet), false);
@@ -2714,7 +2714,7 @@ namespace pririvia
 				try
 				{
 					qxzhu negotiation;
-					eehoh connection;
+					PooledService connection;
 					lock (syncRoot)
 					{
 						negotiation = activeNegotiation;
@@ -2739,7 +2739,7 @@ namespace pririvia
 					}
 					if (connection != null)
 					{
-						await lsbzh.zptzx(connection.gevdi(), false);
+						await lsbzh.zptzx(connection.StopAsync(), false);
 					}
 					timerCancellation.Cancel();
 					chsne.Cancel();

@@ -23,7 +23,7 @@ namespace pririvia {
 
         private byte[] exchangeHash;
 
-        private uvydi groupRequest;
+        private MSG_KEX_DH_GEX_REQUEST groupRequest;
 
         public override byte[] rfgyb {
             get {
@@ -40,7 +40,7 @@ namespace pririvia {
         public jffnd(dqubd transport, dtxsw buffer, pgvzi provider, int keyLength)
             : this(transport, buffer, provider) {
             isGroupExchange = false;
-            parameters = rzbyw.mnpkh(keyLength);
+            parameters = DiffieHellmanHelper.GetOakleyGroup(keyLength);
         }
 
         public jffnd(dqubd transport, dtxsw buffer, pgvzi provider) {
@@ -64,15 +64,15 @@ namespace pririvia {
                     default:
                         throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
                 }
-                groupRequest = new uvydi(buffer, packetType);
+                groupRequest = new MSG_KEX_DH_GEX_REQUEST((PacketBuffer)buffer, packetType);
                 int[] supportedSizes = groupStore.iguve();
-                int preferredSize = groupRequest.dehsl;
+                int preferredSize = groupRequest.PrefGroupSize;
                 int selectedSize = 0;
                 int[] sizes = supportedSizes;
                 int i;
                 for (i = 0; i < sizes.Length; i++) {
                     int size = sizes[i];
-                    if (groupRequest.zgdih <= size && size <= groupRequest.jyizd) {
+                    if (groupRequest.MinGroupSize <= size && size <= groupRequest.MaxGroupSize) {
                         selectedSize = size;
                         if (selectedSize >= preferredSize) {
                             break;
@@ -80,38 +80,38 @@ namespace pririvia {
                     }
                 }
                 if (selectedSize == 0 || !groupStore.aqjoa(selectedSize, out parameters)) {
-                    throw new SshException(true, laxeo.pdysz, fpyaw.kzskv("Requested key size [{0},{1},{2}] is not supported.", groupRequest.zgdih, groupRequest.dehsl, groupRequest.jyizd));
+                    throw new SshException(true, laxeo.pdysz, fpyaw.kzskv("Requested key size [{0},{1},{2}] is not supported.", groupRequest.MinGroupSize, groupRequest.PrefGroupSize, groupRequest.MaxGroupSize));
                 }
                 lmvla.sglbh(LogLevel.Debug, "Using {0}-bit ephemeral Diffie-Hellman key.", selectedSize);
-                sqtjg groupPacket = new sqtjg(parameters.P, parameters.G, replyType);
+                MSG_KEX_DH_GEX_GROUP groupPacket = new MSG_KEX_DH_GEX_GROUP(parameters.P, parameters.G, replyType);
                 await lmvla.fcsrj(groupPacket).ConfigureAwait(false);
                 stage++;
                 return true;
             }
-            kkznd exchangeParams;
+            MSG_MpInt exchangeParams;
             byte[] bufK;
             byte[] bufQ;
             byte[] hostKey;
             byte[] signature;
-            pqahz reply;
+            MSG_KEXDH_REPLY reply;
             if (isGroupExchange) {
                 if (packetType != PacketType.KexDhGexInit) {
                     throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
                 }
-                exchangeParams = new fdpjn(buffer);
+                exchangeParams = new MSG_KEX_DH_GEX_INIT((PacketBuffer)buffer);
             }
             else {
                 if (packetType != PacketType.KexDhInit) {
                     throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
                 }
-                exchangeParams = new tugxs(buffer);
+                exchangeParams = new tugxs((PacketBuffer)buffer);
             }
             atewo(exchangeParams, out bufK, out bufQ);
             hostKey = ponid.hkila();
             ceuyz(hostKey, bufK, bufQ);
             signature = ponid.agofq(tdosf);
             if (isGroupExchange) {
-                reply = new ovswe(hostKey, bufQ, signature);
+                reply = new MSG_KEX_DH_GEX_REPLY(hostKey, bufQ, signature);
             }
             else {
                 reply = new vhyql(hostKey, bufQ, signature);
@@ -120,10 +120,10 @@ namespace pririvia {
             return false;
         }
 
-        protected void atewo(kkznd params1, out byte[] bufK, out byte[] bufQ) {
+        protected void atewo(MSG_MpInt params1, out byte[] bufK, out byte[] bufQ) {
             using (AsymmetricKeyAlgorithm asymmetricKeyAlgorithm = new AsymmetricKeyAlgorithm()) {
                 asymmetricKeyAlgorithm.ImportKey(parameters);
-                bufK = params1.hjcee;
+                bufK = params1.GetPublicKey();
                 byte[] bufY = asymmetricKeyAlgorithm.dilvg(bufK);
                 sharedSecret = ahynv.jevlu(bufY);
                 bufQ = asymmetricKeyAlgorithm.tewpl();
@@ -138,12 +138,12 @@ namespace pririvia {
             writer.aiftd(bfobg);
             writer.aiftd(hostKeyAndCert);
             if (isGroupExchange) {
-                if (!groupRequest.cwofv) {
-                    writer.hihor(groupRequest.zgdih);
+                if (!groupRequest.IsOld) {
+                    writer.hihor(groupRequest.MinGroupSize);
                 }
-                writer.hihor(groupRequest.dehsl);
-                if (!groupRequest.cwofv) {
-                    writer.hihor(groupRequest.jyizd);
+                writer.hihor(groupRequest.PrefGroupSize);
+                if (!groupRequest.IsOld) {
+                    writer.hihor(groupRequest.MaxGroupSize);
                 }
                 writer.krxez(parameters.P);
                 writer.krxez(parameters.G);

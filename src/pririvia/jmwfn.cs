@@ -120,14 +120,14 @@ namespace pririvia
 			this.sendState = SendState.Open;
 		}
 
-		private class ChannelPacket : tpajv
+		private class ChannelPacket : Packet
 		{
 			readonly int recipientChannel;
 			xfkga message;
 			int dataTypeCode;
 			tzply<byte>? data;
 
-			protected override void xgcck(jxiyp writer)
+			protected override void InnerSerialize(PacketBuffer writer)
 			{
 				writer.hihor(this.recipientChannel);
 				if (this.message != null)
@@ -152,13 +152,13 @@ namespace pririvia
 			{
 				this.message = message;
 				this.data = null;
-				this.gkggg = message.jmdpr;
+				this.MessageType = message.jmdpr;
 			}
 			public void SetType(PacketType type)
 			{
 				this.message = null;
 				this.data = null;
-				gkggg = type;
+				MessageType = type;
 			}
 			public void SetData(int dataTypeCode, byte[] buffer, int offset, int count)
 			{
@@ -170,9 +170,9 @@ namespace pririvia
 				this.message = null;
 				this.dataTypeCode = dataTypeCode;
 				this.data = data;
-				this.gkggg = (dataTypeCode == -1) ? PacketType.ChannelData : PacketType.ChannelExtendedData;
+				this.MessageType = (dataTypeCode == -1) ? PacketType.ChannelData : PacketType.ChannelExtendedData;
 			}
-			public override bool nnahb
+			public override bool IsProtected
 			{
 				get
 				{
@@ -188,13 +188,13 @@ namespace pririvia
 					return request.ndkyk;
 				}
 			}
-			public override tpajv jqply()
+			public override Packet GetClone()
 			{
 				var copy = new ChannelPacket(this.recipientChannel)
 				{
 					message = this.message,
 					dataTypeCode = this.dataTypeCode,
-					gkggg = this.gkggg
+					MessageType = this.MessageType
 				};
 				if (this.data != null)
 				{
@@ -711,7 +711,7 @@ namespace pririvia
 					return tykzg.cmwba;
 
 				default:
-					return this.SendAsync(new OutgoingPacket(new vwpls(packetNumber)));
+					return this.SendAsync(new OutgoingPacket(new MSG_UNIMPLEMENTED(packetNumber)));
 			}
 		}
 		private async Task ProcessRequestAsync(jxiyp reader)
@@ -905,7 +905,7 @@ namespace pririvia
 		private struct OutgoingPacket
 		{
 			[ommug]
-			public readonly vwpls RawPacket;
+			public readonly MSG_UNIMPLEMENTED RawPacket;
 			[ommug]
 			public readonly PacketType? Type;
 			[ommug]
@@ -931,7 +931,7 @@ namespace pririvia
 				this.Data = data;
 				this.DataTypeCode = dataTypeCode;
 			}
-			public OutgoingPacket(vwpls rawPacket)
+			public OutgoingPacket(MSG_UNIMPLEMENTED rawPacket)
 			{
 				this = default(OutgoingPacket);
 				this.RawPacket = rawPacket;

@@ -11,5 +11,13 @@ namespace pririvia
 		{
 			return error.HResult;
 		}
+
+		/// <summary>
+		/// Throws the exception again, keeping its original stack trace.
+		/// </summary>
+		public static void bbxfd(Exception error)
+		{
+			System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+		}
 	}
 }

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using Rebex.Net.Protocol;
 namespace pririvia
 {
-    internal class shdyg : dyqnd<shdyg>
+    internal class shdyg : Rebex.Net.Servers.AsyncServiceBase<shdyg>
     {
         private const int DefaultBacklog = 16;
 
@@ -62,7 +62,7 @@ namespace pririvia
             startTaskCompletedHandler = OnStartTaskCompleted;
         }
 
-        public override string ggnua
+        public override string ServiceName
         {
             get { return dnjem; }
         }
@@ -110,7 +110,7 @@ namespace pririvia
 
         public bool jhzji
         {
-            get { return vsrum == wxjie.dzdiw && lsbzh.ljzfj(chlue); }
+            get { return Status == Rebex.Net.Servers.ServiceStatus.Running && lsbzh.ljzfj(chlue); }
         }
 
         public System.Threading.Tasks.Task viwej
@@ -126,10 +126,10 @@ namespace pririvia
 
         public System.Threading.Tasks.Task slzng()
         {
-            return base.fnlmf(System.Threading.CancellationToken.None);
+            return base.StartAsync(System.Threading.CancellationToken.None);
         }
 
-        protected async override System.Threading.Tasks.Task ogaqq(System.Threading.CancellationToken cancellationToken)
+        protected async override System.Threading.Tasks.Task RunAsync(System.Threading.CancellationToken cancellationToken)
         {
             this.listenSocket = this.listenSocket ?? xkxco.fdkjs(this.btxic, true);
 
@@ -270,9 +270,9 @@ namespace pririvia
             }
         }
 
-        protected async override System.Threading.Tasks.Task achqm()
+        protected async override System.Threading.Tasks.Task CleanupAsync()
         {
-            await lsbzh.zptzx(base.achqm(), false);
+            await lsbzh.zptzx(base.CleanupAsync(), false);
 
             var listener = this.listenSocket;
             if (listener != null && (listener = System.Threading.Interlocked.CompareExchange<System.Net.Sockets.Socket>(ref this.listenSocket, null, listener)) != null)
@@ -303,7 +303,7 @@ namespace pririvia
             if (task.IsFaulted || task.IsCanceled)
             {
                 var exception = task.Exception;
-                wqyof.ibqam(Rebex.LogLevel.Debug, fpyaw.glxin("{0}: Start task failed with the exception: {1}", ggnua, exception));
+                wqyof.ibqam(Rebex.LogLevel.Debug, fpyaw.glxin("{0}: Start task failed with the exception: {1}", ServiceName, exception));
             }
 
             pendingStartTasks.wouml(task);
@@ -374,7 +374,7 @@ namespace pririvia
         }
     }
 
-    internal class epidi : jxiyp
+    internal class epidi : Rebex.Net.Protocol.PacketBuffer
     {
 
         public epidi()
@@ -554,7 +554,7 @@ namespace pririvia
 
         public abstract System.Threading.Tasks.Task<bool> dvqhw(PacketType context, jxiyp payload);
 
-        public abstract eehoh gmxdl();
+        public abstract PooledService gmxdl();
 
         public virtual System.Threading.Tasks.Task xgnbe()
         {

@@ -27,7 +27,7 @@ namespace pririvia
 			this.banner = text + "\n";
 		}
 
-		public override eehoh gmxdl()
+		public override PooledService gmxdl()
 		{
 			if (this.authenticatedUser == null)
 			{

@@ -14,6 +14,8 @@ namespace pririvia
 	{
 		private static int lastObjectId;
 
+		private bool sensitiveDataAllowed;
+
 		private readonly Type objectType;
 
 		private readonly int objectId;
@@ -97,6 +99,21 @@ namespace pririvia
 			if (writer != null && writer.Level <= level)
 			{
 				writer.Write(level, objectType, objectId, area, message, buffer, offset, length);
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether sensitive data, such as authentication packets, may be logged.
+		/// </summary>
+		public bool edbtj
+		{
+			get
+			{
+				return this.sensitiveDataAllowed;
+			}
+			set
+			{
+				this.sensitiveDataAllowed = value;
 			}
 		}
 

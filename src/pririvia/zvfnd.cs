@@ -114,6 +114,41 @@ namespace pririvia
 			this.key = value;
 		}
 
+		/// <summary>
+		/// Creates the encoder of the packets this side sends; it goes on counting from
+		/// <paramref name="previous"/>.
+		/// </summary>
+		public PacketEncoder vuvsu(PacketEncoder previous, hqnmd mac, int? compressionLevel)
+		{
+			this.EnsureKeys();
+			if (this.keySize == 64)
+				return new ChaChaPolyEncoder(previous, this.key, compressionLevel);
+			if (this.aead)
+				return new spizu(previous, new AesGcmTransform(this.key), (byte[])this.iv.Clone(), compressionLevel);
+			if (mac.IsEncryptThenMac)
+				return new CipherEtmEncoder(previous, mac.CreateTransform(), new AesCtrTransform(this.key, this.iv), compressionLevel);
+
+			// Counter mode has no CipherMode of its own; any mode but CBC sends no ignore packets.
+			return new CipherStreamEncoder(previous, mac.CreateTransform(), new AesCtrTransform(this.key, this.iv), CipherMode.OFB, compressionLevel);
+		}
+
+		/// <summary>
+		/// Creates the decoder of the packets this side receives; it goes on counting from
+		/// <paramref name="previous"/>.
+		/// </summary>
+		public PacketEncoder ilgxs(PacketEncoder previous, hqnmd mac, bool useCompression)
+		{
+			this.EnsureKeys();
+			if (this.keySize == 64)
+				return new ChaChaPolyDecoder(previous, this.key, useCompression);
+			if (this.aead)
+				return new dqqlg(previous, new AesGcmTransform(this.key), (byte[])this.iv.Clone(), useCompression);
+			if (mac.IsEncryptThenMac)
+				return new CipherEtmDecoder(previous, mac.CreateTransform(), new AesCtrTransform(this.key, this.iv), useCompression);
+
+			return new CipherStreamDecoder(previous, mac.CreateTransform(), new AesCtrTransform(this.key, this.iv), useCompression);
+		}
+
 		private void EnsureKeys()
 		{
 			if (this.name == null || this.key == null || this.iv == null)

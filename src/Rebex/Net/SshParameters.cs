@@ -191,12 +191,12 @@ namespace Rebex.Net
 		}
 
 		/// <summary>
-		/// Gets the extensions to announce in SSH_MSG_EXT_INFO (RFC 8308), as name and value
-		/// pairs.
+		/// Gets the signature algorithms to announce in SSH_MSG_EXT_INFO (RFC 8308) as
+		/// server-sig-algs.
 		/// </summary>
 		internal string[] afvgk()
 		{
-			return new string[] { "server-sig-algs", string.Join(",", signatureAlgorithms) };
+			return GetSupportedHostKeyAlgorithms();
 		}
 
 		/// <summary>

@@ -113,6 +113,17 @@ namespace Rebex.Net
 		}
 
 		/// <summary>
+		/// Gets the PKCS#8 key info of the private key.
+		/// </summary>
+		internal PrivateKeyInfo ggmcw
+		{
+			get
+			{
+				return this.privateKey;
+			}
+		}
+
+		/// <summary>
 		/// Returns the SSH public key blob of the key.
 		/// </summary>
 		public byte[] GetPublicKey()

@@ -20,6 +20,11 @@ namespace Rebex.Net.Protocol
 			this.publicKey = publicKey;
 		}
 
+		public byte[] GetPublicKey()
+		{
+			return this.publicKey;
+		}
+
 		protected override void InnerSerialize(PacketBuffer writer)
 		{
 			writer.WriteMpInt(this.publicKey);

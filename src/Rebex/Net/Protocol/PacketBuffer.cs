@@ -24,6 +24,22 @@ namespace Rebex.Net.Protocol
 		{
 		}
 
+		public PacketBuffer(byte[] buffer, int length) : base(buffer, length)
+		{
+		}
+
+		public PacketBuffer(tzply<byte> data) : base(data)
+		{
+		}
+
+		/// <summary>
+		/// Writes a message, its type byte first.
+		/// </summary>
+		public void lxcdh(IPacket packet)
+		{
+			packet.Serialize(this);
+		}
+
 		public byte[] ToArray()
 		{
 			return this.dexif();

@@ -8,25 +8,25 @@ namespace Rebex.Net.Servers
 	/// <exclude/>
 	internal class NotifyingStream : NotifyingStreamBase
 	{
-		public bool SendSshDisconnectOnOff => m_disconnectOut.IsOn;
+		public bool SendSshDisconnectOnOff => m_disconnectOut.mpqxd;
 
-		public Task SshDisconnectTask => m_disconnectDetect.Task;
+		public Task SshDisconnectTask => m_disconnectDetect.ralkf;
 
 		public bool TrySetSshDisconnectDetected()
 		{
-			return m_disconnectDetect.TrySetResult(SshDisconnectReason.ClientToServer);
+			return m_disconnectDetect.fsfru(SshDisconnectReason.ClientToServer);
 		}
 
 		public bool TrySendSshDisconnect()
 		{
-			return m_disconnectOut.TrySendSshDisconnect();
+			return m_disconnectOut.dedpc();
 		}
 
 		public override string ToString()
 		{
-			return $"{base.ToString()} SendSshDisconnectOnOffSwitch On: {m_disconnectOut.IsOn}, SshDisconnectAlreadySent: {SendSshDisconnectOnOff}";
+			return $"{base.ToString()} SendSshDisconnectOnOffSwitch On: {m_disconnectOut.mpqxd}, SshDisconnectAlreadySent: {SendSshDisconnectOnOff}";
 		}
-		protected readonly NotifyingStreamSshDisconnectOnOffSwitch m_disconnectOut = new NotifyingStreamSshDisconnectOnOffSwitch();
-		protected readonly AsyncCompletionSource<SshDisconnectReason> m_disconnectDetect = new AsyncCompletionSource<SshDisconnectReason>();
+		protected readonly pririvia.qaqcb m_disconnectOut = new pririvia.qaqcb();
+		protected readonly pririvia.myzzp<SshDisconnectReason> m_disconnectDetect = new pririvia.myzzp<SshDisconnectReason>();
 	}
 }

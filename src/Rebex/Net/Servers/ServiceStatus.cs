@@ -34,5 +34,10 @@ namespace Rebex.Net.Servers
 		/// Starting or stopping the service failed.
 		/// </summary>
 		Faulted,
+
+		/// <summary>
+		/// The service has been disposed.
+		/// </summary>
+		Disposed,
 	}
 }

@@ -63,6 +63,24 @@ namespace Rebex.Security.Authentication
 		}
 
 		/// <summary>
+		/// Checks a message integrity code the peer computed over the data with the established
+		/// context.
+		/// </summary>
+		internal bool VerifySignature(byte[] mic, byte[] data)
+		{
+			return this.context.VerifyIntegrityCheck(data, mic);
+		}
+
+		/// <summary>
+		/// Gets the native handle of the established context; .NET's NegotiateAuthentication keeps
+		/// its handle to itself, so there is none to give.
+		/// </summary>
+		internal IntPtr ccjon()
+		{
+			throw new NotSupportedException("The native security context handle is not available.");
+		}
+
+		/// <summary>
 		/// Releases the security context.
 		/// </summary>
 		public void Dispose()

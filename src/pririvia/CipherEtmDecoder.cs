@@ -1,0 +1,83 @@
+using System;
+using System.Security.Cryptography;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Decodes packets encrypted by <see cref="CipherEtmEncoder"/>: the length stays plaintext, and
+	/// the MAC covers the sequence number, the length and the ciphertext.
+	/// </summary>
+	internal class CipherEtmDecoder : DecompressingDecoder
+	{
+		private readonly ICryptoTransform _cipher;
+		private readonly int _blockSize;
+		private readonly int _macSize;
+		private int _packetLength = -1;
+
+		public CipherEtmDecoder(PacketEncoder previous, Rebex.Security.Cryptography.IHashTransform mac, ICryptoTransform cipher, bool useCompression)
+			: base(previous, mac, useCompression)
+		{
+			this._cipher = cipher;
+			this._macSize = mac.HashSize / 8;
+			this._blockSize = Math.Max(cipher.InputBlockSize, 8);
+		}
+
+		/// <summary>
+		/// The plaintext length field.
+		/// </summary>
+		public override int PaddingBlockSize
+		{
+			get { return 4; }
+		}
+
+		public override int GetHeadSize(byte[] buffer, int offset, int count)
+		{
+			if (this._packetLength >= 0)
+				throw new InvalidOperationException("Invalid decoder state.");
+
+			return 4;
+		}
+
+		public override int DecodeLength(byte[] buffer, int offset, int count)
+		{
+			if (this._packetLength >= 0)
+				throw new InvalidOperationException("Invalid decoder state.");
+
+			if (buffer[offset] != 0)
+				throw this.CreateInvalidPacketException();
+
+			int packetLength = (int)ahynv.gbwcb(buffer, offset);
+			if (packetLength % this._blockSize != 0 || packetLength < this._blockSize)
+				throw this.CreateInvalidPacketException();
+
+			this._packetLength = packetLength;
+			return packetLength + 4 + this._macSize;
+		}
+
+		public override int DecodePayload(ArraySegment<byte> packet, out byte[] payload)
+		{
+			if (this._packetLength < 0)
+				throw new InvalidOperationException("Invalid decoder state.");
+
+			int length = this._packetLength + 4;
+			this._packetLength = -1;
+			byte[] mac = this.ComputeMac(packet.Array, packet.Offset, length);
+			if (!CryptographicOperations.FixedTimeEquals(mac, new ReadOnlySpan<byte>(packet.Array, packet.Offset + length, this._macSize)))
+				throw new Rebex.Net.SshException(laxeo.dndft, "Error while decrypting data.", new CryptographicException("Message authentication code mismatch."));
+
+			this._cipher.TransformBlock(packet.Array, packet.Offset + 4, length - 4, packet.Array, packet.Offset + 4);
+			int paddingLength = packet.Array[packet.Offset + 4];
+			int payloadLength = length - 5 - paddingLength;
+			if (paddingLength < 4 || payloadLength < 1)
+				throw this.CreateInvalidPacketException();
+
+			return this.DecompressPayload(packet, out payload, payloadLength);
+		}
+
+		public override void Close()
+		{
+			this._cipher.Dispose();
+			base.Close();
+		}
+	}
+}
