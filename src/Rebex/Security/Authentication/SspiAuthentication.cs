@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Security;
+using System.Security.Principal;
 using pririvia;
 
 namespace Rebex.Security.Authentication
@@ -60,6 +61,23 @@ namespace Rebex.Security.Authentication
 			}
 			complete = status == NegotiateAuthenticationStatusCode.Completed;
 			return output;
+		}
+
+		/// <summary>
+		/// Checks the peer's signature (message integrity code) of the data with the established context.
+		/// </summary>
+		public bool VerifySignature(byte[] signature, byte[] data)
+		{
+			return this.context.VerifyIntegrityCheck(data, signature);
+		}
+
+		/// <summary>
+		/// Returns the access token of the authenticated peer, or zero when the context has none.
+		/// </summary>
+		public IntPtr ccjon()
+		{
+			WindowsIdentity identity = this.context.RemoteIdentity as WindowsIdentity;
+			return identity == null ? IntPtr.Zero : identity.Token;
 		}
 
 		/// <summary>
