@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Security;
+using System.Security.Principal;
 using pririvia;
 
 namespace Rebex.Security.Authentication
@@ -63,21 +64,20 @@ namespace Rebex.Security.Authentication
 		}
 
 		/// <summary>
-		/// Checks a message integrity code the peer computed over the data with the established
-		/// context.
+		/// Checks the peer's signature (message integrity code) of the data with the established context.
 		/// </summary>
-		internal bool VerifySignature(byte[] mic, byte[] data)
+		public bool VerifySignature(byte[] signature, byte[] data)
 		{
-			return this.context.VerifyIntegrityCheck(data, mic);
+			return this.context.VerifyIntegrityCheck(data, signature);
 		}
 
 		/// <summary>
-		/// Gets the native handle of the established context; .NET's NegotiateAuthentication keeps
-		/// its handle to itself, so there is none to give.
+		/// Returns the access token of the authenticated peer, or zero when the context has none.
 		/// </summary>
-		internal IntPtr ccjon()
+		public IntPtr ccjon()
 		{
-			throw new NotSupportedException("The native security context handle is not available.");
+			WindowsIdentity identity = this.context.RemoteIdentity as WindowsIdentity;
+			return identity == null ? IntPtr.Zero : identity.Token;
 		}
 
 		/// <summary>
