@@ -21,7 +21,7 @@ namespace pririvia {
             using (Rebex.Security.Cryptography.AsymmetricKeyAlgorithm dh = new Rebex.Security.Cryptography.AsymmetricKeyAlgorithm()) {
                 // The parameters are looked up by groupId alone, so the size of the group is fixed
                 // by that id.
-                Rebex.Security.Cryptography.DiffieHellmanParameters parameters = rzbyw.mnpkh(groupId);
+                Rebex.Security.Cryptography.DiffieHellmanParameters parameters = DiffieHellmanHelper.GetOakleyGroup(groupId);
                 dh.ImportKey(parameters);
                 int minimumSize = session.Parameters.laisz();
                 int keySize = dh.KeySize;

@@ -26,7 +26,7 @@ namespace pririvia
 			this.hashAlgorithm = hashAlgorithm;
 		}
 
-		public override void urxpy(SshSession session, byte[] clientIdentification, byte[] serverIdentification, byte[] clientKexInit, byte[] serverKexInit, out ysdrh keyContext, out byte[] exchangeHash, out SshPublicKey serverKey)
+		public override void urxpy(SshSession session, byte[] clientIdentification, byte[] serverIdentification, byte[] clientKexInit, byte[] serverKexInit, out SharedSecretHasher keyContext, out byte[] exchangeHash, out SshPublicKey serverKey)
 		{
 			// output information
 			session.lysdr(Rebex.LogLevel.Debug, "Negotiating key using '{0}'.", new object[] { jyqux });
@@ -79,7 +79,7 @@ namespace pririvia
 			// hash = exchange hash
 
 			// part of result
-			keyContext = new znygk(hashAlgorithm, sshExchangeHash);
+			keyContext = new HashingSecretHasher(hashAlgorithm, sshExchangeHash);
 
 			// close all open algorithms
 			ecdh.Dispose();
@@ -100,7 +100,7 @@ namespace pririvia
 			aqhlx(hashData, clientPublic);
 			aqhlx(hashData, serverPublic);
 
-			exchangeHash = keyContext.firfa(hashData.ToArray(), null);
+			exchangeHash = keyContext.ComputeHash(hashData.ToArray(), null);
 
 			// get the server public key
 			ictbb(hostKey, exchangeHash, signature, out serverKey);

@@ -167,15 +167,16 @@ namespace pririvia {
                 return null;
             }
 
-            // exchangeKind picks the class to build. -1 builds chbrg with the curve and key
-            // length, 0 builds jprne, and any other value is passed on to vjwid.
+            // exchangeKind picks the class to build. -1 builds HybridKemKeyExchange with the curve
+            // and key length, 0 builds jprne, and any other value is passed on to
+            // DiffieHellmanGroupKeyExchange.
             switch (exchangeKind) {
                 case -1:
-                    return new chbrg(hostKeyName, kexName, kexAlgorithm, curveName, hashAlgorithm, keyLength);
+                    return new HybridKemKeyExchange(hostKeyName, kexName, kexAlgorithm, curveName, hashAlgorithm, keyLength);
                 case 0:
                     return new jprne(hostKeyName, kexName, hashAlgorithm);
                 default:
-                    return new vjwid(exchangeKind, hostKeyName, kexName, hashAlgorithm);
+                    return new DiffieHellmanGroupKeyExchange(exchangeKind, hostKeyName, kexName, hashAlgorithm);
             }
         }
 

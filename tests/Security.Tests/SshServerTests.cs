@@ -135,8 +135,9 @@ namespace Security.Tests
 		{
 			public SshPrivateKey HostKey;
 			public SshParameters Parameters = new SshParameters();
+			public string[] KeyExchangeAlgorithms = SshParameters.GetSupportedKeyExchangeAlgorithms();
 			protected override SshParameters lmyue() => this.Parameters;
-			public override string[] fwskr(string name) => SshParameters.GetSupportedKeyExchangeAlgorithms().Concat(new[] { "ext-info-s", "kex-strict-s-v00@openssh.com" }).ToArray();
+			public override string[] fwskr(string name) => this.KeyExchangeAlgorithms.Concat(new[] { "ext-info-s", "kex-strict-s-v00@openssh.com" }).ToArray();
 			public override string[] wnfvj() => this.HostKey.KeyAlgorithm == SshHostKeyAlgorithm.RSA ? new[] { "rsa-sha2-512", "rsa-sha2-256" } : new[] { new SshPublicKey(this.HostKey.GetPublicKey()).KeyAlgorithmId };
 			public override pgvzi qgoeh(string name) => new pgvzi(this.HostKey, name);
 			public override bool aqjoa(int size, out DiffieHellmanParameters parameters) => DiffieHellmanHelper.TryGetGroup(size, out parameters);
@@ -378,6 +379,26 @@ namespace Security.Tests
 			Assert.Equal(255, exitCode);
 			Assert.True(output.Contains(":11: Internal server error."), output + server);
 			Assert.Contains("Error while decrypting data.", server.ToString());
+			await server.Listener.StopAsync();
+		}
+
+		[Theory]
+		[InlineData("mlkem768x25519-sha256")]
+		[InlineData("mlkem768nistp256-sha256")]
+		[InlineData("mlkem1024nistp384-sha384")]
+		public async Task ClientSessionCompletesHybridKeyExchange(string kex)
+		{
+			var (server, port) = await StartAsync();
+			server.Settings.KeyExchangeAlgorithms = new[] { kex };
+			using (SshSession session = new SshSession())
+			{
+				session.Connect("127.0.0.1", port);
+				Assert.Contains(kex + " (", session.Cipher.ToString());
+				Assert.Equal(server.Settings.HostKey.Fingerprint.ToString(), session.ServerKey.Fingerprint.ToString());
+				session.wfzbj(new coctw("ssh-userauth"), false);
+				byte[] accept = session.xgztk(epwuc.wragq);
+				new ngbth(accept, 0, accept.Length, Encoding.UTF8);
+			}
 			await server.Listener.StopAsync();
 		}
 	}

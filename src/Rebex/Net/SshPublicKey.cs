@@ -4,10 +4,12 @@
  * and the fingerprint are worked out from it.
  */
 using System;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using pririvia;
 using Rebex.Security.Certificates;
+using Rebex.Security.Cryptography;
 
 namespace Rebex.Net
 {
@@ -145,6 +147,81 @@ namespace Rebex.Net
 		internal byte[] epvbx(string algorithm)
 		{
 			return this.GetPublicKey();
+		}
+
+		/// <summary>
+		/// Checks a signature blob (the algorithm name, then the signature) made over the data with
+		/// the private key under the given signature algorithm.
+		/// </summary>
+		internal bool VerifySignature(string algorithm, byte[] data, byte[] signature)
+		{
+			mndbn blob = new mndbn(signature, 0, signature.Length, Encoding.ASCII);
+			if (blob.nrpal() != algorithm || SshPublicKey.nmrhr(algorithm) != this.keyAlgorithm)
+			{
+				return false;
+			}
+			byte[] value = blob.kexvf();
+			mndbn key = new mndbn(this.keyBlob, 0, this.keyBlob.Length, Encoding.ASCII);
+			key.nrpal();
+			switch (this.keyAlgorithm)
+			{
+			case SshHostKeyAlgorithm.RSA:
+				RSAParameters rsaParameters = new RSAParameters();
+				rsaParameters.Exponent = key.ReadMPInt(true);
+				rsaParameters.Modulus = key.ReadMPInt(true);
+				using (RSA rsa = RSA.Create(rsaParameters))
+				{
+					// A signature shorter than the modulus lost its leading zeros (RFC 8332 asks
+					// for the padded form, older servers send it short).
+					if (value.Length < rsaParameters.Modulus.Length)
+					{
+						byte[] padded = new byte[rsaParameters.Modulus.Length];
+						value.CopyTo(padded, padded.Length - value.Length);
+						value = padded;
+					}
+					HashAlgorithmName hash = algorithm == "rsa-sha2-256" ? HashAlgorithmName.SHA256 : algorithm == "rsa-sha2-512" ? HashAlgorithmName.SHA512 : HashAlgorithmName.SHA1;
+					return rsa.VerifyData(data, value, hash, RSASignaturePadding.Pkcs1);
+				}
+			case SshHostKeyAlgorithm.DSS:
+				DSAParameters dsaParameters = new DSAParameters();
+				dsaParameters.P = key.ReadMPInt(true);
+				dsaParameters.Q = key.ReadMPInt(true);
+				dsaParameters.G = key.ReadMPInt(true);
+				dsaParameters.Y = key.ReadMPInt(true);
+				using (DSA dsa = DSA.Create(dsaParameters))
+				{
+					return dsa.VerifyData(data, value, HashAlgorithmName.SHA1);
+				}
+			case SshHostKeyAlgorithm.ECDsaNistP256:
+			case SshHostKeyAlgorithm.ECDsaNistP384:
+			case SshHostKeyAlgorithm.ECDsaNistP521:
+				key.nrpal();
+				byte[] point = key.kexvf();
+				int size = (point.Length - 1) / 2;
+				ECParameters ecParameters = new ECParameters();
+				ecParameters.Curve = this.keySize == 256 ? ECCurve.NamedCurves.nistP256 : this.keySize == 384 ? ECCurve.NamedCurves.nistP384 : ECCurve.NamedCurves.nistP521;
+				ecParameters.Q = new ECPoint { X = new ArraySegment<byte>(point, 1, size).ToArray(), Y = new ArraySegment<byte>(point, 1 + size, size).ToArray() };
+				// The signature holds r and s as mpints; the verifier takes them side by side.
+				mndbn pair = new mndbn(value, 0, value.Length, Encoding.ASCII);
+				byte[] r = pair.ReadMPInt(true), s = pair.ReadMPInt(true);
+				if (r.Length > size || s.Length > size)
+				{
+					return false;
+				}
+				byte[] rs = new byte[2 * size];
+				r.CopyTo(rs, size - r.Length);
+				s.CopyTo(rs, rs.Length - s.Length);
+				using (ECDsa ecdsa = ECDsa.Create(ecParameters))
+				{
+					HashAlgorithmName hash = this.keySize == 256 ? HashAlgorithmName.SHA256 : this.keySize == 384 ? HashAlgorithmName.SHA384 : HashAlgorithmName.SHA512;
+					return ecdsa.VerifyData(data, rs, hash);
+				}
+			case SshHostKeyAlgorithm.ED25519:
+				ingjl ed25519 = new Ed25519ManagedInternal(null, key.kexvf());
+				return ed25519.munri(data, value, SignatureParameters.Create(SignatureHashAlgorithm.SHA512, AsymmetricKeyAlgorithmId.EdDsa));
+			default:
+				return false;
+			}
 		}
 
 		/// <summary>
