@@ -143,6 +143,25 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void ServerWithNoCommonKeyExchangeIsRefused()
+		{
+			Process sshd = StartSshd(out int port, "KexAlgorithms sntrup761x25519-sha512@openssh.com");
+			try
+			{
+				using (SshSession session = new SshSession())
+				{
+					SshException error = Assert.Throws<SshException>(() => session.Connect("127.0.0.1", port));
+					Assert.Contains("none of the key exchange", error.Message);
+				}
+			}
+			finally
+			{
+				sshd.Kill();
+				sshd.WaitForExit();
+			}
+		}
+
+		[Fact]
 		public async Task PortThatSpeaksNoSshIsRefused()
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);

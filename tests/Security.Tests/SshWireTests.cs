@@ -210,24 +210,15 @@ namespace Security.Tests
 				Assert.Equal("agent key", listed.weoko);
 				Assert.Equal(SshHostKeyAlgorithm.RSA, rsaKey.ljxne);
 
-				// The agent's signatures verify with the listed public keys.
+				// The agent's signatures verify with the listed public keys, and not over other data.
 				byte[] data = Encoding.ASCII.GetBytes("data to sign");
-				SshDataBuffer signature = new SshDataBuffer(listed.kqagi(data, "ssh-ed25519", false));
-				Assert.Equal("ssh-ed25519", signature.ReadSsh2String());
-				byte[] signatureBytes = signature.ReadBlob();
-				SshDataBuffer blob = new SshDataBuffer(listed.ppkfq());
-				blob.SkipBlob();
-				Assert.True(Org.BouncyCastle.Math.EC.Rfc8032.Ed25519.Verify(signatureBytes, 0, blob.ReadBlob(), 0, data, 0, data.Length));
-				signature = new SshDataBuffer(rsaKey.kqagi(data, "rsa-sha2-512", false));
-				Assert.Equal("rsa-sha2-512", signature.ReadSsh2String());
-				signatureBytes = signature.ReadBlob();
-				blob = new SshDataBuffer(rsaKey.ppkfq());
-				blob.SkipBlob();
-				System.Security.Cryptography.RSAParameters parameters = new System.Security.Cryptography.RSAParameters { Exponent = blob.ReadBlob(), Modulus = blob.ReadBlob()[1..] };
-				using (System.Security.Cryptography.RSA verifier = System.Security.Cryptography.RSA.Create(parameters))
-				{
-					Assert.True(verifier.VerifyData(data, signatureBytes, System.Security.Cryptography.HashAlgorithmName.SHA512, System.Security.Cryptography.RSASignaturePadding.Pkcs1));
-				}
+				SshPublicKey ed25519Key = new SshPublicKey(listed.ppkfq()), rsaPublicKey = new SshPublicKey(rsaKey.ppkfq());
+				byte[] signature = listed.kqagi(data, "ssh-ed25519", false);
+				Assert.True(ed25519Key.VerifySignature("ssh-ed25519", data, signature));
+				Assert.False(ed25519Key.VerifySignature("ssh-ed25519", Encoding.ASCII.GetBytes("other data"), signature));
+				signature = rsaKey.kqagi(data, "rsa-sha2-512", false);
+				Assert.True(rsaPublicKey.VerifySignature("rsa-sha2-512", data, signature));
+				Assert.False(rsaPublicKey.VerifySignature("rsa-sha2-256", data, signature));
 
 				// A locked agent lists nothing and refuses a wrong password.
 				client.Lock("secret");
