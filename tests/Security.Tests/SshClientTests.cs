@@ -102,6 +102,7 @@ namespace Security.Tests
 					Assert.Contains(kex + " (", session.Cipher.ToString());
 					Assert.Contains("host key: " + hostKey, session.Cipher.ToString());
 					Assert.Contains("client-to-server: " + cipher, session.Cipher.ToString());
+					Assert.EndsWith(", strict key exchange", session.Cipher.ToString());
 					string type = hostKey.StartsWith("rsa") ? "rsa" : hostKey.StartsWith("ecdsa") ? "ecdsa" : "ed25519";
 					Assert.Equal(keys.Fingerprint(type), session.ServerKey.Fingerprint.ToString());
 

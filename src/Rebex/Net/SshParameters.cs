@@ -163,7 +163,11 @@ namespace Rebex.Net
 		/// </summary>
 		internal string[] bpsex()
 		{
-			return GetSupportedKeyExchangeAlgorithms();
+			if (!this.useStrictKeyExchange)
+				return GetSupportedKeyExchangeAlgorithms();
+			List<string> names = new List<string>(keyExchangeAlgorithms);
+			names.Add("kex-strict-c-v00@openssh.com");
+			return names.ToArray();
 		}
 
 		/// <summary>

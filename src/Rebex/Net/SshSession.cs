@@ -45,6 +45,8 @@ namespace Rebex.Net
 
 		private bool keyExchangeRunning;
 
+		private bool strictKeyExchange;
+
 		private PacketEncoder sendCipher;
 
 		private PacketEncoder receiveCipher;
@@ -297,6 +299,11 @@ namespace Rebex.Net
 				case 2:
 				case 3:
 				case 4:
+					// The strict key exchange takes no other packets until the first NEWKEYS.
+					if (this.strictKeyExchange && this.keyExchangeRunning)
+					{
+						throw new SshException(true, laxeo.pdysz, fpyaw.qkhgj("Unexpected packet {0} during strict key exchange.", type));
+					}
 					continue;
 				}
 				if (kind == epwuc.jkkrf)
@@ -339,6 +346,11 @@ namespace Rebex.Net
 			reader.ReadByte();
 			this.serverInfo = new SshServerInfo(new MSG_KEXINIT(reader));
 			bool strict = serverInit.oawtv() && Array.IndexOf(clientInit.hbbfj, StrictKeyExchangeClient) >= 0;
+			this.strictKeyExchange = strict;
+			if (strict && this.receiveCipher.SequenceNumber != 0)
+			{
+				throw new SshException(true, laxeo.pdysz, "KEXINIT was not the server's first packet of the strict key exchange.");
+			}
 
 			SshKeyExchangeAlgorithm kexAlgorithm;
 			SshHostKeyAlgorithm hostKeyAlgorithm;
