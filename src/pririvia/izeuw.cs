@@ -5,6 +5,7 @@
  * and soemo rely on. soemo writes the 24-bit total, then each entry, and ihlwi turns the blocks
  * back into Certificate objects.
  */
+using pvikx = pririvia.CertificateEntry;
 using Rebex.Net;
 using Rebex.Security.Certificates;
 using System;
@@ -109,7 +110,7 @@ namespace pririvia
                         while (enumerator.MoveNext())
                         {
                             pvikx current = enumerator.Current;
-                            certificates.Add(current.fenbq);
+                            certificates.Add(current.Certificate);
                         }
                     }
                 }

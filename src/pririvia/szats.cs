@@ -3,6 +3,7 @@ namespace pririvia
 	internal enum szats : byte
 	{
 		fwcsd = 10,
+		BadRecordMac = 20,
 		DecryptionFailed = 21,
 		HandshakeFailure = 40,
 		hnzfa = 40,
@@ -14,6 +15,7 @@ namespace pririvia
 		IllegalParameter = 47,
 		UnknownCA = 48,
 		DecodeError = 50,
+		DecryptError = 51,
 		qlsaz = 50,
 		lsghb = 50,
 		ProtocolVersion = 70,

@@ -1,4 +1,6 @@
 using lgsrb = pririvia.yjfte;
+using rwkzy = pririvia.TlsExtension;
+using itttu = pririvia.ApplicationLayerProtocolNegotiationExtension;
 using nkpvi = Rebex.Net.HandshakeType;
 using Rebex;
 using static Rebex.EncodingTools;
@@ -491,12 +493,12 @@ namespace pririvia
 			}
 			try
 			{
-				itttu alpnExtension = rwkzy.qedcy(ulljb.ttuvh, tlvSegment, nkpvi.ziyzf).balyw<itttu>();
-				if (!alpnExtension.vuisf || alpnExtension.aicie.lhfrp)
+				itttu alpnExtension = rwkzy.Create(ulljb.ttuvh, tlvSegment, nkpvi.ziyzf).As<itttu>();
+				if (!alpnExtension.IsRequest || alpnExtension.Protocols.lhfrp)
 				{
 					throw new TlsException(szats.IllegalParameter, fpyaw.pyzlz("ClientHello.ApplicationLayerProtocolNegotiation extension is invalid.", new object[0]));
 				}
-				jxaao<string> protocolNameList = alpnExtension.aicie;
+				jxaao<string> protocolNameList = alpnExtension.Protocols;
 				return protocolNameList;
 			}
 			catch (Tls13Exception)
@@ -513,7 +515,7 @@ namespace pririvia
 			}
 			try
 			{
-				yxgxg serverNameExtension = rwkzy.qedcy(ulljb.jnhcz, tlvSegment, nkpvi.ziyzf).balyw<yxgxg>();
+				yxgxg serverNameExtension = rwkzy.Create(ulljb.jnhcz, tlvSegment, nkpvi.ziyzf).As<yxgxg>();
 				if (serverNameExtension.ivzid() || !serverNameExtension.fqjqv)
 				{
 					throw new TlsException(szats.IllegalParameter, fpyaw.pyzlz("ClientHello.ServerName extension is invalid.", new object[0]));

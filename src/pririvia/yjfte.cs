@@ -4,6 +4,11 @@ namespace pririvia
 	{
 		private readonly Rebex.Net.HandshakeType handshakeType;
 
+		/// <summary>
+		/// The hello message's extensions as sent, without the two-byte length of the block; null when it has none.
+		/// </summary>
+		protected byte[] lmvvd;
+
 		protected yjfte(Rebex.Net.HandshakeType handshakeType) : base(nxyxe.Handshake)
 		{
 			this.handshakeType = handshakeType;
@@ -34,6 +39,26 @@ namespace pririvia
 			buffer[offset + 1] = (byte)(bodyLength >> 16);
 			buffer[offset + 2] = (byte)(bodyLength >> 8);
 			buffer[offset + 3] = (byte)bodyLength;
+		}
+
+		/// <summary>
+		/// Finds the extension of the given type in <see cref="lmvvd"/>: its data, with its two-byte length in front
+		/// when <paramref name="withLength"/> is set; an empty range when the message doesn't hold it.
+		/// </summary>
+		public tzply<byte> ntqbb(kbdjy type, bool withLength)
+		{
+			byte[] data = this.lmvvd;
+			int i = 0;
+			while (data != null && i + 4 <= data.Length)
+			{
+				int length = (data[i + 2] << 8) + data[i + 3];
+				if (i + 4 + length > data.Length)
+					throw new Rebex.Net.TlsException(szats.DecodeError, "Invalid extension data.");
+				if ((data[i] << 8) + data[i + 1] == (int)type)
+					return withLength ? new tzply<byte>(data, i + 2, length + 2) : new tzply<byte>(data, i + 4, length);
+				i += 4 + length;
+			}
+			return tzply<byte>.mlqfs;
 		}
 
 		public override void Write(byte[] data, int offset)

@@ -82,6 +82,39 @@ namespace Rebex.Net
 			}
 		}
 
+		internal TlsBulkCipherAlgorithm CipherAlgorithm { get { return this.cipherAlgorithm; } }
+
+		internal TlsBulkCipherMode CipherMode { get { return this.cipherMode; } }
+
+		internal int BlockSize { get { return this.blockSize; } }
+
+		internal int KeyMaterialLength { get { return this.keyMaterialLength; } }
+
+		internal int FixedIvLength { get { return this.fixedIvLength; } }
+
+		internal int RecordIvLength { get { return this.recordIvLength; } }
+
+		internal TlsMacAlgorithm MacAlgorithm { get { return this.macAlgorithm; } }
+
+		internal int MacLength { get { return this.macLength; } }
+
+		internal TlsKeyExchangeAlgorithm KeyExchangeAlgorithm { get { return this.keyExchangeAlgorithm; } }
+
+		internal TlsCipherSuiteId SuiteId { get { return this.cipherSuiteId; } }
+
+		/// <summary>
+		/// The hash of the PRF and of the handshake transcript (MD5 and SHA-1 together before TLS 1.2).
+		/// </summary>
+		internal SignatureHashAlgorithm HashAlgorithm { get { return this.hashAlgorithm; } }
+
+		/// <summary>
+		/// Gets the name of the cipher suite, such as ECDHE_RSA_WITH_AES_128_GCM_SHA256.
+		/// </summary>
+		public override string ToString()
+		{
+			return this.cipherSuiteId.ToString();
+		}
+
 		internal TlsCipher pweuj(KeyAlgorithm keyAlgorithm)
 		{
 			return new TlsCipher(this.cipherAlgorithm, this.macAlgorithm, this.cipherMode, this.blockSize, this.keyMaterialLength, this.expandedKeyLength, this.fixedIvLength, this.recordIvLength, this.macLength, this.macKeyLength, this.protocol, this.keyExchangeAlgorithm, this.cipherSuiteId, this.hashAlgorithm, keyAlgorithm, this.exportable);

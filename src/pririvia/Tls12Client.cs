@@ -1,0 +1,241 @@
+using System;
+using System.IO;
+using System.Numerics;
+using System.Security.Cryptography.X509Certificates;
+using BigInteger = System.Numerics.BigInteger;
+using System.Security.Cryptography;
+using Rebex.Net;
+using Rebex.Security.Certificates;
+using Rebex.Security.Cryptography;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The client handshake of TLS 1.0-1.2 (RFC 5246 7.3): ClientHello (tdjop), the server's flight, the
+	/// ECDHE, DHE or RSA key exchange, then ChangeCipherSpec and Finished both ways; or the abbreviated
+	/// handshake when the server resumes the session of <see cref="TlsParameters.Session"/>.
+	/// </summary>
+	internal sealed class Tls12Client : Tls12Channel
+	{
+		private readonly TlsSocket socket;
+
+		public Tls12Client(Stream stream, TlsParameters parameters, TlsSocket socket) : base(stream, parameters, TlsConnectionEnd.Client)
+		{
+			this.socket = socket;
+		}
+
+		/// <summary>
+		/// The suites of TLS 1.2 and older that this engine runs: (EC)DHE with RSA or ECDSA and RSA key
+		/// exchange, with AES-GCM, ChaCha20-Poly1305, AES-CBC and 3DES-CBC.
+		/// </summary>
+		public static TlsCipherSuite FilterSupported(TlsCipherSuite suites, TlsProtocol protocol)
+		{
+			TlsCipherSuite result = TlsCipherSuite.None;
+			for (int bit = 0; bit < 64; bit++)
+			{
+				TlsCipherSuite suite = (TlsCipherSuite)(1L << bit);
+				if ((suites & suite) == 0)
+					continue;
+				TlsCipher c = TlsCipher.rfkaq(TlsCipher.pfjqh(suite), (int)protocol);
+				if (c == null || c.Exportable)
+					continue;
+				bool bulk = c.CipherAlgorithm == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.AES
+					|| c.CipherAlgorithm == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.Chacha20Poly1305
+					|| c.CipherAlgorithm == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.TripleDES;
+				bool exchange = c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.RSA || c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.DHE_RSA
+					|| c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_RSA || c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_ECDSA;
+				bool version = protocol >= TlsProtocol.TLS12 || (c.CipherMode == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherMode.CBC && c.MacLength == 20);
+				if (bulk && exchange && version)
+					result |= suite;
+			}
+			return result;
+		}
+
+		internal static bool IsEcdhe(TlsCipher c)
+		{
+			return c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_RSA || c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_ECDSA;
+		}
+
+		protected override void Handshake()
+		{
+			TlsVersion versions = this.parameters.jaokh();
+			TlsProtocol max = (versions & TlsVersion.TLS12) != 0 ? TlsProtocol.TLS12 : (versions & TlsVersion.TLS11) != 0 ? TlsProtocol.TLS11 : TlsProtocol.TLS10;
+			if ((versions & (TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12)) == 0)
+				throw new TlsException(szats.ProtocolVersion, "No TLS version up to 1.2 is enabled.");
+			TlsCipherSuite suites = FilterSupported(this.parameters.jtiun(), max);
+			if (suites == TlsCipherSuite.None)
+				throw new TlsException(szats.HandshakeFailure, "No usable cipher suite is enabled.");
+
+			TlsSession offered = this.parameters.Session;
+			if (offered != null && (offered.IsPsk || offered.IsPlaceholder))
+				offered = null;
+			bool ems = (this.parameters.Options & TlsOptions.DisableExtendedMasterSecret) == 0;
+			jxiyp writer = new jxiyp();
+			HelloExtensions.WriteSupportedGroups(writer, max, this.parameters);
+			if (max >= TlsProtocol.TLS12)
+				HelloExtensions.WriteSignatureAlgorithms(writer, this.parameters, suites);
+			if (ems)
+				HelloExtensions.WriteExtendedMasterSecret(writer);
+			HelloExtensions.WriteAlpn(writer, this.parameters.GetApplicationLayerProtocols());
+			if (this.parameters.SendOcspStatusRequest)
+				HelloExtensions.WriteCommonExtensions(writer);
+			tdjop hello = new tdjop(max, suites, true, this.parameters, offered == null ? null : offered.SessionId, this.parameters.CommonName, writer.dexif());
+			this.clientRandom = hello.rpouo;
+			this.Send(hello);
+
+			HandshakeType type;
+			byte[] data = this.Receive(out type);
+			if (type != HandshakeType.ServerHello)
+				throw new TlsException(szats.fwcsd, fpyaw.qkhgj("Received unexpected {0}.", type));
+			mzqld serverHello = new mzqld(data, 0, data.Length);
+			this.cipher = hello.seoif(serverHello, versions);
+			this.protocol = this.cipher.Protocol;
+			if ((FilterSupported(suites, this.protocol) & TlsCipher.yhffz(this.cipher.SuiteId)) == 0)
+				throw new TlsException(szats.HandshakeFailure, "Unexpected cipher suite.");
+			if ((this.parameters.Version & TlsVersion.TLS13) != 0 && serverHello.IsDowngradeMarked)
+				throw new TlsException(szats.IllegalParameter, "The server signals a downgrade from TLS 1.3.");
+			this.serverRandom = serverHello.rpouo;
+			tzply<byte> renegotiation = serverHello.ntqbb(kbdjy.ikdwa, false);
+			if (!renegotiation.ejzto && (renegotiation.igxxi != 1 || renegotiation[0] != 0))
+				throw new TlsException(szats.HandshakeFailure, "Invalid renegotiation_info extension.");
+			this.extendedMasterSecret = ems && serverHello.ntqbb(kbdjy.defdb, true).igxxi == 2;
+			tzply<byte> alpn = serverHello.ntqbb(kbdjy.hprtz, true);
+			if (!alpn.ejzto)
+				this.applicationProtocol = TlsExtension.Create(ulljb.ttuvh, alpn, HandshakeType.ServerHello).As<ApplicationLayerProtocolNegotiationExtension>().SelectedProtocol;
+			bool resumed = offered != null && offered.SessionId != null && offered.SessionId.Length > 0 && ahynv.hjjqi(offered.SessionId, serverHello.vltjx);
+			serverHello.urggb = resumed;
+			this.Accept(serverHello, data);
+
+			if (resumed)
+			{
+				if (offered.HasExtendedMasterSecret != this.extendedMasterSecret)
+					throw new TlsException(szats.HandshakeFailure, "The resumed session differs in extended_master_secret.");
+				this.masterSecret = (byte[])offered.MasterSecret.Clone();
+				this.remoteChain = offered.RemoteCertificateChain;
+				this.session = offered;
+				this.IsResumed = true;
+				this.DeriveKeys();
+				this.ReceiveFinished();
+				this.SendChangeCipherSpec();
+				this.SendFinished();
+				return;
+			}
+
+			ServerKeyExchangeMessage keyExchange = null;
+			bool certificateRequested = false;
+			while (type != HandshakeType.ServerHelloDone)
+			{
+				data = this.Receive(out type);
+				yjfte message;
+				switch (type)
+				{
+					case HandshakeType.Certificate:
+						izeuw certificate = new izeuw(data, 0, data.Length);
+						this.remoteChain = certificate.ihlwi();
+						message = certificate;
+						break;
+					case HandshakeType.CertificateStatus:
+						message = new CertificateStatusMessage(data, 0, data.Length);
+						break;
+					case HandshakeType.ServerKeyExchange:
+						keyExchange = new ServerKeyExchangeMessage(data, 0, data.Length, IsEcdhe(this.cipher), this.protocol);
+						message = keyExchange;
+						break;
+					case HandshakeType.CertificateRequest:
+						message = new qjrmj(data, 0, data.Length, this.protocol);
+						certificateRequested = true;
+						break;
+					case HandshakeType.ServerHelloDone:
+						message = new bovos(data, 0, data.Length);
+						break;
+					default:
+						throw new TlsException(szats.fwcsd, fpyaw.qkhgj("Received unexpected {0}.", type));
+				}
+				this.Accept(message, data);
+				if (type == HandshakeType.Certificate)
+					this.ValidateServerCertificate();
+			}
+			if (this.remoteChain == null || this.remoteChain.LeafCertificate == null)
+				throw new TlsException(szats.HandshakeFailure, "The server sent no certificate.");
+			Certificate leaf = this.remoteChain.LeafCertificate;
+
+			byte[] premasterSecret;
+			byte[] exchangeKeys;
+			if (this.cipher.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.RSA)
+			{
+				premasterSecret = CryptoHelper.GetRandomBytes(48);
+				premasterSecret[0] = (byte)(hello.lcooj >> 8);
+				premasterSecret[1] = (byte)hello.lcooj;
+				using (RSA rsa = leaf.llbkt().GetRSAPublicKey())
+				{
+					if (rsa == null)
+						throw new TlsException(szats.UnsupportedCertificate, "The server certificate has no RSA key.");
+					exchangeKeys = rsa.Encrypt(premasterSecret, RSAEncryptionPadding.Pkcs1);
+				}
+			}
+			else
+			{
+				if (keyExchange == null)
+					throw new TlsException(szats.fwcsd, "The server sent no ServerKeyExchange.");
+				TlsSignature.Verify(leaf, keyExchange.SignatureScheme, ahynv.dhset(ahynv.dhset(this.clientRandom, this.serverRandom), keyExchange.Parameters), keyExchange.Signature);
+				if (IsEcdhe(this.cipher))
+				{
+					if (!EcdheKeyShare.IsSupported(keyExchange.Curve) || !hello.kzedx(keyExchange.Curve))
+						throw new TlsException(szats.IllegalParameter, "The server chose a curve that was not offered.");
+					using (EcdheKeyShare share = new EcdheKeyShare(keyExchange.Curve))
+					{
+						exchangeKeys = share.PublicKey;
+						premasterSecret = share.Agree(keyExchange.PublicKey);
+					}
+				}
+				else
+				{
+					BigInteger p = new BigInteger(keyExchange.Prime, true, true);
+					if (p.GetBitLength() < this.parameters.MinimumDiffieHellmanKeySize)
+						throw new TlsException(szats.InsufficientSecurity, "The server's Diffie-Hellman group is too small.");
+					BigInteger y = new BigInteger(keyExchange.PublicKey, true, true);
+					if (y <= 1 || y >= p - 1)
+						throw new TlsException(szats.IllegalParameter, "Invalid Diffie-Hellman public key.");
+					BigInteger x = new BigInteger(CryptoHelper.GetRandomBytes(keyExchange.Prime.Length), true, true) % (p - 2) + 1;
+					exchangeKeys = BigInteger.ModPow(new BigInteger(keyExchange.Generator, true, true), x, p).ToByteArray(true, true);
+					premasterSecret = BigInteger.ModPow(y, x, p).ToByteArray(true, true);
+				}
+			}
+
+			CertificateChain localChain = null;
+			if (certificateRequested)
+			{
+				localChain = this.parameters.Certificate;
+				if (localChain != null && (localChain.LeafCertificate == null || !localChain.LeafCertificate.HasPrivateKey()))
+					localChain = null;
+				this.Send(new izeuw(localChain, this.parameters));
+			}
+			this.Send(new ClientKeyExchangeMessage(exchangeKeys, IsEcdhe(this.cipher)));
+			this.DeriveMasterSecret(premasterSecret);
+			if (localChain != null)
+			{
+				Certificate own = localChain.LeafCertificate;
+				int scheme = TlsSignature.Choose(own, this.protocol, tzply<byte>.mlqfs);
+				this.Send(new CertificateVerifyMessage(scheme, TlsSignature.Sign(own, scheme, this.TranscriptBytes())));
+			}
+			this.SendChangeCipherSpec();
+			this.SendFinished();
+			this.ReceiveFinished();
+
+			this.session = new TlsSession(serverHello.vltjx, this.masterSecret, this.remoteChain, localChain, this.extendedMasterSecret);
+			dswky cache = this.parameters.xvvdf();
+			if (cache != null && serverHello.vltjx.Length > 0)
+				cache.uwzrt(serverHello.vltjx, this.session);
+		}
+
+		private void ValidateServerCertificate()
+		{
+			ICertificateVerifier verifier = this.parameters.CertificateVerifier;
+			if (verifier == null)
+				return;
+			TlsCertificateAcceptance acceptance = verifier.Verify(this.socket, this.parameters.CommonName, this.remoteChain);
+			if (acceptance != TlsCertificateAcceptance.Accept)
+				throw new TlsException(szats.BadCertificate, fpyaw.qkhgj("Server certificate was rejected by the verifier because of {0}.", acceptance));
+		}
+	}
+}
