@@ -135,5 +135,199 @@ namespace Security.Tests
 					}
 				});
 		}
+
+		[Fact]
+		public void ServerServesSslStreamClient()
+		{
+			TlsParameters parameters = new TlsParameters();
+			parameters.Certificate = ToChain(RsaCertificate.Value);
+			parameters.SetApplicationLayerProtocols("h2", "http/1.1");
+			OverLoopback(
+				tcp =>
+				{
+					using (Tls12Server server = new Tls12Server(tcp, parameters))
+					{
+						server.Negotiate();
+						Assert.Equal("http/1.1", server.ApplicationProtocol);
+						byte[] buffer = new byte[100];
+						int n = server.Receive(buffer, 0, buffer.Length);
+						server.Send(buffer, 0, n);
+					}
+				},
+				tcp =>
+				{
+					using (SslStream ssl = new SslStream(tcp, false, (sender, certificate, chain, errors) => true))
+					{
+						SslClientAuthenticationOptions options = new SslClientAuthenticationOptions();
+						options.TargetHost = "localhost";
+						options.EnabledSslProtocols = SslProtocols.Tls12;
+						options.ApplicationProtocols = new System.Collections.Generic.List<SslApplicationProtocol> { SslApplicationProtocol.Http11 };
+						ssl.AuthenticateAsClient(options);
+						Assert.Equal(SslProtocols.Tls12, ssl.SslProtocol);
+						ssl.Write(Encoding.ASCII.GetBytes("pong"));
+						byte[] buffer = new byte[100];
+						Assert.Equal("pong", Encoding.ASCII.GetString(buffer, 0, ssl.Read(buffer, 0, buffer.Length)));
+					}
+				});
+		}
+
+		private static readonly Lazy<X509Certificate2> EcdsaCertificate = new Lazy<X509Certificate2>(() => CreateCertificate(true));
+
+		// openssl s_server -www on a free loopback port with the certificate and the one suite given
+		private static Process StartOpenSslServer(X509Certificate2 cert, string version, string suite, out int port)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "tls12-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			AsymmetricAlgorithm key = (AsymmetricAlgorithm)cert.GetRSAPrivateKey() ?? cert.GetECDsaPrivateKey();
+			File.WriteAllText(Path.Combine(dir, "cert.pem"), cert.ExportCertificatePem());
+			File.WriteAllText(Path.Combine(dir, "key.pem"), key.ExportPkcs8PrivateKeyPem());
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			ProcessStartInfo info = new ProcessStartInfo("openssl");
+			foreach (string arg in new[] { "s_server", "-accept", "127.0.0.1:" + port, "-cert", Path.Combine(dir, "cert.pem"), "-key", Path.Combine(dir, "key.pem"), version, "-cipher", suite + ":@SECLEVEL=0", "-www", "-quiet" })
+				info.ArgumentList.Add(arg);
+			info.RedirectStandardInput = true;
+			info.RedirectStandardOutput = true;
+			info.RedirectStandardError = true;
+			Process process = Process.Start(info);
+			for (int i = 0; i < 100; i++)
+			{
+				try
+				{
+					using (TcpClient tcp = new TcpClient())
+					{
+						tcp.Connect(IPAddress.Loopback, port);
+						return process;
+					}
+				}
+				catch (SocketException)
+				{
+					System.Threading.Thread.Sleep(50);
+				}
+			}
+			return process;
+		}
+
+		[Theory]
+		[InlineData("-tls1_2", "ECDHE-ECDSA-CHACHA20-POLY1305", true, "ECDHE_ECDSA_WITH_CHACHA20_POLY1305_SHA256")]
+		[InlineData("-tls1_2", "DHE-RSA-AES256-SHA256", false, "DHE_RSA_WITH_AES_256_CBC_SHA256")]
+		[InlineData("-tls1_1", "ECDHE-RSA-AES256-SHA", false, "ECDHE_RSA_WITH_AES_256_CBC_SHA")]
+		[InlineData("-tls1", "AES128-SHA", false, "RSA_WITH_AES_128_CBC_SHA")]
+		public void ClientGetsPageFromOpenSslAndResumes(string version, string suite, bool ecdsa, string expected)
+		{
+			int port;
+			using (Process server = StartOpenSslServer((ecdsa ? EcdsaCertificate : RsaCertificate).Value, version, suite, out port))
+			{
+				try
+				{
+					TlsParameters parameters = ClientParameters(TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12);
+					TlsSession session = null;
+					for (int round = 0; round < 2; round++)
+					{
+						using (TcpClient tcp = new TcpClient())
+						{
+							tcp.Connect(IPAddress.Loopback, port);
+							using (Tls12Client client = new Tls12Client(tcp.GetStream(), parameters, null))
+							{
+								client.Negotiate();
+								Assert.Equal(expected, client.Cipher.ToString());
+								Assert.Equal(round == 1, client.IsResumed);
+								byte[] request = Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\n\r\n");
+								client.Send(request, 0, request.Length);
+								byte[] buffer = new byte[100];
+								Assert.StartsWith("HTTP/1.0 200", Encoding.ASCII.GetString(buffer, 0, client.Receive(buffer, 0, buffer.Length)));
+								session = client.Session;
+							}
+						}
+						parameters = ClientParameters(TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12);
+						parameters.Session = session;
+					}
+				}
+				finally
+				{
+					server.Kill();
+				}
+			}
+		}
+
+		[Fact]
+		public void PrfGivesTheKnownTls12Output()
+		{
+			byte[] output = TlsPrf.Derive(SignatureHashAlgorithm.SHA256, Convert.FromHexString("9bbe436ba940f017b17652849a71db35"), "test label", Convert.FromHexString("a0ba9f936cda311827a6f796ffd5198c"), 100);
+			Assert.Equal("e3f229ba727be17b8d122620557cd453c2aab21d07c3d495329b52d4e61edb5a6b301791e90d35c9c9a46b4e14baf9af0fa022f7077def17abfd3797c0564bab4fbc91666e9def9b97fce34f796789baa48082d122ee42c5a72e5a5110fff70187347b66", Convert.ToHexString(output).ToLowerInvariant());
+		}
+
+		[Theory]
+		[InlineData(-17)] // the penultimate block's last byte: the padding goes wrong
+		[InlineData(5)] // the explicit IV: the first block and so the MAC go wrong
+		public void CbcRecordWithBadPaddingOrMacIsRefused(int flip)
+		{
+			TlsCipher suite = TlsCipher.rfkaq(TlsCipherSuiteId.RSA_WITH_AES_128_CBC_SHA, (int)TlsProtocol.TLS12);
+			byte[] key = new byte[16], iv = new byte[16], macKey = new byte[20];
+			CbcRecordEncryptor encryptor = new CbcRecordEncryptor(suite, key, iv, macKey);
+			byte[] buffer = new byte[200];
+			byte[] header = { 23, 3, 3, 0, 40 };
+			header.CopyTo(buffer, 0);
+			int length = encryptor.yvkkq(buffer, 45);
+			byte[] good = (byte[])buffer.Clone();
+			Assert.Equal(45, new CbcRecordDecryptor(suite, key, (byte[])iv.Clone(), macKey).yvkkq(good, length));
+
+			buffer[flip < 0 ? length + flip : flip] ^= 1;
+			TlsException ex = Assert.Throws<TlsException>(() => new CbcRecordDecryptor(suite, key, (byte[])iv.Clone(), macKey).yvkkq(buffer, length));
+			Assert.Equal(szats.BadRecordMac, ex.Alert.Description);
+		}
+
+		// changes the last byte of the first write: the ClientHello's padding, which no key depends on
+		private sealed class TamperingStream : Stream
+		{
+			private readonly Stream inner;
+			private bool done;
+
+			public TamperingStream(Stream inner) { this.inner = inner; }
+			public override bool CanRead => true;
+			public override bool CanSeek => false;
+			public override bool CanWrite => true;
+			public override long Length => throw new NotSupportedException();
+			public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+			public override void Flush() => inner.Flush();
+			public override int Read(byte[] buffer, int offset, int count) => inner.Read(buffer, offset, count);
+			public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+			public override void SetLength(long value) => throw new NotSupportedException();
+
+			public override void Write(byte[] buffer, int offset, int count)
+			{
+				if (!done)
+					buffer[offset + count - 1] ^= 1;
+				done = true;
+				inner.Write(buffer, offset, count);
+			}
+		}
+
+		[Fact]
+		public void FinishedWithWrongVerifyDataIsRefused()
+		{
+			TlsParameters serverParameters = new TlsParameters();
+			serverParameters.Certificate = ToChain(RsaCertificate.Value);
+			TlsParameters clientParameters = ClientParameters(TlsVersion.TLS12);
+			clientParameters.Options = TlsOptions.DisableExtendedMasterSecret;
+			OverLoopback(
+				tcp =>
+				{
+					using (Tls12Server server = new Tls12Server(tcp, serverParameters))
+					{
+						TlsException ex = Assert.Throws<TlsException>(() => server.Negotiate());
+						Assert.Equal(szats.DecryptError, ex.Alert.Description);
+					}
+				},
+				tcp =>
+				{
+					using (Tls12Client client = new Tls12Client(new TamperingStream(tcp), clientParameters, null))
+					{
+						Assert.Throws<TlsException>(() => client.Negotiate());
+					}
+				});
+		}
 	}
 }

@@ -1,0 +1,219 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using Rebex.Net;
+using Rebex.Security.Certificates;
+using Rebex.Security.Cryptography;
+using BigInteger = System.Numerics.BigInteger;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The server handshake of TLS 1.0-1.2 (RFC 5246 7.3): reads the ClientHello (tdjop), picks the version
+	/// and the first suite of its own preference that the client offers and its certificate can serve,
+	/// sends ServerHello, Certificate, ServerKeyExchange for (EC)DHE and optionally CertificateRequest, then
+	/// takes the client's key exchange and Finished and answers with its own.
+	/// </summary>
+	internal sealed class Tls12Server : Tls12Channel
+	{
+		public Tls12Server(Stream stream, TlsParameters parameters) : base(stream, parameters, TlsConnectionEnd.Server)
+		{
+		}
+
+		/// <summary>
+		/// Whether the server asks the client for a certificate (CertificateRequest).
+		/// </summary>
+		public bool RequestClientCertificate { get; set; }
+
+		protected override void Handshake()
+		{
+			HandshakeType type;
+			byte[] data = this.Receive(out type);
+			if (type != HandshakeType.ClientHello)
+				throw new TlsException(szats.fwcsd, fpyaw.qkhgj("Received unexpected {0}.", type));
+			tdjop hello = new tdjop(data, 0, data.Length);
+			this.Accept(hello, data);
+			this.protocol = hello.xwgxf(this.parameters.jaokh() & ~TlsVersion.TLS13);
+			if (this.protocol < TlsProtocol.TLS10)
+				throw new TlsException(szats.ProtocolVersion, "SSL 3.0 is not supported.");
+			this.clientRandom = hello.rpouo;
+
+			CertificateChain chain = this.parameters.Certificate;
+			if (chain == null || chain.LeafCertificate == null || !chain.LeafCertificate.HasPrivateKey())
+				throw new TlsException(szats.HandshakeFailure, "The server has no certificate with a private key.");
+			Certificate leaf = chain.LeafCertificate;
+			bool ecdsa = TlsSignature.IsEcdsa(leaf);
+			bjitn curve = hello.mxgsi(this.parameters, this.protocol);
+			if (!EcdheKeyShare.IsSupported(curve))
+				curve = 0;
+			TlsCipherSuite allowed = Tls12Client.FilterSupported(this.parameters.jtiun(), this.protocol);
+			foreach (TlsCipherSuite suite in TlsCipher.fxgtx(allowed, this.parameters.GetPreferredSuites()))
+			{
+				TlsCipherSuiteId id = TlsCipher.pfjqh(suite);
+				TlsCipher candidate = TlsCipher.rfkaq(id, (int)this.protocol);
+				if (!hello.drbeh(id) || candidate == null)
+					continue;
+				TlsKeyExchangeAlgorithm exchange = candidate.KeyExchangeAlgorithm;
+				if (exchange == TlsKeyExchangeAlgorithm.ECDHE_ECDSA ? ecdsa && curve != 0 : !ecdsa && (exchange != TlsKeyExchangeAlgorithm.ECDHE_RSA || curve != 0))
+				{
+					this.cipher = candidate;
+					break;
+				}
+			}
+			if (this.cipher == TlsCipher.None)
+				throw new TlsException(szats.HandshakeFailure, "The client offers no cipher suite the server can use.");
+
+			byte[] renegotiation = hello.bxvwr();
+			if (renegotiation != null && (renegotiation.Length != 1 || renegotiation[0] != 0))
+				throw new TlsException(szats.HandshakeFailure, "Invalid renegotiation_info extension.");
+			this.extendedMasterSecret = hello.dctmk() && (this.parameters.Options & TlsOptions.DisableExtendedMasterSecret) == 0;
+			string[] protocols = this.parameters.GetApplicationLayerProtocols();
+			if (protocols != null && protocols.Length > 0)
+			{
+				jxaao<string> offered = hello.wxzba();
+				foreach (string name in protocols)
+				{
+					foreach (string item in offered)
+					{
+						if (this.applicationProtocol == null && item == name)
+							this.applicationProtocol = name;
+					}
+				}
+			}
+
+			jxiyp writer = new jxiyp();
+			if (renegotiation != null)
+				HelloExtensions.WriteRenegotiationInfo(writer, null, null);
+			if (this.extendedMasterSecret)
+				HelloExtensions.WriteExtendedMasterSecret(writer);
+			bool ecdhe = Tls12Client.IsEcdhe(this.cipher);
+			if (ecdhe)
+				writer.rkxnm(new byte[] { 0, 11, 0, 2, 1, 0 });
+			if (this.applicationProtocol != null)
+				ycfkp.neadq(writer, new[] { this.applicationProtocol });
+			dswky cache = this.parameters.xvvdf();
+			byte[] sessionId = cache == null ? null : CryptoHelper.GetRandomBytes(32);
+			mzqld serverHello = new mzqld(this.protocol, (this.parameters.Version & TlsVersion.TLS13) != 0, sessionId, this.cipher.SuiteId, writer.dexif());
+			this.serverRandom = serverHello.rpouo;
+			this.Send(serverHello);
+			this.Send(new izeuw(chain, this.parameters));
+
+			EcdheKeyShare share = null;
+			DiffieHellmanParameters group = this.parameters.EphemeralDiffieHellmanParameters;
+			BigInteger secret = BigInteger.Zero;
+			try
+			{
+				if (this.cipher.KeyExchangeAlgorithm != TlsKeyExchangeAlgorithm.RSA)
+				{
+					jxiyp keyParameters = new jxiyp();
+					if (ecdhe)
+					{
+						share = new EcdheKeyShare(curve);
+						keyParameters.zzlll(3);
+						keyParameters.ykihl((ushort)curve);
+						byte[] point = share.PublicKey;
+						keyParameters.zzlll((byte)point.Length);
+						keyParameters.rkxnm(point);
+					}
+					else
+					{
+						if (group.P == null)
+							DiffieHellmanHelper.TryGetGroup(Rebex.Net.Tls13.FfdheGroup.Ffdhe2048, out group);
+						BigInteger p = new BigInteger(group.P, true, true);
+						secret = new BigInteger(CryptoHelper.GetRandomBytes(group.P.Length), true, true) % (p - 2) + 1;
+						foreach (byte[] value in new[] { group.P, group.G, BigInteger.ModPow(new BigInteger(group.G, true, true), secret, p).ToByteArray(true, true) })
+						{
+							keyParameters.ykihl((ushort)value.Length);
+							keyParameters.rkxnm(value);
+						}
+					}
+					byte[] signed = keyParameters.dexif();
+					tzply<byte> schemes = hello.ntqbb(kbdjy.uwhdr, false);
+					int scheme = TlsSignature.Choose(leaf, this.protocol, schemes.igxxi > 2 ? schemes.jlatj(2) : tzply<byte>.mlqfs);
+					byte[] signature = TlsSignature.Sign(leaf, scheme, ahynv.dhset(ahynv.dhset(this.clientRandom, this.serverRandom), signed));
+					this.Send(new ServerKeyExchangeMessage(signed, scheme, signature));
+				}
+				if (this.RequestClientCertificate)
+					this.Send(new qjrmj(this.parameters.qjmgo(), this.protocol));
+				this.Send(new bovos());
+
+				if (this.RequestClientCertificate)
+				{
+					data = this.Receive(out type);
+					if (type != HandshakeType.Certificate)
+						throw new TlsException(szats.fwcsd, fpyaw.qkhgj("Received unexpected {0}.", type));
+					izeuw certificate = new izeuw(data, 0, data.Length);
+					this.remoteChain = certificate.ihlwi();
+					this.Accept(certificate, data);
+				}
+				data = this.Receive(out type);
+				if (type != HandshakeType.ClientKeyExchange)
+					throw new TlsException(szats.fwcsd, fpyaw.qkhgj("Received unexpected {0}.", type));
+				ClientKeyExchangeMessage keyExchange = new ClientKeyExchangeMessage(data, 0, data.Length, ecdhe);
+				this.Accept(keyExchange, data);
+				byte[] premasterSecret;
+				if (ecdhe)
+					premasterSecret = share.Agree(keyExchange.ExchangeKeys);
+				else if (this.cipher.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.RSA)
+					premasterSecret = this.DecryptPremasterSecret(leaf, keyExchange.ExchangeKeys, hello.lcooj);
+				else
+				{
+					BigInteger p = new BigInteger(group.P, true, true);
+					BigInteger y = new BigInteger(keyExchange.ExchangeKeys, true, true);
+					if (y <= 1 || y >= p - 1)
+						throw new TlsException(szats.IllegalParameter, "Invalid Diffie-Hellman public key.");
+					premasterSecret = BigInteger.ModPow(y, secret, p).ToByteArray(true, true);
+				}
+				this.DeriveMasterSecret(premasterSecret);
+			}
+			finally
+			{
+				if (share != null)
+					share.Dispose();
+			}
+
+			if (this.remoteChain != null && this.remoteChain.LeafCertificate != null)
+			{
+				byte[] signed = this.TranscriptBytes();
+				data = this.Receive(out type);
+				if (type != HandshakeType.CertificateVerify)
+					throw new TlsException(szats.fwcsd, fpyaw.qkhgj("Received unexpected {0}.", type));
+				CertificateVerifyMessage verify = new CertificateVerifyMessage(data, 0, data.Length, this.protocol);
+				TlsSignature.Verify(this.remoteChain.LeafCertificate, verify.SignatureScheme, signed, verify.Signature);
+				this.Accept(verify, data);
+			}
+			this.ReceiveFinished();
+			this.SendChangeCipherSpec();
+			this.SendFinished();
+
+			this.session = new TlsSession(serverHello.vltjx, this.masterSecret, this.remoteChain, chain, this.extendedMasterSecret);
+			if (cache != null)
+				cache.uwzrt(serverHello.vltjx, this.session);
+		}
+
+		/// <summary>
+		/// Decrypts the RSA-encrypted premaster secret; a wrong padding, length or version gives a random
+		/// secret instead, so the failure shows only at Finished (RFC 5246 7.4.7.1).
+		/// </summary>
+		private byte[] DecryptPremasterSecret(Certificate leaf, byte[] encrypted, int clientVersion)
+		{
+			byte[] random = CryptoHelper.GetRandomBytes(48);
+			random[0] = (byte)(clientVersion >> 8);
+			random[1] = (byte)clientVersion;
+			using (RSA rsa = leaf.llbkt().GetRSAPrivateKey())
+			{
+				try
+				{
+					byte[] premasterSecret = rsa.Decrypt(encrypted, RSAEncryptionPadding.Pkcs1);
+					if (premasterSecret.Length == 48 && premasterSecret[0] == random[0] && premasterSecret[1] == random[1])
+						return premasterSecret;
+				}
+				catch (CryptographicException)
+				{
+				}
+			}
+			return random;
+		}
+	}
+}
