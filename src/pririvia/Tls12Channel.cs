@@ -250,6 +250,15 @@ namespace pririvia
 			this.transcript.Write(data, 0, data.Length);
 		}
 
+		/// <summary>
+		/// Takes a message that was already sent (the ClientHello of a TLS 1.3 attempt) into the state and the transcript.
+		/// </summary>
+		protected void Sent(yjfte message, byte[] data)
+		{
+			HandshakeStateMachine.ProcessSent(ref this.state, message, this.role);
+			this.transcript.Write(data, 0, data.Length);
+		}
+
 		private void ReceiveAlert(int length)
 		{
 			if (length != 2)

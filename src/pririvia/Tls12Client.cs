@@ -18,10 +18,20 @@ namespace pririvia
 	internal sealed class Tls12Client : Tls12Channel
 	{
 		private readonly TlsSocket socket;
+		private readonly byte[] sentHello;
 
-		public Tls12Client(Stream stream, TlsParameters parameters, TlsSocket socket) : base(stream, parameters, TlsConnectionEnd.Client)
+		public Tls12Client(Stream stream, TlsParameters parameters, TlsSocket socket) : this(stream, parameters, socket, null)
+		{
+		}
+
+		/// <summary>
+		/// A client that goes on from a ClientHello already sent (a TLS 1.3 attempt that the server answered with
+		/// an older version); the stream gives the bytes already read first.
+		/// </summary>
+		public Tls12Client(Stream stream, TlsParameters parameters, TlsSocket socket, byte[] sentHello) : base(stream, parameters, TlsConnectionEnd.Client)
 		{
 			this.socket = socket;
+			this.sentHello = sentHello;
 		}
 
 		/// <summary>
@@ -79,9 +89,19 @@ namespace pririvia
 			HelloExtensions.WriteAlpn(writer, this.parameters.GetApplicationLayerProtocols());
 			if (this.parameters.SendOcspStatusRequest)
 				HelloExtensions.WriteCommonExtensions(writer);
-			tdjop hello = new tdjop(max, suites, true, this.parameters, offered == null ? null : offered.SessionId, this.parameters.CommonName, writer.dexif());
+			tdjop hello;
+			if (this.sentHello == null)
+			{
+				hello = new tdjop(max, suites, true, this.parameters, offered == null ? null : offered.SessionId, this.parameters.CommonName, writer.dexif());
+				this.Send(hello);
+			}
+			else
+			{
+				hello = new tdjop(this.sentHello, 0, this.sentHello.Length);
+				ems = hello.dctmk();
+				this.Sent(hello, this.sentHello);
+			}
 			this.clientRandom = hello.rpouo;
-			this.Send(hello);
 
 			HandshakeType type;
 			byte[] data = this.Receive(out type);
@@ -102,7 +122,7 @@ namespace pririvia
 			tzply<byte> alpn = serverHello.ntqbb(kbdjy.hprtz, true);
 			if (!alpn.ejzto)
 				this.applicationProtocol = TlsExtension.Create(ulljb.ttuvh, alpn, HandshakeType.ServerHello).As<ApplicationLayerProtocolNegotiationExtension>().SelectedProtocol;
-			bool resumed = offered != null && offered.SessionId != null && offered.SessionId.Length > 0 && ahynv.hjjqi(offered.SessionId, serverHello.vltjx);
+			bool resumed = offered != null && offered.SessionId != null && offered.SessionId.Length > 0 && ahynv.hjjqi(offered.SessionId, serverHello.vltjx) && ahynv.hjjqi(hello.vltjx, serverHello.vltjx);
 			serverHello.urggb = resumed;
 			this.Accept(serverHello, data);
 
@@ -223,9 +243,7 @@ namespace pririvia
 			this.ReceiveFinished();
 
 			this.session = new TlsSession(serverHello.vltjx, this.masterSecret, this.remoteChain, localChain, this.extendedMasterSecret);
-			dswky cache = this.parameters.xvvdf();
-			if (cache != null && serverHello.vltjx.Length > 0)
-				cache.uwzrt(serverHello.vltjx, this.session);
+			this.session.CipherSuite = this.cipher.SuiteId;
 		}
 
 		private void ValidateServerCertificate()

@@ -17,8 +17,19 @@ namespace pririvia
 	/// </summary>
 	internal sealed class Tls12Server : Tls12Channel
 	{
-		public Tls12Server(Stream stream, TlsParameters parameters) : base(stream, parameters, TlsConnectionEnd.Server)
+		private readonly byte[] receivedHello;
+
+		public Tls12Server(Stream stream, TlsParameters parameters) : this(stream, parameters, null)
 		{
+		}
+
+		/// <summary>
+		/// A server that goes on from a ClientHello already read (by a TLS 1.3 server that found the client
+		/// speaks an older version); the stream gives the bytes read after it first.
+		/// </summary>
+		public Tls12Server(Stream stream, TlsParameters parameters, byte[] receivedHello) : base(stream, parameters, TlsConnectionEnd.Server)
+		{
+			this.receivedHello = receivedHello;
 		}
 
 		/// <summary>
@@ -28,8 +39,8 @@ namespace pririvia
 
 		protected override void Handshake()
 		{
-			HandshakeType type;
-			byte[] data = this.Receive(out type);
+			HandshakeType type = HandshakeType.ClientHello;
+			byte[] data = this.receivedHello ?? this.Receive(out type);
 			if (type != HandshakeType.ClientHello)
 				throw new TlsException(szats.fwcsd, fpyaw.qkhgj("Received unexpected {0}.", type));
 			tdjop hello = new tdjop(data, 0, data.Length);
@@ -82,6 +93,14 @@ namespace pririvia
 				}
 			}
 
+			dswky cache = this.parameters.xvvdf();
+			TlsSession resumed = cache == null || hello.vltjx.Length == 0 ? null : cache.wwfau(hello.vltjx);
+			if (resumed != null && (resumed.IsPlaceholder || resumed.HasExtendedMasterSecret != this.extendedMasterSecret || !hello.drbeh(resumed.CipherSuite)
+				|| (allowed & TlsCipher.yhffz(resumed.CipherSuite)) == 0))
+				resumed = null;
+			if (resumed != null)
+				this.cipher = TlsCipher.rfkaq(resumed.CipherSuite, (int)this.protocol);
+
 			jxiyp writer = new jxiyp();
 			if (renegotiation != null)
 				HelloExtensions.WriteRenegotiationInfo(writer, null, null);
@@ -92,11 +111,22 @@ namespace pririvia
 				writer.rkxnm(new byte[] { 0, 11, 0, 2, 1, 0 });
 			if (this.applicationProtocol != null)
 				ycfkp.neadq(writer, new[] { this.applicationProtocol });
-			dswky cache = this.parameters.xvvdf();
-			byte[] sessionId = cache == null ? null : CryptoHelper.GetRandomBytes(32);
+			byte[] sessionId = resumed != null ? hello.vltjx : cache == null ? null : CryptoHelper.GetRandomBytes(32);
 			mzqld serverHello = new mzqld(this.protocol, (this.parameters.Version & TlsVersion.TLS13) != 0, sessionId, this.cipher.SuiteId, writer.dexif());
 			this.serverRandom = serverHello.rpouo;
 			this.Send(serverHello);
+			if (resumed != null)
+			{
+				this.masterSecret = (byte[])resumed.MasterSecret.Clone();
+				this.remoteChain = resumed.RemoteCertificateChain;
+				this.session = resumed;
+				this.IsResumed = true;
+				this.DeriveKeys();
+				this.SendChangeCipherSpec();
+				this.SendFinished();
+				this.ReceiveFinished();
+				return;
+			}
 			this.Send(new izeuw(chain, this.parameters));
 
 			EcdheKeyShare share = null;
@@ -188,6 +218,7 @@ namespace pririvia
 			this.SendFinished();
 
 			this.session = new TlsSession(serverHello.vltjx, this.masterSecret, this.remoteChain, chain, this.extendedMasterSecret);
+			this.session.CipherSuite = this.cipher.SuiteId;
 			if (cache != null)
 				cache.uwzrt(serverHello.vltjx, this.session);
 		}

@@ -137,7 +137,7 @@ namespace Security.Tests
 		}
 
 		[Fact]
-		public void ServerServesSslStreamClient()
+		public void ServerServesSslStreamClientWithAlpnAndClientCertificate()
 		{
 			TlsParameters parameters = new TlsParameters();
 			parameters.Certificate = ToChain(RsaCertificate.Value);
@@ -147,8 +147,10 @@ namespace Security.Tests
 				{
 					using (Tls12Server server = new Tls12Server(tcp, parameters))
 					{
+						server.RequestClientCertificate = true;
 						server.Negotiate();
 						Assert.Equal("http/1.1", server.ApplicationProtocol);
+						Assert.Equal(RsaCertificate.Value.RawData, server.RemoteCertificateChain.LeafCertificate.GetRawCertData());
 						byte[] buffer = new byte[100];
 						int n = server.Receive(buffer, 0, buffer.Length);
 						server.Send(buffer, 0, n);
@@ -162,6 +164,7 @@ namespace Security.Tests
 						options.TargetHost = "localhost";
 						options.EnabledSslProtocols = SslProtocols.Tls12;
 						options.ApplicationProtocols = new System.Collections.Generic.List<SslApplicationProtocol> { SslApplicationProtocol.Http11 };
+						options.ClientCertificates = new X509CertificateCollection { RsaCertificate.Value };
 						ssl.AuthenticateAsClient(options);
 						Assert.Equal(SslProtocols.Tls12, ssl.SslProtocol);
 						ssl.Write(Encoding.ASCII.GetBytes("pong"));
@@ -169,6 +172,44 @@ namespace Security.Tests
 						Assert.Equal("pong", Encoding.ASCII.GetString(buffer, 0, ssl.Read(buffer, 0, buffer.Length)));
 					}
 				});
+		}
+
+		[Fact]
+		public void OwnClientResumesWithOwnServer()
+		{
+			TlsParameters serverParameters = new TlsParameters();
+			serverParameters.Certificate = ToChain(RsaCertificate.Value);
+			TlsParameters clientParameters = ClientParameters(TlsVersion.TLS12);
+			clientParameters.Certificate = ToChain(EcdsaCertificate.Value);
+			TlsSession session = null;
+			for (int round = 0; round < 2; round++)
+			{
+				OverLoopback(
+					tcp =>
+					{
+						using (Tls12Server server = new Tls12Server(tcp, serverParameters))
+						{
+							server.RequestClientCertificate = round == 0;
+							server.Negotiate();
+							Assert.Equal(round == 1, server.IsResumed);
+							Assert.NotNull(server.RemoteCertificateChain);
+							server.Send(new byte[] { 42 }, 0, 1);
+						}
+					},
+					tcp =>
+					{
+						using (Tls12Client client = new Tls12Client(tcp, clientParameters, null))
+						{
+							client.Negotiate();
+							Assert.Equal(round == 1, client.IsResumed);
+							byte[] buffer = new byte[1];
+							Assert.Equal(1, client.Receive(buffer, 0, 1));
+							session = client.Session;
+						}
+					});
+				clientParameters = ClientParameters(TlsVersion.TLS12);
+				clientParameters.Session = session;
+			}
 		}
 
 		private static readonly Lazy<X509Certificate2> EcdsaCertificate = new Lazy<X509Certificate2>(() => CreateCertificate(true));

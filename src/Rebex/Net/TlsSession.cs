@@ -115,6 +115,13 @@ namespace Rebex.Net {
 				return this.hasExtendedMasterSecret;
 			}
 		}
+		/// <summary>
+		/// The cipher suite of a TLS 1.2 or older session, which its resumption has to keep.
+		/// </summary>
+		internal TlsCipherSuiteId CipherSuite {
+			get;
+			set;
+		}
 		internal pririvia.snefs<pririvia.pnjfi> PskTicket {
 			get {
 				return this.pskTicket;
