@@ -155,7 +155,9 @@ namespace pririvia
 						message = certificate;
 						break;
 					case HandshakeType.CertificateStatus:
-						message = new CertificateStatusMessage(data, 0, data.Length);
+						CertificateStatusMessage status = new CertificateStatusMessage(data, 0, data.Length);
+						HelloExtensions.ApplyStapledResponse(this.remoteChain, status);
+						message = status;
 						break;
 					case HandshakeType.ServerKeyExchange:
 						keyExchange = new ServerKeyExchangeMessage(data, 0, data.Length, IsEcdhe(this.cipher), this.protocol);
@@ -172,11 +174,10 @@ namespace pririvia
 						throw new TlsException(szats.fwcsd, fpyaw.qkhgj("Received unexpected {0}.", type));
 				}
 				this.Accept(message, data);
-				if (type == HandshakeType.Certificate)
-					this.ValidateServerCertificate();
 			}
 			if (this.remoteChain == null || this.remoteChain.LeafCertificate == null)
 				throw new TlsException(szats.HandshakeFailure, "The server sent no certificate.");
+			this.ValidateServerCertificate();
 			Certificate leaf = this.remoteChain.LeafCertificate;
 
 			byte[] premasterSecret;

@@ -370,5 +370,64 @@ namespace Security.Tests
 					}
 				});
 		}
+
+		[Theory]
+		[InlineData("-tls1", "ECDHE-RSA-AES128-SHA", false, "ECDHE_RSA_WITH_AES_128_CBC_SHA")]
+		[InlineData("-tls1_2", "DHE-RSA-AES128-GCM-SHA256", false, "DHE_RSA_WITH_AES_128_GCM_SHA256")]
+		[InlineData("-tls1_2", "ECDHE-ECDSA-AES256-GCM-SHA384", true, "ECDHE_ECDSA_WITH_AES_256_GCM_SHA384")]
+		public void ServerServesOpenSslClient(string version, string suite, bool ecdsa, string expected)
+		{
+			TlsParameters parameters = new TlsParameters();
+			parameters.Version = TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12;
+			parameters.Certificate = ToChain((ecdsa ? EcdsaCertificate : RsaCertificate).Value);
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			ProcessStartInfo info = new ProcessStartInfo("openssl");
+			foreach (string arg in new[] { "s_client", "-connect", "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port, version, "-cipher", suite + ":@SECLEVEL=0", "-quiet", "-ign_eof" })
+				info.ArgumentList.Add(arg);
+			info.RedirectStandardInput = true;
+			info.RedirectStandardOutput = true;
+			info.RedirectStandardError = true;
+			using (Process client = Process.Start(info))
+			using (TcpClient tcp = listener.AcceptTcpClient())
+			using (Tls12Server server = new Tls12Server(tcp.GetStream(), parameters))
+			{
+				listener.Stop();
+				client.StandardInput.Write("ping\n");
+				client.StandardInput.Close();
+				server.Negotiate();
+				Assert.Equal(expected, server.Cipher.ToString());
+				byte[] buffer = new byte[100];
+				int n = server.Receive(buffer, 0, buffer.Length);
+				server.Send(buffer, 0, n);
+				server.Close();
+				tcp.Client.Shutdown(SocketShutdown.Send);
+				Assert.Equal("ping", client.StandardOutput.ReadToEnd().Trim());
+				client.WaitForExit(10000);
+			}
+		}
+
+		[Fact]
+		public void ClientRefusesServerCertificateTheVerifierRejects()
+		{
+			TlsParameters parameters = ClientParameters(TlsVersion.TLS12);
+			parameters.CertificateVerifier = CertificateVerifier.Default;
+			OverLoopback(
+				tcp =>
+				{
+					using (SslStream ssl = new SslStream(tcp))
+					{
+						Assert.ThrowsAny<Exception>(() => ssl.AuthenticateAsServer(RsaCertificate.Value, false, SslProtocols.Tls12, false));
+					}
+				},
+				tcp =>
+				{
+					using (Tls12Client client = new Tls12Client(tcp, parameters, null))
+					{
+						TlsException ex = Assert.Throws<TlsException>(() => client.Negotiate());
+						Assert.Equal(szats.BadCertificate, ex.Alert.Description);
+					}
+				});
+		}
 	}
 }
