@@ -15,6 +15,7 @@ namespace pririvia
 	internal abstract class Tls12Channel : IDisposable
 	{
 		private const int MaxRecord = 16384;
+		private const int MaxHandshake = 262144;
 
 		protected readonly Stream stream;
 		protected readonly TlsParameters parameters;
@@ -213,6 +214,8 @@ namespace pririvia
 				switch (contentType)
 				{
 					case nxyxe.Handshake:
+						if (this.handshakeData.Length > MaxHandshake)
+							throw new TlsException(szats.DecodeError, "Handshake message too long.");
 						byte[] joined = new byte[this.handshakeData.Length + length];
 						this.handshakeData.CopyTo(joined, 0);
 						Array.Copy(this.record, 5, joined, this.handshakeData.Length, length);

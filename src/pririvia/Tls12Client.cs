@@ -179,6 +179,8 @@ namespace pririvia
 				throw new TlsException(szats.HandshakeFailure, "The server sent no certificate.");
 			this.ValidateServerCertificate();
 			Certificate leaf = this.remoteChain.LeafCertificate;
+			if (TlsSignature.IsEcdsa(leaf) != (this.cipher.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_ECDSA))
+				throw new TlsException(szats.UnsupportedCertificate, "The server certificate does not suit the cipher suite.");
 
 			byte[] premasterSecret;
 			byte[] exchangeKeys;

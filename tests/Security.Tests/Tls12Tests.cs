@@ -178,8 +178,9 @@ namespace Security.Tests
 		public void OwnClientResumesWithOwnServer()
 		{
 			TlsParameters serverParameters = new TlsParameters();
+			serverParameters.AllowedSuites = TlsCipherSuite.All;
 			serverParameters.Certificate = ToChain(RsaCertificate.Value);
-			TlsParameters clientParameters = ClientParameters(TlsVersion.TLS12);
+			TlsParameters clientParameters = ClientParameters(TlsVersion.TLS12, TlsCipherSuite.RSA_WITH_3DES_EDE_CBC_SHA);
 			clientParameters.Certificate = ToChain(EcdsaCertificate.Value);
 			TlsSession session = null;
 			for (int round = 0; round < 2; round++)
@@ -202,12 +203,13 @@ namespace Security.Tests
 						{
 							client.Negotiate();
 							Assert.Equal(round == 1, client.IsResumed);
+							Assert.Equal("RSA_WITH_3DES_EDE_CBC_SHA", client.Cipher.ToString());
 							byte[] buffer = new byte[1];
 							Assert.Equal(1, client.Receive(buffer, 0, 1));
 							session = client.Session;
 						}
 					});
-				clientParameters = ClientParameters(TlsVersion.TLS12);
+				clientParameters = ClientParameters(TlsVersion.TLS12, TlsCipherSuite.RSA_WITH_3DES_EDE_CBC_SHA);
 				clientParameters.Session = session;
 			}
 		}
