@@ -254,6 +254,14 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// Puts handshake bytes that were already received before those the stream gives.
+		/// </summary>
+		protected void Prefill(byte[] handshakeBytes)
+		{
+			this.handshakeData = handshakeBytes;
+		}
+
+		/// <summary>
 		/// Takes a message that was already sent (the ClientHello of a TLS 1.3 attempt) into the state and the transcript.
 		/// </summary>
 		protected void Sent(yjfte message, byte[] data)

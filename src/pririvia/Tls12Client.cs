@@ -20,18 +20,20 @@ namespace pririvia
 		private readonly TlsSocket socket;
 		private readonly byte[] sentHello;
 
-		public Tls12Client(Stream stream, TlsParameters parameters, TlsSocket socket) : this(stream, parameters, socket, null)
+		public Tls12Client(Stream stream, TlsParameters parameters, TlsSocket socket) : this(stream, parameters, socket, null, null)
 		{
 		}
 
 		/// <summary>
 		/// A client that goes on from a ClientHello already sent (a TLS 1.3 attempt that the server answered with
-		/// an older version); the stream gives the bytes already read first.
+		/// an older version) and the handshake messages already received (the ServerHello, header included).
 		/// </summary>
-		public Tls12Client(Stream stream, TlsParameters parameters, TlsSocket socket, byte[] sentHello) : base(stream, parameters, TlsConnectionEnd.Client)
+		public Tls12Client(Stream stream, TlsParameters parameters, TlsSocket socket, byte[] sentHello, byte[] receivedHandshake) : base(stream, parameters, TlsConnectionEnd.Client)
 		{
 			this.socket = socket;
 			this.sentHello = sentHello;
+			if (receivedHandshake != null)
+				this.Prefill(receivedHandshake);
 		}
 
 		/// <summary>
