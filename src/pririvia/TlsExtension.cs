@@ -192,7 +192,7 @@ namespace pririvia
 			return ExtensionType == other.ExtensionType && data.Equals(other.data);
 		}
 
-		public TExtension As<TExtension>() where TExtension : TlsExtension
+		public TExtension balyw<TExtension>() where TExtension : TlsExtension
 		{
 			var extension = this as TExtension;
 			return extension;

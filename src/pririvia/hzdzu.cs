@@ -77,6 +77,15 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// Some when the keys of the records change after this message, so the record that holds it
+		/// must end with it (RFC 8446, 5.1); none for other messages.
+		/// </summary>
+		public virtual snefs<vyelb> ipiqy()
+		{
+			return snefs<vyelb>.mxgcc;
+		}
+
+		/// <summary>
 		/// The length of the body.
 		/// </summary>
 		protected abstract int wfrlc();

@@ -1,19 +1,30 @@
 namespace pririvia
 {
 	/// <summary>
-	/// The outcome of a handshake step: the state to go to.
+	/// The outcome of a handshake step: the state to go to, the messages to send, each with the
+	/// keys that protect it, and the keys of the records after the step, if they change.
 	/// </summary>
 	internal class rmjbh
 	{
 		private readonly nzyoa target;
 
-		public rmjbh(nzyoa target)
+		private readonly jxaao<mziyi> messages;
+
+		private readonly snefs<jpvze> keys;
+
+		public rmjbh(nzyoa target) : this(target, medna.rrboy<mziyi>(), snefs<jpvze>.mxgcc)
+		{
+		}
+
+		public rmjbh(nzyoa target, jxaao<mziyi> messages, snefs<jpvze> keys)
 		{
 			if (target == null)
 			{
 				throw new System.ArgumentNullException("target");
 			}
 			this.target = target;
+			this.messages = messages;
+			this.keys = keys;
 		}
 
 		/// <summary>
@@ -22,6 +33,30 @@ namespace pririvia
 		public nzyoa xnsdv
 		{
 			get { return this.target; }
+		}
+
+		/// <summary>
+		/// The id of the state to go to.
+		/// </summary>
+		public kpxxc iflct
+		{
+			get { return this.target.xpnyu; }
+		}
+
+		/// <summary>
+		/// The messages to send, in order.
+		/// </summary>
+		public jxaao<mziyi> pcggc
+		{
+			get { return this.messages; }
+		}
+
+		/// <summary>
+		/// The keys of the records after this step.
+		/// </summary>
+		public snefs<jpvze> jrbre
+		{
+			get { return this.keys; }
 		}
 	}
 }

@@ -1,0 +1,113 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The NewSessionTicket message (RFC 8446, 4.6.1).
+	/// </summary>
+	internal class NewSessionTicketMessage : ExtensionsHandshakeMessage
+	{
+		public const string MessageId = "NewSessionTicket";
+
+		private static readonly Writer writer = new Writer();
+
+		private readonly uint lifetime;
+
+		private readonly uint ageAdd;
+
+		[ommug]
+		private readonly tzply<byte> nonce;
+
+		[ommug]
+		private readonly tzply<byte> ticket;
+
+		public NewSessionTicketMessage(uint lifetime, uint ageAdd, tzply<byte> nonce, tzply<byte> ticket, rkqxa extensions) : base(extensions)
+		{
+			this.lifetime = lifetime;
+			this.ageAdd = ageAdd;
+			this.nonce = nonce;
+			this.ticket = ticket;
+		}
+
+		public NewSessionTicketMessage(uint lifetime, uint ageAdd, tzply<byte> nonce, tzply<byte> ticket, rkqxa extensions, tzply<byte> encoded) : base(extensions, encoded)
+		{
+			this.lifetime = lifetime;
+			this.ageAdd = ageAdd;
+			this.nonce = nonce;
+			this.ticket = ticket;
+		}
+
+		/// <summary>
+		/// ticket_lifetime in seconds.
+		/// </summary>
+		public uint Lifetime
+		{
+			get { return this.lifetime; }
+		}
+
+		/// <summary>
+		/// ticket_age_add.
+		/// </summary>
+		public uint AgeAdd
+		{
+			get { return this.ageAdd; }
+		}
+
+		/// <summary>
+		/// ticket_nonce.
+		/// </summary>
+		public tzply<byte> Nonce
+		{
+			get { return this.nonce; }
+		}
+
+		/// <summary>
+		/// The ticket.
+		/// </summary>
+		public tzply<byte> Ticket
+		{
+			get { return this.ticket; }
+		}
+
+		public override string bctmp()
+		{
+			return MessageId;
+		}
+
+		protected override int wfrlc()
+		{
+			return 4 + 4 + 1 + this.nonce.igxxi + 2 + this.ticket.igxxi + this.ExtensionsLength;
+		}
+
+		protected override nkpvi yagfi()
+		{
+			return nkpvi.NewSessionTicket;
+		}
+
+		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		{
+			return visitor.VisitNewSessionTicket(this);
+		}
+
+		protected override tzply<byte> Encode()
+		{
+			return writer.Write(this);
+		}
+
+		private sealed class Writer : rzeio<NewSessionTicketMessage>
+		{
+			protected override void pqyon(jxiyp stream, NewSessionTicketMessage value)
+			{
+				stream.ykihl((ushort)(value.lifetime >> 16));
+				stream.ykihl((ushort)value.lifetime);
+				stream.ykihl((ushort)(value.ageAdd >> 16));
+				stream.ykihl((ushort)value.ageAdd);
+				stream.zzlll((byte)value.nonce.igxxi);
+				ayice.pggai(stream, value.nonce);
+				stream.ykihl((ushort)value.ticket.igxxi);
+				ayice.pggai(stream, value.ticket);
+				xgsnu(stream, value);
+			}
+		}
+	}
+}

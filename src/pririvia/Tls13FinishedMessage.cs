@@ -1,0 +1,73 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The TLS 1.3 Finished message (RFC 8446, 4.4.4).
+	/// </summary>
+	internal class Tls13FinishedMessage : hzdzu
+	{
+		public const string MessageId = "Finished";
+
+		private static readonly Writer writer = new Writer();
+
+		[ommug]
+		private readonly tzply<byte> verifyData;
+
+		public Tls13FinishedMessage(tzply<byte> verifyData)
+		{
+			this.verifyData = verifyData;
+		}
+
+		public Tls13FinishedMessage(tzply<byte> verifyData, tzply<byte> encoded) : base(encoded)
+		{
+			this.verifyData = verifyData;
+		}
+
+		/// <summary>
+		/// verify_data.
+		/// </summary>
+		public tzply<byte> VerifyData
+		{
+			get { return this.verifyData; }
+		}
+
+		public override string bctmp()
+		{
+			return MessageId;
+		}
+
+		public override snefs<vyelb> ipiqy()
+		{
+			return vyelb.tayck;
+		}
+
+		protected override int wfrlc()
+		{
+			return this.verifyData.igxxi;
+		}
+
+		protected override nkpvi yagfi()
+		{
+			return nkpvi.Finished;
+		}
+
+		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		{
+			return visitor.VisitFinished(this);
+		}
+
+		protected override tzply<byte> Encode()
+		{
+			return writer.Write(this);
+		}
+
+		private sealed class Writer : rzeio<Tls13FinishedMessage>
+		{
+			protected override void pqyon(jxiyp stream, Tls13FinishedMessage value)
+			{
+				ayice.pggai(stream, value.verifyData);
+			}
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Reads NewSessionTicket messages (RFC 8446, 4.6.1).
+	/// </summary>
+	internal class bmdgc : HandshakeMessageReader<NewSessionTicketMessage>
+	{
+		public bmdgc(onidu versions, momci readers) : base(versions, readers)
+		{
+		}
+
+		protected override nkpvi MessageType
+		{
+			get { return nkpvi.NewSessionTicket; }
+		}
+
+		protected override NewSessionTicketMessage Read(zzbec reader, tzply<byte> encoded)
+		{
+			uint lifetime = reader.onhyf();
+			uint ageAdd = reader.onhyf();
+			tzply<byte> nonce = ReadVector8(reader);
+			tzply<byte> ticket = ReadVector16(reader);
+			return new NewSessionTicketMessage(lifetime, ageAdd, nonce, ticket, ReadExtensions(reader, nkpvi.NewSessionTicket), encoded);
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// An internal step that asks this end to update its sending keys (RFC 8446, 4.6.3).
+	/// </summary>
+	internal class dntlj : hzdzu
+	{
+		public const string MessageId = "KeyUpdateRequest";
+
+		public override bool tgtud
+		{
+			get { return true; }
+		}
+
+		public override string bctmp()
+		{
+			return MessageId;
+		}
+
+		protected override int wfrlc()
+		{
+			return 0;
+		}
+
+		protected override nkpvi yagfi()
+		{
+			return nkpvi.KeyUpdate;
+		}
+
+		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		{
+			return visitor.VisitKeyUpdateRequest(this);
+		}
+	}
+}

@@ -1,0 +1,140 @@
+using nkpvi = Rebex.Net.HandshakeType;
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The ServerHello message (RFC 8446, 4.1.3), which is a HelloRetryRequest when its random is
+	/// the special value of 4.1.3.
+	/// </summary>
+	internal class dqnuj : ExtensionsHandshakeMessage
+	{
+		public const string MessageId = "ServerHello";
+
+		private readonly sfjwy legacyVersion;
+
+		[ommug]
+		private readonly tzply<byte> random;
+
+		[ommug]
+		private readonly tzply<byte> sessionId;
+
+		private readonly ushort cipherSuite;
+
+		private readonly byte compressionMethod;
+
+		public dqnuj(sfjwy version, tzply<byte> random, tzply<byte> sessionId, ushort cipherSuite, byte compressionMethod, rkqxa extensions)
+			: base(extensions)
+		{
+			this.legacyVersion = version;
+			this.random = random;
+			this.sessionId = sessionId;
+			this.cipherSuite = cipherSuite;
+			this.compressionMethod = compressionMethod;
+		}
+
+		public dqnuj(sfjwy version, tzply<byte> random, tzply<byte> sessionId, ushort cipherSuite, byte compressionMethod, rkqxa extensions, tzply<byte> encoded)
+			: base(extensions, encoded)
+		{
+			this.legacyVersion = version;
+			this.random = random;
+			this.sessionId = sessionId;
+			this.cipherSuite = cipherSuite;
+			this.compressionMethod = compressionMethod;
+		}
+
+		/// <summary>
+		/// legacy_version.
+		/// </summary>
+		public sfjwy LegacyVersion
+		{
+			get { return this.legacyVersion; }
+		}
+
+		/// <summary>
+		/// The 32 random bytes.
+		/// </summary>
+		public tzply<byte> Random
+		{
+			get { return this.random; }
+		}
+
+		/// <summary>
+		/// legacy_session_id_echo.
+		/// </summary>
+		public tzply<byte> SessionId
+		{
+			get { return this.sessionId; }
+		}
+
+		/// <summary>
+		/// The chosen cipher suite.
+		/// </summary>
+		public ushort CipherSuite
+		{
+			get { return this.cipherSuite; }
+		}
+
+		/// <summary>
+		/// legacy_compression_method.
+		/// </summary>
+		public byte CompressionMethod
+		{
+			get { return this.compressionMethod; }
+		}
+
+		/// <summary>
+		/// Whether this is a HelloRetryRequest.
+		/// </summary>
+		public bool IsHelloRetryRequest
+		{
+			get { return this.random.igxxi == mhqsw.ofxmg.Length && this.random.dtjxj().AsSpan().SequenceEqual(mhqsw.ofxmg); }
+		}
+
+		public override string bctmp()
+		{
+			return this.IsHelloRetryRequest ? mhqsw.pvjvi : MessageId;
+		}
+
+		public override snefs<vyelb> ipiqy()
+		{
+			return vyelb.tayck;
+		}
+
+		protected override int wfrlc()
+		{
+			return 2 + this.random.igxxi + 1 + this.sessionId.igxxi + 2 + 1 + this.ExtensionsLength;
+		}
+
+		protected override nkpvi yagfi()
+		{
+			return nkpvi.ServerHello;
+		}
+
+		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		{
+			return visitor.VisitServerHello(this);
+		}
+
+		protected override tzply<byte> Encode()
+		{
+			return writer.Write(this);
+		}
+
+		private static readonly Writer writer = new Writer();
+
+		private sealed class Writer : rzeio<dqnuj>
+		{
+			protected override void pqyon(jxiyp stream, dqnuj value)
+			{
+				stream.ykihl((ushort)value.legacyVersion);
+				ayice.pggai(stream, value.random);
+				stream.zzlll((byte)value.sessionId.igxxi);
+				ayice.pggai(stream, value.sessionId);
+				stream.ykihl(value.cipherSuite);
+				stream.zzlll(value.compressionMethod);
+				xgsnu(stream, value);
+			}
+		}
+	}
+}

@@ -1,0 +1,18 @@
+namespace pririvia
+{
+	/// <summary>
+	/// Two values that a chain of handshake steps carries on together.
+	/// </summary>
+	internal struct ggfve<T0, T1>
+	{
+		private readonly T0 first;
+
+		private readonly T1 second;
+
+		public ggfve(T0 first, T1 second)
+		{
+			this.first = first;
+			this.second = second;
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Reads EndOfEarlyData messages (RFC 8446, 4.5), which have no body.
+	/// </summary>
+	internal class kzdug : HandshakeMessageReader<cwezp>
+	{
+		public kzdug(onidu versions, momci readers) : base(versions, readers)
+		{
+		}
+
+		protected override nkpvi MessageType
+		{
+			get { return nkpvi.EndOfEarlyData; }
+		}
+
+		protected override cwezp Read(zzbec reader, tzply<byte> encoded)
+		{
+			return new cwezp(encoded);
+		}
+	}
+}

@@ -1,0 +1,23 @@
+namespace pririvia
+{
+	/// <summary>
+	/// Two values that a chain of handshake steps carries on together.
+	/// </summary>
+	internal struct lluwk<T0, T1>
+	{
+		private readonly T0 first;
+
+		private readonly T1 second;
+
+		public lluwk(T0 first, T1 second)
+		{
+			this.first = first;
+			this.second = second;
+		}
+
+		public T1 vgvur
+		{
+			get { return this.second; }
+		}
+	}
+}

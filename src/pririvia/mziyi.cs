@@ -1,0 +1,50 @@
+namespace pririvia
+{
+	/// <summary>
+	/// A handshake message to send and the keys that protect its record (none: plaintext).
+	/// </summary>
+	internal class mziyi
+	{
+		private readonly hzdzu message;
+
+		private readonly snefs<jpvze> keys;
+
+		public mziyi(hzdzu message, snefs<jpvze> keys)
+		{
+			if (message == null)
+			{
+				throw new System.ArgumentNullException("message");
+			}
+			this.message = message;
+			this.keys = keys;
+		}
+
+		/// <summary>
+		/// The message.
+		/// </summary>
+		public hzdzu ngwki
+		{
+			get { return this.message; }
+		}
+
+		/// <summary>
+		/// The keys that protect it.
+		/// </summary>
+		public snefs<jpvze> cjtav
+		{
+			get { return this.keys; }
+		}
+
+		/// <summary>
+		/// Prepares the message for sending: encodes it, so that its bytes are there when the
+		/// record is written.
+		/// </summary>
+		public void ibrad()
+		{
+			if (!this.message.tgtud)
+			{
+				tzply<byte> encoded = this.message.jqwbb;
+			}
+		}
+	}
+}

@@ -1,0 +1,35 @@
+namespace pririvia
+{
+	/// <summary>
+	/// The client's key share that the server chose: its named group and the client's public key.
+	/// </summary>
+	internal class nbuqa
+	{
+		private readonly ihvgf group;
+
+		[ommug]
+		private readonly tzply<byte> keyExchange;
+
+		public nbuqa(ihvgf group, tzply<byte> keyExchange)
+		{
+			this.group = group;
+			this.keyExchange = keyExchange;
+		}
+
+		/// <summary>
+		/// The named group.
+		/// </summary>
+		public ihvgf qjufx
+		{
+			get { return this.group; }
+		}
+
+		/// <summary>
+		/// The client's public key.
+		/// </summary>
+		public tzply<byte> KeyExchange
+		{
+			get { return this.keyExchange; }
+		}
+	}
+}

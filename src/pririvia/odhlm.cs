@@ -1,0 +1,29 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Reads KeyUpdate messages (RFC 8446, 4.6.3); a request other than 0 or 1 is refused with illegal_parameter.
+	/// </summary>
+	internal class odhlm : HandshakeMessageReader<KeyUpdateMessage>
+	{
+		public odhlm(onidu versions, momci readers) : base(versions, readers)
+		{
+		}
+
+		protected override nkpvi MessageType
+		{
+			get { return nkpvi.KeyUpdate; }
+		}
+
+		protected override KeyUpdateMessage Read(zzbec reader, tzply<byte> encoded)
+		{
+			byte request = reader.chgzi();
+			if (request > 1)
+			{
+				throw new Rebex.Net.Tls13.Tls13Exception("Invalid KeyUpdate request.", new xxazr(siagx.Fatal, lavsw.IllegalParameter));
+			}
+			return new KeyUpdateMessage(request == 1, encoded);
+		}
+	}
+}

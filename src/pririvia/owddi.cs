@@ -1,0 +1,32 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Reads ServerHello and HelloRetryRequest messages (RFC 8446, 4.1.3).
+	/// </summary>
+	internal class owddi : HandshakeMessageReader<dqnuj>
+	{
+		private const int RandomLength = 32;
+
+		public owddi(onidu versions, momci readers) : base(versions, readers)
+		{
+		}
+
+		protected override nkpvi MessageType
+		{
+			get { return nkpvi.ServerHello; }
+		}
+
+		protected override dqnuj Read(zzbec reader, tzply<byte> encoded)
+		{
+			sfjwy version = (sfjwy)reader.nuioy();
+			tzply<byte> random = reader.pcoid(RandomLength);
+			tzply<byte> sessionId = ReadVector8(reader);
+			ushort cipherSuite = reader.nuioy();
+			byte compressionMethod = reader.chgzi();
+			rkqxa extensions = ReadExtensions(reader, nkpvi.ServerHello);
+			return new dqnuj(version, random, sessionId, cipherSuite, compressionMethod, extensions, encoded);
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Reads CertificateVerify messages (RFC 8446, 4.4.3).
+	/// </summary>
+	internal class renng : HandshakeMessageReader<qiibd>
+	{
+		public renng(onidu versions, momci readers) : base(versions, readers)
+		{
+		}
+
+		protected override nkpvi MessageType
+		{
+			get { return nkpvi.CertificateVerify; }
+		}
+
+		protected override qiibd Read(zzbec reader, tzply<byte> encoded)
+		{
+			bqhyc algorithm = (bqhyc)reader.nuioy();
+			return new qiibd(algorithm, ReadVector16(reader), encoded);
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Reads Finished messages (RFC 8446, 4.4.4); the verify_data is the whole body.
+	/// </summary>
+	internal class srrde : HandshakeMessageReader<Tls13FinishedMessage>
+	{
+		public srrde(onidu versions, momci readers) : base(versions, readers)
+		{
+		}
+
+		protected override nkpvi MessageType
+		{
+			get { return nkpvi.Finished; }
+		}
+
+		protected override Tls13FinishedMessage Read(zzbec reader, tzply<byte> encoded)
+		{
+			return new Tls13FinishedMessage(reader.pcoid(reader.kmzrg - reader.nkkoq), encoded);
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Reads CertificateRequest messages (RFC 8446, 4.3.2).
+	/// </summary>
+	internal class tgirj : HandshakeMessageReader<ggiib>
+	{
+		public tgirj(onidu versions, momci readers) : base(versions, readers)
+		{
+		}
+
+		protected override nkpvi MessageType
+		{
+			get { return nkpvi.CertificateRequest; }
+		}
+
+		protected override ggiib Read(zzbec reader, tzply<byte> encoded)
+		{
+			tzply<byte> context = ReadVector8(reader);
+			return new ggiib(context, ReadExtensions(reader, nkpvi.CertificateRequest), encoded);
+		}
+	}
+}

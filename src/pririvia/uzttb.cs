@@ -1,0 +1,37 @@
+using Rebex.Net;
+using Rebex.Security.Certificates;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Certificates for the TLS 1.3 handshake: builds and checks the peer's chain, verifies its
+	/// CertificateVerify signature, and picks and signs with this end's own certificate.
+	/// </summary>
+	internal interface uzttb
+	{
+		/// <summary>
+		/// Whether TLS 1.3 allows the signature scheme in CertificateVerify.
+		/// </summary>
+		bool trskg(bqhyc algorithm);
+
+		/// <summary>
+		/// Builds a chain of the certificate entries; none when an entry is not a certificate.
+		/// </summary>
+		snefs<CertificateChain> jhelu(tzply<CertificateEntry> entries);
+
+		/// <summary>
+		/// Whether the signature scheme fits the public key of the chain's leaf certificate.
+		/// </summary>
+		bool pnrjp(CertificateChain chain, bqhyc algorithm);
+
+		/// <summary>
+		/// Validates the chain for the server name.
+		/// </summary>
+		TlsCertificateAcceptance skbpj(CertificateChain chain, rooav serverName);
+
+		/// <summary>
+		/// Verifies a CertificateVerify signature made by signer over the transcript hash.
+		/// </summary>
+		bool dvnrv(Certificate certificate, tzply<byte> signature, bqhyc algorithm, tzply<byte> transcriptHash, kzcfd signer);
+	}
+}
