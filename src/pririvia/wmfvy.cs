@@ -1,5 +1,6 @@
 using mqvco = Rebex.Net.Tls13.TlsUtils;
 using nkpvi = Rebex.Net.HandshakeType;
+using rwkzy = pririvia.TlsExtension;
 using System;
 using Rebex;
 using Rebex.Net;
@@ -64,7 +65,7 @@ namespace pririvia
 
 		private pririvia.flzud<CertificateChain> ParseCertificate(qiibd certificateVerify)
 		{
-			kggoj state = base.dcxdw<kggoj>(nkpvi.edfob).bxzeb();
+			wvcwy state = base.dcxdw<wvcwy>(nkpvi.edfob).bxzeb();
 			pririvia.snefs<bnhng> clientHelloOption = this.edsnv;
 			bnhng clientHello = clientHelloOption.bxzeb();
 			pririvia.snefs<hvhzr> certificateOption = base.dcxdw<hvhzr>(nkpvi.ttdtw);
@@ -152,7 +153,7 @@ namespace pririvia
 
 		private pririvia.flzud<pririvia.vyelb> TryAssociateOcspResponseWithCertificate(hvhzr certificateMessage, CertificateChain chain)
 		{
-			pririvia.snefs<pririvia.rwkzy> statusExtension = certificateMessage.uzkbw.pgsey().wxrpn(ulljb.szfsf);
+			pririvia.snefs<rwkzy> statusExtension = certificateMessage.uzkbw.lnkrp().wxrpn(ulljb.szfsf);
 			if (statusExtension.wihny)
 			{
 				return pririvia.vyelb.tayck;

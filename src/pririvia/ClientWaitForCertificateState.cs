@@ -1,0 +1,52 @@
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The client waits for the server's Certificate (RFC 8446, 4.4.2), before which the server
+	/// may ask for the client's with a CertificateRequest (4.3.2), unless it asked already.
+	/// </summary>
+	internal class ClientWaitForCertificateState : gqvsh
+	{
+		public ClientWaitForCertificateState(atlwj owner, rwcgu channel, gqvsh previousState, kpxxc id) : base(owner, channel, previousState, id)
+		{
+		}
+
+		public override flzud<rmjbh> VisitCertificateRequest(ggiib message)
+		{
+			if (this.xpnyu != kpxxc.ywywh)
+			{
+				return this.Unexpected(message);
+			}
+			if (message.iyahv.igxxi != 0)
+			{
+				return tydyl.iwfdv("ClientWaitForCertificateState - The certificate_request_context of a handshake CertificateRequest is not empty.");
+			}
+			if (message.wxrpn(ulljb.nvxap).wihny)
+			{
+				return tydyl.dnghv("ClientWaitForCertificateState - CertificateRequest has no signature_algorithms.", lavsw.MissingExtension, null);
+			}
+			this.jfnwm(message);
+			return new rmjbh(this.Next(kpxxc.fxjnp));
+		}
+
+		public override flzud<rmjbh> VisitCertificate(hvhzr message)
+		{
+			if (message.uzkbw.igxxi == 0)
+			{
+				return tydyl.dnghv("ClientWaitForCertificateState - The server sent no certificate.", lavsw.DecodeError, null);
+			}
+			if (message.usmuj.igxxi != 0)
+			{
+				return tydyl.iwfdv("ClientWaitForCertificateState - The certificate_request_context of the server's Certificate is not empty.");
+			}
+			snefs<lbkas> session = this.uqytf.xqecj;
+			if (session.nfdht)
+			{
+				session.bxzeb().aanjd = message.uzkbw[0].Certificate;
+			}
+			this.jfnwm(message);
+			return new rmjbh(this.Next(kpxxc.qmhch));
+		}
+	}
+}

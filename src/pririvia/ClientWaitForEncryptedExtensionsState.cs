@@ -1,0 +1,41 @@
+using nkpvi = Rebex.Net.HandshakeType;
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The client waits for EncryptedExtensions (RFC 8446, 4.3.1) and keeps the ALPN protocol the
+	/// server chose, which must be one the client offered.
+	/// </summary>
+	internal class ClientWaitForEncryptedExtensionsState : gqvsh
+	{
+		public ClientWaitForEncryptedExtensionsState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, kpxxc.vzwmw)
+		{
+		}
+
+		public override flzud<rmjbh> VisitEncryptedExtensions(kybxk message)
+		{
+			if (message.fejid(ulljb.ifyos) || message.fejid(ulljb.bgixh) || message.fejid(ulljb.bdmnd))
+			{
+				return tydyl.avcil("ClientWaitForEncryptedExtensionsState - EncryptedExtensions holds an extension of the ServerHello.");
+			}
+			snefs<TlsExtension> alpn = message.wxrpn(ulljb.ttuvh);
+			if (alpn.nfdht)
+			{
+				ApplicationLayerProtocolNegotiationExtension selected = alpn.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>();
+				snefs<TlsExtension> offered = this.edsnv.bxzeb().wxrpn(ulljb.ttuvh);
+				if (offered.wihny || !selected.HasSelectedProtocol || Array.IndexOf(offered.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols.qzdkg.dtjxj(), selected.SelectedProtocol) < 0)
+				{
+					return tydyl.iwfdv("ClientWaitForEncryptedExtensionsState - The server chose an ALPN protocol that was not offered.");
+				}
+				snefs<lbkas> session = this.uqytf.xqecj;
+				if (session.nfdht)
+				{
+					session.bxzeb().ceozc = selected.SelectedProtocol;
+				}
+			}
+			this.jfnwm(message);
+			return new rmjbh(this.Next(kpxxc.ywywh));
+		}
+	}
+}

@@ -1,0 +1,128 @@
+using nkpvi = Rebex.Net.HandshakeType;
+using System;
+using HttpLib;
+using Rebex.Net;
+using Rebex.Net.Tls13;
+using Rebex.Net.Tls13.Compatibility;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The client waits for the ServerHello (RFC 8446, 4.1.3). A HelloRetryRequest gets a second
+	/// ClientHello with a key share of the group the server asks for and its cookie; a
+	/// ServerHello gets the handshake keys from the key share the server answered.
+	/// </summary>
+	internal class ClientWaitForServerHelloState : gqvsh
+	{
+		public ClientWaitForServerHelloState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, kpxxc.yowin)
+		{
+		}
+
+		public override flzud<rmjbh> VisitServerHello(dqnuj serverHello)
+		{
+			rwcgu channel = this.Channel;
+			bnhng clientHello = this.edsnv.bxzeb();
+			snefs<TlsExtension> versionExtension = serverHello.wxrpn(ulljb.bgixh);
+			if (versionExtension.wihny)
+			{
+				if (!serverHello.IsHelloRetryRequest && serverHello.LegacyVersion == sfjwy.ksvou && channel.Settings.vsosv.qzdkg.bofex(sfjwy.ksvou))
+				{
+					throw new Tls13DowngradeRequiredException(kzcfd.txvgr, sfjwy.ksvou, clientHello.jqwbb, serverHello.jqwbb);
+				}
+				return tydyl.dnghv("ClientWaitForServerHelloState - The server does not support TLS 1.3.", lavsw.ProtocolVersion, null);
+			}
+			if (versionExtension.bxzeb().balyw<xwuwx>().xjras != sfjwy.qwamk || serverHello.LegacyVersion != sfjwy.ksvou)
+			{
+				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello selected a version other than TLS 1.3.");
+			}
+			if (!serverHello.SessionId.dtjxj().AsSpan().SequenceEqual(clientHello.otemy.dtjxj()))
+			{
+				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello does not echo the legacy_session_id.");
+			}
+			if (!clientHello.vknbe.bofex(serverHello.CipherSuite) || serverHello.CompressionMethod != 0)
+			{
+				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello selected a cipher suite or compression method that was not offered.");
+			}
+			StandardCipherSuite suite = (StandardCipherSuite)serverHello.CipherSuite;
+			if (serverHello.IsHelloRetryRequest)
+			{
+				return this.Retry(serverHello, clientHello, suite);
+			}
+			if (channel.Retried && suite != channel.Suite)
+			{
+				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello selected another cipher suite than HelloRetryRequest.");
+			}
+			snefs<TlsExtension> keyShareExtension = serverHello.wxrpn(ulljb.ifyos);
+			if (keyShareExtension.wihny)
+			{
+				return tydyl.dnghv("ClientWaitForServerHelloState - ServerHello has no key_share.", lavsw.MissingExtension, null);
+			}
+			KeyShareEntry serverShare = keyShareExtension.bxzeb().balyw<KeyShareServerHelloExtension>().ServerShare;
+			icdfv ownShare = channel.KeyShares.Find(share => share.qguky == serverShare.Group);
+			if (ownShare == null || !channel.KeyPairs.IsOtherPartyKeyValid(kzcfd.txvgr, serverShare.Group, serverShare.KeyExchange))
+			{
+				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello key_share is not of an offered group or is not valid.");
+			}
+			if (!channel.Retried)
+			{
+				channel.StartTranscript(suite, false);
+			}
+			this.jfnwm(serverHello);
+			retps transcript = this.enxnb.bxzeb();
+			jpvze keys;
+			using (icdfv sharedKeys = ownShare.WithOtherPartyPublicKey(serverShare.KeyExchange, kzcfd.txvgr))
+			{
+				jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(tzply<byte>.mlqfs), transcript);
+				keys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, serverShare.Group, suite);
+			}
+			channel.HandshakeKeys = keys;
+			channel.Keys = keys;
+			snefs<lbkas> session = this.uqytf.xqecj;
+			if (session.nfdht)
+			{
+				session.bxzeb().coorl = TlsUtils.CreateCipher(sfjwy.qwamk, serverShare.Group, suite);
+			}
+			return new rmjbh(this.Next(kpxxc.vzwmw), medna.rrboy<mziyi>(), keys);
+		}
+
+		private flzud<rmjbh> Retry(dqnuj retryRequest, bnhng clientHello, StandardCipherSuite suite)
+		{
+			rwcgu channel = this.Channel;
+			if (channel.Retried)
+			{
+				return tydyl.dmlcd("ClientWaitForServerHelloState - A second HelloRetryRequest.");
+			}
+			snefs<TlsExtension> keyShareExtension = retryRequest.wxrpn(ulljb.ifyos);
+			snefs<TlsExtension> cookie = retryRequest.wxrpn(ulljb.pkvjh);
+			if (keyShareExtension.wihny && cookie.wihny)
+			{
+				return tydyl.iwfdv("ClientWaitForServerHelloState - HelloRetryRequest would not change the ClientHello.");
+			}
+			if (keyShareExtension.nfdht)
+			{
+				ihvgf group = keyShareExtension.bxzeb().balyw<KeyShareClientHelloRetryRequestExtension>().SelectedGroup;
+				bool offered = false;
+				foreach (lruqj info in channel.Settings.xdtii)
+				{
+					offered |= info.vjadx == group;
+				}
+				if (!offered || channel.KeyShares.Exists(share => share.qguky == group))
+				{
+					return tydyl.iwfdv("ClientWaitForServerHelloState - HelloRetryRequest asks for a group that was not offered or already has a key share.");
+				}
+				foreach (icdfv share in channel.KeyShares)
+				{
+					share.Dispose();
+				}
+				channel.KeyShares.Clear();
+				channel.KeyShares.Add(channel.KeyPairs.Create(kzcfd.Client, group));
+			}
+			channel.Retried = true;
+			channel.StartTranscript(suite, true);
+			this.jfnwm(retryRequest);
+			bnhng secondHello = ClientStartState.Build(channel, clientHello.jbjal, clientHello.otemy, cookie);
+			this.jfnwm(secondHello);
+			return new rmjbh(this, new mziyi(secondHello, snefs<jpvze>.mxgcc), snefs<jpvze>.mxgcc);
+		}
+	}
+}

@@ -1,0 +1,17 @@
+namespace pririvia
+{
+	/// <summary>
+	/// The state after a handshake error: it refuses every message.
+	/// </summary>
+	internal class ErrorState : gqvsh
+	{
+		public ErrorState(atlwj owner, rwcgu channel, gqvsh previousState, kpxxc id) : base(owner, channel, previousState, id)
+		{
+		}
+
+		public override flzud<rmjbh> VisitEmpty(tflqt message)
+		{
+			return this.Unexpected(message);
+		}
+	}
+}

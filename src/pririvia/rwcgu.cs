@@ -1,0 +1,258 @@
+using nkpvi = Rebex.Net.HandshakeType;
+using System;
+using System.Collections.Generic;
+using Rebex.Net.Tls13;
+using Rebex.Security.Cryptography;
+
+namespace pririvia
+{
+	/// <summary>
+	/// What the handshake states of one connection share: the settings, the messages sent and
+	/// received, the transcript hash, the key schedule and the keys of the step reached, and this
+	/// end's key shares.
+	/// </summary>
+	internal class rwcgu : IDisposable
+	{
+		private readonly kzcfd role;
+
+		private readonly int id;
+
+		private readonly ijnsf services;
+
+		private readonly volla log;
+
+		private readonly Dictionary<nkpvi, hzdzu> messages = new Dictionary<nkpvi, hzdzu>();
+
+		private readonly List<tzply<byte>> unhashed = new List<tzply<byte>>();
+
+		private readonly List<icdfv> keyShares = new List<icdfv>();
+
+		private readonly qyhsp hashes = new qyhsp();
+
+		private readonly qgjyf keySchedule = new qgjyf(new KeyAgreementHelper(), new vgxlw());
+
+		private readonly DefaultAsymmetricKeyPairFactory keyPairs = new DefaultAsymmetricKeyPairFactory();
+
+		private snefs<retps> transcript;
+
+		private bool disposed;
+
+		public rwcgu(kzcfd role, int id, ijnsf services, volla log)
+		{
+			if (services == null)
+			{
+				throw new ArgumentNullException("services");
+			}
+			if (log == null)
+			{
+				throw new ArgumentNullException("log");
+			}
+			this.role = role;
+			this.id = id;
+			this.services = services;
+			this.log = log;
+			this.transcript = snefs<retps>.mxgcc;
+			this.Keys = snefs<jpvze>.mxgcc;
+		}
+
+		/// <summary>
+		/// The role of this end.
+		/// </summary>
+		public kzcfd Role
+		{
+			get { return this.role; }
+		}
+
+		/// <summary>
+		/// The role of the other end, which the key schedule and the key shares take.
+		/// </summary>
+		public kzcfd PeerRole
+		{
+			get { return this.role == kzcfd.txvgr ? kzcfd.botwi : kzcfd.txvgr; }
+		}
+
+		/// <summary>
+		/// The channel id.
+		/// </summary>
+		public int Id
+		{
+			get { return this.id; }
+		}
+
+		public ijnsf Services
+		{
+			get { return this.services; }
+		}
+
+		public volla Log
+		{
+			get { return this.log; }
+		}
+
+		/// <summary>
+		/// The settings of the handshake, once it started.
+		/// </summary>
+		public jlhvt Settings { get; set; }
+
+		/// <summary>
+		/// The agreed cipher suite, once the ServerHello chose it.
+		/// </summary>
+		public StandardCipherSuite Suite { get; private set; }
+
+		/// <summary>
+		/// The keys of the last step of the key schedule.
+		/// </summary>
+		public snefs<jpvze> Keys { get; set; }
+
+		/// <summary>
+		/// The handshake keys, which protect the handshake messages after the ServerHello.
+		/// </summary>
+		public jpvze HandshakeKeys { get; set; }
+
+		/// <summary>
+		/// The peer's certificate chain, once verified.
+		/// </summary>
+		public Rebex.Security.Certificates.CertificateChain PeerChain { get; set; }
+
+		/// <summary>
+		/// Whether the server answered with a HelloRetryRequest.
+		/// </summary>
+		public bool Retried { get; set; }
+
+		/// <summary>
+		/// The NewSessionTicket messages received, kept for resumption.
+		/// </summary>
+		public List<NewSessionTicketMessage> Tickets { get; } = new List<NewSessionTicketMessage>();
+
+		public qgjyf KeySchedule
+		{
+			get { return this.keySchedule; }
+		}
+
+		public DefaultAsymmetricKeyPairFactory KeyPairs
+		{
+			get { return this.keyPairs; }
+		}
+
+		/// <summary>
+		/// This end's key shares, one per offered group.
+		/// </summary>
+		public List<icdfv> KeyShares
+		{
+			get { return this.keyShares; }
+		}
+
+		/// <summary>
+		/// The transcript hash, once the cipher suite is known.
+		/// </summary>
+		public snefs<retps> Transcript
+		{
+			get { return this.transcript; }
+		}
+
+		/// <summary>
+		/// Starts the transcript hash of the suite and hashes the messages kept so far. After a
+		/// HelloRetryRequest the first ClientHello is replaced by its message_hash (RFC 8446, 4.4.1).
+		/// </summary>
+		public void StartTranscript(StandardCipherSuite suite, bool replaceFirstMessage)
+		{
+			this.Suite = suite;
+			retps hash = this.hashes.setbd(suite);
+			for (int i = 0; i < this.unhashed.Count; i++)
+			{
+				if (i == 0 && replaceFirstMessage)
+				{
+					byte[] digest = HashingAlgorithm.ComputeHash(hash.dmcyi, this.unhashed[0].dtjxj());
+					byte[] messageHash = new byte[4 + digest.Length];
+					messageHash[0] = (byte)nkpvi.MessageHash;
+					messageHash[3] = (byte)digest.Length;
+					digest.CopyTo(messageHash, 4);
+					hash.ezudj(messageHash);
+				}
+				else
+				{
+					hash.ezudj(this.unhashed[i]);
+				}
+			}
+			this.unhashed.Clear();
+			this.transcript = new snefs<retps>(hash);
+		}
+
+		/// <summary>
+		/// Adds a message to the transcript and keeps it as the last of its type.
+		/// </summary>
+		public void Add(hzdzu message)
+		{
+			if (this.transcript.nfdht)
+			{
+				this.transcript.bxzeb().ezudj(message.jqwbb);
+			}
+			else
+			{
+				this.unhashed.Add(message.jqwbb);
+			}
+			this.messages[message.naimd.ooixu] = message;
+		}
+
+		/// <summary>
+		/// Keeps a message that is not part of the transcript.
+		/// </summary>
+		public void Keep(hzdzu message)
+		{
+			this.messages[message.naimd.ooixu] = message;
+		}
+
+		/// <summary>
+		/// The last message of the type.
+		/// </summary>
+		public snefs<T> Find<T>(nkpvi type) where T : hzdzu
+		{
+			hzdzu message;
+			if (this.messages.TryGetValue(type, out message) && message is T)
+			{
+				return (T)message;
+			}
+			return snefs<T>.mxgcc;
+		}
+
+		/// <summary>
+		/// The verify_data of a Finished message over the transcript so far (RFC 8446, 4.4.4): the
+		/// HMAC of the transcript hash with the finished key of the traffic secret.
+		/// </summary>
+		public byte[] VerifyData(ivwhy trafficSecret)
+		{
+			retps hash = this.transcript.bxzeb();
+			byte[] finishedKey = ((tzply<byte>)czfez.tmwyj(trafficSecret, mhqsw.ibtwl, new tzupz(tzply<byte>.mlqfs), (int)hash.yzutt, hash.dmcyi)).dtjxj();
+			byte[] transcriptHash = ((tzply<byte>)hash.oydnr).dtjxj();
+			switch (hash.dmcyi)
+			{
+				case HashingAlgorithmId.SHA384:
+					return System.Security.Cryptography.HMACSHA384.HashData(finishedKey, transcriptHash);
+				case HashingAlgorithmId.SHA512:
+					return System.Security.Cryptography.HMACSHA512.HashData(finishedKey, transcriptHash);
+				default:
+					return System.Security.Cryptography.HMACSHA256.HashData(finishedKey, transcriptHash);
+			}
+		}
+
+		public void Dispose()
+		{
+			if (this.disposed)
+			{
+				return;
+			}
+			this.disposed = true;
+			foreach (icdfv share in this.keyShares)
+			{
+				share.Dispose();
+			}
+			if (this.transcript.nfdht)
+			{
+				this.transcript.bxzeb().Dispose();
+			}
+			this.keySchedule.Dispose();
+			this.keyPairs.Dispose();
+			this.hashes.Dispose();
+		}
+	}
+}

@@ -1,0 +1,66 @@
+using System;
+using pririvia;
+using Rebex.Net.Tls13;
+using Rebex.Net.Tls13.CryptoServices.KeySchedule;
+using Xunit;
+
+namespace Security.Tests
+{
+	public class Tls13StatesTests
+	{
+		private const StandardCipherSuite Suite = StandardCipherSuite.TLS_AES_128_GCM_SHA256;
+
+		// The client's state that waits for the server's Finished, with handshake keys from an
+		// X25519 exchange over a transcript of one message.
+		private static gqvsh WaitForFinished(out rwcgu channel)
+		{
+			var services = new ijnsf();
+			services.xqecj = new snefs<lbkas>(new hqsjc());
+			var factory = new nfiqc();
+			var start = (gqvsh)factory.xesto(1, services, new volla(typeof(Tls13StatesTests)));
+			channel = start.Channel;
+			channel.StartTranscript(Suite, false);
+			channel.Add(new Tls13FinishedMessage(new byte[32]));
+			retps transcript = channel.Transcript.bxzeb();
+			icdfv client = channel.KeyPairs.Create(kzcfd.Client, ihvgf.x25519);
+			icdfv server = channel.KeyPairs.Create(kzcfd.Server, ihvgf.x25519);
+			tzply<byte> serverShare = server.WithOtherPartyPublicKey(client.wrtrm, kzcfd.Client).GetSharedSecret(server);
+			jpvze early = channel.KeySchedule.vkyvn(kzcfd.Server, new fpvae(tzply<byte>.mlqfs), transcript);
+			channel.HandshakeKeys = channel.KeySchedule.tjtoq(early, transcript, client.WithOtherPartyPublicKey(serverShare, kzcfd.Server), ihvgf.x25519, Suite);
+			return (gqvsh)factory.iobgr(start, kpxxc.fdkwt, services);
+		}
+
+		// The server's Finished is checked against the HMAC of the transcript under the server's
+		// finished key: a good one gets the client's Finished and the application keys, a changed
+		// one decrypt_error.
+		[Fact]
+		public void ServerFinishedIsVerified()
+		{
+			rwcgu channel;
+			gqvsh state = WaitForFinished(out channel);
+			byte[] good = channel.VerifyData(channel.HandshakeKeys.gjwzy.opuvg);
+			byte[] bad = (byte[])good.Clone();
+			bad[0] ^= 1;
+
+			flzud<rmjbh> refused = new Tls13FinishedMessage(bad).jajxd(state);
+			Assert.True(refused.xphpp);
+			Assert.Equal(lavsw.DecryptError, refused.dubsm.pmgrk.bxzeb().dmuvu);
+
+			flzud<rmjbh> accepted = new Tls13FinishedMessage(good).jajxd(state);
+			Assert.Equal(kpxxc.opdko, accepted.swmhi.iflct);
+			Assert.IsType<Tls13FinishedMessage>(accepted.swmhi.pcggc.wfbgf.ngwki);
+			Assert.Equal(KeyScheduleType.Application, accepted.swmhi.jrbre.bxzeb().krmps);
+		}
+
+		// A state refuses a message it does not expect with unexpected_message.
+		[Fact]
+		public void UnexpectedMessageIsRefused()
+		{
+			var factory = new nfiqc();
+			nzyoa start = factory.xesto(1, new ijnsf(), new volla(typeof(Tls13StatesTests)));
+			flzud<rmjbh> result = new Tls13FinishedMessage(new byte[32]).jajxd(start);
+			Assert.True(result.xphpp);
+			Assert.Equal(lavsw.UnexpectedMessage, result.dubsm.pmgrk.bxzeb().dmuvu);
+		}
+	}
+}
