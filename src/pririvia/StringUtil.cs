@@ -141,6 +141,11 @@ namespace pririvia
 			return string.IsNullOrWhiteSpace(value);
 		}
 
+		public static bool IsNullOrEmpty(string value)
+		{
+			return string.IsNullOrEmpty(value);
+		}
+
 		/// <summary>
 		/// With no args the format text is returned untouched, so braces in it such as "{x}" cause
 		/// no FormatException; with args it is formatted with the invariant culture.

@@ -604,7 +604,7 @@ namespace pririvia {
 
 			hqsjc state = new hqsjc();
 			state.vpeow = this.tlsSocket.fvtku;
-			this.sessionState = (lbkas)state;
+			this.sessionState = new snefs<lbkas>(state);
 
 			TlsParameters.autro versions = this.parameters.hmfeh();
 			TlsParameters.mfviz groups = this.parameters.cnunh();
@@ -861,7 +861,7 @@ namespace pririvia {
 
 			// assign the secure channel
 			this.channelHolder.idxec = channel;
-			this.activeChannel = this.secureChannel = (nwnjh)channel;
+			this.activeChannel = this.secureChannel = new snefs<nwnjh>(channel);
 			this.sessionState.bxzeb().kzjcf = channel.wektl;
 
 			flzud<TlsVersion> version = await lsbzh.ebolp(channel.gtfza(negotiation), false);

@@ -1,4 +1,6 @@
 using nkpvi = Rebex.Net.HandshakeType;
+using tyiwo = Rebex.Net.Tls13.DefaultRandomGeneratorFactory;
+using uvzjw = pririvia.DataflowHandshakeController;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -80,7 +82,7 @@ namespace pririvia
             Func<flzud<rmjbh>, vyelb, prhbq, crlac<vyelb, flzud<rmjbh>>> incomingHandshakeAction = excld.lfrex(roleInfo);
 
             if (channelSettings.psavi.xqecj.wihny)
-                channelSettings.psavi.xqecj = (lbkas)new hqsjc();
+                channelSettings.psavi.xqecj = new snefs<lbkas>(new hqsjc());
 
             connectionState = new uvzjw(wrapper, bufferSettings.vzesi.vwfif, wrapper.svtfj, channelSettings.qwqay,
                 channelSettings.psavi.xqecj.bxzeb(), true);

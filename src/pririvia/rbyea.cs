@@ -15,6 +15,11 @@ namespace pririvia
 
 		private readonly ulong earlyData;
 
+		// records written before a KeyUpdate is due (AES-GCM allows 2^24.5, RFC 8446 5.5)
+		private const long RecordLimit = 1L << 24;
+
+		private readonly System.Threading.Tasks.TaskCompletionSource<bfdop> recordLimit = new System.Threading.Tasks.TaskCompletionSource<bfdop>(System.Threading.Tasks.TaskCreationOptions.RunContinuationsAsynchronously);
+
 		public rbyea(ulong earlyData) : this(0, 0, earlyData)
 		{
 		}
@@ -55,7 +60,18 @@ namespace pririvia
 		/// </summary>
 		public void intqi()
 		{
-			Interlocked.Increment(ref this.writeSequenceNumber);
+			if (Interlocked.Increment(ref this.writeSequenceNumber) >= RecordLimit)
+			{
+				this.recordLimit.TrySetResult(bfdop.spumr);
+			}
+		}
+
+		/// <summary>
+		/// Completes when so many records were written under these keys that they should be updated.
+		/// </summary>
+		public System.Threading.Tasks.Task<bfdop> ndqbe
+		{
+			get { return this.recordLimit.Task; }
 		}
 
 		/// <summary>

@@ -62,6 +62,17 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// Runs the action for the value, or the other action when none is present.
+		/// </summary>
+		public void allxi(Action<T> some, Action none)
+		{
+			if (this.present)
+				some(this.value);
+			else
+				none();
+		}
+
+		/// <summary>
 		/// Returns the value, or what the factory makes when none is present.
 		/// </summary>
 		public T gltzr(Func<T> factory)

@@ -76,6 +76,38 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// Whether the error has an alert or an exception to report.
+		/// </summary>
+		public bool wzjae()
+		{
+			return this.alert.nfdht || this.exception.nfdht;
+		}
+
+		/// <summary>
+		/// Whether the error is this end's, so an alert goes to the peer (not one the peer sent).
+		/// </summary>
+		public bool zvtks()
+		{
+			return !this.alert.nfdht || !this.alert.bxzeb().zpnsq();
+		}
+
+		/// <summary>
+		/// Whether the channel below is gone, so no alert can be written.
+		/// </summary>
+		public bool cujmu()
+		{
+			return this.exception.nfdht && (this.exception.bxzeb() is Rebex.Net.Tls13.Tls13ReceiveChannelClosedException || this.exception.bxzeb() is System.Net.Sockets.SocketException || this.exception.bxzeb() is ObjectDisposedException);
+		}
+
+		/// <summary>
+		/// Whether the exception is an expected one (a cancellation or the end of the stream).
+		/// </summary>
+		public bool afjyd()
+		{
+			return this.exception.nfdht && (this.exception.bxzeb() is OperationCanceledException || this.exception.bxzeb() is Rebex.Net.Tls13.Tls13ReceiveChannelClosedException);
+		}
+
+		/// <summary>
 		/// Returns this error with the bytes that follow the failed record, so that a reader that
 		/// skips the record can go on with them.
 		/// </summary>

@@ -140,6 +140,16 @@ namespace pririvia
 			}
 		}
 
+		public void Write(LogLevel level, string area, string message)
+		{
+			this.mqlaf(level, area, message);
+		}
+
+		public void WriteFormat(LogLevel level, string area, string format, params object[] args)
+		{
+			this.ravyb(level, area, format, args);
+		}
+
 		/// <summary>
 		/// Writes a message of the general "Info" area.
 		/// </summary>

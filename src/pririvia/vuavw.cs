@@ -103,7 +103,7 @@ namespace pririvia
 			{
 				return;
 			}
-			Task<int> item = dataFlowChannel.bzoqp(new zdajc((ArraySegment<byte>)rxqaz.zmnol.azjaz, nxyxe.lcxqf), snefs<jpvze>.mxgcc, snefs<jpvze>.mxgcc);
+			Task<int> item = dataFlowChannel.bzoqp(new zdajc((ArraySegment<byte>)rxqaz.zmnol.azjaz, nxyxe.hauqx), snefs<jpvze>.mxgcc, snefs<jpvze>.mxgcc);
 			pending.cavud.Add(item);
 			pending.qjvfh = true;
 		}

@@ -35,6 +35,14 @@ namespace pririvia
 			}
 		}
 
+		/// <summary>
+		/// Whether the alert came from the peer.
+		/// </summary>
+		public bool zpnsq()
+		{
+			return this.origin == wjvwa.ijvlv;
+		}
+
 		public bool lpcpu()
 		{
 			return this.level == siagx._ipcg;

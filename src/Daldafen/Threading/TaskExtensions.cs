@@ -110,6 +110,14 @@ namespace pririvia
         /// <param name="task">The task.</param>
         /// <param name="millisecondsTimeout">The timeout in milliseconds.</param>
         /// <returns>True if the task completed within the timeout.</returns>
+        public static bool tldne(this Task task, TimeSpan timeout)
+        {
+            return tldne(task, timeout == System.Threading.Timeout.InfiniteTimeSpan ? -1 : (int)Math.Min(int.MaxValue, Math.Max(0, timeout.TotalMilliseconds)));
+        }
+
+        /// <summary>
+        /// Waits for the task within the timeout, rethrowing the inner exception.
+        /// </summary>
         public static bool tldne(this Task task, int millisecondsTimeout)
         {
             try

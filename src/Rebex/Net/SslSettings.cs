@@ -1,3 +1,4 @@
+using System;
 using Rebex.Security.Certificates;
 
 namespace Rebex.Net
@@ -26,6 +27,17 @@ namespace Rebex.Net
 		/// Gets or sets whether the built-in check applies the stricter key usage policy.
 		/// </summary>
 		public bool SslStrictKeyUsageValidation { get; set; }
+
+		/// <summary>
+		/// Whether the TLS socket made over a connection owns (and closes) that connection.
+		/// </summary>
+		internal bool rpvcl { get; set; } = true;
+
+		/// <summary>
+		/// A factory of custom secure streams over the connection (session, parameters, stream),
+		/// used instead of the TLS socket when set.
+		/// </summary>
+		internal Func<object, TlsParameters, System.IO.Stream, System.IO.Stream> bhsbl { get; set; }
 
 		internal abstract ClientCertificateDataProvider GetClientCertificateDataProvider();
 	}

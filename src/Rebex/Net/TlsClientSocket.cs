@@ -4,6 +4,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Rebex.IO;
 using Rebex.Net.Logging;
+using AsyncOps = pririvia.tykzg;
+using StringUtility = pririvia.fpyaw;
 
 namespace Rebex.Net
 {

@@ -1,13 +1,35 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Rebex.Net.Logging;
+using Rebex.Security.Authentication;
+using Rebex.Security.Certificates;
 
 namespace Rebex.Net
 {
 	/// <summary>
 	/// Base of the TLS/SSL client and server sockets.
 	/// </summary>
-	public abstract class TlsSocket
+	public abstract class TlsSocket : ISocket, ISocketExt, IDisposable
 	{
 		private TlsParameters parameters;
+
+		private readonly ISocket socket;
+
+		private readonly bool ownsSocket;
+
+		private readonly SslMode mode;
+
+		private readonly pririvia.volla logger;
+
+		private readonly LogObserverCollection logObservers;
+
+		private pririvia.TlsSocketImpl impl;
+
+		private int timeout;
+
+		private bool closed;
 
 		internal TlsSocket(ISocket socket, bool ownsSocket, SslMode mode)
 		{
@@ -15,6 +37,25 @@ namespace Rebex.Net
 			{
 				throw new ArgumentNullException("socket");
 			}
+			this.socket = socket;
+			this.ownsSocket = ownsSocket;
+			this.mode = mode;
+			this.logger = new pririvia.volla(this.GetType());
+			this.logObservers = new LogObserverCollection();
+			this.timeout = pririvia.TlsSocketImpl.nsnyo;
+		}
+
+		/// <summary>
+		/// Creates a TLS client socket over a connected socket.
+		/// </summary>
+		internal static TlsSocket FromClientSocket(ISocket socket, bool ownsSocket)
+		{
+			return new TlsClientSocket(socket);
+		}
+
+		internal static TlsSocket mqbqd()
+		{
+			return new TlsClientSocket();
 		}
 
 		/// <summary>
@@ -55,6 +96,400 @@ namespace Rebex.Net
 		internal virtual TlsParameters GetParameters()
 		{
 			return this.parameters;
+		}
+
+		internal pririvia.volla Logger
+		{
+			get { return this.logger; }
+		}
+
+		internal LogObserverCollection LogObserverCollection
+		{
+			get { return this.logObservers; }
+		}
+
+		/// <summary>
+		/// Gets or sets the log writer.
+		/// </summary>
+		public ILogWriter LogWriter
+		{
+			get { return this.logger.Writer; }
+			set { this.logger.Writer = value; }
+		}
+
+		/// <summary>
+		/// The maximum early data size of the session (none).
+		/// </summary>
+		internal int? fvtku
+		{
+			get { return null; }
+		}
+
+		internal virtual void NegotiateTls(bool renegotiate)
+		{
+		}
+
+		internal virtual LogWriterSource CreateLogWriter()
+		{
+			return LogWriterCreator.Create();
+		}
+
+		internal virtual void ConnectCore(EndPoint remoteEP)
+		{
+			this.socket.Connect(remoteEP);
+		}
+
+		internal virtual void ConnectCore(string serverName, int port)
+		{
+			this.socket.Connect(serverName, port);
+		}
+
+		internal virtual IAsyncResult BeginConnectCore(string serverName, int port, AsyncCallback callback, object state)
+		{
+			throw new NotSupportedException();
+		}
+
+		internal virtual IAsyncResult BeginConnectCore(EndPoint remoteEP, AsyncCallback callback, object state)
+		{
+			throw new NotSupportedException();
+		}
+
+		internal virtual void EndConnectCore(IAsyncResult asyncResult)
+		{
+			throw new NotSupportedException();
+		}
+
+		internal virtual bool BlockAuthorityCheck(TlsParameters parameters)
+		{
+			return false;
+		}
+
+		internal void VerifyDisposed()
+		{
+			if (this.closed)
+			{
+				throw new ObjectDisposedException(this.GetType().Name);
+			}
+		}
+
+		/// <summary>
+		/// Negotiates a secure connection over the connected socket.
+		/// </summary>
+		public void Negotiate()
+		{
+			pririvia.lsbzh.ihzso(this.NegotiateAsync());
+		}
+
+		/// <summary>
+		/// Negotiates a secure connection over the connected socket.
+		/// </summary>
+		public Task NegotiateAsync()
+		{
+			this.VerifyDisposed();
+			if (this.impl != null)
+			{
+				throw new InvalidOperationException("Socket is already secured.");
+			}
+			this.NegotiateTls(false);
+
+			var options = new pririvia.uohnj();
+			options.mdemm = new pririvia.SslTunnelChannel(this.socket);
+			options.trbup = this.socket;
+			options.zqrxe = pririvia.kbbwr.nfckk;
+			options.fpihj = this;
+			this.impl = new pririvia.TlsSocketImpl(options, this.logger);
+			this.impl.Timeout = this.timeout;
+			return this.impl.rynez();
+		}
+
+		/// <summary>
+		/// Gets the cipher agreed by the negotiation.
+		/// </summary>
+		public TlsCipher Cipher
+		{
+			get { return this.impl == null ? TlsCipher.None : this.impl.awhqm; }
+		}
+
+		/// <summary>
+		/// Gets the TLS session, which can be given to another socket's parameters for resumption.
+		/// </summary>
+		public TlsSession Session
+		{
+			get { return this.impl == null ? null : this.impl.fquoz; }
+		}
+
+		/// <summary>
+		/// Gets the application protocol agreed through ALPN, or null.
+		/// </summary>
+		public string ApplicationProtocol
+		{
+			get { return this.impl == null ? null : this.impl.mobtw; }
+		}
+
+		/// <summary>
+		/// Gets the peer's certificate chain.
+		/// </summary>
+		public CertificateChain RemoteCertificate
+		{
+			get { return this.impl == null ? null : this.impl.nayun; }
+		}
+
+		/// <summary>
+		/// Gets whether the connection is secured.
+		/// </summary>
+		public bool IsSecure
+		{
+			get { return this.impl != null && this.impl.ovyud; }
+		}
+
+		/// <summary>
+		/// Gets the channel binding of the secured connection.
+		/// </summary>
+		public ChannelBinding GetChannelBinding(ChannelBindingType bindingType)
+		{
+			if (this.impl == null)
+			{
+				return null;
+			}
+			return this.impl.GetChannelBinding(bindingType);
+		}
+
+		/// <summary>
+		/// Gets or sets the timeout in milliseconds.
+		/// </summary>
+		public int Timeout
+		{
+			get
+			{
+				return this.timeout;
+			}
+			set
+			{
+				this.timeout = value;
+				if (this.impl != null)
+				{
+					this.impl.Timeout = value;
+				}
+				else
+				{
+					this.socket.Timeout = value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gets whether the socket is connected.
+		/// </summary>
+		public bool Connected
+		{
+			get { return !this.closed && this.socket.Connected; }
+		}
+
+		/// <summary>
+		/// Gets the local endpoint.
+		/// </summary>
+		public EndPoint LocalEndPoint
+		{
+			get { return this.socket.LocalEndPoint; }
+		}
+
+		/// <summary>
+		/// Gets the remote endpoint.
+		/// </summary>
+		public EndPoint RemoteEndPoint
+		{
+			get { return this.socket.RemoteEndPoint; }
+		}
+
+		/// <summary>
+		/// Gets the number of bytes that can be received without waiting.
+		/// </summary>
+		public int Available
+		{
+			get
+			{
+				if (this.impl != null)
+				{
+					return this.impl.Available;
+				}
+				var ext = this.socket as ISocketExt;
+				return ext == null ? 0 : ext.Available;
+			}
+		}
+
+		void ISocket.Connect(EndPoint remoteEP)
+		{
+			this.ConnectCore(remoteEP);
+		}
+
+		void ISocket.Connect(string serverName, int serverPort)
+		{
+			this.ConnectCore(serverName, serverPort);
+		}
+
+		IAsyncResult ISocketExt.BeginConnect(EndPoint remoteEP, AsyncCallback callback, object state)
+		{
+			return this.BeginConnectCore(remoteEP, callback, state);
+		}
+
+		IAsyncResult ISocketExt.BeginConnect(string serverName, int serverPort, AsyncCallback callback, object state)
+		{
+			return this.BeginConnectCore(serverName, serverPort, callback, state);
+		}
+
+		void ISocketExt.EndConnect(IAsyncResult asyncResult)
+		{
+			this.EndConnectCore(asyncResult);
+		}
+
+		SocketState ISocketExt.GetConnectionState()
+		{
+			if (this.impl != null)
+			{
+				return this.impl.GetConnectionState();
+			}
+			return pririvia.NetUtil.GetSocketState(this.socket);
+		}
+
+		/// <summary>
+		/// Sends data; over TLS once negotiated.
+		/// </summary>
+		public int Send(byte[] buffer, int offset, int size)
+		{
+			return this.Send(buffer, offset, size, SocketFlags.None);
+		}
+
+		/// <summary>
+		/// Sends data; over TLS once negotiated.
+		/// </summary>
+		public int Send(byte[] buffer, int offset, int size, SocketFlags socketFlags)
+		{
+			this.VerifyDisposed();
+			if (this.impl != null)
+			{
+				return this.impl.Send(buffer, offset, size, socketFlags);
+			}
+			return this.socket.Send(buffer, offset, size, socketFlags);
+		}
+
+		/// <summary>
+		/// Receives data; over TLS once negotiated. Returns 0 at the end of the data.
+		/// </summary>
+		public int Receive(byte[] buffer, int offset, int size)
+		{
+			return this.Receive(buffer, offset, size, SocketFlags.None);
+		}
+
+		/// <summary>
+		/// Receives data; over TLS once negotiated. Returns 0 at the end of the data.
+		/// </summary>
+		public int Receive(byte[] buffer, int offset, int size, SocketFlags socketFlags)
+		{
+			this.VerifyDisposed();
+			if (this.impl != null)
+			{
+				return this.impl.Receive(buffer, offset, size, socketFlags);
+			}
+			return this.socket.Receive(buffer, offset, size, socketFlags);
+		}
+
+		/// <summary>
+		/// Sends data asynchronously; over TLS once negotiated.
+		/// </summary>
+		public Task<int> SendAsync(ArraySegment<byte> buffer)
+		{
+			this.VerifyDisposed();
+			if (this.impl == null)
+			{
+				return Task.FromResult(this.socket.Send(buffer.Array, buffer.Offset, buffer.Count, SocketFlags.None));
+			}
+			return this.impl.SendAsync(buffer);
+		}
+
+		/// <summary>
+		/// Receives data asynchronously; over TLS once negotiated.
+		/// </summary>
+		public Task<int> ReceiveAsync(ArraySegment<byte> buffer)
+		{
+			this.VerifyDisposed();
+			if (this.impl == null)
+			{
+				return Task.FromResult(this.socket.Receive(buffer.Array, buffer.Offset, buffer.Count, SocketFlags.None));
+			}
+			return this.impl.ReceiveAsync(buffer);
+		}
+
+		/// <summary>
+		/// Determines the status of the socket.
+		/// </summary>
+		public bool Poll(int microSeconds, SocketSelectMode mode)
+		{
+			this.VerifyDisposed();
+			if (this.impl != null)
+			{
+				return this.impl.Poll(microSeconds, mode);
+			}
+			return this.socket.Poll(microSeconds, mode);
+		}
+
+		/// <summary>
+		/// Disables sends or receives; shutting down sending sends close_notify once negotiated.
+		/// </summary>
+		public void Shutdown(SocketShutdown how)
+		{
+			if (this.impl != null)
+			{
+				this.impl.Shutdown(how);
+				return;
+			}
+			this.socket.Shutdown(how);
+		}
+
+		/// <summary>
+		/// Closes the connection; once negotiated, sends close_notify first.
+		/// </summary>
+		public void Close()
+		{
+			if (this.closed)
+			{
+				return;
+			}
+			this.closed = true;
+			if (this.impl != null)
+			{
+				try
+				{
+					this.impl.Close();
+				}
+				finally
+				{
+					if (this.ownsSocket)
+					{
+						this.socket.Close();
+					}
+				}
+			}
+			else if (this.ownsSocket)
+			{
+				this.socket.Close();
+			}
+		}
+
+		/// <summary>
+		/// Closes the connection; once negotiated, sends close_notify first.
+		/// </summary>
+		public Task CloseAsync()
+		{
+			this.Close();
+			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// Closes the connection.
+		/// </summary>
+		public void Dispose()
+		{
+			this.Close();
 		}
 	}
 }

@@ -212,6 +212,29 @@ namespace Rebex.Security.Certificates
 		}
 
 		/// <summary>
+		/// Returns the "tls-server-end-point" channel binding of this certificate (RFC 5929 4.1): its
+		/// hash with the hash of its signature, SHA-256 for MD5 and SHA-1.
+		/// </summary>
+		internal Rebex.Security.Authentication.ChannelBinding znuxc(pririvia.zgxdx specification)
+		{
+			byte[] der = GetRawCertData();
+			byte[] hash;
+			switch (GetSignatureHashAlgorithm())
+			{
+			case SignatureHashAlgorithm.SHA384:
+				hash = System.Security.Cryptography.SHA384.HashData(der);
+				break;
+			case SignatureHashAlgorithm.SHA512:
+				hash = System.Security.Cryptography.SHA512.HashData(der);
+				break;
+			default:
+				hash = System.Security.Cryptography.SHA256.HashData(der);
+				break;
+			}
+			return new Rebex.Security.Authentication.ChannelBinding(specification.rfgwp, hash);
+		}
+
+		/// <summary>
 		/// Returns the hash algorithm of the issuer's signature; an RSASSA-PSS signature names it
 		/// in its parameters, SHA-1 when they leave it out.
 		/// </summary>

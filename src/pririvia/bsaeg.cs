@@ -1,0 +1,148 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The base of the dataflow channel's operations.
+	/// </summary>
+	internal abstract class bsaeg : pzuks
+	{
+		private readonly bfdop kind;
+
+		private readonly long id;
+
+		private readonly int channelId;
+
+		private readonly tzply<byte> buffer;
+
+		private readonly myzzp<int> completion;
+
+		private readonly CancellationToken cancellationToken;
+
+		private readonly CancellationTokenSource cancellationSource;
+
+		private readonly TimeSpan timeout;
+
+		private int messageCount;
+
+		private bool delivered;
+
+		protected bsaeg(bfdop kind, tzply<byte> buffer, int channelId, long id, myzzp<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken, TimeSpan timeout)
+		{
+			this.kind = kind;
+			this.buffer = buffer;
+			this.channelId = channelId;
+			this.id = id;
+			this.completion = completion ?? new myzzp<int>();
+			this.cancellationSource = cancellationSource ?? new CancellationTokenSource();
+			this.cancellationToken = cancellationToken;
+			this.timeout = timeout;
+			this.messageCount = 1;
+		}
+
+		public bfdop onvyv
+		{
+			get { return this.kind; }
+		}
+
+		public long knopm
+		{
+			get { return this.id; }
+		}
+
+		public tzply<byte> vopyh
+		{
+			get { return this.buffer; }
+		}
+
+		public myzzp<int> inotm
+		{
+			get { return this.completion; }
+		}
+
+		public Task<int> zjdfm
+		{
+			get { return this.completion.ralkf; }
+		}
+
+		public bool rfbjs
+		{
+			get { return this.completion.ralkf.IsCompleted; }
+		}
+
+		public bool pctzv
+		{
+			get { return this.cancellationSource.IsCancellationRequested || this.cancellationToken.IsCancellationRequested; }
+		}
+
+		public CancellationToken zdrcs
+		{
+			get { return this.cancellationToken; }
+		}
+
+		public CancellationTokenSource gwmkt
+		{
+			get { return this.cancellationSource; }
+		}
+
+		public TimeSpan zxvhm
+		{
+			get { return this.timeout; }
+		}
+
+		public int fbfel
+		{
+			get { return this.messageCount; }
+		}
+
+		public qoeut ixdpr { get; set; }
+
+		/// <summary>
+		/// Whether data were delivered to the operation's buffer.
+		/// </summary>
+		public bool fyjhj
+		{
+			get { return this.delivered; }
+		}
+
+		public void bqmlc(int amount)
+		{
+			this.messageCount += amount;
+		}
+
+		/// <summary>
+		/// Starts counting the messages of a new batch.
+		/// </summary>
+		internal void iotkd()
+		{
+			this.messageCount = 1;
+			this.ixdpr = null;
+		}
+
+		public void zpafd(int result)
+		{
+			this.completion.fsfru(result);
+		}
+
+		public void xubhe(Exception error)
+		{
+			this.completion.oswpx(error);
+		}
+
+		public void ujwwn()
+		{
+			this.delivered = true;
+		}
+
+		public virtual void ydost()
+		{
+		}
+
+		public override string ToString()
+		{
+			return fpyaw.pyzlz("{0} #{1} (channel {2})", new object[] { this.GetType().Name, this.id, this.channelId });
+		}
+	}
+}

@@ -1,0 +1,282 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using Rebex;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The TLS 1.3 dataflow channel of a connection: runs its receive, send and handshake
+	/// operations through the nodes kbbwr built, one receive and one send at a time, and hands the
+	/// handshake results to the handshake controller.
+	/// </summary>
+	internal class ehfdg : naxcm
+	{
+		private const string ChannelName = "TlsDataFlowChannel";
+
+		private readonly SemaphoreSlim receiveLock = new SemaphoreSlim(1, 1);
+
+		private readonly SemaphoreSlim sendLock = new SemaphoreSlim(1, 1);
+
+		private readonly yqxla settings;
+
+		private ecrlp handlers;
+
+		public ehfdg(yqxla tlsDataFlowChannelData) : base(tlsDataFlowChannelData)
+		{
+			this.settings = tlsDataFlowChannelData;
+		}
+
+		/// <summary>
+		/// Feeds a handshake message of this end (the start of the handshake, a KeyUpdate or a
+		/// NewSessionTicket to send) to the handshake states; until the handshake ends, goes on
+		/// reading the peer's handshake records.
+		/// </summary>
+		public Func<flzud<hzdzu>, prhbq, Task<int>> svtfj
+		{
+			get { return this.SendHandshakeMessageAsync; }
+		}
+
+		/// <summary>
+		/// Connects the channel to its nodes and its handshake controller.
+		/// </summary>
+		public void avwpg(ecrlp channelHandlers)
+		{
+			if (channelHandlers == null)
+			{
+				throw new ArgumentNullException("channelHandlers");
+			}
+			this.handlers = channelHandlers;
+		}
+
+		public override string gmkam
+		{
+			get { return ChannelName; }
+		}
+
+		protected override bool zeolf
+		{
+			get { return true; }
+		}
+
+		public override Task<int> kcdcu()
+		{
+			return Task.FromResult(this.bqrxv());
+		}
+
+		protected override async Task<int> qdhsb(itgee item, myzzp<int> itemCompletion, ftjoc flowMode)
+		{
+			await item.tghpu(this).ConfigureAwait(false);
+			return await itemCompletion.ralkf.ConfigureAwait(false);
+		}
+
+		protected override Task<int> saxcp(tzply<byte> buffer, ftjoc flowMode, CancellationToken cancellationToken, TimeSpan timeout)
+		{
+			Task<int> receive = this.ReceiveCoreAsync(buffer, cancellationToken, timeout);
+			return timeout == Timeout.InfiniteTimeSpan ? receive : rxgpo.mtexy<int>(receive, timeout);
+		}
+
+		private async Task<int> ReceiveCoreAsync(tzply<byte> buffer, CancellationToken cancellationToken, TimeSpan timeout)
+		{
+			await this.receiveLock.WaitAsync(cancellationToken).ConfigureAwait(false);
+			try
+			{
+				myzzp<int> completion = new myzzp<int>();
+				naxcm.crlzu next = this.oheon(buffer, this.yosur, completion, cancellationToken, timeout);
+				while (next.jkbnv != null)
+				{
+					await this.ixkxo(next.jkbnv, next.yymuk).ConfigureAwait(false);
+					if (completion.ralkf.IsCompleted)
+					{
+						break;
+					}
+					next = this.oheon(buffer, this.yosur, completion, cancellationToken, timeout);
+				}
+				if (next.jkbnv == null && !completion.ralkf.IsCompleted)
+				{
+					return next.dymbz;
+				}
+				return await completion.ralkf.ConfigureAwait(false);
+			}
+			finally
+			{
+				this.receiveLock.Release();
+			}
+		}
+
+		protected override async Task<int> jqunu(zdajc sendDataInfo, snefs<jpvze> currentOptions, snefs<jpvze> nextOptions, bool flag)
+		{
+			await this.sendLock.WaitAsync().ConfigureAwait(false);
+			try
+			{
+				// handshake messages and ChangeCipherSpec go under the keys they name (none: plaintext),
+				// application data and alerts under the keys in use
+				snefs<jpvze> keys = currentOptions;
+				if (keys.wihny && (sendDataInfo.wbjoj == nxyxe.ApplicationData || sendDataInfo.wbjoj == nxyxe.Alert))
+				{
+					keys = this.yosur;
+				}
+				myzzp<int> completion = new myzzp<int>();
+				naxcm.cowbb send = this.ygeri(sendDataInfo, keys, completion, CancellationToken.None);
+				Task run = this.sajtr((flzud<qrwuv>)send.tgjzz, send.xoyhc);
+				this.rehzw.xteme = run;
+				await run.ConfigureAwait(false);
+				int sent = await completion.ralkf.ConfigureAwait(false);
+				if (flag && sendDataInfo.wbjoj == nxyxe.Alert)
+				{
+					// close_notify was written
+					this.vvoiz.mzitt.fsfru(sent);
+				}
+				if (nextOptions.nfdht)
+				{
+					await this.ylyvt(nextOptions).ConfigureAwait(false);
+				}
+				return sent;
+			}
+			finally
+			{
+				this.sendLock.Release();
+			}
+		}
+
+		protected override async Task<int> sajtr(flzud<qrwuv> operation, prhbq context)
+		{
+			flzud<itgee> result = await this.handlers.bzgky(operation, context).ConfigureAwait(false);
+			await this.oqcwm(result, context).ConfigureAwait(false);
+			return 0;
+		}
+
+		protected override async Task<int> ixkxo(flzud<ftqrp> operation, prhbq context)
+		{
+			flzud<itgee> result = operation.xphpp ? aadvv.rsrod<itgee>(operation.dubsm) : await this.handlers.ejbqu(operation, context).ConfigureAwait(false);
+			qoeut batch = result.uuzwo ? result.swmhi as qoeut : null;
+			if (batch != null && batch.jibcn.Count > 0)
+			{
+				await this.handlers.bidup.gemde(batch, context).ConfigureAwait(false);
+			}
+			await this.oqcwm(result, context).ConfigureAwait(false);
+			return 0;
+		}
+
+		protected override Task<Task> yhvmy()
+		{
+			this.vvoiz.dtkok();
+			this.lgnll.Cancel();
+			Task pending = this.rehzw.xteme ?? tykzg.dxwdp;
+			Task dispose = this.settings.ljdse();
+			return Task.FromResult<Task>(Task.WhenAll(pending, dispose));
+		}
+
+		protected override ftqrp fscxq(tzply<byte> buffer, snefs<jpvze> currentOptions, myzzp<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout, bool flag)
+		{
+			return new ftqrp(bfdop.tiglb, buffer, currentOptions, this.fjnxj, this.ptnch(), receiveCompletion, this.ovhyq, cancellationToken, timeout, flag);
+		}
+
+		protected override qrwuv bxywn(zdajc sendDataInfo, snefs<jpvze> currentOptions, myzzp<int> sendCompletion, CancellationToken cancellationToken)
+		{
+			return new qrwuv(sendDataInfo, currentOptions, this.fjnxj, this.ptnch(), sendCompletion, this.ovhyq, cancellationToken);
+		}
+
+		private async Task<int> SendHandshakeMessageAsync(flzud<hzdzu> message, prhbq context)
+		{
+			flzud<mroem> processed;
+			itgee response;
+			await this.receiveLock.WaitAsync().ConfigureAwait(false);
+			try
+			{
+				processed = await this.handlers.kwfod(message, context).ConfigureAwait(false);
+				response = processed.uuzwo ? processed.swmhi.izcsc : null;
+			}
+			finally
+			{
+				this.receiveLock.Release();
+			}
+
+			if (processed.xphpp)
+			{
+				await this.handlers.bidup.gemde(aadvv.rsrod<qoeut>(processed.dubsm), context).ConfigureAwait(false);
+				return -1;
+			}
+			qoeut batch = response as qoeut;
+			if (batch != null && batch.jibcn.Count > 0)
+			{
+				await this.handlers.bidup.gemde(batch, context).ConfigureAwait(false);
+			}
+
+			// read the peer's handshake records until the handshake ends
+			Task handshake = this.handlers.bidup.otqgi;
+			while (!handshake.IsCompleted)
+			{
+				await this.receiveLock.WaitAsync().ConfigureAwait(false);
+				try
+				{
+					if (handshake.IsCompleted)
+					{
+						break;
+					}
+					ftqrp operation = new ftqrp(bfdop.hqhcf, tzply<byte>.mlqfs, this.yosur, this.fjnxj, this.ptnch(), new myzzp<int>(), this.ovhyq, CancellationToken.None, this.hwstd.iroar, true);
+					prhbq operationContext = this.rcooo(operation);
+					flzud<itgee> result = await this.handlers.ejbqu(operation, operationContext).ConfigureAwait(false);
+					if (result.xphpp)
+					{
+						await this.handlers.bidup.gemde(aadvv.rsrod<qoeut>(result.dubsm), operationContext).ConfigureAwait(false);
+						if (!handshake.IsCompleted)
+						{
+							throw zupzv.qhnlz(result.dubsm, operation);
+						}
+						break;
+					}
+					batch = result.swmhi as qoeut;
+					if (batch != null && batch.jibcn.Count > 0)
+					{
+						await this.handlers.bidup.gemde(batch, operationContext).ConfigureAwait(false);
+					}
+					operationContext.uwuak();
+				}
+				finally
+				{
+					this.receiveLock.Release();
+				}
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// The handshake controller and the nodes of the channel.
+		/// </summary>
+		internal class ecrlp
+		{
+			public ecrlp(wbkzq handshakeController, Func<flzud<ftqrp>, prhbq, Task<flzud<itgee>>> handshakeMessageHandler, Func<flzud<qrwuv>, prhbq, Task<flzud<itgee>>> outgoingMessageHandler, Func<flzud<hzdzu>, prhbq, Task<flzud<mroem>>> recordHandler)
+			{
+				if (handshakeController == null)
+				{
+					throw new ArgumentNullException("handshakeController");
+				}
+				this.bidup = handshakeController;
+				this.ejbqu = handshakeMessageHandler;
+				this.bzgky = outgoingMessageHandler;
+				this.kwfod = recordHandler;
+			}
+
+			/// <summary>
+			/// The handshake controller.
+			/// </summary>
+			public wbkzq bidup { get; private set; }
+
+			/// <summary>
+			/// Reads records for a receive operation and gives its response.
+			/// </summary>
+			public Func<flzud<ftqrp>, prhbq, Task<flzud<itgee>>> ejbqu { get; private set; }
+
+			/// <summary>
+			/// Writes the records of a send operation.
+			/// </summary>
+			public Func<flzud<qrwuv>, prhbq, Task<flzud<itgee>>> bzgky { get; private set; }
+
+			/// <summary>
+			/// Runs a handshake message of this end through the handshake states.
+			/// </summary>
+			public Func<flzud<hzdzu>, prhbq, Task<flzud<mroem>>> kwfod { get; private set; }
+		}
+	}
+}

@@ -1,0 +1,43 @@
+using System;
+using Rebex;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The node that reads the alerts in received alert records.
+	/// </summary>
+	internal static class fllab
+	{
+		public static Func<flzud<dvapn>, flzud<xxazr>> pdlqu(larry alertReader, volla log)
+		{
+			if (alertReader == null)
+			{
+				throw new ArgumentNullException("alertReader");
+			}
+			if (log == null)
+			{
+				throw new ArgumentNullException("log");
+			}
+			return delegate(flzud<dvapn> record)
+			{
+				if (record.xphpp)
+				{
+					return record.dubsm;
+				}
+				try
+				{
+					using (zzbec reader = lcclm.cdvvz.eavur(record.swmhi.uizqx))
+					{
+						xxazr alert = alertReader.trcjr(reader);
+						iegiq.ravyb(log, LogLevel.Verbose, "TLS", "Received {0}.", alert);
+						return alert;
+					}
+				}
+				catch (Exception ex)
+				{
+					return tydyl.dnghv(ex.Message, lavsw.DecodeError, ex);
+				}
+			};
+		}
+	}
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Threading;
+
+namespace pririvia
+{
+	/// <summary>
+	/// A receive operation: reads records under the receive protection and counter of the keys in
+	/// use when it was created.
+	/// </summary>
+	internal class ftqrp : bsaeg
+	{
+		private static readonly snefs<bratk> Unprotected = snefs<bratk>.mxgcc;
+
+		public ftqrp(bfdop kind, tzply<byte> buffer, snefs<jpvze> keys, int channelId, long id, myzzp<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken, TimeSpan timeout, bool lastReceiveFlag)
+			: base(kind, buffer, channelId, id, completion, cancellationSource, cancellationToken, timeout)
+		{
+			this.ujmxr = keys.nfdht ? keys.bxzeb().gmmob : Unprotected;
+			this.xbyqd = keys.nfdht ? (dkfdl)keys.bxzeb().mnvef : new rbyea(0);
+			this.mdxwp = lastReceiveFlag;
+		}
+
+		/// <summary>
+		/// The protection of the records read.
+		/// </summary>
+		public snefs<bratk> ujmxr { get; private set; }
+
+		/// <summary>
+		/// The counter of the records read.
+		/// </summary>
+		public dkfdl xbyqd { get; private set; }
+
+		/// <summary>
+		/// Whether the previous receive ended at a record boundary.
+		/// </summary>
+		public bool mdxwp { get; private set; }
+
+		/// <summary>
+		/// The bytes of the current record still to read.
+		/// </summary>
+		public int bjovb { get; set; }
+
+		/// <summary>
+		/// Whether the records read are 0-RTT data (never: the client sends no early data).
+		/// </summary>
+		public bool frvxm
+		{
+			get { return false; }
+		}
+
+		/// <summary>
+		/// The last record read.
+		/// </summary>
+		public dvapn lbnkz { get; private set; }
+
+		/// <summary>
+		/// Notes a record read.
+		/// </summary>
+		public void euwix(dvapn record)
+		{
+			this.lbnkz = record;
+		}
+	}
+}

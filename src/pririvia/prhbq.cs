@@ -1,0 +1,68 @@
+namespace pririvia
+{
+	/// <summary>
+	/// The context of one dataflow operation: the operation, the logger, and whether the
+	/// operation's result was taken over.
+	/// </summary>
+	internal class prhbq
+	{
+		private pzuks operation;
+
+		private volla log;
+
+		private bool acknowledged;
+
+		public prhbq(pzuks operation, volla log)
+		{
+			this.operation = operation;
+			this.log = log ?? widbd.yjovd;
+		}
+
+		/// <summary>
+		/// The operation this context serves.
+		/// </summary>
+		public pzuks tmvfy
+		{
+			get { return this.operation; }
+		}
+
+		public volla rkdhy
+		{
+			get { return this.log; }
+		}
+
+		/// <summary>
+		/// Whether the operation's result was taken over (see uwuak).
+		/// </summary>
+		public bool joksh
+		{
+			get { return this.acknowledged; }
+		}
+
+		/// <summary>
+		/// Marks the operation's result as taken over; the context is released.
+		/// </summary>
+		public void uwuak()
+		{
+			this.acknowledged = true;
+			this.mrldh();
+		}
+
+		/// <summary>
+		/// Binds the context to the operation it serves now.
+		/// </summary>
+		internal void lfuzg(pzuks operation, volla log)
+		{
+			this.operation = operation;
+			this.log = log ?? widbd.yjovd;
+			this.acknowledged = false;
+		}
+
+		/// <summary>
+		/// Called when the context is released.
+		/// </summary>
+		protected virtual void mrldh()
+		{
+		}
+	}
+}

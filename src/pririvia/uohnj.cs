@@ -1,0 +1,16 @@
+namespace pririvia
+{
+	/// <summary>
+	/// What a TlsSocketImpl runs on: the channel and socket below it, the dataflow factory and the public socket it serves.
+	/// </summary>
+	internal class uohnj
+	{
+		public njiub mdemm { get; set; }
+
+		public Rebex.Net.ISocket trbup { get; set; }
+
+		public pczeh zqrxe { get; set; }
+
+		public Rebex.Net.TlsSocket fpihj { get; set; }
+	}
+}

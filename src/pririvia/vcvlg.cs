@@ -1,0 +1,163 @@
+using System;
+using System.Threading.Tasks;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The state of a TLS dataflow channel: open or failed, shut down, close_notify received, disposed.
+	/// </summary>
+	internal class vcvlg
+	{
+		private readonly qaqcb shutdownStarted = new qaqcb();
+
+		private readonly qaqcb closed = new qaqcb();
+
+		private readonly qaqcb receiveClosed = new qaqcb();
+
+		private readonly qaqcb invalidated = new qaqcb();
+
+		private readonly qaqcb disposed = new qaqcb();
+
+		public vcvlg()
+		{
+			this.inche = new qaqcb();
+			this.inche.dedpc();
+			this.mzitt = new myzzp<int>();
+		}
+
+		/// <summary>
+		/// Set while the channel may still send close_notify.
+		/// </summary>
+		public qaqcb inche { get; private set; }
+
+		/// <summary>
+		/// The completion of the close_notify this end sends.
+		/// </summary>
+		public myzzp<int> mzitt { get; private set; }
+
+		/// <summary>
+		/// Completes when the channel has shut down.
+		/// </summary>
+		public Task hosob
+		{
+			get { return this.mzitt.ralkf; }
+		}
+
+		/// <summary>
+		/// The error that failed the channel.
+		/// </summary>
+		public snefs<Exception> ynirg { get; set; }
+
+		/// <summary>
+		/// Whether data have gone through the channel.
+		/// </summary>
+		public bool iwkyq { get; set; }
+
+		/// <summary>
+		/// Whether the channel is open: not failed.
+		/// </summary>
+		public bool qkbue
+		{
+			get { return !this.invalidated.mpqxd; }
+		}
+
+		/// <summary>
+		/// Whether the receiving side is closed (close_notify or the end of the stream received).
+		/// </summary>
+		public bool vavxr
+		{
+			get { return this.receiveClosed.mpqxd; }
+		}
+
+		/// <summary>
+		/// Starts shutting down; true only for the first call.
+		/// </summary>
+		public bool xzolw()
+		{
+			return this.shutdownStarted.dedpc();
+		}
+
+		/// <summary>
+		/// Ends shutting down: no more sending.
+		/// </summary>
+		public void myaju()
+		{
+			this.shutdownStarted.dedpc();
+			this.closed.dedpc();
+			this.mzitt.fsfru(-1);
+		}
+
+		/// <summary>
+		/// Marks the channel as failed.
+		/// </summary>
+		public void imzew()
+		{
+			this.invalidated.dedpc();
+		}
+
+		/// <summary>
+		/// Closes the receiving side, with the error that closed it, if any.
+		/// </summary>
+		public void wishc(Exception error)
+		{
+			if (error != null)
+			{
+				this.ynirg = error;
+			}
+			this.receiveClosed.dedpc();
+		}
+
+		/// <summary>
+		/// Notes the peer's close_notify.
+		/// </summary>
+		public void wlssa()
+		{
+			this.receiveClosed.dedpc();
+		}
+
+		/// <summary>
+		/// Throws unless data may be sent.
+		/// </summary>
+		public void ngylm(Func<Exception, Exception> wrap)
+		{
+			if (this.ynirg.nfdht && this.invalidated.mpqxd)
+			{
+				throw wrap(this.ynirg.bxzeb());
+			}
+			if (this.closed.mpqxd)
+			{
+				throw wrap(new InvalidOperationException("The TLS channel has been closed."));
+			}
+		}
+
+		/// <summary>
+		/// Throws unless data may be received.
+		/// </summary>
+		public void vzpwq(Func<Exception, Exception> wrap)
+		{
+			if (this.ynirg.nfdht && this.invalidated.mpqxd)
+			{
+				throw wrap(this.ynirg.bxzeb());
+			}
+		}
+
+		/// <summary>
+		/// Throws when the channel was disposed.
+		/// </summary>
+		public void vjobd<T>(string message)
+		{
+			if (this.disposed.mpqxd)
+			{
+				throw new ObjectDisposedException(typeof(T).Name, message);
+			}
+		}
+
+		/// <summary>
+		/// Marks the channel as disposed.
+		/// </summary>
+		public void dtkok()
+		{
+			this.disposed.dedpc();
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Threading.Tasks;
+using Rebex.Net;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Drives a TLS 1.3 handshake over a dataflow channel and watches the connection afterwards.
+	/// </summary>
+	internal interface wbkzq : ytzxs, IDisposable
+	{
+		Task<kpxxc> vkoli();
+
+		Task<flzud<TlsVersion>> rosku(jlhvt handshakeSettings);
+
+		Task gemde(flzud<qoeut> received, prhbq policy);
+
+		Task byetq();
+
+		string eypgn { get; set; }
+
+		Task otqgi { get; }
+	}
+}

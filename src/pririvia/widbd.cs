@@ -1,0 +1,10 @@
+namespace pririvia
+{
+	/// <summary>
+	/// The logger of channels created without one: it has no writer.
+	/// </summary>
+	internal static class widbd
+	{
+		public static readonly volla yjovd = new volla(typeof(djwae));
+	}
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The nodes that give a receive operation its response: application data, a received alert,
+	/// or the handshake results of a record batch.
+	/// </summary>
+	internal static class ycmba
+	{
+		/// <summary>
+		/// Application data for the operation's buffer.
+		/// </summary>
+		public static Func<dvapn, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> pqpni(bool copyData)
+		{
+			return delegate(dvapn record, vyelb state, prhbq context)
+			{
+				tzply<byte> data = copyData ? (tzply<byte>)record.uizqx.dtjxj() : record.uizqx;
+				itgee response = new qoeut(context.tmvfy, nxyxe.ApplicationData, data);
+				return mywqf.ynlfr<flzud<itgee>, vyelb>(state, aadvv.pnsdd<itgee>(response));
+			};
+		}
+
+		/// <summary>
+		/// A received alert: it ends the operation with the alert as its error; close_notify is a closure.
+		/// </summary>
+		public static Func<xxazr, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> dzcsd(bool ignoreWarnings)
+		{
+			return delegate(xxazr alert, vyelb state, prhbq context)
+			{
+				return mywqf.ynlfr<flzud<itgee>, vyelb>(state, aadvv.rsrod<itgee>(new tydyl(alert)));
+			};
+		}
+
+		/// <summary>
+		/// A handshake step: its result joins the batch of the operation; the batch is the response
+		/// once its last message is processed, or at once when the handshake ends.
+		/// </summary>
+		public static Func<rmjbh, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> ldlvw()
+		{
+			return delegate(rmjbh result, vyelb state, prhbq context)
+			{
+				pzuks operation = context.tmvfy;
+				qoeut batch = operation.ixdpr;
+				if (batch == null)
+				{
+					batch = new qoeut(operation, nxyxe.Handshake, tzply<byte>.mlqfs);
+					operation.ixdpr = batch;
+				}
+				batch.jibcn.Add(result);
+				if (batch.jibcn.Count < operation.fbfel && !IsFinal(result.iflct))
+				{
+					return mywqf.njsjz<flzud<itgee>, vyelb>(state, new List<flzud<itgee>>());
+				}
+				var current = operation as bsaeg;
+				if (current != null)
+				{
+					current.iotkd();
+				}
+				else
+				{
+					operation.ixdpr = null;
+				}
+				return mywqf.ynlfr<flzud<itgee>, vyelb>(state, aadvv.pnsdd<itgee>(batch));
+			};
+		}
+
+		private static bool IsFinal(kpxxc state)
+		{
+			return state == kpxxc.qfxoc || state == kpxxc.yruqt;
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using System;
+
+namespace pririvia
+{
+	/// <summary>
+	/// Data to send: the bytes, their record content type, the message they encode, and whether it
+	/// is the first handshake message of the connection.
+	/// </summary>
+	internal class zdajc
+	{
+		public zdajc(ArraySegment<byte> data, nxyxe contentType) : this((tzply<byte>)data, contentType, null, false)
+		{
+		}
+
+		public zdajc(tzply<byte> data, nxyxe contentType) : this(data, contentType, null, false)
+		{
+		}
+
+		public zdajc(tzply<byte> data, nxyxe contentType, object message) : this(data, contentType, message, false)
+		{
+		}
+
+		public zdajc(tzply<byte> data, nxyxe contentType, object message, bool first)
+		{
+			this.emdfw = data;
+			this.wbjoj = contentType;
+			this.ffgqx = message;
+			this.uhutk = first;
+		}
+
+		public tzply<byte> emdfw { get; private set; }
+
+		public nxyxe wbjoj { get; private set; }
+
+		public object ffgqx { get; private set; }
+
+		public bool uhutk { get; private set; }
+	}
+}
