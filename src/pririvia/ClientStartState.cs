@@ -26,6 +26,7 @@ namespace pririvia
 		{
 			rwcgu channel = this.Channel;
 			channel.Settings = message.fkcdy;
+			channel.Keep(message);
 			foreach (ihvgf group in channel.Settings.oetbv)
 			{
 				channel.KeyShares.Add(channel.KeyPairs.Create(kzcfd.Client, group));

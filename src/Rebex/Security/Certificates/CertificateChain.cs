@@ -11,7 +11,7 @@ namespace Rebex.Security.Certificates
 	/// <summary>
 	/// Represents a certificate chain, leaf first.
 	/// </summary>
-	public class CertificateChain : IEnumerable<Certificate>
+	public class CertificateChain : IEnumerable<Certificate>, IDisposable
 	{
 		private readonly List<Certificate> certificates = new List<Certificate>();
 
@@ -90,6 +90,14 @@ namespace Rebex.Security.Certificates
 		public IEnumerator<Certificate> GetEnumerator()
 		{
 			return certificates.GetEnumerator();
+		}
+
+		/// <summary>
+		/// Releases nothing: the certificates stay with the copies made by sdusw and with whoever
+		/// was handed the chain to validate.
+		/// </summary>
+		void IDisposable.Dispose()
+		{
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()

@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Authentication;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading.Tasks;
+using pririvia;
+using Rebex.Net;
+using Rebex.Net.Tls13;
+using Rebex.Security.Certificates;
+using Xunit;
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace Security.Tests
+{
+	// The client's handshake states against a real TLS 1.3 server, with the records written and
+	// read here over the project's record protection: the states decide what is sent and with
+	// which keys.
+	public class Tls13ClientStatesTests
+	{
+		private sealed class Verifier : ICertificateVerifier
+		{
+			public string CommonName;
+			public CertificateChain Chain;
+
+			public TlsCertificateAcceptance Verify(TlsSocket socket, string commonName, CertificateChain certificateChain)
+			{
+				this.CommonName = commonName;
+				this.Chain = certificateChain;
+				return TlsCertificateAcceptance.Accept;
+			}
+		}
+
+		private sealed class Client
+		{
+			private readonly Stream stream;
+			private readonly repnk reader;
+			private nzyoa state;
+			private jpvze keys;
+
+			public Client(Stream stream, ijnsf services)
+			{
+				this.stream = stream;
+				var readers = new Dictionary<nkpvi, repnk>();
+				var versions = new onidu();
+				readers[nkpvi.ServerHello] = new owddi(versions, lcclm.cdvvz);
+				readers[nkpvi.EncryptedExtensions] = new ambeg(versions, lcclm.cdvvz);
+				readers[nkpvi.CertificateRequest] = new tgirj(versions, lcclm.cdvvz);
+				readers[nkpvi.Certificate] = new inlxk(versions, lcclm.cdvvz);
+				readers[nkpvi.CertificateVerify] = new renng(versions, lcclm.cdvvz);
+				readers[nkpvi.Finished] = new srrde(versions, lcclm.cdvvz);
+				readers[nkpvi.NewSessionTicket] = new bmdgc(versions, lcclm.cdvvz);
+				readers[nkpvi.KeyUpdate] = new odhlm(versions, lcclm.cdvvz);
+				this.reader = new llzyy(readers, versions, lcclm.cdvvz);
+				this.state = new nfiqc().xesto(1, services, new volla(typeof(Tls13ClientStatesTests)));
+			}
+
+			public kpxxc State => this.state.xpnyu;
+
+			// Runs a message through the states as kecyo does and sends what the step gives.
+			public void Handle(hzdzu message)
+			{
+				flzud<rmjbh> result = message.jajxd(this.state);
+				Assert.True(result.uuzwo, result.ToString());
+				rmjbh step = result.swmhi;
+				if (!ReferenceEquals(step.xnsdv, this.state))
+				{
+					this.state = step.xnsdv;
+					step = new dextq(step).jajxd(this.state).swmhi;
+				}
+				foreach (mziyi item in step.pcggc)
+				{
+					item.ibrad();
+					this.Write(item.ngwki.jqwbb, nxyxe.Handshake, item.cjtav);
+				}
+				if (step.jrbre.nfdht)
+				{
+					this.keys = step.jrbre.bxzeb();
+				}
+			}
+
+			public void Write(tzply<byte> payload, nxyxe type, snefs<jpvze> protection)
+			{
+				byte[] record;
+				if (protection.wihny)
+				{
+					record = new byte[5 + payload.igxxi];
+					record[0] = (byte)type;
+					record[1] = 3;
+					record[2] = 3;
+					record[3] = (byte)(payload.igxxi >> 8);
+					record[4] = (byte)payload.igxxi;
+					payload.dtjxj().CopyTo(record, 5);
+				}
+				else
+				{
+					jpvze keys = protection.bxzeb();
+					record = new uflfq(new DefaultRandomGeneratorFactory()).otsox(payload, type, keys.zkklu, keys.mnvef).swmhi.ytpad.dtjxj();
+				}
+				this.stream.Write(record, 0, record.Length);
+			}
+
+			public void Send(string text)
+			{
+				this.Write(Encoding.ASCII.GetBytes(text), nxyxe.ApplicationData, this.keys);
+			}
+
+			// Reads records, handing their handshake messages to the states, until application data
+			// or, with untilConnected, the end of the handshake.
+			public string Receive(bool untilConnected = false)
+			{
+				while (!untilConnected || this.state.xpnyu != kpxxc.opdko)
+				{
+					byte[] header = ReadExactly(5);
+					byte[] body = ReadExactly((header[3] << 8) | header[4]);
+					if (header[0] == 20)
+					{
+						continue;
+					}
+					tzply<byte> content = body;
+					if (header[0] == 23)
+					{
+						byte[] record = new byte[5 + body.Length];
+						header.CopyTo(record, 0);
+						body.CopyTo(record, 5);
+						flzud<dvapn> read = new mbtwu(lcclm.cdvvz).lkepp(record, snefs<njqrw>.mxgcc, this.keys.gmmob, this.keys.mnvef);
+						Assert.True(read.uuzwo, read.xphpp ? read.dubsm.rszvx + " " + read.dubsm.nriii.xsyee(e => e.ToString(), () => "") : "");
+						if (read.swmhi.ajzmt == nxyxe.ApplicationData)
+						{
+							return Encoding.ASCII.GetString(read.swmhi.uizqx.dtjxj());
+						}
+						Assert.True(read.swmhi.ajzmt == nxyxe.Handshake, read.swmhi.ajzmt + " " + Convert.ToHexString(read.swmhi.uizqx.dtjxj()));
+						content = read.swmhi.uizqx.dtjxj();
+					}
+					while (content.igxxi > 0)
+					{
+						tujim<hzdzu> message = this.reader.pnvjz(content);
+						content = message.cnbvr;
+						this.Handle(message.glner.bxzeb());
+					}
+				}
+				return null;
+			}
+
+			private byte[] ReadExactly(int count)
+			{
+				byte[] buffer = new byte[count];
+				this.stream.ReadExactly(buffer, 0, count);
+				return buffer;
+			}
+		}
+
+		private static X509Certificate2 CreateCertificate()
+		{
+			using (RSA rsa = RSA.Create(2048))
+			{
+				var request = new CertificateRequest("CN=localhost", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+				using (X509Certificate2 certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1)))
+				{
+					return X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pfx), null);
+				}
+			}
+		}
+
+		// A handshake with .NET's SslStream as the TLS 1.3 server: ClientHello with key shares,
+		// the server's flight checked (certificate through the verifier, CertificateVerify,
+		// Finished), ALPN agreed, then application data both ways.
+		[Fact]
+		public async Task HandshakeWithSslStreamServer()
+		{
+			using X509Certificate2 certificate = CreateCertificate();
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			Task server = Task.Run(async () =>
+			{
+				using TcpClient accepted = await listener.AcceptTcpClientAsync();
+				using var ssl = new SslStream(accepted.GetStream());
+				await ssl.AuthenticateAsServerAsync(new SslServerAuthenticationOptions
+				{
+					ServerCertificate = certificate,
+					EnabledSslProtocols = SslProtocols.Tls13,
+					ApplicationProtocols = new List<SslApplicationProtocol> { new SslApplicationProtocol("x-test") },
+				});
+				byte[] buffer = new byte[4];
+				await ssl.ReadExactlyAsync(buffer, 0, 4);
+				await ssl.WriteAsync(Encoding.ASCII.GetBytes("pong:" + Encoding.ASCII.GetString(buffer)));
+			});
+			try
+			{
+				using var tcp = new TcpClient();
+				await tcp.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+				var verifier = new Verifier();
+				var parameters = new TlsParameters { CertificateVerifier = verifier };
+				parameters.SetApplicationLayerProtocols("x-test");
+				var session = new hqsjc();
+				var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
+				var settings = new jlhvt(
+					new[] { StandardCipherSuite.TLS_AES_128_GCM_SHA256 },
+					(tzply<ihvgf>)new[] { ihvgf.x25519, ihvgf.secp256r1 },
+					new[] { bqhyc.RSA_PSS_RSAE_SHA256, bqhyc.ECDSA_SECP256R1_SHA256 });
+				settings.lqxkc = new rooav("localhost");
+				settings.vsosv = sfjwy.qwamk;
+				settings.bseze = parameters;
+
+				var client = new Client(tcp.GetStream(), services);
+				client.Handle(new wvcwy(settings));
+				client.Receive(true);
+				client.Send("ping");
+				Assert.Equal("pong:ping", client.Receive());
+				Assert.Equal(kpxxc.opdko, client.State);
+				Assert.Equal("x-test", session.ceozc);
+				Assert.Equal("localhost", verifier.CommonName);
+				Assert.Equal("CN=localhost", verifier.Chain.LeafCertificate.GetSubjectName());
+				Assert.Equal(TlsProtocol.TLS13, session.coorl.bxzeb().Protocol);
+				await server;
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+	}
+}
