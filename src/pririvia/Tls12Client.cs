@@ -123,7 +123,7 @@ namespace pririvia
 			this.extendedMasterSecret = ems && serverHello.ntqbb(kbdjy.defdb, true).igxxi == 2;
 			tzply<byte> alpn = serverHello.ntqbb(kbdjy.hprtz, true);
 			if (!alpn.ejzto)
-				this.applicationProtocol = TlsExtension.Create(ulljb.ttuvh, alpn, HandshakeType.ServerHello).As<ApplicationLayerProtocolNegotiationExtension>().SelectedProtocol;
+				this.applicationProtocol = TlsExtension.Create(ulljb.ttuvh, alpn, HandshakeType.ServerHello).balyw<ApplicationLayerProtocolNegotiationExtension>().SelectedProtocol;
 			bool resumed = offered != null && offered.SessionId != null && offered.SessionId.Length > 0 && ahynv.hjjqi(offered.SessionId, serverHello.vltjx) && ahynv.hjjqi(hello.vltjx, serverHello.vltjx);
 			serverHello.urggb = resumed;
 			this.Accept(serverHello, data);

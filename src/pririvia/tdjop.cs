@@ -493,7 +493,7 @@ namespace pririvia
 			}
 			try
 			{
-				itttu alpnExtension = rwkzy.Create(ulljb.ttuvh, tlvSegment, nkpvi.ziyzf).As<itttu>();
+				itttu alpnExtension = rwkzy.Create(ulljb.ttuvh, tlvSegment, nkpvi.ziyzf).balyw<itttu>();
 				if (!alpnExtension.IsRequest || alpnExtension.Protocols.lhfrp)
 				{
 					throw new TlsException(szats.IllegalParameter, fpyaw.pyzlz("ClientHello.ApplicationLayerProtocolNegotiation extension is invalid.", new object[0]));
@@ -515,7 +515,7 @@ namespace pririvia
 			}
 			try
 			{
-				yxgxg serverNameExtension = rwkzy.Create(ulljb.jnhcz, tlvSegment, nkpvi.ziyzf).As<yxgxg>();
+				yxgxg serverNameExtension = rwkzy.Create(ulljb.jnhcz, tlvSegment, nkpvi.ziyzf).balyw<yxgxg>();
 				if (serverNameExtension.ivzid() || !serverNameExtension.fqjqv)
 				{
 					throw new TlsException(szats.IllegalParameter, fpyaw.pyzlz("ClientHello.ServerName extension is invalid.", new object[0]));
