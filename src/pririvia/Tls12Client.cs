@@ -63,6 +63,20 @@ namespace pririvia
 			return result;
 		}
 
+		/// <summary>
+		/// The TLS 1.2 suites a ClientHello that also offers TLS 1.3 lists after the TLS 1.3 ones, in preference
+		/// order and ending with the renegotiation SCSV, so that a TLS 1.2 server can answer it.
+		/// </summary>
+		public static ushort[] GetLegacySuiteCodes(TlsParameters parameters)
+		{
+			TlsCipherSuite suites = FilterSupported(parameters.jtiun(), TlsProtocol.TLS12);
+			System.Collections.Generic.List<ushort> codes = new System.Collections.Generic.List<ushort>();
+			foreach (TlsCipherSuite suite in TlsCipher.fxgtx(suites, parameters.GetPreferredSuites()))
+				codes.Add((ushort)TlsCipher.pfjqh(suite));
+			codes.Add((ushort)TlsCipherSuiteId.EMPTY_RENEGOTIATION_INFO_SCSV);
+			return codes.ToArray();
+		}
+
 		internal static bool IsEcdhe(TlsCipher c)
 		{
 			return c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_RSA || c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_ECDSA;

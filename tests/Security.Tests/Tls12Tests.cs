@@ -431,5 +431,35 @@ namespace Security.Tests
 					}
 				});
 		}
+
+		// TlsClientSocket at TLS 1.2
+		[Theory]
+		[InlineData(TlsVersion.TLS12)]
+		public void ClientSocketGetsPageFromTls12Server(TlsVersion version)
+		{
+			int port;
+			using (Process server = StartOpenSslServer(RsaCertificate.Value, "-tls1_2", "ECDHE-RSA-AES128-GCM-SHA256", out port))
+			{
+				try
+				{
+					TlsClientSocket socket = new TlsClientSocket();
+					socket.Parameters.Version = version;
+					socket.Timeout = 5000;
+					socket.Parameters.CertificateVerifier = new AcceptAll();
+					socket.Connect("127.0.0.1", port);
+					socket.Negotiate();
+					Assert.Equal("ECDHE_RSA_WITH_AES_128_GCM_SHA256", socket.Cipher.ToString());
+					byte[] request = Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\n\r\n");
+					socket.Send(request, 0, request.Length);
+					byte[] buffer = new byte[100];
+					Assert.StartsWith("HTTP/1.0 200", Encoding.ASCII.GetString(buffer, 0, socket.Receive(buffer, 0, buffer.Length)));
+					socket.Close();
+				}
+				finally
+				{
+					server.Kill();
+				}
+			}
+		}
 	}
 }

@@ -27,6 +27,8 @@ namespace Rebex.Net
 
 		private pririvia.TlsSocketImpl impl;
 
+		private pririvia.Tls12Channel legacy;
+
 		private int timeout;
 
 		private bool closed;
@@ -186,11 +188,15 @@ namespace Rebex.Net
 		public Task NegotiateAsync()
 		{
 			this.VerifyDisposed();
-			if (this.impl != null)
+			if (this.impl != null || this.legacy != null)
 			{
 				throw new InvalidOperationException("Socket is already secured.");
 			}
 			this.NegotiateTls(false);
+			if ((this.GetParameters().Version & TlsVersion.TLS13) == 0)
+			{
+				return this.NegotiateLegacyAsync(null, null);
+			}
 
 			var options = new pririvia.uohnj();
 			options.mdemm = new pririvia.SslTunnelChannel(this.socket);
@@ -199,7 +205,54 @@ namespace Rebex.Net
 			options.fpihj = this;
 			this.impl = new pririvia.TlsSocketImpl(options, this.logger);
 			this.impl.Timeout = this.timeout;
-			return this.impl.rynez();
+			return this.NegotiateOrFallBackAsync();
+		}
+
+		/// <summary>
+		/// Runs the TLS 1.3 negotiation; when the peer speaks TLS 1.2 or older, goes on with that engine from
+		/// the ClientHello and the handshake bytes the TLS 1.3 attempt already exchanged.
+		/// </summary>
+		private async Task NegotiateOrFallBackAsync()
+		{
+			try
+			{
+				await this.impl.rynez().ConfigureAwait(false);
+			}
+			catch (Exception ex) when (FindDowngrade(ex) != null)
+			{
+				Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException downgrade = FindDowngrade(ex);
+				this.impl = null;
+				await this.NegotiateLegacyAsync(downgrade.ClientHelloRawData.dtjxj(), downgrade.ReplayReceivedData.dtjxj()).ConfigureAwait(false);
+			}
+		}
+
+		private static Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException FindDowngrade(Exception ex)
+		{
+			for (; ex != null; ex = ex is AggregateException ? ((AggregateException)ex).InnerExceptions[0] : ex.InnerException)
+			{
+				if (ex is Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException)
+				{
+					return (Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException)ex;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Negotiates TLS 1.2 or older over the socket, going on from a ClientHello already exchanged when given.
+		/// </summary>
+		private Task NegotiateLegacyAsync(byte[] hello, byte[] received)
+		{
+			System.IO.Stream stream = new pririvia.SocketStream(this.socket);
+			if (this.Entity == TlsConnectionEnd.Server)
+			{
+				this.legacy = new pririvia.Tls12Server(stream, this.GetParameters(), hello);
+			}
+			else
+			{
+				this.legacy = new pririvia.Tls12Client(stream, this.GetParameters(), this, hello, received);
+			}
+			return Task.Run(() => this.legacy.Negotiate());
 		}
 
 		/// <summary>
@@ -207,7 +260,7 @@ namespace Rebex.Net
 		/// </summary>
 		public TlsCipher Cipher
 		{
-			get { return this.impl == null ? TlsCipher.None : this.impl.awhqm; }
+			get { return this.legacy != null ? this.legacy.Cipher : this.impl == null ? TlsCipher.None : this.impl.awhqm; }
 		}
 
 		/// <summary>
@@ -215,7 +268,7 @@ namespace Rebex.Net
 		/// </summary>
 		public TlsSession Session
 		{
-			get { return this.impl == null ? null : this.impl.fquoz; }
+			get { return this.legacy != null ? this.legacy.Session : this.impl == null ? null : this.impl.fquoz; }
 		}
 
 		/// <summary>
@@ -223,7 +276,7 @@ namespace Rebex.Net
 		/// </summary>
 		public string ApplicationProtocol
 		{
-			get { return this.impl == null ? null : this.impl.mobtw; }
+			get { return this.legacy != null ? this.legacy.ApplicationProtocol : this.impl == null ? null : this.impl.mobtw; }
 		}
 
 		/// <summary>
@@ -231,7 +284,7 @@ namespace Rebex.Net
 		/// </summary>
 		public CertificateChain RemoteCertificate
 		{
-			get { return this.impl == null ? null : this.impl.nayun; }
+			get { return this.legacy != null ? this.legacy.RemoteCertificateChain : this.impl == null ? null : this.impl.nayun; }
 		}
 
 		/// <summary>
@@ -239,7 +292,7 @@ namespace Rebex.Net
 		/// </summary>
 		public bool IsSecure
 		{
-			get { return this.impl != null && this.impl.ovyud; }
+			get { return this.legacy != null ? this.legacy.Cipher != TlsCipher.None : this.impl != null && this.impl.ovyud; }
 		}
 
 		/// <summary>
@@ -365,6 +418,11 @@ namespace Rebex.Net
 		public int Send(byte[] buffer, int offset, int size, SocketFlags socketFlags)
 		{
 			this.VerifyDisposed();
+			if (this.legacy != null)
+			{
+				this.legacy.Send(buffer, offset, size);
+				return size;
+			}
 			if (this.impl != null)
 			{
 				return this.impl.Send(buffer, offset, size, socketFlags);
@@ -386,6 +444,10 @@ namespace Rebex.Net
 		public int Receive(byte[] buffer, int offset, int size, SocketFlags socketFlags)
 		{
 			this.VerifyDisposed();
+			if (this.legacy != null)
+			{
+				return this.legacy.Receive(buffer, offset, size);
+			}
 			if (this.impl != null)
 			{
 				return this.impl.Receive(buffer, offset, size, socketFlags);
@@ -399,6 +461,10 @@ namespace Rebex.Net
 		public Task<int> SendAsync(ArraySegment<byte> buffer)
 		{
 			this.VerifyDisposed();
+			if (this.legacy != null)
+			{
+				return Task.Run(() => this.Send(buffer.Array, buffer.Offset, buffer.Count));
+			}
 			if (this.impl == null)
 			{
 				return Task.FromResult(this.socket.Send(buffer.Array, buffer.Offset, buffer.Count, SocketFlags.None));
@@ -412,6 +478,10 @@ namespace Rebex.Net
 		public Task<int> ReceiveAsync(ArraySegment<byte> buffer)
 		{
 			this.VerifyDisposed();
+			if (this.legacy != null)
+			{
+				return Task.Run(() => this.legacy.Receive(buffer.Array, buffer.Offset, buffer.Count));
+			}
 			if (this.impl == null)
 			{
 				return Task.FromResult(this.socket.Receive(buffer.Array, buffer.Offset, buffer.Count, SocketFlags.None));
@@ -437,6 +507,10 @@ namespace Rebex.Net
 		/// </summary>
 		public void Shutdown(SocketShutdown how)
 		{
+			if (this.legacy != null && how != SocketShutdown.Receive)
+			{
+				this.legacy.Close();
+			}
 			if (this.impl != null)
 			{
 				this.impl.Shutdown(how);
@@ -455,7 +529,21 @@ namespace Rebex.Net
 				return;
 			}
 			this.closed = true;
-			if (this.impl != null)
+			if (this.legacy != null)
+			{
+				try
+				{
+					this.legacy.Dispose();
+				}
+				finally
+				{
+					if (this.ownsSocket)
+					{
+						this.socket.Close();
+					}
+				}
+			}
+			else if (this.impl != null)
 			{
 				try
 				{
