@@ -50,7 +50,14 @@ namespace pririvia
 				throw new TlsException(szats.ProtocolVersion, "SSL 3.0 is not supported.");
 			this.clientRandom = hello.rpouo;
 
-			CertificateChain chain = this.parameters.Certificate;
+			kdwpx info = new kdwpx(hello.heekh(), hello.wxzba(), this.parameters.uigsw, false);
+			this.parameters.ohvrl(info);
+			CertificateChain chain = null;
+			foreach (CertificateChain candidate in info.quxhz)
+			{
+				if (chain == null && candidate != null && candidate.LeafCertificate != null && candidate.LeafCertificate.HasPrivateKey())
+					chain = candidate;
+			}
 			if (chain == null || chain.LeafCertificate == null || !chain.LeafCertificate.HasPrivateKey())
 				throw new TlsException(szats.HandshakeFailure, "The server has no certificate with a private key.");
 			Certificate leaf = chain.LeafCertificate;
@@ -80,7 +87,8 @@ namespace pririvia
 				throw new TlsException(szats.HandshakeFailure, "Invalid renegotiation_info extension.");
 			this.extendedMasterSecret = hello.dctmk() && (this.parameters.Options & TlsOptions.DisableExtendedMasterSecret) == 0;
 			string[] protocols = this.parameters.GetApplicationLayerProtocols();
-			if (protocols != null && protocols.Length > 0)
+			this.applicationProtocol = info.fhqpo;
+			if (this.applicationProtocol == null && protocols != null && protocols.Length > 0)
 			{
 				jxaao<string> offered = hello.wxzba();
 				foreach (string name in protocols)

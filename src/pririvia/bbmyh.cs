@@ -1,3 +1,4 @@
+using mbctc = Rebex.Net.IServerTlsInternal;
 using Rebex;
 using Rebex.Net;
 using System;
@@ -33,20 +34,20 @@ namespace pririvia
 						inner.iayst(info);
 						info.mafmu(info.quxhz);
 					}
-				if(owner.hrmyc)
+				if(owner.HasClientHelloReceivedSubscription)
 					{
 						try
 							{
-								owner.huhxi.mqlaf(LogLevel.Debug, "TLS", "Raising ClientHelloReceived event.");
+								owner.Logger.mqlaf(LogLevel.Debug, "TLS", "Raising ClientHelloReceived event.");
 								TlsClientHelloReceivedEventArgs args = new TlsClientHelloReceivedEventArgs(socket, info);
-								owner.hzabx(args);
+								owner.OnClientHelloReceived(args);
 								info.quxhz = args.rqsuz;
 								info.fhqpo = args.ApplicationProtocol;
-								owner.huhxi.mqlaf(LogLevel.Debug, "TLS", "Handler of the ClientHelloReceived event finished.");
+								owner.Logger.mqlaf(LogLevel.Debug, "TLS", "Handler of the ClientHelloReceived event finished.");
 							}
 						catch(System.Exception ex)
 							{
-								owner.huhxi.mqlaf(LogLevel.Error, "TLS", fpyaw.qkhgj("ClientHelloReceived event handler throws exception: {0}", ex));
+								owner.Logger.mqlaf(LogLevel.Error, "TLS", fpyaw.qkhgj("ClientHelloReceived event handler throws exception: {0}", ex));
 								throw;
 							}
 					}

@@ -461,5 +461,57 @@ namespace Security.Tests
 				}
 			}
 		}
+
+		// TlsServerSocket at TLS 1.2: the ClientHelloReceived handler picks the certificate and the protocol
+		[Fact]
+		public void ServerSocketServesSslStreamClient()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				Task serverTask = Task.Run(() =>
+				{
+					using (TlsServerSocket server = new TlsServerSocket(listener.AcceptSocket()))
+					{
+						server.Parameters.Version = TlsVersion.TLS12;
+						server.ClientHelloReceived += (sender, e) =>
+						{
+							Assert.Equal("localhost", e.ServerName);
+							e.SetServerCertificates(ToChain(EcdsaCertificate.Value));
+							e.ApplicationProtocol = "http/1.1";
+						};
+						server.Negotiate();
+						Assert.Equal("ECDHE_ECDSA_WITH_AES_128_GCM_SHA256", server.Cipher.ToString());
+						byte[] buffer = new byte[100];
+						server.Send(buffer, 0, server.Receive(buffer, 0, buffer.Length));
+					}
+				});
+				using (TcpClient tcp = new TcpClient())
+				{
+					tcp.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+					using (SslStream ssl = new SslStream(tcp.GetStream(), false, (sender, certificate, chain, errors) => true))
+					{
+						SslClientAuthenticationOptions options = new SslClientAuthenticationOptions();
+						options.TargetHost = "localhost";
+						options.EnabledSslProtocols = SslProtocols.Tls12;
+						options.ApplicationProtocols = new System.Collections.Generic.List<SslApplicationProtocol> { SslApplicationProtocol.Http2, SslApplicationProtocol.Http11 };
+						ssl.AuthenticateAsClient(options);
+						Assert.Equal(SslApplicationProtocol.Http11, ssl.NegotiatedApplicationProtocol);
+						ssl.Write(Encoding.ASCII.GetBytes("hi"));
+						byte[] buffer = new byte[100];
+						int n = ssl.Read(buffer, 0, buffer.Length);
+						serverTask.Wait(20000);
+						Assert.Equal("hi", Encoding.ASCII.GetString(buffer, 0, n));
+					}
+				}
+				Assert.True(serverTask.Wait(20000));
+				serverTask.GetAwaiter().GetResult();
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
 	}
 }

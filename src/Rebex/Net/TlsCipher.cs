@@ -172,15 +172,26 @@ namespace Rebex.Net
 					}
 				}
 			}
+			List<TlsCipherSuite> rest = new List<TlsCipherSuite>();
 			for (int bit = 0; bit < 64; bit++)
 			{
 				TlsCipherSuite suite = (TlsCipherSuite)(1L << bit);
 				if ((allowed & suite) != 0 && IsSingleSuite(suite) && !result.Contains(suite))
 				{
-					result.Add(suite);
+					rest.Add(suite);
 				}
 			}
+			// the strongest first: forward secrecy, then AEAD before CBC with SHA-2 before SHA-1 and the rest
+			result.AddRange(System.Linq.Enumerable.OrderBy(rest, GetStrengthRank));
 			return result;
+		}
+
+		private static int GetStrengthRank(TlsCipherSuite suite)
+		{
+			TlsCipher cipher = rfkaq(pfjqh(suite), (int)TlsProtocol.TLS12);
+			int exchange = cipher.keyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_RSA || cipher.keyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_ECDSA ? 0 : cipher.keyExchangeAlgorithm == TlsKeyExchangeAlgorithm.RSA ? 100 : 1;
+			int bulk = cipher.cipherMode == TlsBulkCipherMode.GCM ? 0 : cipher.cipherAlgorithm != TlsBulkCipherAlgorithm.AES ? 30 : cipher.macAlgorithm == TlsMacAlgorithm.SHA1 ? 20 : 10;
+			return exchange + bulk;
 		}
 
 		private static bool IsSingleSuite(TlsCipherSuite suite)

@@ -161,6 +161,16 @@ namespace Rebex.Net
 			throw new NotSupportedException();
 		}
 
+		internal virtual void ListenCore()
+		{
+			throw new NotSupportedException();
+		}
+
+		internal virtual void AcceptCore()
+		{
+			throw new NotSupportedException();
+		}
+
 		internal virtual bool BlockAuthorityCheck(TlsParameters parameters)
 		{
 			return false;
@@ -244,13 +254,14 @@ namespace Rebex.Net
 		private Task NegotiateLegacyAsync(byte[] hello, byte[] received)
 		{
 			System.IO.Stream stream = new pririvia.SocketStream(this.socket);
+			TlsParameters negotiated = this.parameters ?? this.GetParameters();
 			if (this.Entity == TlsConnectionEnd.Server)
 			{
-				this.legacy = new pririvia.Tls12Server(stream, this.GetParameters(), hello);
+				this.legacy = new pririvia.Tls12Server(stream, negotiated, hello);
 			}
 			else
 			{
-				this.legacy = new pririvia.Tls12Client(stream, this.GetParameters(), this, hello, received);
+				this.legacy = new pririvia.Tls12Client(stream, negotiated, this, hello, received);
 			}
 			return Task.Run(() => this.legacy.Negotiate());
 		}
