@@ -33,6 +33,47 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// Reads the ClientHello (header included) from plaintext handshake records and keeps the records read in
+		/// <paramref name="records"/>, so that a server can look at it before choosing the TLS version's engine.
+		/// </summary>
+		public static byte[] ReadClientHello(Stream stream, MemoryStream records)
+		{
+			MemoryStream message = new MemoryStream();
+			byte[] header = new byte[5];
+			while (message.Length < 4 || message.Length < 4 + ((message.GetBuffer()[1] << 16) + (message.GetBuffer()[2] << 8) + message.GetBuffer()[3]))
+			{
+				stream.ReadExact(header, 0, 5);
+				if (header[0] != (byte)nxyxe.Handshake || header[1] != 3 || message.Length > 262144)
+					throw new TlsException(szats.fwcsd, "The client did not start with a ClientHello.");
+				byte[] body = new byte[(header[3] << 8) + header[4]];
+				stream.ReadExact(body, 0, body.Length);
+				records.Write(header, 0, 5);
+				records.Write(body, 0, body.Length);
+				message.Write(body, 0, body.Length);
+			}
+			byte[] data = message.ToArray();
+			if (data[0] != (byte)HandshakeType.ClientHello)
+				throw new TlsException(szats.fwcsd, "The client did not start with a ClientHello.");
+			byte[] hello = new byte[4 + (data[1] << 16) + (data[2] << 8) + data[3]];
+			Array.Copy(data, hello, hello.Length);
+			return hello;
+		}
+
+		/// <summary>
+		/// Whether the ClientHello lists TLS 1.3 in its supported_versions.
+		/// </summary>
+		public static bool OffersTls13(byte[] hello)
+		{
+			tzply<byte> versions = new tdjop(hello, 0, hello.Length).ntqbb(kbdjy.bybzk, false);
+			for (int i = 1; i + 1 < versions.igxxi; i += 2)
+			{
+				if (versions[i] == 3 && versions[i + 1] == 4)
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>
 		/// Whether the server asks the client for a certificate (CertificateRequest).
 		/// </summary>
 		public bool RequestClientCertificate { get; set; }

@@ -462,7 +462,7 @@ namespace Security.Tests
 			}
 		}
 
-		// TlsServerSocket at TLS 1.2: the ClientHelloReceived handler picks the certificate and the protocol
+		// TlsServerSocket allowing TLS 1.0-1.3 serves a TLS 1.2 client; the ClientHelloReceived handler picks the certificate and the protocol
 		[Fact]
 		public void ServerSocketServesSslStreamClient()
 		{
@@ -474,7 +474,6 @@ namespace Security.Tests
 				{
 					using (TlsServerSocket server = new TlsServerSocket(listener.AcceptSocket()))
 					{
-						server.Parameters.Version = TlsVersion.TLS12;
 						server.ClientHelloReceived += (sender, e) =>
 						{
 							Assert.Equal("localhost", e.ServerName);

@@ -207,9 +207,33 @@ namespace Rebex.Net
 			{
 				return this.NegotiateLegacyAsync(null, null);
 			}
+			if (this.Entity == TlsConnectionEnd.Server && (this.GetParameters().Version & (TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12)) != 0)
+			{
+				return this.NegotiateServerAsync();
+			}
+			return this.NegotiateTls13Async(new pririvia.SslTunnelChannel(this.socket));
+		}
 
+		/// <summary>
+		/// A server that allows TLS 1.3 and older versions reads the ClientHello first: a client without TLS 1.3
+		/// gets the TLS 1.2 engine, one with it the TLS 1.3 negotiation, which reads the ClientHello again.
+		/// </summary>
+		private async Task NegotiateServerAsync()
+		{
+			System.IO.MemoryStream records = new System.IO.MemoryStream();
+			byte[] hello = await Task.Run(() => pririvia.Tls12Server.ReadClientHello(new pririvia.SocketStream(this.socket), records)).ConfigureAwait(false);
+			if (!pririvia.Tls12Server.OffersTls13(hello))
+			{
+				await this.NegotiateLegacyAsync(hello, null).ConfigureAwait(false);
+				return;
+			}
+			await this.NegotiateTls13Async(new pririvia.BufferedChannel(new pririvia.SslTunnelChannel(this.socket), new ArraySegment<byte>(records.ToArray()))).ConfigureAwait(false);
+		}
+
+		private Task NegotiateTls13Async(pririvia.njiub channel)
+		{
 			var options = new pririvia.uohnj();
-			options.mdemm = new pririvia.SslTunnelChannel(this.socket);
+			options.mdemm = channel;
 			options.trbup = this.socket;
 			options.zqrxe = pririvia.kbbwr.nfckk;
 			options.fpihj = this;
