@@ -27,12 +27,13 @@ namespace Security.Tests
 		{
 			public string CommonName;
 			public CertificateChain Chain;
+			public TlsCertificateAcceptance Answer = TlsCertificateAcceptance.Accept;
 
 			public TlsCertificateAcceptance Verify(TlsSocket socket, string commonName, CertificateChain certificateChain)
 			{
 				this.CommonName = commonName;
 				this.Chain = certificateChain;
-				return TlsCertificateAcceptance.Accept;
+				return this.Answer;
 			}
 		}
 
@@ -62,11 +63,17 @@ namespace Security.Tests
 
 			public kpxxc State => this.state.xpnyu;
 
+			public tydyl Error;
+
 			// Runs a message through the states as kecyo does and sends what the step gives.
 			public void Handle(hzdzu message)
 			{
 				flzud<rmjbh> result = message.jajxd(this.state);
-				Assert.True(result.uuzwo, result.ToString());
+				if (result.xphpp)
+				{
+					this.Error = result.dubsm;
+					return;
+				}
 				rmjbh step = result.swmhi;
 				if (!ReferenceEquals(step.xnsdv, this.state))
 				{
@@ -114,7 +121,7 @@ namespace Security.Tests
 			// or, with untilConnected, the end of the handshake.
 			public string Receive(bool untilConnected = false)
 			{
-				while (!untilConnected || this.state.xpnyu != kpxxc.opdko)
+				while ((!untilConnected || this.state.xpnyu != kpxxc.opdko) && this.Error == null)
 				{
 					byte[] header = ReadExactly(5);
 					byte[] body = ReadExactly((header[3] << 8) | header[4]);
@@ -155,6 +162,26 @@ namespace Security.Tests
 			}
 		}
 
+		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, params ihvgf[] groups)
+		{
+			var parameters = new TlsParameters { CertificateVerifier = verifier };
+			parameters.SetApplicationLayerProtocols("x-test");
+			session = new hqsjc();
+			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
+			var settings = new jlhvt(
+				new[] { StandardCipherSuite.TLS_AES_256_GCM_SHA384, StandardCipherSuite.TLS_AES_128_GCM_SHA256 },
+				new[] { new lruqj(ihvgf.x25519, true), new lruqj(ihvgf.secp256r1, false), new lruqj(ihvgf.secp384r1, false) },
+				new[] { bqhyc.RSA_PSS_RSAE_SHA256, bqhyc.ECDSA_SECP256R1_SHA256 });
+			settings = new jlhvt(settings.tpdqd, settings.ovxld, settings.xdtii, groups, settings.veksk);
+			settings.lqxkc = new rooav("localhost");
+			settings.vsosv = sfjwy.qwamk;
+			settings.bseze = parameters;
+			var client = new Client(stream, services);
+			client.Handle(new wvcwy(settings));
+			client.Receive(true);
+			return client;
+		}
+
 		private static X509Certificate2 CreateCertificate()
 		{
 			using (RSA rsa = RSA.Create(2048))
@@ -169,9 +196,12 @@ namespace Security.Tests
 
 		// A handshake with .NET's SslStream as the TLS 1.3 server: ClientHello with key shares,
 		// the server's flight checked (certificate through the verifier, CertificateVerify,
-		// Finished), ALPN agreed, then application data both ways.
-		[Fact]
-		public async Task HandshakeWithSslStreamServer()
+		// Finished), ALPN agreed, then application data both ways. A certificate that the verifier
+		// does not accept ends the handshake with unknown_ca.
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public async Task HandshakeWithSslStreamServer(bool trusted)
 		{
 			using X509Certificate2 certificate = CreateCertificate();
 			var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -186,6 +216,10 @@ namespace Security.Tests
 					EnabledSslProtocols = SslProtocols.Tls13,
 					ApplicationProtocols = new List<SslApplicationProtocol> { new SslApplicationProtocol("x-test") },
 				});
+				if (!trusted)
+				{
+					return;
+				}
 				byte[] buffer = new byte[4];
 				await ssl.ReadExactlyAsync(buffer, 0, 4);
 				await ssl.WriteAsync(Encoding.ASCII.GetBytes("pong:" + Encoding.ASCII.GetString(buffer)));
@@ -194,22 +228,14 @@ namespace Security.Tests
 			{
 				using var tcp = new TcpClient();
 				await tcp.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
-				var verifier = new Verifier();
-				var parameters = new TlsParameters { CertificateVerifier = verifier };
-				parameters.SetApplicationLayerProtocols("x-test");
-				var session = new hqsjc();
-				var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
-				var settings = new jlhvt(
-					new[] { StandardCipherSuite.TLS_AES_128_GCM_SHA256 },
-					(tzply<ihvgf>)new[] { ihvgf.x25519, ihvgf.secp256r1 },
-					new[] { bqhyc.RSA_PSS_RSAE_SHA256, bqhyc.ECDSA_SECP256R1_SHA256 });
-				settings.lqxkc = new rooav("localhost");
-				settings.vsosv = sfjwy.qwamk;
-				settings.bseze = parameters;
-
-				var client = new Client(tcp.GetStream(), services);
-				client.Handle(new wvcwy(settings));
-				client.Receive(true);
+				var verifier = new Verifier { Answer = trusted ? TlsCertificateAcceptance.Accept : TlsCertificateAcceptance.UnknownAuthority };
+				hqsjc session;
+				Client client = Connect(tcp.GetStream(), verifier, out session, ihvgf.x25519);
+				if (!trusted)
+				{
+					Assert.Equal(lavsw.UnknownCa, client.Error.pmgrk.bxzeb().dmuvu);
+					return;
+				}
 				client.Send("ping");
 				Assert.Equal("pong:ping", client.Receive());
 				Assert.Equal(kpxxc.opdko, client.State);
@@ -222,6 +248,52 @@ namespace Security.Tests
 			finally
 			{
 				listener.Stop();
+			}
+		}
+
+		// openssl s_server with only P-384 answers the x25519 key share with a HelloRetryRequest;
+		// the second ClientHello carries a P-384 share and the page arrives.
+		[Fact]
+		public void HelloRetryRequestFromOpenssl()
+		{
+			string directory = Directory.CreateTempSubdirectory().FullName;
+			using X509Certificate2 certificate = CreateCertificate();
+			File.WriteAllText(Path.Combine(directory, "cert.pem"), certificate.ExportCertificatePem());
+			File.WriteAllText(Path.Combine(directory, "key.pem"), certificate.GetRSAPrivateKey().ExportPkcs8PrivateKeyPem());
+			var free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			var info = new System.Diagnostics.ProcessStartInfo("openssl") { WorkingDirectory = directory, RedirectStandardOutput = true, RedirectStandardError = true };
+			foreach (string arg in new[] { "s_server", "-tls1_3", "-groups", "P-384", "-www", "-cert", "cert.pem", "-key", "key.pem", "-accept", "127.0.0.1:" + port })
+			{
+				info.ArgumentList.Add(arg);
+			}
+			using var server = System.Diagnostics.Process.Start(info);
+			try
+			{
+				using var tcp = new TcpClient();
+				for (int i = 0; !tcp.Connected; i++)
+				{
+					try
+					{
+						tcp.Connect(IPAddress.Loopback, port);
+					}
+					catch (SocketException) when (i < 50)
+					{
+						System.Threading.Thread.Sleep(100);
+					}
+				}
+				hqsjc session;
+				Client client = Connect(tcp.GetStream(), new Verifier(), out session, ihvgf.x25519);
+				Assert.Equal(kpxxc.opdko, client.State);
+				client.Send("GET / HTTP/1.0\r\n\r\n");
+				Assert.StartsWith("HTTP/1.0 200 ok", client.Receive());
+			}
+			finally
+			{
+				server.Kill();
+				Directory.Delete(directory, true);
 			}
 		}
 	}
