@@ -27,7 +27,7 @@ namespace pririvia
 				return tydyl.dnghv("ClientWaitForCertificateState - CertificateRequest has no signature_algorithms.", lavsw.MissingExtension, null);
 			}
 			this.jfnwm(message);
-			return new rmjbh(this.Next(kpxxc.fxjnp));
+			return this.Go(this.Next(kpxxc.fxjnp));
 		}
 
 		public override flzud<rmjbh> VisitCertificate(hvhzr message)
@@ -46,7 +46,7 @@ namespace pririvia
 				session.bxzeb().aanjd = message.uzkbw[0].Certificate;
 			}
 			this.jfnwm(message);
-			return new rmjbh(this.Next(kpxxc.qmhch));
+			return this.Go(this.Next(kpxxc.qmhch));
 		}
 	}
 }

@@ -35,7 +35,7 @@ namespace pririvia
 				}
 			}
 			this.jfnwm(message);
-			return new rmjbh(this.Next(kpxxc.ywywh));
+			return this.Go(this.Next(kpxxc.ywywh));
 		}
 	}
 }

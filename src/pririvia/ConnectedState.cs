@@ -20,7 +20,7 @@ namespace pririvia
 				return this.Unexpected(message);
 			}
 			this.Channel.Tickets.Add(message);
-			return new rmjbh(this);
+			return this.Go(this);
 		}
 
 		public override flzud<rmjbh> VisitKeyUpdate(KeyUpdateMessage message)

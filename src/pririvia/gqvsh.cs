@@ -124,6 +124,15 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// Goes to the state with nothing to send; the records keep the keys in effect, which the
+		/// flight step installs whenever they differ from the last step's.
+		/// </summary>
+		protected rmjbh Go(nzyoa target)
+		{
+			return new rmjbh(target, medna.rrboy<mziyi>(), this.channel.Keys);
+		}
+
+		/// <summary>
 		/// Refuses a message that this state does not expect.
 		/// </summary>
 		protected flzud<rmjbh> Unexpected(hzdzu message)
@@ -135,10 +144,10 @@ namespace pririvia
 		{
 			if (message.Previous.wihny)
 			{
-				return new rmjbh(this);
+				return this.Go(this);
 			}
 			rmjbh previous = message.Previous.bxzeb();
-			return new rmjbh(this, previous.pcggc, previous.jrbre);
+			return new rmjbh(this, previous.pcggc, previous.jrbre.nfdht ? previous.jrbre : this.channel.Keys);
 		}
 
 		protected virtual flzud<rmjbh> bitmh(qiibd certificateVerify)
@@ -223,7 +232,7 @@ namespace pririvia
 
 		public override flzud<rmjbh> VisitEmpty(tflqt message)
 		{
-			return new rmjbh(this);
+			return this.Go(this);
 		}
 	}
 }
