@@ -198,6 +198,8 @@ namespace Rebex.Net
 			options.zqrxe = pririvia.kbbwr.nfckk;
 			options.fpihj = this;
 			this.impl = new pririvia.TlsSocketImpl(options, this.logger);
+			// the parameters NegotiateTls prepared for this negotiation (a subclass may keep its own copy)
+			this.impl.hjtib = this.parameters ?? this.GetParameters();
 			this.impl.Timeout = this.timeout;
 			return this.impl.rynez();
 		}
