@@ -1,0 +1,87 @@
+using System;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Authentication;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading.Tasks;
+using Rebex.Net;
+using Xunit;
+
+namespace Security.Tests
+{
+	// The server certificate of a TLS 1.3 negotiation goes through ValidatingCertificate and the
+	// verifier of TlsClientSocket's parameters.
+	public class Tls13ClientCertificateTests
+	{
+		// A self-signed certificate is refused with a TlsException unless the handler accepts it.
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public async Task SelfSignedCertificateNeedsTheHandler(bool accept)
+		{
+			X509Certificate2 certificate;
+			using (RSA key = RSA.Create(2048))
+			{
+				var request = new CertificateRequest("CN=localhost", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+				using (X509Certificate2 created = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1)))
+				{
+					certificate = X509CertificateLoader.LoadPkcs12(created.Export(X509ContentType.Pfx), null);
+				}
+			}
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				Task server = Task.Run(async () =>
+				{
+					using (TcpClient client = await listener.AcceptTcpClientAsync())
+					using (var ssl = new SslStream(client.GetStream()))
+					{
+						await ssl.AuthenticateAsServerAsync(new SslServerAuthenticationOptions { ServerCertificate = certificate, EnabledSslProtocols = SslProtocols.Tls13 });
+						await ssl.WriteAsync(new byte[] { 42 });
+					}
+				});
+				var socket = new TlsClientSocket();
+				socket.Parameters.Version = TlsVersion.TLS13;
+				string seen = null;
+				socket.ValidatingCertificate += (sender, e) =>
+				{
+					seen = e.CertificateChain.LeafCertificate.GetSubjectName();
+					if (accept)
+					{
+						e.Accept();
+					}
+				};
+				socket.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+				if (accept)
+				{
+					socket.Negotiate();
+					byte[] received = new byte[1];
+					Assert.Equal(1, socket.Receive(received, 0, 1));
+					Assert.Equal(42, received[0]);
+				}
+				else
+				{
+					TlsException error = Assert.ThrowsAny<TlsException>(() => socket.Negotiate());
+					Assert.Contains("UnknownAuthority", error.ToString());
+				}
+				Assert.Equal("CN=localhost", seen);
+				socket.Close();
+				try
+				{
+					await server;
+				}
+				catch (Exception) when (!accept)
+				{
+				}
+			}
+			finally
+			{
+				listener.Stop();
+				certificate.Dispose();
+			}
+		}
+	}
+}
