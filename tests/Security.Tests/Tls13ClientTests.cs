@@ -15,12 +15,6 @@ namespace Security.Tests
 	// TlsClientSocket against .NET's SslStream as the TLS 1.3 server in this process.
 	public class Tls13ClientTests
 	{
-		private sealed class DebugWriter : Rebex.LogWriterBase
-		{
-			public DebugWriter() { this.Level = Rebex.LogLevel.Verbose; }
-			protected override void WriteMessage(string message) { System.IO.File.AppendAllText("/tmp/tlsdebug.log", message + "\n"); }
-		}
-
 		private static X509Certificate2 CreateCertificate(string name)
 		{
 			using (var key = ECDsa.Create(ECCurve.NamedCurves.nistP256))
@@ -34,6 +28,30 @@ namespace Security.Tests
 					return X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pfx), null);
 				}
 			}
+		}
+
+		// Serves one connection: TLS 1.3 handshake, reads a request line, answers with a page, closes.
+		private static Task<string> Serve(TcpListener listener, X509Certificate2 certificate)
+		{
+			return Task.Run(async () =>
+			{
+				using (TcpClient client = await listener.AcceptTcpClientAsync())
+				using (var ssl = new SslStream(client.GetStream()))
+				{
+					await ssl.AuthenticateAsServerAsync(new SslServerAuthenticationOptions
+					{
+						ServerCertificate = certificate,
+						EnabledSslProtocols = SslProtocols.Tls13,
+					});
+					var buffer = new byte[1024];
+					int n = await ssl.ReadAsync(buffer, 0, buffer.Length);
+					string request = Encoding.ASCII.GetString(buffer, 0, n);
+					byte[] page = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\n\r\n<html>hello</html>");
+					await ssl.WriteAsync(page, 0, page.Length);
+					await ssl.ShutdownAsync();
+					return request;
+				}
+			});
 		}
 
 		// A server that reads the ClientHello and closes the connection: the negotiation fails with a TlsException.
@@ -97,6 +115,71 @@ namespace Security.Tests
 					Assert.Contains("alert 40", error.Message);
 					socket.Close();
 					server.Wait();
+				}
+				finally
+				{
+					listener.Stop();
+				}
+			}
+		}
+
+		[Fact]
+		public void GetsPageOverTls13()
+		{
+			using (X509Certificate2 certificate = CreateCertificate("localhost"))
+			{
+				var listener = new TcpListener(IPAddress.Loopback, 0);
+				listener.Start();
+				try
+				{
+					Task<string> server = Serve(listener, certificate);
+					var socket = new TlsClientSocket();
+					socket.Parameters.Version = TlsVersion.TLS13;
+					socket.ValidatingCertificate += (sender, e) => e.Accept();
+					socket.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+					socket.Negotiate();
+					Assert.Equal(TlsProtocol.TLS13, socket.Cipher.Protocol);
+					byte[] request = Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\n\r\n");
+					socket.Send(request, 0, request.Length);
+					var page = new StringBuilder();
+					var buffer = new byte[1024];
+					int n;
+					while ((n = socket.Receive(buffer, 0, buffer.Length)) > 0)
+					{
+						page.Append(Encoding.ASCII.GetString(buffer, 0, n));
+					}
+					socket.Close();
+					Assert.Equal("GET / HTTP/1.0\r\n\r\n", server.Result);
+					Assert.EndsWith("<html>hello</html>", page.ToString());
+				}
+				finally
+				{
+					listener.Stop();
+				}
+			}
+		}
+
+		// GET over https: HttpRequestCreator's connection negotiates TLS 1.3 with the SslStream server.
+		[Fact]
+		public void HttpsGetOverTls13()
+		{
+			using (X509Certificate2 certificate = CreateCertificate("localhost"))
+			{
+				var listener = new TcpListener(IPAddress.Loopback, 0);
+				listener.Start();
+				try
+				{
+					Task<string> server = Serve(listener, certificate);
+					var creator = new HttpRequestCreator();
+					creator.ValidatingCertificate += (sender, e) => e.Accept();
+					var request = creator.Create("https://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/page");
+					using (var response = (HttpResponse)request.GetResponse())
+					using (var reader = new System.IO.StreamReader(response.GetResponseStream()))
+					{
+						Assert.Equal(TlsProtocol.TLS13, response.Cipher.Protocol);
+						Assert.Equal("<html>hello</html>", reader.ReadToEnd());
+					}
+					Assert.StartsWith("GET /page HTTP/1.1", server.Result);
 				}
 				finally
 				{

@@ -412,6 +412,7 @@ namespace Rebex.Net
 			bvoun body = null;
 			long length = -1;
 			HttpResponseReader reader = null;
+			HttpSessionConnector connector = this.directConnector;
 			int redirects = 0;
 
 			if (this.directSend != null)
@@ -432,9 +433,11 @@ namespace Rebex.Net
 			{
 				if (reader == null)
 				{
-					reader = await this.ConvertErrors(this.SendAsync(this.GetConnector(uri), currentMethod, uri, body, length)).ConfigureAwait(false);
+					connector = this.GetConnector(uri);
+					reader = await this.ConvertErrors(this.SendAsync(connector, currentMethod, uri, body, length)).ConfigureAwait(false);
 				}
-				HttpResponse response = new HttpResponse(reader, this.logger, currentMethod, uri, null, this.cookieContainer);
+				var secured = connector as HttpSessionHttpConnector;
+				HttpResponse response = new HttpResponse(reader, this.logger, currentMethod, uri, secured == null ? null : secured.TlsCipher, this.cookieContainer);
 				int code = (int)reader.StatusCode;
 				string location = response.Headers["Location"];
 

@@ -14,7 +14,7 @@ namespace Rebex.Net
 	/// After <see cref="Register"/>, <see cref="WebRequest.Create(Uri)"/> gives requests made by
 	/// this creator.
 	/// </remarks>
-	public class HttpRequestCreator
+	public class HttpRequestCreator : ddtwg
 	{
 		private readonly volla logger;
 		private readonly HttpSessionCache sessionCache;
@@ -23,6 +23,7 @@ namespace Rebex.Net
 		private readonly TimeoutDictionary<string, string> challenges;
 		private readonly TlsSessionCache tlsSessions;
 		private HttpSettings settings;
+		private EventHandler<SslCertificateValidationEventArgs> validatingCertificate;
 
 		/// <summary>
 		/// Creates a creator with default settings.
@@ -111,6 +112,35 @@ namespace Rebex.Net
 		/// <summary>
 		/// Returns the TLS session saved under the key, or null.
 		/// </summary>
+		/// <summary>
+		/// Occurs when the certificate of an https server is being validated; the handler accepts or
+		/// rejects it, or leaves it to the settings' verifier.
+		/// </summary>
+		public event EventHandler<SslCertificateValidationEventArgs> ValidatingCertificate
+		{
+			add { this.validatingCertificate += value; }
+			remove { this.validatingCertificate -= value; }
+		}
+
+		bool ddtwg.fvdss
+		{
+			get { return this.validatingCertificate != null; }
+		}
+
+		void ddtwg.gsuqm(SslCertificateValidationEventArgs e)
+		{
+			EventHandler<SslCertificateValidationEventArgs> handler = this.validatingCertificate;
+			if (handler != null)
+			{
+				handler(this, e);
+			}
+		}
+
+		SslSettings ddtwg.nbbem
+		{
+			get { return this.settings; }
+		}
+
 		internal TlsSession jwehz(string key)
 		{
 			return this.tlsSessions.CheckAndGet(key);
@@ -165,7 +195,7 @@ namespace Rebex.Net
 				}
 			}
 
-			HttpSessionConnector connector = new HttpPlainConnector(uri.DnsSafeHost, uri.Port, uri.vjnit(), this);
+			HttpSessionConnector connector = new vfdli(uri.DnsSafeHost, uri.Port, uri.vjnit(), key, null, this, this);
 			connector.LogWriter.Writer = this.logger;
 			connector.Released = (released, reusable) =>
 			{

@@ -11,6 +11,12 @@ namespace Rebex.Net
 		/// </summary>
 		public bool UseLargeBuffers { get; set; }
 
+		/// <summary>
+		/// Gets or sets the TLS session offered to https servers that no connection of the creator has
+		/// a session for yet.
+		/// </summary>
+		public TlsSession SslSession { get; set; }
+
 		internal override ClientCertificateDataProvider GetClientCertificateDataProvider()
 		{
 			return null;

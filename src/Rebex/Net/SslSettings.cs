@@ -39,6 +39,19 @@ namespace Rebex.Net
 		/// </summary>
 		internal Func<object, TlsParameters, System.IO.Stream, System.IO.Stream> bhsbl { get; set; }
 
+		/// <summary>
+		/// Makes the TLS parameters of a client connection to the server: the server name to check the
+		/// certificate against and the certificate check these settings describe (the owner's
+		/// ValidatingCertificate handlers, then the verifier).
+		/// </summary>
+		internal TlsParameters vgfbq(ICertificateVerifier verifier, pririvia.ddtwg owner, string serverName, Func<string, Exception> createCancelException)
+		{
+			var parameters = new TlsParameters();
+			parameters.CommonName = serverName;
+			parameters.CertificateVerifier = new pririvia.nlxlk(owner, verifier);
+			return parameters;
+		}
+
 		internal abstract ClientCertificateDataProvider GetClientCertificateDataProvider();
 	}
 }

@@ -237,6 +237,14 @@ namespace Rebex.Net
 		}
 
 		/// <summary>
+		/// Whether the socket carries data without TLS (not negotiated), so it has no channel binding.
+		/// </summary>
+		internal bool ExplicitActivation
+		{
+			get { return !this.IsSecure; }
+		}
+
+		/// <summary>
 		/// Gets whether the connection is secured.
 		/// </summary>
 		public bool IsSecure

@@ -27,6 +27,14 @@ namespace Rebex.Security.Authentication
 		}
 
 		/// <summary>
+		/// Gets whether the channel has no binding data of this type.
+		/// </summary>
+		public bool IsEmpty
+		{
+			get { return this.data.Length == 0; }
+		}
+
+		/// <summary>
 		/// Returns the channel binding data (empty when the channel has none).
 		/// </summary>
 		public byte[] ToArray()

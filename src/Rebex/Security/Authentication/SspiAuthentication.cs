@@ -19,6 +19,12 @@ namespace Rebex.Security.Authentication
 		private readonly NegotiateAuthentication context;
 
 		/// <summary>
+		/// Gets or sets the channel binding of the secure channel the authentication runs over, which
+		/// binds NTLM and Negotiate to that channel.
+		/// </summary>
+		public ChannelBinding SecureChannelBinding { get; set; }
+
+		/// <summary>
 		/// Gets whether SSPI authentication is available on this system.
 		/// </summary>
 		public static bool IsSupported
