@@ -138,7 +138,7 @@ namespace Security.Tests
 					socket.ValidatingCertificate += (sender, e) => e.Accept();
 					socket.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
 					socket.Negotiate();
-					Assert.Equal(TlsProtocol.TLS13, socket.Cipher.Protocol);
+					Assert.Equal("TLS13 ECDHE AES-256 GCM", socket.Cipher.ToString());
 					byte[] request = Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\n\r\n");
 					socket.Send(request, 0, request.Length);
 					var page = new StringBuilder();

@@ -72,6 +72,58 @@ namespace Rebex.Net
 		}
 
 		/// <summary>
+		/// Gets the symmetric cipher of the records.
+		/// </summary>
+		internal TlsBulkCipherAlgorithm Cipher
+		{
+			get
+			{
+				return this.cipherAlgorithm;
+			}
+		}
+
+		/// <summary>
+		/// Gets the mode of the symmetric cipher.
+		/// </summary>
+		internal TlsBulkCipherMode CipherMode
+		{
+			get
+			{
+				return this.cipherMode;
+			}
+		}
+
+		/// <summary>
+		/// Gets the length of the symmetric cipher's key in bits.
+		/// </summary>
+		public int KeyLength
+		{
+			get
+			{
+				return this.keyMaterialLength * 8;
+			}
+		}
+
+		/// <summary>
+		/// Gets the key exchange algorithm.
+		/// </summary>
+		public TlsKeyExchangeAlgorithm KeyExchange
+		{
+			get
+			{
+				return this.keyExchangeAlgorithm;
+			}
+		}
+
+		/// <summary>
+		/// Returns the protocol, key exchange and symmetric cipher, as in "TLS13 ECDHE AES-256 GCM".
+		/// </summary>
+		public override string ToString()
+		{
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} {2}-{3} {4}", this.protocol, this.keyExchangeAlgorithm, this.cipherAlgorithm, this.KeyLength, this.cipherMode);
+		}
+
+		/// <summary>
 		/// Gets a value indicating whether the cipher is an export cipher with a weakened key.
 		/// </summary>
 		public bool Exportable
