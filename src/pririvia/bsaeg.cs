@@ -69,7 +69,7 @@ namespace pririvia
 
 		public bool rfbjs
 		{
-			get { return this.completion.ralkf.IsCompleted; }
+			get { return this.buffer.ejzto; }
 		}
 
 		public bool pctzv

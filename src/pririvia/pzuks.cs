@@ -36,7 +36,8 @@ namespace pririvia
 		Task<int> zjdfm { get; }
 
 		/// <summary>
-		/// Whether the operation has completed.
+		/// Whether the operation only polls (it has no buffer): data it meets are queued for the next
+		/// receive, and it ends after one record.
 		/// </summary>
 		bool rfbjs { get; }
 
