@@ -30,8 +30,8 @@ namespace Security.Tests
 			}
 		}
 
-		// Serves one connection: TLS 1.3 handshake, reads a request line, answers with a page, closes.
-		private static Task<string> Serve(TcpListener listener, X509Certificate2 certificate)
+		// Serves one connection: TLS 1.3 handshake, then answers each of the requests with a page, closes.
+		private static Task<string> Serve(TcpListener listener, X509Certificate2 certificate, int requests = 1)
 		{
 			return Task.Run(async () =>
 			{
@@ -43,13 +43,17 @@ namespace Security.Tests
 						ServerCertificate = certificate,
 						EnabledSslProtocols = SslProtocols.Tls13,
 					});
+					var seen = new StringBuilder();
 					var buffer = new byte[1024];
-					int n = await ssl.ReadAsync(buffer, 0, buffer.Length);
-					string request = Encoding.ASCII.GetString(buffer, 0, n);
-					byte[] page = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\n\r\n<html>hello</html>");
-					await ssl.WriteAsync(page, 0, page.Length);
+					for (int i = 0; i < requests; i++)
+					{
+						int n = await ssl.ReadAsync(buffer, 0, buffer.Length);
+						seen.Append(Encoding.ASCII.GetString(buffer, 0, n));
+						byte[] page = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 18\r\n\r\n<html>hello</html>");
+						await ssl.WriteAsync(page, 0, page.Length);
+					}
 					await ssl.ShutdownAsync();
-					return request;
+					return seen.ToString();
 				}
 			});
 		}
@@ -169,17 +173,21 @@ namespace Security.Tests
 				listener.Start();
 				try
 				{
-					Task<string> server = Serve(listener, certificate);
+					// two requests, one TLS connection: the second request goes over the first one's session
+					Task<string> server = Serve(listener, certificate, 2);
 					var creator = new HttpRequestCreator();
 					creator.ValidatingCertificate += (sender, e) => e.Accept();
-					var request = creator.Create("https://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/page");
-					using (var response = (HttpResponse)request.GetResponse())
-					using (var reader = new System.IO.StreamReader(response.GetResponseStream()))
+					foreach (string path in new[] { "/page", "/second" })
 					{
-						Assert.Equal(TlsProtocol.TLS13, response.Cipher.Protocol);
-						Assert.Equal("<html>hello</html>", reader.ReadToEnd());
+						var request = creator.Create("https://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + path);
+						using (var response = (HttpResponse)request.GetResponse())
+						using (var reader = new System.IO.StreamReader(response.GetResponseStream()))
+						{
+							Assert.Equal("TLS13 ECDHE AES-256 GCM", response.Cipher.ToString());
+							Assert.Equal("<html>hello</html>", reader.ReadToEnd());
+						}
 					}
-					Assert.StartsWith("GET /page HTTP/1.1", server.Result);
+					Assert.Matches("^GET /page HTTP/1.1.*GET /second HTTP/1.1", server.Result.Replace("\r\n", " "));
 				}
 				finally
 				{
