@@ -198,6 +198,8 @@ namespace Rebex.Net
 			options.zqrxe = pririvia.kbbwr.nfckk;
 			options.fpihj = this;
 			this.impl = new pririvia.TlsSocketImpl(options, this.logger);
+			// the parameters NegotiateTls prepared for this negotiation (a subclass may keep its own copy)
+			this.impl.hjtib = this.parameters ?? this.GetParameters();
 			this.impl.Timeout = this.timeout;
 			return this.impl.rynez();
 		}
@@ -232,6 +234,14 @@ namespace Rebex.Net
 		public CertificateChain RemoteCertificate
 		{
 			get { return this.impl == null ? null : this.impl.nayun; }
+		}
+
+		/// <summary>
+		/// Whether the socket carries data without TLS (not negotiated), so it has no channel binding.
+		/// </summary>
+		internal bool ExplicitActivation
+		{
+			get { return !this.IsSecure; }
 		}
 
 		/// <summary>
