@@ -22,7 +22,7 @@ namespace pririvia
 
 		public nzyoa screr(int p0, ijnsf p1, volla p2)
 		{
-			throw new NotSupportedException("The TLS 1.3 server is not available.");
+			return new ServerStartState(this, new rwcgu(kzcfd.txvgr, p0, p1, p2));
 		}
 
 		public nzyoa xesto(int p0, ijnsf p1, volla p2)
@@ -42,6 +42,10 @@ namespace pririvia
 			rwcgu channel = from.Channel;
 			switch (p1)
 			{
+				case kpxxc.etsbo:
+					return new ServerWaitForClientHelloState(this, channel, from);
+				case kpxxc.vlthb:
+					return new ServerWaitForFinishedState(this, channel, from);
 				case kpxxc.yowin:
 					return new ClientWaitForServerHelloState(this, channel, from);
 				case kpxxc.vzwmw:

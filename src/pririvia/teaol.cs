@@ -103,14 +103,7 @@ namespace pririvia
 
 		public bool dvnrv(Certificate certificate, tzply<byte> signature, bqhyc algorithm, tzply<byte> transcriptHash, kzcfd signer)
 		{
-			byte[] context = Encoding.ASCII.GetBytes(signer == kzcfd.txvgr ? ServerContext : ClientContext);
-			byte[] content = new byte[SignaturePaddingLength + context.Length + 1 + transcriptHash.igxxi];
-			for (int i = 0; i < SignaturePaddingLength; i++)
-			{
-				content[i] = 0x20;
-			}
-			context.CopyTo(content, SignaturePaddingLength);
-			transcriptHash.dtjxj().CopyTo(content, SignaturePaddingLength + context.Length + 1);
+			byte[] content = SignedContent(transcriptHash, signer);
 			X509Certificate2 x509 = certificate.llbkt();
 			try
 			{
@@ -141,6 +134,31 @@ namespace pririvia
 			}
 		}
 
+		public tzply<byte> Sign(Certificate certificate, bqhyc algorithm, tzply<byte> transcriptHash, kzcfd signer)
+		{
+			byte[] content = SignedContent(transcriptHash, signer);
+			X509Certificate2 x509 = certificate.llbkt();
+			switch (algorithm)
+			{
+				case bqhyc.RSA_PSS_RSAE_SHA256:
+				case bqhyc.RSA_PSS_RSAE_SHA384:
+				case bqhyc.RSA_PSS_RSAE_SHA512:
+					using (RSA rsa = x509.GetRSAPrivateKey())
+					{
+						return rsa.SignData(content, HashOf(algorithm), RSASignaturePadding.Pss);
+					}
+				case bqhyc.ECDSA_SECP256R1_SHA256:
+				case bqhyc.ECDSA_SECP384R1_SHA384:
+				case bqhyc.ECDSA_SECP521R1_SHA512:
+					using (ECDsa ecdsa = x509.GetECDsaPrivateKey())
+					{
+						return ecdsa.SignData(content, HashOf(algorithm), DSASignatureFormat.Rfc3279DerSequence);
+					}
+				default:
+					throw new NotSupportedException("Signature scheme " + algorithm + " is not supported.");
+			}
+		}
+
 		public tzply<DistinguishedName> lfecl(rooav serverName)
 		{
 			DistinguishedName[] names = this.parameters.qjmgo();
@@ -149,6 +167,35 @@ namespace pririvia
 
 		public void Dispose()
 		{
+		}
+
+		// 64 spaces, the context string of the signer, a zero byte and the transcript hash (RFC 8446, 4.4.3).
+		private static byte[] SignedContent(tzply<byte> transcriptHash, kzcfd signer)
+		{
+			byte[] context = Encoding.ASCII.GetBytes(signer == kzcfd.txvgr ? ServerContext : ClientContext);
+			byte[] content = new byte[SignaturePaddingLength + context.Length + 1 + transcriptHash.igxxi];
+			for (int i = 0; i < SignaturePaddingLength; i++)
+			{
+				content[i] = 0x20;
+			}
+			context.CopyTo(content, SignaturePaddingLength);
+			transcriptHash.dtjxj().CopyTo(content, SignaturePaddingLength + context.Length + 1);
+			return content;
+		}
+
+		private static HashAlgorithmName HashOf(bqhyc algorithm)
+		{
+			switch (algorithm)
+			{
+				case bqhyc.RSA_PSS_RSAE_SHA384:
+				case bqhyc.ECDSA_SECP384R1_SHA384:
+					return HashAlgorithmName.SHA384;
+				case bqhyc.RSA_PSS_RSAE_SHA512:
+				case bqhyc.ECDSA_SECP521R1_SHA512:
+					return HashAlgorithmName.SHA512;
+				default:
+					return HashAlgorithmName.SHA256;
+			}
 		}
 
 		private static bool VerifyRsa(X509Certificate2 certificate, byte[] content, tzply<byte> signature, HashAlgorithmName hash)

@@ -33,5 +33,10 @@ namespace pririvia
 		/// Verifies a CertificateVerify signature made by signer over the transcript hash.
 		/// </summary>
 		bool dvnrv(Certificate certificate, tzply<byte> signature, bqhyc algorithm, tzply<byte> transcriptHash, kzcfd signer);
+
+		/// <summary>
+		/// Signs the transcript hash for this end's CertificateVerify with the certificate's key.
+		/// </summary>
+		tzply<byte> Sign(Certificate certificate, bqhyc algorithm, tzply<byte> transcriptHash, kzcfd signer);
 	}
 }

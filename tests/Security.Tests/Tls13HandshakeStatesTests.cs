@@ -18,10 +18,10 @@ using nkpvi = Rebex.Net.HandshakeType;
 
 namespace Security.Tests
 {
-	// The client's handshake states against a real TLS 1.3 server, with the records written and
+	// The handshake states of either end against a real TLS 1.3 peer, with the records written and
 	// read here over the project's record protection: the states decide what is sent and with
 	// which keys.
-	public class Tls13ClientStatesTests
+	public class Tls13HandshakeStatesTests
 	{
 		private sealed class Verifier : ICertificateVerifier
 		{
@@ -41,14 +41,17 @@ namespace Security.Tests
 		{
 			private readonly Stream stream;
 			private readonly repnk reader;
+			private readonly kpxxc connected;
 			private nzyoa state;
 			private jpvze keys;
 
-			public Client(Stream stream, ijnsf services)
+			public Client(Stream stream, nzyoa start, kpxxc connected)
 			{
+				this.connected = connected;
 				this.stream = stream;
 				var readers = new Dictionary<nkpvi, repnk>();
 				var versions = new onidu();
+				readers[nkpvi.ClientHello] = new azozo(versions, lcclm.cdvvz);
 				readers[nkpvi.ServerHello] = new owddi(versions, lcclm.cdvvz);
 				readers[nkpvi.EncryptedExtensions] = new ambeg(versions, lcclm.cdvvz);
 				readers[nkpvi.CertificateRequest] = new tgirj(versions, lcclm.cdvvz);
@@ -58,7 +61,7 @@ namespace Security.Tests
 				readers[nkpvi.NewSessionTicket] = new bmdgc(versions, lcclm.cdvvz);
 				readers[nkpvi.KeyUpdate] = new odhlm(versions, lcclm.cdvvz);
 				this.reader = new llzyy(readers, versions, lcclm.cdvvz);
-				this.state = new nfiqc().xesto(1, services, new volla(typeof(Tls13ClientStatesTests)));
+				this.state = start;
 			}
 
 			public kpxxc State => this.state.xpnyu;
@@ -121,7 +124,7 @@ namespace Security.Tests
 			// or, with untilConnected, the end of the handshake.
 			public string Receive(bool untilConnected = false)
 			{
-				while ((!untilConnected || this.state.xpnyu != kpxxc.opdko) && this.Error == null)
+				while ((!untilConnected || this.state.xpnyu != this.connected) && this.Error == null)
 				{
 					byte[] header = ReadExactly(5);
 					byte[] body = ReadExactly((header[3] << 8) | header[4]);
@@ -176,7 +179,7 @@ namespace Security.Tests
 			settings.lqxkc = new rooav("localhost");
 			settings.vsosv = sfjwy.qwamk;
 			settings.bseze = parameters;
-			var client = new Client(stream, services);
+			var client = new Client(stream, new nfiqc().xesto(1, services, new volla(typeof(Tls13HandshakeStatesTests))), kpxxc.opdko);
 			client.Handle(new wvcwy(settings));
 			client.Receive(true);
 			return client;
@@ -294,6 +297,72 @@ namespace Security.Tests
 			{
 				server.Kill();
 				Directory.Delete(directory, true);
+			}
+		}
+
+		// The server's states: .NET's SslStream as the client and the project's own client states
+		// (whose x25519 share the P-384-only server answers with a HelloRetryRequest) both complete
+		// a handshake with them (certificate, CertificateVerify, both Finished, ALPN) and exchange
+		// application data.
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public async Task ServerStatesHandshake(bool sslStreamClient)
+		{
+			using X509Certificate2 certificate = CreateCertificate();
+			var chain = new CertificateChain();
+			chain.Add(Certificate.tyrcu(certificate.RawData, new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(certificate.GetRSAPrivateKey().ExportParameters(true)), false));
+			var parameters = new TlsParameters { Certificate = chain };
+			parameters.SetApplicationLayerProtocols("x-test");
+			var session = new hqsjc();
+			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
+			var settings = new jlhvt(
+				new[] { StandardCipherSuite.TLS_AES_128_GCM_SHA256, StandardCipherSuite.TLS_CHACHA20_POLY1305_SHA256 },
+				sslStreamClient ? new[] { ihvgf.secp384r1, ihvgf.x25519 } : new[] { ihvgf.secp384r1 },
+				new[] { bqhyc.RSA_PSS_RSAE_SHA256, bqhyc.ECDSA_SECP256R1_SHA256 });
+			settings.vsosv = sfjwy.qwamk;
+			settings.bseze = parameters;
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				Task<string> peer = Task.Run(async () =>
+				{
+					using var tcp = new TcpClient();
+					await tcp.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+					if (!sslStreamClient)
+					{
+						hqsjc clientSession;
+						Client client = Connect(tcp.GetStream(), new Verifier(), out clientSession, ihvgf.x25519);
+						client.Send("ping");
+						return client.Receive();
+					}
+					using var ssl = new SslStream(tcp.GetStream());
+					await ssl.AuthenticateAsClientAsync(new SslClientAuthenticationOptions
+					{
+						TargetHost = "localhost",
+						EnabledSslProtocols = SslProtocols.Tls13,
+						ApplicationProtocols = new List<SslApplicationProtocol> { new SslApplicationProtocol("x-test") },
+						RemoteCertificateValidationCallback = (sender, remote, remoteChain, errors) => true,
+					});
+					Assert.Equal("x-test", ssl.NegotiatedApplicationProtocol.ToString());
+					await ssl.WriteAsync(Encoding.ASCII.GetBytes("ping"));
+					byte[] buffer = new byte[9];
+					await ssl.ReadExactlyAsync(buffer, 0, 9);
+					return Encoding.ASCII.GetString(buffer);
+				});
+				using TcpClient accepted = await listener.AcceptTcpClientAsync();
+				var server = new Client(accepted.GetStream(), new nfiqc().screr(2, services, new volla(typeof(Tls13HandshakeStatesTests))), kpxxc.uwerr);
+				server.Handle(new kggoj(settings));
+				server.Receive(true);
+				Assert.Null(server.Error);
+				Assert.Equal("x-test", session.ceozc);
+				server.Send("pong:" + server.Receive());
+				Assert.Equal("pong:ping", await peer);
+			}
+			finally
+			{
+				listener.Stop();
 			}
 		}
 	}

@@ -1,0 +1,20 @@
+namespace pririvia
+{
+	/// <summary>
+	/// The server's first state: the start step brings the settings, then the server waits for
+	/// the ClientHello.
+	/// </summary>
+	internal class ServerStartState : gqvsh
+	{
+		public ServerStartState(atlwj owner, rwcgu channel) : base(owner, channel, null, kpxxc.ajdgb)
+		{
+		}
+
+		public override flzud<rmjbh> VisitServerStart(kggoj message)
+		{
+			this.Channel.Settings = message.fkcdy;
+			this.Channel.Keep(message);
+			return this.Go(this.Next(kpxxc.etsbo));
+		}
+	}
+}
