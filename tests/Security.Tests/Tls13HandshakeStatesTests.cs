@@ -199,8 +199,9 @@ namespace Security.Tests
 
 		// A handshake with .NET's SslStream as the TLS 1.3 server: ClientHello with key shares,
 		// the server's flight checked (certificate through the verifier, CertificateVerify,
-		// Finished), ALPN agreed, then application data both ways. A certificate that the verifier
-		// does not accept ends the handshake with unknown_ca.
+		// Finished), ALPN agreed, then a KeyUpdate that asks the server for one too, and application
+		// data both ways under the updated keys. A certificate that the verifier does not accept
+		// ends the handshake with unknown_ca.
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]
@@ -239,6 +240,7 @@ namespace Security.Tests
 					Assert.Equal(lavsw.UnknownCa, client.Error.pmgrk.bxzeb().dmuvu);
 					return;
 				}
+				client.Handle(new dntlj());
 				client.Send("ping");
 				Assert.Equal("pong:ping", client.Receive());
 				Assert.Equal(kpxxc.opdko, client.State);
