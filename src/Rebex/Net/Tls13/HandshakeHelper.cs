@@ -3,6 +3,11 @@ using Tls13AlertDescription = pririvia.lavsw;
 using Tls13AlertLevel = pririvia.siagx;
 using Tls13Alert = pririvia.xxazr;
 using BidirSignatureAlgorithm = pririvia.bqhyc;
+using TransportRole = pririvia.kzcfd;
+using TlsCertificate = pririvia.CertificateEntry;
+using TlsCertificateMessage = pririvia.hvhzr;
+using TlsCertificateVerifyMessage = pririvia.qiibd;
+using TlsClientHello = pririvia.bnhng;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -181,13 +186,12 @@ namespace Rebex.Net.Tls13
             }
 
             var certs = new TlsCertificate[chainLength];
-            var certOwner = PooledArrayOwner.Create<TlsCertificate>(certs);
 
             for (int i = 0; i < chainLength; i++)
             {
                 var tlsCert = ConvertCertificate(chain[i]);
 
-                certOwner.Add(tlsCert);
+                certs[i] = tlsCert;
             }
 
             return certs;
@@ -242,15 +246,10 @@ namespace Rebex.Net.Tls13
             Buffer.BlockCopy(transcriptHash.cdgnk, transcriptHash.mszdr, transcriptHashToSign,
                 paddingArray.Length, transcriptHash.Count);
 
-            var parameters = new SignatureParameters
-            {
-                Format = GetSignatureFormat(selectedSignatureAlgorithm),
-                HashAlgorithm = GetHashAlgorithmId(selectedSignatureAlgorithm),
-                PaddingScheme = GetPaddingScheme(selectedSignatureAlgorithm),
-            };
+            var parameters = CreateSignatureParameters(selectedSignatureAlgorithm);
 
-            return new TlsCertificateVerifyMessage(key.SignMessage(transcriptHashToSign, parameters),
-                selectedSignatureAlgorithm);
+            return new TlsCertificateVerifyMessage(selectedSignatureAlgorithm,
+                key.SignMessage(transcriptHashToSign, parameters));
         }
 
         public virtual pririvia.snefs<CertificateChain> TryCreateCertificateChain(pririvia.tzply<TlsCertificate> tlsCertificates)
@@ -270,7 +269,7 @@ namespace Rebex.Net.Tls13
                 {
                     TlsCertificate certItem = certEnumerator.Current;
 
-                    switch (certItem.Type)
+                    switch (certItem.CertificateType)
                     {
                         case CertificateType.X509:
                             try
@@ -342,12 +341,7 @@ namespace Rebex.Net.Tls13
             Buffer.BlockCopy(transcriptHash.cdgnk, transcriptHash.mszdr, transcriptHashToSign,
                 paddingArray.Length, transcriptHash.Count);
 
-            var parameters = new SignatureParameters
-            {
-                Format = GetSignatureFormat(signatureAlgorithm),
-                HashAlgorithm = GetHashAlgorithmId(signatureAlgorithm),
-                PaddingScheme = GetPaddingScheme(signatureAlgorithm),
-            };
+            var parameters = CreateSignatureParameters(signatureAlgorithm);
 
             var result = key.VerifyMessage(transcriptHashToSign, signedData.ToArray(), parameters);
             return result;
@@ -417,7 +411,7 @@ namespace Rebex.Net.Tls13
         {
             if (this.disposed)
             {
-                DisposableObject.RaiseDisposedObjectDisposeException(this.GetType());
+                pririvia.feynk.xfdoq(this.GetType());
             }
         }
 
@@ -453,6 +447,32 @@ namespace Rebex.Net.Tls13
                 default:
                     throw new ArgumentOutOfRangeException("algorithm");
             }
+        }
+
+        /// <summary>
+        /// The signature settings of the scheme: its hash, RSA-PSS with a salt as long as the hash (RFC 8446, 4.2.3), or no padding.
+        /// </summary>
+        private static SignatureParameters CreateSignatureParameters(BidirSignatureAlgorithm algorithm)
+        {
+            SignatureFormat format = GetSignatureFormat(algorithm);
+            switch (GetHashAlgorithmId(algorithm))
+            {
+                case HashingAlgorithmId.SHA1: return CreateSignatureParameters(algorithm, SignatureHashAlgorithm.SHA1, 20);
+                case HashingAlgorithmId.SHA256: return CreateSignatureParameters(algorithm, SignatureHashAlgorithm.SHA256, 32);
+                case HashingAlgorithmId.SHA384: return CreateSignatureParameters(algorithm, SignatureHashAlgorithm.SHA384, 48);
+                case HashingAlgorithmId.SHA512: return CreateSignatureParameters(algorithm, SignatureHashAlgorithm.SHA512, 64);
+                default: return format == SignatureFormat.Raw ? SignatureParameters.Create(SignatureHashAlgorithm.Unsupported, AsymmetricKeyAlgorithmId.MLDsa) : SignatureParameters.CreateDefault();
+            }
+        }
+
+        private static SignatureParameters CreateSignatureParameters(BidirSignatureAlgorithm algorithm, SignatureHashAlgorithm hash, int hashLength)
+        {
+            if (GetPaddingScheme(algorithm) == SignaturePaddingScheme.Pss)
+            {
+                return new SignatureParameters(hash, hash, SignaturePadding.Pss, hashLength);
+            }
+
+            return new SignatureParameters(hash, SignatureHashAlgorithm.Unsupported, SignaturePadding.None, 0);
         }
 
         private static SignaturePaddingScheme GetPaddingScheme(BidirSignatureAlgorithm algorithm)
@@ -531,7 +551,7 @@ namespace Rebex.Net.Tls13
         private static TlsCertificate ConvertCertificate(Certificate certificate)
         {
             return new TlsCertificate(CertificateType.X509, pririvia.tzply<byte>.Empty, certificate.GetRawCertData(),
-                TlsCertificateFlags.None);
+                null);
         }
 
         private static Tls13HandshakeException CreateHandshakeFailure(string message)

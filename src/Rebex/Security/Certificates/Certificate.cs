@@ -347,6 +347,91 @@ namespace Rebex.Security.Certificates
 		}
 
 		/// <summary>
+		/// Signs a message with the certificate's private key. ECDSA and DSA signatures come out DER
+		/// encoded as in X.509 and TLS; EdDSA and ML-DSA keys sign through AsymmetricKeyAlgorithm.
+		/// </summary>
+		internal byte[] SignMessage(byte[] message, Rebex.Security.Cryptography.SignatureParameters parameters)
+		{
+			RSA rsa = certificate.GetRSAPrivateKey();
+			if (rsa != null)
+			{
+				using (rsa)
+				{
+					return rsa.SignData(message, GetHashName(parameters), GetRsaPadding(parameters));
+				}
+			}
+			ECDsa ecdsa = certificate.GetECDsaPrivateKey();
+			if (ecdsa != null)
+			{
+				using (ecdsa)
+				{
+					return ecdsa.SignData(message, GetHashName(parameters), DSASignatureFormat.Rfc3279DerSequence);
+				}
+			}
+			if (privateKey == null)
+			{
+				throw new CertificateException("The certificate has no associated private key.");
+			}
+			using (Rebex.Security.Cryptography.AsymmetricKeyAlgorithm signer = new Rebex.Security.Cryptography.AsymmetricKeyAlgorithm())
+			{
+				signer.ImportKey(privateKey);
+				return signer.SignMessage(message, parameters);
+			}
+		}
+
+		/// <summary>
+		/// Verifies a signature of a message with the certificate's public key; see SignMessage for the encodings.
+		/// </summary>
+		internal bool VerifyMessage(byte[] message, byte[] signature, Rebex.Security.Cryptography.SignatureParameters parameters)
+		{
+			RSA rsa = certificate.GetRSAPublicKey();
+			if (rsa != null)
+			{
+				using (rsa)
+				{
+					return rsa.VerifyData(message, signature, GetHashName(parameters), GetRsaPadding(parameters));
+				}
+			}
+			ECDsa ecdsa = certificate.GetECDsaPublicKey();
+			if (ecdsa != null)
+			{
+				using (ecdsa)
+				{
+					return ecdsa.VerifyData(message, signature, GetHashName(parameters), DSASignatureFormat.Rfc3279DerSequence);
+				}
+			}
+			PublicKeyInfo publicKey = new PublicKeyInfo();
+			mcnos.iyfpu(publicKey, certificate.PublicKey.ExportSubjectPublicKeyInfo());
+			using (Rebex.Security.Cryptography.AsymmetricKeyAlgorithm verifier = new Rebex.Security.Cryptography.AsymmetricKeyAlgorithm())
+			{
+				verifier.ImportKey(publicKey);
+				return verifier.VerifyMessage(message, signature, parameters);
+			}
+		}
+
+		private static HashAlgorithmName GetHashName(Rebex.Security.Cryptography.SignatureParameters parameters)
+		{
+			switch (parameters.HashAlgorithm)
+			{
+			case SignatureHashAlgorithm.SHA1:
+				return HashAlgorithmName.SHA1;
+			case SignatureHashAlgorithm.SHA256:
+				return HashAlgorithmName.SHA256;
+			case SignatureHashAlgorithm.SHA384:
+				return HashAlgorithmName.SHA384;
+			case SignatureHashAlgorithm.SHA512:
+				return HashAlgorithmName.SHA512;
+			default:
+				throw new CryptographicException("Unsupported hash algorithm.");
+			}
+		}
+
+		private static RSASignaturePadding GetRsaPadding(Rebex.Security.Cryptography.SignatureParameters parameters)
+		{
+			return parameters.PaddingScheme == Rebex.Security.Cryptography.SignaturePadding.Pss ? RSASignaturePadding.Pss : RSASignaturePadding.Pkcs1;
+		}
+
+		/// <summary>
 		/// The OCSP response that a TLS server stapled to this certificate, or null.
 		/// </summary>
 		internal pririvia.kvtrp byiqj { get; set; }
