@@ -22,7 +22,7 @@ namespace pririvia
 
 		protected CbcRecordCipher(TlsCipher suite, byte[] key, byte[] iv, byte[] macKey)
 		{
-			this.cipher = suite.CipherAlgorithm == TlsBulkCipherAlgorithm.TripleDES ? (SymmetricAlgorithm)TripleDES.Create() : Aes.Create();
+			this.cipher = suite.Cipher == TlsBulkCipherAlgorithm.TripleDES ? (SymmetricAlgorithm)TripleDES.Create() : Aes.Create();
 			this.cipher.Key = key;
 			this.mac = IncrementalHash.CreateHMAC(TlsPrf.GetHashName(GetMacHash(suite.MacAlgorithm)), macKey);
 			this.macLength = suite.MacLength;

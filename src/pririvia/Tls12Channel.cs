@@ -346,7 +346,7 @@ namespace pririvia
 		{
 			if (c.CipherMode == TlsBulkCipherMode.CBC)
 				return encrypt ? (qiyjm)new CbcRecordEncryptor(c, key, iv, macKey) : new CbcRecordDecryptor(c, key, iv, macKey);
-			if (c.CipherAlgorithm == TlsBulkCipherAlgorithm.Chacha20Poly1305)
+			if (c.Cipher == TlsBulkCipherAlgorithm.Chacha20Poly1305)
 			{
 				ChaCha20Poly1305Transform chacha = new ChaCha20Poly1305Transform(key);
 				return encrypt ? (qiyjm)new XorNonceRecordEncryptor(chacha, iv) : new XorNonceRecordDecryptor(chacha, iv);

@@ -51,9 +51,9 @@ namespace pririvia
 				TlsCipher c = TlsCipher.rfkaq(TlsCipher.pfjqh(suite), (int)protocol);
 				if (c == null || c.Exportable)
 					continue;
-				bool bulk = c.CipherAlgorithm == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.AES
-					|| c.CipherAlgorithm == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.Chacha20Poly1305
-					|| c.CipherAlgorithm == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.TripleDES;
+				bool bulk = c.Cipher == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.AES
+					|| c.Cipher == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.Chacha20Poly1305
+					|| c.Cipher == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.TripleDES;
 				bool exchange = c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.RSA || c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.DHE_RSA
 					|| c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_RSA || c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_ECDSA;
 				bool version = protocol >= TlsProtocol.TLS12 || (c.CipherMode == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherMode.CBC && c.MacLength == 20);

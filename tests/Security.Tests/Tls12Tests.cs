@@ -129,7 +129,7 @@ namespace Security.Tests
 					using (Tls12Client client = new Tls12Client(tcp, ClientParameters(TlsVersion.TLS12), null))
 					{
 						client.Negotiate();
-						Assert.Equal("ECDHE_RSA_WITH_AES_128_GCM_SHA256", client.Cipher.ToString());
+						Assert.Equal("ECDHE_RSA_WITH_AES_128_GCM_SHA256", client.Cipher.SuiteId.ToString());
 						Assert.Equal(TlsProtocol.TLS12, client.Cipher.Protocol);
 						Assert.Equal("ping", Exchange(client, "ping"));
 					}
@@ -203,7 +203,7 @@ namespace Security.Tests
 						{
 							client.Negotiate();
 							Assert.Equal(round == 1, client.IsResumed);
-							Assert.Equal("RSA_WITH_3DES_EDE_CBC_SHA", client.Cipher.ToString());
+							Assert.Equal("RSA_WITH_3DES_EDE_CBC_SHA", client.Cipher.SuiteId.ToString());
 							byte[] buffer = new byte[1];
 							Assert.Equal(1, client.Receive(buffer, 0, 1));
 							session = client.Session;
@@ -275,7 +275,7 @@ namespace Security.Tests
 							using (Tls12Client client = new Tls12Client(tcp.GetStream(), parameters, null))
 							{
 								client.Negotiate();
-								Assert.Equal(expected, client.Cipher.ToString());
+								Assert.Equal(expected, client.Cipher.SuiteId.ToString());
 								Assert.Equal(round == 1, client.IsResumed);
 								byte[] request = Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\n\r\n");
 								client.Send(request, 0, request.Length);
@@ -398,7 +398,7 @@ namespace Security.Tests
 				client.StandardInput.Write("ping\n");
 				client.StandardInput.Close();
 				server.Negotiate();
-				Assert.Equal(expected, server.Cipher.ToString());
+				Assert.Equal(expected, server.Cipher.SuiteId.ToString());
 				byte[] buffer = new byte[100];
 				int n = server.Receive(buffer, 0, buffer.Length);
 				server.Send(buffer, 0, n);
@@ -448,7 +448,7 @@ namespace Security.Tests
 					socket.Parameters.CertificateVerifier = new AcceptAll();
 					socket.Connect("127.0.0.1", port);
 					socket.Negotiate();
-					Assert.Equal("ECDHE_RSA_WITH_AES_128_GCM_SHA256", socket.Cipher.ToString());
+					Assert.Equal("ECDHE_RSA_WITH_AES_128_GCM_SHA256", socket.Cipher.SuiteId.ToString());
 					byte[] request = Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\n\r\n");
 					socket.Send(request, 0, request.Length);
 					byte[] buffer = new byte[100];

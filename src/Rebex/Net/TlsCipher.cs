@@ -134,10 +134,6 @@ namespace Rebex.Net
 			}
 		}
 
-		internal TlsBulkCipherAlgorithm CipherAlgorithm { get { return this.cipherAlgorithm; } }
-
-		internal TlsBulkCipherMode CipherMode { get { return this.cipherMode; } }
-
 		internal int BlockSize { get { return this.blockSize; } }
 
 		internal int KeyMaterialLength { get { return this.keyMaterialLength; } }
@@ -158,14 +154,6 @@ namespace Rebex.Net
 		/// The hash of the PRF and of the handshake transcript (MD5 and SHA-1 together before TLS 1.2).
 		/// </summary>
 		internal SignatureHashAlgorithm HashAlgorithm { get { return this.hashAlgorithm; } }
-
-		/// <summary>
-		/// Gets the name of the cipher suite, such as ECDHE_RSA_WITH_AES_128_GCM_SHA256.
-		/// </summary>
-		public override string ToString()
-		{
-			return this.cipherSuiteId.ToString();
-		}
 
 		internal TlsCipher pweuj(KeyAlgorithm keyAlgorithm)
 		{
