@@ -1,0 +1,371 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Authentication;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading.Tasks;
+using pririvia;
+using Rebex.Net;
+using Rebex.Net.Tls13;
+using Rebex.Security.Certificates;
+using Xunit;
+using nkpvi = Rebex.Net.HandshakeType;
+
+namespace Security.Tests
+{
+	// The handshake states of either end against a real TLS 1.3 peer, with the records written and
+	// read here over the project's record protection: the states decide what is sent and with
+	// which keys.
+	public class Tls13HandshakeStatesTests
+	{
+		private sealed class Verifier : ICertificateVerifier
+		{
+			public string CommonName;
+			public CertificateChain Chain;
+			public TlsCertificateAcceptance Answer = TlsCertificateAcceptance.Accept;
+
+			public TlsCertificateAcceptance Verify(TlsSocket socket, string commonName, CertificateChain certificateChain)
+			{
+				this.CommonName = commonName;
+				this.Chain = certificateChain;
+				return this.Answer;
+			}
+		}
+
+		private sealed class Client
+		{
+			private readonly Stream stream;
+			private readonly repnk reader;
+			private readonly kpxxc connected;
+			private nzyoa state;
+			private jpvze keys;
+
+			public Client(Stream stream, nzyoa start, kpxxc connected)
+			{
+				this.connected = connected;
+				this.stream = stream;
+				var readers = new Dictionary<nkpvi, repnk>();
+				var versions = new onidu();
+				readers[nkpvi.ClientHello] = new azozo(versions, lcclm.cdvvz);
+				readers[nkpvi.ServerHello] = new owddi(versions, lcclm.cdvvz);
+				readers[nkpvi.EncryptedExtensions] = new ambeg(versions, lcclm.cdvvz);
+				readers[nkpvi.CertificateRequest] = new tgirj(versions, lcclm.cdvvz);
+				readers[nkpvi.Certificate] = new inlxk(versions, lcclm.cdvvz);
+				readers[nkpvi.CertificateVerify] = new renng(versions, lcclm.cdvvz);
+				readers[nkpvi.Finished] = new srrde(versions, lcclm.cdvvz);
+				readers[nkpvi.NewSessionTicket] = new bmdgc(versions, lcclm.cdvvz);
+				readers[nkpvi.KeyUpdate] = new odhlm(versions, lcclm.cdvvz);
+				this.reader = new llzyy(readers, versions, lcclm.cdvvz);
+				this.state = start;
+			}
+
+			public kpxxc State => this.state.xpnyu;
+
+			public tydyl Error;
+
+			// Runs a message through the states as kecyo does and sends what the step gives.
+			public void Handle(hzdzu message)
+			{
+				flzud<rmjbh> result = message.jajxd(this.state);
+				if (result.xphpp)
+				{
+					this.Error = result.dubsm;
+					return;
+				}
+				rmjbh step = result.swmhi;
+				if (!ReferenceEquals(step.xnsdv, this.state))
+				{
+					this.state = step.xnsdv;
+					step = new dextq(step).jajxd(this.state).swmhi;
+				}
+				foreach (mziyi item in step.pcggc)
+				{
+					item.ibrad();
+					this.Write(item.ngwki.jqwbb, nxyxe.Handshake, item.cjtav);
+				}
+				if (step.jrbre.nfdht)
+				{
+					this.keys = step.jrbre.bxzeb();
+				}
+			}
+
+			public void Write(tzply<byte> payload, nxyxe type, snefs<jpvze> protection)
+			{
+				byte[] record;
+				if (protection.wihny)
+				{
+					record = new byte[5 + payload.igxxi];
+					record[0] = (byte)type;
+					record[1] = 3;
+					record[2] = 3;
+					record[3] = (byte)(payload.igxxi >> 8);
+					record[4] = (byte)payload.igxxi;
+					payload.dtjxj().CopyTo(record, 5);
+				}
+				else
+				{
+					jpvze keys = protection.bxzeb();
+					record = new uflfq(new DefaultRandomGeneratorFactory()).otsox(payload, type, keys.zkklu, keys.mnvef).swmhi.ytpad.dtjxj();
+				}
+				this.stream.Write(record, 0, record.Length);
+			}
+
+			public void Send(string text)
+			{
+				this.Write(Encoding.ASCII.GetBytes(text), nxyxe.ApplicationData, this.keys);
+			}
+
+			// Reads records, handing their handshake messages to the states, until application data
+			// or, with untilConnected, the end of the handshake.
+			public string Receive(bool untilConnected = false)
+			{
+				while ((!untilConnected || this.state.xpnyu != this.connected) && this.Error == null)
+				{
+					byte[] header = ReadExactly(5);
+					byte[] body = ReadExactly((header[3] << 8) | header[4]);
+					if (header[0] == 20)
+					{
+						continue;
+					}
+					tzply<byte> content = body;
+					if (header[0] == 23)
+					{
+						byte[] record = new byte[5 + body.Length];
+						header.CopyTo(record, 0);
+						body.CopyTo(record, 5);
+						flzud<dvapn> read = new mbtwu(lcclm.cdvvz).lkepp(record, snefs<njqrw>.mxgcc, this.keys.gmmob, this.keys.mnvef);
+						Assert.True(read.uuzwo, read.xphpp ? read.dubsm.rszvx + " " + read.dubsm.nriii.xsyee(e => e.ToString(), () => "") : "");
+						if (read.swmhi.ajzmt == nxyxe.ApplicationData)
+						{
+							return Encoding.ASCII.GetString(read.swmhi.uizqx.dtjxj());
+						}
+						Assert.True(read.swmhi.ajzmt == nxyxe.Handshake, read.swmhi.ajzmt + " " + Convert.ToHexString(read.swmhi.uizqx.dtjxj()));
+						content = read.swmhi.uizqx.dtjxj();
+					}
+					while (content.igxxi > 0)
+					{
+						tujim<hzdzu> message = this.reader.pnvjz(content);
+						content = message.cnbvr;
+						this.Handle(message.glner.bxzeb());
+					}
+				}
+				return null;
+			}
+
+			private byte[] ReadExactly(int count)
+			{
+				byte[] buffer = new byte[count];
+				this.stream.ReadExactly(buffer, 0, count);
+				return buffer;
+			}
+		}
+
+		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, params ihvgf[] groups)
+		{
+			var parameters = new TlsParameters { CertificateVerifier = verifier };
+			parameters.SetApplicationLayerProtocols("x-test");
+			session = new hqsjc();
+			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
+			var settings = new jlhvt(
+				new[] { StandardCipherSuite.TLS_AES_256_GCM_SHA384, StandardCipherSuite.TLS_AES_128_GCM_SHA256 },
+				new[] { new lruqj(ihvgf.x25519, true), new lruqj(ihvgf.secp256r1, false), new lruqj(ihvgf.secp384r1, false) },
+				new[] { bqhyc.RSA_PSS_RSAE_SHA256, bqhyc.ECDSA_SECP256R1_SHA256 });
+			settings = new jlhvt(settings.tpdqd, settings.ovxld, settings.xdtii, groups, settings.veksk);
+			settings.lqxkc = new rooav("localhost");
+			settings.vsosv = sfjwy.qwamk;
+			settings.bseze = parameters;
+			var client = new Client(stream, new nfiqc().xesto(1, services, new volla(typeof(Tls13HandshakeStatesTests))), kpxxc.opdko);
+			client.Handle(new wvcwy(settings));
+			client.Receive(true);
+			return client;
+		}
+
+		private static X509Certificate2 CreateCertificate()
+		{
+			using (RSA rsa = RSA.Create(2048))
+			{
+				var request = new CertificateRequest("CN=localhost", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+				using (X509Certificate2 certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1)))
+				{
+					return X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pfx), null);
+				}
+			}
+		}
+
+		// A handshake with .NET's SslStream as the TLS 1.3 server: ClientHello with key shares,
+		// the server's flight checked (certificate through the verifier, CertificateVerify,
+		// Finished), ALPN agreed, then a KeyUpdate that asks the server for one too, and application
+		// data both ways under the updated keys. A certificate that the verifier does not accept
+		// ends the handshake with unknown_ca.
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public async Task HandshakeWithSslStreamServer(bool trusted)
+		{
+			using X509Certificate2 certificate = CreateCertificate();
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			Task server = Task.Run(async () =>
+			{
+				using TcpClient accepted = await listener.AcceptTcpClientAsync();
+				using var ssl = new SslStream(accepted.GetStream());
+				await ssl.AuthenticateAsServerAsync(new SslServerAuthenticationOptions
+				{
+					ServerCertificate = certificate,
+					EnabledSslProtocols = SslProtocols.Tls13,
+					ApplicationProtocols = new List<SslApplicationProtocol> { new SslApplicationProtocol("x-test") },
+				});
+				if (!trusted)
+				{
+					return;
+				}
+				byte[] buffer = new byte[4];
+				await ssl.ReadExactlyAsync(buffer, 0, 4);
+				await ssl.WriteAsync(Encoding.ASCII.GetBytes("pong:" + Encoding.ASCII.GetString(buffer)));
+			});
+			try
+			{
+				using var tcp = new TcpClient();
+				await tcp.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+				var verifier = new Verifier { Answer = trusted ? TlsCertificateAcceptance.Accept : TlsCertificateAcceptance.UnknownAuthority };
+				hqsjc session;
+				Client client = Connect(tcp.GetStream(), verifier, out session, ihvgf.x25519);
+				if (!trusted)
+				{
+					Assert.Equal(lavsw.UnknownCa, client.Error.pmgrk.bxzeb().dmuvu);
+					return;
+				}
+				client.Handle(new dntlj());
+				client.Send("ping");
+				Assert.Equal("pong:ping", client.Receive());
+				Assert.Equal(kpxxc.opdko, client.State);
+				Assert.Equal("x-test", session.ceozc);
+				Assert.Equal("localhost", verifier.CommonName);
+				Assert.Equal("CN=localhost", verifier.Chain.LeafCertificate.GetSubjectName());
+				Assert.Equal(TlsProtocol.TLS13, session.coorl.bxzeb().Protocol);
+				await server;
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+
+		// openssl s_server with only P-384 answers the x25519 key share with a HelloRetryRequest;
+		// the second ClientHello carries a P-384 share and the page arrives.
+		[Fact]
+		public void HelloRetryRequestFromOpenssl()
+		{
+			string directory = Directory.CreateTempSubdirectory().FullName;
+			using X509Certificate2 certificate = CreateCertificate();
+			File.WriteAllText(Path.Combine(directory, "cert.pem"), certificate.ExportCertificatePem());
+			File.WriteAllText(Path.Combine(directory, "key.pem"), certificate.GetRSAPrivateKey().ExportPkcs8PrivateKeyPem());
+			var free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			var info = new System.Diagnostics.ProcessStartInfo("openssl") { WorkingDirectory = directory, RedirectStandardOutput = true, RedirectStandardError = true };
+			foreach (string arg in new[] { "s_server", "-tls1_3", "-groups", "P-384", "-www", "-cert", "cert.pem", "-key", "key.pem", "-accept", "127.0.0.1:" + port })
+			{
+				info.ArgumentList.Add(arg);
+			}
+			using var server = System.Diagnostics.Process.Start(info);
+			try
+			{
+				using var tcp = new TcpClient();
+				for (int i = 0; !tcp.Connected; i++)
+				{
+					try
+					{
+						tcp.Connect(IPAddress.Loopback, port);
+					}
+					catch (SocketException) when (i < 50)
+					{
+						System.Threading.Thread.Sleep(100);
+					}
+				}
+				hqsjc session;
+				Client client = Connect(tcp.GetStream(), new Verifier(), out session, ihvgf.x25519);
+				Assert.Equal(kpxxc.opdko, client.State);
+				client.Send("GET / HTTP/1.0\r\n\r\n");
+				Assert.StartsWith("HTTP/1.0 200 ok", client.Receive());
+			}
+			finally
+			{
+				server.Kill();
+				Directory.Delete(directory, true);
+			}
+		}
+
+		// The server's states: .NET's SslStream as the client and the project's own client states
+		// (whose x25519 share the P-384-only server answers with a HelloRetryRequest) both complete
+		// a handshake with them (certificate, CertificateVerify, both Finished, ALPN) and exchange
+		// application data.
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public async Task ServerStatesHandshake(bool sslStreamClient)
+		{
+			using X509Certificate2 certificate = CreateCertificate();
+			var chain = new CertificateChain();
+			chain.Add(Certificate.tyrcu(certificate.RawData, new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(certificate.GetRSAPrivateKey().ExportParameters(true)), false));
+			var parameters = new TlsParameters { Certificate = chain };
+			parameters.SetApplicationLayerProtocols("x-test");
+			var session = new hqsjc();
+			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
+			var settings = new jlhvt(
+				new[] { StandardCipherSuite.TLS_AES_128_GCM_SHA256, StandardCipherSuite.TLS_CHACHA20_POLY1305_SHA256 },
+				sslStreamClient ? new[] { ihvgf.secp384r1, ihvgf.x25519 } : new[] { ihvgf.secp384r1 },
+				new[] { bqhyc.RSA_PSS_RSAE_SHA256, bqhyc.ECDSA_SECP256R1_SHA256 });
+			settings.vsosv = sfjwy.qwamk;
+			settings.bseze = parameters;
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				Task<string> peer = Task.Run(async () =>
+				{
+					using var tcp = new TcpClient();
+					await tcp.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+					if (!sslStreamClient)
+					{
+						hqsjc clientSession;
+						Client client = Connect(tcp.GetStream(), new Verifier(), out clientSession, ihvgf.x25519);
+						client.Send("ping");
+						return client.Receive();
+					}
+					using var ssl = new SslStream(tcp.GetStream());
+					await ssl.AuthenticateAsClientAsync(new SslClientAuthenticationOptions
+					{
+						TargetHost = "localhost",
+						EnabledSslProtocols = SslProtocols.Tls13,
+						ApplicationProtocols = new List<SslApplicationProtocol> { new SslApplicationProtocol("x-test") },
+						RemoteCertificateValidationCallback = (sender, remote, remoteChain, errors) => true,
+					});
+					Assert.Equal("x-test", ssl.NegotiatedApplicationProtocol.ToString());
+					await ssl.WriteAsync(Encoding.ASCII.GetBytes("ping"));
+					byte[] buffer = new byte[9];
+					await ssl.ReadExactlyAsync(buffer, 0, 9);
+					return Encoding.ASCII.GetString(buffer);
+				});
+				using TcpClient accepted = await listener.AcceptTcpClientAsync();
+				var server = new Client(accepted.GetStream(), new nfiqc().screr(2, services, new volla(typeof(Tls13HandshakeStatesTests))), kpxxc.uwerr);
+				server.Handle(new kggoj(settings));
+				server.Receive(true);
+				Assert.Null(server.Error);
+				Assert.Equal("x-test", session.ceozc);
+				server.Send("pong:" + server.Receive());
+				Assert.Equal("pong:ping", await peer);
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+	}
+}
