@@ -481,7 +481,7 @@ namespace Security.Tests
 							e.ApplicationProtocol = "http/1.1";
 						};
 						server.Negotiate();
-						Assert.Equal("ECDHE_ECDSA_WITH_AES_128_GCM_SHA256", server.Cipher.ToString());
+						Assert.Equal("ECDHE_ECDSA_WITH_AES_128_GCM_SHA256", server.Cipher.SuiteId.ToString());
 						byte[] buffer = new byte[100];
 						server.Send(buffer, 0, server.Receive(buffer, 0, buffer.Length));
 					}
