@@ -1,0 +1,186 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Authentication;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading.Tasks;
+using pririvia;
+using Rebex.Net;
+using Rebex.Security.Certificates;
+using Rebex.Security.Cryptography.Pkcs;
+using Xunit;
+
+namespace Security.Tests
+{
+	public class Tls13ServerTests
+	{
+		private sealed class AcceptAll : ICertificateVerifier
+		{
+			public TlsCertificateAcceptance Verify(TlsSocket socket, string commonName, CertificateChain certificateChain)
+			{
+				return TlsCertificateAcceptance.Accept;
+			}
+		}
+
+		// a self-signed certificate with its key, made as a PFX and loaded as the TLS parameters take it
+		private static CertificateChain CreateChain(string name, bool ecdsa)
+		{
+			using (AsymmetricAlgorithm key = ecdsa ? (AsymmetricAlgorithm)ECDsa.Create(ECCurve.NamedCurves.nistP256) : RSA.Create(2048))
+			{
+				CertificateRequest request = ecdsa
+					? new CertificateRequest("CN=" + name, (ECDsa)key, HashAlgorithmName.SHA256)
+					: new CertificateRequest("CN=" + name, (RSA)key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+				using (X509Certificate2 created = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(30)))
+				using (X509Certificate2 cert = X509CertificateLoader.LoadPkcs12(created.Export(X509ContentType.Pfx), null))
+				{
+					AsymmetricAlgorithm privateKey = (AsymmetricAlgorithm)cert.GetRSAPrivateKey() ?? cert.GetECDsaPrivateKey();
+					PrivateKeyInfo info = new PrivateKeyInfo();
+					mcnos.iyfpu(info, privateKey.ExportPkcs8PrivateKey());
+					CertificateChain chain = new CertificateChain();
+					chain.Add(Certificate.tyrcu(cert.RawData, info, false));
+					return chain;
+				}
+			}
+		}
+
+		private static readonly Lazy<CertificateChain> RsaChain = new Lazy<CertificateChain>(() => CreateChain("localhost", false));
+
+		private static TlsParameters ServerParameters()
+		{
+			TlsParameters parameters = new TlsParameters();
+			parameters.Entity = TlsConnectionEnd.Server;
+			parameters.Version = TlsVersion.TLS13;
+			parameters.Certificate = RsaChain.Value;
+			return parameters;
+		}
+
+		private static TlsParameters ClientParameters()
+		{
+			TlsParameters parameters = new TlsParameters();
+			parameters.Version = TlsVersion.TLS13;
+			parameters.CertificateVerifier = new AcceptAll();
+			parameters.CommonName = "localhost";
+			return parameters;
+		}
+
+		// runs the server socket on an accepted loopback connection while the client runs here
+		private static void Serve(Action<TlsServerSocket> server, Action<TcpClient> client)
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				Task serverTask = Task.Run(() =>
+				{
+					using (TlsServerSocket socket = new TlsServerSocket(listener.AcceptSocket()))
+					{
+						socket.Timeout = 20000;
+						server(socket);
+					}
+				});
+				using (TcpClient tcp = new TcpClient())
+				{
+					tcp.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+					client(tcp);
+				}
+				Assert.True(serverTask.Wait(20000));
+				serverTask.GetAwaiter().GetResult();
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+
+		private static void Echo(TlsSocket socket)
+		{
+			byte[] buffer = new byte[100];
+			socket.Send(buffer, 0, socket.Receive(buffer, 0, buffer.Length));
+		}
+
+		private static string Exchange(TlsSocket socket, string text)
+		{
+			byte[] data = Encoding.ASCII.GetBytes(text);
+			socket.Send(data, 0, data.Length);
+			byte[] buffer = new byte[100];
+			return Encoding.ASCII.GetString(buffer, 0, socket.Receive(buffer, 0, buffer.Length));
+		}
+
+		private static TlsClientSocket Connect(TcpClient tcp, TlsParameters parameters)
+		{
+			TlsClientSocket client = new TlsClientSocket(tcp.Client);
+			client.Parameters = parameters;
+			client.Timeout = 20000;
+			client.Negotiate();
+			return client;
+		}
+
+		[Fact]
+		public void ServerSocketEchoesToOwnClientAndSslStream()
+		{
+			Serve(
+				server =>
+				{
+					server.Parameters = ServerParameters();
+					server.Negotiate();
+					Assert.Equal(TlsProtocol.TLS13, server.Cipher.Protocol);
+					Echo(server);
+				},
+				tcp =>
+				{
+					TlsClientSocket client = Connect(tcp, ClientParameters());
+					Assert.Equal(TlsProtocol.TLS13, client.Cipher.Protocol);
+					Assert.Equal("ping", Exchange(client, "ping"));
+				});
+			Serve(
+				server =>
+				{
+					server.Parameters = ServerParameters();
+					server.Negotiate();
+					Echo(server);
+				},
+				tcp =>
+				{
+					using (SslStream ssl = new SslStream(tcp.GetStream(), false, (sender, certificate, chain, errors) => true))
+					{
+						SslClientAuthenticationOptions options = new SslClientAuthenticationOptions();
+						options.TargetHost = "localhost";
+						options.EnabledSslProtocols = SslProtocols.Tls13;
+						ssl.AuthenticateAsClient(options);
+						Assert.Equal(SslProtocols.Tls13, ssl.SslProtocol);
+						ssl.Write(Encoding.ASCII.GetBytes("hi"));
+						byte[] buffer = new byte[100];
+						Assert.Equal("hi", Encoding.ASCII.GetString(buffer, 0, ssl.Read(buffer, 0, buffer.Length)));
+					}
+				});
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			ProcessStartInfo info = new ProcessStartInfo("openssl");
+			foreach (string arg in new[] { "s_client", "-connect", "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port, "-tls1_3", "-quiet", "-ign_eof" })
+			{
+				info.ArgumentList.Add(arg);
+			}
+			info.RedirectStandardInput = true;
+			info.RedirectStandardOutput = true;
+			info.RedirectStandardError = true;
+			using (Process client = Process.Start(info))
+			using (TlsServerSocket server = new TlsServerSocket(listener.AcceptSocket()))
+			{
+				listener.Stop();
+				client.StandardInput.Write("ping\n");
+				client.StandardInput.Close();
+				server.Parameters = ServerParameters();
+				server.Timeout = 20000;
+				server.Negotiate();
+				Echo(server);
+				server.Close();
+				Assert.Equal("ping", client.StandardOutput.ReadToEnd().Trim());
+				client.WaitForExit(10000);
+			}
+		}
+	}
+}
