@@ -95,41 +95,57 @@ namespace pririvia
 			{
 				return tydyl.iwfdv("ServerWaitForClientHelloState - The client's key share is not valid.");
 			}
-			snefs<TlsParameters> parameters = settings.bseze;
-			CertificateChain chain = parameters.nfdht ? parameters.bxzeb().Certificate : null;
-			if (chain == null || chain.LeafCertificate == null)
-			{
-				return tydyl.dnghv("ServerWaitForClientHelloState - No server certificate is configured.", lavsw.HandshakeFailure, null);
-			}
 			snefs<TlsExtension> schemesExtension = clientHello.wxrpn(ulljb.nvxap);
 			if (schemesExtension.wihny)
 			{
 				return tydyl.dnghv("ServerWaitForClientHelloState - ClientHello has no signature_algorithms.", lavsw.MissingExtension, null);
 			}
+			snefs<TlsExtension> serverName = clientHello.wxrpn(ulljb.jnhcz);
+			snefs<TlsExtension> offeredProtocols = clientHello.wxrpn(ulljb.ttuvh);
+			jxaao<string> offered = offeredProtocols.nfdht ? offeredProtocols.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols : medna.rrboy<string>();
+			TlsParameters parameters = settings.bseze.bxzeb();
+			jxaao<rooav> names = serverName.nfdht ? serverName.bxzeb().balyw<yxgxg>().oaiep : medna.rrboy<rooav>();
+			kdwpx clientHelloInfo = new kdwpx(names.blagq > 0 ? names.qzdkg[0].gqhzd : null, offered, parameters.uigsw, false);
+			parameters.ohvrl(clientHelloInfo);
 			uzttb certificates = this.uqytf.yjjtd;
+			CertificateChain chain = null;
 			snefs<bqhyc> scheme = snefs<bqhyc>.mxgcc;
-			foreach (bqhyc offered in schemesExtension.bxzeb().balyw<jtygs>().ybgyw)
+			foreach (CertificateChain candidate in clientHelloInfo.quxhz)
 			{
-				if (scheme.wihny && settings.veksk.bofex(offered) && certificates.trskg(offered) && certificates.pnrjp(chain, offered))
+				if (chain != null || candidate == null || candidate.LeafCertificate == null || !candidate.LeafCertificate.HasPrivateKey())
 				{
-					scheme = offered;
+					continue;
 				}
+				foreach (bqhyc proposed in schemesExtension.bxzeb().balyw<jtygs>().ybgyw)
+				{
+					if (scheme.wihny && settings.veksk.bofex(proposed) && certificates.trskg(proposed) && certificates.pnrjp(candidate, proposed))
+					{
+						scheme = proposed;
+						chain = candidate;
+					}
+				}
+			}
+			if (clientHelloInfo.quxhz.igxxi == 0)
+			{
+				return tydyl.dnghv("ServerWaitForClientHelloState - No server certificate is configured.", lavsw.HandshakeFailure, null);
 			}
 			if (scheme.wihny)
 			{
 				return tydyl.dnghv("ServerWaitForClientHelloState - No signature scheme in common for the server certificate.", lavsw.HandshakeFailure, null);
 			}
-			snefs<TlsExtension> alpn = snefs<TlsExtension>.mxgcc;
-			snefs<TlsExtension> offeredProtocols = clientHello.wxrpn(ulljb.ttuvh);
-			string[] protocols = parameters.bxzeb().GetApplicationLayerProtocols();
-			if (offeredProtocols.nfdht && protocols != null && protocols.Length > 0)
+			string chosen = clientHelloInfo.fhqpo;
+			string[] protocols = parameters.GetApplicationLayerProtocols();
+			if (chosen == null && offeredProtocols.nfdht && protocols != null && protocols.Length > 0)
 			{
-				string[] offered = offeredProtocols.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols.qzdkg.dtjxj();
-				string chosen = Array.Find(protocols, protocol => Array.IndexOf(offered, protocol) >= 0);
+				chosen = Array.Find(protocols, protocol => Array.IndexOf(offered.qzdkg.dtjxj(), protocol) >= 0);
 				if (chosen == null)
 				{
 					return tydyl.dnghv("ServerWaitForClientHelloState - No application protocol in common.", lavsw.NoApplicationProtocol, null);
 				}
+			}
+			snefs<TlsExtension> alpn = snefs<TlsExtension>.mxgcc;
+			if (chosen != null)
+			{
 				alpn = new ApplicationLayerProtocolNegotiationExtension((jxaao<string>)chosen, nkpvi.EncryptedExtensions);
 				snefs<lbkas> session = this.uqytf.xqecj;
 				if (session.nfdht)

@@ -182,5 +182,39 @@ namespace Security.Tests
 				client.WaitForExit(10000);
 			}
 		}
+
+		// the handler sees the name and the offered protocols and picks a certificate and a protocol
+		[Fact]
+		public void ClientHelloReceivedPicksCertificateAndProtocol()
+		{
+			CertificateChain alpha = CreateChain("alpha.test", true);
+			CertificateChain beta = CreateChain("beta.test", false);
+			Serve(
+				server =>
+				{
+					TlsParameters parameters = ServerParameters();
+					parameters.Certificate = alpha;
+					server.Parameters = parameters;
+					server.ClientHelloReceived += (sender, e) =>
+					{
+						Assert.Equal(new[] { "h2", "http/1.1" }, e.GetApplicationProtocols());
+						e.SetServerCertificates(e.ServerName == "beta.test" ? beta : alpha);
+						e.ApplicationProtocol = "http/1.1";
+					};
+					server.Negotiate();
+					Assert.Equal("http/1.1", server.ApplicationProtocol);
+					Echo(server);
+				},
+				tcp =>
+				{
+					TlsParameters parameters = ClientParameters();
+					parameters.CommonName = "beta.test";
+					parameters.SetApplicationLayerProtocols("h2", "http/1.1");
+					TlsClientSocket client = Connect(tcp, parameters);
+					Assert.Equal("http/1.1", client.ApplicationProtocol);
+					Assert.Equal("CN=beta.test", client.RemoteCertificate.LeafCertificate.GetSubjectName());
+					Assert.Equal("ping", Exchange(client, "ping"));
+				});
+		}
 	}
 }
