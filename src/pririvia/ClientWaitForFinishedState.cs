@@ -1,13 +1,16 @@
 using nkpvi = Rebex.Net.HandshakeType;
 using System;
+using System.Collections.Generic;
 using System.Security.Cryptography;
+using Rebex.Security.Certificates;
 
 namespace pririvia
 {
 	/// <summary>
 	/// The client waits for the server's Finished (RFC 8446, 4.4.4) and checks its verify_data;
-	/// then it answers a CertificateRequest with its Certificate, sends its own Finished under the
-	/// handshake keys and takes the application keys.
+	/// then it answers a CertificateRequest with the parameters' certificate and its
+	/// CertificateVerify (or an empty Certificate when it has none that fits), sends its own
+	/// Finished under the handshake keys and takes the application keys.
 	/// </summary>
 	internal class ClientWaitForFinishedState : gqvsh
 	{
@@ -27,26 +30,52 @@ namespace pririvia
 			this.jfnwm(message);
 			retps transcript = this.enxnb.bxzeb();
 			jpvze applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
-			jxaao<mziyi> flight;
 			snefs<ggiib> request = this.dcxdw<ggiib>(nkpvi.CertificateRequest);
-			Tls13FinishedMessage finished;
+			List<mziyi> messages = new List<mziyi>();
 			if (request.nfdht)
 			{
-				hvhzr certificate = new hvhzr(request.bxzeb().iyahv, new CertificateEntry[0]);
-				this.jfnwm(certificate);
-				finished = new Tls13FinishedMessage(channel.VerifyData(handshakeKeys.gjwzy.suijr));
-				this.jfnwm(finished);
-				flight = new mziyi[] { new mziyi(certificate, handshakeKeys), new mziyi(finished, handshakeKeys) };
+				CertificateChain chain = channel.Settings.bseze.nfdht ? channel.Settings.bseze.bxzeb().Certificate : null;
+				snefs<bqhyc> scheme = chain != null && chain.LeafCertificate != null && chain.LeafCertificate.HasPrivateKey() ? this.ChooseScheme(request.bxzeb(), chain) : snefs<bqhyc>.mxgcc;
+				List<CertificateEntry> entries = new List<CertificateEntry>();
+				if (scheme.nfdht)
+				{
+					foreach (Certificate certificate in chain)
+					{
+						entries.Add(new CertificateEntry(vqcoy.X509, tzply<byte>.mlqfs, certificate.GetRawCertData(), TlsExtensionCollection.Rent()));
+					}
+				}
+				hvhzr certificateMessage = new hvhzr(request.bxzeb().iyahv, entries.ToArray());
+				this.jfnwm(certificateMessage);
+				messages.Add(new mziyi(certificateMessage, handshakeKeys));
+				if (scheme.nfdht)
+				{
+					tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme.bxzeb(), (tzply<byte>)transcript.oydnr, kzcfd.botwi);
+					qiibd certificateVerify = new qiibd(scheme.bxzeb(), signature);
+					this.jfnwm(certificateVerify);
+					messages.Add(new mziyi(certificateVerify, handshakeKeys));
+				}
 			}
-			else
-			{
-				finished = new Tls13FinishedMessage(channel.VerifyData(handshakeKeys.gjwzy.suijr));
-				this.jfnwm(finished);
-				flight = new mziyi(finished, handshakeKeys);
-			}
+			Tls13FinishedMessage finished = new Tls13FinishedMessage(channel.VerifyData(handshakeKeys.gjwzy.suijr));
+			this.jfnwm(finished);
+			messages.Add(new mziyi(finished, handshakeKeys));
 			applicationKeys = channel.KeySchedule.yhvne(applicationKeys, transcript);
 			channel.Keys = applicationKeys;
-			return new rmjbh(this.Next(kpxxc.opdko), flight, applicationKeys);
+			return new rmjbh(this.Next(kpxxc.opdko), messages.ToArray(), applicationKeys);
+		}
+
+		// The first scheme of the CertificateRequest that this end allows and its key fits.
+		private snefs<bqhyc> ChooseScheme(ggiib request, CertificateChain chain)
+		{
+			snefs<TlsExtension> schemes = request.wxrpn(ulljb.nvxap);
+			uzttb certificates = this.uqytf.yjjtd;
+			foreach (bqhyc scheme in schemes.bxzeb().balyw<jtygs>().ybgyw)
+			{
+				if (this.Channel.Settings.veksk.bofex(scheme) && certificates.trskg(scheme) && certificates.pnrjp(chain, scheme))
+				{
+					return scheme;
+				}
+			}
+			return snefs<bqhyc>.mxgcc;
 		}
 	}
 }

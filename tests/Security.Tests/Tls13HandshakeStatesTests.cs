@@ -165,9 +165,9 @@ namespace Security.Tests
 			}
 		}
 
-		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, params ihvgf[] groups)
+		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, params ihvgf[] groups)
 		{
-			var parameters = new TlsParameters { CertificateVerifier = verifier };
+			var parameters = new TlsParameters { CertificateVerifier = verifier, Certificate = own };
 			parameters.SetApplicationLayerProtocols("x-test");
 			session = new hqsjc();
 			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
@@ -185,11 +185,18 @@ namespace Security.Tests
 			return client;
 		}
 
-		private static X509Certificate2 CreateCertificate()
+		private static CertificateChain WithKey(X509Certificate2 certificate)
+		{
+			var chain = new CertificateChain();
+			chain.Add(Certificate.tyrcu(certificate.RawData, new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(certificate.GetRSAPrivateKey().ExportParameters(true)), false));
+			return chain;
+		}
+
+		private static X509Certificate2 CreateCertificate(string name = "localhost")
 		{
 			using (RSA rsa = RSA.Create(2048))
 			{
-				var request = new CertificateRequest("CN=localhost", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+				var request = new CertificateRequest("CN=" + name, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
 				using (X509Certificate2 certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1)))
 				{
 					return X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pfx), null);
@@ -199,7 +206,8 @@ namespace Security.Tests
 
 		// A handshake with .NET's SslStream as the TLS 1.3 server: ClientHello with key shares,
 		// the server's flight checked (certificate through the verifier, CertificateVerify,
-		// Finished), ALPN agreed, then a KeyUpdate that asks the server for one too, and application
+		// Finished), the client's certificate and CertificateVerify that the server asks for, ALPN
+		// agreed, then a KeyUpdate that asks the server for one too, and application
 		// data both ways under the updated keys. A certificate that the verifier does not accept
 		// ends the handshake with unknown_ca.
 		[Theory]
@@ -208,6 +216,8 @@ namespace Security.Tests
 		public async Task HandshakeWithSslStreamServer(bool trusted)
 		{
 			using X509Certificate2 certificate = CreateCertificate();
+			using X509Certificate2 clientCertificate = CreateCertificate("client");
+			string clientSubject = null;
 			var listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
 			Task server = Task.Run(async () =>
@@ -219,6 +229,8 @@ namespace Security.Tests
 					ServerCertificate = certificate,
 					EnabledSslProtocols = SslProtocols.Tls13,
 					ApplicationProtocols = new List<SslApplicationProtocol> { new SslApplicationProtocol("x-test") },
+					ClientCertificateRequired = true,
+					RemoteCertificateValidationCallback = (sender, remote, chain, errors) => (clientSubject = remote.Subject) != null,
 				});
 				if (!trusted)
 				{
@@ -234,7 +246,7 @@ namespace Security.Tests
 				await tcp.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
 				var verifier = new Verifier { Answer = trusted ? TlsCertificateAcceptance.Accept : TlsCertificateAcceptance.UnknownAuthority };
 				hqsjc session;
-				Client client = Connect(tcp.GetStream(), verifier, out session, ihvgf.x25519);
+				Client client = Connect(tcp.GetStream(), verifier, out session, WithKey(clientCertificate), ihvgf.x25519);
 				if (!trusted)
 				{
 					Assert.Equal(lavsw.UnknownCa, client.Error.pmgrk.bxzeb().dmuvu);
@@ -248,6 +260,7 @@ namespace Security.Tests
 				Assert.Equal("localhost", verifier.CommonName);
 				Assert.Equal("CN=localhost", verifier.Chain.LeafCertificate.GetSubjectName());
 				Assert.Equal(TlsProtocol.TLS13, session.coorl.bxzeb().Protocol);
+				Assert.Equal("CN=client", clientSubject);
 				await server;
 			}
 			finally
@@ -290,7 +303,7 @@ namespace Security.Tests
 					}
 				}
 				hqsjc session;
-				Client client = Connect(tcp.GetStream(), new Verifier(), out session, ihvgf.x25519);
+				Client client = Connect(tcp.GetStream(), new Verifier(), out session, null, ihvgf.x25519);
 				Assert.Equal(kpxxc.opdko, client.State);
 				client.Send("GET / HTTP/1.0\r\n\r\n");
 				Assert.StartsWith("HTTP/1.0 200 ok", client.Receive());
@@ -312,9 +325,7 @@ namespace Security.Tests
 		public async Task ServerStatesHandshake(bool sslStreamClient)
 		{
 			using X509Certificate2 certificate = CreateCertificate();
-			var chain = new CertificateChain();
-			chain.Add(Certificate.tyrcu(certificate.RawData, new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(certificate.GetRSAPrivateKey().ExportParameters(true)), false));
-			var parameters = new TlsParameters { Certificate = chain };
+			var parameters = new TlsParameters { Certificate = WithKey(certificate) };
 			parameters.SetApplicationLayerProtocols("x-test");
 			var session = new hqsjc();
 			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
@@ -335,7 +346,7 @@ namespace Security.Tests
 					if (!sslStreamClient)
 					{
 						hqsjc clientSession;
-						Client client = Connect(tcp.GetStream(), new Verifier(), out clientSession, ihvgf.x25519);
+						Client client = Connect(tcp.GetStream(), new Verifier(), out clientSession, null, ihvgf.x25519);
 						client.Send("ping");
 						return client.Receive();
 					}

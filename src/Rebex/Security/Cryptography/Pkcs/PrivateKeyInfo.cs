@@ -312,14 +312,14 @@ namespace Rebex.Security.Cryptography.Pkcs
 			AsnWriter writer = new AsnWriter(AsnEncodingRules.DER);
 			writer.PushSequence();
 			writer.WriteInteger(0);
-			writer.WriteIntegerUnsigned(parameters.Modulus);
-			writer.WriteIntegerUnsigned(parameters.Exponent);
-			writer.WriteIntegerUnsigned(parameters.D);
-			writer.WriteIntegerUnsigned(parameters.P);
-			writer.WriteIntegerUnsigned(parameters.Q);
-			writer.WriteIntegerUnsigned(dp);
-			writer.WriteIntegerUnsigned(dq);
-			writer.WriteIntegerUnsigned(parameters.InverseQ);
+			writer.WriteInteger(ToNumber(parameters.Modulus));
+			writer.WriteInteger(ToNumber(parameters.Exponent));
+			writer.WriteInteger(ToNumber(parameters.D));
+			writer.WriteInteger(ToNumber(parameters.P));
+			writer.WriteInteger(ToNumber(parameters.Q));
+			writer.WriteInteger(ToNumber(dp));
+			writer.WriteInteger(ToNumber(dq));
+			writer.WriteInteger(ToNumber(parameters.InverseQ));
 			writer.PopSequence();
 			return writer.Encode();
 		}
