@@ -48,7 +48,7 @@ namespace Security.Tests
 
 			flzud<rmjbh> accepted = new Tls13FinishedMessage(good).jajxd(state);
 			Assert.Equal(kpxxc.opdko, accepted.swmhi.iflct);
-			Assert.IsType<Tls13FinishedMessage>(accepted.swmhi.pcggc.wfbgf.ngwki);
+			Assert.IsType<Tls13FinishedMessage>(accepted.swmhi.pcggc[0].ngwki);
 			Assert.Equal(KeyScheduleType.Application, accepted.swmhi.jrbre.bxzeb().krmps);
 		}
 
