@@ -17,7 +17,7 @@ namespace Rebex.Net
 
 		private readonly ISocket socket;
 
-		private readonly bool ownsSocket;
+		private bool ownsSocket;
 
 		private readonly SslMode mode;
 
@@ -52,7 +52,9 @@ namespace Rebex.Net
 		/// </summary>
 		internal static TlsSocket FromClientSocket(ISocket socket, bool ownsSocket)
 		{
-			return new TlsClientSocket(socket);
+			TlsSocket tls = new TlsClientSocket(socket);
+			tls.ownsSocket = ownsSocket;
+			return tls;
 		}
 
 		internal static TlsSocket mqbqd()
@@ -199,7 +201,15 @@ namespace Rebex.Net
 			}
 
 			var options = new pririvia.uohnj();
-			options.mdemm = new pririvia.SslTunnelChannel(this.socket);
+			pririvia.njiub channel = new pririvia.SslTunnelChannel(this.socket);
+			if (!this.ownsSocket)
+			{
+				// the channel below is not closed with the TLS channel: the socket stays its owner's
+				var keepSocket = new pririvia.qaqcb();
+				keepSocket.dedpc();
+				channel = new pririvia.quivn(channel, keepSocket);
+			}
+			options.mdemm = channel;
 			options.trbup = this.socket;
 			options.zqrxe = pririvia.kbbwr.nfckk;
 			options.fpihj = this;
