@@ -1,4 +1,9 @@
 using System;
+using DataflowFailure = pririvia.tydyl;
+using DataflowRequest = pririvia.pzuks;
+using ILog = pririvia.volla;
+using Log2 = Rebex.LogHelper;
+using SyntaxException = System.FormatException;
 
 namespace Rebex.Net.Tls13
 {
@@ -9,7 +14,7 @@ namespace Rebex.Net.Tls13
         public const string RequestProcessingErrorMessageFormat = "An error occurred while processing request: {0}\n{1}";
 
 
-        public static Dataflow<TOutput> CreateExceptionFlow<TOutput>(
+        public static pririvia.flzud<TOutput> CreateExceptionFlow<TOutput>(
             Exception exception,
             DataflowRequest data,
             ILog log)
@@ -22,9 +27,9 @@ namespace Rebex.Net.Tls13
 
                 var result = new DataflowFailure(tlsException.Tls13Alert, (pririvia.snefs<Exception>)tlsException, false);
 
-                data.Fail(tlsException);
+                data.xubhe(tlsException);
 
-                return (Dataflow<TOutput>)result;
+                return (pririvia.flzud<TOutput>)result;
             }
             else
             {
@@ -38,9 +43,9 @@ namespace Rebex.Net.Tls13
                         syntaxException.Message,
                         syntaxException);
 
-                    data.Fail(syntaxException);
+                    data.xubhe(syntaxException);
 
-                    return (Dataflow<TOutput>)result;
+                    return (pririvia.flzud<TOutput>)result;
                 }
                 else
                 {
@@ -48,9 +53,9 @@ namespace Rebex.Net.Tls13
 
                     var result = (DataflowFailure)exception;
 
-                    data.Fail(exception);
+                    data.xubhe(exception);
 
-                    return (Dataflow<TOutput>)result;
+                    return (pririvia.flzud<TOutput>)result;
                 }
             }
         }

@@ -1,0 +1,29 @@
+using pririvia;
+
+namespace Rebex
+{
+	/// <summary>
+	/// Writes to a logger that may be absent, formatting the message only when its level is logged.
+	/// </summary>
+	internal static class LogHelper
+	{
+		/// <summary>
+		/// Whether there is a logger and it logs the level.
+		/// </summary>
+		public static bool IsEnabled(volla log, LogLevel level)
+		{
+			return log != null && log.eucat(level);
+		}
+
+		/// <summary>
+		/// Writes a formatted message when the level is logged.
+		/// </summary>
+		public static void Write(volla log, LogLevel level, string area, string format, params object[] args)
+		{
+			if (IsEnabled(log, level))
+			{
+				log.ravyb(level, area, format, args);
+			}
+		}
+	}
+}
