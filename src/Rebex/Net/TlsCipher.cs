@@ -72,6 +72,28 @@ namespace Rebex.Net
 		}
 
 		/// <summary>
+		/// Gets the length of the symmetric cipher's key in bits.
+		/// </summary>
+		public int KeyLength
+		{
+			get
+			{
+				return this.keyMaterialLength * 8;
+			}
+		}
+
+		/// <summary>
+		/// Gets the key exchange algorithm.
+		/// </summary>
+		public TlsKeyExchangeAlgorithm KeyExchange
+		{
+			get
+			{
+				return this.keyExchangeAlgorithm;
+			}
+		}
+
+		/// <summary>
 		/// Gets a value indicating whether the cipher is an export cipher with a weakened key.
 		/// </summary>
 		public bool Exportable
@@ -80,6 +102,45 @@ namespace Rebex.Net
 			{
 				return this.exportable;
 			}
+		}
+
+		internal TlsBulkCipherAlgorithm CipherAlgorithm { get { return this.cipherAlgorithm; } }
+
+		internal TlsBulkCipherMode CipherMode { get { return this.cipherMode; } }
+
+		internal int BlockSize { get { return this.blockSize; } }
+
+		internal int KeyMaterialLength { get { return this.keyMaterialLength; } }
+
+		internal int FixedIvLength { get { return this.fixedIvLength; } }
+
+		internal int RecordIvLength { get { return this.recordIvLength; } }
+
+		internal TlsMacAlgorithm MacAlgorithm { get { return this.macAlgorithm; } }
+
+		internal int MacLength { get { return this.macLength; } }
+
+		internal TlsKeyExchangeAlgorithm KeyExchangeAlgorithm { get { return this.keyExchangeAlgorithm; } }
+
+		internal TlsCipherSuiteId SuiteId { get { return this.cipherSuiteId; } }
+
+		/// <summary>
+		/// The hash of the PRF and of the handshake transcript (MD5 and SHA-1 together before TLS 1.2).
+		/// </summary>
+		internal SignatureHashAlgorithm HashAlgorithm { get { return this.hashAlgorithm; } }
+
+		/// <summary>
+		/// Gets the name of the cipher suite, such as ECDHE_RSA_WITH_AES_128_GCM_SHA256; for TLS 1.3,
+		/// whose suites name no key exchange, the protocol, key exchange and cipher, as in
+		/// "TLS13 ECDHE AES-256 GCM".
+		/// </summary>
+		public override string ToString()
+		{
+			if (this.cipherSuiteId == TlsCipherSuiteId.NULL && this.protocol == TlsProtocol.TLS13)
+			{
+				return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} {2}-{3} {4}", this.protocol, this.keyExchangeAlgorithm, this.cipherAlgorithm, this.KeyLength, this.cipherMode);
+			}
+			return this.cipherSuiteId.ToString();
 		}
 
 		internal TlsCipher pweuj(KeyAlgorithm keyAlgorithm)
