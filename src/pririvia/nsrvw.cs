@@ -8,6 +8,10 @@ namespace pririvia
 		WithoutRoot = 0,
 		LeafOnly = 1,
 		CurrentChain = 2,
-		WithRoot = 3
+		WithRoot = 3,
+		SkipRootIfNotUniqueForPublicKey = 0,
+		JustLeaf = 1,
+		FullChain = 2,
+		FullChainWithRootCertificateIfSupported = 3
 	}
 }

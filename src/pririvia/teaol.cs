@@ -67,6 +67,11 @@ namespace pririvia
 			return this.helper.CreateHashSignDigitally(certificate, new[] { algorithm }, transcriptHash, signer).ptjze;
 		}
 
+		public hvhzr CreateCertificateMessage(CertificateChain chain, tzply<byte> requestContext, kzcfd sender)
+		{
+			return this.helper.CreateCertificateMessage(chain, this.parameters.qulqu, sender, requestContext);
+		}
+
 		public tzply<DistinguishedName> lfecl(rooav serverName)
 		{
 			DistinguishedName[] names = this.parameters.qjmgo();

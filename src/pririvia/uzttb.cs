@@ -38,5 +38,10 @@ namespace pririvia
 		/// Signs the transcript hash for this end's CertificateVerify with the certificate's key.
 		/// </summary>
 		tzply<byte> Sign(Certificate certificate, bqhyc algorithm, tzply<byte> transcriptHash, kzcfd signer);
+
+		/// <summary>
+		/// The Certificate message of this end's chain, cut as the parameters' CertificateChainMode says.
+		/// </summary>
+		hvhzr CreateCertificateMessage(CertificateChain chain, tzply<byte> requestContext, kzcfd sender);
 	}
 }

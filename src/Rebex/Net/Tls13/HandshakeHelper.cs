@@ -4,6 +4,7 @@ using Tls13AlertLevel = pririvia.siagx;
 using Tls13Alert = pririvia.xxazr;
 using BidirSignatureAlgorithm = pririvia.bqhyc;
 using TransportRole = pririvia.kzcfd;
+using ChainModes = pririvia.nsrvw;
 using TlsCertificate = pririvia.CertificateEntry;
 using TlsCertificateMessage = pririvia.hvhzr;
 using TlsCertificateVerifyMessage = pririvia.qiibd;
@@ -551,7 +552,7 @@ namespace Rebex.Net.Tls13
         private static TlsCertificate ConvertCertificate(Certificate certificate)
         {
             return new TlsCertificate(CertificateType.X509, pririvia.tzply<byte>.Empty, certificate.GetRawCertData(),
-                null);
+                pririvia.TlsExtensionCollection.Rent());
         }
 
         private static Tls13HandshakeException CreateHandshakeFailure(string message)

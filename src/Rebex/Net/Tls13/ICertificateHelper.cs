@@ -10,7 +10,7 @@ namespace Rebex.Net.Tls13
 		/// <summary>
 		/// The entries of the chain that the mode sends.
 		/// </summary>
-		pririvia.tzply<pririvia.CertificateEntry> CreateCertificateChain(CertificateChain chain, ChainModes chainMode);
+		pririvia.tzply<pririvia.CertificateEntry> CreateCertificateChain(CertificateChain chain, pririvia.nsrvw chainMode);
 
 		/// <summary>
 		/// The chain of the received entries; none when a certificate cannot be read.
