@@ -36,15 +36,7 @@ namespace pririvia
 			{
 				CertificateChain chain = channel.Settings.bseze.nfdht ? channel.Settings.bseze.bxzeb().Certificate : null;
 				snefs<bqhyc> scheme = chain != null && chain.LeafCertificate != null && chain.LeafCertificate.HasPrivateKey() ? this.ChooseScheme(request.bxzeb(), chain) : snefs<bqhyc>.mxgcc;
-				List<CertificateEntry> entries = new List<CertificateEntry>();
-				if (scheme.nfdht)
-				{
-					foreach (Certificate certificate in chain)
-					{
-						entries.Add(new CertificateEntry(vqcoy.X509, tzply<byte>.mlqfs, certificate.GetRawCertData(), TlsExtensionCollection.Rent()));
-					}
-				}
-				hvhzr certificateMessage = new hvhzr(request.bxzeb().iyahv, entries.ToArray());
+				hvhzr certificateMessage = scheme.nfdht ? this.uqytf.yjjtd.CreateCertificateMessage(chain, request.bxzeb().iyahv, kzcfd.botwi) : new hvhzr(request.bxzeb().iyahv, new CertificateEntry[0]);
 				this.jfnwm(certificateMessage);
 				messages.Add(new mziyi(certificateMessage, handshakeKeys));
 				if (scheme.nfdht)

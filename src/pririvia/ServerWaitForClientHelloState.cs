@@ -1,6 +1,5 @@
 using nkpvi = Rebex.Net.HandshakeType;
 using System;
-using System.Collections.Generic;
 using System.Security.Cryptography;
 using HttpLib;
 using Rebex.Net;
@@ -190,12 +189,7 @@ namespace pririvia
 			}
 			kybxk encryptedExtensions = new kybxk(encrypted);
 			this.jfnwm(encryptedExtensions);
-			List<CertificateEntry> entries = new List<CertificateEntry>();
-			foreach (Certificate certificate in chain)
-			{
-				entries.Add(new CertificateEntry(vqcoy.X509, tzply<byte>.mlqfs, certificate.GetRawCertData(), TlsExtensionCollection.Rent()));
-			}
-			hvhzr certificateMessage = new hvhzr(tzply<byte>.mlqfs, entries.ToArray());
+			hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, tzply<byte>.mlqfs, kzcfd.txvgr);
 			this.jfnwm(certificateMessage);
 			tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme, (tzply<byte>)transcript.oydnr, kzcfd.txvgr);
 			qiibd certificateVerify = new qiibd(scheme, signature);
