@@ -216,5 +216,20 @@ namespace Security.Tests
 					Assert.Equal("ping", Exchange(client, "ping"));
 				});
 		}
+
+		// a server without a certificate refuses the handshake with handshake_failure, which the client gets
+		[Fact]
+		public void ServerWithoutCertificateRefuses()
+		{
+			Serve(
+				server =>
+				{
+					TlsParameters parameters = ServerParameters();
+					parameters.Certificate = null;
+					server.Parameters = parameters;
+					Assert.ThrowsAny<TlsException>(() => server.Negotiate());
+				},
+				tcp => Assert.Contains("alert 40", Assert.ThrowsAny<TlsException>(() => Connect(tcp, ClientParameters())).Message));
+		}
 	}
 }
