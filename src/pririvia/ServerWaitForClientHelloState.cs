@@ -1,5 +1,6 @@
 using nkpvi = Rebex.Net.HandshakeType;
 using System;
+using System.Collections.Generic;
 using System.Security.Cryptography;
 using HttpLib;
 using Rebex.Net;
@@ -13,8 +14,9 @@ namespace pririvia
 	/// The server waits for the ClientHello (RFC 8446, 4.1.2) and chooses the suite, the group and
 	/// the signature scheme: a client without a key share of a common group gets one
 	/// HelloRetryRequest; otherwise the server sends its flight, ServerHello in plaintext and
-	/// EncryptedExtensions, Certificate, CertificateVerify and Finished under the handshake keys,
-	/// and waits for the client's Finished.
+	/// EncryptedExtensions, a CertificateRequest when the parameters name AcceptableAuthorities (even
+	/// none), Certificate, CertificateVerify and Finished under the handshake keys, and waits for
+	/// the client's Certificate or Finished.
 	/// </summary>
 	internal class ServerWaitForClientHelloState : gqvsh
 	{
@@ -196,7 +198,7 @@ namespace pririvia
 			if (session.nfdht)
 			{
 				session.bxzeb().coorl = TlsUtils.CreateCipher(sfjwy.qwamk, clientShare.Group, suite, chain.LeafCertificate.KeyAlgorithm);
-				session.bxzeb().aypbj = new kozse(snefs<CertificateChain>.mxgcc, chain);
+				session.bxzeb().aypbj = new kozse(chain, snefs<CertificateChain>.mxgcc);
 			}
 			TlsExtensionCollection encrypted = TlsExtensionCollection.Rent();
 			if (alpn.nfdht)
@@ -205,6 +207,23 @@ namespace pririvia
 			}
 			kybxk encryptedExtensions = new kybxk(encrypted);
 			this.jfnwm(encryptedExtensions);
+			List<mziyi> flight = new List<mziyi>();
+			flight.Add(new mziyi(serverHello, snefs<jpvze>.mxgcc));
+			flight.Add(new mziyi(encryptedExtensions, handshakeKeys));
+			bool requestCertificate = this.Channel.Settings.bseze.bxzeb().AcceptableAuthorities != null;
+			if (requestCertificate)
+			{
+				TlsExtensionCollection requested = TlsExtensionCollection.Rent();
+				requested.AddUnique(new jtygs(ulljb.nvxap, channel.Settings.veksk, nkpvi.CertificateRequest));
+				tzply<DistinguishedName> authorities = this.uqytf.zvaab.lfecl(channel.Settings.lqxkc);
+				if (authorities.igxxi > 0)
+				{
+					requested.AddUnique(new CertificateAuthoritiesExtension(authorities, nkpvi.CertificateRequest));
+				}
+				ggiib certificateRequest = new ggiib(tzply<byte>.mlqfs, requested);
+				this.jfnwm(certificateRequest);
+				flight.Add(new mziyi(certificateRequest, handshakeKeys));
+			}
 			hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, tzply<byte>.mlqfs, kzcfd.txvgr);
 			this.jfnwm(certificateMessage);
 			tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme, (tzply<byte>)transcript.oydnr, kzcfd.txvgr);
@@ -215,15 +234,10 @@ namespace pririvia
 			jpvze applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
 			jpvze keys = channel.KeySchedule.iyazq(handshakeKeys, applicationKeys);
 			channel.Keys = keys;
-			mziyi[] flight =
-			{
-				new mziyi(serverHello, snefs<jpvze>.mxgcc),
-				new mziyi(encryptedExtensions, handshakeKeys),
-				new mziyi(certificateMessage, handshakeKeys),
-				new mziyi(certificateVerify, handshakeKeys),
-				new mziyi(finished, handshakeKeys),
-			};
-			return new rmjbh(this.Next(kpxxc.vlthb), flight, keys);
+			flight.Add(new mziyi(certificateMessage, handshakeKeys));
+			flight.Add(new mziyi(certificateVerify, handshakeKeys));
+			flight.Add(new mziyi(finished, handshakeKeys));
+			return new rmjbh(this.Next(requestCertificate ? kpxxc.epavb : kpxxc.vlthb), flight.ToArray(), keys);
 		}
 	}
 }

@@ -46,6 +46,9 @@ namespace pririvia
 					return new ServerWaitForClientHelloState(this, channel, from);
 				case kpxxc.vlthb:
 					return new ServerWaitForFinishedState(this, channel, from);
+				case kpxxc.epavb:
+				case kpxxc.rwnqh:
+					return new ServerWaitForClientCertificateState(this, channel, from, p1);
 				case kpxxc.yowin:
 					return new ClientWaitForServerHelloState(this, channel, from);
 				case kpxxc.vzwmw:

@@ -231,5 +231,55 @@ namespace Security.Tests
 				},
 				tcp => Assert.Contains("alert 40", Assert.ThrowsAny<TlsException>(() => Connect(tcp, ClientParameters())).Message));
 		}
+
+		// the server asks for a client certificate naming its acceptable authority; the handler sees the
+		// client's certificate; a client without one is refused with certificate_required
+		[Fact]
+		public void ServerAsksForClientCertificate()
+		{
+			CertificateChain clientChain = CreateChain("client.test", true);
+			foreach (bool withCertificate in new[] { true, false })
+			{
+				Serve(
+					server =>
+					{
+						TlsParameters parameters = ServerParameters();
+						parameters.AcceptableAuthorities = new[] { new DistinguishedName(new X500DistinguishedName("CN=client.test").RawData) };
+						server.Parameters = parameters;
+						string seen = null;
+						server.ValidatingCertificate += (sender, e) =>
+						{
+							if (e.CertificateChain.LeafCertificate != null)
+							{
+								seen = e.CertificateChain.LeafCertificate.GetSubjectName();
+								e.Accept();
+							}
+						};
+						if (!withCertificate)
+						{
+							Assert.Contains("no certificate", Assert.ThrowsAny<TlsException>(() => server.Negotiate()).Message);
+							return;
+						}
+						server.Negotiate();
+						Assert.Equal("CN=client.test", seen);
+						Assert.Equal("CN=client.test", server.RemoteCertificate.LeafCertificate.GetSubjectName());
+						Echo(server);
+					},
+					tcp =>
+					{
+						TlsParameters parameters = ClientParameters();
+						parameters.Certificate = withCertificate ? clientChain : null;
+						TlsClientSocket client = Connect(tcp, parameters);
+						if (withCertificate)
+						{
+							Assert.Equal("ping", Exchange(client, "ping"));
+						}
+						else
+						{
+							Assert.Contains("alert 116", Assert.ThrowsAny<TlsException>(() => Exchange(client, "ping")).Message);
+						}
+					});
+			}
+		}
 	}
 }

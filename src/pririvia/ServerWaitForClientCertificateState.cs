@@ -1,0 +1,85 @@
+using nkpvi = Rebex.Net.HandshakeType;
+using Rebex.Net;
+using Rebex.Net.Tls13;
+using Rebex.Security.Certificates;
+
+namespace pririvia
+{
+	/// <summary>
+	/// The server that sent a CertificateRequest waits for the client's Certificate (RFC 8446,
+	/// 4.4.2), which the parameters' verifier judges even when empty (the default verifier refuses
+	/// an empty chain, so a certificate is required unless the verifier or the ValidatingCertificate
+	/// handler accepts one), then for its CertificateVerify (4.4.3).
+	/// </summary>
+	internal class ServerWaitForClientCertificateState : gqvsh
+	{
+		public ServerWaitForClientCertificateState(atlwj owner, rwcgu channel, gqvsh previousState, kpxxc id) : base(owner, channel, previousState, id)
+		{
+		}
+
+		public override flzud<rmjbh> VisitCertificate(hvhzr message)
+		{
+			if (this.xpnyu != kpxxc.epavb)
+			{
+				return this.Unexpected(message);
+			}
+			if (message.usmuj.igxxi != 0)
+			{
+				return tydyl.iwfdv("ServerWaitForClientCertificateState - The certificate_request_context of the client's Certificate is not empty.");
+			}
+			uzttb certificates = this.uqytf.yjjtd;
+			CertificateChain chain = new CertificateChain();
+			if (message.uzkbw.igxxi > 0)
+			{
+				snefs<CertificateChain> parsed = certificates.jhelu(message.uzkbw);
+				if (parsed.wihny)
+				{
+					return tydyl.wnpzp("ServerWaitForClientCertificateState - Cannot build the client's certificate chain.");
+				}
+				chain = parsed.bxzeb();
+			}
+			TlsCertificateAcceptance acceptance = certificates.skbpj(chain, default(rooav));
+			if (acceptance != TlsCertificateAcceptance.Accept)
+			{
+				if (chain.LeafCertificate == null)
+				{
+					return tydyl.dnghv("ServerWaitForClientCertificateState - The client sent no certificate.", lavsw.CertificateRequired, null);
+				}
+				return tydyl.dnghv("ServerWaitForClientCertificateState - " + fpyaw.qkhgj("Validation of Client Certificate failed with: {0}.", acceptance), TlsUtils.ToAlertDescription(acceptance), null);
+			}
+			this.jfnwm(message);
+			if (chain.LeafCertificate == null)
+			{
+				return this.Go(this.Next(kpxxc.vlthb));
+			}
+			this.kqyvz = chain;
+			snefs<lbkas> session = this.uqytf.xqecj;
+			if (session.nfdht)
+			{
+				session.bxzeb().aypbj = new kozse(session.bxzeb().aypbj.bxzeb().rhmob, chain);
+			}
+			return this.Go(this.Next(kpxxc.rwnqh));
+		}
+
+		protected override flzud<rmjbh> bitmh(qiibd certificateVerify)
+		{
+			if (this.xpnyu != kpxxc.rwnqh)
+			{
+				return this.Unexpected(certificateVerify);
+			}
+			uzttb certificates = this.uqytf.yjjtd;
+			bqhyc scheme = certificateVerify.jlnjp;
+			if (!this.Channel.Settings.veksk.bofex(scheme) || !certificates.trskg(scheme) || !certificates.pnrjp(this.kqyvz, scheme))
+			{
+				return tydyl.iwfdv("ServerWaitForClientCertificateState - The client's CertificateVerify uses a signature scheme that was not requested or does not fit its certificate.");
+			}
+			tzply<byte> transcriptHash = (tzply<byte>)this.enxnb.bxzeb().oydnr;
+			if (!certificates.dvnrv(this.kqyvz.LeafCertificate, certificateVerify.ptjze, scheme, transcriptHash, kzcfd.botwi))
+			{
+				return tydyl.qsxhk("ServerWaitForClientCertificateState - Bad Client CertificateVerify.Signature.");
+			}
+			this.jfnwm(certificateVerify);
+			return this.Go(this.Next(kpxxc.vlthb));
+		}
+	}
+}
