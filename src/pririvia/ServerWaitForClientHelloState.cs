@@ -6,6 +6,7 @@ using HttpLib;
 using Rebex.Net;
 using Rebex.Net.Tls13;
 using Rebex.Net.Tls13.Compatibility;
+using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 using Rebex.Security.Certificates;
 
 namespace pririvia
@@ -84,6 +85,37 @@ namespace pririvia
 				}
 			}
 			this.jfnwm(clientHello);
+			if (shareFound && !channel.KeyPairs.IsOtherPartyKeyValid(kzcfd.botwi, clientShare.Group, clientShare.KeyExchange))
+			{
+				return tydyl.iwfdv("ServerWaitForClientHelloState - The client's key share is not valid.");
+			}
+			snefs<TlsExtension> pskExtension = clientHello.wxrpn(ulljb.bdmnd);
+			snefs<TlsExtension> modesExtension = clientHello.wxrpn(ulljb.bxyrf);
+			if (pskExtension.nfdht && modesExtension.wihny)
+			{
+				return tydyl.dnghv("ServerWaitForClientHelloState - ClientHello offers a PSK without psk_key_exchange_modes.", lavsw.MissingExtension, null);
+			}
+			if (pskExtension.nfdht && !channel.Retried)
+			{
+				cawsf modes = modesExtension.bxzeb().balyw<cawsf>();
+				bool dhe = shareFound && modes.mqpxg() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_dhe_ke);
+				bool ke = modes.cswhn() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_ke);
+				jxaao<PskIdentity> identities = pskExtension.bxzeb().balyw<pwhdy>().Offered.Identities;
+				for (int i = 0; (dhe || ke) && i < identities.blagq; i++)
+				{
+					ServerSessionTicket ticket = ServerSessionTicket.Open(identities[i].Identity);
+					if (ticket != null && ticket.Suite == suite)
+					{
+						snefs<TlsExtension> resumedAlpn = snefs<TlsExtension>.mxgcc;
+						snefs<TlsExtension> offeredAlpn = clientHello.wxrpn(ulljb.ttuvh);
+						if (ticket.Protocol.Length > 0 && offeredAlpn.nfdht && Offers(offeredAlpn.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols, ticket.Protocol))
+						{
+							resumedAlpn = new ApplicationLayerProtocolNegotiationExtension((jxaao<string>)ticket.Protocol, nkpvi.EncryptedExtensions);
+						}
+						return this.Flight(clientHello, suite, dhe ? clientShare : snefs<KeyShareEntry>.mxgcc, null, default(bqhyc), resumedAlpn, ticket, i);
+					}
+				}
+			}
 			if (!shareFound)
 			{
 				if (channel.Retried || retryGroup.wihny)
@@ -91,10 +123,6 @@ namespace pririvia
 					return tydyl.dnghv("ServerWaitForClientHelloState - No named group in common.", lavsw.HandshakeFailure, null);
 				}
 				return this.Retry(clientHello, suite, retryGroup.bxzeb());
-			}
-			if (!channel.KeyPairs.IsOtherPartyKeyValid(kzcfd.botwi, clientShare.Group, clientShare.KeyExchange))
-			{
-				return tydyl.iwfdv("ServerWaitForClientHelloState - The client's key share is not valid.");
 			}
 			snefs<TlsExtension> schemesExtension = clientHello.wxrpn(ulljb.nvxap);
 			if (schemesExtension.wihny)
@@ -106,7 +134,7 @@ namespace pririvia
 			jxaao<string> offered = offeredProtocols.nfdht ? offeredProtocols.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols : medna.rrboy<string>();
 			TlsParameters parameters = settings.bseze.bxzeb();
 			jxaao<rooav> names = serverName.nfdht ? serverName.bxzeb().balyw<yxgxg>().oaiep : medna.rrboy<rooav>();
-			kdwpx clientHelloInfo = new kdwpx(names.blagq > 0 ? names.qzdkg[0].gqhzd : null, offered, parameters.uigsw, false);
+			kdwpx clientHelloInfo = new kdwpx(names.blagq > 0 ? names[0].gqhzd : null, offered, parameters.uigsw, false);
 			parameters.ohvrl(clientHelloInfo);
 			uzttb certificates = this.uqytf.yjjtd;
 			CertificateChain chain = null;
@@ -138,7 +166,13 @@ namespace pririvia
 			string[] protocols = parameters.GetApplicationLayerProtocols();
 			if (chosen == null && offeredProtocols.nfdht && protocols != null && protocols.Length > 0)
 			{
-				chosen = Array.Find(protocols, protocol => Array.IndexOf(offered.qzdkg.dtjxj(), protocol) >= 0);
+				foreach (string protocol in protocols)
+				{
+					for (int i = 0; i < offered.blagq; i++)
+					{
+						chosen = chosen ?? (offered[i] == protocol ? protocol : null);
+					}
+				}
 				if (chosen == null)
 				{
 					return tydyl.dnghv("ServerWaitForClientHelloState - No application protocol in common.", lavsw.NoApplicationProtocol, null);
@@ -154,7 +188,7 @@ namespace pririvia
 					session.bxzeb().ceozc = chosen;
 				}
 			}
-			return this.Flight(clientHello, suite, clientShare, chain, scheme.bxzeb(), alpn);
+			return this.Flight(clientHello, suite, clientShare, chain, scheme.bxzeb(), alpn, null, 0);
 		}
 
 		private flzud<rmjbh> Retry(bnhng clientHello, StandardCipherSuite suite, ihvgf group)
@@ -170,34 +204,49 @@ namespace pririvia
 			return new rmjbh(this, new mziyi(retryRequest, snefs<jpvze>.mxgcc), snefs<jpvze>.mxgcc);
 		}
 
-		private flzud<rmjbh> Flight(bnhng clientHello, StandardCipherSuite suite, KeyShareEntry clientShare, CertificateChain chain, bqhyc scheme, snefs<TlsExtension> alpn)
+		// The server's flight; with a ticket the PSK binder is checked first, the ServerHello selects
+		// the PSK (with a key share only for psk_dhe_ke) and no certificate is sent (RFC 8446, 4.2.11).
+		private flzud<rmjbh> Flight(bnhng clientHello, StandardCipherSuite suite, snefs<KeyShareEntry> clientShare, CertificateChain chain, bqhyc scheme, snefs<TlsExtension> alpn, ServerSessionTicket resumed, int pskIndex)
 		{
 			rwcgu channel = this.Channel;
 			if (!channel.Retried)
 			{
 				channel.StartTranscript(suite, false);
 			}
-			icdfv own = channel.KeyPairs.Create(kzcfd.Server, clientShare.Group);
-			channel.KeyShares.Add(own);
-			icdfv sharedKeys = own.WithOtherPartyPublicKey(clientShare.KeyExchange, kzcfd.botwi);
-			tzply<byte> serverShare = sharedKeys.GetSharedSecret(own);
+			retps transcript = this.enxnb.bxzeb();
+			jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(resumed != null ? resumed.Psk : tzply<byte>.mlqfs), transcript);
+			if (resumed != null && !BinderVerifies(clientHello, pskIndex, early, transcript))
+			{
+				return tydyl.qsxhk("ServerWaitForClientHelloState - The PSK binder does not verify.");
+			}
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
 			extensions.AddUnique(new xwuwx((jxaao<sfjwy>)sfjwy.qwamk, nkpvi.ServerHello));
-			extensions.AddUnique(new KeyShareServerHelloExtension(new KeyShareEntry(clientShare.Group, serverShare), nkpvi.ServerHello));
+			snefs<icdfv> sharedKeys = snefs<icdfv>.mxgcc;
+			ihvgf? group = null;
+			if (clientShare.nfdht)
+			{
+				group = clientShare.bxzeb().Group;
+				icdfv own = channel.KeyPairs.Create(kzcfd.Server, clientShare.bxzeb().Group);
+				channel.KeyShares.Add(own);
+				sharedKeys = own.WithOtherPartyPublicKey(clientShare.bxzeb().KeyExchange, kzcfd.botwi);
+				extensions.AddUnique(new KeyShareServerHelloExtension(new KeyShareEntry(clientShare.bxzeb().Group, sharedKeys.bxzeb().GetSharedSecret(own)), nkpvi.ServerHello));
+			}
+			if (resumed != null)
+			{
+				extensions.AddUnique(new pwhdy((ushort)pskIndex, nkpvi.ServerHello));
+			}
 			dqnuj serverHello = new dqnuj(sfjwy.ksvou, RandomNumberGenerator.GetBytes(RandomLength), clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(serverHello);
-			retps transcript = this.enxnb.bxzeb();
-			jpvze handshakeKeys;
-			using (sharedKeys)
+			jpvze handshakeKeys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, group, suite);
+			if (sharedKeys.nfdht)
 			{
-				jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(tzply<byte>.mlqfs), transcript);
-				handshakeKeys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, clientShare.Group, suite);
+				sharedKeys.bxzeb().Dispose();
 			}
 			channel.HandshakeKeys = handshakeKeys;
 			snefs<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
-				session.bxzeb().coorl = TlsUtils.CreateCipher(sfjwy.qwamk, clientShare.Group, suite, chain.LeafCertificate.KeyAlgorithm);
+				session.bxzeb().coorl = resumed != null ? TlsUtils.CreateCipher(sfjwy.qwamk, group ?? default(ihvgf), suite) : TlsUtils.CreateCipher(sfjwy.qwamk, group.Value, suite, chain.LeafCertificate.KeyAlgorithm);
 				session.bxzeb().aypbj = new kozse(chain, snefs<CertificateChain>.mxgcc);
 			}
 			TlsExtensionCollection encrypted = TlsExtensionCollection.Rent();
@@ -210,7 +259,7 @@ namespace pririvia
 			List<mziyi> flight = new List<mziyi>();
 			flight.Add(new mziyi(serverHello, snefs<jpvze>.mxgcc));
 			flight.Add(new mziyi(encryptedExtensions, handshakeKeys));
-			bool requestCertificate = this.Channel.Settings.bseze.bxzeb().AcceptableAuthorities != null;
+			bool requestCertificate = resumed == null && this.Channel.Settings.bseze.bxzeb().AcceptableAuthorities != null;
 			if (requestCertificate)
 			{
 				TlsExtensionCollection requested = TlsExtensionCollection.Rent();
@@ -224,20 +273,54 @@ namespace pririvia
 				this.jfnwm(certificateRequest);
 				flight.Add(new mziyi(certificateRequest, handshakeKeys));
 			}
-			hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, tzply<byte>.mlqfs, kzcfd.txvgr);
-			this.jfnwm(certificateMessage);
-			tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme, (tzply<byte>)transcript.oydnr, kzcfd.txvgr);
-			qiibd certificateVerify = new qiibd(scheme, signature);
-			this.jfnwm(certificateVerify);
+			if (resumed == null)
+			{
+				hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, tzply<byte>.mlqfs, kzcfd.txvgr);
+				this.jfnwm(certificateMessage);
+				flight.Add(new mziyi(certificateMessage, handshakeKeys));
+				tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme, (tzply<byte>)transcript.oydnr, kzcfd.txvgr);
+				qiibd certificateVerify = new qiibd(scheme, signature);
+				this.jfnwm(certificateVerify);
+				flight.Add(new mziyi(certificateVerify, handshakeKeys));
+			}
 			Tls13FinishedMessage finished = new Tls13FinishedMessage(channel.VerifyData(handshakeKeys.gjwzy.opuvg));
 			this.jfnwm(finished);
+			flight.Add(new mziyi(finished, handshakeKeys));
 			jpvze applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
 			jpvze keys = channel.KeySchedule.iyazq(handshakeKeys, applicationKeys);
 			channel.Keys = keys;
-			flight.Add(new mziyi(certificateMessage, handshakeKeys));
-			flight.Add(new mziyi(certificateVerify, handshakeKeys));
-			flight.Add(new mziyi(finished, handshakeKeys));
 			return new rmjbh(this.Next(requestCertificate ? kpxxc.epavb : kpxxc.vlthb), flight.ToArray(), keys);
+		}
+
+		// The binder of the offered PSK: the HMAC of the ClientHello up to the binders with the
+		// finished key of the binder key (RFC 8446, 4.2.11.2).
+		private static bool BinderVerifies(bnhng clientHello, int pskIndex, jpvze early, retps transcript)
+		{
+			pwhdy offered = clientHello.wxrpn(ulljb.bdmnd).bxzeb().balyw<pwhdy>();
+			byte[] encoded = clientHello.jqwbb.dtjxj();
+			byte[] truncated = new byte[encoded.Length - offered.aucuy()];
+			Array.Copy(encoded, truncated, truncated.Length);
+			byte[] finishedKey = ((tzply<byte>)czfez.tmwyj(early.gjwzy.ypqon, mhqsw.ibtwl, new tzupz(tzply<byte>.mlqfs), (int)transcript.yzutt, transcript.dmcyi)).dtjxj();
+			byte[] hash = Rebex.Security.Cryptography.HashingAlgorithm.ComputeHash(transcript.dmcyi, truncated);
+			byte[] binder;
+			using (IncrementalHash hmac = IncrementalHash.CreateHMAC(new HashAlgorithmName(transcript.dmcyi.ToString()), finishedKey))
+			{
+				hmac.AppendData(hash);
+				binder = hmac.GetHashAndReset();
+			}
+			return CryptographicOperations.FixedTimeEquals(binder, offered.Offered.Binders[pskIndex].Value.dtjxj());
+		}
+
+		private static bool Offers(jxaao<string> protocols, string protocol)
+		{
+			for (int i = 0; i < protocols.blagq; i++)
+			{
+				if (protocols[i] == protocol)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;
@@ -279,6 +280,60 @@ namespace Security.Tests
 							Assert.Contains("alert 116", Assert.ThrowsAny<TlsException>(() => Exchange(client, "ping")).Message);
 						}
 					});
+			}
+		}
+
+		// runs openssl s_client against one TlsServerSocket connection, which echoes a line; returns what s_client printed
+		private static string ServeOpenSslClient(TlsParameters parameters, params string[] options)
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			ProcessStartInfo info = new ProcessStartInfo("openssl");
+			foreach (string arg in new[] { "s_client", "-connect", "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port, "-tls1_3", "-ign_eof" })
+			{
+				info.ArgumentList.Add(arg);
+			}
+			foreach (string option in options)
+			{
+				info.ArgumentList.Add(option);
+			}
+			info.RedirectStandardInput = true;
+			info.RedirectStandardOutput = true;
+			info.RedirectStandardError = true;
+			using (Process client = Process.Start(info))
+			using (TlsServerSocket server = new TlsServerSocket(listener.AcceptSocket()))
+			{
+				listener.Stop();
+				client.StandardInput.Write("ping\n");
+				client.StandardInput.Close();
+				server.Parameters = parameters;
+				server.Timeout = 20000;
+				server.Negotiate();
+				Echo(server);
+				server.Close();
+				string output = client.StandardOutput.ReadToEnd();
+				client.WaitForExit(10000);
+				return output;
+			}
+		}
+
+		// openssl s_client keeps the server's ticket and resumes with it by PSK (psk_dhe_ke, then psk_ke alone)
+		[Fact]
+		public void ServerResumesOpenSslClientByTicket()
+		{
+			string session = Path.GetTempFileName();
+			try
+			{
+				Assert.Contains("New, TLSv1.3", ServeOpenSslClient(ServerParameters(), "-sess_out", session));
+				Assert.Contains("Reused, TLSv1.3", ServeOpenSslClient(ServerParameters(), "-sess_in", session));
+				TlsParameters pskOnly = ServerParameters();
+				pskOnly.SetPskKeyExchangeModes(TlsPskKeyExchangeMode.Psk_ke);
+				Assert.Contains("New, TLSv1.3", ServeOpenSslClient(pskOnly, "-sess_out", session));
+				Assert.Contains("Reused, TLSv1.3", ServeOpenSslClient(pskOnly, "-sess_in", session, "-allow_no_dhe_kex"));
+			}
+			finally
+			{
+				File.Delete(session);
 			}
 		}
 	}
