@@ -10,7 +10,8 @@ namespace pririvia
 {
 	/// <summary>
 	/// The client's first state: on the start step it sends the ClientHello (RFC 8446, 4.1.2) with
-	/// a key share for each group the settings generate one for, and waits for the ServerHello.
+	/// a key share for each group the settings generate one for and, when the settings hold a
+	/// session ticket, its pre-shared key with the binder (4.2.11), and waits for the ServerHello.
 	/// </summary>
 	internal class ClientStartState : gqvsh
 	{
@@ -43,6 +44,41 @@ namespace pririvia
 		/// HelloRetryRequest with the same random and session id, and its cookie.
 		/// </summary>
 		public static bnhng Build(rwcgu channel, tzply<byte> random, tzply<byte> sessionId, snefs<TlsExtension> cookie)
+		{
+			snefs<pnjfi> offered = OfferedTicket(channel);
+			if (offered.wihny)
+			{
+				return Build(channel, random, sessionId, cookie, snefs<pwhdy>.mxgcc, false);
+			}
+			pnjfi ticket = offered.bxzeb();
+			jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(ticket.Psk), channel.HashWith(ticket.Suite, tzply<byte>.mlqfs));
+			byte[] placeholder = new byte[early.gjwzy.ypqon.nectw.igxxi];
+			uint age = ticket.ObfuscatedAge(DateTime.UtcNow);
+			bnhng truncated = Build(channel, random, sessionId, cookie, PreSharedKey(ticket, age, placeholder), true);
+			byte[] binder = rwcgu.Hmac(early.gjwzy.ypqon, channel.HashWith(ticket.Suite, truncated.jqwbb));
+			return Build(channel, random, sessionId, cookie, PreSharedKey(ticket, age, binder), false);
+		}
+
+		// The first ticket of the settings whose suite the client offers, if its lifetime lasts.
+		private static snefs<pnjfi> OfferedTicket(rwcgu channel)
+		{
+			foreach (pnjfi ticket in channel.Settings.gnuzd)
+			{
+				if (ticket.Psk != null && channel.Settings.tpdqd.bofex(ticket.Suite) && DateTime.UtcNow < ticket.Received.AddSeconds(ticket.Lifetime))
+				{
+					return ticket;
+				}
+			}
+			return snefs<pnjfi>.mxgcc;
+		}
+
+		private static snefs<pwhdy> PreSharedKey(pnjfi ticket, uint age, byte[] binder)
+		{
+			OfferedPskEntry entry = new OfferedPskEntry(new PskIdentity(ticket.Ticket, age), new PskBinder(binder));
+			return new pwhdy(entry, nkpvi.ClientHello);
+		}
+
+		private static bnhng Build(rwcgu channel, tzply<byte> random, tzply<byte> sessionId, snefs<TlsExtension> cookie, snefs<pwhdy> preSharedKey, bool truncated)
 		{
 			jlhvt settings = channel.Settings;
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
@@ -88,13 +124,18 @@ namespace pririvia
 			{
 				extensions.AddUnique(new wcxmr(cookie.bxzeb().Data, nkpvi.ClientHello));
 			}
+			if (preSharedKey.nfdht)
+			{
+				extensions.AddUnique(new cawsf(settings.ncuwj, nkpvi.ClientHello));
+				extensions.AddUnique(preSharedKey.bxzeb());
+			}
 			tzply<StandardCipherSuite> suites = settings.tpdqd;
 			ushort[] suiteCodes = new ushort[suites.igxxi];
 			for (int i = 0; i < suiteCodes.Length; i++)
 			{
 				suiteCodes[i] = (ushort)suites[i];
 			}
-			return new bnhng(sfjwy.ksvou, random, sessionId, suiteCodes, new byte[] { 0 }, extensions);
+			return new bnhng(sfjwy.ksvou, random, sessionId, suiteCodes, new byte[] { 0 }, extensions, truncated ? preSharedKey : snefs<pwhdy>.mxgcc);
 		}
 	}
 }

@@ -5,7 +5,8 @@ namespace pririvia
 {
 	/// <summary>
 	/// The client waits for EncryptedExtensions (RFC 8446, 4.3.1) and keeps the ALPN protocol the
-	/// server chose, which must be one the client offered.
+	/// server chose, which must be one the client offered; after a pre-shared key the server's
+	/// Finished follows.
 	/// </summary>
 	internal class ClientWaitForEncryptedExtensionsState : gqvsh
 	{
@@ -35,7 +36,7 @@ namespace pririvia
 				}
 			}
 			this.jfnwm(message);
-			return this.Go(this.Next(kpxxc.ywywh));
+			return this.Go(this.Next(this.Channel.PskAccepted ? kpxxc.fdkwt : kpxxc.ywywh));
 		}
 	}
 }

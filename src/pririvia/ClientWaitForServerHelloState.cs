@@ -69,10 +69,30 @@ namespace pririvia
 			}
 			this.jfnwm(serverHello);
 			retps transcript = this.enxnb.bxzeb();
+			fpvae psk = new fpvae(tzply<byte>.mlqfs);
+			snefs<TlsExtension> selected = serverHello.wxrpn(ulljb.bdmnd);
+			if (selected.nfdht)
+			{
+				snefs<TlsExtension> offered = clientHello.wxrpn(ulljb.bdmnd);
+				pnjfi ticket = null;
+				foreach (pnjfi candidate in channel.Settings.gnuzd)
+				{
+					if (ticket == null && offered.nfdht && candidate.Ticket.dtjxj().AsSpan().SequenceEqual(offered.bxzeb().balyw<pwhdy>().Offered.Identities[0].Identity.dtjxj()))
+					{
+						ticket = candidate;
+					}
+				}
+				if (ticket == null || selected.bxzeb().balyw<pwhdy>().SelectedIdentity != 0 || channel.HashWith(ticket.Suite, tzply<byte>.mlqfs).dmcyi != transcript.dmcyi)
+				{
+					return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello selected a pre-shared key that was not offered for its suite.");
+				}
+				psk = new fpvae(ticket.Psk);
+				channel.PskAccepted = true;
+			}
 			jpvze keys;
 			using (icdfv sharedKeys = ownShare.WithOtherPartyPublicKey(serverShare.KeyExchange, kzcfd.txvgr))
 			{
-				jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(tzply<byte>.mlqfs), transcript);
+				jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, psk, transcript);
 				keys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, serverShare.Group, suite);
 			}
 			channel.HandshakeKeys = keys;

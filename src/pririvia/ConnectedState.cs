@@ -3,8 +3,8 @@ using nkpvi = Rebex.Net.HandshakeType;
 namespace pririvia
 {
 	/// <summary>
-	/// The handshake is complete (RFC 8446, 4.6): the client keeps NewSessionTicket messages for
-	/// resumption, and either end answers a KeyUpdate by taking the peer's next keys and, when
+	/// The handshake is complete (RFC 8446, 4.6): the client keeps each NewSessionTicket with the
+	/// pre-shared key it stands for as the session's ticket for resumption, and either end answers a KeyUpdate by taking the peer's next keys and, when
 	/// asked, updating its own with a KeyUpdate of its own.
 	/// </summary>
 	internal class ConnectedState : gqvsh
@@ -19,7 +19,15 @@ namespace pririvia
 			{
 				return this.Unexpected(message);
 			}
-			this.Channel.Tickets.Add(message);
+			rwcgu channel = this.Channel;
+			channel.Tickets.Add(message);
+			jpvze keys = channel.Keys.bxzeb();
+			byte[] psk = ((tzply<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(message.Nonce), keys.gjwzy.bqvvp.rxrbg.igxxi, keys.umuex)).dtjxj();
+			snefs<lbkas> session = this.uqytf.xqecj;
+			if (session.nfdht)
+			{
+				session.bxzeb().aotnq = new pnjfi(message.Ticket, psk, channel.Suite, message.AgeAdd, message.Lifetime, System.DateTime.UtcNow);
+			}
 			return this.Go(this);
 		}
 

@@ -216,13 +216,25 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// The verify_data of a Finished message over the transcript so far (RFC 8446, 4.4.4): the
-		/// HMAC of the transcript hash with the finished key of the traffic secret.
+		/// Whether the server accepted the pre-shared key the client offered.
+		/// </summary>
+		public bool PskAccepted { get; set; }
+
+		/// <summary>
+		/// The verify_data of a Finished message over the transcript so far (RFC 8446, 4.4.4).
 		/// </summary>
 		public byte[] VerifyData(ivwhy trafficSecret)
 		{
-			retps hash = this.transcript.bxzeb();
-			byte[] finishedKey = ((tzply<byte>)czfez.tmwyj(trafficSecret, mhqsw.ibtwl, new tzupz(tzply<byte>.mlqfs), (int)hash.yzutt, hash.dmcyi)).dtjxj();
+			return Hmac(trafficSecret, this.transcript.bxzeb());
+		}
+
+		/// <summary>
+		/// The HMAC of the hash with the finished key of the secret (RFC 8446, 4.4.4): the
+		/// verify_data of Finished and the PSK binders (4.2.11.2).
+		/// </summary>
+		public static byte[] Hmac(ivwhy secret, retps hash)
+		{
+			byte[] finishedKey = ((tzply<byte>)czfez.tmwyj(secret, mhqsw.ibtwl, new tzupz(tzply<byte>.mlqfs), (int)hash.yzutt, hash.dmcyi)).dtjxj();
 			byte[] transcriptHash = ((tzply<byte>)hash.oydnr).dtjxj();
 			switch (hash.dmcyi)
 			{
@@ -233,6 +245,16 @@ namespace pririvia
 				default:
 					return System.Security.Cryptography.HMACSHA256.HashData(finishedKey, transcriptHash);
 			}
+		}
+
+		/// <summary>
+		/// A transcript hash of the suite's algorithm over the messages so far and the bytes.
+		/// </summary>
+		public retps HashWith(StandardCipherSuite suite, tzply<byte> data)
+		{
+			retps hash = this.transcript.nfdht ? this.transcript.bxzeb().ghdbv() : this.hashes.setbd(suite);
+			hash.ezudj(data);
+			return hash;
 		}
 
 		public void Dispose()

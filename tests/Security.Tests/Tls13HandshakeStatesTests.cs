@@ -44,6 +44,7 @@ namespace Security.Tests
 			private readonly kpxxc connected;
 			private nzyoa state;
 			private jpvze keys;
+			private byte[] pending = new byte[0];
 
 			public Client(Stream stream, nzyoa start, kpxxc connected)
 			{
@@ -147,9 +148,19 @@ namespace Security.Tests
 						Assert.True(read.swmhi.ajzmt == nxyxe.Handshake, read.swmhi.ajzmt + " " + Convert.ToHexString(read.swmhi.uizqx.dtjxj()));
 						content = read.swmhi.uizqx.dtjxj();
 					}
+					byte[] joined = new byte[this.pending.Length + content.igxxi];
+					this.pending.CopyTo(joined, 0);
+					content.dtjxj().CopyTo(joined, this.pending.Length);
+					content = joined;
+					this.pending = new byte[0];
 					while (content.igxxi > 0)
 					{
 						tujim<hzdzu> message = this.reader.pnvjz(content);
+						if (message.glner.wihny)
+						{
+							this.pending = content.dtjxj();
+							break;
+						}
 						content = message.cnbvr;
 						this.Handle(message.glner.bxzeb());
 					}
@@ -167,6 +178,11 @@ namespace Security.Tests
 
 		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, params ihvgf[] groups)
 		{
+			return Connect(stream, verifier, out session, own, null, groups);
+		}
+
+		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, pnjfi ticket, params ihvgf[] groups)
+		{
 			var parameters = new TlsParameters { CertificateVerifier = verifier, Certificate = own };
 			parameters.SetApplicationLayerProtocols("x-test");
 			session = new hqsjc();
@@ -179,6 +195,10 @@ namespace Security.Tests
 			settings.lqxkc = new rooav("localhost");
 			settings.vsosv = sfjwy.qwamk;
 			settings.bseze = parameters;
+			if (ticket != null)
+			{
+				settings.gnuzd = ticket;
+			}
 			var client = new Client(stream, new nfiqc().xesto(1, services, new volla(typeof(Tls13HandshakeStatesTests))), kpxxc.opdko);
 			client.Handle(new wvcwy(settings));
 			client.Receive(true);
@@ -270,7 +290,9 @@ namespace Security.Tests
 		}
 
 		// openssl s_server with only P-384 answers the x25519 key share with a HelloRetryRequest;
-		// the second ClientHello carries a P-384 share and the page arrives.
+		// the second ClientHello carries a P-384 share and the page arrives. A second connection
+		// offers the session ticket of the first: the server resumes by PSK (psk_dhe_ke, the binder
+		// computed again after the HelloRetryRequest) and sends no certificate.
 		[Fact]
 		public void HelloRetryRequestFromOpenssl()
 		{
@@ -290,23 +312,30 @@ namespace Security.Tests
 			using var server = System.Diagnostics.Process.Start(info);
 			try
 			{
-				using var tcp = new TcpClient();
-				for (int i = 0; !tcp.Connected; i++)
+				pnjfi ticket = null;
+				for (int connection = 0; connection < 2; connection++)
 				{
-					try
+					using var tcp = new TcpClient();
+					for (int i = 0; !tcp.Connected; i++)
 					{
-						tcp.Connect(IPAddress.Loopback, port);
+						try
+						{
+							tcp.Connect(IPAddress.Loopback, port);
+						}
+						catch (SocketException) when (i < 50)
+						{
+							System.Threading.Thread.Sleep(100);
+						}
 					}
-					catch (SocketException) when (i < 50)
-					{
-						System.Threading.Thread.Sleep(100);
-					}
+					hqsjc session;
+					Client client = Connect(tcp.GetStream(), new Verifier(), out session, null, ticket, ihvgf.x25519);
+					Assert.Equal(kpxxc.opdko, client.State);
+					client.Send("GET / HTTP/1.0\r\n\r\n");
+					Assert.StartsWith("HTTP/1.0 200 ok", client.Receive());
+					Assert.Equal(connection == 0, session.aanjd.igxxi > 0);
+					ticket = session.aotnq;
+					Assert.NotNull(ticket);
 				}
-				hqsjc session;
-				Client client = Connect(tcp.GetStream(), new Verifier(), out session, null, ihvgf.x25519);
-				Assert.Equal(kpxxc.opdko, client.State);
-				client.Send("GET / HTTP/1.0\r\n\r\n");
-				Assert.StartsWith("HTTP/1.0 200 ok", client.Receive());
 			}
 			finally
 			{
