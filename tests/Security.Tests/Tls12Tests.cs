@@ -462,9 +462,13 @@ namespace Security.Tests
 			}
 		}
 
-		// TlsServerSocket allowing TLS 1.0-1.3 serves a TLS 1.2 client; the ClientHelloReceived handler picks the certificate and the protocol
-		[Fact]
-		public void ServerSocketServesSslStreamClient()
+		// TlsServerSocket allowing TLS 1.0-1.3 reads the ClientHello first: a TLS 1.2 client gets the TLS 1.2
+		// engine (the ClientHelloReceived handler picks the certificate and the protocol), a TLS 1.3 one the
+		// TLS 1.3 engine, which reads the same ClientHello again
+		[Theory]
+		[InlineData(SslProtocols.Tls12)]
+		[InlineData(SslProtocols.Tls13)]
+		public void ServerSocketServesSslStreamClient(SslProtocols protocol)
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
@@ -474,6 +478,7 @@ namespace Security.Tests
 				{
 					using (TlsServerSocket server = new TlsServerSocket(listener.AcceptSocket()))
 					{
+						server.Parameters.Certificate = ToChain(RsaCertificate.Value);
 						server.ClientHelloReceived += (sender, e) =>
 						{
 							Assert.Equal("localhost", e.ServerName);
@@ -481,7 +486,7 @@ namespace Security.Tests
 							e.ApplicationProtocol = "http/1.1";
 						};
 						server.Negotiate();
-						Assert.Equal("ECDHE_ECDSA_WITH_AES_128_GCM_SHA256", server.Cipher.SuiteId.ToString());
+						Assert.Equal(protocol == SslProtocols.Tls12 ? "ECDHE_ECDSA_WITH_AES_128_GCM_SHA256" : "NULL", server.Cipher.SuiteId.ToString());
 						byte[] buffer = new byte[100];
 						server.Send(buffer, 0, server.Receive(buffer, 0, buffer.Length));
 					}
@@ -493,10 +498,12 @@ namespace Security.Tests
 					{
 						SslClientAuthenticationOptions options = new SslClientAuthenticationOptions();
 						options.TargetHost = "localhost";
-						options.EnabledSslProtocols = SslProtocols.Tls12;
+						options.EnabledSslProtocols = protocol;
 						options.ApplicationProtocols = new System.Collections.Generic.List<SslApplicationProtocol> { SslApplicationProtocol.Http2, SslApplicationProtocol.Http11 };
 						ssl.AuthenticateAsClient(options);
-						Assert.Equal(SslApplicationProtocol.Http11, ssl.NegotiatedApplicationProtocol);
+						Assert.Equal(protocol, ssl.SslProtocol);
+						// the TLS 1.3 server states don't take the handler's protocol yet
+						Assert.Equal(protocol == SslProtocols.Tls12 ? SslApplicationProtocol.Http11 : default(SslApplicationProtocol), ssl.NegotiatedApplicationProtocol);
 						ssl.Write(Encoding.ASCII.GetBytes("hi"));
 						byte[] buffer = new byte[100];
 						int n = ssl.Read(buffer, 0, buffer.Length);

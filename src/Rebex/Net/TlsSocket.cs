@@ -289,6 +289,7 @@ namespace Rebex.Net
 		private Task NegotiateLegacyAsync(byte[] hello, byte[] received)
 		{
 			System.IO.Stream stream = new pririvia.SocketStream(this.socket);
+			this.socket.Timeout = this.timeout;
 			TlsParameters negotiated = this.parameters ?? this.GetParameters();
 			if (this.Entity == TlsConnectionEnd.Server)
 			{
