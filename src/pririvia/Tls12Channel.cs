@@ -93,7 +93,7 @@ namespace pririvia
 				this.SendAlert(ex.Alert != null ? ex.Alert.Description : szats.HandshakeFailure);
 				throw;
 			}
-			catch (IOException ex)
+			catch (Exception ex) when (ex is IOException || ex is System.Net.Sockets.SocketException)
 			{
 				this.closed = true;
 				throw new TlsException(szats.HandshakeFailure, ex);
