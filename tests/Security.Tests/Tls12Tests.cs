@@ -461,5 +461,63 @@ namespace Security.Tests
 				}
 			}
 		}
+
+		// TlsServerSocket allowing TLS 1.0-1.3 reads the ClientHello first: a TLS 1.2 client gets the TLS 1.2
+		// engine (the ClientHelloReceived handler picks the certificate and the protocol), a TLS 1.3 one the
+		// TLS 1.3 engine, which reads the same ClientHello again
+		[Theory]
+		[InlineData(SslProtocols.Tls12)]
+		[InlineData(SslProtocols.Tls13)]
+		public void ServerSocketServesSslStreamClient(SslProtocols protocol)
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				Task serverTask = Task.Run(() =>
+				{
+					using (TlsServerSocket server = new TlsServerSocket(listener.AcceptSocket()))
+					{
+						server.Parameters.Certificate = ToChain(RsaCertificate.Value);
+						server.ClientHelloReceived += (sender, e) =>
+						{
+							Assert.Equal("localhost", e.ServerName);
+							e.SetServerCertificates(ToChain(EcdsaCertificate.Value));
+							e.ApplicationProtocol = "http/1.1";
+						};
+						server.Negotiate();
+						Assert.Equal(protocol == SslProtocols.Tls12 ? "ECDHE_ECDSA_WITH_AES_128_GCM_SHA256" : "NULL", server.Cipher.SuiteId.ToString());
+						byte[] buffer = new byte[100];
+						server.Send(buffer, 0, server.Receive(buffer, 0, buffer.Length));
+					}
+				});
+				using (TcpClient tcp = new TcpClient())
+				{
+					tcp.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+					using (SslStream ssl = new SslStream(tcp.GetStream(), false, (sender, certificate, chain, errors) => true))
+					{
+						SslClientAuthenticationOptions options = new SslClientAuthenticationOptions();
+						options.TargetHost = "localhost";
+						options.EnabledSslProtocols = protocol;
+						options.ApplicationProtocols = new System.Collections.Generic.List<SslApplicationProtocol> { SslApplicationProtocol.Http2, SslApplicationProtocol.Http11 };
+						ssl.AuthenticateAsClient(options);
+						Assert.Equal(protocol, ssl.SslProtocol);
+						// the TLS 1.3 server states don't take the handler's protocol yet
+						Assert.Equal(protocol == SslProtocols.Tls12 ? SslApplicationProtocol.Http11 : default(SslApplicationProtocol), ssl.NegotiatedApplicationProtocol);
+						ssl.Write(Encoding.ASCII.GetBytes("hi"));
+						byte[] buffer = new byte[100];
+						int n = ssl.Read(buffer, 0, buffer.Length);
+						serverTask.Wait(20000);
+						Assert.Equal("hi", Encoding.ASCII.GetString(buffer, 0, n));
+					}
+				}
+				Assert.True(serverTask.Wait(20000));
+				serverTask.GetAwaiter().GetResult();
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
 	}
 }

@@ -163,6 +163,16 @@ namespace Rebex.Net
 			throw new NotSupportedException();
 		}
 
+		internal virtual void ListenCore()
+		{
+			throw new NotSupportedException();
+		}
+
+		internal virtual void AcceptCore()
+		{
+			throw new NotSupportedException();
+		}
+
 		internal virtual bool BlockAuthorityCheck(TlsParameters parameters)
 		{
 			return false;
@@ -199,9 +209,32 @@ namespace Rebex.Net
 			{
 				return this.NegotiateLegacyAsync(null, null);
 			}
+			if (this.Entity == TlsConnectionEnd.Server && (this.GetParameters().Version & (TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12)) != 0)
+			{
+				return this.NegotiateServerAsync();
+			}
+			return this.NegotiateTls13Async(new pririvia.SslTunnelChannel(this.socket));
+		}
 
+		/// <summary>
+		/// A server that allows TLS 1.3 and older versions reads the ClientHello first: a client without TLS 1.3
+		/// gets the TLS 1.2 engine, one with it the TLS 1.3 negotiation, which reads the ClientHello again.
+		/// </summary>
+		private async Task NegotiateServerAsync()
+		{
+			System.IO.MemoryStream records = new System.IO.MemoryStream();
+			byte[] hello = await Task.Run(() => pririvia.Tls12Server.ReadClientHello(new pririvia.SocketStream(this.socket), records)).ConfigureAwait(false);
+			if (!pririvia.Tls12Server.OffersTls13(hello))
+			{
+				await this.NegotiateLegacyAsync(hello, null).ConfigureAwait(false);
+				return;
+			}
+			await this.NegotiateTls13Async(new pririvia.BufferedChannel(new pririvia.SslTunnelChannel(this.socket), new ArraySegment<byte>(records.ToArray()))).ConfigureAwait(false);
+		}
+
+		private Task NegotiateTls13Async(pririvia.njiub channel)
+		{
 			var options = new pririvia.uohnj();
-			pririvia.njiub channel = new pririvia.SslTunnelChannel(this.socket);
 			if (!this.ownsSocket)
 			{
 				// the channel below is not closed with the TLS channel: the socket stays its owner's
@@ -256,13 +289,15 @@ namespace Rebex.Net
 		private Task NegotiateLegacyAsync(byte[] hello, byte[] received)
 		{
 			System.IO.Stream stream = new pririvia.SocketStream(this.socket);
+			this.socket.Timeout = this.timeout;
+			TlsParameters negotiated = this.parameters ?? this.GetParameters();
 			if (this.Entity == TlsConnectionEnd.Server)
 			{
-				this.legacy = new pririvia.Tls12Server(stream, this.GetParameters(), hello);
+				this.legacy = new pririvia.Tls12Server(stream, negotiated, hello);
 			}
 			else
 			{
-				this.legacy = new pririvia.Tls12Client(stream, this.GetParameters(), this, hello, received);
+				this.legacy = new pririvia.Tls12Client(stream, negotiated, this, hello, received);
 			}
 			return Task.Run(() => this.legacy.Negotiate());
 		}
