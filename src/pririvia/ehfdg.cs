@@ -219,8 +219,10 @@ namespace pririvia
 					flzud<itgee> result = await this.handlers.ejbqu(operation, operationContext).ConfigureAwait(false);
 					if (result.xphpp)
 					{
+						// the channel ends the operation first (a downgrade waits for it)
+						await this.oqcwm(result, operationContext).ConfigureAwait(false);
 						await this.handlers.bidup.gemde(aadvv.rsrod<qoeut>(result.dubsm), operationContext).ConfigureAwait(false);
-						if (!handshake.IsCompleted)
+						if (!handshake.IsCompleted && !zupzv.eoeof(result.dubsm))
 						{
 							throw zupzv.qhnlz(result.dubsm, operation);
 						}

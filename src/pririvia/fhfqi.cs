@@ -3,7 +3,8 @@ using Rebex.Net;
 namespace pririvia
 {
 	/// <summary>
-	/// The protocol versions of the parameters that the TLS 1.3 engine speaks.
+	/// The protocol versions of the parameters that the TLS 1.3 engine speaks: TLS 1.3, and TLS 1.2 to
+	/// offer when the parameters allow it (a TLS 1.2 answer then hands over to the TLS 1.2 engine).
 	/// </summary>
 	internal static class fhfqi
 	{
@@ -11,7 +12,7 @@ namespace pririvia
 		{
 			if ((parameters.Version & TlsVersion.TLS13) != 0)
 			{
-				return (jxaao<sfjwy>)sfjwy.qwamk;
+				return (parameters.Version & TlsVersion.TLS12) != 0 ? (jxaao<sfjwy>)new[] { sfjwy.qwamk, sfjwy.ksvou } : (jxaao<sfjwy>)sfjwy.qwamk;
 			}
 			return medna.rrboy<sfjwy>();
 		}

@@ -14,7 +14,10 @@ namespace pririvia
 			{
 				iegiq.sxnlz(log, LogLevel.Debug, "TLS", "Processing {0} failed: {1}", message, exception);
 			}
-			tydyl error = new tydyl((snefs<xxazr>)new xxazr(siagx._ipcg, exception.hnelf()), (snefs<Exception>)exception, false);
+			// a peer that answers with an older version is handed over, not alerted
+			tydyl error = exception is Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException
+				? tydyl.oeipm((snefs<Exception>)exception)
+				: new tydyl((snefs<xxazr>)new xxazr(siagx._ipcg, exception.hnelf()), (snefs<Exception>)exception, false);
 			return aadvv.rsrod<T>(error);
 		}
 	}

@@ -84,10 +84,15 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// Whether the error is this end's, so an alert goes to the peer (not one the peer sent).
+		/// Whether the error is this end's, so an alert goes to the peer (not one the peer sent, and
+		/// not a hand-over to an older protocol version).
 		/// </summary>
 		public bool zvtks()
 		{
+			if (this.exception.nfdht && this.exception.bxzeb() is Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException)
+			{
+				return false;
+			}
 			return !this.alert.nfdht || !this.alert.bxzeb().zpnsq();
 		}
 

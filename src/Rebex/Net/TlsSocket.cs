@@ -259,16 +259,28 @@ namespace Rebex.Net
 		/// </summary>
 		private async Task NegotiateOrFallBackAsync()
 		{
+			Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException downgrade;
 			try
 			{
-				await this.impl.rynez().ConfigureAwait(false);
+				// a downgrade ends the TLS 1.3 negotiation with an error result that carries it
+				pririvia.flzud<TlsVersion> version = await this.impl.rpkae().ConfigureAwait(false);
+				if (version.uuzwo)
+				{
+					return;
+				}
+				Exception error = version.dubsm.nriii.oqxwy(null);
+				downgrade = FindDowngrade(error);
+				if (downgrade == null)
+				{
+					throw error ?? new TlsException("TLS 1.3 negotiation failed.");
+				}
 			}
 			catch (Exception ex) when (FindDowngrade(ex) != null)
 			{
-				Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException downgrade = FindDowngrade(ex);
-				this.impl = null;
-				await this.NegotiateLegacyAsync(downgrade.ClientHelloRawData.dtjxj(), downgrade.ReplayReceivedData.dtjxj()).ConfigureAwait(false);
+				downgrade = FindDowngrade(ex);
 			}
+			this.impl = null;
+			await this.NegotiateLegacyAsync(downgrade.ClientHelloRawData.dtjxj(), downgrade.ReplayReceivedData.dtjxj()).ConfigureAwait(false);
 		}
 
 		private static Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException FindDowngrade(Exception ex)
