@@ -181,7 +181,13 @@ namespace pririvia
 		{
 			flzud<mroem> processed;
 			itgee response;
-			await this.receiveLock.WaitAsync().ConfigureAwait(false);
+			// during the handshake this end's messages take turns with the peer's records; afterwards
+			// (a NewSessionTicket or KeyUpdate to send) they must not wait for a pending receive
+			bool exclusive = !this.handlers.bidup.otqgi.IsCompleted;
+			if (exclusive)
+			{
+				await this.receiveLock.WaitAsync().ConfigureAwait(false);
+			}
 			try
 			{
 				processed = await this.handlers.kwfod(message, context).ConfigureAwait(false);
@@ -189,7 +195,10 @@ namespace pririvia
 			}
 			finally
 			{
-				this.receiveLock.Release();
+				if (exclusive)
+				{
+					this.receiveLock.Release();
+				}
 			}
 
 			if (processed.xphpp)
