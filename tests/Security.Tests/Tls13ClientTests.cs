@@ -195,5 +195,83 @@ namespace Security.Tests
 				}
 			}
 		}
+
+		// openssl s_server -tls1_3 -www on a free loopback port with the certificate and the options given
+		private static System.Diagnostics.Process StartOpenSsl(X509Certificate2 certificate, string options, out int port)
+		{
+			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tls13-" + Guid.NewGuid().ToString("N"));
+			System.IO.Directory.CreateDirectory(dir);
+			System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "cert.pem"), certificate.ExportCertificatePem());
+			System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "key.pem"), certificate.GetECDsaPrivateKey().ExportPkcs8PrivateKeyPem());
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			var info = new System.Diagnostics.ProcessStartInfo("openssl", "s_server -tls1_3 -www -quiet -accept 127.0.0.1:" + port + " -cert " + dir + "/cert.pem -key " + dir + "/key.pem " + options);
+			info.RedirectStandardOutput = info.RedirectStandardError = true;
+			var server = System.Diagnostics.Process.Start(info);
+			for (int i = 0; i < 100; i++)
+			{
+				try
+				{
+					using (var tcp = new TcpClient())
+					{
+						tcp.Connect(IPAddress.Loopback, port);
+						break;
+					}
+				}
+				catch (SocketException)
+				{
+					System.Threading.Thread.Sleep(50);
+				}
+			}
+			return server;
+		}
+
+		// The job against openssl s_server forcing a group (P-384: HelloRetryRequest), a suite, or ALPN.
+		[Theory]
+		[InlineData("-groups X25519", "TLS13 ECDHE AES-256 GCM")]
+		[InlineData("-groups P-256", "TLS13 ECDHE AES-256 GCM")]
+		[InlineData("-groups P-384", "TLS13 ECDHE AES-256 GCM")]
+		[InlineData("-ciphersuites TLS_AES_128_GCM_SHA256", "TLS13 ECDHE AES-128 GCM")]
+		[InlineData("-ciphersuites TLS_CHACHA20_POLY1305_SHA256", "TLS13 ECDHE Chacha20Poly1305-256 GCM")]
+		[InlineData("-alpn h2,http/1.1", "TLS13 ECDHE AES-256 GCM")]
+		public void GetsPageFromOpenSsl(string options, string cipher)
+		{
+			using (X509Certificate2 certificate = CreateCertificate("localhost"))
+			{
+				int port;
+				using (System.Diagnostics.Process server = StartOpenSsl(certificate, options, out port))
+				{
+					try
+					{
+						var socket = new TlsClientSocket();
+						socket.Parameters.Version = TlsVersion.TLS13;
+						socket.Parameters.SetSymmetricCipherSuites(TlsSymmetricCipherSuite.TLS_AES_256_GCM_SHA384, TlsSymmetricCipherSuite.TLS_AES_128_GCM_SHA256, TlsSymmetricCipherSuite.TLS_CHACHA20_POLY1305_SHA256);
+						socket.Parameters.SetApplicationLayerProtocols("http/1.1");
+						socket.ValidatingCertificate += (sender, e) => e.Accept();
+						socket.Connect("127.0.0.1", port);
+						socket.Negotiate();
+						Assert.Equal(cipher, socket.Cipher.ToString());
+						Assert.Equal(options.StartsWith("-alpn") ? "http/1.1" : null, socket.ApplicationProtocol);
+						byte[] request = Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\n\r\n");
+						socket.Send(request, 0, request.Length);
+						var page = new StringBuilder();
+						var buffer = new byte[4096];
+						int n;
+						while ((n = socket.Receive(buffer, 0, buffer.Length)) > 0)
+						{
+							page.Append(Encoding.ASCII.GetString(buffer, 0, n));
+						}
+						socket.Close();
+						Assert.StartsWith("HTTP/1.0 200 ok", page.ToString());
+					}
+					finally
+					{
+						server.Kill();
+					}
+				}
+			}
+		}
 	}
 }
