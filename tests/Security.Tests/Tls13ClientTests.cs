@@ -273,5 +273,39 @@ namespace Security.Tests
 				}
 			}
 		}
+
+		// A second https request to the host opens a new connection (openssl's -www page closes it)
+		// and resumes the first connection's TLS session: the page says "Reused".
+		[Fact]
+		public void HttpsResumesSessionOnNextConnection()
+		{
+			using (X509Certificate2 certificate = CreateCertificate("localhost"))
+			{
+				int port;
+				using (System.Diagnostics.Process server = StartOpenSsl(certificate, "", out port))
+				{
+					try
+					{
+						var creator = new HttpRequestCreator();
+						creator.ValidatingCertificate += (sender, e) => e.Accept();
+						var pages = new string[2];
+						for (int i = 0; i < 2; i++)
+						{
+							using (var response = creator.Create("https://localhost:" + port + "/").GetResponse())
+							using (var reader = new System.IO.StreamReader(response.GetResponseStream()))
+							{
+								pages[i] = reader.ReadToEnd();
+							}
+						}
+						Assert.Contains("New, TLSv1.3", pages[0]);
+						Assert.Contains("Reused, TLSv1.3", pages[1]);
+					}
+					finally
+					{
+						server.Kill();
+					}
+				}
+			}
+		}
 	}
 }
