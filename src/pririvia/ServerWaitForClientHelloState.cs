@@ -103,16 +103,20 @@ namespace pririvia
 				jxaao<PskIdentity> identities = pskExtension.bxzeb().balyw<pwhdy>().Offered.Identities;
 				for (int i = 0; (dhe || ke) && i < identities.blagq; i++)
 				{
-					ServerSessionTicket ticket = ServerSessionTicket.Open(identities[i].Identity);
-					if (ticket != null && ticket.Suite == suite)
+					snefs<pnjfi> ticket = ServerWaitForFinishedState.Cache(this.uqytf).Find(identities[i].Identity);
+					if (ticket.nfdht && ticket.bxzeb().Suite == suite)
 					{
 						snefs<TlsExtension> resumedAlpn = snefs<TlsExtension>.mxgcc;
 						snefs<TlsExtension> offeredAlpn = clientHello.wxrpn(ulljb.ttuvh);
-						if (ticket.Protocol.Length > 0 && offeredAlpn.nfdht && Offers(offeredAlpn.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols, ticket.Protocol))
+						string[] serverProtocols = settings.bseze.bxzeb().GetApplicationLayerProtocols();
+						for (int p = 0; offeredAlpn.nfdht && serverProtocols != null && p < serverProtocols.Length && resumedAlpn.wihny; p++)
 						{
-							resumedAlpn = new ApplicationLayerProtocolNegotiationExtension((jxaao<string>)ticket.Protocol, nkpvi.EncryptedExtensions);
+							if (Offers(offeredAlpn.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols, serverProtocols[p]))
+							{
+								resumedAlpn = new ApplicationLayerProtocolNegotiationExtension((jxaao<string>)serverProtocols[p], nkpvi.EncryptedExtensions);
+							}
 						}
-						return this.Flight(clientHello, suite, dhe ? clientShare : snefs<KeyShareEntry>.mxgcc, null, default(bqhyc), resumedAlpn, ticket, i);
+						return this.Flight(clientHello, suite, dhe ? clientShare : snefs<KeyShareEntry>.mxgcc, null, default(bqhyc), resumedAlpn, ticket.bxzeb(), i);
 					}
 				}
 			}
@@ -206,7 +210,7 @@ namespace pririvia
 
 		// The server's flight; with a ticket the PSK binder is checked first, the ServerHello selects
 		// the PSK (with a key share only for psk_dhe_ke) and no certificate is sent (RFC 8446, 4.2.11).
-		private flzud<rmjbh> Flight(bnhng clientHello, StandardCipherSuite suite, snefs<KeyShareEntry> clientShare, CertificateChain chain, bqhyc scheme, snefs<TlsExtension> alpn, ServerSessionTicket resumed, int pskIndex)
+		private flzud<rmjbh> Flight(bnhng clientHello, StandardCipherSuite suite, snefs<KeyShareEntry> clientShare, CertificateChain chain, bqhyc scheme, snefs<TlsExtension> alpn, pnjfi resumed, int pskIndex)
 		{
 			rwcgu channel = this.Channel;
 			if (!channel.Retried)

@@ -6,12 +6,17 @@ namespace pririvia
 {
 	/// <summary>
 	/// The server waits for the client's Finished (RFC 8446, 4.4.4), checks its verify_data and
-	/// takes the application keys in both directions; when the client offered a PSK key exchange
-	/// mode that the server allows it sends a NewSessionTicket (4.6.1) for resumption.
+	/// takes the application keys in both directions; unless the client's PSK key exchange modes
+	/// have none that the server allows it sends a NewSessionTicket (4.6.1) whose pre-shared key the
+	/// server's ticket cache keeps for resumption.
 	/// </summary>
 	internal class ServerWaitForFinishedState : gqvsh
 	{
-		private static readonly byte[] TicketNonce = { 0 };
+		private const int NonceLength = 8;
+
+		private const int TicketLength = 32;
+
+		private const uint TicketLifetime = 7200;
 
 		public ServerWaitForFinishedState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, kpxxc.vlthb)
 		{
@@ -31,15 +36,16 @@ namespace pririvia
 			jpvze keys = channel.KeySchedule.yhvne(applicationKeys, transcript);
 			channel.Keys = keys;
 			snefs<TlsExtension> modes = this.edsnv.bxzeb().wxrpn(ulljb.bxyrf);
-			if (modes.wihny || !(Allows(channel.Settings, PskKeyExchangeMode.psk_dhe_ke) && modes.bxzeb().balyw<cawsf>().mqpxg() || Allows(channel.Settings, PskKeyExchangeMode.psk_ke) && modes.bxzeb().balyw<cawsf>().cswhn()))
+			if (modes.nfdht && !(Allows(channel.Settings, PskKeyExchangeMode.psk_dhe_ke) && modes.bxzeb().balyw<cawsf>().mqpxg() || Allows(channel.Settings, PskKeyExchangeMode.psk_ke) && modes.bxzeb().balyw<cawsf>().cswhn()))
 			{
 				return this.Go(this.Next(kpxxc.uwerr));
 			}
-			byte[] psk = ((tzply<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(TicketNonce), (int)transcript.yzutt, transcript.dmcyi)).dtjxj();
+			byte[] nonce = RandomNumberGenerator.GetBytes(NonceLength);
+			byte[] identity = RandomNumberGenerator.GetBytes(TicketLength);
+			byte[] psk = ((tzply<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(nonce), (int)transcript.yzutt, transcript.dmcyi)).dtjxj();
 			uint ageAdd = System.BitConverter.ToUInt32(RandomNumberGenerator.GetBytes(4), 0);
-			snefs<lbkas> session = this.uqytf.xqecj;
-			ServerSessionTicket ticket = new ServerSessionTicket(channel.Suite, psk, ageAdd, session.nfdht ? session.bxzeb().ceozc : null);
-			NewSessionTicketMessage newSessionTicket = new NewSessionTicketMessage(ServerSessionTicket.Lifetime, ageAdd, TicketNonce, ticket.Seal(), TlsExtensionCollection.Rent());
+			Cache(this.uqytf).Add(new pnjfi(identity, psk, channel.Suite, ageAdd, TicketLifetime, System.DateTime.UtcNow));
+			NewSessionTicketMessage newSessionTicket = new NewSessionTicketMessage(TicketLifetime, ageAdd, nonce, identity, TlsExtensionCollection.Rent());
 			return new rmjbh(this.Next(kpxxc.uwerr), new mziyi(newSessionTicket, keys), keys);
 		}
 
@@ -56,6 +62,14 @@ namespace pririvia
 				}
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// The ticket cache of the services, or the one the servers share.
+		/// </summary>
+		public static zcjtj Cache(ijnsf services)
+		{
+			return services.mdbnt.nfdht ? services.mdbnt.bxzeb() : Tls13TicketCache.Shared;
 		}
 	}
 }

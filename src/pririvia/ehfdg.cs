@@ -181,7 +181,13 @@ namespace pririvia
 		{
 			flzud<mroem> processed;
 			itgee response;
-			await this.receiveLock.WaitAsync().ConfigureAwait(false);
+			// during the handshake this end's messages take turns with the peer's records; afterwards
+			// (a NewSessionTicket or KeyUpdate to send) they must not wait for a pending receive
+			bool exclusive = !this.handlers.bidup.otqgi.IsCompleted;
+			if (exclusive)
+			{
+				await this.receiveLock.WaitAsync().ConfigureAwait(false);
+			}
 			try
 			{
 				processed = await this.handlers.kwfod(message, context).ConfigureAwait(false);
@@ -189,7 +195,10 @@ namespace pririvia
 			}
 			finally
 			{
-				this.receiveLock.Release();
+				if (exclusive)
+				{
+					this.receiveLock.Release();
+				}
 			}
 
 			if (processed.xphpp)
@@ -219,8 +228,10 @@ namespace pririvia
 					flzud<itgee> result = await this.handlers.ejbqu(operation, operationContext).ConfigureAwait(false);
 					if (result.xphpp)
 					{
+						// the channel ends the operation first (a downgrade waits for it)
+						await this.oqcwm(result, operationContext).ConfigureAwait(false);
 						await this.handlers.bidup.gemde(aadvv.rsrod<qoeut>(result.dubsm), operationContext).ConfigureAwait(false);
-						if (!handshake.IsCompleted)
+						if (!handshake.IsCompleted && !zupzv.eoeof(result.dubsm))
 						{
 							throw zupzv.qhnlz(result.dubsm, operation);
 						}
