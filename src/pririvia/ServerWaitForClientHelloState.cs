@@ -95,43 +95,32 @@ namespace pririvia
 			{
 				return tydyl.dnghv("ServerWaitForClientHelloState - ClientHello offers a PSK without psk_key_exchange_modes.", lavsw.MissingExtension, null);
 			}
+			snefs<pnjfi> resumed = snefs<pnjfi>.mxgcc;
+			int pskIndex = 0;
+			bool pskDhe = false;
 			if (pskExtension.nfdht && !channel.Retried)
 			{
 				cawsf modes = modesExtension.bxzeb().balyw<cawsf>();
-				bool dhe = shareFound && modes.mqpxg() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_dhe_ke);
+				pskDhe = shareFound && modes.mqpxg() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_dhe_ke);
 				bool ke = modes.cswhn() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_ke);
 				jxaao<PskIdentity> identities = pskExtension.bxzeb().balyw<pwhdy>().Offered.Identities;
-				for (int i = 0; (dhe || ke) && i < identities.blagq; i++)
+				for (int i = 0; (pskDhe || ke) && resumed.wihny && i < identities.blagq; i++)
 				{
-					snefs<pnjfi> ticket = ServerWaitForFinishedState.Cache(this.uqytf).Find(identities[i].Identity);
-					if (ticket.nfdht && ticket.bxzeb().Suite == suite)
+					resumed = ServerWaitForFinishedState.Cache(this.uqytf).Find(identities[i].Identity);
+					if (resumed.nfdht && resumed.bxzeb().Suite != suite)
 					{
-						snefs<TlsExtension> resumedAlpn = snefs<TlsExtension>.mxgcc;
-						snefs<TlsExtension> offeredAlpn = clientHello.wxrpn(ulljb.ttuvh);
-						string[] serverProtocols = settings.bseze.bxzeb().GetApplicationLayerProtocols();
-						for (int p = 0; offeredAlpn.nfdht && serverProtocols != null && p < serverProtocols.Length && resumedAlpn.wihny; p++)
-						{
-							if (Offers(offeredAlpn.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols, serverProtocols[p]))
-							{
-								resumedAlpn = new ApplicationLayerProtocolNegotiationExtension((jxaao<string>)serverProtocols[p], nkpvi.EncryptedExtensions);
-							}
-						}
-						return this.Flight(clientHello, suite, dhe ? clientShare : snefs<KeyShareEntry>.mxgcc, null, default(bqhyc), resumedAlpn, ticket.bxzeb(), i);
+						resumed = snefs<pnjfi>.mxgcc;
 					}
+					pskIndex = i;
 				}
 			}
-			if (!shareFound)
+			if (!shareFound && resumed.wihny)
 			{
 				if (channel.Retried || retryGroup.wihny)
 				{
 					return tydyl.dnghv("ServerWaitForClientHelloState - No named group in common.", lavsw.HandshakeFailure, null);
 				}
 				return this.Retry(clientHello, suite, retryGroup.bxzeb());
-			}
-			snefs<TlsExtension> schemesExtension = clientHello.wxrpn(ulljb.nvxap);
-			if (schemesExtension.wihny)
-			{
-				return tydyl.dnghv("ServerWaitForClientHelloState - ClientHello has no signature_algorithms.", lavsw.MissingExtension, null);
 			}
 			snefs<TlsExtension> serverName = clientHello.wxrpn(ulljb.jnhcz);
 			snefs<TlsExtension> offeredProtocols = clientHello.wxrpn(ulljb.ttuvh);
@@ -140,6 +129,38 @@ namespace pririvia
 			jxaao<rooav> names = serverName.nfdht ? serverName.bxzeb().balyw<yxgxg>().oaiep : medna.rrboy<rooav>();
 			kdwpx clientHelloInfo = new kdwpx(names.blagq > 0 ? names[0].gqhzd : null, offered, parameters.uigsw, false);
 			parameters.ohvrl(clientHelloInfo);
+			string chosen = clientHelloInfo.fhqpo;
+			string[] protocols = parameters.GetApplicationLayerProtocols();
+			if (chosen == null && offeredProtocols.nfdht && protocols != null && protocols.Length > 0)
+			{
+				foreach (string protocol in protocols)
+				{
+					chosen = chosen ?? (Offers(offered, protocol) ? protocol : null);
+				}
+				if (chosen == null)
+				{
+					return tydyl.dnghv("ServerWaitForClientHelloState - No application protocol in common.", lavsw.NoApplicationProtocol, null);
+				}
+			}
+			snefs<TlsExtension> alpn = snefs<TlsExtension>.mxgcc;
+			if (chosen != null)
+			{
+				alpn = new ApplicationLayerProtocolNegotiationExtension((jxaao<string>)chosen, nkpvi.EncryptedExtensions);
+				snefs<lbkas> session = this.uqytf.xqecj;
+				if (session.nfdht)
+				{
+					session.bxzeb().ceozc = chosen;
+				}
+			}
+			if (resumed.nfdht)
+			{
+				return this.Flight(clientHello, suite, pskDhe ? clientShare : snefs<KeyShareEntry>.mxgcc, null, default(bqhyc), alpn, resumed.bxzeb(), pskIndex);
+			}
+			snefs<TlsExtension> schemesExtension = clientHello.wxrpn(ulljb.nvxap);
+			if (schemesExtension.wihny)
+			{
+				return tydyl.dnghv("ServerWaitForClientHelloState - ClientHello has no signature_algorithms.", lavsw.MissingExtension, null);
+			}
 			uzttb certificates = this.uqytf.yjjtd;
 			CertificateChain chain = null;
 			snefs<bqhyc> scheme = snefs<bqhyc>.mxgcc;
@@ -165,32 +186,6 @@ namespace pririvia
 			if (scheme.wihny)
 			{
 				return tydyl.dnghv("ServerWaitForClientHelloState - No signature scheme in common for the server certificate.", lavsw.HandshakeFailure, null);
-			}
-			string chosen = clientHelloInfo.fhqpo;
-			string[] protocols = parameters.GetApplicationLayerProtocols();
-			if (chosen == null && offeredProtocols.nfdht && protocols != null && protocols.Length > 0)
-			{
-				foreach (string protocol in protocols)
-				{
-					for (int i = 0; i < offered.blagq; i++)
-					{
-						chosen = chosen ?? (offered[i] == protocol ? protocol : null);
-					}
-				}
-				if (chosen == null)
-				{
-					return tydyl.dnghv("ServerWaitForClientHelloState - No application protocol in common.", lavsw.NoApplicationProtocol, null);
-				}
-			}
-			snefs<TlsExtension> alpn = snefs<TlsExtension>.mxgcc;
-			if (chosen != null)
-			{
-				alpn = new ApplicationLayerProtocolNegotiationExtension((jxaao<string>)chosen, nkpvi.EncryptedExtensions);
-				snefs<lbkas> session = this.uqytf.xqecj;
-				if (session.nfdht)
-				{
-					session.bxzeb().ceozc = chosen;
-				}
 			}
 			return this.Flight(clientHello, suite, clientShare, chain, scheme.bxzeb(), alpn, null, 0);
 		}
