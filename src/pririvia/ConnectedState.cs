@@ -57,16 +57,38 @@ namespace pririvia
 			return new rmjbh(this, new mziyi(new KeyUpdateMessage(updateRequested), keys), updated);
 		}
 
-		// The key schedule takes the other end's role, so the client's secret is the one the
-		// client sends with and the server receives with.
+		// The key schedule takes the other end's role, so a client's keys are those of role txvgr,
+		// for which nnrdw updates the client secret and the keys it sends with and vwspn the server
+		// secret and the keys it receives with. A server's keys (role botwi) hold them the other way
+		// round, so the server updates them itself.
 		private jpvze UpdateSending(jpvze keys)
 		{
-			return this.qsexj == kzcfd.txvgr ? this.Channel.KeySchedule.vwspn(keys) : this.Channel.KeySchedule.nnrdw(keys);
+			return this.qsexj == kzcfd.txvgr ? this.UpdateServer(keys, true) : this.Channel.KeySchedule.nnrdw(keys);
 		}
 
 		private jpvze UpdateReceiving(jpvze keys)
 		{
-			return this.qsexj == kzcfd.txvgr ? this.Channel.KeySchedule.nnrdw(keys) : this.Channel.KeySchedule.vwspn(keys);
+			return this.qsexj == kzcfd.txvgr ? this.UpdateServer(keys, false) : this.Channel.KeySchedule.vwspn(keys);
+		}
+
+		// The next server secret and send keys, or the next client secret and receive keys (RFC 8446, 7.2).
+		private jpvze UpdateServer(jpvze current, bool sending)
+		{
+			jpvze updated = this.Channel.KeySchedule.pbujs(current);
+			rqadu secrets = current.gjwzy;
+			rqadu next = updated.gjwzy;
+			jpvze result = new otoyy(current.oxkck, current.krmps, sending ? updated.zkklu : current.zkklu, sending ? current.gmmob : updated.gmmob, snefs<oekgw>.mxgcc, snefs<bratk>.mxgcc, new rqadu(secrets.fpvfw, sending ? secrets.suijr : next.suijr, sending ? next.opuvg : secrets.opuvg, secrets.ypqon, secrets.bqvvp), current.umuex, current.ijuub, (snefs<jpvze>)(jpvze)null, sending ? current.mnvef.mlkea() : current.mnvef.wzner(), default(tzply<byte>?)).lzver();
+			if (sending)
+			{
+				current.cgogt();
+				updated.yifvl();
+			}
+			else
+			{
+				current.yifvl();
+				updated.cgogt();
+			}
+			return result;
 		}
 	}
 }

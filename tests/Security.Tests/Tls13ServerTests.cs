@@ -8,6 +8,7 @@ using System.Security.Authentication;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using pririvia;
 using Rebex.Net;
@@ -283,13 +284,13 @@ namespace Security.Tests
 			}
 		}
 
-		// runs openssl s_client against one TlsServerSocket connection, which echoes a line; returns what s_client printed
-		private static string ServeOpenSslClient(TlsParameters parameters, params string[] options)
+		// runs openssl s_client against one TlsServerSocket connection, which echoes a line; returns what s_client printed (output, then errors)
+		private static string ServeOpenSslClient(TlsParameters parameters, string input, params string[] options)
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
 			ProcessStartInfo info = new ProcessStartInfo("openssl");
-			foreach (string arg in new[] { "s_client", "-connect", "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port, "-tls1_3", "-ign_eof" })
+			foreach (string arg in new[] { "s_client", "-connect", "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port, "-tls1_3" })
 			{
 				info.ArgumentList.Add(arg);
 			}
@@ -304,14 +305,20 @@ namespace Security.Tests
 			using (TlsServerSocket server = new TlsServerSocket(listener.AcceptSocket()))
 			{
 				listener.Stop();
-				client.StandardInput.Write("ping\n");
-				client.StandardInput.Close();
 				server.Parameters = parameters;
 				server.Timeout = 20000;
 				server.Negotiate();
+				foreach (string line in input.Split('|'))
+				{
+					// one line a read: s_client takes a line starting with K as its KeyUpdate command
+					client.StandardInput.Write(line + "\n");
+					client.StandardInput.Flush();
+					Thread.Sleep(200);
+				}
 				Echo(server);
 				server.Close();
-				string output = client.StandardOutput.ReadToEnd();
+				client.StandardInput.Close();
+				string output = client.StandardOutput.ReadToEnd() + client.StandardError.ReadToEnd();
 				client.WaitForExit(10000);
 				return output;
 			}
@@ -324,12 +331,12 @@ namespace Security.Tests
 			string session = Path.GetTempFileName();
 			try
 			{
-				Assert.Contains("New, TLSv1.3", ServeOpenSslClient(ServerParameters(), "-sess_out", session));
-				Assert.Contains("Reused, TLSv1.3", ServeOpenSslClient(ServerParameters(), "-sess_in", session));
+				Assert.Contains("New, TLSv1.3", ServeOpenSslClient(ServerParameters(), "ping", "-sess_out", session));
+				Assert.Contains("Reused, TLSv1.3", ServeOpenSslClient(ServerParameters(), "ping", "-sess_in", session));
 				TlsParameters pskOnly = ServerParameters();
 				pskOnly.SetPskKeyExchangeModes(TlsPskKeyExchangeMode.Psk_ke);
-				Assert.Contains("New, TLSv1.3", ServeOpenSslClient(pskOnly, "-sess_out", session));
-				Assert.Contains("Reused, TLSv1.3", ServeOpenSslClient(pskOnly, "-sess_in", session, "-allow_no_dhe_kex"));
+				Assert.Contains("New, TLSv1.3", ServeOpenSslClient(pskOnly, "ping", "-sess_out", session));
+				Assert.Contains("Reused, TLSv1.3", ServeOpenSslClient(pskOnly, "ping", "-sess_in", session, "-allow_no_dhe_kex"));
 			}
 			finally
 			{
@@ -406,6 +413,15 @@ namespace Security.Tests
 			{
 				listener.Stop();
 			}
+		}
+
+		// openssl s_client's K command sends a KeyUpdate asking for the server's: the server updates both keys and the echo still arrives
+		[Fact]
+		public void ServerAnswersKeyUpdate()
+		{
+			string output = ServeOpenSslClient(ServerParameters(), "K|ping");
+			Assert.Contains("KEYUPDATE", output);
+			Assert.Contains("ping\n", output);
 		}
 	}
 }
