@@ -423,5 +423,25 @@ namespace Security.Tests
 			Assert.Contains("KEYUPDATE", output);
 			Assert.Contains("ping\n", output);
 		}
+
+		// a ClientHello whose groups the server does not allow gets handshake_failure
+		[Fact]
+		public void ServerRefusesClientWithoutCommonGroup()
+		{
+			Serve(
+				server =>
+				{
+					TlsParameters parameters = ServerParameters();
+					parameters.SetNamedGroups(TlsNamedGroup.Secp384r1);
+					server.Parameters = parameters;
+					Assert.Contains("No named group in common", Assert.ThrowsAny<TlsException>(() => server.Negotiate()).Message);
+				},
+				tcp =>
+				{
+					TlsParameters parameters = ClientParameters();
+					parameters.SetNamedGroups(TlsNamedGroup.X25519, TlsNamedGroup.Secp256r1);
+					Assert.Contains("alert 40", Assert.ThrowsAny<TlsException>(() => Connect(tcp, parameters)).Message);
+				});
+		}
 	}
 }
