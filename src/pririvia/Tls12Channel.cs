@@ -447,6 +447,14 @@ namespace pririvia
 		}
 
 		/// <summary>
+		/// The application data received and not yet read.
+		/// </summary>
+		public int Buffered
+		{
+			get { return this.applicationData.Length - this.applicationOffset; }
+		}
+
+		/// <summary>
 		/// Sends close_notify once.
 		/// </summary>
 		public void Close()

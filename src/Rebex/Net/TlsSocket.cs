@@ -428,6 +428,10 @@ namespace Rebex.Net
 		{
 			get
 			{
+				if (this.legacy != null && this.legacy.Buffered > 0)
+				{
+					return this.legacy.Buffered;
+				}
 				if (this.impl != null)
 				{
 					return this.impl.Available;
@@ -562,6 +566,10 @@ namespace Rebex.Net
 		public bool Poll(int microSeconds, SocketSelectMode mode)
 		{
 			this.VerifyDisposed();
+			if (this.legacy != null && mode == SocketSelectMode.SelectRead && this.legacy.Buffered > 0)
+			{
+				return true;
+			}
 			if (this.impl != null)
 			{
 				return this.impl.Poll(microSeconds, mode);
