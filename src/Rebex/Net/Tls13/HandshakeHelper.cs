@@ -451,18 +451,18 @@ namespace Rebex.Net.Tls13
         }
 
         /// <summary>
-        /// The signature settings of the scheme: its hash, RSA-PSS with a salt as long as the hash (RFC 8446, 4.2.3), or no padding.
+        /// The signature settings of the scheme: its hash, RSA-PSS with a salt as long as the hash (RFC 8446, 4.2.3), or no padding;
+        /// ML-DSA, which has no hash, signs the message whole.
         /// </summary>
         private static SignatureParameters CreateSignatureParameters(BidirSignatureAlgorithm algorithm)
         {
-            SignatureFormat format = GetSignatureFormat(algorithm);
             switch (GetHashAlgorithmId(algorithm))
             {
                 case HashingAlgorithmId.SHA1: return CreateSignatureParameters(algorithm, SignatureHashAlgorithm.SHA1, 20);
                 case HashingAlgorithmId.SHA256: return CreateSignatureParameters(algorithm, SignatureHashAlgorithm.SHA256, 32);
                 case HashingAlgorithmId.SHA384: return CreateSignatureParameters(algorithm, SignatureHashAlgorithm.SHA384, 48);
                 case HashingAlgorithmId.SHA512: return CreateSignatureParameters(algorithm, SignatureHashAlgorithm.SHA512, 64);
-                default: return format == SignatureFormat.Raw ? SignatureParameters.Create(SignatureHashAlgorithm.Unsupported, AsymmetricKeyAlgorithmId.MLDsa) : SignatureParameters.CreateDefault();
+                default: return SignatureParameters.Create(SignatureHashAlgorithm.Unsupported, AsymmetricKeyAlgorithmId.MLDsa);
             }
         }
 
