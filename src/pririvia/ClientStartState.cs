@@ -135,6 +135,10 @@ namespace pririvia
 			{
 				suiteCodes[i] = (ushort)suites[i];
 			}
+			if (settings.vsosv.qzdkg.bofex(sfjwy.ksvou) && settings.bseze.nfdht)
+			{
+				suiteCodes = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(suiteCodes, Tls12Client.GetLegacySuiteCodes(settings.bseze.bxzeb())));
+			}
 			return new bnhng(sfjwy.ksvou, random, sessionId, suiteCodes, new byte[] { 0 }, extensions, truncated ? preSharedKey : snefs<pwhdy>.mxgcc);
 		}
 	}
