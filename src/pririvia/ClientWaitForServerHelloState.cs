@@ -10,7 +10,8 @@ namespace pririvia
 	/// <summary>
 	/// The client waits for the ServerHello (RFC 8446, 4.1.3). A HelloRetryRequest gets a second
 	/// ClientHello with a key share of the group the server asks for and its cookie; a
-	/// ServerHello gets the handshake keys from the key share the server answered.
+	/// ServerHello gets the handshake keys from the key share the server answered and, when it
+	/// selects the offered pre-shared key, from that key too (or from it alone with psk_ke).
 	/// </summary>
 	internal class ClientWaitForServerHelloState : gqvsh
 	{
@@ -53,13 +54,15 @@ namespace pririvia
 				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello selected another cipher suite than HelloRetryRequest.");
 			}
 			snefs<TlsExtension> keyShareExtension = serverHello.wxrpn(ulljb.ifyos);
-			if (keyShareExtension.wihny)
+			snefs<TlsExtension> modes = clientHello.wxrpn(ulljb.bxyrf);
+			bool pskOnly = keyShareExtension.wihny && serverHello.fejid(ulljb.bdmnd) && modes.nfdht && modes.bxzeb().balyw<cawsf>().cswhn();
+			if (keyShareExtension.wihny && !pskOnly)
 			{
 				return tydyl.dnghv("ClientWaitForServerHelloState - ServerHello has no key_share.", lavsw.MissingExtension, null);
 			}
-			KeyShareEntry serverShare = keyShareExtension.bxzeb().balyw<KeyShareServerHelloExtension>().ServerShare;
-			icdfv ownShare = channel.KeyShares.Find(share => share.qguky == serverShare.Group);
-			if (ownShare == null || !channel.KeyPairs.IsOtherPartyKeyValid(kzcfd.txvgr, serverShare.Group, serverShare.KeyExchange))
+			KeyShareEntry serverShare = pskOnly ? default(KeyShareEntry) : keyShareExtension.bxzeb().balyw<KeyShareServerHelloExtension>().ServerShare;
+			icdfv ownShare = pskOnly ? null : channel.KeyShares.Find(share => share.qguky == serverShare.Group);
+			if (!pskOnly && (ownShare == null || !channel.KeyPairs.IsOtherPartyKeyValid(kzcfd.txvgr, serverShare.Group, serverShare.KeyExchange)))
 			{
 				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello key_share is not of an offered group or is not valid.");
 			}
@@ -90,17 +93,24 @@ namespace pririvia
 				channel.PskAccepted = true;
 			}
 			jpvze keys;
-			using (icdfv sharedKeys = ownShare.WithOtherPartyPublicKey(serverShare.KeyExchange, kzcfd.txvgr))
+			jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, psk, transcript);
+			if (pskOnly)
 			{
-				jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, psk, transcript);
-				keys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, serverShare.Group, suite);
+				keys = channel.KeySchedule.tjtoq(early, transcript, snefs<icdfv>.mxgcc, null, suite);
+			}
+			else
+			{
+				using (icdfv sharedKeys = ownShare.WithOtherPartyPublicKey(serverShare.KeyExchange, kzcfd.txvgr))
+				{
+					keys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, serverShare.Group, suite);
+				}
 			}
 			channel.HandshakeKeys = keys;
 			channel.Keys = keys;
 			snefs<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
-				session.bxzeb().coorl = TlsUtils.CreateCipher(sfjwy.qwamk, serverShare.Group, suite);
+				session.bxzeb().coorl = TlsUtils.CreateCipher(sfjwy.qwamk, pskOnly ? ihvgf.axptm : serverShare.Group, suite);
 			}
 			return new rmjbh(this.Next(kpxxc.vzwmw), medna.rrboy<mziyi>(), keys);
 		}

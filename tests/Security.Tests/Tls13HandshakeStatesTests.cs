@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using pririvia;
 using Rebex.Net;
 using Rebex.Net.Tls13;
+using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 using Rebex.Security.Certificates;
 using Xunit;
 using nkpvi = Rebex.Net.HandshakeType;
@@ -178,10 +179,10 @@ namespace Security.Tests
 
 		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, params ihvgf[] groups)
 		{
-			return Connect(stream, verifier, out session, own, null, groups);
+			return Connect(stream, verifier, out session, own, null, false, groups);
 		}
 
-		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, pnjfi ticket, params ihvgf[] groups)
+		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, pnjfi ticket, bool pskOnly, params ihvgf[] groups)
 		{
 			var parameters = new TlsParameters { CertificateVerifier = verifier, Certificate = own };
 			parameters.SetApplicationLayerProtocols("x-test");
@@ -198,6 +199,7 @@ namespace Security.Tests
 			if (ticket != null)
 			{
 				settings.gnuzd = ticket;
+				settings.ncuwj = pskOnly ? PskKeyExchangeMode.psk_ke : PskKeyExchangeMode.psk_dhe_ke;
 			}
 			var client = new Client(stream, new nfiqc().xesto(1, services, new volla(typeof(Tls13HandshakeStatesTests))), kpxxc.opdko);
 			client.Handle(new wvcwy(settings));
@@ -292,7 +294,8 @@ namespace Security.Tests
 		// openssl s_server with only P-384 answers the x25519 key share with a HelloRetryRequest;
 		// the second ClientHello carries a P-384 share and the page arrives. A second connection
 		// offers the session ticket of the first: the server resumes by PSK (psk_dhe_ke, the binder
-		// computed again after the HelloRetryRequest) and sends no certificate.
+		// computed again after the HelloRetryRequest) and sends no certificate; a third offers only
+		// psk_ke and resumes with no key exchange.
 		[Fact]
 		public void HelloRetryRequestFromOpenssl()
 		{
@@ -305,7 +308,7 @@ namespace Security.Tests
 			int port = ((IPEndPoint)free.LocalEndpoint).Port;
 			free.Stop();
 			var info = new System.Diagnostics.ProcessStartInfo("openssl") { WorkingDirectory = directory, RedirectStandardOutput = true, RedirectStandardError = true };
-			foreach (string arg in new[] { "s_server", "-tls1_3", "-groups", "P-384", "-www", "-cert", "cert.pem", "-key", "key.pem", "-accept", "127.0.0.1:" + port })
+			foreach (string arg in new[] { "s_server", "-tls1_3", "-groups", "P-384", "-allow_no_dhe_kex", "-www", "-cert", "cert.pem", "-key", "key.pem", "-accept", "127.0.0.1:" + port })
 			{
 				info.ArgumentList.Add(arg);
 			}
@@ -313,7 +316,7 @@ namespace Security.Tests
 			try
 			{
 				pnjfi ticket = null;
-				for (int connection = 0; connection < 2; connection++)
+				for (int connection = 0; connection < 3; connection++)
 				{
 					using var tcp = new TcpClient();
 					for (int i = 0; !tcp.Connected; i++)
@@ -328,7 +331,7 @@ namespace Security.Tests
 						}
 					}
 					hqsjc session;
-					Client client = Connect(tcp.GetStream(), new Verifier(), out session, null, ticket, ihvgf.x25519);
+					Client client = Connect(tcp.GetStream(), new Verifier(), out session, null, ticket, connection == 2, ihvgf.x25519);
 					Assert.Equal(kpxxc.opdko, client.State);
 					client.Send("GET / HTTP/1.0\r\n\r\n");
 					Assert.StartsWith("HTTP/1.0 200 ok", client.Receive());
