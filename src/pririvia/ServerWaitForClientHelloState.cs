@@ -1,5 +1,6 @@
 using nkpvi = Rebex.Net.HandshakeType;
 using System;
+using System.Collections.Generic;
 using System.Security.Cryptography;
 using HttpLib;
 using Rebex.Net;
@@ -14,7 +15,8 @@ namespace pririvia
 	/// the signature scheme: a client without a key share of a common group gets one
 	/// HelloRetryRequest; otherwise the server sends its flight, ServerHello in plaintext and
 	/// EncryptedExtensions, Certificate, CertificateVerify and Finished under the handshake keys,
-	/// and waits for the client's Finished.
+	/// and waits for the client's Finished. A pre-shared key of a ticket this server issued, whose
+	/// binder verifies, resumes the session: the certificate messages are left out.
 	/// </summary>
 	internal class ServerWaitForClientHelloState : gqvsh
 	{
@@ -81,6 +83,11 @@ namespace pririvia
 					retryGroup = info.vjadx;
 				}
 			}
+			flzud<snefs<pnjfi>> resumption = shareFound ? this.AcceptTicket(clientHello, suite) : snefs<pnjfi>.mxgcc;
+			if (resumption.xphpp)
+			{
+				return resumption.dubsm;
+			}
 			this.jfnwm(clientHello);
 			if (!shareFound)
 			{
@@ -136,7 +143,35 @@ namespace pririvia
 					session.bxzeb().ceozc = chosen;
 				}
 			}
-			return this.Flight(clientHello, suite, clientShare, chain, scheme.bxzeb(), alpn);
+			return this.Flight(clientHello, suite, clientShare, chain, scheme.bxzeb(), alpn, resumption.swmhi);
+		}
+
+		// The ticket of the client's first pre-shared key (RFC 8446, 4.2.11) when this server issued
+		// it for a suite of the same hash and the client allows psk_dhe_ke; its binder must verify.
+		private flzud<snefs<pnjfi>> AcceptTicket(bnhng clientHello, StandardCipherSuite suite)
+		{
+			rwcgu channel = this.Channel;
+			snefs<TlsExtension> offered = clientHello.wxrpn(ulljb.bdmnd);
+			snefs<TlsExtension> modes = clientHello.wxrpn(ulljb.bxyrf);
+			if (offered.wihny || modes.wihny || !modes.bxzeb().balyw<cawsf>().mqpxg())
+			{
+				return snefs<pnjfi>.mxgcc;
+			}
+			pwhdy preSharedKey = offered.bxzeb().balyw<pwhdy>();
+			zcjtj cache = this.uqytf.mdbnt.nfdht ? this.uqytf.mdbnt.bxzeb() : Tls13TicketCache.Shared;
+			snefs<pnjfi> ticket = cache.Find(preSharedKey.Offered.Identities[0].Identity);
+			if (ticket.wihny || channel.HashWith(ticket.bxzeb().Suite, tzply<byte>.mlqfs).dmcyi != channel.HashWith(suite, tzply<byte>.mlqfs).dmcyi)
+			{
+				return snefs<pnjfi>.mxgcc;
+			}
+			tzply<byte> encoded = clientHello.jqwbb;
+			retps hash = channel.HashWith(suite, encoded.etzdn(0, encoded.igxxi - preSharedKey.aucuy()));
+			jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(ticket.bxzeb().Psk), hash);
+			if (!CryptographicOperations.FixedTimeEquals(rwcgu.Hmac(early.gjwzy.ypqon, hash), preSharedKey.Offered.Binders[0].Value.dtjxj()))
+			{
+				return tydyl.qsxhk("ServerWaitForClientHelloState - The PSK binder does not verify.");
+			}
+			return new snefs<pnjfi>(ticket.bxzeb());
 		}
 
 		private flzud<rmjbh> Retry(bnhng clientHello, StandardCipherSuite suite, ihvgf group)
@@ -152,7 +187,7 @@ namespace pririvia
 			return new rmjbh(this, new mziyi(retryRequest, snefs<jpvze>.mxgcc), snefs<jpvze>.mxgcc);
 		}
 
-		private flzud<rmjbh> Flight(bnhng clientHello, StandardCipherSuite suite, KeyShareEntry clientShare, CertificateChain chain, bqhyc scheme, snefs<TlsExtension> alpn)
+		private flzud<rmjbh> Flight(bnhng clientHello, StandardCipherSuite suite, KeyShareEntry clientShare, CertificateChain chain, bqhyc scheme, snefs<TlsExtension> alpn, snefs<pnjfi> ticket)
 		{
 			rwcgu channel = this.Channel;
 			if (!channel.Retried)
@@ -166,13 +201,17 @@ namespace pririvia
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
 			extensions.AddUnique(new xwuwx((jxaao<sfjwy>)sfjwy.qwamk, nkpvi.ServerHello));
 			extensions.AddUnique(new KeyShareServerHelloExtension(new KeyShareEntry(clientShare.Group, serverShare), nkpvi.ServerHello));
+			if (ticket.nfdht)
+			{
+				extensions.AddUnique(new pwhdy((ushort)0, nkpvi.ServerHello));
+			}
 			dqnuj serverHello = new dqnuj(sfjwy.ksvou, RandomNumberGenerator.GetBytes(RandomLength), clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(serverHello);
 			retps transcript = this.enxnb.bxzeb();
 			jpvze handshakeKeys;
 			using (sharedKeys)
 			{
-				jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(tzply<byte>.mlqfs), transcript);
+				jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(ticket.nfdht ? (tzply<byte>)ticket.bxzeb().Psk : tzply<byte>.mlqfs), transcript);
 				handshakeKeys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, clientShare.Group, suite);
 			}
 			channel.HandshakeKeys = handshakeKeys;
@@ -189,25 +228,26 @@ namespace pririvia
 			}
 			kybxk encryptedExtensions = new kybxk(encrypted);
 			this.jfnwm(encryptedExtensions);
-			hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, tzply<byte>.mlqfs, kzcfd.txvgr);
-			this.jfnwm(certificateMessage);
-			tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme, (tzply<byte>)transcript.oydnr, kzcfd.txvgr);
-			qiibd certificateVerify = new qiibd(scheme, signature);
-			this.jfnwm(certificateVerify);
+			List<mziyi> flight = new List<mziyi>();
+			flight.Add(new mziyi(serverHello, snefs<jpvze>.mxgcc));
+			flight.Add(new mziyi(encryptedExtensions, handshakeKeys));
+			if (ticket.wihny)
+			{
+				hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, tzply<byte>.mlqfs, kzcfd.txvgr);
+				this.jfnwm(certificateMessage);
+				tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme, (tzply<byte>)transcript.oydnr, kzcfd.txvgr);
+				qiibd certificateVerify = new qiibd(scheme, signature);
+				this.jfnwm(certificateVerify);
+				flight.Add(new mziyi(certificateMessage, handshakeKeys));
+				flight.Add(new mziyi(certificateVerify, handshakeKeys));
+			}
 			Tls13FinishedMessage finished = new Tls13FinishedMessage(channel.VerifyData(handshakeKeys.gjwzy.opuvg));
 			this.jfnwm(finished);
 			jpvze applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
 			jpvze keys = channel.KeySchedule.iyazq(handshakeKeys, applicationKeys);
 			channel.Keys = keys;
-			mziyi[] flight =
-			{
-				new mziyi(serverHello, snefs<jpvze>.mxgcc),
-				new mziyi(encryptedExtensions, handshakeKeys),
-				new mziyi(certificateMessage, handshakeKeys),
-				new mziyi(certificateVerify, handshakeKeys),
-				new mziyi(finished, handshakeKeys),
-			};
-			return new rmjbh(this.Next(kpxxc.vlthb), flight, keys);
+			flight.Add(new mziyi(finished, handshakeKeys));
+			return new rmjbh(this.Next(kpxxc.vlthb), flight.ToArray(), keys);
 		}
 	}
 }

@@ -83,5 +83,76 @@ namespace Security.Tests
 			server.Close();
 			listener.Stop();
 		}
+
+		// The session of a first connection resumes the second by PSK against the project's own
+		// server: no certificate is sent; a ticket whose key was changed fails the binder check, and
+		// the server refuses with decrypt_error.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public async Task OwnClientResumesWithOwnServer(bool changedKey)
+		{
+			using var key = RSA.Create(2048);
+			var request = new CertificateRequest("CN=localhost", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+			using var certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1));
+			var chain = new CertificateChain();
+			chain.Add(Certificate.tyrcu(certificate.RawData, new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(key.ExportParameters(true)), false));
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			TlsSession session = null;
+			try
+			{
+				for (int connection = 0; connection < 2; connection++)
+				{
+					Task<TlsClientSocket> client = Task.Run(() =>
+					{
+						var socket = new TlsClientSocket();
+						socket.Parameters.Version = TlsVersion.TLS13;
+						socket.Parameters.Session = session;
+						socket.ValidatingCertificate += (s, e) => e.Accept();
+						socket.Connect("127.0.0.1", port);
+						if (connection == 1 && changedKey)
+						{
+							Assert.Contains("alert 51", Assert.ThrowsAny<TlsException>(() => socket.Negotiate()).Message);
+							return socket;
+						}
+						socket.Negotiate();
+						byte[] b = new byte[1];
+						socket.Receive(b, 0, 1);
+						return socket;
+					});
+					var server = new TlsServerSocket(listener.AcceptSocket());
+					server.Parameters.Version = TlsVersion.TLS13;
+					server.Parameters.Certificate = chain;
+					if (connection == 1 && changedKey)
+					{
+						Assert.ThrowsAny<TlsException>(() => server.Negotiate());
+						(await client).Close();
+						server.Close();
+						return;
+					}
+					server.Negotiate();
+					server.Send(new byte[] { 1 }, 0, 1);
+					TlsClientSocket done = await client;
+					Assert.Equal(connection == 0, done.RemoteCertificate != null);
+					session = done.Session;
+					Assert.NotNull(session);
+					if (changedKey)
+					{
+						pririvia.pnjfi ticket = session.PskTicket.bxzeb();
+						byte[] psk = (byte[])ticket.Psk.Clone();
+						psk[0] ^= 1;
+						session = new TlsSession(new pririvia.pnjfi(ticket.Ticket, psk, ticket.Suite, ticket.AgeAdd, ticket.Lifetime, ticket.Received));
+					}
+					done.Close();
+					server.Close();
+				}
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
 	}
 }
