@@ -18,8 +18,9 @@ namespace pririvia
 	internal sealed class Tls12Server : Tls12Channel
 	{
 		private readonly byte[] receivedHello;
+		private readonly TlsSocket socket;
 
-		public Tls12Server(Stream stream, TlsParameters parameters) : this(stream, parameters, null)
+		public Tls12Server(Stream stream, TlsParameters parameters) : this(stream, parameters, null, null)
 		{
 		}
 
@@ -27,8 +28,9 @@ namespace pririvia
 		/// A server that goes on from a ClientHello already read (by a TLS 1.3 server that found the client
 		/// speaks an older version); the stream gives the bytes read after it first.
 		/// </summary>
-		public Tls12Server(Stream stream, TlsParameters parameters, byte[] receivedHello) : base(stream, parameters, TlsConnectionEnd.Server)
+		public Tls12Server(Stream stream, TlsParameters parameters, TlsSocket socket, byte[] receivedHello) : base(stream, parameters, TlsConnectionEnd.Server)
 		{
+			this.socket = socket;
 			this.receivedHello = receivedHello;
 		}
 
@@ -74,7 +76,8 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// Whether the server asks the client for a certificate (CertificateRequest).
+		/// Whether the server asks the client for a certificate (CertificateRequest), as it also does when
+		/// <see cref="TlsParameters.AcceptableAuthorities"/> are set.
 		/// </summary>
 		public bool RequestClientCertificate { get; set; }
 
@@ -213,11 +216,12 @@ namespace pririvia
 					byte[] signature = TlsSignature.Sign(leaf, scheme, ahynv.dhset(ahynv.dhset(this.clientRandom, this.serverRandom), signed));
 					this.Send(new ServerKeyExchangeMessage(signed, scheme, signature));
 				}
-				if (this.RequestClientCertificate)
+				bool requestCertificate = this.RequestClientCertificate || this.parameters.AcceptableAuthorities != null;
+				if (requestCertificate)
 					this.Send(new qjrmj(this.parameters.qjmgo(), this.protocol));
 				this.Send(new bovos());
 
-				if (this.RequestClientCertificate)
+				if (requestCertificate)
 				{
 					data = this.Receive(out type);
 					if (type != HandshakeType.Certificate)
@@ -225,6 +229,10 @@ namespace pririvia
 					izeuw certificate = new izeuw(data, 0, data.Length);
 					this.remoteChain = certificate.ihlwi();
 					this.Accept(certificate, data);
+					ICertificateVerifier verifier = this.parameters.CertificateVerifier;
+					TlsCertificateAcceptance acceptance = verifier == null ? TlsCertificateAcceptance.Accept : verifier.Verify(this.socket, null, this.remoteChain);
+					if (acceptance != TlsCertificateAcceptance.Accept)
+						throw new TlsException(this.remoteChain == null ? szats.HandshakeFailure : szats.BadCertificate, fpyaw.qkhgj("Client certificate was rejected by the verifier because of {0}.", acceptance));
 				}
 				data = this.Receive(out type);
 				if (type != HandshakeType.ClientKeyExchange)

@@ -142,6 +142,7 @@ namespace Security.Tests
 			TlsParameters parameters = new TlsParameters();
 			parameters.Certificate = ToChain(RsaCertificate.Value);
 			parameters.SetApplicationLayerProtocols("h2", "http/1.1");
+			parameters.CertificateVerifier = new AcceptAll();
 			OverLoopback(
 				tcp =>
 				{
@@ -179,6 +180,7 @@ namespace Security.Tests
 		{
 			TlsParameters serverParameters = new TlsParameters();
 			serverParameters.AllowedSuites = TlsCipherSuite.All;
+			serverParameters.CertificateVerifier = new AcceptAll();
 			serverParameters.Certificate = ToChain(RsaCertificate.Value);
 			TlsParameters clientParameters = ClientParameters(TlsVersion.TLS12, TlsCipherSuite.RSA_WITH_3DES_EDE_CBC_SHA);
 			clientParameters.Certificate = ToChain(EcdsaCertificate.Value);

@@ -305,7 +305,7 @@ namespace Rebex.Net
 			TlsParameters negotiated = this.parameters ?? this.GetParameters();
 			if (this.Entity == TlsConnectionEnd.Server)
 			{
-				this.legacy = new pririvia.Tls12Server(stream, negotiated, hello);
+				this.legacy = new pririvia.Tls12Server(stream, negotiated, this, hello);
 			}
 			else
 			{
