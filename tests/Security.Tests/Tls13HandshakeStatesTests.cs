@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using pririvia;
 using Rebex.Net;
 using Rebex.Net.Tls13;
+using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 using Rebex.Security.Certificates;
 using Xunit;
 using nkpvi = Rebex.Net.HandshakeType;
@@ -44,6 +45,7 @@ namespace Security.Tests
 			private readonly kpxxc connected;
 			private nzyoa state;
 			private jpvze keys;
+			private byte[] pending = new byte[0];
 
 			public Client(Stream stream, nzyoa start, kpxxc connected)
 			{
@@ -147,9 +149,19 @@ namespace Security.Tests
 						Assert.True(read.swmhi.ajzmt == nxyxe.Handshake, read.swmhi.ajzmt + " " + Convert.ToHexString(read.swmhi.uizqx.dtjxj()));
 						content = read.swmhi.uizqx.dtjxj();
 					}
+					byte[] joined = new byte[this.pending.Length + content.igxxi];
+					this.pending.CopyTo(joined, 0);
+					content.dtjxj().CopyTo(joined, this.pending.Length);
+					content = joined;
+					this.pending = new byte[0];
 					while (content.igxxi > 0)
 					{
 						tujim<hzdzu> message = this.reader.pnvjz(content);
+						if (message.glner.wihny)
+						{
+							this.pending = content.dtjxj();
+							break;
+						}
 						content = message.cnbvr;
 						this.Handle(message.glner.bxzeb());
 					}
@@ -165,9 +177,14 @@ namespace Security.Tests
 			}
 		}
 
-		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, params ihvgf[] groups)
+		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, params ihvgf[] groups)
 		{
-			var parameters = new TlsParameters { CertificateVerifier = verifier };
+			return Connect(stream, verifier, out session, own, null, false, groups);
+		}
+
+		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, pnjfi ticket, bool pskOnly, params ihvgf[] groups)
+		{
+			var parameters = new TlsParameters { CertificateVerifier = verifier, Certificate = own };
 			parameters.SetApplicationLayerProtocols("x-test");
 			session = new hqsjc();
 			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
@@ -179,17 +196,29 @@ namespace Security.Tests
 			settings.lqxkc = new rooav("localhost");
 			settings.vsosv = sfjwy.qwamk;
 			settings.bseze = parameters;
+			if (ticket != null)
+			{
+				settings.gnuzd = ticket;
+				settings.ncuwj = pskOnly ? PskKeyExchangeMode.psk_ke : PskKeyExchangeMode.psk_dhe_ke;
+			}
 			var client = new Client(stream, new nfiqc().xesto(1, services, new volla(typeof(Tls13HandshakeStatesTests))), kpxxc.opdko);
 			client.Handle(new wvcwy(settings));
 			client.Receive(true);
 			return client;
 		}
 
-		private static X509Certificate2 CreateCertificate()
+		private static CertificateChain WithKey(X509Certificate2 certificate)
+		{
+			var chain = new CertificateChain();
+			chain.Add(Certificate.tyrcu(certificate.RawData, new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(certificate.GetRSAPrivateKey().ExportParameters(true)), false));
+			return chain;
+		}
+
+		private static X509Certificate2 CreateCertificate(string name = "localhost")
 		{
 			using (RSA rsa = RSA.Create(2048))
 			{
-				var request = new CertificateRequest("CN=localhost", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+				var request = new CertificateRequest("CN=" + name, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
 				using (X509Certificate2 certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1)))
 				{
 					return X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pfx), null);
@@ -199,7 +228,8 @@ namespace Security.Tests
 
 		// A handshake with .NET's SslStream as the TLS 1.3 server: ClientHello with key shares,
 		// the server's flight checked (certificate through the verifier, CertificateVerify,
-		// Finished), ALPN agreed, then a KeyUpdate that asks the server for one too, and application
+		// Finished), the client's certificate and CertificateVerify that the server asks for, ALPN
+		// agreed, then a KeyUpdate that asks the server for one too, and application
 		// data both ways under the updated keys. A certificate that the verifier does not accept
 		// ends the handshake with unknown_ca.
 		[Theory]
@@ -208,6 +238,8 @@ namespace Security.Tests
 		public async Task HandshakeWithSslStreamServer(bool trusted)
 		{
 			using X509Certificate2 certificate = CreateCertificate();
+			using X509Certificate2 clientCertificate = CreateCertificate("client");
+			string clientSubject = null;
 			var listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
 			Task server = Task.Run(async () =>
@@ -219,6 +251,8 @@ namespace Security.Tests
 					ServerCertificate = certificate,
 					EnabledSslProtocols = SslProtocols.Tls13,
 					ApplicationProtocols = new List<SslApplicationProtocol> { new SslApplicationProtocol("x-test") },
+					ClientCertificateRequired = true,
+					RemoteCertificateValidationCallback = (sender, remote, chain, errors) => (clientSubject = remote.Subject) != null,
 				});
 				if (!trusted)
 				{
@@ -234,7 +268,7 @@ namespace Security.Tests
 				await tcp.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
 				var verifier = new Verifier { Answer = trusted ? TlsCertificateAcceptance.Accept : TlsCertificateAcceptance.UnknownAuthority };
 				hqsjc session;
-				Client client = Connect(tcp.GetStream(), verifier, out session, ihvgf.x25519);
+				Client client = Connect(tcp.GetStream(), verifier, out session, WithKey(clientCertificate), ihvgf.x25519);
 				if (!trusted)
 				{
 					Assert.Equal(lavsw.UnknownCa, client.Error.pmgrk.bxzeb().dmuvu);
@@ -248,6 +282,7 @@ namespace Security.Tests
 				Assert.Equal("localhost", verifier.CommonName);
 				Assert.Equal("CN=localhost", verifier.Chain.LeafCertificate.GetSubjectName());
 				Assert.Equal(TlsProtocol.TLS13, session.coorl.bxzeb().Protocol);
+				Assert.Equal("CN=client", clientSubject);
 				await server;
 			}
 			finally
@@ -257,7 +292,10 @@ namespace Security.Tests
 		}
 
 		// openssl s_server with only P-384 answers the x25519 key share with a HelloRetryRequest;
-		// the second ClientHello carries a P-384 share and the page arrives.
+		// the second ClientHello carries a P-384 share and the page arrives. A second connection
+		// offers the session ticket of the first: the server resumes by PSK (psk_dhe_ke, the binder
+		// computed again after the HelloRetryRequest) and sends no certificate; a third offers only
+		// psk_ke and resumes with no key exchange.
 		[Fact]
 		public void HelloRetryRequestFromOpenssl()
 		{
@@ -270,30 +308,37 @@ namespace Security.Tests
 			int port = ((IPEndPoint)free.LocalEndpoint).Port;
 			free.Stop();
 			var info = new System.Diagnostics.ProcessStartInfo("openssl") { WorkingDirectory = directory, RedirectStandardOutput = true, RedirectStandardError = true };
-			foreach (string arg in new[] { "s_server", "-tls1_3", "-groups", "P-384", "-www", "-cert", "cert.pem", "-key", "key.pem", "-accept", "127.0.0.1:" + port })
+			foreach (string arg in new[] { "s_server", "-tls1_3", "-groups", "P-384", "-allow_no_dhe_kex", "-www", "-cert", "cert.pem", "-key", "key.pem", "-accept", "127.0.0.1:" + port })
 			{
 				info.ArgumentList.Add(arg);
 			}
 			using var server = System.Diagnostics.Process.Start(info);
 			try
 			{
-				using var tcp = new TcpClient();
-				for (int i = 0; !tcp.Connected; i++)
+				pnjfi ticket = null;
+				for (int connection = 0; connection < 3; connection++)
 				{
-					try
+					using var tcp = new TcpClient();
+					for (int i = 0; !tcp.Connected; i++)
 					{
-						tcp.Connect(IPAddress.Loopback, port);
+						try
+						{
+							tcp.Connect(IPAddress.Loopback, port);
+						}
+						catch (SocketException) when (i < 50)
+						{
+							System.Threading.Thread.Sleep(100);
+						}
 					}
-					catch (SocketException) when (i < 50)
-					{
-						System.Threading.Thread.Sleep(100);
-					}
+					hqsjc session;
+					Client client = Connect(tcp.GetStream(), new Verifier(), out session, null, ticket, connection == 2, ihvgf.x25519);
+					Assert.Equal(kpxxc.opdko, client.State);
+					client.Send("GET / HTTP/1.0\r\n\r\n");
+					Assert.StartsWith("HTTP/1.0 200 ok", client.Receive());
+					Assert.Equal(connection == 0, session.aanjd.igxxi > 0);
+					ticket = session.aotnq;
+					Assert.NotNull(ticket);
 				}
-				hqsjc session;
-				Client client = Connect(tcp.GetStream(), new Verifier(), out session, ihvgf.x25519);
-				Assert.Equal(kpxxc.opdko, client.State);
-				client.Send("GET / HTTP/1.0\r\n\r\n");
-				Assert.StartsWith("HTTP/1.0 200 ok", client.Receive());
 			}
 			finally
 			{
@@ -312,9 +357,7 @@ namespace Security.Tests
 		public async Task ServerStatesHandshake(bool sslStreamClient)
 		{
 			using X509Certificate2 certificate = CreateCertificate();
-			var chain = new CertificateChain();
-			chain.Add(Certificate.tyrcu(certificate.RawData, new Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo(certificate.GetRSAPrivateKey().ExportParameters(true)), false));
-			var parameters = new TlsParameters { Certificate = chain };
+			var parameters = new TlsParameters { Certificate = WithKey(certificate) };
 			parameters.SetApplicationLayerProtocols("x-test");
 			var session = new hqsjc();
 			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
@@ -335,7 +378,7 @@ namespace Security.Tests
 					if (!sslStreamClient)
 					{
 						hqsjc clientSession;
-						Client client = Connect(tcp.GetStream(), new Verifier(), out clientSession, ihvgf.x25519);
+						Client client = Connect(tcp.GetStream(), new Verifier(), out clientSession, null, ihvgf.x25519);
 						client.Send("ping");
 						return client.Receive();
 					}

@@ -110,9 +110,6 @@ namespace Rebex.Net
 		}
 
 		/// <summary>
-		/// Returns the TLS session saved under the key, or null.
-		/// </summary>
-		/// <summary>
 		/// Occurs when the certificate of an https server is being validated; the handler accepts or
 		/// rejects it, or leaves it to the settings' verifier.
 		/// </summary>
@@ -141,6 +138,9 @@ namespace Rebex.Net
 			get { return this.settings; }
 		}
 
+		/// <summary>
+		/// Returns the TLS session saved under the key, or null.
+		/// </summary>
 		internal TlsSession jwehz(string key)
 		{
 			return this.tlsSessions.CheckAndGet(key);
@@ -199,6 +199,8 @@ namespace Rebex.Net
 			connector.LogWriter.Writer = this.logger;
 			connector.Released = (released, reusable) =>
 			{
+				// the server's session ticket comes with the response: save the session now
+				((vfdli)released).qjzpg();
 				if (!reusable)
 				{
 					return;
