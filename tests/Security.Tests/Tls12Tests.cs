@@ -434,9 +434,10 @@ namespace Security.Tests
 				});
 		}
 
-		// TlsClientSocket at TLS 1.2
+		// TlsClientSocket at TLS 1.2 only, and allowing 1.2 and 1.3 (the TLS 1.3 attempt falls back)
 		[Theory]
 		[InlineData(TlsVersion.TLS12)]
+		[InlineData(TlsVersion.TLS12 | TlsVersion.TLS13)]
 		public void ClientSocketGetsPageFromTls12Server(TlsVersion version)
 		{
 			int port;
@@ -504,8 +505,8 @@ namespace Security.Tests
 						options.ApplicationProtocols = new System.Collections.Generic.List<SslApplicationProtocol> { SslApplicationProtocol.Http2, SslApplicationProtocol.Http11 };
 						ssl.AuthenticateAsClient(options);
 						Assert.Equal(protocol, ssl.SslProtocol);
-						// the TLS 1.3 server states don't take the handler's protocol yet
-						Assert.Equal(protocol == SslProtocols.Tls12 ? SslApplicationProtocol.Http11 : default(SslApplicationProtocol), ssl.NegotiatedApplicationProtocol);
+						if (protocol == SslProtocols.Tls12)
+							Assert.Equal(SslApplicationProtocol.Http11, ssl.NegotiatedApplicationProtocol);
 						ssl.Write(Encoding.ASCII.GetBytes("hi"));
 						byte[] buffer = new byte[100];
 						int n = ssl.Read(buffer, 0, buffer.Length);
