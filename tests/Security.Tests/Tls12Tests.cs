@@ -255,39 +255,38 @@ namespace Security.Tests
 			return process;
 		}
 
+		// TlsClientSocket gets a page from openssl s_server and resumes the session on a second connection;
+		// allowing TLS 1.3 too, it reaches the TLS 1.2 server through the fallback (no resumption: the TLS 1.3
+		// ClientHello carries its own session id)
 		[Theory]
-		[InlineData("-tls1_2", "ECDHE-ECDSA-CHACHA20-POLY1305", true, "ECDHE_ECDSA_WITH_CHACHA20_POLY1305_SHA256")]
-		[InlineData("-tls1_2", "DHE-RSA-AES256-SHA256", false, "DHE_RSA_WITH_AES_256_CBC_SHA256")]
-		[InlineData("-tls1_1", "ECDHE-RSA-AES256-SHA", false, "ECDHE_RSA_WITH_AES_256_CBC_SHA")]
-		[InlineData("-tls1", "AES128-SHA", false, "RSA_WITH_AES_128_CBC_SHA")]
-		public void ClientGetsPageFromOpenSslAndResumes(string version, string suite, bool ecdsa, string expected)
+		[InlineData("-tls1_2", "ECDHE-RSA-AES128-GCM-SHA256", false, "ECDHE_RSA_WITH_AES_128_GCM_SHA256", TlsVersion.TLS12 | TlsVersion.TLS13)]
+		[InlineData("-tls1_2", "ECDHE-ECDSA-CHACHA20-POLY1305", true, "ECDHE_ECDSA_WITH_CHACHA20_POLY1305_SHA256", TlsVersion.TLS12)]
+		[InlineData("-tls1_2", "DHE-RSA-AES256-SHA256", false, "DHE_RSA_WITH_AES_256_CBC_SHA256", TlsVersion.TLS12)]
+		[InlineData("-tls1_1", "ECDHE-RSA-AES256-SHA", false, "ECDHE_RSA_WITH_AES_256_CBC_SHA", TlsVersion.TLS11)]
+		[InlineData("-tls1", "AES128-SHA", false, "RSA_WITH_AES_128_CBC_SHA", TlsVersion.TLS10)]
+		public void ClientSocketGetsPageFromOpenSslAndResumes(string version, string suite, bool ecdsa, string expected, TlsVersion versions)
 		{
 			int port;
 			using (Process server = StartOpenSslServer((ecdsa ? EcdsaCertificate : RsaCertificate).Value, version, suite, out port))
 			{
 				try
 				{
-					TlsParameters parameters = ClientParameters(TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12);
 					TlsSession session = null;
 					for (int round = 0; round < 2; round++)
 					{
-						using (TcpClient tcp = new TcpClient())
-						{
-							tcp.Connect(IPAddress.Loopback, port);
-							using (Tls12Client client = new Tls12Client(tcp.GetStream(), parameters, null))
-							{
-								client.Negotiate();
-								Assert.Equal(expected, client.Cipher.SuiteId.ToString());
-								Assert.Equal(round == 1, client.IsResumed);
-								byte[] request = Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\n\r\n");
-								client.Send(request, 0, request.Length);
-								byte[] buffer = new byte[100];
-								Assert.StartsWith("HTTP/1.0 200", Encoding.ASCII.GetString(buffer, 0, client.Receive(buffer, 0, buffer.Length)));
-								session = client.Session;
-							}
-						}
-						parameters = ClientParameters(TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12);
-						parameters.Session = session;
+						TlsClientSocket socket = new TlsClientSocket();
+						socket.Parameters = ClientParameters(versions);
+						socket.Parameters.Session = session;
+						socket.Connect("127.0.0.1", port);
+						socket.Negotiate();
+						Assert.Equal(expected, socket.Cipher.SuiteId.ToString());
+						Assert.Equal(round == 1 && (versions & TlsVersion.TLS13) == 0, session != null && ReferenceEquals(session, socket.Session));
+						byte[] request = Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\n\r\n");
+						socket.Send(request, 0, request.Length);
+						byte[] buffer = new byte[100];
+						Assert.StartsWith("HTTP/1.0 200", Encoding.ASCII.GetString(buffer, 0, socket.Receive(buffer, 0, buffer.Length)));
+						session = socket.Session;
+						socket.Close();
 					}
 				}
 				finally
@@ -432,37 +431,6 @@ namespace Security.Tests
 						Assert.Equal(szats.BadCertificate, ex.Alert.Description);
 					}
 				});
-		}
-
-		// TlsClientSocket at TLS 1.2 only, and allowing 1.2 and 1.3 (the TLS 1.3 attempt falls back)
-		[Theory]
-		[InlineData(TlsVersion.TLS12)]
-		[InlineData(TlsVersion.TLS12 | TlsVersion.TLS13)]
-		public void ClientSocketGetsPageFromTls12Server(TlsVersion version)
-		{
-			int port;
-			using (Process server = StartOpenSslServer(RsaCertificate.Value, "-tls1_2", "ECDHE-RSA-AES128-GCM-SHA256", out port))
-			{
-				try
-				{
-					TlsClientSocket socket = new TlsClientSocket();
-					socket.Parameters.Version = version;
-					socket.Timeout = 5000;
-					socket.Parameters.CertificateVerifier = new AcceptAll();
-					socket.Connect("127.0.0.1", port);
-					socket.Negotiate();
-					Assert.Equal("ECDHE_RSA_WITH_AES_128_GCM_SHA256", socket.Cipher.SuiteId.ToString());
-					byte[] request = Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\n\r\n");
-					socket.Send(request, 0, request.Length);
-					byte[] buffer = new byte[100];
-					Assert.StartsWith("HTTP/1.0 200", Encoding.ASCII.GetString(buffer, 0, socket.Receive(buffer, 0, buffer.Length)));
-					socket.Close();
-				}
-				finally
-				{
-					server.Kill();
-				}
-			}
 		}
 
 		// TlsServerSocket allowing TLS 1.0-1.3 reads the ClientHello first: a TLS 1.2 client gets the TLS 1.2
