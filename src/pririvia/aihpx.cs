@@ -5,17 +5,14 @@ namespace pririvia
 	/// </summary>
 	internal sealed class aihpx
 	{
-		private static readonly aihpx Client = new aihpx(kzcfd.botwi, "client");
+		private static readonly aihpx Client = new aihpx("client");
 
-		private static readonly aihpx Server = new aihpx(kzcfd.txvgr, "server");
+		private static readonly aihpx Server = new aihpx("server");
 
-		private aihpx(kzcfd role, string name)
+		private aihpx(string name)
 		{
-			this.qsexj = role;
 			this.gmkam = name;
 		}
-
-		public kzcfd qsexj { get; private set; }
 
 		public string gmkam { get; private set; }
 

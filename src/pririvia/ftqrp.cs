@@ -48,16 +48,11 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// The last record read.
-		/// </summary>
-		public dvapn lbnkz { get; private set; }
-
-		/// <summary>
-		/// Notes a record read.
+		/// Notes a record read: whether it ended at a record boundary.
 		/// </summary>
 		public void euwix(dvapn record)
 		{
-			this.lbnkz = record;
+			this.mdxwp = record.asdut == 0;
 		}
 	}
 }
