@@ -69,11 +69,14 @@ namespace Security.Tests
 			return parameters;
 		}
 
-		// runs the server socket on an accepted loopback connection while the client runs here
+		// runs the server socket on an accepted loopback connection while the client runs here; the
+		// server socket stays open until the client is done (a refused handshake's alert may still be
+		// on its way when Negotiate throws)
 		private static void Serve(Action<TlsServerSocket> server, Action<TcpClient> client)
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
+			using (ManualResetEventSlim clientDone = new ManualResetEventSlim())
 			try
 			{
 				Task serverTask = Task.Run(() =>
@@ -82,12 +85,20 @@ namespace Security.Tests
 					{
 						socket.Timeout = 20000;
 						server(socket);
+						clientDone.Wait(20000);
 					}
 				});
 				using (TcpClient tcp = new TcpClient())
 				{
 					tcp.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
-					client(tcp);
+					try
+					{
+						client(tcp);
+					}
+					finally
+					{
+						clientDone.Set();
+					}
 				}
 				Assert.True(serverTask.Wait(20000));
 				serverTask.GetAwaiter().GetResult();
