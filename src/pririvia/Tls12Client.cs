@@ -54,8 +54,8 @@ namespace pririvia
 				bool bulk = c.Cipher == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.AES
 					|| c.Cipher == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.Chacha20Poly1305
 					|| c.Cipher == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherAlgorithm.TripleDES;
-				bool exchange = c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.RSA || c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.DHE_RSA
-					|| c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_RSA || c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_ECDSA;
+				bool exchange = c.KeyExchange == TlsKeyExchangeAlgorithm.RSA || c.KeyExchange == TlsKeyExchangeAlgorithm.DHE_RSA
+					|| c.KeyExchange == TlsKeyExchangeAlgorithm.ECDHE_RSA || c.KeyExchange == TlsKeyExchangeAlgorithm.ECDHE_ECDSA;
 				bool version = protocol >= TlsProtocol.TLS12 || (c.CipherMode == Rebex.Net.Tls13.CryptoProtocol.TlsBulkCipherMode.CBC && c.MacLength == 20);
 				if (bulk && exchange && version)
 					result |= suite;
@@ -79,7 +79,7 @@ namespace pririvia
 
 		internal static bool IsEcdhe(TlsCipher c)
 		{
-			return c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_RSA || c.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_ECDSA;
+			return c.KeyExchange == TlsKeyExchangeAlgorithm.ECDHE_RSA || c.KeyExchange == TlsKeyExchangeAlgorithm.ECDHE_ECDSA;
 		}
 
 		protected override void Handshake()
@@ -195,12 +195,12 @@ namespace pririvia
 				throw new TlsException(szats.HandshakeFailure, "The server sent no certificate.");
 			this.ValidateServerCertificate();
 			Certificate leaf = this.remoteChain.LeafCertificate;
-			if (TlsSignature.IsEcdsa(leaf) != (this.cipher.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.ECDHE_ECDSA))
+			if (TlsSignature.IsEcdsa(leaf) != (this.cipher.KeyExchange == TlsKeyExchangeAlgorithm.ECDHE_ECDSA))
 				throw new TlsException(szats.UnsupportedCertificate, "The server certificate does not suit the cipher suite.");
 
 			byte[] premasterSecret;
 			byte[] exchangeKeys;
-			if (this.cipher.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.RSA)
+			if (this.cipher.KeyExchange == TlsKeyExchangeAlgorithm.RSA)
 			{
 				premasterSecret = CryptoHelper.GetRandomBytes(48);
 				premasterSecret[0] = (byte)(hello.lcooj >> 8);

@@ -116,7 +116,7 @@ namespace pririvia
 				TlsCipher candidate = TlsCipher.rfkaq(id, (int)this.protocol);
 				if (!hello.drbeh(id) || candidate == null)
 					continue;
-				TlsKeyExchangeAlgorithm exchange = candidate.KeyExchangeAlgorithm;
+				TlsKeyExchangeAlgorithm exchange = candidate.KeyExchange;
 				if (exchange == TlsKeyExchangeAlgorithm.ECDHE_ECDSA ? ecdsa && curve != 0 : !ecdsa && (exchange != TlsKeyExchangeAlgorithm.ECDHE_RSA || curve != 0))
 				{
 					this.cipher = candidate;
@@ -186,7 +186,7 @@ namespace pririvia
 			BigInteger secret = BigInteger.Zero;
 			try
 			{
-				if (this.cipher.KeyExchangeAlgorithm != TlsKeyExchangeAlgorithm.RSA)
+				if (this.cipher.KeyExchange != TlsKeyExchangeAlgorithm.RSA)
 				{
 					jxiyp keyParameters = new jxiyp();
 					if (ecdhe)
@@ -242,7 +242,7 @@ namespace pririvia
 				byte[] premasterSecret;
 				if (ecdhe)
 					premasterSecret = share.Agree(keyExchange.ExchangeKeys);
-				else if (this.cipher.KeyExchangeAlgorithm == TlsKeyExchangeAlgorithm.RSA)
+				else if (this.cipher.KeyExchange == TlsKeyExchangeAlgorithm.RSA)
 					premasterSecret = this.DecryptPremasterSecret(leaf, keyExchange.ExchangeKeys, hello.lcooj);
 				else
 				{

@@ -146,8 +146,6 @@ namespace Rebex.Net
 
 		internal int MacLength { get { return this.macLength; } }
 
-		internal TlsKeyExchangeAlgorithm KeyExchangeAlgorithm { get { return this.keyExchangeAlgorithm; } }
-
 		internal TlsCipherSuiteId SuiteId { get { return this.cipherSuiteId; } }
 
 		/// <summary>
