@@ -299,13 +299,11 @@ namespace pririvia
 			byte[] encoded = clientHello.jqwbb.dtjxj();
 			byte[] truncated = new byte[encoded.Length - offered.aucuy()];
 			Array.Copy(encoded, truncated, truncated.Length);
-			byte[] finishedKey = ((tzply<byte>)czfez.tmwyj(early.gjwzy.ypqon, mhqsw.ibtwl, new tzupz(tzply<byte>.mlqfs), (int)transcript.yzutt, transcript.dmcyi)).dtjxj();
-			byte[] hash = Rebex.Security.Cryptography.HashingAlgorithm.ComputeHash(transcript.dmcyi, truncated);
 			byte[] binder;
-			using (IncrementalHash hmac = IncrementalHash.CreateHMAC(new HashAlgorithmName(transcript.dmcyi.ToString()), finishedKey))
+			using (retps hash = new aifke(transcript.dmcyi, new Rebex.Security.Cryptography.HashingAlgorithm(transcript.dmcyi)))
 			{
-				hmac.AppendData(hash);
-				binder = hmac.GetHashAndReset();
+				hash.ezudj(truncated);
+				binder = rwcgu.Hmac(early.gjwzy.ypqon, hash);
 			}
 			return CryptographicOperations.FixedTimeEquals(binder, offered.Offered.Binders[pskIndex].Value.dtjxj());
 		}
