@@ -13,7 +13,12 @@ namespace pririvia
 	{
 		public static byte[] Derive(SignatureHashAlgorithm hash, byte[] secret, string label, byte[] seed, int length)
 		{
-			byte[] labelSeed = ahynv.dhset(Encoding.ASCII.GetBytes(label), seed);
+			return Derive(hash, secret, Encoding.ASCII.GetBytes(label), seed, length);
+		}
+
+		public static byte[] Derive(SignatureHashAlgorithm hash, byte[] secret, byte[] label, byte[] seed, int length)
+		{
+			byte[] labelSeed = ahynv.dhset(label, seed);
 			if (hash != SignatureHashAlgorithm.MD5SHA1)
 				return Expand(GetHashName(hash), secret, labelSeed, length);
 

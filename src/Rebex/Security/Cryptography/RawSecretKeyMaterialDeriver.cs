@@ -99,46 +99,7 @@ namespace Rebex.Security.Cryptography
 
 		private byte[] TlsPrf(byte[] label, byte[] seed)
 		{
-			byte[] labelSeed = new byte[label.Length + seed.Length];
-			Buffer.BlockCopy(label, 0, labelSeed, 0, label.Length);
-			Buffer.BlockCopy(seed, 0, labelSeed, label.Length, seed.Length);
-
-			// The secret is split in two halves that share the middle byte when its length is odd.
-			int half = (secret.Length + 1) / 2;
-			byte[] s1 = new byte[half];
-			byte[] s2 = new byte[half];
-			Buffer.BlockCopy(secret, 0, s1, 0, half);
-			Buffer.BlockCopy(secret, secret.Length - half, s2, 0, half);
-
-			byte[] result = PHash(HashAlgorithmName.MD5, s1, labelSeed);
-			byte[] sha1 = PHash(HashAlgorithmName.SHA1, s2, labelSeed);
-			for (int i = 0; i < result.Length; i++)
-			{
-				result[i] ^= sha1[i];
-			}
-			return result;
-		}
-
-		private static byte[] PHash(HashAlgorithmName name, byte[] key, byte[] labelSeed)
-		{
-			byte[] result = new byte[TlsPrfLength];
-			using (IncrementalHash hmac = IncrementalHash.CreateHMAC(name, key))
-			{
-				byte[] a = labelSeed;
-				int offset = 0;
-				while (offset < result.Length)
-				{
-					hmac.AppendData(a);
-					a = hmac.GetHashAndReset();
-					hmac.AppendData(a);
-					hmac.AppendData(labelSeed);
-					byte[] block = hmac.GetHashAndReset();
-					int count = Math.Min(block.Length, result.Length - offset);
-					Buffer.BlockCopy(block, 0, result, offset, count);
-					offset += count;
-				}
-			}
-			return result;
+			return pririvia.TlsPrf.Derive(Rebex.Security.Certificates.SignatureHashAlgorithm.MD5SHA1, secret, label, seed, TlsPrfLength);
 		}
 	}
 }
