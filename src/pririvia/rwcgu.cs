@@ -236,15 +236,7 @@ namespace pririvia
 		{
 			byte[] finishedKey = ((tzply<byte>)czfez.tmwyj(secret, mhqsw.ibtwl, new tzupz(tzply<byte>.mlqfs), (int)hash.yzutt, hash.dmcyi)).dtjxj();
 			byte[] transcriptHash = ((tzply<byte>)hash.oydnr).dtjxj();
-			switch (hash.dmcyi)
-			{
-				case HashingAlgorithmId.SHA384:
-					return System.Security.Cryptography.HMACSHA384.HashData(finishedKey, transcriptHash);
-				case HashingAlgorithmId.SHA512:
-					return System.Security.Cryptography.HMACSHA512.HashData(finishedKey, transcriptHash);
-				default:
-					return System.Security.Cryptography.HMACSHA256.HashData(finishedKey, transcriptHash);
-			}
+			return System.Security.Cryptography.CryptographicOperations.HmacData(HashingAlgorithm.GetName(hash.dmcyi), finishedKey, transcriptHash);
 		}
 
 		/// <summary>
