@@ -13,6 +13,8 @@ using Rebex.Security;
 using Rebex.Security.Cryptography;
 using Rebex.Security.Cryptography.Pkcs;
 using pririvia;
+using ksmln = pririvia.qiibd;
+using pvikx = pririvia.CertificateEntry;
 
 namespace HttpLib {
     interface ICertificateProvider : System.IDisposable {

@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using Rebex.Net.Protocols.Ssh.Packets;
+using NegotiationResult = HttpLib.NegotiationResult;
 
 namespace Rebex.Net.Protocols.Ssh
 {

@@ -11,6 +11,7 @@ namespace Rebex.Net.Protocols.Ssh
 	using System.Threading.Tasks;
 	using pririvia;
 	using Rebex.Net.Protocols.Ssh.Packets;
+	using NegotiationResult = HttpLib.NegotiationResult;
 
 	/// <summary>
 	/// Base of the SSH connection protocol; keeps track of the session's channels.
