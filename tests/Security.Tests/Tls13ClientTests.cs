@@ -235,6 +235,8 @@ namespace Security.Tests
 		[InlineData("-groups P-384", "TLS13 ECDHE AES-256 GCM")]
 		[InlineData("-ciphersuites TLS_AES_128_GCM_SHA256", "TLS13 ECDHE AES-128 GCM")]
 		[InlineData("-ciphersuites TLS_CHACHA20_POLY1305_SHA256", "TLS13 ECDHE Chacha20Poly1305-256 GCM")]
+		[InlineData("-ciphersuites TLS_AES_128_CCM_SHA256", "TLS13 ECDHE AES-128 None")]
+		[InlineData("-ciphersuites TLS_AES_128_CCM_8_SHA256", "TLS13 ECDHE AES-128 None")]
 		[InlineData("-alpn h2,http/1.1", "TLS13 ECDHE AES-256 GCM")]
 		public void GetsPageFromOpenSsl(string options, string cipher)
 		{
@@ -248,6 +250,8 @@ namespace Security.Tests
 						var socket = new TlsClientSocket();
 						socket.Parameters.Version = TlsVersion.TLS13;
 						socket.Parameters.SetSymmetricCipherSuites(TlsSymmetricCipherSuite.TLS_AES_256_GCM_SHA384, TlsSymmetricCipherSuite.TLS_AES_128_GCM_SHA256, TlsSymmetricCipherSuite.TLS_CHACHA20_POLY1305_SHA256);
+						if (options.Contains("CCM"))
+							socket.Parameters.SetSymmetricCipherSuites(new TlsSymmetricCipherSuite(options.Substring("-ciphersuites ".Length)));
 						socket.Parameters.SetApplicationLayerProtocols("http/1.1");
 						socket.ValidatingCertificate += (sender, e) => e.Accept();
 						socket.Connect("127.0.0.1", port);

@@ -189,7 +189,7 @@ namespace Security.Tests
 		public void SymmetricSuitesRefuseUnsupportedAndDuplicateOnesAndAnEmptySetFailsAtUse()
 		{
 			var parameters = new TlsParameters();
-			Assert.Throws<ArgumentException>(() => parameters.SetSymmetricCipherSuites(new TlsSymmetricCipherSuite("TLS_AES_128_CCM_SHA256")));
+			Assert.Throws<ArgumentException>(() => parameters.SetSymmetricCipherSuites(new TlsSymmetricCipherSuite("TLS_AES_512_GCM_SHA256")));
 			Assert.Throws<ArgumentException>(() => parameters.SetSymmetricCipherSuites(TlsSymmetricCipherSuite.TLS_AES_128_GCM_SHA256, TlsSymmetricCipherSuite.TLS_AES_128_GCM_SHA256));
 
 			parameters.SetSymmetricCipherSuites(TlsSymmetricCipherSuite.TLS_CHACHA20_POLY1305_SHA256);

@@ -74,10 +74,9 @@ namespace Rebex.Net
 
 		internal snefs<StandardCipherSuite> vhdke()
 		{
-			StandardCipherSuite[] supported = { StandardCipherSuite.TLS_AES_128_GCM_SHA256, StandardCipherSuite.TLS_AES_256_GCM_SHA384, StandardCipherSuite.TLS_CHACHA20_POLY1305_SHA256 };
-			foreach (StandardCipherSuite suite in supported)
+			foreach (StandardCipherSuite suite in Enum.GetValues<StandardCipherSuite>())
 			{
-				if (string.Equals(this.name, suite.ToString(), StringComparison.OrdinalIgnoreCase))
+				if (suite != StandardCipherSuite.None && string.Equals(this.name, suite.ToString(), StringComparison.OrdinalIgnoreCase))
 				{
 					return (snefs<StandardCipherSuite>)suite;
 				}
