@@ -20,8 +20,8 @@ namespace HttpInternal
 		ProxyNameResolutionFailure = 15,
 		UnknownError = 16,
 
-		CannotConnect = 21,
+		CannotConnect = ConnectFailure,
 		SocketFailure = 22,
-		ConnectionTimeout = 23,
+		ConnectionTimeout = Timeout,
 	}
 }

@@ -226,6 +226,16 @@ namespace Security.Tests
 			var response = (HttpResponse)error.Response;
 			Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
 			Assert.Equal("no such page", ReadAll(response));
+
+			// A loopback port where nothing listens refuses the connection.
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			error = Assert.Throws<WebException>(() => new HttpRequestCreator().Create("http://127.0.0.1:" + port + "/").GetResponse());
+			Assert.Equal(WebExceptionStatus.ConnectFailure, error.Status);
+			session = Assert.IsAssignableFrom<NetworkSessionException>(error.InnerException);
+			Assert.Equal(NetworkSessionExceptionStatus.SocketError, session.Status);
 		}
 
 		[Fact]
