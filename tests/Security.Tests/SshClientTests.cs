@@ -101,7 +101,7 @@ namespace Security.Tests
 					session.Connect("127.0.0.1", port);
 					Assert.Contains(kex + " (", session.Cipher.ToString());
 					Assert.Contains("host key: " + hostKey, session.Cipher.ToString());
-					Assert.Contains("client-to-server: " + cipher, session.Cipher.ToString());
+					Assert.Contains("client-to-server: " + cipher + "/" + (cipher.EndsWith("-ctr") ? mac : "(implicit)") + ", ", session.Cipher.ToString());
 					Assert.EndsWith(", strict key exchange", session.Cipher.ToString());
 					string type = hostKey.StartsWith("rsa") ? "rsa" : hostKey.StartsWith("ecdsa") ? "ecdsa" : "ed25519";
 					Assert.Equal(keys.Fingerprint(type), session.ServerKey.Fingerprint.ToString());

@@ -53,7 +53,7 @@ namespace Rebex.Net
 
 		private static string GetMacName(hqnmd mac, zvfnd encryption)
 		{
-			if (mac != null)
+			if (mac != null && (encryption == null || !encryption.ylxfy))
 				return mac.Name;
 			return encryption != null && encryption.ylxfy ? "(implicit)" : "none";
 		}
