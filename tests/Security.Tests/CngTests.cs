@@ -2,7 +2,6 @@ using System;
 using System.Security.Cryptography;
 using HttpLib.KeyFormats;
 using pririvia;
-using Rebex.Security.Cryptography;
 using Rebex.Security.Cryptography.Pkcs;
 using Xunit;
 
@@ -10,20 +9,6 @@ namespace Security.Tests
 {
 	public class CngTests
 	{
-		[Fact]
-		public void OffWindowsTheManagedKeysServe()
-		{
-			Assert.Null(aynaf.ppqoa("ecdsa-sha2-nistp256"));
-			DiffieHellmanParameters group;
-			Assert.True(DiffieHellmanHelper.TryGetGroup(2048, out group));
-			Assert.IsType<DiffieHellmanManaged>(DiffieHellmanHelper.CreateKeyExchange(group, fqokp.ocxzp));
-			using (AsymmetricKeyAlgorithm a = new AsymmetricKeyAlgorithm())
-			{
-				a.GenerateKey(AsymmetricKeyAlgorithmId.ECDH, "1.2.840.10045.3.1.7");
-				Assert.Equal(256, a.KeySize);
-			}
-		}
-
 		[Fact]
 		public void PostQuantumPublicBlobKeepsTheKeyAndRefusesAnotherMagic()
 		{

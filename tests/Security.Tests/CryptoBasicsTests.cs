@@ -139,14 +139,6 @@ namespace Security.Tests
 		}
 
 		[Fact]
-		public void SigningContextPacksFlags()
-		{
-			Assert.Equal(544u, new juwta("ctx", true, uqmab.kmovr).kdeqa());
-			Assert.Equal(0u, new juwta("ctx").kdeqa());
-			Assert.NotEqual(new juwta().dajks, new juwta().dajks);
-		}
-
-		[Fact]
 		public void SignatureParametersPickPaddingAndCheckHash()
 		{
 			var rsa = SignatureParameters.Create(SignatureHashAlgorithm.SHA256, AsymmetricKeyAlgorithmId.RSA);

@@ -1,9 +1,12 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using pririvia;
+using Rebex.Net;
 using Rebex.Net.Servers;
 using Xunit;
 
@@ -233,6 +236,124 @@ namespace Security.Tests
 			Assert.Equal(data, copied.ToArray());
 		}
 
+		private static SocketAdapter ConnectLoopback(TcpListener listener, out Socket peer)
+		{
+			var adapter = new SocketAdapter();
+			adapter.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+			peer = listener.AcceptSocket();
+			peer.ReceiveTimeout = 5000;
+			return adapter;
+		}
+
+		private static byte[] ReceiveExactly(Socket peer, int count)
+		{
+			byte[] data = new byte[count];
+			int read = 0;
+			while (read < count)
+			{
+				read += peer.Receive(data, read, count - read, SocketFlags.None);
+			}
+			return data;
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public async System.Threading.Tasks.Task ChannelEchoesOverLoopbackAndRefusesSendAfterShutdownAndUseAfterDispose(bool tunnel)
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				Socket peer;
+				var adapter = ConnectLoopback(listener, out peer);
+				using (peer)
+				{
+					njiub channel = tunnel ? new SslTunnelChannel(adapter) : (njiub)new CommunicationChannel(adapter.Socket);
+
+					Assert.Equal(3, await channel.SendAsync(new ArraySegment<byte>(new byte[] { 1, 2, 3 })));
+					peer.Send(ReceiveExactly(peer, 3));
+					byte[] echoed = new byte[3];
+					int read = 0;
+					while (read < echoed.Length)
+					{
+						read += await channel.ReceiveAsync(new ArraySegment<byte>(echoed, read, echoed.Length - read));
+					}
+					Assert.Equal(new byte[] { 1, 2, 3 }, echoed);
+
+					await channel.ShutdownAsync();
+					Assert.Equal(0, peer.Receive(new byte[1]));
+					await Assert.ThrowsAsync<InvalidOperationException>(() => channel.SendAsync(new ArraySegment<byte>(new byte[1])));
+
+					peer.Shutdown(SocketShutdown.Send);
+					Assert.Equal(0, await channel.ReceiveAsync(new ArraySegment<byte>(new byte[1])));
+
+					channel.Dispose();
+					await Assert.ThrowsAsync<ObjectDisposedException>(() => channel.ReceiveAsync(new ArraySegment<byte>(new byte[1])));
+				}
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+
+		[Fact]
+		public async System.Threading.Tasks.Task CommunicationChannelReusesItsPooledResultsForEachOperation()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				Socket peer;
+				var adapter = ConnectLoopback(listener, out peer);
+				using (peer)
+				using (var channel = new CommunicationChannel(adapter.Socket))
+				{
+					npcug pooled = channel;
+					for (byte i = 1; i <= 2; i++)
+					{
+						Assert.Equal(1, await pooled.jvedg(new ArraySegment<byte>(new byte[] { i })));
+						peer.Send(ReceiveExactly(peer, 1));
+						byte[] echoed = new byte[1];
+						Assert.Equal(1, await pooled.jmdxm(new ArraySegment<byte>(echoed)));
+						Assert.Equal(i, echoed[0]);
+					}
+				}
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+
+		[Fact]
+		public async System.Threading.Tasks.Task BufferedChannelReplaysHeldBytesBeforeReadingTheInnerChannel()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				Socket peer;
+				var adapter = ConnectLoopback(listener, out peer);
+				using (peer)
+				using (var channel = new BufferedChannel(new CommunicationChannel(adapter.Socket), new ArraySegment<byte>(new byte[] { 0, 9, 8, 7, 6 }, 1, 4)))
+				{
+					peer.Send(new byte[] { 5 });
+					byte[] buffer = new byte[3];
+					Assert.Equal(3, await channel.ReceiveAsync(new ArraySegment<byte>(buffer)));
+					Assert.Equal(new byte[] { 9, 8, 7 }, buffer);
+					Assert.Equal(1, await channel.ReceiveAsync(new ArraySegment<byte>(buffer)));
+					Assert.Equal(6, buffer[0]);
+					Assert.Equal(1, await channel.ReceiveAsync(new ArraySegment<byte>(buffer)));
+					Assert.Equal(5, buffer[0]);
+				}
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
 		[Fact]
 		public void ContextCallbacksWaitForTheOwnerHandle()
 		{

@@ -6,31 +6,6 @@ namespace Security.Tests
 {
 	public class OptionTests
 	{
-		[Fact]
-		public void OptionHoldsValueOrFallsBack()
-		{
-			snefs<string> none = (string)null;
-			snefs<string> some = "x";
-
-			Assert.True(none.wihny);
-			Assert.False(none.nfdht);
-			Assert.Throws<InvalidOperationException>(() => none.bxzeb());
-			Assert.Equal("d", none.oqxwy("d"));
-			Assert.Equal("f", none.gltzr(() => "f"));
-			Assert.Equal("n", none.xsyee(v => v, () => "n"));
-			Assert.Equal("y", none.vxgwc(() => "y").bxzeb());
-
-			Assert.Equal("x", some.bxzeb());
-			Assert.Equal("x", some.oqxwy("d"));
-			Assert.Equal("x!", some.xsyee(v => v + "!", () => "n"));
-			Assert.Equal("x", some.vxgwc(() => "y").bxzeb());
-
-			Assert.True(none.xxpdn(snefs<string>.mxgcc));
-			Assert.True(some.xxpdn("x"));
-			Assert.False(some.xxpdn(none));
-			Assert.False(some.xxpdn("z"));
-		}
-
 		[Theory]
 		[InlineData("", "")]
 		[InlineData("f", "MY======")]

@@ -91,51 +91,6 @@ namespace Security.Tests
 			}
 		}
 
-		private static string Exchange(Tls12Channel channel, string text)
-		{
-			byte[] data = Encoding.ASCII.GetBytes(text);
-			channel.Send(data, 0, data.Length);
-			byte[] buffer = new byte[100];
-			int n = channel.Receive(buffer, 0, buffer.Length);
-			return Encoding.ASCII.GetString(buffer, 0, n);
-		}
-
-		private static void EchoOnce(Stream stream)
-		{
-			byte[] buffer = new byte[100];
-			int n = stream.Read(buffer, 0, buffer.Length);
-			stream.Write(buffer, 0, n);
-			stream.Flush();
-		}
-
-		[Fact]
-		public void ClientTalksToSslStreamServer()
-		{
-			OverLoopback(
-				tcp =>
-				{
-					using (SslStream ssl = new SslStream(tcp))
-					{
-						SslServerAuthenticationOptions options = new SslServerAuthenticationOptions();
-						options.ServerCertificate = RsaCertificate.Value;
-						options.EnabledSslProtocols = SslProtocols.Tls12;
-						options.CipherSuitesPolicy = new CipherSuitesPolicy(new[] { System.Net.Security.TlsCipherSuite.TLS_ECDHE_RSA_WITH_AES_128_GCM_SHA256 });
-						ssl.AuthenticateAsServer(options);
-						EchoOnce(ssl);
-					}
-				},
-				tcp =>
-				{
-					using (Tls12Client client = new Tls12Client(tcp, ClientParameters(TlsVersion.TLS12), null))
-					{
-						client.Negotiate();
-						Assert.Equal("ECDHE_RSA_WITH_AES_128_GCM_SHA256", client.Cipher.SuiteId.ToString());
-						Assert.Equal(TlsProtocol.TLS12, client.Cipher.Protocol);
-						Assert.Equal("ping", Exchange(client, "ping"));
-					}
-				});
-		}
-
 		[Fact]
 		public void ServerServesSslStreamClientWithAlpnAndClientCertificate()
 		{

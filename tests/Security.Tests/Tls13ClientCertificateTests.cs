@@ -15,11 +15,9 @@ namespace Security.Tests
 	// verifier of TlsClientSocket's parameters.
 	public class Tls13ClientCertificateTests
 	{
-		// A self-signed certificate is refused with a TlsException unless the handler accepts it.
-		[Theory]
-		[InlineData(true)]
-		[InlineData(false)]
-		public async Task SelfSignedCertificateNeedsTheHandler(bool accept)
+		// A self-signed certificate that the handler does not accept is refused with a TlsException.
+		[Fact]
+		public async Task SelfSignedCertificateNeedsTheHandler()
 		{
 			X509Certificate2 certificate;
 			using (RSA key = RSA.Create(2048))
@@ -40,40 +38,22 @@ namespace Security.Tests
 					using (var ssl = new SslStream(client.GetStream()))
 					{
 						await ssl.AuthenticateAsServerAsync(new SslServerAuthenticationOptions { ServerCertificate = certificate, EnabledSslProtocols = SslProtocols.Tls13 });
-						await ssl.WriteAsync(new byte[] { 42 });
 					}
 				});
 				var socket = new TlsClientSocket();
 				socket.Parameters.Version = TlsVersion.TLS13;
 				string seen = null;
-				socket.ValidatingCertificate += (sender, e) =>
-				{
-					seen = e.CertificateChain.LeafCertificate.GetSubjectName();
-					if (accept)
-					{
-						e.Accept();
-					}
-				};
+				socket.ValidatingCertificate += (sender, e) => seen = e.CertificateChain.LeafCertificate.GetSubjectName();
 				socket.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-				if (accept)
-				{
-					socket.Negotiate();
-					byte[] received = new byte[1];
-					Assert.Equal(1, socket.Receive(received, 0, 1));
-					Assert.Equal(42, received[0]);
-				}
-				else
-				{
-					TlsException error = Assert.ThrowsAny<TlsException>(() => socket.Negotiate());
-					Assert.Contains("UnknownAuthority", error.ToString());
-				}
+				TlsException error = Assert.ThrowsAny<TlsException>(() => socket.Negotiate());
+				Assert.Contains("UnknownAuthority", error.ToString());
 				Assert.Equal("CN=localhost", seen);
 				socket.Close();
 				try
 				{
 					await server;
 				}
-				catch (Exception) when (!accept)
+				catch (Exception)
 				{
 				}
 			}

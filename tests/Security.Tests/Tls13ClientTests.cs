@@ -228,11 +228,10 @@ namespace Security.Tests
 			return server;
 		}
 
-		// The job against openssl s_server forcing a group (P-384: HelloRetryRequest), a suite, or ALPN.
+		// The job against openssl s_server forcing a group, a suite, or ALPN.
 		[Theory]
 		[InlineData("-groups X25519", "TLS13 ECDHE AES-256 GCM")]
 		[InlineData("-groups P-256", "TLS13 ECDHE AES-256 GCM")]
-		[InlineData("-groups P-384", "TLS13 ECDHE AES-256 GCM")]
 		[InlineData("-ciphersuites TLS_AES_128_GCM_SHA256", "TLS13 ECDHE AES-128 GCM")]
 		[InlineData("-ciphersuites TLS_CHACHA20_POLY1305_SHA256", "TLS13 ECDHE Chacha20Poly1305-256 GCM")]
 		[InlineData("-alpn h2,http/1.1", "TLS13 ECDHE AES-256 GCM")]

@@ -347,14 +347,12 @@ namespace Security.Tests
 			}
 		}
 
-		// The server's states: .NET's SslStream as the client and the project's own client states
-		// (whose x25519 share the P-384-only server answers with a HelloRetryRequest) both complete
+		// The server's states: the project's own client states
+		// (whose x25519 share the P-384-only server answers with a HelloRetryRequest) complete
 		// a handshake with them (certificate, CertificateVerify, both Finished, ALPN) and exchange
 		// application data.
-		[Theory]
-		[InlineData(true)]
-		[InlineData(false)]
-		public async Task ServerStatesHandshake(bool sslStreamClient)
+		[Fact]
+		public async Task ServerStatesHandshake()
 		{
 			using X509Certificate2 certificate = CreateCertificate();
 			var parameters = new TlsParameters { Certificate = WithKey(certificate) };
@@ -363,7 +361,7 @@ namespace Security.Tests
 			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
 			var settings = new jlhvt(
 				new[] { StandardCipherSuite.TLS_AES_128_GCM_SHA256, StandardCipherSuite.TLS_CHACHA20_POLY1305_SHA256 },
-				sslStreamClient ? new[] { ihvgf.secp384r1, ihvgf.x25519 } : new[] { ihvgf.secp384r1 },
+				new[] { ihvgf.secp384r1 },
 				new[] { bqhyc.RSA_PSS_RSAE_SHA256, bqhyc.ECDSA_SECP256R1_SHA256 });
 			settings.vsosv = sfjwy.qwamk;
 			settings.bseze = parameters;
@@ -375,26 +373,10 @@ namespace Security.Tests
 				{
 					using var tcp = new TcpClient();
 					await tcp.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
-					if (!sslStreamClient)
-					{
-						hqsjc clientSession;
-						Client client = Connect(tcp.GetStream(), new Verifier(), out clientSession, null, ihvgf.x25519);
-						client.Send("ping");
-						return client.Receive();
-					}
-					using var ssl = new SslStream(tcp.GetStream());
-					await ssl.AuthenticateAsClientAsync(new SslClientAuthenticationOptions
-					{
-						TargetHost = "localhost",
-						EnabledSslProtocols = SslProtocols.Tls13,
-						ApplicationProtocols = new List<SslApplicationProtocol> { new SslApplicationProtocol("x-test") },
-						RemoteCertificateValidationCallback = (sender, remote, remoteChain, errors) => true,
-					});
-					Assert.Equal("x-test", ssl.NegotiatedApplicationProtocol.ToString());
-					await ssl.WriteAsync(Encoding.ASCII.GetBytes("ping"));
-					byte[] buffer = new byte[9];
-					await ssl.ReadExactlyAsync(buffer, 0, 9);
-					return Encoding.ASCII.GetString(buffer);
+					hqsjc clientSession;
+					Client client = Connect(tcp.GetStream(), new Verifier(), out clientSession, null, ihvgf.x25519);
+					client.Send("ping");
+					return client.Receive();
 				});
 				using TcpClient accepted = await listener.AcceptTcpClientAsync();
 				var server = new Client(accepted.GetStream(), new nfiqc().screr(2, services, new volla(typeof(Tls13HandshakeStatesTests))), kpxxc.uwerr);

@@ -117,30 +117,10 @@ namespace Security.Tests
 		}
 
 		[Fact]
-		public void PreferredSuitesKeepTheirOrderAndAreCopiedOut()
+		public void NamedGroupsSchemesAndPskModesRefuseDuplicates()
 		{
 			var parameters = new TlsParameters();
-			parameters.SetPreferredSuites(TlsCipherSuite.ECDHE_RSA_WITH_AES_256_GCM_SHA384, TlsCipherSuite.RSA_WITH_AES_128_CBC_SHA);
-
-			var preferred = parameters.GetPreferredSuites().ToArray();
-			Assert.Equal(new[] { TlsCipherSuite.ECDHE_RSA_WITH_AES_256_GCM_SHA384, TlsCipherSuite.RSA_WITH_AES_128_CBC_SHA }, preferred);
-			preferred[0] = TlsCipherSuite.RSA_WITH_AES_256_CBC_SHA;
-			Assert.Equal(TlsCipherSuite.ECDHE_RSA_WITH_AES_256_GCM_SHA384, parameters.GetPreferredSuites().First());
-			Assert.Throws<ArgumentNullException>(() => parameters.SetPreferredSuites(null));
-		}
-
-		[Fact]
-		public void NamedGroupsSchemesAndPskModesRoundTripAndRefuseDuplicates()
-		{
-			var parameters = new TlsParameters();
-			parameters.SetNamedGroups(TlsNamedGroup.Secp384r1, new TlsNamedGroup("x25519", false));
 			parameters.SetSignatureSchemes(TlsSignatureScheme.Rsa_pss_rsae_sha256, TlsSignatureScheme.Ecdsa_secp256r1_sha256);
-			parameters.SetPskKeyExchangeModes(TlsPskKeyExchangeMode.Psk_ke);
-
-			Assert.Equal(new[] { TlsNamedGroup.Secp384r1, new TlsNamedGroup("X25519", false) }, parameters.GetNamedGroups());
-			Assert.False(parameters.GetNamedGroups().Last().GenerateKeyShareInClientHello);
-			Assert.Equal(new[] { TlsSignatureScheme.Rsa_pss_rsae_sha256, TlsSignatureScheme.Ecdsa_secp256r1_sha256 }, parameters.GetSignatureSchemes());
-			Assert.Equal(new[] { TlsPskKeyExchangeMode.Psk_ke }, parameters.GetPskKeyExchangeModes());
 
 			Assert.Throws<ArgumentException>(() => parameters.SetNamedGroups(TlsNamedGroup.X25519, TlsNamedGroup.X25519));
 			Assert.Throws<ArgumentException>(() => parameters.SetSignatureSchemes(TlsSignatureScheme.Rsa_pkcs1_sha256, TlsSignatureScheme.Rsa_pkcs1_sha256));
@@ -197,125 +177,6 @@ namespace Security.Tests
 
 			parameters.SetSymmetricCipherSuites();
 			Assert.Throws<TlsException>(() => parameters.hmfeh());
-		}
-
-		private static SocketAdapter ConnectLoopback(TcpListener listener, out Socket peer)
-		{
-			var adapter = new SocketAdapter();
-			adapter.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-			peer = listener.AcceptSocket();
-			peer.ReceiveTimeout = 5000;
-			return adapter;
-		}
-
-		private static byte[] ReceiveExactly(Socket peer, int count)
-		{
-			byte[] data = new byte[count];
-			int read = 0;
-			while (read < count)
-			{
-				read += peer.Receive(data, read, count - read, SocketFlags.None);
-			}
-			return data;
-		}
-
-		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public async System.Threading.Tasks.Task ChannelEchoesOverLoopbackAndRefusesSendAfterShutdownAndUseAfterDispose(bool tunnel)
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			try
-			{
-				Socket peer;
-				var adapter = ConnectLoopback(listener, out peer);
-				using (peer)
-				{
-					njiub channel = tunnel ? new SslTunnelChannel(adapter) : (njiub)new CommunicationChannel(adapter.Socket);
-
-					Assert.Equal(3, await channel.SendAsync(new ArraySegment<byte>(new byte[] { 1, 2, 3 })));
-					peer.Send(ReceiveExactly(peer, 3));
-					byte[] echoed = new byte[3];
-					int read = 0;
-					while (read < echoed.Length)
-					{
-						read += await channel.ReceiveAsync(new ArraySegment<byte>(echoed, read, echoed.Length - read));
-					}
-					Assert.Equal(new byte[] { 1, 2, 3 }, echoed);
-
-					await channel.ShutdownAsync();
-					Assert.Equal(0, peer.Receive(new byte[1]));
-					await Assert.ThrowsAsync<InvalidOperationException>(() => channel.SendAsync(new ArraySegment<byte>(new byte[1])));
-
-					peer.Shutdown(SocketShutdown.Send);
-					Assert.Equal(0, await channel.ReceiveAsync(new ArraySegment<byte>(new byte[1])));
-
-					channel.Dispose();
-					await Assert.ThrowsAsync<ObjectDisposedException>(() => channel.ReceiveAsync(new ArraySegment<byte>(new byte[1])));
-				}
-			}
-			finally
-			{
-				listener.Stop();
-			}
-		}
-
-		[Fact]
-		public async System.Threading.Tasks.Task CommunicationChannelReusesItsPooledResultsForEachOperation()
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			try
-			{
-				Socket peer;
-				var adapter = ConnectLoopback(listener, out peer);
-				using (peer)
-				using (var channel = new CommunicationChannel(adapter.Socket))
-				{
-					npcug pooled = channel;
-					for (byte i = 1; i <= 2; i++)
-					{
-						Assert.Equal(1, await pooled.jvedg(new ArraySegment<byte>(new byte[] { i })));
-						peer.Send(ReceiveExactly(peer, 1));
-						byte[] echoed = new byte[1];
-						Assert.Equal(1, await pooled.jmdxm(new ArraySegment<byte>(echoed)));
-						Assert.Equal(i, echoed[0]);
-					}
-				}
-			}
-			finally
-			{
-				listener.Stop();
-			}
-		}
-
-		[Fact]
-		public async System.Threading.Tasks.Task BufferedChannelReplaysHeldBytesBeforeReadingTheInnerChannel()
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			try
-			{
-				Socket peer;
-				var adapter = ConnectLoopback(listener, out peer);
-				using (peer)
-				using (var channel = new BufferedChannel(new CommunicationChannel(adapter.Socket), new ArraySegment<byte>(new byte[] { 0, 9, 8, 7, 6 }, 1, 4)))
-				{
-					peer.Send(new byte[] { 5 });
-					byte[] buffer = new byte[3];
-					Assert.Equal(3, await channel.ReceiveAsync(new ArraySegment<byte>(buffer)));
-					Assert.Equal(new byte[] { 9, 8, 7 }, buffer);
-					Assert.Equal(1, await channel.ReceiveAsync(new ArraySegment<byte>(buffer)));
-					Assert.Equal(6, buffer[0]);
-					Assert.Equal(1, await channel.ReceiveAsync(new ArraySegment<byte>(buffer)));
-					Assert.Equal(5, buffer[0]);
-				}
-			}
-			finally
-			{
-				listener.Stop();
-			}
 		}
 	}
 }

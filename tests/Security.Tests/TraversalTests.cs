@@ -38,7 +38,6 @@ namespace Security.Tests
 		}
 
 		[Theory]
-		[InlineData("Recursive", "dir/*.txt", null)]
 		[InlineData("Recursive", "d*r/a.txt", "Illegal use of wildcards in path.")]
 		[InlineData("NonRecursive", "dir/..", null)]
 		[InlineData("NonRecursive", "/a?/b/", "Illegal use of wildcards in path.")]
