@@ -21,7 +21,7 @@ namespace pririvia
 		/// </summary>
 		public int affdt(tzply<byte> input, tzply<byte> output, tzply<byte> nonce, tzply<byte> tag, tzply<byte> additionalData)
 		{
-			this.aes.Encrypt(nonce.yrttp, input.yrttp, output.yrttp, tag.yrttp, additionalData.yrttp);
+			this.aes.Encrypt(nonce.yrttp, input.yrttp.AsSpan().Overlaps(output.yrttp, out int shift) && shift != 0 ? input.dtjxj() : input.yrttp, output.yrttp, tag.yrttp, additionalData.yrttp);
 			return input.bclaz;
 		}
 
@@ -31,7 +31,7 @@ namespace pririvia
 		/// </summary>
 		public int ixwkp(tzply<byte> input, tzply<byte> output, tzply<byte> nonce, tzply<byte> tag, tzply<byte> additionalData)
 		{
-			this.aes.Decrypt(nonce.yrttp, input.yrttp, tag.yrttp, output.yrttp, additionalData.yrttp);
+			this.aes.Decrypt(nonce.yrttp, input.yrttp.AsSpan().Overlaps(output.yrttp, out int shift) && shift != 0 ? input.dtjxj() : input.yrttp, tag.yrttp, output.yrttp, additionalData.yrttp);
 			return input.bclaz;
 		}
 

@@ -218,7 +218,7 @@ namespace Security.Tests
 
 		private static readonly Lazy<X509Certificate2> EcdsaCertificate = new Lazy<X509Certificate2>(() => CreateCertificate(true));
 
-		// openssl s_server -www on a free loopback port with the certificate and the one suite given
+		// openssl s_server -rev on a free loopback port with the certificate and the one suite given
 		private static Process StartOpenSslServer(X509Certificate2 cert, string version, string suite, out int port)
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "tls12-" + Guid.NewGuid().ToString("N"));
@@ -231,7 +231,7 @@ namespace Security.Tests
 			port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
 			ProcessStartInfo info = new ProcessStartInfo("openssl");
-			foreach (string arg in new[] { "s_server", "-accept", "127.0.0.1:" + port, "-cert", Path.Combine(dir, "cert.pem"), "-key", Path.Combine(dir, "key.pem"), version, "-cipher", suite + ":@SECLEVEL=0", "-www", "-quiet" })
+			foreach (string arg in new[] { "s_server", "-accept", "127.0.0.1:" + port, "-cert", Path.Combine(dir, "cert.pem"), "-key", Path.Combine(dir, "key.pem"), version, "-cipher", suite + ":@SECLEVEL=0", "-rev", "-quiet" })
 				info.ArgumentList.Add(arg);
 			info.RedirectStandardInput = true;
 			info.RedirectStandardOutput = true;
@@ -255,7 +255,7 @@ namespace Security.Tests
 			return process;
 		}
 
-		// TlsClientSocket gets a page from openssl s_server and resumes the session on a second connection;
+		// TlsClientSocket gets a 369-byte line back reversed from openssl s_server and resumes the session on a second connection;
 		// allowing TLS 1.3 too, it reaches the TLS 1.2 server through the fallback (no resumption: the TLS 1.3
 		// ClientHello carries its own session id)
 		[Theory]
@@ -281,10 +281,11 @@ namespace Security.Tests
 						socket.Negotiate();
 						Assert.Equal(expected, socket.Cipher.SuiteId.ToString());
 						Assert.Equal(round == 1 && (versions & TlsVersion.TLS13) == 0, session != null && ReferenceEquals(session, socket.Session));
-						byte[] request = Encoding.ASCII.GetBytes("GET / HTTP/1.0\r\n\r\n");
+						byte[] request = Encoding.ASCII.GetBytes(string.Join(",", System.Linq.Enumerable.Range(0, 120)) + "\n");
 						socket.Send(request, 0, request.Length);
-						byte[] buffer = new byte[100];
-						Assert.StartsWith("HTTP/1.0 200", Encoding.ASCII.GetString(buffer, 0, socket.Receive(buffer, 0, buffer.Length)));
+						byte[] buffer = new byte[1000];
+						Array.Reverse(request, 0, request.Length - 1);
+						Assert.Equal(request, buffer[..socket.Receive(buffer, 0, buffer.Length)]);
 						session = socket.Session;
 						socket.Close();
 					}
