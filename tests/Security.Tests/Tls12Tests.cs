@@ -219,7 +219,7 @@ namespace Security.Tests
 		[InlineData("-tls1_2", "DHE-RSA-AES256-SHA256", false, "DHE_RSA_WITH_AES_256_CBC_SHA256", TlsVersion.TLS12)]
 		[InlineData("-tls1_1", "ECDHE-RSA-AES256-SHA", false, "ECDHE_RSA_WITH_AES_256_CBC_SHA", TlsVersion.TLS11)]
 		[InlineData("-tls1", "AES128-SHA", false, "RSA_WITH_AES_128_CBC_SHA", TlsVersion.TLS10)]
-		public void ClientSocketGetsPageFromOpenSslAndResumes(string version, string suite, bool ecdsa, string expected, TlsVersion versions)
+		public void ClientSocketEchoesThroughOpenSslAndResumes(string version, string suite, bool ecdsa, string expected, TlsVersion versions)
 		{
 			int port;
 			using (Process server = StartOpenSslServer((ecdsa ? EcdsaCertificate : RsaCertificate).Value, version, suite, out port))
