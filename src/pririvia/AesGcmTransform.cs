@@ -21,7 +21,7 @@ namespace pririvia
 		/// </summary>
 		public int affdt(tzply<byte> input, tzply<byte> output, tzply<byte> nonce, tzply<byte> tag, tzply<byte> additionalData)
 		{
-			this.aes.Encrypt(nonce.yrttp, input.yrttp.AsSpan().Overlaps(output.yrttp, out int shift) && shift != 0 ? input.dtjxj() : input.yrttp, output.yrttp, tag.yrttp, additionalData.yrttp);
+			this.aes.Encrypt(nonce.yrttp, Apart(input, output), output.yrttp, tag.yrttp, additionalData.yrttp);
 			return input.bclaz;
 		}
 
@@ -31,8 +31,17 @@ namespace pririvia
 		/// </summary>
 		public int ixwkp(tzply<byte> input, tzply<byte> output, tzply<byte> nonce, tzply<byte> tag, tzply<byte> additionalData)
 		{
-			this.aes.Decrypt(nonce.yrttp, input.yrttp.AsSpan().Overlaps(output.yrttp, out int shift) && shift != 0 ? input.dtjxj() : input.yrttp, tag.yrttp, output.yrttp, additionalData.yrttp);
+			this.aes.Decrypt(nonce.yrttp, Apart(input, output), tag.yrttp, output.yrttp, additionalData.yrttp);
 			return input.bclaz;
+		}
+
+		/// <summary>
+		/// The input, copied when the output overlaps it at a shift (the platform's cipher needs
+		/// its input and output to be the same span or apart).
+		/// </summary>
+		private static ArraySegment<byte> Apart(tzply<byte> input, tzply<byte> output)
+		{
+			return input.yrttp.AsSpan().Overlaps(output.yrttp, out int shift) && shift != 0 ? input.dtjxj() : input.yrttp;
 		}
 
 		public void Dispose()
