@@ -229,7 +229,9 @@ namespace HttpLib.Ssh {
 		{
 			if (_keyInfos != null) {
 				foreach (SshKeyInfo ki in _keyInfos.Values) {
-					ki.SequenceProducerRoot.Dispose();
+					if (ki != null) {
+						ki.SequenceProducerRoot.Dispose();
+					}
 				}
 			}
 
