@@ -79,7 +79,7 @@ namespace Rebex.Net.Internal
 					// start with its stored directory. An entry stored from "/docs/a.html" has the
 					// path "/docs/", so it also matches "/docs/sub/b.html". The first match found
 					// in the dictionary is returned.
-					if ((authData.CreatedAt + SessionTimeout >= now) && (uri.StartsWith(authData.DirectoryPath)))
+					if ((unchecked((uint)(now - authData.CreatedAt)) <= SessionTimeout) && (uri.StartsWith(authData.DirectoryPath)))
 					{
 						authenticationIdentifier = authData.AuthenticationIdentifier;
 						authenticationData = authData.HeaderValue;
