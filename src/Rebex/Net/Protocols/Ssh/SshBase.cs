@@ -147,9 +147,7 @@ namespace Rebex.Net.Protocols.Ssh
 					{
 						logger.WriteLine(LogLevel.Debug, "Shutting down channel {0}.", channel.Number);
 
-						await channel.ShutdownAsync().ConfigureAwait(false);
-
-						await channel.DisposeAsync().ConfigureAwait(false);
+						await this.ShutdownChannelAsync(channel).ConfigureAwait(false);
 					}
 				}
 
