@@ -404,7 +404,7 @@ namespace Co.Rebex.Net
             {
                 // in case of error, just ABANDON the rest of data
                 WriteToLogLocal(LogLevel.Verbose, "Error while sending remaining tunnel data to TCP socket after cancellation: {0}", ex);
-                WriteToLogLocal(LogLevel.Verbose, "Abandoned tunnel data to TCP socket count: {0}.", leftovers.Length - index + 1);
+                WriteToLogLocal(LogLevel.Verbose, "Abandoned tunnel data to TCP socket count: {0}.", leftovers.Length - index);
             }
 
             await ShutdownAsync(sendException, CloseType.Error).ConfigureAwait(false);
