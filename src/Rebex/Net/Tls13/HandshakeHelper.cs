@@ -99,7 +99,7 @@ namespace Rebex.Net.Tls13
             { BidirSignatureAlgorithm.MLDSA87 };
 
         public static readonly BidirSignatureAlgorithm[] EmptySignatureAlgorithms =
-            new BidirSignatureAlgorithm[1];
+            new BidirSignatureAlgorithm[0];
 
         // 64 spaces followed by "TLS 1.3, server CertificateVerify" and a zero byte.
         private static readonly byte[] ServerCertVerifyMessage = new byte[]
