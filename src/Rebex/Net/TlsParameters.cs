@@ -661,7 +661,8 @@ namespace Rebex.Net
 			{
 				throw new System.ArgumentNullException("suites");
 			}
-			preferredSuites = suites;
+			CheckNotInUse();
+			preferredSuites = (TlsCipherSuite[])suites.Clone();
 		}
 
 		/// <summary>
@@ -1387,7 +1388,7 @@ namespace Rebex.Net
 					}
 				}
 				pririvia.lruqj[] ids = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pririvia.hadhw.jakqg(array, 0, num), group => group.citfm()));
-				config = new mfviz(array, ids, true, revision);
+				config = new mfviz(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(array, num)), ids, true, revision);
 			}
 			System.Threading.Interlocked.CompareExchange(ref defaultNamedGroupConfig, config, previous);
 			return config;
@@ -1465,7 +1466,7 @@ namespace Rebex.Net
 			}
 			if (result.uityq)
 			{
-				System.Threading.Interlocked.CompareExchange(ref defaultSignatureSchemeConfig, signatureSchemeConfig, previous);
+				System.Threading.Interlocked.CompareExchange(ref defaultSignatureSchemeConfig, result, previous);
 			}
 			signatureSchemeConfig = result;
 			return result;
