@@ -119,6 +119,7 @@ namespace Rebex.Net.Tls13
 				case TlsNamedCurve.Secp384r1:
 				case TlsNamedCurve.Secp521r1:
 				case TlsNamedCurve.X25519:
+				case TlsNamedCurve.X448:
 				case TlsNamedCurve.BrainpoolP256r1Tls13:
 				case TlsNamedCurve.BrainpoolP384r1Tls13:
 				case TlsNamedCurve.BrainpoolP512r1Tls13:
