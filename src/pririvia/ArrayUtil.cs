@@ -109,20 +109,22 @@ namespace pririvia
 				throw new ArgumentException("At least one argument is required.", "values");
 			}
 
-			// Values are tried in order and the first one found wins, so for { 5, 7 } and values
-			// (7, 5) the result is 1, not 0; Array.IndexOf throws when start and count run past
+			// Every value is searched and the lowest index found wins, so for { 5, 7 } and values
+			// (7, 5) the result is 0; Array.IndexOf throws when start and count run past
 			// the array.
+			int result = -1;
+
 			foreach (T value in values)
 			{
 				int index = Array.IndexOf<T>(array, value, start, count);
 
-				if (index >= 0)
+				if (index >= 0 && (result < 0 || index < result))
 				{
-					return index;
+					result = index;
 				}
 			}
 
-			return -1;
+			return result;
 		}
 	}
 }
