@@ -105,6 +105,13 @@ namespace pririvia
             {
                 callback(state);
             }
+            else if (HasContext())
+            {
+                _context.Post(_ =>
+                {
+                    callback((T)_);
+                }, state);
+            }
             else
             {
                 // The state travels in the closure, so null is passed as the argument.
