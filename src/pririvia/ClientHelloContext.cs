@@ -195,7 +195,7 @@ namespace pririvia
 
 			AsyncValue<ClientHello> built = result.HasPreSharedKey ? ComputeBinders(result, parameters, preSharedKey, tickets) : (AsyncValue<ClientHello>)result;
 
-			if (built.IsPending || !ReferenceEquals(built.Result, clientHello))
+			if (!built.IsPending && !ReferenceEquals(built.Result, clientHello))
 			{
 				clientHello.Dispose();
 			}
