@@ -528,6 +528,9 @@ namespace pririvia
 
 						if (succeeded)
 							return kx;
+
+						if (kx != null)
+							kx.Dispose();
 					}
 				}
 			}
@@ -574,6 +577,7 @@ namespace pririvia
 			{
 				// With exceptionIfFailed false, import errors become null so that
 				// CreateKeyExchange can try the next provider.
+				provider.Dispose();
 				if (exceptionIfFailed)
 					throw new CryptographicException("Windows CNG Diffie-Hellman provider does not support the specified parameters.", ex);
 
