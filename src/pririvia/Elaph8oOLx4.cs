@@ -39,11 +39,11 @@ namespace pririvia
             try
             {
                 await DisposeInternalAsync().ConfigureAwait(false);
+            }
+            finally
+            {
                 Dispose(false);
                 System.GC.SuppressFinalize(this);
-            }
-            catch
-            {
             }
         }
 
