@@ -51,7 +51,7 @@ namespace pririvia
   {
     private vmgjl primaryProvider;
     private vmgjl secondaryProvider;
-    private string descriptionFormat = "DefaultAvailableProvider: Primary provider- {{0}} : Secondary provider: {{1}}";
+    private string descriptionFormat = "DefaultAvailableProvider: Primary provider- {0} : Secondary provider: {1}";
     public ptwwx()
     {
       this.primaryProvider = xmkba.ubzfb;
