@@ -31,11 +31,13 @@ namespace pririvia
 			// output information
 			session.lysdr(Rebex.LogLevel.Debug, "Negotiating key using '{0}'.", new object[] { jyqux });
 			AsymmetricKeyAlgorithm ecdh = new AsymmetricKeyAlgorithm();
+			gceld kem = null;
+			try
+			{
 			ecdh.ferki(AsymmetricKeyAlgorithmId.ECDH, curveOid, 0);
 			// sends his key and receives server key
 			byte[] hostKey, signature;
 			byte[] outgoing = ecdh.tewpl();
-			gceld kem = null;
 			byte[] clientPublic;
 			if (this.kemOid != null) // Hybrid
 			{
@@ -81,11 +83,6 @@ namespace pririvia
 			// part of result
 			keyContext = new HashingSecretHasher(hashAlgorithm, sshExchangeHash);
 
-			// close all open algorithms
-			ecdh.Dispose();
-			if (this.kemOid != null) // Hybrid
-				kem.Dispose();
-
 			// clear
 			nnatg(session);
 
@@ -104,6 +101,14 @@ namespace pririvia
 
 			// get the server public key
 			ictbb(hostKey, exchangeHash, signature, out serverKey);
+			}
+			finally
+			{
+				// close all open algorithms
+				ecdh.Dispose();
+				if (kem != null) // Hybrid
+					kem.Dispose();
+			}
 		}
 	}
 }
