@@ -250,7 +250,7 @@ namespace pririvia
             // Only the root is left, as in Combine("/", ".."); string.Join adds no separator
             // around a single element, so this case is handled apart before joining.
             if (components.suwkg == 1 && keepFirst)
-                components.ibhsv(0, "");
+                components.iqvzq("");
 
             // Joins with the primary separator only, so the result uses Separator even where the
             // inputs used AltSeparator.
