@@ -120,7 +120,7 @@ namespace pririvia
 
 				if (cbLast > 0)
 				{
-					hashData.etzdn(hashData.bclaz - cbLast, cbLast).rmlud(hadhw.ckvin<byte>(this.m_buffer));
+					hashData.etzdn(hashData.bclaz - cbLast, cbLast).rmlud(hadhw.lehrj<byte>(this.m_buffer, this.m_nextKeyIndex));
 
 					if (final)
 					{
