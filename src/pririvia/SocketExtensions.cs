@@ -212,6 +212,10 @@ namespace pririvia
 			while (remaining > 0)
 			{
 				int bytesRead = await channel.ReceiveAsync((ArraySegment<byte>)data.jlatj(data.igxxi - remaining)).ebolp(false);
+				if (bytesRead == 0)
+				{
+					throw new System.IO.EndOfStreamException();
+				}
 				remaining -= bytesRead;
 			}
 		}

@@ -482,6 +482,10 @@ namespace pririvia
 					{
 						throw new SshException(EmptyResponseMessage);
 					}
+					if (bytesRead == 0)
+					{
+						throw new System.IO.EndOfStreamException();
+					}
 					remaining = remaining.jlatj(bytesRead);
 					if (remaining.ejzto && readingLength)
 					{
