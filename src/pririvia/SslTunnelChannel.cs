@@ -155,7 +155,14 @@ namespace pririvia
 		{
 			try
 			{
-				await lsbzh.zptzx(ShutdownInternal(), false);
+				try
+				{
+					await lsbzh.zptzx(ShutdownInternal(), false);
+				}
+				catch (Exception)
+				{
+					// shutdown errors do not prevent releasing the socket
+				}
 				await lsbzh.zptzx(guard.eyinv(ReleaseSocket), false);
 			}
 			catch (Exception)
