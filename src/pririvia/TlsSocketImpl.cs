@@ -289,7 +289,11 @@ namespace pririvia {
 		}
 
 		public void Shutdown(SocketShutdown how) {
-			this.ShutdownCoreAsync(how).Wait();
+			try {
+				lsbzh.ihzso(this.ShutdownCoreAsync(how));
+			} catch (Tls13Exception e) {
+				throw TlsException.umfjs(e);
+			}
 		}
 
 		public void Close() {
@@ -708,6 +712,7 @@ namespace pririvia {
 		}
 
 		public IAsyncResult BeginConnect(string serverName, int serverPort, AsyncCallback callback, object state) {
+			this.serverName = new rooav(serverName);
 			return this.GetSocketExt().BeginConnect(serverName, serverPort, callback, state);
 		}
 
