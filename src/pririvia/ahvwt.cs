@@ -94,7 +94,7 @@ namespace pririvia
                 if (count == 0)
                 {
                     // if no other parameters are specified, the hash algorithm is passed directly in pbInput
-                    return DeriveKey(global::pririvia.tzply<global::pririvia.ahvtg>.mlqfs, agreedSecret, "HASH");
+                    return DeriveKey(global::pririvia.tzply<global::pririvia.ahvtg>.mlqfs, agreedSecret, "HMAC", global::pririvia.kwkuw.KdfUseSecretAsHmacKeyFlag);
                 }
 
                 // create parameter set
@@ -115,7 +115,7 @@ namespace pririvia
                     iterator.iqvzq(hmacKey);
                 }
 
-                return DeriveKey(parameterSet, agreedSecret, "HMAC");
+                return DeriveKey(parameterSet, agreedSecret, "HMAC", hasHmacKey ? 0 : global::pririvia.kwkuw.KdfUseSecretAsHmacKeyFlag);
             }
         }
 
@@ -186,7 +186,8 @@ namespace pririvia
         private static byte[] DeriveKey(
             global::pririvia.tzply<global::pririvia.ahvtg> parameterSet,
             global::pririvia.kwkuw.sduar agreedSecret,
-            string kdf)
+            string kdf,
+            int flags = 0)
         {
             using (global::pririvia.rpiah buffers = parameterSet.ejzto ? null : new rpiah(parameterSet))
             {
@@ -195,11 +196,11 @@ namespace pririvia
                 uint length;
 
                 // get buffer size
-                global::pririvia.ahvwt.CheckResult(global::pririvia.kwkuw.BCryptDeriveKey(agreedSecret, kdf, ref bufferDescriptor, null, 0, out length, 0));
+                global::pririvia.ahvwt.CheckResult(global::pririvia.kwkuw.BCryptDeriveKey(agreedSecret, kdf, ref bufferDescriptor, null, 0, out length, (uint)flags));
 
                 // derive
                 byte[] result = new byte[(int)length];
-                global::pririvia.ahvwt.CheckResult(global::pririvia.kwkuw.BCryptDeriveKey(agreedSecret, kdf, ref bufferDescriptor, result, length, out length, 0));
+                global::pririvia.ahvwt.CheckResult(global::pririvia.kwkuw.BCryptDeriveKey(agreedSecret, kdf, ref bufferDescriptor, result, length, out length, (uint)flags));
 
                 return result;
             }
