@@ -116,8 +116,9 @@ namespace pririvia
             }
             else
             {
-                writer.hihor(parameters.Seed.Length);
+                writer.getrk(parameters.Seed.Length);
                 writer.getrk(groupSize);
+                writer.hihor(parameters.Counter);
                 writer.rkxnm(parameters.Seed);
             }
 
