@@ -70,7 +70,7 @@ namespace pririvia
 		public elidd lwtoa(bool unicode)
 		{
 			if (this.gatoo != unicode)
-				return new elidd(unicode);
+				return new elidd(unicode) { vucat = this.vucat };
 
 			return this;
 		}
