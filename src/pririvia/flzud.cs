@@ -173,7 +173,7 @@ namespace pririvia
         /// <returns><c>true</c> if the specified <see cref="flzud{T}"/> is equal to this instance; otherwise, <c>false</c>.</returns>
         public bool Equals(flzud<T0> other)
         {
-            return other.uuzwo ? stdx.EqualityComparer<T0>.Default.Equals(resultValue, other.resultValue) : Equals(resultError, other.resultError);
+            return hasError == other.hasError && (other.uuzwo ? stdx.EqualityComparer<T0>.Default.Equals(resultValue, other.resultValue) : Equals(resultError, other.resultError));
         }
         /// <summary>
         /// Returns a hash code for this instance.
