@@ -1308,7 +1308,7 @@ namespace pririvia
 				catch (Exception ex)
 				{
 					sglbh(Rebex.LogLevel.Error, "Error while calling action delegate in Send method: {0}", ex);
-					if (error != null)
+					if (error == null)
 					{
 						error = new Rebex.Net.SshException(false, laxeo.bfkcq, "Error while calling action delegate in Send method: {0}", ex);
 					}
