@@ -85,7 +85,7 @@ namespace pririvia
                 if (p1 + p2 < num + 3)
                     throw new TlsException(szats.lsghb, fpyaw.qkhgj("Invalid {0} message.", "Certificate"));
                 num2 = (int)p0[num] * 65536 + (int)p0[num + 1] * 256 + (int)p0[num + 2];
-                if (p1 + p2 < num + 3 + num2)
+                if (p1 + p2 < num + 3 + num2 || num3 < num + 3 + num2)
                     throw new TlsException(szats.lsghb, fpyaw.qkhgj("Invalid {0} message.", "Certificate"));
                 byte[] array = new byte[num2];
                 Array.Copy(p0, num + 3, array, 0, num2);
