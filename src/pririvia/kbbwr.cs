@@ -248,7 +248,8 @@ namespace pririvia
             crlac<vyelb, flzud<rmjbh>> incomingResult = context.cbkii(handshakeMessage, vyelb.tayck, buffer);
             flzud<crlac<vuavw.gunof, flzud<rmjbh>>> flightResult = aadvv.camxz<rmjbh, vuavw.gunof, crlac<vuavw.gunof, flzud<rmjbh>>>(
                 incomingResult.fezia, context.ospii, result.unuqb);
-            if (flightResult.xphpp || flightResult.swmhi.fezia.xphpp) return (flzud<mroem>)flightResult.dubsm;
+            if (flightResult.xphpp) return (flzud<mroem>)flightResult.dubsm;
+            if (flightResult.swmhi.fezia.xphpp) return (flzud<mroem>)flightResult.swmhi.fezia.dubsm;
             result.unuqb = flightResult.swmhi.uwdeu;
 
             if (result.unuqb.cavud.Count > 0)
