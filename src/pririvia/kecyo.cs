@@ -47,7 +47,7 @@ namespace pririvia
 						if (!descriptor.fqlqr(state, targetState, message))
 						{
 							result = kecyo.CreateTransitionError(state, targetState, message);
-							state = kecyo.EnterErrorState(result.dubsm, stateFactory, targetState);
+							state = kecyo.EnterErrorState(result.dubsm, stateFactory, state);
 						}
 						else if (!targetState.Equals(state))
 						{
