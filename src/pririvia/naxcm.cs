@@ -715,7 +715,7 @@ namespace pririvia
                 {
                     return copied;
                 }
-                target.etzdn(0, chunk);
+                target = target.jlatj(chunk);
                 hasData = this.kzvfi();
             }
             return copied;
