@@ -2,8 +2,8 @@
  * Resolves a target endpoint to an IP address, either synchronously or awaited. It then opens a
  * TCP listener on the local address of an existing proxy socket and returns the bound endpoint.
  * Finishing the bind accepts one connection, closes the listener and passes the accepted socket to
- * uhuzx. Both mzijr and gseca take the listener out of the field under the ggznd lock, so
- * whichever runs first owns it.
+ * uhuzx. Both mzijr and gseca take the listener out of the field under the ggznd lock; mzijr
+ * does so only after the accept, so gseca can still close a listener that is waiting.
  */
 using System;
 using System.Net;
@@ -138,16 +138,27 @@ namespace pririvia
 			lock (ggznd)
 			{
 				listen_socket = listenSocket;
-				// Clearing the field makes a second mzijr throw and leaves gseca nothing to close.
-				listenSocket = null;
+				// The field stays set during the accept so that gseca can still close the listener.
 			}
 
 			if (listen_socket == null)
 				throw new InvalidOperationException("Operation is not allowed in the current state.");
 
 			// Accept blocks until a peer connects, and then the listener is no longer needed.
-			Socket accept_socket = listen_socket.Accept();
-			listen_socket.Close();
+			Socket accept_socket;
+			try
+			{
+				accept_socket = listen_socket.Accept();
+			}
+			finally
+			{
+				lock (ggznd)
+				{
+					if (listenSocket == listen_socket)
+						listenSocket = null;
+				}
+				listen_socket.Close();
+			}
 			var accept_cache = new SocketAdapter(accept_socket);
 			uhuzx(accept_cache);
 
