@@ -385,7 +385,7 @@ namespace pririvia
 				this.ParseSsl2Hello(p0, p1, p2);
 				return;
 			}
-			if (p2 < 37)
+			if (p2 < 39)
 			{
 				throw new TlsException(szats.DecodeError, fpyaw.qkhgj("Invalid {0} message.", "ClientHello"));
 			}
