@@ -93,7 +93,7 @@ namespace pririvia
         private static readonly Action<Task, object> setCompletedTask;
 
         /// <summary>
-        /// Set to typeof(vyelb); WhenAnyCore compares the task type with it to choose between
+        /// Set to typeof(Task); WhenAnyCore compares the task type with it to choose between
         /// setCompletedTask and TaskResultSetter.
         /// </summary>
         private static readonly Type voidResultType;
@@ -878,6 +878,7 @@ namespace pririvia
         {
             if (tasks == null)
                 throw new ArgumentNullException("tasks");
+            tasks = tasks.ToArray();
 
             // The list holds only unfinished tasks, while totalTasks counts every element, so the
             // result array later keeps one slot per input in input order.
@@ -1278,7 +1279,7 @@ namespace pririvia
             setCompletedTask
                 = (t, s) => ((TaskCompletionSource<Task>)s).TrySetResult(t);
 
-            voidResultType = typeof(vyelb);
+            voidResultType = typeof(Task);
 
             IsUnobservedExceptionEventEnabled = true;
             StartListening();
