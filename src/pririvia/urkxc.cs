@@ -203,6 +203,7 @@ namespace pririvia
 					break;
 				}
 				ObjectIdentifier mechanism;
+				this.gssapiComplete = false;
 				this.gssapiAuthentication = this.userAuthentication.uicvm(request.uqzde, out mechanism);
 				if (this.gssapiAuthentication == null)
 				{
