@@ -4,7 +4,7 @@
  * from four places: hsria wraps an existing object, mnhsm creates a fresh key on P256, P384 or
  * P521, mtxaz imports PKCS#8 private key data and cqxkl imports encoded public key data. Signing
  * and verification run only through ECDsa with one accepted padding kind. An ECDH key turns a
- * peer's public key into a deriver that shares the wrapped ECDiffieHellmanCng object. Public keys
+ * peer's public key into a deriver with its own ECDiffieHellmanCng over the same CNG key. Public keys
  * are exported as EccPublicBlob data reshaped by xatbh.wmuks, and private keys as PKCS#8 when the
  * CNG export policy allows plaintext export.
  */
@@ -203,9 +203,9 @@ namespace pririvia
                 // The peer's X.509 key data is converted to an ECDH EccPublicBlob using this key's
                 // own size, and it is imported into the same CNG provider as the local key.
                 CngKey otherPublicKey = CngKey.Import(xatbh.ujrjg(keyX509data, qweuo.kzfgw, keySize, false), CngKeyBlobFormat.EccPublicBlob, key.Provider);
-                // The deriver receives this key's dh object together with the imported peer key,
-                // and it disposes both when it is disposed.
-                return new EcdhKeyMaterialDeriver(dh, otherPublicKey);
+                // The deriver receives its own ECDiffieHellmanCng over this key together with the
+                // imported peer key, and it disposes both when it is disposed.
+                return new EcdhKeyMaterialDeriver(new ECDiffieHellmanCng(key), otherPublicKey);
             }
             throw new CryptographicException("Not supported for this key algorithm.");
         }
@@ -375,7 +375,7 @@ namespace pririvia
         private class EcdhKeyMaterialDeriver : KeyMaterialDeriver
         {
             /// <summary>
-            /// The same ECDiffieHellmanCng object held by the wrapping key, so the settings written
+            /// An ECDiffieHellmanCng object over the wrapping key's CNG key, so the settings written
             /// by DeriveKeyMaterial remain on it after the call.
             /// </summary>
             private readonly ECDiffieHellmanCng dh;
