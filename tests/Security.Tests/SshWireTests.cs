@@ -228,6 +228,27 @@ namespace Security.Tests
 
 				client.RemoveIdentity(listed);
 				Assert.Equal(rsaKey.rgdeq.ToString(), client.GetKeys()[0].rgdeq.ToString());
+
+				// An agent that closes in the middle of its reply ends the request with an error.
+				agent.Kill();
+				agent.WaitForExit();
+				File.Delete(socket);
+				using (var listener = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.Unix, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Unspecified))
+				{
+					listener.Bind(new System.Net.Sockets.UnixDomainSocketEndPoint(socket));
+					listener.Listen(1);
+					System.Threading.Tasks.Task.Run(() =>
+					{
+						using (var peer = listener.Accept())
+						{
+							peer.Receive(new byte[1024]);
+							peer.Send(new byte[] { 0, 0, 0, 100, 12 });
+						}
+					});
+					var request = System.Threading.Tasks.Task.Run(() => Record.Exception(() => client.GetKeys()));
+					Assert.True(request.Wait(10000));
+					Assert.IsType<SshException>(request.Result);
+				}
 			}
 			finally
 			{
