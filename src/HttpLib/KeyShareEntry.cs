@@ -65,7 +65,7 @@ namespace HttpLib
 			}
 			if (!this.IsValid)
 			{
-				pririvia.feynk.ndxuc<KeyShareEntry>();
+				pririvia.ThrowHelper.ndxuc<KeyShareEntry>();
 			}
 			stream.ykihl((ushort)this.Group);
 			stream.ykihl((ushort)this.KeyExchange.Length);

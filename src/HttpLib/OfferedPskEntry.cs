@@ -189,7 +189,7 @@ namespace HttpLib
 		{
 			if (!IsInitialized)
 			{
-				pririvia.feynk.ndxuc<OfferedPskEntry>();
+				pririvia.ThrowHelper.ndxuc<OfferedPskEntry>();
 			}
 		}
 

@@ -89,7 +89,7 @@ namespace HttpLib
 		{
 			if (!IsValid)
 			{
-				pririvia.feynk.ndxuc<PskBinder>();
+				pririvia.ThrowHelper.ndxuc<PskBinder>();
 			}
 		}
 

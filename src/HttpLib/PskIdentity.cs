@@ -107,7 +107,7 @@ namespace HttpLib
 		{
 			if (!IsValid)
 			{
-				pririvia.feynk.ndxuc<PskIdentity>();
+				pririvia.ThrowHelper.ndxuc<PskIdentity>();
 			}
 		}
 

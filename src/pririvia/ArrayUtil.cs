@@ -11,7 +11,7 @@ namespace pririvia
 	/// <summary>
 	/// Array helpers.
 	/// </summary>
-	internal static class hadhw
+	internal static class ArrayUtil
 	{
 		public static void Resize<T>(ref T[] array, int newSize)
 		{

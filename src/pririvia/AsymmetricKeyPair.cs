@@ -136,7 +136,7 @@ namespace pririvia
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				feynk.xfdoq(typeof(rzgrt));
+				ThrowHelper.xfdoq(typeof(rzgrt));
 		}
 	}
 }

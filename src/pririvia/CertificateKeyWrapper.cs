@@ -177,9 +177,9 @@ namespace pririvia
 			if (!disposed)
 			{
 				disposed = true;
-				xjexe.mczso(privateKey);
-				xjexe.mczso(modernKey);
-				xjexe.mczso(publicKeyAlgorithm);
+				ArgumentChecks.mczso(privateKey);
+				ArgumentChecks.mczso(modernKey);
+				ArgumentChecks.mczso(publicKeyAlgorithm);
 			}
 		}
 	}

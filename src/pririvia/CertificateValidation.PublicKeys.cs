@@ -451,7 +451,7 @@ namespace pririvia
         #region IDisposable
 
         /// <summary>
-        /// Passes both constructor keys and all four caches to xjexe.mczso, so the wrapper is
+        /// Passes both constructor keys and all four caches to ArgumentChecks.mczso, so the wrapper is
         /// treated as owning the keys it was given.
         /// </summary>
         public void Dispose()
@@ -460,12 +460,12 @@ namespace pririvia
                 return;
             disposed = true;
 
-            xjexe.mczso(privateKeyAlgorithm);
-            xjexe.mczso(publicKeyAlgorithm);
-            xjexe.mczso(systemAlgorithm);
-            xjexe.mczso(managedAlgorithm);
-            xjexe.mczso(systemAlgorithmLegacy);
-            xjexe.mczso(systemAlgorithmLegacyPublic);
+            ArgumentChecks.mczso(privateKeyAlgorithm);
+            ArgumentChecks.mczso(publicKeyAlgorithm);
+            ArgumentChecks.mczso(systemAlgorithm);
+            ArgumentChecks.mczso(managedAlgorithm);
+            ArgumentChecks.mczso(systemAlgorithmLegacy);
+            ArgumentChecks.mczso(systemAlgorithmLegacyPublic);
         }
         #endregion
     }

@@ -21,7 +21,7 @@ namespace pririvia
 			}
 			channel = innerChannel;
 			disposeTask = shutdownTask = null;
-			syncLock = new equtl();
+			syncLock = new CleanupHelper();
 		}
 
 		#region Base implementation...
@@ -55,12 +55,12 @@ namespace pririvia
 					if (p != null)
 					{
 						channel.Dispose();
-						equtl lockObject = syncLock;
+						CleanupHelper lockObject = syncLock;
 						if (lockObject != null && (lockObject = System.Threading.Interlocked.CompareExchange(ref syncLock, null, lockObject)) != null) lockObject.Dispose();
 					}
 					else
 					{
-						lsbzh.ihzso(disposeTask);
+						TaskExtensions.ihzso(disposeTask);
 					}
 				}
 				finally
@@ -125,7 +125,7 @@ namespace pririvia
 				catch (ObjectDisposedException) { } // Silently suppress this channel object disposed exception...
 			}
 			await disposeTask.zptzx(false);
-			equtl p = syncLock;
+			CleanupHelper p = syncLock;
 			if (p != null)
 			{
 				if ((p = System.Threading.Interlocked.CompareExchange(ref syncLock, null, p)) != null) p.Dispose(); // When equivalance the object must to dispose...
@@ -216,7 +216,7 @@ namespace pririvia
 		#region Internal state...
 
 		// Lock object for synchronization...
-		private equtl syncLock;
+		private CleanupHelper syncLock;
 
 		// Flags are dispose/shutdown pending...
 		private Task disposeTask; // Dispose pending flag

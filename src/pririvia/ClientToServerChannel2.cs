@@ -43,7 +43,7 @@ namespace pririvia
 		// P.S. In such way the instance of channel become useless!
 		public Task DisposeAsync()
 		{
-			if (!lazyChannel.IsValueCreated && !IsAutoCreate()) return (tykzg.cmwba);
+			if (!lazyChannel.IsValueCreated && !IsAutoCreate()) return (TaskHelper.cmwba);
 			return (lazyChannel.Value.DisposeAsync());
 		}
 
@@ -63,7 +63,7 @@ namespace pririvia
 		// P.S. In such way the instance of channel become useless: anyway, Shutdown - off!
 		public Task ShutdownAsync()
 		{
-			if (!lazyChannel.IsValueCreated) return (tykzg.dxwdp);
+			if (!lazyChannel.IsValueCreated) return (TaskHelper.dxwdp);
 			return (lazyChannel.Value.ShutdownAsync());
 		}
 

@@ -49,7 +49,7 @@ namespace pririvia
 
         private Task<flzud<TlsVersion>> _handshakeCompletionSourceTask;
 
-        private readonly qaqcb _disposalState;
+        private readonly AtomicFlag _disposalState;
 
         private readonly htbxx _timeoutInfo;
 
@@ -95,7 +95,7 @@ namespace pririvia
                 this._lastAlertReceived = null;
                 this._observedKeyUpdate = null;
                 this._errorCheckCancellationSource = null;
-                this._disposalState = new qaqcb();
+                this._disposalState = new AtomicFlag();
             }
         }
 
@@ -103,7 +103,7 @@ namespace pririvia
         public virtual Task<kpxxc> vkoli()
         {
             vbpzu();
-            return lsbzh.gjjuz<kpxxc>(_handshakeStateAfterStart);
+            return TaskExtensions.gjjuz<kpxxc>(_handshakeStateAfterStart);
         }
 
         /// <inheritdoc />
@@ -136,7 +136,7 @@ namespace pririvia
             {
                 if (received.xphpp)
                 {
-                    await lsbzh.zptzx(ProcessMessageAsync(aadvv.rsrod<rmjbh>(received.dubsm), policy), false);
+                    await TaskExtensions.zptzx(ProcessMessageAsync(aadvv.rsrod<rmjbh>(received.dubsm), policy), false);
                     return;
                 }
 
@@ -145,7 +145,7 @@ namespace pririvia
                 for (int i = 0; i < count; i++)
                 {
                     rmjbh message = messages.jibcn[i];
-                    await lsbzh.zptzx(ProcessMessageAsync(message, policy), false);
+                    await TaskExtensions.zptzx(ProcessMessageAsync(message, policy), false);
                 }
 
                 if (!_initiateHandshake.xteme.ralkf.IsCompleted)
@@ -165,16 +165,16 @@ namespace pririvia
         public async Task byetq()
         {
             vbpzu();
-            await lsbzh.zptzx(otqgi, false);
+            await TaskExtensions.zptzx(otqgi, false);
             try
             {
-                prhbq policy = await lsbzh.ebolp(_tlsDataFlowChannel.norpz(), false);
-                await lsbzh.ebolp(_sendMessageAsync.Invoke(aadvv.pnsdd<hzdzu>(kjcgq.khfnw), policy), false);
-                await lsbzh.ebolp(policy.tmvfy.zjdfm, false);
+                prhbq policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
+                await TaskExtensions.ebolp(_sendMessageAsync.Invoke(aadvv.pnsdd<hzdzu>(kjcgq.khfnw), policy), false);
+                await TaskExtensions.ebolp(policy.tmvfy.zjdfm, false);
             }
             catch (Exception ex)
             {
-                feynk.ponpo("HandshakeController-SendNewSessionTicketAsync method failed", ex);
+                ThrowHelper.ponpo("HandshakeController-SendNewSessionTicketAsync method failed", ex);
                 throw;
             }
         }
@@ -182,13 +182,13 @@ namespace pririvia
         /// <inheritdoc />
         public async Task DisposeAsync()
         {
-            await lsbzh.zptzx(uvboe(), false);
+            await TaskExtensions.zptzx(uvboe(), false);
         }
 
         /// <inheritdoc />
         public void Dispose()
         {
-            lsbzh.lapaa(DisposeAsync()).Wait();
+            TaskExtensions.lapaa(DisposeAsync()).Wait();
         }
 
         /// <inheritdoc />
@@ -239,7 +239,7 @@ namespace pririvia
         {
             if (_isClosed)
             {
-                feynk.xfdoq(GetType());
+                ThrowHelper.xfdoq(GetType());
             }
         }
 
@@ -262,7 +262,7 @@ namespace pririvia
                     {
                         try
                         {
-                            await lsbzh.ebolp(rxgpo.mtexy<flzud<TlsVersion>>(_handshakeCompletionSourceTask, _timeoutInfo.scutk), false);
+                            await TaskExtensions.ebolp(TaskTimeout.mtexy<flzud<TlsVersion>>(_handshakeCompletionSourceTask, _timeoutInfo.scutk), false);
                         }
                         catch (Exception)
                         {
@@ -275,7 +275,7 @@ namespace pririvia
 
                     try
                     {
-                        await lsbzh.ebolp(_handshakeCompletionSourceTask, false);
+                        await TaskExtensions.ebolp(_handshakeCompletionSourceTask, false);
                     }
                     catch (Exception)
                     {
@@ -291,7 +291,7 @@ namespace pririvia
         {
             try
             {
-                prhbq policy = await lsbzh.ebolp(_tlsDataFlowChannel.norpz(), false);
+                prhbq policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
                 hzdzu hello;
                 if (_endPointRole != kzcfd.txvgr)
                 {
@@ -303,10 +303,10 @@ namespace pririvia
                 }
 
                 Task<int> sendTask = _sendMessageAsync.Invoke(aadvv.pnsdd<hzdzu>(hello), policy);
-                Task first = await lsbzh.ebolp(tykzg.fgpcs(sendTask, _initiateHandshake.xteme.ralkf), false);
+                Task first = await TaskExtensions.ebolp(TaskHelper.fgpcs(sendTask, _initiateHandshake.xteme.ralkf), false);
                 if (first == sendTask)
                 {
-                    await lsbzh.ebolp(sendTask, false);
+                    await TaskExtensions.ebolp(sendTask, false);
                 }
             }
             catch (Exception ex)
@@ -314,7 +314,7 @@ namespace pririvia
                 CompleteHandshakeTask(ex);
             }
 
-            return await lsbzh.ebolp(_initiateHandshake.xteme.ralkf, false);
+            return await TaskExtensions.ebolp(_initiateHandshake.xteme.ralkf, false);
         }
 
         private async Task ProcessMessageAsync(flzud<rmjbh> message, prhbq policy)
@@ -344,7 +344,7 @@ namespace pririvia
                     return;
                 }
 
-                await lsbzh.zptzx(message.homst<Task>(alert => HandleAlertAsync(alert, policy.tmvfy), item => HandleMessageAsync(item, policy)), false);
+                await TaskExtensions.zptzx(message.homst<Task>(alert => HandleAlertAsync(alert, policy.tmvfy), item => HandleMessageAsync(item, policy)), false);
                 if (handshakeCompletion.IsCompleted)
                 {
                     ObserveKeyUpdate(message);
@@ -377,7 +377,7 @@ namespace pririvia
             }
 
             _errorCheckCancellationSource = new CancellationTokenSource();
-            lsbzh.crxyn(lsbzh.cwocw<bfdop, Task>(rxgpo.kagtw<bfdop>(keyUpdate.ndqbe, _errorCheckCancellationSource.Token), OnRecordLimitTaskCompletedAsync));
+            TaskExtensions.crxyn(TaskExtensions.cwocw<bfdop, Task>(TaskTimeout.kagtw<bfdop>(keyUpdate.ndqbe, _errorCheckCancellationSource.Token), OnRecordLimitTaskCompletedAsync));
             _observedKeyUpdate = keyUpdate;
         }
 
@@ -387,16 +387,16 @@ namespace pririvia
             {
                 if (recordLimitTask.IsCanceled || recordLimitTask.IsFaulted)
                 {
-                    feynk.ponpo("HandshakeController-initiateKeyUpdate maxRecordsReachedTask failed", recordLimitTask.Exception);
+                    ThrowHelper.ponpo("HandshakeController-initiateKeyUpdate maxRecordsReachedTask failed", recordLimitTask.Exception);
                     return;
                 }
 
-                prhbq policy = await lsbzh.ebolp(_tlsDataFlowChannel.norpz(), false);
-                await lsbzh.ebolp(_sendMessageAsync.Invoke(aadvv.pnsdd<hzdzu>(new dntlj()), policy), false);
+                prhbq policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
+                await TaskExtensions.ebolp(_sendMessageAsync.Invoke(aadvv.pnsdd<hzdzu>(new dntlj()), policy), false);
             }
             catch (Exception ex)
             {
-                feynk.ponpo("HandshakeController-initiateKeyUpdate method failed", ex);
+                ThrowHelper.ponpo("HandshakeController-initiateKeyUpdate method failed", ex);
             }
         }
 
@@ -419,7 +419,7 @@ namespace pririvia
                 if (CheckKeyUpdateThresholdAndReport(policy) && !_singleKeyUpdateAcbxFix)
                 {
                     policy.uwuak();
-                    await lsbzh.ebolp(_tlsDataFlowChannel.cvade(ftjoc.udqgf), false);
+                    await TaskExtensions.ebolp(_tlsDataFlowChannel.cvade(ftjoc.udqgf), false);
                 }
             }
             catch (Exception ex)
@@ -487,7 +487,7 @@ namespace pririvia
                 {
                     if (session.zjdfm != null)
                     {
-                        await lsbzh.ebolp(rnjtp.ctstc<int>(() => session.zjdfm), false);
+                        await TaskExtensions.ebolp(rnjtp.ctstc<int>(() => session.zjdfm), false);
                     }
 
                     _initiateHandshake.xteme.fsfru(alert);
@@ -518,7 +518,7 @@ namespace pririvia
 
             if (error != null)
             {
-                feynk.ponpo("Handshake task completed - exception: ", error);
+                ThrowHelper.ponpo("Handshake task completed - exception: ", error);
             }
 
             if (error is ObjectDisposedException)
@@ -546,7 +546,7 @@ namespace pririvia
 
         private static string CreateReasonMessage(Exception error)
         {
-            return error == null ? ewbaw : fpyaw.glxin("{0}{1}", xmvwi, error.Message);
+            return error == null ? ewbaw : StringUtil.glxin("{0}{1}", xmvwi, error.Message);
         }
     }
 }

@@ -285,9 +285,9 @@ namespace pririvia
 		{
 			if (!CryptoHelper.UseFipsAlgorithmsOnly)
 			{
-				// Without strict compliance, 8192 is allowed only when xjexe.jfwhh is set or
-				// xjexe.tvafg is clear; every other case caps at 4096.
-				if (xjexe.jfwhh || !xjexe.tvafg)
+				// Without strict compliance, 8192 is allowed only when ArgumentChecks.jfwhh is set or
+				// ArgumentChecks.tvafg is clear; every other case caps at 4096.
+				if (ArgumentChecks.jfwhh || !ArgumentChecks.tvafg)
 					return DiffieHellmanHelper.Modulus8192;
 			}
 
@@ -302,7 +302,7 @@ namespace pririvia
 				throw new CryptographicException("Diffie-Hellman key generation is not allowed in FIPS-compliant mode.");
 
 			// CNG supports key gen
-			if (xjexe.jfwhh && myzat.kesjr() && modulusLength < DiffieHellmanHelper.Modulus2048)
+			if (ArgumentChecks.jfwhh && myzat.kesjr() && modulusLength < DiffieHellmanHelper.Modulus2048)
 			{
 				// This path is taken only for moduli below 2048 bits. A null from fllwj.bipva
 				// falls through to the providers below instead of failing.
@@ -419,7 +419,7 @@ namespace pririvia
 			}
 
 			// Try CNG first.
-			if (xjexe.jfwhh && myzat.kesjr())
+			if (ArgumentChecks.jfwhh && myzat.kesjr())
 			{
 				// With fips true, CreateCngProvider throws instead of returning null, so the code
 				// that follows runs only without strict compliance.
@@ -441,12 +441,12 @@ namespace pririvia
 				// With no X supplied, DiffieHellman.pvavb produces one under the same condition
 				// GetMaximumModulusLength uses. A new instance is assigned locally, so the
 				// caller's object is not modified.
-				if (xjexe.jfwhh || !xjexe.tvafg)
+				if (ArgumentChecks.jfwhh || !ArgumentChecks.tvafg)
 					parameters = new DiffieHellmanParameters { P = parameters.P, G = parameters.G, X = DiffieHellman.pvavb(modulusLength) };
 			}
 
 			// Check impl supported by CAPI.
-			if (xjexe.tvafg)
+			if (ArgumentChecks.tvafg)
 			{
 				bool? usable;
 				lock (syncRoot)

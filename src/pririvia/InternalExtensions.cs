@@ -145,9 +145,9 @@ namespace pririvia
         /// </summary>
         public static bool StartsWithDriveSpecifier(string path)
         {
-            // A letter followed by xjexe.llvtu counts only while xjexe.tvafg is true; otherwise no
+            // A letter followed by ArgumentChecks.llvtu counts only while ArgumentChecks.tvafg is true; otherwise no
             // path has a drive specifier.
-            if (xjexe.tvafg && path.Length >= 2 && path[1] == xjexe.llvtu)
+            if (ArgumentChecks.tvafg && path.Length >= 2 && path[1] == ArgumentChecks.llvtu)
             {
                 return char.IsLetter(path[0]);
             }
@@ -218,10 +218,10 @@ namespace pririvia
 
         public static bool HasWildcardInDirectoryPart(string path, char[] separators)
         {
-            int num = path.IndexOfAny(xjexe.uiowz);
-            int num2 = fpyaw.xyeam(path, separators);
-            // True only when a character from xjexe.uiowz occurs and lies before the index
-            // returned by fpyaw.xyeam.
+            int num = path.IndexOfAny(ArgumentChecks.uiowz);
+            int num2 = StringUtil.xyeam(path, separators);
+            // True only when a character from ArgumentChecks.uiowz occurs and lies before the index
+            // returned by StringUtil.xyeam.
             return num >= 0 && num < num2;
         }
     }

@@ -64,7 +64,7 @@ namespace pririvia
 		{
 			if (!jfwyu)
 			{
-				feynk.ndxuc<tzupz>();
+				ThrowHelper.ndxuc<tzupz>();
 			}
 		}
 
@@ -176,7 +176,7 @@ namespace pririvia
 		{
 			if (!hnijh)
 			{
-				feynk.ndxuc<yklat>();
+				ThrowHelper.ndxuc<yklat>();
 			}
 		}
 
@@ -214,7 +214,7 @@ namespace pririvia
 		/// <returns>The hash code for all hash bytes.</returns>
 		public override int GetHashCode() => _preBaseSecretKeyDerivationProcessInfo.GetHashCode() * 397 ^ _preBaseSecretHashSizeInBytes.GetHashCode();
 		
-		public override string ToString() => fpyaw.glxin("PreBaseSecret: HashHashSizeInBytes: {0}, Secret: {1}", _preBaseSecretHashSizeInBytes, _preBaseSecretKeyDerivationProcessInfo);
+		public override string ToString() => StringUtil.glxin("PreBaseSecret: HashHashSizeInBytes: {0}, Secret: {1}", _preBaseSecretHashSizeInBytes, _preBaseSecretKeyDerivationProcessInfo);
 
 		/// <summary>
 		/// Casts to PreBaseSecretKeyDerivationProcessInfo.
@@ -309,7 +309,7 @@ namespace pririvia
 		{
 			if (!kbknc)
 			{
-				feynk.ndxuc<eosff>();
+				ThrowHelper.ndxuc<eosff>();
 			}
 		}
 
@@ -347,7 +347,7 @@ namespace pririvia
 		/// <returns>The hash code for all hash bytes.</returns>
 		public override int GetHashCode() => _resumptionSecretKeyDerivationProcessInfo.GetHashCode() * 397 ^ _resumptionSecretHashSizeInBytes.GetHashCode();
 		
-		public override string ToString() => fpyaw.glxin("ResumptionSecret: HashHashSizeInBytes: {0}, Secret: {1}", _resumptionSecretHashSizeInBytes, _resumptionSecretKeyDerivationProcessInfo);
+		public override string ToString() => StringUtil.glxin("ResumptionSecret: HashHashSizeInBytes: {0}, Secret: {1}", _resumptionSecretHashSizeInBytes, _resumptionSecretKeyDerivationProcessInfo);
 
 		/// <summary>
 		/// Casts to ResumptionSecretKeyDerivationProcessInfo.
@@ -421,7 +421,7 @@ namespace pririvia
 		{
 			if(!fxlch)
 			{
-				feynk.ndxuc<ivwhy>();
+				ThrowHelper.ndxuc<ivwhy>();
 			}
 		}
 
@@ -491,7 +491,7 @@ namespace pririvia
 			return new ivwhy(outputKeyingMaterial.jnmri);
 		}
 		
-		public override string ToString() => fpyaw.qkhgj("Value: {0}", _secret);
+		public override string ToString() => StringUtil.qkhgj("Value: {0}", _secret);
 
 	}
 
@@ -557,7 +557,7 @@ namespace pririvia
 		{
 			if (!vnght)
 			{
-				feynk.ndxuc<dchbc>();
+				ThrowHelper.ndxuc<dchbc>();
 			}
 		}
 
@@ -595,7 +595,7 @@ namespace pririvia
 		/// <returns>The hash code for all hash bytes.</returns>
 		public override int GetHashCode() => _serverSecretKeyDerivationProcessInfo.GetHashCode() * 397 ^ _serverSecretHashSizeInBytes.GetHashCode();
 		
-		public override string ToString() => fpyaw.glxin("ServerSecret: HashHashSizeInBytes: {0}, Secret: {1}", _serverSecretHashSizeInBytes, _serverSecretKeyDerivationProcessInfo);
+		public override string ToString() => StringUtil.glxin("ServerSecret: HashHashSizeInBytes: {0}, Secret: {1}", _serverSecretHashSizeInBytes, _serverSecretKeyDerivationProcessInfo);
 
 		/// <summary>
 		/// Casts to PreBaseSecretKeyDerivationProcessInfo.

@@ -62,7 +62,7 @@ namespace pririvia
 				} catch (NullReferenceException) {
 					// When juqah is not set, the NullReferenceException is rethrown here and the
 					// outer catch below then decides whether it is tolerated.
-					if (!xjexe.juqah)
+					if (!ArgumentChecks.juqah)
 						throw;
 
 					// Mono is throwing NullReferenceException when internal CA certificate store is not yet initialized
@@ -83,7 +83,7 @@ namespace pririvia
 			{
 				// The three platform branches exclude each other, so only the first flag that is
 				// set decides; an exception that no branch matches falls through to the rethrow.
-				if (xjexe.juqah)
+				if (ArgumentChecks.juqah)
 				{
 					// Mono is throwing ArgumentException for certificates with undetermined key algorithms
 					// because GetPublicKeyParameters in MonoBtlsX509 is not supporting them (e.g. ECDsa, MLDsa, Ed25519)
@@ -96,7 +96,7 @@ namespace pririvia
 						return null;
 					}
 				}
-				else if (xjexe.tvafg)
+				else if (ArgumentChecks.tvafg)
 				{
 					// .NET Framework is throwing a generic error for some key algorithms
 					// instead of reporting the problem as typed chain.ChainStatus.
@@ -115,7 +115,7 @@ namespace pririvia
 						}
 					}
 				}
-				else if (xjexe.cwuvh() && e is System.Security.Cryptography.CryptographicException) {
+				else if (ArgumentChecks.cwuvh() && e is System.Security.Cryptography.CryptographicException) {
 					// Under cwuvh any CryptographicException is tolerated, whatever the
 					// certificate's key algorithm.
 					return null;

@@ -96,17 +96,17 @@ namespace pririvia
 
 		private void HashBytes(byte[] array, int ibStart, int cbSize, bool final)
 		{
-			var hashData = hadhw.dbapz<byte>(array, ibStart, cbSize);
+			var hashData = ArrayUtil.dbapz<byte>(array, ibStart, cbSize);
 
 			if (hashData.bclaz + this.m_nextKeyIndex >= 16 || final)
 			{
 				if (hashData.bclaz + this.m_nextKeyIndex >= 16 && this.m_nextKeyIndex > 0)
 				{
 					var padSize = 16 - this.m_nextKeyIndex;
-					hashData.etzdn(0, padSize).rmlud(hadhw.dbapz<byte>(this.m_buffer, this.m_nextKeyIndex, padSize));
+					hashData.etzdn(0, padSize).rmlud(ArrayUtil.dbapz<byte>(this.m_buffer, this.m_nextKeyIndex, padSize));
 					hashData = hashData.jlatj(padSize);
 
-					this.ProcessBlocks(hadhw.dbapz<byte>(this.m_buffer, 0, 16), true);
+					this.ProcessBlocks(ArrayUtil.dbapz<byte>(this.m_buffer, 0, 16), true);
 					this.ZeroMemory(this.m_buffer);
 					this.m_nextKeyIndex = 0;
 				}
@@ -120,11 +120,11 @@ namespace pririvia
 
 				if (cbLast > 0)
 				{
-					hashData.etzdn(hashData.bclaz - cbLast, cbLast).rmlud(hadhw.lehrj<byte>(this.m_buffer, this.m_nextKeyIndex));
+					hashData.etzdn(hashData.bclaz - cbLast, cbLast).rmlud(ArrayUtil.lehrj<byte>(this.m_buffer, this.m_nextKeyIndex));
 
 					if (final)
 					{
-						this.ProcessBlocks(hadhw.dbapz<byte>(this.m_buffer, 0, 16), true);
+						this.ProcessBlocks(ArrayUtil.dbapz<byte>(this.m_buffer, 0, 16), true);
 						this.ZeroMemory(this.m_buffer);
 						this.m_nextKeyIndex = 0;
 					}
@@ -136,7 +136,7 @@ namespace pririvia
 			}
 			else
 			{
-				hashData.rmlud(hadhw.lehrj<byte>(this.m_buffer, this.m_nextKeyIndex));
+				hashData.rmlud(ArrayUtil.lehrj<byte>(this.m_buffer, this.m_nextKeyIndex));
 				this.m_nextKeyIndex += hashData.bclaz;
 			}
 		}
@@ -144,7 +144,7 @@ namespace pririvia
 		/// <inheritdoc/>
 		protected override void HashCore(byte[] array, int ibStart, int cbSize)
 		{
-			xjexe.pklrb(array, "array", ibStart, "ibStart", cbSize, "cbSize");
+			ArgumentChecks.pklrb(array, "array", ibStart, "ibStart", cbSize, "cbSize");
 			this.abqix(array, ibStart, cbSize, false);
 		}
 
@@ -326,7 +326,7 @@ namespace pririvia
 			if (this.m_nextKeyIndex > 0)
 			{
 				this.m_buffer[this.m_nextKeyIndex] = 1;
-				this.ProcessBlocks(hadhw.dbapz<byte>(this.m_buffer, 0, 16), false);
+				this.ProcessBlocks(ArrayUtil.dbapz<byte>(this.m_buffer, 0, 16), false);
 			}
 
 			UIntBorrow d0 = SubtractWithBorrow(this.m_h0, dwpuu, 0);

@@ -60,7 +60,7 @@ namespace pririvia
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				feynk.xfdoq(typeof(PrivatePublicServerKeyPair));
+				ThrowHelper.xfdoq(typeof(PrivatePublicServerKeyPair));
 		}
 
 		public PrivatePublicServerKeyPair WithOtherPartyPublicKey(pririvia.tzply<byte> otherPartyPublicKey, ConnectionEnd connectionEnd)

@@ -45,7 +45,7 @@ namespace pririvia
 				{
 					return tydyl.dnghv("ServerWaitForClientCertificateState - The client sent no certificate.", lavsw.CertificateRequired, null);
 				}
-				return tydyl.dnghv("ServerWaitForClientCertificateState - " + fpyaw.qkhgj("Validation of Client Certificate failed with: {0}.", acceptance), TlsUtils.ToAlertDescription(acceptance), null);
+				return tydyl.dnghv("ServerWaitForClientCertificateState - " + StringUtil.qkhgj("Validation of Client Certificate failed with: {0}.", acceptance), TlsUtils.ToAlertDescription(acceptance), null);
 			}
 			this.jfnwm(message);
 			if (chain.LeafCertificate == null)

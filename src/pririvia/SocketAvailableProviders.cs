@@ -107,7 +107,7 @@ namespace pririvia
     {
       get
       {
-        return fpyaw.glxin(descriptionFormat, idxec, heacn);
+        return StringUtil.glxin(descriptionFormat, idxec, heacn);
       }
     }
     private class SocketExtAvailableProvider : vmgjl
@@ -128,7 +128,7 @@ namespace pririvia
 
       public Task<int> kcdcu()
       {
-        return lsbzh.gjjuz<int>(socketExt.Available);
+        return TaskExtensions.gjjuz<int>(socketExt.Available);
       }
 
       public string gmkam
@@ -162,7 +162,7 @@ namespace pririvia
 
       public Task<int> kcdcu()
       {
-        return lsbzh.gjjuz<int>(socket.Available);
+        return TaskExtensions.gjjuz<int>(socket.Available);
       }
 
       public string gmkam
@@ -258,7 +258,7 @@ namespace pririvia
     }
     public Task<int> kcdcu()
     {
-      return tykzg.slhuu;
+      return TaskHelper.slhuu;
     }
 
     public string gmkam

@@ -347,7 +347,7 @@ namespace pririvia
 			{
 				channel.Dispose(); // IMPORTANT!!! Dispose the channel to not let asynchronous operation to be executed in background!!!
 			}
-			lsbzh.ihzso(task);
+			TaskExtensions.ihzso(task);
 			return (task.Result);
 		}
 

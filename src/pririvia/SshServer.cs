@@ -110,7 +110,7 @@ namespace pririvia
 
         public bool jhzji
         {
-            get { return Status == Rebex.Net.Servers.ServiceStatus.Running && lsbzh.ljzfj(chlue); }
+            get { return Status == Rebex.Net.Servers.ServiceStatus.Running && TaskExtensions.ljzfj(chlue); }
         }
 
         public System.Threading.Tasks.Task viwej
@@ -133,7 +133,7 @@ namespace pririvia
         {
             this.listenSocket = this.listenSocket ?? xkxco.fdkjs(this.btxic, true);
 
-            if (!xjexe.juqah)
+            if (!ArgumentChecks.juqah)
             {
                 int? bufferSize = bmvzb;
                 if (bufferSize.HasValue)
@@ -157,7 +157,7 @@ namespace pririvia
                 {
                     try
                     {
-                        System.Threading.Tasks.Task<System.Net.Sockets.Socket> acceptTask = rxgpo.kagtw<System.Net.Sockets.Socket>(rhqfd.hnirw(this.listenSocket), cancellationToken);
+                        System.Threading.Tasks.Task<System.Net.Sockets.Socket> acceptTask = TaskTimeout.kagtw<System.Net.Sockets.Socket>(rhqfd.hnirw(this.listenSocket), cancellationToken);
 
                         if (isFirstAccept)
                         {
@@ -165,7 +165,7 @@ namespace pririvia
                             isFirstAccept = false;
                         }
 
-                        client = await lsbzh.ebolp<System.Net.Sockets.Socket>(acceptTask, false);
+                        client = await TaskExtensions.ebolp<System.Net.Sockets.Socket>(acceptTask, false);
                     }
                     catch (System.OperationCanceledException)
                     {
@@ -195,12 +195,12 @@ namespace pririvia
                             System.Threading.Tasks.Task startTask = this.oonaj.zfhye(client);
 
                             if (startTask.IsCompleted)
-                                await lsbzh.zptzx(startTask, false);
+                                await TaskExtensions.zptzx(startTask, false);
                             else
                             {
-                                var pendingTask = lsbzh.lapaa(startTask);
+                                var pendingTask = TaskExtensions.lapaa(startTask);
                                 pendingStartTasks.abexu(pendingTask);
-                                lsbzh.crxyn(lsbzh.cukbe(pendingTask, startTaskCompletedHandler));
+                                TaskExtensions.crxyn(TaskExtensions.cukbe(pendingTask, startTaskCompletedHandler));
                             }
                         }
                         catch (System.Exception startError)
@@ -261,7 +261,7 @@ namespace pririvia
                     System.Threading.Tasks.Task[] pending = this.pendingStartTasks.bzjwa();
                     this.pendingStartTasks.ofynl();
 
-                    await lsbzh.zptzx(tykzg.ixvgr(pending), false);
+                    await TaskExtensions.zptzx(TaskHelper.ixvgr(pending), false);
                 }
             }
             catch (System.Exception waitError)
@@ -272,7 +272,7 @@ namespace pririvia
 
         protected async override System.Threading.Tasks.Task CleanupAsync()
         {
-            await lsbzh.zptzx(base.CleanupAsync(), false);
+            await TaskExtensions.zptzx(base.CleanupAsync(), false);
 
             var listener = this.listenSocket;
             if (listener != null && (listener = System.Threading.Interlocked.CompareExchange<System.Net.Sockets.Socket>(ref this.listenSocket, null, listener)) != null)
@@ -303,7 +303,7 @@ namespace pririvia
             if (task.IsFaulted || task.IsCanceled)
             {
                 var exception = task.Exception;
-                wqyof.ibqam(Rebex.LogLevel.Debug, fpyaw.glxin("{0}: Start task failed with the exception: {1}", ServiceName, exception));
+                wqyof.ibqam(Rebex.LogLevel.Debug, StringUtil.glxin("{0}: Start task failed with the exception: {1}", ServiceName, exception));
             }
 
             pendingStartTasks.wouml(task);
@@ -558,7 +558,7 @@ namespace pririvia
 
         public virtual System.Threading.Tasks.Task xgnbe()
         {
-            return tykzg.dxwdp;
+            return TaskHelper.dxwdp;
         }
 
         public virtual string ttsyx
@@ -570,14 +570,14 @@ namespace pririvia
         {
             if (Interlocked.Increment(ref this.disposeState) == Disposed)
             {
-                await lsbzh.zptzx(bnsxo(), false);
+                await TaskExtensions.zptzx(bnsxo(), false);
                 GC.SuppressFinalize(this);
             }
         }
 
         protected virtual System.Threading.Tasks.Task bnsxo()
         {
-            return tykzg.cmwba;
+            return TaskHelper.cmwba;
         }
 
         [System.Diagnostics.Conditional("DEBUG")]

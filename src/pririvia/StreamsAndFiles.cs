@@ -15,7 +15,7 @@ namespace pririvia
         /// ThrowIfDisposed, DisposeInternalAsync and Dispose(bool) all consult this one object, so
         /// whichever disposal path passes the dedpc() check first decides which cleanup runs.
         /// </summary>
-        private readonly qaqcb disposeState = new qaqcb();
+        private readonly AtomicFlag disposeState = new AtomicFlag();
 
         protected qhnjb()
         {
@@ -70,7 +70,7 @@ namespace pririvia
         /// </summary>
         protected virtual System.Threading.Tasks.Task<bool> kbtik()
         {
-            return tykzg.tauxd;
+            return TaskHelper.tauxd;
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace pririvia
 	/// <summary>
 	/// String, hexadecimal and base32 helpers.
 	/// </summary>
-	internal static class fpyaw
+	internal static class StringUtil
 	{
 		/// <summary>
 		/// Indexes 0 to 31 map 5-bit values to characters: 'A' to 'Z' are 0 to 25 and '2' to '7'

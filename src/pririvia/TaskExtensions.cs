@@ -10,7 +10,7 @@ namespace pririvia
     /// Task extension NET 4.0.
     /// </summary>
     [System.Diagnostics.DebuggerStepThrough]
-    internal static class lsbzh
+    internal static class TaskExtensions
     {
         /// <summary>
         /// Gets an awaiter for the task.
@@ -99,7 +99,7 @@ namespace pririvia
             }
             catch (AggregateException ex)
             {
-                fcvop.Rethrow(ex.InnerException ?? ex);
+                ExceptionHelper.Rethrow(ex.InnerException ?? ex);
             }
             EnsureRanToCompletion(task);
         }
@@ -127,7 +127,7 @@ namespace pririvia
             }
             catch (AggregateException ex)
             {
-                fcvop.Rethrow(ex.InnerException ?? ex);
+                ExceptionHelper.Rethrow(ex.InnerException ?? ex);
             }
             EnsureRanToCompletion(task);
             return true;
@@ -145,7 +145,7 @@ namespace pririvia
                 return task;
 
             TimeSpan timeout = new TimeSpan(0, 0, 0, 0, millisecondsTimeout);
-            return rxgpo.ynsnk(task, timeout);
+            return TaskTimeout.ynsnk(task, timeout);
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace pririvia
                 return task;
 
             TimeSpan timeout = new TimeSpan(0, 0, 0, 0, millisecondsTimeout);
-            return rxgpo.mtexy<T>(task, timeout);
+            return TaskTimeout.mtexy<T>(task, timeout);
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace pririvia
         /// <returns>The completed task.</returns>
         public static Task<TValue> gjjuz<TValue>(this TValue value)
         {
-            return tykzg.illmn<TValue>(value);
+            return TaskHelper.illmn<TValue>(value);
         }
 
         /// <summary>
@@ -295,7 +295,7 @@ namespace pririvia
             }
             catch (AggregateException ex)
             {
-                fcvop.Rethrow(ex.InnerExceptions.First());
+                ExceptionHelper.Rethrow(ex.InnerExceptions.First());
             }
         }
 
@@ -313,7 +313,7 @@ namespace pririvia
             }
             catch (AggregateException ex)
             {
-                fcvop.Rethrow(ex.InnerExceptions.First());
+                ExceptionHelper.Rethrow(ex.InnerExceptions.First());
                 return false;
             }
         }

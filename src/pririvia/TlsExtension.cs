@@ -236,7 +236,7 @@ namespace pririvia
 		/// <returns></returns>
 		public override string ToString()
 		{
-			return fpyaw.glxin("{0}: data=byte[{1}]", mqvco.ToString(ExtensionType), Data.igxxi);
+			return StringUtil.glxin("{0}: data=byte[{1}]", mqvco.ToString(ExtensionType), Data.igxxi);
 		}
 
 		protected virtual ushort? ComputeTotalLength()
@@ -248,7 +248,7 @@ namespace pririvia
 		{
 			prefix = prefix ?? string.Empty;
 			suffix = suffix ?? string.Empty;
-			throw new Tls13SyntaxException(fpyaw.kzskv(InvalidDataFormat, prefix, mqvco.ToString(ExtensionType), suffix));
+			throw new Tls13SyntaxException(StringUtil.kzskv(InvalidDataFormat, prefix, mqvco.ToString(ExtensionType), suffix));
 		}
 
 		private void EncodeBody(jxiyp stream)

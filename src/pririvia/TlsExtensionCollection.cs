@@ -20,7 +20,7 @@ namespace pririvia
 		private int? cachedLength; // Cached property.
 		private int cachedCount;
 		private static rkqxa empty;
-		private qaqcb state;
+		private AtomicFlag state;
 
 		#endregion Resources
 
@@ -44,7 +44,7 @@ namespace pririvia
 		/// </summary>
 		public TlsExtensionCollection()
 		{
-			state = new qaqcb();
+			state = new AtomicFlag();
 		}
 
 		/// <summary>
@@ -54,7 +54,7 @@ namespace pririvia
 		private TlsExtensionCollection(znmca<TlsExtensionCollection> owner)
 		{
 			pool = owner;
-			state = new qaqcb();
+			state = new AtomicFlag();
 		}
 
 		/// <summary>
@@ -195,7 +195,7 @@ namespace pririvia
 			}
 			catch (ArgumentException ex)
 			{
-				throw new Tls13SemanticException(fpyaw.qkhgj(DuplicateExtensionMessage, extension.ExtensionType), ex);
+				throw new Tls13SemanticException(StringUtil.qkhgj(DuplicateExtensionMessage, extension.ExtensionType), ex);
 			}
 		}
 

@@ -32,9 +32,9 @@ namespace pririvia {
 
 		private readonly njiub innerChannel;
 
-		private readonly qaqcb securedFlag;
+		private readonly AtomicFlag securedFlag;
 
-		private readonly qaqcb endOfStreamFlag;
+		private readonly AtomicFlag endOfStreamFlag;
 
 		private readonly TlsSocket tlsSocket;
 
@@ -56,7 +56,7 @@ namespace pririvia {
 
 		private rooav serverName;
 
-		private readonly qaqcb receiveShutdownFlag;
+		private readonly AtomicFlag receiveShutdownFlag;
 
 		private snefs<lbkas> sessionState;
 
@@ -64,10 +64,10 @@ namespace pririvia {
 
 		private ILogWriter logWriter;
 
-		private static readonly Task<int> CompletedPollTask = tykzg.illmn<int>(1);
+		private static readonly Task<int> CompletedPollTask = TaskHelper.illmn<int>(1);
 
 		// channel binding types supported by this secure socket ("tls-server-end-point" is the only supported type)
-		private static tzply<ChannelBindingType> SupportedChannelBindingTypes = hadhw.ncvgn<ChannelBindingType>(new ChannelBindingType[]
+		private static tzply<ChannelBindingType> SupportedChannelBindingTypes = ArrayUtil.ncvgn<ChannelBindingType>(new ChannelBindingType[]
 			{
 				ChannelBindingType.TlsServerEndPoint,
 			});
@@ -92,15 +92,15 @@ namespace pririvia {
 
 			this.socketExt = this.socket as ISocketExt;
 
-			this.securedFlag = new qaqcb();
+			this.securedFlag = new AtomicFlag();
 
 			// start with a completed task representing full polling slice
 			this.pendingRead = CompletedPollTask;
 
 			this.logger = logger;
 
-			this.endOfStreamFlag = new qaqcb();
-			this.receiveShutdownFlag = new qaqcb();
+			this.endOfStreamFlag = new AtomicFlag();
+			this.receiveShutdownFlag = new AtomicFlag();
 		}
 
 		public bool Poll(int microSeconds, SocketSelectMode mode) {
@@ -151,12 +151,12 @@ namespace pririvia {
 						TimeSpan.FromMilliseconds((microSeconds - elapsed) * 0.001) : TimeSpan.FromMilliseconds(htbxx.nbqrj.dtmyv);
 
 					// this can't be awaited because of the synchronous contract
-					if (!lsbzh.tldne(this.pendingRead, remaining) && !this.pendingRead.IsCompleted) {
+					if (!TaskExtensions.tldne(this.pendingRead, remaining) && !this.pendingRead.IsCompleted) {
 						return false;
 					}
 				} else {
 					// let the exception (if any) be thrown
-					lsbzh.ihzso(this.pendingRead);
+					TaskExtensions.ihzso(this.pendingRead);
 				}
 
 				int result = this.pendingRead.Result;
@@ -200,7 +200,7 @@ namespace pririvia {
 			try {
 
 				Task<int> sendTask = this.StartSend(buffer, offset, size);
-				lsbzh.ihzso(sendTask);
+				TaskExtensions.ihzso(sendTask);
 
 				return sendTask.Result;
 
@@ -235,7 +235,7 @@ namespace pririvia {
 			try {
 
 				Task<int> receiveTask = this.StartReceive(buffer, offset, size);
-				lsbzh.ihzso(receiveTask);
+				TaskExtensions.ihzso(receiveTask);
 
 				return receiveTask.Result;
 
@@ -247,12 +247,12 @@ namespace pririvia {
 		}
 
 		public void mnmpt() {
-			lsbzh.ihzso(this.NegotiateCoreAsync());
+			TaskExtensions.ihzso(this.NegotiateCoreAsync());
 		}
 
 		public flzud<TlsVersion> hcuzr() {
 			Task<flzud<TlsVersion>> negotiation = this.NegotiateCoreAsync();
-			lsbzh.ihzso(negotiation);
+			TaskExtensions.ihzso(negotiation);
 
 			return negotiation.Result;
 		}
@@ -290,7 +290,7 @@ namespace pririvia {
 
 		public void Shutdown(SocketShutdown how) {
 			try {
-				lsbzh.ihzso(this.ShutdownCoreAsync(how));
+				TaskExtensions.ihzso(this.ShutdownCoreAsync(how));
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
 			}
@@ -684,7 +684,7 @@ namespace pririvia {
 		/// </summary>
 		private int GetAvailable() {
 			Task<int> availableTask = this.channelHolder.kcdcu();
-			lsbzh.ihzso(availableTask);
+			TaskExtensions.ihzso(availableTask);
 			return availableTask.Result;
 		}
 
@@ -739,13 +739,13 @@ namespace pririvia {
 
 		public IAsyncResult BeginSend(byte[] buffer, int offset, int size, SocketFlags socketFlags, AsyncCallback callback, object state) {
 
-			tzply<byte> segment = hadhw.jakqg<byte>(buffer, offset, size);
+			tzply<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
 
 			try {
 
 				Task sendTask = this.activeChannel.nfdht ?
 					this.activeChannel.bxzeb().SendAsync((ArraySegment<byte>)segment) :
-					rxgpo.mtexy<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
+					TaskTimeout.mtexy<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
 
 				return HttpLib.AsyncTask.ToAsyncResult(callback, state, sendTask);
 
@@ -764,13 +764,13 @@ namespace pririvia {
 
 		public IAsyncResult BeginReceive(byte[] buffer, int offset, int size, SocketFlags socketFlags, AsyncCallback callback, object state) {
 
-			tzply<byte> segment = hadhw.jakqg<byte>(buffer, offset, size);
+			tzply<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
 
 			try {
 
 				Task receiveTask = this.activeChannel.nfdht ?
 					this.activeChannel.bxzeb().ReceiveAsync((ArraySegment<byte>)segment) :
-					rxgpo.mtexy<int>(this.innerChannel.ReceiveAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
+					TaskTimeout.mtexy<int>(this.innerChannel.ReceiveAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
 
 				return HttpLib.AsyncTask.ToAsyncResult(callback, state, receiveTask);
 
@@ -797,7 +797,7 @@ namespace pririvia {
 		}
 
 		public async Task rynez() {
-			await lsbzh.ebolp(this.NegotiateCoreAsync(), false);
+			await TaskExtensions.ebolp(this.NegotiateCoreAsync(), false);
 		}
 
 		public Task<flzud<TlsVersion>> rpkae() {
@@ -826,7 +826,7 @@ namespace pririvia {
 
 		public async Task<int> SendAsync(ArraySegment<byte> buffer) {
 			try {
-				return await lsbzh.ebolp(this.StartSend(buffer.Array, buffer.Offset, buffer.Count), false);
+				return await TaskExtensions.ebolp(this.StartSend(buffer.Array, buffer.Offset, buffer.Count), false);
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
 			} catch (ObjectDisposedException) {
@@ -836,7 +836,7 @@ namespace pririvia {
 
 		public async Task ShutdownAsync() {
 			try {
-				await lsbzh.zptzx(this.ShutdownCoreAsync(SocketShutdown.Send), false);
+				await TaskExtensions.zptzx(this.ShutdownCoreAsync(SocketShutdown.Send), false);
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
 			}
@@ -869,7 +869,7 @@ namespace pririvia {
 			this.activeChannel = this.secureChannel = new snefs<nwnjh>(channel);
 			this.sessionState.bxzeb().kzjcf = channel.wektl;
 
-			flzud<TlsVersion> version = await lsbzh.ebolp(channel.gtfza(negotiation), false);
+			flzud<TlsVersion> version = await TaskExtensions.ebolp(channel.gtfza(negotiation), false);
 
 			if (version.uuzwo) {
 				iegiq.ravyb(this.logger, LogLevel.Info, "TLS", "Connection secured using cipher: {0}.", this.awhqm);
@@ -880,12 +880,12 @@ namespace pririvia {
 
 		private Task<int> StartReceive(byte[] buffer, int offset, int size) {
 
-			tzply<byte> segment = hadhw.jakqg<byte>(buffer, offset, size);
+			tzply<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
 
 			if (this.receiveShutdownFlag.mpqxd) {
 				throw new TlsException("Could not receive data. (Receive) channel is invalid/disposed.");
 			} else if (this.endOfStreamFlag.mpqxd) {
-				return tykzg.slhuu;
+				return TaskHelper.slhuu;
 			}
 
 			return this.ReceiveAfterPollAsync(buffer, offset, size, segment);
@@ -897,18 +897,18 @@ namespace pririvia {
 				// to be sure that data read order is consistent
 				if (this.pendingRead != null) {
 					if (this.pendingRead.IsCompleted) {
-						await lsbzh.ebolp(this.pendingRead, false);
+						await TaskExtensions.ebolp(this.pendingRead, false);
 					} else {
-						await lsbzh.ebolp(rxgpo.mtexy<int>(this.pendingRead, this.timeouts.iroar), false);
+						await TaskExtensions.ebolp(TaskTimeout.mtexy<int>(this.pendingRead, this.timeouts.iroar), false);
 					}
 
 					this.pendingRead = null;
 				}
 
-				int received = await lsbzh.ebolp(
+				int received = await TaskExtensions.ebolp(
 					this.activeChannel.nfdht ?
 						this.activeChannel.bxzeb().ReceiveAsync((ArraySegment<byte>)segment) :
-						lsbzh.gjjuz<int>(this.socket.Receive(buffer, offset, size, SocketFlags.None)),
+						TaskExtensions.gjjuz<int>(this.socket.Receive(buffer, offset, size, SocketFlags.None)),
 					false);
 
 				if (received == 0) {
@@ -925,10 +925,10 @@ namespace pririvia {
 
 		private Task<int> StartSend(byte[] buffer, int offset, int size) {
 
-			tzply<byte> segment = hadhw.jakqg<byte>(buffer, offset, size);
+			tzply<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
 
 			if (!this.activeChannel.nfdht) {
-				return rxgpo.mtexy<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
+				return TaskTimeout.mtexy<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
 			}
 
 			return this.activeChannel.bxzeb().SendAsync((ArraySegment<byte>)segment);
@@ -942,7 +942,7 @@ namespace pririvia {
 				}
 
 				if (this.activeChannel.nfdht) {
-					await lsbzh.zptzx(this.activeChannel.bxzeb().ShutdownAsync(), false);
+					await TaskExtensions.zptzx(this.activeChannel.bxzeb().ShutdownAsync(), false);
 				} else {
 					rnjtp.tffhl(() => this.socket.Shutdown(how));
 				}
@@ -958,13 +958,13 @@ namespace pririvia {
 				this.DeactivateChannel();
 
 				if (this.secureChannel.nfdht) {
-					await lsbzh.zptzx(this.secureChannel.bxzeb().DisposeAsync(), false);
+					await TaskExtensions.zptzx(this.secureChannel.bxzeb().DisposeAsync(), false);
 				} else {
 					this.socket.Close();
 				}
 
 				if (this.ownsTlsSocket) {
-					await lsbzh.zptzx(this.tlsSocket.CloseAsync(), false);
+					await TaskExtensions.zptzx(this.tlsSocket.CloseAsync(), false);
 				}
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);

@@ -105,7 +105,7 @@ namespace pririvia
         [Conditional("DEBUG")]
         private void AssertNotDisposed() {
             if (disposed) {
-                feynk.xfdoq(GetType());
+                ThrowHelper.xfdoq(GetType());
             }
         }
 

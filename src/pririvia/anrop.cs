@@ -113,7 +113,7 @@ namespace pririvia
 			}
 
 			if (item.Error != null)
-				fcvop.Rethrow(item.Error);
+				ExceptionHelper.Rethrow(item.Error);
 		}
 
 		private void Enqueue(Item item)

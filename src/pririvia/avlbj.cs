@@ -22,7 +22,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("log");
 			}
-			Func<tydyl, prhbq, Task> handler = onError ?? ((tydyl _, prhbq __) => tykzg.dxwdp);
+			Func<tydyl, prhbq, Task> handler = onError ?? ((tydyl _, prhbq __) => TaskHelper.dxwdp);
 			Func<tydyl, prhbq, Task> safeHandler = rnjtp.tiszk<tydyl, prhbq>(handler);
 			return async delegate(flzud<TRight> terminationData, vyelb state, prhbq context)
 			{
@@ -46,16 +46,16 @@ namespace pririvia
 					xxazr alert = error.qlcza();
 					bool isClosure = error.pqufu();
 					avlbj.WriteAlert(avlbj.SerializeAlert(alert, alertSerializer), alert, mainChannel, isClosure, safeHandler);
-					await lsbzh.zptzx(safeHandler(error, context), false);
+					await TaskExtensions.zptzx(safeHandler(error, context), false);
 				}
 				catch (Exception ex)
 				{
-					feynk.urqrt(ex);
+					ThrowHelper.urqrt(ex);
 					failure = ex;
 				}
 				if (failure != null)
 				{
-					await lsbzh.zptzx(safeHandler((tydyl)failure, context), false);
+					await TaskExtensions.zptzx(safeHandler((tydyl)failure, context), false);
 				}
 				return mywqf.ynlfr<flzud<TRight>, vyelb>(vyelb.tayck, terminationData);
 			};
@@ -84,12 +84,12 @@ namespace pririvia
 
 		private static void WriteAlert(tzply<byte> data, xxazr alert, uiixp channel, bool isClosure, Func<tydyl, prhbq, Task> onError)
 		{
-			lsbzh.cwocw<int, Task>(channel.xmofr(new zdajc(data, nxyxe.Alert, alert), snefs<jpvze>.mxgcc, snefs<jpvze>.mxgcc, isClosure), async delegate(Task<int> writeTask)
+			TaskExtensions.cwocw<int, Task>(channel.xmofr(new zdajc(data, nxyxe.Alert, alert), snefs<jpvze>.mxgcc, snefs<jpvze>.mxgcc, isClosure), async delegate(Task<int> writeTask)
 			{
 				if (writeTask.IsFaulted)
 				{
-					feynk.urqrt(writeTask.Exception);
-					await lsbzh.zptzx(onError((tydyl)writeTask.Exception, (prhbq)iolih.jxlxe), false);
+					ThrowHelper.urqrt(writeTask.Exception);
+					await TaskExtensions.zptzx(onError((tydyl)writeTask.Exception, (prhbq)iolih.jxlxe), false);
 				}
 			});
 		}

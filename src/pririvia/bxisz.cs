@@ -42,7 +42,7 @@ namespace pririvia
 			}
 			else
 			{
-				int last = fpyaw.xyeam(normalized, separators);
+				int last = StringUtil.xyeam(normalized, separators);
 				this.basePath = normalized.Substring(0, last + 1);
 				this.mask = normalized.Substring(last + 1);
 			}
@@ -59,7 +59,7 @@ namespace pririvia
 		/// </summary>
 		public bool dwvbw(string path, char[] separators, FileSetMatchMode matchMode)
 		{
-			StringComparison comparison = xjexe.tvafg ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+			StringComparison comparison = ArgumentChecks.tvafg ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
 			string normalized = path;
 			for (int i = 1; i < separators.Length; i++)
 				normalized = normalized.Replace(separators[i], separators[0]);
@@ -152,7 +152,7 @@ namespace pririvia
 
 		private bool MatchesMask(string name)
 		{
-			return FileSystemName.MatchesSimpleExpression(this.mask, name, xjexe.tvafg);
+			return FileSystemName.MatchesSimpleExpression(this.mask, name, ArgumentChecks.tvafg);
 		}
 	}
 }

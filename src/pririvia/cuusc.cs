@@ -31,7 +31,7 @@ namespace pririvia
 		{
 			if (!iv.isValid)
 			{
-				feynk.ndxuc<cuusc>();
+				ThrowHelper.ndxuc<cuusc>();
 			}
 			return iv.iv;
 		}

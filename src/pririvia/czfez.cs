@@ -24,7 +24,7 @@ namespace pririvia
 			int labelLength = label.succi.igxxi;
 			int num = 4 + labelLength + contextLength;
 			byte[] array = mehoe<byte>.zjdur.ammrv(num);
-			tzply<byte> hkdfLabel = hadhw.jakqg<byte>(array, 0, num);
+			tzply<byte> hkdfLabel = ArrayUtil.jakqg<byte>(array, 0, num);
 			using (jxiyp writer = lcclm.frcfx.ehtzr(hkdfLabel))
 			{
 				writer.ykihl((ushort)outLen);

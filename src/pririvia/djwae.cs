@@ -114,7 +114,7 @@ return snefs<vmgjl>.mxgcc;
 [System.Diagnostics.Conditional ("DEBUG")]
 protected void sbezh () {
 if (disposed) {
-feynk.xfdoq (GetType ());
+ThrowHelper.xfdoq (GetType ());
 }
 }
 static int NextId () {
@@ -143,7 +143,7 @@ public virtual Task<int> ReceiveAsync (ArraySegment<byte> data) {
 if (!handshake.otqgi.IsCompleted) {
 return ReceiveAfterHandshakeAsync (data);
 }
-lsbzh.ihzso (handshake.otqgi);
+TaskExtensions.ihzso (handshake.otqgi);
 return receiver.ReceiveAsync (data);
 }
 async Task<int> ReceiveAfterHandshakeAsync (ArraySegment<byte> data) {
@@ -155,7 +155,7 @@ public virtual Task<int> SendAsync (ArraySegment<byte> data) {
 if (!handshake.otqgi.IsCompleted) {
 return SendAfterHandshakeAsync (data);
 }
-lsbzh.ihzso (handshake.otqgi);
+TaskExtensions.ihzso (handshake.otqgi);
 return sender.SendAsync (data);
 }
 async Task<int> SendAfterHandshakeAsync (ArraySegment<byte> data) {
@@ -191,7 +191,7 @@ logger.mqlaf (Rebex.LogLevel.Verbose, "TLS", lowerError.ToString ());
 }
 }
 public virtual void Dispose () {
-lsbzh.lapaa (DisposeAsync ()).Wait ();
+TaskExtensions.lapaa (DisposeAsync ()).Wait ();
 }
 public virtual async Task DisposeAsync () {
 try {

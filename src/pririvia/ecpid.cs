@@ -33,7 +33,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 2) {
                 throw new SshException(laxeo.pdysz,
-                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             // Parsing always fills the payload from the message.
             payload = reader.kexvf();

@@ -9,7 +9,7 @@ namespace pririvia
 	/// leaves, and disposing the returned object leaves. Disposing the lock fails the waiting
 	/// callers with vxuej and later callers with ObjectDisposedException.
 	/// </summary>
-	internal sealed class equtl : IDisposable
+	internal sealed class CleanupHelper : IDisposable
 	{
 		private readonly SemaphoreSlim semaphore = new SemaphoreSlim(1, 1);
 

@@ -6,7 +6,7 @@ namespace pririvia
 	/// <summary>
 	/// Builds and rethrows exceptions.
 	/// </summary>
-	internal static class fcvop
+	internal static class ExceptionHelper
 	{
 		/// <summary>
 		/// Creates the exception for an argument outside its allowed range.

@@ -6,7 +6,7 @@ namespace pririvia
 	/// <summary>
 	/// Throws the common state exceptions and traces failures that are handled elsewhere.
 	/// </summary>
-	internal static class feynk
+	internal static class ThrowHelper
 	{
 		/// <summary>
 		/// Throws the exception for use of a disposed object of the given type.

@@ -98,7 +98,7 @@ namespace pririvia
         public static global::System.Tuple<global::pririvia.kwkuw.tsysh, int> guyot(
             global::pririvia.qlomz hashAlgorithmHandle)
         {
-            if (!global::pririvia.xjexe.aexsr && !global::pririvia.xjexe.syhcw)
+            if (!global::pririvia.ArgumentChecks.aexsr && !global::pririvia.ArgumentChecks.syhcw)
             {
                 return null;
             }

@@ -41,7 +41,7 @@ namespace pririvia
 
 		private static KeySizes QueryKeySizes()
 		{
-			if (!xjexe.jfwhh)
+			if (!ArgumentChecks.jfwhh)
 			{
 				return null;
 			}

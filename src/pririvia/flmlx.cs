@@ -6,7 +6,7 @@ namespace pririvia
 {
 	class flmlx : IDisposable
 	{
-		Task task = tykzg.dxwdp;
+		Task task = TaskHelper.dxwdp;
 		readonly CancellationTokenSource cts = new CancellationTokenSource();
 
 		private
@@ -19,7 +19,7 @@ namespace pririvia
 
 			try
 			{
-				await lsbzh.zptzx(oldTask, false);
+				await TaskExtensions.zptzx(oldTask, false);
 			}
 			catch
 			{
@@ -44,11 +44,11 @@ namespace pririvia
 		public
 		async Task zpjvk(Func<Task> operation, Action<Task> done = null)
 		{
-			var entry = await lsbzh.ebolp(this.AcquireAsync(), false);
+			var entry = await TaskExtensions.ebolp(this.AcquireAsync(), false);
 			try
 			{
 				var task = operation();
-				await lsbzh.zptzx(task, false);
+				await TaskExtensions.zptzx(task, false);
 
 				done?.Invoke(task);
 			}
@@ -61,12 +61,12 @@ namespace pririvia
 		public
 		async Task<T> wnryc<T>(Func<Task<T>> operation, Action<Task<T>> done = null)
 		{
-			var entry = await lsbzh.ebolp(this.AcquireAsync(), false);
+			var entry = await TaskExtensions.ebolp(this.AcquireAsync(), false);
 
 			try
 			{
 				var task = operation();
-				await lsbzh.ebolp(task, false);
+				await TaskExtensions.ebolp(task, false);
 
 				done?.Invoke(task);
 

@@ -140,7 +140,7 @@ namespace pririvia
 
 		private readonly Timer timer;
 
-		private readonly qaqcb timeoutCheckGate;
+		private readonly AtomicFlag timeoutCheckGate;
 
 		private Task timeoutCheckTask;
 
@@ -162,7 +162,7 @@ namespace pririvia
 
 		private PacketEncoder receiveCipher;
 
-		private readonly equtl sendLock;
+		private readonly CleanupHelper sendLock;
 
 		private readonly MSG_IGNORE keepAlivePacket;
 
@@ -248,7 +248,7 @@ namespace pririvia
 
 		private static readonly Func<Exception, Exception> wrapSendError = ex => new Rebex.Net.SshException(false, laxeo.mdzcw, ex.Message, ex);
 
-		private static readonly Task notStartedTask = tykzg.gxgyu(new InvalidOperationException("Session not started!"));
+		private static readonly Task notStartedTask = TaskHelper.gxgyu(new InvalidOperationException("Session not started!"));
 
 		private readonly CancellationTokenSource timerCancellation;
 
@@ -798,7 +798,7 @@ namespace pririvia
 			string text = message;
 			if (kind == piwub.skjwq)
 			{
-				text = fpyaw.glxin("Session {0}: {1}", sessionNumber, message);
+				text = StringUtil.glxin("Session {0}: {1}", sessionNumber, message);
 			}
 			logWriter.Write(level, sourceType, sourceId, "SSH", text);
 		}
@@ -815,7 +815,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.agmtm(p1, p2));
+				WriteLog(p0, StringUtil.agmtm(p1, p2));
 			}
 		}
 
@@ -823,7 +823,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.qkhgj(p1, p2));
+				WriteLog(p0, StringUtil.qkhgj(p1, p2));
 			}
 		}
 
@@ -832,7 +832,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)level >= (int)logWriter.Level)
 			{
-				WriteLog(level, fpyaw.qkhgj(format, argument));
+				WriteLog(level, StringUtil.qkhgj(format, argument));
 			}
 		}
 
@@ -849,7 +849,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.glxin(p1, p2, p3));
+				WriteLog(p0, StringUtil.glxin(p1, p2, p3));
 			}
 		}
 
@@ -857,7 +857,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.kzskv(p1, p2, p3, p4));
+				WriteLog(p0, StringUtil.kzskv(p1, p2, p3, p4));
 			}
 		}
 
@@ -873,7 +873,7 @@ namespace pririvia
 		{
 			if (kind == piwub.skjwq && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.qkhgj(p1, p2));
+				WriteLog(p0, StringUtil.qkhgj(p1, p2));
 			}
 		}
 
@@ -881,7 +881,7 @@ namespace pririvia
 		{
 			if (kind == piwub.skjwq && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.glxin(p1, p2, p3));
+				WriteLog(p0, StringUtil.glxin(p1, p2, p3));
 			}
 		}
 
@@ -889,7 +889,7 @@ namespace pririvia
 		{
 			if (kind == piwub.skjwq && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.kzskv(p1, p2, p3, p4));
+				WriteLog(p0, StringUtil.kzskv(p1, p2, p3, p4));
 			}
 		}
 
@@ -897,7 +897,7 @@ namespace pririvia
 		{
 			if (kind == piwub.skjwq && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.agmtm(p1, p2));
+				WriteLog(p0, StringUtil.agmtm(p1, p2));
 			}
 		}
 
@@ -913,7 +913,7 @@ namespace pririvia
 		{
 			if ((int)kind == 0 && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.qkhgj(p1, p2));
+				WriteLog(p0, StringUtil.qkhgj(p1, p2));
 			}
 		}
 
@@ -921,7 +921,7 @@ namespace pririvia
 		{
 			if ((int)kind == 0 && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.glxin(p1, p2, p3));
+				WriteLog(p0, StringUtil.glxin(p1, p2, p3));
 			}
 		}
 
@@ -929,7 +929,7 @@ namespace pririvia
 		{
 			if ((int)kind == 0 && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.kzskv(p1, p2, p3, p4));
+				WriteLog(p0, StringUtil.kzskv(p1, p2, p3, p4));
 			}
 		}
 
@@ -937,7 +937,7 @@ namespace pririvia
 		{
 			if ((int)kind == 0 && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, fpyaw.agmtm(p1, p2));
+				WriteLog(p0, StringUtil.agmtm(p1, p2));
 			}
 		}
 
@@ -945,7 +945,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				logWriter.Write(p0, p1, p2, p3, fpyaw.agmtm(p4, p5));
+				logWriter.Write(p0, p1, p2, p3, StringUtil.agmtm(p4, p5));
 			}
 		}
 
@@ -981,7 +981,7 @@ namespace pririvia
 
 		protected async Task nrtdp(string description, int reasonCode)
 		{
-			await lsbzh.zptzx(SendIdentificationAsync(), false);
+			await TaskExtensions.zptzx(SendIdentificationAsync(), false);
 			lock (syncRoot)
 			{
 				sessionState = miutx.qpeaa;
@@ -992,10 +992,10 @@ namespace pririvia
 				IPAddress address = endPoint.Address;
 				if (address != null && address.AddressFamily == AddressFamily.InterNetwork && IPAddress.IsLoopback(address))
 				{
-					await lsbzh.zptzx(tykzg.afmcs(50), false);
+					await TaskExtensions.zptzx(TaskHelper.afmcs(50), false);
 				}
 			}
-			await lsbzh.zptzx(SendDisconnectAsync(description, (laxeo)reasonCode), false);
+			await TaskExtensions.zptzx(SendDisconnectAsync(description, (laxeo)reasonCode), false);
 		}
 
 		/// <summary>
@@ -1037,7 +1037,7 @@ namespace pririvia
 			{
 				UsePooledBuffers = true
 			};
-			sendLock = new equtl();
+			sendLock = new CleanupHelper();
 			sendBuffer = new PacketBuffer();
 			sendData = new byte[0];
 			sendCipher = new NoneEncoder
@@ -1046,15 +1046,15 @@ namespace pririvia
 			};
 			keepAlivePacket = new MSG_IGNORE(new byte[4]);
 			timer = new Timer(OnTimer, null, -1, TimerPeriod);
-			timeoutCheckGate = new qaqcb();
-			timeoutCheckTask = tykzg.dxwdp;
+			timeoutCheckGate = new AtomicFlag();
+			timeoutCheckTask = TaskHelper.dxwdp;
 			sessionStatus = etdgt.qwvbt;
 			maxPacketSize = 131072;
 			cancellation = new CancellationTokenSource();
 			receiveCancellation = new CancellationTokenSource();
 			timerCancellation = new CancellationTokenSource();
 			receiveTask = notStartedTask;
-			delayedSendTask = tykzg.dxwdp;
+			delayedSendTask = TaskHelper.dxwdp;
 			lifetime = new nsnfo();
 			if (this.kind == piwub.fejek)
 			{
@@ -1122,10 +1122,10 @@ namespace pririvia
 					{
 						try
 						{
-							rdyte(Rebex.LogLevel.Verbose, fpyaw.qkhgj("SendPacket waits for negotiation task. {0}", packet.MessageType));
-							await lsbzh.zptzx(negotiationTask, false);
+							rdyte(Rebex.LogLevel.Verbose, StringUtil.qkhgj("SendPacket waits for negotiation task. {0}", packet.MessageType));
+							await TaskExtensions.zptzx(negotiationTask, false);
 							negotiationTask = null;
-							rdyte(Rebex.LogLevel.Verbose, fpyaw.qkhgj("SendPacket waits for negotiation task. END {0}", packet.MessageType));
+							rdyte(Rebex.LogLevel.Verbose, StringUtil.qkhgj("SendPacket waits for negotiation task. END {0}", packet.MessageType));
 						}
 						catch (OperationCanceledException)
 						{
@@ -1135,7 +1135,7 @@ namespace pririvia
 							throw new Rebex.Net.SshException(false, laxeo.andnk, message).cjdgr();
 						}
 					}
-					using (IDisposable sendLease = await lsbzh.ebolp<IDisposable>(sendLock.fnpoa(chsne.Token), false))
+					using (IDisposable sendLease = await TaskExtensions.ebolp<IDisposable>(sendLock.fnpoa(chsne.Token), false))
 					{
 						if (!lifetime.qkbue)
 						{
@@ -1182,9 +1182,9 @@ namespace pririvia
 							{
 								continue;
 							}
-							rdyte(Rebex.LogLevel.Debug, fpyaw.pyzlz("Delaying SSH_MSG_CHANNEL_WINDOW_ADJUST packet due to the ongoing negotiation.", new object[0]));
+							rdyte(Rebex.LogLevel.Debug, StringUtil.pyzlz("Delaying SSH_MSG_CHANNEL_WINDOW_ADJUST packet due to the ongoing negotiation.", new object[0]));
 							Packet delayed = packet.GetClone();
-							await lsbzh.zptzx(delayedPackets.dhrzc(new DelayedPacket(delayed, negotiation)), false);
+							await TaskExtensions.zptzx(delayedPackets.dhrzc(new DelayedPacket(delayed, negotiation)), false);
 							return;
 						}
 						sendBuffer.hyptn();
@@ -1213,20 +1213,20 @@ namespace pririvia
 							{
 								if ((type == PacketType.UserAuthRequest || type == PacketType.UserAuthInfoResponse) && !IsSensitiveLoggingAllowed(log))
 								{
-									string hiddenMessage = fpyaw.glxin("Sending packet {0} ({1} hidden bytes).", PacketTypeExtensions.GetProtocolName(type), length);
+									string hiddenMessage = StringUtil.glxin("Sending packet {0} ({1} hidden bytes).", PacketTypeExtensions.GetProtocolName(type), length);
 									log.Write(Rebex.LogLevel.Verbose, sourceType, sourceId, "SSH", hiddenMessage);
 								}
 								else
 								{
 									logData = sendBuffer.dexif();
-									string dataMessage = fpyaw.glxin("Sending packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), length);
+									string dataMessage = StringUtil.glxin("Sending packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), length);
 									log.Write(Rebex.LogLevel.Verbose, sourceType, sourceId, "SSH", dataMessage, logData, 0, logData.Length);
 								}
 								log = null;
 							}
 						}
 						int sendLength = sendCipher.Encode(sendBuffer.xswxd(), length, sendData);
-						await lsbzh.zptzx(fleuv.xqkbr(transport, (tzply<byte>)new ArraySegment<byte>(sendData, 0, sendLength)), false);
+						await TaskExtensions.zptzx(fleuv.xqkbr(transport, (tzply<byte>)new ArraySegment<byte>(sendData, 0, sendLength)), false);
 						lock (syncRoot)
 						{
 							transferredBytes += length;
@@ -1245,7 +1245,7 @@ namespace pririvia
 							try
 							{
 								lifetime.wishc(null);
-								await lsbzh.zptzx(transport.ShutdownAsync(), false);
+								await TaskExtensions.zptzx(transport.ShutdownAsync(), false);
 							}
 							catch (Exception ex)
 							{
@@ -1316,7 +1316,7 @@ namespace pririvia
 			}
 			if (error != null)
 			{
-				lsbzh.crxyn(StopSessionCoreAsync(error, StopReason.Send));
+				TaskExtensions.crxyn(StopSessionCoreAsync(error, StopReason.Send));
 				throw new Rebex.Net.SshException(error);
 			}
 		}
@@ -1327,7 +1327,7 @@ namespace pririvia
 			sglbh(Rebex.LogLevel.Debug, "Local SSH version: {0}", version);
 			localIdentification = Rebex.EncodingTools.UTF8.GetBytes(version);
 			byte[] data = Rebex.EncodingTools.UTF8.GetBytes(version + "\r\n");
-			await lsbzh.zptzx(fleuv.xqkbr(transport, (tzply<byte>)new ArraySegment<byte>(data)), false);
+			await TaskExtensions.zptzx(fleuv.xqkbr(transport, (tzply<byte>)new ArraySegment<byte>(data)), false);
 		}
 
 		private async Task ReceiveLoopAsync(int initialLength)
@@ -1343,11 +1343,11 @@ namespace pririvia
 					tzply<byte> pending = all.etzdn(receiveBuffer.nkkoq, receiveBuffer.kmzrg - receiveBuffer.nkkoq);
 					if (pending.bclaz >= required)
 					{
-						required = await lsbzh.ebolp<int>(ProcessSafeAsync(), false);
+						required = await TaskExtensions.ebolp<int>(ProcessSafeAsync(), false);
 						if (required <= 0)
 						{
 							sglbh(Rebex.LogLevel.Debug, "ProcessSafeAsync returned '{0}' bytes. StartReceiveAsync loop now exits.", required);
-							await lsbzh.zptzx(StopSessionCoreAsync(null, StopReason.Receive), false);
+							await TaskExtensions.zptzx(StopSessionCoreAsync(null, StopReason.Receive), false);
 							return;
 						}
 					}
@@ -1366,7 +1366,7 @@ namespace pririvia
 						njiub channel = transport;
 						Exception error = null;
 						int received = 0;
-						tzply<byte> remaining = hadhw.jakqg<byte>(data, receiveBuffer.kmzrg, required - receiveBuffer.kmzrg);
+						tzply<byte> remaining = ArrayUtil.jakqg<byte>(data, receiveBuffer.kmzrg, required - receiveBuffer.kmzrg);
 						tzply<byte> start = remaining;
 						bool aborted = false;
 						do
@@ -1378,7 +1378,7 @@ namespace pririvia
 									fuxnm(Rebex.LogLevel.Verbose, "StartReceiveAsync detected closed receive channel. Last required receive length: '{0}' bytes. Received '{1}' bytes.", required, received);
 									break;
 								}
-								int count = await lsbzh.ebolp<int>(rxgpo.kagtw<int>(channel.ReceiveAsync((ArraySegment<byte>)remaining), receiveCancellation.Token), false);
+								int count = await TaskExtensions.ebolp<int>(TaskTimeout.kagtw<int>(channel.ReceiveAsync((ArraySegment<byte>)remaining), receiveCancellation.Token), false);
 								if (count == 0)
 								{
 									rdyte(Rebex.LogLevel.Verbose, "StartReceiveAsync received end of data.");
@@ -1417,9 +1417,9 @@ namespace pririvia
 							fuxnm(Rebex.LogLevel.Verbose, "Last required receive length: '{0}' bytes. Received '{1}' bytes.", required, received);
 						}
 						tzply<byte> receivedData = start.etzdn(0, received);
-						tzply<byte> whole = hadhw.jakqg<byte>(data, 0, receiveBuffer.kmzrg + receivedData.bclaz);
+						tzply<byte> whole = ArrayUtil.jakqg<byte>(data, 0, receiveBuffer.kmzrg + receivedData.bclaz);
 						result.Set(receivedData, whole, required, error);
-						required = await lsbzh.ebolp<int>(ProcessReceivedAsync(result), false);
+						required = await TaskExtensions.ebolp<int>(ProcessReceivedAsync(result), false);
 					}
 				}
 				while (required > 0 && lifetime.vavxr);
@@ -1432,7 +1432,7 @@ namespace pririvia
 			}
 			if (failure != null)
 			{
-				await lsbzh.zptzx(StopSessionCoreAsync(failure, StopReason.Receive), false);
+				await TaskExtensions.zptzx(StopSessionCoreAsync(failure, StopReason.Receive), false);
 			}
 		}
 
@@ -1483,14 +1483,14 @@ namespace pririvia
 					sglbh(Rebex.LogLevel.Error, "Connection failed due to error: {0}", error);
 				}
 			}
-			await lsbzh.zptzx(StopSessionCoreAsync(error, StopReason.Receive), false);
+			await TaskExtensions.zptzx(StopSessionCoreAsync(error, StopReason.Receive), false);
 			return 0;
 		}
 
 		private async Task<int> OnReceiveFailedAsync(Exception error)
 		{
 			Exception reason = (error is OperationCanceledException) ? null : error.GetBaseException();
-			await lsbzh.zptzx(StopSessionCoreAsync(reason, StopReason.Receive), false);
+			await TaskExtensions.zptzx(StopSessionCoreAsync(reason, StopReason.Receive), false);
 			return 0;
 		}
 
@@ -1507,7 +1507,7 @@ namespace pririvia
 					rdyte(Rebex.LogLevel.Info, "Session closed.");
 					return 0;
 				case miutx.nmmto:
-					return await lsbzh.ebolp<int>(ProcessIdentificationAsync(), false);
+					return await TaskExtensions.ebolp<int>(ProcessIdentificationAsync(), false);
 				}
 				byte[] data = receiveBuffer.xswxd();
 				int offset = receiveBuffer.nkkoq;
@@ -1517,11 +1517,11 @@ namespace pririvia
 					packetLength = receiveCipher.DecodeLength(data, offset, headerLength);
 					if (packetLength > xzmpn)
 					{
-						throw new Rebex.Net.SshException(false, laxeo.pdysz, fpyaw.qkhgj("Received packet is too long ({0} bytes).", packetLength)).xywza();
+						throw new Rebex.Net.SshException(false, laxeo.pdysz, StringUtil.qkhgj("Received packet is too long ({0} bytes).", packetLength)).xywza();
 					}
 					if (packetLength < receiveCipher.PaddingBlockSize)
 					{
-						throw new Rebex.Net.SshException(false, laxeo.pdysz, fpyaw.qkhgj("Received packet is too short ({0} bytes).", packetLength)).xywza();
+						throw new Rebex.Net.SshException(false, laxeo.pdysz, StringUtil.qkhgj("Received packet is too short ({0} bytes).", packetLength)).xywza();
 					}
 				}
 				if (packetLength > receiveBuffer.kmzrg - receiveBuffer.nkkoq)
@@ -1531,13 +1531,13 @@ namespace pririvia
 				byte[] decrypted;
 				int length = receiveCipher.DecodePayload(new ArraySegment<byte>(data, offset, packetLength), out decrypted);
 				diwko result;
-				using (epidi scope = packetReader.eygby(hadhw.jakqg<byte>(decrypted, 0, length)))
+				using (epidi scope = packetReader.eygby(ArrayUtil.jakqg<byte>(decrypted, 0, length)))
 				{
 					int sequence = receiveCipher.SequenceNumber;
 					receiveBuffer.sklwb(packetLength);
 					epidi reader = packetReader;
 					type = (PacketType)reader.chgzi();
-					result = await lsbzh.ebolp<diwko>(DispatchPacketAsync(reader, type, sequence), false);
+					result = await TaskExtensions.ebolp<diwko>(DispatchPacketAsync(reader, type, sequence), false);
 					type = default(PacketType);
 				}
 				switch (result)
@@ -1555,7 +1555,7 @@ namespace pririvia
 					sglbh(Rebex.LogLevel.Error, "Stopping session. Unexpected result {0}.", result);
 					break;
 				}
-				await lsbzh.zptzx(StopSessionCoreAsync(null, StopReason.Receive), false);
+				await TaskExtensions.zptzx(StopSessionCoreAsync(null, StopReason.Receive), false);
 				return 0;
 			}
 			catch (Rebex.Net.SshException ex)
@@ -1591,11 +1591,11 @@ namespace pririvia
 			{
 				if (sshError != null && sshError.nstkt)
 				{
-					await lsbzh.zptzx(SendDisconnectAsync(sshError.Message, sshError.rxnfv), false);
+					await TaskExtensions.zptzx(SendDisconnectAsync(sshError.Message, sshError.rxnfv), false);
 				}
 				else if (!(error is SocketException))
 				{
-					await lsbzh.zptzx(SendDisconnectAsync("Internal server error.", laxeo.bfkcq), false);
+					await TaskExtensions.zptzx(SendDisconnectAsync("Internal server error.", laxeo.bfkcq), false);
 				}
 			}
 			catch (Rebex.Net.SshException ex)
@@ -1609,7 +1609,7 @@ namespace pririvia
 			{
 				sglbh(Rebex.LogLevel.Error, "Nested error in ProcessSafeAsync exception handler: {0}", ex);
 			}
-			await lsbzh.zptzx(StopSessionCoreAsync(error, StopReason.Receive), false);
+			await TaskExtensions.zptzx(StopSessionCoreAsync(error, StopReason.Receive), false);
 			return 0;
 		}
 
@@ -1683,7 +1683,7 @@ namespace pririvia
 				sessionState = miutx.qpeaa;
 			}
 			ParseRemoteVersion(version);
-			await lsbzh.ebolp<qxzhu>(StartNegotiationAsync(), false);
+			await TaskExtensions.ebolp<qxzhu>(StartNegotiationAsync(), false);
 			return receiveCipher.PaddingBlockSize;
 		}
 
@@ -1723,7 +1723,7 @@ namespace pririvia
 			try
 			{
 				timer.Change(TimerPeriod, TimerPeriod);
-				await lsbzh.zptzx(SendIdentificationAsync(), false);
+				await TaskExtensions.zptzx(SendIdentificationAsync(), false);
 				delayedSendTask = DelayedSendLoopAsync(chsne.Token);
 				receiveTask = ReceiveLoopAsync(1);
 				return;
@@ -1737,7 +1737,7 @@ namespace pririvia
 				sessionStatus = etdgt.rwscu;
 				sessionState = miutx.xspqa;
 			}
-			await lsbzh.zptzx(transport.DisposeAsync(), false);
+			await TaskExtensions.zptzx(transport.DisposeAsync(), false);
 			timerCancellation.Cancel();
 			timer.Dispose();
 			if (error is SocketException)
@@ -1781,7 +1781,7 @@ namespace pririvia
 			{
 				if ((int)kind == 0 && (int)log.Level <= 10)
 				{
-					string message = fpyaw.glxin("Received packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), reader.kmzrg);
+					string message = StringUtil.glxin("Received packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), reader.kmzrg);
 					log.Write(Rebex.LogLevel.Verbose, sourceType, sourceId, "SSH", message, reader.xswxd(), 0, reader.kmzrg);
 				}
 				else if ((int)log.Level <= (int)packetLogLevel)
@@ -1802,7 +1802,7 @@ namespace pririvia
 			case 0:
 			case 1:
 			case 2:
-				return await lsbzh.ebolp<diwko>(ProcessTransportPacketAsync(type, reader, sequence), false);
+				return await TaskExtensions.ebolp<diwko>(ProcessTransportPacketAsync(type, reader, sequence), false);
 			case 3:
 			case 4:
 			{
@@ -1815,7 +1815,7 @@ namespace pririvia
 				{
 					throw qabkm(laxeo.pdysz, "Negotiation packet received while negotiation was not in progress.", true);
 				}
-				await lsbzh.zptzx(negotiation.hqepv(type, reader), false);
+				await TaskExtensions.zptzx(negotiation.hqepv(type, reader), false);
 				return diwko.myrps;
 			}
 			case 5:
@@ -1837,9 +1837,9 @@ namespace pririvia
 				{
 					throw qabkm(laxeo.pdysz, "Authentication packet received while negotiation was in progress.", true);
 				}
-				if (!await lsbzh.ebolp<bool>(authentication.dvqhw(type, reader), false))
+				if (!await TaskExtensions.ebolp<bool>(authentication.dvqhw(type, reader), false))
 				{
-					await lsbzh.zptzx(CompleteAuthenticationAsync(), false);
+					await TaskExtensions.zptzx(CompleteAuthenticationAsync(), false);
 				}
 				return diwko.myrps;
 			}
@@ -1865,10 +1865,10 @@ namespace pririvia
 					{
 						throw qabkm(laxeo.pdysz, "Received packet " + PacketTypeExtensions.GetProtocolName(type) + " before authentication.", true);
 					}
-					await lsbzh.zptzx(fcsrj(new MSG_UNIMPLEMENTED(sequence)), false);
+					await TaskExtensions.zptzx(fcsrj(new MSG_UNIMPLEMENTED(sequence)), false);
 					return diwko.myrps;
 				}
-				await lsbzh.zptzx(connection.HandleAsync(type, reader, sequence), false);
+				await TaskExtensions.zptzx(connection.HandleAsync(type, reader, sequence), false);
 				return diwko.myrps;
 			}
 			}
@@ -1899,7 +1899,7 @@ namespace pririvia
 				}
 				new MSG_UNIMPLEMENTED((PacketBuffer)reader);
 				sglbh(Rebex.LogLevel.Info, "Received SSH_MSG_UNIMPLEMENTED packet.", peerName);
-				await lsbzh.zptzx(SendDisconnectAsync("Closing connection.", laxeo.bfkcq), false);
+				await TaskExtensions.zptzx(SendDisconnectAsync("Closing connection.", laxeo.bfkcq), false);
 				throw new Rebex.Net.SshException(false, laxeo.bfkcq, "Not implemented by the " + peerName + ".").cjdgr();
 			case PacketType.Debug:
 				if (strict)
@@ -1942,13 +1942,13 @@ namespace pririvia
 				}
 				rdyte(Rebex.LogLevel.Debug, "Performing authentication.");
 				authentication = lshct();
-				await lsbzh.zptzx(authentication.xgnbe(), false);
+				await TaskExtensions.zptzx(authentication.xgnbe(), false);
 				lock (syncRoot)
 				{
 					activeAuthentication = authentication;
 				}
 				MSG_SERVICE_ACCEPT accept = new MSG_SERVICE_ACCEPT(request.ServiceName);
-				await lsbzh.zptzx(fcsrj(accept), false);
+				await TaskExtensions.zptzx(fcsrj(accept), false);
 				break;
 			}
 			case PacketType.ServiceAccept:
@@ -1972,7 +1972,7 @@ namespace pririvia
 				{
 					throw qabkm(laxeo.pdysz, "No authentication in progress.", true);
 				}
-				await lsbzh.ebolp<bool>(authentication.dvqhw(type, reader), false);
+				await TaskExtensions.ebolp<bool>(authentication.dvqhw(type, reader), false);
 				break;
 			}
 			case PacketType.KexInit:
@@ -2010,7 +2010,7 @@ namespace pririvia
 						}
 					}
 				}
-				ccqfx verdict = await lsbzh.ebolp<ccqfx>(calpe(renegotiation), false);
+				ccqfx verdict = await TaskExtensions.ebolp<ccqfx>(calpe(renegotiation), false);
 				if (!verdict.fovuv)
 				{
 					laxeo code = (laxeo)verdict.zyvcj;
@@ -2039,7 +2039,7 @@ namespace pririvia
 					}
 					throw qabkm(code, message, true);
 				}
-				qxzhu negotiation = await lsbzh.ebolp<qxzhu>(StartNegotiationAsync(), false);
+				qxzhu negotiation = await TaskExtensions.ebolp<qxzhu>(StartNegotiationAsync(), false);
 				byte[] localId;
 				byte[] remoteId;
 				MSG_KEXINIT localInit;
@@ -2051,7 +2051,7 @@ namespace pririvia
 					localInit = localKexInit;
 					remoteInit = remoteKexInit;
 				}
-				Rebex.Net.SshCipher cipher = await lsbzh.ebolp<Rebex.Net.SshCipher>(negotiation.rmcal(localId, remoteId, localInit, remoteInit), false);
+				Rebex.Net.SshCipher cipher = await TaskExtensions.ebolp<Rebex.Net.SshCipher>(negotiation.rmcal(localId, remoteId, localInit, remoteInit), false);
 				lock (syncRoot)
 				{
 					negotiatedCipher = cipher;
@@ -2069,8 +2069,8 @@ namespace pririvia
 				{
 					throw new Rebex.Net.SshException(true, laxeo.pdysz, "No negotiation in progress.");
 				}
-				await lsbzh.zptzx(negotiation.hqepv(type, reader), false);
-				await lsbzh.zptzx(CompleteNegotiationAsync(), false);
+				await TaskExtensions.zptzx(negotiation.hqepv(type, reader), false);
+				await TaskExtensions.zptzx(CompleteNegotiationAsync(), false);
 				break;
 			}
 			case PacketType.ExtInfo:
@@ -2107,7 +2107,7 @@ namespace pririvia
 				}
 				sglbh(Rebex.LogLevel.Debug, "Disconnect requested by the {0}.", peerName);
 				new MSG_DISCONNECT((PacketBuffer)reader);
-				await lsbzh.zptzx(SendDisconnectAsync("Closing connection.", laxeo.bfkcq), false);
+				await TaskExtensions.zptzx(SendDisconnectAsync("Closing connection.", laxeo.bfkcq), false);
 				return diwko.hlzhr;
 			default:
 				unsupported = true;
@@ -2120,19 +2120,19 @@ namespace pririvia
 			if (unexpected)
 			{
 				sglbh(Rebex.LogLevel.Debug, "Received unexpected SSH packet {0}.", (int)type);
-				await lsbzh.zptzx(SendDisconnectAsync("Unexpected packet " + ((int)type).ToString() + ".", laxeo.pdysz), false);
+				await TaskExtensions.zptzx(SendDisconnectAsync("Unexpected packet " + ((int)type).ToString() + ".", laxeo.pdysz), false);
 				return diwko.hnbos;
 			}
 			if (unsupported)
 			{
-				await lsbzh.zptzx(fcsrj(new MSG_UNIMPLEMENTED(sequence)), false);
+				await TaskExtensions.zptzx(fcsrj(new MSG_UNIMPLEMENTED(sequence)), false);
 			}
 			return diwko.myrps;
 		}
 
 		protected virtual Task<ccqfx> calpe(bool p0)
 		{
-			return tykzg.illmn(new ccqfx(isCompleted: true));
+			return TaskHelper.illmn(new ccqfx(isCompleted: true));
 		}
 
 		private async Task<qxzhu> StartNegotiationAsync()
@@ -2163,7 +2163,7 @@ namespace pririvia
 			}
 			if (existing != null)
 			{
-				await lsbzh.zptzx(negotiation.DisposeAsync(), false);
+				await TaskExtensions.zptzx(negotiation.DisposeAsync(), false);
 				return existing;
 			}
 			if (lifetime.cjuzj)
@@ -2175,7 +2175,7 @@ namespace pririvia
 			Exception error = null;
 			try
 			{
-				await lsbzh.zptzx(fcsrj(localKexInit), false);
+				await TaskExtensions.zptzx(fcsrj(localKexInit), false);
 			}
 			catch (Exception ex)
 			{
@@ -2187,7 +2187,7 @@ namespace pririvia
 				{
 					activeNegotiation = null;
 				}
-				await lsbzh.zptzx(negotiation.DisposeAsync(), false);
+				await TaskExtensions.zptzx(negotiation.DisposeAsync(), false);
 				ncnof.bbxfd(error);
 			}
 			return negotiation;
@@ -2195,14 +2195,14 @@ namespace pririvia
 
 		public async Task nydxf()
 		{
-			qxzhu negotiation = await lsbzh.ebolp<qxzhu>(StartNegotiationAsync(), false);
-			await lsbzh.zptzx(negotiation.vdwzf, false);
+			qxzhu negotiation = await TaskExtensions.ebolp<qxzhu>(StartNegotiationAsync(), false);
+			await TaskExtensions.zptzx(negotiation.vdwzf, false);
 		}
 
 		internal async Task jzbok(Action p0)
 		{
 			MSG_NEWKEYS packet = new MSG_NEWKEYS();
-			await lsbzh.zptzx(SendPacketCoreAsync(packet, p0), false);
+			await TaskExtensions.zptzx(SendPacketCoreAsync(packet, p0), false);
 		}
 
 		private async Task CompleteNegotiationAsync()
@@ -2226,7 +2226,7 @@ namespace pririvia
 				connection = connectionLayer;
 			}
 			aoozq(Rebex.LogLevel.Debug, "Key exchange finished.");
-			await lsbzh.zptzx(negotiation.DisposeAsync(), false);
+			await TaskExtensions.zptzx(negotiation.DisposeAsync(), false);
 			if (connection != null)
 			{
 				SetStatus(etdgt.zlhko);
@@ -2264,7 +2264,7 @@ namespace pririvia
 			}
 			if (authentication != null)
 			{
-				await lsbzh.zptzx(authentication.xgnbe(), false);
+				await TaskExtensions.zptzx(authentication.xgnbe(), false);
 			}
 		}
 
@@ -2282,7 +2282,7 @@ namespace pririvia
 				}
 				activeAuthentication = authentication;
 			}
-			await lsbzh.zptzx(authentication.xgnbe(), false);
+			await TaskExtensions.zptzx(authentication.xgnbe(), false);
 		}
 
 		private async Task CompleteAuthenticationAsync()
@@ -2298,7 +2298,7 @@ namespace pririvia
 			SetStatus(etdgt.zlhko);
 			if (kind == piwub.skjwq)
 			{
-				await lsbzh.zptzx(connection.StartAsync(CancellationToken.None), false);
+				await TaskExtensions.zptzx(connection.StartAsync(CancellationToken.None), false);
 			}
 			else
 			{
@@ -2310,7 +2310,7 @@ namespace pririvia
 				activeAuthentication = null;
 			}
 			onupt();
-			await lsbzh.zptzx(authentication.DisposeAsync(), false);
+			await TaskExtensions.zptzx(authentication.DisposeAsync(), false);
 		}
 
 		private void SetStatus(etdgt status)
@@ -2384,7 +2384,7 @@ namespace pririvia
 						if (idleSeconds >= InitializationTimeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Session initialization timed out after {0} seconds of inactivity.", idleSeconds);
-							await lsbzh.zptzx(SendDisconnectAndStopSessionAsync("Session initialization timed out.", laxeo.bfkcq), false);
+							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Session initialization timed out.", laxeo.bfkcq), false);
 						}
 						return;
 					}
@@ -2398,7 +2398,7 @@ namespace pririvia
 						if (idleSeconds >= NegotiationTimeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Key exchange timed out after {0} seconds of inactivity.", idleSeconds);
-							await lsbzh.zptzx(SendDisconnectAndStopSessionAsync("Key exchange timed out.", laxeo.andnk), false);
+							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Key exchange timed out.", laxeo.andnk), false);
 						}
 						return;
 					}
@@ -2417,7 +2417,7 @@ namespace pririvia
 						if (authTimeout >= 10 && sinceKeyExchange >= authTimeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Closing session because of incomplete authentication after {0} seconds.", sinceKeyExchange);
-							await lsbzh.zptzx(SendDisconnectAndStopSessionAsync("Closing session because of incomplete authentication.", laxeo.bfkcq), false);
+							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Closing session because of incomplete authentication.", laxeo.bfkcq), false);
 						}
 						return;
 					}
@@ -2436,7 +2436,7 @@ namespace pririvia
 						if (inactiveSeconds >= timeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Closing session because of inactivity after {0} seconds.", inactiveSeconds);
-							await lsbzh.zptzx(SendDisconnectAndStopSessionAsync("Closing session because of inactivity.", laxeo.bfkcq), false);
+							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Closing session because of inactivity.", laxeo.bfkcq), false);
 							return;
 						}
 					}
@@ -2458,7 +2458,7 @@ namespace pririvia
 						if ((period >= 10 && sinceKeyExchange >= period) || (byteLimit > 0L && transferred >= byteLimit))
 						{
 							rdyte(Rebex.LogLevel.Debug, "Initiating renegotiation.");
-							await lsbzh.ebolp<qxzhu>(StartNegotiationAsync(), false);
+							await TaskExtensions.ebolp<qxzhu>(StartNegotiationAsync(), false);
 							return;
 						}
 					}
@@ -2473,7 +2473,7 @@ namespace pririvia
 					{
 						rdyte(Rebex.LogLevel.Debug, "Sending keep-alive packet.");
 						packet.Randomize();
-						await lsbzh.zptzx(fcsrj(packet), false);
+						await TaskExtensions.zptzx(fcsrj(packet), false);
 					}
 				}
 				catch (Exception ex)
@@ -2492,18 +2492,18 @@ namespace pririvia
 		{
 			try
 			{
-				await lsbzh.zptzx(SendDisconnectAsync("Session closed.", laxeo.bfkcq), false);
+				await TaskExtensions.zptzx(SendDisconnectAsync("Session closed.", laxeo.bfkcq), false);
 			}
 			catch (Exception ex)
 			{
 				sglbh(Rebex.LogLevel.Error, "Error while calling SendDisconnectAsync: {0}", ex);
 			}
-			await lsbzh.zptzx(DisposeAsync(), false);
+			await TaskExtensions.zptzx(DisposeAsync(), false);
 		}
 
 		public async Task DisposeAsync()
 		{
-			await lsbzh.zptzx(DisposeCoreAsync(), false);
+			await TaskExtensions.zptzx(DisposeCoreAsync(), false);
 			GC.SuppressFinalize(this);
 		}
 
@@ -2511,14 +2511,14 @@ namespace pririvia
 		{
 			if (!lifetime.tqhzd())
 			{
-				await lsbzh.zptzx(lifetime.wbkho, false);
+				await TaskExtensions.zptzx(lifetime.wbkho, false);
 				return;
 			}
 			try
 			{
 				try
 				{
-					await lsbzh.zptzx(StopSessionCoreAsync(null, StopReason.Dispose), false);
+					await TaskExtensions.zptzx(StopSessionCoreAsync(null, StopReason.Dispose), false);
 					PacketEncoder sendTransform = sendCipher;
 					PacketEncoder receiveTransform = receiveCipher;
 					jxiyp inputBuffer = receiveBuffer;
@@ -2534,10 +2534,10 @@ namespace pririvia
 					qxzhu negotiation = activeNegotiation;
 					if (negotiation != null)
 					{
-						await lsbzh.zptzx(negotiation.DisposeAsync(), false);
+						await TaskExtensions.zptzx(negotiation.DisposeAsync(), false);
 						try
 						{
-							await lsbzh.zptzx(negotiation.vdwzf, false);
+							await TaskExtensions.zptzx(negotiation.vdwzf, false);
 						}
 						catch
 						{
@@ -2550,7 +2550,7 @@ namespace pririvia
 					hpphe authentication = activeAuthentication;
 					if (authentication != null)
 					{
-						await lsbzh.zptzx(authentication.DisposeAsync(), false);
+						await TaskExtensions.zptzx(authentication.DisposeAsync(), false);
 					}
 					if (!ciaiv.IsCompleted)
 					{
@@ -2564,7 +2564,7 @@ namespace pririvia
 					{
 						if (pending != null)
 						{
-							await lsbzh.zptzx(tykzg.wrnqu(pending), false);
+							await TaskExtensions.zptzx(TaskHelper.wrnqu(pending), false);
 						}
 					}
 					catch (Exception)
@@ -2591,7 +2591,7 @@ namespace pririvia
 					sendLock.Dispose();
 					if (connection != null)
 					{
-						await lsbzh.zptzx(connection.DisposeAsync(), false);
+						await TaskExtensions.zptzx(connection.DisposeAsync(), false);
 					}
 					delayedPackets.Dispose();
 				}
@@ -2642,7 +2642,7 @@ namespace pririvia
 						byte[] data = Encoding.ASCII.GetBytes(description);
 						if (lifetime.yrxzc())
 						{
-							await lsbzh.ebolp<int>(transport.SendAsync(new ArraySegment<byte>(data, 0, data.Length)), false);
+							await TaskExtensions.ebolp<int>(transport.SendAsync(new ArraySegment<byte>(data, 0, data.Length)), false);
 						}
 					}
 					else if (state >= miutx.qpeaa && state <= miutx.gfuqe)
@@ -2650,7 +2650,7 @@ namespace pririvia
 						MSG_DISCONNECT packet = new MSG_DISCONNECT(code, description);
 						if (lifetime.yrxzc())
 						{
-							await lsbzh.zptzx(fcsrj(packet), false);
+							await TaskExtensions.zptzx(fcsrj(packet), false);
 						}
 					}
 				}
@@ -2687,13 +2687,13 @@ namespace pririvia
 		{
 			try
 			{
-				await lsbzh.zptzx(SendDisconnectAsync(description, code), false);
+				await TaskExtensions.zptzx(SendDisconnectAsync(description, code), false);
 			}
 			catch (Exception ex)
 			{
 				sglbh(Rebex.LogLevel.Debug, "Unexpected exception in SendDisconnectAndStopSessionCoreAsync-SendDisconnectAsync: {0}", ex);
 			}
-			await lsbzh.zptzx(StopSessionCoreAsync(new Rebex.Net.SshException(true, code, description).cjdgr(), StopReason.Disconnect), false);
+			await TaskExtensions.zptzx(StopSessionCoreAsync(new Rebex.Net.SshException(true, code, description).cjdgr(), StopReason.Disconnect), false);
 		}
 
 		private async Task StopSessionCoreAsync(Exception reason, StopReason stopReason)
@@ -2704,7 +2704,7 @@ namespace pririvia
 				{
 					return;
 				}
-				await lsbzh.zptzx(lifetime.hosob, false);
+				await TaskExtensions.zptzx(lifetime.hosob, false);
 				return;
 			}
 			njiub channel = null;
@@ -2731,7 +2731,7 @@ namespace pririvia
 					{
 						try
 						{
-							await lsbzh.zptzx(receiveTask, false);
+							await TaskExtensions.zptzx(receiveTask, false);
 						}
 						catch (Exception)
 						{
@@ -2739,17 +2739,17 @@ namespace pririvia
 					}
 					if (connection != null)
 					{
-						await lsbzh.zptzx(connection.StopAsync(), false);
+						await TaskExtensions.zptzx(connection.StopAsync(), false);
 					}
 					timerCancellation.Cancel();
 					chsne.Cancel();
 					lifetime.wishc(reason);
-					await lsbzh.zptzx(delayedSendTask, false);
-					using (await lsbzh.ebolp<IDisposable>(sendLock.beyxt(), false))
+					await TaskExtensions.zptzx(delayedSendTask, false);
+					using (await TaskExtensions.ebolp<IDisposable>(sendLock.beyxt(), false))
 					{
 						lifetime.dfvor();
 					}
-					await lsbzh.zptzx(channel.DisposeAsync(), false);
+					await TaskExtensions.zptzx(channel.DisposeAsync(), false);
 					channel = null;
 				}
 				catch (Exception ex)
@@ -2771,7 +2771,7 @@ namespace pririvia
 			}
 			if (failure != null && channel != null)
 			{
-				await lsbzh.zptzx(channel.DisposeAsync(), false);
+				await TaskExtensions.zptzx(channel.DisposeAsync(), false);
 			}
 		}
 
@@ -2844,14 +2844,14 @@ namespace pririvia
 			rdyte(Rebex.LogLevel.Debug, "Starting delayed send packets loop.");
 			try
 			{
-				await tykzg.didvs();
+				await TaskHelper.didvs();
 				while (!cancellationToken.IsCancellationRequested)
 				{
 					lzqqj<DelayedPacket>.jqube entry = await delayedPackets.exxgh(cancellationToken);
 					DelayedPacket delayed = entry.Item;
 					rdyte(Rebex.LogLevel.Debug, "Processing delayed send packet.");
-					await lsbzh.zptzx(delayed.Negotiation.vdwzf, false);
-					await lsbzh.zptzx(fcsrj(delayed.Packet), false);
+					await TaskExtensions.zptzx(delayed.Negotiation.vdwzf, false);
+					await TaskExtensions.zptzx(fcsrj(delayed.Packet), false);
 				}
 			}
 			catch (OperationCanceledException)
@@ -2862,7 +2862,7 @@ namespace pririvia
 			catch (Exception ex)
 			{
 				DelayedPacket[] abandoned = delayedPackets.pootg();
-				rdyte(Rebex.LogLevel.Error, fpyaw.glxin("Error in delayed send packets loop: {0}. Exiting. Abandoned items in queue: {1}", ex, abandoned.Length));
+				rdyte(Rebex.LogLevel.Error, StringUtil.glxin("Error in delayed send packets loop: {0}. Exiting. Abandoned items in queue: {1}", ex, abandoned.Length));
 			}
 		}
 	}

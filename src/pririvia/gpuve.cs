@@ -49,7 +49,7 @@ namespace pririvia
 			ThrowIfDisposed();
 			AddItem(item);
 
-			return tykzg.dxwdp;
+			return TaskHelper.dxwdp;
 		}
 
 		public Task<T> vnznf(CancellationToken cancellationToken)

@@ -137,7 +137,7 @@ namespace pririvia
 		/// </summary>
 		protected flzud<rmjbh> Unexpected(hzdzu message)
 		{
-			return tydyl.dmlcd(fpyaw.glxin(UnexpectedMessageFormat, this.GetType().Name, message.bctmp()));
+			return tydyl.dmlcd(StringUtil.glxin(UnexpectedMessageFormat, this.GetType().Name, message.bctmp()));
 		}
 
 		public override flzud<rmjbh> meivz(dextq message)

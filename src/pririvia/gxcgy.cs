@@ -43,9 +43,9 @@ namespace pririvia
                 tzply<byte> combinedSecret;
                 switch (hybridKeyPair.qguky)
                 {
-                    case ihvgf.vcnod: combinedSecret = hadhw.ncvgn(kemSecret).dbmed((tzply<byte>)classicalSecret); break;
+                    case ihvgf.vcnod: combinedSecret = ArrayUtil.ncvgn(kemSecret).dbmed((tzply<byte>)classicalSecret); break;
                     case ihvgf.rjlln:
-                    case ihvgf.bqlpa: combinedSecret = hadhw.ncvgn(classicalSecret).dbmed(hadhw.ncvgn(kemSecret)); break;
+                    case ihvgf.bqlpa: combinedSecret = ArrayUtil.ncvgn(classicalSecret).dbmed(ArrayUtil.ncvgn(kemSecret)); break;
                     default: throw new ArgumentOutOfRangeException();
                 }
 
@@ -66,7 +66,7 @@ namespace pririvia
 
         private void ThrowIfDisposed() {
             if (disposed) {
-                feynk.xfdoq(GetType());
+                ThrowHelper.xfdoq(GetType());
             }
         }
     }

@@ -18,7 +18,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 21) {
                 throw new Rebex.Net.SshException(laxeo.pdysz,
-                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
         }
     }

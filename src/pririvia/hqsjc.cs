@@ -10,7 +10,7 @@ namespace pririvia
     {
         public const string wuhvd = "PskSessionTickets are disabled.";
 
-        private readonly qaqcb ticketState;
+        private readonly AtomicFlag ticketState;
         private int sessionId;
         private Nullable<int> maxEarlyDataSize;
         private snefs<kozse> pskSuite;
@@ -24,7 +24,7 @@ namespace pririvia
         /// </summary>
         public hqsjc()
         {
-            ticketState = new qaqcb();
+            ticketState = new AtomicFlag();
             aypbj = snefs<kozse>.mxgcc;
             coorl = snefs<TlsCipher>.mxgcc;
             ceozc = string.Empty;

@@ -115,7 +115,7 @@ namespace pririvia
 		{
 			if (this.disposed)
 			{
-				feynk.xfdoq(this.GetType());
+				ThrowHelper.xfdoq(this.GetType());
 			}
 		}
 

@@ -49,11 +49,11 @@ namespace pririvia
 			}
 			if (offset < 0) 
 			{
-				throw fcvop.fsbrm("offset",offset,"Offset is negative.");
+				throw ExceptionHelper.fsbrm("offset",offset,"Offset is negative.");
 			}
 			if (count < 0) 
 			{
-				throw fcvop.fsbrm("count",count,"Count is negative.");
+				throw ExceptionHelper.fsbrm("count",count,"Count is negative.");
 			}
 			if ((offset + count) > (buffer.Length))
             {

@@ -1,7 +1,7 @@
 namespace pririvia
 {
 	/// <summary>
-	/// A value-less marker value; tykzg.GetDefault hands out its default.
+	/// A value-less marker value; TaskHelper.GetDefault hands out its default.
 	/// </summary>
 	internal struct izbui
 	{

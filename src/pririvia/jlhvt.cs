@@ -505,7 +505,7 @@ namespace pririvia
 		{
 			if (_disposed)
 			{
-				feynk.xfdoq(GetType());
+				ThrowHelper.xfdoq(GetType());
 			}
 		}
 

@@ -31,7 +31,7 @@ namespace pririvia
 		private int disposeState;
 		private readonly int localChannelId;
 		private readonly int remoteChannelId;
-		private readonly equtl sendLock;
+		private readonly CleanupHelper sendLock;
 		private readonly znmca<ChannelPacket> packetPool;
 		private readonly gnbbi session;
 		private readonly keirv subsystemFactory;
@@ -110,7 +110,7 @@ namespace pririvia
 				this.localWindowSize = confirmationMessage.dfpjp;
 				this.maxPacketSize = Math.Min(32768u, Math.Max(openMessage.yfbxa, 256u));
 			}
-			this.sendLock = new equtl();
+			this.sendLock = new CleanupHelper();
 			this.packetPool = new znmca<ChannelPacket>(PacketPoolSize, this.CreatePacket);
 			this.session = session;
 			this.subsystemFactory = subsystemFactory;
@@ -162,8 +162,8 @@ namespace pririvia
 			}
 			public void SetData(int dataTypeCode, byte[] buffer, int offset, int count)
 			{
-				xjexe.iauve(buffer, offset, count);
-				this.SetData(hadhw.jakqg(buffer, offset, count), dataTypeCode);
+				ArgumentChecks.iauve(buffer, offset, count);
+				this.SetData(ArrayUtil.jakqg(buffer, offset, count), dataTypeCode);
 			}
 			public void SetData(tzply<byte> data, int dataTypeCode)
 			{
@@ -198,7 +198,7 @@ namespace pririvia
 				};
 				if (this.data != null)
 				{
-					var buffer = hadhw.ncvgn(new byte[this.data.Value.bclaz]);
+					var buffer = ArrayUtil.ncvgn(new byte[this.data.Value.bclaz]);
 					this.data.Value.rmlud(buffer);
 					copy.data = buffer;
 				}
@@ -236,20 +236,20 @@ namespace pririvia
 			}
 			if (exitStatus.HasValue && !shutDown)
 			{
-				await lsbzh.zptzx(this.SendMessageAsync(lbjep.ogzes(exitStatus.Value)), false);
+				await TaskExtensions.zptzx(this.SendMessageAsync(lbjep.ogzes(exitStatus.Value)), false);
 				if (!eofSent)
 				{
-					await lsbzh.zptzx(this.SendEofAsync(true), false);
+					await TaskExtensions.zptzx(this.SendEofAsync(true), false);
 				}
 			}
-			await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelClose), false);
+			await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelClose), false);
 		}
 
 		/// <summary> Sends an EOF message unless one has already been sent. </summary>
 		/// <returns> Awaitable task, which completes after the message has been sent. </returns>
 		public async Task hnzej()
 		{
-			await lsbzh.zptzx(this.SendEofAsync(false), false);
+			await TaskExtensions.zptzx(this.SendEofAsync(false), false);
 		}
 
 		private async Task SendEofAsync(bool force = false)
@@ -266,15 +266,15 @@ namespace pririvia
 				}
 				this.state |= drvnp.lhrfq;
 			}
-			await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelEof), false);
+			await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelEof), false);
 		}
 
 		#region data-reception
 
 		public async Task<int> drimr(int dataType, byte[] buffer, int offset, int count)
 		{
-			xjexe.iauve(buffer, offset, count);
-			return await lsbzh.ebolp<int>(this.vstis(dataType, hadhw.jakqg<byte>(buffer, offset, count)), false);
+			ArgumentChecks.iauve(buffer, offset, count);
+			return await TaskExtensions.ebolp<int>(this.vstis(dataType, ArrayUtil.jakqg<byte>(buffer, offset, count)), false);
 		}
 
 		public async Task<int> oeaao(int dataType, tzply<byte> data, CancellationToken cancellationToken)
@@ -316,13 +316,13 @@ namespace pririvia
 				if (packetSize == 0)
 				{
 					this.session.rdyte(LogLevel.Debug, "Waiting for remote window slot.");
-					await lsbzh.zptzx(this.remoteWindowAvailable.rsswz(cancellationToken), false);
+					await TaskExtensions.zptzx(this.remoteWindowAvailable.rsswz(cancellationToken), false);
 					this.session.rdyte(LogLevel.Debug, "Waiting for remote window slot completed.");
 					continue;
 				}
 				this.session.sglbh(LogLevel.Debug, "Preparing 'outgoing' packet. Packet size: {0} bytes.", packetSize);
 				var packet = new OutgoingPacket(data.etzdn(0, packetSize), dataType);
-				await lsbzh.zptzx(this.SendAsync(packet), false);
+				await TaskExtensions.zptzx(this.SendAsync(packet), false);
 				sent += packetSize;
 				Interlocked.Add(ref this.bytesSent, packetSize);
 				data = data.jlatj(packetSize);
@@ -368,7 +368,7 @@ namespace pririvia
 			{
 				ChannelPacket channelPacket = null;
 				Task sendTask;
-				using (await lsbzh.ebolp<IDisposable>(this.sendLock.beyxt(), false))
+				using (await TaskExtensions.ebolp<IDisposable>(this.sendLock.beyxt(), false))
 				{
 					if ((this.sendState & SendState.CloseSent) != 0)
 					{
@@ -417,7 +417,7 @@ namespace pririvia
 					packet.ApplyTo(channelPacket);
 					sendTask = this.session.fcsrj(channelPacket);
 				}
-				await lsbzh.zptzx(sendTask, false);
+				await TaskExtensions.zptzx(sendTask, false);
 				if (channelPacket != null)
 				{
 					this.packetPool.kqaec(channelPacket);
@@ -458,12 +458,12 @@ namespace pririvia
 			var buffer = reader.dxzmm();
 			data = buffer.etzdn(reader.nkkoq, length);
 			reader.ijcdu();
-			await lsbzh.zptzx(this.subsystem.gasts(data), false);
-			await lsbzh.zptzx(this.AdjustLocalWindowAsync(), false);
+			await TaskExtensions.zptzx(this.subsystem.gasts(data), false);
+			await TaskExtensions.zptzx(this.AdjustLocalWindowAsync(), false);
 		}
 		public async Task iawwb()
 		{
-			await lsbzh.zptzx(this.AdjustLocalWindowAsync(), false);
+			await TaskExtensions.zptzx(this.AdjustLocalWindowAsync(), false);
 		}
 		private Task AdjustLocalWindowAsync()
 		{
@@ -484,7 +484,7 @@ namespace pririvia
 				this.session.sglbh(LogLevel.Debug, "Adjusting local window size to {0} bytes.", windowSize);
 				return this.SendMessageAsync(new syfzc(increment));
 			}
-			return tykzg.cmwba;
+			return TaskHelper.cmwba;
 		}
 
 		private async Task<bool> StartSubsystemAsync(string subsystemName, string command, bool wantReply)
@@ -508,7 +508,7 @@ namespace pririvia
 				if (this.subsystem != null)
 				{
 					this.subsystem.ciezl(this.terminalType, this.terminalColumns, this.terminalRows);
-					await lsbzh.zptzx(this.subsystem.snxts(this, command), false);
+					await TaskExtensions.zptzx(this.subsystem.snxts(this, command), false);
 					started = true;
 				}
 			}
@@ -522,21 +522,21 @@ namespace pririvia
 				this.session.fuxnm(LogLevel.Error, "Error while initializing subsystem '{0}': {1}", name, error);
 				if (wantReply)
 				{
-					await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelFailure), false);
+					await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelFailure), false);
 				}
 				return false;
 			}
 			if (wantReply)
 			{
-				await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelSuccess), false);
+				await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelSuccess), false);
 			}
 			lock (this.syncRoot)
 			{
 				this.state |= drvnp.zpsxm;
 			}
-			await lsbzh.zptzx(this.subsystem.jzcye(), false);
-			await lsbzh.zptzx(this.subsystem.ounfs, false);
-			await lsbzh.zptzx(this.AdjustLocalWindowAsync(), false);
+			await TaskExtensions.zptzx(this.subsystem.jzcye(), false);
+			await TaskExtensions.zptzx(this.subsystem.ounfs, false);
+			await TaskExtensions.zptzx(this.AdjustLocalWindowAsync(), false);
 			return true;
 		}
 		/// <summary> Attaches a sub-system to the channel and starts it. </summary>
@@ -564,10 +564,10 @@ namespace pririvia
 			}
 			try
 			{
-				await lsbzh.zptzx(this.subsystem.snxts(this, null), false);
-				await lsbzh.zptzx(this.subsystem.jzcye(), false);
-				await lsbzh.zptzx(this.subsystem.ounfs, false);
-				await lsbzh.zptzx(this.AdjustLocalWindowAsync(), false);
+				await TaskExtensions.zptzx(this.subsystem.snxts(this, null), false);
+				await TaskExtensions.zptzx(this.subsystem.jzcye(), false);
+				await TaskExtensions.zptzx(this.subsystem.ounfs, false);
+				await TaskExtensions.zptzx(this.AdjustLocalWindowAsync(), false);
 			}
 			catch (Exception ex)
 			{
@@ -623,7 +623,7 @@ namespace pririvia
 						{
 							this.remoteWindowAvailable.spxtt();
 						}
-						return tykzg.cmwba;
+						return TaskHelper.cmwba;
 					}
 				case PacketType.ChannelData:
 				case PacketType.ChannelExtendedData:
@@ -631,7 +631,7 @@ namespace pririvia
 						int length = reader.nbtge();
 						if (length == 0)
 						{
-							return tykzg.cmwba;
+							return TaskHelper.cmwba;
 						}
 						lock (this.syncRoot)
 						{
@@ -655,7 +655,7 @@ namespace pririvia
 						{
 							return task;
 						}
-						return tykzg.cmwba;
+						return TaskHelper.cmwba;
 					}
 				case PacketType.ChannelEof:
 					bool noSubsystemOnEof;
@@ -670,9 +670,9 @@ namespace pririvia
 					}
 					if (noSubsystemOnEof)
 					{
-						return lsbzh.syggc(this.bohwq(null));
+						return TaskExtensions.syggc(this.bohwq(null));
 					}
-					return lsbzh.syggc(this.subsystem.ylxyd());
+					return TaskExtensions.syggc(this.subsystem.ylxyd());
 				case PacketType.ChannelClose:
 					bool noSubsystemOnClose;
 					lock (this.syncRoot)
@@ -687,11 +687,11 @@ namespace pririvia
 					this.exitStatusSource.fsfru(this.receivedExitStatus);
 					if (noSubsystemOnClose)
 					{
-						return lsbzh.syggc(this.bohwq(null));
+						return TaskExtensions.syggc(this.bohwq(null));
 					}
 					if (this.subsystem.oyoki.IsCompleted)
-						return tykzg.cmwba;
-					return lsbzh.syggc(this.subsystem.gevdi());
+						return TaskHelper.cmwba;
+					return TaskExtensions.syggc(this.subsystem.gevdi());
 
 				case PacketType.ChannelRequest:
 					return this.ProcessRequestAsync(reader);
@@ -708,7 +708,7 @@ namespace pririvia
 						this.pendingRequest = null;
 					}
 					request.imgfp(messageType == PacketType.ChannelSuccess);
-					return tykzg.cmwba;
+					return TaskHelper.cmwba;
 
 				default:
 					return this.SendAsync(new OutgoingPacket(new MSG_UNIMPLEMENTED(packetNumber)));
@@ -722,19 +722,19 @@ namespace pririvia
 			switch (request.pgvad)
 			{
 				case "shell":
-					if (await lsbzh.ebolp<bool>(this.StartSubsystemAsync(null, null, request.ndkyk), false))
+					if (await TaskExtensions.ebolp<bool>(this.StartSubsystemAsync(null, null, request.ndkyk), false))
 					{
 						return;
 					}
 					break;
 				case "exec":
-					if (await lsbzh.ebolp<bool>(this.StartSubsystemAsync(null, request.cjkkr, request.ndkyk), false))
+					if (await TaskExtensions.ebolp<bool>(this.StartSubsystemAsync(null, request.cjkkr, request.ndkyk), false))
 					{
 						return;
 					}
 					break;
 				case "subsystem":
-					if (await lsbzh.ebolp<bool>(this.StartSubsystemAsync(request.cjkkr, null, request.ndkyk), false))
+					if (await TaskExtensions.ebolp<bool>(this.StartSubsystemAsync(request.cjkkr, null, request.ndkyk), false))
 					{
 						return;
 					}
@@ -747,7 +747,7 @@ namespace pririvia
 					this.terminalType = request.cjkkr;
 					if (request.ndkyk)
 					{
-						await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelSuccess), false);
+						await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelSuccess), false);
 					}
 					return;
 				case "window-change":
@@ -785,7 +785,7 @@ namespace pririvia
 				{
 					this.session.sglbh(LogLevel.Debug, "Received {0} with wrong want-reply.", request.pgvad);
 				}
-				await lsbzh.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelFailure), false);
+				await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelFailure), false);
 			}
 		}
 
@@ -803,7 +803,7 @@ namespace pririvia
 		}
 		internal void hncyj()
 		{
-			lsbzh.ihzso(this.ewjyr());
+			TaskExtensions.ihzso(this.ewjyr());
 		}
 		
 		internal async Task ewjyr()
@@ -831,7 +831,7 @@ namespace pririvia
 					this.remoteWindowAvailable.spxtt();
 					if (alreadyShutDown)
 					{
-						await lsbzh.ebolp<vyelb>(this.shutdownSource.ralkf, false);
+						await TaskExtensions.ebolp<vyelb>(this.shutdownSource.ralkf, false);
 						return;
 					}
 					myzzp<bool> request = this.pendingRequest;
@@ -842,7 +842,7 @@ namespace pririvia
 					}
 					if (!this.subsystem.oyoki.IsCompleted)
 					{
-						await lsbzh.zptzx(this.subsystem.gevdi(), false);
+						await TaskExtensions.zptzx(this.subsystem.gevdi(), false);
 					}
 				}
 				catch (Exception ex)
@@ -865,22 +865,22 @@ namespace pririvia
 		{
 			if (disposing)
 			{
-				lsbzh.ihzso(lsbzh.lapaa(this.biuub()));
+				TaskExtensions.ihzso(TaskExtensions.lapaa(this.biuub()));
 			}
 		}
 		public async Task DisposeAsync()
 		{
 			Interlocked.Increment(ref this.disposeState);
-			await lsbzh.zptzx(this.biuub(), false);
+			await TaskExtensions.zptzx(this.biuub(), false);
 			this.dtihd(false);
 			GC.SuppressFinalize(this);
 		}
 		protected virtual async Task biuub()
 		{
-			await lsbzh.zptzx(this.ewjyr(), false);
+			await TaskExtensions.zptzx(this.ewjyr(), false);
 			if (this.subsystem != null)
 			{
-				await lsbzh.zptzx(this.subsystem.DisposeAsync(), false);
+				await TaskExtensions.zptzx(this.subsystem.DisposeAsync(), false);
 			}
 			this.remoteWindowAvailable.Dispose();
 			this.packetPool.Dispose();

@@ -73,7 +73,7 @@ namespace pririvia
             shihk<qrwuv, flzud<qrwuv>> outgoingMessageConverter = eltky.ypacs(_sslExceptionSerializer, channelSettings, log);
             Func<tzply<byte>, qonau.kcspd, prhbq, crlac<qonau.kcspd, flzud<dvapn>>> messageParsingAction = qonau.rvccj(_stateManager, log);
 
-            yqxla bufferSettings = new yqxla(bufferSize, () => tykzg.dxwdp, getBuffer, CompletedCallback, channelSettings, log);
+            yqxla bufferSettings = new yqxla(bufferSize, () => TaskHelper.dxwdp, getBuffer, CompletedCallback, channelSettings, log);
             ehfdg wrapper = new ehfdg(bufferSettings);
             Func<hzdzu, nzyoa, crlac<nzyoa, flzud<rmjbh>>> handshakeProcessingAction =
                 kecyo.siuia(handshakeState, _handshakeConnectionStateFactory, _signedMessageProcessorFactory);
@@ -137,7 +137,7 @@ namespace pririvia
                     do
                     {
                         crlac<hfcod.klrzh, flzud<tzply<byte>>> readResult =
-                            await lsbzh.ebolp(context.nevxk(message.swmhi, readState, buffer), false);
+                            await TaskExtensions.ebolp(context.nevxk(message.swmhi, readState, buffer), false);
                         readState = readResult.uwdeu;
                         if (readResult.fezia.xphpp) return (flzud<itgee>)readResult.fezia.dubsm;
 
@@ -166,10 +166,10 @@ namespace pririvia
                                 result.vaqlk = false;
                                 break;
                             case nxyxe.xgrru:
-                                status = await lsbzh.ebolp(ProcessForwardedMessageAsync(buffer, (flzud<dvapn>)parsedMessage, context), false);
+                                status = await TaskExtensions.ebolp(ProcessForwardedMessageAsync(buffer, (flzud<dvapn>)parsedMessage, context), false);
                                 break;
                             case nxyxe.lcxqf:
-                                status = await lsbzh.ebolp(ProcessMessageRecordsAsync(buffer, parsedMessage, context), false);
+                                status = await TaskExtensions.ebolp(ProcessMessageRecordsAsync(buffer, parsedMessage, context), false);
                                 break;
                             default:
                                 throw new ArgumentOutOfRangeException();
@@ -180,13 +180,13 @@ namespace pririvia
                     if (!status.xphpp) return aadvv.pnsdd<itgee>(status.swmhi.izcsc);
 
                     flzud<itgee> alertMessage = new flzud<itgee>(status.dubsm);
-                    await lsbzh.ebolp(context.ffbwk(alertMessage, vyelb.tayck, buffer), false);
+                    await TaskExtensions.ebolp(context.ffbwk(alertMessage, vyelb.tayck, buffer), false);
                     return alertMessage;
                 }
                 catch (Exception exception)
                 {
                     flzud<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, context.zzpnr);
-                    await lsbzh.ebolp(context.ffbwk(failure, vyelb.tayck, buffer), false);
+                    await TaskExtensions.ebolp(context.ffbwk(failure, vyelb.tayck, buffer), false);
                     return failure;
                 }
             };
@@ -208,7 +208,7 @@ namespace pririvia
                     return (flzud<mroem>)result;
                 }
 
-                flzud<mroem> recordResult = await lsbzh.ebolp(ProcessRecordAsync(record, buffer, context), false);
+                flzud<mroem> recordResult = await TaskExtensions.ebolp(ProcessRecordAsync(record, buffer, context), false);
                 if (recordResult.xphpp || recordResult.swmhi.vaqlk) return recordResult;
             }
 
@@ -220,7 +220,7 @@ namespace pririvia
             mroem result = context.plhkx;
             result.vaqlk = true;
 
-            crlac<vyelb, flzud<xxazr>> sendResult = await lsbzh.ebolp(context.obtae(context.hvaws(message), vyelb.tayck, buffer), false);
+            crlac<vyelb, flzud<xxazr>> sendResult = await TaskExtensions.ebolp(context.obtae(context.hvaws(message), vyelb.tayck, buffer), false);
             if (sendResult.fezia.xphpp) return (flzud<mroem>)sendResult.fezia.dubsm;
 
             flzud<itgee> response = context.xjuif(sendResult.fezia.swmhi, vyelb.tayck, buffer).fezia;
@@ -256,11 +256,11 @@ namespace pririvia
             {
                 try
                 {
-                    await lsbzh.zptzx(tykzg.wrnqu(result.unuqb.cavud), false);
+                    await TaskExtensions.zptzx(TaskHelper.wrnqu(result.unuqb.cavud), false);
                 }
                 catch (Exception exception)
                 {
-                    feynk.urqrt(exception);
+                    ThrowHelper.urqrt(exception);
                     throw;
                 }
             }
@@ -290,25 +290,25 @@ namespace pririvia
                 {
                     if (message.xphpp)
                     {
-                        await lsbzh.ebolp(alertSendAction((flzud<itgee>)message.dubsm, vyelb.tayck, buffer), false);
+                        await TaskExtensions.ebolp(alertSendAction((flzud<itgee>)message.dubsm, vyelb.tayck, buffer), false);
                         return aadvv.rsrod<itgee>(message.dubsm);
                     }
 
                     flzud<qrwuv> convertedMessage = messageConverter(message.swmhi);
                     if (convertedMessage.xphpp)
                     {
-                        await lsbzh.ebolp(alertSendAction((flzud<itgee>)convertedMessage.dubsm, vyelb.tayck, buffer), false);
+                        await TaskExtensions.ebolp(alertSendAction((flzud<itgee>)convertedMessage.dubsm, vyelb.tayck, buffer), false);
                         return aadvv.rsrod<itgee>(convertedMessage.dubsm);
                     }
 
-                    crlac<fgyks.txpdy, itgee> writeResult = await lsbzh.ebolp(writeAction(convertedMessage.swmhi, writeState, buffer), false);
+                    crlac<fgyks.txpdy, itgee> writeResult = await TaskExtensions.ebolp(writeAction(convertedMessage.swmhi, writeState, buffer), false);
                     writeState = writeResult.uwdeu;
                     return aadvv.pnsdd<itgee>(writeResult.fezia);
                 }
                 catch (Exception exception)
                 {
                     flzud<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, log);
-                    await lsbzh.ebolp(alertSendAction(failure, vyelb.tayck, buffer), false);
+                    await TaskExtensions.ebolp(alertSendAction(failure, vyelb.tayck, buffer), false);
                     return failure;
                 }
             };
@@ -316,7 +316,7 @@ namespace pririvia
 
         public async Task DisposeAsync()
         {
-            await lsbzh.zptzx(DisposeAsyncCore(), false);
+            await TaskExtensions.zptzx(DisposeAsyncCore(), false);
             _isDisposed = true;
         }
 
@@ -326,12 +326,12 @@ namespace pririvia
             _state.Dispose();
             _messageBufferFactory.Dispose();
             _handshakeConnectionStateFactory.Dispose();
-            return tykzg.dxwdp;
+            return TaskHelper.dxwdp;
         }
 
         protected void ThrowIfDisposed()
         {
-            if (_isDisposed) feynk.xfdoq(GetType());
+            if (_isDisposed) ThrowHelper.xfdoq(GetType());
         }
 
         private static repnk CreateMessageSerializers(momci binaryRepresentationBufferFactory)
@@ -393,7 +393,7 @@ namespace pririvia
 
         private static readonly Func<bkunh> CreatePooledBuffer = bkunh.wjkbr;
 
-        private static readonly Func<tydyl, prhbq, Task> CompletedCallback = (alert, buffer) => tykzg.dxwdp;
+        private static readonly Func<tydyl, prhbq, Task> CompletedCallback = (alert, buffer) => TaskHelper.dxwdp;
 
         private static readonly pczeh _instance = new kbbwr(new nfiqc());
 

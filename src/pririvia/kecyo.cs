@@ -93,7 +93,7 @@ namespace pririvia
 
 		private static flzud<rmjbh> CreateTransitionError(nzyoa fromState, nzyoa toState, hzdzu message)
 		{
-			return aadvv.rsrod<rmjbh>(tydyl.oeipm(new Tls13HandshakeException(fpyaw.kzskv("Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.", fromState.xpnyu, toState.xpnyu, message.bctmp()))));
+			return aadvv.rsrod<rmjbh>(tydyl.oeipm(new Tls13HandshakeException(StringUtil.kzskv("Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.", fromState.xpnyu, toState.xpnyu, message.bctmp()))));
 		}
 	}
 }

@@ -32,7 +32,7 @@ namespace pririvia
 			bool flag = !this.kluun;
 			if (flag)
 			{
-				feynk.ndxuc<ktknm>();
+				ThrowHelper.ndxuc<ktknm>();
 			}
 		}
 
@@ -74,7 +74,7 @@ namespace pririvia
 
 		public override string ToString()
 		{
-			return fpyaw.glxin("BinderSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
+			return StringUtil.glxin("BinderSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
 		}
 
 		public static implicit operator ivwhy(ktknm binderSecret)

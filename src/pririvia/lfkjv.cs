@@ -54,7 +54,7 @@ namespace pririvia
         private readonly myzzp<object> writerSignal;
 
         // To make sure that we do not perform concurrent accesses to the connection.
-        private readonly equtl writeLock;
+        private readonly CleanupHelper writeLock;
 
 
         bool bvoun.iqibf
@@ -99,7 +99,7 @@ namespace pririvia
             readerSignal = new myzzp<object>();
             writerSignal = new myzzp<object>();
 
-            writeLock = new equtl();
+            writeLock = new CleanupHelper();
 
             // When the caller's token cannot be cancelled, one source serves both roles, which is
             // why kbtik disposes disposeSource separately only when the two differ.
@@ -131,14 +131,14 @@ namespace pririvia
             readerSignal.imgfp(null);
 
             // Wait for the producer/writer to unblock this call.
-            await lsbzh.ebolp(writerSignal.ralkf, false);
+            await TaskExtensions.ebolp(writerSignal.ralkf, false);
         }
 
         internal async Task bxref()
         {
             // Awaits disposal first so that the failure checked below includes a short-length
             // error set by kbtik.
-            await lsbzh.zptzx(DisposeAsync(), false);
+            await TaskExtensions.zptzx(DisposeAsync(), false);
 
             if (failure != null)
                 throw failure;
@@ -147,7 +147,7 @@ namespace pririvia
         protected override void aywmb()
         {
             // This is a synchronous wait on purpose.
-            lsbzh.hiryu(kbtik());
+            TaskExtensions.hiryu(kbtik());
         }
 
         protected override async Task<bool> kbtik()
@@ -160,7 +160,7 @@ namespace pririvia
 
                 // Taken with no token, so disposal waits for a callback already running to
                 // complete instead of being cancelled.
-                using (await lsbzh.ebolp(writeLock.fnpoa(CancellationToken.None), false))
+                using (await TaskExtensions.ebolp(writeLock.fnpoa(CancellationToken.None), false))
                 {
                     callback = null;
 
@@ -182,7 +182,7 @@ namespace pririvia
             {
                 // Any error while closing still signals writerSignal, here with an HttpException
                 // carrying the error message.
-                writerSignal.fsfru(new HttpException(fpyaw.qkhgj("Http request failed: {0}", ex.Message), HttpInternal.HttpExceptionStatus.UnknownError));
+                writerSignal.fsfru(new HttpException(StringUtil.qkhgj("Http request failed: {0}", ex.Message), HttpInternal.HttpExceptionStatus.UnknownError));
             }
             finally
             {
@@ -228,7 +228,7 @@ namespace pririvia
 
             try
             {
-                using (await lsbzh.ebolp(writeLock.fnpoa(token), false))
+                using (await TaskExtensions.ebolp(writeLock.fnpoa(token), false))
                 {
                     // Checked before the callback, so an over-long block is rejected whole and
                     // none of it is sent; the stored failure also blocks later writes.
@@ -249,7 +249,7 @@ namespace pririvia
 
                     // WARNING: This is an unbounded asynchronous wait. It only returns
                     // once the callback invoked here has completed.
-                    await lsbzh.zptzx(cb(new ArraySegment<byte>(buffer, offset, count), callbackState), false);
+                    await TaskExtensions.zptzx(cb(new ArraySegment<byte>(buffer, offset, count), callbackState), false);
 
                     // Counted only after the callback finishes, so a block whose callback throws
                     // is not counted.
@@ -267,7 +267,7 @@ namespace pririvia
         public override void Write(byte[] buffer, int offset, int count)
         {
             // Synchronous and Begin/End writes both run WriteAsync without a caller token.
-            lsbzh.pccwf(WriteAsync(buffer, offset, count, CancellationToken.None));
+            TaskExtensions.pccwf(WriteAsync(buffer, offset, count, CancellationToken.None));
         }
 
         public override IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state)

@@ -67,7 +67,7 @@ namespace pririvia
 
         private void ThrowIfDisposed() {
             if (disposed) {
-                feynk.xfdoq(GetType());
+                ThrowHelper.xfdoq(GetType());
             }
         }
     }

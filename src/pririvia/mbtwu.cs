@@ -62,7 +62,7 @@ namespace pririvia
 			}
 			catch (Exception ex)
 			{
-				feynk.urqrt(ex);
+				ThrowHelper.urqrt(ex);
 				return tydyl.yunbb(ex);
 			}
 			if (plainText.igxxi > 16385)

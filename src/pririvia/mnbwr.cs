@@ -17,7 +17,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 53) {
                 throw new Rebex.Net.SshException(laxeo.pdysz,
-                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             string text = reader.nrpal();
             StringBuilder stringBuilder = new StringBuilder();

@@ -90,7 +90,7 @@ namespace pririvia
 			bool flag = !this.lgfpe;
 			if (flag)
 			{
-				feynk.ndxuc<mvtgn>();
+				ThrowHelper.ndxuc<mvtgn>();
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace pririvia
 
 		public override string ToString()
 		{
-			return fpyaw.kzskv("IsValid: {0}, RawLabel: {1}, Value: {2}", this.lgfpe, this.infso, this.succi);
+			return StringUtil.kzskv("IsValid: {0}, RawLabel: {1}, Value: {2}", this.lgfpe, this.infso, this.succi);
 		}
 	}
 }

@@ -106,14 +106,14 @@ namespace pririvia
 		{
 			if (offset < 0)
 			{
-				throw fcvop.fsbrm("offset", offset, fpyaw.pyzlz("Negative offset ({0}).", new object[]
+				throw ExceptionHelper.fsbrm("offset", offset, StringUtil.pyzlz("Negative offset ({0}).", new object[]
 				{
 					offset
 				}));
 			}
 			if (count < 0)
 			{
-				throw fcvop.fsbrm("count", count, fpyaw.pyzlz("Negative byte count ({0}).", new object[]
+				throw ExceptionHelper.fsbrm("count", count, StringUtil.pyzlz("Negative byte count ({0}).", new object[]
 				{
 					count
 				}));

@@ -16,7 +16,7 @@ namespace pririvia
 
         public const string lqfjc = "Send operation failed. Data for handshake message/alert should not be empty.";
 
-        private static readonly string DisposedInstanceMessage = fpyaw.qkhgj("TLS 1.3: Cannot access a disposed instance ({0}).", "TlsDataFlowChannelBase");
+        private static readonly string DisposedInstanceMessage = StringUtil.qkhgj("TLS 1.3: Cannot access a disposed instance ({0}).", "TlsDataFlowChannelBase");
 
         public const int tkmeg = 3;
 
@@ -101,7 +101,7 @@ namespace pririvia
             this.jxyzw = rnjtp.tiszk<tydyl, prhbq>(tlsDataFlowChannelData.zvxmn);
             this.options = tlsDataFlowChannelData.vzesi.vwfif;
             this.receivedQueue = new Queue<tzply<byte>>();
-            this.rehzw = new ucnbm<Task>(tykzg.dxwdp);
+            this.rehzw = new ucnbm<Task>(TaskHelper.dxwdp);
             this.lastOperationId = -1L;
             this.activeOperations = new List<bsaeg>();
             this.vnkmy = false;
@@ -207,7 +207,7 @@ namespace pririvia
         {
             if (data.Count == 0)
             {
-                return tykzg.slhuu;
+                return TaskHelper.slhuu;
             }
             return saxcp((tzply<byte>)data, ftjoc.mbgyq, CancellationToken.None, this.options.iroar);
         }
@@ -239,7 +239,7 @@ namespace pririvia
                     }
                     myzzp<int> shutdownCompletion = new myzzp<int>();
                     await this.ajvux(async () => await this.onbef(shutdownCompletion).ConfigureAwait(false), shutdownCompletion, ftjoc.mbgyq).ConfigureAwait(false);
-                    await rxgpo.ynsnk(this.state.hosob, this.options.scutk).ConfigureAwait(false);
+                    await TaskTimeout.ynsnk(this.state.hosob, this.options.scutk).ConfigureAwait(false);
                 }
                 catch (Exception ex)
                 {
@@ -411,7 +411,7 @@ namespace pririvia
                 somve operation = this.canyb();
                 context = this.contextFactory(operation);
                 this.wsgur(operation);
-                return tykzg.dxwdp;
+                return TaskHelper.dxwdp;
             }, ftjoc.mbgyq).ConfigureAwait(false);
             return context;
         }
@@ -488,7 +488,7 @@ namespace pririvia
                     }
                 }
                 this.yosur = newOptions;
-                return tykzg.dxwdp;
+                return TaskHelper.dxwdp;
             }, ftjoc.udqgf);
         }
 
@@ -498,13 +498,13 @@ namespace pririvia
 
         public void Dispose()
         {
-            lsbzh.lapaa(DisposeAsync()).Wait();
+            TaskExtensions.lapaa(DisposeAsync()).Wait();
         }
 
         public async Task DisposeAsync()
         {
-            Task pendingTask = await rxgpo.mtexy<Task>(this.yhvmy(), this.options.scutk).ConfigureAwait(false);
-            await rxgpo.ynsnk(pendingTask, this.options.scutk).ConfigureAwait(false);
+            Task pendingTask = await TaskTimeout.mtexy<Task>(this.yhvmy(), this.options.scutk).ConfigureAwait(false);
+            await TaskTimeout.ynsnk(pendingTask, this.options.scutk).ConfigureAwait(false);
         }
 
         protected virtual async Task onbef(myzzp<int> alertCompletion)
@@ -528,7 +528,7 @@ namespace pririvia
                 }
                 else
                 {
-                    lsbzh.crxyn(this.sajtr(alert, context));
+                    TaskExtensions.crxyn(this.sajtr(alert, context));
                     alertCompletion.imgfp(-1);
                 }
             }
@@ -558,7 +558,7 @@ namespace pririvia
         protected virtual Task asnct()
         {
             this.vnkmy = false;
-            return tykzg.dxwdp;
+            return TaskHelper.dxwdp;
         }
 
 
@@ -975,7 +975,7 @@ namespace pririvia
         private Task InvalidateOperations()
         {
             ezugs();
-            return tykzg.dxwdp;
+            return TaskHelper.dxwdp;
         }
 
         private static xxazr CreateCloseNotifyAlert()

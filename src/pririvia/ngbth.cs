@@ -22,7 +22,7 @@ namespace pririvia {
             // A mismatched first byte throws SshException before any field is read.
             if (packetType != 6) {
                 throw new Rebex.Net.SshException(laxeo.pdysz,
-                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             serviceName = reader.nrpal();
         }

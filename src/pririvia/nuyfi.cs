@@ -31,7 +31,7 @@ namespace pririvia
 		{
 			if (!key.isValid)
 			{
-				feynk.ndxuc<nuyfi>();
+				ThrowHelper.ndxuc<nuyfi>();
 			}
 			return key.key;
 		}

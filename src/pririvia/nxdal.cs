@@ -21,13 +21,13 @@ namespace pririvia
             headers = col;
 
             // In read-only mode the jnccs entry is copied first, and the loop below skips keys for
-            // which fpyaw.xznah(key, jnccs) holds.
+            // which StringUtil.xznah(key, jnccs) holds.
             if (asReadOnly)
                 awjgu(jnccs, col[jnccs]);
 
             foreach (string key in col.AllKeys)
             {
-                if (!asReadOnly || !fpyaw.xznah(key, jnccs))
+                if (!asReadOnly || !StringUtil.xznah(key, jnccs))
                     awjgu(key, col[key]);
             }
 

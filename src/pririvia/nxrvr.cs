@@ -27,7 +27,7 @@ namespace pririvia
 		public int? vkmqa
 		{
 			// A null value leaves the operating system default in place. It is applied only when
-			// qdxel creates the listener and xjexe.juqah is false.
+			// qdxel creates the listener and ArgumentChecks.juqah is false.
 			get { return banrh; }
 			set { banrh = value; }
 		}
@@ -81,10 +81,10 @@ namespace pririvia
 
 				// This mirrors iffnd, but both the name resolution and the follow-up step are
 				// awaited.
-				ip = await lsbzh.ebolp(qugbk(dns.Host, dns.Port, ProxySocketExceptionStatus.NameResolutionFailure), false);
+				ip = await TaskExtensions.ebolp(qugbk(dns.Host, dns.Port, ProxySocketExceptionStatus.NameResolutionFailure), false);
 			}
 
-			await lsbzh.zptzx(fedsr(ip), false);
+			await TaskExtensions.zptzx(fedsr(ip), false);
 			return ip;
 		}
 
@@ -101,7 +101,7 @@ namespace pririvia
 				listenSocket = new Socket(http.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 			}
 
-			if (!xjexe.juqah)
+			if (!ArgumentChecks.juqah)
 			{
 				// set buffers
 				if (hofbg != null)

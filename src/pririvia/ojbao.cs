@@ -23,7 +23,7 @@ namespace pririvia
 		}
 		
 		
-		public static njiub htcoj(this njiub channel, qaqcb suppressCleanupSwitch)
+		public static njiub htcoj(this njiub channel, AtomicFlag suppressCleanupSwitch)
 		{
 			if (channel == null)
 			{

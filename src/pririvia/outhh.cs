@@ -68,7 +68,7 @@ namespace pririvia
 		{
 			if (_disposed)
 			{
-				feynk.xfdoq(GetType());
+				ThrowHelper.xfdoq(GetType());
 			}
 		}
 

@@ -6,7 +6,7 @@ namespace pririvia
 	/// A thread-safe flag that is set and cleared at most once per change: of several
 	/// threads trying the same change, exactly one succeeds.
 	/// </summary>
-	internal class qaqcb
+	internal class AtomicFlag
 	{
 		private int state;
 

@@ -21,7 +21,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 31) {
                 throw new Rebex.Net.SshException(laxeo.pdysz,
-                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             prime = reader.kexvf();
             generator = reader.kexvf();

@@ -202,7 +202,7 @@ namespace pririvia
 		{
 			if (this.disposed)
 			{
-				feynk.xfdoq(base.GetType());
+				ThrowHelper.xfdoq(base.GetType());
 			}
 		}
 		

@@ -1,7 +1,7 @@
 /*
- * Checks a path argument before a traversal. Wildcard characters from xjexe.uiowz may appear only
+ * Checks a path argument before a traversal. Wildcard characters from ArgumentChecks.uiowz may appear only
  * after the last separator. In the two file-matching modes, the path also may not end in a
- * separator or in a "." or ".." segment. qxkou uses the separators in xjexe.zhmcd and kyypm uses
+ * separator or in a "." or ".." segment. qxkou uses the separators in ArgumentChecks.zhmcd and kyypm uses
  * the caller's; null or empty paths always pass.
  */
 using System;
@@ -13,7 +13,7 @@ namespace pririvia
     {
         public static void qxkou(string path, TraversalMode mode, string paramName)
         {
-            qocoi.CheckPath(path, mode, xjexe.zhmcd, paramName);
+            qocoi.CheckPath(path, mode, ArgumentChecks.zhmcd, paramName);
         }
 
         public static void kyypm(string path, TraversalMode mode, char[] separators, string paramName)
@@ -25,10 +25,10 @@ namespace pririvia
         {
             if (string.IsNullOrEmpty(path))
                 return;
-            int sepNdx = path.IndexOfAny(xjexe.uiowz);
+            int sepNdx = path.IndexOfAny(ArgumentChecks.uiowz);
             if (sepNdx >= 0)
             {
-                int lastNdx = fpyaw.xyeam(path, rsep);
+                int lastNdx = StringUtil.xyeam(path, rsep);
                 if (sepNdx < lastNdx)
                 {
                     throw new ArgumentException("Illegal use of wildcards in path.", paramName);

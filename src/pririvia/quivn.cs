@@ -9,7 +9,7 @@ namespace pririvia
 	{
 		
 		
-		public quivn(njiub innerChannel, qaqcb suppressCleanupSwitch) : base()
+		public quivn(njiub innerChannel, AtomicFlag suppressCleanupSwitch) : base()
 		{
 			if (innerChannel == null)
 			{
@@ -49,7 +49,7 @@ namespace pririvia
 			{
 				return this.innerChannel.DisposeAsync();
 			}
-			return tykzg.cmwba;
+			return TaskHelper.cmwba;
 		}
 		
 		
@@ -71,7 +71,7 @@ namespace pririvia
 			{
 				return this.innerChannel.ShutdownAsync();
 			}
-			return tykzg.dxwdp;
+			return TaskHelper.dxwdp;
 		}
 		
 		
@@ -93,6 +93,6 @@ namespace pririvia
 		private readonly njiub innerChannel;
 		
 		
-		private readonly qaqcb suppressCleanupSwitch;
+		private readonly AtomicFlag suppressCleanupSwitch;
 	}
 }

@@ -67,7 +67,7 @@ namespace pririvia
             qgmsh();
 
             if (!hashServiceFactories.TryGetValue(cipherSuite, out var value)) {
-                throw new Tls13Exception(fpyaw.qkhgj(UnsupportedCipherSuiteMessage, cipherSuite));
+                throw new Tls13Exception(StringUtil.qkhgj(UnsupportedCipherSuiteMessage, cipherSuite));
             }
 
             return value();
@@ -110,7 +110,7 @@ namespace pririvia
 
         protected virtual void qgmsh() {
             if (disposed) {
-                feynk.xfdoq(GetType());
+                ThrowHelper.xfdoq(GetType());
             }
         }
 

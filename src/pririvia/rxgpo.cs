@@ -9,7 +9,7 @@ namespace pririvia
 	/// does, or with a TimeoutException when the time runs out first, or cancelled when the token
 	/// is cancelled first. A zero or negative timeout means no timeout.
 	/// </summary>
-	internal static class rxgpo
+	internal static class TaskTimeout
 	{
 		public static Task ynsnk(this Task task, TimeSpan timeout)
 		{

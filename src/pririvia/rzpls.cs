@@ -22,7 +22,7 @@ namespace pririvia
 		public void phhfq()
 		{
 			if (this.value == 0)
-				feynk.ndxuc<rzpls>();
+				ThrowHelper.ndxuc<rzpls>();
 		}
 
 		public static explicit operator int(rzpls size)

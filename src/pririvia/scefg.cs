@@ -12,14 +12,14 @@ namespace pririvia
 	/// </summary>
 	internal class scefg
 	{
-		private readonly qaqcb lockState;
+		private readonly AtomicFlag lockState;
 		private readonly ReleaseHandle releaseHandle;
 
 		public bool aiqhw { get { return lockState.mpqxd; } }
 
 		public scefg()
 		{
-			lockState = new qaqcb();
+			lockState = new AtomicFlag();
 			releaseHandle = new ReleaseHandle(Release);
 		}
 

@@ -46,7 +46,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 7) {
                 throw new SshException(laxeo.pdysz,
-                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             // The loop runs exactly the count read from the message, and zero or a negative count
             // reads no pairs.

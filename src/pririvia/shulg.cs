@@ -184,7 +184,7 @@ namespace pririvia
 			Socket socket = new Socket(endPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 			try
 			{
-				if (!xjexe.juqah)
+				if (!ArgumentChecks.juqah)
 				{
 					if (this.hofbg != null)
 						socket.ReceiveBufferSize = this.hofbg.Value;
@@ -199,11 +199,11 @@ namespace pririvia
 				socket.Close();
 				if (ex is TimeoutException)
 				{
-					throw new ProxySocketException(fpyaw.pyzlz("Connection to {0} timed out.", endPoint), ProxySocketExceptionStatus.Timeout, ex);
+					throw new ProxySocketException(StringUtil.pyzlz("Connection to {0} timed out.", endPoint), ProxySocketExceptionStatus.Timeout, ex);
 				}
 				if (ex is SocketException)
 				{
-					throw new ProxySocketException(fpyaw.pyzlz("Unable to connect to {0}: {1}", endPoint, ex.Message), ProxySocketExceptionStatus.ConnectFailure, ex);
+					throw new ProxySocketException(StringUtil.pyzlz("Unable to connect to {0}: {1}", endPoint, ex.Message), ProxySocketExceptionStatus.ConnectFailure, ex);
 				}
 				throw;
 			}

@@ -32,7 +32,7 @@ namespace pririvia
 			bool flag = !this.sjpum;
 			if (flag)
 			{
-				feynk.ndxuc<slzdx>();
+				ThrowHelper.ndxuc<slzdx>();
 			}
 		}
 
@@ -74,7 +74,7 @@ namespace pririvia
 
 		public override string ToString()
 		{
-			return fpyaw.glxin("ClientSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
+			return StringUtil.glxin("ClientSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
 		}
 
 		public static implicit operator ivwhy(slzdx clientSecret)

@@ -32,7 +32,7 @@ namespace pririvia
 		{
 			if (!this.isValid)
 			{
-				feynk.ndxuc<szrfj>();
+				ThrowHelper.ndxuc<szrfj>();
 			}
 		}
 

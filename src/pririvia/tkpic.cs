@@ -31,7 +31,7 @@ namespace pririvia
 		{
 			if (!key.isValid)
 			{
-				feynk.ndxuc<tkpic>();
+				ThrowHelper.ndxuc<tkpic>();
 			}
 			return key.key;
 		}

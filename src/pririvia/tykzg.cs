@@ -1,7 +1,7 @@
 /*
  * Supplies task helpers that the .NET Framework 4.0 Task type does not offer, built mostly from
- * TaskCompletionSource objects. Timers, token registrations, or delegates handed to lsbzh.tkysw
- * and lsbzh.cukbe complete those sources. The static constructor builds shared finished tasks and
+ * TaskCompletionSource objects. Timers, token registrations, or delegates handed to TaskExtensions.tkysw
+ * and TaskExtensions.cukbe complete those sources. The static constructor builds shared finished tasks and
  * reusable delegates that receive their target as a state argument, then subscribes once to
  * unobserved task exceptions, counting them and marking them observed. Delay pairs a timer and a
  * token registration in one DisposableHelper object so they can be released together. WhenAll and
@@ -27,7 +27,7 @@ namespace pririvia
     /// Provides helper methods for working with tasks.
     /// </summary>
     [DebuggerStepThrough]
-    internal static class tykzg
+    internal static class TaskHelper
     {
         /// <summary>
         /// Holds minus one millisecond, set in the static constructor. Delay treats it as "never
@@ -61,7 +61,7 @@ namespace pririvia
         private static readonly Action<object> cancelCompletionSource;
 
         /// <summary>
-        /// Disposes whatever IDisposable it receives as state; Delay hands it to lsbzh.tkysw
+        /// Disposes whatever IDisposable it receives as state; Delay hands it to TaskExtensions.tkysw
         /// together with the timer and registration cleanup object.
         /// </summary>
         private static readonly Action<Task, object> disposeState;
@@ -437,9 +437,9 @@ namespace pririvia
         public static Task afmcs(int milliseconds)
         {
             // -1 is let through because new TimeSpan(0, 0, 0, 0, -1) equals Infinite. For example,
-            // 250 becomes a 250 ms TimeSpan, while -2 throws the exception built by fcvop.fsbrm.
+            // 250 becomes a 250 ms TimeSpan, while -2 throws the exception built by ExceptionHelper.fsbrm.
             if (milliseconds < -1)
-                throw fcvop.fsbrm("milliseconds", milliseconds, "Invalid argument.");
+                throw ExceptionHelper.fsbrm("milliseconds", milliseconds, "Invalid argument.");
             return Delay(new TimeSpan(0, 0, 0, 0, milliseconds));
         }
 
@@ -466,14 +466,14 @@ namespace pririvia
                 if (delay == TimeSpan.Zero)
                     return dxwdp;
                 if (delay != Infinite)
-                    throw fcvop.fsbrm("delay", delay, "Invalid argument.");
+                    throw ExceptionHelper.fsbrm("delay", delay, "Invalid argument.");
             }
 
             // For Infinite nothing ever completes tcs, so the returned task stays pending for
             // good.
             TaskCompletionSource<object> tcs = new TaskCompletionSource<object>();
             if (delay != Infinite)
-                xjexe.uljnz(() => tcs.SetResult(null), e => tcs.SetException(e), delay);
+                ArgumentChecks.uljnz(() => tcs.SetResult(null), e => tcs.SetException(e), delay);
             return tcs.Task;
         }
 
@@ -497,7 +497,7 @@ namespace pririvia
             // -1 reaches the TimeSpan overload as Infinite, where the task can then finish only
             // through the token.
             if (milliseconds < -1)
-                throw fcvop.fsbrm("milliseconds", milliseconds, "Invalid argument.");
+                throw ExceptionHelper.fsbrm("milliseconds", milliseconds, "Invalid argument.");
             return Delay(new TimeSpan(0, 0, 0, 0, milliseconds), cancellationToken);
         }
         /// <summary>
@@ -524,7 +524,7 @@ namespace pririvia
                 if (delay == TimeSpan.Zero)
                     return dxwdp;
                 if (delay != Infinite)
-                    throw fcvop.fsbrm("delay", delay, "Invalid argument.");
+                    throw ExceptionHelper.fsbrm("delay", delay, "Invalid argument.");
             }
             // A cancellation already requested returns a cancelled task without creating a timer
             // or registration; it also satisfies FromCanceled's requirement that cancellation be
@@ -566,10 +566,10 @@ namespace pririvia
             else
                 disposable = timer;
 
-            // The task, disposeState and the cleanup object go to lsbzh.tkysw. disposeState
+            // The task, disposeState and the cleanup object go to TaskExtensions.tkysw. disposeState
             // disposes whatever state it is called with, which ties the release of timer and
             // registration to that call.
-            return lsbzh.tkysw(tcs.Task, disposeState, disposable);
+            return TaskExtensions.tkysw(tcs.Task, disposeState, disposable);
         }
 
         /// <summary>
@@ -735,11 +735,11 @@ namespace pririvia
                 tcs.SetResult(task2);
                 return tcs.Task;
             }
-            // Each task gets TaskResultSetter<TResult>.Continuation with tcs through lsbzh.tkysw;
+            // Each task gets TaskResultSetter<TResult>.Continuation with tcs through TaskExtensions.tkysw;
             // the setter uses TrySetResult, so the first task to finish sets the result and the
             // other call has no effect.
-            lsbzh.tkysw(task1, TaskResultSetter<TResult>.Continuation, tcs);
-            lsbzh.tkysw(task2, TaskResultSetter<TResult>.Continuation, tcs);
+            TaskExtensions.tkysw(task1, TaskResultSetter<TResult>.Continuation, tcs);
+            TaskExtensions.tkysw(task2, TaskResultSetter<TResult>.Continuation, tcs);
             return tcs.Task;
         }
 
@@ -774,8 +774,8 @@ namespace pririvia
             }
             // Same ordering and first-wins rule as the generic overload, using setCompletedTask
             // for the untyped completion source.
-            lsbzh.tkysw(task1, setCompletedTask, tcs);
-            lsbzh.tkysw(task2, setCompletedTask, tcs);
+            TaskExtensions.tkysw(task1, setCompletedTask, tcs);
+            TaskExtensions.tkysw(task2, setCompletedTask, tcs);
             return tcs.Task;
         }
 
@@ -849,10 +849,10 @@ namespace pririvia
             using (var enumerator = taskList.cyjer())
             {
                 // Every unfinished task gets the same delegate and completion source through
-                // lsbzh.tkysw; the Try call inside the delegate lets only the first completion set
+                // TaskExtensions.tkysw; the Try call inside the delegate lets only the first completion set
                 // the result.
                 while (enumerator.MoveNext())
-                    lsbzh.tkysw(enumerator.Current, continuationDelegate, completionSource);
+                    TaskExtensions.tkysw(enumerator.Current, continuationDelegate, completionSource);
             }
             taskList.kvwdz();
             return completionSource.Task;
@@ -917,8 +917,8 @@ namespace pririvia
                     while (e.MoveNext())
                     {
                         Task t = e.Current;
-                        // Each unfinished task is given the counting lambda through lsbzh.cukbe.
-                        lsbzh.cukbe(t, all);
+                        // Each unfinished task is given the counting lambda through TaskExtensions.cukbe.
+                        TaskExtensions.cukbe(t, all);
                     }
                 }
             }
@@ -995,7 +995,7 @@ namespace pririvia
             // that object; the lambda ignores its argument and calls action on a pool thread.
             var task = StartNewFuncWithState<TResult>(_ => action.Invoke(), state);
             if (callback != null)
-                lsbzh.cukbe(task, t => callback.Invoke(task));
+                TaskExtensions.cukbe(task, t => callback.Invoke(task));
             // Task implements IAsyncResult, so the task itself serves as the begin handle.
             return task;
         }
@@ -1016,12 +1016,12 @@ namespace pririvia
             if (asyncResult == null)
                 throw new ArgumentNullException("asyncResult");
             // The type test rejects handles from elsewhere, for example a Task<string> passed to
-            // EndExecute<int>; the message is formatted by fpyaw.qkhgj with an empty name.
+            // EndExecute<int>; the message is formatted by StringUtil.qkhgj with an empty name.
             var task = asyncResult as Task<TResult>;
             if (!(asyncResult is Task<TResult>))
-                throw new ArgumentException(pririvia.fpyaw.qkhgj("The IAsyncResult object supplied to End{0} was not returned from the corresponding Begin{0} method on this class.", ""));
-            // The checked task goes to lsbzh.hiryu, whose value is returned.
-            return lsbzh.hiryu<TResult>(task);
+                throw new ArgumentException(pririvia.StringUtil.qkhgj("The IAsyncResult object supplied to End{0} was not returned from the corresponding Begin{0} method on this class.", ""));
+            // The checked task goes to TaskExtensions.hiryu, whose value is returned.
+            return TaskExtensions.hiryu<TResult>(task);
         }
 
         /// <summary>
@@ -1254,7 +1254,7 @@ namespace pririvia
         /// at once because a static bool starts as false. The handler is therefore attached on
         /// first use of the class.
         /// </summary>
-        static tykzg()
+        static TaskHelper()
         {
             // -1 ms, the same value Delay(int) builds from -1, so both overloads treat it alike.
             Infinite = new TimeSpan(0, 0, 0, 0, -1);

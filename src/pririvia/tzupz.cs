@@ -53,7 +53,7 @@ namespace pririvia
 			bool flag = !context.qoish;
 			if (flag)
 			{
-				feynk.ndxuc<tzupz>();
+				ThrowHelper.ndxuc<tzupz>();
 			}
 			return context.epxml;
 		}

@@ -17,13 +17,13 @@ namespace pririvia
 			vcord transport = new vcord(channel, localEP, remoteEP, parameters);
 			try
 			{
-				await lsbzh.zptzx(transport.nrtdp(identification, timeout), false);
-				await lsbzh.ebolp<int>(fleuv.ntsxe(channel, new ArraySegment<byte>(new byte[4096]), 5000), false);
-				await lsbzh.zptzx(channel.DisposeAsync(), false);
+				await TaskExtensions.zptzx(transport.nrtdp(identification, timeout), false);
+				await TaskExtensions.ebolp<int>(fleuv.ntsxe(channel, new ArraySegment<byte>(new byte[4096]), 5000), false);
+				await TaskExtensions.zptzx(channel.DisposeAsync(), false);
 			}
 			finally
 			{
-				await lsbzh.zptzx(transport.DisposeAsync(), false);
+				await TaskExtensions.zptzx(transport.DisposeAsync(), false);
 			}
 		}
 

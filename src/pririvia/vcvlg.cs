@@ -8,19 +8,19 @@ namespace pririvia
 	/// </summary>
 	internal class vcvlg
 	{
-		private readonly qaqcb shutdownStarted = new qaqcb();
+		private readonly AtomicFlag shutdownStarted = new AtomicFlag();
 
-		private readonly qaqcb closed = new qaqcb();
+		private readonly AtomicFlag closed = new AtomicFlag();
 
-		private readonly qaqcb receiveClosed = new qaqcb();
+		private readonly AtomicFlag receiveClosed = new AtomicFlag();
 
-		private readonly qaqcb invalidated = new qaqcb();
+		private readonly AtomicFlag invalidated = new AtomicFlag();
 
-		private readonly qaqcb disposed = new qaqcb();
+		private readonly AtomicFlag disposed = new AtomicFlag();
 
 		public vcvlg()
 		{
-			this.inche = new qaqcb();
+			this.inche = new AtomicFlag();
 			this.inche.dedpc();
 			this.mzitt = new myzzp<int>();
 		}
@@ -28,7 +28,7 @@ namespace pririvia
 		/// <summary>
 		/// Set while the channel may still send close_notify.
 		/// </summary>
-		public qaqcb inche { get; private set; }
+		public AtomicFlag inche { get; private set; }
 
 		/// <summary>
 		/// The completion of the close_notify this end sends.

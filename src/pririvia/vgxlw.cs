@@ -181,7 +181,7 @@ namespace pririvia
 		{
 			if (this.disposed)
 			{
-				feynk.xfdoq(this.GetType());
+				ThrowHelper.xfdoq(this.GetType());
 			}
 			if (key.igxxi != keyLength.lshqa)
 			{
@@ -199,7 +199,7 @@ namespace pririvia
 
 		private static Exception Unsupported(StandardCipherSuite cipherSuite)
 		{
-			return new NotSupportedException(fpyaw.qkhgj("Unsupported cipher suite {0}.", cipherSuite));
+			return new NotSupportedException(StringUtil.qkhgj("Unsupported cipher suite {0}.", cipherSuite));
 		}
 	}
 }

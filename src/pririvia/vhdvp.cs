@@ -33,7 +33,7 @@ namespace pririvia
 			bool flag = !this.tnjiu;
 			if (flag)
 			{
-				feynk.ndxuc<vhdvp>();
+				ThrowHelper.ndxuc<vhdvp>();
 			}
 		}
 
@@ -75,7 +75,7 @@ namespace pririvia
 
 		public override string ToString()
 		{
-			return fpyaw.glxin("BaseSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
+			return StringUtil.glxin("BaseSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
 		}
 
 		public static implicit operator szrfj(vhdvp baseSecret)

@@ -3,7 +3,7 @@ using System;
 namespace pririvia
 {
 	/// <summary>
-	/// The exception for a wait on an equtl lock that ended because the lock was disposed.
+	/// The exception for a wait on an CleanupHelper lock that ended because the lock was disposed.
 	/// </summary>
 	internal class vxuej : OperationCanceledException
 	{

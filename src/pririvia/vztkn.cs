@@ -54,7 +54,7 @@ namespace pririvia {
             // Any other first byte raises SshException with laxeo.pdysz and names the byte.
             if (packetType != 1) {
                 throw new SshException(laxeo.pdysz,
-                    fpyaw.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             reasonCode = reader.znlyi();
             description = reader.nrpal();

@@ -1,7 +1,7 @@
 /*
  * Describes one supported elliptic-curve key kind, ECDsa or ECDH on one of three curves, parsed
  * from an algorithm name, and hands key creation and import to utvch. Instances are made only by
- * wwoln, which returns null when xjexe.jfwhh is false or when the name, algorithm or curve is not
+ * wwoln, which returns null when ArgumentChecks.jfwhh is false or when the name, algorithm or curve is not
  * supported. Generation and private key import use the stored algorithm, generation also uses the
  * curve OID, and public key import also uses the parsed key size.
  */
@@ -29,9 +29,9 @@ namespace pririvia
 
         public static azvxa wwoln(string name)
         {
-            // When xjexe.jfwhh is false no factory is made, so callers get the same null as for an
+            // When ArgumentChecks.jfwhh is false no factory is made, so callers get the same null as for an
             // unknown name.
-            if (!xjexe.jfwhh)
+            if (!ArgumentChecks.jfwhh)
             {
                 return null;
             }

@@ -7,7 +7,7 @@ namespace pririvia
 	/// <summary>
 	/// Facts about the runtime and the platform, and checks and helpers that depend on them.
 	/// </summary>
-	internal static class xjexe
+	internal static class ArgumentChecks
 	{
 		/// <summary>
 		/// The wildcard characters of a path.

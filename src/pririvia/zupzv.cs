@@ -23,8 +23,8 @@ namespace pririvia
 			{
 				xxazr alert = error.pmgrk.bxzeb();
 				string message = alert.zpnsq()
-					? fpyaw.qkhgj("The remote connection end sent a {0}.", alert)
-					: fpyaw.qkhgj("The connection failed with a {0}.", alert);
+					? StringUtil.qkhgj("The remote connection end sent a {0}.", alert)
+					: StringUtil.qkhgj("The connection failed with a {0}.", alert);
 				return new Tls13Exception(message, null, (snefs<xxazr>)alert);
 			}
 			return new Tls13Exception(string.IsNullOrEmpty(error.rszvx) ? "TLS 1.3 channel error." : error.rszvx);

@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using pririvia;
+using TaskExtensions = pririvia.TaskExtensions;
 using Rebex.Net;
 using Rebex.Net.Servers;
 using Xunit;
@@ -17,7 +18,7 @@ namespace Security.Tests
 		[Fact]
 		public void OneShotFlagChangesOnlyOnceEachWay()
 		{
-			var flag = new qaqcb();
+			var flag = new AtomicFlag();
 			Assert.False(flag.aenzy());
 			Assert.True(flag.dedpc());
 			Assert.False(flag.dedpc());
@@ -27,7 +28,7 @@ namespace Security.Tests
 			Assert.False(flag.mpqxd);
 
 			// Of many threads racing to set it, exactly one wins.
-			var raced = new qaqcb();
+			var raced = new AtomicFlag();
 			int winners = 0;
 			Parallel.For(0, 64, _ => { if (raced.dedpc()) Interlocked.Increment(ref winners); });
 			Assert.Equal(1, winners);
@@ -58,11 +59,11 @@ namespace Security.Tests
 		public async Task TimeoutOfZeroOrLessMeansNone()
 		{
 			var pending = new TaskCompletionSource<int>().Task;
-			Assert.Same(pending, rxgpo.mtexy(pending, TimeSpan.Zero));
-			Assert.Same(pending, rxgpo.mtexy(pending, TimeSpan.FromMilliseconds(-1)));
-			await Assert.ThrowsAsync<TimeoutException>(() => rxgpo.mtexy(pending, TimeSpan.FromMilliseconds(20)));
-			await Assert.ThrowsAnyAsync<OperationCanceledException>(() => rxgpo.kagtw(pending, new CancellationToken(true)));
-			Assert.Equal(5, await rxgpo.mtexy(Task.FromResult(5), TimeSpan.FromSeconds(5)));
+			Assert.Same(pending, TaskTimeout.mtexy(pending, TimeSpan.Zero));
+			Assert.Same(pending, TaskTimeout.mtexy(pending, TimeSpan.FromMilliseconds(-1)));
+			await Assert.ThrowsAsync<TimeoutException>(() => TaskTimeout.mtexy(pending, TimeSpan.FromMilliseconds(20)));
+			await Assert.ThrowsAnyAsync<OperationCanceledException>(() => TaskTimeout.kagtw(pending, new CancellationToken(true)));
+			Assert.Equal(5, await TaskTimeout.mtexy(Task.FromResult(5), TimeSpan.FromSeconds(5)));
 		}
 
 		[Fact]
@@ -72,41 +73,41 @@ namespace Security.Tests
 			try
 			{
 				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-				Assert.Equal("a 1.5", fpyaw.qkhgj("a {0}", 1.5));
-				Assert.Equal("1.5-2", fpyaw.glxin("{0}-{1}", 1.5, 2));
-				Assert.Equal("1,2,3.5", fpyaw.kzskv("{0},{1},{2}", 1, 2, 3.5));
-				Assert.Equal("x 2.5", fpyaw.pyzlz("x {0}", new object[] { 2.5 }));
+				Assert.Equal("a 1.5", StringUtil.qkhgj("a {0}", 1.5));
+				Assert.Equal("1.5-2", StringUtil.glxin("{0}-{1}", 1.5, 2));
+				Assert.Equal("1,2,3.5", StringUtil.kzskv("{0},{1},{2}", 1, 2, 3.5));
+				Assert.Equal("x 2.5", StringUtil.pyzlz("x {0}", new object[] { 2.5 }));
 			}
 			finally
 			{
 				CultureInfo.CurrentCulture = saved;
 			}
 			// Without arguments the optional form leaves braces alone; the plain form rejects them.
-			Assert.Equal("{x}", fpyaw.agmtm("{x}", new object[0]));
-			Assert.Throws<FormatException>(() => fpyaw.pyzlz("{x}", new object[0]));
+			Assert.Equal("{x}", StringUtil.agmtm("{x}", new object[0]));
+			Assert.Throws<FormatException>(() => StringUtil.pyzlz("{x}", new object[0]));
 
-			Assert.Equal("000aff", fpyaw.bvnfv(new byte[] { 0x00, 0x0A, 0xFF }));
-			Assert.Equal(new byte[] { 0x00, 0x0A, 0xFF }, fpyaw.FromHex("000aFF"));
-			Assert.Throws<ArgumentException>(() => fpyaw.FromHex("abc"));
-			Assert.Throws<FormatException>(() => fpyaw.FromHex("0g"));
-			Assert.Equal(3, fpyaw.xyeam("a/b\\c", '/', '\\'));
-			Assert.True(fpyaw.xznah("Content-Type", "content-type"));
+			Assert.Equal("000aff", StringUtil.bvnfv(new byte[] { 0x00, 0x0A, 0xFF }));
+			Assert.Equal(new byte[] { 0x00, 0x0A, 0xFF }, StringUtil.FromHex("000aFF"));
+			Assert.Throws<ArgumentException>(() => StringUtil.FromHex("abc"));
+			Assert.Throws<FormatException>(() => StringUtil.FromHex("0g"));
+			Assert.Equal(3, StringUtil.xyeam("a/b\\c", '/', '\\'));
+			Assert.True(StringUtil.xznah("Content-Type", "content-type"));
 		}
 
 		[Fact]
 		public void WaitingUnwrapsTheTaskException()
 		{
 			var error = new MarkerException();
-			Assert.Same(error, Assert.Throws<MarkerException>(() => lsbzh.ihzso(Task.FromException(error))));
-			Assert.Same(error, Assert.Throws<MarkerException>(() => lsbzh.hiryu(Task.FromException<int>(error))));
-			Assert.Throws<TaskCanceledException>(() => lsbzh.ihzso(Task.FromCanceled(new CancellationToken(true))));
-			Assert.Equal(3, lsbzh.hiryu(lsbzh.gjjuz(3)));
+			Assert.Same(error, Assert.Throws<MarkerException>(() => TaskExtensions.ihzso(Task.FromException(error))));
+			Assert.Same(error, Assert.Throws<MarkerException>(() => TaskExtensions.hiryu(Task.FromException<int>(error))));
+			Assert.Throws<TaskCanceledException>(() => TaskExtensions.ihzso(Task.FromCanceled(new CancellationToken(true))));
+			Assert.Equal(3, TaskExtensions.hiryu(TaskExtensions.gjjuz(3)));
 
 			var pending = new TaskCompletionSource<int>();
-			Assert.False(lsbzh.tldne(pending.Task, 10));
+			Assert.False(TaskExtensions.tldne(pending.Task, 10));
 			pending.SetResult(1);
-			Assert.True(lsbzh.tldne(pending.Task, 10));
-			Assert.True(lsbzh.ljzfj(pending.Task));
+			Assert.True(TaskExtensions.tldne(pending.Task, 10));
+			Assert.True(TaskExtensions.ljzfj(pending.Task));
 		}
 
 		[Fact]
@@ -114,24 +115,24 @@ namespace Security.Tests
 		{
 			var error = new MarkerException();
 			var gate = new TaskCompletionSource<int>();
-			Task all = tykzg.ixvgr(gate.Task, Task.FromException(error));
+			Task all = TaskHelper.ixvgr(gate.Task, Task.FromException(error));
 			Assert.False(all.IsCompleted);
 			gate.SetResult(1);
 			Assert.Same(error, await Assert.ThrowsAsync<MarkerException>(() => all));
-			Assert.Same(tykzg.dxwdp, tykzg.ixvgr());
-			await tykzg.wrnqu(new[] { tykzg.dxwdp, Task.Delay(10) });
+			Assert.Same(TaskHelper.dxwdp, TaskHelper.ixvgr());
+			await TaskHelper.wrnqu(new[] { TaskHelper.dxwdp, Task.Delay(10) });
 
 			Task slow = new TaskCompletionSource<int>().Task;
-			Task delay = tykzg.afmcs(10);
-			Assert.Same(delay, await tykzg.fgpcs(slow, delay));
-			Action badDelay = () => tykzg.afmcs(-2);
+			Task delay = TaskHelper.afmcs(10);
+			Assert.Same(delay, await TaskHelper.fgpcs(slow, delay));
+			Action badDelay = () => TaskHelper.afmcs(-2);
 			Assert.Throws<ArgumentOutOfRangeException>(badDelay);
-			Assert.True(tykzg.afmcs(0).IsCompleted);
+			Assert.True(TaskHelper.afmcs(0).IsCompleted);
 
 			// A function that throws before returning its task yields a faulted task, not a throw.
-			Task thrown = tykzg.FromTaskFunction(() => { throw error; });
+			Task thrown = TaskHelper.FromTaskFunction(() => { throw error; });
 			Assert.Same(error, thrown.Exception.InnerException);
-			Assert.Equal(4, await tykzg.dnadp(() => 4));
+			Assert.Equal(4, await TaskHelper.dnadp(() => 4));
 		}
 
 		[Fact]

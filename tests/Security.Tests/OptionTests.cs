@@ -13,15 +13,15 @@ namespace Security.Tests
 		public void Base32RoundTripsThroughGrowableList(string text, string encoded)
 		{
 			byte[] data = System.Text.Encoding.ASCII.GetBytes(text);
-			Assert.Equal(encoded, fpyaw.ToBase32(data));
-			Assert.Equal(data, fpyaw.FromBase32(encoded));
+			Assert.Equal(encoded, StringUtil.ToBase32(data));
+			Assert.Equal(data, StringUtil.FromBase32(encoded));
 		}
 
 		[Fact]
 		public void Base32RefusesBadPadding()
 		{
-			Assert.Throws<FormatException>(() => fpyaw.FromBase32("M======="));
-			Assert.Throws<FormatException>(() => fpyaw.FromBase32("MZXW6"));
+			Assert.Throws<FormatException>(() => StringUtil.FromBase32("M======="));
+			Assert.Throws<FormatException>(() => StringUtil.FromBase32("MZXW6"));
 		}
 
 		[Fact]

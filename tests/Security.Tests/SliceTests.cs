@@ -10,7 +10,7 @@ namespace Security.Tests
 		public void SlicesShareTheArrayWithRelativeOffsets()
 		{
 			byte[] data = { 0, 1, 2, 3, 4, 5, 6, 7 };
-			tzply<byte> slice = hadhw.jakqg<byte>(data, 2, 5).etzdn(1, 3);
+			tzply<byte> slice = ArrayUtil.jakqg<byte>(data, 2, 5).etzdn(1, 3);
 
 			Assert.Equal(new byte[] { 3, 4, 5 }, slice.dtjxj());
 			Assert.Equal(3, slice.mszdr);
@@ -27,7 +27,7 @@ namespace Security.Tests
 		{
 			byte[] first = { 1, 2, 3 };
 			byte[] second = { 4, 5 };
-			tzply<byte> joined = hadhw.ncvgn(first).dbmed(hadhw.ncvgn(second));
+			tzply<byte> joined = ArrayUtil.ncvgn(first).dbmed(ArrayUtil.ncvgn(second));
 
 			Assert.True(joined.smspx);
 			Assert.Equal(5, joined.igxxi);
@@ -48,9 +48,9 @@ namespace Security.Tests
 		[Fact]
 		public void OutOfRangeUseThrows()
 		{
-			tzply<byte> slice = hadhw.jakqg<byte>(new byte[8], 2, 4);
+			tzply<byte> slice = ArrayUtil.jakqg<byte>(new byte[8], 2, 4);
 
-			Assert.Throws<ArgumentNullException>(() => hadhw.jakqg<byte>(null, 0, 0));
+			Assert.Throws<ArgumentNullException>(() => ArrayUtil.jakqg<byte>(null, 0, 0));
 			Assert.Throws<ArgumentNullException>(() => new tzply<byte>(null, "buffer", 0, "offset", 1, "count"));
 			Assert.Throws<ArgumentOutOfRangeException>(() => slice.etzdn(2, 3));
 			Assert.Throws<ArgumentOutOfRangeException>(() => slice.jlatj(5));

@@ -330,7 +330,7 @@ namespace HttpLib.Impl
                         if (shrink > maxShrink)
                         {
                             exceptionHandler = exceptionHandler ?? (_ => new InvalidOperationException(_));
-                            throw exceptionHandler(fpyaw.glxin("The integer does not fit into the specified number of bytes ({0}, {1}).", shrink, maxShrink));
+                            throw exceptionHandler(StringUtil.glxin("The integer does not fit into the specified number of bytes ({0}, {1}).", shrink, maxShrink));
                         }
                         count = shrink;
                     }
@@ -456,7 +456,7 @@ namespace HttpLib.Impl
                     if (value[i] != 0)
                     {
                         throw new ArgumentException(
-                            fpyaw.glxin("Value is too long. Expected {0}, got {1}.", requiredLength, value.Length));
+                            StringUtil.glxin("Value is too long. Expected {0}, got {1}.", requiredLength, value.Length));
                     }
                 }
 
@@ -548,8 +548,8 @@ namespace HttpLib.Impl
             if (x == null || y == null)
                 return false;
 
-            xjexe.iauve(x, ox, length);
-            xjexe.iauve(y, oy, length);
+            ArgumentChecks.iauve(x, ox, length);
+            ArgumentChecks.iauve(y, oy, length);
 
             int x0 = ox;
             int y0 = oy;
@@ -578,8 +578,8 @@ namespace HttpLib.Impl
             if (x == null || y == null)
                 return false;
 
-            xjexe.iauve(x, ox, length);
-            xjexe.iauve(y, oy, length);
+            ArgumentChecks.iauve(x, ox, length);
+            ArgumentChecks.iauve(y, oy, length);
 
             var b = false;
             for (int i = 0; i < length; i++)
@@ -656,7 +656,7 @@ namespace HttpLib.Impl
             if (buffer == null)
                 throw new ArgumentNullException("buffer");
 
-            xjexe.iauve(buffer, offset, count);
+            ArgumentChecks.iauve(buffer, offset, count);
 
             var ret = new byte[count];
             Array.Copy(buffer, offset, ret, 0, count);

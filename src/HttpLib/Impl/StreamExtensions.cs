@@ -53,7 +53,7 @@ namespace HttpLib.Impl
             else if ((stream is MemoryStream) || (stream is MemoryBufferStream))
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                return tykzg.illmn(stream.Read(buffer, offset, count));
+                return TaskHelper.illmn(stream.Read(buffer, offset, count));
             }
             else
             {
@@ -63,7 +63,7 @@ namespace HttpLib.Impl
             }
 
             if (cancellationToken.CanBeCanceled)
-                task = rxgpo.kagtw(task, cancellationToken);
+                task = TaskTimeout.kagtw(task, cancellationToken);
 
             return task;
         }
@@ -105,7 +105,7 @@ namespace HttpLib.Impl
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 stream.Write(buffer, offset, count);
-                return tykzg.dxwdp;
+                return TaskHelper.dxwdp;
             }
             else
             {
@@ -115,7 +115,7 @@ namespace HttpLib.Impl
             }
 
             if (cancellationToken.CanBeCanceled)
-                task = rxgpo.kagtw(task, cancellationToken);
+                task = TaskTimeout.kagtw(task, cancellationToken);
 
             return task;
         }

@@ -48,12 +48,12 @@ namespace Rebex.Net
 			}
 			if (port <= 0 || port > 65535)
 			{
-				throw fcvop.fsbrm(nameof(port), port, "Port is out of range of valid values.");
+				throw ExceptionHelper.fsbrm(nameof(port), port, "Port is out of range of valid values.");
 			}
 
 			try
 			{
-				return new Uri(fpyaw.pyzlz("http{0}://{1}:{2}/", https ? "s" : "", host, port));
+				return new Uri(StringUtil.pyzlz("http{0}://{1}:{2}/", https ? "s" : "", host, port));
 			}
 			catch (UriFormatException)
 			{

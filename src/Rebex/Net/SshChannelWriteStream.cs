@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using pririvia;
+using TaskExtensions = pririvia.TaskExtensions;
 
 namespace Rebex.Net {
 
@@ -14,7 +15,7 @@ namespace Rebex.Net {
 	internal sealed class SshChannelWriteStream : pririvia.qhnjb, pririvia.ervld, pririvia.dttlb, IDisposable, pririvia.ytzxs, pririvia.txsrf {
 		public const pririvia.kqsby DEFAULT_STREAM_BEHAVIORS = pririvia.kqsby.smfna;
 
-		public SshChannelWriteStream(pririvia.gquqe sender, pririvia.fmjpz streamOwner = null, qaqcb callSenderEndOfFileSwitch = null, pririvia.kqsby channelStreamBehavior = pririvia.kqsby.smfna, int type = -1) {
+		public SshChannelWriteStream(pririvia.gquqe sender, pririvia.fmjpz streamOwner = null, AtomicFlag callSenderEndOfFileSwitch = null, pririvia.kqsby channelStreamBehavior = pririvia.kqsby.smfna, int type = -1) {
 			if (sender == null) { throw new ArgumentNullException("sender"); }
 
 			this.sender = sender;
@@ -23,7 +24,7 @@ namespace Rebex.Net {
 			this.type = type;
 
 			cancellationTokenSource = new CancellationTokenSource();
-			callSenderEndOfFileSwitchInternal = callSenderEndOfFileSwitch ?? new qaqcb();
+			callSenderEndOfFileSwitchInternal = callSenderEndOfFileSwitch ?? new AtomicFlag();
 
 
 			if (callSenderEndOfFileSwitch == null) {
@@ -31,7 +32,7 @@ namespace Rebex.Net {
 			}
 
 			stopIoCompletionSource = new myzzp<vyelb>();
-			callDisposableDerivedClass = new qaqcb();
+			callDisposableDerivedClass = new AtomicFlag();
 		}
 
 		public Task StopIoCompleted {
@@ -65,7 +66,7 @@ namespace Rebex.Net {
 			qkoax();
 
 			var segment = new tzply<byte>(buffer, "buffer", offset, "offset", count, "count");
-			lsbzh.ihzso(lsbzh.lapaa(WriteCoreAsync(segment, CancellationToken.None)));
+			TaskExtensions.ihzso(TaskExtensions.lapaa(WriteCoreAsync(segment, CancellationToken.None)));
 		}
 
 		/// <inheritdoc />
@@ -112,11 +113,11 @@ namespace Rebex.Net {
 
 		/// <inheritdoc />
 		protected override void aywmb() {
-			lsbzh.ihzso(StopIoAsync());
+			TaskExtensions.ihzso(StopIoAsync());
 
 			if (gdeht.xlyat(streamBehavior) && streamOwner != null) {
 				try {
-					lsbzh.ihzso(streamOwner.lkdtz(this));
+					TaskExtensions.ihzso(streamOwner.lkdtz(this));
 				}
 				catch (Exception) {
 					// well... ignore
@@ -207,11 +208,11 @@ namespace Rebex.Net {
 		private readonly int type;
 
 		private readonly CancellationTokenSource cancellationTokenSource;
-		private readonly qaqcb callSenderEndOfFileSwitchInternal;
+		private readonly AtomicFlag callSenderEndOfFileSwitchInternal;
 
 		private const string PreviousWriteOperationStillRunningMessage = "Another Write/Send operation in progress.";
 		private readonly myzzp<vyelb> stopIoCompletionSource;
-		private readonly qaqcb callDisposableDerivedClass;
+		private readonly AtomicFlag callDisposableDerivedClass;
 
 		private async Task WriteCoreAsync(tzply<byte> segment, CancellationToken cancellationToken) {
 			CancellationTokenSource tokenSource = cancellationTokenSource;

@@ -8,6 +8,7 @@ using Rebex;
 using Rebex.Net;
 using Rebex.Net.Servers;
 using pririvia;
+using TaskExtensions = pririvia.TaskExtensions;
 
 #if REBEX
 namespace Rebex.Net
@@ -52,10 +53,10 @@ namespace Co.Rebex.Net
 		private readonly ILogWriter logWriter;
 
         // Set once the tunnel shutdown has begun.
-        private readonly qaqcb stopRequested;
+        private readonly AtomicFlag stopRequested;
 
         // Set once the base StopAsync has been called.
-        private readonly qaqcb baseStopCalled;
+        private readonly AtomicFlag baseStopCalled;
 
 		/// <summary>
 		/// Socket side of the tunnel.
@@ -114,7 +115,7 @@ namespace Co.Rebex.Net
             this.tunnelId = tunnelId;
             displayName = "Tunnel " + this.tunnelId.ToString();
             this.objectType = objectType;
-            stopRequested = new qaqcb();
+            stopRequested = new AtomicFlag();
             socket = channel;
             remoteEndPointDescription = remoteEndPoint;
             this.logWriter = logWriter;
@@ -124,11 +125,11 @@ namespace Co.Rebex.Net
             tunnelStopped = new myzzp<pririvia.vyelb>();
             tunnelStarted = new myzzp<pririvia.vyelb>();
             stopCompleted = new myzzp<pririvia.vyelb>();
-            baseStopCalled = new qaqcb();
+            baseStopCalled = new AtomicFlag();
             remainingBufferSize = DefaultTunnelDataBufferSize;
             LogWriter = this.logWriter;
             disposed = false;
-            receiveLoopTask = sendLoopTask = tykzg.dxwdp;
+            receiveLoopTask = sendLoopTask = TaskHelper.dxwdp;
         }
 
         /// <summary>
@@ -160,7 +161,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, fpyaw.qkhgj(fmt, arg1));
+            WriteToLog(level, StringUtil.qkhgj(fmt, arg1));
         }
 
         private void WriteToLogLocal(
@@ -175,7 +176,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, fpyaw.glxin(fmt, arg1, arg2));
+            WriteToLog(level, StringUtil.glxin(fmt, arg1, arg2));
         }
 
         private void WriteToLogLocal(
@@ -191,7 +192,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, fpyaw.kzskv(fmt, arg1, arg2, arg3));
+            WriteToLog(level, StringUtil.kzskv(fmt, arg1, arg2, arg3));
         }
 
         private void WriteToLogLocal(
@@ -205,7 +206,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, fpyaw.pyzlz(fmt, args));
+            WriteToLog(level, StringUtil.pyzlz(fmt, args));
         }
 
         [Conditional("SSH_CHECKED_BUILD")]
@@ -217,7 +218,7 @@ namespace Co.Rebex.Net
             if (level < logWriter.Level)
                 return;
 
-            WriteToLog(level, fpyaw.qkhgj(fmt, arg1));
+            WriteToLog(level, StringUtil.qkhgj(fmt, arg1));
         }
 
         [Conditional("SSH_CHECKED_BUILD")]
@@ -296,7 +297,7 @@ namespace Co.Rebex.Net
             ServiceStatus localState = Status;
 
             if (localState != ServiceStatus.NotStarted)
-                throw new InvalidOperationException(fpyaw.qkhgj(
+                throw new InvalidOperationException(StringUtil.qkhgj(
                     "InitializeAsync should be be called only in 'Created' state. Current state: '{0}'.", localState));
 
             this.channel = channel;
@@ -306,7 +307,7 @@ namespace Co.Rebex.Net
                 this.tunnelId = clientChannel.LocalChannel;
 
             WriteToLogLocal(LogLevel.Info, "Started tunnel {0} to remote {1} on SSH channel {2}.", this.tunnelId, remoteEndPointDescription, channel.Id);
-            return tykzg.dxwdp;
+            return TaskHelper.dxwdp;
         }
 
         public Task StartAsync()
@@ -331,7 +332,7 @@ namespace Co.Rebex.Net
                 WriteToLogLocal(LogLevel.Error, "Ssh Channel EOF received in invalid Tunnel state. {0}. EOF ignored.", localState);
 
             toSendQueue.qqtrp(tzply<byte>.Empty);
-            return tykzg.dxwdp;
+            return TaskHelper.dxwdp;
         }
 
         private async Task ProcessReceivedDataFromSocketLoopAsync(CancellationToken token)
@@ -415,14 +416,14 @@ namespace Co.Rebex.Net
         public Task ProcessAsync(tzply<byte> data)
         {
             if (data.IsEmpty)
-                return tykzg.dxwdp;
+                return TaskHelper.dxwdp;
 
             int dataToProcessLength = data.Count;
 
             if (stopRequested.mpqxd)
             {
                 WriteToLogLocal(LogLevel.Debug, "Tunnel Stop requested. Data in Process method ignored.");
-                return tykzg.dxwdp;
+                return TaskHelper.dxwdp;
             }
 
             Interlocked.Add(ref this.remainingBufferSize, -dataToProcessLength);
@@ -441,9 +442,9 @@ namespace Co.Rebex.Net
 
             // rethrow only after the tunnel has been shut down
             if (sendEx != null)
-                return lsbzh.cukbe(ShutdownAsync(sendEx, CloseType.Abort), task => fcvop.Rethrow(sendEx));
+                return TaskExtensions.cukbe(ShutdownAsync(sendEx, CloseType.Abort), task => ExceptionHelper.Rethrow(sendEx));
 
-            return tykzg.dxwdp;
+            return TaskHelper.dxwdp;
         }
 
         void ITunnelConnection.ReceiveUnparsedReceiveWindowAdjust(string requestName, int wantReply, int wasParsed)
@@ -482,7 +483,7 @@ namespace Co.Rebex.Net
                             await sendLoopTask.ConfigureAwait(false);
                             break;
                         default:
-                            await tykzg.ixvgr(new Task[] { sendLoopTask, receiveLoopTask }).ConfigureAwait(false);
+                            await TaskHelper.ixvgr(new Task[] { sendLoopTask, receiveLoopTask }).ConfigureAwait(false);
                             break;
                     }
 
@@ -658,8 +659,8 @@ namespace Co.Rebex.Net
                     threadCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(threadCancellationTokenSource.Token, cancellationToken);
 
                 CancellationToken token = threadCancellationTokenSource.Token;
-                receiveLoopTask = tykzg.StartNewUnwrapped(() => ReceiveFromSocketLoopAsync(token));
-                sendLoopTask = tykzg.StartNewUnwrapped(() => ProcessReceivedDataFromSocketLoopAsync(token));
+                receiveLoopTask = TaskHelper.StartNewUnwrapped(() => ReceiveFromSocketLoopAsync(token));
+                sendLoopTask = TaskHelper.StartNewUnwrapped(() => ProcessReceivedDataFromSocketLoopAsync(token));
                 tunnelStarted.fsfru(pririvia.vyelb.tayck);
                 WriteToLogLocal(LogLevel.Info, "StartAsync method completed.");
             }
@@ -679,7 +680,7 @@ namespace Co.Rebex.Net
 		public override async Task StopAsync()
 		{
             if (LogWriterInternal.eucat(LogLevel.Verbose))
-                LogWriterInternal.WriteLine(LogLevel.Verbose, fpyaw.qkhgj("Entering '{0}' overridden StopAsync method.", ServiceName));
+                LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.qkhgj("Entering '{0}' overridden StopAsync method.", ServiceName));
 
             try
             {
@@ -711,11 +712,11 @@ namespace Co.Rebex.Net
             else
             {
                 if (LogWriterInternal.eucat(LogLevel.Verbose))
-                    LogWriterInternal.WriteLine(LogLevel.Verbose, fpyaw.qkhgj("Base '{0}' StopAsync method already called.", ServiceName));
+                    LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.qkhgj("Base '{0}' StopAsync method already called.", ServiceName));
             }
 
             if (LogWriterInternal.eucat(LogLevel.Verbose))
-                LogWriterInternal.WriteLine(LogLevel.Verbose, fpyaw.qkhgj("Exiting '{0}' overridden StopAsync method.", ServiceName));
+                LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.qkhgj("Exiting '{0}' overridden StopAsync method.", ServiceName));
 
             await stopCompleted.ralkf.ConfigureAwait(false);
 		}

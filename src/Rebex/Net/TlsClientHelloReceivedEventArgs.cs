@@ -86,7 +86,7 @@ namespace Rebex.Net
 							{
 								if(!System.Linq.Enumerable.Any<string>(this.info.nqiwc, protocol => string.Equals(protocol, value, System.StringComparison.Ordinal)))
 									{
-										throw fcvop.fsbrm("value", value, "Given application protocol was not advertised by the client.");
+										throw ExceptionHelper.fsbrm("value", value, "Given application protocol was not advertised by the client.");
 									}
 							}
 						this.applicationProtocol = value;

@@ -4,8 +4,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Rebex.IO;
 using Rebex.Net.Logging;
-using AsyncOps = pririvia.tykzg;
-using StringUtility = pririvia.fpyaw;
+using AsyncOps = pririvia.TaskHelper;
+using StringUtility = pririvia.StringUtil;
 
 namespace Rebex.Net
 {

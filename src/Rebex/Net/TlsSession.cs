@@ -5,7 +5,7 @@ using System.Collections;
 namespace Rebex.Net {
 	public class TlsSession {
 		private static System.Collections.Hashtable sessionCache = new System.Collections.Hashtable();
-		private static long lastCleanupTime = pririvia.xjexe.abaxq;
+		private static long lastCleanupTime = pririvia.ArgumentChecks.abaxq;
 		private const long UsedSessionIdleTimeout = 1800000L;
 		private const long UnusedSessionTimeout = 300000L;
 		private const long MaxSessionLifetime = 86400000L;
@@ -32,13 +32,13 @@ namespace Rebex.Net {
 		}
 		internal void MarkUsed() {
 			this.wasUsed = true;
-			this.lastUsedTime = pririvia.xjexe.abaxq;
+			this.lastUsedTime = pririvia.ArgumentChecks.abaxq;
 		}
 		internal TlsSession(byte[] sessionId, byte[] masterSecret, CertificateChain remoteCertificateChain, CertificateChain localCertificateChain, bool hasExtendedMasterSecret) : this(TlsSession.GetId(sessionId), sessionId, masterSecret, remoteCertificateChain, localCertificateChain, hasExtendedMasterSecret) {
 		}
 		private TlsSession(string id, byte[] sessionId, byte[] masterSecret, CertificateChain remoteCertificateChain, CertificateChain localCertificateChain, bool hasExtendedMasterSecret) {
 			this.id = id;
-			this.createdTime = pririvia.xjexe.abaxq;
+			this.createdTime = pririvia.ArgumentChecks.abaxq;
 			this.lastUsedTime = this.createdTime;
 			this.sessionId = sessionId;
 			this.masterSecret = masterSecret;
@@ -83,7 +83,7 @@ namespace Rebex.Net {
 				tlsSession = (TlsSession.sessionCache[id] as TlsSession);
 			}
 			if (tlsSession != null) {
-				if (tlsSession.IsPlaceholder || TlsSession.IsExpired(tlsSession, pririvia.xjexe.abaxq)) {
+				if (tlsSession.IsPlaceholder || TlsSession.IsExpired(tlsSession, pririvia.ArgumentChecks.abaxq)) {
 					return null;
 				}
 				tlsSession.MarkUsed();
@@ -147,7 +147,7 @@ namespace Rebex.Net {
 		}
 		internal static void Cleanup() {
 			lock (TlsSession.SyncRoot) {
-				long now = pririvia.xjexe.abaxq;
+				long now = pririvia.ArgumentChecks.abaxq;
 				if (now - TlsSession.lastCleanupTime < TlsSession.CleanupInterval) {
 					return;
 				}

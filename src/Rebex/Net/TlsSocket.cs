@@ -191,7 +191,7 @@ namespace Rebex.Net
 		/// </summary>
 		public void Negotiate()
 		{
-			pririvia.lsbzh.ihzso(this.NegotiateAsync());
+			pririvia.TaskExtensions.ihzso(this.NegotiateAsync());
 		}
 
 		/// <summary>
@@ -238,7 +238,7 @@ namespace Rebex.Net
 			if (!this.ownsSocket)
 			{
 				// the channel below is not closed with the TLS channel: the socket stays its owner's
-				var keepSocket = new pririvia.qaqcb();
+				var keepSocket = new pririvia.AtomicFlag();
 				keepSocket.dedpc();
 				channel = new pririvia.quivn(channel, keepSocket);
 			}

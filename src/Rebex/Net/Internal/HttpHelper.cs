@@ -58,7 +58,7 @@ namespace Rebex.Net.Internal
 			try
 			{
 				// parse day of week
-				if (!pririvia.fpyaw.IsAsciiDigit(parser.Current))
+				if (!pririvia.StringUtil.IsAsciiDigit(parser.Current))
 				{
 					// A token ending in a comma, as in "Sun, 06 Nov 1994 08:49:37 GMT", starts the
 					// RFC 1123 or RFC 850 layouts. Anything else, as in "Sun Nov  6 08:49:37
@@ -69,14 +69,14 @@ namespace Rebex.Net.Internal
 					{
 						oldStyle = true;
 
-						if (pririvia.fpyaw.IsAsciiDigit(parser.Current))
+						if (pririvia.StringUtil.IsAsciiDigit(parser.Current))
 							monthName = token;
 						else
 							monthName = parser.ReadToken(true) ?? string.Empty;
 					}
 
 					// Whichever layout was found, the day of the month must come next.
-					if (!pririvia.fpyaw.IsAsciiDigit(parser.Current))
+					if (!pririvia.StringUtil.IsAsciiDigit(parser.Current))
 						return false;
 				}
 

@@ -18,7 +18,7 @@ namespace Rebex.Net.Servers
 		private const string LifecycleErrorMessage = "Invalid AsyncServiceBase lifecycle.";
 
 		private ServiceStatus m_status;
-		private readonly equtl m_cleanup;
+		private readonly CleanupHelper m_cleanup;
 		private Exception m_taskException;
 		private Task m_processingTask;
 		private CancellationTokenSource m_externalStopRequestCancellationTokenSource;
@@ -44,7 +44,7 @@ namespace Rebex.Net.Servers
 		{
 			CancellationTokenSource = new CancellationTokenSource();
 			m_status = ServiceStatus.NotStarted;
-			m_cleanup = new equtl();
+			m_cleanup = new CleanupHelper();
 			m_logWriter = new LogWriter(typeof(AsyncServiceBase));
 			m_disposed = false;
 		}
@@ -54,7 +54,7 @@ namespace Rebex.Net.Servers
 			logWriter = logWriter ?? new LogWriter(typeof(AsyncServiceBase));
 			CancellationTokenSource = new CancellationTokenSource();
 			m_status = ServiceStatus.NotStarted;
-			m_cleanup = new equtl();
+			m_cleanup = new CleanupHelper();
 			m_logWriter = logWriter;
 		}
 
@@ -79,7 +79,7 @@ namespace Rebex.Net.Servers
 			try
 			{
 				if (LogWriterInternal.eucat(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, fpyaw.qkhgj("Entering '{0}' StartAsync method.", ServiceName));
+					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.qkhgj("Entering '{0}' StartAsync method.", ServiceName));
 
 				await ChangeStateAsync(ServiceStatus.NotStarted, ServiceStatus.Starting)
 					.ConfigureAwait(false);
@@ -91,7 +91,7 @@ namespace Rebex.Net.Servers
 							CancellationTokenSource.CreateLinkedTokenSource(
 								CancellationTokenSource.Token, stopToken);
 
-				m_processingTask = tykzg.StartNewUnwrapped(() => RunAsync(cancellationTokenSource.Token));
+				m_processingTask = TaskHelper.StartNewUnwrapped(() => RunAsync(cancellationTokenSource.Token));
 
 				await ChangeStateAsync(ServiceStatus.Starting, ServiceStatus.Running)
 					.ConfigureAwait(false);
@@ -101,11 +101,11 @@ namespace Rebex.Net.Servers
 					await m_processingTask.ConfigureAwait(false);
 
 				if (LogWriterInternal.eucat(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, fpyaw.qkhgj("Exiting '{0}' StartAsync method. Success.", ServiceName));
+					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.qkhgj("Exiting '{0}' StartAsync method. Success.", ServiceName));
 			}
 			catch (Exception ex)
 			{
-				LogWriterInternal.WriteLine(LogLevel.Error, fpyaw.glxin("Exiting '{0}' StartAsync method. Exception: {1}", ServiceName, ex));
+				LogWriterInternal.WriteLine(LogLevel.Error, StringUtil.glxin("Exiting '{0}' StartAsync method. Exception: {1}", ServiceName, ex));
 
 				exception = ex;
 			}
@@ -115,7 +115,7 @@ namespace Rebex.Net.Servers
 				await SwitchStateOnException(exception)
 					.ConfigureAwait(false);
 
-				fcvop.Rethrow(exception);
+				ExceptionHelper.Rethrow(exception);
 			}
 		}
 
@@ -129,7 +129,7 @@ namespace Rebex.Net.Servers
 			try
 			{
 				if (LogWriterInternal.eucat(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, fpyaw.qkhgj("Entering '{0}' StopAsync method.", ServiceName));
+					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.qkhgj("Entering '{0}' StopAsync method.", ServiceName));
 
 				await ChangeStateAsync(ServiceStatus.Running, ServiceStatus.Stopping)
 					.ConfigureAwait(false);
@@ -142,18 +142,18 @@ namespace Rebex.Net.Servers
 				}
 				catch (Exception ex)
 				{
-					LogWriterInternal.WriteLine(LogLevel.Debug, fpyaw.qkhgj("Awaiting of processing task failed. Exception: {0}", ex));
+					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.qkhgj("Awaiting of processing task failed. Exception: {0}", ex));
 				}
 
 				await ChangeStateAsync(ServiceStatus.Stopping, ServiceStatus.Stopped)
 					.ConfigureAwait(false);
 
 				if (LogWriterInternal.eucat(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, fpyaw.qkhgj("Exiting '{0}' StopAsync method. Success.", ServiceName));
+					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.qkhgj("Exiting '{0}' StopAsync method. Success.", ServiceName));
 			}
 			catch (Exception ex)
 			{
-				LogWriterInternal.WriteLine(LogLevel.Error, fpyaw.glxin("Exiting '{0}' StopAsync method. Exception: {1}", ServiceName, ex));
+				LogWriterInternal.WriteLine(LogLevel.Error, StringUtil.glxin("Exiting '{0}' StopAsync method. Exception: {1}", ServiceName, ex));
 
 				exception = ex;
 			}
@@ -163,7 +163,7 @@ namespace Rebex.Net.Servers
 				await SwitchStateOnException(exception)
 					.ConfigureAwait(false);
 
-				fcvop.Rethrow(exception);
+				ExceptionHelper.Rethrow(exception);
 			}
 		}
 

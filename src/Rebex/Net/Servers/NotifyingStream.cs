@@ -26,7 +26,7 @@ namespace Rebex.Net.Servers
 		{
 			return $"{base.ToString()} SendSshDisconnectOnOffSwitch On: {m_disconnectOut.mpqxd}, SshDisconnectAlreadySent: {SendSshDisconnectOnOff}";
 		}
-		protected readonly pririvia.qaqcb m_disconnectOut = new pririvia.qaqcb();
+		protected readonly pririvia.AtomicFlag m_disconnectOut = new pririvia.AtomicFlag();
 		protected readonly pririvia.myzzp<SshDisconnectReason> m_disconnectDetect = new pririvia.myzzp<SshDisconnectReason>();
 	}
 }

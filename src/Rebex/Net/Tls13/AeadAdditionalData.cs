@@ -39,7 +39,7 @@ namespace Rebex.Net.Tls13
         public void Debug_ThrowIfInvalid()
         {
             if (!IsValid)
-                pririvia.feynk.ndxuc<AeadAdditionalData>();
+                pririvia.ThrowHelper.ndxuc<AeadAdditionalData>();
         }
 
         public static implicit operator pririvia.tzply<byte>(AeadAdditionalData aeadAdditionalData)

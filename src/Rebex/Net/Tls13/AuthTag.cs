@@ -45,7 +45,7 @@ namespace Rebex.Net.Tls13
         public void Debug_ThrowIfInvalid()
         {
             if (!IsValid)
-                pririvia.feynk.ndxuc<AuthTag>();
+                pririvia.ThrowHelper.ndxuc<AuthTag>();
         }
 
         public static implicit operator pririvia.tzply<byte>(AuthTag authTag)

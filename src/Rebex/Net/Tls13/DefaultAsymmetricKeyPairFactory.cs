@@ -85,7 +85,7 @@ namespace Rebex.Net.Tls13
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				pririvia.feynk.xfdoq(GetType());
+				pririvia.ThrowHelper.xfdoq(GetType());
 		}
 
 		private static ClassicKeyPair CreateClassic(NamedGroup namedGroup, NamedGroupParams namedGroupParams)

@@ -53,7 +53,7 @@ namespace Rebex.Net.Tls13
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				pririvia.feynk.xfdoq(GetType());
+				pririvia.ThrowHelper.xfdoq(GetType());
 		}
 		#endregion
 	}

@@ -412,7 +412,7 @@ namespace Rebex.Net.Tls13
         {
             if (this.disposed)
             {
-                pririvia.feynk.xfdoq(this.GetType());
+                pririvia.ThrowHelper.xfdoq(this.GetType());
             }
         }
 

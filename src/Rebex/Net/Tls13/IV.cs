@@ -45,7 +45,7 @@ namespace Rebex.Net.Tls13
 		public void EnsureIsSet()
 		{
 			if (!IsSet)
-				pririvia.feynk.ndxuc<IV>();
+				pririvia.ThrowHelper.ndxuc<IV>();
 		}
 
 		#region Implicit conversion

@@ -34,7 +34,7 @@ namespace Rebex.Net.Tls13
 
             if (!this.IsNamedGroupSupported(namedGroup))
             {
-                throw new ArgumentException(pririvia.fpyaw.qkhgj(UnsupportedNamedGroup, EnumUtil.ToLogString((NamedGroup?)namedGroup)));
+                throw new ArgumentException(pririvia.StringUtil.qkhgj(UnsupportedNamedGroup, EnumUtil.ToLogString((NamedGroup?)namedGroup)));
             }
 
             if (privateKey.wihny)
@@ -62,7 +62,7 @@ namespace Rebex.Net.Tls13
 
             if (!this.IsNamedGroupSupported(privatePublicKeyForNamedGroup.qguky))
             {
-                throw new ArgumentException(pririvia.fpyaw.qkhgj(UnsupportedNamedGroup,
+                throw new ArgumentException(pririvia.StringUtil.qkhgj(UnsupportedNamedGroup,
                     EnumUtil.ToLogString((NamedGroup?)privatePublicKeyForNamedGroup.qguky)));
             }
 
@@ -118,7 +118,7 @@ namespace Rebex.Net.Tls13
         {
             if (this.disposed)
             {
-                pririvia.feynk.xfdoq(this.GetType());
+                pririvia.ThrowHelper.xfdoq(this.GetType());
             }
         }
 

@@ -48,7 +48,7 @@ namespace Rebex.Net.Tls13
 		public void EnsureIsSet()
 		{
 			if (!IsSet)
-				pririvia.feynk.ndxuc<PreMasterSecret>();
+				pririvia.ThrowHelper.ndxuc<PreMasterSecret>();
 		}
 
 		#region Implicit conversion

@@ -67,7 +67,7 @@ namespace Rebex.Net.Tls13
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				pririvia.feynk.xfdoq(GetType());
+				pririvia.ThrowHelper.xfdoq(GetType());
 		}
 
 		protected void ApplyIV(pririvia.tzply<byte> p)

@@ -29,7 +29,7 @@ namespace Rebex.Security.Authentication
 		/// </summary>
 		public static bool IsSupported
 		{
-			get { return xjexe.tvafg; }
+			get { return ArgumentChecks.tvafg; }
 		}
 
 		/// <summary>
