@@ -26,7 +26,7 @@ namespace pririvia
 		protected rzgrt(pririvia.tzply<byte> publicKey)
 		{
 			this.publicKey = publicKey;
-			algorithm = iengl.bbten<AsymmetricKeyAlgorithm>();
+			algorithm = SafeAccessorFactory.bbten<AsymmetricKeyAlgorithm>();
 			publicOnly = false;
 			hasPrivateKey = publicKey.Count > 0;
 			isPostQuantum = false;

@@ -27,8 +27,8 @@ namespace pririvia
 
         #region Fields
 
-        protected kwkuw.pvpis fhmun;
-        private static readonly kwkuw.pvpis emptyKeyHandle;
+        protected BCryptNative.SafeKeyHandle fhmun;
+        private static readonly BCryptNative.SafeKeyHandle emptyKeyHandle;
         private bool disposed;
         private bool hasPrivateKey;
         private bool hasPublicKey;
@@ -47,7 +47,7 @@ namespace pririvia
             mlDsaSupported = new Lazy<bool>(new Func<bool>(TestMLDsa), LazyThreadSafetyMode.ExecutionAndPublication);
             ecdhTruncateSupported = new Lazy<bool>(new Func<bool>(TestEcdhTruncate), LazyThreadSafetyMode.ExecutionAndPublication);
             ecdhTlsPrfSupported = new Lazy<bool>(new Func<bool>(TestEcdhTlsPrf), LazyThreadSafetyMode.ExecutionAndPublication);
-            emptyKeyHandle = new kwkuw.pvpis();
+            emptyKeyHandle = new BCryptNative.SafeKeyHandle();
         }
 
         protected myzat(ejjws algorithmDescriptor)
@@ -239,9 +239,9 @@ namespace pririvia
             using( PaddingInfo padding = CreatePaddingInfo(signVerifyParameters) )
             {
                 int size;
-                kwkuw.bvucq(kwkuw.BCryptSignHash(fhmun, padding.Pointer, hash, hash.Length, null, 0, out size, padding.Flags));
+                BCryptNative.bvucq(BCryptNative.BCryptSignHash(fhmun, padding.Pointer, hash, hash.Length, null, 0, out size, padding.Flags));
                 byte[] signature = new byte[size];
-                kwkuw.bvucq(kwkuw.BCryptSignHash(fhmun, padding.Pointer, hash, hash.Length, signature, signature.Length, out size, padding.Flags));
+                BCryptNative.bvucq(BCryptNative.BCryptSignHash(fhmun, padding.Pointer, hash, hash.Length, signature, signature.Length, out size, padding.Flags));
                 return signature;
             }
         }
@@ -263,7 +263,7 @@ namespace pririvia
 
             using( PaddingInfo padding = CreatePaddingInfo(signVerifyParameters) )
             {
-                uint status = kwkuw.BCryptVerifySignature(fhmun, padding.Pointer, hash, hash.Length, signature, signature.Length, padding.Flags);
+                uint status = BCryptNative.BCryptVerifySignature(fhmun, padding.Pointer, hash, hash.Length, signature, signature.Length, padding.Flags);
                 if( status == 0xC000A000 )
                 {
                     return false;
@@ -272,7 +272,7 @@ namespace pririvia
                 {
                     return false;
                 }
-                kwkuw.bvucq(status);
+                BCryptNative.bvucq(status);
                 return true;
             }
         }
@@ -285,9 +285,9 @@ namespace pririvia
         {
             ficsl();
             uint size = 0;
-            kwkuw.bvucq(kwkuw.BCryptExportKey(fhmun, emptyKeyHandle, PublicExportBlobType(), null, 0, out size, 0));
+            BCryptNative.bvucq(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, PublicExportBlobType(), null, 0, out size, 0));
             byte[] blob = new byte[size];
-            kwkuw.bvucq(kwkuw.BCryptExportKey(fhmun, emptyKeyHandle, PublicExportBlobType(), blob, size, out size, 0));
+            BCryptNative.bvucq(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, PublicExportBlobType(), blob, size, out size, 0));
             return blob;
         }
         protected virtual void moimv(bool disposing)
@@ -307,13 +307,13 @@ namespace pririvia
                 length = 0;
             }
 
-            kwkuw.bvucq(kwkuw.BCryptGenerateKeyPair((kwkuw.tzcwr)descriptor.iyaxk, out fhmun, length, 0));
+            BCryptNative.bvucq(BCryptNative.BCryptGenerateKeyPair((BCryptNative.SafeAlgorithmHandle)descriptor.iyaxk, out fhmun, length, 0));
             aomid(fhmun, options);
-            kwkuw.bvucq(kwkuw.BCryptFinalizeKeyPair(fhmun, 0));
+            BCryptNative.bvucq(BCryptNative.BCryptFinalizeKeyPair(fhmun, 0));
             MarkKeyPairPresent();
         }
 
-        protected virtual void aomid(kwkuw.pvpis keyHandle, object options)
+        protected virtual void aomid(BCryptNative.SafeKeyHandle keyHandle, object options)
         {
         }
         protected virtual KeyMaterialDeriver awirq(byte[] otherRawPublicKey)
@@ -326,7 +326,7 @@ namespace pririvia
 
             byte[] publicBlob = kfgbk(otherRawPublicKey);
 
-            kwkuw.pvpis otherHandle;
+            BCryptNative.SafeKeyHandle otherHandle;
             using( myzat other = wzywy.zathn() )
             {
                 other.phavk(publicBlob);
@@ -346,7 +346,7 @@ namespace pririvia
             {
                 return new byte[0];
             }
-            kwkuw.twkam operation = kwkuw.BCryptEncrypt;
+            BCryptNative.twkam operation = BCryptNative.BCryptEncrypt;
             return Crypt(rgb, parameters, operation);
         }
         protected byte[] sbtjo(byte[] rgb, ucuop parameters)
@@ -359,17 +359,17 @@ namespace pririvia
             {
                 return new byte[0];
             }
-            kwkuw.twkam operation = kwkuw.BCryptDecrypt;
+            BCryptNative.twkam operation = BCryptNative.BCryptDecrypt;
             return Crypt(rgb, parameters, operation);
         }
 
         protected virtual void gttjm(byte[] keyBlob, string blobType)
         {
             byte[] blob = keyBlob;
-            kwkuw.bvucq(kwkuw.BCryptImportKeyPair((kwkuw.tzcwr)descriptor.iyaxk, emptyKeyHandle, blobType, out fhmun, blob, blob.Length, 0));
+            BCryptNative.bvucq(BCryptNative.BCryptImportKeyPair((BCryptNative.SafeAlgorithmHandle)descriptor.iyaxk, emptyKeyHandle, blobType, out fhmun, blob, blob.Length, 0));
         }
 
-        private byte[] Crypt(byte[] input, ucuop parameters, kwkuw.twkam operation)
+        private byte[] Crypt(byte[] input, ucuop parameters, BCryptNative.twkam operation)
         {
             if( parameters.fhtyp == Rebex.Security.Cryptography.HashingAlgorithmId.SHA224 )
             {
@@ -392,12 +392,12 @@ namespace pririvia
             byte[] output;
             using( oaepInfo )
             {
-                kwkuw.tsysh paddingInfo = (oaepInfo == null) ? new kwkuw.tsysh(IntPtr.Zero) : (kwkuw.tsysh)oaepInfo;
+                BCryptNative.SafeHGlobalHandle paddingInfo = (oaepInfo == null) ? new BCryptNative.SafeHGlobalHandle(IntPtr.Zero) : (BCryptNative.SafeHGlobalHandle)oaepInfo;
                 uint flags = (useOaep ? 0x00000004u : 0x000000002u);
                 int size;
-                kwkuw.bvucq(operation(fhmun, input, input.Length, paddingInfo, null, 0, null, 0, out size, flags));
+                BCryptNative.bvucq(operation(fhmun, input, input.Length, paddingInfo, null, 0, null, 0, out size, flags));
                 output = new byte[size];
-                kwkuw.bvucq(operation(fhmun, input, input.Length, paddingInfo, null, 0, output, size, out size, flags));
+                BCryptNative.bvucq(operation(fhmun, input, input.Length, paddingInfo, null, 0, output, size, out size, flags));
             }
             return output;
         }
@@ -407,12 +407,12 @@ namespace pririvia
         protected virtual void vhvbc(byte[] publicKeyBlob)
         {
             byte[] blob = publicKeyBlob;
-            uint status = kwkuw.BCryptImportKeyPair((kwkuw.tzcwr)descriptor.iyaxk, emptyKeyHandle, PublicImportBlobType(), out fhmun, blob, blob.Length, 0);
+            uint status = BCryptNative.BCryptImportKeyPair((BCryptNative.SafeAlgorithmHandle)descriptor.iyaxk, emptyKeyHandle, PublicImportBlobType(), out fhmun, blob, blob.Length, 0);
             if( status == 0xC000000D )
             {
                 throw new CryptographicException("Unable to import public key.");
             }
-            kwkuw.bvucq(status);
+            BCryptNative.bvucq(status);
         }
         protected virtual void mozny()
         {
@@ -669,9 +669,9 @@ namespace pririvia
             mozny();
 
             uint size = 0;
-            kwkuw.bvucq(kwkuw.BCryptExportKey(fhmun, emptyKeyHandle, blobType, null, 0, out size, 0));
+            BCryptNative.bvucq(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, blobType, null, 0, out size, 0));
             byte[] blob = new byte[size];
-            kwkuw.bvucq(kwkuw.BCryptExportKey(fhmun, emptyKeyHandle, blobType, blob, size, out size, 0));
+            BCryptNative.bvucq(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, blobType, blob, size, out size, 0));
             return blob;
         }
         private PaddingInfo CreatePaddingInfo(SignatureParameters parameters)

@@ -207,7 +207,7 @@ namespace pririvia
 		{
 			get
 			{
-				return iengl.fjyaq<Rebex.Net.ISocket>(innerSocket);
+				return SafeAccessorFactory.fjyaq<Rebex.Net.ISocket>(innerSocket);
 			}
 		}
 

@@ -102,7 +102,7 @@ namespace pririvia
 				remaining -= count;
 				if (count == 0)
 				{
-					var closedError = new tydyl(iengl.bbten<xxazr>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
+					var closedError = new tydyl(SafeAccessorFactory.bbten<xxazr>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
 					return mywqf.ynlfr(default(klrzh), aadvv.rsrod<tzply<byte>>(closedError));
 				}
 				segment = segment.jlatj(count);
@@ -150,7 +150,7 @@ namespace pririvia
 				remaining -= count;
 				if (count == 0)
 				{
-					var closedError = new tydyl(iengl.bbten<xxazr>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
+					var closedError = new tydyl(SafeAccessorFactory.bbten<xxazr>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
 					return mywqf.ynlfr(default(klrzh), aadvv.rsrod<tzply<byte>>(closedError));
 				}
 				segment = segment.jlatj(count);

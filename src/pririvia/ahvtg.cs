@@ -9,27 +9,27 @@ namespace pririvia
 {
 	internal struct ahvtg
 	{
-		private readonly kwkuw.bxcvw type;
+		private readonly BCryptNative.KdfBufferType type;
 
 		private readonly byte[] data;
 
-		public ahvtg(kwkuw.bxcvw type, byte[] data)
+		public ahvtg(BCryptNative.KdfBufferType type, byte[] data)
 		{
 			this.type = type;
 			this.data = data ?? new byte[0];
 		}
 
-		public ahvtg(kwkuw.bxcvw type, string value)
+		public ahvtg(BCryptNative.KdfBufferType type, string value)
 			: this(type, Encoding.Unicode.GetBytes(value + "\0"))
 		{
 		}
 
-		public ahvtg(kwkuw.bxcvw type, object value)
+		public ahvtg(BCryptNative.KdfBufferType type, object value)
 			: this(type, ToBytes(value))
 		{
 		}
 
-		public kwkuw.bxcvw Type
+		public BCryptNative.KdfBufferType Type
 		{
 			get { return type; }
 		}

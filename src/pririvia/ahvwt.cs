@@ -6,17 +6,17 @@ namespace pririvia
     [global::System.Security.SecuritySafeCritical]
     internal class ahvwt : global::Rebex.Security.Cryptography.KeyMaterialDeriver
     {
-        private readonly global::pririvia.kwkuw.pvpis publicKey;
-        private readonly global::pririvia.kwkuw.pvpis privateKey;
+        private readonly global::pririvia.BCryptNative.SafeKeyHandle publicKey;
+        private readonly global::pririvia.BCryptNative.SafeKeyHandle privateKey;
 
-        private global::pririvia.kwkuw.sduar secret;
+        private global::pririvia.BCryptNative.SafeSecretHandle secret;
 
         /// <summary>
         /// Takes the key handles; the public key is disposed later.
         /// </summary>
         public ahvwt(
-            global::pririvia.kwkuw.pvpis privateKeyHandle,
-            global::pririvia.kwkuw.pvpis publicKeyHandle)
+            global::pririvia.BCryptNative.SafeKeyHandle privateKeyHandle,
+            global::pririvia.BCryptNative.SafeKeyHandle publicKeyHandle)
         {
             this.privateKey = privateKeyHandle;
             this.publicKey = publicKeyHandle;
@@ -73,7 +73,7 @@ namespace pririvia
         /// </summary>
         private byte[] DeriveTruncate()
         {
-            using (global::pririvia.kwkuw.sduar agreedSecret = this.AgreeSecret())
+            using (global::pririvia.BCryptNative.SafeSecretHandle agreedSecret = this.AgreeSecret())
             {
                 return DeriveKey(global::pririvia.tzply<global::pririvia.ahvtg>.mlqfs, agreedSecret, "TRUNCATE");
             }
@@ -85,7 +85,7 @@ namespace pririvia
         private byte[] DeriveHmac(
             global::Rebex.Security.Cryptography.KeyDerivationParameters parameters)
         {
-            using (global::pririvia.kwkuw.sduar agreedSecret = this.AgreeSecret())
+            using (global::pririvia.BCryptNative.SafeSecretHandle agreedSecret = this.AgreeSecret())
             {
                 bool hasHmacKey = parameters.HmacKey != null && parameters.HmacKey.Length != 0;
 
@@ -94,7 +94,7 @@ namespace pririvia
                 if (count == 0)
                 {
                     // if no other parameters are specified, the hash algorithm is passed directly in pbInput
-                    return DeriveKey(global::pririvia.tzply<global::pririvia.ahvtg>.mlqfs, agreedSecret, "HMAC", global::pririvia.kwkuw.KdfUseSecretAsHmacKeyFlag);
+                    return DeriveKey(global::pririvia.tzply<global::pririvia.ahvtg>.mlqfs, agreedSecret, "HMAC", global::pririvia.BCryptNative.KdfUseSecretAsHmacKeyFlag);
                 }
 
                 // create parameter set
@@ -111,11 +111,11 @@ namespace pririvia
                 // hmac key
                 if (hasHmacKey)
                 {
-                    global::pririvia.ahvtg hmacKey = new global::pririvia.ahvtg(global::pririvia.kwkuw.bxcvw.yedfw, parameters.HmacKey);
+                    global::pririvia.ahvtg hmacKey = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.yedfw, parameters.HmacKey);
                     iterator.iqvzq(hmacKey);
                 }
 
-                return DeriveKey(parameterSet, agreedSecret, "HMAC", hasHmacKey ? 0 : global::pririvia.kwkuw.KdfUseSecretAsHmacKeyFlag);
+                return DeriveKey(parameterSet, agreedSecret, "HMAC", hasHmacKey ? 0 : global::pririvia.BCryptNative.KdfUseSecretAsHmacKeyFlag);
             }
         }
 
@@ -135,7 +135,7 @@ namespace pririvia
                 throw new global::System.Security.Cryptography.CryptographicException("Seed required.");
             }
 
-            using (global::pririvia.kwkuw.sduar agreedSecret = this.AgreeSecret())
+            using (global::pririvia.BCryptNative.SafeSecretHandle agreedSecret = this.AgreeSecret())
             {
                 bool hasVersion = parameters.coudv != 0;
 
@@ -148,15 +148,15 @@ namespace pririvia
                 // iterator
                 global::pririvia.frkks<global::pririvia.ahvtg, global::pririvia.xoiaq<global::pririvia.ahvtg>> iterator = global::pririvia.tjbqw.ppfsb(parameterSet.yrttp);
 
-                global::pririvia.ahvtg label = new global::pririvia.ahvtg(global::pririvia.kwkuw.bxcvw.exzdv, parameters.txzip);
+                global::pririvia.ahvtg label = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.exzdv, parameters.txzip);
                 iterator.iqvzq(label);
 
-                global::pririvia.ahvtg seed = new global::pririvia.ahvtg(global::pririvia.kwkuw.bxcvw.grvxw, parameters.wodui);
+                global::pririvia.ahvtg seed = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.grvxw, parameters.wodui);
                 iterator.iqvzq(seed);
 
                 if (hasVersion)
                 {
-                    global::pririvia.ahvtg version = new global::pririvia.ahvtg(global::pririvia.kwkuw.bxcvw.wwhfi, (object)parameters.coudv);
+                    global::pririvia.ahvtg version = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.wwhfi, (object)parameters.coudv);
                     iterator.iqvzq(version);
                 }
 
@@ -185,22 +185,22 @@ namespace pririvia
         /// </summary>
         private static byte[] DeriveKey(
             global::pririvia.tzply<global::pririvia.ahvtg> parameterSet,
-            global::pririvia.kwkuw.sduar agreedSecret,
+            global::pririvia.BCryptNative.SafeSecretHandle agreedSecret,
             string kdf,
             int flags = 0)
         {
             using (global::pririvia.rpiah buffers = parameterSet.ejzto ? null : new rpiah(parameterSet))
             {
-                global::pririvia.kwkuw.mrkpk bufferDescriptor = buffers != null ? buffers.ljguy() : global::pririvia.rpiah.mxmsi;
+                global::pririvia.BCryptNative.BCryptBufferDesc bufferDescriptor = buffers != null ? buffers.ljguy() : global::pririvia.rpiah.mxmsi;
 
                 uint length;
 
                 // get buffer size
-                global::pririvia.ahvwt.CheckResult(global::pririvia.kwkuw.BCryptDeriveKey(agreedSecret, kdf, ref bufferDescriptor, null, 0, out length, (uint)flags));
+                global::pririvia.ahvwt.CheckResult(global::pririvia.BCryptNative.BCryptDeriveKey(agreedSecret, kdf, ref bufferDescriptor, null, 0, out length, (uint)flags));
 
                 // derive
                 byte[] result = new byte[(int)length];
-                global::pririvia.ahvwt.CheckResult(global::pririvia.kwkuw.BCryptDeriveKey(agreedSecret, kdf, ref bufferDescriptor, result, length, out length, (uint)flags));
+                global::pririvia.ahvwt.CheckResult(global::pririvia.BCryptNative.BCryptDeriveKey(agreedSecret, kdf, ref bufferDescriptor, result, length, out length, (uint)flags));
 
                 return result;
             }
@@ -212,7 +212,7 @@ namespace pririvia
         private byte[] DeriveHash(
             global::Rebex.Security.Cryptography.KeyDerivationParameters parameters)
         {
-            using (global::pririvia.kwkuw.sduar agreedSecret = this.AgreeSecret())
+            using (global::pririvia.BCryptNative.SafeSecretHandle agreedSecret = this.AgreeSecret())
             {
                 // compute parameter count
                 int count = this.CountHashAlgorithm(parameters) + this.CountSecretPrepend(parameters) + this.CountSecretAppend(parameters);
@@ -286,7 +286,7 @@ namespace pririvia
             // BCRYPT_KDF_SECRET_APPEND: the data is appended to the generated secret before returning it to the caller of the BCryptDeriveKey function
             if (parameters.SecretAppend != null && parameters.SecretAppend.Length != 0)
             {
-                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.kwkuw.bxcvw.kadie, parameters.SecretAppend);
+                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.kadie, parameters.SecretAppend);
                 iterator.iqvzq(item);
             }
         }
@@ -301,7 +301,7 @@ namespace pririvia
             // BCRYPT_KDF_SECRET_PREPEND: the data is prepended to the generated secret before the secret is turned into the derived key
             if (parameters.SecretPrepend != null && parameters.SecretPrepend.Length != 0)
             {
-                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.kwkuw.bxcvw.wxtir, parameters.SecretPrepend);
+                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.wxtir, parameters.SecretPrepend);
                 iterator.iqvzq(item);
             }
         }
@@ -316,7 +316,7 @@ namespace pririvia
             // BCRYPT_KDF_HASH_ALGORITHM: Name of the hash algorithm to use for this KDF
             if (parameters.HashAlgorithm != default(global::Rebex.Security.Cryptography.HashingAlgorithmId))
             {
-                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.kwkuw.bxcvw.yslfm, parameters.HashAlgorithm.ToString());
+                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.yslfm, parameters.HashAlgorithm.ToString());
                 iterator.iqvzq(item);
             }
         }
@@ -327,15 +327,15 @@ namespace pririvia
         private static void CheckResult(
             uint status)
         {
-            global::pririvia.kwkuw.bvucq(status);
+            global::pririvia.BCryptNative.bvucq(status);
         }
 
         /// <summary>
         /// Creates the secret agreement from the private and public keys.
         /// </summary>
-        private global::pririvia.kwkuw.sduar AgreeSecret()
+        private global::pririvia.BCryptNative.SafeSecretHandle AgreeSecret()
         {
-            global::pririvia.ahvwt.CheckResult(global::pririvia.kwkuw.BCryptSecretAgreement(
+            global::pririvia.ahvwt.CheckResult(global::pririvia.BCryptNative.BCryptSecretAgreement(
                 this.privateKey,
                 this.publicKey,
                 out this.secret,

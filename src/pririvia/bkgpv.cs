@@ -16,12 +16,12 @@ namespace pririvia
 
 		private IntPtr label;
 
-		private readonly kwkuw.tsysh info;
+		private readonly BCryptNative.SafeHGlobalHandle info;
 
 		public bkgpv(HashingAlgorithmId hashAlgorithm, byte[] labelData)
 		{
 			algorithmName = Marshal.StringToHGlobalUni(hashAlgorithm.ToString());
-			kwkuw.OaepPaddingInfo padding = new kwkuw.OaepPaddingInfo();
+			BCryptNative.OaepPaddingInfo padding = new BCryptNative.OaepPaddingInfo();
 			padding.AlgorithmId = algorithmName;
 			if (labelData != null && labelData.Length != 0)
 			{
@@ -30,11 +30,11 @@ namespace pririvia
 				padding.Label = label;
 				padding.LabelLength = labelData.Length;
 			}
-			info = new kwkuw.tsysh(Marshal.AllocHGlobal(Marshal.SizeOf(typeof(kwkuw.OaepPaddingInfo))));
+			info = new BCryptNative.SafeHGlobalHandle(Marshal.AllocHGlobal(Marshal.SizeOf(typeof(BCryptNative.OaepPaddingInfo))));
 			Marshal.StructureToPtr(padding, info.DangerousGetHandle(), false);
 		}
 
-		public static explicit operator kwkuw.tsysh(bkgpv value)
+		public static explicit operator BCryptNative.SafeHGlobalHandle(bkgpv value)
 		{
 			return value.info;
 		}

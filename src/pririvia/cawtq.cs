@@ -80,7 +80,7 @@ namespace pririvia
             int keySize = parameters.P.Length;
 
             // key blob length
-            int size = global::System.Runtime.InteropServices.Marshal.SizeOf(typeof(global::pririvia.kwkuw.uonuj)) +
+            int size = global::System.Runtime.InteropServices.Marshal.SizeOf(typeof(global::pririvia.BCryptNative.DsaKeyBlobV2)) +
                 ((parameters.Seed != null && parameters.Counter > 0) ? parameters.Seed.Length : groupSize) + // dwSeedLength
                 groupSize + // Q
                 parameters.P.Length +
@@ -103,7 +103,7 @@ namespace pririvia
             // key size
             writer.getrk(keySize);
 
-            global::pririvia.kwkuw.zugki hashAlgorithm = global::pririvia.fhhzj.fdnxg(groupSize);
+            global::pririvia.BCryptNative.zugki hashAlgorithm = global::pririvia.fhhzj.fdnxg(groupSize);
 
             writer.getrk((int)hashAlgorithm);
             writer.getrk(1);

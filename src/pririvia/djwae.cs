@@ -87,7 +87,7 @@ return zoozl.ujuae<Socket> (zoozl.nzpfb<zvoxc, snefs<Socket>> (GetSocketProvider
 snefs<zvoxc> GetSocketProviders () {
 zvoxc provider = lowerLayer as zvoxc;
 if (provider != null) {
-return iengl.fjyaq<zvoxc> (provider);
+return SafeAccessorFactory.fjyaq<zvoxc> (provider);
 }
 return snefs<zvoxc>.mxgcc;
 }
@@ -100,14 +100,14 @@ return upperAvailableSource.oqxwy (xmkba.ubzfb);
 snefs<vmgjl> CreateLowerAvailableSource () {
 vmgjl source = lowerLayer as vmgjl;
 if (source != null) {
-return iengl.fjyaq<vmgjl> (source);
+return SafeAccessorFactory.fjyaq<vmgjl> (source);
 }
 return snefs<vmgjl>.mxgcc;
 }
 snefs<vmgjl> CreateUpperAvailableSource () {
 vmgjl source = receiver as vmgjl;
 if (source != null) {
-return iengl.fjyaq<vmgjl> (source);
+return SafeAccessorFactory.fjyaq<vmgjl> (source);
 }
 return snefs<vmgjl>.mxgcc;
 }

@@ -117,8 +117,8 @@ namespace pririvia
 						qlomz opened = new qlomz(name.sezcp.gnuwl);
 						if (name.pdkbt == iavjk.nyobj)
 						{
-							byte[] curve = Encoding.Unicode.GetBytes(kwkuw.CurveCurve25519 + "\0");
-							kwkuw.bvucq(kwkuw.BCryptSetProperty((kwkuw.tzcwr)opened, kwkuw.EccCurveNameProperty, curve, curve.Length, 0));
+							byte[] curve = Encoding.Unicode.GetBytes(BCryptNative.CurveCurve25519 + "\0");
+							BCryptNative.bvucq(BCryptNative.BCryptSetProperty((BCryptNative.SafeAlgorithmHandle)opened, BCryptNative.EccCurveNameProperty, curve, curve.Length, 0));
 						}
 						provider = opened;
 					}
@@ -183,7 +183,7 @@ namespace pririvia
 				if (!dhDescriptors.TryGetValue(modulusLength, out descriptor))
 				{
 					lafhq dhName = new lafhq(algorithmName, qweuo.None, yrpfu.socss, AsymmetricKeyAlgorithmId.DiffieHellman);
-					descriptor = new ejjws(dhName, new KeyFormat(new orzbz(modulusLength, modulusLength), new zvzkc(), kwkuw.DhPrivateBlob, kwkuw.DhPublicBlob));
+					descriptor = new ejjws(dhName, new KeyFormat(new orzbz(modulusLength, modulusLength), new zvzkc(), BCryptNative.DhPrivateBlob, BCryptNative.DhPublicBlob));
 					dhDescriptors.Add(modulusLength, descriptor);
 				}
 				return descriptor;
@@ -207,16 +207,16 @@ namespace pririvia
 				orzbz sizes;
 				if (name == iavjk.nyobj)
 				{
-					tag = new yrpfu(kwkuw.AlgEcdh);
+					tag = new yrpfu(BCryptNative.AlgEcdh);
 					sizes = new orzbz(keySize, 255);
 				}
 				else
 				{
-					tag = new yrpfu(((algorithm == AsymmetricKeyAlgorithmId.ECDH) ? kwkuw.AlgEcdh : kwkuw.AlgEcdsa) + "_P" + keySize);
+					tag = new yrpfu(((algorithm == AsymmetricKeyAlgorithmId.ECDH) ? BCryptNative.AlgEcdh : BCryptNative.AlgEcdsa) + "_P" + keySize);
 					sizes = new orzbz(keySize, keySize);
 				}
 				lafhq ecName = new lafhq(name, type, tag, algorithm);
-				return new ejjws(ecName, new KeyFormat(sizes, new csqxu(ecName, sizes), kwkuw.EccPrivateBlob, kwkuw.EccPublicBlob));
+				return new ejjws(ecName, new KeyFormat(sizes, new csqxu(ecName, sizes), BCryptNative.EccPrivateBlob, BCryptNative.EccPublicBlob));
 			}
 
 			switch (algorithmName)
@@ -224,8 +224,8 @@ namespace pririvia
 			case iavjk.wxpwn:
 			case iavjk.ignqq:
 			case iavjk.kjwid:
-				lafhq mlDsaName = new lafhq(algorithmName, qweuo.None, new yrpfu(kwkuw.AlgMlDsa), AsymmetricKeyAlgorithmId.MLDsa);
-				return new ejjws(mlDsaName, new KeyFormat(new orzbz(eodht.vusfp(algorithmName), eodht.vusfp(algorithmName)), null, kwkuw.PqDsaPrivateBlob, kwkuw.PqDsaPublicBlob));
+				lafhq mlDsaName = new lafhq(algorithmName, qweuo.None, new yrpfu(BCryptNative.AlgMlDsa), AsymmetricKeyAlgorithmId.MLDsa);
+				return new ejjws(mlDsaName, new KeyFormat(new orzbz(eodht.vusfp(algorithmName), eodht.vusfp(algorithmName)), null, BCryptNative.PqDsaPrivateBlob, BCryptNative.PqDsaPublicBlob));
 			default:
 				return null;
 			}

@@ -33,7 +33,7 @@ namespace pririvia
 
             byte[] buffer = new byte[4];
             int size = 0;
-            global::pririvia.kwkuw.bvucq(global::pririvia.kwkuw.BCryptGetProperty(
+            global::pririvia.BCryptNative.bvucq(global::pririvia.BCryptNative.BCryptGetProperty(
                 handle,
                 propertyName,
                 buffer,
@@ -43,36 +43,36 @@ namespace pririvia
             return System.BitConverter.ToInt32(buffer, 0);
         }
 
-        public static global::pririvia.kwkuw.wzzsu cjvpt(
+        public static global::pririvia.BCryptNative.wzzsu cjvpt(
             global::pririvia.qlomz algorithmHandle)
         {
-            return global::pririvia.fhhzj.QueryProperty<global::pririvia.kwkuw.wzzsu>("AuthTagLength", algorithmHandle);
+            return global::pririvia.fhhzj.QueryProperty<global::pririvia.BCryptNative.wzzsu>("AuthTagLength", algorithmHandle);
         }
 
         public static global::System.Security.Cryptography.KeySizes[] ksqea(
             global::pririvia.qlomz algorithmHandle)
         {
-            global::pririvia.kwkuw.wzzsu keyLengths = global::pririvia.fhhzj.QueryProperty<global::pririvia.kwkuw.wzzsu>("KeyLengths", algorithmHandle);
+            global::pririvia.BCryptNative.wzzsu keyLengths = global::pririvia.fhhzj.QueryProperty<global::pririvia.BCryptNative.wzzsu>("KeyLengths", algorithmHandle);
             return new global::System.Security.Cryptography.KeySizes[] { global::pririvia.fhhzj.ycvkv(keyLengths) };
         }
 
         public static global::System.Security.Cryptography.KeySizes ycvkv(
-            global::pririvia.kwkuw.wzzsu keyLengths)
+            global::pririvia.BCryptNative.wzzsu keyLengths)
         {
             return new global::System.Security.Cryptography.KeySizes(keyLengths.tkevs, keyLengths.xjwuc, keyLengths.hqgtt);
         }
 
-        public static global::pririvia.kwkuw.zugki fdnxg(
+        public static global::pririvia.BCryptNative.zugki fdnxg(
             int hashSize)
         {
             switch (hashSize)
             {
                 case global::pririvia.fhhzj.itmwa:
-                    return global::pririvia.kwkuw.zugki.aujgc;
+                    return global::pririvia.BCryptNative.zugki.aujgc;
                 case global::pririvia.fhhzj.kinpl:
-                    return global::pririvia.kwkuw.zugki.crvnp;
+                    return global::pririvia.BCryptNative.zugki.crvnp;
                 case global::pririvia.fhhzj.rgpdp:
-                    return global::pririvia.kwkuw.zugki.orowd;
+                    return global::pririvia.BCryptNative.zugki.orowd;
             }
             throw new global::System.ArgumentOutOfRangeException("hashSize");
         }
@@ -95,7 +95,7 @@ namespace pririvia
         /// Gets native memory buffer for retrieving the data required for CNG operations on the hash.
         /// </summary>
         /// <param name="hashAlgorithmHandle">Hash algorithm handle.</param>
-        public static global::System.Tuple<global::pririvia.kwkuw.tsysh, int> guyot(
+        public static global::System.Tuple<global::pririvia.BCryptNative.SafeHGlobalHandle, int> guyot(
             global::pririvia.qlomz hashAlgorithmHandle)
         {
             if (!global::pririvia.ArgumentChecks.aexsr && !global::pririvia.ArgumentChecks.syhcw)
@@ -107,8 +107,8 @@ namespace pririvia
             int objectLength = global::pririvia.fhhzj.aqcqz("ObjectLength", hashAlgorithmHandle);
 
             // hash memory for the opened hash algorithm
-            return global::System.Tuple.Create<global::pririvia.kwkuw.tsysh, int>(
-                new global::pririvia.kwkuw.tsysh(global::System.Runtime.InteropServices.Marshal.AllocHGlobal(objectLength)),
+            return global::System.Tuple.Create<global::pririvia.BCryptNative.SafeHGlobalHandle, int>(
+                new global::pririvia.BCryptNative.SafeHGlobalHandle(global::System.Runtime.InteropServices.Marshal.AllocHGlobal(objectLength)),
                 objectLength);
         }
 
@@ -134,11 +134,11 @@ namespace pririvia
             global::System.Type type = typeof(TR);
             int size = global::System.Runtime.InteropServices.Marshal.SizeOf(type);
 
-            using (global::pririvia.kwkuw.tsysh buffer = new global::pririvia.kwkuw.tsysh(global::System.Runtime.InteropServices.Marshal.AllocHGlobal(size)))
+            using (global::pririvia.BCryptNative.SafeHGlobalHandle buffer = new global::pririvia.BCryptNative.SafeHGlobalHandle(global::System.Runtime.InteropServices.Marshal.AllocHGlobal(size)))
             {
                 int resultLength = 0;
 
-                global::pririvia.kwkuw.bvucq(global::pririvia.kwkuw.BCryptGetProperty(
+                global::pririvia.BCryptNative.bvucq(global::pririvia.BCryptNative.BCryptGetProperty(
                     handle,
                     propertyName,
                     buffer.DangerousGetHandle(),
@@ -253,6 +253,6 @@ namespace pririvia
             return key;
         }
 
-        public static global::pririvia.kwkuw.tsysh lvkas = new global::pririvia.kwkuw.tsysh(global::System.IntPtr.Zero);
+        public static global::pririvia.BCryptNative.SafeHGlobalHandle lvkas = new global::pririvia.BCryptNative.SafeHGlobalHandle(global::System.IntPtr.Zero);
     }
 }

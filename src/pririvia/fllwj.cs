@@ -47,7 +47,7 @@ namespace pririvia
 			}
 			try
 			{
-				using (qlomz provider = new qlomz(kwkuw.AlgDh))
+				using (qlomz provider = new qlomz(BCryptNative.AlgDh))
 				{
 					return fhhzj.ksqea(provider)[0];
 				}

@@ -17,10 +17,10 @@ namespace pririvia
 		public hawzm(SignatureHashAlgorithm hashAlgorithm, int saltLength)
 		{
 			algorithmName = Marshal.StringToHGlobalUni(bkgpv.GetCngHashName(hashAlgorithm));
-			kwkuw.PssPaddingInfo padding = new kwkuw.PssPaddingInfo();
+			BCryptNative.PssPaddingInfo padding = new BCryptNative.PssPaddingInfo();
 			padding.AlgorithmId = algorithmName;
 			padding.SaltLength = saltLength;
-			info = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(kwkuw.PssPaddingInfo)));
+			info = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(BCryptNative.PssPaddingInfo)));
 			Marshal.StructureToPtr(padding, info, false);
 		}
 

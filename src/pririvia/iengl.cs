@@ -3,7 +3,7 @@ namespace pririvia
 	/// <summary>
 	/// Makes option values.
 	/// </summary>
-	internal static class iengl
+	internal static class SafeAccessorFactory
 	{
 		/// <summary>
 		/// Returns an option that holds the value.

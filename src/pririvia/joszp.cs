@@ -86,7 +86,7 @@ namespace pririvia
             int pLength = parameters.P.Length;
 
             // key blob length
-            int size = global::System.Runtime.InteropServices.Marshal.SizeOf(typeof(global::pririvia.kwkuw.uhcor)) +
+            int size = global::System.Runtime.InteropServices.Marshal.SizeOf(typeof(global::pririvia.BCryptNative.DsaKeyBlob)) +
                 parameters.P.Length +
                 parameters.G.Length +
                 pLength;

@@ -39,7 +39,7 @@ namespace pririvia
 
 		public override PublicKeyInfo envjc()
 		{
-			byte[] key = fhhzj.phwvp(kwkuw.PqDsaPublicMagic, parameterSet, zqdaj());
+			byte[] key = fhhzj.phwvp(BCryptNative.PqDsaPublicMagic, parameterSet, zqdaj());
 			return new PublicKeyInfo(AlgorithmIdentifier.FromAlgorithmName(nxkel), key);
 		}
 
@@ -50,7 +50,7 @@ namespace pririvia
 			{
 				njaln();
 			}
-			qhzxc(fhhzj.srvtm(kwkuw.PqDsaPublicMagic, parameterSet, publicKey.ToBytes()));
+			qhzxc(fhhzj.srvtm(BCryptNative.PqDsaPublicMagic, parameterSet, publicKey.ToBytes()));
 		}
 
 		public override void prcgj(PrivateKeyInfo privateKey)
@@ -58,25 +58,25 @@ namespace pririvia
 			byte[] seed = privateKey.GetPrivateSeed();
 			if (seed != null)
 			{
-				vpdee(fhhzj.srvtm(kwkuw.PqDsaPrivateSeedMagic, parameterSet, seed), kwkuw.PqDsaPrivateSeedBlob);
+				vpdee(fhhzj.srvtm(BCryptNative.PqDsaPrivateSeedMagic, parameterSet, seed), BCryptNative.PqDsaPrivateSeedBlob);
 			}
 			else
 			{
-				vpdee(fhhzj.srvtm(kwkuw.PqDsaPrivateMagic, parameterSet, privateKey.GetRawPrivateKey()), kwkuw.PqDsaPrivateBlob);
+				vpdee(fhhzj.srvtm(BCryptNative.PqDsaPrivateMagic, parameterSet, privateKey.GetRawPrivateKey()), BCryptNative.PqDsaPrivateBlob);
 			}
 		}
 
 		public override PrivateKeyInfo xdjto(bool exportable)
 		{
-			byte[] seed = fhhzj.phwvp(kwkuw.PqDsaPrivateSeedMagic, parameterSet, vwlju(kwkuw.PqDsaPrivateSeedBlob));
-			byte[] expandedKey = fhhzj.phwvp(kwkuw.PqDsaPrivateMagic, parameterSet, vwlju(kwkuw.PqDsaPrivateBlob));
+			byte[] seed = fhhzj.phwvp(BCryptNative.PqDsaPrivateSeedMagic, parameterSet, vwlju(BCryptNative.PqDsaPrivateSeedBlob));
+			byte[] expandedKey = fhhzj.phwvp(BCryptNative.PqDsaPrivateMagic, parameterSet, vwlju(BCryptNative.PqDsaPrivateBlob));
 			return new PrivateKeyInfo(new MlDsaPrivateKey(nxkel, seed, expandedKey), envjc().ToBytes(), AlgorithmIdentifier.FromAlgorithmName(nxkel));
 		}
 
-		protected override void aomid(kwkuw.pvpis keyHandle, object options)
+		protected override void aomid(BCryptNative.SafeKeyHandle keyHandle, object options)
 		{
 			byte[] value = Encoding.Unicode.GetBytes(parameterSet + "\0");
-			kwkuw.bvucq(kwkuw.BCryptSetProperty(keyHandle, kwkuw.ParameterSetNameProperty, value, value.Length, 0));
+			BCryptNative.bvucq(BCryptNative.BCryptSetProperty(keyHandle, BCryptNative.ParameterSetNameProperty, value, value.Length, 0));
 		}
 	}
 }

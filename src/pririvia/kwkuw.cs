@@ -8,9 +8,9 @@ using System.Runtime.ConstrainedExecution;
 namespace pririvia
 {
 [SuppressUnmanagedCodeSecurityAttribute]
-internal class kwkuw
+internal class BCryptNative
 {
-public enum bxcvw: int
+public enum KdfBufferType: int
 {
 yslfm = 0,
 wxtir = 1,
@@ -56,7 +56,7 @@ public enum DsaFipsVersion: int
 Fips1862 = 0,
 Fips1863 = 0x1,
 }
-public struct ykohk
+public struct DhParameterHeader
 {
 public int Length;
 public uint Magic;
@@ -65,10 +65,10 @@ public int KeyLength;
 public struct BCryptBuffer
 {
 public int BufferLength;
-public bxcvw BufferType;
+public KdfBufferType BufferType;
 public nint Buffer;
 }
-public struct uonuj
+public struct DsaKeyBlobV2
 {
 public int Magic;
 public int KeyLength;
@@ -218,7 +218,7 @@ public const int KeySizeIncrement = 0x40;
 public static extern uint BCryptDestroyKey(nint keyHandle);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptOpenAlgorithmProvider", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptOpenAlgorithmProvider(
-[Out]out tzcwr algorihtmHandle,
+[Out]out SafeAlgorithmHandle algorihtmHandle,
 [MarshalAs(UnmanagedType.LPWStr)]string algId,
 [MarshalAs(UnmanagedType.LPWStr)]string implementation,
 [In]uint flags);
@@ -226,12 +226,12 @@ public static extern uint BCryptOpenAlgorithmProvider(
 public static extern uint BCryptCloseAlgorithmProvider(nint hAlgorithm, int flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptFinalizeKeyPair", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptFinalizeKeyPair(
-[In]pvpis keyHandle,
+[In]SafeKeyHandle keyHandle,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptExportKey", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptExportKey(
-[In]pvpis keyHandle,
-[In]pvpis exportKeyHandle,
+[In]SafeKeyHandle keyHandle,
+[In]SafeKeyHandle exportKeyHandle,
 [In][MarshalAs(UnmanagedType.LPWStr)]string blobType,
 [Out][MarshalAs(UnmanagedType.LPArray)]byte[] output,
 [In]uint outputCount,
@@ -239,10 +239,10 @@ public static extern uint BCryptExportKey(
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptImportKey", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptImportKey(
-[In]tzcwr algHandle,
-[In]pvpis providerImportedKeyHandle,
+[In]SafeAlgorithmHandle algHandle,
+[In]SafeKeyHandle providerImportedKeyHandle,
 [In][MarshalAs(UnmanagedType.LPWStr)]string blobType,
-[Out]out pvpis importedKeyHandle,
+[Out]out SafeKeyHandle importedKeyHandle,
 [In]byte[] importedKeyBytes,
 [In]int importedKeyBytesSize,
 [In]byte[] inputKeyBytes,
@@ -250,16 +250,16 @@ public static extern uint BCryptImportKey(
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptImportKeyPair", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptImportKeyPair(
-[In]tzcwr algorithmHandle,
-[In]pvpis importKeyHandle,
+[In]SafeAlgorithmHandle algorithmHandle,
+[In]SafeKeyHandle importKeyHandle,
 [In][MarshalAs(UnmanagedType.LPWStr)]string blobType,
-[Out]out pvpis keyHandle,
+[Out]out SafeKeyHandle keyHandle,
 [In]byte[] input,
 [In]int inputSize,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptEncapsulate", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptEncapsulate(
-pvpis hKey,
+SafeKeyHandle hKey,
 [Out][MarshalAs(UnmanagedType.LPArray)]byte[] pbSecretKey,
 int cbSecretKey,
 out int pcbSecretKey,
@@ -269,7 +269,7 @@ out int pcbCipherText,
 uint dwFlags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptDecapsulate", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptDecapsulate(
-pvpis hKey,
+SafeKeyHandle hKey,
 [In][MarshalAs(UnmanagedType.LPArray)]byte[] pbCipherText,
 int cbCipherText,
 [Out][MarshalAs(UnmanagedType.LPArray)]byte[] pbSecretKey,
@@ -278,52 +278,52 @@ out int pcbSecretKey,
 uint dwFlags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptSecretAgreement", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptSecretAgreement(
-[In]pvpis privateKeyHandle,
-[In]pvpis publicKeyHandle,
-[Out]out sduar secretHandle,
+[In]SafeKeyHandle privateKeyHandle,
+[In]SafeKeyHandle publicKeyHandle,
+[Out]out SafeSecretHandle secretHandle,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptDestroySecret", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptDestroySecret(nint secretHandle);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptDeriveKey", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptDeriveKey(
-[In]sduar sharedSecret,
+[In]SafeSecretHandle sharedSecret,
 [In][MarshalAs(UnmanagedType.LPWStr)]string keyDerivationFunction,
-[In]ref mrkpk kdfParameters,
+[In]ref BCryptBufferDesc kdfParameters,
 [Out][MarshalAs(UnmanagedType.LPArray)]byte[] derivedKey,
 [In]uint derivedKeySize,
 [Out]out uint resultSize,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptGenerateKeyPair", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptGenerateKeyPair(
-[In]tzcwr algorithmHandle,
-[Out]out pvpis keyHandle,
+[In]SafeAlgorithmHandle algorithmHandle,
+[Out]out SafeKeyHandle keyHandle,
 [In]int length,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptCreateHash", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptCreateHash(
-[In]tzcwr algorithmHandle,
-[Out]out mozcz hashHandle,
-[Out]tsysh hashObject,
+[In]SafeAlgorithmHandle algorithmHandle,
+[Out]out SafeHashHandle hashHandle,
+[Out]SafeHGlobalHandle hashObject,
 [In]int hashObjectSize,
 [In]byte[] secret,
 [In]int secretSize,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptHashData", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptHashData(
-[In]mozcz hashHandle,
+[In]SafeHashHandle hashHandle,
 [In]byte[] inputData,
 [In]int inputDataSize,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptDuplicateHash", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptDuplicateHash(
-[In]mozcz hashHandle,
-mozcz newHash,
-[In]tsysh hashObject,
+[In]SafeHashHandle hashHandle,
+SafeHashHandle newHash,
+[In]SafeHGlobalHandle hashObject,
 [In]int hashObjectSize,
 [In]uint dwFlags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptFinishHash", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptFinishHash(
-[In]mozcz hashHandle,
+[In]SafeHashHandle hashHandle,
 [In][Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)]byte[] outputData,
 [In]int outputDataSize,
 [In]uint flags);
@@ -347,7 +347,7 @@ ref int resultOutputDataSize,
 public static extern uint BCryptDestroyHash(nint hashHandle);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptSignHash", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptSignHash(
-pvpis hKey,
+SafeKeyHandle hKey,
 [In]nint paddingInfoPtr,
 byte[] inputBytes,
 int inputBytesSize,
@@ -357,7 +357,7 @@ int outputBytesSize,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptVerifySignature", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptVerifySignature(
-pvpis hKey,
+SafeKeyHandle hKey,
 [In]nint pPaddingInfo,
 byte[] hashBytes,
 int hashBytesSize,
@@ -373,10 +373,10 @@ BCryptHandle hObject,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptDecrypt", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptDecrypt(
-pvpis hKey,
+SafeKeyHandle hKey,
 byte[] input,
 int inputBytesSize,
-[In]tsysh paddingInfo,
+[In]SafeHGlobalHandle paddingInfo,
 byte[] IV,
 int IVSize,
 [Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 7)]byte[] output,
@@ -385,10 +385,10 @@ out int resultSize,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptDecrypt", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptDecrypt(
-pvpis hKey,
+SafeKeyHandle hKey,
 nint input,
 int inputBytesSize,
-[In]tsysh paddingInfo,
+[In]SafeHGlobalHandle paddingInfo,
 byte[] IV,
 int IVSize,
 [Out]nint output,
@@ -397,10 +397,10 @@ out int resultSize,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptEncrypt", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptEncrypt(
-pvpis hKey,
+SafeKeyHandle hKey,
 byte[] input,
 int inputBytesSize,
-[In]tsysh paddingInfo,
+[In]SafeHGlobalHandle paddingInfo,
 byte[] IV,
 int IVSize,
 [Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 7)]byte[] output,
@@ -409,10 +409,10 @@ out int resultSize,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptEncrypt", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptEncrypt(
-pvpis hKey,
+SafeKeyHandle hKey,
 nint input,
 int inputBytesSize,
-[In]tsysh paddingInfo,
+[In]SafeHGlobalHandle paddingInfo,
 byte[] IV,
 int IVSize,
 [Out]nint output,
@@ -421,7 +421,7 @@ out int resultSize,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptEncrypt", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptEncrypt(
-pvpis hKey,
+SafeKeyHandle hKey,
 nint input,
 int inputBytesSize,
 ref AuthenticatedCipherModeInfo paddingInfo,
@@ -433,7 +433,7 @@ out int resultSize,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptDecrypt", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptDecrypt(
-pvpis hKey,
+SafeKeyHandle hKey,
 nint input,
 int inputBytesSize,
 ref AuthenticatedCipherModeInfo paddingInfo,
@@ -445,9 +445,9 @@ out int resultSize,
 [In]uint flags);
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptGenerateSymmetricKey", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptGenerateSymmetricKey(
-[In]tzcwr algorithmHandle,
-[Out]out pvpis keyHandle,
-[Out]tsysh key,
+[In]SafeAlgorithmHandle algorithmHandle,
+[Out]out SafeKeyHandle keyHandle,
+[Out]SafeHGlobalHandle key,
 [In]int keySize,
 [In]byte[] secret,
 [In]int secretSize,
@@ -463,9 +463,9 @@ throw new CryptographicException(status == StatusAuthTagMismatch ? "Authenticati
 [SuppressUnmanagedCodeSecurity]
 public interface ICipher
 {
-uint Transform(pvpis keyHandle, nint input, int inputSize, tsysh paddingInfo, byte[] iv, int ivSize, nint output, int outputSize, out int resultSize, uint flags);
+uint Transform(SafeKeyHandle keyHandle, nint input, int inputSize, SafeHGlobalHandle paddingInfo, byte[] iv, int ivSize, nint output, int outputSize, out int resultSize, uint flags);
 }
-public delegate uint twkam(pvpis keyHandle, byte[] input, int inputBytesSize, [In] kwkuw.tsysh paddingInfo, byte[] IV, int IVSize, [Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 7)]byte[] output, [In]int outputSize, out int resultSize, [In]uint flags);
+public delegate uint twkam(SafeKeyHandle keyHandle, byte[] input, int inputBytesSize, [In] BCryptNative.SafeHGlobalHandle paddingInfo, byte[] IV, int IVSize, [Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 7)]byte[] output, [In]int outputSize, out int resultSize, [In]uint flags);
 [StructLayout(LayoutKind.Sequential)]
 public struct Pkcs1PaddingInfo
 {
@@ -489,16 +489,16 @@ public int Prime2Length;
 [SuppressUnmanagedCodeSecurity]
 public interface IAuthenticatedCipher
 {
-uint Transform(pvpis keyHandle, nint input, int inputSize, ref AuthenticatedCipherModeInfo modeInfo, byte[] iv, int ivSize, [Out]nint output, [In]int outputSize, out int resultSize, uint flags);
+uint Transform(SafeKeyHandle keyHandle, nint input, int inputSize, ref AuthenticatedCipherModeInfo modeInfo, byte[] iv, int ivSize, [Out]nint output, [In]int outputSize, out int resultSize, uint flags);
 }
-public struct mrkpk
+public struct BCryptBufferDesc
 {
 public uint Version;
 public int BufferCount;
 public nint Buffers;
 }
-public delegate uint CipherPointerFunc(pvpis hKey, nint input, int inputBytesSize, [In]tsysh paddingInfo, byte[] IV, int IVSize, [Out]nint output, [In]int outputSize, out int resultSize, [In]uint flags);
-public struct uhcor
+public delegate uint CipherPointerFunc(SafeKeyHandle hKey, nint input, int inputBytesSize, [In]SafeHGlobalHandle paddingInfo, byte[] IV, int IVSize, [Out]nint output, [In]int outputSize, out int resultSize, [In]uint flags);
+public struct DsaKeyBlob
 {
 public int Magic;
 public int KeyLength;
@@ -512,7 +512,7 @@ public int Magic;
 public int ParameterSetLength;
 public int KeyLength;
 }
-public struct xmgfd
+public struct KeyBlobHeader
 {
 public uint Magic;
 public int KeyLength;
@@ -534,7 +534,7 @@ public override bool IsInvalid
 }
 }
 [SecurityCritical]
-public sealed class tzcwr: BCryptHandle
+public sealed class SafeAlgorithmHandle: BCryptHandle
 {
 [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 [SecurityCritical]
@@ -545,7 +545,7 @@ return BCryptCloseAlgorithmProvider(handle, 0) == StatusSuccess;
 }
 }
 [SecurityCritical]
-public sealed class mozcz: BCryptHandle
+public sealed class SafeHashHandle: BCryptHandle
 {
 [SecurityCritical]
 [SuppressUnmanagedCodeSecurity]
@@ -556,7 +556,7 @@ return BCryptDestroyHash(handle) == StatusSuccess;
 }
 }
 [SecurityCritical]
-public sealed class sduar: BCryptHandle
+public sealed class SafeSecretHandle: BCryptHandle
 {
 [SuppressUnmanagedCodeSecurity]
 [SecurityCritical]
@@ -567,14 +567,14 @@ return BCryptDestroySecret(handle) == StatusSuccess;
 }
 }
 [SecurityCritical]
-public sealed class pvpis: BCryptHandle
+public sealed class SafeKeyHandle: BCryptHandle
 {
 nint keyObject;
-public pvpis()
+public SafeKeyHandle()
 {
 keyObject = IntPtr.Zero;
 }
-public void SetKeyObject(tsysh keyObjectHandle)
+public void SetKeyObject(SafeHGlobalHandle keyObjectHandle)
 {
 if (keyObjectHandle == null)
 {
@@ -602,13 +602,13 @@ return keyObject != IntPtr.Zero;
 }
 }
 [SecurityCritical]
-public sealed class tsysh: SafeHandleZeroOrMinusOneIsInvalid
+public sealed class SafeHGlobalHandle: SafeHandleZeroOrMinusOneIsInvalid
 {
-public tsysh(nint handle) : base(true)
+public SafeHGlobalHandle(nint handle) : base(true)
 {
 SetHandle(handle);
 }
-public tsysh(nint handle, bool ownsHandle): base(ownsHandle)
+public SafeHGlobalHandle(nint handle, bool ownsHandle): base(ownsHandle)
 {
 SetHandle(handle);
 }
@@ -644,7 +644,7 @@ EcdsaPrivateP521 = 0x36534345,
 [SecuritySafeCritical]
 public struct AuthenticatedEncryptor: IAuthenticatedCipher
 {
-public uint Transform(pvpis keyHandle, nint input, int inputSize, ref AuthenticatedCipherModeInfo modeInfo, byte[] iv, int ivSize, nint output, int outputSize, out int resultSize, uint flags)
+public uint Transform(SafeKeyHandle keyHandle, nint input, int inputSize, ref AuthenticatedCipherModeInfo modeInfo, byte[] iv, int ivSize, nint output, int outputSize, out int resultSize, uint flags)
 {
 return BCryptEncrypt(keyHandle, input, inputSize, ref modeInfo, iv, ivSize, output, outputSize, out resultSize, flags);
 }
@@ -652,7 +652,7 @@ return BCryptEncrypt(keyHandle, input, inputSize, ref modeInfo, iv, ivSize, outp
 [SecuritySafeCritical]
 public struct AuthenticatedDecryptor: IAuthenticatedCipher
 {
-public uint Transform(pvpis keyHandle, nint input, int inputSize, ref AuthenticatedCipherModeInfo modeInfo, byte[] iv, int ivSize, nint output, int outputSize, out int resultSize, uint flags)
+public uint Transform(SafeKeyHandle keyHandle, nint input, int inputSize, ref AuthenticatedCipherModeInfo modeInfo, byte[] iv, int ivSize, nint output, int outputSize, out int resultSize, uint flags)
 {
 return BCryptDecrypt(keyHandle, input, inputSize, ref modeInfo, iv, ivSize, output, outputSize, out resultSize, flags);
 }
@@ -660,7 +660,7 @@ return BCryptDecrypt(keyHandle, input, inputSize, ref modeInfo, iv, ivSize, outp
 [SecuritySafeCritical]
 public struct Encryptor: ICipher
 {
-public uint Transform(pvpis keyHandle, nint input, int inputSize, tsysh paddingInfo, byte[] iv, int ivSize, nint output, int outputSize, out int resultSize, uint flags)
+public uint Transform(SafeKeyHandle keyHandle, nint input, int inputSize, SafeHGlobalHandle paddingInfo, byte[] iv, int ivSize, nint output, int outputSize, out int resultSize, uint flags)
 {
 return BCryptEncrypt(keyHandle, input, inputSize, paddingInfo, iv, ivSize, output, outputSize, out resultSize, flags);
 }
@@ -668,7 +668,7 @@ return BCryptEncrypt(keyHandle, input, inputSize, paddingInfo, iv, ivSize, outpu
 [SecuritySafeCritical]
 public struct Decryptor: ICipher
 {
-public uint Transform(pvpis keyHandle, nint input, int inputSize, tsysh paddingInfo, byte[] iv, int ivSize, nint output, int outputSize, out int resultSize, uint flags)
+public uint Transform(SafeKeyHandle keyHandle, nint input, int inputSize, SafeHGlobalHandle paddingInfo, byte[] iv, int ivSize, nint output, int outputSize, out int resultSize, uint flags)
 {
 return BCryptDecrypt(keyHandle, input, inputSize, paddingInfo, iv, ivSize, output, outputSize, out resultSize, flags);
 }

@@ -18,9 +18,9 @@ namespace pririvia
 		{
 			string name = (hashAlgorithm == SignatureHashAlgorithm.MD5SHA1) ? null : bkgpv.GetCngHashName(hashAlgorithm);
 			algorithmName = (name != null) ? Marshal.StringToHGlobalUni(name) : IntPtr.Zero;
-			kwkuw.Pkcs1PaddingInfo padding = new kwkuw.Pkcs1PaddingInfo();
+			BCryptNative.Pkcs1PaddingInfo padding = new BCryptNative.Pkcs1PaddingInfo();
 			padding.AlgorithmId = algorithmName;
-			info = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(kwkuw.Pkcs1PaddingInfo)));
+			info = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(BCryptNative.Pkcs1PaddingInfo)));
 			Marshal.StructureToPtr(padding, info, false);
 		}
 

@@ -274,7 +274,7 @@ namespace pririvia
 			bool deferDecryptor = isServer && keyScheduleType == KeyScheduleType.HandshakeLimited;
 			bool deferEncryptor = !isServer && keyScheduleType == KeyScheduleType.HandshakeLimited;
 			rqadu previousSecrets = lastKeyScheduleResult.gjwzy;
-			return new otoyy(role, keyScheduleType, deferDecryptor ? snefs<oekgw>.mxgcc : iengl.fjyaq<oekgw>(decryptor), deferEncryptor ? snefs<bratk>.mxgcc : iengl.fjyaq<bratk>(encryptor), deferDecryptor ? iengl.fjyaq<oekgw>(decryptor) : snefs<oekgw>.mxgcc, deferEncryptor ? iengl.fjyaq<bratk>(encryptor) : snefs<bratk>.mxgcc, new rqadu(secret, clientSecret, serverSecret, previousSecrets.ypqon, previousSecrets.bqvvp), hashAlgorithm, cipherSuite, (snefs<jpvze>)(jpvze)null, lastKeyScheduleResult.mnvef.edwdb(new ulong?(0UL), new ulong?(0UL), default(ulong?)), sharedSecret).lzver();
+			return new otoyy(role, keyScheduleType, deferDecryptor ? snefs<oekgw>.mxgcc : SafeAccessorFactory.fjyaq<oekgw>(decryptor), deferEncryptor ? snefs<bratk>.mxgcc : SafeAccessorFactory.fjyaq<bratk>(encryptor), deferDecryptor ? SafeAccessorFactory.fjyaq<oekgw>(decryptor) : snefs<oekgw>.mxgcc, deferEncryptor ? SafeAccessorFactory.fjyaq<bratk>(encryptor) : snefs<bratk>.mxgcc, new rqadu(secret, clientSecret, serverSecret, previousSecrets.ypqon, previousSecrets.bqvvp), hashAlgorithm, cipherSuite, (snefs<jpvze>)(jpvze)null, lastKeyScheduleResult.mnvef.edwdb(new ulong?(0UL), new ulong?(0UL), default(ulong?)), sharedSecret).lzver();
 		}
 		
 		

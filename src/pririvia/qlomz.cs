@@ -10,14 +10,14 @@ namespace pririvia
 	[tjodl("windows")]
 	internal sealed class qlomz : IDisposable
 	{
-		private readonly kwkuw.tzcwr handle;
+		private readonly BCryptNative.SafeAlgorithmHandle handle;
 
 		public qlomz(string algorithm)
 		{
-			kwkuw.bvucq(kwkuw.BCryptOpenAlgorithmProvider(out handle, algorithm, null, 0));
+			BCryptNative.bvucq(BCryptNative.BCryptOpenAlgorithmProvider(out handle, algorithm, null, 0));
 		}
 
-		public static implicit operator kwkuw.tzcwr(qlomz value)
+		public static implicit operator BCryptNative.SafeAlgorithmHandle(qlomz value)
 		{
 			return (value != null) ? value.handle : null;
 		}

@@ -12,7 +12,7 @@ namespace pririvia
 		/// <summary>
 		/// A descriptor without buffers.
 		/// </summary>
-		public static readonly kwkuw.mrkpk mxmsi = new kwkuw.mrkpk();
+		public static readonly BCryptNative.BCryptBufferDesc mxmsi = new BCryptNative.BCryptBufferDesc();
 
 		private readonly IntPtr[] dataPointers;
 
@@ -24,14 +24,14 @@ namespace pririvia
 		{
 			count = parameters.Count;
 			dataPointers = new IntPtr[count];
-			int bufferSize = Marshal.SizeOf(typeof(kwkuw.BCryptBuffer));
+			int bufferSize = Marshal.SizeOf(typeof(BCryptNative.BCryptBuffer));
 			buffers = Marshal.AllocHGlobal(bufferSize * count);
 			for (int i = 0; i < count; i++)
 			{
 				ahvtg parameter = parameters[i];
 				dataPointers[i] = Marshal.AllocHGlobal(Math.Max(parameter.Data.Length, 1));
 				Marshal.Copy(parameter.Data, 0, dataPointers[i], parameter.Data.Length);
-				kwkuw.BCryptBuffer buffer = new kwkuw.BCryptBuffer();
+				BCryptNative.BCryptBuffer buffer = new BCryptNative.BCryptBuffer();
 				buffer.BufferLength = parameter.Data.Length;
 				buffer.BufferType = parameter.Type;
 				buffer.Buffer = dataPointers[i];
@@ -42,9 +42,9 @@ namespace pririvia
 		/// <summary>
 		/// Gets the descriptor of the buffers.
 		/// </summary>
-		public kwkuw.mrkpk ljguy()
+		public BCryptNative.BCryptBufferDesc ljguy()
 		{
-			kwkuw.mrkpk descriptor = new kwkuw.mrkpk();
+			BCryptNative.BCryptBufferDesc descriptor = new BCryptNative.BCryptBufferDesc();
 			descriptor.BufferCount = count;
 			descriptor.Buffers = buffers;
 			return descriptor;

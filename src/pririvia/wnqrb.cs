@@ -34,7 +34,7 @@ namespace pririvia
 					Num prime = new Num(parameters.P, true, true);
 					parameters.Y = Num.ModPow(new Num(parameters.G, true, true), new Num(parameters.X, true, true), prime).ToByteArray(true, true);
 				}
-				vpdee(zvzkc.bxxbk(parameters, true, true), kwkuw.DhPrivateBlob);
+				vpdee(zvzkc.bxxbk(parameters, true, true), BCryptNative.DhPrivateBlob);
 				return;
 			}
 			japou();
@@ -59,12 +59,12 @@ namespace pririvia
 			return awirq(otherPublicKey);
 		}
 
-		protected override void aomid(kwkuw.pvpis keyHandle, object options)
+		protected override void aomid(BCryptNative.SafeKeyHandle keyHandle, object options)
 		{
 			if (options is DiffieHellmanParameters)
 			{
 				byte[] blob = zvzkc.bxxbk((DiffieHellmanParameters)options, false, false);
-				kwkuw.bvucq(kwkuw.BCryptSetProperty(keyHandle, kwkuw.DhParametersProperty, blob, blob.Length, 0));
+				BCryptNative.bvucq(BCryptNative.BCryptSetProperty(keyHandle, BCryptNative.DhParametersProperty, blob, blob.Length, 0));
 			}
 		}
 

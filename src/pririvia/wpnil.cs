@@ -140,7 +140,7 @@ namespace pririvia
 		/// Exports a key blob of the given type; a private one needs the private key. The buffer
 		/// starts at sizeHint bytes and grows when NCrypt asks for more.
 		/// </summary>
-		protected byte[] vvvdo(bool publicPart, string blobType, kwkuw.mrkpk? parameters, int sizeHint)
+		protected byte[] vvvdo(bool publicPart, string blobType, BCryptNative.BCryptBufferDesc? parameters, int sizeHint)
 		{
 			gxiiz();
 			if (!publicPart && !isPrivateKey)
@@ -153,7 +153,7 @@ namespace pririvia
 			{
 				if (parameters.HasValue)
 				{
-					parameterList = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(kwkuw.mrkpk)));
+					parameterList = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(BCryptNative.BCryptBufferDesc)));
 					Marshal.StructureToPtr(parameters.Value, parameterList, false);
 				}
 
@@ -199,7 +199,7 @@ namespace pririvia
 			using (bzleg padding = CreatePadding(parameters))
 			{
 				IntPtr paddingPointer = (padding != null) ? padding.txhyh() : IntPtr.Zero;
-				int flags = (padding != null) ? (int)kwkuw.PadPqDsa : 0;
+				int flags = (padding != null) ? (int)BCryptNative.PadPqDsa : 0;
 				int size;
 				CheckStatus(NCryptSignHash(keyHandle, paddingPointer, data, data.Length, null, 0, out size, flags));
 				byte[] signature = new byte[size];
@@ -230,7 +230,7 @@ namespace pririvia
 			using (bzleg padding = CreatePadding(parameters))
 			{
 				IntPtr paddingPointer = (padding != null) ? padding.txhyh() : IntPtr.Zero;
-				int flags = (padding != null) ? (int)kwkuw.PadPqDsa : 0;
+				int flags = (padding != null) ? (int)BCryptNative.PadPqDsa : 0;
 				int status = NCryptVerifySignature(keyHandle, paddingPointer, data, data.Length, signature, signature.Length, flags);
 				if (status == StatusBadSignature || status == StatusInvalidParameter)
 				{

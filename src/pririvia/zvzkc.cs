@@ -175,8 +175,8 @@ namespace pririvia
             int length = parameters.P.Length;
 
             int size = isParameterBlob ?
-                global::System.Runtime.InteropServices.Marshal.SizeOf(typeof(global::pririvia.kwkuw.ykohk)) :
-                global::System.Runtime.InteropServices.Marshal.SizeOf(typeof(global::pririvia.kwkuw.xmgfd));
+                global::System.Runtime.InteropServices.Marshal.SizeOf(typeof(global::pririvia.BCryptNative.DhParameterHeader)) :
+                global::System.Runtime.InteropServices.Marshal.SizeOf(typeof(global::pririvia.BCryptNative.KeyBlobHeader));
 
             // P, G, Y, X
             size += length + length;

@@ -142,7 +142,7 @@ namespace Rebex.Net.Tls13
 			var pqParams = namedGroupParams.MlKemInfo;
 			if (pqParams == null)
 				throw new Tls13HandshakeException(UnsupportedGroup);
-			var kem = pririvia.iengl.bbten<PqKem>();
+			var kem = pririvia.SafeAccessorFactory.bbten<PqKem>();
 			if (connectionEnd == ConnectionEnd.Client)
 				kem = (pririvia.snefs<PqKem>)pririvia.ydzqe.npkws(pqParams.Id);
 			var publicKey = kem.HasValue ? (pririvia.tzply<byte>)kem.GetValue().xczov() : pririvia.tzply<byte>.Empty;
