@@ -8,7 +8,7 @@ using Rebex.Security.Cryptography;
 
 namespace pririvia
 {
-	internal abstract class rzgrt : IDisposable
+	internal abstract class AsymmetricKeyPair : IDisposable
 	{
 		[EarlyDisposable]
 		private pririvia.tzply<byte> publicKey;
@@ -21,9 +21,9 @@ namespace pririvia
 		private bool hasPrivateKey;
 		private bool isPostQuantum;
 
-		public abstract rzgrt siqcx(pririvia.tzply<byte> otherPartyPublicKey, NamedGroup p, ConnectionEnd connectionEnd);
+		public abstract AsymmetricKeyPair siqcx(pririvia.tzply<byte> otherPartyPublicKey, NamedGroup p, ConnectionEnd connectionEnd);
 
-		protected rzgrt(pririvia.tzply<byte> publicKey)
+		protected AsymmetricKeyPair(pririvia.tzply<byte> publicKey)
 		{
 			this.publicKey = publicKey;
 			algorithm = SafeAccessorFactory.bbten<AsymmetricKeyAlgorithm>();
@@ -115,7 +115,7 @@ namespace pririvia
 			disposed = true;
 		}
 
-		public virtual pririvia.tzply<byte> njwdx(rzgrt otherPartyKeys, NamedGroup namedGroup)
+		public virtual pririvia.tzply<byte> njwdx(AsymmetricKeyPair otherPartyKeys, NamedGroup namedGroup)
 		{
 			if (otherPartyKeys == null)
 				throw new ArgumentNullException("serverPrivatePublicKeyPair");
@@ -136,7 +136,7 @@ namespace pririvia
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				ThrowHelper.xfdoq(typeof(rzgrt));
+				ThrowHelper.xfdoq(typeof(AsymmetricKeyPair));
 		}
 	}
 }

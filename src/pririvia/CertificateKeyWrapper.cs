@@ -15,19 +15,19 @@ using Rebex.Security.Cryptography.Pkcs;
 
 namespace pririvia
 {
-	internal sealed class ftgjw : jltkn, ingjl, yjhbj, wmxlt, IDisposable
+	internal sealed class ftgjw : IAsymmetricKeyInternal, ISignerInternal, yjhbj, IKeyInfoProviderInternal, IDisposable
 	{
-		private readonly jltkn publicKeyAlgorithm;
+		private readonly IAsymmetricKeyInternal publicKeyAlgorithm;
 
 		private readonly AsymmetricKeyAlgorithmId algorithmId;
 
-		private readonly kmlnu privateKey;
+		private readonly AsymmetricKeyBase privateKey;
 
 		/// <summary>
 		/// Null until GetModernKey first succeeds, then reused for later calls and disposed with
 		/// the other keys.
 		/// </summary>
-		private jltkn modernKey;
+		private IAsymmetricKeyInternal modernKey;
 
 		private bool disposed;
 
@@ -37,7 +37,7 @@ namespace pririvia
 
 		public AsymmetricKeyAlgorithmId kukge => algorithmId;
 
-		public ftgjw(jltkn publicKeyAlgorithm, kmlnu privateKey)
+		public ftgjw(IAsymmetricKeyInternal publicKeyAlgorithm, AsymmetricKeyBase privateKey)
 		{
 			if (publicKeyAlgorithm == null)
 			{
@@ -73,7 +73,7 @@ namespace pririvia
 
 		byte[] yjhbj.qyobp(byte[] data, ucuop parameters)
 		{
-			kmlnu key = privateKey;
+			AsymmetricKeyBase key = privateKey;
 			// The copied key is used only for padding lofqj.ururl with a hash other than SHA1 on
 			// an njgja private key; for example, ururl with SHA256 goes to the copy, while ururl
 			// with SHA1 goes straight to the private key. If no copy can be made, or it lacks
@@ -89,19 +89,19 @@ namespace pririvia
 			return key.qyobp(data, parameters);
 		}
 
-		bool ingjl.obvtf(SignatureParameters parameters)
+		bool ISignerInternal.obvtf(SignatureParameters parameters)
 		{
 			return true;
 		}
 
-		byte[] ingjl.hgrdf(byte[] hash, SignatureParameters parameters)
+		byte[] ISignerInternal.hgrdf(byte[] hash, SignatureParameters parameters)
 		{
-			kmlnu key = privateKey;
+			AsymmetricKeyBase key = privateKey;
 			// Same fallback rule as decryption, but the only test is padding SignaturePadding.Pss on an
 			// njgja private key; the hash is not checked.
 			if (parameters.PaddingScheme == SignaturePadding.Pss && privateKey is njgja)
 			{
-				ingjl signer = GetModernKey() as ingjl;
+				ISignerInternal signer = GetModernKey() as ISignerInternal;
 				if (signer != null)
 				{
 					return signer.hgrdf(hash, parameters);
@@ -110,9 +110,9 @@ namespace pririvia
 			return key.hgrdf(hash, parameters);
 		}
 
-		bool ingjl.munri(byte[] hash, byte[] signature, SignatureParameters parameters)
+		bool ISignerInternal.munri(byte[] hash, byte[] signature, SignatureParameters parameters)
 		{
-			ingjl verifier = publicKeyAlgorithm as ingjl;
+			ISignerInternal verifier = publicKeyAlgorithm as ISignerInternal;
 			if (verifier == null)
 			{
 				throw new CryptographicException("Not supported for this key algorithm.");
@@ -120,9 +120,9 @@ namespace pririvia
 			return verifier.munri(hash, signature, parameters);
 		}
 
-		PublicKeyInfo wmxlt.envjc()
+		PublicKeyInfo IKeyInfoProviderInternal.envjc()
 		{
-			wmxlt keyInfoProvider = publicKeyAlgorithm as wmxlt;
+			IKeyInfoProviderInternal keyInfoProvider = publicKeyAlgorithm as IKeyInfoProviderInternal;
 			if (keyInfoProvider != null)
 			{
 				return keyInfoProvider.envjc();
@@ -130,12 +130,12 @@ namespace pririvia
 			throw new CryptographicException("Not supported for this key algorithm.");
 		}
 
-		PrivateKeyInfo wmxlt.xdjto(bool exportable)
+		PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool exportable)
 		{
 			return privateKey.xdjto(exportable);
 		}
 
-		System.Security.Cryptography.CspParameters wmxlt.vaxno()
+		System.Security.Cryptography.CspParameters IKeyInfoProviderInternal.vaxno()
 		{
 			return privateKey.vaxno();
 		}
@@ -146,9 +146,9 @@ namespace pririvia
 		/// any export failure. If aynaf.ppqoa finds no factory, it returns null without caching, so
 		/// the next call exports again.
 		/// </summary>
-		private jltkn GetModernKey()
+		private IAsymmetricKeyInternal GetModernKey()
 		{
-			jltkn key = modernKey;
+			IAsymmetricKeyInternal key = modernKey;
 			if (key == null && CryptoHelper.IsBCryptSupported)
 			{
 				PrivateKeyInfo keyInfo;
@@ -161,7 +161,7 @@ namespace pririvia
 				{
 					throw new CryptographicException("Unable to transfer private key to a modern provider.", innerException);
 				}
-				azvxa factory = aynaf.ppqoa(keyInfo.rpqxd());
+				IAsymmetricKeyAlgorithmAdapterInternal factory = aynaf.ppqoa(keyInfo.rpqxd());
 				if (factory == null)
 				{
 					return null;

@@ -25,35 +25,35 @@ namespace pririvia
     /// For RSA keys, operations the current implementation cannot handle are delegated to
     /// a provider the key is transferred to; otherwise the current public or private key implementation is used.
     /// </remarks>
-    internal sealed class ypnfr : jltkn, ingjl, yjhbj, wmxlt, IDisposable
+    internal sealed class ypnfr : IAsymmetricKeyInternal, ISignerInternal, yjhbj, IKeyInfoProviderInternal, IDisposable
     {
         // A public key.
-        private readonly jltkn publicKeyAlgorithm;
+        private readonly IAsymmetricKeyInternal publicKeyAlgorithm;
 
         // A key algorithm identifier.
         private readonly AsymmetricKeyAlgorithmId keyAlgorithmIdentifier;
 
         // A private key (optional).
-        private readonly kmlnu privateKeyAlgorithm;
+        private readonly AsymmetricKeyBase privateKeyAlgorithm;
 
         /// <summary>
         /// Cache for the public key provider built by GetPublicKeyAlgorithm. It holds either an
         /// RSAManaged copy or one from imujt.pbhdq.
         /// </summary>
-        private jltkn managedAlgorithm;
+        private IAsymmetricKeyInternal managedAlgorithm;
         /// <summary>
         /// Cache for the private key provider built by GetPrivateKeyAlgorithm, with the same two
         /// possible kinds as managedAlgorithm.
         /// </summary>
-        private jltkn systemAlgorithm;
+        private IAsymmetricKeyInternal systemAlgorithm;
         /// <summary>
         /// Cache for the legacy private key provider, used only for MD5SHA1 signing.
         /// </summary>
-        private jltkn systemAlgorithmLegacy;
+        private IAsymmetricKeyInternal systemAlgorithmLegacy;
         /// <summary>
         /// Cache for the legacy public key provider, used only for MD5SHA1 verification.
         /// </summary>
-        private jltkn systemAlgorithmLegacyPublic;
+        private IAsymmetricKeyInternal systemAlgorithmLegacyPublic;
         /// <summary>
         /// Makes repeated Dispose calls do nothing.
         /// </summary>
@@ -63,7 +63,7 @@ namespace pririvia
         /// The public key is required, but the private key may be null. In that case every private
         /// key operation throws through EnsurePrivateKey.
         /// </summary>
-        public ypnfr(jltkn publicKeyAlgorithm, kmlnu privateKeyAlgorithm)
+        public ypnfr(IAsymmetricKeyInternal publicKeyAlgorithm, AsymmetricKeyBase privateKeyAlgorithm)
         {
             CryptoHelper.RecordUnsafeAlgorithmUse("CertificateKeyAlgorithm");
             if (publicKeyAlgorithm == null)
@@ -133,9 +133,9 @@ namespace pririvia
         }
         #endregion
 
-        #region ingjl
-        bool ingjl.obvtf(SignatureParameters parameters) => true;
-        byte[] ingjl.hgrdf(byte[] hash, SignatureParameters parameters)
+        #region ISignerInternal
+        bool ISignerInternal.obvtf(SignatureParameters parameters) => true;
+        byte[] ISignerInternal.hgrdf(byte[] hash, SignatureParameters parameters)
         {
             EnsurePrivateKey();
 
@@ -151,13 +151,13 @@ namespace pririvia
         /// Verification resolves its provider like encryption does: broker first, then the wrapped
         /// public key.
         /// </summary>
-        bool ingjl.munri(byte[] hash, byte[] signature, SignatureParameters parameters)
+        bool ISignerInternal.munri(byte[] hash, byte[] signature, SignatureParameters parameters)
         {
             // prefer public key algorithm
             var provider = GetVerificationProvider(parameters);
             if (provider is null)
             {
-                provider = publicKeyAlgorithm as ingjl;
+                provider = publicKeyAlgorithm as ISignerInternal;
                 if (provider is null)
                     throw new CryptographicException(@"Not supported for this key algorithm.");
             }
@@ -166,22 +166,22 @@ namespace pririvia
         }
         #endregion
 
-        #region wmxlt
+        #region IKeyInfoProviderInternal
 
         /// <summary>
         /// Public key info is only ever taken from the wrapped public key, never from a cached
         /// provider.
         /// </summary>
-        Rebex.Security.Cryptography.Pkcs.PublicKeyInfo wmxlt.envjc()
+        Rebex.Security.Cryptography.Pkcs.PublicKeyInfo IKeyInfoProviderInternal.envjc()
         {
             // prefer public key algorithm
-            if (publicKeyAlgorithm is wmxlt pki)
+            if (publicKeyAlgorithm is IKeyInfoProviderInternal pki)
                 return pki.envjc();
 
             throw new CryptographicException(@"Not supported for this key algorithm.");
         }
 
-        Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo wmxlt.xdjto(bool allowUnsafeExport)
+        Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool allowUnsafeExport)
         {
             EnsurePrivateKey();
 
@@ -193,7 +193,7 @@ namespace pririvia
         /// <summary>
         /// CSP parameters come straight from the private key; this throws when there is none.
         /// </summary>
-        System.Security.Cryptography.CspParameters wmxlt.vaxno()
+        System.Security.Cryptography.CspParameters IKeyInfoProviderInternal.vaxno()
         {
             EnsurePrivateKey();
 
@@ -221,7 +221,7 @@ namespace pririvia
             return GetPrivateKeyAlgorithm(parameters) as yjhbj;
         }
 
-        private ingjl GetSigningProvider(SignatureParameters parameters)
+        private ISignerInternal GetSigningProvider(SignatureParameters parameters)
         {
             if (keyAlgorithmIdentifier != AsymmetricKeyAlgorithmId.Rsa)
                 return null;
@@ -236,10 +236,10 @@ namespace pririvia
             {
                 if (parameters.PaddingScheme != SignaturePadding.Pkcs1)
                     return null;
-                return GetLegacyPrivateKeyAlgorithm() as ingjl;
+                return GetLegacyPrivateKeyAlgorithm() as ISignerInternal;
             }
 
-            return GetPrivateKeyAlgorithm(parameters) as ingjl;
+            return GetPrivateKeyAlgorithm(parameters) as ISignerInternal;
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace pririvia
         /// the factory. A null factory yields null, which callers store, so the next call tries the
         /// transfer again.
         /// </summary>
-        private static jltkn TransferPrivateKey(kmlnu source, Func<string, azvxa> getFactory, string providerKind)
+        private static IAsymmetricKeyInternal TransferPrivateKey(AsymmetricKeyBase source, Func<string, IAsymmetricKeyAlgorithmAdapterInternal> getFactory, string providerKind)
         {
             PrivateKeyInfo pki;
             try
@@ -262,7 +262,7 @@ namespace pririvia
             }
 
             string cult = pki.rpqxd();
-            azvxa f = getFactory(cult);
+            IAsymmetricKeyAlgorithmAdapterInternal f = getFactory(cult);
             if (f is null)
             {
                 return null;
@@ -276,10 +276,10 @@ namespace pririvia
         /// disposes it and caches an RSAManaged copy. A third call without IsNotFipsApproved then returns that
         /// RSAManaged copy, because any cached value is reused.
         /// </summary>
-        private jltkn GetPrivateKeyAlgorithm(ISignatureParameters parameters)
+        private IAsymmetricKeyInternal GetPrivateKeyAlgorithm(ISignatureParameters parameters)
         {
             // fast path for repeated attempts to tranfer my private key
-            jltkn alg = systemAlgorithm;
+            IAsymmetricKeyInternal alg = systemAlgorithm;
 
             if (parameters.IsNotFipsApproved)
             {
@@ -309,9 +309,9 @@ namespace pririvia
         /// <summary>
         /// Transfers at most once per successful result. A null result is retried on the next call.
         /// </summary>
-        private jltkn GetLegacyPrivateKeyAlgorithm()
+        private IAsymmetricKeyInternal GetLegacyPrivateKeyAlgorithm()
         {
-            jltkn alg = systemAlgorithmLegacy;
+            IAsymmetricKeyInternal alg = systemAlgorithmLegacy;
 
             if (alg is null)
             {
@@ -326,23 +326,23 @@ namespace pririvia
         /// Returns null when the wrapped public key's own obvtf accepts the parameters. The MD5SHA1
         /// rule is the same one used for signing.
         /// </summary>
-        private ingjl GetVerificationProvider(SignatureParameters parameters)
+        private ISignerInternal GetVerificationProvider(SignatureParameters parameters)
         {
             if (keyAlgorithmIdentifier != AsymmetricKeyAlgorithmId.Rsa)
                 return null;
 
             // prefer public key algorithm capable of encode hash
-            if (publicKeyAlgorithm is ingjl pai && pai.obvtf(parameters))
+            if (publicKeyAlgorithm is ISignerInternal pai && pai.obvtf(parameters))
                 return null;
 
             if (parameters.HashAlgorithm == SignatureHashAlgorithm.MD5SHA1)
             {
                 if (parameters.PaddingScheme != SignaturePadding.Pkcs1)
                     return null;
-                return GetLegacyPublicKeyAlgorithm() as ingjl;
+                return GetLegacyPublicKeyAlgorithm() as ISignerInternal;
             }
 
-            return GetPublicKeyAlgorithm(parameters) as ingjl;
+            return GetPublicKeyAlgorithm(parameters) as ISignerInternal;
         }
 
         /// <summary>
@@ -366,17 +366,17 @@ namespace pririvia
         }
 
         /// <summary>
-        /// Unlike TransferPrivateKey, this also throws when the source does not implement wmxlt or
+        /// Unlike TransferPrivateKey, this also throws when the source does not implement IKeyInfoProviderInternal or
         /// returns no info, and the caught exception, if any, becomes the inner exception. The
         /// factory is chosen by ssqqg.
         /// </summary>
-        private static jltkn TransferPublicKey(jltkn source, Func<string, azvxa> getFactory, string providerKind)
+        private static IAsymmetricKeyInternal TransferPublicKey(IAsymmetricKeyInternal source, Func<string, IAsymmetricKeyAlgorithmAdapterInternal> getFactory, string providerKind)
         {
             PublicKeyInfo pki = null;
             Exception ex = null;
             try
             {
-                if (source is wmxlt pkpi)
+                if (source is IKeyInfoProviderInternal pkpi)
                 {
                     pki = pkpi.envjc();
                 }
@@ -392,7 +392,7 @@ namespace pririvia
             }
 
             string cult = pki.ssqqg();
-            azvxa f = getFactory(cult);
+            IAsymmetricKeyAlgorithmAdapterInternal f = getFactory(cult);
             if (f is null)
             {
                 return null;
@@ -405,10 +405,10 @@ namespace pririvia
         /// Mirrors GetPrivateKeyAlgorithm for the public key, including FIPS-only mode returning
         /// null and disposing a replaced cached provider.
         /// </summary>
-        private jltkn GetPublicKeyAlgorithm(ISignatureParameters parameters)
+        private IAsymmetricKeyInternal GetPublicKeyAlgorithm(ISignatureParameters parameters)
         {
             // fast path for repeated attempts to tranfer public key
-            jltkn alg = managedAlgorithm;
+            IAsymmetricKeyInternal alg = managedAlgorithm;
 
             if (parameters.IsNotFipsApproved)
             {
@@ -433,9 +433,9 @@ namespace pririvia
             return alg;
         }
 
-        private jltkn GetLegacyPublicKeyAlgorithm()
+        private IAsymmetricKeyInternal GetLegacyPublicKeyAlgorithm()
         {
-            jltkn alg = systemAlgorithmLegacyPublic;
+            IAsymmetricKeyInternal alg = systemAlgorithmLegacyPublic;
 
             if (alg is null)
             {

@@ -89,7 +89,7 @@ namespace pririvia
 				extensions.AddUnique(new yxgxg((jxaao<rooav>)serverName, nkpvi.ClientHello));
 			}
 			List<ihvgf> groups = new List<ihvgf>();
-			foreach (lruqj info in settings.xdtii)
+			foreach (TlsKeyShare info in settings.xdtii)
 			{
 				groups.Add(info.vjadx);
 			}
@@ -115,9 +115,9 @@ namespace pririvia
 			}
 			extensions.AddUnique(new xwuwx((jxaao<sfjwy>)versions.ToArray(), nkpvi.ClientHello));
 			List<KeyShareEntry> shares = new List<KeyShareEntry>();
-			foreach (icdfv share in channel.KeyShares)
+			foreach (PrivatePublicServerKeyPair share in channel.KeyShares)
 			{
-				shares.Add(new KeyShareEntry(share.qguky, share.wrtrm));
+				shares.Add(new KeyShareEntry(share.NamedGroup, share.wrtrm));
 			}
 			extensions.AddUnique(new KeyShareClientHelloExtension((jxaao<KeyShareEntry>)shares.ToArray(), nkpvi.ClientHello));
 			if (cookie.nfdht)

@@ -61,7 +61,7 @@ namespace pririvia
 				return tydyl.dnghv("ClientWaitForServerHelloState - ServerHello has no key_share.", lavsw.MissingExtension, null);
 			}
 			KeyShareEntry serverShare = pskOnly ? default(KeyShareEntry) : keyShareExtension.bxzeb().balyw<KeyShareServerHelloExtension>().ServerShare;
-			icdfv ownShare = pskOnly ? null : channel.KeyShares.Find(share => share.qguky == serverShare.Group);
+			PrivatePublicServerKeyPair ownShare = pskOnly ? null : channel.KeyShares.Find(share => share.NamedGroup == serverShare.Group);
 			if (!pskOnly && (ownShare == null || !channel.KeyPairs.IsOtherPartyKeyValid(kzcfd.txvgr, serverShare.Group, serverShare.KeyExchange)))
 			{
 				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello key_share is not of an offered group or is not valid.");
@@ -96,11 +96,11 @@ namespace pririvia
 			jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, psk, transcript);
 			if (pskOnly)
 			{
-				keys = channel.KeySchedule.tjtoq(early, transcript, snefs<icdfv>.mxgcc, null, suite);
+				keys = channel.KeySchedule.tjtoq(early, transcript, snefs<PrivatePublicServerKeyPair>.mxgcc, null, suite);
 			}
 			else
 			{
-				using (icdfv sharedKeys = ownShare.WithOtherPartyPublicKey(serverShare.KeyExchange, kzcfd.txvgr))
+				using (PrivatePublicServerKeyPair sharedKeys = ownShare.WithOtherPartyPublicKey(serverShare.KeyExchange, kzcfd.txvgr))
 				{
 					keys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, serverShare.Group, suite);
 				}
@@ -132,15 +132,15 @@ namespace pririvia
 			{
 				ihvgf group = keyShareExtension.bxzeb().balyw<KeyShareClientHelloRetryRequestExtension>().SelectedGroup;
 				bool offered = false;
-				foreach (lruqj info in channel.Settings.xdtii)
+				foreach (TlsKeyShare info in channel.Settings.xdtii)
 				{
 					offered |= info.vjadx == group;
 				}
-				if (!offered || channel.KeyShares.Exists(share => share.qguky == group))
+				if (!offered || channel.KeyShares.Exists(share => share.NamedGroup == group))
 				{
 					return tydyl.iwfdv("ClientWaitForServerHelloState - HelloRetryRequest asks for a group that was not offered or already has a key share.");
 				}
-				foreach (icdfv share in channel.KeyShares)
+				foreach (PrivatePublicServerKeyPair share in channel.KeyShares)
 				{
 					share.Dispose();
 				}

@@ -9,7 +9,7 @@ using pririvia;
 namespace pririvia
 {
     [SecuritySafeCritical]
-    internal abstract class myzat : IDisposable, jltkn
+    internal abstract class myzat : IDisposable, IAsymmetricKeyInternal
     {
         #region Configuration
 

@@ -362,7 +362,7 @@ namespace pririvia
 			}
 		}
 
-		internal static jltkn CreateKeyExchange(DiffieHellmanParameters parameters, fqokp implementation)
+		internal static IAsymmetricKeyInternal CreateKeyExchange(DiffieHellmanParameters parameters, fqokp implementation)
 		{
 			DiffieHellman kx = null;
 
@@ -423,7 +423,7 @@ namespace pririvia
 			{
 				// With fips true, CreateCngProvider throws instead of returning null, so the code
 				// that follows runs only without strict compliance.
-				jltkn test = CreateCngProvider(modulusLength, parameters, fips);
+				IAsymmetricKeyInternal test = CreateCngProvider(modulusLength, parameters, fips);
 				if (test != null)
 				{
 					return test;
@@ -552,7 +552,7 @@ namespace pririvia
 		/// <summary>
 		/// Tries creating platform code implementation.
 		/// </summary>
-		private static jltkn CreateCngProvider(int modulusLength, DiffieHellmanParameters parameters, bool exceptionIfFailed)
+		private static IAsymmetricKeyInternal CreateCngProvider(int modulusLength, DiffieHellmanParameters parameters, bool exceptionIfFailed)
 		{
 			// A null from fllwj.bipva means no provider for this size; fllwj.gexmg then decides
 			// which of the two messages is thrown.
@@ -588,9 +588,9 @@ namespace pririvia
 			return provider;
 		}
 
-		internal static DiffieHellmanParameters ExportParameters(jltkn key, bool includePrivateParameters)
+		internal static DiffieHellmanParameters ExportParameters(IAsymmetricKeyInternal key, bool includePrivateParameters)
 		{
-			// wnqrb is tested first, then DiffieHellman; any other jltkn throws.
+			// wnqrb is tested first, then DiffieHellman; any other IAsymmetricKeyInternal throws.
 			wnqrb provider = key as wnqrb;
 			if (provider != null)
 				return provider.uqmrp(includePrivateParameters);

@@ -1,4 +1,4 @@
-using PublicKeyInfo = pririvia.rzgrt;
+using PublicKeyInfo = pririvia.AsymmetricKeyPair;
 using KeyShareContext = pririvia.ihvgf;
 using KeyShareOptions = pririvia.kzcfd;
 using System;
@@ -6,11 +6,11 @@ using Rebex.Security.Cryptography;
 
 namespace pririvia
 {
-    internal class gskpv : PublicKeyInfo
+    internal class EcdsaParameterInfo : PublicKeyInfo
     {
         private readonly AsymmetricKeyAlgorithmId curveId;
 
-        public gskpv(
+        public EcdsaParameterInfo(
             AsymmetricKeyAlgorithmId curveId,
             pririvia.snefs<AsymmetricKeyAlgorithm> signKeyAlgorithm,
             pririvia.tzply<byte> rawPublicKey)
@@ -40,7 +40,7 @@ namespace pririvia
             if (newPublicKey.IsNull)
                 throw new ArgumentException("Invalid newPublicKey", "newPublicKey");
 
-            return new gskpv(curveId, jhkju, newPublicKey);
+            return new EcdsaParameterInfo(curveId, jhkju, newPublicKey);
         }
     }
 }

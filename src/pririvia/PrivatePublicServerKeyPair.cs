@@ -1,19 +1,19 @@
 using NamedGroup = pririvia.ihvgf;
 using ConnectionEnd = pririvia.kzcfd;
-using AsymmetricKeyPair = pririvia.rzgrt;
-using PrivatePublicServerKeyPair = pririvia.icdfv;
+using AsymmetricKeyPair = pririvia.AsymmetricKeyPair;
+using PrivatePublicServerKeyPair = pririvia.PrivatePublicServerKeyPair;
 using System;
 
 namespace pririvia
 {
-	internal class icdfv : IDisposable
+	internal class PrivatePublicServerKeyPair : IDisposable
 	{
 		private const string PublicPartOfTheKeysDoesNotMatchFormat = "The named group of the provided keys does not match the named group of this instance.";
 		private readonly AsymmetricKeyPair keyPair;
 		private readonly NamedGroup namedGroup;
 		private bool disposed;
 
-		public icdfv(AsymmetricKeyPair keyPair, NamedGroup namedGroup)
+		public PrivatePublicServerKeyPair(AsymmetricKeyPair keyPair, NamedGroup namedGroup)
 		{
 			this.keyPair = keyPair;
 			this.namedGroup = namedGroup;
@@ -29,7 +29,7 @@ namespace pririvia
 			}
 		}
 
-		public NamedGroup qguky
+		public NamedGroup NamedGroup
 		{
 			get
 			{
@@ -65,14 +65,14 @@ namespace pririvia
 
 		public PrivatePublicServerKeyPair WithOtherPartyPublicKey(pririvia.tzply<byte> otherPartyPublicKey, ConnectionEnd connectionEnd)
 		{
-			return new PrivatePublicServerKeyPair(keyPair.siqcx(otherPartyPublicKey, namedGroup, connectionEnd), qguky);
+			return new PrivatePublicServerKeyPair(keyPair.siqcx(otherPartyPublicKey, namedGroup, connectionEnd), NamedGroup);
 		}
 
 		public pririvia.tzply<byte> GetSharedSecret(PrivatePublicServerKeyPair privatePublicServerKeys)
 		{
 			if (privatePublicServerKeys == null)
 				throw new ArgumentNullException("privatePublicServerKeys");
-			if (namedGroup != privatePublicServerKeys.qguky)
+			if (namedGroup != privatePublicServerKeys.NamedGroup)
 				throw new ArgumentException(PublicPartOfTheKeysDoesNotMatchFormat, "privatePublicServerKeys");
 			return keyPair.njwdx(privatePublicServerKeys.qqrfb, namedGroup);
 		}

@@ -188,7 +188,7 @@ namespace pririvia
 		/// Enumerates all extensions of the handshake message from the server.
 		/// enumerates over (<see cref="encryptedExtensions"/>).
 		/// </summary>
-		public IEnumerable<icdfv> Extensions
+		public IEnumerable<PrivatePublicServerKeyPair> Extensions
 		{
 			get
 			{
@@ -278,7 +278,7 @@ namespace pririvia
 		/// Adds a new extension.
 		/// </summary>
 		/// <param name="extension"></param>
-		public void AddExtension(icdfv extension)
+		public void AddExtension(PrivatePublicServerKeyPair extension)
 		{
 			plpwc();
 			encryptedExtensions.xjijv(extension);
@@ -289,7 +289,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="type"></param>
 		/// <returns></returns>
-		public icdfv GetExtension(ihvgf type)
+		public PrivatePublicServerKeyPair GetExtension(ihvgf type)
 		{
 			plpwc();
 			return encryptedExtensions.okext(type);

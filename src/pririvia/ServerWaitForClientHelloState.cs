@@ -69,7 +69,7 @@ namespace pririvia
 			KeyShareEntry clientShare = default(KeyShareEntry);
 			bool shareFound = false;
 			snefs<ihvgf> retryGroup = snefs<ihvgf>.mxgcc;
-			foreach (lruqj info in settings.xdtii)
+			foreach (TlsKeyShare info in settings.xdtii)
 			{
 				foreach (KeyShareEntry share in clientShares)
 				{
@@ -220,12 +220,12 @@ namespace pririvia
 			}
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
 			extensions.AddUnique(new xwuwx((jxaao<sfjwy>)sfjwy.qwamk, nkpvi.ServerHello));
-			snefs<icdfv> sharedKeys = snefs<icdfv>.mxgcc;
+			snefs<PrivatePublicServerKeyPair> sharedKeys = snefs<PrivatePublicServerKeyPair>.mxgcc;
 			ihvgf? group = null;
 			if (clientShare.nfdht)
 			{
 				group = clientShare.bxzeb().Group;
-				icdfv own = channel.KeyPairs.Create(kzcfd.Server, clientShare.bxzeb().Group);
+				PrivatePublicServerKeyPair own = channel.KeyPairs.Create(kzcfd.Server, clientShare.bxzeb().Group);
 				channel.KeyShares.Add(own);
 				sharedKeys = own.WithOtherPartyPublicKey(clientShare.bxzeb().KeyExchange, kzcfd.botwi);
 				extensions.AddUnique(new KeyShareServerHelloExtension(new KeyShareEntry(clientShare.bxzeb().Group, sharedKeys.bxzeb().GetSharedSecret(own)), nkpvi.ServerHello));

@@ -611,7 +611,7 @@ namespace pririvia {
 			this.sessionState = new snefs<lbkas>(state);
 
 			TlsParameters.autro versions = this.parameters.hmfeh();
-			TlsParameters.mfviz groups = this.parameters.cnunh();
+			TlsParameters.MiscellaneousParameters groups = this.parameters.cnunh();
 
 			// throw an exception if there are no usable named groups
 			tzply<TlsNamedGroup> namedGroups = groups.siasy;

@@ -3,7 +3,7 @@ namespace pririvia
     /// <summary>
     /// Decoder.
     /// </summary>
-    internal class aynaf : global::pririvia.azvxa
+    internal class aynaf : global::pririvia.IAsymmetricKeyAlgorithmAdapterInternal
     {
         private readonly global::pririvia.ejjws keyFactory;
 
@@ -18,7 +18,7 @@ namespace pririvia
         /// <summary>
         /// Creates new instance of the decoder.
         /// </summary>
-        public static global::pririvia.azvxa ppqoa(
+        public static global::pririvia.IAsymmetricKeyAlgorithmAdapterInternal ppqoa(
             string algorithm)
         {
             if (global::pririvia.myzat.qkpyx(algorithm) == 0)
@@ -36,7 +36,7 @@ namespace pririvia
         /// <summary>
         /// Converts the object to JLtkn object.
         /// </summary>
-        global::pririvia.jltkn global::pririvia.azvxa.yotoz(global::Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo privateKeyInfo)
+        global::pririvia.IAsymmetricKeyInternal global::pririvia.IAsymmetricKeyAlgorithmAdapterInternal.yotoz(global::Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo privateKeyInfo)
         {
             myzat key = this.keyFactory.zathn();
             key.prcgj(privateKeyInfo);
@@ -46,7 +46,7 @@ namespace pririvia
         /// <summary>
         /// Converts the object to JLtkn object.
         /// </summary>
-        global::pririvia.jltkn global::pririvia.azvxa.jyscm(global::Rebex.Security.Cryptography.Pkcs.PublicKeyInfo publicKeyInfo)
+        global::pririvia.IAsymmetricKeyInternal global::pririvia.IAsymmetricKeyAlgorithmAdapterInternal.jyscm(global::Rebex.Security.Cryptography.Pkcs.PublicKeyInfo publicKeyInfo)
         {
             myzat key = this.keyFactory.zathn();
             key.ytdqz(publicKeyInfo);
@@ -56,7 +56,7 @@ namespace pririvia
         /// <summary>
         /// Creates empty JLtkn object.
         /// </summary>
-        global::pririvia.jltkn global::pririvia.azvxa.tizbt()
+        global::pririvia.IAsymmetricKeyInternal global::pririvia.IAsymmetricKeyAlgorithmAdapterInternal.tizbt()
         {
             myzat key = this.keyFactory.zathn();
             key.envjc();

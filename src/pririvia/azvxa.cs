@@ -3,10 +3,10 @@ using Rebex.Security.Cryptography.Pkcs;
 
 namespace pririvia
 {
-    internal interface azvxa
+    internal interface IAsymmetricKeyAlgorithmAdapterInternal
     {
-        jltkn tizbt();
-        jltkn yotoz(PrivateKeyInfo p0);
-        jltkn jyscm(PublicKeyInfo p0);
+        IAsymmetricKeyInternal tizbt();
+        IAsymmetricKeyInternal yotoz(PrivateKeyInfo p0);
+        IAsymmetricKeyInternal jyscm(PublicKeyInfo p0);
     }
 }

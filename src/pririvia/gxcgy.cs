@@ -12,10 +12,10 @@ namespace pririvia
         public const int qbacc = 80;
 
         private readonly kzcfd endpointRole;
-        private readonly icdfv hybridKeyPair;
+        private readonly PrivatePublicServerKeyPair hybridKeyPair;
         private bool disposed;
 
-        public gxcgy(kzcfd role, icdfv hybridPrivatePublicKeyPair) {
+        public gxcgy(kzcfd role, PrivatePublicServerKeyPair hybridPrivatePublicKeyPair) {
             if (hybridPrivatePublicKeyPair == null) {
                 throw new ArgumentNullException("hybridPrivatePublicKeyPair");
             }
@@ -27,11 +27,11 @@ namespace pririvia
         public ivwhy cymic(tzply<byte> peerKeyShare, KeyDerivationParameters parameters, out tzply<byte>? extraSecret) {
             ThrowIfDisposed();
             extraSecret = null;
-            ihvgf type = hybridKeyPair.qguky;
+            ihvgf type = hybridKeyPair.NamedGroup;
             if (type == ihvgf.vcnod || type == ihvgf.rjlln || type == ihvgf.bqlpa) {
                 sgkzn keyPair = (sgkzn)(object)hybridKeyPair.qqrfb;
                 byte[] classicalSecret = keyPair.jhkju.bxzeb().dilvg(keyPair.ghwyu.xfnjs.dtjxj());
-                if (hybridKeyPair.qguky == ihvgf.vcnod && ahynv.fxoyp((tzply<byte>)classicalSecret, (tzply<byte>)lmhsz.scxgm)) {
+                if (hybridKeyPair.NamedGroup == ihvgf.vcnod && ahynv.fxoyp((tzply<byte>)classicalSecret, (tzply<byte>)lmhsz.scxgm)) {
                     throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<xxazr>)new xxazr((siagx)(byte)2, (lavsw)(byte)47));
                 }
                 byte[] kemSecret;
@@ -41,7 +41,7 @@ namespace pririvia
                     kemSecret = keyPair.axdvu.bfufb.dtjxj();
                 }
                 tzply<byte> combinedSecret;
-                switch (hybridKeyPair.qguky)
+                switch (hybridKeyPair.NamedGroup)
                 {
                     case ihvgf.vcnod: combinedSecret = ArrayUtil.ncvgn(kemSecret).dbmed((tzply<byte>)classicalSecret); break;
                     case ihvgf.rjlln:

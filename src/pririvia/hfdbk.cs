@@ -4,7 +4,7 @@ namespace pririvia
 {
     internal interface hfdbk : IDisposable
     {
-        icdfv rvjjf(kzcfd p0, ihvgf p1);
+        PrivatePublicServerKeyPair rvjjf(kzcfd p0, ihvgf p1);
         bool cpkdd(kzcfd p0, ihvgf p1, tzply<byte> p2);
     }
 }

@@ -11,13 +11,13 @@ using Rebex.Security.Cryptography;
 namespace pririvia
 {
 	[tjodl("windows")]
-	internal class hiwya : azvxa
+	internal class hiwya : IAsymmetricKeyAlgorithmAdapterInternal
 	{
 		private hiwya()
 		{
 		}
 
-		public static azvxa mozzj(string algorithmName)
+		public static IAsymmetricKeyAlgorithmAdapterInternal mozzj(string algorithmName)
 		{
 			if (!AsymmetricKeyAlgorithmNames.TryParse(algorithmName, out AsymmetricKeyAlgorithmId algorithm, out int keySize))
 			{
@@ -36,7 +36,7 @@ namespace pririvia
 			return new hiwya();
 		}
 
-		public jltkn jyscm(Rebex.Security.Cryptography.Pkcs.PublicKeyInfo publicKey)
+		public IAsymmetricKeyInternal jyscm(Rebex.Security.Cryptography.Pkcs.PublicKeyInfo publicKey)
 		{
 			if (publicKey == null)
 			{
@@ -49,12 +49,12 @@ namespace pririvia
 			return njgja.ozwop(publicKey);
 		}
 
-		public jltkn tizbt()
+		public IAsymmetricKeyInternal tizbt()
 		{
 			throw new System.Security.Cryptography.CryptographicException("Only public keys are supported.");
 		}
 
-		public jltkn yotoz(Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo privateKey)
+		public IAsymmetricKeyInternal yotoz(Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo privateKey)
 		{
 			throw new System.Security.Cryptography.CryptographicException("Only public keys are supported.");
 		}

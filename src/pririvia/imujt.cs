@@ -10,12 +10,12 @@ namespace pririvia
 {
 	internal static class imujt
 	{
-		public static azvxa pbhdq(string algorithm)
+		public static IAsymmetricKeyAlgorithmAdapterInternal pbhdq(string algorithm)
 		{
 			return PlatformAsymmetricKeyAlgorithmAdapter.CreateOrNull(algorithm);
 		}
 
-		public static azvxa euszw(string algorithm)
+		public static IAsymmetricKeyAlgorithmAdapterInternal euszw(string algorithm)
 		{
 			return RSAManaged.biear(algorithm);
 		}

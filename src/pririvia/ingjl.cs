@@ -1,6 +1,6 @@
 namespace pririvia
 {
-    internal interface ingjl
+    internal interface ISignerInternal
     {
         bool obvtf(Rebex.Security.Cryptography.SignatureParameters p0);
         byte[] hgrdf(byte[] p0, Rebex.Security.Cryptography.SignatureParameters p1);

@@ -42,7 +42,7 @@ namespace pririvia
 		/// Contains all possible named groups to use.
 		/// </summary>
 		[ommug]
-		private tzply<lruqj> _namedGroupInfos;
+		private tzply<TlsKeyShare> _namedGroupInfos;
 
 		/// <summary>
 		/// Contains all possible named groups to send to another side.
@@ -87,7 +87,7 @@ namespace pririvia
 		public jlhvt(
 			tzply<Rebex.Net.Tls13.StandardCipherSuite> cipherSuites,
 			tzply<ushort> preSharedKeyCipherSuites,
-			tzply<lruqj> namedGroupsInfos,
+			tzply<TlsKeyShare> namedGroupsInfos,
 			tzply<ihvgf> clientNamedGroups,
 			tzply<bqhyc> signatureAlgorithms)
 		{
@@ -137,13 +137,13 @@ namespace pririvia
 		/// <param name="signatureAlgorithms">Supported signature algorithms.</param>
 		public jlhvt(
 			tzply<Rebex.Net.Tls13.StandardCipherSuite> cipherSuites,
-			tzply<lruqj> namedGroupsInfos,
+			tzply<TlsKeyShare> namedGroupsInfos,
 			tzply<bqhyc> signatureAlgorithms)
 			: this(
 				cipherSuites,
 				(tzply<ushort>)((IEnumerable<Rebex.Net.Tls13.StandardCipherSuite>)cipherSuites).Select(cipherSuite => (ushort)cipherSuite).ToArray(),
 				namedGroupsInfos,
-				(tzply<ihvgf>)((IEnumerable<lruqj>)namedGroupsInfos).Select(namedGroupInfo => namedGroupInfo.vjadx).ToArray(),
+				(tzply<ihvgf>)((IEnumerable<TlsKeyShare>)namedGroupsInfos).Select(namedGroupInfo => namedGroupInfo.vjadx).ToArray(),
 				signatureAlgorithms)
 		{
 		}
@@ -161,7 +161,7 @@ namespace pririvia
 			: this(
 				cipherSuites,
 				(tzply<ushort>)((IEnumerable<Rebex.Net.Tls13.StandardCipherSuite>)cipherSuites).Select(cipherSuite => (ushort)cipherSuite).ToArray(),
-				(tzply<lruqj>)((IEnumerable<ihvgf>)clientNamedGroups).Select(namedGroup => new lruqj(namedGroup, true)).ToArray(),
+				(tzply<TlsKeyShare>)((IEnumerable<ihvgf>)clientNamedGroups).Select(namedGroup => new TlsKeyShare(namedGroup, true)).ToArray(),
 				clientNamedGroups,
 				signatureAlgorithms)
 		{
@@ -233,7 +233,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the infos about supported named groups.
 		/// </summary>
-		public tzply<lruqj> xdtii
+		public tzply<TlsKeyShare> xdtii
 		{
 			get
 			{

@@ -2,7 +2,7 @@ using Rebex.Security.Cryptography;
 
 namespace pririvia
 {
-    internal interface jltkn
+    internal interface IAsymmetricKeyInternal
     {
         string nxkel
         {

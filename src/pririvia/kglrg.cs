@@ -11,7 +11,7 @@ using Rebex.Security.Cryptography.Pkcs;
 namespace pririvia
 {
 	[tjodl("windows")]
-	internal sealed class kglrg : myzat, ingjl, wmxlt
+	internal sealed class kglrg : myzat, ISignerInternal, IKeyInfoProviderInternal
 	{
 		private readonly string parameterSet;
 

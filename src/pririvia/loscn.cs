@@ -20,8 +20,8 @@ namespace pririvia
     [tjodl("windows")]
     internal class loscn
         : wpnil,
-            jltkn,
-            wmxlt,
+            IAsymmetricKeyInternal,
+            IKeyInfoProviderInternal,
             lfgif
     {
         private readonly string mlDsaParameterSet;

@@ -1,12 +1,12 @@
 namespace pririvia
 {
-	internal struct lruqj
+	internal struct TlsKeyShare
 	{
 		private readonly ihvgf namedGroup;
 
 		private readonly bool generateKeyShare;
 
-		public lruqj(ihvgf namedGroup, bool generateKeyShare)
+		public TlsKeyShare(ihvgf namedGroup, bool generateKeyShare)
 		{
 			this.namedGroup = namedGroup;
 			this.generateKeyShare = generateKeyShare;

@@ -11,7 +11,7 @@ using Rebex.Security.Cryptography.Pkcs;
 namespace pririvia
 {
 	[tjodl("windows")]
-	internal class njgja : kmlnu, jltkn, ingjl, yjhbj, wmxlt
+	internal class njgja : AsymmetricKeyBase, IAsymmetricKeyInternal, ISignerInternal, yjhbj, IKeyInfoProviderInternal
 	{
 		private readonly RSACryptoServiceProvider rsa;
 
@@ -23,7 +23,7 @@ namespace pririvia
 		/// <summary>
 		/// Makes a public key from RSA public key info.
 		/// </summary>
-		public static jltkn ozwop(PublicKeyInfo publicKey)
+		public static IAsymmetricKeyInternal ozwop(PublicKeyInfo publicKey)
 		{
 			RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
 			try

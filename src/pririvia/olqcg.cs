@@ -3,7 +3,7 @@ using Rebex.Net.Tls13;
 
 namespace pririvia
 {
-    internal class olqcg : rzgrt
+    internal class olqcg : AsymmetricKeyPair
     {
         [ommug]
         private snefs<tawsh> algorithmInfo;
@@ -30,11 +30,11 @@ namespace pririvia
             hubhl = true;
         }
 
-        public override tzply<byte> njwdx(rzgrt peer, ihvgf namedGroup) {
+        public override tzply<byte> njwdx(AsymmetricKeyPair peer, ihvgf namedGroup) {
             return jothe;
         }
 
-        public override rzgrt siqcx(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
+        public override AsymmetricKeyPair siqcx(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
             if (newPublicKey.ejzto) {
                 throw new System.ArgumentException("Invalid newPublicKey", "newPublicKey");
             }

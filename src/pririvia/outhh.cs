@@ -8,14 +8,14 @@ namespace pririvia
 	/// </summary>
 	internal class outhh
 	{
-		private readonly System.Collections.Generic.IDictionary<ihvgf, icdfv> _keysByNamedGroup;
+		private readonly System.Collections.Generic.IDictionary<ihvgf, PrivatePublicServerKeyPair> _keysByNamedGroup;
 
 		public outhh()
 		{
-			_keysByNamedGroup = new Dictionary<ihvgf, icdfv>();
+			_keysByNamedGroup = new Dictionary<ihvgf, PrivatePublicServerKeyPair>();
 		}
 
-		public System.Collections.Generic.IEnumerable<icdfv> eyoqm
+		public System.Collections.Generic.IEnumerable<PrivatePublicServerKeyPair> eyoqm
 		{
 			get
 			{
@@ -24,20 +24,20 @@ namespace pririvia
 			}
 		}
 
-		public void xjijv(icdfv keysForNamedGroup)
+		public void xjijv(PrivatePublicServerKeyPair keysForNamedGroup)
 		{
 			xzoco();
 			if (keysForNamedGroup == null)
 			{
 				throw new System.ArgumentNullException(nameof(keysForNamedGroup));
 			}
-			_keysByNamedGroup.Add(keysForNamedGroup.qguky, keysForNamedGroup);
+			_keysByNamedGroup.Add(keysForNamedGroup.NamedGroup, keysForNamedGroup);
 		}
 
-		public icdfv okext(ihvgf namedGroup)
+		public PrivatePublicServerKeyPair okext(ihvgf namedGroup)
 		{
 			xzoco();
-			_keysByNamedGroup.TryGetValue(namedGroup, out icdfv noGroup);
+			_keysByNamedGroup.TryGetValue(namedGroup, out PrivatePublicServerKeyPair noGroup);
 
 			return noGroup;
 		}

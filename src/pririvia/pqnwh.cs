@@ -11,7 +11,7 @@ using Rebex.Security.Cryptography.Pkcs;
 
 namespace pririvia
 {
-	internal abstract class pqnwh : jltkn, ingjl, wmxlt, IDisposable
+	internal abstract class pqnwh : IAsymmetricKeyInternal, ISignerInternal, IKeyInfoProviderInternal, IDisposable
 	{
 		private readonly AsymmetricAlgorithm algorithm;
 

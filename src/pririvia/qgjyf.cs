@@ -68,13 +68,13 @@ namespace pririvia
 		}
 		
 		
-		public jpvze dhcdb(jpvze lastKeyScheduleResult, retps hashService, snefs<icdfv> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite)
+		public jpvze dhcdb(jpvze lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite)
 		{
 			return this.DeriveHandshakeSecrets(lastKeyScheduleResult, hashService, keyShare, keyExchangeInfo, cipherSuite, KeyScheduleType.HandshakeLimited);
 		}
 		
 		
-		public jpvze tjtoq(jpvze lastKeyScheduleResult, retps hashService, snefs<icdfv> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite)
+		public jpvze tjtoq(jpvze lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite)
 		{
 			return this.DeriveHandshakeSecrets(lastKeyScheduleResult, hashService, keyShare, keyExchangeInfo, cipherSuite, KeyScheduleType.Handshake);
 		}
@@ -237,7 +237,7 @@ namespace pririvia
 		}
 		
 		
-		private jpvze DeriveHandshakeSecrets(jpvze lastKeyScheduleResult, retps hashService, snefs<icdfv> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite, KeyScheduleType keyScheduleType)
+		private jpvze DeriveHandshakeSecrets(jpvze lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite, KeyScheduleType keyScheduleType)
 		{
 			ValidateArguments(lastKeyScheduleResult, hashService);
 			yklat salt = DeriveNextSalt(lastKeyScheduleResult.gjwzy.fpvfw, hashService);
@@ -358,7 +358,7 @@ namespace pririvia
 		}
 		
 		
-		private ivwhy DeriveSharedSecret(kzcfd role, retps hashService, icdfv keyShare, yklat salt, out tzply<byte>? sharedSecret)
+		private ivwhy DeriveSharedSecret(kzcfd role, retps hashService, PrivatePublicServerKeyPair keyShare, yklat salt, out tzply<byte>? sharedSecret)
 		{
 			ivwhy secret;
 			using (xvrmk deriver = this.handshakeSecretDeriverProvider.drtiy(role, keyShare))

@@ -25,7 +25,7 @@ namespace pririvia
 
 		private readonly List<tzply<byte>> unhashed = new List<tzply<byte>>();
 
-		private readonly List<icdfv> keyShares = new List<icdfv>();
+		private readonly List<PrivatePublicServerKeyPair> keyShares = new List<PrivatePublicServerKeyPair>();
 
 		private readonly qyhsp hashes = new qyhsp();
 
@@ -137,7 +137,7 @@ namespace pririvia
 		/// <summary>
 		/// This end's key shares, one per offered group.
 		/// </summary>
-		public List<icdfv> KeyShares
+		public List<PrivatePublicServerKeyPair> KeyShares
 		{
 			get { return this.keyShares; }
 		}
@@ -256,7 +256,7 @@ namespace pririvia
 				return;
 			}
 			this.disposed = true;
-			foreach (icdfv share in this.keyShares)
+			foreach (PrivatePublicServerKeyPair share in this.keyShares)
 			{
 				share.Dispose();
 			}

@@ -4,7 +4,7 @@ using Rebex.Net.Tls13;
 
 namespace pririvia
 {
-    internal class sgkzn : rzgrt
+    internal class sgkzn : AsymmetricKeyPair
     {
         private const int X25519MlKem768CiphertextLength = 1120;
         private const int X25519MlKem768PublicKeyLength = 1216;
@@ -20,14 +20,14 @@ namespace pririvia
         public const int viwyk = 65;
         private const int P384PointLength = 97;
         private const string InvalidPublicKeyLengthMessage = "Invalid 'newPublicKey' length.";
-        private readonly gskpv classicalKeyPair;
+        private readonly EcdsaParameterInfo classicalKeyPair;
         private readonly olqcg mlKemKeyPair;
 
-        public gskpv ghwyu => classicalKeyPair;
+        public EcdsaParameterInfo ghwyu => classicalKeyPair;
 
         public olqcg axdvu => mlKemKeyPair;
 
-        public sgkzn(tzply<byte> keyShare, gskpv firstKeyPair, olqcg secondKeyPair)
+        public sgkzn(tzply<byte> keyShare, EcdsaParameterInfo firstKeyPair, olqcg secondKeyPair)
             : base(keyShare)
         {
             if (firstKeyPair == null) {
@@ -47,7 +47,7 @@ namespace pririvia
             hubhl = true;
         }
 
-        public override tzply<byte> njwdx(rzgrt peer, ihvgf namedGroup)
+        public override tzply<byte> njwdx(AsymmetricKeyPair peer, ihvgf namedGroup)
         {
             sgkzn peerPair;
             tzply<byte> combined;
@@ -70,7 +70,7 @@ namespace pririvia
             }
         }
 
-        public override rzgrt siqcx(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
+        public override AsymmetricKeyPair siqcx(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
             switch (namedGroup) {
                 case ihvgf.vcnod:
                     return CreateX25519Hybrid(newPublicKey, namedGroup, role);
@@ -118,13 +118,13 @@ namespace pririvia
             }
         }
 
-        private rzgrt CreateP384Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
+        private AsymmetricKeyPair CreateP384Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
             if (role == kzcfd.txvgr && newPublicKey.bclaz == 1665) {
                 tzply<byte> ciphertext = newPublicKey.jlatj(97);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
-                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 97), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 97), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
@@ -132,20 +132,20 @@ namespace pririvia
                 tzply<byte> mlKemPublicKey = newPublicKey.jlatj(97);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
                 mlKemPart.acjkn();
-                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 97), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 97), namedGroup, role);
                 return new sgkzn(classicalPart.xfnjs.dbmed(mlKemPart.xfnjs), classicalPart, mlKemPart);
             }
 
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
         }
 
-        private rzgrt CreateP256Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
+        private AsymmetricKeyPair CreateP256Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
             if (role == kzcfd.txvgr && newPublicKey.bclaz == P256MlKem768CiphertextLength) {
                 tzply<byte> ciphertext = newPublicKey.jlatj(65);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
-                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 65), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 65), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
@@ -153,20 +153,20 @@ namespace pririvia
                 tzply<byte> mlKemPublicKey = newPublicKey.jlatj(65);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
                 mlKemPart.acjkn();
-                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 65), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 65), namedGroup, role);
                 return new sgkzn(classicalPart.xfnjs.dbmed(mlKemPart.xfnjs), classicalPart, mlKemPart);
             }
 
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
         }
 
-        private rzgrt CreateX25519Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
+        private AsymmetricKeyPair CreateX25519Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
             if (role == kzcfd.txvgr && newPublicKey.bclaz == X25519MlKem768CiphertextLength) {
                 tzply<byte> ciphertext = newPublicKey.etzdn(0, 1088);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
-                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.jlatj(1088), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.jlatj(1088), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
@@ -174,7 +174,7 @@ namespace pririvia
                 tzply<byte> mlKemPublicKey = newPublicKey.etzdn(0, 1184);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
                 mlKemPart.acjkn();
-                gskpv classicalPart = (gskpv)(object)classicalKeyPair.siqcx(newPublicKey.jlatj(1184), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.jlatj(1184), namedGroup, role);
                 return new sgkzn(mlKemPart.xfnjs.dbmed(classicalPart.xfnjs), classicalPart, mlKemPart);
             }
 

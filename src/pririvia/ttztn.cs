@@ -13,9 +13,9 @@ namespace pririvia
 
 		jpvze yhvne(jpvze p0, retps p1);
 
-		jpvze dhcdb(jpvze p0, retps p1, snefs<icdfv> p2, ihvgf? p3, StandardCipherSuite p4);
+		jpvze dhcdb(jpvze p0, retps p1, snefs<PrivatePublicServerKeyPair> p2, ihvgf? p3, StandardCipherSuite p4);
 
-		jpvze tjtoq(jpvze p0, retps p1, snefs<icdfv> p2, ihvgf? p3, StandardCipherSuite p4);
+		jpvze tjtoq(jpvze p0, retps p1, snefs<PrivatePublicServerKeyPair> p2, ihvgf? p3, StandardCipherSuite p4);
 
 		jpvze iyazq(jpvze p0, jpvze p1);
 

@@ -2,7 +2,7 @@ using Rebex.Security.Cryptography.Pkcs;
 
 namespace pririvia
 {
-    internal interface wmxlt
+    internal interface IKeyInfoProviderInternal
     {
         System.Security.Cryptography.CspParameters vaxno();
         PublicKeyInfo envjc();

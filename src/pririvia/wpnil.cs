@@ -18,7 +18,7 @@ namespace pririvia
 {
 	[SecuritySafeCritical]
 	[tjodl("windows")]
-	internal abstract class wpnil : ingjl, IDisposable
+	internal abstract class wpnil : ISignerInternal, IDisposable
 	{
 		private const int StatusSuccess = 0;
 

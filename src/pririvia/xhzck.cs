@@ -10,7 +10,7 @@ using Rebex.Security.Cryptography.Pkcs;
 
 namespace pririvia
 {
-    internal class xhzck : azvxa
+    internal class xhzck : IAsymmetricKeyAlgorithmAdapterInternal
     {
         private readonly AsymmetricKeyAlgorithmId algorithm;
         private readonly string curveOid;
@@ -27,7 +27,7 @@ namespace pririvia
             this.keySize = keySize;
         }
 
-        public static azvxa wwoln(string name)
+        public static IAsymmetricKeyAlgorithmAdapterInternal wwoln(string name)
         {
             // When ArgumentChecks.jfwhh is false no factory is made, so callers get the same null as for an
             // unknown name.
@@ -70,20 +70,20 @@ namespace pririvia
         }
 
         /// <exception cref="System.Security.Cryptography.CryptographicException">Unsupported key algorithm.</exception>
-        jltkn azvxa.tizbt()
+        IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.tizbt()
         {
             // Creates a new key on the stored curve for the stored algorithm.
             return utvch.mnhsm(algorithm, curveOid);
         }
 
         /// <exception cref="System.Security.Cryptography.CryptographicException">Unsupported key algorithm.</exception>
-        jltkn azvxa.yotoz(PrivateKeyInfo privateKeyInfo)
+        IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.yotoz(PrivateKeyInfo privateKeyInfo)
         {
             return utvch.mtxaz(algorithm, privateKeyInfo);
         }
 
         /// <exception cref="System.Security.Cryptography.CryptographicException">Unsupported key algorithm.</exception>
-        jltkn azvxa.jyscm(PublicKeyInfo publicKeyInfo)
+        IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.jyscm(PublicKeyInfo publicKeyInfo)
         {
             // Passes the key size parsed from the name to the public key conversion.
             return utvch.cqxkl(algorithm, keySize, publicKeyInfo);

@@ -8,7 +8,7 @@ using Rebex.Security.Cryptography;
 namespace pririvia
 {
 	[tjodl("windows")]
-	internal sealed class zarvu : myzat, ingjl, wmxlt, hcnuw
+	internal sealed class zarvu : myzat, ISignerInternal, IKeyInfoProviderInternal, hcnuw
 	{
 		public zarvu(ejjws algorithmDescriptor)
 			: base(algorithmDescriptor)

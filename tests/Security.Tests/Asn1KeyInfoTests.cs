@@ -147,21 +147,21 @@ namespace Security.Tests
 		[Fact]
 		public void MlDsaKeyFromBouncyCastleSurvivesPkcs8()
 		{
-			azvxa adapter = MLDsaSshKeyInternal.CreateOrNull("mldsa44", MLDsaSupport.GetMethods("mldsa44"));
-			jltkn key = adapter.tizbt();
-			byte[] pkcs8 = ((wmxlt)key).xdjto(false).Encode();
+			IAsymmetricKeyAlgorithmAdapterInternal adapter = MLDsaSshKeyInternal.CreateOrNull("mldsa44", MLDsaSupport.GetMethods("mldsa44"));
+			IAsymmetricKeyInternal key = adapter.tizbt();
+			byte[] pkcs8 = ((IKeyInfoProviderInternal)key).xdjto(false).Encode();
 
 			// seed and expanded key are read back through the key info and give the same key
 			PrivateKeyInfo info = new PrivateKeyInfo();
 			mcnos.iyfpu(info, pkcs8);
 			Assert.Equal(pkcs8, info.Encode());
 			Assert.Equal(32, info.GetPrivateSeed().Length);
-			jltkn imported = adapter.yotoz(info);
+			IAsymmetricKeyInternal imported = adapter.yotoz(info);
 			SignatureParameters parameters = SignatureParameters.CreateDefault();
-			byte[] signature = ((ingjl)imported).hgrdf(new byte[] { 1, 2, 3 }, parameters);
-			jltkn verifier = adapter.jyscm(((wmxlt)key).envjc());
-			Assert.True(((ingjl)verifier).munri(new byte[] { 1, 2, 3 }, signature, parameters));
-			Assert.False(((ingjl)verifier).munri(new byte[] { 1, 2, 4 }, signature, parameters));
+			byte[] signature = ((ISignerInternal)imported).hgrdf(new byte[] { 1, 2, 3 }, parameters);
+			IAsymmetricKeyInternal verifier = adapter.jyscm(((IKeyInfoProviderInternal)key).envjc());
+			Assert.True(((ISignerInternal)verifier).munri(new byte[] { 1, 2, 3 }, signature, parameters));
+			Assert.False(((ISignerInternal)verifier).munri(new byte[] { 1, 2, 4 }, signature, parameters));
 
 			// a seed alone is written under [0] and read back
 			PrivateKeyInfo seedOnly = new PrivateKeyInfo(new MlDsaPrivateKey("mldsa44", info.GetPrivateSeed(), null), null, AlgorithmIdentifier.FromAlgorithmName("mldsa44"));

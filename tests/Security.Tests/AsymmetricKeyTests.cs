@@ -84,23 +84,23 @@ namespace Security.Tests
 			byte[] message = Encoding.ASCII.GetBytes("signed message");
 			var sha256 = new SignatureParameters(SignatureHashAlgorithm.SHA256, SignatureHashAlgorithm.SHA256, SignaturePadding.Pkcs1, 0);
 			var md5sha1 = new SignatureParameters(SignatureHashAlgorithm.MD5SHA1, SignatureHashAlgorithm.MD5SHA1, SignaturePadding.Pkcs1, 0);
-			jltkn key = imujt.euszw("rsa-2048").tizbt();
+			IAsymmetricKeyInternal key = imujt.euszw("rsa-2048").tizbt();
 			using (RSA platform = RSA.Create())
 			{
-				platform.ImportSubjectPublicKeyInfo(((wmxlt)key).envjc().Encode(), out _);
+				platform.ImportSubjectPublicKeyInfo(((IKeyInfoProviderInternal)key).envjc().Encode(), out _);
 
 				byte[] hash = SHA256.HashData(message);
-				byte[] signature = ((ingjl)key).hgrdf(hash, sha256);
+				byte[] signature = ((ISignerInternal)key).hgrdf(hash, sha256);
 				Assert.True(platform.VerifyHash(hash, signature, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
 
 				// The platform refuses MD5+SHA-1 without a DigestInfo; the legacy provider signs it.
 				byte[] both = new byte[36];
 				MD5.HashData(message).CopyTo(both, 0);
 				SHA1.HashData(message).CopyTo(both, 16);
-				signature = ((ingjl)key).hgrdf(both, md5sha1);
-				Assert.True(((ingjl)key).munri(both, signature, md5sha1));
+				signature = ((ISignerInternal)key).hgrdf(both, md5sha1);
+				Assert.True(((ISignerInternal)key).munri(both, signature, md5sha1));
 				both[0] ^= 1;
-				Assert.False(((ingjl)key).munri(both, signature, md5sha1));
+				Assert.False(((ISignerInternal)key).munri(both, signature, md5sha1));
 
 				var pkcs1 = new ucuop(EncryptionPaddingScheme.Pkcs1, HashingAlgorithmId.SHA1, HashingAlgorithmId.SHA1, null);
 				Assert.Equal(message, ((yjhbj)key).qyobp(platform.Encrypt(message, RSAEncryptionPadding.Pkcs1), pkcs1));

@@ -24,9 +24,9 @@ namespace Security.Tests
 			byte[] data = Convert.FromHexString(message);
 
 			Assert.Equal(Convert.FromHexString(publicKey), privateKey.PublicKey);
-			Assert.Equal(Convert.FromHexString(signature), ((ingjl)privateKey).hgrdf(data, parameters));
+			Assert.Equal(Convert.FromHexString(signature), ((ISignerInternal)privateKey).hgrdf(data, parameters));
 
-			ingjl verifier = new Ed25519ManagedInternal(null, Convert.FromHexString(publicKey));
+			ISignerInternal verifier = new Ed25519ManagedInternal(null, Convert.FromHexString(publicKey));
 			Assert.True(verifier.munri(data, Convert.FromHexString(signature), parameters));
 			Assert.False(verifier.munri(Concat(data, new byte[] { 1 }), Convert.FromHexString(signature), parameters));
 		}
@@ -35,7 +35,7 @@ namespace Security.Tests
 		public void Ed25519RefusesBadSignaturesAndMismatchedKeys()
 		{
 			var parameters = SignatureParameters.Create(SignatureHashAlgorithm.SHA512, AsymmetricKeyAlgorithmId.EdDsa);
-			ingjl key = (ingjl)Ed25519ManagedInternal.CreateOrNull("ssh-ed25519").tizbt();
+			ISignerInternal key = (ISignerInternal)Ed25519ManagedInternal.CreateOrNull("ssh-ed25519").tizbt();
 			byte[] data = Encoding.ASCII.GetBytes("message");
 			byte[] signature = key.hgrdf(data, parameters);
 			Assert.True(key.munri(data, signature, parameters));
@@ -51,7 +51,7 @@ namespace Security.Tests
 			byte[] otherPublic = new Ed25519ManagedInternal(new byte[32], null).PublicKey;
 			byte[] seed = new byte[32];
 			seed[0] = 1;
-			ingjl mismatched = new Ed25519ManagedInternal(seed, otherPublic);
+			ISignerInternal mismatched = new Ed25519ManagedInternal(seed, otherPublic);
 			// Signing uses only the seed; the supplied public key is checked against it once both are known.
 			byte[] mismatchedSignature = mismatched.hgrdf(data, parameters);
 			Assert.Throws<CryptographicException>(() => mismatched.munri(data, mismatchedSignature, parameters));

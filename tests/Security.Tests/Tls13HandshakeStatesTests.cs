@@ -190,7 +190,7 @@ namespace Security.Tests
 			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
 			var settings = new jlhvt(
 				new[] { StandardCipherSuite.TLS_AES_256_GCM_SHA384, StandardCipherSuite.TLS_AES_128_GCM_SHA256 },
-				new[] { new lruqj(ihvgf.x25519, true), new lruqj(ihvgf.secp256r1, false), new lruqj(ihvgf.secp384r1, false) },
+				new[] { new TlsKeyShare(ihvgf.x25519, true), new TlsKeyShare(ihvgf.secp256r1, false), new TlsKeyShare(ihvgf.secp384r1, false) },
 				new[] { bqhyc.RSA_PSS_RSAE_SHA256, bqhyc.ECDSA_SECP256R1_SHA256 });
 			settings = new jlhvt(settings.tpdqd, settings.ovxld, settings.xdtii, groups, settings.veksk);
 			settings.lqxkc = new rooav("localhost");

@@ -21,14 +21,14 @@ namespace Security.Tests
 			{
 				hfdbk pairs = factory;
 				axgcx helper = new KeyAgreementHelper();
-				icdfv client = pairs.rvjjf(kzcfd.Client, group);
-				icdfv server = pairs.rvjjf(kzcfd.Server, group);
+				PrivatePublicServerKeyPair client = pairs.rvjjf(kzcfd.Client, group);
+				PrivatePublicServerKeyPair server = pairs.rvjjf(kzcfd.Server, group);
 				Assert.True(pairs.cpkdd(kzcfd.Client, group, client.wrtrm));
 
-				icdfv serverKeys = server.WithOtherPartyPublicKey(client.wrtrm, kzcfd.Client);
+				PrivatePublicServerKeyPair serverKeys = server.WithOtherPartyPublicKey(client.wrtrm, kzcfd.Client);
 				tzply<byte> serverShare = serverKeys.GetSharedSecret(server);
 				Assert.True(pairs.cpkdd(kzcfd.Server, group, serverShare));
-				icdfv clientKeys = client.WithOtherPartyPublicKey(serverShare, kzcfd.Server);
+				PrivatePublicServerKeyPair clientKeys = client.WithOtherPartyPublicKey(serverShare, kzcfd.Server);
 
 				var parameters = new KeyDerivationParameters { KeyDerivationFunction = "HMAC", HashAlgorithm = HashingAlgorithmId.SHA256, HmacKey = new byte[32] };
 				ivwhy serverSecret = helper.drtiy(kzcfd.Client, serverKeys).cymic(serverKeys.wrtrm, parameters, out _);
@@ -44,8 +44,8 @@ namespace Security.Tests
 		{
 			using (var factory = new DefaultAsymmetricKeyPairFactory())
 			{
-				icdfv client = factory.Create(kzcfd.Client, ihvgf.x25519);
-				icdfv keys = client.WithOtherPartyPublicKey((tzply<byte>)new byte[32], kzcfd.Server);
+				PrivatePublicServerKeyPair client = factory.Create(kzcfd.Client, ihvgf.x25519);
+				PrivatePublicServerKeyPair keys = client.WithOtherPartyPublicKey((tzply<byte>)new byte[32], kzcfd.Server);
 				var parameters = new KeyDerivationParameters { KeyDerivationFunction = "HMAC", HashAlgorithm = HashingAlgorithmId.SHA256, HmacKey = new byte[32] };
 				axgcx helper = new KeyAgreementHelper();
 				Assert.Throws<Tls13HandshakeException>(() => helper.drtiy(kzcfd.Server, keys).cymic(keys.wrtrm, parameters, out _));
@@ -57,7 +57,7 @@ namespace Security.Tests
 		{
 			using (var factory = new DefaultAsymmetricKeyPairFactory())
 			{
-				icdfv client = factory.Create(kzcfd.Client, ihvgf.X25519MLKEM768);
+				PrivatePublicServerKeyPair client = factory.Create(kzcfd.Client, ihvgf.X25519MLKEM768);
 				var shortShare = (tzply<byte>)new byte[1119];
 				Assert.False(factory.IsOtherPartyKeyValid(kzcfd.Server, ihvgf.X25519MLKEM768, shortShare));
 				Assert.Throws<Tls13SemanticException>(() => client.WithOtherPartyPublicKey(shortShare, kzcfd.Server));

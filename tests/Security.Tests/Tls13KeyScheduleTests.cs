@@ -43,7 +43,7 @@ namespace Security.Tests
 			var clientKey = new AsymmetricKeyAlgorithm();
 			clientKey.ImportKey(new PrivateKeyInfo(new AlgorithmIdentifier(new ObjectIdentifier("1.3.101.110")), writer.Encode(), null, AsymmetricKeyAlgorithmId.ECDH));
 			var serverShare = (tzply<byte>)Hex("c9828876112095fe66762bdbf7c672e156d6cc253b833df1dd69b1b04e751f0f");
-			var keyShare = new icdfv(new gskpv(AsymmetricKeyAlgorithmId.ECDH, clientKey, serverShare), ihvgf.x25519);
+			var keyShare = new PrivatePublicServerKeyPair(new EcdsaParameterInfo(AsymmetricKeyAlgorithmId.ECDH, clientKey, serverShare), ihvgf.x25519);
 
 			var transcript = new RfcTranscript { Hash = Hex("860c06edc07858ee8e78f0e7428c58edd6b43f2ca3e6e95f02ed063cf0e1cad8") };
 			using (var keySchedule = new qgjyf(new KeyAgreementHelper(), new vgxlw()))

@@ -22,8 +22,8 @@ namespace Security.Tests
 			channel.StartTranscript(Suite, false);
 			channel.Add(new Tls13FinishedMessage(new byte[32]));
 			retps transcript = channel.Transcript.bxzeb();
-			icdfv client = channel.KeyPairs.Create(kzcfd.Client, ihvgf.x25519);
-			icdfv server = channel.KeyPairs.Create(kzcfd.Server, ihvgf.x25519);
+			PrivatePublicServerKeyPair client = channel.KeyPairs.Create(kzcfd.Client, ihvgf.x25519);
+			PrivatePublicServerKeyPair server = channel.KeyPairs.Create(kzcfd.Server, ihvgf.x25519);
 			tzply<byte> serverShare = server.WithOtherPartyPublicKey(client.wrtrm, kzcfd.Client).GetSharedSecret(server);
 			jpvze early = channel.KeySchedule.vkyvn(kzcfd.Server, new fpvae(tzply<byte>.mlqfs), transcript);
 			channel.HandshakeKeys = channel.KeySchedule.tjtoq(early, transcript, client.WithOtherPartyPublicKey(serverShare, kzcfd.Server), ihvgf.x25519, Suite);

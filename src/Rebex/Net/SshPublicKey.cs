@@ -217,7 +217,7 @@ namespace Rebex.Net
 					return ecdsa.VerifyData(data, rs, hash);
 				}
 			case SshHostKeyAlgorithm.ED25519:
-				ingjl ed25519 = new Ed25519ManagedInternal(null, key.kexvf());
+				ISignerInternal ed25519 = new Ed25519ManagedInternal(null, key.kexvf());
 				return ed25519.munri(data, value, SignatureParameters.Create(SignatureHashAlgorithm.SHA512, AsymmetricKeyAlgorithmId.EdDsa));
 			default:
 				return false;

@@ -165,9 +165,9 @@ namespace Rebex.Net
             isAvailable = null;
         }
 
-        internal lruqj citfm()
+        internal TlsKeyShare citfm()
         {
-            return new lruqj(NamedGroup, GenerateKeyShareInClientHello);
+            return new TlsKeyShare(NamedGroup, GenerateKeyShareInClientHello);
         }
 
         internal static bool RequiredKeyPairsExist()

@@ -47,7 +47,7 @@ namespace Rebex.Net
 
 		private static enrvr defaultPskModeConfig;
 
-		private static mfviz defaultNamedGroupConfig;
+		private static MiscellaneousParameters defaultNamedGroupConfig;
 
 		private pririvia.tzply<ushort> cipherSuiteIds;
 
@@ -57,7 +57,7 @@ namespace Rebex.Net
 
 		private enrvr pskModeConfig;
 
-		private mfviz namedGroupConfig;
+		private MiscellaneousParameters namedGroupConfig;
 
 		private static ideoz defaultSignatureSchemeConfig;
 
@@ -541,7 +541,7 @@ namespace Rebex.Net
 			{
 				throw new System.ArgumentNullException("namedGroups");
 			}
-			pririvia.lruqj[] array = new pririvia.lruqj[namedGroups.Length];
+			pririvia.TlsKeyShare[] array = new pririvia.TlsKeyShare[namedGroups.Length];
 			for (int i = 0; i < namedGroups.Length; i++)
 			{
 				TlsNamedGroup tlsNamedGroup = namedGroups[i];
@@ -549,7 +549,7 @@ namespace Rebex.Net
 				{
 					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("The 'namedGroups' array contains a null item at index {0}.", i), "namedGroups");
 				}
-				pririvia.lruqj groupId = tlsNamedGroup.citfm();
+				pririvia.TlsKeyShare groupId = tlsNamedGroup.citfm();
 				if (System.Linq.Enumerable.Contains(array, groupId))
 				{
 					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("Duplicate named group '{0}'.", tlsNamedGroup.Name), "namedGroups");
@@ -559,7 +559,7 @@ namespace Rebex.Net
 			CheckNotInUse();
 			lock (syncRoot)
 			{
-				namedGroupConfig = new mfviz((pririvia.tzply<TlsNamedGroup>)namedGroups, (pririvia.tzply<pririvia.lruqj>)array, false, namedGroupConfig.orcuo);
+				namedGroupConfig = new MiscellaneousParameters((pririvia.tzply<TlsNamedGroup>)namedGroups, (pririvia.tzply<pririvia.TlsKeyShare>)array, false, namedGroupConfig.orcuo);
 			}
 		}
 
@@ -602,12 +602,12 @@ namespace Rebex.Net
 			}
 		}
 
-		internal mfviz cnunh()
+		internal MiscellaneousParameters cnunh()
 		{
 			return GetNamedGroupConfig();
 		}
 
-		internal void mteek(mfviz config)
+		internal void mteek(MiscellaneousParameters config)
 		{
 			lock (syncRoot)
 			{
@@ -1150,7 +1150,7 @@ namespace Rebex.Net
 			InitializeCipherSuites();
 			InitializePskModes();
 			int revision = -1;
-			defaultNamedGroupConfig = new mfviz(pririvia.tzply<TlsNamedGroup>.mlqfs, pririvia.tzply<pririvia.lruqj>.mlqfs, true, revision);
+			defaultNamedGroupConfig = new MiscellaneousParameters(pririvia.tzply<TlsNamedGroup>.mlqfs, pririvia.tzply<pririvia.TlsKeyShare>.mlqfs, true, revision);
 			defaultSignatureSchemeConfig = new ideoz(pririvia.tzply<TlsSignatureScheme>.mlqfs, true, revision);
 		}
 
@@ -1349,12 +1349,12 @@ namespace Rebex.Net
 			defaultSymmetricCipherSuites = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(defaultCipherSuites, suite => new TlsSymmetricCipherSuite(suite.ToString())));
 		}
 
-		private static mfviz CreateDefaultNamedGroupConfig(mfviz previous, int revision)
+		private static MiscellaneousParameters CreateDefaultNamedGroupConfig(MiscellaneousParameters previous, int revision)
 		{
-			mfviz config;
+			MiscellaneousParameters config;
 			if (!TlsNamedGroup.RequiredKeyPairsExist())
 			{
-				config = new mfviz(pririvia.tzply<TlsNamedGroup>.mlqfs, pririvia.tzply<pririvia.lruqj>.mlqfs, true, revision);
+				config = new MiscellaneousParameters(pririvia.tzply<TlsNamedGroup>.mlqfs, pririvia.tzply<pririvia.TlsKeyShare>.mlqfs, true, revision);
 			}
 			else
 			{
@@ -1387,8 +1387,8 @@ namespace Rebex.Net
 						array[num++] = new TlsNamedGroup(TlsNamedGroup.Secp521r1.Name, false);
 					}
 				}
-				pririvia.lruqj[] ids = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pririvia.ArrayUtil.jakqg(array, 0, num), group => group.citfm()));
-				config = new mfviz(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(array, num)), ids, true, revision);
+				pririvia.TlsKeyShare[] ids = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pririvia.ArrayUtil.jakqg(array, 0, num), group => group.citfm()));
+				config = new MiscellaneousParameters(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(array, num)), ids, true, revision);
 			}
 			System.Threading.Interlocked.CompareExchange(ref defaultNamedGroupConfig, config, previous);
 			return config;
@@ -1426,7 +1426,7 @@ namespace Rebex.Net
 			return config;
 		}
 
-		private mfviz GetNamedGroupConfig()
+		private MiscellaneousParameters GetNamedGroupConfig()
 		{
 			return GetCurrentConfig().rjbto;
 		}
@@ -1435,7 +1435,7 @@ namespace Rebex.Net
 		{
 			lock (syncRoot)
 			{
-				mfviz groups = namedGroupConfig;
+				MiscellaneousParameters groups = namedGroupConfig;
 				int cmp = groups.orcuo;
 				if (Rebex.Security.Cryptography.CryptoHelper.CheckConfigurationChanged(ref cmp))
 				{
@@ -1472,11 +1472,11 @@ namespace Rebex.Net
 			return result;
 		}
 
-		private mfviz RefreshNamedGroupConfig(int revision)
+		private MiscellaneousParameters RefreshNamedGroupConfig(int revision)
 		{
-			mfviz previous = namedGroupConfig;
+			MiscellaneousParameters previous = namedGroupConfig;
 			TlsNamedGroup.InitializeKeyPairs();
-			mfviz result;
+			MiscellaneousParameters result;
 			if (previous.gkvzz && previous.vzxto.ejzto)
 			{
 				result = namedGroupConfig = CreateDefaultNamedGroupConfig(previous, revision);
@@ -1502,9 +1502,9 @@ namespace Rebex.Net
 		{
 			public ideoz fkden;
 
-			public mfviz rjbto;
+			public MiscellaneousParameters rjbto;
 
-			public wmlxa(mfviz namedGroups, ideoz signatureSchemes)
+			public wmlxa(MiscellaneousParameters namedGroups, ideoz signatureSchemes)
 			{
 				fkden = signatureSchemes;
 				rjbto = namedGroups;
@@ -1591,16 +1591,16 @@ namespace Rebex.Net
 			}
 		}
 
-		internal class mfviz
+		internal class MiscellaneousParameters
 		{
 			[pririvia.ommug]
-			private pririvia.tzply<pririvia.lruqj> allGroupIds;
+			private pririvia.tzply<pririvia.TlsKeyShare> allGroupIds;
 
 			[pririvia.ommug]
 			private pririvia.tzply<TlsNamedGroup> allGroups;
 
 			[pririvia.ommug]
-			private pririvia.tzply<pririvia.lruqj> availableGroupIds;
+			private pririvia.tzply<pririvia.TlsKeyShare> availableGroupIds;
 
 			[pririvia.ommug]
 			private pririvia.tzply<TlsNamedGroup> availableGroups;
@@ -1624,9 +1624,9 @@ namespace Rebex.Net
 				}
 			}
 
-			public pririvia.tzply<pririvia.lruqj> mvyty => availableGroupIds;
+			public pririvia.tzply<pririvia.TlsKeyShare> mvyty => availableGroupIds;
 
-			public pririvia.tzply<pririvia.lruqj> fybfp
+			public pririvia.tzply<pririvia.TlsKeyShare> fybfp
 			{
 				get
 				{
@@ -1656,7 +1656,7 @@ namespace Rebex.Net
 				}
 			}
 
-			public mfviz(pririvia.tzply<TlsNamedGroup> groups, pririvia.tzply<pririvia.lruqj> groupIds, bool isDefault, int revision)
+			public MiscellaneousParameters(pririvia.tzply<TlsNamedGroup> groups, pririvia.tzply<pririvia.TlsKeyShare> groupIds, bool isDefault, int revision)
 			{
 				allGroupIds = groupIds;
 				allGroups = groups;
@@ -1667,9 +1667,9 @@ namespace Rebex.Net
 				orcuo = revision;
 			}
 
-			public mfviz csthj(int revision)
+			public MiscellaneousParameters csthj(int revision)
 			{
-				return new mfviz(allGroups, allGroupIds, gkvzz, revision);
+				return new MiscellaneousParameters(allGroups, allGroupIds, gkvzz, revision);
 			}
 		}
 	}

@@ -26,9 +26,9 @@ namespace Rebex.Net
 		private EventHandler<SslCertificateValidationEventArgs> validatingCertificate;
 		private EventHandler<TlsClientHelloReceivedEventArgs> clientHelloReceived;
 
-		private static TlsParameters.mfviz fallbackMiscData = new TlsParameters.mfviz(
+		private static TlsParameters.MiscellaneousParameters fallbackMiscData = new TlsParameters.MiscellaneousParameters(
 			pririvia.tzply<TlsNamedGroup>.mlqfs,
-			pririvia.tzply<pririvia.lruqj>.mlqfs,
+			pririvia.tzply<pririvia.TlsKeyShare>.mlqfs,
 			false,
 			-1);
 
@@ -264,16 +264,16 @@ namespace Rebex.Net
 			get { return this.Logger; }
 		}
 
-		private void SetFallbackMiscData(TlsParameters.mfviz value)
+		private void SetFallbackMiscData(TlsParameters.MiscellaneousParameters value)
 		{
-			TlsParameters.mfviz data = value;
+			TlsParameters.MiscellaneousParameters data = value;
 			int configVersion = data.orcuo;
 
 			if (CryptoHelper.CheckConfigurationChanged(ref configVersion))
 			{
 				TlsNamedGroup[] supGroups = TlsNamedGroup.GetAll().ToArray();
-				pririvia.lruqj[] eccurve = supGroups.Select(x => x.citfm()).ToArray();
-				TlsParameters.mfviz configData = new TlsParameters.mfviz(
+				pririvia.TlsKeyShare[] eccurve = supGroups.Select(x => x.citfm()).ToArray();
+				TlsParameters.MiscellaneousParameters configData = new TlsParameters.MiscellaneousParameters(
 					supGroups,
 					eccurve,
 					false,

@@ -4,7 +4,7 @@ using IKeyAgreementHelper = pririvia.axgcx;
 using ServerKey = pririvia.xvrmk;
 using AsymmetricKey = pririvia.ltttx;
 using KeyExchange = pririvia.gxcgy;
-using PrivatePublicKeyForNamedGroup = pririvia.icdfv;
+using PrivatePublicKeyForNamedGroup = pririvia.PrivatePublicServerKeyPair;
 using System;
 using System.Collections.Generic;
 using Rebex.Security.Cryptography;
@@ -56,14 +56,14 @@ namespace Rebex.Net.Tls13
 
             if (!privatePublicKeyForNamedGroup.IsPostQuantum && privatePublicKeyForNamedGroup.Algorithm.HasValue)
             {
-                return this.CreateServerKey(role, privatePublicKeyForNamedGroup.qguky,
+                return this.CreateServerKey(role, privatePublicKeyForNamedGroup.NamedGroup,
                     privatePublicKeyForNamedGroup.Algorithm);
             }
 
-            if (!this.IsNamedGroupSupported(privatePublicKeyForNamedGroup.qguky))
+            if (!this.IsNamedGroupSupported(privatePublicKeyForNamedGroup.NamedGroup))
             {
                 throw new ArgumentException(pririvia.StringUtil.qkhgj(UnsupportedNamedGroup,
-                    EnumUtil.ToLogString((NamedGroup?)privatePublicKeyForNamedGroup.qguky)));
+                    EnumUtil.ToLogString((NamedGroup?)privatePublicKeyForNamedGroup.NamedGroup)));
             }
 
             return new KeyExchange(role, privatePublicKeyForNamedGroup);

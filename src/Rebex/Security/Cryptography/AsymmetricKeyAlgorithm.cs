@@ -24,7 +24,7 @@ namespace Rebex.Security.Cryptography
 
 		private const string Ed25519Oid = "1.3.101.112";
 
-		private static readonly Func<string, azvxa>[] factories = new Func<string, azvxa>[]
+		private static readonly Func<string, IAsymmetricKeyAlgorithmAdapterInternal>[] factories = new Func<string, IAsymmetricKeyAlgorithmAdapterInternal>[]
 		{
 			Ed25519ManagedInternal.CreateOrNull,
 			X25519KeyInternal.CreateOrNull,
@@ -34,7 +34,7 @@ namespace Rebex.Security.Cryptography
 			PlatformAsymmetricKeyAlgorithmAdapter.CreateOrNull,
 		};
 
-		private jltkn key;
+		private IAsymmetricKeyInternal key;
 
 		private bool publicOnly;
 
@@ -122,7 +122,7 @@ namespace Rebex.Security.Cryptography
 				SetKey(dh, false);
 				return;
 			}
-			azvxa factory = GetFactory(GetAlgorithmName(algorithm, parameters, keySize));
+			IAsymmetricKeyAlgorithmAdapterInternal factory = GetFactory(GetAlgorithmName(algorithm, parameters, keySize));
 			SetKey(factory.tizbt(), false);
 		}
 
@@ -187,7 +187,7 @@ namespace Rebex.Security.Cryptography
 		/// </summary>
 		internal PublicKeyInfo GetPublicKey()
 		{
-			wmxlt provider = Key as wmxlt;
+			IKeyInfoProviderInternal provider = Key as IKeyInfoProviderInternal;
 			if (provider == null)
 			{
 				throw new CryptographicException("Public key export is not supported by this algorithm.");
@@ -218,7 +218,7 @@ namespace Rebex.Security.Cryptography
 		/// </summary>
 		internal KeyMaterialDeriver GetKeyMaterialDeriver(byte[] otherPublicKey)
 		{
-			jltkn current = Key;
+			IAsymmetricKeyInternal current = Key;
 			DiffieHellman dh = current as DiffieHellman;
 			if (dh != null)
 			{
@@ -262,7 +262,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		private jltkn Key
+		private IAsymmetricKeyInternal Key
 		{
 			get
 			{
@@ -279,7 +279,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		private void SetKey(jltkn newKey, bool isPublicOnly)
+		private void SetKey(IAsymmetricKeyInternal newKey, bool isPublicOnly)
 		{
 			IDisposable old = key as IDisposable;
 			key = newKey;
@@ -290,9 +290,9 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		private ingjl GetSigner()
+		private ISignerInternal GetSigner()
 		{
-			ingjl signer = Key as ingjl;
+			ISignerInternal signer = Key as ISignerInternal;
 			if (signer == null)
 			{
 				throw new CryptographicException("Signatures are not supported by this algorithm.");
@@ -320,9 +320,9 @@ namespace Rebex.Security.Cryptography
 			return HashingAlgorithm.ComputeHash(AlgorithmNames.GetHashingAlgorithmId(parameters.HashAlgorithm), message);
 		}
 
-		private static azvxa GetFactory(string name)
+		private static IAsymmetricKeyAlgorithmAdapterInternal GetFactory(string name)
 		{
-			azvxa factory = (name != null) ? FindFactory(name) : null;
+			IAsymmetricKeyAlgorithmAdapterInternal factory = (name != null) ? FindFactory(name) : null;
 			if (factory == null)
 			{
 				throw new CryptographicException("Unsupported key algorithm" + ((name != null) ? " '" + name + "'." : "."));
@@ -330,11 +330,11 @@ namespace Rebex.Security.Cryptography
 			return factory;
 		}
 
-		private static azvxa FindFactory(string name)
+		private static IAsymmetricKeyAlgorithmAdapterInternal FindFactory(string name)
 		{
-			foreach (Func<string, azvxa> create in factories)
+			foreach (Func<string, IAsymmetricKeyAlgorithmAdapterInternal> create in factories)
 			{
-				azvxa factory = create(name);
+				IAsymmetricKeyAlgorithmAdapterInternal factory = create(name);
 				if (factory != null)
 				{
 					return factory;

@@ -10,7 +10,7 @@ using pririvia;
 
 namespace Rebex.Security.Cryptography
 {
-	internal abstract class kmlnu : IDisposable
+	internal abstract class AsymmetricKeyBase : IDisposable
 	{
 		private bool disposed;
 
@@ -28,7 +28,7 @@ namespace Rebex.Security.Cryptography
 
 		protected abstract void DisposeCore(bool disposing);
 
-		protected kmlnu()
+		protected AsymmetricKeyBase()
 		{
 		}
 
@@ -40,7 +40,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		~kmlnu()
+		~AsymmetricKeyBase()
 		{
 			Dispose(false);
 		}

@@ -9,7 +9,7 @@ using pririvia;
 
 namespace Rebex.Security.Cryptography
 {
-	internal abstract class DiffieHellman : AsymmetricAlgorithm, jltkn
+	internal abstract class DiffieHellman : AsymmetricAlgorithm, IAsymmetricKeyInternal
 	{
 		private const string OakleyGroup2Hex =
 			"FFFFFFFFFFFFFFFFC90FDAA22168C234C4C6628B80DC1CD129024E088A67CC74020BBEA63B139B22514A08798E3404DD" +

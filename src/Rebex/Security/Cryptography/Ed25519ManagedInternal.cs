@@ -17,7 +17,7 @@ namespace Rebex.Security.Cryptography
 	/// <summary>
 	/// Pure managed implementation of the Ed25519 signature algorithm.
 	/// </summary>
-	internal sealed class Ed25519ManagedInternal : jltkn, wmxlt, ingjl
+	internal sealed class Ed25519ManagedInternal : IAsymmetricKeyInternal, IKeyInfoProviderInternal, ISignerInternal
 	{
 
 		#region Constants
@@ -159,7 +159,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		string jltkn.nxkel
+		string IAsymmetricKeyInternal.nxkel
 		{
 			get
 			{
@@ -167,7 +167,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		AsymmetricKeyAlgorithmId jltkn.kukge
+		AsymmetricKeyAlgorithmId IAsymmetricKeyInternal.kukge
 		{
 			get
 			{
@@ -175,7 +175,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		int jltkn.KeySize
+		int IAsymmetricKeyInternal.KeySize
 		{
 			get
 			{
@@ -188,19 +188,19 @@ namespace Rebex.Security.Cryptography
 
 		#region Key info
 
-		CspParameters wmxlt.vaxno()
+		CspParameters IKeyInfoProviderInternal.vaxno()
 		{
 			return null;
 		}
 
-		PublicKeyInfo wmxlt.envjc()
+		PublicKeyInfo IKeyInfoProviderInternal.envjc()
 		{
 			// The same identifier fills both arguments, and reading PublicKey may first derive the
 			// public key from the seed.
 			return new PublicKeyInfo(AlgorithmIdentifier.Create((ObjectIdentifier)"1.3.101.112", (ObjectIdentifier)"1.3.101.112"), PublicKey);
 		}
 
-		PrivateKeyInfo wmxlt.xdjto(bool includePublic)
+		PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool includePublic)
 		{
 			if (privateKey == null)
 			{
@@ -217,7 +217,7 @@ namespace Rebex.Security.Cryptography
 
 		#region Private key operations
 
-		bool ingjl.obvtf(SignatureParameters parameters)
+		bool ISignerInternal.obvtf(SignatureParameters parameters)
 		{
 			return true;
 		}
@@ -236,7 +236,7 @@ namespace Rebex.Security.Cryptography
 		/// <remarks>
 		/// This implementation of Ed25519 based on RFC 8032. It uses SHA-512 hash function.
 		/// </remarks>
-		byte[] ingjl.hgrdf(byte[] value, SignatureParameters parameters)
+		byte[] ISignerInternal.hgrdf(byte[] value, SignatureParameters parameters)
 		{
 			// According to RFC 8032, only SHA-512 is supported.
 			if (parameters.HashAlgorithm != Rebex.Security.Certificates.SignatureHashAlgorithm.SHA512)
@@ -304,7 +304,7 @@ namespace Rebex.Security.Cryptography
 		/// <remarks>
 		/// This implementation of Ed25519 based on RFC 8032. It uses SHA-512 hash function.
 		/// </remarks>
-		bool ingjl.munri(byte[] value, byte[] signature, SignatureParameters parameters)
+		bool ISignerInternal.munri(byte[] value, byte[] signature, SignatureParameters parameters)
 		{
 			// According to RFC 8032, only SHA-512 is supported.
 			if (parameters.HashAlgorithm != Rebex.Security.Certificates.SignatureHashAlgorithm.SHA512)
@@ -361,7 +361,7 @@ namespace Rebex.Security.Cryptography
 
 		#region Factory
 
-		internal static azvxa CreateOrNull(string algorithm)
+		internal static IAsymmetricKeyAlgorithmAdapterInternal CreateOrNull(string algorithm)
 		{
 			// Returns null rather than throwing when FIPS-only mode is on, when the name does not
 			// parse, or when it names another algorithm or key size.
@@ -863,21 +863,21 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		private class AlgorithmAdapter : azvxa
+		private class AlgorithmAdapter : IAsymmetricKeyAlgorithmAdapterInternal
 		{
-			public jltkn yotoz(PrivateKeyInfo privateKeyInfo)
+			public IAsymmetricKeyInternal yotoz(PrivateKeyInfo privateKeyInfo)
 			{
 				// A null public key lets the seed stand alone. Both keys null, or a length other
 				// than 32, throws ArgumentException in the constructor.
 				return new Ed25519ManagedInternal(privateKeyInfo.GetPrivateSeed(), privateKeyInfo.GetPublicKey()?.ToBytes());
 			}
 
-			public jltkn jyscm(PublicKeyInfo publicKeyInfo)
+			public IAsymmetricKeyInternal jyscm(PublicKeyInfo publicKeyInfo)
 			{
 				return new Ed25519ManagedInternal(null, publicKeyInfo.ToBytes());
 			}
 
-			public jltkn tizbt()
+			public IAsymmetricKeyInternal tizbt()
 			{
 				// A fresh key is 32 random bytes used as the seed; its public key is derived on
 				// first use.

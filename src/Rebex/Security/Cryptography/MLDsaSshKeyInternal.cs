@@ -14,7 +14,7 @@ using pririvia;
 
 namespace Rebex.Security.Cryptography
 {
-	internal class MLDsaSshKeyInternal : azvxa
+	internal class MLDsaSshKeyInternal : IAsymmetricKeyAlgorithmAdapterInternal
 	{
 		private readonly MLDsaMethods methods;
 		private readonly string algorithm;
@@ -29,7 +29,7 @@ namespace Rebex.Security.Cryptography
 			this.methods = methods;
 		}
 
-		jltkn azvxa.yotoz(PrivateKeyInfo privateKeyInfo)
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.yotoz(PrivateKeyInfo privateKeyInfo)
 		{
 			// A stored seed takes precedence; only without one is the expanded private key
 			// imported. The original PrivateKeyInfo is kept for export.
@@ -38,7 +38,7 @@ namespace Rebex.Security.Cryptography
 			return new MLDsaKey(algorithm, publicKeyLength, signatureLength, methods, key, privateKeyInfo);
 		}
 
-		jltkn azvxa.jyscm(PublicKeyInfo publicKeyInfo)
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.jyscm(PublicKeyInfo publicKeyInfo)
 		{
 			// Public-only keys keep no PrivateKeyInfo, so exporting the private key from them
 			// throws.
@@ -46,7 +46,7 @@ namespace Rebex.Security.Cryptography
 			return new MLDsaKey(algorithm, publicKeyLength, signatureLength, methods, key, null);
 		}
 
-		jltkn azvxa.tizbt()
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.tizbt()
 		{
 			// Seed, expanded private key and public key are all exported right away, so
 			// GetPrivateKeyInfo can later return them without calling the delegates.
@@ -58,7 +58,7 @@ namespace Rebex.Security.Cryptography
 			return new MLDsaKey(algorithm, publicKeyLength, signatureLength, methods, key, privateKeyInfo);
 		}
 
-		internal static azvxa CreateOrNull(
+		internal static IAsymmetricKeyAlgorithmAdapterInternal CreateOrNull(
 			string algorithm,
 			object target)
 		{
@@ -129,7 +129,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		private class MLDsaKey : jltkn, wmxlt, ingjl
+		private class MLDsaKey : IAsymmetricKeyInternal, IKeyInfoProviderInternal, ISignerInternal
 		{
 			private readonly MLDsaMethods methods;
 			private readonly string algorithmName;
@@ -196,19 +196,19 @@ namespace Rebex.Security.Cryptography
 				return methods.VerifyMessage(key, value, signature, parameters.Context);
 			}
 
-			CspParameters wmxlt.vaxno()
+			CspParameters IKeyInfoProviderInternal.vaxno()
 			{
 				return null;
 			}
 
-			PublicKeyInfo wmxlt.envjc()
+			PublicKeyInfo IKeyInfoProviderInternal.envjc()
 			{
 				// The public key is exported anew on every call; nothing is cached.
 				byte[] publicKey = methods.ExportPublicKey(key);
 				return new PublicKeyInfo(AlgorithmIdentifier.FromAlgorithmName(nxkel), publicKey);
 			}
 
-			PrivateKeyInfo wmxlt.xdjto(bool includePublic)
+			PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool includePublic)
 			{
 				if (privateKeyInfo == null)
 				{

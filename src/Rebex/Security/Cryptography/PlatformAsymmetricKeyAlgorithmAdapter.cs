@@ -9,7 +9,7 @@ using pririvia;
 
 namespace Rebex.Security.Cryptography
 {
-	internal class PlatformAsymmetricKeyAlgorithmAdapter : azvxa
+	internal class PlatformAsymmetricKeyAlgorithmAdapter : IAsymmetricKeyAlgorithmAdapterInternal
 	{
 		private readonly PlatformKeyFactory keyFactory;
 
@@ -18,7 +18,7 @@ namespace Rebex.Security.Cryptography
 			this.keyFactory = keyFactory;
 		}
 
-		public static azvxa CreateOrNull(string algorithm)
+		public static IAsymmetricKeyAlgorithmAdapterInternal CreateOrNull(string algorithm)
 		{
 			if (CryptoHelper.UseFipsAlgorithmsOnly)
 				return null;
@@ -30,18 +30,18 @@ namespace Rebex.Security.Cryptography
 			return new PlatformAsymmetricKeyAlgorithmAdapter(keyFactory);
 		}
 
-		jltkn azvxa.yotoz(PrivateKeyInfo privateKeyInfo)
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.yotoz(PrivateKeyInfo privateKeyInfo)
 		{
 			var key = keyFactory.ImportPrivateKey(privateKeyInfo);
 			return new PlatformAsymmetricKey(key, key);
 		}
 
-		jltkn azvxa.jyscm(PublicKeyInfo publicKeyInfo)
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.jyscm(PublicKeyInfo publicKeyInfo)
 		{
 			return new PlatformAsymmetricKey(keyFactory.ImportPublicKey(publicKeyInfo), null);
 		}
 
-		jltkn azvxa.tizbt()
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.tizbt()
 		{
 			var key = keyFactory.GenerateKey();
 			return new PlatformAsymmetricKey(key, key);

@@ -13,7 +13,7 @@ using Num = System.Numerics.BigInteger;
 
 namespace Rebex.Security.Cryptography
 {
-	internal sealed class RSAManaged : jltkn, ingjl, yjhbj, wmxlt, IDisposable
+	internal sealed class RSAManaged : IAsymmetricKeyInternal, ISignerInternal, yjhbj, IKeyInfoProviderInternal, IDisposable
 	{
 		private RSAParameters parameters;
 
@@ -43,7 +43,7 @@ namespace Rebex.Security.Cryptography
 		/// <summary>
 		/// Returns the factory of managed RSA keys for an RSA algorithm name, or null.
 		/// </summary>
-		public static azvxa biear(string algorithm)
+		public static IAsymmetricKeyAlgorithmAdapterInternal biear(string algorithm)
 		{
 			if (CryptoHelper.UseFipsAlgorithmsOnly)
 			{
@@ -58,12 +58,12 @@ namespace Rebex.Security.Cryptography
 			return new AlgorithmAdapter(keySize);
 		}
 
-		bool ingjl.obvtf(SignatureParameters parameters)
+		bool ISignerInternal.obvtf(SignatureParameters parameters)
 		{
 			return parameters.PaddingScheme == SignaturePadding.Pkcs1 && GetDigestPrefix(parameters.HashAlgorithm) != null;
 		}
 
-		byte[] ingjl.hgrdf(byte[] hash, SignatureParameters parameters)
+		byte[] ISignerInternal.hgrdf(byte[] hash, SignatureParameters parameters)
 		{
 			if (!hasPrivateKey)
 			{
@@ -75,7 +75,7 @@ namespace Rebex.Security.Cryptography
 			return ToBytes(s, block.Length);
 		}
 
-		bool ingjl.munri(byte[] hash, byte[] signature, SignatureParameters parameters)
+		bool ISignerInternal.munri(byte[] hash, byte[] signature, SignatureParameters parameters)
 		{
 			byte[] block = EncodeSignatureBlock(hash, parameters);
 			if (signature == null || signature.Length != block.Length)
@@ -149,12 +149,12 @@ namespace Rebex.Security.Cryptography
 			return result;
 		}
 
-		CspParameters wmxlt.vaxno()
+		CspParameters IKeyInfoProviderInternal.vaxno()
 		{
 			return null;
 		}
 
-		PublicKeyInfo wmxlt.envjc()
+		PublicKeyInfo IKeyInfoProviderInternal.envjc()
 		{
 			RSAParameters publicParameters = new RSAParameters();
 			publicParameters.Modulus = parameters.Modulus;
@@ -162,7 +162,7 @@ namespace Rebex.Security.Cryptography
 			return new PublicKeyInfo(publicParameters);
 		}
 
-		PrivateKeyInfo wmxlt.xdjto(bool includePublic)
+		PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool includePublic)
 		{
 			if (!hasPrivateKey)
 			{
@@ -278,7 +278,7 @@ namespace Rebex.Security.Cryptography
 			return result;
 		}
 
-		private class AlgorithmAdapter : azvxa
+		private class AlgorithmAdapter : IAsymmetricKeyAlgorithmAdapterInternal
 		{
 			private readonly int keySize;
 
@@ -287,17 +287,17 @@ namespace Rebex.Security.Cryptography
 				this.keySize = keySize;
 			}
 
-			public jltkn yotoz(PrivateKeyInfo privateKeyInfo)
+			public IAsymmetricKeyInternal yotoz(PrivateKeyInfo privateKeyInfo)
 			{
 				return new RSAManaged(privateKeyInfo.GetRSAParameters(), true);
 			}
 
-			public jltkn jyscm(PublicKeyInfo publicKeyInfo)
+			public IAsymmetricKeyInternal jyscm(PublicKeyInfo publicKeyInfo)
 			{
 				return new RSAManaged(publicKeyInfo.GetRSAParameters(), false);
 			}
 
-			public jltkn tizbt()
+			public IAsymmetricKeyInternal tizbt()
 			{
 				using (RSA rsa = RSA.Create((keySize != 0) ? keySize : 2048))
 				{

@@ -13,7 +13,7 @@ using pririvia;
 
 namespace Rebex.Security.Cryptography
 {
-	internal sealed class X25519KeyInternal : jltkn, wmxlt, hcnuw
+	internal sealed class X25519KeyInternal : IAsymmetricKeyInternal, IKeyInfoProviderInternal, hcnuw
 	{
 		private const string Oid = "1.3.101.110";
 
@@ -75,17 +75,17 @@ namespace Rebex.Security.Cryptography
 			return new RawSecretKeyMaterialDeriver(secret);
 		}
 
-		CspParameters wmxlt.vaxno()
+		CspParameters IKeyInfoProviderInternal.vaxno()
 		{
 			return null;
 		}
 
-		PublicKeyInfo wmxlt.envjc()
+		PublicKeyInfo IKeyInfoProviderInternal.envjc()
 		{
 			return new PublicKeyInfo(new AlgorithmIdentifier(new ObjectIdentifier(Oid)), (byte[])publicKey.Clone());
 		}
 
-		PrivateKeyInfo wmxlt.xdjto(bool includePublic)
+		PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool includePublic)
 		{
 			if (privateKey == null)
 			{
@@ -96,7 +96,7 @@ namespace Rebex.Security.Cryptography
 			return new PrivateKeyInfo(new AlgorithmIdentifier(new ObjectIdentifier(Oid)), writer.Encode(), includePublic ? (byte[])publicKey.Clone() : null, AsymmetricKeyAlgorithmId.ECDH);
 		}
 
-		internal static azvxa CreateOrNull(string algorithm)
+		internal static IAsymmetricKeyAlgorithmAdapterInternal CreateOrNull(string algorithm)
 		{
 			if (CryptoHelper.UseFipsAlgorithmsOnly || algorithm != iavjk.nyobj)
 			{
@@ -105,9 +105,9 @@ namespace Rebex.Security.Cryptography
 			return new AlgorithmAdapter();
 		}
 
-		private class AlgorithmAdapter : azvxa
+		private class AlgorithmAdapter : IAsymmetricKeyAlgorithmAdapterInternal
 		{
-			public jltkn yotoz(PrivateKeyInfo privateKeyInfo)
+			public IAsymmetricKeyInternal yotoz(PrivateKeyInfo privateKeyInfo)
 			{
 				// The private key is a CurvePrivateKey, an OCTET STRING inside the PKCS#8 one.
 				byte[] key = privateKeyInfo.GetRawPrivateKey();
@@ -119,12 +119,12 @@ namespace Rebex.Security.Cryptography
 				return new X25519KeyInternal(key, (publicKeyInfo != null) ? publicKeyInfo.ToBytes() : null);
 			}
 
-			public jltkn jyscm(PublicKeyInfo publicKeyInfo)
+			public IAsymmetricKeyInternal jyscm(PublicKeyInfo publicKeyInfo)
 			{
 				return new X25519KeyInternal(null, publicKeyInfo.ToBytes());
 			}
 
-			public jltkn tizbt()
+			public IAsymmetricKeyInternal tizbt()
 			{
 				byte[] key = CryptoHelper.GetRandomBytes(KeyLength);
 				return new X25519KeyInternal(key, null);
