@@ -10,11 +10,11 @@ namespace HttpLib
 {
 	internal class KeyShareClientHelloExtension : Extension, IEquatable<KeyShareClientHelloExtension>
 	{
-		private pririvia.jxaao<KeyShareEntry> mClientShares;
+		private pririvia.OneOrMany<KeyShareEntry> mClientShares;
 		private ushort mExtensionRawLength;
 		private int mClientSharesRawLength;
 
-		public KeyShareClientHelloExtension(pririvia.jxaao<KeyShareEntry> clientShares, HandshakeType handshakeType)
+		public KeyShareClientHelloExtension(pririvia.OneOrMany<KeyShareEntry> clientShares, HandshakeType handshakeType)
 			: base(ExtensionType.KeyShare, handshakeType)
 		{
 			this.mClientShares = clientShares;
@@ -26,7 +26,7 @@ namespace HttpLib
 			this.Parse();
 		}
 
-		public pririvia.jxaao<KeyShareEntry> ClientShares
+		public pririvia.OneOrMany<KeyShareEntry> ClientShares
 		{
 			get
 			{
@@ -42,7 +42,7 @@ namespace HttpLib
 				{
 					base.ThrowInvalidData(null, null);
 				}
-				this.mClientShares = (pririvia.jxaao<KeyShareEntry>)ReadClientShares(reader);
+				this.mClientShares = (pririvia.OneOrMany<KeyShareEntry>)ReadClientShares(reader);
 				if (!pririvia.gmdog.wsobb(reader))
 				{
 					base.ThrowInvalidData(null, null);

@@ -17,13 +17,13 @@ namespace HttpLib
 
 		public const string LengthMismatchMessage = "Identities and binders should have same length.";
 
-		private readonly pririvia.jxaao<PskIdentity> mIdentities;
+		private readonly pririvia.OneOrMany<PskIdentity> mIdentities;
 
-		private readonly pririvia.jxaao<PskBinder> mBinders;
+		private readonly pririvia.OneOrMany<PskBinder> mBinders;
 
 		private readonly bool mIsInitialized;
 
-		public OfferedPskEntry(pririvia.jxaao<PskIdentity> identities, pririvia.jxaao<PskBinder> binders)
+		public OfferedPskEntry(pririvia.OneOrMany<PskIdentity> identities, pririvia.OneOrMany<PskBinder> binders)
 		{
 			if (identities.lhfrp || (identities.ozjnt && !identities.wfbgf.IsValid || identities.lempn && !AreIdentitiesValid(identities)))
 			{
@@ -42,7 +42,7 @@ namespace HttpLib
 			this.mIsInitialized = true;
 		}
 
-		private static bool AreIdentitiesValid(pririvia.jxaao<PskIdentity> identities)
+		private static bool AreIdentitiesValid(pririvia.OneOrMany<PskIdentity> identities)
 		{
 			foreach (PskIdentity item in identities)
 			{
@@ -54,7 +54,7 @@ namespace HttpLib
 			return true;
 		}
 
-		private static bool AreBindersValid(pririvia.jxaao<PskBinder> binders)
+		private static bool AreBindersValid(pririvia.OneOrMany<PskBinder> binders)
 		{
 			foreach (PskBinder item in binders)
 			{
@@ -66,7 +66,7 @@ namespace HttpLib
 			return true;
 		}
 
-		public pririvia.jxaao<PskIdentity> Identities
+		public pririvia.OneOrMany<PskIdentity> Identities
 		{
 			get
 			{
@@ -74,7 +74,7 @@ namespace HttpLib
 			}
 		}
 
-		public pririvia.jxaao<PskBinder> Binders
+		public pririvia.OneOrMany<PskBinder> Binders
 		{
 			get
 			{
@@ -160,7 +160,7 @@ namespace HttpLib
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
 			pririvia.tzply<PskBinder> binders = pririvia.gmdog.mdnbo<PskBinder>(reader, PskBinder.ReaderFunc, bindersLength);
-			return new OfferedPskEntry((pririvia.jxaao<PskIdentity>)identities, (pririvia.jxaao<PskBinder>)binders);
+			return new OfferedPskEntry((pririvia.OneOrMany<PskIdentity>)identities, (pririvia.OneOrMany<PskBinder>)binders);
 		}
 
 		public int GetBindersRawLength()

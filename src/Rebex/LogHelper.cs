@@ -10,7 +10,7 @@ namespace Rebex
 		/// <summary>
 		/// Whether there is a logger and it logs the level.
 		/// </summary>
-		public static bool IsEnabled(volla log, LogLevel level)
+		public static bool IsEnabled(Logger log, LogLevel level)
 		{
 			return log != null && log.eucat(level);
 		}
@@ -18,7 +18,7 @@ namespace Rebex
 		/// <summary>
 		/// Writes a formatted message when the level is logged.
 		/// </summary>
-		public static void Write(volla log, LogLevel level, string area, string format, params object[] args)
+		public static void Write(Logger log, LogLevel level, string area, string format, params object[] args)
 		{
 			if (IsEnabled(log, level))
 			{

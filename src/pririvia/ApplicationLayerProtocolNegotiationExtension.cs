@@ -15,7 +15,7 @@ namespace pririvia
 	internal class ApplicationLayerProtocolNegotiationExtension : TlsExtension, IEquatable<ApplicationLayerProtocolNegotiationExtension>
 	{
 		[ommug]
-		private jxaao<string> protocols;
+		private OneOrMany<string> protocols;
 
 		[ommug]
 		private bool isRequest;
@@ -24,7 +24,7 @@ namespace pririvia
 		private bool hasSelectedProtocol;
 
 		// Resources.
-		private jxaao<tzply<byte>> encodedProtocols;
+		private OneOrMany<tzply<byte>> encodedProtocols;
 		private int protocolListLength;
 		private ushort totalLength;
 
@@ -44,7 +44,7 @@ namespace pririvia
 		/// <summary>
 		/// Creates a new AppLayerProtocolNegotiation extension.
 		/// </summary>
-		public ApplicationLayerProtocolNegotiationExtension(jxaao<string> appProtocolNames, nkpvi role)
+		public ApplicationLayerProtocolNegotiationExtension(OneOrMany<string> appProtocolNames, nkpvi role)
 			: base(ulljb.ttuvh, role)
 		{
 			if (appProtocolNames.lhfrp)
@@ -69,7 +69,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets <see cref="T:Rebex.Net.ApplicationProtocol"/> list.
 		/// </summary>
-		public jxaao<string> Protocols
+		public OneOrMany<string> Protocols
 		{
 			get { return protocols; }
 		}
@@ -174,7 +174,7 @@ namespace pririvia
 			}
 			else
 			{
-				encodedProtocols = new jxaao<tzply<byte>>((tzply<byte>)EncodeProtocolName(protocols.wfbgf));
+				encodedProtocols = new OneOrMany<tzply<byte>>((tzply<byte>)EncodeProtocolName(protocols.wfbgf));
 			}
 
 			totalLength = (ushort)(protocolListLength + ListHeaderLength); // total lengthu + header

@@ -13,13 +13,13 @@ namespace pririvia
     /// <summary>
     /// Channel wrapper that returns already buffered data before reading from the inner channel.
     /// </summary>
-    internal class BufferedChannel : njiub, ervld, dttlb, IDisposable, ytzxs, afufr
+    internal class BufferedChannel : ISocketChannel, ervld, dttlb, IDisposable, ytzxs, afufr
     {
         /// <summary>
         /// Every operation except a receive with pending bytes is forwarded to this channel, and
         /// both dispose methods dispose it.
         /// </summary>
-        private readonly njiub _inner;
+        private readonly ISocketChannel _inner;
 
         /// <summary>
         /// Unread buffered bytes. Offset advances and Count shrinks as they are handed out, and a
@@ -28,7 +28,7 @@ namespace pririvia
         private ArraySegment<byte> _pending;
 
 
-        public BufferedChannel(njiub inner, ArraySegment<byte> pending)
+        public BufferedChannel(ISocketChannel inner, ArraySegment<byte> pending)
         {
             _inner = inner;
             _pending = pending;

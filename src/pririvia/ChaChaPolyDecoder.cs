@@ -86,7 +86,7 @@ namespace pririvia
 			this._poly.Process(packet.Array, packet.Offset, length);
 			this._poly.mdxgj(this._tag);
 			if (!CryptographicOperations.FixedTimeEquals(this._tag, new ReadOnlySpan<byte>(packet.Array, packet.Offset + length, 16)))
-				throw new Rebex.Net.SshException(laxeo.dndft, "Error while decrypting data.", new CryptographicException("Message authentication code mismatch."));
+				throw new Rebex.Net.SshException(SshProblem.dndft, "Error while decrypting data.", new CryptographicException("Message authentication code mismatch."));
 
 			this.IncrementSequenceNumber();
 			this._mainCipher.fsefi(packet.Array, packet.Offset + 4, length - 4, packet.Array, packet.Offset + 4);

@@ -63,7 +63,7 @@ namespace pririvia
 			this._packetLength = -1;
 			byte[] mac = this.ComputeMac(packet.Array, packet.Offset, length);
 			if (!CryptographicOperations.FixedTimeEquals(mac, new ReadOnlySpan<byte>(packet.Array, packet.Offset + length, this._macSize)))
-				throw new Rebex.Net.SshException(laxeo.dndft, "Error while decrypting data.", new CryptographicException("Message authentication code mismatch."));
+				throw new Rebex.Net.SshException(SshProblem.dndft, "Error while decrypting data.", new CryptographicException("Message authentication code mismatch."));
 
 			this._cipher.TransformBlock(packet.Array, packet.Offset + 4, length - 4, packet.Array, packet.Offset + 4);
 			int paddingLength = packet.Array[packet.Offset + 4];

@@ -69,7 +69,7 @@ namespace pririvia
 
 			byte[] mac = this.ComputeMac(packet.Array, packet.Offset, length);
 			if (!CryptographicOperations.FixedTimeEquals(mac, new ReadOnlySpan<byte>(packet.Array, packet.Offset + length, this._macSize)))
-				throw new Rebex.Net.SshException(laxeo.dndft, "Error while decrypting data.", new CryptographicException("Message authentication code mismatch."));
+				throw new Rebex.Net.SshException(SshProblem.dndft, "Error while decrypting data.", new CryptographicException("Message authentication code mismatch."));
 
 			int paddingLength = packet.Array[packet.Offset + 4];
 			int payloadLength = length - 5 - paddingLength;

@@ -57,7 +57,7 @@ namespace pririvia
 				from output in AppendToTranscriptAsync(clientHello)
 				from sent in WriteAsync(clientHello)
 				let nextContext = transitions.Create(this, HandshakeProcessingState.ServerHello, timeout)
-				select new HandshakeProcessorResult(nextContext, (jxaao<HandshakeOutput>)output);
+				select new HandshakeProcessorResult(nextContext, (OneOrMany<HandshakeOutput>)output);
 		}
 
 		private AsyncValue<ClientHello> BuildClientHello(InnerProcessingContext innerContext)
@@ -67,7 +67,7 @@ namespace pririvia
 
 			tzply<byte> random = randomBytesGenerator.GetRandomBytes(32);
 			tzply<byte> sessionId = randomBytesGenerator.GetRandomBytes(32);
-			jxaao<KeyShareEntry> keyShares = default(jxaao<KeyShareEntry>);
+			OneOrMany<KeyShareEntry> keyShares = default(OneOrMany<KeyShareEntry>);
 
 			if (parameters.SupportsTls13)
 			{
@@ -88,14 +88,14 @@ namespace pririvia
 
 						if (keyShares.lhfrp)
 						{
-							keyShares = new jxaao<KeyShareEntry>(new KeyShareEntry(generatedKeyPair.NamedCurve, generatedKeyPair.Public));
+							keyShares = new OneOrMany<KeyShareEntry>(new KeyShareEntry(generatedKeyPair.NamedCurve, generatedKeyPair.Public));
 						}
 					}
 				}
 
 				if (forcedShares > 1)
 				{
-					keyShares = (jxaao<KeyShareEntry>)innerContext.KeyPairs.Select(keyPair => new KeyShareEntry(keyPair.NamedCurve, keyPair.Public)).ToArray();
+					keyShares = (OneOrMany<KeyShareEntry>)innerContext.KeyPairs.Select(keyPair => new KeyShareEntry(keyPair.NamedCurve, keyPair.Public)).ToArray();
 				}
 
 				if (keyShares.lhfrp)
@@ -123,7 +123,7 @@ namespace pririvia
 
 			if (!parameters.ServerNameIndicationDisabled && parameters.ServerNames.HasItems)
 			{
-				extensions.Add(new ServerNameExtension((jxaao<ServerName>)parameters.ServerNames, HandshakeMessageType.ClientHello));
+				extensions.Add(new ServerNameExtension((OneOrMany<ServerName>)parameters.ServerNames, HandshakeMessageType.ClientHello));
 			}
 
 			if (parameters.EarlyDataEnabled)
@@ -149,7 +149,7 @@ namespace pririvia
 				extensions.Add(SessionTicketExtension.Empty);
 			}
 
-			jxaao<PskTicket> tickets = parameters.PskTickets;
+			OneOrMany<PskTicket> tickets = parameters.PskTickets;
 			bool sendPsk = hasPskModes && ((tickets.ozjnt && tickets.wfbgf.IsUsable) || (tickets.lempn && tickets.ynqqe.Any(ticket => ticket.IsUsable)));
 
 			pririvia.snefs<PreSharedKeyExtension> preSharedKey = pririvia.snefs<PreSharedKeyExtension>.None;
@@ -203,18 +203,18 @@ namespace pririvia
 			return built;
 		}
 
-		private AsyncValue<ClientHello> ComputeBinders(ClientHello clientHello, ClientHandshakeParameters parameters, pririvia.snefs<PreSharedKeyExtension> preSharedKey, jxaao<PskTicket> tickets)
+		private AsyncValue<ClientHello> ComputeBinders(ClientHello clientHello, ClientHandshakeParameters parameters, pririvia.snefs<PreSharedKeyExtension> preSharedKey, OneOrMany<PskTicket> tickets)
 		{
 			tzply<byte> encoded = HandshakeEncoder.Encode(clientHello);
 			clientHello.EncodedBytes = encoded;
 
-			jxaao<PskIdentity> identities = preSharedKey.GetValue().Offer.Identities;
+			OneOrMany<PskIdentity> identities = preSharedKey.GetValue().Offer.Identities;
 			AsyncValue<PskBinderResult> binding = PskHelper.ComputeBindersAsync(clientHello, parameters, tickets, identities, pskTicketService, pskBinderService);
 
 			if (binding.IsCompleted)
 			{
 				PskBinderResult binderResult = binding.Result;
-				jxaao<BinderKey> keys = binderResult.Keys;
+				OneOrMany<BinderKey> keys = binderResult.Keys;
 
 				if (keys.ozjnt)
 				{
@@ -231,7 +231,7 @@ namespace pririvia
 			return (AsyncValue<ClientHello>)binding.Pending;
 		}
 
-		private static jxaao<ProtocolVersion> GetSupportedVersions(ClientHandshakeParameters parameters)
+		private static OneOrMany<ProtocolVersion> GetSupportedVersions(ClientHandshakeParameters parameters)
 		{
 			return parameters.SupportedVersions;
 		}

@@ -86,7 +86,7 @@ namespace pririvia
 			IPAddress address;
 			if (serverName.klpdt && !IPAddress.TryParse(serverName.gqhzd, out address))
 			{
-				extensions.AddUnique(new yxgxg((jxaao<rooav>)serverName, nkpvi.ClientHello));
+				extensions.AddUnique(new yxgxg((OneOrMany<rooav>)serverName, nkpvi.ClientHello));
 			}
 			List<ihvgf> groups = new List<ihvgf>();
 			foreach (TlsKeyShare info in settings.xdtii)
@@ -104,7 +104,7 @@ namespace pririvia
 				string[] protocols = settings.bseze.bxzeb().GetApplicationLayerProtocols();
 				if (protocols != null && protocols.Length > 0)
 				{
-					extensions.AddUnique(new ApplicationLayerProtocolNegotiationExtension((jxaao<string>)protocols, nkpvi.ClientHello));
+					extensions.AddUnique(new ApplicationLayerProtocolNegotiationExtension((OneOrMany<string>)protocols, nkpvi.ClientHello));
 				}
 			}
 			List<sfjwy> versions = new List<sfjwy>();
@@ -113,13 +113,13 @@ namespace pririvia
 			{
 				versions.Add(sfjwy.ksvou);
 			}
-			extensions.AddUnique(new xwuwx((jxaao<sfjwy>)versions.ToArray(), nkpvi.ClientHello));
+			extensions.AddUnique(new xwuwx((OneOrMany<sfjwy>)versions.ToArray(), nkpvi.ClientHello));
 			List<KeyShareEntry> shares = new List<KeyShareEntry>();
 			foreach (PrivatePublicServerKeyPair share in channel.KeyShares)
 			{
 				shares.Add(new KeyShareEntry(share.NamedGroup, share.wrtrm));
 			}
-			extensions.AddUnique(new KeyShareClientHelloExtension((jxaao<KeyShareEntry>)shares.ToArray(), nkpvi.ClientHello));
+			extensions.AddUnique(new KeyShareClientHelloExtension((OneOrMany<KeyShareEntry>)shares.ToArray(), nkpvi.ClientHello));
 			if (cookie.nfdht)
 			{
 				extensions.AddUnique(new wcxmr(cookie.bxzeb().Data, nkpvi.ClientHello));

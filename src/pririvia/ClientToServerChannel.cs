@@ -5,10 +5,10 @@ using System.Threading.Tasks;
 namespace pririvia
 {
 	// Client to Server duplex channel as chain over IChannel channel
-	internal class ClientToServerChannel : njiub, ervld, gjvnh, qnova // A channel derived from external IChannel
+	internal class ClientToServerChannel : ISocketChannel, ervld, gjvnh, qnova // A channel derived from external IChannel
 	{
 		// Initialize ClientToServerChannel instance
-		public ClientToServerChannel(njiub innerChannel)
+		public ClientToServerChannel(ISocketChannel innerChannel)
 		{
 			if (innerChannel == null)
 			{
@@ -199,11 +199,11 @@ namespace pririvia
 
 		#region Reference to lower level objects...
 
-		private readonly njiub channel;
+		private readonly ISocketChannel channel;
 		// Reference to inner channel...
 
 		// The inner channel: the network connection this chain runs on
-		public njiub NetworkConnection
+		public ISocketChannel NetworkConnection
 		{
 			get
 			{

@@ -4,21 +4,21 @@ using System.Threading.Tasks;
 namespace pririvia
 {
 	// Client to server duplex channel as chain over a lazily created inner channel
-	internal class ClientToServerChannel2 : njiub, ervld, qnova
+	internal class ClientToServerChannel2 : ISocketChannel, ervld, qnova
 	{
 		// Initialize ClientToServerChannel2 instance...
-		public ClientToServerChannel2(Func<njiub> createChannelFunc) : this(createChannelFunc, lkuyl.bqvqp)
+		public ClientToServerChannel2(Func<ISocketChannel> createChannelFunc) : this(createChannelFunc, lkuyl.bqvqp)
 		{
 		}
 
 		// Initialize ClientToServerChannel2 instance...
-		public ClientToServerChannel2(Func<njiub> createChannelFunc, lkuyl options)
+		public ClientToServerChannel2(Func<ISocketChannel> createChannelFunc, lkuyl options)
 		{
 			if (createChannelFunc == null)
 			{
 				throw new ArgumentNullException("createChannelFunc");
 			}
-			lazyChannel = new System.Lazy<njiub>(createChannelFunc);
+			lazyChannel = new System.Lazy<ISocketChannel>(createChannelFunc);
 			this.options = options;
 		}
 
@@ -74,7 +74,7 @@ namespace pririvia
 		}
 
 		// Create an underlying communication channel instance...
-		public njiub Channel
+		public ISocketChannel Channel
 		{
 			get
 			{
@@ -103,7 +103,7 @@ namespace pririvia
 		}
 
 		// Lazy inner channel...
-		private readonly System.Lazy<njiub> lazyChannel;
+		private readonly System.Lazy<ISocketChannel> lazyChannel;
 
 		// Channel options...
 		private readonly lkuyl options;

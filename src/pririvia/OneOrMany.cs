@@ -16,28 +16,28 @@ using Rebex;
 namespace pririvia
 {
 	/// <summary>
-	/// Helper class for creating <see cref="jxaao{T}"/> instances.
+	/// Helper class for creating <see cref="OneOrMany{T}"/> instances.
 	/// </summary>
 	internal struct medna
 	{
 		#region Public/internal methods/properties
 
 		[Pure]
-		public static jxaao<T> ijplf<T>(T oneItem)
+		public static OneOrMany<T> ijplf<T>(T oneItem)
 		{
-			return new jxaao<T>(oneItem);
+			return new OneOrMany<T>(oneItem);
 		}
 
 		[Pure]
-		public static jxaao<T> jukum<T>(T[] items)
+		public static OneOrMany<T> jukum<T>(T[] items)
 		{
-			return new jxaao<T>(items);
+			return new OneOrMany<T>(items);
 		}
 
 		[Pure]
-		public static jxaao<T> rrboy<T>()
+		public static OneOrMany<T> rrboy<T>()
 		{
-			return new jxaao<T>();
+			return new OneOrMany<T>();
 		}
 		#endregion
 	}
@@ -47,7 +47,7 @@ namespace pririvia
 	/// </summary>
 	/// <typeparam name="T0">Element type.</typeparam>
 	/// <inheritdoc />
-	internal struct jxaao<T0> : IEquatable<jxaao<T0>>, IEnumerable<T0>
+	internal struct OneOrMany<T0> : IEquatable<OneOrMany<T0>>, IEnumerable<T0>
 	{
 		#region Private members
 
@@ -62,14 +62,14 @@ namespace pririvia
 
 		#region Constructor
 
-		public jxaao(T0 oneItem)
+		public OneOrMany(T0 oneItem)
 			: this()
 		{
 			singleItem = oneItem;
 			kind = jeutf.cvnpz;
 		}
 
-		public jxaao(T0[] items)
+		public OneOrMany(T0[] items)
 			: this()
 		{
 			array = items;
@@ -161,32 +161,32 @@ namespace pririvia
 		#region Operators/conversion
 
 		[SuppressMessage("ReSharper", "CompareNonConstrainedGenericWithNull")]
-		public static implicit operator jxaao<T0>(T0 oneItem)
+		public static implicit operator OneOrMany<T0>(T0 oneItem)
 		{
 			// Even a null item becomes a single-item value, unlike a null array, which becomes the
 			// empty value.
-			return new jxaao<T0>(oneItem);
+			return new OneOrMany<T0>(oneItem);
 		}
 
 		[SuppressMessage("ReSharper", "CompareNonConstrainedGenericWithNull")]
-		public static implicit operator jxaao<T0>(T0[] items)
+		public static implicit operator OneOrMany<T0>(T0[] items)
 		{
 			if (items == null)
 			{
 				return medna.rrboy<T0>();
 			}
 
-			return new jxaao<T0>(items);
+			return new OneOrMany<T0>(items);
 		}
 
 		[Pure]
-		public static implicit operator jxaao<T0>(tzply<T0> itemsView)
+		public static implicit operator OneOrMany<T0>(tzply<T0> itemsView)
 		{
-			return new jxaao<T0>(itemsView.dtjxj());
+			return new OneOrMany<T0>(itemsView.dtjxj());
 		}
 
 		[Pure]
-		public static explicit operator T0(jxaao<T0> oneItemOrArray)
+		public static explicit operator T0(OneOrMany<T0> oneItemOrArray)
 		{
 			// Returns the stored item whatever the kind, so a value holding an array yields
 			// default(T0).
@@ -194,13 +194,13 @@ namespace pririvia
 		}
 
 		[Pure]
-		public static explicit operator T0[](jxaao<T0> oneItemOrArray)
+		public static explicit operator T0[](OneOrMany<T0> oneItemOrArray)
 		{
 			return oneItemOrArray.ynqqe;
 		}
 
 		[Pure]
-		public static explicit operator tzply<T0>(jxaao<T0> oneItemOrArray)
+		public static explicit operator tzply<T0>(OneOrMany<T0> oneItemOrArray)
 		{
 			return (tzply<T0>)oneItemOrArray.ynqqe;
 		}
@@ -208,7 +208,7 @@ namespace pririvia
 
 		#region Public methods
 
-		public bool Equals(jxaao<T0> other)
+		public bool Equals(OneOrMany<T0> other)
 		{
 			// Any two empty values are equal regardless of kind, so the default value equals one
 			// that wraps a zero-length array.
@@ -244,7 +244,7 @@ namespace pririvia
 				return false;
 			}
 
-			return obj is jxaao<T0> && Equals((jxaao<T0>)obj);
+			return obj is OneOrMany<T0> && Equals((OneOrMany<T0>)obj);
 		}
 
 		public override int GetHashCode()
@@ -271,7 +271,7 @@ namespace pririvia
 			#region Private members
 
 			[ommug]
-			private jxaao<T0> owner;
+			private OneOrMany<T0> owner;
 			[ommug]
 			private tzply<T0>.krvfz arrayEnumerator;
 			[ommug]
@@ -281,7 +281,7 @@ namespace pririvia
 
 			#region Constructor
 
-			public ygooa(jxaao<T0> oneItemOrArray)
+			public ygooa(OneOrMany<T0> oneItemOrArray)
 			{
 				owner = oneItemOrArray;
 				arrayEnumerator = oneItemOrArray.lempn ?

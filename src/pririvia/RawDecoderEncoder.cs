@@ -98,7 +98,7 @@ namespace pririvia
         {
             // The first argument is true only when the failing encoder is the unencrypted
             // NoneEncoder.
-            return new Rebex.Net.SshException(this is NoneEncoder, laxeo.pdysz, "Received invalid packet.", (Exception)null).xywza();
+            return new Rebex.Net.SshException(this is NoneEncoder, SshProblem.PacketParseError, "Received invalid packet.", (Exception)null).xywza();
         }
 
         /// <summary>
@@ -254,7 +254,7 @@ namespace pririvia
             int length = count + paddingLength + 1;
 
             if (length > 16777215)
-                throw new Rebex.Net.SshException(laxeo.pdysz, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
 
             // ahynv.xcfps gets the length before the padding-length byte at index 4 is set and the
             // payload is copied in at index 5.
@@ -443,13 +443,13 @@ namespace pririvia
                     // Any compressor state other than oaxjt.zzusm after writing is treated as
                     // output that did not fit into the packet.
                     if (this._compressor.jxmao != oaxjt.zzusm)
-                        throw new Rebex.Net.SshException(laxeo.bfkcq, "Error while compressing data.", (Exception)new InvalidOperationException("Compressed block size too long."));
+                        throw new Rebex.Net.SshException(SshProblem.bfkcq, "Error while compressing data.", (Exception)new InvalidOperationException("Compressed block size too long."));
                 }
                 catch (Exception ex)
                 {
                     // Every failure, including the one just thrown, is wrapped in one SshException
                     // with the same message.
-                    throw new Rebex.Net.SshException(laxeo.bfkcq, "Error while compressing data.", ex);
+                    throw new Rebex.Net.SshException(SshProblem.bfkcq, "Error while compressing data.", ex);
                 }
             }
             else
@@ -549,7 +549,7 @@ namespace pririvia
             int length = count + paddingLength + 1;
 
             if (length > 16777215)
-                throw new Rebex.Net.SshException(laxeo.pdysz, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
 
             ahynv.xcfps(packet, offset, length);
             packet[offset + 4] = (byte)paddingLength;
@@ -660,7 +660,7 @@ namespace pririvia
             }
             catch (Exception ex)
             {
-                throw new Rebex.Net.SshException(laxeo.qgwpf, "Error while decompressing data.", ex);
+                throw new Rebex.Net.SshException(SshProblem.qgwpf, "Error while decompressing data.", ex);
             }
         }
 
@@ -831,7 +831,7 @@ namespace pririvia
             int length = count + paddingLength + 1;
 
             if (length > 16777215)
-                throw new Rebex.Net.SshException(laxeo.pdysz, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
 
             ahynv.xcfps(packet, 0, length);
             packet[4] = (byte)paddingLength;

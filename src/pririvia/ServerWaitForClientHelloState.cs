@@ -64,7 +64,7 @@ namespace pririvia
 			{
 				return tydyl.dnghv("ServerWaitForClientHelloState - ClientHello has no key_share or supported_groups.", lavsw.MissingExtension, null);
 			}
-			jxaao<KeyShareEntry> clientShares = sharesExtension.bxzeb().balyw<KeyShareClientHelloExtension>().ClientShares;
+			OneOrMany<KeyShareEntry> clientShares = sharesExtension.bxzeb().balyw<KeyShareClientHelloExtension>().ClientShares;
 			tzply<ihvgf> clientGroups = groupsExtension.bxzeb().balyw<NamedGroupListClientHelloExtension>().NamedGroups;
 			KeyShareEntry clientShare = default(KeyShareEntry);
 			bool shareFound = false;
@@ -103,7 +103,7 @@ namespace pririvia
 				cawsf modes = modesExtension.bxzeb().balyw<cawsf>();
 				pskDhe = shareFound && modes.mqpxg() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_dhe_ke);
 				bool ke = modes.cswhn() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_ke);
-				jxaao<PskIdentity> identities = pskExtension.bxzeb().balyw<pwhdy>().Offered.Identities;
+				OneOrMany<PskIdentity> identities = pskExtension.bxzeb().balyw<pwhdy>().Offered.Identities;
 				for (int i = 0; (pskDhe || ke) && resumed.wihny && i < identities.blagq; i++)
 				{
 					resumed = ServerWaitForFinishedState.Cache(this.uqytf).Find(identities[i].Identity);
@@ -124,9 +124,9 @@ namespace pririvia
 			}
 			snefs<TlsExtension> serverName = clientHello.wxrpn(ulljb.jnhcz);
 			snefs<TlsExtension> offeredProtocols = clientHello.wxrpn(ulljb.ttuvh);
-			jxaao<string> offered = offeredProtocols.nfdht ? offeredProtocols.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols : medna.rrboy<string>();
+			OneOrMany<string> offered = offeredProtocols.nfdht ? offeredProtocols.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols : medna.rrboy<string>();
 			TlsParameters parameters = settings.bseze.bxzeb();
-			jxaao<rooav> names = serverName.nfdht ? serverName.bxzeb().balyw<yxgxg>().oaiep : medna.rrboy<rooav>();
+			OneOrMany<rooav> names = serverName.nfdht ? serverName.bxzeb().balyw<yxgxg>().oaiep : medna.rrboy<rooav>();
 			kdwpx clientHelloInfo = new kdwpx(names.blagq > 0 ? names[0].gqhzd : null, offered, parameters.uigsw, false);
 			parameters.ohvrl(clientHelloInfo);
 			string chosen = clientHelloInfo.fhqpo;
@@ -145,7 +145,7 @@ namespace pririvia
 			snefs<TlsExtension> alpn = snefs<TlsExtension>.mxgcc;
 			if (chosen != null)
 			{
-				alpn = new ApplicationLayerProtocolNegotiationExtension((jxaao<string>)chosen, nkpvi.EncryptedExtensions);
+				alpn = new ApplicationLayerProtocolNegotiationExtension((OneOrMany<string>)chosen, nkpvi.EncryptedExtensions);
 				snefs<lbkas> session = this.uqytf.xqecj;
 				if (session.nfdht)
 				{
@@ -196,7 +196,7 @@ namespace pririvia
 			channel.Retried = true;
 			channel.StartTranscript(suite, true);
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
-			extensions.AddUnique(new xwuwx((jxaao<sfjwy>)sfjwy.qwamk, nkpvi.ServerHello));
+			extensions.AddUnique(new xwuwx((OneOrMany<sfjwy>)sfjwy.qwamk, nkpvi.ServerHello));
 			extensions.AddUnique(new KeyShareClientHelloRetryRequestExtension(group, nkpvi.ServerHello));
 			dqnuj retryRequest = new dqnuj(sfjwy.ksvou, mhqsw.ofxmg, clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(retryRequest);
@@ -219,7 +219,7 @@ namespace pririvia
 				return tydyl.qsxhk("ServerWaitForClientHelloState - The PSK binder does not verify.");
 			}
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
-			extensions.AddUnique(new xwuwx((jxaao<sfjwy>)sfjwy.qwamk, nkpvi.ServerHello));
+			extensions.AddUnique(new xwuwx((OneOrMany<sfjwy>)sfjwy.qwamk, nkpvi.ServerHello));
 			snefs<PrivatePublicServerKeyPair> sharedKeys = snefs<PrivatePublicServerKeyPair>.mxgcc;
 			ihvgf? group = null;
 			if (clientShare.nfdht)
@@ -308,7 +308,7 @@ namespace pririvia
 			return CryptographicOperations.FixedTimeEquals(binder, offered.Offered.Binders[pskIndex].Value.dtjxj());
 		}
 
-		private static bool Offers(jxaao<string> protocols, string protocol)
+		private static bool Offers(OneOrMany<string> protocols, string protocol)
 		{
 			for (int i = 0; i < protocols.blagq; i++)
 			{

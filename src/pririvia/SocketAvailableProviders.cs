@@ -178,7 +178,7 @@ namespace pririvia
         return new NetSocketAvailableProvider(socket);
       }
     }
-    public static ptwwx vuukd(njiub channel)
+    public static ptwwx vuukd(ISocketChannel channel)
     {
       if (channel == null)
       {
@@ -217,7 +217,7 @@ namespace pririvia
       return yvikk(new ptwwx(provider));
     }
 
-    private static vmgjl FromChannel(njiub channel)
+    private static vmgjl FromChannel(ISocketChannel channel)
     {
 
       vmgjl availableProvider = channel as vmgjl;

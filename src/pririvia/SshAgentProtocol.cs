@@ -112,12 +112,12 @@ namespace pririvia
 			}
 		}
 
-		public jxaao<SshAgentKey> GetKeys()
+		public OneOrMany<SshAgentKey> GetKeys()
 		{
 			return this.RequestIdentities<SshAgentKey>();
 		}
 
-		public jxaao<qijcb> GetIdentities()
+		public OneOrMany<qijcb> GetIdentities()
 		{
 			return this.RequestIdentities<qijcb>();
 		}
@@ -127,7 +127,7 @@ namespace pririvia
 		/// SshAgentKey from each key blob and comment pair in the answer. TReturn must be
 		/// SshAgentKey or a type it converts to with as; otherwise the entries are null.
 		/// </summary>
-		private jxaao<TReturn> RequestIdentities<TReturn>() where TReturn : class
+		private OneOrMany<TReturn> RequestIdentities<TReturn>() where TReturn : class
 		{
 			tzply<byte> request = RentBuffer(5);
 			AgentResponse response = default;
@@ -458,7 +458,7 @@ namespace pririvia
 		/// visible to yvjfz and bnwuh. Failures are returned in Error, and the communicator is
 		/// disposed on every path.
 		/// </summary>
-		internal static AgentResponse Exchange<TCommunicator>(tzply<byte> request, SshAuthenticationAgentType agentType, int timeout) where TCommunicator : hlqwm
+		internal static AgentResponse Exchange<TCommunicator>(tzply<byte> request, SshAuthenticationAgentType agentType, int timeout) where TCommunicator : AgentMessage
 		{
 			var communicator = default(TCommunicator);
 			tzply<byte> buffer = tzply<byte>.mlqfs;

@@ -15,7 +15,7 @@ namespace pririvia
     /// <summary>
     /// Stream-to-Adapter conversion class.
     /// </summary>
-    internal class StreamAdapter : qhnjb
+    internal class StreamAdapter : StreamBase
     {
         /// <summary>
         /// Stored in _knownLength while no end has been recorded.

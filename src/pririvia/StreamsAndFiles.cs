@@ -9,7 +9,7 @@
  */
 namespace pririvia
 {
-    internal abstract class qhnjb : System.IO.Stream, ytzxs
+    internal abstract class StreamBase : System.IO.Stream, ytzxs
     {
         /// <summary>
         /// ThrowIfDisposed, DisposeInternalAsync and Dispose(bool) all consult this one object, so
@@ -17,7 +17,7 @@ namespace pririvia
         /// </summary>
         private readonly AtomicFlag disposeState = new AtomicFlag();
 
-        protected qhnjb()
+        protected StreamBase()
         {
         }
 
@@ -91,13 +91,13 @@ namespace pririvia
         }
 
         /// <summary>
-        /// When the stream implements peyng and its xsayp flag is set, the read runs as a task and
+        /// When the stream implements AsyncReadStream and its xsayp flag is set, the read runs as a task and
         /// HttpLib.AsyncTask.ToAsyncResult wraps it as the IAsyncResult; otherwise the base Stream implementation is
         /// used.
         /// </summary>
         public override System.IAsyncResult BeginRead(byte[] buffer, int offset, int count, System.AsyncCallback callback, object state)
         {
-            peyng readable = (object)this as peyng;
+            AsyncReadStream readable = (object)this as AsyncReadStream;
             if (readable != null && readable.xsayp)
             {
                 System.Threading.Tasks.Task<int> task = readable.stxkl(buffer, offset, count, System.Threading.CancellationToken.None);
@@ -107,13 +107,13 @@ namespace pririvia
         }
 
         /// <summary>
-        /// Must make the same peyng/xsayp test as BeginRead, because the result has to be taken by
+        /// Must make the same AsyncReadStream/xsayp test as BeginRead, because the result has to be taken by
         /// the same mechanism that created it; the flag must not change between the Begin and End
         /// calls.
         /// </summary>
         public override int EndRead(System.IAsyncResult asyncResult)
         {
-            peyng readable = (object)this as peyng;
+            AsyncReadStream readable = (object)this as AsyncReadStream;
             if (readable != null && readable.xsayp)
             {
                 return HttpLib.AsyncTask.ExtractResult<int>(asyncResult);
@@ -122,12 +122,12 @@ namespace pririvia
         }
 
         /// <summary>
-        /// Same routing as BeginRead, for writes: streams implementing txsrf with fxuuw set go
+        /// Same routing as BeginRead, for writes: streams implementing AsyncWriteStream with fxuuw set go
         /// through WriteAsync with no cancellation, and others fall back to the base Stream.
         /// </summary>
         public override System.IAsyncResult BeginWrite(byte[] buffer, int offset, int count, System.AsyncCallback callback, object state)
         {
-            txsrf writable = (object)this as txsrf;
+            AsyncWriteStream writable = (object)this as AsyncWriteStream;
             if (writable != null && writable.fxuuw)
             {
                 System.Threading.Tasks.Task task = writable.WriteAsync(buffer, offset, count, System.Threading.CancellationToken.None);
@@ -137,12 +137,12 @@ namespace pririvia
         }
 
         /// <summary>
-        /// Mirrors the txsrf/fxuuw test of BeginWrite so the IAsyncResult is completed by the same
+        /// Mirrors the AsyncWriteStream/fxuuw test of BeginWrite so the IAsyncResult is completed by the same
         /// path that produced it.
         /// </summary>
         public override void EndWrite(System.IAsyncResult asyncResult)
         {
-            txsrf writable = (object)this as txsrf;
+            AsyncWriteStream writable = (object)this as AsyncWriteStream;
             if (writable != null && writable.fxuuw)
             {
                 HttpLib.AsyncTask.ExtractResult(asyncResult);

@@ -228,19 +228,19 @@ namespace pririvia
 	internal class CertificateRequestInfo
 	{
 		[ommug]
-		private jxaao<string> acceptableIssuers;
+		private OneOrMany<string> acceptableIssuers;
 		private string hostName;
 		private bool flag;
 		private tzply<CertificateChain> availableChains;
 		private tzply<CertificateChain> selectedChain;
 		private string description;
 
-		public CertificateRequestInfo(string hostName, jxaao<string> issuers, bool flag) : 
+		public CertificateRequestInfo(string hostName, OneOrMany<string> issuers, bool flag) : 
 				this(hostName, issuers, tzply<CertificateChain>.mlqfs, flag)
 		{
 		}
 
-		public CertificateRequestInfo(string hostName, jxaao<string> issuers, 
+		public CertificateRequestInfo(string hostName, OneOrMany<string> issuers, 
 			tzply<CertificateChain> chains, bool flag)
 		{
 			HostName = hostName;
@@ -256,7 +256,7 @@ namespace pririvia
 		
 		public string HostName { get { return hostName; } private set { hostName = value; } }
 
-		public jxaao<string> AcceptableIssuers { get { return acceptableIssuers; } }
+		public OneOrMany<string> AcceptableIssuers { get { return acceptableIssuers; } }
 		
 		public bool Flag { get { return flag; } private set { flag = value; } }
 

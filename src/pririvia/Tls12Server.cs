@@ -134,7 +134,7 @@ namespace pririvia
 			this.applicationProtocol = info.fhqpo;
 			if (this.applicationProtocol == null && protocols != null && protocols.Length > 0)
 			{
-				jxaao<string> offered = hello.wxzba();
+				OneOrMany<string> offered = hello.wxzba();
 				foreach (string name in protocols)
 				{
 					foreach (string item in offered)

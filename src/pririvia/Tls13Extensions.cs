@@ -13,11 +13,11 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         public const string imemn = "PskKeyExchangeModesExtension - PskKeyExchangeMode '{0}' is undefined.";
 
         [ommug]
-        private jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> modes;
+        private OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> modes;
         private ushort extensionLength;
         private int listLength;
 
-        public cawsf(jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> keModes, nkpvi side) : base((ulljb)(ushort)45, side)
+        public cawsf(OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> keModes, nkpvi side) : base((ulljb)(ushort)45, side)
         {
             if (keModes.lhfrp)
             {
@@ -31,7 +31,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             Parse();
         }
 
-        public jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> hibds
+        public OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> hibds
         {
             get
             {
@@ -75,7 +75,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                     ThrowInvalidData(null, null);
                 }
                 byte count = reader.chgzi();
-                modes = ((count == 1) ? (jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)ReadMode(reader) : (jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)gmdog.ykied<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(reader, modeReader, (int)count));
+                modes = ((count == 1) ? (OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)ReadMode(reader) : (OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)gmdog.ykied<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(reader, modeReader, (int)count));
                 if (!gmdog.wsobb(reader))
                 {
                     ThrowInvalidData(null, null);
@@ -127,7 +127,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             writer.ykihl(extensionLength);
             writer.zzlll((byte)listLength);
 #pragma warning disable 168
-            using (jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>.ygooa enumerator = modes.fbfeh())
+            using (OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>.ygooa enumerator = modes.fbfeh())
             {
                 while (enumerator.MoveNext())
                 {
@@ -397,16 +397,16 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         public const int nfhgb = 2;
 
         [ommug]
-        private jxaao<rooav> serverNames;
+        private OneOrMany<rooav> serverNames;
         private ushort listLength;
         private ushort extensionLength;
 
         private const string InvalidNameLengthMessage = "SniExtension - invalid name length.";
 
-        public yxgxg(jxaao<rooav> names, nkpvi side) : base((ulljb)(ushort)0, side)
+        public yxgxg(OneOrMany<rooav> names, nkpvi side) : base((ulljb)(ushort)0, side)
         {
 #pragma warning disable 168
-            using (jxaao<rooav>.ygooa enumerator = names.fbfeh())
+            using (OneOrMany<rooav>.ygooa enumerator = names.fbfeh())
             {
                 while (enumerator.MoveNext())
                 {
@@ -426,7 +426,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             Parse();
         }
 
-        public jxaao<rooav> oaiep
+        public OneOrMany<rooav> oaiep
         {
             get
             {
@@ -458,7 +458,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 ushort num;
                 if ((num = reader.nuioy()) == 0)
                 {
-                    serverNames = (jxaao<rooav>)tzply<rooav>.mlqfs;
+                    serverNames = (OneOrMany<rooav>)tzply<rooav>.mlqfs;
                     return;
                 }
                 if (num < 2)
@@ -470,7 +470,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 {
                     ThrowInvalidData(null, null);
                 }
-                serverNames = (jxaao<rooav>)gmdog.mdnbo<rooav>(reader, serverNameReader, num2);
+                serverNames = (OneOrMany<rooav>)gmdog.mdnbo<rooav>(reader, serverNameReader, num2);
                 if (!gmdog.wsobb(reader))
                 {
                     ThrowInvalidData(null, null);
@@ -516,7 +516,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 return;
             }
             writer.ykihl(listLength);
-            using (jxaao<rooav>.ygooa enumerator = serverNames.fbfeh())
+            using (OneOrMany<rooav>.ygooa enumerator = serverNames.fbfeh())
             {
                 while (enumerator.MoveNext())
                 {
@@ -554,11 +554,11 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private const int MaxLength = 254;
 
         [ommug]
-        private jxaao<sfjwy> versions;
+        private OneOrMany<sfjwy> versions;
         private ushort extensionLength;
         private int listLength;
 
-        public xwuwx(jxaao<sfjwy> supportedVersions, nkpvi side) : base((ulljb)(ushort)43, side)
+        public xwuwx(OneOrMany<sfjwy> supportedVersions, nkpvi side) : base((ulljb)(ushort)43, side)
         {
             if (supportedVersions.lhfrp)
             {
@@ -572,7 +572,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             Parse();
         }
 
-        public jxaao<sfjwy> wqcqm
+        public OneOrMany<sfjwy> wqcqm
         {
             get
             {
@@ -611,7 +611,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 return versions.wfbgf == sfjwy.qwamk;
             }
 #pragma warning disable 168
-            using (jxaao<sfjwy>.ygooa enumerator = wqcqm.fbfeh())
+            using (OneOrMany<sfjwy>.ygooa enumerator = wqcqm.fbfeh())
             {
                 while (enumerator.MoveNext())
                 {
@@ -671,7 +671,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             {
                 writer.ykihl(extensionLength);
                 writer.zzlll((byte)listLength);
-                using (jxaao<sfjwy>.ygooa enumerator = versions.fbfeh())
+                using (OneOrMany<sfjwy>.ygooa enumerator = versions.fbfeh())
                 {
                     while (enumerator.MoveNext())
                     {
@@ -709,7 +709,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                     ThrowInvalidData(null, null);
                 }
                 int count = (int)(length / 2);
-                versions = ((count == 1) ? (jxaao<sfjwy>)ReadVersion(reader) : (jxaao<sfjwy>)gmdog.ykied<sfjwy>(reader, versionReader, count));
+                versions = ((count == 1) ? (OneOrMany<sfjwy>)ReadVersion(reader) : (OneOrMany<sfjwy>)gmdog.ykied<sfjwy>(reader, versionReader, count));
                 if (!gmdog.wsobb(reader))
                 {
                     ThrowInvalidData(null, null);
@@ -736,7 +736,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 {
                     ThrowInvalidData(null, null);
                 }
-                versions = (jxaao<sfjwy>)(sfjwy)reader.nuioy();
+                versions = (OneOrMany<sfjwy>)(sfjwy)reader.nuioy();
             }
         }
 

@@ -226,7 +226,7 @@ namespace pririvia
             #endregion
         }
 
-        public static Func<tzply<byte>, kcspd, prhbq, crlac<kcspd, flzud<dvapn>>> rvccj(fxgul deserializer, volla log)
+        public static Func<tzply<byte>, kcspd, prhbq, crlac<kcspd, flzud<dvapn>>> rvccj(fxgul deserializer, Logger log)
 		{
 			if (deserializer == null)
 			{
@@ -273,7 +273,7 @@ namespace pririvia
 			};
 		}
 
-		private static void LogReceivedRecord(volla log, dvapn message)
+		private static void LogReceivedRecord(Logger log, dvapn message)
 		{
 			iegiq.gaqur(log, LogLevel.Verbose, "TLS", StringUtil.qkhgj("Received TLS packet ({0}):", mqvco.ToString(message.ajzmt)), message.uizqx);
 		}
@@ -281,7 +281,7 @@ namespace pririvia
 
 	internal static class eltky
 	{
-		public static shihk<qrwuv, flzud<qrwuv>> ypacs(uflfq recordSerializer, dwcfb channelSettings, volla log)
+		public static shihk<qrwuv, flzud<qrwuv>> ypacs(uflfq recordSerializer, dwcfb channelSettings, Logger log)
 		{
 		    if (recordSerializer == null)
 			{
@@ -322,7 +322,7 @@ namespace pririvia
 			};
 		}
 
-		private static void Log(volla log, qrwuv sendDataRequest)
+		private static void Log(Logger log, qrwuv sendDataRequest)
 		{
 		    if (!log.eucat(LogLevel.Verbose))
 		    {

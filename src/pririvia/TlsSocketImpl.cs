@@ -12,7 +12,7 @@ namespace pririvia {
 	using Rebex.Security.Certificates;
 	using Rebex.Security.Authentication;
 
-	internal class TlsSocketImpl : bpbbn, lirsq, vrmhf, IDisposable, ytzxs, njiub, ervld, dttlb, afufr
+	internal class TlsSocketImpl : bpbbn, lirsq, vrmhf, IDisposable, ytzxs, ISocketChannel, ervld, dttlb, afufr
 	{
 
 		public const int nsnyo = 60000;
@@ -28,9 +28,9 @@ namespace pririvia {
 
 		private readonly pczeh tlsContext;
 
-		private readonly volla logger;
+		private readonly Logger logger;
 
-		private readonly njiub innerChannel;
+		private readonly ISocketChannel innerChannel;
 
 		private readonly AtomicFlag securedFlag;
 
@@ -72,7 +72,7 @@ namespace pririvia {
 				ChannelBindingType.TlsServerEndPoint,
 			});
 
-		public TlsSocketImpl(uohnj options, volla logger) {
+		public TlsSocketImpl(uohnj options, Logger logger) {
 			this.innerChannel = options.mdemm;
 			this.socket = options.trbup;
 			this.tlsContext = options.zqrxe;
@@ -627,12 +627,12 @@ namespace pririvia {
 						tcpcj.Fatal, szats.HandshakeFailure, "All usable signature algorithms have been disabled.", (Exception)null);
 			}
 
-			jxaao<sfjwy> cipherSuites = fhfqi.mloza(this.parameters);
+			OneOrMany<sfjwy> cipherSuites = fhfqi.mloza(this.parameters);
 
 			// load the stored sessions (if any)
-			jxaao<pnjfi> sessions;
+			OneOrMany<pnjfi> sessions;
 			if (this.parameters.Session != null && this.parameters.Session.IsPsk) {
-				sessions = (jxaao<pnjfi>)this.parameters.Session.PskTicket.bxzeb();
+				sessions = (OneOrMany<pnjfi>)this.parameters.Session.PskTicket.bxzeb();
 			} else {
 				sessions = medna.rrboy<pnjfi>();
 			}

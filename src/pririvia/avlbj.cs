@@ -8,7 +8,7 @@ namespace pririvia
 {
 	internal static class avlbj
 	{
-		public static Func<flzud<TRight>, vyelb, prhbq, Task<crlac<vyelb, flzud<TRight>>>> wnwvq<TRight>(uiixp mainChannel, Func<tydyl, prhbq, Task> onError, pgucq alertSerializer, volla log)
+		public static Func<flzud<TRight>, vyelb, prhbq, Task<crlac<vyelb, flzud<TRight>>>> wnwvq<TRight>(uiixp mainChannel, Func<tydyl, prhbq, Task> onError, pgucq alertSerializer, Logger log)
 		{
 			if (mainChannel == null)
 			{
@@ -61,7 +61,7 @@ namespace pririvia
 			};
 		}
 
-		private static void LogError(volla log, tydyl error)
+		private static void LogError(Logger log, tydyl error)
 		{
 			if (!iegiq.eucat(log, LogLevel.Error) || error.pqufu())
 			{

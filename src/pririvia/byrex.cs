@@ -20,7 +20,7 @@ namespace pririvia {
     /// Closing through one copy clears only that copy's field, so the other copies keep a reference
     /// to a closed stream.
     /// </summary>
-    internal struct byrex : hlqwm, IDisposable {
+    internal struct byrex : AgentMessage, IDisposable {
 
         /// <summary>
         /// Builds the agent pipe name through Win32 calls, in the form given by abcyf: the fixed

@@ -61,7 +61,7 @@ namespace pririvia {
                     int compositeLength = ydzqe.qqqlc(compositeCurveName);
                     int ecdhLength = bufQc.Length - compositeLength;
                     if (ecdhLength < 1) {
-                        throw new SshException(false, laxeo.pdysz, "Wrong composite key exchange INIT packet.");
+                        throw new SshException(false, SshProblem.PacketParseError, "Wrong composite key exchange INIT packet.");
                     }
                     byte[] ecdhPart = new byte[ecdhLength];
                     byte[] compositePart = new byte[compositeLength];

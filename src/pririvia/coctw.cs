@@ -21,7 +21,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             // A mismatched first byte throws SshException before the name is read.
             if (packetType != 5) {
-                throw new Rebex.Net.SshException(laxeo.pdysz,
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError,
                     StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             serviceName = reader.nrpal();

@@ -21,7 +21,7 @@ namespace pririvia {
             mndbn reader = new mndbn(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 3) {
-                throw new Rebex.Net.SshException(laxeo.pdysz,
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError,
                     StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             sequenceNumber = reader.hbckj();

@@ -2,5 +2,5 @@ using System;
 
 namespace pririvia
 {
-    internal delegate bool dhnpg(volla log, int sessionObjectId, Exception error);
+    internal delegate bool dhnpg(Logger log, int sessionObjectId, Exception error);
 }

@@ -7,14 +7,14 @@ using System.Threading;
 using System.Threading.Tasks;
 
 namespace pririvia {
-internal class djwae : nwnjh, njiub, ervld, dttlb, IDisposable, ytzxs, afufr, iiwgt, zvoxc, vmgjl {
+internal class djwae : nwnjh, ISocketChannel, ervld, dttlb, IDisposable, ytzxs, afufr, iiwgt, zvoxc, vmgjl {
 const string ChannelName = "Tls13Channel";
 static int instanceCounter;
 readonly pczeh dataFlowFactory;
 readonly dwcfb channelSettings;
 readonly int id;
-readonly volla logger;
-readonly njiub lowerLayer;
+readonly Logger logger;
+readonly ISocketChannel lowerLayer;
 
 [ommug] snefs<vmgjl> lowerAvailableSource;
 
@@ -25,10 +25,10 @@ iiwgt receiver;
 ervld sender;
 hjjsz dataFlow;
 
-public djwae (njiub lowerLayer, pczeh dataFlowEntryNodesFactory, dwcfb channelSettings): this (lowerLayer, dataFlowEntryNodesFactory, ( volla )widbd.yjovd, channelSettings) {
+public djwae (ISocketChannel lowerLayer, pczeh dataFlowEntryNodesFactory, dwcfb channelSettings): this (lowerLayer, dataFlowEntryNodesFactory, ( Logger )widbd.yjovd, channelSettings) {
 }
 
-public djwae (njiub lowerLayer, pczeh dataFlowEntryNodesFactory, volla logger, dwcfb channelSettings) {
+public djwae (ISocketChannel lowerLayer, pczeh dataFlowEntryNodesFactory, Logger logger, dwcfb channelSettings) {
 if (lowerLayer == null) {
 throw new ArgumentNullException ("lowerLayer");
 }
@@ -59,7 +59,7 @@ get {
 return id;
 }
 }
-public njiub qtxei {
+public ISocketChannel qtxei {
 get {
 return lowerLayer;
 }
@@ -122,7 +122,7 @@ int nextId = System.Threading.Interlocked.Increment (ref instanceCounter);
 
 return nextId;
 }
-void InitializeDataFlow (njiub lowerLayer) {
+void InitializeDataFlow (ISocketChannel lowerLayer) {
 hjjsz flow = dataFlowFactory.jrnkj (lowerLayer, wektl, logger, channelSettings);
 dataFlow = flow;
 sender = flow.exyrq;

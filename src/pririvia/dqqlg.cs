@@ -109,7 +109,7 @@ namespace pririvia
             }
             catch (Exception ex)
             {
-                throw new Rebex.Net.SshException(laxeo.dndft, "Error while decrypting data.", ex);
+                throw new Rebex.Net.SshException(SshProblem.dndft, "Error while decrypting data.", ex);
             }
 
             IncrementSequenceNumber();

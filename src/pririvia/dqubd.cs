@@ -7,7 +7,7 @@ namespace pririvia
 	/// </summary>
 	internal class dqubd : gnbbi
 	{
-		public dqubd(njiub channel, System.Net.EndPoint localEndPoint, System.Net.EndPoint remoteEndPoint, System.Type transportType, int settingA, int settingB, donll provider, Rebex.Net.SshParameters parameters) : base(channel, localEndPoint, remoteEndPoint, transportType, settingA, settingB, piwub.skjwq, parameters)
+		public dqubd(ISocketChannel channel, System.Net.EndPoint localEndPoint, System.Net.EndPoint remoteEndPoint, System.Type transportType, int settingA, int settingB, donll provider, Rebex.Net.SshParameters parameters) : base(channel, localEndPoint, remoteEndPoint, transportType, settingA, settingB, piwub.skjwq, parameters)
 		{
 			if (channel == null)
 			{
@@ -44,7 +44,7 @@ namespace pririvia
 			pgvzi serverKey = settings.qgoeh(hostKeyAlgorithm);
 			if (serverKey == null)
 			{
-				throw new Rebex.Net.SshException(false, laxeo.bfkcq, "Server key not found.");
+				throw new Rebex.Net.SshException(false, SshProblem.bfkcq, "Server key not found.");
 			}
 			switch (keyExchangeAlgorithm)
 			{
@@ -121,7 +121,7 @@ namespace pririvia
 		{
 			if (serviceName != "ssh-connection")
 			{
-				throw new Rebex.Net.SshException(true, laxeo.wopwx, "Service not supported by the server.");
+				throw new Rebex.Net.SshException(true, SshProblem.wopwx, "Service not supported by the server.");
 			}
 			return new odsyq(owner, this);
 		}

@@ -25,7 +25,7 @@ namespace pririvia
         /// </summary>
         private int[] ports;
 
-        public Cookie lcsqk
+        public Cookie NetCookie
         {
             get { return cookie; }
             private set { cookie = value; }
@@ -180,7 +180,7 @@ namespace pririvia
                 {
                     var c = new Cookie(name, value);
 
-                    var v = new dtvwg { lcsqk = c };
+                    var v = new dtvwg { NetCookie = c };
 
                     for (var i = 1; i < list.Count; i++)
                     {

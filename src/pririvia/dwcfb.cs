@@ -7,15 +7,15 @@ using Rebex.Net;
 namespace pririvia {
 internal class dwcfb {
 htbxx timeouts;
-jxaao<sfjwy> allowedTlsVersions;
+OneOrMany<sfjwy> allowedTlsVersions;
 ijnsf scopedServices;
 kzcfd endPointRole;
 
-public dwcfb (kzcfd endPointRole) : this (endPointRole, htbxx.nbqrj, (jxaao<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
+public dwcfb (kzcfd endPointRole) : this (endPointRole, htbxx.nbqrj, (OneOrMany<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
 }
-public dwcfb (kzcfd endPointRole, htbxx timeouts) : this (endPointRole, timeouts, (jxaao<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
+public dwcfb (kzcfd endPointRole, htbxx timeouts) : this (endPointRole, timeouts, (OneOrMany<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
 }
-public dwcfb (kzcfd endPointRole, htbxx timeouts, jxaao<sfjwy> allowedTlsVersions, ijnsf scopedServices) {
+public dwcfb (kzcfd endPointRole, htbxx timeouts, OneOrMany<sfjwy> allowedTlsVersions, ijnsf scopedServices) {
 if (timeouts == null) {
 throw new ArgumentNullException ("timeouts");
 }
@@ -42,7 +42,7 @@ private set {
 timeouts = value;
 }
 }
-public jxaao<sfjwy> ipaxg {
+public OneOrMany<sfjwy> ipaxg {
 get {
 return allowedTlsVersions;
 }

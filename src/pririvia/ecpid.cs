@@ -32,7 +32,7 @@ namespace pririvia {
             mndbn reader = new mndbn(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 2) {
-                throw new SshException(laxeo.pdysz,
+                throw new SshException(SshProblem.PacketParseError,
                     StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             // Parsing always fills the payload from the message.

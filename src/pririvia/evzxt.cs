@@ -21,7 +21,7 @@ namespace pririvia {
             mndbn reader = new mndbn(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 4) {
-                throw new SshException(laxeo.pdysz,
+                throw new SshException(SshProblem.PacketParseError,
                     StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             // Fields are read in wire order; the flag and the language are stored but never read

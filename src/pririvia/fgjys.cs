@@ -10,7 +10,7 @@ namespace pririvia
 	/// <summary>
 	/// Modification checking stream.
 	/// </summary>
-	internal class fgjys : qhnjb
+	internal class fgjys : StreamBase
 	{
 		private readonly object syncRoot;
 

@@ -17,7 +17,7 @@ namespace pririvia
 			public long fdmgr;
 		}
 
-		public static Func<qrwuv, txpdy, prhbq, Task<crlac<txpdy, itgee>>> knyxm(ervld lowerLayer, volla log)
+		public static Func<qrwuv, txpdy, prhbq, Task<crlac<txpdy, itgee>>> knyxm(ervld lowerLayer, Logger log)
 		{
 			if (lowerLayer == null)
 			{

@@ -8,11 +8,11 @@ namespace pririvia
 	/// </summary>
 	internal static class fhfqi
 	{
-		public static jxaao<sfjwy> mloza(TlsParameters parameters)
+		public static OneOrMany<sfjwy> mloza(TlsParameters parameters)
 		{
 			if ((parameters.Version & TlsVersion.TLS13) != 0)
 			{
-				return (parameters.Version & TlsVersion.TLS12) != 0 ? (jxaao<sfjwy>)new[] { sfjwy.qwamk, sfjwy.ksvou } : (jxaao<sfjwy>)sfjwy.qwamk;
+				return (parameters.Version & TlsVersion.TLS12) != 0 ? (OneOrMany<sfjwy>)new[] { sfjwy.qwamk, sfjwy.ksvou } : (OneOrMany<sfjwy>)sfjwy.qwamk;
 			}
 			return medna.rrboy<sfjwy>();
 		}

@@ -24,7 +24,7 @@ namespace pririvia {
             mndbn reader = new mndbn(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 51) {
-                throw new Rebex.Net.SshException(laxeo.pdysz,
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError,
                     StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             // The name list comes before the boolean on the wire, so the read order matters.

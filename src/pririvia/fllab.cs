@@ -8,7 +8,7 @@ namespace pririvia
 	/// </summary>
 	internal static class fllab
 	{
-		public static Func<flzud<dvapn>, flzud<xxazr>> pdlqu(larry alertReader, volla log)
+		public static Func<flzud<dvapn>, flzud<xxazr>> pdlqu(larry alertReader, Logger log)
 		{
 			if (alertReader == null)
 			{

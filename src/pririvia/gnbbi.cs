@@ -126,7 +126,7 @@ namespace pririvia
 
 		private readonly object syncRoot;
 
-		private readonly njiub transport;
+		private readonly ISocketChannel transport;
 
 		private readonly Type sourceType;
 
@@ -246,7 +246,7 @@ namespace pririvia
 
 		private readonly epidi packetReader;
 
-		private static readonly Func<Exception, Exception> wrapSendError = ex => new Rebex.Net.SshException(false, laxeo.mdzcw, ex.Message, ex);
+		private static readonly Func<Exception, Exception> wrapSendError = ex => new Rebex.Net.SshException(false, SshProblem.mdzcw, ex.Message, ex);
 
 		private static readonly Task notStartedTask = TaskHelper.gxgyu(new InvalidOperationException("Session not started!"));
 
@@ -949,24 +949,24 @@ namespace pririvia
 			}
 		}
 
-		internal Rebex.Net.SshException qabkm(laxeo p0, string p1, bool p2 = true)
+		internal Rebex.Net.SshException qabkm(SshProblem p0, string p1, bool p2 = true)
 		{
 			string format;
 			switch (p0)
 			{
-			case laxeo.pdysz:
+			case SshProblem.PacketParseError:
 				format = "Protocol error. {0}";
 				break;
-			case laxeo.andnk:
+			case SshProblem.andnk:
 				format = "Key exchange failed. {0}";
 				break;
-			case laxeo.bfkcq:
+			case SshProblem.bfkcq:
 				format = "Disconnecting. {0}";
 				break;
-			case laxeo.fuxrn:
-			case laxeo.wopwx:
-			case laxeo.uabbf:
-			case laxeo.mdzcw:
+			case SshProblem.fuxrn:
+			case SshProblem.wopwx:
+			case SshProblem.uabbf:
+			case SshProblem.mdzcw:
 				format = "{0}";
 				break;
 			default:
@@ -995,7 +995,7 @@ namespace pririvia
 					await TaskExtensions.zptzx(TaskHelper.afmcs(50), false);
 				}
 			}
-			await TaskExtensions.zptzx(SendDisconnectAsync(description, (laxeo)reasonCode), false);
+			await TaskExtensions.zptzx(SendDisconnectAsync(description, (SshProblem)reasonCode), false);
 		}
 
 		/// <summary>
@@ -1009,7 +1009,7 @@ namespace pririvia
 		/// <param name="sessionNumber">The session number.</param>
 		/// <param name="kind">Kind of the session.</param>
 		/// <param name="parameters">The session parameters.</param>
-		internal gnbbi(njiub rawChannel, EndPoint localEndPoint, EndPoint remoteEndPoint, Type sourceType, int sourceId, int sessionNumber, piwub kind, Rebex.Net.SshParameters parameters)
+		internal gnbbi(ISocketChannel rawChannel, EndPoint localEndPoint, EndPoint remoteEndPoint, Type sourceType, int sourceId, int sessionNumber, piwub kind, Rebex.Net.SshParameters parameters)
 		{
 			if (rawChannel == null)
 			{
@@ -1132,7 +1132,7 @@ namespace pririvia
 							rdyte(Rebex.LogLevel.Verbose, "SendPacket waits for negotiations task cancelled. END");
 							string message = "Negotiation aborted.";
 							rdyte(Rebex.LogLevel.Error, message);
-							throw new Rebex.Net.SshException(false, laxeo.andnk, message).cjdgr();
+							throw new Rebex.Net.SshException(false, SshProblem.andnk, message).cjdgr();
 						}
 					}
 					using (IDisposable sendLease = await TaskExtensions.ebolp<IDisposable>(sendLock.fnpoa(chsne.Token), false))
@@ -1160,7 +1160,7 @@ namespace pririvia
 						case miutx.qpeaa:
 							if ((int)type >= FirstHighLevelPacket)
 							{
-								throw new Rebex.Net.SshException(false, laxeo.bfkcq, "Cannot send high-level protocol packet over unsecure channel.");
+								throw new Rebex.Net.SshException(false, SshProblem.bfkcq, "Cannot send high-level protocol packet over unsecure channel.");
 							}
 							break;
 						case miutx.gfuqe:
@@ -1174,7 +1174,7 @@ namespace pririvia
 							sglbh(Rebex.LogLevel.Debug, "Ignoring outgoing packet {0}.", PacketTypeExtensions.GetProtocolName(type));
 							return;
 						default:
-							throw new Rebex.Net.SshException(false, laxeo.bfkcq, "Cannot send packet over channel in invalid state.");
+							throw new Rebex.Net.SshException(false, SshProblem.bfkcq, "Cannot send packet over channel in invalid state.");
 						}
 						if (negotiationTask != null)
 						{
@@ -1192,7 +1192,7 @@ namespace pririvia
 						int length = sendBuffer.kmzrg;
 						if (length >= 35000)
 						{
-							throw new Rebex.Net.SshException(false, laxeo.bfkcq, "Outgoing packet is too long.");
+							throw new Rebex.Net.SshException(false, SshProblem.bfkcq, "Outgoing packet is too long.");
 						}
 						if (sendData.Length < length + ReserveSize)
 						{
@@ -1252,7 +1252,7 @@ namespace pririvia
 								sglbh(Rebex.LogLevel.Error, "Error while stopping Send after SSH_MSG_DISCONNECT: {0}", ex);
 								if (error != null)
 								{
-									error = new Rebex.Net.SshException(false, laxeo.bfkcq, "Error while stopping Send after SSH_MSG_DISCONNECT: {0}", ex);
+									error = new Rebex.Net.SshException(false, SshProblem.bfkcq, "Error while stopping Send after SSH_MSG_DISCONNECT: {0}", ex);
 								}
 							}
 						}
@@ -1274,24 +1274,24 @@ namespace pririvia
 					if (code == 10053)
 					{
 						message = "Connection was aborted.";
-						error = qabkm(laxeo.mdzcw, message, true);
+						error = qabkm(SshProblem.mdzcw, message, true);
 					}
 					else if (code == 10054)
 					{
 						message = "Connection was forcibly closed by the " + peerName + ".";
-						error = qabkm(laxeo.mdzcw, message, true);
+						error = qabkm(SshProblem.mdzcw, message, true);
 					}
 					else
 					{
 						message = arexg.emrva(ex);
 						sglbh(Rebex.LogLevel.Error, "Error while sending packet data: {0}", message);
-						error = new Rebex.Net.SshException(false, laxeo.mdzcw, message, ex);
+						error = new Rebex.Net.SshException(false, SshProblem.mdzcw, message, ex);
 					}
 				}
 				catch (Exception ex)
 				{
 					sglbh(Rebex.LogLevel.Error, "Error while sending packet: {0}", ex);
-					error = new Rebex.Net.SshException(false, laxeo.bfkcq, "Error while sending packet.", ex);
+					error = new Rebex.Net.SshException(false, SshProblem.bfkcq, "Error while sending packet.", ex);
 				}
 				if (error != null)
 				{
@@ -1310,7 +1310,7 @@ namespace pririvia
 					sglbh(Rebex.LogLevel.Error, "Error while calling action delegate in Send method: {0}", ex);
 					if (error == null)
 					{
-						error = new Rebex.Net.SshException(false, laxeo.bfkcq, "Error while calling action delegate in Send method: {0}", ex);
+						error = new Rebex.Net.SshException(false, SshProblem.bfkcq, "Error while calling action delegate in Send method: {0}", ex);
 					}
 				}
 			}
@@ -1363,7 +1363,7 @@ namespace pririvia
 						}
 						receiveBuffer.efdvl(receiveBuffer.kmzrg + required);
 						byte[] data = receiveBuffer.xswxd();
-						njiub channel = transport;
+						ISocketChannel channel = transport;
 						Exception error = null;
 						int received = 0;
 						tzply<byte> remaining = ArrayUtil.jakqg<byte>(data, receiveBuffer.kmzrg, required - receiveBuffer.kmzrg);
@@ -1517,11 +1517,11 @@ namespace pririvia
 					packetLength = receiveCipher.DecodeLength(data, offset, headerLength);
 					if (packetLength > xzmpn)
 					{
-						throw new Rebex.Net.SshException(false, laxeo.pdysz, StringUtil.qkhgj("Received packet is too long ({0} bytes).", packetLength)).xywza();
+						throw new Rebex.Net.SshException(false, SshProblem.PacketParseError, StringUtil.qkhgj("Received packet is too long ({0} bytes).", packetLength)).xywza();
 					}
 					if (packetLength < receiveCipher.PaddingBlockSize)
 					{
-						throw new Rebex.Net.SshException(false, laxeo.pdysz, StringUtil.qkhgj("Received packet is too short ({0} bytes).", packetLength)).xywza();
+						throw new Rebex.Net.SshException(false, SshProblem.PacketParseError, StringUtil.qkhgj("Received packet is too short ({0} bytes).", packetLength)).xywza();
 					}
 				}
 				if (packetLength > receiveBuffer.kmzrg - receiveBuffer.nkkoq)
@@ -1595,7 +1595,7 @@ namespace pririvia
 				}
 				else if (!(error is SocketException))
 				{
-					await TaskExtensions.zptzx(SendDisconnectAsync("Internal server error.", laxeo.bfkcq), false);
+					await TaskExtensions.zptzx(SendDisconnectAsync("Internal server error.", SshProblem.bfkcq), false);
 				}
 			}
 			catch (Rebex.Net.SshException ex)
@@ -1633,7 +1633,7 @@ namespace pririvia
 				{
 					string tooLong = "Invalid SSH identification string (too long).";
 					rdyte(Rebex.LogLevel.Info, tooLong);
-					Rebex.Net.SshException tooLongError = new Rebex.Net.SshException(true, laxeo.uabbf, tooLong);
+					Rebex.Net.SshException tooLongError = new Rebex.Net.SshException(true, SshProblem.uabbf, tooLong);
 					tooLongError.cjdgr();
 					throw tooLongError;
 				}
@@ -1661,7 +1661,7 @@ namespace pririvia
 			{
 				string unknown = "Invalid SSH identification string (unknown protocol).";
 				rdyte(Rebex.LogLevel.Info, unknown);
-				Rebex.Net.SshException unknownError = new Rebex.Net.SshException(true, laxeo.uabbf, unknown);
+				Rebex.Net.SshException unknownError = new Rebex.Net.SshException(true, SshProblem.uabbf, unknown);
 				unknownError.cjdgr();
 				throw unknownError;
 			}
@@ -1674,7 +1674,7 @@ namespace pririvia
 			if (!version.StartsWith("SSH-1.99-", StringComparison.Ordinal) && !version.StartsWith("SSH-2.0-", StringComparison.Ordinal))
 			{
 				sglbh(Rebex.LogLevel.Info, "Unsupported SSH protocol version '{0}'.", version);
-				Rebex.Net.SshException unsupportedError = new Rebex.Net.SshException(true, laxeo.uabbf, "Unsupported SSH protocol version.");
+				Rebex.Net.SshException unsupportedError = new Rebex.Net.SshException(true, SshProblem.uabbf, "Unsupported SSH protocol version.");
 				unsupportedError.cjdgr();
 				throw unsupportedError;
 			}
@@ -1692,12 +1692,12 @@ namespace pririvia
 			int num = identification.IndexOf('-', 4) + 1;
 			if (num < 4 || num >= identification.Length)
 			{
-				throw new Rebex.Net.SshException(isLocal: true, laxeo.pdysz, "Invalid welcome message.");
+				throw new Rebex.Net.SshException(isLocal: true, SshProblem.PacketParseError, "Invalid welcome message.");
 			}
 			remoteVersion = identification.Substring(num);
 			if (remoteVersion.Length == 0)
 			{
-				throw new Rebex.Net.SshException(isLocal: true, laxeo.pdysz, "Invalid welcome message.");
+				throw new Rebex.Net.SshException(isLocal: true, SshProblem.PacketParseError, "Invalid welcome message.");
 			}
 			if (!remoteVersion.StartsWith("Renci.SshNet.SshClient.0.0.1", StringComparison.Ordinal) && (remoteVersion.StartsWith("OpenSSH_4.", StringComparison.Ordinal) || remoteVersion.StartsWith("OpenSSH_5.", StringComparison.Ordinal) || remoteVersion.StartsWith("Sun_SSH_1.", StringComparison.Ordinal) || remoteVersion.StartsWith("JSCH-0.1.", StringComparison.Ordinal)))
 			{
@@ -1746,7 +1746,7 @@ namespace pririvia
 			}
 			else
 			{
-				throw new Rebex.Net.SshException(false, laxeo.bfkcq, "Session initialization failure.", error);
+				throw new Rebex.Net.SshException(false, SshProblem.bfkcq, "Session initialization failure.", error);
 			}
 		}
 
@@ -1813,7 +1813,7 @@ namespace pririvia
 				}
 				if (negotiation == null)
 				{
-					throw qabkm(laxeo.pdysz, "Negotiation packet received while negotiation was not in progress.", true);
+					throw qabkm(SshProblem.PacketParseError, "Negotiation packet received while negotiation was not in progress.", true);
 				}
 				await TaskExtensions.zptzx(negotiation.hqepv(type, reader), false);
 				return diwko.myrps;
@@ -1831,11 +1831,11 @@ namespace pririvia
 				}
 				if (authentication == null)
 				{
-					throw qabkm(laxeo.pdysz, "Authentication packet received while authentication was not in progress.", true);
+					throw qabkm(SshProblem.PacketParseError, "Authentication packet received while authentication was not in progress.", true);
 				}
 				if (negotiation != null)
 				{
-					throw qabkm(laxeo.pdysz, "Authentication packet received while negotiation was in progress.", true);
+					throw qabkm(SshProblem.PacketParseError, "Authentication packet received while negotiation was in progress.", true);
 				}
 				if (!await TaskExtensions.ebolp<bool>(authentication.dvqhw(type, reader), false))
 				{
@@ -1852,7 +1852,7 @@ namespace pririvia
 				}
 				if (strict)
 				{
-					throw qabkm(laxeo.pdysz, "Unexpected packet " + ((int)type).ToString() + ".", true);
+					throw qabkm(SshProblem.PacketParseError, "Unexpected packet " + ((int)type).ToString() + ".", true);
 				}
 				PooledService connection;
 				lock (syncRoot)
@@ -1863,7 +1863,7 @@ namespace pririvia
 				{
 					if (PacketTypeExtensions.IsKnown(type))
 					{
-						throw qabkm(laxeo.pdysz, "Received packet " + PacketTypeExtensions.GetProtocolName(type) + " before authentication.", true);
+						throw qabkm(SshProblem.PacketParseError, "Received packet " + PacketTypeExtensions.GetProtocolName(type) + " before authentication.", true);
 					}
 					await TaskExtensions.zptzx(fcsrj(new MSG_UNIMPLEMENTED(sequence)), false);
 					return diwko.myrps;
@@ -1899,8 +1899,8 @@ namespace pririvia
 				}
 				new MSG_UNIMPLEMENTED((PacketBuffer)reader);
 				sglbh(Rebex.LogLevel.Info, "Received SSH_MSG_UNIMPLEMENTED packet.", peerName);
-				await TaskExtensions.zptzx(SendDisconnectAsync("Closing connection.", laxeo.bfkcq), false);
-				throw new Rebex.Net.SshException(false, laxeo.bfkcq, "Not implemented by the " + peerName + ".").cjdgr();
+				await TaskExtensions.zptzx(SendDisconnectAsync("Closing connection.", SshProblem.bfkcq), false);
+				throw new Rebex.Net.SshException(false, SshProblem.bfkcq, "Not implemented by the " + peerName + ".").cjdgr();
 			case PacketType.Debug:
 				if (strict)
 				{
@@ -1918,7 +1918,7 @@ namespace pririvia
 				}
 				if (kind != piwub.skjwq)
 				{
-					throw qabkm(laxeo.pdysz, "Only the client can initiate an authentication.", true);
+					throw qabkm(SshProblem.PacketParseError, "Only the client can initiate an authentication.", true);
 				}
 				miutx state;
 				hpphe authentication;
@@ -1929,16 +1929,16 @@ namespace pririvia
 				}
 				if (state != miutx.lxpzk)
 				{
-					throw qabkm(laxeo.bfkcq, "Authentication is only allowed over a secure channel.", true);
+					throw qabkm(SshProblem.bfkcq, "Authentication is only allowed over a secure channel.", true);
 				}
 				if (authentication != null)
 				{
-					throw qabkm(laxeo.pdysz, "Authentication is already in progress.", true);
+					throw qabkm(SshProblem.PacketParseError, "Authentication is already in progress.", true);
 				}
 				MSG_SERVICE_REQUEST request = new MSG_SERVICE_REQUEST((PacketBuffer)reader);
 				if (request.ServiceName != "ssh-userauth")
 				{
-					throw qabkm(laxeo.wopwx, "Requested service not supported.", true);
+					throw qabkm(SshProblem.wopwx, "Requested service not supported.", true);
 				}
 				rdyte(Rebex.LogLevel.Debug, "Performing authentication.");
 				authentication = lshct();
@@ -1970,7 +1970,7 @@ namespace pririvia
 				}
 				if (authentication == null)
 				{
-					throw qabkm(laxeo.pdysz, "No authentication in progress.", true);
+					throw qabkm(SshProblem.PacketParseError, "No authentication in progress.", true);
 				}
 				await TaskExtensions.ebolp<bool>(authentication.dvqhw(type, reader), false);
 				break;
@@ -1984,7 +1984,7 @@ namespace pririvia
 				}
 				if (kexInit != null)
 				{
-					throw qabkm(laxeo.pdysz, "Received redundant SSH_MSG_KEX_INIT packet.", true);
+					throw qabkm(SshProblem.PacketParseError, "Received redundant SSH_MSG_KEX_INIT packet.", true);
 				}
 				kexInit = new MSG_KEXINIT((PacketBuffer)reader);
 				bool renegotiation;
@@ -2001,7 +2001,7 @@ namespace pririvia
 					{
 						if (nonKexPacketReceived)
 						{
-							throw qabkm(laxeo.pdysz, "SSH_MSG_KEX_INIT was not the first packet.", true);
+							throw qabkm(SshProblem.PacketParseError, "SSH_MSG_KEX_INIT was not the first packet.", true);
 						}
 						lock (syncRoot)
 						{
@@ -2013,13 +2013,13 @@ namespace pririvia
 				ccqfx verdict = await TaskExtensions.ebolp<ccqfx>(calpe(renegotiation), false);
 				if (!verdict.fovuv)
 				{
-					laxeo code = (laxeo)verdict.zyvcj;
+					SshProblem code = (SshProblem)verdict.zyvcj;
 					string message = verdict.uokjl;
 					if (renegotiation)
 					{
-						if (code == default(laxeo))
+						if (code == default(SshProblem))
 						{
-							code = laxeo.andnk;
+							code = SshProblem.andnk;
 						}
 						if (message == null)
 						{
@@ -2028,9 +2028,9 @@ namespace pririvia
 					}
 					else
 					{
-						if (code == default(laxeo))
+						if (code == default(SshProblem))
 						{
-							code = laxeo.fuxrn;
+							code = SshProblem.fuxrn;
 						}
 						if (message == null)
 						{
@@ -2067,7 +2067,7 @@ namespace pririvia
 				}
 				if (negotiation == null)
 				{
-					throw new Rebex.Net.SshException(true, laxeo.pdysz, "No negotiation in progress.");
+					throw new Rebex.Net.SshException(true, SshProblem.PacketParseError, "No negotiation in progress.");
 				}
 				await TaskExtensions.zptzx(negotiation.hqepv(type, reader), false);
 				await TaskExtensions.zptzx(CompleteNegotiationAsync(), false);
@@ -2107,7 +2107,7 @@ namespace pririvia
 				}
 				sglbh(Rebex.LogLevel.Debug, "Disconnect requested by the {0}.", peerName);
 				new MSG_DISCONNECT((PacketBuffer)reader);
-				await TaskExtensions.zptzx(SendDisconnectAsync("Closing connection.", laxeo.bfkcq), false);
+				await TaskExtensions.zptzx(SendDisconnectAsync("Closing connection.", SshProblem.bfkcq), false);
 				return diwko.hlzhr;
 			default:
 				unsupported = true;
@@ -2120,7 +2120,7 @@ namespace pririvia
 			if (unexpected)
 			{
 				sglbh(Rebex.LogLevel.Debug, "Received unexpected SSH packet {0}.", (int)type);
-				await TaskExtensions.zptzx(SendDisconnectAsync("Unexpected packet " + ((int)type).ToString() + ".", laxeo.pdysz), false);
+				await TaskExtensions.zptzx(SendDisconnectAsync("Unexpected packet " + ((int)type).ToString() + ".", SshProblem.PacketParseError), false);
 				return diwko.hnbos;
 			}
 			if (unsupported)
@@ -2384,7 +2384,7 @@ namespace pririvia
 						if (idleSeconds >= InitializationTimeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Session initialization timed out after {0} seconds of inactivity.", idleSeconds);
-							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Session initialization timed out.", laxeo.bfkcq), false);
+							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Session initialization timed out.", SshProblem.bfkcq), false);
 						}
 						return;
 					}
@@ -2398,7 +2398,7 @@ namespace pririvia
 						if (idleSeconds >= NegotiationTimeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Key exchange timed out after {0} seconds of inactivity.", idleSeconds);
-							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Key exchange timed out.", laxeo.andnk), false);
+							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Key exchange timed out.", SshProblem.andnk), false);
 						}
 						return;
 					}
@@ -2417,7 +2417,7 @@ namespace pririvia
 						if (authTimeout >= 10 && sinceKeyExchange >= authTimeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Closing session because of incomplete authentication after {0} seconds.", sinceKeyExchange);
-							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Closing session because of incomplete authentication.", laxeo.bfkcq), false);
+							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Closing session because of incomplete authentication.", SshProblem.bfkcq), false);
 						}
 						return;
 					}
@@ -2436,7 +2436,7 @@ namespace pririvia
 						if (inactiveSeconds >= timeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Closing session because of inactivity after {0} seconds.", inactiveSeconds);
-							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Closing session because of inactivity.", laxeo.bfkcq), false);
+							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Closing session because of inactivity.", SshProblem.bfkcq), false);
 							return;
 						}
 					}
@@ -2492,7 +2492,7 @@ namespace pririvia
 		{
 			try
 			{
-				await TaskExtensions.zptzx(SendDisconnectAsync("Session closed.", laxeo.bfkcq), false);
+				await TaskExtensions.zptzx(SendDisconnectAsync("Session closed.", SshProblem.bfkcq), false);
 			}
 			catch (Exception ex)
 			{
@@ -2622,11 +2622,11 @@ namespace pririvia
 
 		private static bool IsSensitiveLoggingAllowed(Rebex.ILogWriter log)
 		{
-			volla writer = log as volla;
+			Logger writer = log as Logger;
 			return writer != null && writer.edbtj;
 		}
 
-		private async Task SendDisconnectAsync(string description, laxeo code)
+		private async Task SendDisconnectAsync(string description, SshProblem code)
 		{
 			miutx state = GetState();
 			if (state == miutx.xspqa || lifetime.nwtmg)
@@ -2683,7 +2683,7 @@ namespace pririvia
 			}
 		}
 
-		private async Task SendDisconnectAndStopSessionAsync(string description, laxeo code)
+		private async Task SendDisconnectAndStopSessionAsync(string description, SshProblem code)
 		{
 			try
 			{
@@ -2707,7 +2707,7 @@ namespace pririvia
 				await TaskExtensions.zptzx(lifetime.hosob, false);
 				return;
 			}
-			njiub channel = null;
+			ISocketChannel channel = null;
 			Exception failure = null;
 			try
 			{

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace pririvia
 {
-	class gpuve<T> : nquax<T>, IDisposable
+	class AsyncQueue<T> : nquax<T>, IDisposable
 	{
 		const string AddFailedMessage = "Could not add item to the collection.";
 		const string TakeFailedMessage = "Could not take item from the collection.";
@@ -18,12 +18,12 @@ namespace pririvia
 		bool disposed;
 		readonly Func<Task, T> takeContinuation;
 
-		public gpuve()
+		public AsyncQueue()
 			: this(new ConcurrentQueue<T>())
 		{
 		}
 
-		public gpuve(
+		public AsyncQueue(
 			IProducerConsumerCollection<T> innerCollection)
 		{
 			if (innerCollection == null)

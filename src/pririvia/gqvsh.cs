@@ -60,7 +60,7 @@ namespace pririvia
 			get { return this.channel.Services; }
 		}
 
-		protected volla lfkpo
+		protected Logger lfkpo
 		{
 			get { return this.channel.Log; }
 		}

@@ -25,7 +25,7 @@ namespace pririvia
             get; 
             set; 
         }
-        volla zghxk
+        Logger zghxk
         {
             get; 
         }

@@ -70,15 +70,15 @@ namespace pririvia
 			}
 			catch (Exception ex)
 			{
-				throw new SshException(true, laxeo.andnk, "Invalid server host key.", ex);
+				throw new SshException(true, SshProblem.andnk, "Invalid server host key.", ex);
 			}
 			if (serverKey.KeyAlgorithm != SshPublicKey.nmrhr(this.hostKeyAlgorithm))
 			{
-				throw new SshException(true, laxeo.andnk, StringUtil.qkhgj("The server sent a host key of another algorithm than '{0}'.", this.hostKeyAlgorithm));
+				throw new SshException(true, SshProblem.andnk, StringUtil.qkhgj("The server sent a host key of another algorithm than '{0}'.", this.hostKeyAlgorithm));
 			}
 			if (!serverKey.VerifySignature(this.hostKeyAlgorithm, exchangeHash, signature))
 			{
-				throw new SshException(true, laxeo.andnk, "The server's host key signature is not valid.");
+				throw new SshException(true, SshProblem.andnk, "The server's host key signature is not valid.");
 			}
 		}
 	}

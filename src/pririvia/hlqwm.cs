@@ -3,7 +3,7 @@ using System;
 
 namespace pririvia
 {
-    internal interface hlqwm : IDisposable
+    internal interface AgentMessage : IDisposable
     {
         void cmpkk();
         void gfbyy(SshAuthenticationAgentType p0, int p1);

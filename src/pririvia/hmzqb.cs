@@ -17,7 +17,7 @@ namespace pririvia {
             mndbn reader = new mndbn(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 21) {
-                throw new Rebex.Net.SshException(laxeo.pdysz,
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError,
                     StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
         }

@@ -7,7 +7,7 @@ namespace pririvia
 	/// </summary>
 	internal class hvbio
 	{
-		private readonly njiub channel;
+		private readonly ISocketChannel channel;
 
 		private readonly EndPoint localEndPoint;
 
@@ -19,7 +19,7 @@ namespace pririvia
 		/// <param name="channel">The channel of the connection.</param>
 		/// <param name="localEndPoint">The server's end of the connection, reported to the client.</param>
 		/// <param name="remoteEndPoint">The other end of the connection.</param>
-		public hvbio(njiub channel, EndPoint localEndPoint, EndPoint remoteEndPoint)
+		public hvbio(ISocketChannel channel, EndPoint localEndPoint, EndPoint remoteEndPoint)
 		{
 			this.channel = channel;
 			this.localEndPoint = localEndPoint;
@@ -29,7 +29,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the channel of the connection.
 		/// </summary>
-		public njiub vysjp
+		public ISocketChannel vysjp
 		{
 			get { return this.channel; }
 		}

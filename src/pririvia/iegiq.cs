@@ -9,12 +9,12 @@ namespace pririvia
 	/// </summary>
 	internal static class iegiq
 	{
-		public static bool eucat(this volla log, LogLevel level)
+		public static bool eucat(this Logger log, LogLevel level)
 		{
 			return log != null && log.eucat(level);
 		}
 
-		public static void ravyb(this volla log, LogLevel level, string area, string format, object arg0)
+		public static void ravyb(this Logger log, LogLevel level, string area, string format, object arg0)
 		{
 			if (eucat(log, level))
 			{
@@ -22,7 +22,7 @@ namespace pririvia
 			}
 		}
 
-		public static void sxnlz(this volla log, LogLevel level, string area, string format, object arg0, object arg1)
+		public static void sxnlz(this Logger log, LogLevel level, string area, string format, object arg0, object arg1)
 		{
 			if (eucat(log, level))
 			{
@@ -30,7 +30,7 @@ namespace pririvia
 			}
 		}
 
-		public static void rcbdk(this volla log, LogLevel level, string area, string format, object[] args)
+		public static void rcbdk(this Logger log, LogLevel level, string area, string format, object[] args)
 		{
 			if (log != null)
 			{
@@ -41,7 +41,7 @@ namespace pririvia
 		/// <summary>
 		/// Writes the message followed by the exception, its type, message and stack trace.
 		/// </summary>
-		public static void fwcon(this volla log, LogLevel level, string area, string message, Exception error)
+		public static void fwcon(this Logger log, LogLevel level, string area, string message, Exception error)
 		{
 			if (eucat(log, level))
 			{
@@ -52,7 +52,7 @@ namespace pririvia
 		/// <summary>
 		/// Writes the message followed by a hex dump of the data.
 		/// </summary>
-		public static void gaqur(this volla log, LogLevel level, string area, string message, tzply<byte> data)
+		public static void gaqur(this Logger log, LogLevel level, string area, string message, tzply<byte> data)
 		{
 			if (eucat(log, level))
 			{

@@ -11,7 +11,7 @@ namespace pririvia
 	internal class jamvo
 	{
 		public jamvo(
-			volla log,
+			Logger log,
 			Func<ftqrp, hfcod.klrzh, prhbq, Task<crlac<hfcod.klrzh, flzud<tzply<byte>>>>> readRecordAction,
 			Func<tzply<byte>, qonau.kcspd, prhbq, crlac<qonau.kcspd, flzud<dvapn>>> messageParsingAction,
 			Func<flzud<dvapn>, dvapn, prhbq, crlac<dvapn, flzud<dvapn>>> messageOrderingAction,
@@ -46,7 +46,7 @@ namespace pririvia
 			this.plhkx = processingResult;
 		}
 
-		public volla zzpnr { get; private set; }
+		public Logger zzpnr { get; private set; }
 
 		public Func<ftqrp, hfcod.klrzh, prhbq, Task<crlac<hfcod.klrzh, flzud<tzply<byte>>>>> nevxk { get; private set; }
 

@@ -18,14 +18,14 @@ namespace pririvia {
         /// The buffer starts empty, with position and length both 0, so the first read always
         /// receives from the network.
         /// </summary>
-        internal jdsja(njiub socket, gjvnh networkStream, gyhal machine) {
+        internal jdsja(ISocketChannel socket, gjvnh networkStream, gyhal machine) {
             this.stream = networkStream;
             this.socket = socket;
             this.machine = machine;
             this.readBuffer = new byte[2048];
         }
 
-        internal njiub orvuk {
+        internal ISocketChannel orvuk {
             get {
                 return this.socket;
             }
@@ -38,7 +38,7 @@ namespace pririvia {
         }
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1021:AvoidOutParameters", MessageId = "0#")]
-        internal njiub aldks(out ArraySegment<byte> out_excessData) {
+        internal ISocketChannel aldks(out ArraySegment<byte> out_excessData) {
             // The leftover segment spans readBuffer from bufferPosition to bufferLength; for
             // example, position 100 and length 300 give offset 100 and count 200.
             out_excessData = new ArraySegment<byte>(this.readBuffer, this.bufferPosition, this.bufferLength - this.bufferPosition);
@@ -376,7 +376,7 @@ namespace pririvia {
 
         private readonly gjvnh stream;
 
-        private readonly njiub socket;
+        private readonly ISocketChannel socket;
 
         private readonly gyhal machine;
 
@@ -401,7 +401,7 @@ namespace pririvia {
 
         private const int InfiniteTimeout = -1;
 
-        private volla Logger {
+        private Logger Logger {
             get {
                 return this.machine.zghxk;
             }

@@ -62,7 +62,7 @@ namespace pririvia {
                         replyType = PacketType.KexGssGroup;
                         break;
                     default:
-                        throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
+                        throw new SshException(true, SshProblem.PacketParseError, "Unexpected packet received.");
                 }
                 groupRequest = new MSG_KEX_DH_GEX_REQUEST((PacketBuffer)buffer, packetType);
                 int[] supportedSizes = groupStore.iguve();
@@ -80,7 +80,7 @@ namespace pririvia {
                     }
                 }
                 if (selectedSize == 0 || !groupStore.aqjoa(selectedSize, out parameters)) {
-                    throw new SshException(true, laxeo.pdysz, StringUtil.kzskv("Requested key size [{0},{1},{2}] is not supported.", groupRequest.MinGroupSize, groupRequest.PrefGroupSize, groupRequest.MaxGroupSize));
+                    throw new SshException(true, SshProblem.PacketParseError, StringUtil.kzskv("Requested key size [{0},{1},{2}] is not supported.", groupRequest.MinGroupSize, groupRequest.PrefGroupSize, groupRequest.MaxGroupSize));
                 }
                 lmvla.sglbh(LogLevel.Debug, "Using {0}-bit ephemeral Diffie-Hellman key.", selectedSize);
                 MSG_KEX_DH_GEX_GROUP groupPacket = new MSG_KEX_DH_GEX_GROUP(parameters.P, parameters.G, replyType);
@@ -96,13 +96,13 @@ namespace pririvia {
             MSG_KEXDH_REPLY reply;
             if (isGroupExchange) {
                 if (packetType != PacketType.KexDhGexInit) {
-                    throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
+                    throw new SshException(true, SshProblem.PacketParseError, "Unexpected packet received.");
                 }
                 exchangeParams = new MSG_KEX_DH_GEX_INIT((PacketBuffer)buffer);
             }
             else {
                 if (packetType != PacketType.KexDhInit) {
-                    throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
+                    throw new SshException(true, SshProblem.PacketParseError, "Unexpected packet received.");
                 }
                 exchangeParams = new tugxs((PacketBuffer)buffer);
             }

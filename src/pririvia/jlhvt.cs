@@ -24,7 +24,7 @@ namespace pririvia
 		/// <summary>
 		/// Handshake state. Should be used only during the TLS handshake.
 		/// </summary>
-		private jxaao<sfjwy> _handshakeState;
+		private OneOrMany<sfjwy> _handshakeState;
 
 		/// <summary>
 		/// A place to store the data, that could be extracted by an included extension processing.
@@ -65,8 +65,8 @@ namespace pririvia
 		/// </summary>
 		private snefs<Rebex.Net.TlsParameters> _userTlsParameters;
 
-		private jxaao<pnjfi> _preSharedKeys;
-		private jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> _pskKeyExchangeModes;
+		private OneOrMany<pnjfi> _preSharedKeys;
+		private OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> _pskKeyExchangeModes;
 
 		[ommug]
 		private tzply<ushort> _preSharedKeyCipherSuites;
@@ -111,7 +111,7 @@ namespace pririvia
 			_clientNamedGroups = clientNamedGroups;
 			_signatureAlgorithms = signatureAlgorithms;
 
-			_handshakeState = (jxaao<sfjwy>)defaultHandshakeStates;
+			_handshakeState = (OneOrMany<sfjwy>)defaultHandshakeStates;
 
 			_areCiphersSorted = false;
 			_extensionData = new ijnsf();
@@ -187,7 +187,7 @@ namespace pririvia
 		/// <summary>
 		/// Get the handshake state. This should be used only during the TLS handshake.
 		/// </summary>
-		public jxaao<sfjwy> vsosv
+		public OneOrMany<sfjwy> vsosv
 		{
 			get
 			{
@@ -334,7 +334,7 @@ namespace pririvia
 			}
 		}
 
-		public jxaao<pnjfi> gnuzd
+		public OneOrMany<pnjfi> gnuzd
 		{
 			get
 			{
@@ -351,7 +351,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets or sets the PSK key exchange modes.
 		/// </summary>
-		public jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> ncuwj
+		public OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> ncuwj
 		{
 			get
 			{
@@ -528,7 +528,7 @@ namespace pririvia
 		/// Default Key exchange modes.
 		/// </summary>
 		[ommug]
-		private static jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> defaultPskKeyExchangeModes = new[]
+		private static OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> defaultPskKeyExchangeModes = new[]
 		{
 			Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode.psk_dhe_ke
 		};

@@ -296,7 +296,7 @@ namespace pririvia
 					}
 					if ((this.state & (drvnp.zpsxm | drvnp.lhrfq)) != drvnp.zpsxm)
 					{
-						throw new SshException(false, laxeo.bfkcq, "Data cannot be sent in the current channel state.");
+						throw new SshException(false, SshProblem.bfkcq, "Data cannot be sent in the current channel state.");
 					}
 					if (this.remoteWindowSize == 0L)
 					{
@@ -601,7 +601,7 @@ namespace pririvia
 		{
 			if ((this.state & drvnp.ayxia) == drvnp.ayxia)
 			{
-				throw new SshException(true, laxeo.bfkcq, "Received packet in an unsuitable channel state.");
+				throw new SshException(true, SshProblem.bfkcq, "Received packet in an unsuitable channel state.");
 			}
 			switch (messageType)
 			{
@@ -615,7 +615,7 @@ namespace pririvia
 							this.session.sglbh(LogLevel.Debug, "Adjusting remote window size to {0} bytes.", this.remoteWindowSize);
 							if (this.remoteWindowSize > 0xffffffffL)
 							{
-								throw new SshException(true, laxeo.pdysz, "Remote window size overflow.");
+								throw new SshException(true, SshProblem.PacketParseError, "Remote window size overflow.");
 							}
 							windowSize = this.remoteWindowSize;
 						}
@@ -637,12 +637,12 @@ namespace pririvia
 						{
 							if ((this.state & (drvnp.zpsxm | drvnp.abqrr)) != drvnp.zpsxm)
 							{
-								throw new SshException(true, laxeo.pdysz, "Received data in an unsuitable channel state.");
+								throw new SshException(true, SshProblem.PacketParseError, "Received data in an unsuitable channel state.");
 							}
 							long windowSize = this.localWindowSize;
 							if (length > this.localWindowSize)
 							{
-								throw new SshException(true, laxeo.pdysz, "Received too much data, exceeding the local window size.");
+								throw new SshException(true, SshProblem.PacketParseError, "Received too much data, exceeding the local window size.");
 							}
 							windowSize -= length;
 							this.localWindowSize = windowSize;
@@ -663,7 +663,7 @@ namespace pririvia
 					{
 						if ((this.state & drvnp.abqrr) == drvnp.abqrr)
 						{
-							throw new SshException(true, laxeo.pdysz, "Received EOF in an unsuitable channel state.");
+							throw new SshException(true, SshProblem.PacketParseError, "Received EOF in an unsuitable channel state.");
 						}
 						this.state |= drvnp.abqrr;
 						noSubsystemOnEof = this.subsystem == null;
@@ -679,7 +679,7 @@ namespace pririvia
 					{
 						if ((this.state & drvnp.znqem) == drvnp.znqem)
 						{
-							throw new SshException(true, laxeo.pdysz, "Received 'Close channel' message in an unsuitable channel state.");
+							throw new SshException(true, SshProblem.PacketParseError, "Received 'Close channel' message in an unsuitable channel state.");
 						}
 						this.state |= drvnp.znqem;
 						noSubsystemOnClose = this.subsystem == null;
@@ -703,7 +703,7 @@ namespace pririvia
 						request = this.pendingRequest;
 						if (request == null)
 						{
-							throw new SshException(true, laxeo.pdysz, "Unexpected packet received.");
+							throw new SshException(true, SshProblem.PacketParseError, "Unexpected packet received.");
 						}
 						this.pendingRequest = null;
 					}

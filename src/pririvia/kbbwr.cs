@@ -32,7 +32,7 @@ namespace pririvia
 
         public static pczeh nfckk => _instance;
 
-        public hjjsz jrnkj(njiub lowerLayerChannel, int bufferSize, volla log, dwcfb channelSettings)
+        public hjjsz jrnkj(ISocketChannel lowerLayerChannel, int bufferSize, Logger log, dwcfb channelSettings)
         {
             ThrowIfDisposed();
 
@@ -117,7 +117,7 @@ namespace pririvia
             return new hjjsz(wrapper, wrapper, connectionState, processingResult);
         }
 
-        private static Tls13Buffer CreateBuffer(int bufferSize, volla log, pzuks bufferType)
+        private static Tls13Buffer CreateBuffer(int bufferSize, Logger log, pzuks bufferType)
             => new Tls13Buffer(bufferSize, "TLS 1.3", bufferType, false, log);
 
         private static Func<flzud<ftqrp>, prhbq, Task<flzud<itgee>>> CreateHandshakeMessageHandler(jamvo context)
@@ -277,7 +277,7 @@ namespace pririvia
             return (flzud<mroem>)result;
         }
 
-        private Func<flzud<qrwuv>, prhbq, Task<flzud<itgee>>> CreateOutgoingMessageHandler(volla log,
+        private Func<flzud<qrwuv>, prhbq, Task<flzud<itgee>>> CreateOutgoingMessageHandler(Logger log,
             shihk<qrwuv, flzud<qrwuv>> messageConverter,
             Func<qrwuv, fgyks.txpdy, prhbq, Task<crlac<fgyks.txpdy, itgee>>> writeAction,
             Func<flzud<itgee>, vyelb, prhbq, Task<crlac<vyelb, flzud<itgee>>>> alertSendAction)
@@ -399,7 +399,7 @@ namespace pririvia
 
         private class Tls13Buffer : bkunh
         {
-            public Tls13Buffer(int minIncomingBufferSize, string protocolName, pzuks bufferType, bool supportShuttingDown, volla log) :
+            public Tls13Buffer(int minIncomingBufferSize, string protocolName, pzuks bufferType, bool supportShuttingDown, Logger log) :
                 base(minIncomingBufferSize, protocolName, bufferType, supportShuttingDown, log)
             {
             }

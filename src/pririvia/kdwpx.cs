@@ -6,7 +6,7 @@ namespace pririvia
 	{
 		private readonly string serverName;
 
-		private readonly jxaao<string> applicationProtocols;
+		private readonly OneOrMany<string> applicationProtocols;
 
 		private readonly bool validateCertificates;
 
@@ -16,7 +16,7 @@ namespace pririvia
 
 		private string applicationProtocol;
 
-		public kdwpx(string serverName, jxaao<string> applicationProtocols, tzply<CertificateChain> certificates, bool validateCertificates)
+		public kdwpx(string serverName, OneOrMany<string> applicationProtocols, tzply<CertificateChain> certificates, bool validateCertificates)
 		{
 			this.serverName = serverName;
 			this.applicationProtocols = applicationProtocols;
@@ -32,7 +32,7 @@ namespace pririvia
 			}
 		}
 
-		public jxaao<string> nqiwc
+		public OneOrMany<string> nqiwc
 		{
 			get
 			{

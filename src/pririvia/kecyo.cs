@@ -56,7 +56,7 @@ namespace pririvia
 						}
 						else
 						{
-							jxaao<mziyi> pendingMessages = nextState.pcggc;
+							OneOrMany<mziyi> pendingMessages = nextState.pcggc;
 							if (pendingMessages.ozjnt && pendingMessages.wfbgf.ngwki.tgtud)
 							{
 								pending = pendingMessages.wfbgf.ngwki;

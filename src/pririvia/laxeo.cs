@@ -1,9 +1,9 @@
 namespace pririvia
 {
-	internal enum laxeo
+	internal enum SshProblem
 	{
 		fuxrn = 1,
-		pdysz = 2,
+		PacketParseError = 2,
 		andnk = 3,
 		dndft = 5,
 		qgwpf = 6,

@@ -20,7 +20,7 @@ namespace pririvia
     /// Implements a write-only Stream that hands each written block directly
     /// to the consumer uploading the body of an HTTP request.
     /// </summary>
-    internal sealed class lfkjv : qhnjb, bvoun, uwjic<byte>, txsrf
+    internal sealed class lfkjv : StreamBase, bvoun, uwjic<byte>, AsyncWriteStream
     {
         private const string zyzoj = "Unable to upload more data than the specified ContentLength.";
 
@@ -194,7 +194,7 @@ namespace pririvia
         }
 
 
-        bool txsrf.fxuuw
+        bool AsyncWriteStream.fxuuw
         {
             get { return true; }
         }

@@ -14,10 +14,10 @@ using System.Threading.Tasks;
 namespace pririvia
 {
     /// <summary>
-    /// A <see cref="qhnjb"/> that wraps a <see
+    /// A <see cref="StreamBase"/> that wraps a <see
     /// cref="gmfka"/>.
     /// </summary>
-    internal sealed class lgarw : qhnjb, txsrf
+    internal sealed class lgarw : StreamBase, AsyncWriteStream
     {
         // ReSharper disable InconsistentNaming
         private const int RequestNotSent = 0;    // HTTP request has not yet been sent
@@ -118,12 +118,12 @@ namespace pririvia
             buffer.WriteByte(value);
         }
 
-        bool txsrf.fxuuw
+        bool AsyncWriteStream.fxuuw
         {
             get { return true; }
         }
 
-        Task txsrf.WriteAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken)
+        Task AsyncWriteStream.WriteAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken)
         {
             // Failed checks are thrown straight to the caller, while an error from the buffer
             // write is passed to TaskHelper.gxgyu instead of being thrown.

@@ -16,7 +16,7 @@ namespace pririvia {
             mndbn reader = new mndbn(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 53) {
-                throw new Rebex.Net.SshException(laxeo.pdysz,
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError,
                     StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             string text = reader.nrpal();

@@ -11,7 +11,7 @@ namespace pririvia
 	/// </summary>
 	internal class mtqxr : ISocket
 	{
-		private readonly njiub channel;
+		private readonly ISocketChannel channel;
 
 		private readonly EndPoint localEndPoint;
 
@@ -23,7 +23,7 @@ namespace pririvia
 
 		private bool closed;
 
-		public mtqxr(njiub channel, EndPoint localEndPoint, EndPoint remoteEndPoint)
+		public mtqxr(ISocketChannel channel, EndPoint localEndPoint, EndPoint remoteEndPoint)
 		{
 			if (channel == null)
 			{

@@ -11,7 +11,7 @@ using Rebex.Net.Tls13.Compatibility;
 namespace pririvia
 {
 
-    internal abstract class naxcm : uiixp, njiub, ervld, dttlb, IDisposable, ytzxs, afufr, iiwgt, vmgjl
+    internal abstract class naxcm : uiixp, ISocketChannel, ervld, dttlb, IDisposable, ytzxs, afufr, iiwgt, vmgjl
     {
 
         public const string lqfjc = "Send operation failed. Data for handshake message/alert should not be empty.";
@@ -56,7 +56,7 @@ namespace pririvia
 
         private snefs<jpvze> sendOptions;
 
-        private volla logWriter;
+        private Logger logWriter;
 
         private ucnbm<Task> completion;
 
@@ -191,7 +191,7 @@ namespace pririvia
             }
         }
 
-        protected volla frcyj
+        protected Logger frcyj
         {
             get
             {

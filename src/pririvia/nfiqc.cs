@@ -10,22 +10,22 @@ namespace pririvia
 	{
 		private const string UnknownStateFormat = "No TLS 1.3 handshake state has the id {0}.";
 
-		public nzyoa fznsz(int p0, volla p1)
+		public nzyoa fznsz(int p0, Logger p1)
 		{
 			return this.xesto(p0, ijnsf.eqwcz, p1);
 		}
 
-		public nzyoa bgdzj(int p0, volla p1)
+		public nzyoa bgdzj(int p0, Logger p1)
 		{
 			return this.screr(p0, ijnsf.eqwcz, p1);
 		}
 
-		public nzyoa screr(int p0, ijnsf p1, volla p2)
+		public nzyoa screr(int p0, ijnsf p1, Logger p2)
 		{
 			return new ServerStartState(this, new rwcgu(kzcfd.txvgr, p0, p1, p2));
 		}
 
-		public nzyoa xesto(int p0, ijnsf p1, volla p2)
+		public nzyoa xesto(int p0, ijnsf p1, Logger p2)
 		{
 			return new ClientStartState(this, new rwcgu(kzcfd.botwi, p0, p1, p2));
 		}

@@ -21,7 +21,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             // A mismatched first byte throws SshException before any field is read.
             if (packetType != 6) {
-                throw new Rebex.Net.SshException(laxeo.pdysz,
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError,
                     StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             serviceName = reader.nrpal();

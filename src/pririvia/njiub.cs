@@ -3,7 +3,7 @@ namespace pririvia
 	/// <summary>
 	/// A duplex channel: the sending and the receiving half together.
 	/// </summary>
-	internal interface njiub : ervld, afufr
+	internal interface ISocketChannel : ervld, afufr
 	{
 	}
 }

@@ -6,7 +6,7 @@ namespace pririvia
 	/// <summary>
 	/// A TLS 1.3 channel: negotiates over the channel below it, then carries application data.
 	/// </summary>
-	internal interface nwnjh : njiub, iiwgt, vmgjl
+	internal interface nwnjh : ISocketChannel, iiwgt, vmgjl
 	{
 		int wektl { get; }
 

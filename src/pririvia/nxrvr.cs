@@ -16,7 +16,7 @@ namespace pririvia
 {
 	// Proxy TCP listen socket.
 
-	internal class nxrvr : shulg
+	internal class DirectSocket : shulg
 	{
 		// -----------------------------------------------------------------
 		// PROPERTIES

@@ -8,7 +8,7 @@ namespace pririvia
 	{
 		
 		
-		public static njiub jileb(this njiub channel, tzply<byte> initialData, kzcfd role)
+		public static ISocketChannel jileb(this ISocketChannel channel, tzply<byte> initialData, kzcfd role)
 		{
 			if (channel == null)
 			{
@@ -23,7 +23,7 @@ namespace pririvia
 		}
 		
 		
-		public static njiub htcoj(this njiub channel, AtomicFlag suppressCleanupSwitch)
+		public static ISocketChannel htcoj(this ISocketChannel channel, AtomicFlag suppressCleanupSwitch)
 		{
 			if (channel == null)
 			{

@@ -5,6 +5,6 @@ namespace pririvia
 	/// </summary>
 	internal interface pczeh : ytzxs
 	{
-		hjjsz jrnkj(njiub lowerLayerChannel, int bufferSize, volla log, dwcfb channelSettings);
+		hjjsz jrnkj(ISocketChannel lowerLayerChannel, int bufferSize, Logger log, dwcfb channelSettings);
 	}
 }

@@ -6,7 +6,7 @@ namespace pririvia
 	/// <summary>
 	/// A stream with its own asynchronous read.
 	/// </summary>
-	internal interface peyng
+	internal interface AsyncReadStream
 	{
 		/// <summary>
 		/// True when stxkl should serve the stream's Begin/End read calls.

@@ -13,7 +13,7 @@ namespace pririvia
 
 		private kdgqu connector;
 
-		private volla logger = new volla(typeof(bpmpu));
+		private Logger logger = new Logger(typeof(bpmpu));
 
 		/// <summary>
 		/// Gets or sets the check of a username and password; null lets clients in without authentication.
@@ -54,7 +54,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the server's logger; the sessions log to its writer.
 		/// </summary>
-		public volla mflhn
+		public Logger mflhn
 		{
 			get { return this.logger; }
 		}

@@ -8,11 +8,11 @@ namespace pririvia
 	{
 		private pzuks operation;
 
-		private volla log;
+		private Logger log;
 
 		private bool acknowledged;
 
-		public prhbq(pzuks operation, volla log)
+		public prhbq(pzuks operation, Logger log)
 		{
 			this.operation = operation;
 			this.log = log ?? widbd.yjovd;
@@ -26,7 +26,7 @@ namespace pririvia
 			get { return this.operation; }
 		}
 
-		public volla rkdhy
+		public Logger rkdhy
 		{
 			get { return this.log; }
 		}
@@ -51,7 +51,7 @@ namespace pririvia
 		/// <summary>
 		/// Binds the context to the operation it serves now.
 		/// </summary>
-		internal void lfuzg(pzuks operation, volla log)
+		internal void lfuzg(pzuks operation, Logger log)
 		{
 			this.operation = operation;
 			this.log = log ?? widbd.yjovd;

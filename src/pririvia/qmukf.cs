@@ -50,7 +50,7 @@ namespace pririvia
 			}
 		}
 
-		private Task RelayAsync(njiub hostChannel)
+		private Task RelayAsync(ISocketChannel hostChannel)
 		{
 			return TaskHelper.ixvgr(new Task[]
 			{
@@ -67,7 +67,7 @@ namespace pririvia
 		/// <returns>
 		/// A task that represents the asynchronous operation.
 		/// </returns>
-		private async Task CopyAsync(njiub source, njiub target, int bufferSize, bool fromClient)
+		private async Task CopyAsync(ISocketChannel source, ISocketChannel target, int bufferSize, bool fromClient)
 		{
 			using (bzcau<ArraySegment<byte>> rented = nxavl.qkfum<byte>(mehoe<byte>.zjdur, bufferSize))
 			{
@@ -368,17 +368,17 @@ namespace pririvia
 
 		private readonly CancellationTokenSource cancellation;
 
-		private njiub clientChannel;
+		private ISocketChannel clientChannel;
 
 		private Socket clientSocket;
 
-		private njiub hostChannel;
+		private ISocketChannel hostChannel;
 
 		private readonly pjlvd settings;
 
 		private readonly bpmpu server;
 
-		private readonly volla logger;
+		private readonly Logger logger;
 
 		private int id;
 
@@ -467,7 +467,7 @@ namespace pririvia
 		/// <para>-or-</para>
 		/// <para><paramref name="server" /> is <see langword="null" />.</para>
 		/// </exception>
-		public qmukf(njiub clientChannel, bpmpu server)
+		public qmukf(ISocketChannel clientChannel, bpmpu server)
 		{
 			if (clientChannel == null)
 			{
@@ -492,9 +492,9 @@ namespace pririvia
 		public void jdesw()
 		{
 			cancellation.Cancel();
-			DisposeSafely<njiub>(ref clientChannel, "client channel");
+			DisposeSafely<ISocketChannel>(ref clientChannel, "client channel");
 			DisposeSafely<Socket>(ref clientSocket, "client socket");
-			DisposeSafely<njiub>(ref hostChannel, "host channel");
+			DisposeSafely<ISocketChannel>(ref hostChannel, "host channel");
 		}
 
 		/// <summary>

@@ -5,11 +5,11 @@ using pririvia;
 
 namespace pririvia
 {
-	internal class quivn : njiub, ervld, dttlb, IDisposable, ytzxs, afufr, qnova
+	internal class quivn : ISocketChannel, ervld, dttlb, IDisposable, ytzxs, afufr, qnova
 	{
 		
 		
-		public quivn(njiub innerChannel, AtomicFlag suppressCleanupSwitch) : base()
+		public quivn(ISocketChannel innerChannel, AtomicFlag suppressCleanupSwitch) : base()
 		{
 			if (innerChannel == null)
 			{
@@ -24,7 +24,7 @@ namespace pririvia
 		}
 		
 		
-		public njiub dlizw
+		public ISocketChannel dlizw
 		{
 			get
 			{
@@ -90,7 +90,7 @@ namespace pririvia
 		}
 		
 		
-		private readonly njiub innerChannel;
+		private readonly ISocketChannel innerChannel;
 		
 		
 		private readonly AtomicFlag suppressCleanupSwitch;

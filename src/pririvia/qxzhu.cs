@@ -287,7 +287,7 @@ namespace pririvia
 				{
 					string message = isServer ? "No common {0} algorithms." : "The client and the server have no common {0} algorithm.";
 					message = StringUtil.qkhgj(message, algorithmKind);
-					SshException error = this.session.qabkm(laxeo.andnk, message, true);
+					SshException error = this.session.qabkm(SshProblem.andnk, message, true);
 					if (detail != null)
 					{
 						error.vdeyh = "{0} " + detail;
@@ -300,7 +300,7 @@ namespace pririvia
 				this.hashAlgorithm = this.settings.fodas(keyExchangeAlgorithm);
 				if (this.hashAlgorithm == null)
 				{
-					throw new SshException(false, laxeo.andnk, "Wrong key exchange algorithms.");
+					throw new SshException(false, SshProblem.andnk, "Wrong key exchange algorithms.");
 				}
 
 				HashingAlgorithmId hashId;
@@ -428,7 +428,7 @@ namespace pririvia
 
 			if (writeState == null)
 			{
-				throw new SshException(false, laxeo.andnk, "Missing write state.");
+				throw new SshException(false, SshProblem.andnk, "Missing write state.");
 			}
 			writeState.EnableIgnorePackets();
 			this.session.yveee(LogLevel.Debug, "Cipher info: {0}", this.cipher);
@@ -487,13 +487,13 @@ namespace pririvia
 				{
 					ex
 				});
-				SshException failure = new SshException(true, laxeo.andnk, "Key exchange failed.", ex);
+				SshException failure = new SshException(true, SshProblem.andnk, "Key exchange failed.", ex);
 				failure.cjdgr();
 				this.state.oswpx(ex);
 				throw failure;
 			}
 
-			SshException unexpected = this.session.qabkm(laxeo.pdysz, "Unexpected packet received.", true);
+			SshException unexpected = this.session.qabkm(SshProblem.PacketParseError, "Unexpected packet received.", true);
 			this.state.oswpx(unexpected);
 			throw unexpected;
 		}

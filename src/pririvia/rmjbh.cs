@@ -8,7 +8,7 @@ namespace pririvia
 	{
 		private readonly nzyoa target;
 
-		private readonly jxaao<mziyi> messages;
+		private readonly OneOrMany<mziyi> messages;
 
 		private readonly snefs<jpvze> keys;
 
@@ -16,7 +16,7 @@ namespace pririvia
 		{
 		}
 
-		public rmjbh(nzyoa target, jxaao<mziyi> messages, snefs<jpvze> keys)
+		public rmjbh(nzyoa target, OneOrMany<mziyi> messages, snefs<jpvze> keys)
 		{
 			if (target == null)
 			{
@@ -46,7 +46,7 @@ namespace pririvia
 		/// <summary>
 		/// The messages to send, in order.
 		/// </summary>
-		public jxaao<mziyi> pcggc
+		public OneOrMany<mziyi> pcggc
 		{
 			get { return this.messages; }
 		}

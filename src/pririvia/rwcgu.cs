@@ -19,7 +19,7 @@ namespace pririvia
 
 		private readonly ijnsf services;
 
-		private readonly volla log;
+		private readonly Logger log;
 
 		private readonly Dictionary<nkpvi, hzdzu> messages = new Dictionary<nkpvi, hzdzu>();
 
@@ -37,7 +37,7 @@ namespace pririvia
 
 		private bool disposed;
 
-		public rwcgu(kzcfd role, int id, ijnsf services, volla log)
+		public rwcgu(kzcfd role, int id, ijnsf services, Logger log)
 		{
 			if (services == null)
 			{
@@ -84,7 +84,7 @@ namespace pririvia
 			get { return this.services; }
 		}
 
-		public volla Log
+		public Logger Log
 		{
 			get { return this.log; }
 		}

@@ -45,7 +45,7 @@ namespace pririvia {
             mndbn reader = new mndbn(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 7) {
-                throw new SshException(laxeo.pdysz,
+                throw new SshException(SshProblem.PacketParseError,
                     StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             // The loop runs exactly the count read from the message, and zero or a negative count

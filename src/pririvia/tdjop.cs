@@ -484,12 +484,12 @@ namespace pririvia
 				}
 			}
 		}
-		public jxaao<string> wxzba()
+		public OneOrMany<string> wxzba()
 		{
 			tzply<byte> tlvSegment = this.ntqbb(kbdjy.hprtz, true);
 			if (tlvSegment.ejzto)
 			{
-				return (jxaao<string>)tzply<string>.mlqfs;
+				return (OneOrMany<string>)tzply<string>.mlqfs;
 			}
 			try
 			{
@@ -498,7 +498,7 @@ namespace pririvia
 				{
 					throw new TlsException(szats.IllegalParameter, StringUtil.pyzlz("ClientHello.ApplicationLayerProtocolNegotiation extension is invalid.", new object[0]));
 				}
-				jxaao<string> protocolNameList = alpnExtension.Protocols;
+				OneOrMany<string> protocolNameList = alpnExtension.Protocols;
 				return protocolNameList;
 			}
 			catch (Tls13Exception)
@@ -520,7 +520,7 @@ namespace pririvia
 				{
 					throw new TlsException(szats.IllegalParameter, StringUtil.pyzlz("ClientHello.ServerName extension is invalid.", new object[0]));
 				}
-				jxaao<rooav> supportedNameList = serverNameExtension.oaiep;
+				OneOrMany<rooav> supportedNameList = serverNameExtension.oaiep;
 				return (string)supportedNameList[0];
 			}
 			catch (Tls13Exception)

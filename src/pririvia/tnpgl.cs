@@ -8,7 +8,7 @@ namespace pririvia
 	/// </summary>
 	internal static class tnpgl
 	{
-		public static flzud<T> vlrbj<T>(Exception exception, object message, volla log)
+		public static flzud<T> vlrbj<T>(Exception exception, object message, Logger log)
 		{
 			if (log != null && iegiq.eucat(log, LogLevel.Debug))
 			{

@@ -6,7 +6,7 @@ namespace pririvia
 	/// <summary>
 	/// A stream with its own asynchronous write.
 	/// </summary>
-	internal interface txsrf
+	internal interface AsyncWriteStream
 	{
 		/// <summary>
 		/// True when WriteAsync should serve the stream's Begin/End write calls.

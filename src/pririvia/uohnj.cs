@@ -5,7 +5,7 @@ namespace pririvia
 	/// </summary>
 	internal class uohnj
 	{
-		public njiub mdemm { get; set; }
+		public ISocketChannel mdemm { get; set; }
 
 		public Rebex.Net.ISocket trbup { get; set; }
 

@@ -31,7 +31,7 @@ namespace pririvia
 		{
 			if (this.authenticatedUser == null)
 			{
-				throw new SshException(true, laxeo.bfkcq, "Not authenticated yet.");
+				throw new SshException(true, SshProblem.bfkcq, "Not authenticated yet.");
 			}
 			return this.session.olcie(this.serviceName, this.authenticatedUser);
 		}
@@ -77,7 +77,7 @@ namespace pririvia
 				return true;
 			}
 			this.session.sglbh(LogLevel.Error, "Unexpected packet {0}", PacketTypeExtensions.GetProtocolName(messageType));
-			throw new SshException(true, laxeo.pdysz, "Unexpected packet.").cjdgr();
+			throw new SshException(true, SshProblem.PacketParseError, "Unexpected packet.").cjdgr();
 		}
 
 		private async Task<bool> HandleRequestAsync(uirvc request)
@@ -88,7 +88,7 @@ namespace pririvia
 				this.userAuthentication = this.authenticationFactory.labiu(this.session, remoteEndPoint, request.pages, request.wfhhy);
 				if (this.userAuthentication == null)
 				{
-					throw new SshException(true, laxeo.bfkcq, "Authentication is not possible.");
+					throw new SshException(true, SshProblem.bfkcq, "Authentication is not possible.");
 				}
 				this.userName = request.wfhhy;
 				this.serviceName = request.pages;
@@ -110,7 +110,7 @@ namespace pririvia
 				if (!this.userAuthentication.jiwlu())
 				{
 					this.session.sglbh(LogLevel.Error, "Unsupported service '{0}'.", this.serviceName);
-					throw new SshException(true, laxeo.wopwx, "Unsupported service.").cjdgr();
+					throw new SshException(true, SshProblem.wopwx, "Unsupported service.").cjdgr();
 				}
 				this.session.fuxnm(LogLevel.Debug, "Starting authentication as '{0}' for '{1}'.", this.userName, this.serviceName);
 				this.remainingMethods = new List<string>(this.userAuthentication.pqmip());
@@ -262,7 +262,7 @@ namespace pririvia
 					publicKey = SshPublicKey.uhssk(keyBlob, request.naykq);
 					if (((publicKey != null) ? publicKey.GetCertificate() : null) == null)
 					{
-						throw new SshException(true, laxeo.pdysz, "Unexpected key algorithm.");
+						throw new SshException(true, SshProblem.PacketParseError, "Unexpected key algorithm.");
 					}
 				}
 				else
@@ -270,7 +270,7 @@ namespace pririvia
 					publicKey = SshPublicKey.picgo(keyBlob);
 					if (publicKey.KeyAlgorithm != publicKeyAlgorithm)
 					{
-						throw new SshException(true, laxeo.pdysz, "Unexpected key algorithm.");
+						throw new SshException(true, SshProblem.PacketParseError, "Unexpected key algorithm.");
 					}
 				}
 				byte[] signature = request.gbvlo;
@@ -360,7 +360,7 @@ namespace pririvia
 			this.remainingAttempts--;
 			if (this.remainingAttempts <= 0)
 			{
-				throw this.session.qabkm(laxeo.bfkcq, "Too many authentication attempts.", true);
+				throw this.session.qabkm(SshProblem.bfkcq, "Too many authentication attempts.", true);
 			}
 			await TaskExtensions.zptzx(this.SendFailureAsync(), false);
 		}
@@ -369,7 +369,7 @@ namespace pririvia
 		{
 			if (this.gssapiAuthentication == null || this.gssapiComplete)
 			{
-				throw new SshException(true, laxeo.pdysz, "Unexpected packet.");
+				throw new SshException(true, SshProblem.PacketParseError, "Unexpected packet.");
 			}
 			byte[] data = message.qnsnj;
 			byte[] nextMessage = this.gssapiAuthentication.GetNextMessage(data, out this.gssapiComplete);
@@ -384,7 +384,7 @@ namespace pririvia
 		{
 			if (this.gssapiAuthentication == null || !this.gssapiComplete)
 			{
-				throw new SshException(true, laxeo.pdysz, "Unexpected packet.");
+				throw new SshException(true, SshProblem.PacketParseError, "Unexpected packet.");
 			}
 			hxgas buffer = new hxgas(EncodingTools.UTF8);
 			mzhhu.xrtqq(buffer, this.session.gcjpl, false);

@@ -8,11 +8,11 @@ namespace pririvia
 {
 	internal class vcord : gnbbi
 	{
-		public vcord(njiub channel, System.Net.EndPoint localEP, System.Net.EndPoint remoteEP, SshParameters parameters) : base(channel, localEP, remoteEP, typeof(vcord), 0, 0, piwub.fejek, parameters)
+		public vcord(ISocketChannel channel, System.Net.EndPoint localEP, System.Net.EndPoint remoteEP, SshParameters parameters) : base(channel, localEP, remoteEP, typeof(vcord), 0, 0, piwub.fejek, parameters)
 		{
 		}
 
-		internal static async Task wqjxo(njiub channel, EndPoint localEP, EndPoint remoteEP, string identification, int timeout, SshParameters parameters)
+		internal static async Task wqjxo(ISocketChannel channel, EndPoint localEP, EndPoint remoteEP, string identification, int timeout, SshParameters parameters)
 		{
 			vcord transport = new vcord(channel, localEP, remoteEP, parameters);
 			try

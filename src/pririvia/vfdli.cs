@@ -59,7 +59,7 @@ namespace pririvia
             set { clientCertificates = value; }
         }
 
-        protected override Task<System.Tuple<njiub, gjvnh>> ConnectAsync()
+        protected override Task<System.Tuple<ISocketChannel, gjvnh>> ConnectAsync()
         {
             // Sizes are set before delegating so that the base call sees them: 4194304 bytes (4
             // MiB) with large buffers, otherwise null.

@@ -10,7 +10,7 @@ namespace pririvia
 	/// to the log writer its owner assigned, if any, when the writer's level lets them through.
 	/// It is a log writer itself, so the objects its owner creates can log through it.
 	/// </summary>
-	internal class volla : ILogWriter
+	internal class Logger : ILogWriter
 	{
 		private static int lastObjectId;
 
@@ -22,13 +22,13 @@ namespace pririvia
 
 		private ILogWriter writer;
 
-		public volla(Type objectType)
+		public Logger(Type objectType)
 		{
 			this.objectType = objectType;
 			this.objectId = Interlocked.Increment(ref lastObjectId);
 		}
 
-		private volla(Type objectType, int objectId, ILogWriter writer)
+		private Logger(Type objectType, int objectId, ILogWriter writer)
 		{
 			this.objectType = objectType;
 			this.objectId = objectId;
@@ -38,15 +38,15 @@ namespace pririvia
 		/// <summary>
 		/// Creates the logger of another object, with the given number when there is one, writing to this logger's writer.
 		/// </summary>
-		public volla bgsir(Type objectType, int? objectId)
+		public Logger bgsir(Type objectType, int? objectId)
 		{
 			if (objectId == null)
 			{
-				volla logger = new volla(objectType);
+				Logger logger = new Logger(objectType);
 				logger.writer = this.writer;
 				return logger;
 			}
-			return new volla(objectType, objectId.Value, this.writer);
+			return new Logger(objectType, objectId.Value, this.writer);
 		}
 
 		/// <summary>

@@ -7,7 +7,7 @@ namespace pririvia
 	/// <summary>
 	/// A channel over a stream (a secure stream made by a custom factory).
 	/// </summary>
-	internal class vrjgy : njiub
+	internal class vrjgy : ISocketChannel
 	{
 		private readonly Stream stream;
 

@@ -64,7 +64,7 @@ namespace pririvia
 				vuavw.gunof pending = unsentData;
 				pending.cavud.Clear();
 				bool keyChanged = vuavw.IsDifferent(nextDataHandshakeState.jrbre, pending.tkkad);
-				jxaao<mziyi> pendingMessages = nextDataHandshakeState.pcggc;
+				OneOrMany<mziyi> pendingMessages = nextDataHandshakeState.pcggc;
 				int count = pendingMessages.blagq;
 				for (int i = 0; i < count; i++)
 				{

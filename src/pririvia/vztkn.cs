@@ -15,11 +15,11 @@ namespace pririvia {
 
         private string language;
         /// <summary>
-        /// Casts the raw uint to laxeo without checking that the value is a defined member.
+        /// Casts the raw uint to SshProblem without checking that the value is a defined member.
         /// </summary>
-        public laxeo npekl {
+        public SshProblem npekl {
             get {
-                return (laxeo)reasonCode;
+                return (SshProblem)reasonCode;
             }
         }
 
@@ -51,9 +51,9 @@ namespace pririvia {
         public vztkn(byte[] data, int offset, int count, Encoding encoding) {
             mndbn reader = new mndbn(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
-            // Any other first byte raises SshException with laxeo.pdysz and names the byte.
+            // Any other first byte raises SshException with SshProblem.PacketParseError and names the byte.
             if (packetType != 1) {
-                throw new SshException(laxeo.pdysz,
+                throw new SshException(SshProblem.PacketParseError,
                     StringUtil.qkhgj("Unexpected packet {0}.", packetType));
             }
             reasonCode = reader.znlyi();

@@ -5,6 +5,6 @@ namespace pririvia
 	/// </summary>
 	internal static class widbd
 	{
-		public static readonly volla yjovd = new volla(typeof(djwae));
+		public static readonly Logger yjovd = new Logger(typeof(djwae));
 	}
 }

@@ -48,7 +48,7 @@ namespace pririvia
 		}
 	}
 
-	internal struct PageantCommunicator : hlqwm, IDisposable
+	internal struct PageantCommunicator : AgentMessage, IDisposable
 	{
 		private const string PageantNotFoundMessage = "Unable to find Pageant window.";
 		private const string MappingNameFormat = "PageantRequest{0:x8}";
@@ -70,7 +70,7 @@ namespace pririvia
 			CloseMapping();
 		}
 
-		void hlqwm.cmpkk() { CloseMapping(); }
+		void AgentMessage.cmpkk() { CloseMapping(); }
 
 		[SecuritySafeCritical]
 		public void gfbyy(SshAuthenticationAgentType agentType, int timeout)

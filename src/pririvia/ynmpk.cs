@@ -7,7 +7,7 @@ namespace pririvia
 {
 	internal static class ynmpk
 	{
-		public static Func<dvapn, tujim<hzdzu>, prhbq, crlac<tujim<hzdzu>, flzud<hzdzu>>> glokp(repnk deserializer, volla log)
+		public static Func<dvapn, tujim<hzdzu>, prhbq, crlac<tujim<hzdzu>, flzud<hzdzu>>> glokp(repnk deserializer, Logger log)
 		{
 			if (deserializer == null)
 			{
@@ -34,7 +34,7 @@ namespace pririvia
 			return result.homst((tydyl error) => true, (dvapn layerProtocol) => (layerProtocol.gindu == jhimg.bbsac && layerProtocol.ajzmt == nxyxe.lcxqf));
 		}
 
-		private static ynmpk.ReadResult ReadMessages(repnk deserializer, tujim<hzdzu> previousState, dvapn layerProtocol, prhbq context, volla log)
+		private static ynmpk.ReadResult ReadMessages(repnk deserializer, tujim<hzdzu> previousState, dvapn layerProtocol, prhbq context, Logger log)
 		{
 			List<flzud<hzdzu>> messages = new List<flzud<hzdzu>>();
 			tujim<hzdzu> state = previousState;
@@ -70,7 +70,7 @@ namespace pririvia
 			return new ynmpk.ReadResult(messages, state);
 		}
 
-		private static void LogReceived(volla log, hzdzu message)
+		private static void LogReceived(Logger log, hzdzu message)
 		{
 			if (iegiq.eucat(log, LogLevel.Debug))
 			{

@@ -11,7 +11,7 @@ namespace pririvia
 	{
 		private readonly Func<pzuks, prhbq> contextFactory;
 
-		public yqxla(int channelId, Func<Task> disposeAction, Func<pzuks, prhbq> contextFactory, Func<tydyl, prhbq, Task> errorHandler, dwcfb settings, volla log)
+		public yqxla(int channelId, Func<Task> disposeAction, Func<pzuks, prhbq> contextFactory, Func<tydyl, prhbq, Task> errorHandler, dwcfb settings, Logger log)
 		{
 			if (contextFactory == null)
 			{
@@ -59,6 +59,6 @@ namespace pririvia
 
 		public dwcfb vzesi { get; private set; }
 
-		public volla xtvxf { get; private set; }
+		public Logger xtvxf { get; private set; }
 	}
 }

@@ -13,7 +13,7 @@ namespace pririvia
 		{
 			int count = reader.nbtge();
 			if (count < 0 || count > 256)
-				throw new Rebex.Net.SshException(true, laxeo.pdysz, "Too many responses.");
+				throw new Rebex.Net.SshException(true, SshProblem.PacketParseError, "Too many responses.");
 			this.responses = new string[count];
 			for (int i = 0; i < count; i++)
 				this.responses[i] = Encoding.UTF8.GetString(reader.zzcdx());

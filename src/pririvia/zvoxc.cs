@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// A channel that can tell which socket it runs on.
 	/// </summary>
-	internal interface zvoxc : njiub
+	internal interface zvoxc : ISocketChannel
 	{
 		snefs<Rebex.Net.ISocket> qvbad { get; }
 

@@ -270,7 +270,7 @@ namespace Security.Tests
 				var adapter = ConnectLoopback(listener, out peer);
 				using (peer)
 				{
-					njiub channel = tunnel ? new SslTunnelChannel(adapter) : (njiub)new CommunicationChannel(adapter.Socket);
+					ISocketChannel channel = tunnel ? new SslTunnelChannel(adapter) : (ISocketChannel)new CommunicationChannel(adapter.Socket);
 
 					Assert.Equal(3, await channel.SendAsync(new ArraySegment<byte>(new byte[] { 1, 2, 3 })));
 					peer.Send(ReceiveExactly(peer, 3));

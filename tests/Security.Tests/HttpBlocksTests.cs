@@ -60,7 +60,7 @@ namespace Security.Tests
 
 			var container = new CookieContainer();
 			foreach (var item in parsed)
-				container.Add(uri, item.lcsqk);
+				container.Add(uri, item.NetCookie);
 
 			var sent = container.GetCookies(uri);
 			Assert.Equal(2, sent.Count);
@@ -82,7 +82,7 @@ namespace Security.Tests
 			var parsed = dtvwg.oxmtk(header + ", ok=2", out hasErrors);
 
 			Assert.True(hasErrors);
-			Assert.Equal("ok", Assert.Single(parsed).lcsqk.Name);
+			Assert.Equal("ok", Assert.Single(parsed).NetCookie.Name);
 		}
 
 		[Fact]

@@ -99,7 +99,7 @@ namespace Security.Tests
 		[Fact]
 		public void InternalLoggerPassesOnlyEnabledMessagesToItsWriter()
 		{
-			var log = new volla(typeof(LoggingTests));
+			var log = new Logger(typeof(LoggingTests));
 			Assert.False(log.eucat(LogLevel.Error));
 			log.mqlaf(LogLevel.Error, "TLS", "no writer yet");
 			Assert.False(iegiq.eucat(null, LogLevel.Error));

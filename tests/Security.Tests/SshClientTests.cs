@@ -266,7 +266,7 @@ namespace Security.Tests
 
 		private sealed class Connection : SshBase
 		{
-			public Connection() : base(null, new volla(typeof(Connection))) { }
+			public Connection() : base(null, new Logger(typeof(Connection))) { }
 
 			public Task CloseAsync() => ShutdownAsync();
 		}

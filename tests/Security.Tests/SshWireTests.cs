@@ -167,12 +167,12 @@ namespace Security.Tests
 			byte[] data = new vztkn(11, "Connection closed.").GetBytes(Encoding.UTF8);
 
 			vztkn received = new vztkn(data, 0, data.Length, Encoding.UTF8);
-			Assert.Equal(laxeo.bfkcq, received.npekl);
+			Assert.Equal(SshProblem.bfkcq, received.npekl);
 			Assert.Equal("Connection closed", received.qowbw);
 
 			Assert.Throws<InvalidOperationException>(() => new vztkn(data, 0, data.Length - 1, Encoding.UTF8));
 			SshException error = Assert.Throws<SshException>(() => new ecpid(data, 0, data.Length, Encoding.UTF8));
-			Assert.Equal(laxeo.pdysz, error.rxnfv);
+			Assert.Equal(SshProblem.PacketParseError, error.rxnfv);
 		}
 
 		[Fact]
@@ -203,7 +203,7 @@ namespace Security.Tests
 				}
 
 				AgentMessageHandler<byrex> client = new AgentMessageHandler<byrex>(SshAuthenticationAgentType.OpenSsh);
-				jxaao<SshAgentKey> keys = client.GetKeys();
+				OneOrMany<SshAgentKey> keys = client.GetKeys();
 				Assert.Equal(2, keys.blagq);
 				SshAgentKey listed = keys[0], rsaKey = keys[1];
 				Assert.Equal(fingerprint, listed.rgdeq.ToString());

@@ -201,7 +201,7 @@ namespace Security.Tests
 				settings.gnuzd = ticket;
 				settings.ncuwj = pskOnly ? PskKeyExchangeMode.psk_ke : PskKeyExchangeMode.psk_dhe_ke;
 			}
-			var client = new Client(stream, new nfiqc().xesto(1, services, new volla(typeof(Tls13HandshakeStatesTests))), kpxxc.opdko);
+			var client = new Client(stream, new nfiqc().xesto(1, services, new Logger(typeof(Tls13HandshakeStatesTests))), kpxxc.opdko);
 			client.Handle(new wvcwy(settings));
 			client.Receive(true);
 			return client;
@@ -379,7 +379,7 @@ namespace Security.Tests
 					return client.Receive();
 				});
 				using TcpClient accepted = await listener.AcceptTcpClientAsync();
-				var server = new Client(accepted.GetStream(), new nfiqc().screr(2, services, new volla(typeof(Tls13HandshakeStatesTests))), kpxxc.uwerr);
+				var server = new Client(accepted.GetStream(), new nfiqc().screr(2, services, new Logger(typeof(Tls13HandshakeStatesTests))), kpxxc.uwerr);
 				server.Handle(new kggoj(settings));
 				server.Receive(true);
 				Assert.Null(server.Error);

@@ -17,7 +17,7 @@ namespace Security.Tests
 			var services = new ijnsf();
 			services.xqecj = new snefs<lbkas>(new hqsjc());
 			var factory = new nfiqc();
-			var start = (gqvsh)factory.xesto(1, services, new volla(typeof(Tls13StatesTests)));
+			var start = (gqvsh)factory.xesto(1, services, new Logger(typeof(Tls13StatesTests)));
 			channel = start.Channel;
 			channel.StartTranscript(Suite, false);
 			channel.Add(new Tls13FinishedMessage(new byte[32]));
@@ -57,7 +57,7 @@ namespace Security.Tests
 		public void UnexpectedMessageIsRefused()
 		{
 			var factory = new nfiqc();
-			nzyoa start = factory.xesto(1, new ijnsf(), new volla(typeof(Tls13StatesTests)));
+			nzyoa start = factory.xesto(1, new ijnsf(), new Logger(typeof(Tls13StatesTests)));
 			flzud<rmjbh> result = new Tls13FinishedMessage(new byte[32]).jajxd(start);
 			Assert.True(result.xphpp);
 			Assert.Equal(lavsw.UnexpectedMessage, result.dubsm.pmgrk.bxzeb().dmuvu);

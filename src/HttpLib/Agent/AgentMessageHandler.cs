@@ -7,7 +7,7 @@ using pririvia;
 
 namespace HttpLib.Agent
 {
-    internal class AgentMessageHandler<TMessage> : SshAgentProtocolClient where TMessage : hlqwm
+    internal class AgentMessageHandler<TMessage> : SshAgentProtocolClient where TMessage : AgentMessage
     {
 
         // Methods

@@ -45,7 +45,7 @@ namespace HttpLib.Impl
 
             Task<int> task;
 
-            var ss = stream as peyng;
+            var ss = stream as AsyncReadStream;
             if (ss != null && ss.xsayp)
             {
                 task = ss.stxkl(buffer, offset, count, cancellationToken);
@@ -96,7 +96,7 @@ namespace HttpLib.Impl
 
             Task task;
 
-            var ss = stream as txsrf;
+            var ss = stream as AsyncWriteStream;
             if (ss != null && ss.fxuuw)
             {
                 task = ss.WriteAsync(buffer, offset, count, cancellationToken);

@@ -28,7 +28,7 @@ namespace Rebex.Net
 
 		private readonly HttpRequestCreator creator;
 		private readonly Uri requestUri;
-		private readonly volla logger;
+		private readonly Logger logger;
 		private readonly CancellationTokenSource cancellation;
 		private WebHeaderCollection headers;
 		private Uri address;
@@ -55,7 +55,7 @@ namespace Rebex.Net
 			this.creator = creator;
 			this.requestUri = uri;
 			this.address = uri;
-			this.logger = new volla(typeof(HttpRequest));
+			this.logger = new Logger(typeof(HttpRequest));
 			this.logger.Writer = creator.LogWriter;
 			this.cancellation = new CancellationTokenSource();
 			this.headers = new WebHeaderCollection();
@@ -274,7 +274,7 @@ namespace Rebex.Net
 			set { this.automaticDecompression = value; }
 		}
 
-		volla gyhal.zghxk
+		Logger gyhal.zghxk
 		{
 			get { return this.logger; }
 		}

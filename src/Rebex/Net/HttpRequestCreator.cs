@@ -16,7 +16,7 @@ namespace Rebex.Net
 	/// </remarks>
 	public class HttpRequestCreator : ddtwg
 	{
-		private readonly volla logger;
+		private readonly Logger logger;
 		private readonly HttpSessionCache sessionCache;
 		private readonly xxaon credentialCache;
 		private readonly Dictionary<string, Stack<HttpSessionConnector>> idleConnectors;
@@ -30,7 +30,7 @@ namespace Rebex.Net
 		/// </summary>
 		public HttpRequestCreator()
 		{
-			this.logger = new volla(typeof(HttpRequestCreator));
+			this.logger = new Logger(typeof(HttpRequestCreator));
 			this.sessionCache = new HttpSessionCache(this);
 			this.credentialCache = new xxaon();
 			this.idleConnectors = new Dictionary<string, Stack<HttpSessionConnector>>();

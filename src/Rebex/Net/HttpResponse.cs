@@ -11,7 +11,7 @@ using System.IO;
 using System.Net;
 using System.Threading.Tasks;
 using Rebex.Net.Internal;
-using CoreLogger = pririvia.volla;
+using CoreLogger = pririvia.Logger;
 
 namespace Rebex.Net
 {
@@ -122,7 +122,7 @@ namespace Rebex.Net
 
 				foreach (var cookieX in allParsedCookies)
 				{
-					var cookie = cookieX.lcsqk;
+					var cookie = cookieX.NetCookie;
 					var validPorts = cookieX.yhcxq;
 					try
 					{

@@ -27,8 +27,8 @@ namespace Rebex.Net
 		private const int MaxAuthenticationRounds = 4;
 
 		private readonly Uri serverUrl;
-		private readonly volla logWriter;
-		private njiub channel;
+		private readonly Logger logWriter;
+		private ISocketChannel channel;
 		private gjvnh control;
 		private HttpResponseReader responseReader;
 		private bool channelReusable;
@@ -55,7 +55,7 @@ namespace Rebex.Net
 				throw new ArgumentNullException("serverUrl");
 			}
 			this.serverUrl = serverUrl;
-			this.logWriter = new volla(this.GetType());
+			this.logWriter = new Logger(this.GetType());
 			this.timeout = 60000;
 		}
 
@@ -95,7 +95,7 @@ namespace Rebex.Net
 		/// <summary>
 		/// Gets the logger of this connection; its Writer is the log writer of the requests.
 		/// </summary>
-		public volla LogWriter
+		public Logger LogWriter
 		{
 			get { return this.logWriter; }
 		}
@@ -159,7 +159,7 @@ namespace Rebex.Net
 		/// <summary>
 		/// Opens a new connection to the server.
 		/// </summary>
-		protected abstract Task<Tuple<njiub, gjvnh>> ConnectAsync();
+		protected abstract Task<Tuple<ISocketChannel, gjvnh>> ConnectAsync();
 
 		/// <summary>
 		/// Called for each response with whether its body ends only with the connection.
@@ -460,7 +460,7 @@ namespace Rebex.Net
 			this.CloseChannel();
 
 			this.logWriter.ravyb(LogLevel.Info, "HTTP", "Connecting to {0}:{1}.", this.Hostname, this.Port);
-			Tuple<njiub, gjvnh> connection;
+			Tuple<ISocketChannel, gjvnh> connection;
 			try
 			{
 				connection = await this.ConnectAsync().ConfigureAwait(false);

@@ -11,7 +11,7 @@ using Rebex.Security.Cryptography;
 using NetSocket = System.Net.Sockets.Socket;
 using HttpInternal;
 using pririvia;
-using IHttpChannel = pririvia.njiub;
+using IHttpChannel = pririvia.ISocketChannel;
 using IChannelControl = pririvia.gjvnh;
 using ConnectionChannel = pririvia.ClientToServerChannel;
 using NetSocketChannelAdapter = pririvia.CommunicationChannel;
@@ -105,7 +105,7 @@ namespace Rebex.Net
 			if (proxy != null && proxy.ProxyType == ProxyType.None && proxy.GetType() == typeof(Proxy))
 			{
 				var endPoint = new DnsEndPoint(this.Hostname, this.Port);
-				var ds = (nxrvr)proxy.Create(Timeout, endPoint);
+				var ds = (DirectSocket)proxy.Create(Timeout, endPoint);
 				if (this.SendBufferSize > 0)
 					ds.vkmqa = this.SendBufferSize;
 				if (this.ReceiveBufferSize > 0)

@@ -10,6 +10,6 @@ namespace Rebex.Net
 
 		void OnClientHelloReceived(TlsClientHelloReceivedEventArgs e);
 
-		pririvia.volla Logger { get; }
+		pririvia.Logger Logger { get; }
 	}
 }

@@ -8,11 +8,11 @@ namespace Rebex.Net
 	/// </summary>
 	internal abstract class NetworkSession
 	{
-		private readonly volla logger;
+		private readonly Logger logger;
 
 		protected NetworkSession()
 		{
-			this.logger = new volla(this.GetType());
+			this.logger = new Logger(this.GetType());
 		}
 
 		/// <summary>

@@ -58,10 +58,10 @@ namespace Rebex.Net
 		/// </summary>
 		internal shulg Create(int timeout, EndPoint endPoint)
 		{
-			volla log = new volla(typeof(Proxy));
+			Logger log = new Logger(typeof(Proxy));
 			log.Writer = this.logWriter;
 			log.ravyb(LogLevel.Debug, "Proxy", "Connecting to {0} directly.", endPoint);
-			return new nxrvr { emkbc = timeout };
+			return new DirectSocket { emkbc = timeout };
 		}
 	}
 }

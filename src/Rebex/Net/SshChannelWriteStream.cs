@@ -12,7 +12,7 @@ namespace Rebex.Net {
 	/// Data send stream.
 	/// </summary>
 	[Obfuscation(Exclude = true)]
-	internal sealed class SshChannelWriteStream : pririvia.qhnjb, pririvia.ervld, pririvia.dttlb, IDisposable, pririvia.ytzxs, pririvia.txsrf {
+	internal sealed class SshChannelWriteStream : pririvia.StreamBase, pririvia.ervld, pririvia.dttlb, IDisposable, pririvia.ytzxs, pririvia.AsyncWriteStream {
 		public const pririvia.kqsby DEFAULT_STREAM_BEHAVIORS = pririvia.kqsby.smfna;
 
 		public SshChannelWriteStream(pririvia.gquqe sender, pririvia.fmjpz streamOwner = null, AtomicFlag callSenderEndOfFileSwitch = null, pririvia.kqsby channelStreamBehavior = pririvia.kqsby.smfna, int type = -1) {
@@ -41,7 +41,7 @@ namespace Rebex.Net {
 			}
 		}
 
-		bool txsrf.fxuuw {
+		bool AsyncWriteStream.fxuuw {
 			get {
 				return true;
 			}

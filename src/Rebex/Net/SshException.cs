@@ -17,7 +17,7 @@ namespace Rebex.Net
 	{
 		private readonly bool isLocal;
 
-		private readonly laxeo reason;
+		private readonly SshProblem reason;
 
 		[NonSerialized]
 		private bool logged;
@@ -39,19 +39,19 @@ namespace Rebex.Net
 		{
 		}
 
-		internal SshException(laxeo reason, string message) : this(false, reason, message, null)
+		internal SshException(SshProblem reason, string message) : this(false, reason, message, null)
 		{
 		}
 
-		internal SshException(laxeo reason, string message, Exception innerException) : this(false, reason, message, innerException)
+		internal SshException(SshProblem reason, string message, Exception innerException) : this(false, reason, message, innerException)
 		{
 		}
 
-		internal SshException(bool isLocal, laxeo reason, string message) : this(isLocal, reason, message, null)
+		internal SshException(bool isLocal, SshProblem reason, string message) : this(isLocal, reason, message, null)
 		{
 		}
 
-		internal SshException(bool isLocal, laxeo reason, string message, Exception innerException) : base(message, innerException)
+		internal SshException(bool isLocal, SshProblem reason, string message, Exception innerException) : base(message, innerException)
 		{
 			this.isLocal = isLocal;
 			this.reason = reason;
@@ -65,7 +65,7 @@ namespace Rebex.Net
 			}
 		}
 
-		internal laxeo rxnfv
+		internal SshProblem rxnfv
 		{
 			get
 			{

@@ -29,7 +29,7 @@ namespace Rebex.Net
 
 		private const string StrictKeyExchangeClient = "kex-strict-c-v00@openssh.com";
 
-		private readonly volla logger;
+		private readonly Logger logger;
 
 		private SshParameters parameters;
 
@@ -78,7 +78,7 @@ namespace Rebex.Net
 			}
 			this.parameters = parameters;
 			this.timeout = 60000;
-			this.logger = new volla(typeof(SshSession));
+			this.logger = new Logger(typeof(SshSession));
 		}
 
 		/// <summary>
@@ -183,7 +183,7 @@ namespace Rebex.Net
 				IAsyncResult pending = connection.BeginConnect(serverName, port, null, null);
 				if (!pending.AsyncWaitHandle.WaitOne(this.timeout))
 				{
-					throw new SshException(laxeo.mdzcw, "Connection attempt timed out.");
+					throw new SshException(SshProblem.mdzcw, "Connection attempt timed out.");
 				}
 				connection.EndConnect(pending);
 				connection.NoDelay = true;
@@ -192,7 +192,7 @@ namespace Rebex.Net
 			catch (SocketException ex)
 			{
 				connection.Close();
-				throw new SshException(laxeo.mdzcw, ex.Message, ex);
+				throw new SshException(SshProblem.mdzcw, ex.Message, ex);
 			}
 			catch
 			{
@@ -220,7 +220,7 @@ namespace Rebex.Net
 				{
 					throw;
 				}
-				throw new SshException(laxeo.mdzcw, ex.Message, ex);
+				throw new SshException(SshProblem.mdzcw, ex.Message, ex);
 			}
 		}
 
@@ -235,7 +235,7 @@ namespace Rebex.Net
 			}
 			try
 			{
-				this.wfzbj(new vztkn((uint)laxeo.bfkcq, "Connection closed by the client."), false);
+				this.wfzbj(new vztkn((uint)SshProblem.bfkcq, "Connection closed by the client."), false);
 			}
 			catch (SshException)
 			{
@@ -286,7 +286,7 @@ namespace Rebex.Net
 				byte[] payload = this.ReceivePacket();
 				if (payload.Length == 0)
 				{
-					throw new SshException(true, laxeo.pdysz, "Received an empty packet.");
+					throw new SshException(true, SshProblem.PacketParseError, "Received an empty packet.");
 				}
 				byte type = payload[0];
 				this.lysdr(LogLevel.Verbose, "Received packet {0} ({1} bytes).", new object[] { type, payload.Length });
@@ -302,7 +302,7 @@ namespace Rebex.Net
 					// The strict key exchange takes no other packets until the first NEWKEYS.
 					if (this.strictKeyExchange && this.keyExchangeRunning)
 					{
-						throw new SshException(true, laxeo.pdysz, StringUtil.qkhgj("Unexpected packet {0} during strict key exchange.", type));
+						throw new SshException(true, SshProblem.PacketParseError, StringUtil.qkhgj("Unexpected packet {0} during strict key exchange.", type));
 					}
 					continue;
 				}
@@ -310,12 +310,12 @@ namespace Rebex.Net
 				{
 					if (this.keyExchange == null || type < 30 || type > 49)
 					{
-						throw new SshException(true, laxeo.pdysz, StringUtil.qkhgj("Unexpected packet {0} during key exchange.", type));
+						throw new SshException(true, SshProblem.PacketParseError, StringUtil.qkhgj("Unexpected packet {0} during key exchange.", type));
 					}
 				}
 				else if (this.keyExchangeRunning && type >= 30 && type <= 49)
 				{
-					throw new SshException(true, laxeo.pdysz, StringUtil.qkhgj("Unexpected key exchange packet {0}.", type));
+					throw new SshException(true, SshProblem.PacketParseError, StringUtil.qkhgj("Unexpected key exchange packet {0}.", type));
 				}
 				return payload;
 			}
@@ -349,7 +349,7 @@ namespace Rebex.Net
 			this.strictKeyExchange = strict;
 			if (strict && this.receiveCipher.SequenceNumber != 0)
 			{
-				throw new SshException(true, laxeo.pdysz, "KEXINIT was not the server's first packet of the strict key exchange.");
+				throw new SshException(true, SshProblem.PacketParseError, "KEXINIT was not the server's first packet of the strict key exchange.");
 			}
 
 			SshKeyExchangeAlgorithm kexAlgorithm;
@@ -358,13 +358,13 @@ namespace Rebex.Net
 			hahpd exchange = serverInit.pkwvi(clientInit, out kexAlgorithm, out kexName, out hostKeyAlgorithm, out hostKeyName);
 			if (exchange == null)
 			{
-				throw new SshException(true, laxeo.andnk, "The server supports none of the key exchange or host key algorithms the client offers.");
+				throw new SshException(true, SshProblem.andnk, "The server supports none of the key exchange or host key algorithms the client offers.");
 			}
 			zvfnd encryptionClientToServer = serverInit.twiyg(clientInit, this.parameters);
 			zvfnd encryptionServerToClient = serverInit.dmgfv(clientInit, this.parameters);
 			if (encryptionClientToServer == null || encryptionServerToClient == null)
 			{
-				throw new SshException(true, laxeo.andnk, "The server supports none of the ciphers the client offers.");
+				throw new SshException(true, SshProblem.andnk, "The server supports none of the ciphers the client offers.");
 			}
 			hqnmd macClientToServer = serverInit.hnumg(clientInit);
 			hqnmd macServerToClient = serverInit.zbjya(clientInit);
@@ -414,7 +414,7 @@ namespace Rebex.Net
 			{
 				if (mac == null)
 				{
-					throw new SshException(true, laxeo.andnk, "The server supports none of the MAC algorithms the client offers.");
+					throw new SshException(true, SshProblem.andnk, "The server supports none of the MAC algorithms the client offers.");
 				}
 				mac.hxvod = keys.DeriveKey((char)(first + 4), mac.djezv);
 			}
@@ -461,7 +461,7 @@ namespace Rebex.Net
 					}
 					if (++length == line.Length)
 					{
-						throw new SshException(true, laxeo.uabbf, "Invalid SSH identification string (too long).");
+						throw new SshException(true, SshProblem.uabbf, "Invalid SSH identification string (too long).");
 					}
 				}
 				if (length > 0 && line[length - 1] == (byte)'\r')
@@ -476,13 +476,13 @@ namespace Rebex.Net
 				this.lysdr(LogLevel.Debug, "Server SSH version: {0}", new object[] { text });
 				if (!text.StartsWith("SSH-2.0-", StringComparison.Ordinal) && !text.StartsWith("SSH-1.99-", StringComparison.Ordinal))
 				{
-					throw new SshException(true, laxeo.uabbf, "Unsupported SSH protocol version.");
+					throw new SshException(true, SshProblem.uabbf, "Unsupported SSH protocol version.");
 				}
 				byte[] identification = new byte[length];
 				Array.Copy(line, identification, length);
 				return identification;
 			}
-			throw new SshException(true, laxeo.uabbf, "The server sent no SSH identification string.");
+			throw new SshException(true, SshProblem.uabbf, "The server sent no SSH identification string.");
 		}
 
 		/// <summary>
@@ -506,7 +506,7 @@ namespace Rebex.Net
 			int length = this.receiveCipher.DecodeLength(this.receiveData, 0, head);
 			if (length > MaxPacketLength || length < head)
 			{
-				throw new SshException(true, laxeo.pdysz, StringUtil.qkhgj("Invalid packet length {0}.", length));
+				throw new SshException(true, SshProblem.PacketParseError, StringUtil.qkhgj("Invalid packet length {0}.", length));
 			}
 			if (this.receiveData.Length < length)
 			{
@@ -530,7 +530,7 @@ namespace Rebex.Net
 			}
 			catch (SocketException ex)
 			{
-				throw new SshException(laxeo.mdzcw, ex.Message, ex);
+				throw new SshException(SshProblem.mdzcw, ex.Message, ex);
 			}
 		}
 
@@ -547,13 +547,13 @@ namespace Rebex.Net
 				{
 					if (ex.SocketErrorCode == SocketError.TimedOut || ex.SocketErrorCode == SocketError.WouldBlock)
 					{
-						throw new SshException(laxeo.mdzcw, "The server did not answer in time.", ex);
+						throw new SshException(SshProblem.mdzcw, "The server did not answer in time.", ex);
 					}
-					throw new SshException(laxeo.mdzcw, ex.Message, ex);
+					throw new SshException(SshProblem.mdzcw, ex.Message, ex);
 				}
 				if (received == 0)
 				{
-					throw new SshException(laxeo.mdzcw, "The server closed the connection.");
+					throw new SshException(SshProblem.mdzcw, "The server closed the connection.");
 				}
 				offset += received;
 				count -= received;

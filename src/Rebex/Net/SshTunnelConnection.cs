@@ -61,7 +61,7 @@ namespace Co.Rebex.Net
 		/// <summary>
 		/// Socket side of the tunnel.
 		/// </summary>
-		private readonly njiub socket;
+		private readonly ISocketChannel socket;
 
         private readonly EndPoint remoteEndPointDescription;
 
@@ -81,7 +81,7 @@ namespace Co.Rebex.Net
         private int remainingBufferSize;
 
         // Queue of data to process.
-        private readonly gpuve<tzply<byte>> toSendQueue;
+        private readonly AsyncQueue<tzply<byte>> toSendQueue;
 
         private readonly string displayName;
 
@@ -96,7 +96,7 @@ namespace Co.Rebex.Net
 
         public SshTunnelConnection(
             string subsystemName,
-			njiub channel,
+			ISocketChannel channel,
             EndPoint remoteEndPoint,
             int tunnelId,
             Type objectType,
@@ -119,7 +119,7 @@ namespace Co.Rebex.Net
             socket = channel;
             remoteEndPointDescription = remoteEndPoint;
             this.logWriter = logWriter;
-            toSendQueue = new gpuve<tzply<byte>>();
+            toSendQueue = new AsyncQueue<tzply<byte>>();
             threadCancellationTokenSource = new CancellationTokenSource();
             isDisposed = 0;
             tunnelStopped = new myzzp<pririvia.vyelb>();

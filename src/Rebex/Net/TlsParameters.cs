@@ -615,7 +615,7 @@ namespace Rebex.Net
 			}
 		}
 
-		internal pririvia.jxaao<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> vkayu()
+		internal pririvia.OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> vkayu()
 		{
 			if (!zcvrk)
 			{

@@ -6,7 +6,7 @@ using System.Threading;
 using Rebex.IO;
 using Rebex.Net.Logging;
 using Rebex.Security.Cryptography;
-using InternalLogger = pririvia.volla;
+using InternalLogger = pririvia.Logger;
 
 namespace Rebex.Net
 {

@@ -21,7 +21,7 @@ namespace Rebex.Net
 
 		private readonly SslMode mode;
 
-		private readonly pririvia.volla logger;
+		private readonly pririvia.Logger logger;
 
 		private readonly LogObserverCollection logObservers;
 
@@ -42,7 +42,7 @@ namespace Rebex.Net
 			this.socket = socket;
 			this.ownsSocket = ownsSocket;
 			this.mode = mode;
-			this.logger = new pririvia.volla(this.GetType());
+			this.logger = new pririvia.Logger(this.GetType());
 			this.logObservers = new LogObserverCollection();
 			this.timeout = pririvia.TlsSocketImpl.nsnyo;
 		}
@@ -102,7 +102,7 @@ namespace Rebex.Net
 			return this.parameters;
 		}
 
-		internal pririvia.volla Logger
+		internal pririvia.Logger Logger
 		{
 			get { return this.logger; }
 		}
@@ -232,7 +232,7 @@ namespace Rebex.Net
 			await this.NegotiateTls13Async(new pririvia.BufferedChannel(new pririvia.SslTunnelChannel(this.socket), new ArraySegment<byte>(records.ToArray()))).ConfigureAwait(false);
 		}
 
-		private Task NegotiateTls13Async(pririvia.njiub channel)
+		private Task NegotiateTls13Async(pririvia.ISocketChannel channel)
 		{
 			var options = new pririvia.uohnj();
 			if (!this.ownsSocket)

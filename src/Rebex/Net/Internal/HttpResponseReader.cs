@@ -36,7 +36,7 @@ namespace Rebex.Net.Internal
 		/// <param name="machine">The request the response belongs to: its timeout, cancellation and log.</param>
 		/// <param name="method">The request method; a HEAD response has no body.</param>
 		/// <param name="released">Called once when the response is closed, with whether the connection may carry another request.</param>
-		public HttpResponseReader(njiub channel, gjvnh control, gyhal machine, string method, Action<HttpResponseReader, bool> released)
+		public HttpResponseReader(ISocketChannel channel, gjvnh control, gyhal machine, string method, Action<HttpResponseReader, bool> released)
 		{
 			this.reader = new jdsja(channel, control, machine);
 			this.machine = machine;
@@ -304,7 +304,7 @@ namespace Rebex.Net.Internal
 		/// <summary>
 		/// Takes the connection away from the reader, with the bytes read ahead of the caller.
 		/// </summary>
-		public njiub DetachChannel(out ArraySegment<byte> excessData)
+		public ISocketChannel DetachChannel(out ArraySegment<byte> excessData)
 		{
 			this.closed = true;
 			return this.reader.aldks(out excessData);

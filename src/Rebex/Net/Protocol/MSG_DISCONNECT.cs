@@ -50,7 +50,7 @@ namespace Rebex.Net.Protocol
 			{
 				// Reached only when the reason code itself cannot be read, because failures on the
 				// strings are caught by the inner handler.
-				throw new SshException(false, laxeo.pdysz, "Error while parsing packet.", ex);
+				throw new SshException(false, SshProblem.PacketParseError, "Error while parsing packet.", ex);
 			}
 		}
 
@@ -58,7 +58,7 @@ namespace Rebex.Net.Protocol
 		/// The reason value is cast to its integer and used as the reason code; the language
 		/// tag is always empty.
 		/// </summary>
-		public MSG_DISCONNECT(laxeo reason, string description) : base(PacketType.Disconnect)
+		public MSG_DISCONNECT(SshProblem reason, string description) : base(PacketType.Disconnect)
 		{
 			this.reasonCode = (int)reason;
 			this.description = description;

@@ -25,7 +25,7 @@ namespace Rebex.Net.Protocol
 			{
 				// Any read failure, such as a truncated body, is rethrown as an SshException with
 				// PacketParseError, keeping the reader error as the inner exception.
-				throw new SshException(false, laxeo.pdysz, "Error while parsing packet.", ex);
+				throw new SshException(false, SshProblem.PacketParseError, "Error while parsing packet.", ex);
 			}
 		}
 

@@ -32,7 +32,7 @@ namespace Rebex.Net.Protocol
 			catch (ReaderException ex)
 			{
 				// A failure while reading the token stops parsing before the base body is read.
-				throw new SshException(false, laxeo.pdysz, "Error while parsing packet.", ex);
+				throw new SshException(false, SshProblem.PacketParseError, "Error while parsing packet.", ex);
 			}
 			base.InnerDeserialize(reader);
 		}

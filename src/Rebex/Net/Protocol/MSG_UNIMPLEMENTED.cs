@@ -26,7 +26,7 @@ namespace Rebex.Net.Protocol
 			}
 			catch (ReaderException ex)
 			{
-				throw new SshException(false, laxeo.pdysz, "Error while parsing packet.", ex);
+				throw new SshException(false, SshProblem.PacketParseError, "Error while parsing packet.", ex);
 			}
 		}
 

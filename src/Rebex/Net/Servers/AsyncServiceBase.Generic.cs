@@ -1,4 +1,4 @@
-using LogWriter = pririvia.volla;
+using LogWriter = pririvia.Logger;
 
 namespace Rebex.Net.Servers
 {

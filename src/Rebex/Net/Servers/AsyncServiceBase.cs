@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
-using LogWriter = pririvia.volla;
+using LogWriter = pririvia.Logger;
 using pririvia;
 
 namespace Rebex.Net.Servers

@@ -1,7 +1,7 @@
 using System;
 using DataflowFailure = pririvia.tydyl;
 using DataflowRequest = pririvia.pzuks;
-using ILog = pririvia.volla;
+using ILog = pririvia.Logger;
 using Log2 = Rebex.LogHelper;
 using SyntaxException = System.FormatException;
 

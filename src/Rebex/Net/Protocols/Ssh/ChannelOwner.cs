@@ -13,9 +13,9 @@ namespace Rebex.Net.Protocols.Ssh
 		/// </summary>
 		protected static readonly IChannel[] EmptyChannels = new IChannel[0];
 
-		protected readonly volla logger;
+		protected readonly Logger logger;
 
-		protected ChannelOwner(volla logger)
+		protected ChannelOwner(Logger logger)
 		{
 			this.logger = logger;
 		}

@@ -38,7 +38,7 @@ namespace Rebex.Net.Protocols.Ssh
 			return channels.Values.Cast<IChannel>().ToArray();
 		}
 
-		protected SshBase(Session session, volla iLogger)
+		protected SshBase(Session session, Logger iLogger)
 			: base(iLogger)
 		{
 			channels = new ConcurrentDictionary<int, Channel>();
@@ -76,7 +76,7 @@ namespace Rebex.Net.Protocols.Ssh
 			{
 				throw new SshException(
 					true,
-					laxeo.pdysz,
+					SshProblem.PacketParseError,
 					StringUtil.qkhgj("Channel {0} does not exist.", channelNumber));
 			}
 
