@@ -20,14 +20,14 @@ namespace HttpLib {
     interface ICertificateProvider : System.IDisposable {
         tzply<pvikx> EncodeChainWithOptions(Rebex.Security.Certificates.CertificateChain chain, nsrvw options);
         tzply<pvikx> EncodeChain(Rebex.Security.Certificates.CertificateChain chain);
-        ksmln Sign(Rebex.Security.Certificates.Certificate certificate, System.Collections.Generic.IEnumerable<bqhyc> algorithms, tzply<byte> data, kzcfd options);
+        ksmln Sign(Rebex.Security.Certificates.Certificate certificate, System.Collections.Generic.IEnumerable<TlsSignatureSchemeID> algorithms, tzply<byte> data, ConnectionEnd options);
         snefs<Rebex.Security.Certificates.CertificateChain> DecodeChain(tzply<pvikx> encoded);
-        bool Verify(Rebex.Security.Certificates.Certificate certificate, tzply<byte> data, bqhyc algorithm, tzply<byte> signature, kzcfd options);
+        bool Verify(Rebex.Security.Certificates.Certificate certificate, tzply<byte> data, TlsSignatureSchemeID algorithm, tzply<byte> signature, ConnectionEnd options);
         snefs<Rebex.Security.Certificates.CertificateChain> FindChainsByIssuers(tzply<Rebex.Security.Certificates.DistinguishedName> issuers);
-        snefs<Rebex.Security.Certificates.CertificateChain> SelectChains(tzply<Rebex.Security.Certificates.CertificateChain> chains, tzply<bqhyc> signatureAlgorithms, tzply<bqhyc> certificateAlgorithms);
+        snefs<Rebex.Security.Certificates.CertificateChain> SelectChains(tzply<Rebex.Security.Certificates.CertificateChain> chains, tzply<TlsSignatureSchemeID> signatureAlgorithms, tzply<TlsSignatureSchemeID> certificateAlgorithms);
         Rebex.Net.TlsCertificateAcceptance ValidateChain(Rebex.Security.Certificates.CertificateChain chain, rooav context);
-        bool IsAlgorithmSupported(bqhyc algorithm);
-        bool IsChainSuitable(Rebex.Security.Certificates.CertificateChain chain, bqhyc algorithm);
+        bool IsAlgorithmSupported(TlsSignatureSchemeID algorithm);
+        bool IsChainSuitable(Rebex.Security.Certificates.CertificateChain chain, TlsSignatureSchemeID algorithm);
     }
     interface IFileNode : System.Collections.Generic.IEnumerable<IFileNode>, System.Collections.IEnumerable {
         hlbnn FileSystem { get; }
@@ -128,7 +128,7 @@ namespace HttpLib {
     }
     interface IBufferedChannel : itgee {
         ChannelMode Mode { get; }
-        myzzp<int> Counter { get; }
+        TaskSource<int> Counter { get; }
         System.Threading.Tasks.Task FlushAsync();
         void Reset();
         prhbq CreateBuffer();
@@ -299,10 +299,10 @@ namespace HttpLib {
         Combined1052 = 1052,
     }
     interface IKeyFactory : dwtin, System.IDisposable {
-        pnjfi Create(yfvkm algorithm, jpvze parameters);
-        pnjfi CreateWithOptions(yfvkm algorithm, jpvze parameters, ejhiu options);
-        snefs<pnjfi> ImportPublicKey(tzply<byte> data);
-        snefs<pnjfi> ImportPrivateKey(tzply<byte> data);
+        PskSessionTicket Create(yfvkm algorithm, KeyScheduleResult parameters);
+        PskSessionTicket CreateWithOptions(yfvkm algorithm, KeyScheduleResult parameters, ejhiu options);
+        snefs<PskSessionTicket> ImportPublicKey(tzply<byte> data);
+        snefs<PskSessionTicket> ImportPrivateKey(tzply<byte> data);
     }
     [System.Flags]
     enum FeatureLevel : int {

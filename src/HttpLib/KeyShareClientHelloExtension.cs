@@ -1,7 +1,7 @@
 using Extension = pririvia.TlsExtension;
-using PacketStream = pririvia.jxiyp;
-using BigEndianDataReader = pririvia.zzbec;
-using ExtensionType = pririvia.ulljb;
+using PacketStream = pririvia.PacketStream;
+using BigEndianDataReader = pririvia.BigEndianDataReader;
+using ExtensionType = pririvia.ExtensionType;
 using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using Rebex.Net.Tls13;

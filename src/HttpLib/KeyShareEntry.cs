@@ -1,4 +1,4 @@
-using NamedGroup = pririvia.ihvgf;
+using NamedGroup = pririvia.NamedGroup;
 using System;
 using Rebex.Net.Tls13;
 
@@ -57,7 +57,7 @@ namespace HttpLib
 			return (ushort)(4 + this.KeyExchange.Length);
 		}
 
-		public void PackTo(pririvia.jxiyp stream)
+		public void PackTo(pririvia.PacketStream stream)
 		{
 			if (stream == null)
 			{
@@ -72,7 +72,7 @@ namespace HttpLib
 			stream.rkxnm(this.KeyExchange.dtjxj());
 		}
 
-		public static KeyShareEntry ReadFrom(pririvia.zzbec reader)
+		public static KeyShareEntry ReadFrom(pririvia.BigEndianDataReader reader)
 		{
 			if (reader == null)
 			{

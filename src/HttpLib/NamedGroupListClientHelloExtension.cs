@@ -1,8 +1,8 @@
 using Extension = pririvia.TlsExtension;
-using PacketStream = pririvia.jxiyp;
-using BigEndianDataReader = pririvia.zzbec;
-using NamedGroup = pririvia.ihvgf;
-using ExtensionType = pririvia.ulljb;
+using PacketStream = pririvia.PacketStream;
+using BigEndianDataReader = pririvia.BigEndianDataReader;
+using NamedGroup = pririvia.NamedGroup;
+using ExtensionType = pririvia.ExtensionType;
 using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using Rebex.Net.Tls13;

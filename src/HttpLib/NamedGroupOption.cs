@@ -1,4 +1,4 @@
-using NamedGroup = pririvia.ihvgf;
+using NamedGroup = pririvia.NamedGroup;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
-using PacketStream = pririvia.jxiyp;
-using BigEndianDataReader = pririvia.zzbec;
+using PacketStream = pririvia.PacketStream;
+using BigEndianDataReader = pririvia.BigEndianDataReader;
 using System;
 using Rebex.Net.Tls13;
 

@@ -1,5 +1,5 @@
 using Extension = pririvia.TlsExtension;
-using ExtensionType = pririvia.ulljb;
+using ExtensionType = pririvia.ExtensionType;
 using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using Rebex.Net.Tls13;
@@ -57,7 +57,7 @@ namespace HttpLib
 			return (ushort)length;
 		}
 
-		protected override void EncodeContent(pririvia.jxiyp stream)
+		protected override void EncodeContent(pririvia.PacketStream stream)
 		{
 			ushort length = this.ComputeLength();
 			stream.ykihl(length);

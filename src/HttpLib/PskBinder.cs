@@ -64,7 +64,7 @@ namespace HttpLib
 			return 1 + this.Value.Length;
 		}
 
-		public void PackTo(pririvia.jxiyp packetStream)
+		public void PackTo(pririvia.PacketStream packetStream)
 		{
 			if (packetStream == null)
 			{
@@ -75,7 +75,7 @@ namespace HttpLib
 			packetStream.rkxnm(this.mValue.dtjxj());
 		}
 
-		public static PskBinder FromReader(pririvia.zzbec reader)
+		public static PskBinder FromReader(pririvia.BigEndianDataReader reader)
 		{
 			if (reader == null)
 			{
@@ -93,6 +93,6 @@ namespace HttpLib
 			}
 		}
 
-		public static Func<pririvia.zzbec, PskBinder> ReaderFunc = new Func<pririvia.zzbec, PskBinder>(FromReader);
+		public static Func<pririvia.BigEndianDataReader, PskBinder> ReaderFunc = new Func<pririvia.BigEndianDataReader, PskBinder>(FromReader);
 	}
 }

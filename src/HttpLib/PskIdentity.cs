@@ -79,7 +79,7 @@ namespace HttpLib
 			return 2 + this.mIdentity.Length + 4;
 		}
 
-		public static PskIdentity FromReader(pririvia.zzbec reader)
+		public static PskIdentity FromReader(pririvia.BigEndianDataReader reader)
 		{
 			if (reader == null)
 			{
@@ -91,7 +91,7 @@ namespace HttpLib
 			return new PskIdentity(identity, obfuscatedTicketAge);
 		}
 
-		public void PackTo(pririvia.jxiyp stream)
+		public void PackTo(pririvia.PacketStream stream)
 		{
 			if (stream == null)
 			{
@@ -111,6 +111,6 @@ namespace HttpLib
 			}
 		}
 
-		public static Func<pririvia.zzbec, PskIdentity> ReaderFunc = new Func<pririvia.zzbec, PskIdentity>(FromReader);
+		public static Func<pririvia.BigEndianDataReader, PskIdentity> ReaderFunc = new Func<pririvia.BigEndianDataReader, PskIdentity>(FromReader);
 	}
 }

@@ -43,7 +43,7 @@ namespace SshKeyFormats
             // reach the bare scalar that goes into the private blob as an mpint.
             byte[] privateKey = key.GetRawPrivateKey();
             var parsed = new Rebex.Security.Cryptography.Pkcs.EcPrivateKey();
-            pririvia.mcnos.iyfpu(parsed, privateKey);
+            pririvia.AsnSerializer.iyfpu(parsed, privateKey);
 
             privateBlob.WriteMpint(parsed.PrivateKey);
 

@@ -45,7 +45,7 @@ namespace pririvia
 		/// Creates a new AppLayerProtocolNegotiation extension.
 		/// </summary>
 		public ApplicationLayerProtocolNegotiationExtension(OneOrMany<string> appProtocolNames, nkpvi role)
-			: base(ulljb.ttuvh, role)
+			: base(ExtensionType.ttuvh, role)
 		{
 			if (appProtocolNames.lhfrp)
 			{
@@ -61,7 +61,7 @@ namespace pririvia
 		/// Creates a new AppLayerProtocolNegotiation extension.
 		/// </summary>
 		public ApplicationLayerProtocolNegotiationExtension(tzply<byte> data, nkpvi role)
-			: base(ulljb.ttuvh, data, role)
+			: base(ExtensionType.ttuvh, data, role)
 		{
 			Decode();
 		}
@@ -190,7 +190,7 @@ namespace pririvia
 			return bytes;
 		}
 
-		protected override void EncodeContent(jxiyp stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
 			stream.ykihl(totalLength);
 			stream.ykihl((ushort)protocolListLength);
@@ -261,12 +261,12 @@ namespace pririvia
 		}
 
 		/// <remarks>allocation minimization</remarks>
-		private static tzply<string> ReadProtocolNames(zzbec reader, int length)
+		private static tzply<string> ReadProtocolNames(BigEndianDataReader reader, int length)
 		{
 			return gmdog.mdnbo(reader, protocolNameReader, length);
 		}
 		[ommug]
-		private static readonly Func<zzbec, string> protocolNameReader = reader =>
+		private static readonly Func<BigEndianDataReader, string> protocolNameReader = reader =>
 		{
 			var length = reader.chgzi();
 			CheckNameLength(length);

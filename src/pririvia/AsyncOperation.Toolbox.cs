@@ -332,7 +332,7 @@ namespace pririvia
                 pool.awylk(_.Array, false);
             });
         }
-        public static bzcau<ArraySegment<byte>> WrapStream(hxgas stream, ObjectPool<hxgas> pool)
+        public static bzcau<ArraySegment<byte>> WrapStream(SshWriter stream, ObjectPool<SshWriter> pool)
         {
             // The segment spans the first Length elements of the stream's buffer. It must not be
             // used after release, because the stream then goes back to its pool for reuse.

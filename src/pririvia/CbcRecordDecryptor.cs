@@ -21,13 +21,13 @@ namespace pririvia
 			if (this.explicitIv)
 			{
 				if (encryptedLength < this.blockSize)
-					throw new TlsException(szats.BadRecordMac, "Invalid record length.");
+					throw new TlsException(TlsAlertDescription.BadRecordMac, "Invalid record length.");
 				Array.Copy(buffer, 5, this.iv, 0, this.blockSize);
 				offset += this.blockSize;
 				encryptedLength -= this.blockSize;
 			}
 			if (encryptedLength % this.blockSize != 0 || encryptedLength < Math.Max(this.blockSize, this.macLength + 1))
-				throw new TlsException(szats.BadRecordMac, "Invalid record length.");
+				throw new TlsException(TlsAlertDescription.BadRecordMac, "Invalid record length.");
 
 			byte[] plain = this.cipher.DecryptCbc(new ReadOnlySpan<byte>(buffer, offset, encryptedLength), this.iv, PaddingMode.None);
 			if (!this.explicitIv)
@@ -45,7 +45,7 @@ namespace pririvia
 			byte[] expected = this.ComputeMac(buffer, 5, contentLength);
 			good &= CryptographicOperations.FixedTimeEquals(expected, new ReadOnlySpan<byte>(plain, contentLength, this.macLength));
 			if (!good)
-				throw new TlsException(szats.BadRecordMac, "Record with a bad MAC or padding.");
+				throw new TlsException(TlsAlertDescription.BadRecordMac, "Record with a bad MAC or padding.");
 			buffer[3] = (byte)(contentLength >> 8);
 			buffer[4] = (byte)contentLength;
 			return 5 + contentLength;

@@ -22,7 +22,7 @@ namespace pririvia
 
 		// Constants.
 		[ommug]
-		private static readonly Func<zzbec, DistinguishedName> nameReader = reader =>
+		private static readonly Func<BigEndianDataReader, DistinguishedName> nameReader = reader =>
 		{
 			var length = reader.nuioy();
 			if (length < MinNameLength || length > MaxNameLength)
@@ -46,7 +46,7 @@ namespace pririvia
 		/// <param name="data"></param>
 		/// <param name="role"></param>
 		public CertificateAuthoritiesExtension(tzply<byte> data, nkpvi role)
-			: base(ulljb.pljqn, data, role)
+			: base(ExtensionType.pljqn, data, role)
 		{
 			Decode();
 		}
@@ -57,7 +57,7 @@ namespace pririvia
 		/// <param name="authorities"></param>
 		/// <param name="role"></param>
 		public CertificateAuthoritiesExtension(tzply<DistinguishedName> authorities, nkpvi role)
-			: base(ulljb.pljqn, role)
+			: base(ExtensionType.pljqn, role)
 		{
 			if (authorities.ejzto)
 			{
@@ -115,7 +115,7 @@ namespace pririvia
 			return totalLength;
 		}
 
-		protected override void EncodeContent(jxiyp stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
 			stream.ykihl(totalLength);
 			stream.ykihl(namesLength);

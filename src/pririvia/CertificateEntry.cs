@@ -135,7 +135,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="type"></param>
 		/// <returns></returns>
-		public snefs<TlsExtension> wxrpn(ulljb type)
+		public snefs<TlsExtension> wxrpn(ExtensionType type)
 		{
 			return ExtensionHolder.wxrpn(type);
 		}
@@ -145,7 +145,7 @@ namespace pririvia
 			return ExtensionHolder.aiybo();
 		}
 
-		public bool fejid(ulljb type)
+		public bool fejid(ExtensionType type)
 		{
 			return ExtensionHolder.fejid(type);
 		}

@@ -25,7 +25,7 @@ namespace pririvia {
 
 			// The 8-byte minimum matches MinimumLength and lets Parse read a[0] through a[3].
 			if (length < 8) {
-				throw new Rebex.Net.TlsException(szats.InsufficientSecurity, "Invalid CertificateStatus data.");
+				throw new Rebex.Net.TlsException(TlsAlertDescription.InsufficientSecurity, "Invalid CertificateStatus data.");
 			}
 
 			data = ArrayUtil.jakqg<byte>(rawData, offset, length);
@@ -59,7 +59,7 @@ namespace pririvia {
 
 				// check status type
 				if (a[0] != 1) {
-					throw new Rebex.Net.TlsException(szats.InsufficientSecurity, "Invalid CertificateStatus data.");
+					throw new Rebex.Net.TlsException(TlsAlertDescription.InsufficientSecurity, "Invalid CertificateStatus data.");
 				}
 
 				// get OCSP response length
@@ -68,7 +68,7 @@ namespace pririvia {
 				// The length must be nonzero and cover exactly what follows it; if a.bclaz is 104,
 				// the field must read 100.
 				if (((int)resp_length == 0) || ((int)resp_length != (a.bclaz - 4))) {
-					throw new Rebex.Net.TlsException(szats.InsufficientSecurity, "Invalid CertificateStatus data.");
+					throw new Rebex.Net.TlsException(TlsAlertDescription.InsufficientSecurity, "Invalid CertificateStatus data.");
 				}
 
 				// extract response buffer
@@ -81,7 +81,7 @@ namespace pririvia {
 				// wrapped with ERR_ROCP_PARSING.
 				throw;
 			} catch (Exception exc) {
-				throw new Rebex.Net.TlsException(tcpcj.tls1_1, szats.ERR_ROCP_PARSING, "An exception occured while parsing OCSP response.", exc);
+				throw new Rebex.Net.TlsException(tcpcj.tls1_1, TlsAlertDescription.ERR_ROCP_PARSING, "An exception occured while parsing OCSP response.", exc);
 			}
 		}
 	}

@@ -1,4 +1,4 @@
-using ExtensionType = pririvia.ulljb;
+using ExtensionType = pririvia.ExtensionType;
 using HandshakeMessageType = Rebex.Net.HandshakeType;
 using System;
 using System.Linq;

@@ -28,15 +28,15 @@ namespace pririvia
 			rwcgu channel = this.Channel;
 			channel.Settings = message.fkcdy;
 			channel.Keep(message);
-			foreach (ihvgf group in channel.Settings.oetbv)
+			foreach (NamedGroup group in channel.Settings.oetbv)
 			{
-				channel.KeyShares.Add(channel.KeyPairs.Create(kzcfd.Client, group));
+				channel.KeyShares.Add(channel.KeyPairs.Create(ConnectionEnd.Client, group));
 			}
 			byte[] random = RandomNumberGenerator.GetBytes(RandomLength);
 			byte[] sessionId = channel.Settings.zyhli ? RandomNumberGenerator.GetBytes(RandomLength) : new byte[0];
 			bnhng clientHello = Build(channel, random, sessionId, snefs<TlsExtension>.mxgcc);
 			this.jfnwm(clientHello);
-			return new rmjbh(this.Next(kpxxc.yowin), new mziyi(clientHello, snefs<jpvze>.mxgcc), snefs<jpvze>.mxgcc);
+			return new rmjbh(this.Next(kpxxc.yowin), new mziyi(clientHello, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
 		}
 
 		/// <summary>
@@ -45,13 +45,13 @@ namespace pririvia
 		/// </summary>
 		public static bnhng Build(rwcgu channel, tzply<byte> random, tzply<byte> sessionId, snefs<TlsExtension> cookie)
 		{
-			snefs<pnjfi> offered = OfferedTicket(channel);
+			snefs<PskSessionTicket> offered = OfferedTicket(channel);
 			if (offered.wihny)
 			{
 				return Build(channel, random, sessionId, cookie, snefs<pwhdy>.mxgcc, false);
 			}
-			pnjfi ticket = offered.bxzeb();
-			jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(ticket.Psk), channel.HashWith(ticket.Suite, tzply<byte>.mlqfs));
+			PskSessionTicket ticket = offered.bxzeb();
+			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(ticket.Psk), channel.HashWith(ticket.Suite, tzply<byte>.mlqfs));
 			byte[] placeholder = new byte[early.gjwzy.ypqon.nectw.igxxi];
 			uint age = ticket.ObfuscatedAge(DateTime.UtcNow);
 			bnhng truncated = Build(channel, random, sessionId, cookie, PreSharedKey(ticket, age, placeholder), true);
@@ -60,19 +60,19 @@ namespace pririvia
 		}
 
 		// The first ticket of the settings whose suite the client offers, if its lifetime lasts.
-		private static snefs<pnjfi> OfferedTicket(rwcgu channel)
+		private static snefs<PskSessionTicket> OfferedTicket(rwcgu channel)
 		{
-			foreach (pnjfi ticket in channel.Settings.gnuzd)
+			foreach (PskSessionTicket ticket in channel.Settings.gnuzd)
 			{
 				if (ticket.Psk != null && channel.Settings.tpdqd.bofex(ticket.Suite) && DateTime.UtcNow < ticket.Received.AddSeconds(ticket.Lifetime))
 				{
 					return ticket;
 				}
 			}
-			return snefs<pnjfi>.mxgcc;
+			return snefs<PskSessionTicket>.mxgcc;
 		}
 
-		private static snefs<pwhdy> PreSharedKey(pnjfi ticket, uint age, byte[] binder)
+		private static snefs<pwhdy> PreSharedKey(PskSessionTicket ticket, uint age, byte[] binder)
 		{
 			OfferedPskEntry entry = new OfferedPskEntry(new PskIdentity(ticket.Ticket, age), new PskBinder(binder));
 			return new pwhdy(entry, nkpvi.ClientHello);
@@ -88,13 +88,13 @@ namespace pririvia
 			{
 				extensions.AddUnique(new yxgxg((OneOrMany<rooav>)serverName, nkpvi.ClientHello));
 			}
-			List<ihvgf> groups = new List<ihvgf>();
+			List<NamedGroup> groups = new List<NamedGroup>();
 			foreach (TlsKeyShare info in settings.xdtii)
 			{
 				groups.Add(info.vjadx);
 			}
 			extensions.AddUnique(new NamedGroupListClientHelloExtension(groups.ToArray(), nkpvi.ClientHello));
-			extensions.AddUnique(new jtygs(ulljb.nvxap, settings.veksk, nkpvi.ClientHello));
+			extensions.AddUnique(new jtygs(ExtensionType.nvxap, settings.veksk, nkpvi.ClientHello));
 			if (settings.lmmvh)
 			{
 				extensions.AddUnique(new wcjoh(StatusRequest, nkpvi.ClientHello));

@@ -32,14 +32,14 @@ namespace pririvia
 		{
 			if (disposeTask == null)
 			{
-				global::pririvia.myzzp<vyelb> p = null;
+				global::pririvia.TaskSource<VoidResult> p = null;
 				try
 				{
 					using (syncLock.beyxt().hiryu())
 					{
 						if (disposeTask == null)
 						{
-							p = new global::pririvia.myzzp<vyelb>();
+							p = new global::pririvia.TaskSource<VoidResult>();
 							disposeTask = p.ralkf;
 							if (shutdownTask == null)
 							{
@@ -65,7 +65,7 @@ namespace pririvia
 				}
 				finally
 				{
-					if (p != null) p.imgfp(vyelb.tayck);
+					if (p != null) p.imgfp(VoidResult.tayck);
 				}
 			}
 		}

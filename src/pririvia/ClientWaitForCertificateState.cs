@@ -20,11 +20,11 @@ namespace pririvia
 			}
 			if (message.iyahv.igxxi != 0)
 			{
-				return tydyl.iwfdv("ClientWaitForCertificateState - The certificate_request_context of a handshake CertificateRequest is not empty.");
+				return DataflowFailure.iwfdv("ClientWaitForCertificateState - The certificate_request_context of a handshake CertificateRequest is not empty.");
 			}
-			if (message.wxrpn(ulljb.nvxap).wihny)
+			if (message.wxrpn(ExtensionType.nvxap).wihny)
 			{
-				return tydyl.dnghv("ClientWaitForCertificateState - CertificateRequest has no signature_algorithms.", lavsw.MissingExtension, null);
+				return DataflowFailure.dnghv("ClientWaitForCertificateState - CertificateRequest has no signature_algorithms.", Tls13AlertDescription.MissingExtension, null);
 			}
 			this.jfnwm(message);
 			return this.Go(this.Next(kpxxc.fxjnp));
@@ -34,11 +34,11 @@ namespace pririvia
 		{
 			if (message.uzkbw.igxxi == 0)
 			{
-				return tydyl.dnghv("ClientWaitForCertificateState - The server sent no certificate.", lavsw.DecodeError, null);
+				return DataflowFailure.dnghv("ClientWaitForCertificateState - The server sent no certificate.", Tls13AlertDescription.DecodeError, null);
 			}
 			if (message.usmuj.igxxi != 0)
 			{
-				return tydyl.iwfdv("ClientWaitForCertificateState - The certificate_request_context of the server's Certificate is not empty.");
+				return DataflowFailure.iwfdv("ClientWaitForCertificateState - The certificate_request_context of the server's Certificate is not empty.");
 			}
 			snefs<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)

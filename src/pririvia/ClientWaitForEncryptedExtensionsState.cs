@@ -16,18 +16,18 @@ namespace pririvia
 
 		public override flzud<rmjbh> VisitEncryptedExtensions(kybxk message)
 		{
-			if (message.fejid(ulljb.ifyos) || message.fejid(ulljb.bgixh) || message.fejid(ulljb.bdmnd))
+			if (message.fejid(ExtensionType.ifyos) || message.fejid(ExtensionType.bgixh) || message.fejid(ExtensionType.bdmnd))
 			{
-				return tydyl.avcil("ClientWaitForEncryptedExtensionsState - EncryptedExtensions holds an extension of the ServerHello.");
+				return DataflowFailure.avcil("ClientWaitForEncryptedExtensionsState - EncryptedExtensions holds an extension of the ServerHello.");
 			}
-			snefs<TlsExtension> alpn = message.wxrpn(ulljb.ttuvh);
+			snefs<TlsExtension> alpn = message.wxrpn(ExtensionType.ttuvh);
 			if (alpn.nfdht)
 			{
 				ApplicationLayerProtocolNegotiationExtension selected = alpn.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>();
-				snefs<TlsExtension> offered = this.edsnv.bxzeb().wxrpn(ulljb.ttuvh);
+				snefs<TlsExtension> offered = this.edsnv.bxzeb().wxrpn(ExtensionType.ttuvh);
 				if (offered.wihny || !selected.HasSelectedProtocol || Array.IndexOf(offered.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols.qzdkg.dtjxj(), selected.SelectedProtocol) < 0)
 				{
-					return tydyl.iwfdv("ClientWaitForEncryptedExtensionsState - The server chose an ALPN protocol that was not offered.");
+					return DataflowFailure.iwfdv("ClientWaitForEncryptedExtensionsState - The server chose an ALPN protocol that was not offered.");
 				}
 				snefs<lbkas> session = this.uqytf.xqecj;
 				if (session.nfdht)

@@ -21,27 +21,27 @@ namespace pririvia
 		public override flzud<rmjbh> VisitFinished(Tls13FinishedMessage message)
 		{
 			rwcgu channel = this.Channel;
-			jpvze handshakeKeys = channel.HandshakeKeys;
+			KeyScheduleResult handshakeKeys = channel.HandshakeKeys;
 			byte[] expected = channel.VerifyData(handshakeKeys.gjwzy.opuvg);
 			if (!CryptographicOperations.FixedTimeEquals(expected, message.VerifyData.dtjxj()))
 			{
-				return tydyl.qsxhk("ClientWaitForFinishedState - The server's Finished does not verify.");
+				return DataflowFailure.qsxhk("ClientWaitForFinishedState - The server's Finished does not verify.");
 			}
 			this.jfnwm(message);
 			retps transcript = this.enxnb.bxzeb();
-			jpvze applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
+			KeyScheduleResult applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
 			snefs<ggiib> request = this.dcxdw<ggiib>(nkpvi.CertificateRequest);
 			List<mziyi> messages = new List<mziyi>();
 			if (request.nfdht)
 			{
 				CertificateChain chain = channel.Settings.bseze.nfdht ? channel.Settings.bseze.bxzeb().Certificate : null;
-				snefs<bqhyc> scheme = chain != null && chain.LeafCertificate != null && chain.LeafCertificate.HasPrivateKey() ? this.ChooseScheme(request.bxzeb(), chain) : snefs<bqhyc>.mxgcc;
-				hvhzr certificateMessage = scheme.nfdht ? this.uqytf.yjjtd.CreateCertificateMessage(chain, request.bxzeb().iyahv, kzcfd.botwi) : new hvhzr(request.bxzeb().iyahv, new CertificateEntry[0]);
+				snefs<TlsSignatureSchemeID> scheme = chain != null && chain.LeafCertificate != null && chain.LeafCertificate.HasPrivateKey() ? this.ChooseScheme(request.bxzeb(), chain) : snefs<TlsSignatureSchemeID>.mxgcc;
+				hvhzr certificateMessage = scheme.nfdht ? this.uqytf.yjjtd.CreateCertificateMessage(chain, request.bxzeb().iyahv, ConnectionEnd.botwi) : new hvhzr(request.bxzeb().iyahv, new CertificateEntry[0]);
 				this.jfnwm(certificateMessage);
 				messages.Add(new mziyi(certificateMessage, handshakeKeys));
 				if (scheme.nfdht)
 				{
-					tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme.bxzeb(), (tzply<byte>)transcript.oydnr, kzcfd.botwi);
+					tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme.bxzeb(), (tzply<byte>)transcript.oydnr, ConnectionEnd.botwi);
 					qiibd certificateVerify = new qiibd(scheme.bxzeb(), signature);
 					this.jfnwm(certificateVerify);
 					messages.Add(new mziyi(certificateVerify, handshakeKeys));
@@ -56,18 +56,18 @@ namespace pririvia
 		}
 
 		// The first scheme of the CertificateRequest that this end allows and its key fits.
-		private snefs<bqhyc> ChooseScheme(ggiib request, CertificateChain chain)
+		private snefs<TlsSignatureSchemeID> ChooseScheme(ggiib request, CertificateChain chain)
 		{
-			snefs<TlsExtension> schemes = request.wxrpn(ulljb.nvxap);
+			snefs<TlsExtension> schemes = request.wxrpn(ExtensionType.nvxap);
 			uzttb certificates = this.uqytf.yjjtd;
-			foreach (bqhyc scheme in schemes.bxzeb().balyw<jtygs>().ybgyw)
+			foreach (TlsSignatureSchemeID scheme in schemes.bxzeb().balyw<jtygs>().ybgyw)
 			{
 				if (this.Channel.Settings.veksk.bofex(scheme) && certificates.trskg(scheme) && certificates.pnrjp(chain, scheme))
 				{
 					return scheme;
 				}
 			}
-			return snefs<bqhyc>.mxgcc;
+			return snefs<TlsSignatureSchemeID>.mxgcc;
 		}
 	}
 }

@@ -23,26 +23,26 @@ namespace pririvia
 		{
 			rwcgu channel = this.Channel;
 			bnhng clientHello = this.edsnv.bxzeb();
-			snefs<TlsExtension> versionExtension = serverHello.wxrpn(ulljb.bgixh);
+			snefs<TlsExtension> versionExtension = serverHello.wxrpn(ExtensionType.bgixh);
 			if (versionExtension.wihny)
 			{
 				if (!serverHello.IsHelloRetryRequest && serverHello.LegacyVersion == sfjwy.ksvou && channel.Settings.vsosv.qzdkg.bofex(sfjwy.ksvou))
 				{
-					throw new Tls13DowngradeRequiredException(kzcfd.txvgr, sfjwy.ksvou, clientHello.jqwbb, serverHello.jqwbb);
+					throw new Tls13DowngradeRequiredException(ConnectionEnd.txvgr, sfjwy.ksvou, clientHello.jqwbb, serverHello.jqwbb);
 				}
-				return tydyl.dnghv("ClientWaitForServerHelloState - The server does not support TLS 1.3.", lavsw.ProtocolVersion, null);
+				return DataflowFailure.dnghv("ClientWaitForServerHelloState - The server does not support TLS 1.3.", Tls13AlertDescription.ProtocolVersion, null);
 			}
 			if (versionExtension.bxzeb().balyw<xwuwx>().xjras != sfjwy.qwamk || serverHello.LegacyVersion != sfjwy.ksvou)
 			{
-				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello selected a version other than TLS 1.3.");
+				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected a version other than TLS 1.3.");
 			}
 			if (!serverHello.SessionId.dtjxj().AsSpan().SequenceEqual(clientHello.otemy.dtjxj()))
 			{
-				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello does not echo the legacy_session_id.");
+				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello does not echo the legacy_session_id.");
 			}
 			if (!clientHello.vknbe.bofex(serverHello.CipherSuite) || serverHello.CompressionMethod != 0)
 			{
-				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello selected a cipher suite or compression method that was not offered.");
+				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected a cipher suite or compression method that was not offered.");
 			}
 			StandardCipherSuite suite = (StandardCipherSuite)serverHello.CipherSuite;
 			if (serverHello.IsHelloRetryRequest)
@@ -51,20 +51,20 @@ namespace pririvia
 			}
 			if (channel.Retried && suite != channel.Suite)
 			{
-				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello selected another cipher suite than HelloRetryRequest.");
+				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected another cipher suite than HelloRetryRequest.");
 			}
-			snefs<TlsExtension> keyShareExtension = serverHello.wxrpn(ulljb.ifyos);
-			snefs<TlsExtension> modes = clientHello.wxrpn(ulljb.bxyrf);
-			bool pskOnly = keyShareExtension.wihny && serverHello.fejid(ulljb.bdmnd) && modes.nfdht && modes.bxzeb().balyw<cawsf>().cswhn();
+			snefs<TlsExtension> keyShareExtension = serverHello.wxrpn(ExtensionType.ifyos);
+			snefs<TlsExtension> modes = clientHello.wxrpn(ExtensionType.bxyrf);
+			bool pskOnly = keyShareExtension.wihny && serverHello.fejid(ExtensionType.bdmnd) && modes.nfdht && modes.bxzeb().balyw<cawsf>().cswhn();
 			if (keyShareExtension.wihny && !pskOnly)
 			{
-				return tydyl.dnghv("ClientWaitForServerHelloState - ServerHello has no key_share.", lavsw.MissingExtension, null);
+				return DataflowFailure.dnghv("ClientWaitForServerHelloState - ServerHello has no key_share.", Tls13AlertDescription.MissingExtension, null);
 			}
 			KeyShareEntry serverShare = pskOnly ? default(KeyShareEntry) : keyShareExtension.bxzeb().balyw<KeyShareServerHelloExtension>().ServerShare;
 			PrivatePublicServerKeyPair ownShare = pskOnly ? null : channel.KeyShares.Find(share => share.NamedGroup == serverShare.Group);
-			if (!pskOnly && (ownShare == null || !channel.KeyPairs.IsOtherPartyKeyValid(kzcfd.txvgr, serverShare.Group, serverShare.KeyExchange)))
+			if (!pskOnly && (ownShare == null || !channel.KeyPairs.IsOtherPartyKeyValid(ConnectionEnd.txvgr, serverShare.Group, serverShare.KeyExchange)))
 			{
-				return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello key_share is not of an offered group or is not valid.");
+				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello key_share is not of an offered group or is not valid.");
 			}
 			if (!channel.Retried)
 			{
@@ -73,12 +73,12 @@ namespace pririvia
 			this.jfnwm(serverHello);
 			retps transcript = this.enxnb.bxzeb();
 			fpvae psk = new fpvae(tzply<byte>.mlqfs);
-			snefs<TlsExtension> selected = serverHello.wxrpn(ulljb.bdmnd);
+			snefs<TlsExtension> selected = serverHello.wxrpn(ExtensionType.bdmnd);
 			if (selected.nfdht)
 			{
-				snefs<TlsExtension> offered = clientHello.wxrpn(ulljb.bdmnd);
-				pnjfi ticket = null;
-				foreach (pnjfi candidate in channel.Settings.gnuzd)
+				snefs<TlsExtension> offered = clientHello.wxrpn(ExtensionType.bdmnd);
+				PskSessionTicket ticket = null;
+				foreach (PskSessionTicket candidate in channel.Settings.gnuzd)
 				{
 					if (ticket == null && offered.nfdht && candidate.Ticket.dtjxj().AsSpan().SequenceEqual(offered.bxzeb().balyw<pwhdy>().Offered.Identities[0].Identity.dtjxj()))
 					{
@@ -87,20 +87,20 @@ namespace pririvia
 				}
 				if (ticket == null || selected.bxzeb().balyw<pwhdy>().SelectedIdentity != 0 || channel.HashWith(ticket.Suite, tzply<byte>.mlqfs).dmcyi != transcript.dmcyi)
 				{
-					return tydyl.iwfdv("ClientWaitForServerHelloState - ServerHello selected a pre-shared key that was not offered for its suite.");
+					return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected a pre-shared key that was not offered for its suite.");
 				}
 				psk = new fpvae(ticket.Psk);
 				channel.PskAccepted = true;
 			}
-			jpvze keys;
-			jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, psk, transcript);
+			KeyScheduleResult keys;
+			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, psk, transcript);
 			if (pskOnly)
 			{
 				keys = channel.KeySchedule.tjtoq(early, transcript, snefs<PrivatePublicServerKeyPair>.mxgcc, null, suite);
 			}
 			else
 			{
-				using (PrivatePublicServerKeyPair sharedKeys = ownShare.WithOtherPartyPublicKey(serverShare.KeyExchange, kzcfd.txvgr))
+				using (PrivatePublicServerKeyPair sharedKeys = ownShare.WithOtherPartyPublicKey(serverShare.KeyExchange, ConnectionEnd.txvgr))
 				{
 					keys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, serverShare.Group, suite);
 				}
@@ -110,7 +110,7 @@ namespace pririvia
 			snefs<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
-				session.bxzeb().coorl = TlsUtils.CreateCipher(sfjwy.qwamk, pskOnly ? ihvgf.axptm : serverShare.Group, suite);
+				session.bxzeb().coorl = TlsUtils.CreateCipher(sfjwy.qwamk, pskOnly ? NamedGroup.axptm : serverShare.Group, suite);
 			}
 			return new rmjbh(this.Next(kpxxc.vzwmw), medna.rrboy<mziyi>(), keys);
 		}
@@ -120,17 +120,17 @@ namespace pririvia
 			rwcgu channel = this.Channel;
 			if (channel.Retried)
 			{
-				return tydyl.dmlcd("ClientWaitForServerHelloState - A second HelloRetryRequest.");
+				return DataflowFailure.dmlcd("ClientWaitForServerHelloState - A second HelloRetryRequest.");
 			}
-			snefs<TlsExtension> keyShareExtension = retryRequest.wxrpn(ulljb.ifyos);
-			snefs<TlsExtension> cookie = retryRequest.wxrpn(ulljb.pkvjh);
+			snefs<TlsExtension> keyShareExtension = retryRequest.wxrpn(ExtensionType.ifyos);
+			snefs<TlsExtension> cookie = retryRequest.wxrpn(ExtensionType.pkvjh);
 			if (keyShareExtension.wihny && cookie.wihny)
 			{
-				return tydyl.iwfdv("ClientWaitForServerHelloState - HelloRetryRequest would not change the ClientHello.");
+				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - HelloRetryRequest would not change the ClientHello.");
 			}
 			if (keyShareExtension.nfdht)
 			{
-				ihvgf group = keyShareExtension.bxzeb().balyw<KeyShareClientHelloRetryRequestExtension>().SelectedGroup;
+				NamedGroup group = keyShareExtension.bxzeb().balyw<KeyShareClientHelloRetryRequestExtension>().SelectedGroup;
 				bool offered = false;
 				foreach (TlsKeyShare info in channel.Settings.xdtii)
 				{
@@ -138,21 +138,21 @@ namespace pririvia
 				}
 				if (!offered || channel.KeyShares.Exists(share => share.NamedGroup == group))
 				{
-					return tydyl.iwfdv("ClientWaitForServerHelloState - HelloRetryRequest asks for a group that was not offered or already has a key share.");
+					return DataflowFailure.iwfdv("ClientWaitForServerHelloState - HelloRetryRequest asks for a group that was not offered or already has a key share.");
 				}
 				foreach (PrivatePublicServerKeyPair share in channel.KeyShares)
 				{
 					share.Dispose();
 				}
 				channel.KeyShares.Clear();
-				channel.KeyShares.Add(channel.KeyPairs.Create(kzcfd.Client, group));
+				channel.KeyShares.Add(channel.KeyPairs.Create(ConnectionEnd.Client, group));
 			}
 			channel.Retried = true;
 			channel.StartTranscript(suite, true);
 			this.jfnwm(retryRequest);
 			bnhng secondHello = ClientStartState.Build(channel, clientHello.jbjal, clientHello.otemy, cookie);
 			this.jfnwm(secondHello);
-			return new rmjbh(this, new mziyi(secondHello, snefs<jpvze>.mxgcc), snefs<jpvze>.mxgcc);
+			return new rmjbh(this, new mziyi(secondHello, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
 		}
 	}
 }

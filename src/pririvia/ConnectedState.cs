@@ -15,18 +15,18 @@ namespace pririvia
 
 		public override flzud<rmjbh> VisitNewSessionTicket(NewSessionTicketMessage message)
 		{
-			if (this.qsexj == kzcfd.txvgr)
+			if (this.qsexj == ConnectionEnd.txvgr)
 			{
 				return this.Unexpected(message);
 			}
 			rwcgu channel = this.Channel;
 			channel.Tickets.Add(message);
-			jpvze keys = channel.Keys.bxzeb();
+			KeyScheduleResult keys = channel.Keys.bxzeb();
 			byte[] psk = ((tzply<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(message.Nonce), keys.gjwzy.bqvvp.rxrbg.igxxi, keys.umuex)).dtjxj();
 			snefs<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
-				session.bxzeb().aotnq = new pnjfi(message.Ticket, psk, channel.Suite, message.AgeAdd, message.Lifetime, System.DateTime.UtcNow);
+				session.bxzeb().aotnq = new PskSessionTicket(message.Ticket, psk, channel.Suite, message.AgeAdd, message.Lifetime, System.DateTime.UtcNow);
 			}
 			return this.Go(this);
 		}
@@ -34,7 +34,7 @@ namespace pririvia
 		public override flzud<rmjbh> VisitKeyUpdate(KeyUpdateMessage message)
 		{
 			rwcgu channel = this.Channel;
-			jpvze keys = this.UpdateReceiving(channel.Keys.bxzeb());
+			KeyScheduleResult keys = this.UpdateReceiving(channel.Keys.bxzeb());
 			channel.Keys = keys;
 			if (!message.UpdateRequested)
 			{
@@ -51,8 +51,8 @@ namespace pririvia
 		private flzud<rmjbh> SendKeyUpdate(bool updateRequested)
 		{
 			rwcgu channel = this.Channel;
-			jpvze keys = channel.Keys.bxzeb();
-			jpvze updated = this.UpdateSending(keys);
+			KeyScheduleResult keys = channel.Keys.bxzeb();
+			KeyScheduleResult updated = this.UpdateSending(keys);
 			channel.Keys = updated;
 			return new rmjbh(this, new mziyi(new KeyUpdateMessage(updateRequested), keys), updated);
 		}
@@ -61,23 +61,23 @@ namespace pririvia
 		// for which nnrdw updates the client secret and the keys it sends with and vwspn the server
 		// secret and the keys it receives with. A server's keys (role botwi) hold them the other way
 		// round, so the server updates them itself.
-		private jpvze UpdateSending(jpvze keys)
+		private KeyScheduleResult UpdateSending(KeyScheduleResult keys)
 		{
-			return this.qsexj == kzcfd.txvgr ? this.UpdateServer(keys, true) : this.Channel.KeySchedule.nnrdw(keys);
+			return this.qsexj == ConnectionEnd.txvgr ? this.UpdateServer(keys, true) : this.Channel.KeySchedule.nnrdw(keys);
 		}
 
-		private jpvze UpdateReceiving(jpvze keys)
+		private KeyScheduleResult UpdateReceiving(KeyScheduleResult keys)
 		{
-			return this.qsexj == kzcfd.txvgr ? this.UpdateServer(keys, false) : this.Channel.KeySchedule.vwspn(keys);
+			return this.qsexj == ConnectionEnd.txvgr ? this.UpdateServer(keys, false) : this.Channel.KeySchedule.vwspn(keys);
 		}
 
 		// The next server secret and send keys, or the next client secret and receive keys (RFC 8446, 7.2).
-		private jpvze UpdateServer(jpvze current, bool sending)
+		private KeyScheduleResult UpdateServer(KeyScheduleResult current, bool sending)
 		{
-			jpvze updated = this.Channel.KeySchedule.pbujs(current);
+			KeyScheduleResult updated = this.Channel.KeySchedule.pbujs(current);
 			rqadu secrets = current.gjwzy;
 			rqadu next = updated.gjwzy;
-			jpvze result = new otoyy(current.oxkck, current.krmps, sending ? updated.zkklu : current.zkklu, sending ? current.gmmob : updated.gmmob, snefs<oekgw>.mxgcc, snefs<bratk>.mxgcc, new rqadu(secrets.fpvfw, sending ? secrets.suijr : next.suijr, sending ? next.opuvg : secrets.opuvg, secrets.ypqon, secrets.bqvvp), current.umuex, current.ijuub, (snefs<jpvze>)(jpvze)null, sending ? current.mnvef.mlkea() : current.mnvef.wzner(), default(tzply<byte>?)).lzver();
+			KeyScheduleResult result = new otoyy(current.oxkck, current.krmps, sending ? updated.zkklu : current.zkklu, sending ? current.gmmob : updated.gmmob, snefs<IWriteIVSetter>.mxgcc, snefs<IReadIVSetter>.mxgcc, new rqadu(secrets.fpvfw, sending ? secrets.suijr : next.suijr, sending ? next.opuvg : secrets.opuvg, secrets.ypqon, secrets.bqvvp), current.umuex, current.ijuub, (snefs<KeyScheduleResult>)(KeyScheduleResult)null, sending ? current.mnvef.mlkea() : current.mnvef.wzner(), default(tzply<byte>?)).lzver();
 			if (sending)
 			{
 				current.cgogt();

@@ -21,7 +21,7 @@ namespace pririvia
 
         private const string DefaultControllerName = "DataflowHandshakeController";
 
-        private readonly ucnbm<myzzp<flzud<TlsVersion>>> _initiateHandshake;
+        private readonly ucnbm<TaskSource<flzud<TlsVersion>>> _initiateHandshake;
 
         private readonly Func<flzud<hzdzu>, prhbq, Task<int>> _sendMessageAsync;
 
@@ -35,13 +35,13 @@ namespace pririvia
 
         private int? _keyUpdatesWaitForAcknowledgement;
 
-        private readonly kzcfd _endPointRole;
+        private readonly ConnectionEnd _endPointRole;
 
         private readonly lbkas _tlsConnectionInfo;
 
         private readonly bool _singleKeyUpdateAcbxFix;
 
-        private tydyl _lastAlertReceived;
+        private DataflowFailure _lastAlertReceived;
 
         private rbyea _observedKeyUpdate;
 
@@ -53,7 +53,7 @@ namespace pririvia
 
         private readonly htbxx _timeoutInfo;
 
-        public DataflowHandshakeController(uiixp tlsDataFlowChannel, htbxx timeoutInfo, Func<flzud<hzdzu>, prhbq, Task<int>> handshakeMessageNode, kzcfd endPointRole, lbkas tlsConnectionInfo, bool singleKeyUpdateAcbxFix = false)
+        public DataflowHandshakeController(uiixp tlsDataFlowChannel, htbxx timeoutInfo, Func<flzud<hzdzu>, prhbq, Task<int>> handshakeMessageNode, ConnectionEnd endPointRole, lbkas tlsConnectionInfo, bool singleKeyUpdateAcbxFix = false)
         {
             if (tlsDataFlowChannel == null)
             {
@@ -75,7 +75,7 @@ namespace pririvia
                 throw new ArgumentNullException("tlsConnectionInfo");
             }
 
-            if (endPointRole == default(kzcfd))
+            if (endPointRole == default(ConnectionEnd))
             {
                 throw new ArgumentException("endPointRole");
             }
@@ -87,7 +87,7 @@ namespace pririvia
             _tlsConnectionInfo = tlsConnectionInfo;
             _singleKeyUpdateAcbxFix = singleKeyUpdateAcbxFix;
             _handshakeStateAfterStart = kpxxc.voeog;
-            _initiateHandshake = new ucnbm<myzzp<flzud<TlsVersion>>>();
+            _initiateHandshake = new ucnbm<TaskSource<flzud<TlsVersion>>>();
             _isClosed = false;
             _keyUpdatesWaitForAcknowledgement = null;
 
@@ -115,13 +115,13 @@ namespace pririvia
                 throw new ArgumentNullException("handshakeSettings");
             }
 
-            myzzp<flzud<TlsVersion>> started = _initiateHandshake.xteme;
+            TaskSource<flzud<TlsVersion>> started = _initiateHandshake.xteme;
             if (started != null)
             {
                 return started.ralkf;
             }
 
-            if (_initiateHandshake.qnray(new myzzp<flzud<TlsVersion>>(), (current, candidate) => current == null))
+            if (_initiateHandshake.qnray(new TaskSource<flzud<TlsVersion>>(), (current, candidate) => current == null))
             {
                 _handshakeCompletionSourceTask = DoHandshakeAsync(handshakeSettings);
             }
@@ -252,10 +252,10 @@ namespace pririvia
                 errorCheck.Cancel();
             }
 
-            ucnbm<myzzp<flzud<TlsVersion>>> initiateHandshake = _initiateHandshake;
+            ucnbm<TaskSource<flzud<TlsVersion>>> initiateHandshake = _initiateHandshake;
             if (initiateHandshake != null)
             {
-                myzzp<flzud<TlsVersion>> completion = initiateHandshake.xteme;
+                TaskSource<flzud<TlsVersion>> completion = initiateHandshake.xteme;
                 if (completion != null)
                 {
                     try
@@ -293,7 +293,7 @@ namespace pririvia
             {
                 prhbq policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
                 hzdzu hello;
-                if (_endPointRole != kzcfd.txvgr)
+                if (_endPointRole != ConnectionEnd.txvgr)
                 {
                     hello = new wvcwy(handshakeSettings);
                 }
@@ -468,7 +468,7 @@ namespace pririvia
             }
         }
 
-        private async Task HandleAlertAsync(tydyl alert, pzuks session)
+        private async Task HandleAlertAsync(DataflowFailure alert, DataflowRequest session)
         {
             try
             {

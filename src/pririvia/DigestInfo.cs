@@ -38,7 +38,7 @@ namespace pririvia
 
 		void lsmxn.kqhzt(obnwk tag, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.axsqx, tag, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, tag, constructed);
 		}
 
 		/// <summary>

@@ -141,7 +141,7 @@ namespace pririvia {
 				return string.Empty;
 			}
 			fbgps rdns = new fbgps();
-			mcnos.iyfpu(rdns, data);
+			AsnSerializer.iyfpu(rdns, data);
 			StringBuilder stringBuilder = new StringBuilder();
 			bool first = true;
 			for (int i = rdns.Count - 1; i >= 0; i--) {
@@ -351,7 +351,7 @@ namespace Rebex.Security.Certificates {
 		}
 
 		void lsmxn.kqhzt(obnwk p0, bool p1, int p2) {
-			mcnos.drxsh(obnwk.axsqx, p0, p1);
+			AsnSerializer.drxsh(obnwk.axsqx, p0, p1);
 		}
 
 		/// <summary>
@@ -458,7 +458,7 @@ namespace pririvia {
 		/// the call with its first argument replaced; the other part is left as it was.
 		/// </summary>
 		void lsmxn.kqhzt(obnwk p0, bool p1, int p2) {
-			mcnos.drxsh(obnwk.tohts, p0, p1);
+			AsnSerializer.drxsh(obnwk.tohts, p0, p1);
 			switch (p2) {
 			case 65536:
 				current = fullName = new ufzkq();

@@ -33,7 +33,7 @@ namespace pririvia
 
 		void lsmxn.kqhzt(obnwk tag, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.axsqx, tag, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, tag, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk tag, bool constructed, int index)
@@ -74,7 +74,7 @@ namespace pririvia
 		internal static DSAParameters Decode(byte[] data)
 		{
 			DssParameters parameters = new DssParameters();
-			mcnos.iyfpu(parameters, data);
+			AsnSerializer.iyfpu(parameters, data);
 			DSAParameters dsaParameters = parameters.ToDsaParameters();
 			BigInteger p = BigInteger.iqxta(dsaParameters.P);
 			BigInteger q = BigInteger.iqxta(dsaParameters.Q);

@@ -27,13 +27,13 @@ namespace pririvia
 		/// <param name="data"></param>
 		/// <param name="role"></param>
 		public EarlyDataIndicationExtension(ConcealedEarlyData data, nkpvi role)
-			: base(ulljb.tqzzd, role)
+			: base(ExtensionType.tqzzd, role)
 		{
 			earlyData = data;
 		}
 
 		public EarlyDataIndicationExtension(tzply<byte> data, nkpvi role)
-			: base(ulljb.tqzzd, data, role)
+			: base(ExtensionType.tqzzd, data, role)
 		{
 			Decode();
 		}
@@ -104,7 +104,7 @@ namespace pririvia
 			return EarlyData.GetHashCode();
 		}
 
-		protected override void EncodeContent(jxiyp stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
 			stream.ykihl(totalLength);
 			stream.ykihl((ushort)earlyData.Data.igxxi);

@@ -22,12 +22,12 @@ namespace pririvia
 		/// </summary>
 		/// <param name="maxSize">Maximum size of the data receivable in the early data phase.</param>
 		/// <param name="role"></param>
-		public EarlyDataSizeExtension(uint? maxSize, nkpvi role) : base(ulljb.naneb, role)
+		public EarlyDataSizeExtension(uint? maxSize, nkpvi role) : base(ExtensionType.naneb, role)
 		{
 			maxEarlyDataSize = maxSize;
 		}
 
-		public EarlyDataSizeExtension(tzply<byte> data, nkpvi role) : base(ulljb.naneb, data, role)
+		public EarlyDataSizeExtension(tzply<byte> data, nkpvi role) : base(ExtensionType.naneb, data, role)
 		{
 			Decode();
 		}
@@ -93,7 +93,7 @@ namespace pririvia
 			return contentLength;
 		}
 
-		protected override void EncodeContent(jxiyp stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
 			stream.ykihl(contentLength);
 			if (maxEarlyDataSize.HasValue)

@@ -27,7 +27,7 @@ namespace pririvia
 			string oid;
 			string description;
 			if (!HelloExtensions.GetCurveInfo(curve, out unused, out oid, out description, out this.size))
-				throw new TlsException(szats.IllegalParameter, "Unsupported elliptic curve.");
+				throw new TlsException(TlsAlertDescription.IllegalParameter, "Unsupported elliptic curve.");
 			this.key = ECDiffieHellman.Create(ECCurve.CreateFromValue(oid));
 		}
 
@@ -62,7 +62,7 @@ namespace pririvia
 					return secret;
 				}
 				if (peer.Length != 1 + 2 * this.size || peer[0] != 4)
-					throw new TlsException(szats.IllegalParameter, "Invalid ECDH public key.");
+					throw new TlsException(TlsAlertDescription.IllegalParameter, "Invalid ECDH public key.");
 				ECParameters p = new ECParameters();
 				p.Curve = this.key.ExportParameters(false).Curve;
 				p.Q.X = new byte[this.size];
@@ -76,7 +76,7 @@ namespace pririvia
 			}
 			catch (Exception ex) when (!(ex is TlsException))
 			{
-				throw new TlsException(szats.IllegalParameter, ex);
+				throw new TlsException(TlsAlertDescription.IllegalParameter, ex);
 			}
 		}
 

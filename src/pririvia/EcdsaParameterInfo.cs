@@ -1,6 +1,6 @@
 using PublicKeyInfo = pririvia.AsymmetricKeyPair;
-using KeyShareContext = pririvia.ihvgf;
-using KeyShareOptions = pririvia.kzcfd;
+using KeyShareContext = pririvia.NamedGroup;
+using KeyShareOptions = pririvia.ConnectionEnd;
 using System;
 using Rebex.Security.Cryptography;
 

@@ -35,7 +35,7 @@ namespace pririvia
 			get { return this.extensions.lpjvc; }
 		}
 
-		public snefs<TlsExtension> wxrpn(ulljb type)
+		public snefs<TlsExtension> wxrpn(ExtensionType type)
 		{
 			return this.extensions.wxrpn(type);
 		}
@@ -45,7 +45,7 @@ namespace pririvia
 			return this.extensions.aiybo();
 		}
 
-		public bool fejid(ulljb type)
+		public bool fejid(ExtensionType type)
 		{
 			return this.extensions.fejid(type);
 		}

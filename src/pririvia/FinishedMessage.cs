@@ -32,7 +32,7 @@ namespace pririvia {
 			: base(Rebex.Net.HandshakeType.Finished) {
 			// At least one verify byte must follow the header; a 16-byte message yields 12.
 			if (length < 5) {
-				throw new Rebex.Net.TlsException(szats.InsufficientSecurity, "Invalid Finished verify data.");
+				throw new Rebex.Net.TlsException(TlsAlertDescription.InsufficientSecurity, "Invalid Finished verify data.");
 			}
 			this.verifyData = new byte[length - 4];
 			Array.Copy(rawData, offset + 4, this.verifyData, 0, length - 4);

@@ -36,7 +36,7 @@ namespace pririvia
 		/// <summary>
 		/// Reads the fields of the body; encoded is the whole message, header included.
 		/// </summary>
-		protected abstract T0 Read(zzbec reader, tzply<byte> encoded);
+		protected abstract T0 Read(BigEndianDataReader reader, tzply<byte> encoded);
 
 		public tujim<hzdzu> pnvjz(tzply<byte> data)
 		{
@@ -65,7 +65,7 @@ namespace pririvia
 			encoded[3] = (byte)header.Length;
 			data.etzdn(0, header.Length).rmlud(new tzply<byte>(encoded, vsylb.HeaderLength, header.Length));
 			T0 message;
-			using (zzbec reader = this.readers.eavur(new tzply<byte>(encoded, vsylb.HeaderLength, header.Length)))
+			using (BigEndianDataReader reader = this.readers.eavur(new tzply<byte>(encoded, vsylb.HeaderLength, header.Length)))
 			{
 				try
 				{
@@ -99,7 +99,7 @@ namespace pririvia
 		/// <summary>
 		/// Reads a vector with a one-byte length.
 		/// </summary>
-		protected static tzply<byte> ReadVector8(zzbec reader)
+		protected static tzply<byte> ReadVector8(BigEndianDataReader reader)
 		{
 			return reader.pcoid(reader.chgzi());
 		}
@@ -107,7 +107,7 @@ namespace pririvia
 		/// <summary>
 		/// Reads a vector with a two-byte length.
 		/// </summary>
-		protected static tzply<byte> ReadVector16(zzbec reader)
+		protected static tzply<byte> ReadVector16(BigEndianDataReader reader)
 		{
 			return reader.pcoid(reader.nuioy());
 		}
@@ -116,7 +116,7 @@ namespace pririvia
 		/// Reads an extensions block into a new collection; role is the type of the message (or
 		/// Certificate for the block of a certificate entry).
 		/// </summary>
-		protected static rkqxa ReadExtensions(zzbec reader, nkpvi role)
+		protected static rkqxa ReadExtensions(BigEndianDataReader reader, nkpvi role)
 		{
 			int end = reader.nuioy() + reader.nkkoq;
 			if (end > reader.kmzrg)
@@ -128,7 +128,7 @@ namespace pririvia
 			{
 				while (reader.nkkoq < end)
 				{
-					ulljb type = (ulljb)reader.nuioy();
+					ExtensionType type = (ExtensionType)reader.nuioy();
 					int length = reader.nuioy();
 					if (reader.nkkoq + length > end)
 					{

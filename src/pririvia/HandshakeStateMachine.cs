@@ -1,5 +1,5 @@
 using sqkza = pririvia.HandshakeMessage;
-using ysoir = pririvia.nxyxe;
+using ysoir = pririvia.ContentType;
 namespace pririvia
 {
 	internal abstract class HandshakeStateMachine
@@ -60,7 +60,7 @@ namespace pririvia
 
 		private static void ThrowUnexpectedMessage(string what)
 		{
-			throw new Rebex.Net.TlsException(szats.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", what));
+			throw new Rebex.Net.TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", what));
 		}
 
 		// BEGIN OF DEFAULT STATE MACHINE
@@ -333,7 +333,7 @@ namespace pririvia
 
 			private hekuv UnexpectedMessage()
 			{
-				return new hekuv(tcpcj.xywjm, szats.fwcsd);
+				return new hekuv(tcpcj.xywjm, TlsAlertDescription.fwcsd);
 			}
 		} // END OF DEFAULT STATE MACHINE
 

@@ -10,7 +10,7 @@ namespace pririvia
 				return;
 
 			if (stapling.OcspResponse == null || stapling.OcspResponse.grwmm != 0)
-				throw new Rebex.Net.TlsException(szats.sccah);
+				throw new Rebex.Net.TlsException(TlsAlertDescription.sccah);
 
 			serverCertificateChain[0].byiqj = stapling.OcspResponse;
 		}

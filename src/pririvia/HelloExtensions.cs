@@ -6,13 +6,13 @@ namespace pririvia
 {
 	internal static partial class HelloExtensions
 	{
-		public static void WriteExtendedMasterSecret(jxiyp writer)
+		public static void WriteExtendedMasterSecret(PacketStream writer)
 		{
 			writer.ykihl(23); // extension type (extended_master_secret)
 			writer.ykihl(0); // extension length
 		}
 
-		public static void WriteRenegotiationInfo(jxiyp writer, byte[] clientVerifyData, byte[] serverVerifyData)
+		public static void WriteRenegotiationInfo(PacketStream writer, byte[] clientVerifyData, byte[] serverVerifyData)
 		{
 			int length = (clientVerifyData != null ? clientVerifyData.Length : 0) + (serverVerifyData != null ? serverVerifyData.Length : 0);
 
@@ -32,7 +32,7 @@ namespace pririvia
 				writer.rkxnm(serverVerifyData);
 		}
 
-		public static void WriteSignatureAlgorithms(jxiyp writer, Rebex.Net.TlsParameters parameters, Rebex.Net.TlsCipherSuite suites)
+		public static void WriteSignatureAlgorithms(PacketStream writer, Rebex.Net.TlsParameters parameters, Rebex.Net.TlsCipherSuite suites)
 		{
 			// extension type 13
 			writer.ykihl(13);
@@ -135,7 +135,7 @@ namespace pririvia
 
 			if (count == 0)
 			{
-				throw new Rebex.Net.TlsException(tcpcj.xywjm, szats.hnzfa, "All usable signature algorithms have been disabled.", null);
+				throw new Rebex.Net.TlsException(tcpcj.xywjm, TlsAlertDescription.hnzfa, "All usable signature algorithms have been disabled.", null);
 			}
 
 			// fill extension length and list length
@@ -148,7 +148,7 @@ namespace pririvia
 			writer.nkkoq = position2;
 		}
 
-		private static int WriteSignatureScheme(dmwmb key, jxiyp writer, System.Collections.Generic.Dictionary<dmwmb, Rebex.Net.TlsSignatureScheme> dict)
+		private static int WriteSignatureScheme(dmwmb key, PacketStream writer, System.Collections.Generic.Dictionary<dmwmb, Rebex.Net.TlsSignatureScheme> dict)
 		{
 			var schemeNull = misic.kucbh(dict, key);
 			if (schemeNull.wihny)
@@ -162,7 +162,7 @@ namespace pririvia
 			return 1;
 		}
 
-		public static bool WriteSupportedGroups(jxiyp writer, Rebex.Net.TlsProtocol protocol, Rebex.Net.TlsParameters parameters)
+		public static bool WriteSupportedGroups(PacketStream writer, Rebex.Net.TlsProtocol protocol, Rebex.Net.TlsParameters parameters)
 		{
 			// temporarily save position
 			int tempPos = writer.nkkoq;
@@ -221,19 +221,19 @@ namespace pririvia
 			return true;
 		}
 
-		public static void WriteAlpn(jxiyp writer, string[] alpn)
+		public static void WriteAlpn(PacketStream writer, string[] alpn)
 		{
 			if (alpn != null && alpn.Length > 0)
 				ycfkp.neadq(writer, alpn);
 		}
 
-		public static void WriteServerName(jxiyp writer, string serverName)
+		public static void WriteServerName(PacketStream writer, string serverName)
 		{
 			if (serverName != null && serverName.Length > 0)
 				ycfkp.iqmkn(writer, serverName);
 		}
 
-		public static void WriteCommonExtensions(jxiyp writer)
+		public static void WriteCommonExtensions(PacketStream writer)
 		{
 			ycfkp.qidhw(writer);
 		}

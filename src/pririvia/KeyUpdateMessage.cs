@@ -36,9 +36,9 @@ namespace pririvia
 			return MessageId;
 		}
 
-		public override snefs<vyelb> ipiqy()
+		public override snefs<VoidResult> ipiqy()
 		{
-			return vyelb.tayck;
+			return VoidResult.tayck;
 		}
 
 		protected override int wfrlc()
@@ -63,7 +63,7 @@ namespace pririvia
 
 		private sealed class Writer : rzeio<KeyUpdateMessage>
 		{
-			protected override void pqyon(jxiyp stream, KeyUpdateMessage value)
+			protected override void pqyon(PacketStream stream, KeyUpdateMessage value)
 			{
 				stream.zzlll(value.updateRequested ? (byte)1 : (byte)0);
 			}

@@ -127,7 +127,7 @@ namespace pririvia
 			default:
 				throw new CryptographicException("Unexpected ASN.1 data.");
 			}
-			mcnos.drxsh(tag, tag, constructed);
+			AsnSerializer.drxsh(tag, tag, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk tag, bool constructed, int index)
@@ -210,7 +210,7 @@ namespace pririvia
 
 			public void kqhzt(obnwk tag, bool constructed, int index)
 			{
-				mcnos.drxsh(obnwk.axsqx, tag, constructed);
+				AsnSerializer.drxsh(obnwk.axsqx, tag, constructed);
 			}
 
 			public lsmxn dmwqb(obnwk tag, bool constructed, int index)

@@ -96,7 +96,7 @@ namespace pririvia
 
 		private sealed class Writer : rzeio<NewSessionTicketMessage>
 		{
-			protected override void pqyon(jxiyp stream, NewSessionTicketMessage value)
+			protected override void pqyon(PacketStream stream, NewSessionTicketMessage value)
 			{
 				stream.ykihl((ushort)(value.lifetime >> 16));
 				stream.ykihl((ushort)value.lifetime);

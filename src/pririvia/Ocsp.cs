@@ -198,7 +198,7 @@ namespace pririvia
 		}
 
 		void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-			mcnos.drxsh(obnwk.axsqx, context, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
 		}
 
 		/// <summary>
@@ -383,7 +383,7 @@ namespace pririvia
 			}
 
 			void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-				mcnos.drxsh(obnwk.axsqx, context, constructed);
+				AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
 			}
 
 			lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
@@ -563,7 +563,7 @@ namespace pririvia
 		}
 
 		void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-			mcnos.drxsh(obnwk.axsqx, context, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
@@ -588,7 +588,7 @@ namespace pririvia
 				throw new CryptographicException("TBSRequest not found in OcspRequest.");
 
 			requestList = new TbsRequest();
-			mcnos.iyfpu(requestList, tbsRequest.xrtrc);
+			AsnSerializer.iyfpu(requestList, tbsRequest.xrtrc);
 		}
 
 		void lsmxn.vlksc(byte[] buffer, int offset, int count) {
@@ -606,13 +606,13 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// The request is returned only after the using block has disposed the mcnos that the whole
+		/// The request is returned only after the using block has disposed the AsnSerializer that the whole
 		/// stream was copied into.
 		/// </summary>
 		public static OcspRequest Load(Stream stream) {
 			OcspRequest request = new OcspRequest();
 
-			using (mcnos ocspSign = new mcnos(request)) {
+			using (AsnSerializer ocspSign = new AsnSerializer(request)) {
 				stream.CopyTo(ocspSign);
 			}
 
@@ -666,7 +666,7 @@ namespace pririvia
 		}
 
 		void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-			mcnos.drxsh(obnwk.axsqx, context, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
@@ -742,7 +742,7 @@ namespace pririvia
 		}
 
 		void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-			mcnos.drxsh(obnwk.axsqx, context, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
@@ -829,7 +829,7 @@ namespace pririvia
 		}
 
 		void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-			mcnos.drxsh(obnwk.axsqx, context, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {

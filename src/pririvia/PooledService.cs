@@ -26,7 +26,7 @@ namespace pririvia
         private gnbbi session;
         private ServiceStatus state;
         private readonly object stateLock;
-        private readonly myzzp<vyelb> shutdownCompletion = new myzzp<vyelb>();
+        private readonly TaskSource<VoidResult> shutdownCompletion = new TaskSource<VoidResult>();
 
         protected PooledService(gnbbi session)
         {
@@ -39,7 +39,7 @@ namespace pririvia
 
         public abstract ihqgd[] GetDependencies();
 
-        protected internal abstract Task HandleAsync(PacketType request, jxiyp context, int index);
+        protected internal abstract Task HandleAsync(PacketType request, PacketStream context, int index);
 
         protected abstract Task OnShutdownAsync();
 
@@ -122,7 +122,7 @@ namespace pririvia
             }
             finally
             {
-                shutdownCompletion.fsfru(vyelb.tayck);
+                shutdownCompletion.fsfru(VoidResult.tayck);
             }
         }
 

@@ -11,7 +11,7 @@ namespace pririvia
 		public static bool TryDetect(byte[] data, int length, out Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo.wklwp format, out Rebex.Security.Certificates.KeyAlgorithm keyAlgorithm, out string algorithmId)
 		{
 			PrivateKeyFormatDetector detector = new PrivateKeyFormatDetector();
-			mcnos.lzzby(detector, data, 0, length);
+			AsnSerializer.lzzby(detector, data, 0, length);
 			// The out values get their defaults first, so a false result leaves format cvnhu,
 			// Unsupported and null, unless a branch below has already changed them.
 			algorithmId = null;
@@ -86,7 +86,7 @@ namespace pririvia
 
 		void lsmxn.kqhzt(obnwk tag, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.axsqx, tag, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, tag, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk tag, bool constructed, int index)

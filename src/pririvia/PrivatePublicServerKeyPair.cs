@@ -1,5 +1,5 @@
-using NamedGroup = pririvia.ihvgf;
-using ConnectionEnd = pririvia.kzcfd;
+using NamedGroup = pririvia.NamedGroup;
+using ConnectionEnd = pririvia.ConnectionEnd;
 using AsymmetricKeyPair = pririvia.AsymmetricKeyPair;
 using PrivatePublicServerKeyPair = pririvia.PrivatePublicServerKeyPair;
 using System;

@@ -126,7 +126,7 @@ namespace pririvia
 
 		private static TlsException Invalid()
 		{
-			return new TlsException(szats.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "handshake"));
+			return new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "handshake"));
 		}
 	}
 }

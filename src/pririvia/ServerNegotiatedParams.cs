@@ -42,12 +42,12 @@ namespace pririvia
 		[ommug]
 		private snefs<dqnuj> helloRetryRequest;       // optional: Retry HelloRetryRequest.
 		[ommug]
-		private tzply<bqhyc> clientKeyExchange;        // Client's HandshakeKeyExchangeParams.
+		private tzply<TlsSignatureSchemeID> clientKeyExchange;        // Client's HandshakeKeyExchangeParams.
 		[ommug]
-		private tzply<bqhyc> serverKeyExchange;        // Server's HandshakeKeyExchangeParams.
+		private tzply<TlsSignatureSchemeID> serverKeyExchange;        // Server's HandshakeKeyExchangeParams.
 
 		public ServerNegotiatedParams(sfjwy version, StandardCipherSuite suite, HashingAlgorithmId hashing, snefs<nbuqa> random,
-		    snefs<dqnuj> retryRequest, tzply<bqhyc> clientParams, tzply<bqhyc> serverParams, wvcwy authentication, snefs<yxgxg> paddingAlgorithm, tzply<CertificateChain> certificateChain,
+		    snefs<dqnuj> retryRequest, tzply<TlsSignatureSchemeID> clientParams, tzply<TlsSignatureSchemeID> serverParams, wvcwy authentication, snefs<yxgxg> paddingAlgorithm, tzply<CertificateChain> certificateChain,
 		    string sni)
 		{
 			protocolVersion = version;
@@ -101,16 +101,16 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// If ClientRandom HasValue, return <see cref="nbuqa.qjufx"/>, otherwise return <see cref="ihvgf.axptm"/>.
+		/// If ClientRandom HasValue, return <see cref="nbuqa.qjufx"/>, otherwise return <see cref="NamedGroup.axptm"/>.
 		/// </summary>
-		public ihvgf EmbeddedRandomType
+		public NamedGroup EmbeddedRandomType
 		{
 			get
 			{
 				plpwc();
 				var random = ClientRandom;
 
-				return random.xsyee(value => value.qjufx, () => ihvgf.axptm);
+				return random.xsyee(value => value.qjufx, () => NamedGroup.axptm);
 			}
 		}
 
@@ -141,7 +141,7 @@ namespace pririvia
 		/// <summary>
 		/// Client's <see cref="PublicKeyInfo"/> and <see cref="jvrhq"/>.
 		/// </summary>
-		public tzply<bqhyc> ClientKeyExchangeParams
+		public tzply<TlsSignatureSchemeID> ClientKeyExchangeParams
 		{
 			get
 			{
@@ -153,7 +153,7 @@ namespace pririvia
 		/// <summary>
 		/// Server's <see cref="PublicKeyInfo"/> and <see cref="jvrhq"/>.
 		/// </summary>
-		public tzply<bqhyc> ServerKeyExchangeParams
+		public tzply<TlsSignatureSchemeID> ServerKeyExchangeParams
 		{
 			get
 			{
@@ -289,18 +289,18 @@ namespace pririvia
 		/// </summary>
 		/// <param name="type"></param>
 		/// <returns></returns>
-		public PrivatePublicServerKeyPair GetExtension(ihvgf type)
+		public PrivatePublicServerKeyPair GetExtension(NamedGroup type)
 		{
 			plpwc();
 			return encryptedExtensions.okext(type);
 		}
 
 		/// <summary>
-		/// Checks, if the unencryted extenstion (<see cref="ihvgf"/>) exist.
+		/// Checks, if the unencryted extenstion (<see cref="NamedGroup"/>) exist.
 		/// </summary>
 		/// <param name="type"></param>
 		/// <returns></returns>
-		public bool HasExtension(ihvgf type)
+		public bool HasExtension(NamedGroup type)
 		{
 			plpwc();
 			return encryptedExtensions.aupnu(type);

@@ -25,7 +25,7 @@ namespace pririvia
 			}
 			if (message.usmuj.igxxi != 0)
 			{
-				return tydyl.iwfdv("ServerWaitForClientCertificateState - The certificate_request_context of the client's Certificate is not empty.");
+				return DataflowFailure.iwfdv("ServerWaitForClientCertificateState - The certificate_request_context of the client's Certificate is not empty.");
 			}
 			uzttb certificates = this.uqytf.yjjtd;
 			CertificateChain chain = new CertificateChain();
@@ -34,7 +34,7 @@ namespace pririvia
 				snefs<CertificateChain> parsed = certificates.jhelu(message.uzkbw);
 				if (parsed.wihny)
 				{
-					return tydyl.wnpzp("ServerWaitForClientCertificateState - Cannot build the client's certificate chain.");
+					return DataflowFailure.wnpzp("ServerWaitForClientCertificateState - Cannot build the client's certificate chain.");
 				}
 				chain = parsed.bxzeb();
 			}
@@ -43,9 +43,9 @@ namespace pririvia
 			{
 				if (chain.LeafCertificate == null)
 				{
-					return tydyl.dnghv("ServerWaitForClientCertificateState - The client sent no certificate.", lavsw.CertificateRequired, null);
+					return DataflowFailure.dnghv("ServerWaitForClientCertificateState - The client sent no certificate.", Tls13AlertDescription.CertificateRequired, null);
 				}
-				return tydyl.dnghv("ServerWaitForClientCertificateState - " + StringUtil.qkhgj("Validation of Client Certificate failed with: {0}.", acceptance), TlsUtils.ToAlertDescription(acceptance), null);
+				return DataflowFailure.dnghv("ServerWaitForClientCertificateState - " + StringUtil.qkhgj("Validation of Client Certificate failed with: {0}.", acceptance), TlsUtils.ToAlertDescription(acceptance), null);
 			}
 			this.jfnwm(message);
 			if (chain.LeafCertificate == null)
@@ -68,15 +68,15 @@ namespace pririvia
 				return this.Unexpected(certificateVerify);
 			}
 			uzttb certificates = this.uqytf.yjjtd;
-			bqhyc scheme = certificateVerify.jlnjp;
+			TlsSignatureSchemeID scheme = certificateVerify.jlnjp;
 			if (!this.Channel.Settings.veksk.bofex(scheme) || !certificates.trskg(scheme) || !certificates.pnrjp(this.kqyvz, scheme))
 			{
-				return tydyl.iwfdv("ServerWaitForClientCertificateState - The client's CertificateVerify uses a signature scheme that was not requested or does not fit its certificate.");
+				return DataflowFailure.iwfdv("ServerWaitForClientCertificateState - The client's CertificateVerify uses a signature scheme that was not requested or does not fit its certificate.");
 			}
 			tzply<byte> transcriptHash = (tzply<byte>)this.enxnb.bxzeb().oydnr;
-			if (!certificates.dvnrv(this.kqyvz.LeafCertificate, certificateVerify.ptjze, scheme, transcriptHash, kzcfd.botwi))
+			if (!certificates.dvnrv(this.kqyvz.LeafCertificate, certificateVerify.ptjze, scheme, transcriptHash, ConnectionEnd.botwi))
 			{
-				return tydyl.qsxhk("ServerWaitForClientCertificateState - Bad Client CertificateVerify.Signature.");
+				return DataflowFailure.qsxhk("ServerWaitForClientCertificateState - Bad Client CertificateVerify.Signature.");
 			}
 			this.jfnwm(certificateVerify);
 			return this.Go(this.Next(kpxxc.vlthb));

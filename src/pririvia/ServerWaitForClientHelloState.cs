@@ -31,14 +31,14 @@ namespace pririvia
 		{
 			rwcgu channel = this.Channel;
 			jlhvt settings = channel.Settings;
-			snefs<TlsExtension> versions = clientHello.wxrpn(ulljb.bgixh);
+			snefs<TlsExtension> versions = clientHello.wxrpn(ExtensionType.bgixh);
 			if (versions.wihny || !versions.bxzeb().balyw<xwuwx>().visqd())
 			{
 				if (!channel.Retried && settings.vsosv.qzdkg.bofex(sfjwy.ksvou))
 				{
-					throw new Tls13DowngradeRequiredException(kzcfd.botwi, sfjwy.ksvou, clientHello.jqwbb, clientHello.jqwbb);
+					throw new Tls13DowngradeRequiredException(ConnectionEnd.botwi, sfjwy.ksvou, clientHello.jqwbb, clientHello.jqwbb);
 				}
-				return tydyl.dnghv("ServerWaitForClientHelloState - The client does not offer TLS 1.3.", lavsw.ProtocolVersion, null);
+				return DataflowFailure.dnghv("ServerWaitForClientHelloState - The client does not offer TLS 1.3.", Tls13AlertDescription.ProtocolVersion, null);
 			}
 			StandardCipherSuite suite = default(StandardCipherSuite);
 			bool suiteFound = false;
@@ -52,23 +52,23 @@ namespace pririvia
 			}
 			if (!suiteFound)
 			{
-				return tydyl.dnghv("ServerWaitForClientHelloState - No cipher suite in common.", lavsw.HandshakeFailure, null);
+				return DataflowFailure.dnghv("ServerWaitForClientHelloState - No cipher suite in common.", Tls13AlertDescription.HandshakeFailure, null);
 			}
 			if (channel.Retried && suite != channel.Suite)
 			{
-				return tydyl.iwfdv("ServerWaitForClientHelloState - The second ClientHello changed the cipher suites.");
+				return DataflowFailure.iwfdv("ServerWaitForClientHelloState - The second ClientHello changed the cipher suites.");
 			}
-			snefs<TlsExtension> sharesExtension = clientHello.wxrpn(ulljb.ifyos);
-			snefs<TlsExtension> groupsExtension = clientHello.wxrpn(ulljb.wratu);
+			snefs<TlsExtension> sharesExtension = clientHello.wxrpn(ExtensionType.ifyos);
+			snefs<TlsExtension> groupsExtension = clientHello.wxrpn(ExtensionType.wratu);
 			if (sharesExtension.wihny || groupsExtension.wihny)
 			{
-				return tydyl.dnghv("ServerWaitForClientHelloState - ClientHello has no key_share or supported_groups.", lavsw.MissingExtension, null);
+				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello has no key_share or supported_groups.", Tls13AlertDescription.MissingExtension, null);
 			}
 			OneOrMany<KeyShareEntry> clientShares = sharesExtension.bxzeb().balyw<KeyShareClientHelloExtension>().ClientShares;
-			tzply<ihvgf> clientGroups = groupsExtension.bxzeb().balyw<NamedGroupListClientHelloExtension>().NamedGroups;
+			tzply<NamedGroup> clientGroups = groupsExtension.bxzeb().balyw<NamedGroupListClientHelloExtension>().NamedGroups;
 			KeyShareEntry clientShare = default(KeyShareEntry);
 			bool shareFound = false;
-			snefs<ihvgf> retryGroup = snefs<ihvgf>.mxgcc;
+			snefs<NamedGroup> retryGroup = snefs<NamedGroup>.mxgcc;
 			foreach (TlsKeyShare info in settings.xdtii)
 			{
 				foreach (KeyShareEntry share in clientShares)
@@ -85,17 +85,17 @@ namespace pririvia
 				}
 			}
 			this.jfnwm(clientHello);
-			if (shareFound && !channel.KeyPairs.IsOtherPartyKeyValid(kzcfd.botwi, clientShare.Group, clientShare.KeyExchange))
+			if (shareFound && !channel.KeyPairs.IsOtherPartyKeyValid(ConnectionEnd.botwi, clientShare.Group, clientShare.KeyExchange))
 			{
-				return tydyl.iwfdv("ServerWaitForClientHelloState - The client's key share is not valid.");
+				return DataflowFailure.iwfdv("ServerWaitForClientHelloState - The client's key share is not valid.");
 			}
-			snefs<TlsExtension> pskExtension = clientHello.wxrpn(ulljb.bdmnd);
-			snefs<TlsExtension> modesExtension = clientHello.wxrpn(ulljb.bxyrf);
+			snefs<TlsExtension> pskExtension = clientHello.wxrpn(ExtensionType.bdmnd);
+			snefs<TlsExtension> modesExtension = clientHello.wxrpn(ExtensionType.bxyrf);
 			if (pskExtension.nfdht && modesExtension.wihny)
 			{
-				return tydyl.dnghv("ServerWaitForClientHelloState - ClientHello offers a PSK without psk_key_exchange_modes.", lavsw.MissingExtension, null);
+				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello offers a PSK without psk_key_exchange_modes.", Tls13AlertDescription.MissingExtension, null);
 			}
-			snefs<pnjfi> resumed = snefs<pnjfi>.mxgcc;
+			snefs<PskSessionTicket> resumed = snefs<PskSessionTicket>.mxgcc;
 			int pskIndex = 0;
 			bool pskDhe = false;
 			if (pskExtension.nfdht && !channel.Retried)
@@ -109,7 +109,7 @@ namespace pririvia
 					resumed = ServerWaitForFinishedState.Cache(this.uqytf).Find(identities[i].Identity);
 					if (resumed.nfdht && resumed.bxzeb().Suite != suite)
 					{
-						resumed = snefs<pnjfi>.mxgcc;
+						resumed = snefs<PskSessionTicket>.mxgcc;
 					}
 					pskIndex = i;
 				}
@@ -118,12 +118,12 @@ namespace pririvia
 			{
 				if (channel.Retried || retryGroup.wihny)
 				{
-					return tydyl.dnghv("ServerWaitForClientHelloState - No named group in common.", lavsw.HandshakeFailure, null);
+					return DataflowFailure.dnghv("ServerWaitForClientHelloState - No named group in common.", Tls13AlertDescription.HandshakeFailure, null);
 				}
 				return this.Retry(clientHello, suite, retryGroup.bxzeb());
 			}
-			snefs<TlsExtension> serverName = clientHello.wxrpn(ulljb.jnhcz);
-			snefs<TlsExtension> offeredProtocols = clientHello.wxrpn(ulljb.ttuvh);
+			snefs<TlsExtension> serverName = clientHello.wxrpn(ExtensionType.jnhcz);
+			snefs<TlsExtension> offeredProtocols = clientHello.wxrpn(ExtensionType.ttuvh);
 			OneOrMany<string> offered = offeredProtocols.nfdht ? offeredProtocols.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols : medna.rrboy<string>();
 			TlsParameters parameters = settings.bseze.bxzeb();
 			OneOrMany<rooav> names = serverName.nfdht ? serverName.bxzeb().balyw<yxgxg>().oaiep : medna.rrboy<rooav>();
@@ -139,7 +139,7 @@ namespace pririvia
 				}
 				if (chosen == null)
 				{
-					return tydyl.dnghv("ServerWaitForClientHelloState - No application protocol in common.", lavsw.NoApplicationProtocol, null);
+					return DataflowFailure.dnghv("ServerWaitForClientHelloState - No application protocol in common.", Tls13AlertDescription.NoApplicationProtocol, null);
 				}
 			}
 			snefs<TlsExtension> alpn = snefs<TlsExtension>.mxgcc;
@@ -154,23 +154,23 @@ namespace pririvia
 			}
 			if (resumed.nfdht)
 			{
-				return this.Flight(clientHello, suite, pskDhe ? clientShare : snefs<KeyShareEntry>.mxgcc, null, default(bqhyc), alpn, resumed.bxzeb(), pskIndex);
+				return this.Flight(clientHello, suite, pskDhe ? clientShare : snefs<KeyShareEntry>.mxgcc, null, default(TlsSignatureSchemeID), alpn, resumed.bxzeb(), pskIndex);
 			}
-			snefs<TlsExtension> schemesExtension = clientHello.wxrpn(ulljb.nvxap);
+			snefs<TlsExtension> schemesExtension = clientHello.wxrpn(ExtensionType.nvxap);
 			if (schemesExtension.wihny)
 			{
-				return tydyl.dnghv("ServerWaitForClientHelloState - ClientHello has no signature_algorithms.", lavsw.MissingExtension, null);
+				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello has no signature_algorithms.", Tls13AlertDescription.MissingExtension, null);
 			}
 			uzttb certificates = this.uqytf.yjjtd;
 			CertificateChain chain = null;
-			snefs<bqhyc> scheme = snefs<bqhyc>.mxgcc;
+			snefs<TlsSignatureSchemeID> scheme = snefs<TlsSignatureSchemeID>.mxgcc;
 			foreach (CertificateChain candidate in clientHelloInfo.quxhz)
 			{
 				if (chain != null || candidate == null || candidate.LeafCertificate == null || !candidate.LeafCertificate.HasPrivateKey())
 				{
 					continue;
 				}
-				foreach (bqhyc proposed in schemesExtension.bxzeb().balyw<jtygs>().ybgyw)
+				foreach (TlsSignatureSchemeID proposed in schemesExtension.bxzeb().balyw<jtygs>().ybgyw)
 				{
 					if (scheme.wihny && settings.veksk.bofex(proposed) && certificates.trskg(proposed) && certificates.pnrjp(candidate, proposed))
 					{
@@ -181,16 +181,16 @@ namespace pririvia
 			}
 			if (clientHelloInfo.quxhz.igxxi == 0)
 			{
-				return tydyl.dnghv("ServerWaitForClientHelloState - No server certificate is configured.", lavsw.HandshakeFailure, null);
+				return DataflowFailure.dnghv("ServerWaitForClientHelloState - No server certificate is configured.", Tls13AlertDescription.HandshakeFailure, null);
 			}
 			if (scheme.wihny)
 			{
-				return tydyl.dnghv("ServerWaitForClientHelloState - No signature scheme in common for the server certificate.", lavsw.HandshakeFailure, null);
+				return DataflowFailure.dnghv("ServerWaitForClientHelloState - No signature scheme in common for the server certificate.", Tls13AlertDescription.HandshakeFailure, null);
 			}
 			return this.Flight(clientHello, suite, clientShare, chain, scheme.bxzeb(), alpn, null, 0);
 		}
 
-		private flzud<rmjbh> Retry(bnhng clientHello, StandardCipherSuite suite, ihvgf group)
+		private flzud<rmjbh> Retry(bnhng clientHello, StandardCipherSuite suite, NamedGroup group)
 		{
 			rwcgu channel = this.Channel;
 			channel.Retried = true;
@@ -200,12 +200,12 @@ namespace pririvia
 			extensions.AddUnique(new KeyShareClientHelloRetryRequestExtension(group, nkpvi.ServerHello));
 			dqnuj retryRequest = new dqnuj(sfjwy.ksvou, mhqsw.ofxmg, clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(retryRequest);
-			return new rmjbh(this, new mziyi(retryRequest, snefs<jpvze>.mxgcc), snefs<jpvze>.mxgcc);
+			return new rmjbh(this, new mziyi(retryRequest, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
 		}
 
 		// The server's flight; with a ticket the PSK binder is checked first, the ServerHello selects
 		// the PSK (with a key share only for psk_dhe_ke) and no certificate is sent (RFC 8446, 4.2.11).
-		private flzud<rmjbh> Flight(bnhng clientHello, StandardCipherSuite suite, snefs<KeyShareEntry> clientShare, CertificateChain chain, bqhyc scheme, snefs<TlsExtension> alpn, pnjfi resumed, int pskIndex)
+		private flzud<rmjbh> Flight(bnhng clientHello, StandardCipherSuite suite, snefs<KeyShareEntry> clientShare, CertificateChain chain, TlsSignatureSchemeID scheme, snefs<TlsExtension> alpn, PskSessionTicket resumed, int pskIndex)
 		{
 			rwcgu channel = this.Channel;
 			if (!channel.Retried)
@@ -213,21 +213,21 @@ namespace pririvia
 				channel.StartTranscript(suite, false);
 			}
 			retps transcript = this.enxnb.bxzeb();
-			jpvze early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(resumed != null ? resumed.Psk : tzply<byte>.mlqfs), transcript);
+			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(resumed != null ? resumed.Psk : tzply<byte>.mlqfs), transcript);
 			if (resumed != null && !BinderVerifies(clientHello, pskIndex, early, transcript))
 			{
-				return tydyl.qsxhk("ServerWaitForClientHelloState - The PSK binder does not verify.");
+				return DataflowFailure.qsxhk("ServerWaitForClientHelloState - The PSK binder does not verify.");
 			}
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
 			extensions.AddUnique(new xwuwx((OneOrMany<sfjwy>)sfjwy.qwamk, nkpvi.ServerHello));
 			snefs<PrivatePublicServerKeyPair> sharedKeys = snefs<PrivatePublicServerKeyPair>.mxgcc;
-			ihvgf? group = null;
+			NamedGroup? group = null;
 			if (clientShare.nfdht)
 			{
 				group = clientShare.bxzeb().Group;
-				PrivatePublicServerKeyPair own = channel.KeyPairs.Create(kzcfd.Server, clientShare.bxzeb().Group);
+				PrivatePublicServerKeyPair own = channel.KeyPairs.Create(ConnectionEnd.Server, clientShare.bxzeb().Group);
 				channel.KeyShares.Add(own);
-				sharedKeys = own.WithOtherPartyPublicKey(clientShare.bxzeb().KeyExchange, kzcfd.botwi);
+				sharedKeys = own.WithOtherPartyPublicKey(clientShare.bxzeb().KeyExchange, ConnectionEnd.botwi);
 				extensions.AddUnique(new KeyShareServerHelloExtension(new KeyShareEntry(clientShare.bxzeb().Group, sharedKeys.bxzeb().GetSharedSecret(own)), nkpvi.ServerHello));
 			}
 			if (resumed != null)
@@ -236,7 +236,7 @@ namespace pririvia
 			}
 			dqnuj serverHello = new dqnuj(sfjwy.ksvou, RandomNumberGenerator.GetBytes(RandomLength), clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(serverHello);
-			jpvze handshakeKeys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, group, suite);
+			KeyScheduleResult handshakeKeys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, group, suite);
 			if (sharedKeys.nfdht)
 			{
 				sharedKeys.bxzeb().Dispose();
@@ -245,7 +245,7 @@ namespace pririvia
 			snefs<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
-				session.bxzeb().coorl = resumed != null ? TlsUtils.CreateCipher(sfjwy.qwamk, group ?? default(ihvgf), suite) : TlsUtils.CreateCipher(sfjwy.qwamk, group.Value, suite, chain.LeafCertificate.KeyAlgorithm);
+				session.bxzeb().coorl = resumed != null ? TlsUtils.CreateCipher(sfjwy.qwamk, group ?? default(NamedGroup), suite) : TlsUtils.CreateCipher(sfjwy.qwamk, group.Value, suite, chain.LeafCertificate.KeyAlgorithm);
 				session.bxzeb().aypbj = new kozse(chain, snefs<CertificateChain>.mxgcc);
 			}
 			TlsExtensionCollection encrypted = TlsExtensionCollection.Rent();
@@ -256,13 +256,13 @@ namespace pririvia
 			kybxk encryptedExtensions = new kybxk(encrypted);
 			this.jfnwm(encryptedExtensions);
 			List<mziyi> flight = new List<mziyi>();
-			flight.Add(new mziyi(serverHello, snefs<jpvze>.mxgcc));
+			flight.Add(new mziyi(serverHello, snefs<KeyScheduleResult>.mxgcc));
 			flight.Add(new mziyi(encryptedExtensions, handshakeKeys));
 			bool requestCertificate = resumed == null && this.Channel.Settings.bseze.bxzeb().AcceptableAuthorities != null;
 			if (requestCertificate)
 			{
 				TlsExtensionCollection requested = TlsExtensionCollection.Rent();
-				requested.AddUnique(new jtygs(ulljb.nvxap, channel.Settings.veksk, nkpvi.CertificateRequest));
+				requested.AddUnique(new jtygs(ExtensionType.nvxap, channel.Settings.veksk, nkpvi.CertificateRequest));
 				tzply<DistinguishedName> authorities = this.uqytf.zvaab.lfecl(channel.Settings.lqxkc);
 				if (authorities.igxxi > 0)
 				{
@@ -274,10 +274,10 @@ namespace pririvia
 			}
 			if (resumed == null)
 			{
-				hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, tzply<byte>.mlqfs, kzcfd.txvgr);
+				hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, tzply<byte>.mlqfs, ConnectionEnd.txvgr);
 				this.jfnwm(certificateMessage);
 				flight.Add(new mziyi(certificateMessage, handshakeKeys));
-				tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme, (tzply<byte>)transcript.oydnr, kzcfd.txvgr);
+				tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme, (tzply<byte>)transcript.oydnr, ConnectionEnd.txvgr);
 				qiibd certificateVerify = new qiibd(scheme, signature);
 				this.jfnwm(certificateVerify);
 				flight.Add(new mziyi(certificateVerify, handshakeKeys));
@@ -285,17 +285,17 @@ namespace pririvia
 			Tls13FinishedMessage finished = new Tls13FinishedMessage(channel.VerifyData(handshakeKeys.gjwzy.opuvg));
 			this.jfnwm(finished);
 			flight.Add(new mziyi(finished, handshakeKeys));
-			jpvze applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
-			jpvze keys = channel.KeySchedule.iyazq(handshakeKeys, applicationKeys);
+			KeyScheduleResult applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
+			KeyScheduleResult keys = channel.KeySchedule.iyazq(handshakeKeys, applicationKeys);
 			channel.Keys = keys;
 			return new rmjbh(this.Next(requestCertificate ? kpxxc.epavb : kpxxc.vlthb), flight.ToArray(), keys);
 		}
 
 		// The binder of the offered PSK: the HMAC of the ClientHello up to the binders with the
 		// finished key of the binder key (RFC 8446, 4.2.11.2).
-		private static bool BinderVerifies(bnhng clientHello, int pskIndex, jpvze early, retps transcript)
+		private static bool BinderVerifies(bnhng clientHello, int pskIndex, KeyScheduleResult early, retps transcript)
 		{
-			pwhdy offered = clientHello.wxrpn(ulljb.bdmnd).bxzeb().balyw<pwhdy>();
+			pwhdy offered = clientHello.wxrpn(ExtensionType.bdmnd).bxzeb().balyw<pwhdy>();
 			byte[] encoded = clientHello.jqwbb.dtjxj();
 			byte[] truncated = new byte[encoded.Length - offered.aucuy()];
 			Array.Copy(encoded, truncated, truncated.Length);

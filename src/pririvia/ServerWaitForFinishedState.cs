@@ -28,14 +28,14 @@ namespace pririvia
 			byte[] expected = channel.VerifyData(channel.HandshakeKeys.gjwzy.suijr);
 			if (!CryptographicOperations.FixedTimeEquals(expected, message.VerifyData.dtjxj()))
 			{
-				return tydyl.qsxhk("ServerWaitForFinishedState - The client's Finished does not verify.");
+				return DataflowFailure.qsxhk("ServerWaitForFinishedState - The client's Finished does not verify.");
 			}
 			this.jfnwm(message);
 			retps transcript = this.enxnb.bxzeb();
-			jpvze applicationKeys = channel.KeySchedule.sukjw(channel.Keys.bxzeb());
-			jpvze keys = channel.KeySchedule.yhvne(applicationKeys, transcript);
+			KeyScheduleResult applicationKeys = channel.KeySchedule.sukjw(channel.Keys.bxzeb());
+			KeyScheduleResult keys = channel.KeySchedule.yhvne(applicationKeys, transcript);
 			channel.Keys = keys;
-			snefs<TlsExtension> modes = this.edsnv.bxzeb().wxrpn(ulljb.bxyrf);
+			snefs<TlsExtension> modes = this.edsnv.bxzeb().wxrpn(ExtensionType.bxyrf);
 			if (modes.nfdht && !(Allows(channel.Settings, PskKeyExchangeMode.psk_dhe_ke) && modes.bxzeb().balyw<cawsf>().mqpxg() || Allows(channel.Settings, PskKeyExchangeMode.psk_ke) && modes.bxzeb().balyw<cawsf>().cswhn()))
 			{
 				return this.Go(this.Next(kpxxc.uwerr));
@@ -44,7 +44,7 @@ namespace pririvia
 			byte[] identity = RandomNumberGenerator.GetBytes(TicketLength);
 			byte[] psk = ((tzply<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(nonce), (int)transcript.yzutt, transcript.dmcyi)).dtjxj();
 			uint ageAdd = System.BitConverter.ToUInt32(RandomNumberGenerator.GetBytes(4), 0);
-			Cache(this.uqytf).Add(new pnjfi(identity, psk, channel.Suite, ageAdd, TicketLifetime, System.DateTime.UtcNow));
+			Cache(this.uqytf).Add(new PskSessionTicket(identity, psk, channel.Suite, ageAdd, TicketLifetime, System.DateTime.UtcNow));
 			NewSessionTicketMessage newSessionTicket = new NewSessionTicketMessage(TicketLifetime, ageAdd, nonce, identity, TlsExtensionCollection.Rent());
 			return new rmjbh(this.Next(kpxxc.uwerr), new mziyi(newSessionTicket, keys), keys);
 		}

@@ -12,7 +12,7 @@ namespace pririvia
 {
   internal class larry
   {
-    public virtual xxazr trcjr(zzbec bigEndianReader)
+    public virtual Tls13Alert trcjr(BigEndianDataReader bigEndianReader)
     {
       if (bigEndianReader == null)
       {
@@ -24,14 +24,14 @@ namespace pririvia
       }
 
       byte value = bigEndianReader.chgzi();
-      lavsw vwzav = (lavsw)bigEndianReader.chgzi();
+      Tls13AlertDescription vwzav = (Tls13AlertDescription)bigEndianReader.chgzi();
 
-      return new xxazr((siagx)value, vwzav, wjvwa.ijvlv);
+      return new Tls13Alert((Tls13AlertLevel)value, vwzav, wjvwa.ijvlv);
     }
   }
   internal class pgucq
   {
-    public virtual void mojwk(xxazr alert, jxiyp rawPacket)
+    public virtual void mojwk(Tls13Alert alert, PacketStream rawPacket)
     {
       if (alert == null)
       {

@@ -74,7 +74,7 @@ namespace pririvia
 
 			try
 			{
-				using jxiyp writer = lcclm.frcfx.ehtzr(request);
+				using PacketStream writer = lcclm.frcfx.ehtzr(request);
 				WriteHeader(writer, length, SshAgentConstants.SSH2_AGENTC_SIGN_REQUEST);
 				writer.aiftd(keyBlob);
 				writer.pgreb(data.cdgnk, data.mszdr, data.bclaz);
@@ -83,7 +83,7 @@ namespace pririvia
 				response = SendRequest(request);
 
 				ThrowIfSendFailed(response);
-				using zzbec reader = response.Reader;
+				using BigEndianDataReader reader = response.Reader;
 				byte messageType = reader.chgzi();
 				// CheckResponseType throws on SSH_AGENT_FAILURE and on unknown types, but it also
 				// lets success and identity answers through, which is why the reply is checked
@@ -134,13 +134,13 @@ namespace pririvia
 
 			try
 			{
-				using jxiyp writer = lcclm.frcfx.ehtzr(request);
+				using PacketStream writer = lcclm.frcfx.ehtzr(request);
 				WriteHeader(writer, 1, SshAgentConstants.SSH2_AGENTC_REQUEST_IDENTITIES);
 
 				response = SendRequest(request);
 
 				ThrowIfSendFailed(response);
-				using zzbec reader = response.Reader;
+				using BigEndianDataReader reader = response.Reader;
 				byte messageType = reader.chgzi();
 				CheckResponseType(messageType);
 
@@ -200,14 +200,14 @@ namespace pririvia
 
 			try
 			{
-				using jxiyp writer = lcclm.frcfx.ehtzr(request);
+				using PacketStream writer = lcclm.frcfx.ehtzr(request);
 
 				WriteHeader(writer, length, SshAgentConstants.SSH2_AGENTC_REMOVE_ALL_IDENTITIES);
 
 				response = SendRequest(request);
 
 				ThrowIfSendFailed(response);
-				using zzbec reader = response.Reader;
+				using BigEndianDataReader reader = response.Reader;
 				byte messageType = reader.chgzi();
 				// Only CheckResponseType is applied: SSH_AGENT_FAILURE or an unknown type throws,
 				// while any of the three accepted types ends the call normally.
@@ -239,13 +239,13 @@ namespace pririvia
 			AgentResponse response = default(AgentResponse);
 			try
 			{
-				using jxiyp writer = lcclm.frcfx.ehtzr(request);
+				using PacketStream writer = lcclm.frcfx.ehtzr(request);
 
 				WriteHeader(writer, length, SshAgentConstants.SSH2_AGENTC_REMOVE_IDENTITY);
 				writer.aiftd(keyBlob);
 				response = SendRequest(request);
 				ThrowIfSendFailed(response);
-				using zzbec reader = response.Reader;
+				using BigEndianDataReader reader = response.Reader;
 				byte messageType = reader.chgzi();
 				// The same acceptance rule as RemoveAllIdentities applies.
 				CheckResponseType(messageType);
@@ -279,7 +279,7 @@ namespace pririvia
 				// SendExtension hands back bytes that start with a message type, which is read
 				// here and must be SSH_AGENT_SUCCESS.
 				tzply<byte> answer = SendExtension(SshAgentExtension.Query);
-				using zzbec reader = lcclm.cdvvz.eavur(answer);
+				using BigEndianDataReader reader = lcclm.cdvvz.eavur(answer);
 				byte messageType = reader.chgzi();
 				if (messageType != SshAgentConstants.SSH_AGENT_SUCCESS)
 				{
@@ -326,12 +326,12 @@ namespace pririvia
 			AgentResponse response = default(AgentResponse);
 			try
 			{
-				using jxiyp writer = lcclm.frcfx.ehtzr(request);
+				using PacketStream writer = lcclm.frcfx.ehtzr(request);
 				WriteHeader(writer, length, SshAgentConstants.SSH_AGENTC_EXTENSION);
 				writer.aiftd(typeBytes);
 				writer.aiftd(sshAgentExtension.Contents.dtjxj());
 				response = SendRequest(request);
-				zzbec reader = response.Reader;
+				BigEndianDataReader reader = response.Reader;
 				ThrowIfSendFailed(response);
 				byte messageType = reader.chgzi();
 				// Only the two failure codes are rejected here; any other type is passed back for
@@ -377,11 +377,11 @@ namespace pririvia
 			AgentResponse response = default(AgentResponse);
 			try
 			{
-				using jxiyp writer = lcclm.frcfx.ehtzr(request);
+				using PacketStream writer = lcclm.frcfx.ehtzr(request);
 				WriteHeader(writer, length, messageType);
 				writer.aiftd(passwordBytes);
 				response = SendRequest(request);
-				zzbec reader = response.Reader;
+				BigEndianDataReader reader = response.Reader;
 				ThrowIfSendFailed(response);
 				byte responseType = reader.chgzi();
 				CheckResponseType(responseType);
@@ -446,7 +446,7 @@ namespace pririvia
 		/// The length written counts the type byte but not the 4-byte prefix itself, which is why
 		/// callers rent length + 4.
 		/// </summary>
-		private static void WriteHeader(jxiyp writer, int length, byte messageType)
+		private static void WriteHeader(PacketStream writer, int length, byte messageType)
 		{
 			writer.hihor(length);
 			writer.zzlll(messageType);
@@ -517,7 +517,7 @@ namespace pririvia
 				while (!remaining.ejzto);
 				
 				// The reader covers only the body, so parsing starts at the message type byte.
-				zzbec reader = lcclm.cdvvz.eavur(buffer.etzdn(SshAgentConstants.LengthPrefixSize, (int)messageLength));
+				BigEndianDataReader reader = lcclm.cdvvz.eavur(buffer.etzdn(SshAgentConstants.LengthPrefixSize, (int)messageLength));
 
 				return new AgentResponse { Length = messageLength, Buffer = buffer, Reader = reader };
 			}
@@ -542,7 +542,7 @@ namespace pririvia
 		{
 			public uint Length;
 			public tzply<byte> Buffer;
-			public zzbec Reader;
+			public BigEndianDataReader Reader;
 			public Exception Error;
 		}
 	}

@@ -13,8 +13,8 @@ namespace pririvia
         private const int DefaultBacklog = 16;
 
         private System.Net.Sockets.Socket listenSocket;
-        private readonly myzzp<vyelb> listeningSource;
-        private readonly myzzp<vyelb> auxiliarySource;
+        private readonly TaskSource<VoidResult> listeningSource;
+        private readonly TaskSource<VoidResult> auxiliarySource;
         private readonly fzisp<System.Threading.Tasks.Task> pendingStartTasks;
         private readonly System.Action<System.Threading.Tasks.Task> startTaskCompletedHandler;
 
@@ -56,8 +56,8 @@ namespace pririvia
                 throw new System.ArgumentException("Unknown endpoint type.", "ep");
             }
 
-            listeningSource = new myzzp<vyelb>();
-            auxiliarySource = new myzzp<vyelb>();
+            listeningSource = new TaskSource<VoidResult>();
+            auxiliarySource = new TaskSource<VoidResult>();
             pendingStartTasks = new fzisp<System.Threading.Tasks.Task>();
             startTaskCompletedHandler = OnStartTaskCompleted;
         }
@@ -161,7 +161,7 @@ namespace pririvia
 
                         if (isFirstAccept)
                         {
-                            this.listeningSource.fsfru(vyelb.tayck);
+                            this.listeningSource.fsfru(VoidResult.tayck);
                             isFirstAccept = false;
                         }
 
@@ -552,7 +552,7 @@ namespace pririvia
 
         private int disposeState;
 
-        public abstract System.Threading.Tasks.Task<bool> dvqhw(PacketType context, jxiyp payload);
+        public abstract System.Threading.Tasks.Task<bool> dvqhw(PacketType context, PacketStream payload);
 
         public abstract PooledService gmxdl();
 

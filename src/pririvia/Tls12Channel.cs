@@ -90,26 +90,26 @@ namespace pririvia
 			}
 			catch (TlsException ex)
 			{
-				this.SendAlert(ex.Alert != null ? ex.Alert.Description : szats.HandshakeFailure);
+				this.SendAlert(ex.Alert != null ? ex.Alert.Description : TlsAlertDescription.HandshakeFailure);
 				throw;
 			}
 			catch (Exception ex) when (ex is IOException || ex is System.Net.Sockets.SocketException)
 			{
 				this.closed = true;
-				throw new TlsException(szats.HandshakeFailure, ex);
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, ex);
 			}
 		}
 
 		protected abstract void Handshake();
 
-		private void SendAlert(szats description)
+		private void SendAlert(TlsAlertDescription description)
 		{
 			if (this.closed)
 				return;
 			this.closed = true;
 			try
 			{
-				this.WriteRecord(nxyxe.Alert, new byte[] { (byte)tcpcj.Fatal, (byte)description }, 0, 2);
+				this.WriteRecord(ContentType.Alert, new byte[] { (byte)tcpcj.Fatal, (byte)description }, 0, 2);
 			}
 			catch (IOException)
 			{
@@ -136,27 +136,27 @@ namespace pririvia
 		/// Reads one record, opens it and returns its content length (the content is at offset 5); -1 when
 		/// the stream ended before a record.
 		/// </summary>
-		private int ReadRecord(out nxyxe type)
+		private int ReadRecord(out ContentType type)
 		{
 			type = 0;
 			if (!this.ReadFully(this.record, 0, 1))
 				return -1;
 			if (!this.ReadFully(this.record, 1, 4))
-				throw new TlsException(szats.DecodeError, "Truncated TLS record.");
-			type = (nxyxe)this.record[0];
+				throw new TlsException(TlsAlertDescription.DecodeError, "Truncated TLS record.");
+			type = (ContentType)this.record[0];
 			int length = (this.record[3] << 8) + this.record[4];
-			if (this.record[1] != 3 || length > MaxRecord + 2048 || type < nxyxe.ChangeCipherSpec || type > nxyxe.ApplicationData)
-				throw new TlsException(szats.DecodeError, "Invalid TLS record.");
+			if (this.record[1] != 3 || length > MaxRecord + 2048 || type < ContentType.ChangeCipherSpec || type > ContentType.ApplicationData)
+				throw new TlsException(TlsAlertDescription.DecodeError, "Invalid TLS record.");
 			if (!this.ReadFully(this.record, 5, length))
-				throw new TlsException(szats.DecodeError, "Truncated TLS record.");
+				throw new TlsException(TlsAlertDescription.DecodeError, "Truncated TLS record.");
 			if (this.readCipher != null)
 				length = this.readCipher.yvkkq(this.record, 5 + length) - 5;
 			if (length > MaxRecord)
-				throw new TlsException(szats.DecodeError, "Invalid TLS record.");
+				throw new TlsException(TlsAlertDescription.DecodeError, "Invalid TLS record.");
 			return length;
 		}
 
-		private void WriteRecord(nxyxe type, byte[] data, int offset, int count)
+		private void WriteRecord(ContentType type, byte[] data, int offset, int count)
 		{
 			while (true)
 			{
@@ -186,7 +186,7 @@ namespace pririvia
 			HandshakeStateMachine.ProcessSent(ref this.state, message, this.role);
 			byte[] data = message.ToArray();
 			this.transcript.Write(data, 0, data.Length);
-			this.WriteRecord(nxyxe.Handshake, data, 0, data.Length);
+			this.WriteRecord(ContentType.Handshake, data, 0, data.Length);
 		}
 
 		/// <summary>
@@ -195,7 +195,7 @@ namespace pririvia
 		protected void SendChangeCipherSpec()
 		{
 			HandshakeStateMachine.ProcessSent(ref this.state, ChangeCipherSpecMessage.Instance, this.role);
-			this.WriteRecord(nxyxe.ChangeCipherSpec, new byte[] { 1 }, 0, 1);
+			this.WriteRecord(ContentType.ChangeCipherSpec, new byte[] { 1 }, 0, 1);
 			this.writeCipher = this.pendingWriteCipher;
 		}
 
@@ -207,31 +207,31 @@ namespace pririvia
 		{
 			while (this.handshakeData.Length < 4 || this.handshakeData.Length < 4 + (this.handshakeData[1] << 16) + (this.handshakeData[2] << 8) + this.handshakeData[3])
 			{
-				nxyxe contentType;
+				ContentType contentType;
 				int length = this.ReadRecord(out contentType);
 				if (length < 0 || this.closed)
-					throw new TlsException(szats.HandshakeFailure, "The connection was closed by the remote end.");
+					throw new TlsException(TlsAlertDescription.HandshakeFailure, "The connection was closed by the remote end.");
 				switch (contentType)
 				{
-					case nxyxe.Handshake:
+					case ContentType.Handshake:
 						if (this.handshakeData.Length > MaxHandshake)
-							throw new TlsException(szats.DecodeError, "Handshake message too long.");
+							throw new TlsException(TlsAlertDescription.DecodeError, "Handshake message too long.");
 						byte[] joined = new byte[this.handshakeData.Length + length];
 						this.handshakeData.CopyTo(joined, 0);
 						Array.Copy(this.record, 5, joined, this.handshakeData.Length, length);
 						this.handshakeData = joined;
 						break;
-					case nxyxe.ChangeCipherSpec:
+					case ContentType.ChangeCipherSpec:
 						if (length != 1 || this.record[5] != 1 || this.handshakeData.Length != 0)
-							throw new TlsException(szats.fwcsd, "Unexpected ChangeCipherSpec.");
+							throw new TlsException(TlsAlertDescription.fwcsd, "Unexpected ChangeCipherSpec.");
 						HandshakeStateMachine.ProcessReceived(ref this.state, ChangeCipherSpecMessage.Instance, this.role);
 						this.readCipher = this.pendingReadCipher;
 						break;
-					case nxyxe.Alert:
+					case ContentType.Alert:
 						this.ReceiveAlert(length);
 						break;
 					default:
-						throw new TlsException(szats.fwcsd, "Unexpected application data.");
+						throw new TlsException(TlsAlertDescription.fwcsd, "Unexpected application data.");
 				}
 			}
 			int total = 4 + (this.handshakeData[1] << 16) + (this.handshakeData[2] << 8) + this.handshakeData[3];
@@ -273,7 +273,7 @@ namespace pririvia
 		private void ReceiveAlert(int length)
 		{
 			if (length != 2)
-				throw new TlsException(szats.DecodeError, "Invalid alert.");
+				throw new TlsException(TlsAlertDescription.DecodeError, "Invalid alert.");
 			if (this.record[6] == 0)
 			{
 				this.closed = true;
@@ -282,7 +282,7 @@ namespace pririvia
 			if (this.record[5] != (byte)tcpcj.Warning)
 			{
 				this.closed = true;
-				throw new TlsException((tcpcj)this.record[5], (szats)this.record[6], StringUtil.qkhgj("Fatal error '{0}' has been reported by the remote connection end.", (szats)this.record[6]));
+				throw new TlsException((tcpcj)this.record[5], (TlsAlertDescription)this.record[6], StringUtil.qkhgj("Fatal error '{0}' has been reported by the remote connection end.", (TlsAlertDescription)this.record[6]));
 			}
 		}
 
@@ -376,18 +376,18 @@ namespace pririvia
 			HandshakeType type;
 			byte[] data = this.Receive(out type);
 			if (type != HandshakeType.Finished)
-				throw new TlsException(szats.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+				throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
 			byte[] expected = this.ComputeVerifyData(this.role != TlsConnectionEnd.Client);
 			FinishedMessage finished = new FinishedMessage(data, 0, data.Length);
 			if (!System.Security.Cryptography.CryptographicOperations.FixedTimeEquals(expected, finished.VerifyData))
-				throw new TlsException(szats.DecryptError, "The Finished message is not valid.");
+				throw new TlsException(TlsAlertDescription.DecryptError, "The Finished message is not valid.");
 			this.Accept(finished, data);
 		}
 
 		/// <summary>
 		/// The renegotiation_info (RFC 5746) and extended_master_secret (RFC 7627) extensions both sides send.
 		/// </summary>
-		protected void WriteCommonExtensions(jxiyp writer, bool extendedMasterSecret)
+		protected void WriteCommonExtensions(PacketStream writer, bool extendedMasterSecret)
 		{
 			HelloExtensions.WriteRenegotiationInfo(writer, null, null);
 			if (extendedMasterSecret)
@@ -400,9 +400,9 @@ namespace pririvia
 		public void Send(byte[] buffer, int offset, int count)
 		{
 			if (this.closed)
-				throw new TlsException(szats.fwcsd, "The TLS connection is closed.");
+				throw new TlsException(TlsAlertDescription.fwcsd, "The TLS connection is closed.");
 			if (count > 0)
-				this.WriteRecord(nxyxe.ApplicationData, buffer, offset, count);
+				this.WriteRecord(ContentType.ApplicationData, buffer, offset, count);
 		}
 
 		/// <summary>
@@ -414,7 +414,7 @@ namespace pririvia
 			{
 				if (this.closed)
 					return 0;
-				nxyxe type;
+				ContentType type;
 				int length = this.ReadRecord(out type);
 				if (length < 0)
 				{
@@ -423,21 +423,21 @@ namespace pririvia
 				}
 				switch (type)
 				{
-					case nxyxe.ApplicationData:
+					case ContentType.ApplicationData:
 						this.applicationData = new byte[length];
 						Array.Copy(this.record, 5, this.applicationData, 0, length);
 						this.applicationOffset = 0;
 						break;
-					case nxyxe.Alert:
+					case ContentType.Alert:
 						this.ReceiveAlert(length);
 						break;
-					case nxyxe.Handshake:
+					case ContentType.Handshake:
 						// a HelloRequest asks for renegotiation, which is declined by ignoring it
 						if (length < 4 || this.record[5] != (byte)HandshakeType.HelloRequest)
-							throw new TlsException(szats.fwcsd, "Unexpected handshake message.");
+							throw new TlsException(TlsAlertDescription.fwcsd, "Unexpected handshake message.");
 						break;
 					default:
-						throw new TlsException(szats.fwcsd, "Unexpected ChangeCipherSpec.");
+						throw new TlsException(TlsAlertDescription.fwcsd, "Unexpected ChangeCipherSpec.");
 				}
 			}
 			int n = Math.Min(count, this.applicationData.Length - this.applicationOffset);
@@ -464,7 +464,7 @@ namespace pririvia
 			this.closed = true;
 			try
 			{
-				this.WriteRecord(nxyxe.Alert, new byte[] { (byte)tcpcj.Warning, 0 }, 0, 2);
+				this.WriteRecord(ContentType.Alert, new byte[] { (byte)tcpcj.Warning, 0 }, 0, 2);
 			}
 			catch (IOException)
 			{

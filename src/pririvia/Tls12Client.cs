@@ -87,16 +87,16 @@ namespace pririvia
 			TlsVersion versions = this.parameters.jaokh();
 			TlsProtocol max = (versions & TlsVersion.TLS12) != 0 ? TlsProtocol.TLS12 : (versions & TlsVersion.TLS11) != 0 ? TlsProtocol.TLS11 : TlsProtocol.TLS10;
 			if ((versions & (TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12)) == 0)
-				throw new TlsException(szats.ProtocolVersion, "No TLS version up to 1.2 is enabled.");
+				throw new TlsException(TlsAlertDescription.ProtocolVersion, "No TLS version up to 1.2 is enabled.");
 			TlsCipherSuite suites = FilterSupported(this.parameters.jtiun(), max);
 			if (suites == TlsCipherSuite.None)
-				throw new TlsException(szats.HandshakeFailure, "No usable cipher suite is enabled.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "No usable cipher suite is enabled.");
 
 			TlsSession offered = this.parameters.Session;
 			if (offered != null && (offered.IsPsk || offered.IsPlaceholder))
 				offered = null;
 			bool ems = (this.parameters.Options & TlsOptions.DisableExtendedMasterSecret) == 0;
-			jxiyp writer = new jxiyp();
+			PacketStream writer = new PacketStream();
 			HelloExtensions.WriteSupportedGroups(writer, max, this.parameters);
 			if (max >= TlsProtocol.TLS12)
 				HelloExtensions.WriteSignatureAlgorithms(writer, this.parameters, suites);
@@ -122,22 +122,22 @@ namespace pririvia
 			HandshakeType type;
 			byte[] data = this.Receive(out type);
 			if (type != HandshakeType.ServerHello)
-				throw new TlsException(szats.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+				throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
 			mzqld serverHello = new mzqld(data, 0, data.Length);
 			this.cipher = hello.seoif(serverHello, versions);
 			this.protocol = this.cipher.Protocol;
 			if ((FilterSupported(suites, this.protocol) & TlsCipher.yhffz(this.cipher.SuiteId)) == 0)
-				throw new TlsException(szats.HandshakeFailure, "Unexpected cipher suite.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Unexpected cipher suite.");
 			if ((this.parameters.Version & TlsVersion.TLS13) != 0 && serverHello.IsDowngradeMarked)
-				throw new TlsException(szats.IllegalParameter, "The server signals a downgrade from TLS 1.3.");
+				throw new TlsException(TlsAlertDescription.IllegalParameter, "The server signals a downgrade from TLS 1.3.");
 			this.serverRandom = serverHello.rpouo;
 			tzply<byte> renegotiation = serverHello.ntqbb(kbdjy.ikdwa, false);
 			if (!renegotiation.ejzto && (renegotiation.igxxi != 1 || renegotiation[0] != 0))
-				throw new TlsException(szats.HandshakeFailure, "Invalid renegotiation_info extension.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Invalid renegotiation_info extension.");
 			this.extendedMasterSecret = ems && serverHello.ntqbb(kbdjy.defdb, true).igxxi == 2;
 			tzply<byte> alpn = serverHello.ntqbb(kbdjy.hprtz, true);
 			if (!alpn.ejzto)
-				this.applicationProtocol = TlsExtension.Create(ulljb.ttuvh, alpn, HandshakeType.ServerHello).balyw<ApplicationLayerProtocolNegotiationExtension>().SelectedProtocol;
+				this.applicationProtocol = TlsExtension.Create(ExtensionType.ttuvh, alpn, HandshakeType.ServerHello).balyw<ApplicationLayerProtocolNegotiationExtension>().SelectedProtocol;
 			bool resumed = offered != null && offered.SessionId != null && offered.SessionId.Length > 0 && ahynv.hjjqi(offered.SessionId, serverHello.vltjx) && ahynv.hjjqi(hello.vltjx, serverHello.vltjx);
 			serverHello.urggb = resumed;
 			this.Accept(serverHello, data);
@@ -145,7 +145,7 @@ namespace pririvia
 			if (resumed)
 			{
 				if (offered.HasExtendedMasterSecret != this.extendedMasterSecret)
-					throw new TlsException(szats.HandshakeFailure, "The resumed session differs in extended_master_secret.");
+					throw new TlsException(TlsAlertDescription.HandshakeFailure, "The resumed session differs in extended_master_secret.");
 				this.masterSecret = (byte[])offered.MasterSecret.Clone();
 				this.remoteChain = offered.RemoteCertificateChain;
 				this.session = offered;
@@ -187,16 +187,16 @@ namespace pririvia
 						message = new bovos(data, 0, data.Length);
 						break;
 					default:
-						throw new TlsException(szats.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+						throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
 				}
 				this.Accept(message, data);
 			}
 			if (this.remoteChain == null || this.remoteChain.LeafCertificate == null)
-				throw new TlsException(szats.HandshakeFailure, "The server sent no certificate.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "The server sent no certificate.");
 			this.ValidateServerCertificate();
 			Certificate leaf = this.remoteChain.LeafCertificate;
 			if (TlsSignature.IsEcdsa(leaf) != (this.cipher.KeyExchange == TlsKeyExchangeAlgorithm.ECDHE_ECDSA))
-				throw new TlsException(szats.UnsupportedCertificate, "The server certificate does not suit the cipher suite.");
+				throw new TlsException(TlsAlertDescription.UnsupportedCertificate, "The server certificate does not suit the cipher suite.");
 
 			byte[] premasterSecret;
 			byte[] exchangeKeys;
@@ -208,19 +208,19 @@ namespace pririvia
 				using (RSA rsa = leaf.llbkt().GetRSAPublicKey())
 				{
 					if (rsa == null)
-						throw new TlsException(szats.UnsupportedCertificate, "The server certificate has no RSA key.");
+						throw new TlsException(TlsAlertDescription.UnsupportedCertificate, "The server certificate has no RSA key.");
 					exchangeKeys = rsa.Encrypt(premasterSecret, RSAEncryptionPadding.Pkcs1);
 				}
 			}
 			else
 			{
 				if (keyExchange == null)
-					throw new TlsException(szats.fwcsd, "The server sent no ServerKeyExchange.");
+					throw new TlsException(TlsAlertDescription.fwcsd, "The server sent no ServerKeyExchange.");
 				TlsSignature.Verify(leaf, keyExchange.SignatureScheme, ahynv.dhset(ahynv.dhset(this.clientRandom, this.serverRandom), keyExchange.Parameters), keyExchange.Signature);
 				if (IsEcdhe(this.cipher))
 				{
 					if (!EcdheKeyShare.IsSupported(keyExchange.Curve) || !hello.kzedx(keyExchange.Curve))
-						throw new TlsException(szats.IllegalParameter, "The server chose a curve that was not offered.");
+						throw new TlsException(TlsAlertDescription.IllegalParameter, "The server chose a curve that was not offered.");
 					using (EcdheKeyShare share = new EcdheKeyShare(keyExchange.Curve))
 					{
 						exchangeKeys = share.PublicKey;
@@ -231,10 +231,10 @@ namespace pririvia
 				{
 					BigInteger p = new BigInteger(keyExchange.Prime, true, true);
 					if (p.GetBitLength() < this.parameters.MinimumDiffieHellmanKeySize)
-						throw new TlsException(szats.InsufficientSecurity, "The server's Diffie-Hellman group is too small.");
+						throw new TlsException(TlsAlertDescription.InsufficientSecurity, "The server's Diffie-Hellman group is too small.");
 					BigInteger y = new BigInteger(keyExchange.PublicKey, true, true);
 					if (y <= 1 || y >= p - 1)
-						throw new TlsException(szats.IllegalParameter, "Invalid Diffie-Hellman public key.");
+						throw new TlsException(TlsAlertDescription.IllegalParameter, "Invalid Diffie-Hellman public key.");
 					BigInteger x = new BigInteger(CryptoHelper.GetRandomBytes(keyExchange.Prime.Length), true, true) % (p - 2) + 1;
 					exchangeKeys = BigInteger.ModPow(new BigInteger(keyExchange.Generator, true, true), x, p).ToByteArray(true, true);
 					premasterSecret = BigInteger.ModPow(y, x, p).ToByteArray(true, true);
@@ -272,7 +272,7 @@ namespace pririvia
 				return;
 			TlsCertificateAcceptance acceptance = verifier.Verify(this.socket, this.parameters.CommonName, this.remoteChain);
 			if (acceptance != TlsCertificateAcceptance.Accept)
-				throw new TlsException(szats.BadCertificate, StringUtil.qkhgj("Server certificate was rejected by the verifier because of {0}.", acceptance));
+				throw new TlsException(TlsAlertDescription.BadCertificate, StringUtil.qkhgj("Server certificate was rejected by the verifier because of {0}.", acceptance));
 		}
 	}
 }

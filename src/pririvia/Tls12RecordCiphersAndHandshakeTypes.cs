@@ -1,4 +1,4 @@
-using ysoir = pririvia.nxyxe;
+using ysoir = pririvia.ContentType;
 /*
  * Record ciphers turn one record held in a byte array into its protected form and back, in place,
  * and return the new total length including the 5-byte header. Each cipher keeps its own sequence
@@ -95,7 +95,7 @@ namespace pririvia
 			}
 			catch (Exception inner)
 			{
-					throw new TlsException(szats.DecryptionFailed, inner);
+					throw new TlsException(TlsAlertDescription.DecryptionFailed, inner);
 			}
 		}
 
@@ -210,7 +210,7 @@ namespace pririvia
 			}
 			catch (Exception inner)
 			{
-				throw new TlsException(szats.DecryptionFailed, inner);
+				throw new TlsException(TlsAlertDescription.DecryptionFailed, inner);
 			}
 		}
 

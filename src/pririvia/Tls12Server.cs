@@ -45,8 +45,8 @@ namespace pririvia
 			while (message.Length < 4 || message.Length < 4 + ((message.GetBuffer()[1] << 16) + (message.GetBuffer()[2] << 8) + message.GetBuffer()[3]))
 			{
 				stream.ReadExact(header, 0, 5);
-				if (header[0] != (byte)nxyxe.Handshake || header[1] != 3 || message.Length > 262144)
-					throw new TlsException(szats.fwcsd, "The client did not start with a ClientHello.");
+				if (header[0] != (byte)ContentType.Handshake || header[1] != 3 || message.Length > 262144)
+					throw new TlsException(TlsAlertDescription.fwcsd, "The client did not start with a ClientHello.");
 				byte[] body = new byte[(header[3] << 8) + header[4]];
 				stream.ReadExact(body, 0, body.Length);
 				records.Write(header, 0, 5);
@@ -55,7 +55,7 @@ namespace pririvia
 			}
 			byte[] data = message.ToArray();
 			if (data[0] != (byte)HandshakeType.ClientHello)
-				throw new TlsException(szats.fwcsd, "The client did not start with a ClientHello.");
+				throw new TlsException(TlsAlertDescription.fwcsd, "The client did not start with a ClientHello.");
 			byte[] hello = new byte[4 + (data[1] << 16) + (data[2] << 8) + data[3]];
 			Array.Copy(data, hello, hello.Length);
 			return hello;
@@ -86,12 +86,12 @@ namespace pririvia
 			HandshakeType type = HandshakeType.ClientHello;
 			byte[] data = this.receivedHello ?? this.Receive(out type);
 			if (type != HandshakeType.ClientHello)
-				throw new TlsException(szats.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+				throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
 			tdjop hello = new tdjop(data, 0, data.Length);
 			this.Accept(hello, data);
 			this.protocol = hello.xwgxf(this.parameters.jaokh() & ~TlsVersion.TLS13);
 			if (this.protocol < TlsProtocol.TLS10)
-				throw new TlsException(szats.ProtocolVersion, "SSL 3.0 is not supported.");
+				throw new TlsException(TlsAlertDescription.ProtocolVersion, "SSL 3.0 is not supported.");
 			this.clientRandom = hello.rpouo;
 
 			kdwpx info = new kdwpx(hello.heekh(), hello.wxzba(), this.parameters.uigsw, false);
@@ -103,7 +103,7 @@ namespace pririvia
 					chain = candidate;
 			}
 			if (chain == null || chain.LeafCertificate == null || !chain.LeafCertificate.HasPrivateKey())
-				throw new TlsException(szats.HandshakeFailure, "The server has no certificate with a private key.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "The server has no certificate with a private key.");
 			Certificate leaf = chain.LeafCertificate;
 			bool ecdsa = TlsSignature.IsEcdsa(leaf);
 			bjitn curve = hello.mxgsi(this.parameters, this.protocol);
@@ -124,11 +124,11 @@ namespace pririvia
 				}
 			}
 			if (this.cipher == TlsCipher.None)
-				throw new TlsException(szats.HandshakeFailure, "The client offers no cipher suite the server can use.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "The client offers no cipher suite the server can use.");
 
 			byte[] renegotiation = hello.bxvwr();
 			if (renegotiation != null && (renegotiation.Length != 1 || renegotiation[0] != 0))
-				throw new TlsException(szats.HandshakeFailure, "Invalid renegotiation_info extension.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Invalid renegotiation_info extension.");
 			this.extendedMasterSecret = hello.dctmk() && (this.parameters.Options & TlsOptions.DisableExtendedMasterSecret) == 0;
 			string[] protocols = this.parameters.GetApplicationLayerProtocols();
 			this.applicationProtocol = info.fhqpo;
@@ -153,7 +153,7 @@ namespace pririvia
 			if (resumed != null)
 				this.cipher = TlsCipher.rfkaq(resumed.CipherSuite, (int)this.protocol);
 
-			jxiyp writer = new jxiyp();
+			PacketStream writer = new PacketStream();
 			if (renegotiation != null)
 				HelloExtensions.WriteRenegotiationInfo(writer, null, null);
 			if (this.extendedMasterSecret)
@@ -188,7 +188,7 @@ namespace pririvia
 			{
 				if (this.cipher.KeyExchange != TlsKeyExchangeAlgorithm.RSA)
 				{
-					jxiyp keyParameters = new jxiyp();
+					PacketStream keyParameters = new PacketStream();
 					if (ecdhe)
 					{
 						share = new EcdheKeyShare(curve);
@@ -225,18 +225,18 @@ namespace pririvia
 				{
 					data = this.Receive(out type);
 					if (type != HandshakeType.Certificate)
-						throw new TlsException(szats.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+						throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
 					izeuw certificate = new izeuw(data, 0, data.Length);
 					this.remoteChain = certificate.ihlwi();
 					this.Accept(certificate, data);
 					ICertificateVerifier verifier = this.parameters.CertificateVerifier;
 					TlsCertificateAcceptance acceptance = verifier == null ? TlsCertificateAcceptance.Accept : verifier.Verify(this.socket, null, this.remoteChain);
 					if (acceptance != TlsCertificateAcceptance.Accept)
-						throw new TlsException(this.remoteChain == null ? szats.HandshakeFailure : szats.BadCertificate, StringUtil.qkhgj("Client certificate was rejected by the verifier because of {0}.", acceptance));
+						throw new TlsException(this.remoteChain == null ? TlsAlertDescription.HandshakeFailure : TlsAlertDescription.BadCertificate, StringUtil.qkhgj("Client certificate was rejected by the verifier because of {0}.", acceptance));
 				}
 				data = this.Receive(out type);
 				if (type != HandshakeType.ClientKeyExchange)
-					throw new TlsException(szats.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+					throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
 				ClientKeyExchangeMessage keyExchange = new ClientKeyExchangeMessage(data, 0, data.Length, ecdhe);
 				this.Accept(keyExchange, data);
 				byte[] premasterSecret;
@@ -249,7 +249,7 @@ namespace pririvia
 					BigInteger p = new BigInteger(group.P, true, true);
 					BigInteger y = new BigInteger(keyExchange.ExchangeKeys, true, true);
 					if (y <= 1 || y >= p - 1)
-						throw new TlsException(szats.IllegalParameter, "Invalid Diffie-Hellman public key.");
+						throw new TlsException(TlsAlertDescription.IllegalParameter, "Invalid Diffie-Hellman public key.");
 					premasterSecret = BigInteger.ModPow(y, secret, p).ToByteArray(true, true);
 				}
 				this.DeriveMasterSecret(premasterSecret);
@@ -265,7 +265,7 @@ namespace pririvia
 				byte[] signed = this.TranscriptBytes();
 				data = this.Receive(out type);
 				if (type != HandshakeType.CertificateVerify)
-					throw new TlsException(szats.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+					throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
 				CertificateVerifyMessage verify = new CertificateVerifyMessage(data, 0, data.Length, this.protocol);
 				TlsSignature.Verify(this.remoteChain.LeafCertificate, verify.SignatureScheme, signed, verify.Signature);
 				this.Accept(verify, data);

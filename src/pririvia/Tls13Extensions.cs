@@ -17,7 +17,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private ushort extensionLength;
         private int listLength;
 
-        public cawsf(OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> keModes, nkpvi side) : base((ulljb)(ushort)45, side)
+        public cawsf(OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> keModes, nkpvi side) : base((ExtensionType)(ushort)45, side)
         {
             if (keModes.lhfrp)
             {
@@ -26,7 +26,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             modes = keModes;
         }
 
-        public cawsf(tzply<byte> data, nkpvi side) : base((ulljb)(ushort)45, data, side)
+        public cawsf(tzply<byte> data, nkpvi side) : base((ExtensionType)(ushort)45, data, side)
         {
             Parse();
         }
@@ -68,7 +68,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void Parse()
         {
-            using (zzbec reader = lcclm.cdvvz.eavur(Data))
+            using (BigEndianDataReader reader = lcclm.cdvvz.eavur(Data))
             {
                 if (reader.nuioy() < 1)
                 {
@@ -84,9 +84,9 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         }
 
         [ommug]
-        private static System.Func<zzbec, Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> modeReader = new System.Func<zzbec, Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(ReadMode);
+        private static System.Func<BigEndianDataReader, Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> modeReader = new System.Func<BigEndianDataReader, Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(ReadMode);
 
-        private static Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode ReadMode(zzbec reader)
+        private static Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode ReadMode(BigEndianDataReader reader)
         {
             Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode pskKeyExchangeMode = (Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode)reader.chgzi();
             if (!mqvco.IsPskKeyExchangeMode(pskKeyExchangeMode))
@@ -122,7 +122,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return extensionLength;
         }
 
-        protected override void EncodeContent(jxiyp writer)
+        protected override void EncodeContent(PacketStream writer)
         {
             writer.ykihl(extensionLength);
             writer.zzlll((byte)listLength);
@@ -250,16 +250,16 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         public const int wnrli = 65534;
 
         [ommug]
-        private tzply<bqhyc> algorithms;
+        private tzply<TlsSignatureSchemeID> algorithms;
         private ushort listLength;
         private ushort extensionLength;
 
-        public jtygs(ulljb extensionType, tzply<bqhyc> supportedSignatureAlgorithms, nkpvi side) : base(extensionType, side)
+        public jtygs(ExtensionType extensionType, tzply<TlsSignatureSchemeID> supportedSignatureAlgorithms, nkpvi side) : base(extensionType, side)
         {
             switch (extensionType)
             {
-            case ulljb.nvxap:
-            case ulljb.dwhji:
+            case ExtensionType.nvxap:
+            case ExtensionType.dwhji:
             {
                 if (supportedSignatureAlgorithms.ejzto)
                 {
@@ -273,13 +273,13 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
         }
 
-        public jtygs(ulljb extensionType, tzply<byte> data, nkpvi side) : base(extensionType, data, side)
+        public jtygs(ExtensionType extensionType, tzply<byte> data, nkpvi side) : base(extensionType, data, side)
         {
             switch (extensionType)
             {
 
-            case ulljb.nvxap:
-            case ulljb.dwhji:
+            case ExtensionType.nvxap:
+            case ExtensionType.dwhji:
             {
                 Parse();
                 break;
@@ -289,7 +289,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
         }
 
-        public tzply<bqhyc> ybgyw
+        public tzply<TlsSignatureSchemeID> ybgyw
         {
             get
             {
@@ -299,7 +299,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void Parse()
         {
-            using (zzbec reader = lcclm.cdvvz.eavur(Data))
+            using (BigEndianDataReader reader = lcclm.cdvvz.eavur(Data))
             {
                 if (reader.nuioy() < 2)
                 {
@@ -315,7 +315,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                     ThrowInvalidData(null, null);
                 }
                 int count = (int)(num / 2);
-                algorithms = (tzply<bqhyc>)gmdog.ykied<bqhyc>(reader, algorithmReader, count);
+                algorithms = (tzply<TlsSignatureSchemeID>)gmdog.ykied<TlsSignatureSchemeID>(reader, algorithmReader, count);
                 if (!gmdog.wsobb(reader))
                 {
                     ThrowInvalidData(null, null);
@@ -349,16 +349,16 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return extensionLength;
         }
 
-        protected override void EncodeContent(jxiyp writer)
+        protected override void EncodeContent(PacketStream writer)
         {
             writer.ykihl(extensionLength);
             writer.ykihl(listLength);
-            tzply<bqhyc>.krvfz enumerator = ybgyw.fyqxn();
+            tzply<TlsSignatureSchemeID>.krvfz enumerator = ybgyw.fyqxn();
             try
             {
                 while (enumerator.MoveNext())
                 {
-                    bqhyc algorithm = enumerator.Current;
+                    TlsSignatureSchemeID algorithm = enumerator.Current;
                     writer.ykihl((ushort)algorithm);
                 }
             }
@@ -372,13 +372,13 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return (value & 1) != 0;
         }
 
-        private static bqhyc ReadAlgorithm(zzbec reader)
+        private static TlsSignatureSchemeID ReadAlgorithm(BigEndianDataReader reader)
         {
-            return (bqhyc)reader.nuioy();
+            return (TlsSignatureSchemeID)reader.nuioy();
         }
 
         [ommug]
-        private static System.Func<zzbec, bqhyc> algorithmReader = new System.Func<zzbec, bqhyc>(ReadAlgorithm);
+        private static System.Func<BigEndianDataReader, TlsSignatureSchemeID> algorithmReader = new System.Func<BigEndianDataReader, TlsSignatureSchemeID>(ReadAlgorithm);
     }
 
     internal class yxgxg : rwkzy, System.IEquatable<yxgxg>
@@ -403,7 +403,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private const string InvalidNameLengthMessage = "SniExtension - invalid name length.";
 
-        public yxgxg(OneOrMany<rooav> names, nkpvi side) : base((ulljb)(ushort)0, side)
+        public yxgxg(OneOrMany<rooav> names, nkpvi side) : base((ExtensionType)(ushort)0, side)
         {
 #pragma warning disable 168
             using (OneOrMany<rooav>.ygooa enumerator = names.fbfeh())
@@ -421,7 +421,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             serverNames = names;
         }
 
-        public yxgxg(tzply<byte> data, nkpvi side) : base((ulljb)(ushort)0, data, side)
+        public yxgxg(tzply<byte> data, nkpvi side) : base((ExtensionType)(ushort)0, data, side)
         {
             Parse();
         }
@@ -453,7 +453,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void Parse()
         {
-            using (zzbec reader = lcclm.cdvvz.eavur(Data))
+            using (BigEndianDataReader reader = lcclm.cdvvz.eavur(Data))
             {
                 ushort num;
                 if ((num = reader.nuioy()) == 0)
@@ -508,7 +508,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return extensionLength;
         }
 
-        protected override void EncodeContent(jxiyp writer)
+        protected override void EncodeContent(PacketStream writer)
         {
             writer.ykihl(extensionLength);
             if (extensionLength == 0)
@@ -529,7 +529,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         }
 
 
-        private static rooav ReadServerName(zzbec reader)
+        private static rooav ReadServerName(BigEndianDataReader reader)
         {
             mewcz nameType = (mewcz)reader.chgzi();
             if (!mqvco.IsServerNameType(nameType))
@@ -545,7 +545,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         }
 
         [ommug]
-        private static System.Func<zzbec, rooav> serverNameReader = new System.Func<zzbec, rooav>(ReadServerName);
+        private static System.Func<BigEndianDataReader, rooav> serverNameReader = new System.Func<BigEndianDataReader, rooav>(ReadServerName);
     }
 
     internal class xwuwx : rwkzy, System.IEquatable<xwuwx>
@@ -558,7 +558,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private ushort extensionLength;
         private int listLength;
 
-        public xwuwx(OneOrMany<sfjwy> supportedVersions, nkpvi side) : base((ulljb)(ushort)43, side)
+        public xwuwx(OneOrMany<sfjwy> supportedVersions, nkpvi side) : base((ExtensionType)(ushort)43, side)
         {
             if (supportedVersions.lhfrp)
             {
@@ -567,7 +567,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             versions = supportedVersions;
         }
 
-        public xwuwx(tzply<byte> data, nkpvi side) : base((ulljb)(ushort)43, data, side)
+        public xwuwx(tzply<byte> data, nkpvi side) : base((ExtensionType)(ushort)43, data, side)
         {
             Parse();
         }
@@ -660,7 +660,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return extensionLength;
         }
 
-        protected override void EncodeContent(jxiyp writer)
+        protected override void EncodeContent(PacketStream writer)
         {
             if (qmlsx)
             {
@@ -696,7 +696,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void ParseVersionList()
         {
-            using (zzbec reader = lcclm.cdvvz.eavur(Data))
+            using (BigEndianDataReader reader = lcclm.cdvvz.eavur(Data))
             {
                 short num;
                 if ((num = reader.mezlg()) < 2 || num > MaxLength)
@@ -717,7 +717,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
         }
 
-        private static sfjwy ReadVersion(zzbec reader)
+        private static sfjwy ReadVersion(BigEndianDataReader reader)
         {
             return (sfjwy)reader.nuioy();
         }
@@ -729,7 +729,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void ParseSelectedVersion()
         {
-            using (zzbec reader = lcclm.cdvvz.eavur(Data))
+            using (BigEndianDataReader reader = lcclm.cdvvz.eavur(Data))
             {
                 short num;
                 if ((num = reader.mezlg()) < 2 || num > MaxLength)
@@ -741,7 +741,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         }
 
         [ommug]
-        private static System.Func<zzbec, sfjwy> versionReader = new System.Func<zzbec, sfjwy>(ReadVersion);
+        private static System.Func<BigEndianDataReader, sfjwy> versionReader = new System.Func<BigEndianDataReader, sfjwy>(ReadVersion);
     }
 
     internal struct iukck : System.IEquatable<iukck>
@@ -832,11 +832,11 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 {
         private const string UnknownExtensionMessage = "Could not process unknown extension {0}.";
 
-        public gaqiz(ulljb extensionType, tzply<byte> data, nkpvi side) : base(extensionType, data, side)
+        public gaqiz(ExtensionType extensionType, tzply<byte> data, nkpvi side) : base(extensionType, data, side)
         {
         }
 
-        protected override void EncodeContent(jxiyp writer)
+        protected override void EncodeContent(PacketStream writer)
         {
             throw new NotImplementedException(StringUtil.qkhgj("Could not process unknown extension {0}.", (object)ExtensionType));
         }

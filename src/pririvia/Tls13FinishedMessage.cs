@@ -37,9 +37,9 @@ namespace pririvia
 			return MessageId;
 		}
 
-		public override snefs<vyelb> ipiqy()
+		public override snefs<VoidResult> ipiqy()
 		{
-			return vyelb.tayck;
+			return VoidResult.tayck;
 		}
 
 		protected override int wfrlc()
@@ -64,7 +64,7 @@ namespace pririvia
 
 		private sealed class Writer : rzeio<Tls13FinishedMessage>
 		{
-			protected override void pqyon(jxiyp stream, Tls13FinishedMessage value)
+			protected override void pqyon(PacketStream stream, Tls13FinishedMessage value)
 			{
 				ayice.pggai(stream, value.verifyData);
 			}

@@ -7,7 +7,7 @@ namespace pririvia
 {
 	internal class qwglw : rzeio<ggiib>
 	{
-		protected override void pqyon(jxiyp writer, ggiib value)
+		protected override void pqyon(PacketStream writer, ggiib value)
 		{
 			writer.zzlll((byte)value.iyahv.igxxi);
 			ayice.pggai(writer, value.iyahv);
@@ -18,7 +18,7 @@ namespace pririvia
 
 	internal class nyagi : rzeio<hvhzr>
 	{
-		protected override void pqyon(jxiyp writer, hvhzr value)
+		protected override void pqyon(PacketStream writer, hvhzr value)
 		{
 			writer.zzlll((byte)value.usmuj.igxxi);
 			ayice.pggai(writer, value.usmuj);
@@ -47,7 +47,7 @@ namespace pririvia
 	
 	internal class qqeel : rzeio<qiibd>
 	{
-		protected override void pqyon(jxiyp writer, qiibd value)
+		protected override void pqyon(PacketStream writer, qiibd value)
 		{
 			writer.ykihl((ushort)value.jlnjp);
 			writer.ykihl((ushort)value.ptjze.igxxi);
@@ -60,7 +60,7 @@ namespace pririvia
 	/// </summary>
 	internal class xssfv : rzeio<bnhng>
 	{
-		protected override void pqyon(jxiyp writer, bnhng value)
+		protected override void pqyon(PacketStream writer, bnhng value)
 		{
 			writer.ykihl((ushort)value.palwr);
 
@@ -146,7 +146,7 @@ namespace pririvia
 
 	internal class ojlbm : rzeio<kybxk>
 	{
-		protected override void pqyon(jxiyp writer, kybxk value)
+		protected override void pqyon(PacketStream writer, kybxk value)
 		{
 			xgsnu(writer, value);
 		}
@@ -157,7 +157,7 @@ namespace pririvia
 	/// </summary>
 	internal class xvnlh : rzeio<cwezp>
 	{
-		protected override void pqyon(jxiyp writer, cwezp value)
+		protected override void pqyon(PacketStream writer, cwezp value)
 		{
 		}
 	}

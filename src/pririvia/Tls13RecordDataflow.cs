@@ -102,7 +102,7 @@ namespace pririvia
 				remaining -= count;
 				if (count == 0)
 				{
-					var closedError = new tydyl(SafeAccessorFactory.bbten<xxazr>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
+					var closedError = new DataflowFailure(SafeAccessorFactory.bbten<Tls13Alert>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
 					return mywqf.ynlfr(default(klrzh), aadvv.rsrod<tzply<byte>>(closedError));
 				}
 				segment = segment.jlatj(count);
@@ -150,7 +150,7 @@ namespace pririvia
 				remaining -= count;
 				if (count == 0)
 				{
-					var closedError = new tydyl(SafeAccessorFactory.bbten<xxazr>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
+					var closedError = new DataflowFailure(SafeAccessorFactory.bbten<Tls13Alert>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
 					return mywqf.ynlfr(default(klrzh), aadvv.rsrod<tzply<byte>>(closedError));
 				}
 				segment = segment.jlatj(count);
@@ -183,7 +183,7 @@ namespace pririvia
 
 		private static flzud<tzply<byte>> CreateUnsupportedVersionError(tzply<byte> bytes)
 		{
-			var result = tydyl.dnghv("Client is trying to use a version of TLS/SSL protocol that is not supported by the server.", lavsw.krnfa, null);
+			var result = DataflowFailure.dnghv("Client is trying to use a version of TLS/SSL protocol that is not supported by the server.", Tls13AlertDescription.krnfa, null);
 
             result.nriii.allxi(delegate(Exception exception)
             {
@@ -226,7 +226,7 @@ namespace pririvia
             #endregion
         }
 
-        public static Func<tzply<byte>, kcspd, prhbq, crlac<kcspd, flzud<dvapn>>> rvccj(fxgul deserializer, Logger log)
+        public static Func<tzply<byte>, kcspd, prhbq, crlac<kcspd, flzud<DeserializeRecordResult>>> rvccj(fxgul deserializer, Logger log)
 		{
 			if (deserializer == null)
 			{
@@ -245,7 +245,7 @@ namespace pririvia
 				}
                 var channelInputState = cancellationToken.tmvfy as ftqrp;
 			    
-                flzud<dvapn> result;
+                flzud<DeserializeRecordResult> result;
 
 				if ((result = deserializer.lkepp(recordBytes, snefs<njqrw>.mxgcc, channelInputState.ujmxr, channelInputState.xbyqd)).uuzwo && channelInputState.frvxm)
 				{
@@ -269,11 +269,11 @@ namespace pririvia
 					}
 				}
 
-				return mywqf.ynlfr<flzud<dvapn>, kcspd>(resultValue, result);
+				return mywqf.ynlfr<flzud<DeserializeRecordResult>, kcspd>(resultValue, result);
 			};
 		}
 
-		private static void LogReceivedRecord(Logger log, dvapn message)
+		private static void LogReceivedRecord(Logger log, DeserializeRecordResult message)
 		{
 			iegiq.gaqur(log, LogLevel.Verbose, "TLS", StringUtil.qkhgj("Received TLS packet ({0}):", mqvco.ToString(message.ajzmt)), message.uizqx);
 		}
@@ -331,16 +331,16 @@ namespace pririvia
 
 			iegiq.gaqur(log, LogLevel.Verbose, "TLS", StringUtil.qkhgj("Sending TLS packet ({0}):", mqvco.ToString(sendDataRequest.symfh)), sendDataRequest.vopyh);
 
-			if (sendDataRequest.symfh == nxyxe.xgrru)
+			if (sendDataRequest.symfh == ContentType.xgrru)
 			{
-				var message = sendDataRequest.obdou.oqxwy(null) as xxazr;
+				var message = sendDataRequest.obdou.oqxwy(null) as Tls13Alert;
 
 				if (message != null)
 				{
 					log.ravyb(LogLevel.Verbose, "TLS", "Sending {0}.", message);
 				}
 			}
-			else if (sendDataRequest.symfh == nxyxe.lcxqf)
+			else if (sendDataRequest.symfh == ContentType.lcxqf)
 			{
 				var message = sendDataRequest.obdou.oqxwy(null) as mziyi;
 
@@ -360,14 +360,14 @@ namespace pririvia
 
 		public const string uxllp = "Application data record is not allowed." +
 									"Reason: Handshake is not completed or/and application data are not protected.";
-		private static readonly Func<dvapn, Func<Task>, flzud<dvapn>> applicationDataValidator = ValidateApplicationData;
+		private static readonly Func<DeserializeRecordResult, Func<Task>, flzud<DeserializeRecordResult>> applicationDataValidator = ValidateApplicationData;
 
-		private static readonly Func<dvapn, Func<Task>, flzud<dvapn>> changeCipherSpecValidator = ValidateChangeCipherSpec;
+		private static readonly Func<DeserializeRecordResult, Func<Task>, flzud<DeserializeRecordResult>> changeCipherSpecValidator = ValidateChangeCipherSpec;
 
-		private static readonly Func<dvapn, dvapn, flzud<dvapn>> interleavingValidator = ValidateNotInterleaved;
+		private static readonly Func<DeserializeRecordResult, DeserializeRecordResult, flzud<DeserializeRecordResult>> interleavingValidator = ValidateNotInterleaved;
 
 
-		public static Func<flzud<dvapn>, dvapn, prhbq, crlac<dvapn, flzud<dvapn>>> mdxhp(Func<Task> handshakeTaskFunc)
+		public static Func<flzud<DeserializeRecordResult>, DeserializeRecordResult, prhbq, crlac<DeserializeRecordResult, flzud<DeserializeRecordResult>>> mdxhp(Func<Task> handshakeTaskFunc)
 		{
 			if (handshakeTaskFunc == null)
 			{
@@ -393,48 +393,48 @@ namespace pririvia
 			};
 		}
 
-		private static flzud<dvapn> ValidateChangeCipherSpec(dvapn info, Func<Task> handshakeTaskFunc)
+		private static flzud<DeserializeRecordResult> ValidateChangeCipherSpec(DeserializeRecordResult info, Func<Task> handshakeTaskFunc)
 		{
 			var handshakeTask = handshakeTaskFunc();
 
-			if (info.ajzmt == nxyxe.hauqx)
+			if (info.ajzmt == ContentType.hauqx)
 			{
 				if (info.yoeks.Value || handshakeTask.IsCompleted)
 				{
-					return tydyl
+					return DataflowFailure
 						.dmlcd("RecordValidatorNode/changeCipherSpecDataAllowed - ChangeCipherSpec record is not allowed.");
 				}
 			}
 
 			return info;
 		}
-		public static bool gofkl(flzud<dvapn> serverFuture, prhbq cancellationToken)
+		public static bool gofkl(flzud<DeserializeRecordResult> serverFuture, prhbq cancellationToken)
 		{
 			return serverFuture.homst(error => true, rec => rec.gindu == jhimg.bbsac);
 		}
 
-		private static flzud<dvapn> ValidateNotInterleaved(dvapn info, dvapn lastProcessed)
+		private static flzud<DeserializeRecordResult> ValidateNotInterleaved(DeserializeRecordResult info, DeserializeRecordResult lastProcessed)
 		{
 			if (lastProcessed != null
 				&& lastProcessed.ixsgk
-				&& info.ajzmt != nxyxe.lcxqf)
+				&& info.ajzmt != ContentType.lcxqf)
 			{
-				return tydyl
+				return DataflowFailure
 					.dmlcd("RecordValidatorNode/isNotHandshakeRecordInterleavedWithOtherProtocolRecord - Handshake messages must not be interleaved with other record types.");
 			}
 
 			return info;
 		}
 
-		private static flzud<dvapn> ValidateApplicationData(dvapn info, Func<Task> handshakeTaskFunc)
+		private static flzud<DeserializeRecordResult> ValidateApplicationData(DeserializeRecordResult info, Func<Task> handshakeTaskFunc)
 		{
 			var handshakeTask = handshakeTaskFunc();
 
-			if (info.ajzmt == nxyxe.tnmgc)
+			if (info.ajzmt == ContentType.tnmgc)
 			{
 				if (!handshakeTask.IsCompleted || !info.yoeks.Value)
 				{
-					return tydyl
+					return DataflowFailure
 						.dmlcd(
 							"RecordValidatorNode/propagationOfTheAppDataAllowed  - Application data record is not allowed." +
 							"Reason: Handshake is not completed or/and application data are not protected.");
@@ -455,7 +455,7 @@ namespace pririvia
 			}
 
 			var hrm = sendDataRequest.zmyas.uhutk
-					&& channelSettings.qwqay == kzcfd.txvgr
+					&& channelSettings.qwqay == ConnectionEnd.txvgr
 				? sfjwy.rsczs
 				: sfjwy.ksvou;
 			return hrm;

@@ -13,9 +13,9 @@ namespace pririvia
 		/// </summary>
 		public static readonly Tls13TicketCache Shared = new Tls13TicketCache();
 
-		private readonly Dictionary<string, pnjfi> tickets = new Dictionary<string, pnjfi>();
+		private readonly Dictionary<string, PskSessionTicket> tickets = new Dictionary<string, PskSessionTicket>();
 
-		public void Add(pnjfi ticket)
+		public void Add(PskSessionTicket ticket)
 		{
 			lock (this.tickets)
 			{
@@ -23,20 +23,20 @@ namespace pririvia
 			}
 		}
 
-		public snefs<pnjfi> Find(tzply<byte> identity)
+		public snefs<PskSessionTicket> Find(tzply<byte> identity)
 		{
 			string key = Convert.ToHexString(identity.dtjxj());
 			lock (this.tickets)
 			{
-				pnjfi ticket;
+				PskSessionTicket ticket;
 				if (!this.tickets.TryGetValue(key, out ticket))
 				{
-					return snefs<pnjfi>.mxgcc;
+					return snefs<PskSessionTicket>.mxgcc;
 				}
 				if (DateTime.UtcNow >= ticket.Received.AddSeconds(ticket.Lifetime))
 				{
 					this.tickets.Remove(key);
-					return snefs<pnjfi>.mxgcc;
+					return snefs<PskSessionTicket>.mxgcc;
 				}
 				return ticket;
 			}

@@ -1,5 +1,5 @@
 using mqvco = Rebex.Net.Tls13.TlsUtils;
-using ExtensionType = pririvia.ulljb;
+using ExtensionType = pririvia.ExtensionType;
 using nkpvi = Rebex.Net.HandshakeType;
 using nbtyr = HttpLib.KeyShareClientHelloExtension;
 using xglyr = HttpLib.KeyShareClientHelloRetryRequestExtension;
@@ -27,7 +27,7 @@ namespace pririvia
 		private tzply<byte> data;
 
 		[ommug]
-		private ulljb extensionType; // Encoding extension type.
+		private ExtensionType extensionType; // Encoding extension type.
 		
 		[ommug]
 		private nkpvi role; // Role (Client/Server) which sent this message.
@@ -44,7 +44,7 @@ namespace pririvia
 		/// Serializes the derived class object.
 		/// </summary>
 		/// <param name="stream"></param>
-		protected abstract void EncodeContent(jxiyp stream);
+		protected abstract void EncodeContent(PacketStream stream);
 
 		#endregion Abstract
 
@@ -55,7 +55,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="type"></param>
 		/// <param name="senderRole"></param>
-		protected TlsExtension(ulljb type, nkpvi senderRole)
+		protected TlsExtension(ExtensionType type, nkpvi senderRole)
 		{
 			extensionType = type;
 			role = senderRole;
@@ -67,7 +67,7 @@ namespace pririvia
 		/// <param name="type"></param>
 		/// <param name="rawData"></param>
 		/// <param name="senderRole"></param>
-		protected TlsExtension(ulljb type, tzply<byte> rawData, nkpvi senderRole)
+		protected TlsExtension(ExtensionType type, tzply<byte> rawData, nkpvi senderRole)
 		{
 			extensionType = type;
 			data = rawData;
@@ -81,7 +81,7 @@ namespace pririvia
 		/// <param name="type"></param>
 		/// <param name="senderRole"></param>
 		/// <param name="contentLength"></param>
-		protected TlsExtension(ulljb type, nkpvi senderRole, ushort contentLength)
+		protected TlsExtension(ExtensionType type, nkpvi senderRole, ushort contentLength)
 			: this(type, contentLength)
 		{
 			role = senderRole;
@@ -92,7 +92,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="type"></param>
 		/// <param name="contentLength"></param>
-		protected TlsExtension(ulljb type, ushort contentLength)
+		protected TlsExtension(ExtensionType type, ushort contentLength)
 		{
 			extensionType = type;
 			length = (ushort)(HeaderLength + contentLength);
@@ -104,7 +104,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets a type identifier of the ITlsExtension.
 		/// </summary>
-		public ulljb ExtensionType => extensionType;
+		public ExtensionType ExtensionType => extensionType;
 
 		/// <summary>
 		/// Returns a value indicating whether an extension is a pre-shared key.
@@ -142,7 +142,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="packetStream">Buffer stream that stores serialized content.</param>
 		/// <exception cref="ArgumentNullException"><paramref name="packetStream"/> is null.</exception>
-		public void Encode(jxiyp packetStream)
+		public void Encode(PacketStream packetStream)
 		{
 			// Field check.
 			if (packetStream == null)
@@ -163,7 +163,7 @@ namespace pririvia
 		/// Serialize the generic extension object.
 		/// </summary>
 		/// <param name="stream">Buffer stream that stores serialized content.</param>
-		public void EncodeHeader(jxiyp stream)
+		public void EncodeHeader(PacketStream stream)
 		{
 			stream.ykihl((ushort)extensionType);
 		}
@@ -251,7 +251,7 @@ namespace pririvia
 			throw new Tls13SyntaxException(StringUtil.kzskv(InvalidDataFormat, prefix, mqvco.ToString(ExtensionType), suffix));
 		}
 
-		private void EncodeBody(jxiyp stream)
+		private void EncodeBody(PacketStream stream)
 		{
 			if (!data.ejzto)
 			{
@@ -273,43 +273,43 @@ namespace pririvia
 		/// <param name="rawData">data holder</param>
 		/// <param name="senderRole"></param>
 		/// <returns>Instance of TlsExtension object.</returns>
-		public static TlsExtension Create(ulljb type, tzply<byte> rawData, nkpvi senderRole)
+		public static TlsExtension Create(ExtensionType type, tzply<byte> rawData, nkpvi senderRole)
 		{
 			switch (type)
 			{
-				case ulljb.ttuvh:
+				case ExtensionType.ttuvh:
 					return new ApplicationLayerProtocolNegotiationExtension(rawData, senderRole);
-				case ulljb.pljqn:
+				case ExtensionType.pljqn:
 					return new CertificateAuthoritiesExtension(rawData, senderRole);
-				case ulljb.tqzzd:
+				case ExtensionType.tqzzd:
 					return new EarlyDataIndicationExtension(rawData, senderRole);
-				case ulljb.naneb:
+				case ExtensionType.naneb:
 					return new EarlyDataSizeExtension(rawData, senderRole);
-				case ulljb.ifyos:
+				case ExtensionType.ifyos:
 					return senderRole == nkpvi.ziyzf
 						? (TlsExtension)new nbtyr(rawData, senderRole)
 						: (rawData.igxxi <= 4
 							? new xglyr(rawData, senderRole)
 							: (TlsExtension)new xvkyk(rawData, senderRole));
-				case ulljb.wratu:
+				case ExtensionType.wratu:
 					return new zmsvy(rawData, senderRole);
-				case ulljb.bdmnd:
+				case ExtensionType.bdmnd:
 					return new pwhdy(rawData, senderRole);
-				case ulljb.pkvjh:
+				case ExtensionType.pkvjh:
 					return new wcxmr(rawData, senderRole);
-				case ulljb.bxyrf:
+				case ExtensionType.bxyrf:
 					return new cawsf(rawData, senderRole);
-				case ulljb.nvxap:
+				case ExtensionType.nvxap:
 					return new jtygs(type, rawData, senderRole);
-				case ulljb.jnhcz:
+				case ExtensionType.jnhcz:
 					return new yxgxg(rawData, senderRole);
-				case ulljb.bgixh:
+				case ExtensionType.bgixh:
 					return new xwuwx(rawData, senderRole);
-				case ulljb.dwhji:
+				case ExtensionType.dwhji:
 					return new jtygs(type, rawData, senderRole);
-				case ulljb.vdqmh:
+				case ExtensionType.vdqmh:
 					return new uurjq(rawData, senderRole);
-				case ulljb.szfsf:
+				case ExtensionType.szfsf:
 					return new wcjoh(rawData, senderRole);
 				default:
 					return new gaqiz(type, rawData, senderRole);

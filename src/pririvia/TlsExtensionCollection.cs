@@ -1,4 +1,4 @@
-using ExtensionType = pririvia.ulljb;
+using ExtensionType = pririvia.ExtensionType;
 #if !REBEX_PUBLIC
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ namespace pririvia
 	/// <summary>
 	/// Represents a generic dictionary supporting get list of TLS extensions.
 	/// </summary>
-	internal class TlsExtensionCollection : zfgmm<ulljb, TlsExtension>, rkqxa, IDisposable
+	internal class TlsExtensionCollection : zfgmm<ExtensionType, TlsExtension>, rkqxa, IDisposable
 	{
 		private readonly znmca<TlsExtensionCollection> pool; // Pool that receives this instance on dispose.
 
@@ -102,7 +102,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="type"></param>
 		/// <returns></returns>
-		public snefs<TlsExtension> wxrpn(ulljb type)
+		public snefs<TlsExtension> wxrpn(ExtensionType type)
 		{
 			TlsExtension extension;
 			if (TryGetValue(type, out extension))
@@ -137,13 +137,13 @@ namespace pririvia
 		/// <param name="type">The key to locate in the <see cref="TlsExtensionCollection" />.</param>
 		/// <returns>true if the <see cref="TlsExtensionCollection" /> contains an element
 		/// with the specified key; otherwise, false.</returns>
-		public bool fejid(ulljb type)
+		public bool fejid(ExtensionType type)
 		{
 			return ContainsKey(type);
 		}
 
 		/// <summary>
-		/// Replaces extension with equal <see cref="ulljb"/> as <paramref name="extension"/>.
+		/// Replaces extension with equal <see cref="ExtensionType"/> as <paramref name="extension"/>.
 		/// </summary>
 		/// <param name="extension"></param>
 		/// <exception cref="ArgumentException">extension is not exist.</exception>
@@ -287,7 +287,7 @@ namespace pririvia
 			/// <summary>
 			/// <see cref="TlsExtensionCollection.wxrpn"/>
 			/// </summary>
-			public snefs<TlsExtension> wxrpn(ulljb type)
+			public snefs<TlsExtension> wxrpn(ExtensionType type)
 			{
 				return snefs<TlsExtension>.mxgcc;
 			}
@@ -303,7 +303,7 @@ namespace pririvia
 			/// <summary>
 			/// <see cref="TlsExtensionCollection.fejid"/>
 			/// </summary>
-			public bool fejid(ulljb type)
+			public bool fejid(ExtensionType type)
 			{
 				return false;
 			}

@@ -51,7 +51,7 @@ namespace pririvia
 			using (RSA rsa = cert.GetRSAPrivateKey())
 			{
 				if (rsa == null)
-					throw new TlsException(szats.HandshakeFailure, "The certificate has no usable private key.");
+					throw new TlsException(TlsAlertDescription.HandshakeFailure, "The certificate has no usable private key.");
 				if (scheme < 0)
 				{
 					RSAParameters p = rsa.ExportParameters(true);
@@ -93,7 +93,7 @@ namespace pririvia
 				valid = false;
 			}
 			if (!valid)
-				throw new TlsException(szats.DecryptError, "The handshake signature is not valid.");
+				throw new TlsException(TlsAlertDescription.DecryptError, "The handshake signature is not valid.");
 		}
 
 		private static bool IsPss(int scheme)
@@ -111,7 +111,7 @@ namespace pririvia
 				case 4: return HashAlgorithmName.SHA256;
 				case 5: return HashAlgorithmName.SHA384;
 				case 6: return HashAlgorithmName.SHA512;
-				default: throw new TlsException(szats.IllegalParameter, "Unsupported signature algorithm.");
+				default: throw new TlsException(TlsAlertDescription.IllegalParameter, "Unsupported signature algorithm.");
 			}
 		}
 

@@ -431,8 +431,8 @@ namespace pririvia {
 		public TlsSession fquoz {
 			get {
 				try {
-					snefs<TlsSession> session = zoozl.nzpfb<pnjfi, TlsSession>(
-						zoozl.nzpfb<lbkas, pnjfi>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.aotnq),
+					snefs<TlsSession> session = zoozl.nzpfb<PskSessionTicket, TlsSession>(
+						zoozl.nzpfb<lbkas, PskSessionTicket>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.aotnq),
 						x => new TlsSession(x));
 
 					return session.oqxwy(null);
@@ -617,24 +617,24 @@ namespace pririvia {
 			tzply<TlsNamedGroup> namedGroups = groups.siasy;
 			if (namedGroups.ejzto) {
 				throw new TlsException(
-						tcpcj.Fatal, szats.HandshakeFailure, "Unable to use TLS 1.3. No usable named groups are available.", (Exception)null);
+						tcpcj.Fatal, TlsAlertDescription.HandshakeFailure, "Unable to use TLS 1.3. No usable named groups are available.", (Exception)null);
 			}
 
 			// throw an exception if there are no usable signature algorithms
-			tzply<bqhyc> signatureAlgorithms = this.parameters.txdpo().uoohq;
+			tzply<TlsSignatureSchemeID> signatureAlgorithms = this.parameters.txdpo().uoohq;
 			if (signatureAlgorithms.ejzto) {
 				throw new TlsException(
-						tcpcj.Fatal, szats.HandshakeFailure, "All usable signature algorithms have been disabled.", (Exception)null);
+						tcpcj.Fatal, TlsAlertDescription.HandshakeFailure, "All usable signature algorithms have been disabled.", (Exception)null);
 			}
 
 			OneOrMany<sfjwy> cipherSuites = fhfqi.mloza(this.parameters);
 
 			// load the stored sessions (if any)
-			OneOrMany<pnjfi> sessions;
+			OneOrMany<PskSessionTicket> sessions;
 			if (this.parameters.Session != null && this.parameters.Session.IsPsk) {
-				sessions = (OneOrMany<pnjfi>)this.parameters.Session.PskTicket.bxzeb();
+				sessions = (OneOrMany<PskSessionTicket>)this.parameters.Session.PskTicket.bxzeb();
 			} else {
-				sessions = medna.rrboy<pnjfi>();
+				sessions = medna.rrboy<PskSessionTicket>();
 			}
 
 			teaol certificateHandler = new teaol(this.tlsSocket, this.parameters);
@@ -856,7 +856,7 @@ namespace pririvia {
 			jlhvt negotiation = this.CreateNegotiationParameters();
 
 			// determine client or server role according to TlsParameters
-			kzcfd role = this.hjtib.Entity != TlsConnectionEnd.Client ? kzcfd.txvgr : kzcfd.botwi;
+			ConnectionEnd role = this.hjtib.Entity != TlsConnectionEnd.Client ? ConnectionEnd.txvgr : ConnectionEnd.botwi;
 
 			dwcfb settings = new dwcfb(
 				role, (htbxx)this.timeouts, fhfqi.mloza(this.parameters), negotiation.kldmw);

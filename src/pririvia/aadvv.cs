@@ -46,7 +46,7 @@ namespace pririvia
 		/// <summary>
 		/// A result that holds the error.
 		/// </summary>
-		public static flzud<T> rsrod<T>(tydyl error)
+		public static flzud<T> rsrod<T>(DataflowFailure error)
 		{
 			return new flzud<T>(error);
 		}

@@ -16,9 +16,9 @@ namespace pririvia
 
 		public string gmkam { get; private set; }
 
-		public static aihpx aqhpb(kzcfd role)
+		public static aihpx aqhpb(ConnectionEnd role)
 		{
-			return role == kzcfd.txvgr ? Server : Client;
+			return role == ConnectionEnd.txvgr ? Server : Client;
 		}
 	}
 }

@@ -3,11 +3,11 @@
  * henmd use.
  */
 namespace pririvia {
-    internal class aryku : mzhhu {
+    internal class aryku : SshPacket {
         private readonly int preferredSize;
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 30);
-            mzhhu.nqpei(writer, (uint)preferredSize);
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 30);
+            SshPacket.nqpei(writer, (uint)preferredSize);
         }
 
         public aryku(int preferred) {

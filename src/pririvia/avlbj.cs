@@ -8,7 +8,7 @@ namespace pririvia
 {
 	internal static class avlbj
 	{
-		public static Func<flzud<TRight>, vyelb, prhbq, Task<crlac<vyelb, flzud<TRight>>>> wnwvq<TRight>(uiixp mainChannel, Func<tydyl, prhbq, Task> onError, pgucq alertSerializer, Logger log)
+		public static Func<flzud<TRight>, VoidResult, prhbq, Task<crlac<VoidResult, flzud<TRight>>>> wnwvq<TRight>(uiixp mainChannel, Func<DataflowFailure, prhbq, Task> onError, pgucq alertSerializer, Logger log)
 		{
 			if (mainChannel == null)
 			{
@@ -22,28 +22,28 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("log");
 			}
-			Func<tydyl, prhbq, Task> handler = onError ?? ((tydyl _, prhbq __) => TaskHelper.dxwdp);
-			Func<tydyl, prhbq, Task> safeHandler = rnjtp.tiszk<tydyl, prhbq>(handler);
-			return async delegate(flzud<TRight> terminationData, vyelb state, prhbq context)
+			Func<DataflowFailure, prhbq, Task> handler = onError ?? ((DataflowFailure _, prhbq __) => TaskHelper.dxwdp);
+			Func<DataflowFailure, prhbq, Task> safeHandler = rnjtp.tiszk<DataflowFailure, prhbq>(handler);
+			return async delegate(flzud<TRight> terminationData, VoidResult state, prhbq context)
 			{
 				Exception failure = null;
 				try
 				{
 					if (terminationData.uuzwo)
 					{
-						return mywqf.ynlfr<flzud<TRight>, vyelb>(vyelb.tayck, terminationData);
+						return mywqf.ynlfr<flzud<TRight>, VoidResult>(VoidResult.tayck, terminationData);
 					}
-					tydyl error = terminationData.dubsm;
+					DataflowFailure error = terminationData.dubsm;
 					if (!error.wzjae() || !error.zvtks())
 					{
-						return mywqf.ynlfr<flzud<TRight>, vyelb>(vyelb.tayck, terminationData);
+						return mywqf.ynlfr<flzud<TRight>, VoidResult>(VoidResult.tayck, terminationData);
 					}
 					avlbj.LogError(log, error);
 					if (error.cujmu())
 					{
-						return mywqf.ynlfr<flzud<TRight>, vyelb>(vyelb.tayck, terminationData);
+						return mywqf.ynlfr<flzud<TRight>, VoidResult>(VoidResult.tayck, terminationData);
 					}
-					xxazr alert = error.qlcza();
+					Tls13Alert alert = error.qlcza();
 					bool isClosure = error.pqufu();
 					avlbj.WriteAlert(avlbj.SerializeAlert(alert, alertSerializer), alert, mainChannel, isClosure, safeHandler);
 					await TaskExtensions.zptzx(safeHandler(error, context), false);
@@ -55,13 +55,13 @@ namespace pririvia
 				}
 				if (failure != null)
 				{
-					await TaskExtensions.zptzx(safeHandler((tydyl)failure, context), false);
+					await TaskExtensions.zptzx(safeHandler((DataflowFailure)failure, context), false);
 				}
-				return mywqf.ynlfr<flzud<TRight>, vyelb>(vyelb.tayck, terminationData);
+				return mywqf.ynlfr<flzud<TRight>, VoidResult>(VoidResult.tayck, terminationData);
 			};
 		}
 
-		private static void LogError(Logger log, tydyl error)
+		private static void LogError(Logger log, DataflowFailure error)
 		{
 			if (!iegiq.eucat(log, LogLevel.Error) || error.pqufu())
 			{
@@ -82,21 +82,21 @@ namespace pririvia
 			}
 		}
 
-		private static void WriteAlert(tzply<byte> data, xxazr alert, uiixp channel, bool isClosure, Func<tydyl, prhbq, Task> onError)
+		private static void WriteAlert(tzply<byte> data, Tls13Alert alert, uiixp channel, bool isClosure, Func<DataflowFailure, prhbq, Task> onError)
 		{
-			TaskExtensions.cwocw<int, Task>(channel.xmofr(new zdajc(data, nxyxe.Alert, alert), snefs<jpvze>.mxgcc, snefs<jpvze>.mxgcc, isClosure), async delegate(Task<int> writeTask)
+			TaskExtensions.cwocw<int, Task>(channel.xmofr(new zdajc(data, ContentType.Alert, alert), snefs<KeyScheduleResult>.mxgcc, snefs<KeyScheduleResult>.mxgcc, isClosure), async delegate(Task<int> writeTask)
 			{
 				if (writeTask.IsFaulted)
 				{
 					ThrowHelper.urqrt(writeTask.Exception);
-					await TaskExtensions.zptzx(onError((tydyl)writeTask.Exception, (prhbq)iolih.jxlxe), false);
+					await TaskExtensions.zptzx(onError((DataflowFailure)writeTask.Exception, (prhbq)iolih.jxlxe), false);
 				}
 			});
 		}
 
-		private static tzply<byte> SerializeAlert(xxazr alert, pgucq alertSerializer)
+		private static tzply<byte> SerializeAlert(Tls13Alert alert, pgucq alertSerializer)
 		{
-			using (jxiyp stream = lcclm.frcfx.jdilj())
+			using (PacketStream stream = lcclm.frcfx.jdilj())
 			{
 				alertSerializer.mojwk(alert, stream);
 				return stream.bsiil();

@@ -4,8 +4,8 @@ namespace pririvia
 {
     internal interface axgcx : System.IDisposable
     {
-        xvrmk pripb(kzcfd p0, ihvgf p1, snefs<Rebex.Security.Cryptography.AsymmetricKeyAlgorithm> p2);
-        xvrmk drtiy(kzcfd p0, PrivatePublicServerKeyPair p1);
-        bool hqnnw(ihvgf p0);
+        xvrmk pripb(ConnectionEnd p0, NamedGroup p1, snefs<Rebex.Security.Cryptography.AsymmetricKeyAlgorithm> p2);
+        xvrmk drtiy(ConnectionEnd p0, PrivatePublicServerKeyPair p1);
+        bool hqnnw(NamedGroup p0);
     }
 }

@@ -1,14 +1,14 @@
 namespace pririvia
 {
 	/// <summary>
-	/// Writes byte ranges and 24-bit lengths of TLS structures into a jxiyp.
+	/// Writes byte ranges and 24-bit lengths of TLS structures into a PacketStream.
 	/// </summary>
 	internal static class ayice
 	{
 		/// <summary>
 		/// Writes the bytes of the range with no length prefix.
 		/// </summary>
-		public static void pggai(jxiyp writer, tzply<byte> data)
+		public static void pggai(PacketStream writer, tzply<byte> data)
 		{
 			if (data.igxxi == 0)
 			{
@@ -21,7 +21,7 @@ namespace pririvia
 		/// <summary>
 		/// Writes a 24-bit big-endian value.
 		/// </summary>
-		public static void bolqp(jxiyp writer, usbcb value)
+		public static void bolqp(PacketStream writer, usbcb value)
 		{
 			int length = (int)value;
 			writer.zzlll((byte)(length >> 16));

@@ -18,7 +18,7 @@ namespace pririvia
 			get { return nkpvi.ClientHello; }
 		}
 
-		protected override bnhng Read(zzbec reader, tzply<byte> encoded)
+		protected override bnhng Read(BigEndianDataReader reader, tzply<byte> encoded)
 		{
 			sfjwy version = (sfjwy)reader.nuioy();
 			tzply<byte> random = reader.pcoid(RandomLength);
@@ -34,7 +34,7 @@ namespace pririvia
 			return new bnhng(version, random, sessionId, cipherSuites, compressionMethods, extensions, encoded);
 		}
 
-		private static ushort ReadCipherSuite(zzbec reader)
+		private static ushort ReadCipherSuite(BigEndianDataReader reader)
 		{
 			return reader.nuioy();
 		}

@@ -8,7 +8,7 @@ namespace pririvia
     {
         isycf mkfon(StandardCipherSuite p0, nuyfi p1, rkamy p2);
         isycf kdheu(StandardCipherSuite p0, nuyfi p1);
-        oekgw ecgfz(StandardCipherSuite p0, nuyfi p1, rkamy p2);
-        oekgw udkbx(StandardCipherSuite p0, nuyfi p1);
+        IWriteIVSetter ecgfz(StandardCipherSuite p0, nuyfi p1, rkamy p2);
+        IWriteIVSetter udkbx(StandardCipherSuite p0, nuyfi p1);
     }
 }

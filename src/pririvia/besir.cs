@@ -18,7 +18,7 @@ namespace pririvia
 
 		public void kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.qkpku, type, constructed);
+			AsnSerializer.drxsh(obnwk.qkpku, type, constructed);
 			content = new MemoryStream();
 		}
 
@@ -44,7 +44,7 @@ namespace pririvia
 
 		public void ryllp(kuwyz writer)
 		{
-			writer.kgzwd(mcnos.Encapsulate(obnwk.qkpku, value));
+			writer.kgzwd(AsnSerializer.Encapsulate(obnwk.qkpku, value));
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace pririvia
 		{
 		}
 
-		public bkunh(int minIncomingBufferSize, string protocolName, pzuks bufferType, bool supportShuttingDown, Logger log) : base(bufferType, log)
+		public bkunh(int minIncomingBufferSize, string protocolName, DataflowRequest bufferType, bool supportShuttingDown, Logger log) : base(bufferType, log)
 		{
 			this.minIncomingBufferSize = minIncomingBufferSize;
 			this.protocolName = protocolName;
@@ -34,7 +34,7 @@ namespace pririvia
 		/// <summary>
 		/// Prepares a pooled buffer for an operation.
 		/// </summary>
-		public void wydba(int minIncomingBufferSize, string protocolName, pzuks bufferType, bool supportShuttingDown, Logger log, int increment, znmca<bkunh> pool)
+		public void wydba(int minIncomingBufferSize, string protocolName, DataflowRequest bufferType, bool supportShuttingDown, Logger log, int increment, znmca<bkunh> pool)
 		{
 			this.minIncomingBufferSize = minIncomingBufferSize;
 			this.protocolName = protocolName;

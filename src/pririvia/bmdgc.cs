@@ -16,7 +16,7 @@ namespace pririvia
 			get { return nkpvi.NewSessionTicket; }
 		}
 
-		protected override NewSessionTicketMessage Read(zzbec reader, tzply<byte> encoded)
+		protected override NewSessionTicketMessage Read(BigEndianDataReader reader, tzply<byte> encoded)
 		{
 			uint lifetime = reader.onhyf();
 			uint ageAdd = reader.onhyf();

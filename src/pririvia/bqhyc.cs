@@ -1,6 +1,6 @@
 namespace pririvia
 {
-    internal enum bqhyc : ushort
+    internal enum TlsSignatureSchemeID : ushort
     {
         geckm = 0,
         iiyls = 1025,

@@ -6,7 +6,7 @@ namespace pririvia
 	/// <summary>
 	/// The protection of the records an endpoint receives, keyed with the client's or the server's traffic key.
 	/// </summary>
-	internal interface bratk : jvepg, IDisposable
+	internal interface IReadIVSetter : jvepg, IDisposable
 	{
 		void glbro(wuesd p0);
 	}

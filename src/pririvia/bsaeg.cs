@@ -7,7 +7,7 @@ namespace pririvia
 	/// <summary>
 	/// The base of the dataflow channel's operations.
 	/// </summary>
-	internal abstract class bsaeg : pzuks
+	internal abstract class bsaeg : DataflowRequest
 	{
 		private readonly bfdop kind;
 
@@ -17,7 +17,7 @@ namespace pririvia
 
 		private readonly tzply<byte> buffer;
 
-		private readonly myzzp<int> completion;
+		private readonly TaskSource<int> completion;
 
 		private readonly CancellationToken cancellationToken;
 
@@ -29,13 +29,13 @@ namespace pririvia
 
 		private bool delivered;
 
-		protected bsaeg(bfdop kind, tzply<byte> buffer, int channelId, long id, myzzp<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken, TimeSpan timeout)
+		protected bsaeg(bfdop kind, tzply<byte> buffer, int channelId, long id, TaskSource<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken, TimeSpan timeout)
 		{
 			this.kind = kind;
 			this.buffer = buffer;
 			this.channelId = channelId;
 			this.id = id;
-			this.completion = completion ?? new myzzp<int>();
+			this.completion = completion ?? new TaskSource<int>();
 			this.cancellationSource = cancellationSource ?? new CancellationTokenSource();
 			this.cancellationToken = cancellationToken;
 			this.timeout = timeout;
@@ -57,7 +57,7 @@ namespace pririvia
 			get { return this.buffer; }
 		}
 
-		public myzzp<int> inotm
+		public TaskSource<int> inotm
 		{
 			get { return this.completion; }
 		}

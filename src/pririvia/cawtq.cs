@@ -94,7 +94,7 @@ namespace pririvia
 
             // key blob
             byte[] blob = new byte[size];
-            global::pririvia.jxiyp writer = new global::pririvia.jxiyp(blob);
+            global::pririvia.PacketStream writer = new global::pririvia.PacketStream(blob);
 
             int magic = isPrivate ? 0x32565044 : 0x32425044;
 
@@ -153,7 +153,7 @@ namespace pririvia
 
             global::System.Security.Cryptography.DSAParameters parameters = default(global::System.Security.Cryptography.DSAParameters);
 
-            global::pririvia.jxiyp reader = new global::pririvia.jxiyp(keyBlob);
+            global::pririvia.PacketStream reader = new global::pririvia.PacketStream(keyBlob);
 
             // check magic constant
             global::pririvia.nwlam.aayto(reader, isPrivate);

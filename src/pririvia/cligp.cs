@@ -43,7 +43,7 @@ namespace pririvia {
             this.compositeBinderHashId = compositeBinderHashId;
         }
 
-        public override async Task<bool> ahvnf(PacketType packetType, jxiyp buffer) {
+        public override async Task<bool> ahvnf(PacketType packetType, PacketStream buffer) {
             ykoet(new MSG_KEXECDH_INIT((PacketBuffer)buffer), out var clientPublicKey, out var serverPublicKey);
             byte[] hostKey = mdmpu.hkila();
             ofaye(hostKey, clientPublicKey, serverPublicKey);
@@ -84,7 +84,7 @@ namespace pririvia {
         }
 
         protected void ofaye(byte[] hostKeyAndCert, byte[] bufQc, byte[] evHostKey) {
-            jxiyp writer = new jxiyp();
+            PacketStream writer = new PacketStream();
             writer.aiftd(augie);
             writer.aiftd(tflwb);
             writer.aiftd(bphwr);

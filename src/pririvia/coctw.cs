@@ -5,11 +5,11 @@
 namespace pririvia {
     using System.Text;
 
-    internal class coctw : mzhhu {
+    internal class coctw : SshPacket {
         private string serviceName;
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 5);
-            mzhhu.lzohi(writer, serviceName);
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 5);
+            SshPacket.lzohi(writer, serviceName);
         }
 
         public coctw(string name) {
@@ -17,7 +17,7 @@ namespace pririvia {
         }
 
         public coctw(byte[] data, int offset, int count, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             // A mismatched first byte throws SshException before the name is read.
             if (packetType != 5) {

@@ -25,7 +25,7 @@ namespace pririvia
 			int num = 4 + labelLength + contextLength;
 			byte[] array = mehoe<byte>.zjdur.ammrv(num);
 			tzply<byte> hkdfLabel = ArrayUtil.jakqg<byte>(array, 0, num);
-			using (jxiyp writer = lcclm.frcfx.ehtzr(hkdfLabel))
+			using (PacketStream writer = lcclm.frcfx.ehtzr(hkdfLabel))
 			{
 				writer.ykihl((ushort)outLen);
 				writer.zzlll((byte)labelLength);

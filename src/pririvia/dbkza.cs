@@ -2,16 +2,16 @@
  * Sends message 34 with the minimum, preferred and maximum sizes as three uint32 values.
  */
 namespace pririvia {
-    internal class dbkza : mzhhu {
+    internal class dbkza : SshPacket {
         private readonly int minimumSize;
         private readonly int preferredSize;
         private readonly int maximumSize;
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 34);
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 34);
             // Each int is cast to uint, so a value of -1 would be written as 4294967295.
-            mzhhu.nqpei(writer, (uint)minimumSize);
-            mzhhu.nqpei(writer, (uint)preferredSize);
-            mzhhu.nqpei(writer, (uint)maximumSize);
+            SshPacket.nqpei(writer, (uint)minimumSize);
+            SshPacket.nqpei(writer, (uint)preferredSize);
+            SshPacket.nqpei(writer, (uint)maximumSize);
         }
 
         public dbkza(int minimum, int preferred, int maximum) {

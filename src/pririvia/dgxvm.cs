@@ -4,13 +4,13 @@
 namespace pririvia {
     using System.Text;
 
-    internal class dgxvm : mzhhu {
+    internal class dgxvm : SshPacket {
         private int sequenceNumber;
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 3);
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 3);
             // The number is written through ybygg and read back through hbckj, so the same int
             // makes the round trip.
-            mzhhu.ybygg(writer, sequenceNumber);
+            SshPacket.ybygg(writer, sequenceNumber);
         }
 
         public dgxvm(int number) {
@@ -18,7 +18,7 @@ namespace pririvia {
         }
 
         public dgxvm(byte[] data, int offset, int count, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 3) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,

@@ -1,9 +1,9 @@
 /*
- * An mzhhu subclass with no fields and no bfpkr override of its own.
+ * An SshPacket subclass with no fields and no bfpkr override of its own.
  */
 namespace pririvia {
 
-    internal class dpcnb : mzhhu {
+    internal class dpcnb : SshPacket {
         public dpcnb() {
         }
     }

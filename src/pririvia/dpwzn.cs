@@ -58,6 +58,6 @@ namespace pririvia {
             }
         }
 
-        public abstract Task<bool> ahvnf(PacketType packetType, jxiyp buffer);
+        public abstract Task<bool> ahvnf(PacketType packetType, PacketStream buffer);
     }
 }

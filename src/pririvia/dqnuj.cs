@@ -96,9 +96,9 @@ namespace pririvia
 			return this.IsHelloRetryRequest ? mhqsw.pvjvi : MessageId;
 		}
 
-		public override snefs<vyelb> ipiqy()
+		public override snefs<VoidResult> ipiqy()
 		{
-			return vyelb.tayck;
+			return VoidResult.tayck;
 		}
 
 		protected override int wfrlc()
@@ -125,7 +125,7 @@ namespace pririvia
 
 		private sealed class Writer : rzeio<dqnuj>
 		{
-			protected override void pqyon(jxiyp stream, dqnuj value)
+			protected override void pqyon(PacketStream stream, dqnuj value)
 			{
 				stream.ykihl((ushort)value.legacyVersion);
 				ayice.pggai(stream, value.random);

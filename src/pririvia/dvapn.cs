@@ -4,14 +4,14 @@ using Rebex.Security.Cryptography;
 
 namespace pririvia
 {
-	internal class dvapn
+	internal class DeserializeRecordResult
 	{
-		static dvapn()
+		static DeserializeRecordResult()
 		{
-			dvapn.evmlh = new dvapn(jhimg.djkrs, tzply<byte>.mlqfs, tzply<byte>.mlqfs, tzply<byte>.mlqfs, nxyxe.tnmgc, null, snefs<njqrw>.mxgcc, 0);
+			DeserializeRecordResult.evmlh = new DeserializeRecordResult(jhimg.djkrs, tzply<byte>.mlqfs, tzply<byte>.mlqfs, tzply<byte>.mlqfs, ContentType.tnmgc, null, snefs<njqrw>.mxgcc, 0);
 		}
 
-		public dvapn(jhimg type, tzply<byte> contentBytes, tzply<byte> completeRecord, tzply<byte> context, nxyxe contentType, bool? emptyRecord, snefs<njqrw> recordHeader, int missingBytesToReadInRecordsCount = 0)
+		public DeserializeRecordResult(jhimg type, tzply<byte> contentBytes, tzply<byte> completeRecord, tzply<byte> context, ContentType contentType, bool? emptyRecord, snefs<njqrw> recordHeader, int missingBytesToReadInRecordsCount = 0)
 		{
 			if (type == default(jhimg))
 			{
@@ -99,7 +99,7 @@ namespace pririvia
 			}
 		}
 
-		public nxyxe ajzmt
+		public ContentType ajzmt
 		{
 			get
 			{
@@ -135,21 +135,21 @@ namespace pririvia
 			}
 		}
 
-		public static dvapn evmlh
+		public static DeserializeRecordResult evmlh
 		{
 			get
 			{
-				return dvapn.empty;
+				return DeserializeRecordResult.empty;
 			}
 			private set
 			{
-				dvapn.empty = value;
+				DeserializeRecordResult.empty = value;
 			}
 		}
 
-		public dvapn ipuss()
+		public DeserializeRecordResult ipuss()
 		{
-			if (this.ajzmt != nxyxe.lcxqf)
+			if (this.ajzmt != ContentType.lcxqf)
 			{
 				throw new InvalidOperationException();
 			}
@@ -168,9 +168,9 @@ namespace pririvia
 			});
 		}
 
-		public static dvapn zuyts(tzply<byte> bytes)
+		public static DeserializeRecordResult zuyts(tzply<byte> bytes)
 		{
-			return new dvapn(jhimg.djkrs, tzply<byte>.mlqfs, tzply<byte>.mlqfs, bytes, default(nxyxe), null, snefs<njqrw>.mxgcc, 0);
+			return new DeserializeRecordResult(jhimg.djkrs, tzply<byte>.mlqfs, tzply<byte>.mlqfs, bytes, default(ContentType), null, snefs<njqrw>.mxgcc, 0);
 		}
 
 		private snefs<njqrw> recordHeader;
@@ -185,12 +185,12 @@ namespace pririvia
 
 		private tzply<byte> contentBytes;
 
-		private nxyxe contentType;
+		private ContentType contentType;
 
 		private tzply<byte> completeRecord;
 
 		private tzply<byte> context;
 
-		private static dvapn empty;
+		private static DeserializeRecordResult empty;
 	}
 }

@@ -9,20 +9,20 @@ internal class dwcfb {
 htbxx timeouts;
 OneOrMany<sfjwy> allowedTlsVersions;
 ijnsf scopedServices;
-kzcfd endPointRole;
+ConnectionEnd endPointRole;
 
-public dwcfb (kzcfd endPointRole) : this (endPointRole, htbxx.nbqrj, (OneOrMany<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
+public dwcfb (ConnectionEnd endPointRole) : this (endPointRole, htbxx.nbqrj, (OneOrMany<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
 }
-public dwcfb (kzcfd endPointRole, htbxx timeouts) : this (endPointRole, timeouts, (OneOrMany<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
+public dwcfb (ConnectionEnd endPointRole, htbxx timeouts) : this (endPointRole, timeouts, (OneOrMany<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
 }
-public dwcfb (kzcfd endPointRole, htbxx timeouts, OneOrMany<sfjwy> allowedTlsVersions, ijnsf scopedServices) {
+public dwcfb (ConnectionEnd endPointRole, htbxx timeouts, OneOrMany<sfjwy> allowedTlsVersions, ijnsf scopedServices) {
 if (timeouts == null) {
 throw new ArgumentNullException ("timeouts");
 }
 if (scopedServices == null) {
 throw new ArgumentNullException ("scopedServices");
 }
-if (endPointRole == kzcfd.cnwjg) {
+if (endPointRole == ConnectionEnd.cnwjg) {
 throw new ArgumentException ("endPointRole");
 }
 if (allowedTlsVersions.lhfrp || ( allowedTlsVersions.ozjnt && allowedTlsVersions.wfbgf != sfjwy.qwamk || allowedTlsVersions.lempn && !allowedTlsVersions.qzdkg.fivkg (IsTls13) )) {
@@ -58,7 +58,7 @@ private set {
 scopedServices = value;
 }
 }
-public kzcfd qwqay {
+public ConnectionEnd qwqay {
 get {
 return endPointRole;
 }

@@ -4,7 +4,7 @@ namespace pririvia
 {
     internal interface dwtin : IDisposable
     {
-        pnjfi nbztm(uccni p0, jpvze p1, yfvkm p2);
-        OneOrMany<kvpwl> zmbkm(OneOrMany<pnjfi> p0, tzply<byte> p1, rbyea p2);
+        PskSessionTicket nbztm(uccni p0, KeyScheduleResult p1, yfvkm p2);
+        OneOrMany<kvpwl> zmbkm(OneOrMany<PskSessionTicket> p0, tzply<byte> p1, rbyea p2);
     }
 }

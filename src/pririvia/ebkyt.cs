@@ -5,7 +5,7 @@ namespace pririvia
 
     internal static class ebkyt
     {
-        public static lavsw hnelf(this Exception exception)
+        public static Tls13AlertDescription hnelf(this Exception exception)
         {
             if (exception == null)
             {
@@ -14,9 +14,9 @@ namespace pririvia
             var tls13Exception = exception as Tls13Exception;
             if (tls13Exception == null)
             {
-                return lavsw.okiri;
+                return Tls13AlertDescription.okiri;
             }
-            return tls13Exception.Tls13Alert.xsyee(alert => alert.dmuvu, () => lavsw.okiri);
+            return tls13Exception.Tls13Alert.xsyee(alert => alert.dmuvu, () => Tls13AlertDescription.okiri);
         }
     }
 }

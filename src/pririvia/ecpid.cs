@@ -7,21 +7,21 @@ namespace pririvia {
     using System.Text;
     using Rebex.Net;
 
-    internal class ecpid : mzhhu {
+    internal class ecpid : SshPacket {
         private byte[] payload;
 
         /// <summary>
         /// Shared instance with an empty payload.
         /// </summary>
         public static readonly ecpid cbjeo = new ecpid(new byte[0]);
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 2);
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 2);
             // With a null payload, a bare uint 0 is written in place of the data.
             if (payload != null) {
-                mzhhu.xrtqq(writer, payload, false);
+                SshPacket.xrtqq(writer, payload, false);
                 return;
             }
-            mzhhu.nqpei(writer, 0u);
+            SshPacket.nqpei(writer, 0u);
         }
 
         public ecpid(byte[] data) {
@@ -29,7 +29,7 @@ namespace pririvia {
         }
 
         public ecpid(byte[] data, int offset, int count, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 2) {
                 throw new SshException(SshProblem.PacketParseError,

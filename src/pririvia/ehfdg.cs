@@ -64,7 +64,7 @@ namespace pririvia
 			return Task.FromResult(this.bqrxv());
 		}
 
-		protected override async Task<int> qdhsb(itgee item, myzzp<int> itemCompletion, ftjoc flowMode)
+		protected override async Task<int> qdhsb(itgee item, TaskSource<int> itemCompletion, ftjoc flowMode)
 		{
 			await item.tghpu(this).ConfigureAwait(false);
 			return await itemCompletion.ralkf.ConfigureAwait(false);
@@ -81,7 +81,7 @@ namespace pririvia
 			await this.receiveLock.WaitAsync(cancellationToken).ConfigureAwait(false);
 			try
 			{
-				myzzp<int> completion = new myzzp<int>();
+				TaskSource<int> completion = new TaskSource<int>();
 				naxcm.crlzu next = this.oheon(buffer, this.yosur, completion, cancellationToken, timeout);
 				while (next.jkbnv != null)
 				{
@@ -104,25 +104,25 @@ namespace pririvia
 			}
 		}
 
-		protected override async Task<int> jqunu(zdajc sendDataInfo, snefs<jpvze> currentOptions, snefs<jpvze> nextOptions, bool flag)
+		protected override async Task<int> jqunu(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions, bool flag)
 		{
 			await this.sendLock.WaitAsync().ConfigureAwait(false);
 			try
 			{
 				// handshake messages and ChangeCipherSpec go under the keys they name (none: plaintext),
 				// application data and alerts under the keys in use
-				snefs<jpvze> keys = currentOptions;
-				if (keys.wihny && (sendDataInfo.wbjoj == nxyxe.ApplicationData || sendDataInfo.wbjoj == nxyxe.Alert))
+				snefs<KeyScheduleResult> keys = currentOptions;
+				if (keys.wihny && (sendDataInfo.wbjoj == ContentType.ApplicationData || sendDataInfo.wbjoj == ContentType.Alert))
 				{
 					keys = this.yosur;
 				}
-				myzzp<int> completion = new myzzp<int>();
+				TaskSource<int> completion = new TaskSource<int>();
 				naxcm.cowbb send = this.ygeri(sendDataInfo, keys, completion, CancellationToken.None);
 				Task run = this.sajtr((flzud<qrwuv>)send.tgjzz, send.xoyhc);
 				this.rehzw.xteme = run;
 				await run.ConfigureAwait(false);
 				int sent = await completion.ralkf.ConfigureAwait(false);
-				if (flag && sendDataInfo.wbjoj == nxyxe.Alert)
+				if (flag && sendDataInfo.wbjoj == ContentType.Alert)
 				{
 					// close_notify was written
 					this.vvoiz.mzitt.fsfru(sent);
@@ -167,12 +167,12 @@ namespace pririvia
 			return Task.FromResult<Task>(Task.WhenAll(pending, dispose));
 		}
 
-		protected override ftqrp fscxq(tzply<byte> buffer, snefs<jpvze> currentOptions, myzzp<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout, bool flag)
+		protected override ftqrp fscxq(tzply<byte> buffer, snefs<KeyScheduleResult> currentOptions, TaskSource<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout, bool flag)
 		{
 			return new ftqrp(bfdop.tiglb, buffer, currentOptions, this.fjnxj, this.ptnch(), receiveCompletion, this.ovhyq, cancellationToken, timeout, flag);
 		}
 
-		protected override qrwuv bxywn(zdajc sendDataInfo, snefs<jpvze> currentOptions, myzzp<int> sendCompletion, CancellationToken cancellationToken)
+		protected override qrwuv bxywn(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, TaskSource<int> sendCompletion, CancellationToken cancellationToken)
 		{
 			return new qrwuv(sendDataInfo, currentOptions, this.fjnxj, this.ptnch(), sendCompletion, this.ovhyq, cancellationToken);
 		}
@@ -223,7 +223,7 @@ namespace pririvia
 					{
 						break;
 					}
-					ftqrp operation = new ftqrp(bfdop.hqhcf, tzply<byte>.mlqfs, this.yosur, this.fjnxj, this.ptnch(), new myzzp<int>(), this.ovhyq, CancellationToken.None, this.hwstd.iroar, true);
+					ftqrp operation = new ftqrp(bfdop.hqhcf, tzply<byte>.mlqfs, this.yosur, this.fjnxj, this.ptnch(), new TaskSource<int>(), this.ovhyq, CancellationToken.None, this.hwstd.iroar, true);
 					prhbq operationContext = this.rcooo(operation);
 					flzud<itgee> result = await this.handlers.ejbqu(operation, operationContext).ConfigureAwait(false);
 					if (result.xphpp)

@@ -4,17 +4,17 @@ namespace pririvia
 
 	internal class eprpk : lcclm
 	{
-		public override jxiyp ehtzr(tzply<byte> p0)
+		public override PacketStream ehtzr(tzply<byte> p0)
 		{
-			return new jxiyp(p0);
+			return new PacketStream(p0);
 		}
 
-		public override jxiyp jdilj()
+		public override PacketStream jdilj()
 		{
-			return new jxiyp();
+			return new PacketStream();
 		}
 
-		public override void falnc(jxiyp p0)
+		public override void falnc(PacketStream p0)
 		{
 		}
 	}

@@ -7,7 +7,7 @@ namespace pririvia {
     using System.Text;
     using Rebex.Net;
 
-    internal class evzxt : mzhhu {
+    internal class evzxt : SshPacket {
         private bool alwaysDisplay;
         private string message;
         private string language;
@@ -18,7 +18,7 @@ namespace pririvia {
         }
 
         public evzxt(byte[] data, int offset, int count, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 4) {
                 throw new SshException(SshProblem.PacketParseError,

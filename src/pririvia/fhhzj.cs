@@ -212,7 +212,7 @@ namespace pririvia
             string parameterSet,
             byte[] blob)
         {
-            jxiyp reader = new jxiyp(blob);
+            PacketStream reader = new PacketStream(blob);
 
             // magic
             if (reader.opjgf() != magic)

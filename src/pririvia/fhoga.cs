@@ -5,7 +5,7 @@
 namespace pririvia {
     using System.Text;
 
-    internal class fhoga : mzhhu {
+    internal class fhoga : SshPacket {
         private string[] authenticationMethods;
         private bool partialSuccess;
         public string[] rhwsu {
@@ -21,7 +21,7 @@ namespace pririvia {
         }
 
         public fhoga(byte[] data, int offset, int count, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 51) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,

@@ -8,7 +8,7 @@ namespace pririvia
 	/// </summary>
 	internal static class fllab
 	{
-		public static Func<flzud<dvapn>, flzud<xxazr>> pdlqu(larry alertReader, Logger log)
+		public static Func<flzud<DeserializeRecordResult>, flzud<Tls13Alert>> pdlqu(larry alertReader, Logger log)
 		{
 			if (alertReader == null)
 			{
@@ -18,7 +18,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("log");
 			}
-			return delegate(flzud<dvapn> record)
+			return delegate(flzud<DeserializeRecordResult> record)
 			{
 				if (record.xphpp)
 				{
@@ -26,16 +26,16 @@ namespace pririvia
 				}
 				try
 				{
-					using (zzbec reader = lcclm.cdvvz.eavur(record.swmhi.uizqx))
+					using (BigEndianDataReader reader = lcclm.cdvvz.eavur(record.swmhi.uizqx))
 					{
-						xxazr alert = alertReader.trcjr(reader);
+						Tls13Alert alert = alertReader.trcjr(reader);
 						iegiq.ravyb(log, LogLevel.Verbose, "TLS", "Received {0}.", alert);
 						return alert;
 					}
 				}
 				catch (Exception ex)
 				{
-					return tydyl.dnghv(ex.Message, lavsw.DecodeError, ex);
+					return DataflowFailure.dnghv(ex.Message, Tls13AlertDescription.DecodeError, ex);
 				}
 			};
 		}

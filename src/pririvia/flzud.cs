@@ -14,7 +14,7 @@ namespace pririvia
     internal struct flzud<T0> : IEquatable<flzud<T0>>
     {
         [ommug]private T0 resultValue;
-        [ommug]private tydyl resultError;
+        [ommug]private DataflowFailure resultError;
         [ommug]private bool hasError;
         private const string ErrorFormat = "Error - {0}";
         private const string ValueFormat = "Value - {0}";
@@ -29,7 +29,7 @@ namespace pririvia
         /// <exception cref="System.ArgumentNullException">
         /// error;Non-null error value is required.
         /// </exception>
-        public flzud(tydyl error)
+        public flzud(DataflowFailure error)
         {
             this = default(flzud<T0>);
             if (error == null)
@@ -67,7 +67,7 @@ namespace pririvia
         /// </summary>
         /// <value>The error.</value>
         /// <exception cref="System.InvalidOperationException">Tls13Result does not have error.</exception>
-        public tydyl dubsm
+        public DataflowFailure dubsm
         {
             get
             {
@@ -92,7 +92,7 @@ namespace pririvia
         /// <param name="p0">The error handler function.</param>
         /// <param name="p1">The value handler function.</param>
         /// <returns></returns>
-        public TR homst<TR>(shihk<tydyl, TR> p0, shihk<T0, TR> p1)
+        public TR homst<TR>(shihk<DataflowFailure, TR> p0, shihk<T0, TR> p1)
         {
             return xphpp ? p0(dubsm) : p1(swmhi);
         }
@@ -101,7 +101,7 @@ namespace pririvia
         /// </summary>
         /// <param name="p0">The error handler function action.</param>
         /// <param name="p1">The value handler function action.</param>
-        public void fbdep(Action<tydyl> p0, Action<T0> p1)
+        public void fbdep(Action<DataflowFailure> p0, Action<T0> p1)
         {
             if (xphpp)
             {
@@ -113,11 +113,11 @@ namespace pririvia
             }
         }
         /// <summary>
-        /// Performs an implicit conversion from <see cref="tydyl"/>.
+        /// Performs an implicit conversion from <see cref="DataflowFailure"/>.
         /// </summary>
         /// <param name="error">The error.</param>
         /// <returns>The result of the conversion.</returns>
-        public static implicit operator flzud<T0>(tydyl error)
+        public static implicit operator flzud<T0>(DataflowFailure error)
         {
             return new flzud<T0>(error);
         }
@@ -136,7 +136,7 @@ namespace pririvia
         /// <param name="either">The either.</param>
         /// <returns>The result of the conversion.</returns>
         /// <exception cref="System.ArgumentNullException">either;Non-null either is required.</exception>
-        public static implicit operator flzud<T0>(mwpst<tydyl, T0> either)
+        public static implicit operator flzud<T0>(mwpst<DataflowFailure, T0> either)
         {
             if (either == null)
             {
@@ -149,9 +149,9 @@ namespace pririvia
         /// </summary>
         /// <param name="tls13Result">The TLS13 result.</param>
         /// <returns>The result of the conversion.</returns>
-        public static implicit operator mwpst<tydyl, T0>(flzud<T0> tls13Result)
+        public static implicit operator mwpst<DataflowFailure, T0>(flzud<T0> tls13Result)
         {
-            return tls13Result.homst<mwpst<tydyl, T0>>(error => new mwpst<tydyl, T0>(error), result => result);
+            return tls13Result.homst<mwpst<DataflowFailure, T0>>(error => new mwpst<DataflowFailure, T0>(error), result => result);
         }
         /// <summary>
         /// Determines whether the specified <see cref="object"/>, is equal to this instance.

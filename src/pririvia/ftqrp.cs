@@ -9,9 +9,9 @@ namespace pririvia
 	/// </summary>
 	internal class ftqrp : bsaeg
 	{
-		private static readonly snefs<bratk> Unprotected = snefs<bratk>.mxgcc;
+		private static readonly snefs<IReadIVSetter> Unprotected = snefs<IReadIVSetter>.mxgcc;
 
-		public ftqrp(bfdop kind, tzply<byte> buffer, snefs<jpvze> keys, int channelId, long id, myzzp<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken, TimeSpan timeout, bool lastReceiveFlag)
+		public ftqrp(bfdop kind, tzply<byte> buffer, snefs<KeyScheduleResult> keys, int channelId, long id, TaskSource<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken, TimeSpan timeout, bool lastReceiveFlag)
 			: base(kind, buffer, channelId, id, completion, cancellationSource, cancellationToken, timeout)
 		{
 			this.ujmxr = keys.nfdht ? keys.bxzeb().gmmob : Unprotected;
@@ -22,7 +22,7 @@ namespace pririvia
 		/// <summary>
 		/// The protection of the records read.
 		/// </summary>
-		public snefs<bratk> ujmxr { get; private set; }
+		public snefs<IReadIVSetter> ujmxr { get; private set; }
 
 		/// <summary>
 		/// The counter of the records read.
@@ -50,7 +50,7 @@ namespace pririvia
 		/// <summary>
 		/// Notes a record read: whether it ended at a record boundary.
 		/// </summary>
-		public void euwix(dvapn record)
+		public void euwix(DeserializeRecordResult record)
 		{
 			this.mdxwp = record.asdut == 0;
 		}

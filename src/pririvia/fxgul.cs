@@ -4,6 +4,6 @@ namespace pririvia
 {
     internal interface fxgul
     {
-        flzud<dvapn> lkepp(tzply<byte> p0, snefs<njqrw> p1, snefs<bratk> p2, dkfdl p3);
+        flzud<DeserializeRecordResult> lkepp(tzply<byte> p0, snefs<njqrw> p1, snefs<IReadIVSetter> p2, dkfdl p3);
     }
 }

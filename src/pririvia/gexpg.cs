@@ -30,12 +30,12 @@ namespace pririvia
 			this.hashAlgorithm = hashAlgorithm;
 			this.issuerNameHash = new hpkkf(issuerNameHash);
 			this.issuerKeyHash = new hpkkf(issuerKeyHash);
-			this.serialNumber = new rhvol(mcnos.Encapsulate(obnwk.nkdbr, serialNumber));
+			this.serialNumber = new rhvol(AsnSerializer.Encapsulate(obnwk.nkdbr, serialNumber));
 		}
 
 		public void kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
 		}
 
 		public lsmxn dmwqb(obnwk type, bool constructed, int index)

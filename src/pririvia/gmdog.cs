@@ -5,14 +5,14 @@ using System.Text;
 namespace pririvia
 {
 	/// <summary>
-	/// Helpers that read lists and ranges through a zzbec and take ranges of a jxiyp.
+	/// Helpers that read lists and ranges through a BigEndianDataReader and take ranges of a PacketStream.
 	/// </summary>
 	internal static class gmdog
 	{
 		/// <summary>
 		/// True when every byte of the data has been read.
 		/// </summary>
-		public static bool wsobb(zzbec reader)
+		public static bool wsobb(BigEndianDataReader reader)
 		{
 			return reader.nkkoq == reader.kmzrg;
 		}
@@ -20,7 +20,7 @@ namespace pririvia
 		/// <summary>
 		/// The bytes not read yet, as a range of the data; the reader moves to the end.
 		/// </summary>
-		public static tzply<byte> znaqf(zzbec reader)
+		public static tzply<byte> znaqf(BigEndianDataReader reader)
 		{
 			return reader.pcoid(reader.kmzrg - reader.nkkoq);
 		}
@@ -28,7 +28,7 @@ namespace pririvia
 		/// <summary>
 		/// Reads count items.
 		/// </summary>
-		public static tzply<T> ykied<T>(zzbec reader, Func<zzbec, T> itemReader, int count)
+		public static tzply<T> ykied<T>(BigEndianDataReader reader, Func<BigEndianDataReader, T> itemReader, int count)
 		{
 			T[] items = new T[count];
 			for (int i = 0; i < count; i++)
@@ -42,7 +42,7 @@ namespace pririvia
 		/// Reads items until exactly length bytes have been read; an item that runs past them
 		/// throws InvalidOperationException.
 		/// </summary>
-		public static tzply<T> mdnbo<T>(zzbec reader, Func<zzbec, T> itemReader, int length)
+		public static tzply<T> mdnbo<T>(BigEndianDataReader reader, Func<BigEndianDataReader, T> itemReader, int length)
 		{
 			int end = reader.nkkoq + length;
 			if (length < 0 || end > reader.kmzrg)
@@ -64,7 +64,7 @@ namespace pririvia
 		/// <summary>
 		/// Reads count bytes as ASCII text.
 		/// </summary>
-		public static string oyrmi(zzbec reader, int count)
+		public static string oyrmi(BigEndianDataReader reader, int count)
 		{
 			return Encoding.ASCII.GetString(reader.hczkv(count));
 		}
@@ -73,7 +73,7 @@ namespace pririvia
 		/// A range of the buffer that starts offset bytes after the writer's position, for data
 		/// that is filled in place; the buffer grows to hold it.
 		/// </summary>
-		public static tzply<byte> ynfms(jxiyp writer, int offset, int length)
+		public static tzply<byte> ynfms(PacketStream writer, int offset, int length)
 		{
 			int from = writer.nkkoq + offset;
 			writer.efdvl(from + length);

@@ -158,7 +158,7 @@ namespace pririvia
 
 		private int packetLength;
 
-		private readonly jxiyp receiveBuffer;
+		private readonly PacketStream receiveBuffer;
 
 		private PacketEncoder receiveCipher;
 
@@ -1032,7 +1032,7 @@ namespace pririvia
 			this.localEndPoint = localEndPoint;
 			this.remoteEndPoint = remoteEndPoint;
 			this.sessionNumber = sessionNumber;
-			receiveBuffer = new jxiyp();
+			receiveBuffer = new PacketStream();
 			receiveCipher = new NoneEncoder
 			{
 				UsePooledBuffers = true
@@ -1750,7 +1750,7 @@ namespace pririvia
 			}
 		}
 
-		private async Task<diwko> DispatchPacketAsync(jxiyp reader, PacketType type, int sequence)
+		private async Task<diwko> DispatchPacketAsync(PacketStream reader, PacketType type, int sequence)
 		{
 			int now = Environment.TickCount;
 			lock (syncRoot)
@@ -1874,7 +1874,7 @@ namespace pririvia
 			}
 		}
 
-		private async Task<diwko> ProcessTransportPacketAsync(PacketType type, jxiyp reader, int sequence)
+		private async Task<diwko> ProcessTransportPacketAsync(PacketType type, PacketStream reader, int sequence)
 		{
 			bool strict;
 			lock (syncRoot)
@@ -2521,8 +2521,8 @@ namespace pririvia
 					await TaskExtensions.zptzx(StopSessionCoreAsync(null, StopReason.Dispose), false);
 					PacketEncoder sendTransform = sendCipher;
 					PacketEncoder receiveTransform = receiveCipher;
-					jxiyp inputBuffer = receiveBuffer;
-					jxiyp outputBuffer = sendBuffer;
+					PacketStream inputBuffer = receiveBuffer;
+					PacketStream outputBuffer = sendBuffer;
 					PooledService connection = connectionLayer;
 					List<Task> pending = null;
 					timer.Dispose();

@@ -39,7 +39,7 @@ namespace pririvia
 			get { return this.id; }
 		}
 
-		public override kzcfd qsexj
+		public override ConnectionEnd qsexj
 		{
 			get { return this.channel.Role; }
 		}
@@ -137,7 +137,7 @@ namespace pririvia
 		/// </summary>
 		protected flzud<rmjbh> Unexpected(hzdzu message)
 		{
-			return tydyl.dmlcd(StringUtil.glxin(UnexpectedMessageFormat, this.GetType().Name, message.bctmp()));
+			return DataflowFailure.dmlcd(StringUtil.glxin(UnexpectedMessageFormat, this.GetType().Name, message.bctmp()));
 		}
 
 		public override flzud<rmjbh> meivz(dextq message)

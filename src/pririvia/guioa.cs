@@ -7,7 +7,7 @@ namespace pririvia {
     using System.Text;
     using Rebex.Net.Protocol;
 
-    internal class guioa : mzhhu {
+    internal class guioa : SshPacket {
         private byte[] hostKey;
         private byte[] serverPublicKey;
         private byte[] signature;
@@ -27,7 +27,7 @@ namespace pririvia {
         /// Protected so that a subclass can pick the expected message type.
         /// </summary>
         protected guioa(byte[] data, int offset, int count, PacketType expectedType, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != (byte)expectedType) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,

@@ -11,11 +11,11 @@ namespace pririvia
         public const int lvnuy = 64;
         public const int qbacc = 80;
 
-        private readonly kzcfd endpointRole;
+        private readonly ConnectionEnd endpointRole;
         private readonly PrivatePublicServerKeyPair hybridKeyPair;
         private bool disposed;
 
-        public gxcgy(kzcfd role, PrivatePublicServerKeyPair hybridPrivatePublicKeyPair) {
+        public gxcgy(ConnectionEnd role, PrivatePublicServerKeyPair hybridPrivatePublicKeyPair) {
             if (hybridPrivatePublicKeyPair == null) {
                 throw new ArgumentNullException("hybridPrivatePublicKeyPair");
             }
@@ -27,15 +27,15 @@ namespace pririvia
         public ivwhy cymic(tzply<byte> peerKeyShare, KeyDerivationParameters parameters, out tzply<byte>? extraSecret) {
             ThrowIfDisposed();
             extraSecret = null;
-            ihvgf type = hybridKeyPair.NamedGroup;
-            if (type == ihvgf.vcnod || type == ihvgf.rjlln || type == ihvgf.bqlpa) {
+            NamedGroup type = hybridKeyPair.NamedGroup;
+            if (type == NamedGroup.vcnod || type == NamedGroup.rjlln || type == NamedGroup.bqlpa) {
                 sgkzn keyPair = (sgkzn)(object)hybridKeyPair.qqrfb;
                 byte[] classicalSecret = keyPair.jhkju.bxzeb().dilvg(keyPair.ghwyu.xfnjs.dtjxj());
-                if (hybridKeyPair.NamedGroup == ihvgf.vcnod && ahynv.fxoyp((tzply<byte>)classicalSecret, (tzply<byte>)lmhsz.scxgm)) {
-                    throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<xxazr>)new xxazr((siagx)(byte)2, (lavsw)(byte)47));
+                if (hybridKeyPair.NamedGroup == NamedGroup.vcnod && ahynv.fxoyp((tzply<byte>)classicalSecret, (tzply<byte>)lmhsz.scxgm)) {
+                    throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)(byte)47));
                 }
                 byte[] kemSecret;
-                if (endpointRole == kzcfd.txvgr) {
+                if (endpointRole == ConnectionEnd.txvgr) {
                     kemSecret = keyPair.axdvu.xzaik.bxzeb().qoizv(keyPair.axdvu.jothe.dtjxj());
                 } else {
                     kemSecret = keyPair.axdvu.bfufb.dtjxj();
@@ -43,9 +43,9 @@ namespace pririvia
                 tzply<byte> combinedSecret;
                 switch (hybridKeyPair.NamedGroup)
                 {
-                    case ihvgf.vcnod: combinedSecret = ArrayUtil.ncvgn(kemSecret).dbmed((tzply<byte>)classicalSecret); break;
-                    case ihvgf.rjlln:
-                    case ihvgf.bqlpa: combinedSecret = ArrayUtil.ncvgn(classicalSecret).dbmed(ArrayUtil.ncvgn(kemSecret)); break;
+                    case NamedGroup.vcnod: combinedSecret = ArrayUtil.ncvgn(kemSecret).dbmed((tzply<byte>)classicalSecret); break;
+                    case NamedGroup.rjlln:
+                    case NamedGroup.bqlpa: combinedSecret = ArrayUtil.ncvgn(classicalSecret).dbmed(ArrayUtil.ncvgn(kemSecret)); break;
                     default: throw new ArgumentOutOfRangeException();
                 }
 

@@ -2,6 +2,6 @@ namespace pririvia
 {
     internal interface hdqrc
     {
-        void khyiz(jxiyp p0);
+        void khyiz(PacketStream p0);
     }
 }

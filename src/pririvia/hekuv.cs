@@ -4,19 +4,19 @@ namespace pririvia
 	{
 		private readonly tcpcj level;
 
-		private readonly szats description;
+		private readonly TlsAlertDescription description;
 
-		public hekuv(tcpcj level, szats description)
+		public hekuv(tcpcj level, TlsAlertDescription description)
 		{
 			this.level = level;
 			this.description = description;
 		}
 
-		public hekuv(byte level, byte description) : this((tcpcj)level, (szats)description)
+		public hekuv(byte level, byte description) : this((tcpcj)level, (TlsAlertDescription)description)
 		{
 		}
 
-		public szats Description
+		public TlsAlertDescription Description
 		{
 			get
 			{

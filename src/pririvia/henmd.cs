@@ -2,11 +2,11 @@
  * Sends message 30 carrying a public key blob; ksowf exposes it to subclasses.
  */
 namespace pririvia {
-    internal class henmd : mzhhu {
+    internal class henmd : SshPacket {
         private byte[] publicKey;
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 30);
-            mzhhu.xrtqq(writer, this.publicKey, false);
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 30);
+            SshPacket.xrtqq(writer, this.publicKey, false);
         }
         protected byte[] ksowf() {
             return this.publicKey;

@@ -4,7 +4,7 @@ namespace pririvia
 {
     internal interface hfdbk : IDisposable
     {
-        PrivatePublicServerKeyPair rvjjf(kzcfd p0, ihvgf p1);
-        bool cpkdd(kzcfd p0, ihvgf p1, tzply<byte> p2);
+        PrivatePublicServerKeyPair rvjjf(ConnectionEnd p0, NamedGroup p1);
+        bool cpkdd(ConnectionEnd p0, NamedGroup p1, tzply<byte> p2);
     }
 }

@@ -5,16 +5,16 @@
 namespace pririvia {
     using System.Text;
 
-    internal class hmzqb : mzhhu {
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 21);
+    internal class hmzqb : SshPacket {
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 21);
         }
 
         public hmzqb() {
         }
 
         public hmzqb(byte[] data, int offset, int count, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 21) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,

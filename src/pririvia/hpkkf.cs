@@ -48,7 +48,7 @@ namespace pririvia
 
 		public void kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.terba, type, constructed);
+			AsnSerializer.drxsh(obnwk.terba, type, constructed);
 		}
 
 		public lsmxn dmwqb(obnwk type, bool constructed, int index)

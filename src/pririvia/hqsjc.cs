@@ -15,7 +15,7 @@ namespace pririvia
         private Nullable<int> maxEarlyDataSize;
         private snefs<kozse> pskSuite;
         private snefs<TlsCipher> cipher;
-        private pnjfi sessionTicket;
+        private PskSessionTicket sessionTicket;
         private string alpnProtocol;
         private tzply<byte> serverCertificate;
 
@@ -71,12 +71,12 @@ namespace pririvia
         /// PSK session tickets are disabled; both accessors always throw.
         /// </summary>
         /// <exception cref="System.InvalidOperationException">PskSessionTickets are disabled.</exception>
-        public fzisp<pnjfi> mbvqh
+        public fzisp<PskSessionTicket> mbvqh
         {
             get {throw new System.InvalidOperationException(wuhvd);}
             set {throw new System.InvalidOperationException(wuhvd);}
         }
-        public pnjfi aotnq
+        public PskSessionTicket aotnq
         {
             get {return sessionTicket;}
             set {sessionTicket = value;}

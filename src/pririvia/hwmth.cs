@@ -16,7 +16,7 @@ namespace pririvia
 
 		public void kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.xofxg, type, constructed);
+			AsnSerializer.drxsh(obnwk.xofxg, type, constructed);
 		}
 
 		public lsmxn dmwqb(obnwk type, bool constructed, int index)

@@ -3,11 +3,11 @@ using System.Text;
 
 namespace pririvia
 {
-	internal class hxgas : MemoryStream
+	internal class SshWriter : MemoryStream
 	{
 		private readonly Encoding encoding;
 
-		public hxgas(Encoding encoding)
+		public SshWriter(Encoding encoding)
 		{
 			this.encoding = encoding;
 		}

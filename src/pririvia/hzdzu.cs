@@ -80,9 +80,9 @@ namespace pririvia
 		/// Some when the keys of the records change after this message, so the record that holds it
 		/// must end with it (RFC 8446, 5.1); none for other messages.
 		/// </summary>
-		public virtual snefs<vyelb> ipiqy()
+		public virtual snefs<VoidResult> ipiqy()
 		{
-			return snefs<vyelb>.mxgcc;
+			return snefs<VoidResult>.mxgcc;
 		}
 
 		/// <summary>

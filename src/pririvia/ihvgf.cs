@@ -1,6 +1,6 @@
 namespace pririvia
 {
-    internal enum ihvgf : ushort
+    internal enum NamedGroup : ushort
     {
         axptm = 0,
         mlyjn = 23,

@@ -16,7 +16,7 @@ namespace pririvia
 			get { return nkpvi.Certificate; }
 		}
 
-		protected override hvhzr Read(zzbec reader, tzply<byte> encoded)
+		protected override hvhzr Read(BigEndianDataReader reader, tzply<byte> encoded)
 		{
 			tzply<byte> context = ReadVector8(reader);
 			int end = ReadLength24(reader) + reader.nkkoq;
@@ -53,7 +53,7 @@ namespace pririvia
 			return new hvhzr(context, entries.ToArray(), encoded);
 		}
 
-		private static int ReadLength24(zzbec reader)
+		private static int ReadLength24(BigEndianDataReader reader)
 		{
 			int high = reader.chgzi();
 			return (high << 16) | reader.nuioy();

@@ -12,7 +12,7 @@ namespace pririvia
 		/// Writes the record header of an encrypted record of the given length into the buffer:
 		/// the content type, the legacy version 0x0303 and the length.
 		/// </summary>
-		public static AeadAdditionalData akerd(int encryptedRecordLength, nxyxe contentType, SecureBuffer buffer)
+		public static AeadAdditionalData akerd(int encryptedRecordLength, ContentType contentType, SecureBuffer buffer)
 		{
 			if (buffer == null)
 			{

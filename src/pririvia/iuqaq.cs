@@ -20,7 +20,7 @@ namespace pririvia
 
 		public void kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.tohts, type, constructed);
+			AsnSerializer.drxsh(obnwk.tohts, type, constructed);
 		}
 
 		public lsmxn dmwqb(obnwk type, bool constructed, int index)

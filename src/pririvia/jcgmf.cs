@@ -35,7 +35,7 @@ namespace pririvia
 		/// </summary>
 		public void kqhzt(obnwk type, bool constructed, int length)
 		{
-			mcnos.drxsh(obnwk.tohts, type, constructed);
+			AsnSerializer.drxsh(obnwk.tohts, type, constructed);
 			inner.kqhzt(innerType, constructed, length);
 		}
 

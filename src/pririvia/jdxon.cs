@@ -8,7 +8,7 @@ namespace pririvia
     {
         jvepg isfch(StandardCipherSuite p0, nuyfi p1, rkamy p2);
         jvepg fnrjj(StandardCipherSuite p0, nuyfi p1);
-        bratk capjx(StandardCipherSuite p0, nuyfi p1, rkamy p2);
-        bratk emrck(StandardCipherSuite p0, nuyfi p1);
+        IReadIVSetter capjx(StandardCipherSuite p0, nuyfi p1, rkamy p2);
+        IReadIVSetter emrck(StandardCipherSuite p0, nuyfi p1);
     }
 }

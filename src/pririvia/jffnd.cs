@@ -50,7 +50,7 @@ namespace pririvia {
             ponid = provider;
         }
 
-        public override async Task<bool> ahvnf(PacketType packetType, jxiyp buffer) {
+        public override async Task<bool> ahvnf(PacketType packetType, PacketStream buffer) {
             if (stage == 0 && isGroupExchange) {
                 PacketType replyType;
                 switch (packetType) {
@@ -131,7 +131,7 @@ namespace pririvia {
         }
 
         protected void ceuyz(byte[] hostKeyAndCert, byte[] bufK, byte[] bufQ) {
-            jxiyp writer = new jxiyp();
+            PacketStream writer = new PacketStream();
             writer.aiftd(augie);
             writer.aiftd(tflwb);
             writer.aiftd(bphwr);

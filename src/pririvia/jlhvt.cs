@@ -47,13 +47,13 @@ namespace pririvia
 		/// <summary>
 		/// Contains all possible named groups to send to another side.
 		/// </summary>
-		private readonly tzply<ihvgf> _clientNamedGroups;
+		private readonly tzply<NamedGroup> _clientNamedGroups;
 
 		/// <summary>
 		/// Contains all possible signature algorithms to use.
 		/// </summary>
 		[ommug]
-		private tzply<bqhyc> _signatureAlgorithms;
+		private tzply<TlsSignatureSchemeID> _signatureAlgorithms;
 
 		private bool _areCiphersSorted;
 		private bool _isSecureRenegotiationEnabled;
@@ -65,7 +65,7 @@ namespace pririvia
 		/// </summary>
 		private snefs<Rebex.Net.TlsParameters> _userTlsParameters;
 
-		private OneOrMany<pnjfi> _preSharedKeys;
+		private OneOrMany<PskSessionTicket> _preSharedKeys;
 		private OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> _pskKeyExchangeModes;
 
 		[ommug]
@@ -88,8 +88,8 @@ namespace pririvia
 			tzply<Rebex.Net.Tls13.StandardCipherSuite> cipherSuites,
 			tzply<ushort> preSharedKeyCipherSuites,
 			tzply<TlsKeyShare> namedGroupsInfos,
-			tzply<ihvgf> clientNamedGroups,
-			tzply<bqhyc> signatureAlgorithms)
+			tzply<NamedGroup> clientNamedGroups,
+			tzply<TlsSignatureSchemeID> signatureAlgorithms)
 		{
 			if (cipherSuites.ejzto)
 			{
@@ -121,7 +121,7 @@ namespace pririvia
 			_isCompatibilityModeEnabled = caubj.nlkvj;
 			
 			_userTlsParameters = snefs<Rebex.Net.TlsParameters>.mxgcc;
-			_preSharedKeys = medna.rrboy<pnjfi>();
+			_preSharedKeys = medna.rrboy<PskSessionTicket>();
 			_pskKeyExchangeModes = defaultPskKeyExchangeModes;
 			_preSharedKeyCipherSuites = preSharedKeyCipherSuites;
 			_earlyDataSize = lmhsz.vqtgx;
@@ -138,12 +138,12 @@ namespace pririvia
 		public jlhvt(
 			tzply<Rebex.Net.Tls13.StandardCipherSuite> cipherSuites,
 			tzply<TlsKeyShare> namedGroupsInfos,
-			tzply<bqhyc> signatureAlgorithms)
+			tzply<TlsSignatureSchemeID> signatureAlgorithms)
 			: this(
 				cipherSuites,
 				(tzply<ushort>)((IEnumerable<Rebex.Net.Tls13.StandardCipherSuite>)cipherSuites).Select(cipherSuite => (ushort)cipherSuite).ToArray(),
 				namedGroupsInfos,
-				(tzply<ihvgf>)((IEnumerable<TlsKeyShare>)namedGroupsInfos).Select(namedGroupInfo => namedGroupInfo.vjadx).ToArray(),
+				(tzply<NamedGroup>)((IEnumerable<TlsKeyShare>)namedGroupsInfos).Select(namedGroupInfo => namedGroupInfo.vjadx).ToArray(),
 				signatureAlgorithms)
 		{
 		}
@@ -156,12 +156,12 @@ namespace pririvia
 		/// <param name="signatureAlgorithms">Supported signature algorithms.</param>
 		public jlhvt(
 			tzply<Rebex.Net.Tls13.StandardCipherSuite> cipherSuites,
-			tzply<ihvgf> clientNamedGroups,
-			tzply<bqhyc> signatureAlgorithms)
+			tzply<NamedGroup> clientNamedGroups,
+			tzply<TlsSignatureSchemeID> signatureAlgorithms)
 			: this(
 				cipherSuites,
 				(tzply<ushort>)((IEnumerable<Rebex.Net.Tls13.StandardCipherSuite>)cipherSuites).Select(cipherSuite => (ushort)cipherSuite).ToArray(),
-				(tzply<TlsKeyShare>)((IEnumerable<ihvgf>)clientNamedGroups).Select(namedGroup => new TlsKeyShare(namedGroup, true)).ToArray(),
+				(tzply<TlsKeyShare>)((IEnumerable<NamedGroup>)clientNamedGroups).Select(namedGroup => new TlsKeyShare(namedGroup, true)).ToArray(),
 				clientNamedGroups,
 				signatureAlgorithms)
 		{
@@ -245,7 +245,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the list of named groups, which the client wants to use for a key exchange.
 		/// </summary>
-		public tzply<ihvgf> oetbv
+		public tzply<NamedGroup> oetbv
 		{
 			get
 			{
@@ -257,7 +257,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the collection of supported signature algorithms.
 		/// </summary>
-		public tzply<bqhyc> veksk
+		public tzply<TlsSignatureSchemeID> veksk
 		{
 			get
 			{
@@ -334,7 +334,7 @@ namespace pririvia
 			}
 		}
 
-		public OneOrMany<pnjfi> gnuzd
+		public OneOrMany<PskSessionTicket> gnuzd
 		{
 			get
 			{

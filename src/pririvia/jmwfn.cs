@@ -46,9 +46,9 @@ namespace pririvia
 		private nqusj subsystem;
 		private string terminalType;
 		private int terminalColumns, terminalRows;
-		private myzzp<bool> pendingRequest;
-		private readonly myzzp<SshChannelExitStatus> exitStatusSource;
-		private readonly myzzp<vyelb> shutdownSource;
+		private TaskSource<bool> pendingRequest;
+		private readonly TaskSource<SshChannelExitStatus> exitStatusSource;
+		private readonly TaskSource<VoidResult> shutdownSource;
 		private readonly geqca remoteWindowAvailable;
 		private SshChannelExitStatus receivedExitStatus;
 		private SendState sendState;
@@ -114,8 +114,8 @@ namespace pririvia
 			this.packetPool = new znmca<ChannelPacket>(PacketPoolSize, this.CreatePacket);
 			this.session = session;
 			this.subsystemFactory = subsystemFactory;
-			this.exitStatusSource = new myzzp<SshChannelExitStatus>();
-			this.shutdownSource = new myzzp<vyelb>();
+			this.exitStatusSource = new TaskSource<SshChannelExitStatus>();
+			this.shutdownSource = new TaskSource<VoidResult>();
 			this.remoteWindowAvailable = new geqca(this.remoteWindowSize > 0L);
 			this.sendState = SendState.Open;
 		}
@@ -452,7 +452,7 @@ namespace pririvia
 				throw;
 			}
 		}
-		private async Task ProcessDataAsync(jxiyp reader, int length)
+		private async Task ProcessDataAsync(PacketStream reader, int length)
 		{
 			tzply<byte> data;
 			var buffer = reader.dxzmm();
@@ -597,7 +597,7 @@ namespace pririvia
 				this.state |= drvnp.zpsxm;
 			}
 		}
-		internal Task wicln(PacketType messageType, jxiyp reader, int packetNumber)
+		internal Task wicln(PacketType messageType, PacketStream reader, int packetNumber)
 		{
 			if ((this.state & drvnp.ayxia) == drvnp.ayxia)
 			{
@@ -697,7 +697,7 @@ namespace pririvia
 					return this.ProcessRequestAsync(reader);
 				case PacketType.ChannelSuccess:
 				case PacketType.ChannelFailure:
-					myzzp<bool> request;
+					TaskSource<bool> request;
 					lock (this.syncRoot)
 					{
 						request = this.pendingRequest;
@@ -714,7 +714,7 @@ namespace pririvia
 					return this.SendAsync(new OutgoingPacket(new MSG_UNIMPLEMENTED(packetNumber)));
 			}
 		}
-		private async Task ProcessRequestAsync(jxiyp reader)
+		private async Task ProcessRequestAsync(PacketStream reader)
 		{
 			var request = new lbjep(reader);
 			this.session.fuxnm(LogLevel.Debug, "Received SSH_MSG_CHANNEL_REQUEST: {0}('{1}').", request.pgvad, request.cjkkr);
@@ -831,10 +831,10 @@ namespace pririvia
 					this.remoteWindowAvailable.spxtt();
 					if (alreadyShutDown)
 					{
-						await TaskExtensions.ebolp<vyelb>(this.shutdownSource.ralkf, false);
+						await TaskExtensions.ebolp<VoidResult>(this.shutdownSource.ralkf, false);
 						return;
 					}
-					myzzp<bool> request = this.pendingRequest;
+					TaskSource<bool> request = this.pendingRequest;
 					if (request != null)
 					{
 						this.pendingRequest = null;
@@ -852,7 +852,7 @@ namespace pririvia
 			}
 			finally
 			{
-				this.shutdownSource.fsfru(vyelb.tayck);
+				this.shutdownSource.fsfru(VoidResult.tayck);
 			}
 		}
 		public void Dispose()

@@ -99,7 +99,7 @@ namespace pririvia
             // key blob
             byte[] blob = new byte[size];
 
-            global::pririvia.jxiyp writer = new global::pririvia.jxiyp(blob);
+            global::pririvia.PacketStream writer = new global::pririvia.PacketStream(blob);
 
             int magic = isPrivate ? 0x56505344 : 0x42505344;
 
@@ -149,7 +149,7 @@ namespace pririvia
 
             global::System.Security.Cryptography.DSAParameters parameters = default(global::System.Security.Cryptography.DSAParameters);
 
-            global::pririvia.jxiyp reader = new global::pririvia.jxiyp(keyBlob);
+            global::pririvia.PacketStream reader = new global::pririvia.PacketStream(keyBlob);
 
             // check magic
             global::pririvia.nwlam.aayto(reader, isPrivate);

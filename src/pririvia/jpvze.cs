@@ -10,19 +10,19 @@ namespace pririvia
 	/// the records sent and received from now on, the protections that take over later, and the
 	/// record counters.
 	/// </summary>
-	internal abstract class jpvze
+	internal abstract class KeyScheduleResult
 	{
-		public abstract kzcfd oxkck { get; }
+		public abstract ConnectionEnd oxkck { get; }
 
 		public abstract KeyScheduleType krmps { get; }
 
-		public abstract snefs<oekgw> zkklu { get; }
+		public abstract snefs<IWriteIVSetter> zkklu { get; }
 
-		public abstract snefs<bratk> gmmob { get; }
+		public abstract snefs<IReadIVSetter> gmmob { get; }
 
-		public abstract snefs<oekgw> haoto { get; }
+		public abstract snefs<IWriteIVSetter> haoto { get; }
 
-		public abstract snefs<bratk> fuwct { get; }
+		public abstract snefs<IReadIVSetter> fuwct { get; }
 
 		public abstract rqadu gjwzy { get; }
 
@@ -30,7 +30,7 @@ namespace pririvia
 
 		public abstract StandardCipherSuite ijuub { get; }
 
-		public abstract snefs<jpvze> ecfwz { get; }
+		public abstract snefs<KeyScheduleResult> ecfwz { get; }
 
 		public abstract rbyea mnvef { get; }
 

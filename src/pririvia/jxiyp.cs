@@ -8,26 +8,26 @@ namespace pririvia
 	/// position and grow the buffer as needed; big-endian integers and the SSH string and mpint
 	/// forms are written, plus little-endian integers for CNG key blobs.
 	/// </summary>
-	internal class jxiyp : zzbec
+	internal class PacketStream : BigEndianDataReader
 	{
-		public jxiyp() : this(new byte[256], 0)
+		public PacketStream() : this(new byte[256], 0)
 		{
 		}
 
 		/// <summary>
 		/// Works over the whole array, which counts as data already.
 		/// </summary>
-		public jxiyp(byte[] buffer) : this(buffer, buffer.Length)
+		public PacketStream(byte[] buffer) : this(buffer, buffer.Length)
 		{
 		}
 
-		public jxiyp(byte[] buffer, int length)
+		public PacketStream(byte[] buffer, int length)
 		{
 			this.buffer = buffer;
 			this.length = length;
 		}
 
-		public jxiyp(tzply<byte> data) : base(data)
+		public PacketStream(tzply<byte> data) : base(data)
 		{
 		}
 

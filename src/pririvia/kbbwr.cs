@@ -45,7 +45,7 @@ namespace pririvia
             bkunh handshakeBuffer = null;
             uvzjw connectionState = null;
 
-            Func<pzuks, prhbq> getBuffer = bufferType =>
+            Func<DataflowRequest, prhbq> getBuffer = bufferType =>
             {
                 switch (bufferType.onvyv)
                 {
@@ -63,7 +63,7 @@ namespace pririvia
             };
 
             nzyoa handshakeState;
-            if (channelSettings.qwqay != kzcfd.txvgr)
+            if (channelSettings.qwqay != ConnectionEnd.txvgr)
                 handshakeState = _handshakeConnectionStateFactory.xesto(bufferSize, channelSettings.psavi, log);
             else
                 handshakeState = _handshakeConnectionStateFactory.screr(bufferSize, channelSettings.psavi, log);
@@ -71,15 +71,15 @@ namespace pririvia
             Func<ftqrp, hfcod.klrzh, prhbq, Task<crlac<hfcod.klrzh, flzud<tzply<byte>>>>> readRecordAction = hfcod.hdwsc(lowerLayerChannel);
             Func<qrwuv, fgyks.txpdy, prhbq, Task<crlac<fgyks.txpdy, itgee>>> writeRecordAction = fgyks.knyxm(lowerLayerChannel, log);
             shihk<qrwuv, flzud<qrwuv>> outgoingMessageConverter = eltky.ypacs(_sslExceptionSerializer, channelSettings, log);
-            Func<tzply<byte>, qonau.kcspd, prhbq, crlac<qonau.kcspd, flzud<dvapn>>> messageParsingAction = qonau.rvccj(_stateManager, log);
+            Func<tzply<byte>, qonau.kcspd, prhbq, crlac<qonau.kcspd, flzud<DeserializeRecordResult>>> messageParsingAction = qonau.rvccj(_stateManager, log);
 
             yqxla bufferSettings = new yqxla(bufferSize, () => TaskHelper.dxwdp, getBuffer, CompletedCallback, channelSettings, log);
             ehfdg wrapper = new ehfdg(bufferSettings);
             Func<hzdzu, nzyoa, crlac<nzyoa, flzud<rmjbh>>> handshakeProcessingAction =
                 kecyo.siuia(handshakeState, _handshakeConnectionStateFactory, _signedMessageProcessorFactory);
             aihpx roleInfo = aihpx.aqhpb(channelSettings.qwqay);
-            Func<flzud<hzdzu>, vyelb, prhbq, crlac<vyelb, flzud<hzdzu>>> incomingRecordAction = excld.jaqqx(roleInfo);
-            Func<flzud<rmjbh>, vyelb, prhbq, crlac<vyelb, flzud<rmjbh>>> incomingHandshakeAction = excld.lfrex(roleInfo);
+            Func<flzud<hzdzu>, VoidResult, prhbq, crlac<VoidResult, flzud<hzdzu>>> incomingRecordAction = excld.jaqqx(roleInfo);
+            Func<flzud<rmjbh>, VoidResult, prhbq, crlac<VoidResult, flzud<rmjbh>>> incomingHandshakeAction = excld.lfrex(roleInfo);
 
             if (channelSettings.psavi.xqecj.wihny)
                 channelSettings.psavi.xqecj = new snefs<lbkas>(new hqsjc());
@@ -87,18 +87,18 @@ namespace pririvia
             connectionState = new uvzjw(wrapper, bufferSettings.vzesi.vwfif, wrapper.svtfj, channelSettings.qwqay,
                 channelSettings.psavi.xqecj.bxzeb(), true);
 
-            Func<flzud<dvapn>, flzud<xxazr>> forwardedMessageFactory = fllab.pdlqu(_stateActionManager, log);
-            Func<flzud<xxazr>, vyelb, prhbq, Task<crlac<vyelb, flzud<xxazr>>>> forwardedMessageSendAction =
-                avlbj.wnwvq<xxazr>(wrapper, CompletedCallback, _messageProcessorProvider, log);
-            Func<dvapn, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> handshakeMessageSendAction = ycmba.pqpni(false);
-            Func<dvapn, tujim<hzdzu>, prhbq, crlac<tujim<hzdzu>, flzud<hzdzu>>> messageSplittingAction = ynmpk.glokp(_messageSerializers, log);
+            Func<flzud<DeserializeRecordResult>, flzud<Tls13Alert>> forwardedMessageFactory = fllab.pdlqu(_stateActionManager, log);
+            Func<flzud<Tls13Alert>, VoidResult, prhbq, Task<crlac<VoidResult, flzud<Tls13Alert>>>> forwardedMessageSendAction =
+                avlbj.wnwvq<Tls13Alert>(wrapper, CompletedCallback, _messageProcessorProvider, log);
+            Func<DeserializeRecordResult, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> handshakeMessageSendAction = ycmba.pqpni(false);
+            Func<DeserializeRecordResult, tujim<hzdzu>, prhbq, crlac<tujim<hzdzu>, flzud<hzdzu>>> messageSplittingAction = ynmpk.glokp(_messageSerializers, log);
             Func<rmjbh, vuavw.gunof, crlac<vuavw.gunof, flzud<rmjbh>>> handshakeFlightAction = vuavw.zqqqx(wrapper);
-            Func<xxazr, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> forwardedMessageResponseAction = ycmba.dzcsd(false);
-            Func<rmjbh, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> handshakeResponseAction = ycmba.ldlvw();
-            Func<flzud<dvapn>, dvapn, prhbq, crlac<dvapn, flzud<dvapn>>> messageOrderingAction = lknnc.mdxhp(() => connectionState.otqgi);
-            Func<flzud<itgee>, vyelb, prhbq, Task<crlac<vyelb, flzud<itgee>>>> outgoingSendAction =
+            Func<Tls13Alert, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> forwardedMessageResponseAction = ycmba.dzcsd(false);
+            Func<rmjbh, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> handshakeResponseAction = ycmba.ldlvw();
+            Func<flzud<DeserializeRecordResult>, DeserializeRecordResult, prhbq, crlac<DeserializeRecordResult, flzud<DeserializeRecordResult>>> messageOrderingAction = lknnc.mdxhp(() => connectionState.otqgi);
+            Func<flzud<itgee>, VoidResult, prhbq, Task<crlac<VoidResult, flzud<itgee>>>> outgoingSendAction =
                 avlbj.wnwvq<itgee>(wrapper, CompletedCallback, _messageProcessorProvider, log);
-            Func<flzud<itgee>, vyelb, prhbq, Task<crlac<vyelb, flzud<itgee>>>> alertSendAction =
+            Func<flzud<itgee>, VoidResult, prhbq, Task<crlac<VoidResult, flzud<itgee>>>> alertSendAction =
                 avlbj.wnwvq<itgee>(wrapper, CompletedCallback, _messageProcessorProvider, log);
             mroem processingResult = new mroem();
 
@@ -117,14 +117,14 @@ namespace pririvia
             return new hjjsz(wrapper, wrapper, connectionState, processingResult);
         }
 
-        private static Tls13Buffer CreateBuffer(int bufferSize, Logger log, pzuks bufferType)
+        private static Tls13Buffer CreateBuffer(int bufferSize, Logger log, DataflowRequest bufferType)
             => new Tls13Buffer(bufferSize, "TLS 1.3", bufferType, false, log);
 
         private static Func<flzud<ftqrp>, prhbq, Task<flzud<itgee>>> CreateHandshakeMessageHandler(jamvo context)
         {
             hfcod.klrzh readState = default(hfcod.klrzh);
             qonau.kcspd parseState = null;
-            dvapn lastMessage = null;
+            DeserializeRecordResult lastMessage = null;
             mroem result = context.plhkx;
 
             return async (message, buffer) =>
@@ -141,19 +141,19 @@ namespace pririvia
                         readState = readResult.uwdeu;
                         if (readResult.fezia.xphpp) return (flzud<itgee>)readResult.fezia.dubsm;
 
-                        crlac<qonau.kcspd, flzud<dvapn>> parseResult = context.wqojw(readResult.fezia.swmhi, parseState, buffer);
+                        crlac<qonau.kcspd, flzud<DeserializeRecordResult>> parseResult = context.wqojw(readResult.fezia.swmhi, parseState, buffer);
                         if (parseResult.fezia.xphpp) return (flzud<itgee>)parseResult.fezia.dubsm;
                         parseState = parseResult.uwdeu;
 
-                        crlac<dvapn, flzud<dvapn>> orderResult = context.unlhc(parseResult.fezia, lastMessage, buffer);
+                        crlac<DeserializeRecordResult, flzud<DeserializeRecordResult>> orderResult = context.unlhc(parseResult.fezia, lastMessage, buffer);
                         lastMessage = orderResult.uwdeu;
                         if (orderResult.fezia.xphpp) return (flzud<itgee>)orderResult.fezia.dubsm;
 
-                        dvapn parsedMessage = orderResult.fezia.swmhi;
+                        DeserializeRecordResult parsedMessage = orderResult.fezia.swmhi;
                         switch (parsedMessage.ajzmt)
                         {
-                            case nxyxe.tnmgc:
-                                flzud<itgee> response = context.keqxt(parsedMessage, vyelb.tayck, buffer).fezia;
+                            case ContentType.tnmgc:
+                                flzud<itgee> response = context.keqxt(parsedMessage, VoidResult.tayck, buffer).fezia;
                                 if (response.xphpp)
                                 {
                                     status = aadvv.rsrod<mroem>(response.dubsm);
@@ -162,13 +162,13 @@ namespace pririvia
                                 result.vaqlk = true;
                                 result.izcsc = response.swmhi;
                                 break;
-                            case nxyxe.hauqx:
+                            case ContentType.hauqx:
                                 result.vaqlk = false;
                                 break;
-                            case nxyxe.xgrru:
-                                status = await TaskExtensions.ebolp(ProcessForwardedMessageAsync(buffer, (flzud<dvapn>)parsedMessage, context), false);
+                            case ContentType.xgrru:
+                                status = await TaskExtensions.ebolp(ProcessForwardedMessageAsync(buffer, (flzud<DeserializeRecordResult>)parsedMessage, context), false);
                                 break;
-                            case nxyxe.lcxqf:
+                            case ContentType.lcxqf:
                                 status = await TaskExtensions.ebolp(ProcessMessageRecordsAsync(buffer, parsedMessage, context), false);
                                 break;
                             default:
@@ -180,19 +180,19 @@ namespace pririvia
                     if (!status.xphpp) return aadvv.pnsdd<itgee>(status.swmhi.izcsc);
 
                     flzud<itgee> alertMessage = new flzud<itgee>(status.dubsm);
-                    await TaskExtensions.ebolp(context.ffbwk(alertMessage, vyelb.tayck, buffer), false);
+                    await TaskExtensions.ebolp(context.ffbwk(alertMessage, VoidResult.tayck, buffer), false);
                     return alertMessage;
                 }
                 catch (Exception exception)
                 {
                     flzud<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, context.zzpnr);
-                    await TaskExtensions.ebolp(context.ffbwk(failure, vyelb.tayck, buffer), false);
+                    await TaskExtensions.ebolp(context.ffbwk(failure, VoidResult.tayck, buffer), false);
                     return failure;
                 }
             };
         }
 
-        private static async Task<flzud<mroem>> ProcessMessageRecordsAsync(prhbq buffer, dvapn message, jamvo context)
+        private static async Task<flzud<mroem>> ProcessMessageRecordsAsync(prhbq buffer, DeserializeRecordResult message, jamvo context)
         {
             mroem result = context.plhkx;
             crlac<tujim<hzdzu>, flzud<hzdzu>> splitResult = context.xvffc(message, result.hxigr, buffer);
@@ -215,15 +215,15 @@ namespace pririvia
             throw new Rebex.Net.Tls13.Tls13Exception("TLS 1.3 - Unexpected error.");
         }
 
-        private static async Task<flzud<mroem>> ProcessForwardedMessageAsync(prhbq buffer, flzud<dvapn> message, jamvo context)
+        private static async Task<flzud<mroem>> ProcessForwardedMessageAsync(prhbq buffer, flzud<DeserializeRecordResult> message, jamvo context)
         {
             mroem result = context.plhkx;
             result.vaqlk = true;
 
-            crlac<vyelb, flzud<xxazr>> sendResult = await TaskExtensions.ebolp(context.obtae(context.hvaws(message), vyelb.tayck, buffer), false);
+            crlac<VoidResult, flzud<Tls13Alert>> sendResult = await TaskExtensions.ebolp(context.obtae(context.hvaws(message), VoidResult.tayck, buffer), false);
             if (sendResult.fezia.xphpp) return (flzud<mroem>)sendResult.fezia.dubsm;
 
-            flzud<itgee> response = context.xjuif(sendResult.fezia.swmhi, vyelb.tayck, buffer).fezia;
+            flzud<itgee> response = context.xjuif(sendResult.fezia.swmhi, VoidResult.tayck, buffer).fezia;
             if (response.xphpp) return (flzud<mroem>)response.dubsm;
 
             result.izcsc = response.swmhi;
@@ -238,14 +238,14 @@ namespace pririvia
             mroem result = context.plhkx;
 
             flzud<crlac<nzyoa, flzud<rmjbh>>> handshakeResult = aadvv.camxz<hzdzu, nzyoa, crlac<nzyoa, flzud<rmjbh>>>(
-                context.zgxau(record, vyelb.tayck, buffer).fezia, context.avadk, result.rtuib);
+                context.zgxau(record, VoidResult.tayck, buffer).fezia, context.avadk, result.rtuib);
             if (!handshakeResult.uuzwo) return (flzud<mroem>)handshakeResult.dubsm;
             result.rtuib = handshakeResult.swmhi.uwdeu;
 
             flzud<rmjbh> handshakeMessage = handshakeResult.swmhi.fezia;
             if (handshakeMessage.xphpp) return (flzud<mroem>)handshakeMessage.dubsm;
 
-            crlac<vyelb, flzud<rmjbh>> incomingResult = context.cbkii(handshakeMessage, vyelb.tayck, buffer);
+            crlac<VoidResult, flzud<rmjbh>> incomingResult = context.cbkii(handshakeMessage, VoidResult.tayck, buffer);
             flzud<crlac<vuavw.gunof, flzud<rmjbh>>> flightResult = aadvv.camxz<rmjbh, vuavw.gunof, crlac<vuavw.gunof, flzud<rmjbh>>>(
                 incomingResult.fezia, context.ospii, result.unuqb);
             if (flightResult.xphpp) return (flzud<mroem>)flightResult.dubsm;
@@ -265,8 +265,8 @@ namespace pririvia
                 }
             }
 
-            flzud<crlac<vyelb, flzud<itgee>>> responseResult = aadvv.hawrx<rmjbh, vyelb, prhbq, crlac<vyelb, flzud<itgee>>>(
-                flightResult.swmhi.fezia, context.xketa, vyelb.tayck, buffer);
+            flzud<crlac<VoidResult, flzud<itgee>>> responseResult = aadvv.hawrx<rmjbh, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>>(
+                flightResult.swmhi.fezia, context.xketa, VoidResult.tayck, buffer);
             if (responseResult.uuzwo && responseResult.swmhi.hrcps && responseResult.swmhi.fezia.uuzwo)
             {
                 itgee response = responseResult.swmhi.fezia.swmhi;
@@ -280,7 +280,7 @@ namespace pririvia
         private Func<flzud<qrwuv>, prhbq, Task<flzud<itgee>>> CreateOutgoingMessageHandler(Logger log,
             shihk<qrwuv, flzud<qrwuv>> messageConverter,
             Func<qrwuv, fgyks.txpdy, prhbq, Task<crlac<fgyks.txpdy, itgee>>> writeAction,
-            Func<flzud<itgee>, vyelb, prhbq, Task<crlac<vyelb, flzud<itgee>>>> alertSendAction)
+            Func<flzud<itgee>, VoidResult, prhbq, Task<crlac<VoidResult, flzud<itgee>>>> alertSendAction)
         {
             fgyks.txpdy writeState = default(fgyks.txpdy);
 
@@ -290,14 +290,14 @@ namespace pririvia
                 {
                     if (message.xphpp)
                     {
-                        await TaskExtensions.ebolp(alertSendAction((flzud<itgee>)message.dubsm, vyelb.tayck, buffer), false);
+                        await TaskExtensions.ebolp(alertSendAction((flzud<itgee>)message.dubsm, VoidResult.tayck, buffer), false);
                         return aadvv.rsrod<itgee>(message.dubsm);
                     }
 
                     flzud<qrwuv> convertedMessage = messageConverter(message.swmhi);
                     if (convertedMessage.xphpp)
                     {
-                        await TaskExtensions.ebolp(alertSendAction((flzud<itgee>)convertedMessage.dubsm, vyelb.tayck, buffer), false);
+                        await TaskExtensions.ebolp(alertSendAction((flzud<itgee>)convertedMessage.dubsm, VoidResult.tayck, buffer), false);
                         return aadvv.rsrod<itgee>(convertedMessage.dubsm);
                     }
 
@@ -308,7 +308,7 @@ namespace pririvia
                 catch (Exception exception)
                 {
                     flzud<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, log);
-                    await TaskExtensions.ebolp(alertSendAction(failure, vyelb.tayck, buffer), false);
+                    await TaskExtensions.ebolp(alertSendAction(failure, VoidResult.tayck, buffer), false);
                     return failure;
                 }
             };
@@ -393,13 +393,13 @@ namespace pririvia
 
         private static readonly Func<bkunh> CreatePooledBuffer = bkunh.wjkbr;
 
-        private static readonly Func<tydyl, prhbq, Task> CompletedCallback = (alert, buffer) => TaskHelper.dxwdp;
+        private static readonly Func<DataflowFailure, prhbq, Task> CompletedCallback = (alert, buffer) => TaskHelper.dxwdp;
 
         private static readonly pczeh _instance = new kbbwr(new nfiqc());
 
         private class Tls13Buffer : bkunh
         {
-            public Tls13Buffer(int minIncomingBufferSize, string protocolName, pzuks bufferType, bool supportShuttingDown, Logger log) :
+            public Tls13Buffer(int minIncomingBufferSize, string protocolName, DataflowRequest bufferType, bool supportShuttingDown, Logger log) :
                 base(minIncomingBufferSize, protocolName, bufferType, supportShuttingDown, log)
             {
             }

@@ -10,7 +10,7 @@ namespace pririvia
 	{
 		public const string dbpfe = "Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.";
 
-		private static readonly flzud<rmjbh> EmptyResult = new flzud<rmjbh>(tydyl.oeipm(snefs<Exception>.mxgcc));
+		private static readonly flzud<rmjbh> EmptyResult = new flzud<rmjbh>(DataflowFailure.oeipm(snefs<Exception>.mxgcc));
 
 		public static Func<hzdzu, nzyoa, crlac<nzyoa, flzud<rmjbh>>> siuia(nzyoa initialState, atlwj stateFactory, bixhn descriptor)
 		{
@@ -75,11 +75,11 @@ namespace pririvia
 			};
 		}
 
-		private static nzyoa EnterErrorState(tydyl error, atlwj stateFactory, nzyoa state)
+		private static nzyoa EnterErrorState(DataflowFailure error, atlwj stateFactory, nzyoa state)
 		{
 			if (state.xpnyu != kpxxc.yruqt && state.xpnyu != kpxxc.qfxoc)
 			{
-				nzyoa errorState = (state.qsexj != kzcfd.txvgr) ? stateFactory.bvmsk(state, kpxxc.qfxoc) : stateFactory.bvmsk(state, kpxxc.yruqt);
+				nzyoa errorState = (state.qsexj != ConnectionEnd.txvgr) ? stateFactory.bvmsk(state, kpxxc.qfxoc) : stateFactory.bvmsk(state, kpxxc.yruqt);
 				errorState.meivz(new dextq(new rmjbh(errorState)));
 				return errorState;
 			}
@@ -88,12 +88,12 @@ namespace pririvia
 
 		public static bool hbptx(flzud<hzdzu> result, prhbq context)
 		{
-			return result.homst((tydyl error) => true, (hzdzu handshakeMessage) => handshakeMessage.naimd.ooixu != nkpvi.ngsbd);
+			return result.homst((DataflowFailure error) => true, (hzdzu handshakeMessage) => handshakeMessage.naimd.ooixu != nkpvi.ngsbd);
 		}
 
 		private static flzud<rmjbh> CreateTransitionError(nzyoa fromState, nzyoa toState, hzdzu message)
 		{
-			return aadvv.rsrod<rmjbh>(tydyl.oeipm(new Tls13HandshakeException(StringUtil.kzskv("Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.", fromState.xpnyu, toState.xpnyu, message.bctmp()))));
+			return aadvv.rsrod<rmjbh>(DataflowFailure.oeipm(new Tls13HandshakeException(StringUtil.kzskv("Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.", fromState.xpnyu, toState.xpnyu, message.bctmp()))));
 		}
 	}
 }

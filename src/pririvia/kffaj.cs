@@ -8,7 +8,7 @@ namespace pririvia
     {
         bchqb vcxcd(StandardCipherSuite p0, tkpic p1, rkamy p2);
         bchqb fxxmg(StandardCipherSuite p0, tkpic p1);
-        oekgw pgfdf(StandardCipherSuite p0, tkpic p1, rkamy p2);
-        oekgw vpzwn(StandardCipherSuite p0, tkpic p1);
+        IWriteIVSetter pgfdf(StandardCipherSuite p0, tkpic p1, rkamy p2);
+        IWriteIVSetter vpzwn(StandardCipherSuite p0, tkpic p1);
     }
 }

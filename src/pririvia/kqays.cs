@@ -22,7 +22,7 @@ namespace pririvia
 		void lsmxn.kqhzt(obnwk type, bool constructed, int length)
 		{
 			isConstructed = constructed;
-			mcnos.drxsh(obnwk.tohts, type, true);
+			AsnSerializer.drxsh(obnwk.tohts, type, true);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int length)

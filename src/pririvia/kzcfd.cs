@@ -1,7 +1,7 @@
 namespace pririvia
 {
 
-    internal enum kzcfd : int
+    internal enum ConnectionEnd : int
     {
         cnwjg = 0,
         txvgr = 1,

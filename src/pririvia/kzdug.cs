@@ -16,7 +16,7 @@ namespace pririvia
 			get { return nkpvi.EndOfEarlyData; }
 		}
 
-		protected override cwezp Read(zzbec reader, tzply<byte> encoded)
+		protected override cwezp Read(BigEndianDataReader reader, tzply<byte> encoded)
 		{
 			return new cwezp(encoded);
 		}

@@ -1,6 +1,6 @@
 namespace pririvia
 {
-	internal enum lavsw : byte
+	internal enum Tls13AlertDescription : byte
 	{
 		vphxy = 0,
 		HandshakeFailure = 40,

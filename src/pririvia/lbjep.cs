@@ -36,7 +36,7 @@ namespace pririvia
 		/// <summary>
 		/// Reads the request that follows the recipient channel.
 		/// </summary>
-		public lbjep(jxiyp reader) : base(PacketType.ChannelRequest)
+		public lbjep(PacketStream reader) : base(PacketType.ChannelRequest)
 		{
 			this.requestType = ReadString(reader);
 			this.wantReply = reader.chgzi() != 0;
@@ -148,7 +148,7 @@ namespace pririvia
 			get { return this.errorMessage; }
 		}
 
-		public override void ljgen(jxiyp writer)
+		public override void ljgen(PacketStream writer)
 		{
 			writer.mxvof(this.requestType);
 			writer.quymd(this.wantReply);
@@ -156,7 +156,7 @@ namespace pririvia
 				writer.tjzrq(this.exitStatus);
 		}
 
-		private static string ReadString(jxiyp reader)
+		private static string ReadString(PacketStream reader)
 		{
 			return Encoding.UTF8.GetString(reader.zzcdx());
 		}

@@ -26,12 +26,12 @@ namespace pririvia
 		/// </summary>
 		snefs<Rebex.Net.TlsCipher> coorl { get; set; }
 
-		fzisp<pnjfi> mbvqh { get; set; }
+		fzisp<PskSessionTicket> mbvqh { get; set; }
 
 		/// <summary>
 		/// The session ticket for resumption.
 		/// </summary>
-		pnjfi aotnq { get; set; }
+		PskSessionTicket aotnq { get; set; }
 
 		/// <summary>
 		/// Whether the handshake completed.

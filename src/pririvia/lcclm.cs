@@ -12,29 +12,29 @@ namespace pririvia
 		/// <summary>
 		/// A buffer that writes into the given range.
 		/// </summary>
-		public virtual jxiyp ehtzr(tzply<byte> p0)
+		public virtual PacketStream ehtzr(tzply<byte> p0)
 		{
-			jxiyp writer = new jxiyp(p0);
+			PacketStream writer = new PacketStream(p0);
 			writer.kmzrg = 0;
 			return writer;
 		}
 
-		public virtual jxiyp jdilj()
+		public virtual PacketStream jdilj()
 		{
-			return new jxiyp();
+			return new PacketStream();
 		}
 
 		/// <summary>
 		/// Takes back a buffer that is no longer used.
 		/// </summary>
-		public virtual void falnc(jxiyp p0)
+		public virtual void falnc(PacketStream p0)
 		{
 			p0.Dispose();
 		}
 
-		public zzbec eavur(tzply<byte> p0)
+		public BigEndianDataReader eavur(tzply<byte> p0)
 		{
-			return new zzbec(p0);
+			return new BigEndianDataReader(p0);
 		}
 
 		public void Dispose()

@@ -48,10 +48,10 @@ namespace pririvia
         private Func<ArraySegment<byte>, object, Task> callback;
 
         // Consumer (reader) side
-        private readonly myzzp<object> readerSignal;
+        private readonly TaskSource<object> readerSignal;
 
         // Producer (writer) side
-        private readonly myzzp<object> writerSignal;
+        private readonly TaskSource<object> writerSignal;
 
         // To make sure that we do not perform concurrent accesses to the connection.
         private readonly CleanupHelper writeLock;
@@ -96,8 +96,8 @@ namespace pririvia
             // A negative size means no declared length, which turns off both length checks.
             // Example: with size 10, writes of 6 and 4 succeed, and a further write of 1 fails.
             contentLength = size >= 0 ? new Nullable<long>(size) : null;
-            readerSignal = new myzzp<object>();
-            writerSignal = new myzzp<object>();
+            readerSignal = new TaskSource<object>();
+            writerSignal = new TaskSource<object>();
 
             writeLock = new CleanupHelper();
 

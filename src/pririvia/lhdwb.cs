@@ -25,7 +25,7 @@ namespace pririvia
 
 		public void kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
 		}
 
 		public lsmxn dmwqb(obnwk type, bool constructed, int index)

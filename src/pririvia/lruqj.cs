@@ -2,17 +2,17 @@ namespace pririvia
 {
 	internal struct TlsKeyShare
 	{
-		private readonly ihvgf namedGroup;
+		private readonly NamedGroup namedGroup;
 
 		private readonly bool generateKeyShare;
 
-		public TlsKeyShare(ihvgf namedGroup, bool generateKeyShare)
+		public TlsKeyShare(NamedGroup namedGroup, bool generateKeyShare)
 		{
 			this.namedGroup = namedGroup;
 			this.generateKeyShare = generateKeyShare;
 		}
 
-		public ihvgf vjadx
+		public NamedGroup vjadx
 		{
 			get
 			{

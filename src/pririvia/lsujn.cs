@@ -9,7 +9,7 @@ namespace pririvia
 	{
 		private readonly byte[] token;
 
-		public lsujn(jxiyp reader) : base(PacketType.UserAuthGssapiToken)
+		public lsujn(PacketStream reader) : base(PacketType.UserAuthGssapiToken)
 		{
 			this.token = reader.zzcdx();
 		}

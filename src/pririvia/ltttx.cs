@@ -7,7 +7,7 @@ namespace pririvia
     internal class ltttx : xvrmk, IDisposable
     {
         private readonly AsymmetricKeyAlgorithm keyAlgorithm;
-        private readonly ihvgf namedGroup;
+        private readonly NamedGroup namedGroup;
         private bool disposed;
 
         public AsymmetricKeyAlgorithm smaqd {
@@ -17,7 +17,7 @@ namespace pririvia
             }
         }
 
-        public ltttx(AsymmetricKeyAlgorithm asymmetricKeyAlgorithm, ihvgf group) {
+        public ltttx(AsymmetricKeyAlgorithm asymmetricKeyAlgorithm, NamedGroup group) {
             if (asymmetricKeyAlgorithm == null) {
                 throw new ArgumentNullException("asymmetricKeyAlgorithm");
             }
@@ -49,8 +49,8 @@ namespace pririvia
         private ivwhy DeriveAgreedSecret(tzply<byte> peerPublicKey, KeyDerivationParameters parameters) {
             using KeyMaterialDeriver keyMaterialDeriver = smaqd.GetKeyMaterialDeriver(peerPublicKey.dtjxj());
             byte[] array = keyMaterialDeriver.DeriveKeyMaterial(parameters);
-            if (namedGroup == ihvgf.ruyck && ahynv.fxoyp((tzply<byte>)smaqd.dilvg(peerPublicKey.dtjxj()), (tzply<byte>)lmhsz.scxgm)) {
-                throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<xxazr>)new xxazr((siagx)(byte)2, (lavsw)47));
+            if (namedGroup == NamedGroup.ruyck && ahynv.fxoyp((tzply<byte>)smaqd.dilvg(peerPublicKey.dtjxj()), (tzply<byte>)lmhsz.scxgm)) {
+                throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)47));
             }
 
             return new ivwhy((tzply<byte>)array);

@@ -15,25 +15,25 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("bigEndianReaderPool");
 			}
-			this.decryptRecord = new Func<tzply<byte>, snefs<bratk>, dkfdl, nxyxe, flzud<mbtwu.agdnh>>(this.sfsoe);
+			this.decryptRecord = new Func<tzply<byte>, snefs<IReadIVSetter>, dkfdl, ContentType, flzud<mbtwu.agdnh>>(this.sfsoe);
 			this.bigEndianReaderPool = bigEndianReaderPool;
 		}
 
-		public flzud<dvapn> lkepp(tzply<byte> bytes, snefs<njqrw> recordHeader, snefs<bratk> recordProtection, dkfdl readRecordCounter)
+		public flzud<DeserializeRecordResult> lkepp(tzply<byte> bytes, snefs<njqrw> recordHeader, snefs<IReadIVSetter> recordProtection, dkfdl readRecordCounter)
 		{
-			flzud<dvapn> result;
+			flzud<DeserializeRecordResult> result;
 			try
 			{
-				result = ((!bytes.ejzto) ? this.Deserialize(bytes, recordHeader, recordProtection, readRecordCounter) : ((flzud<dvapn>)dvapn.evmlh));
+				result = ((!bytes.ejzto) ? this.Deserialize(bytes, recordHeader, recordProtection, readRecordCounter) : ((flzud<DeserializeRecordResult>)DeserializeRecordResult.evmlh));
 			}
 			catch (Exception x)
 			{
-				result = tydyl.oeipm(x);
+				result = DataflowFailure.oeipm(x);
 			}
 			return result;
 		}
 
-		protected virtual flzud<mbtwu.agdnh> sfsoe(tzply<byte> dataRecord, snefs<bratk> recordProtection, dkfdl readRecordCounter, nxyxe contentType)
+		protected virtual flzud<mbtwu.agdnh> sfsoe(tzply<byte> dataRecord, snefs<IReadIVSetter> recordProtection, dkfdl readRecordCounter, ContentType contentType)
 		{
 			if (!recordProtection.nfdht)
 			{
@@ -42,13 +42,13 @@ namespace pririvia
 			return this.rtgvj(dataRecord, recordProtection.bxzeb(), readRecordCounter, contentType);
 		}
 
-		protected virtual flzud<mbtwu.agdnh> rtgvj(tzply<byte> dataRecord, otnfj cipherSuite, dkfdl readRecordCounter, nxyxe contentType)
+		protected virtual flzud<mbtwu.agdnh> rtgvj(tzply<byte> dataRecord, otnfj cipherSuite, dkfdl readRecordCounter, ContentType contentType)
 		{
-			if (contentType == nxyxe.xgrru && dataRecord.igxxi == 2)
+			if (contentType == ContentType.xgrru && dataRecord.igxxi == 2)
 			{
 				return new mbtwu.agdnh(dataRecord, contentType, false);
 			}
-			if (contentType == nxyxe.hauqx)
+			if (contentType == ContentType.hauqx)
 			{
 				return new mbtwu.agdnh(dataRecord, contentType, false);
 			}
@@ -63,11 +63,11 @@ namespace pririvia
 			catch (Exception ex)
 			{
 				ThrowHelper.urqrt(ex);
-				return tydyl.yunbb(ex);
+				return DataflowFailure.yunbb(ex);
 			}
 			if (plainText.igxxi > 16385)
 			{
-				return tydyl.pilbc("RecordDeserializer/DecryptRecord - TLS inner plain text max size exceeded. The length MUST NOT exceed  2 ^ 14 + 1  bytes.");
+				return DataflowFailure.pilbc("RecordDeserializer/DecryptRecord - TLS inner plain text max size exceeded. The length MUST NOT exceed  2 ^ 14 + 1  bytes.");
 			}
 			int num = plainText.igxxi - 1;
 			while (num >= 0 && plainText[num] == 0)
@@ -76,11 +76,11 @@ namespace pririvia
 			}
 			if (num < 0)
 			{
-				return tydyl.dmlcd("RecordDeserializer/DecryptRecord - Clear text contains only zero bytes (padding).");
+				return DataflowFailure.dmlcd("RecordDeserializer/DecryptRecord - Clear text contains only zero bytes (padding).");
 			}
 			tzply<byte> bytes = plainText.etzdn(0, num + 1);
-			nxyxe innerContentType = (nxyxe)bytes[bytes.igxxi - 1];
-			flzud<vyelb> contentTypeCheck = this.kmdln(innerContentType);
+			ContentType innerContentType = (ContentType)bytes[bytes.igxxi - 1];
+			flzud<VoidResult> contentTypeCheck = this.kmdln(innerContentType);
 			if (contentTypeCheck.xphpp)
 			{
 				return contentTypeCheck.dubsm;
@@ -88,41 +88,41 @@ namespace pririvia
 			return new mbtwu.agdnh(bytes.etzdn(0, bytes.igxxi - 1), innerContentType, true);
 		}
 
-		protected virtual flzud<vyelb> ibqnh(ushort cipherTextLength)
+		protected virtual flzud<VoidResult> ibqnh(ushort cipherTextLength)
 		{
 			if (!njqrw.uenuk(cipherTextLength))
 			{
-				return tydyl.pilbc("RecordDeserializer/CheckMaxCipherTextLength - TLS cipher text max size exceeded. The length MUST NOT exceed 2 ^ 14 + 256 bytes.");
+				return DataflowFailure.pilbc("RecordDeserializer/CheckMaxCipherTextLength - TLS cipher text max size exceeded. The length MUST NOT exceed 2 ^ 14 + 256 bytes.");
 			}
-			return vyelb.tayck;
+			return VoidResult.tayck;
 		}
 
-		protected virtual flzud<vyelb> kmdln(nxyxe contentType)
+		protected virtual flzud<VoidResult> kmdln(ContentType contentType)
 		{
 			if (mqvco.IsContentType(contentType))
 			{
-				return vyelb.tayck;
+				return VoidResult.tayck;
 			}
-			return tydyl.dmlcd("RecordDeserializer/CheckContentType - Unknown record content type.");
+			return DataflowFailure.dmlcd("RecordDeserializer/CheckContentType - Unknown record content type.");
 		}
 
-		private flzud<dvapn> Deserialize(tzply<byte> bytes, snefs<njqrw> recordHeader, snefs<bratk> recordProtection, dkfdl readRecordCounter)
+		private flzud<DeserializeRecordResult> Deserialize(tzply<byte> bytes, snefs<njqrw> recordHeader, snefs<IReadIVSetter> recordProtection, dkfdl readRecordCounter)
 		{
 			tzply<byte> input = bytes;
 			if (input.igxxi < 5)
 			{
-				return new dvapn(jhimg.wnlol, tzply<byte>.mlqfs, tzply<byte>.mlqfs, input, default(nxyxe), null, snefs<njqrw>.mxgcc, 0);
+				return new DeserializeRecordResult(jhimg.wnlol, tzply<byte>.mlqfs, tzply<byte>.mlqfs, input, default(ContentType), null, snefs<njqrw>.mxgcc, 0);
 			}
 			njqrw header;
 			if (recordHeader.wihny)
 			{
-				nxyxe contentType;
+				ContentType contentType;
 				sfjwy version;
 				ushort length;
-				using (zzbec reader = this.bigEndianReaderPool.eavur(input))
+				using (BigEndianDataReader reader = this.bigEndianReaderPool.eavur(input))
 				{
-					contentType = (nxyxe)reader.chgzi();
-					flzud<vyelb> contentTypeCheck = this.kmdln(contentType);
+					contentType = (ContentType)reader.chgzi();
+					flzud<VoidResult> contentTypeCheck = this.kmdln(contentType);
 					if (contentTypeCheck.xphpp)
 					{
 						return contentTypeCheck.dubsm;
@@ -130,7 +130,7 @@ namespace pririvia
 					version = (sfjwy)reader.nuioy();
 					length = reader.nuioy();
 				}
-				flzud<vyelb> lengthCheck = this.ibqnh(length);
+				flzud<VoidResult> lengthCheck = this.ibqnh(length);
 				if (lengthCheck.xphpp)
 				{
 					return lengthCheck.dubsm;
@@ -145,11 +145,11 @@ namespace pririvia
 			if (body.igxxi < header.mjcgp)
 			{
 				int cb = header.mjcgp - body.igxxi;
-				return new dvapn(jhimg.wnlol, tzply<byte>.mlqfs, tzply<byte>.mlqfs, input, header.nnfrk, null, header, cb);
+				return new DeserializeRecordResult(jhimg.wnlol, tzply<byte>.mlqfs, tzply<byte>.mlqfs, input, header.nnfrk, null, header, cb);
 			}
 			tzply<byte> rest = body.jlatj(header.mjcgp);
-			flzud<dvapn> result = aadvv.enaoq<mbtwu.agdnh, njqrw, tzply<byte>, tzply<byte>, dvapn>(aadvv.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(aadvv.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(this.decryptRecord(body.etzdn(0, header.mjcgp), recordProtection, readRecordCounter, header.nnfrk), mbtwu.checkMaxPlainTextSize), mbtwu.checkContentTypeAndContentRules), mbtwu.createResult, header, rest, input);
-			if (result.uuzwo && result.swmhi.ajzmt != nxyxe.hauqx)
+			flzud<DeserializeRecordResult> result = aadvv.enaoq<mbtwu.agdnh, njqrw, tzply<byte>, tzply<byte>, DeserializeRecordResult>(aadvv.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(aadvv.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(this.decryptRecord(body.etzdn(0, header.mjcgp), recordProtection, readRecordCounter, header.nnfrk), mbtwu.checkMaxPlainTextSize), mbtwu.checkContentTypeAndContentRules), mbtwu.createResult, header, rest, input);
+			if (result.uuzwo && result.swmhi.ajzmt != ContentType.hauqx)
 			{
 				readRecordCounter.pfsvp();
 			}
@@ -160,19 +160,19 @@ namespace pririvia
 			return result;
 		}
 
-		private static flzud<dvapn> CreateResult(mbtwu.agdnh decryptRecordResult, njqrw header, tzply<byte> completeRecord, tzply<byte> context)
+		private static flzud<DeserializeRecordResult> CreateResult(mbtwu.agdnh decryptRecordResult, njqrw header, tzply<byte> completeRecord, tzply<byte> context)
 		{
-			return new dvapn(jhimg.bbsac, context.etzdn(0, 5 + decryptRecordResult.nwgvk.igxxi), decryptRecordResult.nwgvk, completeRecord, decryptRecordResult.ptpde, new bool?(decryptRecordResult.nseal), header, 0);
+			return new DeserializeRecordResult(jhimg.bbsac, context.etzdn(0, 5 + decryptRecordResult.nwgvk.igxxi), decryptRecordResult.nwgvk, completeRecord, decryptRecordResult.ptpde, new bool?(decryptRecordResult.nseal), header, 0);
 		}
 
 		private static flzud<mbtwu.agdnh> CheckContentTypeAndContentRules(mbtwu.agdnh dataDecrypted)
 		{
-			return (!dataDecrypted.nwgvk.ejzto || (dataDecrypted.ptpde != nxyxe.xgrru && dataDecrypted.ptpde != nxyxe.lcxqf)) ? ((flzud<mbtwu.agdnh>)dataDecrypted) : tydyl.dmlcd("RecordDeserializer/checkContentTypeAndContentRules - Handshake and alert protocols does not allow empty record.");
+			return (!dataDecrypted.nwgvk.ejzto || (dataDecrypted.ptpde != ContentType.xgrru && dataDecrypted.ptpde != ContentType.lcxqf)) ? ((flzud<mbtwu.agdnh>)dataDecrypted) : DataflowFailure.dmlcd("RecordDeserializer/checkContentTypeAndContentRules - Handshake and alert protocols does not allow empty record.");
 		}
 
 		private static flzud<mbtwu.agdnh> CheckMaxPlainTextSize(mbtwu.agdnh dataDecrypted)
 		{
-			return (dataDecrypted.nwgvk.igxxi <= 16384) ? ((flzud<mbtwu.agdnh>)dataDecrypted) : tydyl.pilbc("RecordDeserializer/checkMaxPlainTextSize - TLS plain text max size exceeded. The length MUST NOT exceed 16384 bytes.");
+			return (dataDecrypted.nwgvk.igxxi <= 16384) ? ((flzud<mbtwu.agdnh>)dataDecrypted) : DataflowFailure.pilbc("RecordDeserializer/checkMaxPlainTextSize - TLS plain text max size exceeded. The length MUST NOT exceed 16384 bytes.");
 		}
 
 		private static void CheckReadRecordCounter(dkfdl readRecordCounter)
@@ -183,7 +183,7 @@ namespace pririvia
 			}
 		}
 
-		private readonly Func<tzply<byte>, snefs<bratk>, dkfdl, nxyxe, flzud<mbtwu.agdnh>> decryptRecord;
+		private readonly Func<tzply<byte>, snefs<IReadIVSetter>, dkfdl, ContentType, flzud<mbtwu.agdnh>> decryptRecord;
 
 		private readonly momci bigEndianReaderPool;
 
@@ -203,11 +203,11 @@ namespace pririvia
 
 		private static readonly shihk<mbtwu.agdnh, flzud<mbtwu.agdnh>> checkContentTypeAndContentRules = new shihk<mbtwu.agdnh, flzud<mbtwu.agdnh>>(mbtwu.CheckContentTypeAndContentRules);
 
-		private static readonly Func<mbtwu.agdnh, njqrw, tzply<byte>, tzply<byte>, flzud<dvapn>> createResult = new Func<mbtwu.agdnh, njqrw, tzply<byte>, tzply<byte>, flzud<dvapn>>(mbtwu.CreateResult);
+		private static readonly Func<mbtwu.agdnh, njqrw, tzply<byte>, tzply<byte>, flzud<DeserializeRecordResult>> createResult = new Func<mbtwu.agdnh, njqrw, tzply<byte>, tzply<byte>, flzud<DeserializeRecordResult>>(mbtwu.CreateResult);
 
 		protected struct agdnh
 		{
-			public agdnh(tzply<byte> nwgvk, nxyxe ptpde, bool nseal)
+			public agdnh(tzply<byte> nwgvk, ContentType ptpde, bool nseal)
 			{
 				this = default(mbtwu.agdnh);
 				this.nwgvk = nwgvk;
@@ -219,7 +219,7 @@ namespace pririvia
 			public tzply<byte> nwgvk;
 
 			[ommug]
-			public nxyxe ptpde;
+			public ContentType ptpde;
 
 			[ommug]
 			public bool nseal;

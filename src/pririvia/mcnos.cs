@@ -13,13 +13,13 @@ using System.Security.Cryptography;
 
 namespace pririvia
 {
-	internal class mcnos : Stream
+	internal class AsnSerializer : Stream
 	{
 		private readonly lsmxn handler;
 
 		private MemoryStream buffer = new MemoryStream();
 
-		public mcnos(lsmxn handler)
+		public AsnSerializer(lsmxn handler)
 		{
 			if (handler == null)
 			{

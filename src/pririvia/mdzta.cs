@@ -34,7 +34,7 @@ namespace pririvia
 
 		public void kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(EnumeratedType, type, constructed);
+			AsnSerializer.drxsh(EnumeratedType, type, constructed);
 			content = new MemoryStream();
 		}
 

@@ -4,7 +4,7 @@
 namespace pririvia {
     using System.Text;
 
-    internal class mnbwr : mzhhu {
+    internal class mnbwr : SshPacket {
         private string banner;
         public string wspzi {
             get {
@@ -13,7 +13,7 @@ namespace pririvia {
         }
 
         public mnbwr(byte[] data, int offset, int count, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 53) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,

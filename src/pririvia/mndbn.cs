@@ -10,7 +10,7 @@ using System.Text;
 
 namespace pririvia
 {
-	internal class mndbn
+	internal class SshReader
 	{
 		public byte[] GetBuffer()
 		{
@@ -37,7 +37,7 @@ namespace pririvia
 		/// Offset and count are not checked against the array length here, so they bound every
 		/// later read.
 		/// </summary>
-		public mndbn(byte[] buffer, int offset, int count, Encoding encoding)
+		public SshReader(byte[] buffer, int offset, int count, Encoding encoding)
 		{
 			this.buffer = buffer;
 			this.position = offset;

@@ -4,6 +4,6 @@ namespace pririvia
 {
 	internal interface momci : IDisposable
 	{
-		zzbec eavur(tzply<byte> p0);
+		BigEndianDataReader eavur(tzply<byte> p0);
 	}
 }

@@ -8,11 +8,11 @@ namespace pririvia
 	/// cancellation is set. Continuations of the task run asynchronously, never inside the
 	/// call that completes it.
 	/// </summary>
-	internal class myzzp<T>
+	internal class TaskSource<T>
 	{
 		private readonly TaskCompletionSource<T> source;
 
-		public myzzp()
+		public TaskSource()
 		{
 			this.source = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
 		}

@@ -10,7 +10,7 @@ using System.Text;
 
 namespace pririvia
 {
-	internal abstract class mzhhu
+	internal abstract class SshPacket
 	{
 		public bool Processed
 		{
@@ -28,29 +28,29 @@ namespace pririvia
 		/// The base packet has no layout, so GetBytes throws NotSupportedException unless a derived
 		/// type overrides this.
 		/// </summary>
-		public virtual void bfpkr(hxgas writer)
+		public virtual void bfpkr(SshWriter writer)
 		{
 			throw new NotSupportedException();
 		}
 
 		public byte[] GetBytes(Encoding encoding)
 		{
-			hxgas writer = new hxgas(encoding);
+			SshWriter writer = new SshWriter(encoding);
 			this.bfpkr(writer);
 			return writer.ToArray();
 		}
 
-		public static void ifmfx(hxgas writer, byte value)
+		public static void ifmfx(SshWriter writer, byte value)
 		{
 			writer.WriteByte(value);
 		}
 
-		public static void fhqbi(hxgas writer, bool value)
+		public static void fhqbi(SshWriter writer, bool value)
 		{
 			writer.WriteByte((byte)(value ? 1 : 0));
 		}
 
-		public static void nqpei(hxgas writer, uint value)
+		public static void nqpei(SshWriter writer, uint value)
 		{
 			writer.WriteByte((byte)(value >> 24 & 255U));
 			writer.WriteByte((byte)(value >> 16 & 255U));
@@ -58,20 +58,20 @@ namespace pririvia
 			writer.WriteByte((byte)(value & 255U));
 		}
 
-		public static void ybygg(hxgas writer, int value)
+		public static void ybygg(SshWriter writer, int value)
 		{
-			mzhhu.nqpei(writer, (uint)value);
+			SshPacket.nqpei(writer, (uint)value);
 		}
 
-		public static void WriteInt64(hxgas writer, long value)
+		public static void WriteInt64(SshWriter writer, long value)
 		{
 			ulong num = (ulong)value;
 			// The high 32 bits go first, so -1 becomes eight 0xFF bytes.
-			mzhhu.nqpei(writer, (uint)(num >> 32));
-			mzhhu.nqpei(writer, (uint)(num & 4294967295UL));
+			SshPacket.nqpei(writer, (uint)(num >> 32));
+			SshPacket.nqpei(writer, (uint)(num & 4294967295UL));
 		}
 
-		public static void WriteMPInt(hxgas writer, byte[] value)
+		public static void WriteMPInt(SshWriter writer, byte[] value)
 		{
 			int num = value.Length;
 			// An empty value, or one whose first byte has the high bit set, gets an extra leading
@@ -79,12 +79,12 @@ namespace pririvia
 			// empty value as 00 00 00 01 00.
 			if (num == 0 || value[0] >= 128)
 			{
-				mzhhu.nqpei(writer, (uint)(num + 1));
+				SshPacket.nqpei(writer, (uint)(num + 1));
 				writer.WriteByte(0);
 			}
 			else
 			{
-				mzhhu.nqpei(writer, (uint)num);
+				SshPacket.nqpei(writer, (uint)num);
 			}
 			if (value != null)
 			{
@@ -92,17 +92,17 @@ namespace pririvia
 			}
 		}
 
-		public static void xrtqq(hxgas writer, byte[] value, bool raw)
+		public static void xrtqq(SshWriter writer, byte[] value, bool raw)
 		{
 			// When raw is set the bytes are written with no length prefix.
 			if (!raw)
 			{
-				mzhhu.nqpei(writer, (uint)value.Length);
+				SshPacket.nqpei(writer, (uint)value.Length);
 			}
 			writer.Write(value, 0, value.Length);
 		}
 
-		public static void xrtqq(hxgas writer, byte[] value, int offset, int count, bool raw)
+		public static void xrtqq(SshWriter writer, byte[] value, int offset, int count, bool raw)
 		{
 			if (offset < 0)
 			{
@@ -122,22 +122,22 @@ namespace pririvia
 			// are checked.
 			if (!raw)
 			{
-				mzhhu.nqpei(writer, (uint)count);
+				SshPacket.nqpei(writer, (uint)count);
 			}
 			writer.Write(value, offset, count);
 		}
 
-		public static void hrocb(hxgas writer, string[] names)
+		public static void hrocb(SshWriter writer, string[] names)
 		{
-			mzhhu.lzohi(writer, string.Join(",", names));
+			SshPacket.lzohi(writer, string.Join(",", names));
 		}
 
-		public static void lzohi(hxgas writer, string value)
+		public static void lzohi(SshWriter writer, string value)
 		{
-			mzhhu.xrtqq(writer, writer.Encoding.GetBytes(value), false);
+			SshPacket.xrtqq(writer, writer.Encoding.GetBytes(value), false);
 		}
 
-		public static void WriteValues(hxgas writer, object[] values)
+		public static void WriteValues(SshWriter writer, object[] values)
 		{
 			if (values == null)
 			{
@@ -150,7 +150,7 @@ namespace pririvia
 				object obj = values[i];
 				if (obj is uint)
 				{
-					mzhhu.nqpei(writer, (uint)obj);
+					SshPacket.nqpei(writer, (uint)obj);
 				}
 				else
 				{
@@ -159,7 +159,7 @@ namespace pririvia
 					{
 						throw new NotSupportedException();
 					}
-					mzhhu.lzohi(writer, text);
+					SshPacket.lzohi(writer, text);
 				}
 			}
 		}

@@ -7,9 +7,9 @@ namespace pririvia
 	{
 		private readonly hzdzu message;
 
-		private readonly snefs<jpvze> keys;
+		private readonly snefs<KeyScheduleResult> keys;
 
-		public mziyi(hzdzu message, snefs<jpvze> keys)
+		public mziyi(hzdzu message, snefs<KeyScheduleResult> keys)
 		{
 			if (message == null)
 			{
@@ -30,7 +30,7 @@ namespace pririvia
 		/// <summary>
 		/// The keys that protect it.
 		/// </summary>
-		public snefs<jpvze> cjtav
+		public snefs<KeyScheduleResult> cjtav
 		{
 			get { return this.keys; }
 		}

@@ -34,11 +34,11 @@ namespace pririvia
 
         private qrwuv lastSendOperation;
 
-        private IEnumerable<pzuks> abandonedOperations;
+        private IEnumerable<DataflowRequest> abandonedOperations;
 
         private readonly vcvlg state;
 
-        private readonly Func<pzuks, prhbq> contextFactory;
+        private readonly Func<DataflowRequest, prhbq> contextFactory;
 
         private readonly Queue<tzply<byte>> receivedQueue;
 
@@ -52,9 +52,9 @@ namespace pririvia
 
         private CancellationTokenSource channelCts;
 
-        private Func<tydyl, prhbq, Task> errorHandler;
+        private Func<DataflowFailure, prhbq, Task> errorHandler;
 
-        private snefs<jpvze> sendOptions;
+        private snefs<KeyScheduleResult> sendOptions;
 
         private Logger logWriter;
 
@@ -74,19 +74,19 @@ namespace pririvia
 
         public abstract Task<int> kcdcu();
 
-        protected abstract Task<int> qdhsb(itgee item, myzzp<int> itemCompletion, ftjoc flowMode);
+        protected abstract Task<int> qdhsb(itgee item, TaskSource<int> itemCompletion, ftjoc flowMode);
 
         protected abstract Task<int> saxcp(tzply<byte> buffer, ftjoc flowMode, CancellationToken cancellationToken, TimeSpan timeout);
 
-        protected abstract Task<int> jqunu(zdajc sendDataInfo, snefs<jpvze> currentOptions, snefs<jpvze> nextOptions, bool flag);
+        protected abstract Task<int> jqunu(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions, bool flag);
 
         protected abstract Task<int> sajtr(flzud<qrwuv> operation, prhbq context);
 
         protected abstract Task<Task> yhvmy();
 
-        protected abstract ftqrp fscxq(tzply<byte> buffer, snefs<jpvze> currentOptions, myzzp<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout, bool flag);
+        protected abstract ftqrp fscxq(tzply<byte> buffer, snefs<KeyScheduleResult> currentOptions, TaskSource<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout, bool flag);
 
-        protected abstract qrwuv bxywn(zdajc sendDataInfo, snefs<jpvze> currentOptions, myzzp<int> sendCompletion, CancellationToken cancellationToken);
+        protected abstract qrwuv bxywn(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, TaskSource<int> sendCompletion, CancellationToken cancellationToken);
 
         protected abstract Task<int> ixkxo(flzud<ftqrp> operation, prhbq context);
 
@@ -95,10 +95,10 @@ namespace pririvia
             if (tlsDataFlowChannelData == null) { throw new ArgumentNullException("tlsDataFlowChannelData"); }
             this.channelId = tlsDataFlowChannelData.opfwz;
             this.state = new vcvlg();
-            this.yosur = snefs<jpvze>.mxgcc;
+            this.yosur = snefs<KeyScheduleResult>.mxgcc;
             this.frcyj = tlsDataFlowChannelData.xtvxf;
             this.contextFactory = tlsDataFlowChannelData.dnahi;
-            this.jxyzw = rnjtp.tiszk<tydyl, prhbq>(tlsDataFlowChannelData.zvxmn);
+            this.jxyzw = rnjtp.tiszk<DataflowFailure, prhbq>(tlsDataFlowChannelData.zvxmn);
             this.options = tlsDataFlowChannelData.vzesi.vwfif;
             this.receivedQueue = new Queue<tzply<byte>>();
             this.rehzw = new ucnbm<Task>(TaskHelper.dxwdp);
@@ -107,7 +107,7 @@ namespace pririvia
             this.vnkmy = false;
             this.lgnll = new CancellationTokenSource();
             this.ovhyq = new CancellationTokenSource();
-            this.abandonedOperations = Enumerable.Empty<pzuks>();
+            this.abandonedOperations = Enumerable.Empty<DataflowRequest>();
             this.pendingData = this.pendingBuffer = tzply<byte>.mlqfs;
         }
 
@@ -151,7 +151,7 @@ namespace pririvia
             }
         }
 
-        protected Func<pzuks, prhbq> rcooo
+        protected Func<DataflowRequest, prhbq> rcooo
         {
             get
             {
@@ -167,7 +167,7 @@ namespace pririvia
             }
         }
 
-        protected Func<tydyl, prhbq, Task> jxyzw
+        protected Func<DataflowFailure, prhbq, Task> jxyzw
         {
             get
             {
@@ -179,7 +179,7 @@ namespace pririvia
             }
         }
 
-        protected snefs<jpvze> yosur
+        protected snefs<KeyScheduleResult> yosur
         {
             get
             {
@@ -214,7 +214,7 @@ namespace pririvia
 
         public virtual Task<int> SendAsync(ArraySegment<byte> data)
         {
-            return xmofr(new zdajc(data, nxyxe.tnmgc), snefs<jpvze>.mxgcc, snefs<jpvze>.mxgcc, false);
+            return xmofr(new zdajc(data, ContentType.tnmgc), snefs<KeyScheduleResult>.mxgcc, snefs<KeyScheduleResult>.mxgcc, false);
         }
 
         public virtual async Task ShutdownAsync()
@@ -237,7 +237,7 @@ namespace pririvia
                     {
                         this.frcyj.mqlaf(LogLevel.Verbose, "TLS", ex.ToString());
                     }
-                    myzzp<int> shutdownCompletion = new myzzp<int>();
+                    TaskSource<int> shutdownCompletion = new TaskSource<int>();
                     await this.ajvux(async () => await this.onbef(shutdownCompletion).ConfigureAwait(false), shutdownCompletion, ftjoc.mbgyq).ConfigureAwait(false);
                     await TaskTimeout.ynsnk(this.state.hosob, this.options.scutk).ConfigureAwait(false);
                 }
@@ -283,7 +283,7 @@ namespace pririvia
                 this.state.iwkyq = true;
                 tzply<byte> data = receivedMessage.rtwpx;
                 int received = 0;
-                if (receivedMessage.xzknm == nxyxe.tnmgc)
+                if (receivedMessage.xzknm == ContentType.tnmgc)
                 {
                     if (data.ejzto)
                     {
@@ -391,13 +391,13 @@ namespace pririvia
             }
         }
 
-        public virtual Task<int> xmofr(zdajc sendDataInfo, snefs<jpvze> currentOptions, snefs<jpvze> nextOptions, bool flag)
+        public virtual Task<int> xmofr(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions, bool flag)
         {
             this.twpgk();
             return this.jqunu(sendDataInfo, currentOptions, nextOptions, flag);
         }
 
-        public Task<int> bzoqp(zdajc sendDataInfo, snefs<jpvze> currentOptions, snefs<jpvze> nextOptions)
+        public Task<int> bzoqp(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions)
         {
             return xmofr(sendDataInfo, currentOptions, nextOptions, false);
         }
@@ -452,7 +452,7 @@ namespace pririvia
             }
         }
 
-        protected IEnumerable<pzuks> pjssw
+        protected IEnumerable<DataflowRequest> pjssw
         {
             get
             {
@@ -472,7 +472,7 @@ namespace pririvia
             }
         }
 
-        public virtual Task ylyvt(snefs<jpvze> newOptions)
+        public virtual Task ylyvt(snefs<KeyScheduleResult> newOptions)
         {
             return wxxpv(delegate
             {
@@ -507,9 +507,9 @@ namespace pririvia
             await TaskTimeout.ynsnk(pendingTask, this.options.scutk).ConfigureAwait(false);
         }
 
-        protected virtual async Task onbef(myzzp<int> alertCompletion)
+        protected virtual async Task onbef(TaskSource<int> alertCompletion)
         {
-            myzzp<int> stateCompletion = this.state.mzitt;
+            TaskSource<int> stateCompletion = this.state.mzitt;
             try
             {
                 if (!this.state.qkbue || !this.state.inche.mpqxd)
@@ -519,7 +519,7 @@ namespace pririvia
                     return;
                 }
                 flzud<qrwuv> alert = this.khlpk();
-                qrwuv operation = this.bxywn(naxcm.xkqlp, snefs<jpvze>.mxgcc, alertCompletion, CancellationToken.None);
+                qrwuv operation = this.bxywn(naxcm.xkqlp, snefs<KeyScheduleResult>.mxgcc, alertCompletion, CancellationToken.None);
                 prhbq context = this.contextFactory(operation);
                 this.wsgur(operation);
                 if (this.zeolf)
@@ -542,17 +542,17 @@ namespace pririvia
         private static zdajc CreateCloseNotifyData()
         {
             pgucq writer = new pgucq();
-            using (jxiyp buffer = lcclm.frcfx.jdilj())
+            using (PacketStream buffer = lcclm.frcfx.jdilj())
             {
-                xxazr alert = CreateCloseNotifyAlert();
+                Tls13Alert alert = CreateCloseNotifyAlert();
                 writer.mojwk(alert, buffer);
-                return new zdajc((tzply<byte>)buffer.dexif(), nxyxe.lcxqf, alert);
+                return new zdajc((tzply<byte>)buffer.dexif(), ContentType.lcxqf, alert);
             }
         }
 
         protected flzud<qrwuv> khlpk()
         {
-            return aadvv.rsrod<qrwuv>(new tydyl(CreateCloseNotifyAlert()));
+            return aadvv.rsrod<qrwuv>(new DataflowFailure(CreateCloseNotifyAlert()));
         }
 
         protected virtual Task asnct()
@@ -569,12 +569,12 @@ namespace pririvia
         }
 
 
-        protected virtual Task<int> ajvux(Func<Task> action, myzzp<int> itemCompletion, ftjoc flowMode)
+        protected virtual Task<int> ajvux(Func<Task> action, TaskSource<int> itemCompletion, ftjoc flowMode)
         {
             return this.qdhsb(new jxgfx(action), itemCompletion, flowMode);
         }
 
-        protected Task jrwtu(Exception exception, myzzp<int> failedCompletion, prhbq context = null)
+        protected Task jrwtu(Exception exception, TaskSource<int> failedCompletion, prhbq context = null)
         {
             Exception reported = exception;
             try
@@ -617,7 +617,7 @@ namespace pririvia
                 this.state.ynirg = exception;
                 this.state.myaju();
             }
-            return this.jxyzw((tydyl)exception, context ?? iolih.hhhtf);
+            return this.jxyzw((DataflowFailure)exception, context ?? iolih.hhhtf);
         }
 
         protected virtual void ezugs()
@@ -807,7 +807,7 @@ namespace pririvia
             }
         }
 
-        protected virtual async Task uhhlt(tydyl error, bsaeg operation, prhbq context)
+        protected virtual async Task uhhlt(DataflowFailure error, bsaeg operation, prhbq context)
         {
             Exception failure = null;
             try
@@ -843,7 +843,7 @@ namespace pririvia
                             if (isClosure)
                             {
                                 this.state.wlssa();
-                                myzzp<int> alertCompletion = new myzzp<int>();
+                                TaskSource<int> alertCompletion = new TaskSource<int>();
                                 if (this.state.xzolw())
                                 {
                                     await this.onbef(alertCompletion).ConfigureAwait(false);
@@ -881,7 +881,7 @@ namespace pririvia
             }
         }
 
-        protected virtual naxcm.crlzu oheon(tzply<byte> buffer, snefs<jpvze> currentOptions, myzzp<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout)
+        protected virtual naxcm.crlzu oheon(tzply<byte> buffer, snefs<KeyScheduleResult> currentOptions, TaskSource<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout)
         {
             this.ieoaa();
             if (!buffer.ejzto && this.kzvfi())
@@ -925,7 +925,7 @@ namespace pririvia
             };
         }
 
-        protected virtual naxcm.cowbb ygeri(zdajc sendDataInfo, snefs<jpvze> currentOptions, myzzp<int> sendCompletion, CancellationToken cancellationToken)
+        protected virtual naxcm.cowbb ygeri(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, TaskSource<int> sendCompletion, CancellationToken cancellationToken)
         {
             this.twpgk();
             if (sendDataInfo == null)
@@ -935,7 +935,7 @@ namespace pririvia
             tzply<byte> data = sendDataInfo.emdfw;
             if (data.ejzto)
             {
-                if (sendDataInfo.wbjoj == nxyxe.xgrru || sendDataInfo.wbjoj == nxyxe.lcxqf)
+                if (sendDataInfo.wbjoj == ContentType.xgrru || sendDataInfo.wbjoj == ContentType.lcxqf)
                 {
                     throw new Tls13Exception("Send operation failed. Data for handshake message/alert should not be empty.");
                 }
@@ -957,17 +957,17 @@ namespace pririvia
             await this.wxxpv(this.InvalidateOperations, ftjoc.mbgyq).ConfigureAwait(false);
         }
 
-        private static bool IsIgnoredReceiveError(pzuks operation, bool isClosure)
+        private static bool IsIgnoredReceiveError(DataflowRequest operation, bool isClosure)
         {
             return isClosure && operation.onvyv == bfdop.hqhcf;
         }
 
-        private bool ShouldQueueData(pzuks operation, int received, tzply<byte> data)
+        private bool ShouldQueueData(DataflowRequest operation, int received, tzply<byte> data)
         {
             return operation.rfbjs && received == 0 && (!data.ejzto || this.kzvfi());
         }
 
-        private static bool IsNotCompleted(pzuks operation)
+        private static bool IsNotCompleted(DataflowRequest operation)
         {
             return !operation.rfbjs;
         }
@@ -978,9 +978,9 @@ namespace pririvia
             return TaskHelper.dxwdp;
         }
 
-        private static xxazr CreateCloseNotifyAlert()
+        private static Tls13Alert CreateCloseNotifyAlert()
         {
-            return new xxazr(siagx.mfydd, lavsw.vphxy);
+            return new Tls13Alert(Tls13AlertLevel.mfydd, Tls13AlertDescription.vphxy);
         }
 
         protected struct ksfnz

@@ -5,12 +5,12 @@ namespace pririvia
 	/// </summary>
 	internal class nbuqa
 	{
-		private readonly ihvgf group;
+		private readonly NamedGroup group;
 
 		[ommug]
 		private readonly tzply<byte> keyExchange;
 
-		public nbuqa(ihvgf group, tzply<byte> keyExchange)
+		public nbuqa(NamedGroup group, tzply<byte> keyExchange)
 		{
 			this.group = group;
 			this.keyExchange = keyExchange;
@@ -19,7 +19,7 @@ namespace pririvia
 		/// <summary>
 		/// The named group.
 		/// </summary>
-		public ihvgf qjufx
+		public NamedGroup qjufx
 		{
 			get { return this.group; }
 		}

@@ -22,12 +22,12 @@ namespace pririvia
 
 		public nzyoa screr(int p0, ijnsf p1, Logger p2)
 		{
-			return new ServerStartState(this, new rwcgu(kzcfd.txvgr, p0, p1, p2));
+			return new ServerStartState(this, new rwcgu(ConnectionEnd.txvgr, p0, p1, p2));
 		}
 
 		public nzyoa xesto(int p0, ijnsf p1, Logger p2)
 		{
-			return new ClientStartState(this, new rwcgu(kzcfd.botwi, p0, p1, p2));
+			return new ClientStartState(this, new rwcgu(ConnectionEnd.botwi, p0, p1, p2));
 		}
 
 		public nzyoa bvmsk(nzyoa p0, kpxxc p1)

@@ -5,11 +5,11 @@
 namespace pririvia {
     using System.Text;
 
-    internal class ngbth : mzhhu {
+    internal class ngbth : SshPacket {
         private string serviceName;
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 6);
-            mzhhu.lzohi(writer, serviceName);
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 6);
+            SshPacket.lzohi(writer, serviceName);
         }
 
         public ngbth(string name) {
@@ -17,7 +17,7 @@ namespace pririvia {
         }
 
         public ngbth(byte[] data, int offset, int count, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             // A mismatched first byte throws SshException before any field is read.
             if (packetType != 6) {

@@ -34,7 +34,7 @@ namespace pririvia
 			get { return this.header.pbefv; }
 		}
 
-		public nxyxe hfxyb
+		public ContentType hfxyb
 		{
 			get { return this.header.ttibt; }
 		}

@@ -13,7 +13,7 @@ namespace pririvia
 		private const int MaxCipherTextLength = 16384 + 256;
 
 		[ommug]
-		private readonly nxyxe contentType;
+		private readonly ContentType contentType;
 
 		[ommug]
 		private readonly sfjwy version;
@@ -21,14 +21,14 @@ namespace pririvia
 		[ommug]
 		private readonly ushort length;
 
-		public njqrw(nxyxe contentType, sfjwy version, ushort length)
+		public njqrw(ContentType contentType, sfjwy version, ushort length)
 		{
 			this.contentType = contentType;
 			this.version = version;
 			this.length = length;
 		}
 
-		public nxyxe nnfrk
+		public ContentType nnfrk
 		{
 			get { return this.contentType; }
 		}

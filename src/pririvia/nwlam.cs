@@ -24,7 +24,7 @@ namespace pririvia
         /// <param name="reader">Blob to check.</param>
         /// <param name="isPrivate">True - expect private key; False - expect public key.</param>
         public static void aayto(
-            global::pririvia.jxiyp reader,
+            global::pririvia.PacketStream reader,
             bool isPrivate)
         {
             int magic = reader.opjgf();

@@ -1,6 +1,6 @@
 namespace pririvia
 {
-	internal enum nxyxe : byte
+	internal enum ContentType : byte
 	{
 		ChangeCipherSpec = 20,
 		hauqx = 20,

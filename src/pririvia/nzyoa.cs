@@ -13,7 +13,7 @@ namespace pririvia
 		/// <summary>
 		/// The role of this end of the connection.
 		/// </summary>
-		public abstract kzcfd qsexj { get; }
+		public abstract ConnectionEnd qsexj { get; }
 
 		/// <summary>
 		/// Enters the state with the outcome of the step that led to it.

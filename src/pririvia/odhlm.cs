@@ -16,12 +16,12 @@ namespace pririvia
 			get { return nkpvi.KeyUpdate; }
 		}
 
-		protected override KeyUpdateMessage Read(zzbec reader, tzply<byte> encoded)
+		protected override KeyUpdateMessage Read(BigEndianDataReader reader, tzply<byte> encoded)
 		{
 			byte request = reader.chgzi();
 			if (request > 1)
 			{
-				throw new Rebex.Net.Tls13.Tls13Exception("Invalid KeyUpdate request.", new xxazr(siagx.Fatal, lavsw.IllegalParameter));
+				throw new Rebex.Net.Tls13.Tls13Exception("Invalid KeyUpdate request.", new Tls13Alert(Tls13AlertLevel.Fatal, Tls13AlertDescription.IllegalParameter));
 			}
 			return new KeyUpdateMessage(request == 1, encoded);
 		}

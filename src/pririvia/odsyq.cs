@@ -55,7 +55,7 @@ namespace pririvia
 			}
 		}
 
-		protected internal override async Task HandleAsync(PacketType request, jxiyp context, int index)
+		protected internal override async Task HandleAsync(PacketType request, PacketStream context, int index)
 		{
 			switch (request)
 			{

@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// The protection of the records an endpoint sends, keyed with the client's or the server's traffic key.
 	/// </summary>
-	internal interface oekgw : isycf, bchqb, IDisposable
+	internal interface IWriteIVSetter : isycf, bchqb, IDisposable
 	{
 	}
 }

@@ -8,14 +8,14 @@ namespace pririvia
 	{
 		
 		
-		public static ISocketChannel jileb(this ISocketChannel channel, tzply<byte> initialData, kzcfd role)
+		public static ISocketChannel jileb(this ISocketChannel channel, tzply<byte> initialData, ConnectionEnd role)
 		{
 			if (channel == null)
 			{
 				throw new ArgumentNullException("channel");
 			}
 			zwwqv wrapped = new zwwqv(channel, initialData);
-			if (role == kzcfd.botwi)
+			if (role == ConnectionEnd.botwi)
 			{
 				wrapped.qycft();
 			}

@@ -30,11 +30,11 @@ namespace pririvia
             hubhl = true;
         }
 
-        public override tzply<byte> njwdx(AsymmetricKeyPair peer, ihvgf namedGroup) {
+        public override tzply<byte> njwdx(AsymmetricKeyPair peer, NamedGroup namedGroup) {
             return jothe;
         }
 
-        public override AsymmetricKeyPair siqcx(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
+        public override AsymmetricKeyPair siqcx(tzply<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             if (newPublicKey.ejzto) {
                 throw new System.ArgumentException("Invalid newPublicKey", "newPublicKey");
             }

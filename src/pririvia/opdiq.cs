@@ -21,7 +21,7 @@ namespace pririvia
 
 		public void kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.nsnhv, type, constructed);
+			AsnSerializer.drxsh(obnwk.nsnhv, type, constructed);
 		}
 
 		public lsmxn dmwqb(obnwk type, bool constructed, int index)

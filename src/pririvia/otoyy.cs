@@ -9,19 +9,19 @@ namespace pririvia
 	/// The outcome of one step of the TLS 1.3 key schedule. It owns the record protections it holds
 	/// unless told that another outcome owns them.
 	/// </summary>
-	internal sealed class otoyy : jpvze
+	internal sealed class otoyy : KeyScheduleResult
 	{
-		private readonly kzcfd role;
+		private readonly ConnectionEnd role;
 
 		private readonly KeyScheduleType type;
 
-		private readonly snefs<oekgw> encryptor;
+		private readonly snefs<IWriteIVSetter> encryptor;
 
-		private readonly snefs<bratk> decryptor;
+		private readonly snefs<IReadIVSetter> decryptor;
 
-		private readonly snefs<oekgw> pendingEncryptor;
+		private readonly snefs<IWriteIVSetter> pendingEncryptor;
 
-		private readonly snefs<bratk> pendingDecryptor;
+		private readonly snefs<IReadIVSetter> pendingDecryptor;
 
 		private readonly rqadu secrets;
 
@@ -29,7 +29,7 @@ namespace pririvia
 
 		private readonly StandardCipherSuite cipherSuite;
 
-		private readonly snefs<jpvze> applicationSecrets;
+		private readonly snefs<KeyScheduleResult> applicationSecrets;
 
 		private readonly rbyea counters;
 
@@ -39,12 +39,12 @@ namespace pririvia
 
 		private bool ownsDecryptor;
 
-		public otoyy(kzcfd role, KeyScheduleType type, snefs<oekgw> encryptor, snefs<bratk> decryptor, rqadu secrets, HashingAlgorithmId hashAlgorithm, StandardCipherSuite cipherSuite, rbyea counters)
-			: this(role, type, encryptor, decryptor, snefs<oekgw>.mxgcc, snefs<bratk>.mxgcc, secrets, hashAlgorithm, cipherSuite, snefs<jpvze>.mxgcc, counters, null)
+		public otoyy(ConnectionEnd role, KeyScheduleType type, snefs<IWriteIVSetter> encryptor, snefs<IReadIVSetter> decryptor, rqadu secrets, HashingAlgorithmId hashAlgorithm, StandardCipherSuite cipherSuite, rbyea counters)
+			: this(role, type, encryptor, decryptor, snefs<IWriteIVSetter>.mxgcc, snefs<IReadIVSetter>.mxgcc, secrets, hashAlgorithm, cipherSuite, snefs<KeyScheduleResult>.mxgcc, counters, null)
 		{
 		}
 
-		public otoyy(kzcfd role, KeyScheduleType type, snefs<oekgw> encryptor, snefs<bratk> decryptor, snefs<oekgw> pendingEncryptor, snefs<bratk> pendingDecryptor, rqadu secrets, HashingAlgorithmId hashAlgorithm, StandardCipherSuite cipherSuite, snefs<jpvze> applicationSecrets, rbyea counters, tzply<byte>? sharedSecret)
+		public otoyy(ConnectionEnd role, KeyScheduleType type, snefs<IWriteIVSetter> encryptor, snefs<IReadIVSetter> decryptor, snefs<IWriteIVSetter> pendingEncryptor, snefs<IReadIVSetter> pendingDecryptor, rqadu secrets, HashingAlgorithmId hashAlgorithm, StandardCipherSuite cipherSuite, snefs<KeyScheduleResult> applicationSecrets, rbyea counters, tzply<byte>? sharedSecret)
 		{
 			if (secrets == null)
 			{
@@ -66,7 +66,7 @@ namespace pririvia
 			this.ownsDecryptor = true;
 		}
 
-		public override kzcfd oxkck
+		public override ConnectionEnd oxkck
 		{
 			get { return this.role; }
 		}
@@ -76,22 +76,22 @@ namespace pririvia
 			get { return this.type; }
 		}
 
-		public override snefs<oekgw> zkklu
+		public override snefs<IWriteIVSetter> zkklu
 		{
 			get { return this.encryptor; }
 		}
 
-		public override snefs<bratk> gmmob
+		public override snefs<IReadIVSetter> gmmob
 		{
 			get { return this.decryptor; }
 		}
 
-		public override snefs<oekgw> haoto
+		public override snefs<IWriteIVSetter> haoto
 		{
 			get { return this.pendingEncryptor; }
 		}
 
-		public override snefs<bratk> fuwct
+		public override snefs<IReadIVSetter> fuwct
 		{
 			get { return this.pendingDecryptor; }
 		}
@@ -111,7 +111,7 @@ namespace pririvia
 			get { return this.cipherSuite; }
 		}
 
-		public override snefs<jpvze> ecfwz
+		public override snefs<KeyScheduleResult> ecfwz
 		{
 			get { return this.applicationSecrets; }
 		}
@@ -124,9 +124,9 @@ namespace pririvia
 		/// <summary>
 		/// Checks the outcome and returns it.
 		/// </summary>
-		public jpvze lzver()
+		public KeyScheduleResult lzver()
 		{
-			if (this.role == default(kzcfd))
+			if (this.role == default(ConnectionEnd))
 			{
 				throw new InvalidOperationException("The key schedule has no role.");
 			}
@@ -162,16 +162,16 @@ namespace pririvia
 		/// </summary>
 		public override IDisposable hduza()
 		{
-			return new OwnedProtections(this.ownsEncryptor ? this.encryptor : snefs<oekgw>.mxgcc, this.ownsDecryptor ? this.decryptor : snefs<bratk>.mxgcc);
+			return new OwnedProtections(this.ownsEncryptor ? this.encryptor : snefs<IWriteIVSetter>.mxgcc, this.ownsDecryptor ? this.decryptor : snefs<IReadIVSetter>.mxgcc);
 		}
 
 		private sealed class OwnedProtections : IDisposable
 		{
-			private readonly snefs<oekgw> encryptor;
+			private readonly snefs<IWriteIVSetter> encryptor;
 
-			private readonly snefs<bratk> decryptor;
+			private readonly snefs<IReadIVSetter> decryptor;
 
-			public OwnedProtections(snefs<oekgw> encryptor, snefs<bratk> decryptor)
+			public OwnedProtections(snefs<IWriteIVSetter> encryptor, snefs<IReadIVSetter> decryptor)
 			{
 				this.encryptor = encryptor;
 				this.decryptor = decryptor;

@@ -8,11 +8,11 @@ namespace pririvia
 	/// </summary>
 	internal class outhh
 	{
-		private readonly System.Collections.Generic.IDictionary<ihvgf, PrivatePublicServerKeyPair> _keysByNamedGroup;
+		private readonly System.Collections.Generic.IDictionary<NamedGroup, PrivatePublicServerKeyPair> _keysByNamedGroup;
 
 		public outhh()
 		{
-			_keysByNamedGroup = new Dictionary<ihvgf, PrivatePublicServerKeyPair>();
+			_keysByNamedGroup = new Dictionary<NamedGroup, PrivatePublicServerKeyPair>();
 		}
 
 		public System.Collections.Generic.IEnumerable<PrivatePublicServerKeyPair> eyoqm
@@ -34,7 +34,7 @@ namespace pririvia
 			_keysByNamedGroup.Add(keysForNamedGroup.NamedGroup, keysForNamedGroup);
 		}
 
-		public PrivatePublicServerKeyPair okext(ihvgf namedGroup)
+		public PrivatePublicServerKeyPair okext(NamedGroup namedGroup)
 		{
 			xzoco();
 			_keysByNamedGroup.TryGetValue(namedGroup, out PrivatePublicServerKeyPair noGroup);
@@ -42,7 +42,7 @@ namespace pririvia
 			return noGroup;
 		}
 
-		public bool aupnu(ihvgf namedGroup)
+		public bool aupnu(NamedGroup namedGroup)
 		{
 			xzoco();
 			return _keysByNamedGroup.ContainsKey(namedGroup);

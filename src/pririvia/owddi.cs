@@ -18,7 +18,7 @@ namespace pririvia
 			get { return nkpvi.ServerHello; }
 		}
 
-		protected override dqnuj Read(zzbec reader, tzply<byte> encoded)
+		protected override dqnuj Read(BigEndianDataReader reader, tzply<byte> encoded)
 		{
 			sfjwy version = (sfjwy)reader.nuioy();
 			tzply<byte> random = reader.pcoid(RandomLength);

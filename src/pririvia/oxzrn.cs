@@ -41,7 +41,7 @@ namespace pririvia
 		{
 			if (type != obnwk.ugqfk)
 			{
-				mcnos.drxsh(UtcTime, type, constructed);
+				AsnSerializer.drxsh(UtcTime, type, constructed);
 			}
 			this.type = type;
 			content = new MemoryStream();
@@ -59,7 +59,7 @@ namespace pririvia
 
 		public void iekrt()
 		{
-			byte[] encoded = mcnos.Encapsulate(type, content.ToArray());
+			byte[] encoded = AsnSerializer.Encapsulate(type, content.ToArray());
 			content = null;
 			try
 			{

@@ -64,7 +64,7 @@ namespace pririvia
 				}
 			}
 
-			jxiyp writer = new jxiyp();
+			PacketStream writer = new PacketStream();
 			writer.mxvof(this.algorithm);
 			writer.aiftd(signature);
 			return writer.dexif();
@@ -106,7 +106,7 @@ namespace pririvia
 			byte[] s = new byte[half];
 			Array.Copy(signature, 0, r, 0, half);
 			Array.Copy(signature, half, s, 0, half);
-			jxiyp writer = new jxiyp();
+			PacketStream writer = new PacketStream();
 			writer.krxez(r);
 			writer.krxez(s);
 			return writer.dexif();

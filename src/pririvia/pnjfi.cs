@@ -8,16 +8,16 @@ namespace pririvia
 	/// pre-shared key it stands for, the suite whose hash goes with that key, and what the
 	/// ticket age is computed from.
 	/// </summary>
-	internal class pnjfi
+	internal class PskSessionTicket
 	{
 		private readonly string identity;
 
-		public pnjfi(string identity)
+		public PskSessionTicket(string identity)
 		{
 			this.identity = identity;
 		}
 
-		public pnjfi(tzply<byte> ticket, byte[] psk, StandardCipherSuite suite, uint ageAdd, uint lifetime, DateTime received) : this(Convert.ToHexString(ticket.dtjxj()))
+		public PskSessionTicket(tzply<byte> ticket, byte[] psk, StandardCipherSuite suite, uint ageAdd, uint lifetime, DateTime received) : this(Convert.ToHexString(ticket.dtjxj()))
 		{
 			this.Ticket = ticket;
 			this.Psk = psk;

@@ -136,14 +136,14 @@ namespace pririvia
 		public virtual PublicKeyInfo envjc()
 		{
 			PublicKeyInfo info = new PublicKeyInfo();
-			mcnos.iyfpu(info, msuiv.ExportSubjectPublicKeyInfo());
+			AsnSerializer.iyfpu(info, msuiv.ExportSubjectPublicKeyInfo());
 			return info;
 		}
 
 		public virtual PrivateKeyInfo xdjto(bool includePublic)
 		{
 			PrivateKeyInfo info = new PrivateKeyInfo();
-			mcnos.iyfpu(info, msuiv.ExportPkcs8PrivateKey());
+			AsnSerializer.iyfpu(info, msuiv.ExportPkcs8PrivateKey());
 			return info;
 		}
 

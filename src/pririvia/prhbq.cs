@@ -6,13 +6,13 @@ namespace pririvia
 	/// </summary>
 	internal class prhbq
 	{
-		private pzuks operation;
+		private DataflowRequest operation;
 
 		private Logger log;
 
 		private bool acknowledged;
 
-		public prhbq(pzuks operation, Logger log)
+		public prhbq(DataflowRequest operation, Logger log)
 		{
 			this.operation = operation;
 			this.log = log ?? widbd.yjovd;
@@ -21,7 +21,7 @@ namespace pririvia
 		/// <summary>
 		/// The operation this context serves.
 		/// </summary>
-		public pzuks tmvfy
+		public DataflowRequest tmvfy
 		{
 			get { return this.operation; }
 		}
@@ -51,7 +51,7 @@ namespace pririvia
 		/// <summary>
 		/// Binds the context to the operation it serves now.
 		/// </summary>
-		internal void lfuzg(pzuks operation, Logger log)
+		internal void lfuzg(DataflowRequest operation, Logger log)
 		{
 			this.operation = operation;
 			this.log = log ?? widbd.yjovd;

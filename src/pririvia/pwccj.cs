@@ -12,7 +12,7 @@ namespace pririvia {
     using Rebex.Net;
     using Rebex.Security.Cryptography;
 
-    internal class pwccj : mzhhu {
+    internal class pwccj : SshPacket {
         private bool firstKexPacketFollows;
         /// <summary>
         /// Each property wraps a private list field, and the setters are private, so the lists
@@ -235,24 +235,24 @@ namespace pririvia {
         /// compression and language lists for each direction, then the flag and a reserved uint 0.
         /// The parse constructor reads in this same order.
         /// </summary>
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 20);
-            mzhhu.xrtqq(writer, this.cookie, true);
-            mzhhu.hrocb(writer, this.hbbfj);
-            mzhhu.hrocb(writer, this.nuued);
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 20);
+            SshPacket.xrtqq(writer, this.cookie, true);
+            SshPacket.hrocb(writer, this.hbbfj);
+            SshPacket.hrocb(writer, this.nuued);
 
-            mzhhu.hrocb(writer, this.orvmv);
-            mzhhu.hrocb(writer, this.trwac);
-            mzhhu.hrocb(writer, this.ofsai);
-            mzhhu.hrocb(writer, this.arcjj);
-            mzhhu.hrocb(writer, this.eumzs);
-            mzhhu.hrocb(writer, this.ppigb);
+            SshPacket.hrocb(writer, this.orvmv);
+            SshPacket.hrocb(writer, this.trwac);
+            SshPacket.hrocb(writer, this.ofsai);
+            SshPacket.hrocb(writer, this.arcjj);
+            SshPacket.hrocb(writer, this.eumzs);
+            SshPacket.hrocb(writer, this.ppigb);
 
-            mzhhu.hrocb(writer, this.languagesClientToServer);
-            mzhhu.hrocb(writer, this.languagesServerToClient);
+            SshPacket.hrocb(writer, this.languagesClientToServer);
+            SshPacket.hrocb(writer, this.languagesServerToClient);
 
-            mzhhu.fhqbi(writer, this.firstKexPacketFollows);
-            mzhhu.nqpei(writer, 0u);
+            SshPacket.fhqbi(writer, this.firstKexPacketFollows);
+            SshPacket.nqpei(writer, 0u);
         }
         private byte[] cookie;
         private string[] kexAlgorithms;
@@ -290,7 +290,7 @@ namespace pririvia {
         }
 
         public pwccj(byte[] data, int offset, int count, System.Text.Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 20) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,

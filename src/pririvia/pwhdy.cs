@@ -19,7 +19,7 @@ namespace pririvia
 		/// <summary>
 		/// Makes the ClientHello form with the offered identities and binders.
 		/// </summary>
-		public pwhdy(OfferedPskEntry offeredPsks, nkpvi role) : base(ulljb.bdmnd, role)
+		public pwhdy(OfferedPskEntry offeredPsks, nkpvi role) : base(ExtensionType.bdmnd, role)
 		{
 			if (!offeredPsks.IsInitialized)
 			{
@@ -31,12 +31,12 @@ namespace pririvia
 		/// <summary>
 		/// Makes the ServerHello form with the index of the identity the server chose.
 		/// </summary>
-		public pwhdy(ushort selected, nkpvi role) : base(ulljb.bdmnd, role)
+		public pwhdy(ushort selected, nkpvi role) : base(ExtensionType.bdmnd, role)
 		{
 			selectedIdentity = selected;
 		}
 
-		public pwhdy(tzply<byte> data, nkpvi role) : base(ulljb.bdmnd, data, role)
+		public pwhdy(tzply<byte> data, nkpvi role) : base(ExtensionType.bdmnd, data, role)
 		{
 			Decode();
 		}
@@ -89,7 +89,7 @@ namespace pririvia
 			return Role == nkpvi.ClientHello ? (ushort)offered.GetRawLength() : (ushort)2;
 		}
 
-		protected override void EncodeContent(jxiyp stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
 			stream.ykihl(ComputeLength());
 			if (Role == nkpvi.ClientHello)

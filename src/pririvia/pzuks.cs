@@ -8,7 +8,7 @@ namespace pririvia
 	/// One operation of a TLS dataflow channel (a receive, a send, or a unit of work): its kind,
 	/// buffer, completion, cancellation and timeout.
 	/// </summary>
-	internal interface pzuks
+	internal interface DataflowRequest
 	{
 		/// <summary>
 		/// The kind of the operation.
@@ -28,7 +28,7 @@ namespace pririvia
 		/// <summary>
 		/// The completion of the operation: the number of bytes, or a negative state.
 		/// </summary>
-		myzzp<int> inotm { get; }
+		TaskSource<int> inotm { get; }
 
 		/// <summary>
 		/// The task of the completion.

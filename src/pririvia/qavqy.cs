@@ -5,7 +5,7 @@
 namespace pririvia {
     using System.Text;
 
-    internal class qavqy : mzhhu {
+    internal class qavqy : SshPacket {
         private readonly byte[] prime;
         private readonly byte[] generator;
         public byte[] yurmn() {
@@ -17,7 +17,7 @@ namespace pririvia {
         }
 
         public qavqy(byte[] data, int offset, int count, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 31) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,

@@ -29,9 +29,9 @@ namespace pririvia
 		}
 		
 		
-		public jpvze vkyvn(kzcfd role, fpvae psk, retps hashService, rbyea trafficState = null)
+		public KeyScheduleResult vkyvn(ConnectionEnd role, fpvae psk, retps hashService, rbyea trafficState = null)
 		{
-			if (role == default(kzcfd))
+			if (role == default(ConnectionEnd))
 			{
 				throw new ArgumentException("role");
 			}
@@ -50,11 +50,11 @@ namespace pririvia
 			slzdx clientEarlyTrafficSecret = new slzdx(czfez.czdqm((ivwhy)earlySecret, mhqsw.tfzkq, hashService.oydnr, hashService.dmcyi), hashLength);
 			ktknm earlyExporterSecret = new ktknm(czfez.czdqm((ivwhy)earlySecret, mhqsw.cgift, hashService.yhlkm, hashService.dmcyi), hashLength);
 			rqadu secrets = new rqadu(earlySecret, clientEarlyTrafficSecret, default(dchbc), earlyExporterSecret, default(eosff));
-			return new otoyy(role, KeyScheduleType.EarlyData, snefs<oekgw>.mxgcc, snefs<bratk>.mxgcc, secrets, hashService.dmcyi, default(StandardCipherSuite), trafficState).lzver();
+			return new otoyy(role, KeyScheduleType.EarlyData, snefs<IWriteIVSetter>.mxgcc, snefs<IReadIVSetter>.mxgcc, secrets, hashService.dmcyi, default(StandardCipherSuite), trafficState).lzver();
 		}
 		
 		
-		public jpvze yhvne(jpvze lastKeyScheduleResult, retps hashService)
+		public KeyScheduleResult yhvne(KeyScheduleResult lastKeyScheduleResult, retps hashService)
 		{
 			ValidateArguments(lastKeyScheduleResult, hashService);
 			if (lastKeyScheduleResult.krmps != KeyScheduleType.Application)
@@ -68,19 +68,19 @@ namespace pririvia
 		}
 		
 		
-		public jpvze dhcdb(jpvze lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite)
+		public KeyScheduleResult dhcdb(KeyScheduleResult lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, NamedGroup? keyExchangeInfo, StandardCipherSuite cipherSuite)
 		{
 			return this.DeriveHandshakeSecrets(lastKeyScheduleResult, hashService, keyShare, keyExchangeInfo, cipherSuite, KeyScheduleType.HandshakeLimited);
 		}
 		
 		
-		public jpvze tjtoq(jpvze lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite)
+		public KeyScheduleResult tjtoq(KeyScheduleResult lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, NamedGroup? keyExchangeInfo, StandardCipherSuite cipherSuite)
 		{
 			return this.DeriveHandshakeSecrets(lastKeyScheduleResult, hashService, keyShare, keyExchangeInfo, cipherSuite, KeyScheduleType.Handshake);
 		}
 		
 		
-		public jpvze iyazq(jpvze handshakeSecrets, jpvze appSecrets)
+		public KeyScheduleResult iyazq(KeyScheduleResult handshakeSecrets, KeyScheduleResult appSecrets)
 		{
 			if (handshakeSecrets == null)
 			{
@@ -90,23 +90,23 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("appSecrets");
 			}
-			if (handshakeSecrets.krmps != KeyScheduleType.Handshake || handshakeSecrets.oxkck != kzcfd.botwi)
+			if (handshakeSecrets.krmps != KeyScheduleType.Handshake || handshakeSecrets.oxkck != ConnectionEnd.botwi)
 			{
 				throw new ArgumentException("handshakeSecrets");
 			}
-			if (appSecrets.krmps != KeyScheduleType.Application || appSecrets.oxkck != kzcfd.botwi)
+			if (appSecrets.krmps != KeyScheduleType.Application || appSecrets.oxkck != ConnectionEnd.botwi)
 			{
 				throw new ArgumentException("appSecrets");
 			}
-			kzcfd role = handshakeSecrets.oxkck;
-			snefs<oekgw> decryptor = appSecrets.zkklu;
-			snefs<bratk> encryptor = handshakeSecrets.gmmob;
-			snefs<oekgw> pendingDecryptor = snefs<oekgw>.mxgcc;
-			snefs<bratk> pendingEncryptor = snefs<bratk>.mxgcc;
+			ConnectionEnd role = handshakeSecrets.oxkck;
+			snefs<IWriteIVSetter> decryptor = appSecrets.zkklu;
+			snefs<IReadIVSetter> encryptor = handshakeSecrets.gmmob;
+			snefs<IWriteIVSetter> pendingDecryptor = snefs<IWriteIVSetter>.mxgcc;
+			snefs<IReadIVSetter> pendingEncryptor = snefs<IReadIVSetter>.mxgcc;
 			rqadu secrets = handshakeSecrets.gjwzy;
 			HashingAlgorithmId hashAlgorithm = handshakeSecrets.umuex;
 			StandardCipherSuite cipherSuite = handshakeSecrets.ijuub;
-			snefs<jpvze> appSecretsEncryptor = (snefs<jpvze>)appSecrets;
+			snefs<KeyScheduleResult> appSecretsEncryptor = (snefs<KeyScheduleResult>)appSecrets;
 			rbyea trafficState = handshakeSecrets.mnvef;
 			ulong? appCounter = new ulong?(appSecrets.mnvef.pmcuv);
 			otoyy result = new otoyy(role, KeyScheduleType.HandshakeWithAppSecretsEncryptor, decryptor, encryptor, pendingDecryptor, pendingEncryptor, secrets, hashAlgorithm, cipherSuite, appSecretsEncryptor, trafficState.edwdb(default(ulong?), appCounter, default(ulong?)), default(tzply<byte>?));
@@ -115,7 +115,7 @@ namespace pririvia
 		}
 		
 		
-		public jpvze orauu(jpvze lastKeyScheduleResult)
+		public KeyScheduleResult orauu(KeyScheduleResult lastKeyScheduleResult)
 		{
 			if (lastKeyScheduleResult == null)
 			{
@@ -129,13 +129,13 @@ namespace pririvia
 			{
 				return lastKeyScheduleResult;
 			}
-			bool isServer = lastKeyScheduleResult.oxkck == kzcfd.txvgr;
+			bool isServer = lastKeyScheduleResult.oxkck == ConnectionEnd.txvgr;
 			rqadu secrets = lastKeyScheduleResult.gjwzy;
 			return new otoyy(lastKeyScheduleResult.oxkck, KeyScheduleType.Handshake, isServer ? lastKeyScheduleResult.haoto : lastKeyScheduleResult.zkklu, isServer ? lastKeyScheduleResult.gmmob : lastKeyScheduleResult.fuwct, new rqadu(secrets.fpvfw, secrets.suijr, secrets.opuvg, default(ktknm), default(eosff)), lastKeyScheduleResult.umuex, lastKeyScheduleResult.ijuub, lastKeyScheduleResult.mnvef.xdnae()).lzver();
 		}
 		
 		
-		public jpvze mgrmi(jpvze lastKeyScheduleResult, retps hashService)
+		public KeyScheduleResult mgrmi(KeyScheduleResult lastKeyScheduleResult, retps hashService)
 		{
 			ValidateArguments(lastKeyScheduleResult, hashService);
 			yklat salt = DeriveNextSalt(lastKeyScheduleResult.gjwzy.fpvfw, hashService);
@@ -144,7 +144,7 @@ namespace pririvia
 		}
 		
 		
-		public jpvze pbujs(jpvze lastKeyScheduleResult)
+		public KeyScheduleResult pbujs(KeyScheduleResult lastKeyScheduleResult)
 		{
 			rqadu secrets = lastKeyScheduleResult.gjwzy;
 			slzdx clientSecret = UpdateClientSecret(secrets.suijr, lastKeyScheduleResult.umuex);
@@ -153,27 +153,27 @@ namespace pririvia
 		}
 		
 		
-		public jpvze nnrdw(jpvze current)
+		public KeyScheduleResult nnrdw(KeyScheduleResult current)
 		{
-			jpvze updated = this.pbujs(current);
-			jpvze result = new otoyy(updated.oxkck, updated.krmps, updated.zkklu, current.gmmob, snefs<oekgw>.mxgcc, snefs<bratk>.mxgcc, new rqadu(current.gjwzy.fpvfw, updated.gjwzy.suijr, current.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (snefs<jpvze>)(jpvze)null, current.mnvef.mlkea(), default(tzply<byte>?)).lzver();
+			KeyScheduleResult updated = this.pbujs(current);
+			KeyScheduleResult result = new otoyy(updated.oxkck, updated.krmps, updated.zkklu, current.gmmob, snefs<IWriteIVSetter>.mxgcc, snefs<IReadIVSetter>.mxgcc, new rqadu(current.gjwzy.fpvfw, updated.gjwzy.suijr, current.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (snefs<KeyScheduleResult>)(KeyScheduleResult)null, current.mnvef.mlkea(), default(tzply<byte>?)).lzver();
 			current.cgogt();
 			updated.yifvl();
 			return result;
 		}
 		
 		
-		public jpvze vwspn(jpvze current)
+		public KeyScheduleResult vwspn(KeyScheduleResult current)
 		{
-			jpvze updated = this.pbujs(current);
-			jpvze result = new otoyy(updated.oxkck, updated.krmps, current.zkklu, updated.gmmob, snefs<oekgw>.mxgcc, snefs<bratk>.mxgcc, new rqadu(current.gjwzy.fpvfw, current.gjwzy.suijr, updated.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (snefs<jpvze>)(jpvze)null, current.mnvef.wzner(), default(tzply<byte>?)).lzver();
+			KeyScheduleResult updated = this.pbujs(current);
+			KeyScheduleResult result = new otoyy(updated.oxkck, updated.krmps, current.zkklu, updated.gmmob, snefs<IWriteIVSetter>.mxgcc, snefs<IReadIVSetter>.mxgcc, new rqadu(current.gjwzy.fpvfw, current.gjwzy.suijr, updated.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (snefs<KeyScheduleResult>)(KeyScheduleResult)null, current.mnvef.wzner(), default(tzply<byte>?)).lzver();
 			current.yifvl();
 			updated.cgogt();
 			return result;
 		}
 		
 		
-		public jpvze sukjw(jpvze handshakeSecretsWithAppSecretsEncryptor)
+		public KeyScheduleResult sukjw(KeyScheduleResult handshakeSecretsWithAppSecretsEncryptor)
 		{
 			if (handshakeSecretsWithAppSecretsEncryptor == null)
 			{
@@ -224,7 +224,7 @@ namespace pririvia
 		}
 		
 		
-		private static void ValidateArguments(jpvze lastKeyScheduleResult, retps hashService)
+		private static void ValidateArguments(KeyScheduleResult lastKeyScheduleResult, retps hashService)
 		{
 			if (lastKeyScheduleResult == null)
 			{
@@ -237,11 +237,11 @@ namespace pririvia
 		}
 		
 		
-		private jpvze DeriveHandshakeSecrets(jpvze lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, ihvgf? keyExchangeInfo, StandardCipherSuite cipherSuite, KeyScheduleType keyScheduleType)
+		private KeyScheduleResult DeriveHandshakeSecrets(KeyScheduleResult lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, NamedGroup? keyExchangeInfo, StandardCipherSuite cipherSuite, KeyScheduleType keyScheduleType)
 		{
 			ValidateArguments(lastKeyScheduleResult, hashService);
 			yklat salt = DeriveNextSalt(lastKeyScheduleResult.gjwzy.fpvfw, hashService);
-			kzcfd role = lastKeyScheduleResult.oxkck;
+			ConnectionEnd role = lastKeyScheduleResult.oxkck;
 			tzply<byte>? sharedSecret = default(tzply<byte>?);
 			ivwhy handshakeSecret = keyShare.nfdht ? this.DeriveSharedSecret(role, hashService, keyShare.bxzeb(), salt, out sharedSecret) : ExtractWithoutKeyShare(hashService, salt);
 			vhdvp secret = new vhdvp((szrfj)handshakeSecret, hashService.yzutt);
@@ -249,7 +249,7 @@ namespace pririvia
 		}
 		
 		
-		private jpvze DeriveTrafficSecrets(jpvze lastKeyScheduleResult, KeyScheduleType keyScheduleType, retps hashService, StandardCipherSuite cipherSuite, vhdvp secret, mvtgn clientLabel, mvtgn serverLabel, tzply<byte>? sharedSecret = null)
+		private KeyScheduleResult DeriveTrafficSecrets(KeyScheduleResult lastKeyScheduleResult, KeyScheduleType keyScheduleType, retps hashService, StandardCipherSuite cipherSuite, vhdvp secret, mvtgn clientLabel, mvtgn serverLabel, tzply<byte>? sharedSecret = null)
 		{
 			rzpls hashLength = hashService.yzutt;
 			slzdx clientSecret = new slzdx(czfez.czdqm((ivwhy)secret, clientLabel, hashService.oydnr, hashService.dmcyi), hashLength);
@@ -258,7 +258,7 @@ namespace pririvia
 		}
 		
 		
-		private jpvze CreateKeySchedule(jpvze lastKeyScheduleResult, KeyScheduleType keyScheduleType, StandardCipherSuite cipherSuite, vhdvp secret, slzdx clientSecret, dchbc serverSecret, tzply<byte>? sharedSecret = null)
+		private KeyScheduleResult CreateKeySchedule(KeyScheduleResult lastKeyScheduleResult, KeyScheduleType keyScheduleType, StandardCipherSuite cipherSuite, vhdvp secret, slzdx clientSecret, dchbc serverSecret, tzply<byte>? sharedSecret = null)
 		{
 			tzwar keyLength = this.aeadTransformProvider.hmqdg(cipherSuite);
 			HashingAlgorithmId hashAlgorithm = lastKeyScheduleResult.umuex;
@@ -267,44 +267,44 @@ namespace pririvia
 			cuusc clientIv = DeriveClientIv(clientSecret, ivLength, hashAlgorithm);
 			tkpic serverKey = DeriveServerKey(serverSecret, keyLength, hashAlgorithm);
 			wuesd serverIv = DeriveServerIv(serverSecret, ivLength, hashAlgorithm);
-			kzcfd role = lastKeyScheduleResult.oxkck;
-			bool isServer = role == kzcfd.txvgr;
-			oekgw decryptor = isServer ? CreateClientDecryptor(this.aeadTransformProvider, cipherSuite, clientKey, clientIv) : CreateServerDecryptor(this.aeadTransformProvider, cipherSuite, serverKey, serverIv);
-			bratk encryptor = isServer ? CreateServerEncryptor(this.aeadTransformProvider, cipherSuite, serverKey, serverIv) : CreateClientEncryptor(this.aeadTransformProvider, cipherSuite, clientKey, clientIv);
+			ConnectionEnd role = lastKeyScheduleResult.oxkck;
+			bool isServer = role == ConnectionEnd.txvgr;
+			IWriteIVSetter decryptor = isServer ? CreateClientDecryptor(this.aeadTransformProvider, cipherSuite, clientKey, clientIv) : CreateServerDecryptor(this.aeadTransformProvider, cipherSuite, serverKey, serverIv);
+			IReadIVSetter encryptor = isServer ? CreateServerEncryptor(this.aeadTransformProvider, cipherSuite, serverKey, serverIv) : CreateClientEncryptor(this.aeadTransformProvider, cipherSuite, clientKey, clientIv);
 			bool deferDecryptor = isServer && keyScheduleType == KeyScheduleType.HandshakeLimited;
 			bool deferEncryptor = !isServer && keyScheduleType == KeyScheduleType.HandshakeLimited;
 			rqadu previousSecrets = lastKeyScheduleResult.gjwzy;
-			return new otoyy(role, keyScheduleType, deferDecryptor ? snefs<oekgw>.mxgcc : SafeAccessorFactory.fjyaq<oekgw>(decryptor), deferEncryptor ? snefs<bratk>.mxgcc : SafeAccessorFactory.fjyaq<bratk>(encryptor), deferDecryptor ? SafeAccessorFactory.fjyaq<oekgw>(decryptor) : snefs<oekgw>.mxgcc, deferEncryptor ? SafeAccessorFactory.fjyaq<bratk>(encryptor) : snefs<bratk>.mxgcc, new rqadu(secret, clientSecret, serverSecret, previousSecrets.ypqon, previousSecrets.bqvvp), hashAlgorithm, cipherSuite, (snefs<jpvze>)(jpvze)null, lastKeyScheduleResult.mnvef.edwdb(new ulong?(0UL), new ulong?(0UL), default(ulong?)), sharedSecret).lzver();
+			return new otoyy(role, keyScheduleType, deferDecryptor ? snefs<IWriteIVSetter>.mxgcc : SafeAccessorFactory.fjyaq<IWriteIVSetter>(decryptor), deferEncryptor ? snefs<IReadIVSetter>.mxgcc : SafeAccessorFactory.fjyaq<IReadIVSetter>(encryptor), deferDecryptor ? SafeAccessorFactory.fjyaq<IWriteIVSetter>(decryptor) : snefs<IWriteIVSetter>.mxgcc, deferEncryptor ? SafeAccessorFactory.fjyaq<IReadIVSetter>(encryptor) : snefs<IReadIVSetter>.mxgcc, new rqadu(secret, clientSecret, serverSecret, previousSecrets.ypqon, previousSecrets.bqvvp), hashAlgorithm, cipherSuite, (snefs<KeyScheduleResult>)(KeyScheduleResult)null, lastKeyScheduleResult.mnvef.edwdb(new ulong?(0UL), new ulong?(0UL), default(ulong?)), sharedSecret).lzver();
 		}
 		
 		
-		private static bratk CreateServerEncryptor(tsgbu provider, StandardCipherSuite cipherSuite, tkpic key, wuesd iv)
+		private static IReadIVSetter CreateServerEncryptor(tsgbu provider, StandardCipherSuite cipherSuite, tkpic key, wuesd iv)
 		{
-			bratk encryptor = provider.dwxqq(cipherSuite, key);
+			IReadIVSetter encryptor = provider.dwxqq(cipherSuite, key);
 			encryptor.glbro(iv);
 			return encryptor;
 		}
 		
 		
-		private static bratk CreateClientEncryptor(jdxon provider, StandardCipherSuite cipherSuite, nuyfi key, cuusc iv)
+		private static IReadIVSetter CreateClientEncryptor(jdxon provider, StandardCipherSuite cipherSuite, nuyfi key, cuusc iv)
 		{
-			bratk encryptor = provider.emrck(cipherSuite, key);
+			IReadIVSetter encryptor = provider.emrck(cipherSuite, key);
 			encryptor.jjroq(iv);
 			return encryptor;
 		}
 		
 		
-		private static oekgw CreateServerDecryptor(kffaj provider, StandardCipherSuite cipherSuite, tkpic key, wuesd iv)
+		private static IWriteIVSetter CreateServerDecryptor(kffaj provider, StandardCipherSuite cipherSuite, tkpic key, wuesd iv)
 		{
-			oekgw decryptor = provider.vpzwn(cipherSuite, key);
+			IWriteIVSetter decryptor = provider.vpzwn(cipherSuite, key);
 			decryptor.nhcgg(iv);
 			return decryptor;
 		}
 		
 		
-		private static oekgw CreateClientDecryptor(bdihi provider, StandardCipherSuite cipherSuite, nuyfi key, cuusc iv)
+		private static IWriteIVSetter CreateClientDecryptor(bdihi provider, StandardCipherSuite cipherSuite, nuyfi key, cuusc iv)
 		{
-			oekgw decryptor = provider.udkbx(cipherSuite, key);
+			IWriteIVSetter decryptor = provider.udkbx(cipherSuite, key);
 			decryptor.ntdoi(iv);
 			return decryptor;
 		}
@@ -358,7 +358,7 @@ namespace pririvia
 		}
 		
 		
-		private ivwhy DeriveSharedSecret(kzcfd role, retps hashService, PrivatePublicServerKeyPair keyShare, yklat salt, out tzply<byte>? sharedSecret)
+		private ivwhy DeriveSharedSecret(ConnectionEnd role, retps hashService, PrivatePublicServerKeyPair keyShare, yklat salt, out tzply<byte>? sharedSecret)
 		{
 			ivwhy secret;
 			using (xvrmk deriver = this.handshakeSecretDeriverProvider.drtiy(role, keyShare))

@@ -11,18 +11,18 @@ namespace pririvia
 
 		private static readonly qqeel writer = new qqeel();
 
-		private readonly bqhyc algorithm;
+		private readonly TlsSignatureSchemeID algorithm;
 
 		[ommug]
 		private readonly tzply<byte> signature;
 
-		public qiibd(bqhyc algorithm, tzply<byte> signature)
+		public qiibd(TlsSignatureSchemeID algorithm, tzply<byte> signature)
 		{
 			this.algorithm = algorithm;
 			this.signature = signature;
 		}
 
-		public qiibd(bqhyc algorithm, tzply<byte> signature, tzply<byte> encoded) : base(encoded)
+		public qiibd(TlsSignatureSchemeID algorithm, tzply<byte> signature, tzply<byte> encoded) : base(encoded)
 		{
 			this.algorithm = algorithm;
 			this.signature = signature;
@@ -31,7 +31,7 @@ namespace pririvia
 		/// <summary>
 		/// The signature scheme.
 		/// </summary>
-		public bqhyc jlnjp
+		public TlsSignatureSchemeID jlnjp
 		{
 			get { return this.algorithm; }
 		}

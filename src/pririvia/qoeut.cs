@@ -9,7 +9,7 @@ namespace pririvia
 	/// </summary>
 	internal class qoeut : itgee
 	{
-		public qoeut(pzuks operation, nxyxe contentType, tzply<byte> data)
+		public qoeut(DataflowRequest operation, ContentType contentType, tzply<byte> data)
 		{
 			this.tctoe = operation;
 			this.xzknm = contentType;
@@ -20,7 +20,7 @@ namespace pririvia
 		/// <summary>
 		/// The operation.
 		/// </summary>
-		public pzuks tctoe { get; private set; }
+		public DataflowRequest tctoe { get; private set; }
 
 		/// <summary>
 		/// The operation as a receive operation.
@@ -33,7 +33,7 @@ namespace pririvia
 		/// <summary>
 		/// The content type of what was received.
 		/// </summary>
-		public nxyxe xzknm { get; private set; }
+		public ContentType xzknm { get; private set; }
 
 		/// <summary>
 		/// The application data.

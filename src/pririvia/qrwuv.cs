@@ -13,11 +13,11 @@ namespace pririvia
 
 		private IDisposable retiredKeys;
 
-		public qrwuv(zdajc sendDataInfo, snefs<jpvze> keys, int channelId, long id, myzzp<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken)
+		public qrwuv(zdajc sendDataInfo, snefs<KeyScheduleResult> keys, int channelId, long id, TaskSource<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken)
 			: base(bfdop.spumr, sendDataInfo.emdfw, channelId, id, completion, cancellationSource, cancellationToken, Timeout.InfiniteTimeSpan)
 		{
 			this.sendDataInfo = sendDataInfo;
-			this.wpmtl = keys.nfdht ? keys.bxzeb().zkklu : snefs<oekgw>.mxgcc;
+			this.wpmtl = keys.nfdht ? keys.bxzeb().zkklu : snefs<IWriteIVSetter>.mxgcc;
 			this.zyfcq = keys.nfdht ? (pcoaz)keys.bxzeb().mnvef : new rbyea(0);
 			this.lmdie = keys;
 		}
@@ -33,7 +33,7 @@ namespace pririvia
 		/// <summary>
 		/// The record content type.
 		/// </summary>
-		public nxyxe symfh
+		public ContentType symfh
 		{
 			get { return this.sendDataInfo.wbjoj; }
 		}
@@ -49,9 +49,9 @@ namespace pririvia
 		/// <summary>
 		/// The keys the data are sent under.
 		/// </summary>
-		public snefs<jpvze> lmdie { get; private set; }
+		public snefs<KeyScheduleResult> lmdie { get; private set; }
 
-		public snefs<oekgw> wpmtl { get; private set; }
+		public snefs<IWriteIVSetter> wpmtl { get; private set; }
 
 		public pcoaz zyfcq { get; private set; }
 

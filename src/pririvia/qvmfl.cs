@@ -52,7 +52,7 @@ namespace pririvia
 
 		public void kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.nkdbr, type, constructed);
+			AsnSerializer.drxsh(obnwk.nkdbr, type, constructed);
 		}
 
 		public lsmxn dmwqb(obnwk type, bool constructed, int index)
@@ -81,7 +81,7 @@ namespace pririvia
 
 		public void ryllp(kuwyz writer)
 		{
-			writer.kgzwd(mcnos.Encapsulate(obnwk.nkdbr, value));
+			writer.kgzwd(AsnSerializer.Encapsulate(obnwk.nkdbr, value));
 		}
 	}
 }

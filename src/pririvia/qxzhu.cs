@@ -21,7 +21,7 @@ namespace pririvia
 
 		private readonly piwub role;
 
-		private readonly myzzp<vyelb> state;
+		private readonly TaskSource<VoidResult> state;
 
 		private readonly string host;
 
@@ -98,7 +98,7 @@ namespace pririvia
 			this.role = role;
 			this.host = host;
 			this.strictKeyExchange = strictKeyExchange;
-			this.state = new myzzp<vyelb>();
+			this.state = new TaskSource<VoidResult>();
 			this.negotiationStarted = Idle;
 			this.disposed = Idle;
 		}
@@ -415,7 +415,7 @@ namespace pririvia
 				}
 				writeState.EnableCompression();
 				this.session.tbhgt(writeState);
-				this.state.imgfp(vyelb.tayck);
+				this.state.imgfp(VoidResult.tayck);
 			})).ConfigureAwait(false);
 
 			if (this.sendExtensionInfo && this.role == piwub.skjwq)
@@ -446,7 +446,7 @@ namespace pririvia
 			this.keysReady = true;
 		}
 
-		internal async Task hqepv(PacketType messageType, jxiyp packet)
+		internal async Task hqepv(PacketType messageType, PacketStream packet)
 		{
 			try
 			{

@@ -16,9 +16,9 @@ namespace pririvia
 			get { return nkpvi.CertificateVerify; }
 		}
 
-		protected override qiibd Read(zzbec reader, tzply<byte> encoded)
+		protected override qiibd Read(BigEndianDataReader reader, tzply<byte> encoded)
 		{
-			bqhyc algorithm = (bqhyc)reader.nuioy();
+			TlsSignatureSchemeID algorithm = (TlsSignatureSchemeID)reader.nuioy();
 			return new qiibd(algorithm, ReadVector16(reader), encoded);
 		}
 	}

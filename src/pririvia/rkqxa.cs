@@ -27,7 +27,7 @@ namespace pririvia
 		/// <summary>
 		/// The extension of the given type, if present.
 		/// </summary>
-		snefs<TlsExtension> wxrpn(ulljb type);
+		snefs<TlsExtension> wxrpn(ExtensionType type);
 
 		/// <summary>
 		/// The encoded length of all extensions, without the two-byte length of the block.
@@ -37,7 +37,7 @@ namespace pririvia
 		/// <summary>
 		/// Whether an extension of the given type is present.
 		/// </summary>
-		bool fejid(ulljb type);
+		bool fejid(ExtensionType type);
 
 		/// <summary>
 		/// Replaces the extension of the same type.

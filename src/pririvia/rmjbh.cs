@@ -10,13 +10,13 @@ namespace pririvia
 
 		private readonly OneOrMany<mziyi> messages;
 
-		private readonly snefs<jpvze> keys;
+		private readonly snefs<KeyScheduleResult> keys;
 
-		public rmjbh(nzyoa target) : this(target, medna.rrboy<mziyi>(), snefs<jpvze>.mxgcc)
+		public rmjbh(nzyoa target) : this(target, medna.rrboy<mziyi>(), snefs<KeyScheduleResult>.mxgcc)
 		{
 		}
 
-		public rmjbh(nzyoa target, OneOrMany<mziyi> messages, snefs<jpvze> keys)
+		public rmjbh(nzyoa target, OneOrMany<mziyi> messages, snefs<KeyScheduleResult> keys)
 		{
 			if (target == null)
 			{
@@ -54,7 +54,7 @@ namespace pririvia
 		/// <summary>
 		/// The keys of the records after this step.
 		/// </summary>
-		public snefs<jpvze> jrbre
+		public snefs<KeyScheduleResult> jrbre
 		{
 			get { return this.keys; }
 		}

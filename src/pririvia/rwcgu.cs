@@ -13,7 +13,7 @@ namespace pririvia
 	/// </summary>
 	internal class rwcgu : IDisposable
 	{
-		private readonly kzcfd role;
+		private readonly ConnectionEnd role;
 
 		private readonly int id;
 
@@ -37,7 +37,7 @@ namespace pririvia
 
 		private bool disposed;
 
-		public rwcgu(kzcfd role, int id, ijnsf services, Logger log)
+		public rwcgu(ConnectionEnd role, int id, ijnsf services, Logger log)
 		{
 			if (services == null)
 			{
@@ -52,13 +52,13 @@ namespace pririvia
 			this.services = services;
 			this.log = log;
 			this.transcript = snefs<retps>.mxgcc;
-			this.Keys = snefs<jpvze>.mxgcc;
+			this.Keys = snefs<KeyScheduleResult>.mxgcc;
 		}
 
 		/// <summary>
 		/// The role of this end.
 		/// </summary>
-		public kzcfd Role
+		public ConnectionEnd Role
 		{
 			get { return this.role; }
 		}
@@ -66,9 +66,9 @@ namespace pririvia
 		/// <summary>
 		/// The role of the other end, which the key schedule and the key shares take.
 		/// </summary>
-		public kzcfd PeerRole
+		public ConnectionEnd PeerRole
 		{
-			get { return this.role == kzcfd.txvgr ? kzcfd.botwi : kzcfd.txvgr; }
+			get { return this.role == ConnectionEnd.txvgr ? ConnectionEnd.botwi : ConnectionEnd.txvgr; }
 		}
 
 		/// <summary>
@@ -102,12 +102,12 @@ namespace pririvia
 		/// <summary>
 		/// The keys of the last step of the key schedule.
 		/// </summary>
-		public snefs<jpvze> Keys { get; set; }
+		public snefs<KeyScheduleResult> Keys { get; set; }
 
 		/// <summary>
 		/// The handshake keys, which protect the handshake messages after the ServerHello.
 		/// </summary>
-		public jpvze HandshakeKeys { get; set; }
+		public KeyScheduleResult HandshakeKeys { get; set; }
 
 		/// <summary>
 		/// The peer's certificate chain, once verified.

@@ -8,7 +8,7 @@ namespace pririvia
 		/// <summary>
 		/// Writes the body of the message.
 		/// </summary>
-		protected abstract void pqyon(jxiyp writer, T0 value);
+		protected abstract void pqyon(PacketStream writer, T0 value);
 
 		/// <summary>
 		/// Returns the encoded message, header included. The header carries the length the message
@@ -20,7 +20,7 @@ namespace pririvia
 			{
 				throw new System.ArgumentNullException("value");
 			}
-			using (jxiyp writer = lcclm.frcfx.jdilj())
+			using (PacketStream writer = lcclm.frcfx.jdilj())
 			{
 				vsylb header = value.naimd;
 				writer.zzlll((byte)header.ooixu);
@@ -33,7 +33,7 @@ namespace pririvia
 		/// <summary>
 		/// Writes an extensions block: its two-byte length and the extensions in order.
 		/// </summary>
-		protected static void xgsnu(jxiyp writer, rkqxa extensions)
+		protected static void xgsnu(PacketStream writer, rkqxa extensions)
 		{
 			writer.ykihl((ushort)extensions.aiybo());
 			foreach (TlsExtension extension in extensions.vgore)

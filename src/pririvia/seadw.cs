@@ -9,7 +9,7 @@ namespace pririvia {
     using System.Text;
     using Rebex.Net;
 
-    internal class seadw : mzhhu {
+    internal class seadw : SshPacket {
         /// <summary>
         /// Returns null when the entry is absent. Otherwise the value is decoded as ASCII and split
         /// on commas, so "rsa-sha2-256,ssh-ed25519" gives two names.
@@ -28,13 +28,13 @@ namespace pririvia {
         /// </summary>
         private Dictionary<string, byte[]> extensions = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 7);
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 7);
             // The count is written first, then each name and value in dictionary order.
-            mzhhu.ybygg(writer, this.extensions.Count);
+            SshPacket.ybygg(writer, this.extensions.Count);
             foreach (KeyValuePair<string, byte[]> keyValuePair in this.extensions) {
-                mzhhu.lzohi(writer, keyValuePair.Key);
-                mzhhu.xrtqq(writer, keyValuePair.Value, false);
+                SshPacket.lzohi(writer, keyValuePair.Key);
+                SshPacket.xrtqq(writer, keyValuePair.Value, false);
             }
         }
 
@@ -42,7 +42,7 @@ namespace pririvia {
         }
 
         public seadw(byte[] data, int offset, int count, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != 7) {
                 throw new SshException(SshProblem.PacketParseError,

@@ -47,20 +47,20 @@ namespace pririvia
             hubhl = true;
         }
 
-        public override tzply<byte> njwdx(AsymmetricKeyPair peer, ihvgf namedGroup)
+        public override tzply<byte> njwdx(AsymmetricKeyPair peer, NamedGroup namedGroup)
         {
             sgkzn peerPair;
             tzply<byte> combined;
 
             switch (namedGroup) {
-                case ihvgf.vcnod:
+                case NamedGroup.vcnod:
                     peerPair = (sgkzn)(object)peer;
                     combined = mlKemKeyPair.njwdx(peer, namedGroup);
                     combined = combined.dbmed(peerPair.ghwyu.njwdx(peer, namedGroup));
                     return (tzply<byte>)combined.dvclg();
 
-                case ihvgf.rjlln:
-                case ihvgf.bqlpa:
+                case NamedGroup.rjlln:
+                case NamedGroup.bqlpa:
                     combined = ((sgkzn)(object)peer).ghwyu.njwdx(peer, namedGroup);
                     combined = combined.dbmed(mlKemKeyPair.njwdx(peer, namedGroup));
                     return (tzply<byte>)combined.dvclg();
@@ -70,41 +70,41 @@ namespace pririvia
             }
         }
 
-        public override AsymmetricKeyPair siqcx(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
+        public override AsymmetricKeyPair siqcx(tzply<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             switch (namedGroup) {
-                case ihvgf.vcnod:
+                case NamedGroup.vcnod:
                     return CreateX25519Hybrid(newPublicKey, namedGroup, role);
-                case ihvgf.rjlln:
+                case NamedGroup.rjlln:
                     return CreateP256Hybrid(newPublicKey, namedGroup, role);
-                case ihvgf.bqlpa:
+                case NamedGroup.bqlpa:
                     return CreateP384Hybrid(newPublicKey, namedGroup, role);
                 default:
                     throw new ArgumentOutOfRangeException("namedGroup", namedGroup, null);
             }
         }
 
-        public static bool luixo(kzcfd role, tzply<byte> keyShare) {
-            if (role == kzcfd.txvgr && keyShare.bclaz == X25519MlKem768CiphertextLength) {
+        public static bool luixo(ConnectionEnd role, tzply<byte> keyShare) {
+            if (role == ConnectionEnd.txvgr && keyShare.bclaz == X25519MlKem768CiphertextLength) {
                 return true;
             }
 
-            return role == kzcfd.botwi && keyShare.bclaz == X25519MlKem768PublicKeyLength;
+            return role == ConnectionEnd.botwi && keyShare.bclaz == X25519MlKem768PublicKeyLength;
         }
 
-        public static bool izsrm(kzcfd role, tzply<byte> keyShare) {
-            if (role == kzcfd.txvgr && keyShare.bclaz == P256MlKem768CiphertextLength) {
+        public static bool izsrm(ConnectionEnd role, tzply<byte> keyShare) {
+            if (role == ConnectionEnd.txvgr && keyShare.bclaz == P256MlKem768CiphertextLength) {
                 return true;
             }
 
-            return role == kzcfd.botwi && keyShare.bclaz == P256MlKem768PublicKeyLength;
+            return role == ConnectionEnd.botwi && keyShare.bclaz == P256MlKem768PublicKeyLength;
         }
 
-        public static bool zdior(kzcfd role, tzply<byte> keyShare) {
-            if (role == kzcfd.txvgr && keyShare.bclaz == 1665) {
+        public static bool zdior(ConnectionEnd role, tzply<byte> keyShare) {
+            if (role == ConnectionEnd.txvgr && keyShare.bclaz == 1665) {
                 return true;
             }
 
-            return role == kzcfd.botwi && keyShare.bclaz == 1665;
+            return role == ConnectionEnd.botwi && keyShare.bclaz == 1665;
         }
 
         public override void acjkn() {
@@ -118,8 +118,8 @@ namespace pririvia
             }
         }
 
-        private AsymmetricKeyPair CreateP384Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
-            if (role == kzcfd.txvgr && newPublicKey.bclaz == 1665) {
+        private AsymmetricKeyPair CreateP384Hybrid(tzply<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
+            if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == 1665) {
                 tzply<byte> ciphertext = newPublicKey.jlatj(97);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
@@ -128,7 +128,7 @@ namespace pririvia
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
-            if (role == kzcfd.botwi && newPublicKey.bclaz == 1665) {
+            if (role == ConnectionEnd.botwi && newPublicKey.bclaz == 1665) {
                 tzply<byte> mlKemPublicKey = newPublicKey.jlatj(97);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
                 mlKemPart.acjkn();
@@ -139,8 +139,8 @@ namespace pririvia
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
         }
 
-        private AsymmetricKeyPair CreateP256Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
-            if (role == kzcfd.txvgr && newPublicKey.bclaz == P256MlKem768CiphertextLength) {
+        private AsymmetricKeyPair CreateP256Hybrid(tzply<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
+            if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == P256MlKem768CiphertextLength) {
                 tzply<byte> ciphertext = newPublicKey.jlatj(65);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
@@ -149,7 +149,7 @@ namespace pririvia
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
-            if (role == kzcfd.botwi && newPublicKey.bclaz == P256MlKem768PublicKeyLength) {
+            if (role == ConnectionEnd.botwi && newPublicKey.bclaz == P256MlKem768PublicKeyLength) {
                 tzply<byte> mlKemPublicKey = newPublicKey.jlatj(65);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
                 mlKemPart.acjkn();
@@ -160,8 +160,8 @@ namespace pririvia
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
         }
 
-        private AsymmetricKeyPair CreateX25519Hybrid(tzply<byte> newPublicKey, ihvgf namedGroup, kzcfd role) {
-            if (role == kzcfd.txvgr && newPublicKey.bclaz == X25519MlKem768CiphertextLength) {
+        private AsymmetricKeyPair CreateX25519Hybrid(tzply<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
+            if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == X25519MlKem768CiphertextLength) {
                 tzply<byte> ciphertext = newPublicKey.etzdn(0, 1088);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
@@ -170,7 +170,7 @@ namespace pririvia
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
-            if (role == kzcfd.botwi && newPublicKey.bclaz == X25519MlKem768PublicKeyLength) {
+            if (role == ConnectionEnd.botwi && newPublicKey.bclaz == X25519MlKem768PublicKeyLength) {
                 tzply<byte> mlKemPublicKey = newPublicKey.etzdn(0, 1184);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
                 mlKemPart.acjkn();

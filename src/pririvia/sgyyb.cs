@@ -16,7 +16,7 @@ namespace pririvia
 
 		private readonly uint maximumPacketSize;
 
-		public sgyyb(jxiyp reader)
+		public sgyyb(PacketStream reader)
 		{
 			this.channelType = Encoding.UTF8.GetString(reader.zzcdx());
 			this.senderChannel = reader.nbtge();

@@ -1,6 +1,6 @@
 namespace pririvia
 {
-	internal enum siagx : byte
+	internal enum Tls13AlertLevel : byte
 	{
 		mfydd = 1,
 		Fatal = 2,

@@ -14,7 +14,7 @@ namespace pririvia
 			this.increment = increment;
 		}
 
-		public override void ljgen(jxiyp writer)
+		public override void ljgen(PacketStream writer)
 		{
 			writer.tjzrq(this.increment);
 		}

@@ -1,6 +1,6 @@
 namespace pririvia
 {
-	internal enum szats : byte
+	internal enum TlsAlertDescription : byte
 	{
 		fwcsd = 10,
 		BadRecordMac = 20,

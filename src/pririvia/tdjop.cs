@@ -73,7 +73,7 @@ namespace pririvia
 			{
 				if (p0.xejaf > this.protocolVersion)
 				{
-					throw new TlsException(tcpcj.Fatal, szats.ProtocolVersion, "Server is trying to use a higher version of the TLS/SSL protocol that requested by the client.", null);
+					throw new TlsException(tcpcj.Fatal, TlsAlertDescription.ProtocolVersion, "Server is trying to use a higher version of the TLS/SSL protocol that requested by the client.", null);
 				}
 				bool flag = false;
 				switch (tlsProtocol)
@@ -105,44 +105,44 @@ namespace pririvia
 				default:
 				{
 					string message = "Server is trying to use a version of TLS/SSL protocol that is not supported by the client.";
-					throw new TlsException(tcpcj.Fatal, szats.ProtocolVersion, message, null);
+					throw new TlsException(tcpcj.Fatal, TlsAlertDescription.ProtocolVersion, message, null);
 				}
 				}
 				if (!flag)
 				{
 					string message2 = StringUtil.qkhgj("Server is trying to use {0} protocol that is not enabled at the client.", TlsCipher.ilabt(tlsProtocol));
-					throw new TlsException(tcpcj.Fatal, szats.ProtocolVersion, message2, null);
+					throw new TlsException(tcpcj.Fatal, TlsAlertDescription.ProtocolVersion, message2, null);
 				}
 			}
 			TlsCipherSuiteId tlsCipherSuiteId = (TlsCipherSuiteId)p0.zbmbq;
 			if (tlsCipherSuiteId == TlsCipherSuiteId.EMPTY_RENEGOTIATION_INFO_SCSV || tlsCipherSuiteId == 0)
 			{
-				throw new TlsException(szats.HandshakeFailure, "Unsupported cipher suite.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Unsupported cipher suite.");
 			}
 			if (!this.drbeh(tlsCipherSuiteId))
 			{
-				throw new TlsException(szats.HandshakeFailure, "Unexpected cipher suite.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Unexpected cipher suite.");
 			}
 			TlsCipherSuite tlsCipherSuite = TlsCipher.yhffz(tlsCipherSuiteId);
 			if (tlsCipherSuite == 0)
 			{
-				throw new TlsException(szats.HandshakeFailure, "Unsupported cipher suite.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Unsupported cipher suite.");
 			}
 			TlsCipher tlsCipher = TlsCipher.rfkaq(tlsCipherSuiteId, (int)tlsProtocol);
 			if (tlsCipher == null)
 			{
-				throw new TlsException(szats.HandshakeFailure, "Unsupported cipher suite.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Unsupported cipher suite.");
 			}
 			if (tlsProtocol < TlsProtocol.TLS12)
 			{
 				if ((tlsCipherSuite & (TlsCipherSuite.RSA_WITH_AES_128_CBC_SHA256 | TlsCipherSuite.RSA_WITH_AES_256_CBC_SHA256 | TlsCipherSuite.DHE_DSS_WITH_AES_128_CBC_SHA256 | TlsCipherSuite.DHE_RSA_WITH_AES_128_CBC_SHA256 | TlsCipherSuite.DHE_DSS_WITH_AES_256_CBC_SHA256 | TlsCipherSuite.DHE_RSA_WITH_AES_256_CBC_SHA256 | TlsCipherSuite.ECDHE_RSA_WITH_AES_128_CBC_SHA256 | TlsCipherSuite.ECDHE_RSA_WITH_AES_256_CBC_SHA384 | TlsCipherSuite.ECDHE_ECDSA_WITH_AES_128_CBC_SHA256 | TlsCipherSuite.ECDHE_ECDSA_WITH_AES_256_CBC_SHA384 | TlsCipherSuite.RSA_WITH_AES_128_GCM_SHA256 | TlsCipherSuite.RSA_WITH_AES_256_GCM_SHA384 | TlsCipherSuite.DHE_RSA_WITH_AES_128_GCM_SHA256 | TlsCipherSuite.DHE_RSA_WITH_AES_256_GCM_SHA384 | TlsCipherSuite.DHE_DSS_WITH_AES_128_GCM_SHA256 | TlsCipherSuite.DHE_DSS_WITH_AES_256_GCM_SHA384 | TlsCipherSuite.ECDHE_ECDSA_WITH_AES_128_GCM_SHA256 | TlsCipherSuite.ECDHE_ECDSA_WITH_AES_256_GCM_SHA384 | TlsCipherSuite.ECDHE_RSA_WITH_AES_128_GCM_SHA256 | TlsCipherSuite.ECDHE_RSA_WITH_AES_256_GCM_SHA384 | TlsCipherSuite.ECDHE_RSA_WITH_CHACHA20_POLY1305_SHA256 | TlsCipherSuite.ECDHE_ECDSA_WITH_CHACHA20_POLY1305_SHA256 | TlsCipherSuite.DHE_RSA_WITH_CHACHA20_POLY1305_SHA256)) != 0)
 				{
-					throw new TlsException(szats.HandshakeFailure, "Unexpected cipher suite.");
+					throw new TlsException(TlsAlertDescription.HandshakeFailure, "Unexpected cipher suite.");
 				}
 			}
 			if (tlsProtocol >= TlsProtocol.TLS11 && ((tlsCipherSuite & (TlsCipherSuite.RSA_EXPORT_WITH_RC4_40_MD5 | TlsCipherSuite.RSA_WITH_RC4_128_MD5 | TlsCipherSuite.RSA_EXPORT_WITH_RC2_CBC_40_MD5 | TlsCipherSuite.RSA_EXPORT_WITH_DES40_CBC_SHA | TlsCipherSuite.RSA_WITH_DES_CBC_SHA | TlsCipherSuite.RSA_EXPORT1024_WITH_DES_CBC_SHA | TlsCipherSuite.RSA_EXPORT1024_WITH_RC4_56_SHA | TlsCipherSuite.DHE_DSS_EXPORT_WITH_DES40_CBC_SHA | TlsCipherSuite.DHE_DSS_WITH_DES_CBC_SHA | TlsCipherSuite.DHE_DSS_EXPORT1024_WITH_DES_CBC_SHA | TlsCipherSuite.DHE_DSS_EXPORT1024_WITH_RC4_56_SHA | TlsCipherSuite.DHE_RSA_WITH_DES_CBC_SHA | TlsCipherSuite.DH_anon_WITH_RC4_128_MD5 | TlsCipherSuite.DH_anon_WITH_DES_CBC_SHA)) != 0 || tlsCipher.Exportable))
 			{
-				throw new TlsException(szats.HandshakeFailure, "Unexpected cipher suite.");
+				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Unexpected cipher suite.");
 			}
 			return tlsCipher;
 		}
@@ -186,12 +186,12 @@ namespace pririvia
 				{
 					if (tlvSegment.bclaz < 2)
 					{
-						throw new TlsException(szats.HandshakeFailure, "Invalid extension data.");
+						throw new TlsException(TlsAlertDescription.HandshakeFailure, "Invalid extension data.");
 					}
 					int num = 1 + (int)tlvSegment[0];
 					if ((num & 1) != 1 || num != tlvSegment.bclaz)
 					{
-						throw new TlsException(szats.HandshakeFailure, "Invalid extension data.");
+						throw new TlsException(TlsAlertDescription.HandshakeFailure, "Invalid extension data.");
 					}
 					bool flag = false;
 					bool flag2 = false;
@@ -211,9 +211,9 @@ namespace pririvia
 					{
 						if (flag2)
 						{
-							throw new TlsException(szats.ProtocolVersion, "Client only supports TLS 1.3 protocol.");
+							throw new TlsException(TlsAlertDescription.ProtocolVersion, "Client only supports TLS 1.3 protocol.");
 						}
-						throw new TlsException(szats.ProtocolVersion, "Client is trying to use a version of TLS/SSL protocol that is not enabled at the server.");
+						throw new TlsException(TlsAlertDescription.ProtocolVersion, "Client is trying to use a version of TLS/SSL protocol that is not enabled at the server.");
 					}
 				}
 				return TlsProtocol.TLS12;
@@ -230,7 +230,7 @@ namespace pririvia
 			{
 				return TlsProtocol.SSL30;
 			}
-			throw new TlsException(szats.ProtocolVersion, "Client is trying to use a version of TLS/SSL protocol that is not enabled at the server.");
+			throw new TlsException(TlsAlertDescription.ProtocolVersion, "Client is trying to use a version of TLS/SSL protocol that is not enabled at the server.");
 		}
 		public bool drbeh(TlsCipherSuiteId p0)
 		{
@@ -328,7 +328,7 @@ namespace pririvia
 			}
 			if (num > 0)
 			{
-				using (jxiyp writer = lcclm.frcfx.ehtzr(ArrayUtil.bgehh<byte>(p0, p1)))
+				using (PacketStream writer = lcclm.frcfx.ehtzr(ArrayUtil.bgehh<byte>(p0, p1)))
 				{
 					ycfkp.ckzez(writer, num);
 				}
@@ -338,7 +338,7 @@ namespace pririvia
 		{
 			if (p2 < 9 || p1 < 0 || p1 > p0.Length - p2)
 			{
-				throw new TlsException(szats.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
+				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
 			}
 			this.protocolVersion = ((int)p0[p1 + 1] << 8) + (int)p0[p1 + 2];
 			int num = ((int)p0[p1 + 3] << 8) + (int)p0[p1 + 4];
@@ -346,7 +346,7 @@ namespace pririvia
 			int num3 = ((int)p0[p1 + 7] << 8) + (int)p0[p1 + 8];
 			if (num % 3 != 0 || 9 + num + num2 + num3 > p2)
 			{
-				throw new TlsException(szats.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
+				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
 			}
 			MemoryStream memoryStream = new MemoryStream();
 			int num4 = p1 + 9;
@@ -387,11 +387,11 @@ namespace pririvia
 			}
 			if (p2 < 39)
 			{
-				throw new TlsException(szats.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
+				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
 			}
 			if (p0[p1 + 4 + 32 + 2] < 0 || p0[p1 + 4 + 32 + 2] > 32 || p2 - (int)p0[p1 + 4 + 32 + 2] - 42 < 0)
 			{
-				throw new TlsException(szats.DecodeError, "Message with invalid SessionID.");
+				throw new TlsException(TlsAlertDescription.DecodeError, "Message with invalid SessionID.");
 			}
 			int num = p1 + p2;
 			this.protocolVersion = ((int)p0[p1 + 4] << 8) + (int)p0[p1 + 5];
@@ -428,7 +428,7 @@ namespace pririvia
 				p1 += 2;
 				if (num < p1 + num2)
 				{
-					throw new TlsException(szats.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
+					throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
 				}
 				this.lmvvd = new byte[num2];
 				Array.Copy(p0, p1, this.lmvvd, 0, num2);
@@ -493,10 +493,10 @@ namespace pririvia
 			}
 			try
 			{
-				itttu alpnExtension = rwkzy.Create(ulljb.ttuvh, tlvSegment, nkpvi.ziyzf).balyw<itttu>();
+				itttu alpnExtension = rwkzy.Create(ExtensionType.ttuvh, tlvSegment, nkpvi.ziyzf).balyw<itttu>();
 				if (!alpnExtension.IsRequest || alpnExtension.Protocols.lhfrp)
 				{
-					throw new TlsException(szats.IllegalParameter, StringUtil.pyzlz("ClientHello.ApplicationLayerProtocolNegotiation extension is invalid.", new object[0]));
+					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.pyzlz("ClientHello.ApplicationLayerProtocolNegotiation extension is invalid.", new object[0]));
 				}
 				OneOrMany<string> protocolNameList = alpnExtension.Protocols;
 				return protocolNameList;
@@ -504,7 +504,7 @@ namespace pririvia
 			catch (Tls13Exception)
 			{
 			}
-			throw new TlsException(szats.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello.ApplicationLayerProtocolNegotiation extension"));
+			throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello.ApplicationLayerProtocolNegotiation extension"));
 		}
 		public string heekh()
 		{
@@ -515,10 +515,10 @@ namespace pririvia
 			}
 			try
 			{
-				yxgxg serverNameExtension = rwkzy.Create(ulljb.jnhcz, tlvSegment, nkpvi.ziyzf).balyw<yxgxg>();
+				yxgxg serverNameExtension = rwkzy.Create(ExtensionType.jnhcz, tlvSegment, nkpvi.ziyzf).balyw<yxgxg>();
 				if (serverNameExtension.ivzid() || !serverNameExtension.fqjqv)
 				{
-					throw new TlsException(szats.IllegalParameter, StringUtil.pyzlz("ClientHello.ServerName extension is invalid.", new object[0]));
+					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.pyzlz("ClientHello.ServerName extension is invalid.", new object[0]));
 				}
 				OneOrMany<rooav> supportedNameList = serverNameExtension.oaiep;
 				return (string)supportedNameList[0];
@@ -526,7 +526,7 @@ namespace pririvia
 			catch (Tls13Exception)
 			{
 			}
-			throw new TlsException(szats.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello.ServerName extension"));
+			throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello.ServerName extension"));
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace pririvia
 			this.parameters = parameters;
 		}
 
-		public bool trskg(bqhyc algorithm)
+		public bool trskg(TlsSignatureSchemeID algorithm)
 		{
 			return this.helper.IsSignatureAlgorithmSupported(algorithm);
 		}
@@ -39,7 +39,7 @@ namespace pririvia
 			return this.helper.TryCreateCertificateChain(entries);
 		}
 
-		public bool pnrjp(CertificateChain chain, bqhyc algorithm)
+		public bool pnrjp(CertificateChain chain, TlsSignatureSchemeID algorithm)
 		{
 			return this.helper.IsSignatureAlgorithmInCertificateChain(chain, algorithm);
 		}
@@ -49,12 +49,12 @@ namespace pririvia
 			return this.parameters.CertificateVerifier.Verify(this.socket, serverName.klpdt ? serverName.gqhzd : null, chain);
 		}
 
-		public bool dvnrv(Certificate certificate, tzply<byte> signature, bqhyc algorithm, tzply<byte> transcriptHash, kzcfd signer)
+		public bool dvnrv(Certificate certificate, tzply<byte> signature, TlsSignatureSchemeID algorithm, tzply<byte> transcriptHash, ConnectionEnd signer)
 		{
 			try
 			{
 				// the helper takes the verifying end's role and checks the signer's context string
-				return this.helper.TryVerifyHashSignedDigitally(certificate, signature, algorithm, transcriptHash, signer == kzcfd.txvgr ? kzcfd.botwi : kzcfd.txvgr);
+				return this.helper.TryVerifyHashSignedDigitally(certificate, signature, algorithm, transcriptHash, signer == ConnectionEnd.txvgr ? ConnectionEnd.botwi : ConnectionEnd.txvgr);
 			}
 			catch (CryptographicException)
 			{
@@ -62,12 +62,12 @@ namespace pririvia
 			}
 		}
 
-		public tzply<byte> Sign(Certificate certificate, bqhyc algorithm, tzply<byte> transcriptHash, kzcfd signer)
+		public tzply<byte> Sign(Certificate certificate, TlsSignatureSchemeID algorithm, tzply<byte> transcriptHash, ConnectionEnd signer)
 		{
 			return this.helper.CreateHashSignDigitally(certificate, new[] { algorithm }, transcriptHash, signer).ptjze;
 		}
 
-		public hvhzr CreateCertificateMessage(CertificateChain chain, tzply<byte> requestContext, kzcfd sender)
+		public hvhzr CreateCertificateMessage(CertificateChain chain, tzply<byte> requestContext, ConnectionEnd sender)
 		{
 			return this.helper.CreateCertificateMessage(chain, this.parameters.qulqu, sender, requestContext);
 		}

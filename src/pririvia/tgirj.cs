@@ -16,7 +16,7 @@ namespace pririvia
 			get { return nkpvi.CertificateRequest; }
 		}
 
-		protected override ggiib Read(zzbec reader, tzply<byte> encoded)
+		protected override ggiib Read(BigEndianDataReader reader, tzply<byte> encoded)
 		{
 			tzply<byte> context = ReadVector8(reader);
 			return new ggiib(context, ReadExtensions(reader, nkpvi.CertificateRequest), encoded);

@@ -15,9 +15,9 @@ namespace pririvia
 				iegiq.sxnlz(log, LogLevel.Debug, "TLS", "Processing {0} failed: {1}", message, exception);
 			}
 			// a peer that answers with an older version is handed over, not alerted
-			tydyl error = exception is Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException
-				? tydyl.oeipm((snefs<Exception>)exception)
-				: new tydyl((snefs<xxazr>)new xxazr(siagx._ipcg, exception.hnelf()), (snefs<Exception>)exception, false);
+			DataflowFailure error = exception is Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException
+				? DataflowFailure.oeipm((snefs<Exception>)exception)
+				: new DataflowFailure((snefs<Tls13Alert>)new Tls13Alert(Tls13AlertLevel._ipcg, exception.hnelf()), (snefs<Exception>)exception, false);
 			return aadvv.rsrod<T>(error);
 		}
 	}

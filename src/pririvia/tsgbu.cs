@@ -8,6 +8,6 @@ namespace pririvia
 	/// </summary>
 	internal interface tsgbu : ctfry, IDisposable
 	{
-		bratk dwxqq(StandardCipherSuite p0, tkpic p1);
+		IReadIVSetter dwxqq(StandardCipherSuite p0, tkpic p1);
 	}
 }

@@ -9,26 +9,26 @@ namespace pririvia
 	/// </summary>
 	internal interface ttztn : IDisposable
 	{
-		jpvze vkyvn(kzcfd p0, fpvae p1, retps p2, rbyea p3 = null);
+		KeyScheduleResult vkyvn(ConnectionEnd p0, fpvae p1, retps p2, rbyea p3 = null);
 
-		jpvze yhvne(jpvze p0, retps p1);
+		KeyScheduleResult yhvne(KeyScheduleResult p0, retps p1);
 
-		jpvze dhcdb(jpvze p0, retps p1, snefs<PrivatePublicServerKeyPair> p2, ihvgf? p3, StandardCipherSuite p4);
+		KeyScheduleResult dhcdb(KeyScheduleResult p0, retps p1, snefs<PrivatePublicServerKeyPair> p2, NamedGroup? p3, StandardCipherSuite p4);
 
-		jpvze tjtoq(jpvze p0, retps p1, snefs<PrivatePublicServerKeyPair> p2, ihvgf? p3, StandardCipherSuite p4);
+		KeyScheduleResult tjtoq(KeyScheduleResult p0, retps p1, snefs<PrivatePublicServerKeyPair> p2, NamedGroup? p3, StandardCipherSuite p4);
 
-		jpvze iyazq(jpvze p0, jpvze p1);
+		KeyScheduleResult iyazq(KeyScheduleResult p0, KeyScheduleResult p1);
 
-		jpvze orauu(jpvze p0);
+		KeyScheduleResult orauu(KeyScheduleResult p0);
 
-		jpvze mgrmi(jpvze p0, retps p1);
+		KeyScheduleResult mgrmi(KeyScheduleResult p0, retps p1);
 
-		jpvze pbujs(jpvze p0);
+		KeyScheduleResult pbujs(KeyScheduleResult p0);
 
-		jpvze nnrdw(jpvze p0);
+		KeyScheduleResult nnrdw(KeyScheduleResult p0);
 
-		jpvze vwspn(jpvze p0);
+		KeyScheduleResult vwspn(KeyScheduleResult p0);
 
-		jpvze sukjw(jpvze p0);
+		KeyScheduleResult sukjw(KeyScheduleResult p0);
 	}
 }

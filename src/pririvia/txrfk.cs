@@ -7,7 +7,7 @@ namespace pririvia
 	{
 		private readonly byte[] mic;
 
-		public txrfk(jxiyp reader)
+		public txrfk(PacketStream reader)
 		{
 			this.mic = reader.zzcdx();
 		}

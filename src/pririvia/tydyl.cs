@@ -3,10 +3,10 @@ using Rebex.Net.Tls13;
 
 namespace pririvia
 {
-	internal sealed class tydyl
+	internal sealed class DataflowFailure
 	{
 		[ommug]
-		private snefs<xxazr> alert;
+		private snefs<Tls13Alert> alert;
 
 		[ommug]
 		private snefs<Exception> exception;
@@ -20,15 +20,15 @@ namespace pririvia
 		/// </summary>
 		private tzply<byte> unread;
 
-		public tydyl(snefs<xxazr> alert, snefs<Exception> exception, bool closure) : this(alert, exception, closure, null)
+		public DataflowFailure(snefs<Tls13Alert> alert, snefs<Exception> exception, bool closure) : this(alert, exception, closure, null)
 		{
 		}
 
-		public tydyl(xxazr alert) : this((snefs<xxazr>)alert, snefs<Exception>.mxgcc, alert.dmuvu == lavsw.vphxy, null)
+		public DataflowFailure(Tls13Alert alert) : this((snefs<Tls13Alert>)alert, snefs<Exception>.mxgcc, alert.dmuvu == Tls13AlertDescription.vphxy, null)
 		{
 		}
 
-		private tydyl(snefs<xxazr> alert, snefs<Exception> exception, bool closure, string message)
+		private DataflowFailure(snefs<Tls13Alert> alert, snefs<Exception> exception, bool closure, string message)
 		{
 			this.alert = alert;
 			this.exception = exception;
@@ -52,7 +52,7 @@ namespace pririvia
 			}
 		}
 
-		public snefs<xxazr> pmgrk
+		public snefs<Tls13Alert> pmgrk
 		{
 			get
 			{
@@ -60,14 +60,14 @@ namespace pririvia
 			}
 		}
 
-		public xxazr qlcza()
+		public Tls13Alert qlcza()
 		{
 			if (this.alert.nfdht)
 			{
 				return this.alert.bxzeb();
 			}
-			lavsw description = this.exception.nfdht ? this.exception.bxzeb().hnelf() : lavsw.okiri;
-			return new xxazr(siagx._ipcg, description);
+			Tls13AlertDescription description = this.exception.nfdht ? this.exception.bxzeb().hnelf() : Tls13AlertDescription.okiri;
+			return new Tls13Alert(Tls13AlertLevel._ipcg, description);
 		}
 
 		public bool pqufu()
@@ -116,66 +116,66 @@ namespace pririvia
 		/// Returns this error with the bytes that follow the failed record, so that a reader that
 		/// skips the record can go on with them.
 		/// </summary>
-		public tydyl ssyxq(tzply<byte> unreadBytes)
+		public DataflowFailure ssyxq(tzply<byte> unreadBytes)
 		{
-			tydyl result = new tydyl(this.alert, this.exception, this.closure, this.message);
+			DataflowFailure result = new DataflowFailure(this.alert, this.exception, this.closure, this.message);
 			result.unread = unreadBytes;
 			return result;
 		}
 
-		public static tydyl oeipm(snefs<Exception> exception)
+		public static DataflowFailure oeipm(snefs<Exception> exception)
 		{
-			return new tydyl(snefs<xxazr>.mxgcc, exception, false);
+			return new DataflowFailure(snefs<Tls13Alert>.mxgcc, exception, false);
 		}
 
-		public static tydyl yunbb(Exception exception)
+		public static DataflowFailure yunbb(Exception exception)
 		{
-			return new tydyl((snefs<xxazr>)new xxazr(siagx._ipcg, lavsw.BadRecordMac), (snefs<Exception>)exception, false, exception.Message);
+			return new DataflowFailure((snefs<Tls13Alert>)new Tls13Alert(Tls13AlertLevel._ipcg, Tls13AlertDescription.BadRecordMac), (snefs<Exception>)exception, false, exception.Message);
 		}
 
-		public static tydyl dnghv(string message, lavsw description, Exception innerException)
+		public static DataflowFailure dnghv(string message, Tls13AlertDescription description, Exception innerException)
 		{
-			xxazr alert = new xxazr(siagx._ipcg, description);
-			Exception error = new Tls13Exception(message, innerException, (snefs<xxazr>)alert);
-			return new tydyl((snefs<xxazr>)alert, (snefs<Exception>)error, false, message);
+			Tls13Alert alert = new Tls13Alert(Tls13AlertLevel._ipcg, description);
+			Exception error = new Tls13Exception(message, innerException, (snefs<Tls13Alert>)alert);
+			return new DataflowFailure((snefs<Tls13Alert>)alert, (snefs<Exception>)error, false, message);
 		}
 
-		public static tydyl iwfdv(string message)
+		public static DataflowFailure iwfdv(string message)
 		{
-			return dnghv(message, lavsw.IllegalParameter, null);
+			return dnghv(message, Tls13AlertDescription.IllegalParameter, null);
 		}
 
-		public static tydyl wnpzp(string message)
+		public static DataflowFailure wnpzp(string message)
 		{
-			return dnghv(message, lavsw.BadCertificate, null);
+			return dnghv(message, Tls13AlertDescription.BadCertificate, null);
 		}
 
-		public static tydyl avcil(string message)
+		public static DataflowFailure avcil(string message)
 		{
-			return dnghv(message, lavsw.UnsupportedExtension, null);
+			return dnghv(message, Tls13AlertDescription.UnsupportedExtension, null);
 		}
 
-		public static tydyl zaiij(string message)
+		public static DataflowFailure zaiij(string message)
 		{
-			return dnghv(message, lavsw.BadCertificateStatusResponse, null);
+			return dnghv(message, Tls13AlertDescription.BadCertificateStatusResponse, null);
 		}
 
-		public static tydyl qsxhk(string message)
+		public static DataflowFailure qsxhk(string message)
 		{
-			return dnghv(message, lavsw._his, null);
+			return dnghv(message, Tls13AlertDescription._his, null);
 		}
 
-		public static tydyl pilbc(string message)
+		public static DataflowFailure pilbc(string message)
 		{
-			return dnghv(message, lavsw.RecordOverflow, null);
+			return dnghv(message, Tls13AlertDescription.RecordOverflow, null);
 		}
 
-		public static tydyl dmlcd(string message)
+		public static DataflowFailure dmlcd(string message)
 		{
-			return dnghv(message, lavsw.UnexpectedMessage, null);
+			return dnghv(message, Tls13AlertDescription.UnexpectedMessage, null);
 		}
 
-		public static explicit operator tydyl(Exception exception)
+		public static explicit operator DataflowFailure(Exception exception)
 		{
 			return oeipm((snefs<Exception>)exception);
 		}

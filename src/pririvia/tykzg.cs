@@ -319,9 +319,9 @@ namespace pririvia
             catch (Exception ex)
             {
                 // Only an exception thrown synchronously by the function lands here. It is handed
-                // to a new myzzp<object> through oswpx, and that object's ralkf is returned as the
+                // to a new TaskSource<object> through oswpx, and that object's ralkf is returned as the
                 // task.
-                myzzp<object> source = new myzzp<object>();
+                TaskSource<object> source = new TaskSource<object>();
                 source.oswpx(ex);
                 return source.ralkf;
             }
@@ -347,7 +347,7 @@ namespace pririvia
             }
             catch (Exception ex)
             {
-                myzzp<TResult> source = new myzzp<TResult>();
+                TaskSource<TResult> source = new TaskSource<TResult>();
                 source.oswpx(ex);
                 return source.ralkf;
             }
@@ -665,8 +665,8 @@ namespace pririvia
         {
             if (tasks == null)
                 throw new ArgumentNullException("tasks");
-            // vyelb is passed as the result type for non-generic tasks.
-            return WhenAnyCore<Task, vyelb>(tasks);
+            // VoidResult is passed as the result type for non-generic tasks.
+            return WhenAnyCore<Task, VoidResult>(tasks);
         }
 
         /// <summary>
@@ -702,7 +702,7 @@ namespace pririvia
         {
             if (tasks == null)
                 throw new ArgumentNullException("tasks");
-            return WhenAnyCore<Task, vyelb>(tasks);
+            return WhenAnyCore<Task, VoidResult>(tasks);
         }
 
         /// <summary>

@@ -16,12 +16,12 @@ namespace pririvia
 			this.randomBytesGenerator = randomBytesGenerator;
 		}
 
-		public flzud<sjivi> otsox(tzply<byte> payload, nxyxe contentType, snefs<oekgw> recordProtection, pcoaz writeRecordCounter)
+		public flzud<sjivi> otsox(tzply<byte> payload, ContentType contentType, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter)
 		{
 			return this.qxdan(payload, contentType, sfjwy.ksvou, recordProtection, writeRecordCounter);
 		}
 
-		public flzud<sjivi> qxdan(tzply<byte> payload, nxyxe contentType, sfjwy version, snefs<oekgw> recordProtection, pcoaz writeRecordCounter)
+		public flzud<sjivi> qxdan(tzply<byte> payload, ContentType contentType, sfjwy version, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter)
 		{
 			flzud<sjivi> result;
 			try
@@ -30,24 +30,24 @@ namespace pririvia
 			}
 			catch (Exception x)
 			{
-				result = tydyl.oeipm(x);
+				result = DataflowFailure.oeipm(x);
 			}
 			return result;
 		}
 
-		protected virtual flzud<sjivi> yhckz(tzply<byte> payload, nxyxe contentType, snefs<oekgw> recordProtection, pcoaz writeRecordCounter, sfjwy version)
+		protected virtual flzud<sjivi> yhckz(tzply<byte> payload, ContentType contentType, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter, sfjwy version)
 		{
 			int recordCount = (payload.igxxi >> 14) + 1;
 			int size = checked((payload.igxxi == 0 ? 4096 : payload.igxxi) + (recordCount << 8) + recordCount * 5);
 			byte[] buffer = mehoe<byte>.zjdur.ammrv(size);
-			using (jxiyp bigEndianWriter = lcclm.frcfx.ehtzr((tzply<byte>)buffer))
+			using (PacketStream bigEndianWriter = lcclm.frcfx.ehtzr((tzply<byte>)buffer))
 			{
 				flzud<tzply<byte>> remaining = aadvv.pnsdd<tzply<byte>>(payload);
 				ulong previousCounter = writeRecordCounter.pmcuv;
 				tzply<byte> rest;
 				do
 				{
-					remaining = aadvv.izgdt<nitrb, tzply<byte>, tzply<byte>>(aadvv.enaoq<nitrb, snefs<oekgw>, pcoaz, jxiyp, nitrb>(aadvv.izgdt<vbduc, nfahe, nitrb>(uflfq.createHeader(remaining.swmhi, contentType, version), uflfq.createRecord, this.randomBytesGenerator), uflfq.writeRecord, recordProtection, writeRecordCounter, bigEndianWriter), uflfq.skipWritten, remaining.swmhi);
+					remaining = aadvv.izgdt<nitrb, tzply<byte>, tzply<byte>>(aadvv.enaoq<nitrb, snefs<IWriteIVSetter>, pcoaz, PacketStream, nitrb>(aadvv.izgdt<vbduc, nfahe, nitrb>(uflfq.createHeader(remaining.swmhi, contentType, version), uflfq.createRecord, this.randomBytesGenerator), uflfq.writeRecord, recordProtection, writeRecordCounter, bigEndianWriter), uflfq.skipWritten, remaining.swmhi);
 					if (remaining.uuzwo)
 					{
 						writeRecordCounter.intqi();
@@ -68,20 +68,20 @@ namespace pririvia
 			return payload.jlatj(r.ecqte.jzplc);
 		}
 
-		private static void WriteHeaderStart(jxiyp stagingWriter, nxyxe contentType, sfjwy version)
+		private static void WriteHeaderStart(PacketStream stagingWriter, ContentType contentType, sfjwy version)
 		{
 			stagingWriter.zzlll((byte)contentType);
 			stagingWriter.ykihl((ushort)version);
 		}
 
-		private static sjivi CreateResult(pcoaz writeRecordCounter, jxiyp bigEndianWriter, int n, byte[] array, ulong previousCounter)
+		private static sjivi CreateResult(pcoaz writeRecordCounter, PacketStream bigEndianWriter, int n, byte[] array, ulong previousCounter)
 		{
 			tzply<byte> record = bigEndianWriter.bsiil();
 			ulong a = writeRecordCounter.pmcuv - previousCounter;
 			return new sjivi(record, a);
 		}
 
-		private static flzud<nitrb> WriteRecord(nitrb record, snefs<oekgw> recordProtection, pcoaz writeRecordCounter, jxiyp bigEndianWriter)
+		private static flzud<nitrb> WriteRecord(nitrb record, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter, PacketStream bigEndianWriter)
 		{
 			bool flag = recordProtection.nfdht;
 			if (flag)
@@ -95,14 +95,14 @@ namespace pririvia
 			return record;
 		}
 
-		private static void WritePlainRecord(vbduc header, jxiyp bigEndianWriter)
+		private static void WritePlainRecord(vbduc header, PacketStream bigEndianWriter)
 		{
 			uflfq.WriteHeaderStart(bigEndianWriter, header.ttibt, header.qglqr);
 			bigEndianWriter.ykihl(header.jzplc);
 			ayice.pggai(bigEndianWriter, header.pbefv);
 		}
 
-		private static void WriteProtectedRecord(nitrb record, oihmz cipherSuite, rnnbc counter, jxiyp bigEndianWriter)
+		private static void WriteProtectedRecord(nitrb record, oihmz cipherSuite, rnnbc counter, PacketStream bigEndianWriter)
 		{
 			int num = record.cbldz + 1;
 			int num2 = num + (int)cipherSuite.ivzqc;
@@ -111,14 +111,14 @@ namespace pririvia
 			{
 				bigEndianWriter.kmzrg = length;
 			}
-			uflfq.WriteHeaderStart(bigEndianWriter, nxyxe.tnmgc, sfjwy.ksvou);
+			uflfq.WriteHeaderStart(bigEndianWriter, ContentType.tnmgc, sfjwy.ksvou);
 			bigEndianWriter.ykihl((ushort)num2);
 			tzply<byte> additionalData = gmdog.ynfms(bigEndianWriter, 0, num);
 			ayice.pggai(bigEndianWriter, record.vysqm);
 			bigEndianWriter.zzlll((byte)record.hfxyb);
 			bigEndianWriter.vnakw(record.wlxdz);
 			mvtep.adifu(cipherSuite.swrlq, cipherSuite.lhnju, counter.pmcuv);
-			tocrq associatedData = ishli.akerd(num2, nxyxe.tnmgc, cipherSuite.kszpc());
+			tocrq associatedData = ishli.akerd(num2, ContentType.tnmgc, cipherSuite.kszpc());
 			tzply<byte> plainText = gmdog.ynfms(bigEndianWriter, 0, (int)cipherSuite.ivzqc);
 			cipherSuite.xvebf(additionalData, additionalData, cipherSuite.lhnju, plainText, associatedData);
 			bigEndianWriter.nkkoq += (int)cipherSuite.ivzqc;
@@ -126,11 +126,11 @@ namespace pririvia
 
 		private static flzud<nitrb> CreateRecord(vbduc header, nfahe generator)
 		{
-			uint emptyRecordLength = (uint)((header.pbefv.ejzto && header.ttibt == nxyxe.tnmgc) ? ((int)generator.suigs(uflfq.maxPaddingLength)) : 0);
+			uint emptyRecordLength = (uint)((header.pbefv.ejzto && header.ttibt == ContentType.tnmgc) ? ((int)generator.suigs(uflfq.maxPaddingLength)) : 0);
 			return new nitrb(header, (int)emptyRecordLength);
 		}
 
-		private static flzud<vbduc> CreateHeader(tzply<byte> payload, nxyxe contentType, sfjwy version)
+		private static flzud<vbduc> CreateHeader(tzply<byte> payload, ContentType contentType, sfjwy version)
 		{
 			int n = Math.Min(payload.igxxi, 16384);
 			return new vbduc(contentType, payload.etzdn(0, n), version);
@@ -149,11 +149,11 @@ namespace pririvia
 			this.ccxot(true);
 		}
 
-		private static readonly Func<tzply<byte>, nxyxe, sfjwy, flzud<vbduc>> createHeader = new Func<tzply<byte>, nxyxe, sfjwy, flzud<vbduc>>(uflfq.CreateHeader);
+		private static readonly Func<tzply<byte>, ContentType, sfjwy, flzud<vbduc>> createHeader = new Func<tzply<byte>, ContentType, sfjwy, flzud<vbduc>>(uflfq.CreateHeader);
 
 		private static readonly Func<vbduc, nfahe, flzud<nitrb>> createRecord = new Func<vbduc, nfahe, flzud<nitrb>>(uflfq.CreateRecord);
 
-		private static readonly Func<nitrb, snefs<oekgw>, pcoaz, jxiyp, flzud<nitrb>> writeRecord = new Func<nitrb, snefs<oekgw>, pcoaz, jxiyp, flzud<nitrb>>(uflfq.WriteRecord);
+		private static readonly Func<nitrb, snefs<IWriteIVSetter>, pcoaz, PacketStream, flzud<nitrb>> writeRecord = new Func<nitrb, snefs<IWriteIVSetter>, pcoaz, PacketStream, flzud<nitrb>>(uflfq.WriteRecord);
 
 		private static readonly Func<nitrb, tzply<byte>, flzud<tzply<byte>>> skipWritten = new Func<nitrb, tzply<byte>, flzud<tzply<byte>>>(uflfq.SkipWritten);
 

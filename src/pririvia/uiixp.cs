@@ -8,11 +8,11 @@ namespace pririvia
 	/// </summary>
 	internal interface uiixp
 	{
-		Task<int> bzoqp(zdajc sendDataInfo, snefs<jpvze> currentOptions, snefs<jpvze> nextOptions);
+		Task<int> bzoqp(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions);
 
-		Task<int> xmofr(zdajc sendDataInfo, snefs<jpvze> currentOptions, snefs<jpvze> nextOptions, bool flag);
+		Task<int> xmofr(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions, bool flag);
 
-		Task ylyvt(snefs<jpvze> newOptions);
+		Task ylyvt(snefs<KeyScheduleResult> newOptions);
 
 		Task<prhbq> norpz();
 

@@ -29,7 +29,7 @@ namespace pririvia
 
 		private List<ObjectIdentifier> mechanisms;
 
-		public uirvc(jxiyp reader)
+		public uirvc(PacketStream reader)
 		{
 			this.userName = ReadString(reader);
 			this.serviceName = ReadString(reader);
@@ -146,7 +146,7 @@ namespace pririvia
 			get { return this.mechanisms; }
 		}
 
-		private static string ReadString(jxiyp reader)
+		private static string ReadString(PacketStream reader)
 		{
 			return Encoding.UTF8.GetString(reader.zzcdx());
 		}

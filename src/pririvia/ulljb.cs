@@ -1,6 +1,6 @@
 namespace pririvia
 {
-	internal enum ulljb : ushort
+	internal enum ExtensionType : ushort
 	{
 		ServerName = 0,
 		jnhcz = 0,

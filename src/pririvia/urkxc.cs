@@ -55,7 +55,7 @@ namespace pririvia
 			}
 		}
 
-		public override async Task<bool> dvqhw(PacketType messageType, jxiyp payload)
+		public override async Task<bool> dvqhw(PacketType messageType, PacketStream payload)
 		{
 			switch (messageType)
 			{
@@ -284,7 +284,7 @@ namespace pririvia
 					await TaskExtensions.zptzx(this.session.fcsrj(new ygbgr(request.naykq, keyBlob)), false);
 					return true;
 				}
-				jxiyp writer = new jxiyp();
+				PacketStream writer = new PacketStream();
 				writer.aiftd(this.session.gcjpl);
 				writer.zzlll(50);
 				writer.mxvof(this.userName);
@@ -386,12 +386,12 @@ namespace pririvia
 			{
 				throw new SshException(true, SshProblem.PacketParseError, "Unexpected packet.");
 			}
-			hxgas buffer = new hxgas(EncodingTools.UTF8);
-			mzhhu.xrtqq(buffer, this.session.gcjpl, false);
-			mzhhu.ifmfx(buffer, 50);
-			mzhhu.lzohi(buffer, this.userName);
-			mzhhu.lzohi(buffer, "ssh-connection");
-			mzhhu.lzohi(buffer, "gssapi-with-mic");
+			SshWriter buffer = new SshWriter(EncodingTools.UTF8);
+			SshPacket.xrtqq(buffer, this.session.gcjpl, false);
+			SshPacket.ifmfx(buffer, 50);
+			SshPacket.lzohi(buffer, this.userName);
+			SshPacket.lzohi(buffer, "ssh-connection");
+			SshPacket.lzohi(buffer, "gssapi-with-mic");
 			bool verified = this.gssapiAuthentication.VerifySignature(message.dnhpz, buffer.ToArray());
 			try
 			{

@@ -10,7 +10,7 @@ namespace pririvia
 		[ommug]
 		private int paddingLength;
 
-		public uurjq(tzply<byte> data, nkpvi role) : base(ulljb.vdqmh, data, role)
+		public uurjq(tzply<byte> data, nkpvi role) : base(ExtensionType.vdqmh, data, role)
 		{
 			Decode();
 		}
@@ -38,7 +38,7 @@ namespace pririvia
 			return (ushort)paddingLength;
 		}
 
-		protected override void EncodeContent(jxiyp stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
 			stream.ykihl((ushort)paddingLength);
 			stream.vnakw(paddingLength);

@@ -12,7 +12,7 @@ namespace pririvia
 		/// <summary>
 		/// Whether TLS 1.3 allows the signature scheme in CertificateVerify.
 		/// </summary>
-		bool trskg(bqhyc algorithm);
+		bool trskg(TlsSignatureSchemeID algorithm);
 
 		/// <summary>
 		/// Builds a chain of the certificate entries; none when an entry is not a certificate.
@@ -22,7 +22,7 @@ namespace pririvia
 		/// <summary>
 		/// Whether the signature scheme fits the public key of the chain's leaf certificate.
 		/// </summary>
-		bool pnrjp(CertificateChain chain, bqhyc algorithm);
+		bool pnrjp(CertificateChain chain, TlsSignatureSchemeID algorithm);
 
 		/// <summary>
 		/// Validates the chain for the server name.
@@ -32,16 +32,16 @@ namespace pririvia
 		/// <summary>
 		/// Verifies a CertificateVerify signature made by signer over the transcript hash.
 		/// </summary>
-		bool dvnrv(Certificate certificate, tzply<byte> signature, bqhyc algorithm, tzply<byte> transcriptHash, kzcfd signer);
+		bool dvnrv(Certificate certificate, tzply<byte> signature, TlsSignatureSchemeID algorithm, tzply<byte> transcriptHash, ConnectionEnd signer);
 
 		/// <summary>
 		/// Signs the transcript hash for this end's CertificateVerify with the certificate's key.
 		/// </summary>
-		tzply<byte> Sign(Certificate certificate, bqhyc algorithm, tzply<byte> transcriptHash, kzcfd signer);
+		tzply<byte> Sign(Certificate certificate, TlsSignatureSchemeID algorithm, tzply<byte> transcriptHash, ConnectionEnd signer);
 
 		/// <summary>
 		/// The Certificate message of this end's chain, cut as the parameters' CertificateChainMode says.
 		/// </summary>
-		hvhzr CreateCertificateMessage(CertificateChain chain, tzply<byte> requestContext, kzcfd sender);
+		hvhzr CreateCertificateMessage(CertificateChain chain, tzply<byte> requestContext, ConnectionEnd sender);
 	}
 }

@@ -6,7 +6,7 @@ namespace pririvia {
     using System.Text;
     using Rebex.Net.Protocol;
 
-    internal class vbdlr : mzhhu {
+    internal class vbdlr : SshPacket {
         private byte[] hostKey;
         private byte[] serverPublicValue;
         private byte[] signature;
@@ -22,10 +22,10 @@ namespace pririvia {
         /// </summary>
         public byte[] jdzny() {
             if (this.signature.Length == 40) {
-                mndbn reader = new mndbn(hostKey, 0, hostKey.Length, Rebex.EncodingTools.ASCII);
+                SshReader reader = new SshReader(hostKey, 0, hostKey.Length, Rebex.EncodingTools.ASCII);
                 string algorithm = reader.nrpal();
                 if (algorithm == "ssh-dss") {
-                    hxgas writer = new hxgas(Rebex.EncodingTools.ASCII);
+                    SshWriter writer = new SshWriter(Rebex.EncodingTools.ASCII);
                     lzohi(writer, algorithm);
                     xrtqq(writer, signature, false);
                     return writer.ToArray();
@@ -42,7 +42,7 @@ namespace pririvia {
         /// Protected so that subclasses such as qilsp can pass a different expected type.
         /// </summary>
         protected vbdlr(byte[] data, int offset, int count, PacketType expectedType, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             if (packetType != (byte)expectedType) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,

@@ -8,7 +8,7 @@ namespace pririvia
 	internal struct vbduc
 	{
 		[ommug]
-		private readonly nxyxe contentType;
+		private readonly ContentType contentType;
 
 		[ommug]
 		private readonly tzply<byte> fragment;
@@ -16,7 +16,7 @@ namespace pririvia
 		[ommug]
 		private readonly sfjwy version;
 
-		public vbduc(nxyxe contentType, tzply<byte> fragment, sfjwy version)
+		public vbduc(ContentType contentType, tzply<byte> fragment, sfjwy version)
 		{
 			if (fragment.igxxi > ushort.MaxValue)
 			{
@@ -27,7 +27,7 @@ namespace pririvia
 			this.version = version;
 		}
 
-		public nxyxe ttibt
+		public ContentType ttibt
 		{
 			get { return this.contentType; }
 		}

@@ -22,7 +22,7 @@ namespace pririvia
 		{
 			this.inche = new AtomicFlag();
 			this.inche.dedpc();
-			this.mzitt = new myzzp<int>();
+			this.mzitt = new TaskSource<int>();
 		}
 
 		/// <summary>
@@ -33,7 +33,7 @@ namespace pririvia
 		/// <summary>
 		/// The completion of the close_notify this end sends.
 		/// </summary>
-		public myzzp<int> mzitt { get; private set; }
+		public TaskSource<int> mzitt { get; private set; }
 
 		/// <summary>
 		/// Completes when the channel has shut down.

@@ -102,13 +102,13 @@ namespace pririvia
 			return this.udkbx(cipherSuite, key);
 		}
 
-		public oekgw ecgfz(StandardCipherSuite cipherSuite, nuyfi key, RecordProtectorState state)
+		public IWriteIVSetter ecgfz(StandardCipherSuite cipherSuite, nuyfi key, RecordProtectorState state)
 		{
 			this.CheckState(cipherSuite, state);
 			return this.udkbx(cipherSuite, key);
 		}
 
-		public oekgw udkbx(StandardCipherSuite cipherSuite, nuyfi key)
+		public IWriteIVSetter udkbx(StandardCipherSuite cipherSuite, nuyfi key)
 		{
 			return this.CreateEncryptor(cipherSuite, key, this.hmqdg(cipherSuite));
 		}
@@ -123,13 +123,13 @@ namespace pririvia
 			return this.emrck(cipherSuite, key);
 		}
 
-		public bratk capjx(StandardCipherSuite cipherSuite, nuyfi key, RecordProtectorState state)
+		public IReadIVSetter capjx(StandardCipherSuite cipherSuite, nuyfi key, RecordProtectorState state)
 		{
 			this.CheckState(cipherSuite, state);
 			return this.emrck(cipherSuite, key);
 		}
 
-		public bratk emrck(StandardCipherSuite cipherSuite, nuyfi key)
+		public IReadIVSetter emrck(StandardCipherSuite cipherSuite, nuyfi key)
 		{
 			return this.CreateDecryptor(cipherSuite, key, this.hmqdg(cipherSuite));
 		}
@@ -144,18 +144,18 @@ namespace pririvia
 			return this.vpzwn(cipherSuite, key);
 		}
 
-		public oekgw pgfdf(StandardCipherSuite cipherSuite, tkpic key, RecordProtectorState state)
+		public IWriteIVSetter pgfdf(StandardCipherSuite cipherSuite, tkpic key, RecordProtectorState state)
 		{
 			this.CheckState(cipherSuite, state);
 			return this.vpzwn(cipherSuite, key);
 		}
 
-		public oekgw vpzwn(StandardCipherSuite cipherSuite, tkpic key)
+		public IWriteIVSetter vpzwn(StandardCipherSuite cipherSuite, tkpic key)
 		{
 			return this.CreateEncryptor(cipherSuite, key, this.hmqdg(cipherSuite));
 		}
 
-		public bratk dwxqq(StandardCipherSuite cipherSuite, tkpic key)
+		public IReadIVSetter dwxqq(StandardCipherSuite cipherSuite, tkpic key)
 		{
 			return this.CreateDecryptor(cipherSuite, key, this.hmqdg(cipherSuite));
 		}

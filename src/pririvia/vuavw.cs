@@ -11,7 +11,7 @@ namespace pririvia
 		{
 			private const int DefaultTaskCapacity = 8;
 
-			public snefs<jpvze> tkkad
+			public snefs<KeyScheduleResult> tkkad
 			{
 				get;
 				set;
@@ -43,7 +43,7 @@ namespace pririvia
 			public gunof()
 			{
 				this.rwgiu = false;
-				this.tkkad = snefs<jpvze>.mxgcc;
+				this.tkkad = snefs<KeyScheduleResult>.mxgcc;
 				this.qjvfh = false;
 				this.cavud = new List<Task>(DefaultTaskCapacity);
 			}
@@ -72,13 +72,13 @@ namespace pririvia
 					mziyi item = pendingMessages[i];
 					if (!item.ngwki.tgtud)
 					{
-						snefs<jpvze> currentKey = item.cjtav;
+						snefs<KeyScheduleResult> currentKey = item.cjtav;
 						item.ibrad();
 						hzdzu message = item.ngwki;
 						bool isLast = vuavw.IsLastIndex(count, i);
-						snefs<jpvze> nextKey = (!(isLast & keyChanged)) ? snefs<jpvze>.mxgcc : nextDataHandshakeState.jrbre;
+						snefs<KeyScheduleResult> nextKey = (!(isLast & keyChanged)) ? snefs<KeyScheduleResult>.mxgcc : nextDataHandshakeState.jrbre;
 						vuavw.WriteChangeCipherSpec(dataFlowChannel, pending);
-						Task<int> task = dataFlowChannel.bzoqp(new zdajc(message.jqwbb, nxyxe.Handshake, item, !pending.rwgiu), currentKey, nextKey);
+						Task<int> task = dataFlowChannel.bzoqp(new zdajc(message.jqwbb, ContentType.Handshake, item, !pending.rwgiu), currentKey, nextKey);
 						pending.cavud.Add(task);
 						pending.rwgiu = true;
 						if (isLast)
@@ -103,12 +103,12 @@ namespace pririvia
 			{
 				return;
 			}
-			Task<int> item = dataFlowChannel.bzoqp(new zdajc((ArraySegment<byte>)rxqaz.zmnol.azjaz, nxyxe.hauqx), snefs<jpvze>.mxgcc, snefs<jpvze>.mxgcc);
+			Task<int> item = dataFlowChannel.bzoqp(new zdajc((ArraySegment<byte>)rxqaz.zmnol.azjaz, ContentType.hauqx), snefs<KeyScheduleResult>.mxgcc, snefs<KeyScheduleResult>.mxgcc);
 			pending.cavud.Add(item);
 			pending.qjvfh = true;
 		}
 
-		private static bool IsDifferent(snefs<jpvze> first, snefs<jpvze> second)
+		private static bool IsDifferent(snefs<KeyScheduleResult> first, snefs<KeyScheduleResult> second)
 		{
 			return !first.xxpdn(second);
 		}

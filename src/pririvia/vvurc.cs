@@ -58,7 +58,7 @@ namespace pririvia
 
 		void lsmxn.kqhzt(obnwk tag, bool isConstructed, int index)
 		{
-			mcnos.drxsh(obnwk.axsqx, tag, isConstructed);
+			AsnSerializer.drxsh(obnwk.axsqx, tag, isConstructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk tag, bool isConstructed, int index)

@@ -3,11 +3,11 @@ namespace pririvia
 	/// <summary>
 	/// The result of an operation that gives no value: it has one value only.
 	/// </summary>
-	internal struct vyelb
+	internal struct VoidResult
 	{
 		/// <summary>
 		/// The one value.
 		/// </summary>
-		public static readonly vyelb tayck = default(vyelb);
+		public static readonly VoidResult tayck = default(VoidResult);
 	}
 }

@@ -9,7 +9,7 @@ namespace pririvia {
     using Rebex.Net;
     using Rebex.Security.Cryptography;
 
-    internal class vztkn : mzhhu {
+    internal class vztkn : SshPacket {
         private uint reasonCode;
         private string description;
 
@@ -33,11 +33,11 @@ namespace pririvia {
         /// Writes type byte 1, the code as a uint32, then the description and language as strings,
         /// in the same order the parse constructor reads them.
         /// </summary>
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 1);
-            mzhhu.nqpei(writer, reasonCode);
-            mzhhu.lzohi(writer, description);
-            mzhhu.lzohi(writer, language);
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 1);
+            SshPacket.nqpei(writer, reasonCode);
+            SshPacket.lzohi(writer, description);
+            SshPacket.lzohi(writer, language);
         }
 
         public vztkn(uint code, string text) {
@@ -49,7 +49,7 @@ namespace pririvia {
         }
 
         public vztkn(byte[] data, int offset, int count, Encoding encoding) {
-            mndbn reader = new mndbn(data, offset, count, encoding);
+            SshReader reader = new SshReader(data, offset, count, encoding);
             byte packetType = reader.jwwfv();
             // Any other first byte raises SshException with SshProblem.PacketParseError and names the byte.
             if (packetType != 1) {

@@ -3,8 +3,8 @@
  */
 namespace pririvia {
     internal class wamtn : inzvm {
-        public override void bfpkr(hxgas writer) {
-            mzhhu.ifmfx(writer, 32);
+        public override void bfpkr(SshWriter writer) {
+            SshPacket.ifmfx(writer, 32);
             byte[] value = this.uaeok();
             xrtqq(writer, value, false);
         }

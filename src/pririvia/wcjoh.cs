@@ -15,7 +15,7 @@ namespace pririvia
 		[ommug]
 		private snefs<kvtrp> response;
 
-		public wcjoh(tzply<byte> data, nkpvi role) : base(ulljb.szfsf, data, role)
+		public wcjoh(tzply<byte> data, nkpvi role) : base(ExtensionType.szfsf, data, role)
 		{
 			Decode();
 		}
@@ -87,7 +87,7 @@ namespace pririvia
 			return (ushort)(Data.igxxi - 2);
 		}
 
-		protected override void EncodeContent(jxiyp stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
 			ayice.pggai(stream, Data);
 		}

@@ -11,7 +11,7 @@ namespace pririvia
 		[ommug]
 		private tzply<byte> cookie;
 
-		public wcxmr(tzply<byte> data, nkpvi role) : base(ulljb.pkvjh, data, role)
+		public wcxmr(tzply<byte> data, nkpvi role) : base(ExtensionType.pkvjh, data, role)
 		{
 			Decode();
 		}
@@ -44,7 +44,7 @@ namespace pririvia
 			return (ushort)(2 + cookie.igxxi);
 		}
 
-		protected override void EncodeContent(jxiyp stream)
+		protected override void EncodeContent(PacketStream stream)
 		{
 			stream.ykihl(ComputeLength());
 			stream.ykihl((ushort)cookie.igxxi);

@@ -7,12 +7,12 @@ namespace pririvia
 	/// </summary>
 	internal abstract class wdwwu : itgee
 	{
-		private readonly myzzp<int> completion = new myzzp<int>();
+		private readonly TaskSource<int> completion = new TaskSource<int>();
 
 		/// <summary>
 		/// The completion of the work.
 		/// </summary>
-		public myzzp<int> sexfw
+		public TaskSource<int> sexfw
 		{
 			get { return this.completion; }
 		}

@@ -26,10 +26,10 @@ namespace pririvia
 
 		protected override pririvia.flzud<pririvia.rmjbh> bitmh(qiibd certificateVerify)
 		{
-			return pririvia.aadvv.xrvzh<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa>, pririvia.rmjbh>(
-				pririvia.aadvv.xrvzh<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa>>(
-					pririvia.aadvv.mhmwv<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb, pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>>(
-						pririvia.aadvv.mhmwv<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb, pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>>(
+			return pririvia.aadvv.xrvzh<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa>, pririvia.rmjbh>(
+				pririvia.aadvv.xrvzh<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa>>(
+					pririvia.aadvv.mhmwv<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult, pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>>(
+						pririvia.aadvv.mhmwv<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult, pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>>(
 							pririvia.aadvv.mhmwv<CertificateChain, pririvia.hzdzu, pririvia.ylzzy<CertificateChain, pririvia.hzdzu>>(
 								this.ParseCertificate(certificateVerify),
 								new pririvia.shihk<CertificateChain, pririvia.flzud<pririvia.hzdzu>>(delegate(CertificateChain chain)
@@ -37,30 +37,30 @@ namespace pririvia
 									return this.jfnwm(certificateVerify);
 								}),
 								(CertificateChain chain, pririvia.hzdzu next) => new pririvia.ylzzy<CertificateChain, pririvia.hzdzu>(chain, next)),
-							new pririvia.shihk<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.flzud<pririvia.vyelb>>(delegate(pririvia.ylzzy<CertificateChain, pririvia.hzdzu> previous)
+							new pririvia.shihk<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.flzud<pririvia.VoidResult>>(delegate(pririvia.ylzzy<CertificateChain, pririvia.hzdzu> previous)
 							{
 								return this.StoreServerCertificate(previous.qjgde);
 							}),
-							(pririvia.ylzzy<CertificateChain, pririvia.hzdzu> previous, pririvia.vyelb unit) => new pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>(previous, unit)),
-						new pririvia.shihk<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.flzud<pririvia.vyelb>>(delegate(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb> previous)
+							(pririvia.ylzzy<CertificateChain, pririvia.hzdzu> previous, pririvia.VoidResult unit) => new pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>(previous, unit)),
+						new pririvia.shihk<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.flzud<pririvia.VoidResult>>(delegate(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult> previous)
 						{
 							return this.UpdateCipherSignatureAlgorithm(certificateVerify.jlnjp);
 						}),
-						(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb> previous, pririvia.vyelb unit) => new pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>(previous, unit)),
-					new pririvia.shihk<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa>>(delegate(pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb> previous)
+						(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult> previous, pririvia.VoidResult unit) => new pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>(previous, unit)),
+					new pririvia.shihk<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa>>(delegate(pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult> previous)
 					{
-						return new pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa>(previous, this.wzqxg.iobgr(this, kpxxc.fdkwt, this.uqytf));
+						return new pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa>(previous, this.wzqxg.iobgr(this, kpxxc.fdkwt, this.uqytf));
 					})),
-				new pririvia.shihk<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa>, pririvia.rmjbh>((pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.vyelb>, pririvia.vyelb>, pririvia.nzyoa> previous) => new pririvia.rmjbh(previous.keyot)));
+				new pririvia.shihk<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa>, pririvia.rmjbh>((pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa> previous) => new pririvia.rmjbh(previous.keyot)));
 		}
 
-		private pririvia.flzud<pririvia.vyelb> UpdateCipherSignatureAlgorithm(bqhyc signatureAlgorithm)
+		private pririvia.flzud<pririvia.VoidResult> UpdateCipherSignatureAlgorithm(TlsSignatureSchemeID signatureAlgorithm)
 		{
 			if (this.tlsConnectionInfo.coorl.nfdht)
 			{
 				this.tlsConnectionInfo.coorl = this.tlsConnectionInfo.coorl.bxzeb().pweuj(mqvco.ToKeyAlgorithm(signatureAlgorithm));
 			}
-			return pririvia.vyelb.tayck;
+			return pririvia.VoidResult.tayck;
 		}
 
 		private pririvia.flzud<CertificateChain> ParseCertificate(qiibd certificateVerify)
@@ -71,21 +71,21 @@ namespace pririvia
 			pririvia.snefs<hvhzr> certificateOption = base.dcxdw<hvhzr>(nkpvi.ttdtw);
 			hvhzr certificateMessage = certificateOption.bxzeb();
 			jlhvt settings = state.fkcdy;
-			bqhyc signatureAlgorithm = certificateVerify.jlnjp;
-			pririvia.snefs<rwkzy> extension = clientHello.wxrpn(ulljb.nvxap);
-			pririvia.tzply<bqhyc> offeredAlgorithms = extension.bxzeb().balyw<jtygs>().ybgyw;
-			if (!offeredAlgorithms.fivkg((bqhyc algorithm) => algorithm == signatureAlgorithm))
+			TlsSignatureSchemeID signatureAlgorithm = certificateVerify.jlnjp;
+			pririvia.snefs<rwkzy> extension = clientHello.wxrpn(ExtensionType.nvxap);
+			pririvia.tzply<TlsSignatureSchemeID> offeredAlgorithms = extension.bxzeb().balyw<jtygs>().ybgyw;
+			if (!offeredAlgorithms.fivkg((TlsSignatureSchemeID algorithm) => algorithm == signatureAlgorithm))
 			{
-				return pririvia.tydyl.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not allowed by the ClientHello-SignatureAlgorithms extension.");
+				return pririvia.DataflowFailure.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not allowed by the ClientHello-SignatureAlgorithms extension.");
 			}
 			if (!this.certificateService.trskg(signatureAlgorithm))
 			{
-				return pririvia.tydyl.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not allowed by TLS 1.3 protocol.");
+				return pririvia.DataflowFailure.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not allowed by TLS 1.3 protocol.");
 			}
 			pririvia.snefs<CertificateChain> chainOption = this.certificateService.jhelu(certificateMessage.uzkbw);
 			if (chainOption.wihny)
 			{
-				return pririvia.tydyl.wnpzp("ClientWaitForCertificateVerifyState/parseCertificate  - Cannot build valid certificate chain.");
+				return pririvia.DataflowFailure.wnpzp("ClientWaitForCertificateVerifyState/parseCertificate  - Cannot build valid certificate chain.");
 			}
 			CertificateChain chain = chainOption.bxzeb();
 			pririvia.flzud<CertificateChain> result;
@@ -93,26 +93,26 @@ namespace pririvia
 			{
 				if (!this.certificateService.pnrjp(chain, signatureAlgorithm))
 				{
-					result = pririvia.tydyl.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not compatible with the provided certificate's public key.");
+					result = pririvia.DataflowFailure.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not compatible with the provided certificate's public key.");
 				}
 				else
 				{
-					result = pririvia.aadvv.xrvzh<pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain>, CertificateChain>(
-						pririvia.aadvv.xrvzh<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain>>(
-							pririvia.aadvv.mhmwv<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb, pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>>(
-								pririvia.aadvv.xrvzh<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>>(
-									pririvia.aadvv.mhmwv<pririvia.vyelb, pririvia.vyelb, pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>>(
+					result = pririvia.aadvv.xrvzh<pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>, CertificateChain>(
+						pririvia.aadvv.xrvzh<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>>(
+							pririvia.aadvv.mhmwv<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult, pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>>(
+								pririvia.aadvv.xrvzh<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>>(
+									pririvia.aadvv.mhmwv<pririvia.VoidResult, pririvia.VoidResult, pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>>(
 										this.TryAssociateOcspResponseWithCertificate(certificateMessage, chain),
-										new pririvia.shihk<pririvia.vyelb, pririvia.flzud<pririvia.vyelb>>((pririvia.vyelb unit) => this.VerifyCertificate(this.certificateService, certificateMessage, chain, settings.lqxkc)),
-										(pririvia.vyelb first, pririvia.vyelb second) => new pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>(first, second)),
-									new pririvia.shihk<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>>(delegate(pririvia.hdgei<pririvia.vyelb, pririvia.vyelb> previous)
+										new pririvia.shihk<pririvia.VoidResult, pririvia.flzud<pririvia.VoidResult>>((pririvia.VoidResult unit) => this.VerifyCertificate(this.certificateService, certificateMessage, chain, settings.lqxkc)),
+										(pririvia.VoidResult first, pririvia.VoidResult second) => new pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>(first, second)),
+									new pririvia.shihk<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>>(delegate(pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult> previous)
 									{
-										return new pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>(previous, this.enxnb.bxzeb().oydnr);
+										return new pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>(previous, this.enxnb.bxzeb().oydnr);
 									})),
-								new pririvia.shihk<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.flzud<pririvia.vyelb>>((pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj> previous) => this.ValidateSignature(chain, certificateVerify, (pririvia.tzply<byte>)previous.sygkw)),
-								(pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj> previous, pririvia.vyelb unit) => new pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>(previous, unit)),
-							new pririvia.shihk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain>>((pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb> previous) => new pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain>(previous, chain.sdusw()))),
-						new pririvia.shihk<pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain>, CertificateChain>((pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.vyelb, pririvia.vyelb>, pririvia.yamrj>, pririvia.vyelb>, CertificateChain> previous) => previous.vgvur));
+								new pririvia.shihk<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.flzud<pririvia.VoidResult>>((pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj> previous) => this.ValidateSignature(chain, certificateVerify, (pririvia.tzply<byte>)previous.sygkw)),
+								(pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj> previous, pririvia.VoidResult unit) => new pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>(previous, unit)),
+							new pririvia.shihk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>>((pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult> previous) => new pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>(previous, chain.sdusw()))),
+						new pririvia.shihk<pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>, CertificateChain>((pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain> previous) => previous.vgvur));
 				}
 			}
 			finally
@@ -125,14 +125,14 @@ namespace pririvia
 			return result;
 		}
 
-		private pririvia.flzud<pririvia.vyelb> StoreServerCertificate(CertificateChain chain)
+		private pririvia.flzud<pririvia.VoidResult> StoreServerCertificate(CertificateChain chain)
 		{
 			this.kqyvz = chain.sdusw();
 			this.tlsConnectionInfo.aypbj = new kozse(zoozl.ujuae<CertificateChain>(zoozl.nzpfb<kozse, pririvia.snefs<CertificateChain>>(this.tlsConnectionInfo.aypbj, (kozse info) => info.rhmob)), chain.sdusw());
-			return pririvia.vyelb.tayck;
+			return pririvia.VoidResult.tayck;
 		}
 
-		private pririvia.flzud<pririvia.vyelb> VerifyCertificate(uzttb service, hvhzr certificateMessage, CertificateChain chain, rooav verificationOptions)
+		private pririvia.flzud<pririvia.VoidResult> VerifyCertificate(uzttb service, hvhzr certificateMessage, CertificateChain chain, rooav verificationOptions)
 		{
 			if (chain.LeafCertificate == null)
 			{
@@ -146,47 +146,47 @@ namespace pririvia
 			iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Certificate verification result: {0}.", tlsCertificateAcceptance);
 			if (tlsCertificateAcceptance != TlsCertificateAcceptance.Accept)
 			{
-				return pririvia.tydyl.dnghv("ClientWaitForCertificateVerifyState/verifyCertificate - " + StringUtil.qkhgj(CertificateValidationFailedMessage, tlsCertificateAcceptance), mqvco.ToAlertDescription(tlsCertificateAcceptance), CertificateVerifier.oniju(tlsCertificateAcceptance, "server", chain, verificationOptions.gqhzd));
+				return pririvia.DataflowFailure.dnghv("ClientWaitForCertificateVerifyState/verifyCertificate - " + StringUtil.qkhgj(CertificateValidationFailedMessage, tlsCertificateAcceptance), mqvco.ToAlertDescription(tlsCertificateAcceptance), CertificateVerifier.oniju(tlsCertificateAcceptance, "server", chain, verificationOptions.gqhzd));
 			}
-			return pririvia.vyelb.tayck;
+			return pririvia.VoidResult.tayck;
 		}
 
-		private pririvia.flzud<pririvia.vyelb> TryAssociateOcspResponseWithCertificate(hvhzr certificateMessage, CertificateChain chain)
+		private pririvia.flzud<pririvia.VoidResult> TryAssociateOcspResponseWithCertificate(hvhzr certificateMessage, CertificateChain chain)
 		{
-			pririvia.snefs<rwkzy> statusExtension = certificateMessage.uzkbw.lnkrp().wxrpn(ulljb.szfsf);
+			pririvia.snefs<rwkzy> statusExtension = certificateMessage.uzkbw.lnkrp().wxrpn(ExtensionType.szfsf);
 			if (statusExtension.wihny)
 			{
-				return pririvia.vyelb.tayck;
+				return pririvia.VoidResult.tayck;
 			}
-			if (!this.edsnv.bxzeb().fejid(ulljb.szfsf) && statusExtension.nfdht)
+			if (!this.edsnv.bxzeb().fejid(ExtensionType.szfsf) && statusExtension.nfdht)
 			{
-				return pririvia.tydyl.avcil("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - CertificateEntry contains StatusRequest extension (OCSP) but ClientHello did not offer StatusRequest extension.");
+				return pririvia.DataflowFailure.avcil("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - CertificateEntry contains StatusRequest extension (OCSP) but ClientHello did not offer StatusRequest extension.");
 			}
 			wcjoh statusRequest = statusExtension.bxzeb().balyw<wcjoh>();
 			if (!statusRequest.riqov)
 			{
-				return pririvia.tydyl.zaiij("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - StatusRequest extension does not contain OSCP response.");
+				return pririvia.DataflowFailure.zaiij("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - StatusRequest extension does not contain OSCP response.");
 			}
 			kvtrp ocspResponse = statusRequest.jtoag.bxzeb();
 			if (ocspResponse.grwmm != kfxpl.xqtmt)
 			{
-				return pririvia.tydyl.zaiij("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - " + StringUtil.qkhgj(OcspStatusMessage, ocspResponse.grwmm));
+				return pririvia.DataflowFailure.zaiij("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - " + StringUtil.qkhgj(OcspStatusMessage, ocspResponse.grwmm));
 			}
 			chain[0].byiqj = ocspResponse;
-			return pririvia.vyelb.tayck;
+			return pririvia.VoidResult.tayck;
 		}
 
-		private pririvia.flzud<pririvia.vyelb> ValidateSignature(CertificateChain chain, qiibd certificateVerify, pririvia.tzply<byte> signedContent)
+		private pririvia.flzud<pririvia.VoidResult> ValidateSignature(CertificateChain chain, qiibd certificateVerify, pririvia.tzply<byte> signedContent)
 		{
 			if (iegiq.eucat(this.lfkpo, LogLevel.Debug))
 			{
 				iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Verifying server identity (CertificateVerify message with {0} signature).", mqvco.ToString(certificateVerify.jlnjp));
 			}
-			if (!this.certificateService.dvnrv(chain.LeafCertificate, certificateVerify.ptjze, certificateVerify.jlnjp, signedContent, kzcfd.txvgr))
+			if (!this.certificateService.dvnrv(chain.LeafCertificate, certificateVerify.ptjze, certificateVerify.jlnjp, signedContent, ConnectionEnd.txvgr))
 			{
-				return pririvia.tydyl.qsxhk("ClientWaitForCertificateVerifyState/validateSignature - Bad Server CertificateVerify.Signature.");
+				return pririvia.DataflowFailure.qsxhk("ClientWaitForCertificateVerifyState/validateSignature - Bad Server CertificateVerify.Signature.");
 			}
-			return pririvia.vyelb.tayck;
+			return pririvia.VoidResult.tayck;
 		}
 
 		private const string SignatureAlgorithmNotOfferedMessage = "CertificateVerify signature uses signature algorithm which is not allowed by the ClientHello-SignatureAlgorithms extension.";

@@ -116,7 +116,7 @@ namespace pririvia
 		public static byte[] hrpkx(byte[] keyData, qweuo keyType, int keySize)
 		{
 			EcPrivateKey key = new EcPrivateKey();
-			mcnos.iyfpu(key, keyData);
+			AsnSerializer.iyfpu(key, keyData);
 
 			int length = GetLength(keySize);
 			byte[] d = ahynv.glgah(key.PrivateKey);

@@ -26,6 +26,6 @@ namespace pririvia
 		/// <summary>
 		/// Writes the body of the message.
 		/// </summary>
-		public abstract void ljgen(jxiyp writer);
+		public abstract void ljgen(PacketStream writer);
 	}
 }

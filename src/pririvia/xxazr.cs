@@ -1,25 +1,25 @@
 namespace pririvia
 {
-	internal sealed class xxazr
+	internal sealed class Tls13Alert
 	{
-		private readonly siagx level;
+		private readonly Tls13AlertLevel level;
 
-		private readonly lavsw description;
+		private readonly Tls13AlertDescription description;
 
 		private readonly wjvwa origin;
 
-		public xxazr(siagx level, lavsw description) : this(level, description, default(wjvwa))
+		public Tls13Alert(Tls13AlertLevel level, Tls13AlertDescription description) : this(level, description, default(wjvwa))
 		{
 		}
 
-		public xxazr(siagx level, lavsw description, wjvwa origin)
+		public Tls13Alert(Tls13AlertLevel level, Tls13AlertDescription description, wjvwa origin)
 		{
 			this.level = level;
 			this.description = description;
 			this.origin = origin;
 		}
 
-		public siagx aiazr
+		public Tls13AlertLevel aiazr
 		{
 			get
 			{
@@ -27,7 +27,7 @@ namespace pririvia
 			}
 		}
 
-		public lavsw dmuvu
+		public Tls13AlertDescription dmuvu
 		{
 			get
 			{
@@ -45,12 +45,12 @@ namespace pririvia
 
 		public bool lpcpu()
 		{
-			return this.level == siagx._ipcg;
+			return this.level == Tls13AlertLevel._ipcg;
 		}
 
 		public override string ToString()
 		{
-			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} alert {1}", this.level == siagx._ipcg ? "Fatal" : "Warning", (int)this.description);
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} alert {1}", this.level == Tls13AlertLevel._ipcg ? "Fatal" : "Warning", (int)this.description);
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace pririvia
 		/// Writes the application_layer_protocol_negotiation extension (16) with the protocols in
 		/// preference order.
 		/// </summary>
-		public static void neadq(jxiyp writer, string[] protocols)
+		public static void neadq(PacketStream writer, string[] protocols)
 		{
 			byte[][] names = new byte[protocols.Length][];
 			int listLength = 0;
@@ -31,7 +31,7 @@ namespace pririvia
 		/// <summary>
 		/// Writes the server_name extension (0) with one host name.
 		/// </summary>
-		public static void iqmkn(jxiyp writer, string serverName)
+		public static void iqmkn(PacketStream writer, string serverName)
 		{
 			byte[] name = Rebex.EncodingTools.ASCII.GetBytes(serverName);
 			writer.ykihl(0); // extension type
@@ -46,7 +46,7 @@ namespace pririvia
 		/// Writes the status_request extension (5) asking for an OCSP response, with no responder
 		/// IDs and no request extensions.
 		/// </summary>
-		public static void qidhw(jxiyp writer)
+		public static void qidhw(PacketStream writer)
 		{
 			writer.ykihl(5); // extension type
 			writer.ykihl(5); // extension length
@@ -59,7 +59,7 @@ namespace pririvia
 		/// Writes the padding extension (21) so that it takes exactly <paramref name="length"/> bytes,
 		/// its 4-byte header included.
 		/// </summary>
-		public static void ckzez(jxiyp writer, int length)
+		public static void ckzez(PacketStream writer, int length)
 		{
 			writer.ykihl(21); // extension type
 			writer.ykihl((ushort)(length - 4)); // extension length

@@ -12,24 +12,24 @@ namespace pririvia
 		/// <summary>
 		/// Application data for the operation's buffer.
 		/// </summary>
-		public static Func<dvapn, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> pqpni(bool copyData)
+		public static Func<DeserializeRecordResult, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> pqpni(bool copyData)
 		{
-			return delegate(dvapn record, vyelb state, prhbq context)
+			return delegate(DeserializeRecordResult record, VoidResult state, prhbq context)
 			{
 				tzply<byte> data = copyData ? (tzply<byte>)record.uizqx.dtjxj() : record.uizqx;
-				itgee response = new qoeut(context.tmvfy, nxyxe.ApplicationData, data);
-				return mywqf.ynlfr<flzud<itgee>, vyelb>(state, aadvv.pnsdd<itgee>(response));
+				itgee response = new qoeut(context.tmvfy, ContentType.ApplicationData, data);
+				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, aadvv.pnsdd<itgee>(response));
 			};
 		}
 
 		/// <summary>
 		/// A received alert: it ends the operation with the alert as its error; close_notify is a closure.
 		/// </summary>
-		public static Func<xxazr, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> dzcsd(bool ignoreWarnings)
+		public static Func<Tls13Alert, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> dzcsd(bool ignoreWarnings)
 		{
-			return delegate(xxazr alert, vyelb state, prhbq context)
+			return delegate(Tls13Alert alert, VoidResult state, prhbq context)
 			{
-				return mywqf.ynlfr<flzud<itgee>, vyelb>(state, aadvv.rsrod<itgee>(new tydyl(alert)));
+				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, aadvv.rsrod<itgee>(new DataflowFailure(alert)));
 			};
 		}
 
@@ -37,21 +37,21 @@ namespace pririvia
 		/// A handshake step: its result joins the batch of the operation; the batch is the response
 		/// once its last message is processed, or at once when the handshake ends.
 		/// </summary>
-		public static Func<rmjbh, vyelb, prhbq, crlac<vyelb, flzud<itgee>>> ldlvw()
+		public static Func<rmjbh, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> ldlvw()
 		{
-			return delegate(rmjbh result, vyelb state, prhbq context)
+			return delegate(rmjbh result, VoidResult state, prhbq context)
 			{
-				pzuks operation = context.tmvfy;
+				DataflowRequest operation = context.tmvfy;
 				qoeut batch = operation.ixdpr;
 				if (batch == null)
 				{
-					batch = new qoeut(operation, nxyxe.Handshake, tzply<byte>.mlqfs);
+					batch = new qoeut(operation, ContentType.Handshake, tzply<byte>.mlqfs);
 					operation.ixdpr = batch;
 				}
 				batch.jibcn.Add(result);
 				if (batch.jibcn.Count < operation.fbfel && !IsFinal(result.iflct))
 				{
-					return mywqf.njsjz<flzud<itgee>, vyelb>(state, new List<flzud<itgee>>());
+					return mywqf.njsjz<flzud<itgee>, VoidResult>(state, new List<flzud<itgee>>());
 				}
 				var current = operation as bsaeg;
 				if (current != null)
@@ -62,7 +62,7 @@ namespace pririvia
 				{
 					operation.ixdpr = null;
 				}
-				return mywqf.ynlfr<flzud<itgee>, vyelb>(state, aadvv.pnsdd<itgee>(batch));
+				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, aadvv.pnsdd<itgee>(batch));
 			};
 		}
 

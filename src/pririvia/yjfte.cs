@@ -9,7 +9,7 @@ namespace pririvia
 		/// </summary>
 		protected byte[] lmvvd;
 
-		protected yjfte(Rebex.Net.HandshakeType handshakeType) : base(nxyxe.Handshake)
+		protected yjfte(Rebex.Net.HandshakeType handshakeType) : base(ContentType.Handshake)
 		{
 			this.handshakeType = handshakeType;
 		}
@@ -53,7 +53,7 @@ namespace pririvia
 			{
 				int length = (data[i + 2] << 8) + data[i + 3];
 				if (i + 4 + length > data.Length)
-					throw new Rebex.Net.TlsException(szats.DecodeError, "Invalid extension data.");
+					throw new Rebex.Net.TlsException(TlsAlertDescription.DecodeError, "Invalid extension data.");
 				if ((data[i] << 8) + data[i + 1] == (int)type)
 					return withLength ? new tzply<byte>(data, i + 2, length + 2) : new tzply<byte>(data, i + 4, length);
 				i += 4 + length;

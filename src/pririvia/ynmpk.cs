@@ -7,7 +7,7 @@ namespace pririvia
 {
 	internal static class ynmpk
 	{
-		public static Func<dvapn, tujim<hzdzu>, prhbq, crlac<tujim<hzdzu>, flzud<hzdzu>>> glokp(repnk deserializer, Logger log)
+		public static Func<DeserializeRecordResult, tujim<hzdzu>, prhbq, crlac<tujim<hzdzu>, flzud<hzdzu>>> glokp(repnk deserializer, Logger log)
 		{
 			if (deserializer == null)
 			{
@@ -17,7 +17,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("log");
 			}
-			return delegate(dvapn layerProtocol, tujim<hzdzu> previousState, prhbq context)
+			return delegate(DeserializeRecordResult layerProtocol, tujim<hzdzu> previousState, prhbq context)
 			{
 				ynmpk.ReadResult result = ynmpk.ReadMessages(deserializer, previousState, layerProtocol, context, log);
 				tujim<hzdzu> state = result.State;
@@ -29,12 +29,12 @@ namespace pririvia
 			};
 		}
 
-		public static bool aufhu(flzud<dvapn> result, prhbq context)
+		public static bool aufhu(flzud<DeserializeRecordResult> result, prhbq context)
 		{
-			return result.homst((tydyl error) => true, (dvapn layerProtocol) => (layerProtocol.gindu == jhimg.bbsac && layerProtocol.ajzmt == nxyxe.lcxqf));
+			return result.homst((DataflowFailure error) => true, (DeserializeRecordResult layerProtocol) => (layerProtocol.gindu == jhimg.bbsac && layerProtocol.ajzmt == ContentType.lcxqf));
 		}
 
-		private static ynmpk.ReadResult ReadMessages(repnk deserializer, tujim<hzdzu> previousState, dvapn layerProtocol, prhbq context, Logger log)
+		private static ynmpk.ReadResult ReadMessages(repnk deserializer, tujim<hzdzu> previousState, DeserializeRecordResult layerProtocol, prhbq context, Logger log)
 		{
 			List<flzud<hzdzu>> messages = new List<flzud<hzdzu>>();
 			tujim<hzdzu> state = previousState;
@@ -79,7 +79,7 @@ namespace pririvia
 			iegiq.ravyb(log, LogLevel.Verbose, "TLS", "Received {0}.", message);
 		}
 
-		private static tzply<byte> CombineData(dvapn layerProtocol, tujim<hzdzu> state)
+		private static tzply<byte> CombineData(DeserializeRecordResult layerProtocol, tujim<hzdzu> state)
 		{
 			if (state.cnbvr.ejzto)
 			{

@@ -9,9 +9,9 @@ namespace pririvia
 	/// </summary>
 	internal class yqxla
 	{
-		private readonly Func<pzuks, prhbq> contextFactory;
+		private readonly Func<DataflowRequest, prhbq> contextFactory;
 
-		public yqxla(int channelId, Func<Task> disposeAction, Func<pzuks, prhbq> contextFactory, Func<tydyl, prhbq, Task> errorHandler, dwcfb settings, Logger log)
+		public yqxla(int channelId, Func<Task> disposeAction, Func<DataflowRequest, prhbq> contextFactory, Func<DataflowFailure, prhbq, Task> errorHandler, dwcfb settings, Logger log)
 		{
 			if (contextFactory == null)
 			{
@@ -39,7 +39,7 @@ namespace pririvia
 		/// <summary>
 		/// Gives the context of an operation, bound to that operation.
 		/// </summary>
-		public Func<pzuks, prhbq> dnahi
+		public Func<DataflowRequest, prhbq> dnahi
 		{
 			get
 			{
@@ -55,7 +55,7 @@ namespace pririvia
 			}
 		}
 
-		public Func<tydyl, prhbq, Task> zvxmn { get; private set; }
+		public Func<DataflowFailure, prhbq, Task> zvxmn { get; private set; }
 
 		public dwcfb vzesi { get; private set; }
 

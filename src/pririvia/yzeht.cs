@@ -35,7 +35,7 @@ namespace pririvia
 
 		public void kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(ObjectIdentifierType, type, constructed);
+			AsnSerializer.drxsh(ObjectIdentifierType, type, constructed);
 			content = new MemoryStream();
 		}
 
@@ -51,7 +51,7 @@ namespace pririvia
 
 		public void iekrt()
 		{
-			byte[] encoded = mcnos.Encapsulate(ObjectIdentifierType, content.ToArray());
+			byte[] encoded = AsnSerializer.Encapsulate(ObjectIdentifierType, content.ToArray());
 			content = null;
 			try
 			{

@@ -9,11 +9,11 @@ namespace pririvia
 		/// <summary>
 		/// Keeps an issued ticket.
 		/// </summary>
-		void Add(pnjfi ticket);
+		void Add(PskSessionTicket ticket);
 
 		/// <summary>
 		/// The ticket with the identity, if it was issued and has not expired.
 		/// </summary>
-		snefs<pnjfi> Find(tzply<byte> identity);
+		snefs<PskSessionTicket> Find(tzply<byte> identity);
 	}
 }

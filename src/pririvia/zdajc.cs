@@ -8,19 +8,19 @@ namespace pririvia
 	/// </summary>
 	internal class zdajc
 	{
-		public zdajc(ArraySegment<byte> data, nxyxe contentType) : this((tzply<byte>)data, contentType, null, false)
+		public zdajc(ArraySegment<byte> data, ContentType contentType) : this((tzply<byte>)data, contentType, null, false)
 		{
 		}
 
-		public zdajc(tzply<byte> data, nxyxe contentType) : this(data, contentType, null, false)
+		public zdajc(tzply<byte> data, ContentType contentType) : this(data, contentType, null, false)
 		{
 		}
 
-		public zdajc(tzply<byte> data, nxyxe contentType, object message) : this(data, contentType, message, false)
+		public zdajc(tzply<byte> data, ContentType contentType, object message) : this(data, contentType, message, false)
 		{
 		}
 
-		public zdajc(tzply<byte> data, nxyxe contentType, object message, bool first)
+		public zdajc(tzply<byte> data, ContentType contentType, object message, bool first)
 		{
 			this.emdfw = data;
 			this.wbjoj = contentType;
@@ -30,7 +30,7 @@ namespace pririvia
 
 		public tzply<byte> emdfw { get; private set; }
 
-		public nxyxe wbjoj { get; private set; }
+		public ContentType wbjoj { get; private set; }
 
 		public object ffgqx { get; private set; }
 

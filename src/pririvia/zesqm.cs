@@ -9,7 +9,7 @@ namespace pririvia
 	{
 		private readonly string[] responses;
 
-		public zesqm(jxiyp reader)
+		public zesqm(PacketStream reader)
 		{
 			int count = reader.nbtge();
 			if (count < 0 || count > 256)

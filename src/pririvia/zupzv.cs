@@ -13,7 +13,7 @@ namespace pririvia
 		/// <summary>
 		/// The exception an operation fails with.
 		/// </summary>
-		public static Exception qhnlz(tydyl error, pzuks operation)
+		public static Exception qhnlz(DataflowFailure error, DataflowRequest operation)
 		{
 			if (error.nriii.nfdht)
 			{
@@ -21,11 +21,11 @@ namespace pririvia
 			}
 			if (error.pmgrk.nfdht)
 			{
-				xxazr alert = error.pmgrk.bxzeb();
+				Tls13Alert alert = error.pmgrk.bxzeb();
 				string message = alert.zpnsq()
 					? StringUtil.qkhgj("The remote connection end sent a {0}.", alert)
 					: StringUtil.qkhgj("The connection failed with a {0}.", alert);
-				return new Tls13Exception(message, null, (snefs<xxazr>)alert);
+				return new Tls13Exception(message, null, (snefs<Tls13Alert>)alert);
 			}
 			return new Tls13Exception(string.IsNullOrEmpty(error.rszvx) ? "TLS 1.3 channel error." : error.rszvx);
 		}
@@ -33,7 +33,7 @@ namespace pririvia
 		/// <summary>
 		/// Whether the error closes the connection in order (close_notify, or the end of the stream).
 		/// </summary>
-		public static bool pqufu(tydyl error)
+		public static bool pqufu(DataflowFailure error)
 		{
 			return error.pqufu();
 		}
@@ -41,7 +41,7 @@ namespace pririvia
 		/// <summary>
 		/// Whether the peer asks to fall back to TLS 1.2 or older.
 		/// </summary>
-		public static bool eoeof(tydyl error)
+		public static bool eoeof(DataflowFailure error)
 		{
 			return error.nriii.nfdht && error.nriii.bxzeb() is Tls13DowngradeRequiredException;
 		}
@@ -49,7 +49,7 @@ namespace pririvia
 		/// <summary>
 		/// Whether the stream below ended without close_notify.
 		/// </summary>
-		public static bool iukvz(tydyl error)
+		public static bool iukvz(DataflowFailure error)
 		{
 			return error.nriii.nfdht && error.nriii.bxzeb() is Tls13ReceiveChannelClosedException;
 		}
@@ -57,7 +57,7 @@ namespace pririvia
 		/// <summary>
 		/// Whether the error is an alert the peer sent.
 		/// </summary>
-		public static bool nxgav(tydyl error, pzuks operation)
+		public static bool nxgav(DataflowFailure error, DataflowRequest operation)
 		{
 			return error.pmgrk.nfdht && error.pmgrk.bxzeb().zpnsq();
 		}
@@ -65,17 +65,17 @@ namespace pririvia
 		/// <summary>
 		/// Whether the error is a close_notify alert.
 		/// </summary>
-		public static bool myabb(tydyl error)
+		public static bool myabb(DataflowFailure error)
 		{
-			return error.pmgrk.nfdht && error.pmgrk.bxzeb().dmuvu == lavsw.vphxy;
+			return error.pmgrk.nfdht && error.pmgrk.bxzeb().dmuvu == Tls13AlertDescription.vphxy;
 		}
 
 		/// <summary>
 		/// Whether a record could not be decrypted.
 		/// </summary>
-		public static bool wrcsn(tydyl error)
+		public static bool wrcsn(DataflowFailure error)
 		{
-			return error.pmgrk.nfdht && error.pmgrk.bxzeb().dmuvu == lavsw.BadRecordMac;
+			return error.pmgrk.nfdht && error.pmgrk.bxzeb().dmuvu == Tls13AlertDescription.BadRecordMac;
 		}
 	}
 }

@@ -98,7 +98,7 @@ namespace pririvia
                 throw new global::System.ArgumentNullException("keyBlob");
             }
 
-            global::pririvia.jxiyp reader = new global::pririvia.jxiyp(keyBlob);
+            global::pririvia.PacketStream reader = new global::pririvia.PacketStream(keyBlob);
             int magic = reader.opjgf();
 
             if (isPrivate && magic != 0x56504844)
@@ -191,7 +191,7 @@ namespace pririvia
 
             byte[] blob = new byte[size];
 
-            global::pririvia.jxiyp writer = new global::pririvia.jxiyp(blob);
+            global::pririvia.PacketStream writer = new global::pririvia.PacketStream(blob);
 
             // magic
             int magic = hasPrivateKey ? 0x56504844 :

@@ -6,7 +6,7 @@ namespace pririvia
 	/// Reads big-endian values from a byte range, front to back. Reading past the end throws
 	/// InvalidOperationException.
 	/// </summary>
-	internal class zzbec : IDisposable
+	internal class BigEndianDataReader : IDisposable
 	{
 		protected byte[] buffer;
 
@@ -16,11 +16,11 @@ namespace pririvia
 
 		protected int length;
 
-		public zzbec()
+		public BigEndianDataReader()
 		{
 		}
 
-		public zzbec(tzply<byte> data)
+		public BigEndianDataReader(tzply<byte> data)
 		{
 			this.efctj(data);
 		}

@@ -71,7 +71,7 @@ namespace Security.Tests
 		{
 			byte[] rsaSpki = Rsa.ExportSubjectPublicKeyInfo();
 			PublicKeyInfo rsaInfo = new PublicKeyInfo();
-			using (mcnos parser = new mcnos(rsaInfo))
+			using (AsnSerializer parser = new AsnSerializer(rsaInfo))
 			{
 				parser.Write(rsaSpki, 0, rsaSpki.Length);
 			}
@@ -83,7 +83,7 @@ namespace Security.Tests
 			// the curve OID travels as algorithm parameters
 			byte[] ecSpki = Ec.ExportSubjectPublicKeyInfo();
 			PublicKeyInfo ecInfo = new PublicKeyInfo();
-			mcnos.iyfpu(ecInfo, ecSpki);
+			AsnSerializer.iyfpu(ecInfo, ecSpki);
 			Assert.Equal(ecSpki, ecInfo.Encode());
 			Assert.Equal("1.2.840.10045.2.1", ecInfo.KeyAlgorithm.Oid.Value);
 		}
@@ -93,7 +93,7 @@ namespace Security.Tests
 		{
 			byte[] rsaPkcs8 = Rsa.ExportPkcs8PrivateKey();
 			PrivateKeyInfo rsaInfo = new PrivateKeyInfo();
-			mcnos.iyfpu(rsaInfo, rsaPkcs8);
+			AsnSerializer.iyfpu(rsaInfo, rsaPkcs8);
 			Assert.Equal(rsaPkcs8, rsaInfo.Encode());
 			RSAParameters parameters = rsaInfo.GetRSAParameters();
 			Assert.Equal(Rsa.ExportParameters(true).D, parameters.D);
@@ -106,7 +106,7 @@ namespace Security.Tests
 			// the public key comes out of the embedded ECPrivateKey
 			byte[] ecPkcs8 = Ec.ExportPkcs8PrivateKey();
 			PrivateKeyInfo ecInfo = new PrivateKeyInfo();
-			mcnos.iyfpu(ecInfo, ecPkcs8);
+			AsnSerializer.iyfpu(ecInfo, ecPkcs8);
 			Assert.Equal(ecPkcs8, ecInfo.Encode());
 			Assert.Equal(Ec.ExportSubjectPublicKeyInfo(), ecInfo.GetPublicKey().Encode());
 		}
@@ -141,7 +141,7 @@ namespace Security.Tests
 				data = writer.Encode();
 				break;
 			}
-			Assert.Throws<CryptographicException>(() => mcnos.iyfpu(new PublicKeyInfo(), data));
+			Assert.Throws<CryptographicException>(() => AsnSerializer.iyfpu(new PublicKeyInfo(), data));
 		}
 
 		[Fact]
@@ -153,7 +153,7 @@ namespace Security.Tests
 
 			// seed and expanded key are read back through the key info and give the same key
 			PrivateKeyInfo info = new PrivateKeyInfo();
-			mcnos.iyfpu(info, pkcs8);
+			AsnSerializer.iyfpu(info, pkcs8);
 			Assert.Equal(pkcs8, info.Encode());
 			Assert.Equal(32, info.GetPrivateSeed().Length);
 			IAsymmetricKeyInternal imported = adapter.yotoz(info);
@@ -166,7 +166,7 @@ namespace Security.Tests
 			// a seed alone is written under [0] and read back
 			PrivateKeyInfo seedOnly = new PrivateKeyInfo(new MlDsaPrivateKey("mldsa44", info.GetPrivateSeed(), null), null, AlgorithmIdentifier.FromAlgorithmName("mldsa44"));
 			PrivateKeyInfo seedRead = new PrivateKeyInfo();
-			mcnos.iyfpu(seedRead, seedOnly.Encode());
+			AsnSerializer.iyfpu(seedRead, seedOnly.Encode());
 			Assert.Equal(info.GetPrivateSeed(), seedRead.GetPrivateSeed());
 			Assert.Null(seedRead.GetPrivateKey());
 		}

@@ -104,7 +104,7 @@ namespace Security.Tests
 			{
 				X509Certificate2 x509 = new CertificateRequest("CN=keyed", key, HashAlgorithmName.SHA256).CreateSelfSigned(Now.AddDays(-1), Now.AddDays(1));
 				PrivateKeyInfo privateKey = new PrivateKeyInfo();
-				mcnos.iyfpu(privateKey, key.ExportPkcs8PrivateKey());
+				AsnSerializer.iyfpu(privateKey, key.ExportPkcs8PrivateKey());
 				CertificateWithKey withKey = new CertificateWithKey(X509CertificateLoader.LoadCertificate(x509.RawData), privateKey);
 
 				Certificate certificate = withKey.ToCertificate(store);
@@ -226,7 +226,7 @@ namespace Security.Tests
 			byte[] der = kuwyz.xpitq(points);
 
 			CrlDistributionPointCollection read = new CrlDistributionPointCollection();
-			mcnos.iyfpu(read, der);
+			AsnSerializer.iyfpu(read, der);
 
 			Assert.Equal(1, read.Count);
 			Assert.Equal("http://crl.test/a.crl", read[0].Url);

@@ -37,7 +37,7 @@ namespace Security.Tests
 		[Fact]
 		public async Task TaskSourceKeepsTheFirstOutcome()
 		{
-			var done = new myzzp<int>();
+			var done = new TaskSource<int>();
 			Assert.True(done.fsfru(7));
 			Assert.False(done.fsfru(8));
 			Assert.False(done.oswpx(new InvalidOperationException()));
@@ -45,12 +45,12 @@ namespace Security.Tests
 			done.imgfp(9);
 			Assert.Equal(7, await done.ralkf);
 
-			var failed = new myzzp<int>();
+			var failed = new TaskSource<int>();
 			var error = new MarkerException();
 			Assert.True(failed.oswpx(error));
 			Assert.Same(error, await Assert.ThrowsAsync<MarkerException>(() => failed.ralkf));
 
-			var cancelled = new myzzp<int>();
+			var cancelled = new TaskSource<int>();
 			Assert.True(cancelled.glkfo());
 			Assert.True(cancelled.ralkf.IsCanceled);
 		}

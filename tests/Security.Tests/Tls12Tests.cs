@@ -49,7 +49,7 @@ namespace Security.Tests
 		{
 			AsymmetricAlgorithm key = (AsymmetricAlgorithm)cert.GetRSAPrivateKey() ?? cert.GetECDsaPrivateKey();
 			PrivateKeyInfo info = new PrivateKeyInfo();
-			mcnos.iyfpu(info, key.ExportPkcs8PrivateKey());
+			AsnSerializer.iyfpu(info, key.ExportPkcs8PrivateKey());
 			CertificateChain chain = new CertificateChain();
 			chain.Add(Certificate.tyrcu(cert.RawData, info, false));
 			return chain;
@@ -276,7 +276,7 @@ namespace Security.Tests
 
 			buffer[flip < 0 ? length + flip : flip] ^= 1;
 			TlsException ex = Assert.Throws<TlsException>(() => new CbcRecordDecryptor(suite, key, (byte[])iv.Clone(), macKey).yvkkq(buffer, length));
-			Assert.Equal(szats.BadRecordMac, ex.Alert.Description);
+			Assert.Equal(TlsAlertDescription.BadRecordMac, ex.Alert.Description);
 		}
 
 		// changes the last byte of the first write: the ClientHello's padding, which no key depends on
@@ -318,7 +318,7 @@ namespace Security.Tests
 					using (Tls12Server server = new Tls12Server(tcp, serverParameters))
 					{
 						TlsException ex = Assert.Throws<TlsException>(() => server.Negotiate());
-						Assert.Equal(szats.DecryptError, ex.Alert.Description);
+						Assert.Equal(TlsAlertDescription.DecryptError, ex.Alert.Description);
 					}
 				},
 				tcp =>
@@ -384,7 +384,7 @@ namespace Security.Tests
 					using (Tls12Client client = new Tls12Client(tcp, parameters, null))
 					{
 						TlsException ex = Assert.Throws<TlsException>(() => client.Negotiate());
-						Assert.Equal(szats.BadCertificate, ex.Alert.Description);
+						Assert.Equal(TlsAlertDescription.BadCertificate, ex.Alert.Description);
 					}
 				});
 		}

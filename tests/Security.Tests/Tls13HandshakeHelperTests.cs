@@ -21,12 +21,12 @@ namespace Security.Tests
 		// CertificateVerify (RFC 8446, 4.4.3): the server signs 64 spaces, its context string, a zero
 		// byte and the transcript hash; the client verifies that, and the client's string does not pass.
 		[Theory]
-		[InlineData("ecdsa", (int)bqhyc.ECDSA_SECP256R1_SHA256)]
-		[InlineData("rsa", (int)bqhyc.RSA_PSS_RSAE_SHA256)]
-		[InlineData("ed25519", (int)bqhyc.ED25519)]
+		[InlineData("ecdsa", (int)TlsSignatureSchemeID.ECDSA_SECP256R1_SHA256)]
+		[InlineData("rsa", (int)TlsSignatureSchemeID.RSA_PSS_RSAE_SHA256)]
+		[InlineData("ed25519", (int)TlsSignatureSchemeID.ED25519)]
 		public void ServerCertificateVerifyIsSignedAndVerifiedWithTheServerContext(string keyType, int scheme)
 		{
-			var expected = (bqhyc)scheme;
+			var expected = (TlsSignatureSchemeID)scheme;
 			byte[] raw, pkcs8;
 			AsymmetricAlgorithm key = null;
 			if (keyType == "ed25519")
@@ -44,13 +44,13 @@ namespace Security.Tests
 				pkcs8 = key.ExportPkcs8PrivateKey();
 			}
 			var privateKey = new PrivateKeyInfo();
-			mcnos.iyfpu(privateKey, pkcs8);
+			AsnSerializer.iyfpu(privateKey, pkcs8);
 			Certificate certificate = Certificate.tyrcu(raw, privateKey, false);
 			byte[] hash = SHA256.HashData(Encoding.ASCII.GetBytes("transcript"));
 
 			using (var helper = new HandshakeHelper())
 			{
-				qiibd message = helper.CreateHashSignDigitally(certificate, new[] { bqhyc.ECDSA_SECP521R1_SHA512, expected }, hash, kzcfd.Server);
+				qiibd message = helper.CreateHashSignDigitally(certificate, new[] { TlsSignatureSchemeID.ECDSA_SECP521R1_SHA512, expected }, hash, ConnectionEnd.Server);
 				Assert.Equal(expected, message.jlnjp);
 
 				byte[] content = Enumerable.Repeat((byte)0x20, 64).Concat(Encoding.ASCII.GetBytes("TLS 1.3, server CertificateVerify\0")).Concat(hash).ToArray();
@@ -61,9 +61,9 @@ namespace Security.Tests
 					: Org.BouncyCastle.Math.EC.Rfc8032.Ed25519.Verify(signature, 0, publicKey, 0, content, 0, content.Length));
 
 				var peer = new Certificate(raw);
-				Assert.True(helper.TryVerifyHashSignedDigitally(peer, signature, expected, hash, kzcfd.Client));
-				Assert.False(helper.TryVerifyHashSignedDigitally(peer, signature, expected, hash, kzcfd.Server));
-				Assert.Throws<Tls13SemanticException>(() => helper.CreateHashSignDigitally(certificate, new[] { bqhyc.ECDSA_SECP521R1_SHA512 }, hash, kzcfd.Server));
+				Assert.True(helper.TryVerifyHashSignedDigitally(peer, signature, expected, hash, ConnectionEnd.Client));
+				Assert.False(helper.TryVerifyHashSignedDigitally(peer, signature, expected, hash, ConnectionEnd.Server));
+				Assert.Throws<Tls13SemanticException>(() => helper.CreateHashSignDigitally(certificate, new[] { TlsSignatureSchemeID.ECDSA_SECP521R1_SHA512 }, hash, ConnectionEnd.Server));
 			}
 		}
 	}

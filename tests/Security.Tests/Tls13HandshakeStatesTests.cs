@@ -44,7 +44,7 @@ namespace Security.Tests
 			private readonly repnk reader;
 			private readonly kpxxc connected;
 			private nzyoa state;
-			private jpvze keys;
+			private KeyScheduleResult keys;
 			private byte[] pending = new byte[0];
 
 			public Client(Stream stream, nzyoa start, kpxxc connected)
@@ -68,7 +68,7 @@ namespace Security.Tests
 
 			public kpxxc State => this.state.xpnyu;
 
-			public tydyl Error;
+			public DataflowFailure Error;
 
 			// Runs a message through the states as kecyo does and sends what the step gives.
 			public void Handle(hzdzu message)
@@ -88,7 +88,7 @@ namespace Security.Tests
 				foreach (mziyi item in step.pcggc)
 				{
 					item.ibrad();
-					this.Write(item.ngwki.jqwbb, nxyxe.Handshake, item.cjtav);
+					this.Write(item.ngwki.jqwbb, ContentType.Handshake, item.cjtav);
 				}
 				if (step.jrbre.nfdht)
 				{
@@ -96,7 +96,7 @@ namespace Security.Tests
 				}
 			}
 
-			public void Write(tzply<byte> payload, nxyxe type, snefs<jpvze> protection)
+			public void Write(tzply<byte> payload, ContentType type, snefs<KeyScheduleResult> protection)
 			{
 				byte[] record;
 				if (protection.wihny)
@@ -111,7 +111,7 @@ namespace Security.Tests
 				}
 				else
 				{
-					jpvze keys = protection.bxzeb();
+					KeyScheduleResult keys = protection.bxzeb();
 					record = new uflfq(new DefaultRandomGeneratorFactory()).otsox(payload, type, keys.zkklu, keys.mnvef).swmhi.ytpad.dtjxj();
 				}
 				this.stream.Write(record, 0, record.Length);
@@ -119,7 +119,7 @@ namespace Security.Tests
 
 			public void Send(string text)
 			{
-				this.Write(Encoding.ASCII.GetBytes(text), nxyxe.ApplicationData, this.keys);
+				this.Write(Encoding.ASCII.GetBytes(text), ContentType.ApplicationData, this.keys);
 			}
 
 			// Reads records, handing their handshake messages to the states, until application data
@@ -140,13 +140,13 @@ namespace Security.Tests
 						byte[] record = new byte[5 + body.Length];
 						header.CopyTo(record, 0);
 						body.CopyTo(record, 5);
-						flzud<dvapn> read = new mbtwu(lcclm.cdvvz).lkepp(record, snefs<njqrw>.mxgcc, this.keys.gmmob, this.keys.mnvef);
+						flzud<DeserializeRecordResult> read = new mbtwu(lcclm.cdvvz).lkepp(record, snefs<njqrw>.mxgcc, this.keys.gmmob, this.keys.mnvef);
 						Assert.True(read.uuzwo, read.xphpp ? read.dubsm.rszvx + " " + read.dubsm.nriii.xsyee(e => e.ToString(), () => "") : "");
-						if (read.swmhi.ajzmt == nxyxe.ApplicationData)
+						if (read.swmhi.ajzmt == ContentType.ApplicationData)
 						{
 							return Encoding.ASCII.GetString(read.swmhi.uizqx.dtjxj());
 						}
-						Assert.True(read.swmhi.ajzmt == nxyxe.Handshake, read.swmhi.ajzmt + " " + Convert.ToHexString(read.swmhi.uizqx.dtjxj()));
+						Assert.True(read.swmhi.ajzmt == ContentType.Handshake, read.swmhi.ajzmt + " " + Convert.ToHexString(read.swmhi.uizqx.dtjxj()));
 						content = read.swmhi.uizqx.dtjxj();
 					}
 					byte[] joined = new byte[this.pending.Length + content.igxxi];
@@ -177,12 +177,12 @@ namespace Security.Tests
 			}
 		}
 
-		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, params ihvgf[] groups)
+		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, params NamedGroup[] groups)
 		{
 			return Connect(stream, verifier, out session, own, null, false, groups);
 		}
 
-		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, pnjfi ticket, bool pskOnly, params ihvgf[] groups)
+		private static Client Connect(Stream stream, ICertificateVerifier verifier, out hqsjc session, CertificateChain own, PskSessionTicket ticket, bool pskOnly, params NamedGroup[] groups)
 		{
 			var parameters = new TlsParameters { CertificateVerifier = verifier, Certificate = own };
 			parameters.SetApplicationLayerProtocols("x-test");
@@ -190,8 +190,8 @@ namespace Security.Tests
 			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
 			var settings = new jlhvt(
 				new[] { StandardCipherSuite.TLS_AES_256_GCM_SHA384, StandardCipherSuite.TLS_AES_128_GCM_SHA256 },
-				new[] { new TlsKeyShare(ihvgf.x25519, true), new TlsKeyShare(ihvgf.secp256r1, false), new TlsKeyShare(ihvgf.secp384r1, false) },
-				new[] { bqhyc.RSA_PSS_RSAE_SHA256, bqhyc.ECDSA_SECP256R1_SHA256 });
+				new[] { new TlsKeyShare(NamedGroup.x25519, true), new TlsKeyShare(NamedGroup.secp256r1, false), new TlsKeyShare(NamedGroup.secp384r1, false) },
+				new[] { TlsSignatureSchemeID.RSA_PSS_RSAE_SHA256, TlsSignatureSchemeID.ECDSA_SECP256R1_SHA256 });
 			settings = new jlhvt(settings.tpdqd, settings.ovxld, settings.xdtii, groups, settings.veksk);
 			settings.lqxkc = new rooav("localhost");
 			settings.vsosv = sfjwy.qwamk;
@@ -268,10 +268,10 @@ namespace Security.Tests
 				await tcp.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
 				var verifier = new Verifier { Answer = trusted ? TlsCertificateAcceptance.Accept : TlsCertificateAcceptance.UnknownAuthority };
 				hqsjc session;
-				Client client = Connect(tcp.GetStream(), verifier, out session, WithKey(clientCertificate), ihvgf.x25519);
+				Client client = Connect(tcp.GetStream(), verifier, out session, WithKey(clientCertificate), NamedGroup.x25519);
 				if (!trusted)
 				{
-					Assert.Equal(lavsw.UnknownCa, client.Error.pmgrk.bxzeb().dmuvu);
+					Assert.Equal(Tls13AlertDescription.UnknownCa, client.Error.pmgrk.bxzeb().dmuvu);
 					return;
 				}
 				client.Handle(new dntlj());
@@ -315,7 +315,7 @@ namespace Security.Tests
 			using var server = System.Diagnostics.Process.Start(info);
 			try
 			{
-				pnjfi ticket = null;
+				PskSessionTicket ticket = null;
 				for (int connection = 0; connection < 3; connection++)
 				{
 					using var tcp = new TcpClient();
@@ -331,7 +331,7 @@ namespace Security.Tests
 						}
 					}
 					hqsjc session;
-					Client client = Connect(tcp.GetStream(), new Verifier(), out session, null, ticket, connection == 2, ihvgf.x25519);
+					Client client = Connect(tcp.GetStream(), new Verifier(), out session, null, ticket, connection == 2, NamedGroup.x25519);
 					Assert.Equal(kpxxc.opdko, client.State);
 					client.Send("GET / HTTP/1.0\r\n\r\n");
 					Assert.StartsWith("HTTP/1.0 200 ok", client.Receive());
@@ -361,8 +361,8 @@ namespace Security.Tests
 			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
 			var settings = new jlhvt(
 				new[] { StandardCipherSuite.TLS_AES_128_GCM_SHA256, StandardCipherSuite.TLS_CHACHA20_POLY1305_SHA256 },
-				new[] { ihvgf.secp384r1 },
-				new[] { bqhyc.RSA_PSS_RSAE_SHA256, bqhyc.ECDSA_SECP256R1_SHA256 });
+				new[] { NamedGroup.secp384r1 },
+				new[] { TlsSignatureSchemeID.RSA_PSS_RSAE_SHA256, TlsSignatureSchemeID.ECDSA_SECP256R1_SHA256 });
 			settings.vsosv = sfjwy.qwamk;
 			settings.bseze = parameters;
 			var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -374,7 +374,7 @@ namespace Security.Tests
 					using var tcp = new TcpClient();
 					await tcp.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
 					hqsjc clientSession;
-					Client client = Connect(tcp.GetStream(), new Verifier(), out clientSession, null, ihvgf.x25519);
+					Client client = Connect(tcp.GetStream(), new Verifier(), out clientSession, null, NamedGroup.x25519);
 					client.Send("ping");
 					return client.Receive();
 				});

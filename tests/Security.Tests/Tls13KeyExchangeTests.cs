@@ -11,28 +11,28 @@ namespace Security.Tests
 		// The client's key share goes to the server, whose answer goes back; each side then extracts
 		// the handshake secret from its own private key and the other's share.
 		[Theory]
-		[InlineData((ushort)ihvgf.secp256r1)]
-		[InlineData((ushort)ihvgf.ffdhe2048)]
-		[InlineData((ushort)ihvgf.X25519MLKEM768)]
+		[InlineData((ushort)NamedGroup.secp256r1)]
+		[InlineData((ushort)NamedGroup.ffdhe2048)]
+		[InlineData((ushort)NamedGroup.X25519MLKEM768)]
 		public void ClientAndServerSharesAgree(ushort namedGroup)
 		{
-			var group = (ihvgf)namedGroup;
+			var group = (NamedGroup)namedGroup;
 			using (var factory = new DefaultAsymmetricKeyPairFactory())
 			{
 				hfdbk pairs = factory;
 				axgcx helper = new KeyAgreementHelper();
-				PrivatePublicServerKeyPair client = pairs.rvjjf(kzcfd.Client, group);
-				PrivatePublicServerKeyPair server = pairs.rvjjf(kzcfd.Server, group);
-				Assert.True(pairs.cpkdd(kzcfd.Client, group, client.wrtrm));
+				PrivatePublicServerKeyPair client = pairs.rvjjf(ConnectionEnd.Client, group);
+				PrivatePublicServerKeyPair server = pairs.rvjjf(ConnectionEnd.Server, group);
+				Assert.True(pairs.cpkdd(ConnectionEnd.Client, group, client.wrtrm));
 
-				PrivatePublicServerKeyPair serverKeys = server.WithOtherPartyPublicKey(client.wrtrm, kzcfd.Client);
+				PrivatePublicServerKeyPair serverKeys = server.WithOtherPartyPublicKey(client.wrtrm, ConnectionEnd.Client);
 				tzply<byte> serverShare = serverKeys.GetSharedSecret(server);
-				Assert.True(pairs.cpkdd(kzcfd.Server, group, serverShare));
-				PrivatePublicServerKeyPair clientKeys = client.WithOtherPartyPublicKey(serverShare, kzcfd.Server);
+				Assert.True(pairs.cpkdd(ConnectionEnd.Server, group, serverShare));
+				PrivatePublicServerKeyPair clientKeys = client.WithOtherPartyPublicKey(serverShare, ConnectionEnd.Server);
 
 				var parameters = new KeyDerivationParameters { KeyDerivationFunction = "HMAC", HashAlgorithm = HashingAlgorithmId.SHA256, HmacKey = new byte[32] };
-				ivwhy serverSecret = helper.drtiy(kzcfd.Client, serverKeys).cymic(serverKeys.wrtrm, parameters, out _);
-				ivwhy clientSecret = helper.drtiy(kzcfd.Server, clientKeys).cymic(clientKeys.wrtrm, parameters, out _);
+				ivwhy serverSecret = helper.drtiy(ConnectionEnd.Client, serverKeys).cymic(serverKeys.wrtrm, parameters, out _);
+				ivwhy clientSecret = helper.drtiy(ConnectionEnd.Server, clientKeys).cymic(clientKeys.wrtrm, parameters, out _);
 				Assert.Equal(32, serverSecret.teufm.igxxi);
 				Assert.Equal(serverSecret.teufm.dtjxj(), clientSecret.teufm.dtjxj());
 			}
@@ -44,11 +44,11 @@ namespace Security.Tests
 		{
 			using (var factory = new DefaultAsymmetricKeyPairFactory())
 			{
-				PrivatePublicServerKeyPair client = factory.Create(kzcfd.Client, ihvgf.x25519);
-				PrivatePublicServerKeyPair keys = client.WithOtherPartyPublicKey((tzply<byte>)new byte[32], kzcfd.Server);
+				PrivatePublicServerKeyPair client = factory.Create(ConnectionEnd.Client, NamedGroup.x25519);
+				PrivatePublicServerKeyPair keys = client.WithOtherPartyPublicKey((tzply<byte>)new byte[32], ConnectionEnd.Server);
 				var parameters = new KeyDerivationParameters { KeyDerivationFunction = "HMAC", HashAlgorithm = HashingAlgorithmId.SHA256, HmacKey = new byte[32] };
 				axgcx helper = new KeyAgreementHelper();
-				Assert.Throws<Tls13HandshakeException>(() => helper.drtiy(kzcfd.Server, keys).cymic(keys.wrtrm, parameters, out _));
+				Assert.Throws<Tls13HandshakeException>(() => helper.drtiy(ConnectionEnd.Server, keys).cymic(keys.wrtrm, parameters, out _));
 			}
 		}
 
@@ -57,10 +57,10 @@ namespace Security.Tests
 		{
 			using (var factory = new DefaultAsymmetricKeyPairFactory())
 			{
-				PrivatePublicServerKeyPair client = factory.Create(kzcfd.Client, ihvgf.X25519MLKEM768);
+				PrivatePublicServerKeyPair client = factory.Create(ConnectionEnd.Client, NamedGroup.X25519MLKEM768);
 				var shortShare = (tzply<byte>)new byte[1119];
-				Assert.False(factory.IsOtherPartyKeyValid(kzcfd.Server, ihvgf.X25519MLKEM768, shortShare));
-				Assert.Throws<Tls13SemanticException>(() => client.WithOtherPartyPublicKey(shortShare, kzcfd.Server));
+				Assert.False(factory.IsOtherPartyKeyValid(ConnectionEnd.Server, NamedGroup.X25519MLKEM768, shortShare));
+				Assert.Throws<Tls13SemanticException>(() => client.WithOtherPartyPublicKey(shortShare, ConnectionEnd.Server));
 			}
 		}
 	}

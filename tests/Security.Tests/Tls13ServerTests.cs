@@ -41,7 +41,7 @@ namespace Security.Tests
 				{
 					AsymmetricAlgorithm privateKey = (AsymmetricAlgorithm)cert.GetRSAPrivateKey() ?? cert.GetECDsaPrivateKey();
 					PrivateKeyInfo info = new PrivateKeyInfo();
-					mcnos.iyfpu(info, privateKey.ExportPkcs8PrivateKey());
+					AsnSerializer.iyfpu(info, privateKey.ExportPkcs8PrivateKey());
 					CertificateChain chain = new CertificateChain();
 					chain.Add(Certificate.tyrcu(cert.RawData, info, false));
 					return chain;
@@ -411,10 +411,10 @@ namespace Security.Tests
 					Assert.NotNull(session);
 					if (changedKey)
 					{
-						pririvia.pnjfi ticket = session.PskTicket.bxzeb();
+						pririvia.PskSessionTicket ticket = session.PskTicket.bxzeb();
 						byte[] psk = (byte[])ticket.Psk.Clone();
 						psk[0] ^= 1;
-						session = new TlsSession(new pririvia.pnjfi(ticket.Ticket, psk, ticket.Suite, ticket.AgeAdd, ticket.Lifetime, ticket.Received));
+						session = new TlsSession(new pririvia.PskSessionTicket(ticket.Ticket, psk, ticket.Suite, ticket.AgeAdd, ticket.Lifetime, ticket.Received));
 					}
 					done.Close();
 					server.Close();

@@ -22,11 +22,11 @@ namespace Security.Tests
 			channel.StartTranscript(Suite, false);
 			channel.Add(new Tls13FinishedMessage(new byte[32]));
 			retps transcript = channel.Transcript.bxzeb();
-			PrivatePublicServerKeyPair client = channel.KeyPairs.Create(kzcfd.Client, ihvgf.x25519);
-			PrivatePublicServerKeyPair server = channel.KeyPairs.Create(kzcfd.Server, ihvgf.x25519);
-			tzply<byte> serverShare = server.WithOtherPartyPublicKey(client.wrtrm, kzcfd.Client).GetSharedSecret(server);
-			jpvze early = channel.KeySchedule.vkyvn(kzcfd.Server, new fpvae(tzply<byte>.mlqfs), transcript);
-			channel.HandshakeKeys = channel.KeySchedule.tjtoq(early, transcript, client.WithOtherPartyPublicKey(serverShare, kzcfd.Server), ihvgf.x25519, Suite);
+			PrivatePublicServerKeyPair client = channel.KeyPairs.Create(ConnectionEnd.Client, NamedGroup.x25519);
+			PrivatePublicServerKeyPair server = channel.KeyPairs.Create(ConnectionEnd.Server, NamedGroup.x25519);
+			tzply<byte> serverShare = server.WithOtherPartyPublicKey(client.wrtrm, ConnectionEnd.Client).GetSharedSecret(server);
+			KeyScheduleResult early = channel.KeySchedule.vkyvn(ConnectionEnd.Server, new fpvae(tzply<byte>.mlqfs), transcript);
+			channel.HandshakeKeys = channel.KeySchedule.tjtoq(early, transcript, client.WithOtherPartyPublicKey(serverShare, ConnectionEnd.Server), NamedGroup.x25519, Suite);
 			return (gqvsh)factory.iobgr(start, kpxxc.fdkwt, services);
 		}
 
@@ -44,7 +44,7 @@ namespace Security.Tests
 
 			flzud<rmjbh> refused = new Tls13FinishedMessage(bad).jajxd(state);
 			Assert.True(refused.xphpp);
-			Assert.Equal(lavsw.DecryptError, refused.dubsm.pmgrk.bxzeb().dmuvu);
+			Assert.Equal(Tls13AlertDescription.DecryptError, refused.dubsm.pmgrk.bxzeb().dmuvu);
 
 			flzud<rmjbh> accepted = new Tls13FinishedMessage(good).jajxd(state);
 			Assert.Equal(kpxxc.opdko, accepted.swmhi.iflct);
@@ -60,7 +60,7 @@ namespace Security.Tests
 			nzyoa start = factory.xesto(1, new ijnsf(), new Logger(typeof(Tls13StatesTests)));
 			flzud<rmjbh> result = new Tls13FinishedMessage(new byte[32]).jajxd(start);
 			Assert.True(result.xphpp);
-			Assert.Equal(lavsw.UnexpectedMessage, result.dubsm.pmgrk.bxzeb().dmuvu);
+			Assert.Equal(Tls13AlertDescription.UnexpectedMessage, result.dubsm.pmgrk.bxzeb().dmuvu);
 		}
 	}
 }

@@ -79,7 +79,7 @@ namespace Security.Tests
 			return Assert.IsType<bnhng>(result.glner.bxzeb());
 		}
 
-		private static T Get<T>(bnhng hello, ulljb type) where T : TlsExtension
+		private static T Get<T>(bnhng hello, ExtensionType type) where T : TlsExtension
 		{
 			return Assert.IsAssignableFrom<T>(hello.wxrpn(type).bxzeb());
 		}
@@ -101,15 +101,15 @@ namespace Security.Tests
 			byte[] message = CaptureClientHello();
 			bnhng hello = Read(message);
 
-			Assert.Equal("example.test", (string)Get<yxgxg>(hello, ulljb.ServerName).oaiep[0]);
-			Assert.True(Get<xwuwx>(hello, ulljb.SupportedVersions).visqd());
-			Assert.Contains(ihvgf.x25519, Get<NamedGroupListClientHelloExtension>(hello, ulljb.SupportedGroups).NamedGroups);
-			KeyShareEntry share = Get<KeyShareClientHelloExtension>(hello, ulljb.KeyShare).ClientShares[0];
-			Assert.Equal(ihvgf.x25519, share.Group);
+			Assert.Equal("example.test", (string)Get<yxgxg>(hello, ExtensionType.ServerName).oaiep[0]);
+			Assert.True(Get<xwuwx>(hello, ExtensionType.SupportedVersions).visqd());
+			Assert.Contains(NamedGroup.x25519, Get<NamedGroupListClientHelloExtension>(hello, ExtensionType.SupportedGroups).NamedGroups);
+			KeyShareEntry share = Get<KeyShareClientHelloExtension>(hello, ExtensionType.KeyShare).ClientShares[0];
+			Assert.Equal(NamedGroup.x25519, share.Group);
 			Assert.Equal(32, share.KeyExchange.Length);
-			Assert.Contains(bqhyc.RSA_PSS_RSAE_SHA256, Get<jtygs>(hello, ulljb.SignatureAlgorithms).ybgyw);
-			Assert.Equal(new[] { "h2", "http/1.1" }, Get<ApplicationLayerProtocolNegotiationExtension>(hello, ulljb.ApplicationLayerProtocolNegotiation).Protocols.ynqqe);
-			Assert.True(Get<cawsf>(hello, ulljb.PskKeyExchangeModes).mqpxg());
+			Assert.Contains(TlsSignatureSchemeID.RSA_PSS_RSAE_SHA256, Get<jtygs>(hello, ExtensionType.SignatureAlgorithms).ybgyw);
+			Assert.Equal(new[] { "h2", "http/1.1" }, Get<ApplicationLayerProtocolNegotiationExtension>(hello, ExtensionType.ApplicationLayerProtocolNegotiation).Protocols.ynqqe);
+			Assert.True(Get<cawsf>(hello, ExtensionType.PskKeyExchangeModes).mqpxg());
 
 			// Written back from the values read: the seven extensions are made anew from their
 			// fields, the others keep their bytes.
@@ -168,7 +168,7 @@ namespace Security.Tests
 			Assert.Equal(whole.Take(whole.Length - psk.aucuy()), truncated);
 			Assert.Equal(whole.Length - 4, truncated[1] << 16 | truncated[2] << 8 | truncated[3]);
 
-			pwhdy read = Get<pwhdy>(Read(whole), ulljb.PreSharedKey);
+			pwhdy read = Get<pwhdy>(Read(whole), ExtensionType.PreSharedKey);
 			Assert.Equal(new byte[] { 1, 2, 3 }, read.Offered.Identities[0].Identity.dtjxj());
 			Assert.Equal(7u, read.Offered.Identities[0].ObfuscatedTicketAge);
 		}
@@ -189,7 +189,7 @@ namespace Security.Tests
 
 		private static byte[] Encode(TlsExtension extension)
 		{
-			jxiyp writer = new jxiyp();
+			PacketStream writer = new PacketStream();
 			extension.Encode(writer);
 			Assert.Equal(extension.GetLength(), writer.kmzrg);
 			return writer.dexif();
@@ -199,17 +199,17 @@ namespace Security.Tests
 		public void ServerHelloKeyShareAndVersionAreToldApartFromTheRetryRequestForm()
 		{
 			byte[] share = new byte[] { 0, 36, 0, 29, 0, 32 }.Concat(Enumerable.Range(1, 32).Select(i => (byte)i)).ToArray();
-			KeyShareServerHelloExtension server = Assert.IsType<KeyShareServerHelloExtension>(TlsExtension.Create(ulljb.KeyShare, share, HandshakeType.ServerHello));
-			Assert.Equal(ihvgf.x25519, server.ServerShare.Group);
+			KeyShareServerHelloExtension server = Assert.IsType<KeyShareServerHelloExtension>(TlsExtension.Create(ExtensionType.KeyShare, share, HandshakeType.ServerHello));
+			Assert.Equal(NamedGroup.x25519, server.ServerShare.Group);
 			Assert.Equal(new byte[] { 0, 51 }.Concat(share), Encode(new KeyShareServerHelloExtension(server.ServerShare, HandshakeType.ServerHello)));
 
 			byte[] retry = { 0, 2, 0, 23 };
-			KeyShareClientHelloRetryRequestExtension selected = Assert.IsType<KeyShareClientHelloRetryRequestExtension>(TlsExtension.Create(ulljb.KeyShare, retry, HandshakeType.ServerHello));
-			Assert.Equal(ihvgf.secp256r1, selected.SelectedGroup);
-			Assert.Equal(new byte[] { 0, 51 }.Concat(retry), Encode(new KeyShareClientHelloRetryRequestExtension(ihvgf.secp256r1, HandshakeType.ServerHello)));
+			KeyShareClientHelloRetryRequestExtension selected = Assert.IsType<KeyShareClientHelloRetryRequestExtension>(TlsExtension.Create(ExtensionType.KeyShare, retry, HandshakeType.ServerHello));
+			Assert.Equal(NamedGroup.secp256r1, selected.SelectedGroup);
+			Assert.Equal(new byte[] { 0, 51 }.Concat(retry), Encode(new KeyShareClientHelloRetryRequestExtension(NamedGroup.secp256r1, HandshakeType.ServerHello)));
 
 			byte[] version = { 0, 2, 3, 4 };
-			xwuwx versions = Assert.IsType<xwuwx>(TlsExtension.Create(ulljb.SupportedVersions, version, HandshakeType.ServerHello));
+			xwuwx versions = Assert.IsType<xwuwx>(TlsExtension.Create(ExtensionType.SupportedVersions, version, HandshakeType.ServerHello));
 			Assert.True(versions.qmlsx);
 			Assert.Equal(sfjwy.Tls13, versions.xjras);
 			Assert.Equal(new byte[] { 0, 43 }.Concat(version), Encode(new xwuwx(sfjwy.Tls13, HandshakeType.ServerHello)));

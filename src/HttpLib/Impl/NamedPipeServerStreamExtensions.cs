@@ -19,20 +19,20 @@ namespace HttpLib.Impl
             if (namedPipeServerStream == null)
                 throw new ArgumentNullException("namedPipeServerStream");
 
-            var promise = new TaskCompletionSource<pririvia.vyelb>(namedPipeServerStream);
+            var promise = new TaskCompletionSource<pririvia.VoidResult>(namedPipeServerStream);
             namedPipeServerStream.BeginWaitForConnection(WaitForConnectionCallback, promise);
             return promise.Task;
         }
 
         static void OnWaitForConnectionCompleted(IAsyncResult ar)
         {
-            var promise = ar.AsyncState as TaskCompletionSource<pririvia.vyelb>;
+            var promise = ar.AsyncState as TaskCompletionSource<pririvia.VoidResult>;
             var npss = promise.Task.AsyncState as NamedPipeServerStream;
 
             try
             {
                 npss.EndWaitForConnection(ar);
-                promise.TrySetResult(pririvia.vyelb.tayck);
+                promise.TrySetResult(pririvia.VoidResult.tayck);
             }
             catch (Exception ex)
             {

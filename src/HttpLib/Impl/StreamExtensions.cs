@@ -109,7 +109,7 @@ namespace HttpLib.Impl
             }
             else
             {
-                var promise = new TaskCompletionSource<pririvia.vyelb>(stream);
+                var promise = new TaskCompletionSource<pririvia.VoidResult>(stream);
                 stream.BeginWrite(buffer, offset, count, WriteCallback, promise);
                 task = promise.Task;
             }
@@ -143,13 +143,13 @@ namespace HttpLib.Impl
 
         static void OnWriteCompleted(IAsyncResult ar)
         {
-            var promise = ar.AsyncState as TaskCompletionSource<pririvia.vyelb>;
+            var promise = ar.AsyncState as TaskCompletionSource<pririvia.VoidResult>;
             var stream = promise.Task.AsyncState as Stream;
 
             try
             {
                 stream.EndWrite(ar);
-                promise.TrySetResult(pririvia.vyelb.tayck);
+                promise.TrySetResult(pririvia.VoidResult.tayck);
             }
             catch (Exception ex)
             {

@@ -1,4 +1,4 @@
-using TlsAlertDescription = pririvia.szats;
+using TlsAlertDescription = pririvia.TlsAlertDescription;
 using System;
 using System.Net;
 using System.Net.Sockets;

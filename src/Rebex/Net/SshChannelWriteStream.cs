@@ -31,7 +31,7 @@ namespace Rebex.Net {
 				callSenderEndOfFileSwitchInternal.dedpc();
 			}
 
-			stopIoCompletionSource = new myzzp<vyelb>();
+			stopIoCompletionSource = new TaskSource<VoidResult>();
 			callDisposableDerivedClass = new AtomicFlag();
 		}
 
@@ -186,7 +186,7 @@ namespace Rebex.Net {
 
 			if (!stopIoCompletionSource.ralkf.IsCompleted) {
 				if (callDisposableDerivedClass.dedpc()) {
-					stopIoCompletionSource.fsfru(vyelb.tayck);
+					stopIoCompletionSource.fsfru(VoidResult.tayck);
 				}
 				else {
 					await stopIoCompletionSource.ralkf.ConfigureAwait(false);
@@ -211,7 +211,7 @@ namespace Rebex.Net {
 		private readonly AtomicFlag callSenderEndOfFileSwitchInternal;
 
 		private const string PreviousWriteOperationStillRunningMessage = "Another Write/Send operation in progress.";
-		private readonly myzzp<vyelb> stopIoCompletionSource;
+		private readonly TaskSource<VoidResult> stopIoCompletionSource;
 		private readonly AtomicFlag callDisposableDerivedClass;
 
 		private async Task WriteCoreAsync(tzply<byte> segment, CancellationToken cancellationToken) {
@@ -260,7 +260,7 @@ namespace Rebex.Net {
 				callDisposableDerivedClass.aenzy();
 
 				if (cancellationTokenSource.IsCancellationRequested) {
-					stopIoCompletionSource.fsfru(vyelb.tayck);
+					stopIoCompletionSource.fsfru(VoidResult.tayck);
 				}
 			}
 		}

@@ -227,14 +227,14 @@ namespace Rebex.Net
 
 			AsnReader info = new AsnReader(data, AsnEncodingRules.BER).ReadSequence();
 			AlgorithmIdentifier scheme = new AlgorithmIdentifier();
-			mcnos.iyfpu(scheme, info.ReadEncodedValue().ToArray());
+			AsnSerializer.iyfpu(scheme, info.ReadEncodedValue().ToArray());
 			byte[] encrypted = info.ReadOctetString();
 			if (scheme.Oid != "1.2.840.113549.1.5.13")
 			{
 				throw new SshException(StringUtil.qkhgj("Unsupported private key encryption '{0}'.", scheme.Oid));
 			}
 			Pbes2Parameters parameters = new Pbes2Parameters();
-			mcnos.iyfpu(parameters, scheme.Parameters);
+			AsnSerializer.iyfpu(parameters, scheme.Parameters);
 			if (parameters.KeyDerivationAlgorithm.Oid != "1.2.840.113549.1.5.12")
 			{
 				throw new SshException(StringUtil.qkhgj("Unsupported key derivation '{0}'.", parameters.KeyDerivationAlgorithm.Oid));

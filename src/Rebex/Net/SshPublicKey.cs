@@ -39,7 +39,7 @@ namespace Rebex.Net
 				throw new ArgumentNullException("key");
 			}
 			this.keyBlob = (byte[])key.Clone();
-			mndbn reader = new mndbn(this.keyBlob, 0, this.keyBlob.Length, Encoding.ASCII);
+			SshReader reader = new SshReader(this.keyBlob, 0, this.keyBlob.Length, Encoding.ASCII);
 			this.keyAlgorithmId = reader.nrpal();
 			this.keyAlgorithm = SshPublicKey.nmrhr(this.keyAlgorithmId);
 			switch (this.keyAlgorithm)
@@ -155,13 +155,13 @@ namespace Rebex.Net
 		/// </summary>
 		internal bool VerifySignature(string algorithm, byte[] data, byte[] signature)
 		{
-			mndbn blob = new mndbn(signature, 0, signature.Length, Encoding.ASCII);
+			SshReader blob = new SshReader(signature, 0, signature.Length, Encoding.ASCII);
 			if (blob.nrpal() != algorithm || SshPublicKey.nmrhr(algorithm) != this.keyAlgorithm)
 			{
 				return false;
 			}
 			byte[] value = blob.kexvf();
-			mndbn key = new mndbn(this.keyBlob, 0, this.keyBlob.Length, Encoding.ASCII);
+			SshReader key = new SshReader(this.keyBlob, 0, this.keyBlob.Length, Encoding.ASCII);
 			key.nrpal();
 			switch (this.keyAlgorithm)
 			{
@@ -202,7 +202,7 @@ namespace Rebex.Net
 				ecParameters.Curve = this.keySize == 256 ? ECCurve.NamedCurves.nistP256 : this.keySize == 384 ? ECCurve.NamedCurves.nistP384 : ECCurve.NamedCurves.nistP521;
 				ecParameters.Q = new ECPoint { X = new ArraySegment<byte>(point, 1, size).ToArray(), Y = new ArraySegment<byte>(point, 1 + size, size).ToArray() };
 				// The signature holds r and s as mpints; the verifier takes them side by side.
-				mndbn pair = new mndbn(value, 0, value.Length, Encoding.ASCII);
+				SshReader pair = new SshReader(value, 0, value.Length, Encoding.ASCII);
 				byte[] r = pair.ReadMPInt(true), s = pair.ReadMPInt(true);
 				if (r.Length > size || s.Length > size)
 				{
@@ -245,7 +245,7 @@ namespace Rebex.Net
 			{
 				if (!algorithm.StartsWith("x509v3-sign-", StringComparison.Ordinal))
 				{
-					mndbn reader = new mndbn(keyBlob, 0, keyBlob.Length, Encoding.ASCII);
+					SshReader reader = new SshReader(keyBlob, 0, keyBlob.Length, Encoding.ASCII);
 					if (reader.nrpal() != algorithm || reader.hbckj() < 1)
 					{
 						return null;

@@ -263,7 +263,7 @@ namespace Rebex.Net
 		/// Sends a packet. While a key exchange runs, only its own packets (keyExchange set) may
 		/// go out (RFC 4253, section 7.1).
 		/// </summary>
-		internal void wfzbj(mzhhu packet, bool keyExchange)
+		internal void wfzbj(SshPacket packet, bool keyExchange)
 		{
 			if (this.keyExchangeRunning && !keyExchange)
 			{

@@ -85,9 +85,9 @@ namespace Co.Rebex.Net
 
         private readonly string displayName;
 
-        private readonly myzzp<pririvia.vyelb> tunnelStopped;
-        private readonly myzzp<pririvia.vyelb> tunnelStarted;
-        private readonly myzzp<pririvia.vyelb> stopCompleted;
+        private readonly TaskSource<pririvia.VoidResult> tunnelStopped;
+        private readonly TaskSource<pririvia.VoidResult> tunnelStarted;
+        private readonly TaskSource<pririvia.VoidResult> stopCompleted;
 
         private Task receiveLoopTask;
         private Task sendLoopTask;
@@ -122,9 +122,9 @@ namespace Co.Rebex.Net
             toSendQueue = new AsyncQueue<tzply<byte>>();
             threadCancellationTokenSource = new CancellationTokenSource();
             isDisposed = 0;
-            tunnelStopped = new myzzp<pririvia.vyelb>();
-            tunnelStarted = new myzzp<pririvia.vyelb>();
-            stopCompleted = new myzzp<pririvia.vyelb>();
+            tunnelStopped = new TaskSource<pririvia.VoidResult>();
+            tunnelStarted = new TaskSource<pririvia.VoidResult>();
+            stopCompleted = new TaskSource<pririvia.VoidResult>();
             baseStopCalled = new AtomicFlag();
             remainingBufferSize = DefaultTunnelDataBufferSize;
             LogWriter = this.logWriter;
@@ -529,7 +529,7 @@ namespace Co.Rebex.Net
             finally
             {
                 tunnelStarted.glkfo();
-                tunnelStopped.fsfru(pririvia.vyelb.tayck);
+                tunnelStopped.fsfru(pririvia.VoidResult.tayck);
             }
         }
 
@@ -623,7 +623,7 @@ namespace Co.Rebex.Net
             await base.CleanupAsync().ConfigureAwait(false);
 
             tunnelStarted.glkfo();
-            tunnelStopped.fsfru(pririvia.vyelb.tayck);
+            tunnelStopped.fsfru(pririvia.VoidResult.tayck);
             toSendQueue.Dispose();
 
             try
@@ -661,7 +661,7 @@ namespace Co.Rebex.Net
                 CancellationToken token = threadCancellationTokenSource.Token;
                 receiveLoopTask = TaskHelper.StartNewUnwrapped(() => ReceiveFromSocketLoopAsync(token));
                 sendLoopTask = TaskHelper.StartNewUnwrapped(() => ProcessReceivedDataFromSocketLoopAsync(token));
-                tunnelStarted.fsfru(pririvia.vyelb.tayck);
+                tunnelStarted.fsfru(pririvia.VoidResult.tayck);
                 WriteToLogLocal(LogLevel.Info, "StartAsync method completed.");
             }
             catch (Exception x)
@@ -706,7 +706,7 @@ namespace Co.Rebex.Net
                 }
                 finally
                 {
-                    stopCompleted.fsfru(pririvia.vyelb.tayck);
+                    stopCompleted.fsfru(pririvia.VoidResult.tayck);
                 }
             }
             else

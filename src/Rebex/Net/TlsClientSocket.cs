@@ -31,7 +31,7 @@ namespace Rebex.Net
 		private pririvia.snefs<LogWriterHandle> logWriterHandle;
 		private EventHandler<SslCertificateValidationEventArgs> validatingCertificate;
 
-		private static readonly Func<IAsyncResult, pririvia.vyelb> endSocketConnect = EndSocketConnect;
+		private static readonly Func<IAsyncResult, pririvia.VoidResult> endSocketConnect = EndSocketConnect;
 
 		/// <summary>
 		/// Creates an unconnected TCP socket.
@@ -403,10 +403,10 @@ namespace Rebex.Net
 			return parameters.Version.HasFlag(TlsVersion.TLS13);
 		}
 
-		private static pririvia.vyelb EndSocketConnect(IAsyncResult asyncResult)
+		private static pririvia.VoidResult EndSocketConnect(IAsyncResult asyncResult)
 		{
 			((System.Net.Sockets.Socket)asyncResult.AsyncState).EndConnect(asyncResult);
-			return pririvia.vyelb.tayck;
+			return pririvia.VoidResult.tayck;
 		}
 
 		/// <summary>

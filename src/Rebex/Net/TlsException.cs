@@ -36,23 +36,23 @@ namespace Rebex.Net
 		{
 		}
 
-		internal TlsException(szats description) : this(tcpcj.Fatal, description, "TLS negotiation failed.", null)
+		internal TlsException(TlsAlertDescription description) : this(tcpcj.Fatal, description, "TLS negotiation failed.", null)
 		{
 		}
 
-		internal TlsException(szats description, string message) : this(tcpcj.Fatal, description, message, null)
+		internal TlsException(TlsAlertDescription description, string message) : this(tcpcj.Fatal, description, message, null)
 		{
 		}
 
-		internal TlsException(szats description, Exception innerException) : this(tcpcj.Fatal, description, innerException.Message, innerException)
+		internal TlsException(TlsAlertDescription description, Exception innerException) : this(tcpcj.Fatal, description, innerException.Message, innerException)
 		{
 		}
 
-		internal TlsException(tcpcj level, szats description, string message) : this(level, description, message, null)
+		internal TlsException(tcpcj level, TlsAlertDescription description, string message) : this(level, description, message, null)
 		{
 		}
 
-		internal TlsException(tcpcj level, szats description, string message, Exception innerException) : base(message, innerException)
+		internal TlsException(tcpcj level, TlsAlertDescription description, string message, Exception innerException) : base(message, innerException)
 		{
 			this.Alert = new hekuv(level, description);
 			this.yhcyw = level == tcpcj.Fatal;

@@ -1,6 +1,6 @@
 using TlsProtocolSettings = pririvia.HelloExtensions;
 using CipherAlgorithm = pririvia.bjitn;
-using NamedGroup = pririvia.ihvgf;
+using NamedGroup = pririvia.NamedGroup;
 using System;
 using System.Collections.Generic;
 using pririvia;

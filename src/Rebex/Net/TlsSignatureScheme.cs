@@ -6,9 +6,9 @@ namespace Rebex.Net {
 		private bool availableInTls13;
 		private bool availableInTls12;
 		private bool isSha1;
-		private pririvia.snefs<pririvia.bqhyc> tls13Scheme;
+		private pririvia.snefs<pririvia.TlsSignatureSchemeID> tls13Scheme;
 		private pririvia.snefs<pririvia.dmwmb> tls12Algorithm;
-		internal TlsSignatureScheme(string name, pririvia.snefs<pririvia.dmwmb> tls12Algorithm, pririvia.snefs<pririvia.bqhyc> tls13Scheme) {
+		internal TlsSignatureScheme(string name, pririvia.snefs<pririvia.dmwmb> tls12Algorithm, pririvia.snefs<pririvia.TlsSignatureSchemeID> tls13Scheme) {
 			if (tls12Algorithm.wihny && tls13Scheme.wihny) {
 				throw new System.ArgumentException("name");
 			}
@@ -51,7 +51,7 @@ namespace Rebex.Net {
 				this.isSha1 = value;
 			}
 		}
-		internal pririvia.snefs<pririvia.bqhyc> Tls13Scheme {
+		internal pririvia.snefs<pririvia.TlsSignatureSchemeID> Tls13Scheme {
 			get {
 				return this.tls13Scheme;
 			}
@@ -274,42 +274,42 @@ namespace Rebex.Net {
 				return false;
 			}
 			switch (this.Tls13Scheme.bxzeb()) {
-			case pririvia.bqhyc.iasbw:
+			case pririvia.TlsSignatureSchemeID.iasbw:
 				return AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.ECDsa, "1.3.132.0.34", 0);
-			case pririvia.bqhyc.yxjiw:
+			case pririvia.TlsSignatureSchemeID.yxjiw:
 				return AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.ECDsa, "1.3.132.0.35", 0);
-			case pririvia.bqhyc.dsbri:
+			case pririvia.TlsSignatureSchemeID.dsbri:
 				return AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.ECDsa, "1.3.36.3.3.2.8.1.1.7", 0);
-			case pririvia.bqhyc.agndl:
+			case pririvia.TlsSignatureSchemeID.agndl:
 				return AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.ECDsa, "1.3.36.3.3.2.8.1.1.11", 0);
-			case pririvia.bqhyc.dwagk:
+			case pririvia.TlsSignatureSchemeID.dwagk:
 				return AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.ECDsa, "1.3.36.3.3.2.8.1.1.13", 0);
-			case pririvia.bqhyc.dtbeb:
+			case pririvia.TlsSignatureSchemeID.dtbeb:
 				return AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.EdDsa, "1.3.101.112", 0);
-			case pririvia.bqhyc.wulha:
-			case pririvia.bqhyc.iiyls:
-			case pririvia.bqhyc.kpxie:
-			case pririvia.bqhyc.wsqep:
-			case pririvia.bqhyc.yhmsd:
-			case pririvia.bqhyc.mdtgo:
+			case pririvia.TlsSignatureSchemeID.wulha:
+			case pririvia.TlsSignatureSchemeID.iiyls:
+			case pririvia.TlsSignatureSchemeID.kpxie:
+			case pririvia.TlsSignatureSchemeID.wsqep:
+			case pririvia.TlsSignatureSchemeID.yhmsd:
+			case pririvia.TlsSignatureSchemeID.mdtgo:
 				return true;
-			case pririvia.bqhyc.blrcd:
+			case pririvia.TlsSignatureSchemeID.blrcd:
 				return AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.ECDsa, "1.2.840.10045.3.1.7", 0);
-			case pririvia.bqhyc.rggvv:
-			case pririvia.bqhyc.eghgt:
-			case pririvia.bqhyc.hbjqb:
-			case pririvia.bqhyc.jbfrj:
+			case pririvia.TlsSignatureSchemeID.rggvv:
+			case pririvia.TlsSignatureSchemeID.eghgt:
+			case pririvia.TlsSignatureSchemeID.hbjqb:
+			case pririvia.TlsSignatureSchemeID.jbfrj:
 				return false;
-			case pririvia.bqhyc.ufawv:
+			case pririvia.TlsSignatureSchemeID.ufawv:
 				return AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.MLDsa, "2.16.840.1.101.3.4.3.17", 0);
-			case pririvia.bqhyc.ahdak:
+			case pririvia.TlsSignatureSchemeID.ahdak:
 				return AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.MLDsa, "2.16.840.1.101.3.4.3.18", 0);
-			case pririvia.bqhyc.fkzct:
+			case pririvia.TlsSignatureSchemeID.fkzct:
 				return AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.MLDsa, "2.16.840.1.101.3.4.3.19", 0);
-			case pririvia.bqhyc.iwuzk:
-			case pririvia.bqhyc.iqyka:
+			case pririvia.TlsSignatureSchemeID.iwuzk:
+			case pririvia.TlsSignatureSchemeID.iqyka:
 				return !CryptoHelper.UseFipsAlgorithmsOnly;
-			case pririvia.bqhyc.geckm:
+			case pririvia.TlsSignatureSchemeID.geckm:
 			default:
 				return false;
 			}
@@ -339,28 +339,28 @@ namespace Rebex.Net {
 			TlsSignatureScheme.mldsa65.Refresh();
 			TlsSignatureScheme.mldsa87.Refresh();
 		}
-		private static readonly TlsSignatureScheme rsaPkcs1Sha256 = new TlsSignatureScheme("rsa_pkcs1_sha256", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1025, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)1025);
-		private static readonly TlsSignatureScheme rsaPkcs1Sha384 = new TlsSignatureScheme("rsa_pkcs1_sha384", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1281, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)1281);
-		private static readonly TlsSignatureScheme rsaPkcs1Sha512 = new TlsSignatureScheme("rsa_pkcs1_sha512", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1537, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)1537);
-		private static readonly TlsSignatureScheme ecdsaSecp256r1Sha256 = new TlsSignatureScheme("ecdsa_secp256r1_sha256", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1027, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)1027);
-		private static readonly TlsSignatureScheme ecdsaSecp384r1Sha384 = new TlsSignatureScheme("ecdsa_secp384r1_sha384", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1283, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)1283);
-		private static readonly TlsSignatureScheme ecdsaSecp521r1Sha512 = new TlsSignatureScheme("ecdsa_secp521r1_sha512", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1539, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)1539);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha256 = new TlsSignatureScheme("rsa_pss_rsae_sha256", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2052);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha384 = new TlsSignatureScheme("rsa_pss_rsae_sha384", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2053);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha512 = new TlsSignatureScheme("rsa_pss_rsae_sha512", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2054);
-		private static readonly TlsSignatureScheme rsaPssPssSha256 = new TlsSignatureScheme("rsa_pss_pss_sha256", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2057);
-		private static readonly TlsSignatureScheme rsaPssPssSha384 = new TlsSignatureScheme("rsa_pss_pss_sha384", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2058);
-		private static readonly TlsSignatureScheme rsaPssPssSha512 = new TlsSignatureScheme("rsa_pss_pss_sha512", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2059);
-		private static readonly TlsSignatureScheme rsaPkcs1Sha1 = new TlsSignatureScheme("rsa_pkcs1_sha1", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)513, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)513);
-		private static readonly TlsSignatureScheme ed25519 = new TlsSignatureScheme("ed25519", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2055, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2055);
-		private static readonly TlsSignatureScheme ed448 = new TlsSignatureScheme("ed448", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2056);
-		private static readonly TlsSignatureScheme ecdsaSha1 = new TlsSignatureScheme("ecdsa_sha1", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)515, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)515);
-		private static readonly TlsSignatureScheme dsaSha1 = new TlsSignatureScheme("dsa_sha1", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)514, pririvia.snefs<pririvia.bqhyc>.mxgcc);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP256r1Sha256 = new TlsSignatureScheme("ecdsa_brainpoolP256r1tls13_sha256", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2074);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP384r1Sha384 = new TlsSignatureScheme("ecdsa_brainpoolP384r1tls13_sha384", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2075);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP512r1Sha512 = new TlsSignatureScheme("ecdsa_brainpoolP512r1tls13_sha512", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2076);
-		private static readonly TlsSignatureScheme mldsa44 = new TlsSignatureScheme("mldsa44", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2308, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2308);
-		private static readonly TlsSignatureScheme mldsa65 = new TlsSignatureScheme("mldsa65", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2309, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2309);
-		private static readonly TlsSignatureScheme mldsa87 = new TlsSignatureScheme("mldsa87", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2310, (pririvia.snefs<pririvia.bqhyc>)(pririvia.bqhyc)2310);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha256 = new TlsSignatureScheme("rsa_pkcs1_sha256", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1025, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1025);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha384 = new TlsSignatureScheme("rsa_pkcs1_sha384", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1281, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1281);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha512 = new TlsSignatureScheme("rsa_pkcs1_sha512", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1537, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1537);
+		private static readonly TlsSignatureScheme ecdsaSecp256r1Sha256 = new TlsSignatureScheme("ecdsa_secp256r1_sha256", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1027, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1027);
+		private static readonly TlsSignatureScheme ecdsaSecp384r1Sha384 = new TlsSignatureScheme("ecdsa_secp384r1_sha384", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1283, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1283);
+		private static readonly TlsSignatureScheme ecdsaSecp521r1Sha512 = new TlsSignatureScheme("ecdsa_secp521r1_sha512", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1539, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1539);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha256 = new TlsSignatureScheme("rsa_pss_rsae_sha256", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2052);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha384 = new TlsSignatureScheme("rsa_pss_rsae_sha384", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2053);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha512 = new TlsSignatureScheme("rsa_pss_rsae_sha512", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2054);
+		private static readonly TlsSignatureScheme rsaPssPssSha256 = new TlsSignatureScheme("rsa_pss_pss_sha256", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2057);
+		private static readonly TlsSignatureScheme rsaPssPssSha384 = new TlsSignatureScheme("rsa_pss_pss_sha384", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2058);
+		private static readonly TlsSignatureScheme rsaPssPssSha512 = new TlsSignatureScheme("rsa_pss_pss_sha512", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2059);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha1 = new TlsSignatureScheme("rsa_pkcs1_sha1", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)513, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)513);
+		private static readonly TlsSignatureScheme ed25519 = new TlsSignatureScheme("ed25519", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2055, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2055);
+		private static readonly TlsSignatureScheme ed448 = new TlsSignatureScheme("ed448", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2056);
+		private static readonly TlsSignatureScheme ecdsaSha1 = new TlsSignatureScheme("ecdsa_sha1", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)515, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)515);
+		private static readonly TlsSignatureScheme dsaSha1 = new TlsSignatureScheme("dsa_sha1", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)514, pririvia.snefs<pririvia.TlsSignatureSchemeID>.mxgcc);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP256r1Sha256 = new TlsSignatureScheme("ecdsa_brainpoolP256r1tls13_sha256", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2074);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP384r1Sha384 = new TlsSignatureScheme("ecdsa_brainpoolP384r1tls13_sha384", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2075);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP512r1Sha512 = new TlsSignatureScheme("ecdsa_brainpoolP512r1tls13_sha512", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2076);
+		private static readonly TlsSignatureScheme mldsa44 = new TlsSignatureScheme("mldsa44", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2308, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2308);
+		private static readonly TlsSignatureScheme mldsa65 = new TlsSignatureScheme("mldsa65", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2309, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2309);
+		private static readonly TlsSignatureScheme mldsa87 = new TlsSignatureScheme("mldsa87", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2310, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2310);
 	}
 }

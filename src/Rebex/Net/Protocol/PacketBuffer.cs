@@ -12,7 +12,7 @@ using pririvia;
 
 namespace Rebex.Net.Protocol
 {
-	internal class PacketBuffer : jxiyp
+	internal class PacketBuffer : PacketStream
 	{
 		private static readonly Encoding StrictUtf8 = new UTF8Encoding(false, true);
 

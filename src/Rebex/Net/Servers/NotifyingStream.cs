@@ -27,6 +27,6 @@ namespace Rebex.Net.Servers
 			return $"{base.ToString()} SendSshDisconnectOnOffSwitch On: {m_disconnectOut.mpqxd}, SshDisconnectAlreadySent: {SendSshDisconnectOnOff}";
 		}
 		protected readonly pririvia.AtomicFlag m_disconnectOut = new pririvia.AtomicFlag();
-		protected readonly pririvia.myzzp<SshDisconnectReason> m_disconnectDetect = new pririvia.myzzp<SshDisconnectReason>();
+		protected readonly pririvia.TaskSource<SshDisconnectReason> m_disconnectDetect = new pririvia.TaskSource<SshDisconnectReason>();
 	}
 }

@@ -1,5 +1,5 @@
-using NamedGroup = pririvia.ihvgf;
-using ConnectionEnd = pririvia.kzcfd;
+using NamedGroup = pririvia.NamedGroup;
+using ConnectionEnd = pririvia.ConnectionEnd;
 using IAsymmetricKeyPairFactory = pririvia.hfdbk;
 using PrivatePublicServerKeyPair = pririvia.PrivatePublicServerKeyPair;
 using ClassicKeyPair = pririvia.EcdsaParameterInfo;

@@ -1,4 +1,4 @@
-using ContentType = pririvia.nxyxe;
+using ContentType = pririvia.ContentType;
 using System;
 using System.Threading.Tasks;
 

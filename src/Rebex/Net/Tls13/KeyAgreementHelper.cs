@@ -1,5 +1,5 @@
-using NamedGroup = pririvia.ihvgf;
-using TransportRole = pririvia.kzcfd;
+using NamedGroup = pririvia.NamedGroup;
+using TransportRole = pririvia.ConnectionEnd;
 using IKeyAgreementHelper = pririvia.axgcx;
 using ServerKey = pririvia.xvrmk;
 using AsymmetricKey = pririvia.ltttx;

@@ -1,4 +1,4 @@
-using NamedGroup = pririvia.ihvgf;
+using NamedGroup = pririvia.NamedGroup;
 using NamedGroupParams = Rebex.Net.Tls13.KeyExchangeInfo;
 using System;
 using System.Collections.Generic;

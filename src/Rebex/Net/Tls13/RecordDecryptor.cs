@@ -1,5 +1,5 @@
 using IRecordDecryption = pririvia.otnfj;
-using IReadIVSetter = pririvia.bratk;
+using IReadIVSetter = pririvia.IReadIVSetter;
 using IRecordProtector = pririvia.npesy;
 using TrafficIV = pririvia.cuusc;
 using ReadRecordStatistics = pririvia.dkfdl;

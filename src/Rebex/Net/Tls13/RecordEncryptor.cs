@@ -1,5 +1,5 @@
 using IRecordEncryption = pririvia.oihmz;
-using IWriteIVSetter = pririvia.oekgw;
+using IWriteIVSetter = pririvia.IWriteIVSetter;
 using IRecordProtector = pririvia.npesy;
 using TrafficIV = pririvia.cuusc;
 using WriteRecordStatistics = pririvia.pcoaz;

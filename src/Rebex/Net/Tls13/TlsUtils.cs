@@ -9,16 +9,16 @@ namespace Rebex.Net.Tls13
 	using Rebex.Net.Tls13.CryptoProtocol;
 	using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 	using Rebex.Security.Certificates;
-	using AlertDescription = pririvia.lavsw;
-	using AlertLevel = pririvia.siagx;
+	using AlertDescription = pririvia.Tls13AlertDescription;
+	using AlertLevel = pririvia.Tls13AlertLevel;
 	using CertificateType = pririvia.vqcoy;
 	using CertificateVerificationType = pririvia.nsrvw;
-	using ContentType = pririvia.nxyxe;
-	using ExtensionType = pririvia.ulljb;
+	using ContentType = pririvia.ContentType;
+	using ExtensionType = pririvia.ExtensionType;
 	using LegacyNamedCurve = pririvia.bjitn;
 	using TlsConnectionEnd = Rebex.Net.Tls13.CryptoProtocol.TlsConnectionEnd;
-	using TlsNamedCurve = pririvia.ihvgf;
-	using TlsSignatureSchemeID = pririvia.bqhyc;
+	using TlsNamedCurve = pririvia.NamedGroup;
+	using TlsSignatureSchemeID = pririvia.TlsSignatureSchemeID;
 	using TlsVersion = pririvia.sfjwy;
 
 	static class TlsUtils

@@ -1,6 +1,6 @@
 using System;
-using DataflowFailure = pririvia.tydyl;
-using DataflowRequest = pririvia.pzuks;
+using DataflowFailure = pririvia.DataflowFailure;
+using DataflowRequest = pririvia.DataflowRequest;
 using ILog = pririvia.Logger;
 using Log2 = Rebex.LogHelper;
 using SyntaxException = System.FormatException;

@@ -159,7 +159,7 @@ namespace Rebex.Security.Certificates
 		public string GetCommonName()
 		{
 			fbgps rdns = new fbgps();
-			mcnos.iyfpu(rdns, certificate.SubjectName.RawData);
+			AsnSerializer.iyfpu(rdns, certificate.SubjectName.RawData);
 			for (int i = rdns.Count - 1; i >= 0; i--)
 			{
 				opdiq rdn = rdns[i];
@@ -197,7 +197,7 @@ namespace Rebex.Security.Certificates
 		public AlgorithmIdentifier GetKeyAlgorithmIdentifier()
 		{
 			AlgorithmIdentifier identifier = new AlgorithmIdentifier();
-			mcnos.iyfpu(identifier, keyAlgorithm);
+			AsnSerializer.iyfpu(identifier, keyAlgorithm);
 			return identifier;
 		}
 
@@ -207,7 +207,7 @@ namespace Rebex.Security.Certificates
 		public AlgorithmIdentifier GetSignatureAlgorithmIdentifier()
 		{
 			AlgorithmIdentifier identifier = new AlgorithmIdentifier();
-			mcnos.iyfpu(identifier, signatureAlgorithm);
+			AsnSerializer.iyfpu(identifier, signatureAlgorithm);
 			return identifier;
 		}
 
@@ -401,7 +401,7 @@ namespace Rebex.Security.Certificates
 				}
 			}
 			PublicKeyInfo publicKey = new PublicKeyInfo();
-			mcnos.iyfpu(publicKey, certificate.PublicKey.ExportSubjectPublicKeyInfo());
+			AsnSerializer.iyfpu(publicKey, certificate.PublicKey.ExportSubjectPublicKeyInfo());
 			using (Rebex.Security.Cryptography.AsymmetricKeyAlgorithm verifier = new Rebex.Security.Cryptography.AsymmetricKeyAlgorithm())
 			{
 				verifier.ImportKey(publicKey);

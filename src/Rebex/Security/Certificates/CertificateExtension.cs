@@ -62,7 +62,7 @@ namespace Rebex.Security.Certificates
 
 		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)

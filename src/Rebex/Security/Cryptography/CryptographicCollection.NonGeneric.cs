@@ -49,7 +49,7 @@ namespace Rebex.Security.Cryptography
 
 		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(this.type, type, constructed);
+			AsnSerializer.drxsh(this.type, type, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)

@@ -17,7 +17,7 @@ namespace Rebex.Net.Tls13.Compatibility
 		public const string TLS13_DOWNGRADE_REQUIRED_ERROR = "{0} requested downgrade to {1}.";
 		
 		
-		public Tls13DowngradeRequiredException(kzcfd endPointRole, sfjwy requestedTlsVersion, tzply<byte> clientHelloRawData, tzply<byte> replayReceivedData) : base(StringUtil.glxin(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.ToDescriptionString(requestedTlsVersion)))
+		public Tls13DowngradeRequiredException(ConnectionEnd endPointRole, sfjwy requestedTlsVersion, tzply<byte> clientHelloRawData, tzply<byte> replayReceivedData) : base(StringUtil.glxin(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.ToDescriptionString(requestedTlsVersion)))
 		{
 			if (clientHelloRawData.ejzto)
 			{
@@ -34,13 +34,13 @@ namespace Rebex.Net.Tls13.Compatibility
 		}
 		
 		
-		private static string GetRoleName(kzcfd endPointRole)
+		private static string GetRoleName(ConnectionEnd endPointRole)
 		{
-			if (endPointRole == kzcfd.txvgr)
+			if (endPointRole == ConnectionEnd.txvgr)
 			{
 				return "Server";
 			}
-			if (endPointRole == kzcfd.botwi)
+			if (endPointRole == ConnectionEnd.botwi)
 			{
 				return "Client";
 			}
@@ -65,7 +65,7 @@ namespace Rebex.Net.Tls13.Compatibility
 		}
 		
 		
-		public kzcfd EndPointRole { get; private set; }
+		public ConnectionEnd EndPointRole { get; private set; }
 		
 		
 		public sfjwy RequestedTlsVersion { get; private set; }

@@ -68,7 +68,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)

@@ -135,7 +135,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// </summary>
 		internal void btwho(byte[] encoded, AsymmetricKeyAlgorithmId? algorithmId)
 		{
-			mcnos.iyfpu(this, encoded);
+			AsnSerializer.iyfpu(this, encoded);
 			if (algorithmId.HasValue)
 			{
 				dlqwu(algorithmId.Value);
@@ -202,7 +202,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			if (key == null && algorithm.Oid == EcOid)
 			{
 				EcPrivateKey ecKey = new EcPrivateKey();
-				mcnos.iyfpu(ecKey, privateKey.jegdb);
+				AsnSerializer.iyfpu(ecKey, privateKey.jegdb);
 				key = ecKey.PublicKey;
 			}
 			if (key == null)
@@ -287,7 +287,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		private MlDsaPrivateKey GetMlDsaKey()
 		{
 			MlDsaPrivateKey key = new MlDsaPrivateKey();
-			mcnos.iyfpu(key, privateKey.jegdb);
+			AsnSerializer.iyfpu(key, privateKey.jegdb);
 			return key;
 		}
 
@@ -326,7 +326,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)

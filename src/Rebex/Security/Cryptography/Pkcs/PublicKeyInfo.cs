@@ -154,7 +154,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
 		{
-			mcnos.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
 		}
 
 		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)
@@ -165,7 +165,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 				algorithm = new AlgorithmIdentifier();
 				return algorithm;
 			case 1:
-				mcnos.drxsh(obnwk.qkpku, type, constructed);
+				AsnSerializer.drxsh(obnwk.qkpku, type, constructed);
 				publicKeyNode = new rhvol();
 				return publicKeyNode;
 			default:
