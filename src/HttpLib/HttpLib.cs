@@ -25,7 +25,7 @@ namespace HttpLib {
         bool Verify(Rebex.Security.Certificates.Certificate certificate, tzply<byte> data, TlsSignatureSchemeID algorithm, tzply<byte> signature, ConnectionEnd options);
         snefs<Rebex.Security.Certificates.CertificateChain> FindChainsByIssuers(tzply<Rebex.Security.Certificates.DistinguishedName> issuers);
         snefs<Rebex.Security.Certificates.CertificateChain> SelectChains(tzply<Rebex.Security.Certificates.CertificateChain> chains, tzply<TlsSignatureSchemeID> signatureAlgorithms, tzply<TlsSignatureSchemeID> certificateAlgorithms);
-        Rebex.Net.TlsCertificateAcceptance ValidateChain(Rebex.Security.Certificates.CertificateChain chain, rooav context);
+        Rebex.Net.TlsCertificateAcceptance ValidateChain(Rebex.Security.Certificates.CertificateChain chain, ServerName context);
         bool IsAlgorithmSupported(TlsSignatureSchemeID algorithm);
         bool IsChainSuitable(Rebex.Security.Certificates.CertificateChain chain, TlsSignatureSchemeID algorithm);
     }
@@ -116,9 +116,9 @@ namespace HttpLib {
     }
     interface ITlsChannel : IAsyncDisposableResource, System.IDisposable {
         System.Threading.Tasks.Task Completion { get; }
-        System.Threading.Tasks.Task<kpxxc> ReceiveAsync();
+        System.Threading.Tasks.Task<HandshakeStateId> ReceiveAsync();
         System.Threading.Tasks.Task<flzud<Rebex.Net.TlsVersion>> NegotiateAsync(jlhvt parameters);
-        System.Threading.Tasks.Task SendAsync(flzud<qoeut> records, prhbq buffer);
+        System.Threading.Tasks.Task SendAsync(flzud<qoeut> records, DataflowContext buffer);
         System.Threading.Tasks.Task CloseAsync();
     }
     enum TransferDirection {
@@ -131,7 +131,7 @@ namespace HttpLib {
         TaskSource<int> Counter { get; }
         System.Threading.Tasks.Task FlushAsync();
         void Reset();
-        prhbq CreateBuffer();
+        DataflowContext CreateBuffer();
     }
     enum AsnTagKind {
         Boolean = 1,

@@ -48,7 +48,7 @@ namespace pririvia
 		protected byte[] ComputeMac(byte[] buffer, int offset, int length)
 		{
 			byte[] header = new byte[13];
-			ahynv.zmlxu(header, 0, this.sequenceNumber++);
+			ByteUtil.zmlxu(header, 0, this.sequenceNumber++);
 			Array.Copy(buffer, 0, header, 8, 3);
 			header[11] = (byte)(length >> 8);
 			header[12] = (byte)length;

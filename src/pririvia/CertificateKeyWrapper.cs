@@ -3,7 +3,7 @@
  * to the public half, while decryption, signing and private export go to the private half. For
  * some requests, decryption and signing go through a copy of the private key made by a factory,
  * created on first use and then cached. Also deletes a key container, described by copied CSP
- * settings, on dispose or finalization. Supplies `lsmxn` nodes that receive parsed content through
+ * settings, on dispose or finalization. Supplies `IAsnNode` nodes that receive parsed content through
  * kqhzt, dmwqb, vlksc and iekrt in that order, and write themselves out through ryllp.
  */
 using System;

@@ -58,13 +58,13 @@ namespace pririvia
 			if (this._packetLength >= 0)
 				throw new InvalidOperationException("Invalid decoder state.");
 
-			ahynv.zmlxu(this._nonce, 4, this.SequenceNumber + 1);
+			ByteUtil.zmlxu(this._nonce, 4, this.SequenceNumber + 1);
 			this._headerCipher.mxwnj(this._nonce, 0);
 			this._headerCipher.fsefi(buffer, offset, 4, this._lengthBytes, 0);
 			if (this._lengthBytes[0] != 0)
 				throw this.CreateInvalidPacketException();
 
-			int packetLength = (int)ahynv.gbwcb(this._lengthBytes, 0);
+			int packetLength = (int)ByteUtil.gbwcb(this._lengthBytes, 0);
 			if (packetLength % 8 != 0 || packetLength < 8)
 				throw this.CreateInvalidPacketException();
 

@@ -46,7 +46,7 @@ namespace pririvia
 			if (buffer[offset] != 0)
 				throw this.CreateInvalidPacketException();
 
-			int packetLength = (int)ahynv.gbwcb(buffer, offset);
+			int packetLength = (int)ByteUtil.gbwcb(buffer, offset);
 			if (packetLength % this._blockSize != 0 || packetLength < this._blockSize)
 				throw this.CreateInvalidPacketException();
 

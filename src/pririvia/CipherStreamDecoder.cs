@@ -50,7 +50,7 @@ namespace pririvia
 			if (buffer[offset] != 0)
 				throw this.CreateInvalidPacketException();
 
-			int packetLength = (int)ahynv.gbwcb(buffer, offset);
+			int packetLength = (int)ByteUtil.gbwcb(buffer, offset);
 			if ((packetLength + 4) % this._blockSize != 0 || packetLength + 4 < this._blockSize)
 				throw this.CreateInvalidPacketException();
 

@@ -19,11 +19,11 @@ namespace pririvia
 
 		private static readonly byte[] StatusRequest = { 0, 5, 1, 0, 0, 0, 0 };
 
-		public ClientStartState(atlwj owner, rwcgu channel) : base(owner, channel, null, kpxxc.voeog)
+		public ClientStartState(atlwj owner, rwcgu channel) : base(owner, channel, null, HandshakeStateId.voeog)
 		{
 		}
 
-		public override flzud<rmjbh> VisitClientStart(wvcwy message)
+		public override flzud<HandshakeTransition> VisitClientStart(wvcwy message)
 		{
 			rwcgu channel = this.Channel;
 			channel.Settings = message.fkcdy;
@@ -36,7 +36,7 @@ namespace pririvia
 			byte[] sessionId = channel.Settings.zyhli ? RandomNumberGenerator.GetBytes(RandomLength) : new byte[0];
 			bnhng clientHello = Build(channel, random, sessionId, snefs<TlsExtension>.mxgcc);
 			this.jfnwm(clientHello);
-			return new rmjbh(this.Next(kpxxc.yowin), new mziyi(clientHello, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
+			return new HandshakeTransition(this.Next(HandshakeStateId.yowin), new mziyi(clientHello, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
 		}
 
 		/// <summary>
@@ -82,11 +82,11 @@ namespace pririvia
 		{
 			jlhvt settings = channel.Settings;
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
-			rooav serverName = settings.lqxkc;
+			ServerName serverName = settings.lqxkc;
 			IPAddress address;
 			if (serverName.klpdt && !IPAddress.TryParse(serverName.gqhzd, out address))
 			{
-				extensions.AddUnique(new yxgxg((OneOrMany<rooav>)serverName, nkpvi.ClientHello));
+				extensions.AddUnique(new yxgxg((OneOrMany<ServerName>)serverName, nkpvi.ClientHello));
 			}
 			List<NamedGroup> groups = new List<NamedGroup>();
 			foreach (TlsKeyShare info in settings.xdtii)
@@ -107,13 +107,13 @@ namespace pririvia
 					extensions.AddUnique(new ApplicationLayerProtocolNegotiationExtension((OneOrMany<string>)protocols, nkpvi.ClientHello));
 				}
 			}
-			List<sfjwy> versions = new List<sfjwy>();
-			versions.Add(sfjwy.qwamk);
-			if (settings.vsosv.qzdkg.bofex(sfjwy.ksvou))
+			List<TlsProtocolVersion> versions = new List<TlsProtocolVersion>();
+			versions.Add(TlsProtocolVersion.qwamk);
+			if (settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou))
 			{
-				versions.Add(sfjwy.ksvou);
+				versions.Add(TlsProtocolVersion.ksvou);
 			}
-			extensions.AddUnique(new xwuwx((OneOrMany<sfjwy>)versions.ToArray(), nkpvi.ClientHello));
+			extensions.AddUnique(new xwuwx((OneOrMany<TlsProtocolVersion>)versions.ToArray(), nkpvi.ClientHello));
 			List<KeyShareEntry> shares = new List<KeyShareEntry>();
 			foreach (PrivatePublicServerKeyPair share in channel.KeyShares)
 			{
@@ -135,11 +135,11 @@ namespace pririvia
 			{
 				suiteCodes[i] = (ushort)suites[i];
 			}
-			if (settings.vsosv.qzdkg.bofex(sfjwy.ksvou) && settings.bseze.nfdht)
+			if (settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou) && settings.bseze.nfdht)
 			{
 				suiteCodes = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(suiteCodes, Tls12Client.GetLegacySuiteCodes(settings.bseze.bxzeb())));
 			}
-			return new bnhng(sfjwy.ksvou, random, sessionId, suiteCodes, new byte[] { 0 }, extensions, truncated ? preSharedKey : snefs<pwhdy>.mxgcc);
+			return new bnhng(TlsProtocolVersion.ksvou, random, sessionId, suiteCodes, new byte[] { 0 }, extensions, truncated ? preSharedKey : snefs<pwhdy>.mxgcc);
 		}
 	}
 }

@@ -8,13 +8,13 @@ namespace pririvia
 	/// </summary>
 	internal class ClientWaitForCertificateState : gqvsh
 	{
-		public ClientWaitForCertificateState(atlwj owner, rwcgu channel, gqvsh previousState, kpxxc id) : base(owner, channel, previousState, id)
+		public ClientWaitForCertificateState(atlwj owner, rwcgu channel, gqvsh previousState, HandshakeStateId id) : base(owner, channel, previousState, id)
 		{
 		}
 
-		public override flzud<rmjbh> VisitCertificateRequest(ggiib message)
+		public override flzud<HandshakeTransition> VisitCertificateRequest(ggiib message)
 		{
-			if (this.xpnyu != kpxxc.ywywh)
+			if (this.xpnyu != HandshakeStateId.ywywh)
 			{
 				return this.Unexpected(message);
 			}
@@ -27,10 +27,10 @@ namespace pririvia
 				return DataflowFailure.dnghv("ClientWaitForCertificateState - CertificateRequest has no signature_algorithms.", Tls13AlertDescription.MissingExtension, null);
 			}
 			this.jfnwm(message);
-			return this.Go(this.Next(kpxxc.fxjnp));
+			return this.Go(this.Next(HandshakeStateId.fxjnp));
 		}
 
-		public override flzud<rmjbh> VisitCertificate(hvhzr message)
+		public override flzud<HandshakeTransition> VisitCertificate(hvhzr message)
 		{
 			if (message.uzkbw.igxxi == 0)
 			{
@@ -46,7 +46,7 @@ namespace pririvia
 				session.bxzeb().aanjd = message.uzkbw[0].Certificate;
 			}
 			this.jfnwm(message);
-			return this.Go(this.Next(kpxxc.qmhch));
+			return this.Go(this.Next(HandshakeStateId.qmhch));
 		}
 	}
 }

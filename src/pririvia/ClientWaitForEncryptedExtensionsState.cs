@@ -10,11 +10,11 @@ namespace pririvia
 	/// </summary>
 	internal class ClientWaitForEncryptedExtensionsState : gqvsh
 	{
-		public ClientWaitForEncryptedExtensionsState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, kpxxc.vzwmw)
+		public ClientWaitForEncryptedExtensionsState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, HandshakeStateId.vzwmw)
 		{
 		}
 
-		public override flzud<rmjbh> VisitEncryptedExtensions(kybxk message)
+		public override flzud<HandshakeTransition> VisitEncryptedExtensions(kybxk message)
 		{
 			if (message.fejid(ExtensionType.ifyos) || message.fejid(ExtensionType.bgixh) || message.fejid(ExtensionType.bdmnd))
 			{
@@ -36,7 +36,7 @@ namespace pririvia
 				}
 			}
 			this.jfnwm(message);
-			return this.Go(this.Next(this.Channel.PskAccepted ? kpxxc.fdkwt : kpxxc.ywywh));
+			return this.Go(this.Next(this.Channel.PskAccepted ? HandshakeStateId.fdkwt : HandshakeStateId.ywywh));
 		}
 	}
 }

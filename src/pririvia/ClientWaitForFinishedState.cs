@@ -14,11 +14,11 @@ namespace pririvia
 	/// </summary>
 	internal class ClientWaitForFinishedState : gqvsh
 	{
-		public ClientWaitForFinishedState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, kpxxc.fdkwt)
+		public ClientWaitForFinishedState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, HandshakeStateId.fdkwt)
 		{
 		}
 
-		public override flzud<rmjbh> VisitFinished(Tls13FinishedMessage message)
+		public override flzud<HandshakeTransition> VisitFinished(Tls13FinishedMessage message)
 		{
 			rwcgu channel = this.Channel;
 			KeyScheduleResult handshakeKeys = channel.HandshakeKeys;
@@ -52,7 +52,7 @@ namespace pririvia
 			messages.Add(new mziyi(finished, handshakeKeys));
 			applicationKeys = channel.KeySchedule.yhvne(applicationKeys, transcript);
 			channel.Keys = applicationKeys;
-			return new rmjbh(this.Next(kpxxc.opdko), messages.ToArray(), applicationKeys);
+			return new HandshakeTransition(this.Next(HandshakeStateId.opdko), messages.ToArray(), applicationKeys);
 		}
 
 		// The first scheme of the CertificateRequest that this end allows and its key fits.

@@ -15,24 +15,24 @@ namespace pririvia
 	/// </summary>
 	internal class ClientWaitForServerHelloState : gqvsh
 	{
-		public ClientWaitForServerHelloState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, kpxxc.yowin)
+		public ClientWaitForServerHelloState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, HandshakeStateId.yowin)
 		{
 		}
 
-		public override flzud<rmjbh> VisitServerHello(dqnuj serverHello)
+		public override flzud<HandshakeTransition> VisitServerHello(dqnuj serverHello)
 		{
 			rwcgu channel = this.Channel;
 			bnhng clientHello = this.edsnv.bxzeb();
 			snefs<TlsExtension> versionExtension = serverHello.wxrpn(ExtensionType.bgixh);
 			if (versionExtension.wihny)
 			{
-				if (!serverHello.IsHelloRetryRequest && serverHello.LegacyVersion == sfjwy.ksvou && channel.Settings.vsosv.qzdkg.bofex(sfjwy.ksvou))
+				if (!serverHello.IsHelloRetryRequest && serverHello.LegacyVersion == TlsProtocolVersion.ksvou && channel.Settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou))
 				{
-					throw new Tls13DowngradeRequiredException(ConnectionEnd.txvgr, sfjwy.ksvou, clientHello.jqwbb, serverHello.jqwbb);
+					throw new Tls13DowngradeRequiredException(ConnectionEnd.txvgr, TlsProtocolVersion.ksvou, clientHello.jqwbb, serverHello.jqwbb);
 				}
 				return DataflowFailure.dnghv("ClientWaitForServerHelloState - The server does not support TLS 1.3.", Tls13AlertDescription.ProtocolVersion, null);
 			}
-			if (versionExtension.bxzeb().balyw<xwuwx>().xjras != sfjwy.qwamk || serverHello.LegacyVersion != sfjwy.ksvou)
+			if (versionExtension.bxzeb().balyw<xwuwx>().xjras != TlsProtocolVersion.qwamk || serverHello.LegacyVersion != TlsProtocolVersion.ksvou)
 			{
 				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected a version other than TLS 1.3.");
 			}
@@ -110,12 +110,12 @@ namespace pririvia
 			snefs<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
-				session.bxzeb().coorl = TlsUtils.CreateCipher(sfjwy.qwamk, pskOnly ? NamedGroup.axptm : serverShare.Group, suite);
+				session.bxzeb().coorl = TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, pskOnly ? NamedGroup.axptm : serverShare.Group, suite);
 			}
-			return new rmjbh(this.Next(kpxxc.vzwmw), medna.rrboy<mziyi>(), keys);
+			return new HandshakeTransition(this.Next(HandshakeStateId.vzwmw), medna.rrboy<mziyi>(), keys);
 		}
 
-		private flzud<rmjbh> Retry(dqnuj retryRequest, bnhng clientHello, StandardCipherSuite suite)
+		private flzud<HandshakeTransition> Retry(dqnuj retryRequest, bnhng clientHello, StandardCipherSuite suite)
 		{
 			rwcgu channel = this.Channel;
 			if (channel.Retried)
@@ -152,7 +152,7 @@ namespace pririvia
 			this.jfnwm(retryRequest);
 			bnhng secondHello = ClientStartState.Build(channel, clientHello.jbjal, clientHello.otemy, cookie);
 			this.jfnwm(secondHello);
-			return new rmjbh(this, new mziyi(secondHello, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
+			return new HandshakeTransition(this, new mziyi(secondHello, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
 		}
 	}
 }

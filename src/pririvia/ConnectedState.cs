@@ -9,11 +9,11 @@ namespace pririvia
 	/// </summary>
 	internal class ConnectedState : gqvsh
 	{
-		public ConnectedState(atlwj owner, rwcgu channel, gqvsh previousState, kpxxc id) : base(owner, channel, previousState, id)
+		public ConnectedState(atlwj owner, rwcgu channel, gqvsh previousState, HandshakeStateId id) : base(owner, channel, previousState, id)
 		{
 		}
 
-		public override flzud<rmjbh> VisitNewSessionTicket(NewSessionTicketMessage message)
+		public override flzud<HandshakeTransition> VisitNewSessionTicket(NewSessionTicketMessage message)
 		{
 			if (this.qsexj == ConnectionEnd.txvgr)
 			{
@@ -31,30 +31,30 @@ namespace pririvia
 			return this.Go(this);
 		}
 
-		public override flzud<rmjbh> VisitKeyUpdate(KeyUpdateMessage message)
+		public override flzud<HandshakeTransition> VisitKeyUpdate(KeyUpdateMessage message)
 		{
 			rwcgu channel = this.Channel;
 			KeyScheduleResult keys = this.UpdateReceiving(channel.Keys.bxzeb());
 			channel.Keys = keys;
 			if (!message.UpdateRequested)
 			{
-				return new rmjbh(this, medna.rrboy<mziyi>(), keys);
+				return new HandshakeTransition(this, medna.rrboy<mziyi>(), keys);
 			}
 			return this.SendKeyUpdate(false);
 		}
 
-		public override flzud<rmjbh> VisitKeyUpdateRequest(dntlj message)
+		public override flzud<HandshakeTransition> VisitKeyUpdateRequest(dntlj message)
 		{
 			return this.SendKeyUpdate(true);
 		}
 
-		private flzud<rmjbh> SendKeyUpdate(bool updateRequested)
+		private flzud<HandshakeTransition> SendKeyUpdate(bool updateRequested)
 		{
 			rwcgu channel = this.Channel;
 			KeyScheduleResult keys = channel.Keys.bxzeb();
 			KeyScheduleResult updated = this.UpdateSending(keys);
 			channel.Keys = updated;
-			return new rmjbh(this, new mziyi(new KeyUpdateMessage(updateRequested), keys), updated);
+			return new HandshakeTransition(this, new mziyi(new KeyUpdateMessage(updateRequested), keys), updated);
 		}
 
 		// The key schedule takes the other end's role, so a client's keys are those of role txvgr,

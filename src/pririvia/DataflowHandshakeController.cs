@@ -23,7 +23,7 @@ namespace pririvia
 
         private readonly ucnbm<TaskSource<flzud<TlsVersion>>> _initiateHandshake;
 
-        private readonly Func<flzud<hzdzu>, prhbq, Task<int>> _sendMessageAsync;
+        private readonly Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<int>> _sendMessageAsync;
 
         private string _controllerName;
 
@@ -31,7 +31,7 @@ namespace pririvia
 
         private volatile bool _isClosed;
 
-        private volatile kpxxc _handshakeStateAfterStart;
+        private volatile HandshakeStateId _handshakeStateAfterStart;
 
         private int? _keyUpdatesWaitForAcknowledgement;
 
@@ -53,7 +53,7 @@ namespace pririvia
 
         private readonly htbxx _timeoutInfo;
 
-        public DataflowHandshakeController(uiixp tlsDataFlowChannel, htbxx timeoutInfo, Func<flzud<hzdzu>, prhbq, Task<int>> handshakeMessageNode, ConnectionEnd endPointRole, lbkas tlsConnectionInfo, bool singleKeyUpdateAcbxFix = false)
+        public DataflowHandshakeController(uiixp tlsDataFlowChannel, htbxx timeoutInfo, Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<int>> handshakeMessageNode, ConnectionEnd endPointRole, lbkas tlsConnectionInfo, bool singleKeyUpdateAcbxFix = false)
         {
             if (tlsDataFlowChannel == null)
             {
@@ -86,7 +86,7 @@ namespace pririvia
             _endPointRole = endPointRole;
             _tlsConnectionInfo = tlsConnectionInfo;
             _singleKeyUpdateAcbxFix = singleKeyUpdateAcbxFix;
-            _handshakeStateAfterStart = kpxxc.voeog;
+            _handshakeStateAfterStart = HandshakeStateId.voeog;
             _initiateHandshake = new ucnbm<TaskSource<flzud<TlsVersion>>>();
             _isClosed = false;
             _keyUpdatesWaitForAcknowledgement = null;
@@ -100,10 +100,10 @@ namespace pririvia
         }
 
         /// <inheritdoc />
-        public virtual Task<kpxxc> vkoli()
+        public virtual Task<HandshakeStateId> vkoli()
         {
             vbpzu();
-            return TaskExtensions.gjjuz<kpxxc>(_handshakeStateAfterStart);
+            return TaskExtensions.gjjuz<HandshakeStateId>(_handshakeStateAfterStart);
         }
 
         /// <inheritdoc />
@@ -130,13 +130,13 @@ namespace pririvia
         }
 
         /// <inheritdoc />
-        public async Task gemde(flzud<qoeut> received, prhbq policy)
+        public async Task gemde(flzud<qoeut> received, DataflowContext policy)
         {
             try
             {
                 if (received.xphpp)
                 {
-                    await TaskExtensions.zptzx(ProcessMessageAsync(aadvv.rsrod<rmjbh>(received.dubsm), policy), false);
+                    await TaskExtensions.zptzx(ProcessMessageAsync(Tls13ResultHelper.rsrod<HandshakeTransition>(received.dubsm), policy), false);
                     return;
                 }
 
@@ -144,7 +144,7 @@ namespace pririvia
                 int count = messages.jibcn.Count;
                 for (int i = 0; i < count; i++)
                 {
-                    rmjbh message = messages.jibcn[i];
+                    HandshakeTransition message = messages.jibcn[i];
                     await TaskExtensions.zptzx(ProcessMessageAsync(message, policy), false);
                 }
 
@@ -168,8 +168,8 @@ namespace pririvia
             await TaskExtensions.zptzx(otqgi, false);
             try
             {
-                prhbq policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
-                await TaskExtensions.ebolp(_sendMessageAsync.Invoke(aadvv.pnsdd<hzdzu>(kjcgq.khfnw), policy), false);
+                DataflowContext policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
+                await TaskExtensions.ebolp(_sendMessageAsync.Invoke(Tls13ResultHelper.pnsdd<Tls13HandshakeMessage>(kjcgq.khfnw), policy), false);
                 await TaskExtensions.ebolp(policy.tmvfy.zjdfm, false);
             }
             catch (Exception ex)
@@ -291,8 +291,8 @@ namespace pririvia
         {
             try
             {
-                prhbq policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
-                hzdzu hello;
+                DataflowContext policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
+                Tls13HandshakeMessage hello;
                 if (_endPointRole != ConnectionEnd.txvgr)
                 {
                     hello = new wvcwy(handshakeSettings);
@@ -302,7 +302,7 @@ namespace pririvia
                     hello = new kggoj(handshakeSettings);
                 }
 
-                Task<int> sendTask = _sendMessageAsync.Invoke(aadvv.pnsdd<hzdzu>(hello), policy);
+                Task<int> sendTask = _sendMessageAsync.Invoke(Tls13ResultHelper.pnsdd<Tls13HandshakeMessage>(hello), policy);
                 Task first = await TaskExtensions.ebolp(TaskHelper.fgpcs(sendTask, _initiateHandshake.xteme.ralkf), false);
                 if (first == sendTask)
                 {
@@ -317,7 +317,7 @@ namespace pririvia
             return await TaskExtensions.ebolp(_initiateHandshake.xteme.ralkf, false);
         }
 
-        private async Task ProcessMessageAsync(flzud<rmjbh> message, prhbq policy)
+        private async Task ProcessMessageAsync(flzud<HandshakeTransition> message, DataflowContext policy)
         {
             try
             {
@@ -358,9 +358,9 @@ namespace pririvia
             }
         }
 
-        private void ObserveKeyUpdate(flzud<rmjbh> message)
+        private void ObserveKeyUpdate(flzud<HandshakeTransition> message)
         {
-            if (message.xphpp || message.swmhi.iflct == kpxxc.qfxoc || message.swmhi.iflct == kpxxc.yruqt || message.swmhi.jrbre.wihny)
+            if (message.xphpp || message.swmhi.iflct == HandshakeStateId.qfxoc || message.swmhi.iflct == HandshakeStateId.yruqt || message.swmhi.jrbre.wihny)
             {
                 return;
             }
@@ -391,8 +391,8 @@ namespace pririvia
                     return;
                 }
 
-                prhbq policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
-                await TaskExtensions.ebolp(_sendMessageAsync.Invoke(aadvv.pnsdd<hzdzu>(new dntlj()), policy), false);
+                DataflowContext policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
+                await TaskExtensions.ebolp(_sendMessageAsync.Invoke(Tls13ResultHelper.pnsdd<Tls13HandshakeMessage>(new dntlj()), policy), false);
             }
             catch (Exception ex)
             {
@@ -400,7 +400,7 @@ namespace pririvia
             }
         }
 
-        private async Task HandleMessageAsync(rmjbh message, prhbq policy)
+        private async Task HandleMessageAsync(HandshakeTransition message, DataflowContext policy)
         {
             try
             {
@@ -428,7 +428,7 @@ namespace pririvia
             }
         }
 
-        private bool CheckKeyUpdateThresholdAndReport(prhbq policy)
+        private bool CheckKeyUpdateThresholdAndReport(DataflowContext policy)
         {
             if (_keyUpdatesWaitForAcknowledgement == null)
             {
@@ -448,8 +448,8 @@ namespace pririvia
         {
             switch (_handshakeStateAfterStart)
             {
-                case kpxxc.opdko:
-                case kpxxc.uwerr:
+                case HandshakeStateId.opdko:
+                case HandshakeStateId.uwerr:
                     _tlsConnectionInfo.ogbzv();
                     if (!_initiateHandshake.xteme.fsfru(TlsVersion.TLS13)
                     && (_initiateHandshake.xteme.ralkf.IsFaulted || _initiateHandshake.xteme.ralkf.IsCanceled))
@@ -458,8 +458,8 @@ namespace pririvia
                     }
 
                     break;
-                case kpxxc.yruqt:
-                case kpxxc.qfxoc:
+                case HandshakeStateId.yruqt:
+                case HandshakeStateId.qfxoc:
                     {
                         CompleteHandshakeTask(null);
                     }
@@ -473,7 +473,7 @@ namespace pririvia
             try
             {
                 if (session.onvyv == bfdop.hqhcf
-                && (_handshakeStateAfterStart == kpxxc.fdkwt || _handshakeStateAfterStart == kpxxc.vlthb))
+                && (_handshakeStateAfterStart == HandshakeStateId.fdkwt || _handshakeStateAfterStart == HandshakeStateId.vlthb))
                 {
                     if (_lastAlertReceived == null && !zupzv.myabb(alert))
                     {

@@ -26,7 +26,7 @@ namespace pririvia {
                 int minimumSize = session.Parameters.laisz();
                 int keySize = dh.KeySize;
                 session.lysdr(Rebex.LogLevel.Debug, "Using {0}-bit Diffie-Hellman prime (minimum allowed size is {1} bits).", new object[]{keySize, minimumSize});
-                clientValue = ahynv.jevlu(dh.tewpl());
+                clientValue = ByteUtil.jevlu(dh.tewpl());
                 inzvm request = new inzvm(clientValue);
                 session.wfzbj(request, true);
                 byte[] reply = session.xgztk(epwuc.jkkrf);
@@ -36,7 +36,7 @@ namespace pririvia {
                 replyData = reader.jdzny();
                 hostKeyData = reader.qzicf();
                 serverValue = reader.qaord();
-                byte[] sharedSecret = ahynv.jevlu(dh.dilvg(serverValue));
+                byte[] sharedSecret = ByteUtil.jevlu(dh.dilvg(serverValue));
                 // The hasher keeps the shared secret for later key derivation and outlives the
                 // using block, which disposes only dh.
                 hasher = new HashingSecretHasher(hashAlgorithm, sharedSecret);

@@ -228,43 +228,43 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// The generator is matched first via ahynv.hjjqi, then P is matched against ten fixed
+		/// The generator is matched first via ByteUtil.hjjqi, then P is matched against ten fixed
 		/// primes. Any match returns true, so the order of the checks does not change the result.
 		/// </summary>
 		public static bool IsApprovedGroup(byte[] P, byte[] G)
 		{
 			// G must be 2
-			if (!ahynv.hjjqi(G, hpchp.zpfif))
+			if (!ByteUtil.hjjqi(G, hpchp.zpfif))
 				return false;
 
-			if (ahynv.hjjqi(P, hpchp.pcmyk))
+			if (ByteUtil.hjjqi(P, hpchp.pcmyk))
 				return true;
 
-			if (ahynv.hjjqi(P, hpchp.ansmk))
+			if (ByteUtil.hjjqi(P, hpchp.ansmk))
 				return true;
 
-			if (ahynv.hjjqi(P, hpchp.pijkg))
+			if (ByteUtil.hjjqi(P, hpchp.pijkg))
 				return true;
 
-			if (ahynv.hjjqi(P, hpchp.flkzv))
+			if (ByteUtil.hjjqi(P, hpchp.flkzv))
 				return true;
 
-			if (ahynv.hjjqi(P, hpchp.slyvs))
+			if (ByteUtil.hjjqi(P, hpchp.slyvs))
 				return true;
 
-			if (ahynv.hjjqi(P, hpchp.flvzy))
+			if (ByteUtil.hjjqi(P, hpchp.flvzy))
 				return true;
 
-			if (ahynv.hjjqi(P, hpchp.jilhr))
+			if (ByteUtil.hjjqi(P, hpchp.jilhr))
 				return true;
 
-			if (ahynv.hjjqi(P, hpchp.xvigq))
+			if (ByteUtil.hjjqi(P, hpchp.xvigq))
 				return true;
 
-			if (ahynv.hjjqi(P, hpchp.andqm))
+			if (ByteUtil.hjjqi(P, hpchp.andqm))
 				return true;
 
-			if (ahynv.hjjqi(P, hpchp.cdszw))
+			if (ByteUtil.hjjqi(P, hpchp.cdszw))
 				return true;
 
 			return false;
@@ -343,10 +343,10 @@ namespace pririvia
 
 				generated.Y = null;
 
-				// The result is rejected when P's length from ahynv.pbzgo, times eight, differs
+				// The result is rejected when P's length from ByteUtil.pbzgo, times eight, differs
 				// from the request. For example, asking for 3072 and getting 256 bytes gives 2048,
 				// which throws.
-				if (modulusLength != ahynv.pbzgo(generated.P) * 8)
+				if (modulusLength != ByteUtil.pbzgo(generated.P) * 8)
 				{
 					throw new CryptographicException("Diffie-Hellman CSP is unable to generate a " + modulusLength + "-bit modulus.");
 				}
@@ -372,10 +372,10 @@ namespace pririvia
 			if (parameters.G == null)
 				throw new CryptographicException("Missing generator.");
 
-			// The bit length is the byte count of P after ahynv.glgah times eight, so a 256-byte P
+			// The bit length is the byte count of P after ByteUtil.glgah times eight, so a 256-byte P
 			// gives 2048.
-			byte[] G = ahynv.glgah(parameters.G);
-			byte[] P = ahynv.glgah(parameters.P);
+			byte[] G = ByteUtil.glgah(parameters.G);
+			byte[] P = ByteUtil.glgah(parameters.P);
 
 			int modulusLength = P.Length * 8;
 
@@ -464,7 +464,7 @@ namespace pririvia
 				// Both null (unknown) and true go on to the import attempt.
 				if (usable != false)
 				{
-					int generatorLength = ahynv.pbzgo(parameters.G);
+					int generatorLength = ByteUtil.pbzgo(parameters.G);
 					bool skip = false;
 
 					// Any of these conditions sends the call to the managed path. For example,

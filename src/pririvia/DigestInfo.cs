@@ -1,6 +1,6 @@
 /*
  * Pairs a digest algorithm identifier with digest bytes as a two-element ASN.1 sequence. It is
- * either built directly from an OID and bytes or filled while parsing through the lsmxn callbacks,
+ * either built directly from an OID and bytes or filled while parsing through the IAsnNode callbacks,
  * then checked for both parts and written back in the same order.
  */
 using Rebex.Security.Cryptography;
@@ -8,7 +8,7 @@ using Rebex.Security.Cryptography.Pkcs;
 
 namespace pririvia
 {
-	internal class DigestInfo : lsmxn
+	internal class DigestInfo : IAsnNode
 	{
 		public ObjectIdentifier DigestAlgorithmOid
 		{
@@ -36,16 +36,16 @@ namespace pririvia
 			digest = new hpkkf(digestValue, false);
 		}
 
-		void lsmxn.kqhzt(obnwk tag, bool constructed, int index)
+		void IAsnNode.kqhzt(AsnType tag, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, tag, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, tag, constructed);
 		}
 
 		/// <summary>
 		/// Children 0 and 1 each get a fresh holder, replacing any earlier one, and extra children
 		/// get null.
 		/// </summary>
-		lsmxn lsmxn.dmwqb(obnwk tag, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType tag, bool constructed, int index)
 		{
 			switch (index)
 			{
@@ -60,7 +60,7 @@ namespace pririvia
 			}
 		}
 
-		void lsmxn.vlksc(byte[] data, int offset, int count)
+		void IAsnNode.vlksc(byte[] data, int offset, int count)
 		{
 		}
 
@@ -68,7 +68,7 @@ namespace pririvia
 		/// Both parts must have been handed out as children, or parsing fails with a message naming
 		/// the missing one.
 		/// </summary>
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 			if (digestAlgorithm == null)
 			{
@@ -80,9 +80,9 @@ namespace pririvia
 			}
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
-			writer.paggj(new lsmxn[2] { digestAlgorithm, digest });
+			writer.paggj(new IAsnNode[2] { digestAlgorithm, digest });
 		}
 
 		private AlgorithmIdentifier digestAlgorithm;

@@ -3,7 +3,7 @@
  * and formats a binary distinguished name as text, with relative names in reverse order joined by
  * ", " and multi-valued parts joined by " + ". A CRL distribution point keeps its name in a
  * DistributionPointNameValue, which holds either a full name of URLs and directory names or a
- * relative name. Both classes take part in the lsmxn reading interface: kqhzt or dmwqb picks a
+ * relative name. Both classes take part in the IAsnNode reading interface: kqhzt or dmwqb picks a
  * target by value, and the later calls go to that target. ValidationResult gathers the outcome of
  * a validation: validity can only be cleared and status bits can only be added. Its host-name
  * check adds a failure unless the options say to ignore it.
@@ -246,25 +246,25 @@ namespace Rebex.Security.Certificates {
 	/// <summary>
 	/// Collection of CRL distribution points.
 	/// </summary>
-	public class CrlDistributionPointCollection : CryptographicCollection<CrlDistributionPoint>, lsmxn {
+	public class CrlDistributionPointCollection : CryptographicCollection<CrlDistributionPoint>, IAsnNode {
 		/// <summary>
 		/// Creates new empty CRL distribution point collection.
 		/// </summary>
 		public CrlDistributionPointCollection() 
-			: base(obnwk.axsqx) {
+			: base(AsnType.axsqx) {
 		}
 
 		/// <summary>
 		/// Each call ignores its arguments, appends a new empty CrlDistributionPoint to wsbum and
 		/// returns it, so every item that is read becomes one more point.
 		/// </summary>
-		lsmxn lsmxn.dmwqb(obnwk p0, bool p1, int p2) {
+		IAsnNode IAsnNode.dmwqb(AsnType p0, bool p1, int p2) {
 			CrlDistributionPoint item = new CrlDistributionPoint();
 			wsbum.Add(item);
 			return item;
 		}
 
-		void lsmxn.iekrt() {
+		void IAsnNode.iekrt() {
 		}
 
 	}
@@ -272,7 +272,7 @@ namespace Rebex.Security.Certificates {
 	/// <summary>
 	/// Represents Distribution Point, which is root structure of Certificate Revocation List Distribution Point extension.
 	/// </summary>
-	public class CrlDistributionPoint : lsmxn {
+	public class CrlDistributionPoint : IAsnNode {
 		/// <summary>
 		/// Set by the public constructors or while reading. It stays null for a point made with the
 		/// internal constructor until reading sets it, and until then Url, DirectoryName and
@@ -280,9 +280,9 @@ namespace Rebex.Security.Certificates {
 		/// </summary>
 		private DistributionPointNameValue distributionPointName;
 
-		private rhvol reasons;
+		private RawAsnNode reasons;
 
-		private rhvol crlIssuer;
+		private RawAsnNode crlIssuer;
 
 		/// <summary>
 		/// Gets the first URL of the distribution point name.
@@ -350,41 +350,41 @@ namespace Rebex.Security.Certificates {
 			return null;
 		}
 
-		void lsmxn.kqhzt(obnwk p0, bool p1, int p2) {
-			AsnSerializer.drxsh(obnwk.axsqx, p0, p1);
+		void IAsnNode.kqhzt(AsnType p0, bool p1, int p2) {
+			AsnSerializer.drxsh(AsnType.axsqx, p0, p1);
 		}
 
 		/// <summary>
 		/// Each of the three accepted values replaces one field with a new object and returns it
 		/// wrapped with index 0, 1 or 2; any other value returns null.
 		/// </summary>
-		lsmxn lsmxn.dmwqb(obnwk p0, bool p1, int p2) {
+		IAsnNode IAsnNode.dmwqb(AsnType p0, bool p1, int p2) {
 			switch (p2) {
 			case 65536:
 				distributionPointName = new DistributionPointNameValue();
 				return new iuqaq(distributionPointName, 0);
 			case 65537:
-				reasons = new rhvol();
+				reasons = new RawAsnNode();
 				return new iuqaq(reasons, 1);
 			case 65538:
-				crlIssuer = new rhvol();
+				crlIssuer = new RawAsnNode();
 				return new iuqaq(crlIssuer, 2);
 			default:
 				return null;
 			}
 		}
 
-		void lsmxn.vlksc(byte[] p0, int p1, int p2) {
+		void IAsnNode.vlksc(byte[] p0, int p1, int p2) {
 		}
 
-		void lsmxn.iekrt() {
+		void IAsnNode.iekrt() {
 		}
 
 		/// <summary>
 		/// Only the name is passed on, at index 0; reasons and crlIssuer are not included.
 		/// </summary>
-		void lsmxn.ryllp(kuwyz p0) {
-			p0.paggj(new lsmxn[1]
+		void IAsnNode.ryllp(DerWriter p0) {
+			p0.paggj(new IAsnNode[1]
 			{
 				new iuqaq(distributionPointName, 0)
 			});
@@ -395,12 +395,12 @@ namespace pririvia {
 	/// <summary>
 	/// Holds either a full name or a relative name; setting or adding a URL clears relativeName.
 	/// </summary>
-	internal class DistributionPointNameValue : lsmxn {
+	internal class DistributionPointNameValue : IAsnNode {
 		private ufzkq fullName;
 
-		private rhvol relativeName;
+		private RawAsnNode relativeName;
 
-		private lsmxn current;
+		private IAsnNode current;
 
 		/// <summary>
 		/// Reading returns the first URL of the full name, or null. Setting replaces the full name
@@ -457,16 +457,16 @@ namespace pririvia {
 		/// relativeName, and any other value throws. The chosen part becomes current and receives
 		/// the call with its first argument replaced; the other part is left as it was.
 		/// </summary>
-		void lsmxn.kqhzt(obnwk p0, bool p1, int p2) {
-			AsnSerializer.drxsh(obnwk.tohts, p0, p1);
+		void IAsnNode.kqhzt(AsnType p0, bool p1, int p2) {
+			AsnSerializer.drxsh(AsnType.tohts, p0, p1);
 			switch (p2) {
 			case 65536:
 				current = fullName = new ufzkq();
-				p0 = obnwk.axsqx;
+				p0 = AsnType.axsqx;
 				break;
 			case 65537:
-				current = relativeName = new rhvol();
-				p0 = obnwk.nsnhv;
+				current = relativeName = new RawAsnNode();
+				p0 = AsnType.nsnhv;
 				break;
 			default:
 				throw new Exception();
@@ -478,15 +478,15 @@ namespace pririvia {
 		/// These calls are forwarded to current, so kqhzt must come first. Before kqhzt runs,
 		/// current is null and these calls throw NullReferenceException.
 		/// </summary>
-		lsmxn lsmxn.dmwqb(obnwk p0, bool p1, int p2) {
+		IAsnNode IAsnNode.dmwqb(AsnType p0, bool p1, int p2) {
 			return current.dmwqb(p0, p1, p2);
 		}
 
-		void lsmxn.vlksc(byte[] p0, int p1, int p2) {
+		void IAsnNode.vlksc(byte[] p0, int p1, int p2) {
 			current.vlksc(p0, p1, p2);
 		}
 
-		void lsmxn.iekrt() {
+		void IAsnNode.iekrt() {
 			current.iekrt();
 		}
 
@@ -494,7 +494,7 @@ namespace pririvia {
 		/// fullName takes precedence; relativeName, which may be null, is passed at index 1 only
 		/// when there is no fullName.
 		/// </summary>
-		void lsmxn.ryllp(kuwyz p0) {
+		void IAsnNode.ryllp(DerWriter p0) {
 			if (fullName != null) {
 				p0.kxtzr(0, fullName);
 			}

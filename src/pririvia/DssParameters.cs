@@ -8,7 +8,7 @@ using Rebex.Security.Cryptography;
 
 namespace pririvia
 {
-	internal class DssParameters : lsmxn
+	internal class DssParameters : IAsnNode
 	{
 		internal DssParameters()
 		{
@@ -31,12 +31,12 @@ namespace pririvia
 			};
 		}
 
-		void lsmxn.kqhzt(obnwk tag, bool constructed, int index)
+		void IAsnNode.kqhzt(AsnType tag, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, tag, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, tag, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk tag, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType tag, bool constructed, int index)
 		{
 			switch (index)
 			{
@@ -54,11 +54,11 @@ namespace pririvia
 			}
 		}
 
-		void lsmxn.vlksc(byte[] data, int offset, int count)
+		void IAsnNode.vlksc(byte[] data, int offset, int count)
 		{
 		}
 
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 			if (!generatorRead)
 			{
@@ -66,9 +66,9 @@ namespace pririvia
 			}
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
-			writer.paggj(new lsmxn[3] { prime, subprime, generator });
+			writer.paggj(new IAsnNode[3] { prime, subprime, generator });
 		}
 
 		internal static DSAParameters Decode(byte[] data)

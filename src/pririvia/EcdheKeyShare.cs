@@ -16,9 +16,9 @@ namespace pririvia
 		private readonly X25519PrivateKeyParameters x25519;
 		private readonly int size;
 
-		public EcdheKeyShare(bjitn curve)
+		public EcdheKeyShare(NamedCurve curve)
 		{
-			if (curve == bjitn.X25519)
+			if (curve == NamedCurve.X25519)
 			{
 				this.x25519 = new X25519PrivateKeyParameters(new SecureRandom());
 				return;
@@ -31,10 +31,10 @@ namespace pririvia
 			this.key = ECDiffieHellman.Create(ECCurve.CreateFromValue(oid));
 		}
 
-		public static bool IsSupported(bjitn curve)
+		public static bool IsSupported(NamedCurve curve)
 		{
-			return curve == bjitn.X25519 || curve == bjitn.Secp256r1 || curve == bjitn.Secp384r1 || curve == bjitn.Secp521r1
-				|| curve == bjitn.BrainpoolP256r1 || curve == bjitn.BrainpoolP384r1 || curve == bjitn.BrainpoolP512r1;
+			return curve == NamedCurve.X25519 || curve == NamedCurve.Secp256r1 || curve == NamedCurve.Secp384r1 || curve == NamedCurve.Secp521r1
+				|| curve == NamedCurve.BrainpoolP256r1 || curve == NamedCurve.BrainpoolP384r1 || curve == NamedCurve.BrainpoolP512r1;
 		}
 
 		public byte[] PublicKey
@@ -44,7 +44,7 @@ namespace pririvia
 				if (this.x25519 != null)
 					return this.x25519.GeneratePublicKey().GetEncoded();
 				ECParameters p = this.key.ExportParameters(false);
-				return ahynv.dhset(new byte[] { 4 }, ahynv.dhset(p.Q.X, p.Q.Y));
+				return ByteUtil.dhset(new byte[] { 4 }, ByteUtil.dhset(p.Q.X, p.Q.Y));
 			}
 		}
 

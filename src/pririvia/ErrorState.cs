@@ -5,11 +5,11 @@ namespace pririvia
 	/// </summary>
 	internal class ErrorState : gqvsh
 	{
-		public ErrorState(atlwj owner, rwcgu channel, gqvsh previousState, kpxxc id) : base(owner, channel, previousState, id)
+		public ErrorState(atlwj owner, rwcgu channel, gqvsh previousState, HandshakeStateId id) : base(owner, channel, previousState, id)
 		{
 		}
 
-		public override flzud<rmjbh> VisitEmpty(tflqt message)
+		public override flzud<HandshakeTransition> VisitEmpty(tflqt message)
 		{
 			return this.Unexpected(message);
 		}

@@ -6,7 +6,7 @@ namespace pririvia
 	/// <summary>
 	/// A handshake message that ends with a block of extensions, which it exposes as its own.
 	/// </summary>
-	internal abstract class ExtensionsHandshakeMessage : hzdzu, rkqxa
+	internal abstract class ExtensionsHandshakeMessage : Tls13HandshakeMessage, rkqxa
 	{
 		private readonly rkqxa extensions;
 

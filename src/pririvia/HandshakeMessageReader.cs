@@ -9,7 +9,7 @@ namespace pririvia
 	/// left after them, throws Tls13SyntaxException; an extension that appears twice in a block
 	/// throws Tls13SemanticException.
 	/// </summary>
-	internal abstract class HandshakeMessageReader<T0> : repnk where T0 : hzdzu
+	internal abstract class HandshakeMessageReader<T0> : repnk where T0 : Tls13HandshakeMessage
 	{
 		public const string InvalidMessageFormat = "Invalid {0} message.";
 
@@ -38,17 +38,17 @@ namespace pririvia
 		/// </summary>
 		protected abstract T0 Read(BigEndianDataReader reader, tzply<byte> encoded);
 
-		public tujim<hzdzu> pnvjz(tzply<byte> data)
+		public tujim<Tls13HandshakeMessage> pnvjz(tzply<byte> data)
 		{
 			snefs<vsylb> header = ReadHeader(data);
 			if (header.wihny)
 			{
-				return new tujim<hzdzu>(header, data);
+				return new tujim<Tls13HandshakeMessage>(header, data);
 			}
 			return this.yqgco(data.jlatj(vsylb.HeaderLength), header.bxzeb());
 		}
 
-		public tujim<hzdzu> yqgco(tzply<byte> data, vsylb header)
+		public tujim<Tls13HandshakeMessage> yqgco(tzply<byte> data, vsylb header)
 		{
 			if (header.ooixu != this.MessageType)
 			{
@@ -56,7 +56,7 @@ namespace pririvia
 			}
 			if (data.igxxi < header.Length)
 			{
-				return new tujim<hzdzu>(header, data);
+				return new tujim<Tls13HandshakeMessage>(header, data);
 			}
 			byte[] encoded = new byte[vsylb.HeaderLength + header.Length];
 			encoded[0] = (byte)header.ooixu;
@@ -81,7 +81,7 @@ namespace pririvia
 					throw new Tls13SyntaxException(StringUtil.qkhgj(InvalidMessageFormat, this.MessageType));
 				}
 			}
-			return new tujim<hzdzu>((hzdzu)message, data.jlatj(header.Length));
+			return new tujim<Tls13HandshakeMessage>((Tls13HandshakeMessage)message, data.jlatj(header.Length));
 		}
 
 		/// <summary>

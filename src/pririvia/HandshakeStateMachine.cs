@@ -4,15 +4,15 @@ namespace pririvia
 {
 	internal abstract class HandshakeStateMachine
 	{
-		internal abstract mwpst<hekuv, uevbo> ReceivedHandshake(uevbo currentState, yjfte handshake, Rebex.Net.TlsConnectionEnd localRole);
+		internal abstract mwpst<hekuv, Tls12HandshakeState> ReceivedHandshake(Tls12HandshakeState currentState, yjfte handshake, Rebex.Net.TlsConnectionEnd localRole);
 
-		internal abstract mwpst<hekuv, uevbo> SentHandshake(uevbo currentState, yjfte handshake, Rebex.Net.TlsConnectionEnd localRole);
+		internal abstract mwpst<hekuv, Tls12HandshakeState> SentHandshake(Tls12HandshakeState currentState, yjfte handshake, Rebex.Net.TlsConnectionEnd localRole);
 
-		internal abstract mwpst<hekuv, uevbo> SentChangeCipherSpec(uevbo currentState, Rebex.Net.TlsConnectionEnd localRole);
+		internal abstract mwpst<hekuv, Tls12HandshakeState> SentChangeCipherSpec(Tls12HandshakeState currentState, Rebex.Net.TlsConnectionEnd localRole);
 
-		internal abstract mwpst<hekuv, uevbo> ReceivedChangeCipherSpec(uevbo currentState, Rebex.Net.TlsConnectionEnd localRole);
+		internal abstract mwpst<hekuv, Tls12HandshakeState> ReceivedChangeCipherSpec(Tls12HandshakeState currentState, Rebex.Net.TlsConnectionEnd localRole);
 
-		internal abstract mwpst<hekuv, uevbo> GetInitialState(uevbo currentState, Rebex.Net.TlsConnectionEnd localRole);
+		internal abstract mwpst<hekuv, Tls12HandshakeState> GetInitialState(Tls12HandshakeState currentState, Rebex.Net.TlsConnectionEnd localRole);
 
 		public static HandshakeStateMachine Current
 		{
@@ -20,13 +20,13 @@ namespace pririvia
 			set { current = value; }
 		}
 
-		public static void Initialize(ref uevbo currentState, Rebex.Net.TlsConnectionEnd localRole)
+		public static void Initialize(ref Tls12HandshakeState currentState, Rebex.Net.TlsConnectionEnd localRole)
 		{
-			mwpst<hekuv, uevbo> result = Current.GetInitialState(currentState, localRole);
+			mwpst<hekuv, Tls12HandshakeState> result = Current.GetInitialState(currentState, localRole);
 			currentState = result.ozfrm;
 		}
 
-		internal static void ProcessReceived(ref uevbo currentState, sqkza message, Rebex.Net.TlsConnectionEnd localRole)
+		internal static void ProcessReceived(ref Tls12HandshakeState currentState, sqkza message, Rebex.Net.TlsConnectionEnd localRole)
 		{
 			bool isInbound = message.MessageType == ysoir.yilyy;
 			var result = isInbound ? Current.ReceivedHandshake(currentState, (yjfte)message, localRole) : Current.ReceivedChangeCipherSpec(currentState, localRole);
@@ -37,7 +37,7 @@ namespace pririvia
 			currentState = result.ozfrm;
 		}
 
-		internal static void ProcessSent(ref uevbo currentState, sqkza message, Rebex.Net.TlsConnectionEnd localRole)
+		internal static void ProcessSent(ref Tls12HandshakeState currentState, sqkza message, Rebex.Net.TlsConnectionEnd localRole)
 		{
 			bool isInbound = message.MessageType == ysoir.yilyy;
 			var result = isInbound ? Current.SentHandshake(currentState, (yjfte)message, localRole) : Current.SentChangeCipherSpec(currentState, localRole);
@@ -67,76 +67,76 @@ namespace pririvia
 
 		private class DefaultStateMachine : HandshakeStateMachine
 		{
-			internal override mwpst<hekuv, uevbo> ReceivedHandshake(uevbo currentState, yjfte handshake, Rebex.Net.TlsConnectionEnd localRole)
+			internal override mwpst<hekuv, Tls12HandshakeState> ReceivedHandshake(Tls12HandshakeState currentState, yjfte handshake, Rebex.Net.TlsConnectionEnd localRole)
 			{
-				if (currentState == uevbo.aujom || currentState == uevbo.ywggf)
+				if (currentState == Tls12HandshakeState.aujom || currentState == Tls12HandshakeState.ywggf)
 					return UnexpectedMessage();
 				if (IsClient(localRole) == false)
 					return ServerReceived(currentState, handshake);
 				return ClientReceived(currentState, handshake);
 			}
 
-			internal override mwpst<hekuv, uevbo> SentHandshake(uevbo currentState, yjfte handshake, Rebex.Net.TlsConnectionEnd localRole)
+			internal override mwpst<hekuv, Tls12HandshakeState> SentHandshake(Tls12HandshakeState currentState, yjfte handshake, Rebex.Net.TlsConnectionEnd localRole)
 			{
-				if (currentState == uevbo.aujom || currentState == uevbo.ywggf)
+				if (currentState == Tls12HandshakeState.aujom || currentState == Tls12HandshakeState.ywggf)
 					return UnexpectedMessage();
 				if (IsClient(localRole) == false)
 					return ServerSent(currentState, handshake);
 				return ClientSent(currentState, handshake);
 			}
 
-			internal override mwpst<hekuv, uevbo> SentChangeCipherSpec(uevbo currentState, Rebex.Net.TlsConnectionEnd localRole)
+			internal override mwpst<hekuv, Tls12HandshakeState> SentChangeCipherSpec(Tls12HandshakeState currentState, Rebex.Net.TlsConnectionEnd localRole)
 			{
-				if (currentState == uevbo.aujom || currentState == uevbo.ywggf)
+				if (currentState == Tls12HandshakeState.aujom || currentState == Tls12HandshakeState.ywggf)
 					return UnexpectedMessage();
 				if (IsClient(localRole) == false)
 					return ServerSentChangeCipherSpec(currentState);
 				return ClientSentChangeCipherSpec(currentState);
 			}
 
-			internal override mwpst<hekuv, uevbo> ReceivedChangeCipherSpec(uevbo currentState, Rebex.Net.TlsConnectionEnd localRole)
+			internal override mwpst<hekuv, Tls12HandshakeState> ReceivedChangeCipherSpec(Tls12HandshakeState currentState, Rebex.Net.TlsConnectionEnd localRole)
 			{
-				if (currentState == uevbo.aujom || currentState == uevbo.ywggf)
+				if (currentState == Tls12HandshakeState.aujom || currentState == Tls12HandshakeState.ywggf)
 					return UnexpectedMessage();
 				if (IsClient(localRole) == false)
 					return ServerReceivedChangeCipherSpec(currentState);
 				return ClientReceivedChangeCipherSpec(currentState);
 			}
 
-			internal override mwpst<hekuv, uevbo> GetInitialState(uevbo currentState, Rebex.Net.TlsConnectionEnd localRole)
+			internal override mwpst<hekuv, Tls12HandshakeState> GetInitialState(Tls12HandshakeState currentState, Rebex.Net.TlsConnectionEnd localRole)
 			{
-				return IsClient(localRole) == false ? uevbo.uhteb : uevbo.bdzfp;
+				return IsClient(localRole) == false ? Tls12HandshakeState.uhteb : Tls12HandshakeState.bdzfp;
 			}
 
-			private mwpst<hekuv, uevbo> ServerReceived(uevbo currentState, yjfte handshake)
+			private mwpst<hekuv, Tls12HandshakeState> ServerReceived(Tls12HandshakeState currentState, yjfte handshake)
 			{
 				switch (handshake.qxqpo)
 				{
 					case Rebex.Net.HandshakeType.ClientHello:
-						if (currentState == uevbo.otsey || currentState == uevbo.cnvsx || currentState == uevbo.tptmp)
-							return uevbo.tnilb;
+						if (currentState == Tls12HandshakeState.otsey || currentState == Tls12HandshakeState.cnvsx || currentState == Tls12HandshakeState.tptmp)
+							return Tls12HandshakeState.tnilb;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.Certificate:
-						if (currentState == uevbo.kugzf)
-							return uevbo.bhzqj;
+						if (currentState == Tls12HandshakeState.kugzf)
+							return Tls12HandshakeState.bhzqj;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.CertificateVerify:
-						if (currentState == uevbo.opwmi)
-							return uevbo.ubugk;
+						if (currentState == Tls12HandshakeState.opwmi)
+							return Tls12HandshakeState.ubugk;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.ClientKeyExchange:
-						if (currentState == uevbo.bhzqj || currentState == uevbo.kugzf)
-							return uevbo.opwmi;
+						if (currentState == Tls12HandshakeState.bhzqj || currentState == Tls12HandshakeState.kugzf)
+							return Tls12HandshakeState.opwmi;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.Finished:
-						if (currentState == uevbo.jtumi)
-							return uevbo.nzwbx;
-						else if (currentState == uevbo.lnagk)
-							return uevbo.tptmp;
+						if (currentState == Tls12HandshakeState.jtumi)
+							return Tls12HandshakeState.nzwbx;
+						else if (currentState == Tls12HandshakeState.lnagk)
+							return Tls12HandshakeState.tptmp;
 						else
 							return UnexpectedMessage();
 					default:
@@ -149,46 +149,46 @@ namespace pririvia
 				return localRole == Rebex.Net.TlsConnectionEnd.Client;
 			}
 
-			private mwpst<hekuv, uevbo> ServerSent(uevbo currentState, yjfte handshake)
+			private mwpst<hekuv, Tls12HandshakeState> ServerSent(Tls12HandshakeState currentState, yjfte handshake)
 			{
 				switch (handshake.qxqpo)
 				{
 					case Rebex.Net.HandshakeType.HelloRequest:
 						// hello request can start renegotiation when session is open
-						if (currentState == uevbo.tptmp)
-							return uevbo.cnvsx;
+						if (currentState == Tls12HandshakeState.tptmp)
+							return Tls12HandshakeState.cnvsx;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.ServerHello:
-						if (currentState == uevbo.tnilb)
-							return uevbo.cwekd;
+						if (currentState == Tls12HandshakeState.tnilb)
+							return Tls12HandshakeState.cwekd;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.Certificate:
-						if (currentState == uevbo.cwekd)
-							return uevbo.vwcvm;
+						if (currentState == Tls12HandshakeState.cwekd)
+							return Tls12HandshakeState.vwcvm;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.ServerKeyExchange:
-						if (currentState == uevbo.cwekd || currentState == uevbo.vwcvm)
-							return uevbo.zhzpy;
+						if (currentState == Tls12HandshakeState.cwekd || currentState == Tls12HandshakeState.vwcvm)
+							return Tls12HandshakeState.zhzpy;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.CertificateRequest:
-						if (currentState == uevbo.cwekd || currentState == uevbo.vwcvm || currentState == uevbo.zhzpy)
-							return uevbo.pjpoh;
+						if (currentState == Tls12HandshakeState.cwekd || currentState == Tls12HandshakeState.vwcvm || currentState == Tls12HandshakeState.zhzpy)
+							return Tls12HandshakeState.pjpoh;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.ServerHelloDone:
-						if (currentState == uevbo.cwekd || currentState == uevbo.vwcvm || currentState == uevbo.zhzpy || currentState == uevbo.pjpoh)
-							return uevbo.kugzf;
+						if (currentState == Tls12HandshakeState.cwekd || currentState == Tls12HandshakeState.vwcvm || currentState == Tls12HandshakeState.zhzpy || currentState == Tls12HandshakeState.pjpoh)
+							return Tls12HandshakeState.kugzf;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.Finished:
-						if (currentState == uevbo.sgcbe)
-							return uevbo.tptmp;
-						else if (currentState == uevbo.qvdcl)
-							return uevbo.sqewu;
+						if (currentState == Tls12HandshakeState.sgcbe)
+							return Tls12HandshakeState.tptmp;
+						else if (currentState == Tls12HandshakeState.qvdcl)
+							return Tls12HandshakeState.sqewu;
 						else
 							return UnexpectedMessage();
 					default:
@@ -196,78 +196,78 @@ namespace pririvia
 				}
 			}
 
-			private mwpst<hekuv, uevbo> ServerSentChangeCipherSpec(uevbo currentState)
+			private mwpst<hekuv, Tls12HandshakeState> ServerSentChangeCipherSpec(Tls12HandshakeState currentState)
 			{
-				if (currentState == uevbo.nzwbx)
-					return uevbo.sgcbe;
-				else if (currentState == uevbo.cwekd)
-					return uevbo.qvdcl;
+				if (currentState == Tls12HandshakeState.nzwbx)
+					return Tls12HandshakeState.sgcbe;
+				else if (currentState == Tls12HandshakeState.cwekd)
+					return Tls12HandshakeState.qvdcl;
 				else
 					return UnexpectedMessage();
 			}
 
-			private mwpst<hekuv, uevbo> ServerReceivedChangeCipherSpec(uevbo currentState)
+			private mwpst<hekuv, Tls12HandshakeState> ServerReceivedChangeCipherSpec(Tls12HandshakeState currentState)
 			{
-				if (currentState == uevbo.sqewu)
-					return uevbo.lnagk;
-				else if (currentState == uevbo.opwmi || currentState == uevbo.ubugk)
-					return uevbo.jtumi;
+				if (currentState == Tls12HandshakeState.sqewu)
+					return Tls12HandshakeState.lnagk;
+				else if (currentState == Tls12HandshakeState.opwmi || currentState == Tls12HandshakeState.ubugk)
+					return Tls12HandshakeState.jtumi;
 				else
 					return UnexpectedMessage();
 			}
 
-			private mwpst<hekuv, uevbo> ClientReceived(uevbo currentState, yjfte handshake)
+			private mwpst<hekuv, Tls12HandshakeState> ClientReceived(Tls12HandshakeState currentState, yjfte handshake)
 			{
-				if (currentState == uevbo.aujom)
+				if (currentState == Tls12HandshakeState.aujom)
 					UnexpectedMessage();
 
 				switch (handshake.qxqpo)
 				{
 					case Rebex.Net.HandshakeType.HelloRequest:
-						if (currentState == uevbo.yhlib)
-							return uevbo.afvud;
+						if (currentState == Tls12HandshakeState.yhlib)
+							return Tls12HandshakeState.afvud;
 						else
 							return currentState;
 					case Rebex.Net.HandshakeType.ServerHello:
-						if (currentState == uevbo.xewyt)
+						if (currentState == Tls12HandshakeState.xewyt)
 						{
 							mzqld hello = (mzqld)handshake;
 							if (hello.urggb != null && (bool)hello.urggb)
-								return uevbo.qulwt;
+								return Tls12HandshakeState.qulwt;
 							else
-								return uevbo.gzaws;
+								return Tls12HandshakeState.gzaws;
 						}
 						else return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.Certificate:
-						if (currentState == uevbo.gzaws)
-							return uevbo.zarkv;
+						if (currentState == Tls12HandshakeState.gzaws)
+							return Tls12HandshakeState.zarkv;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.ServerKeyExchange:
-						if (currentState == uevbo.gzaws || currentState == uevbo.zarkv || currentState == uevbo.phrvi)
-							return uevbo.xbmlf;
+						if (currentState == Tls12HandshakeState.gzaws || currentState == Tls12HandshakeState.zarkv || currentState == Tls12HandshakeState.phrvi)
+							return Tls12HandshakeState.xbmlf;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.CertificateRequest:
-						if (currentState == uevbo.xbmlf || currentState == uevbo.gzaws || currentState == uevbo.zarkv || currentState == uevbo.phrvi)
-							return uevbo.pvefe;
+						if (currentState == Tls12HandshakeState.xbmlf || currentState == Tls12HandshakeState.gzaws || currentState == Tls12HandshakeState.zarkv || currentState == Tls12HandshakeState.phrvi)
+							return Tls12HandshakeState.pvefe;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.ServerHelloDone:
-						if (currentState == uevbo.xbmlf || currentState == uevbo.zarkv || currentState == uevbo.pvefe || currentState == uevbo.phrvi || currentState == uevbo.gzaws)
-							return uevbo.opico;
+						if (currentState == Tls12HandshakeState.xbmlf || currentState == Tls12HandshakeState.zarkv || currentState == Tls12HandshakeState.pvefe || currentState == Tls12HandshakeState.phrvi || currentState == Tls12HandshakeState.gzaws)
+							return Tls12HandshakeState.opico;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.Finished:
-						if (currentState == uevbo.xowdo)
-							return uevbo.yhlib;
-						else if (currentState == uevbo.huvhu)
-							return uevbo.kfjvi;
+						if (currentState == Tls12HandshakeState.xowdo)
+							return Tls12HandshakeState.yhlib;
+						else if (currentState == Tls12HandshakeState.huvhu)
+							return Tls12HandshakeState.kfjvi;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.CertificateStatus:
-						if (currentState == uevbo.zarkv)
-							return uevbo.phrvi;
+						if (currentState == Tls12HandshakeState.zarkv)
+							return Tls12HandshakeState.phrvi;
 						else
 							return UnexpectedMessage();
 					default:
@@ -275,35 +275,35 @@ namespace pririvia
 				}
 			}
 
-			private mwpst<hekuv, uevbo> ClientSent(uevbo currentState, yjfte handshake)
+			private mwpst<hekuv, Tls12HandshakeState> ClientSent(Tls12HandshakeState currentState, yjfte handshake)
 			{
 				switch (handshake.qxqpo)
 				{
 					case Rebex.Net.HandshakeType.ClientHello:
-						if (currentState == uevbo.afvud || currentState == uevbo.yhlib)
-							return uevbo.xewyt;
+						if (currentState == Tls12HandshakeState.afvud || currentState == Tls12HandshakeState.yhlib)
+							return Tls12HandshakeState.xewyt;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.Certificate:
-						if (currentState == uevbo.opico)
-							return uevbo.ztquw;
+						if (currentState == Tls12HandshakeState.opico)
+							return Tls12HandshakeState.ztquw;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.CertificateVerify:
-						if (currentState == uevbo.rylhm)
-							return uevbo.fybwd;
+						if (currentState == Tls12HandshakeState.rylhm)
+							return Tls12HandshakeState.fybwd;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.ClientKeyExchange:
-						if (currentState == uevbo.opico || currentState == uevbo.ztquw)
-							return uevbo.rylhm;
+						if (currentState == Tls12HandshakeState.opico || currentState == Tls12HandshakeState.ztquw)
+							return Tls12HandshakeState.rylhm;
 						else
 							return UnexpectedMessage();
 					case Rebex.Net.HandshakeType.Finished:
-						if (currentState == uevbo.qjwjd)
-							return uevbo.owxfw;
-						else if (currentState == uevbo.caoog)
-							return uevbo.yhlib;
+						if (currentState == Tls12HandshakeState.qjwjd)
+							return Tls12HandshakeState.owxfw;
+						else if (currentState == Tls12HandshakeState.caoog)
+							return Tls12HandshakeState.yhlib;
 						else
 							return UnexpectedMessage();
 					default:
@@ -311,22 +311,22 @@ namespace pririvia
 				}
 			}
 
-			private mwpst<hekuv, uevbo> ClientSentChangeCipherSpec(uevbo currentState)
+			private mwpst<hekuv, Tls12HandshakeState> ClientSentChangeCipherSpec(Tls12HandshakeState currentState)
 			{
-				if (currentState == uevbo.rylhm || currentState == uevbo.fybwd)
-					return uevbo.qjwjd;
-				else if (currentState == uevbo.kfjvi)
-					return uevbo.caoog;
+				if (currentState == Tls12HandshakeState.rylhm || currentState == Tls12HandshakeState.fybwd)
+					return Tls12HandshakeState.qjwjd;
+				else if (currentState == Tls12HandshakeState.kfjvi)
+					return Tls12HandshakeState.caoog;
 				else
 					return UnexpectedMessage();
 			}
 
-			private mwpst<hekuv, uevbo> ClientReceivedChangeCipherSpec(uevbo currentState)
+			private mwpst<hekuv, Tls12HandshakeState> ClientReceivedChangeCipherSpec(Tls12HandshakeState currentState)
 			{
-				if (currentState == uevbo.owxfw)
-					return uevbo.xowdo;
-				else if (currentState == uevbo.qulwt)
-					return uevbo.huvhu;
+				if (currentState == Tls12HandshakeState.owxfw)
+					return Tls12HandshakeState.xowdo;
+				else if (currentState == Tls12HandshakeState.qulwt)
+					return Tls12HandshakeState.huvhu;
 				else
 					return UnexpectedMessage();
 			}

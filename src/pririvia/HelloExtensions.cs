@@ -109,29 +109,29 @@ namespace pririvia
 			)) != 0);
 
 			if (rsaSupported)
-				count += WriteSignatureScheme(dmwmb.vdyfq, writer, dict);
+				count += WriteSignatureScheme(Tls12SignatureAlgorithm.vdyfq, writer, dict);
 			if (ecdsaSupported)
-				count += WriteSignatureScheme(dmwmb.rkgzz, writer, dict);
+				count += WriteSignatureScheme(Tls12SignatureAlgorithm.rkgzz, writer, dict);
 
 			if (rsaSupported)
-				count += WriteSignatureScheme(dmwmb.shgey, writer, dict);
+				count += WriteSignatureScheme(Tls12SignatureAlgorithm.shgey, writer, dict);
 			if (ecdsaSupported)
-				count += WriteSignatureScheme(dmwmb.lruwf, writer, dict);
+				count += WriteSignatureScheme(Tls12SignatureAlgorithm.lruwf, writer, dict);
 
 			if (rsaSupported)
-				count += WriteSignatureScheme(dmwmb.dnmlh, writer, dict);
+				count += WriteSignatureScheme(Tls12SignatureAlgorithm.dnmlh, writer, dict);
 			if (ecdsaSupported)
-				count += WriteSignatureScheme(dmwmb.gqyjd, writer, dict);
+				count += WriteSignatureScheme(Tls12SignatureAlgorithm.gqyjd, writer, dict);
 
 			if (rsaSupported)
-				count += WriteSignatureScheme(dmwmb.gbems, writer, dict);
+				count += WriteSignatureScheme(Tls12SignatureAlgorithm.gbems, writer, dict);
 			if (ecdsaSupported)
-				count += WriteSignatureScheme(dmwmb.wsbdu, writer, dict);
+				count += WriteSignatureScheme(Tls12SignatureAlgorithm.wsbdu, writer, dict);
 
 			if (dsaSupported)
-				count += WriteSignatureScheme(dmwmb.dvmre, writer, dict);
+				count += WriteSignatureScheme(Tls12SignatureAlgorithm.dvmre, writer, dict);
 			if (ecdsaSupported)
-				count += WriteSignatureScheme(dmwmb.fobql, writer, dict);
+				count += WriteSignatureScheme(Tls12SignatureAlgorithm.fobql, writer, dict);
 
 			if (count == 0)
 			{
@@ -148,7 +148,7 @@ namespace pririvia
 			writer.nkkoq = position2;
 		}
 
-		private static int WriteSignatureScheme(dmwmb key, PacketStream writer, System.Collections.Generic.Dictionary<dmwmb, Rebex.Net.TlsSignatureScheme> dict)
+		private static int WriteSignatureScheme(Tls12SignatureAlgorithm key, PacketStream writer, System.Collections.Generic.Dictionary<Tls12SignatureAlgorithm, Rebex.Net.TlsSignatureScheme> dict)
 		{
 			var schemeNull = misic.kucbh(dict, key);
 			if (schemeNull.wihny)
@@ -175,7 +175,7 @@ namespace pririvia
 			writer.tjzrq(0);
 
 			int count = 0;
-			var supported = new[] { bjitn.cojnw, bjitn.xkbyb, bjitn.fwgcz, bjitn.lwiez, bjitn.nsgkr, bjitn.xiwtw, bjitn.oqkvp };
+			var supported = new[] { NamedCurve.cojnw, NamedCurve.xkbyb, NamedCurve.fwgcz, NamedCurve.lwiez, NamedCurve.nsgkr, NamedCurve.xiwtw, NamedCurve.oqkvp };
 
 			bool skipP521 = parameters.ytyhn;
 
@@ -184,13 +184,13 @@ namespace pririvia
 			foreach (var curve in supported)
 			{
 				// do not offer NIST P-521 once X25519 has been offered
-				if (skipP521 && x25519Added && (curve == bjitn.lwiez))
+				if (skipP521 && x25519Added && (curve == NamedCurve.lwiez))
 					continue;
 
 				if (parameters.rgjwg(curve, protocol) == false)
 					continue;
 
-				if (curve == bjitn.cojnw)
+				if (curve == NamedCurve.cojnw)
 					x25519Added = true;
 
 				writer.ykihl((ushort)curve);
@@ -243,7 +243,7 @@ namespace pririvia
 			if (data.Length * 8 < bitsize && IsStandardGroup(p))
 			{
 				int length = (bitsize + 7) >> 3;
-				data = ahynv.pcdvb(data, length);
+				data = ByteUtil.pcdvb(data, length);
 			}
 			return data;
 		}
@@ -268,7 +268,7 @@ namespace pririvia
 			return result;
 		}
 
-		public static bool IsProtocolSupported(Rebex.Net.TlsProtocol protocol, bjitn curveType)
+		public static bool IsProtocolSupported(Rebex.Net.TlsProtocol protocol, NamedCurve curveType)
 		{
 			Rebex.Net.TlsEllipticCurve curve;
 			string algorithmOid;
@@ -318,63 +318,63 @@ namespace pririvia
 			return false;
 		}
 
-		public static bjitn GetCertificateCurve(Rebex.Security.Certificates.Certificate cert)
+		public static NamedCurve GetCertificateCurve(Rebex.Security.Certificates.Certificate cert)
 		{
 			string oid = cert.cdudn();
 
 			switch (oid)
 			{
-				case "1.2.840.10045.3.1.7": return bjitn.xkbyb; // secp256r1 // aka NIST P-256
-				case "1.3.132.0.34": return bjitn.fwgcz; // aka NIST P-384
-				case "1.3.132.0.35": return bjitn.lwiez; // secp521r1 // aka NIST P-521
-				case "1.3.36.3.3.2.8.1.1.7": return bjitn.nsgkr; // brainpoolP256r1
-				case "1.3.36.3.3.2.8.1.1.11": return bjitn.xiwtw; // brainpoolP384r1
-				case "1.3.36.3.3.2.8.1.1.13": return bjitn.oqkvp; // brainpoolP512r1
+				case "1.2.840.10045.3.1.7": return NamedCurve.xkbyb; // secp256r1 // aka NIST P-256
+				case "1.3.132.0.34": return NamedCurve.fwgcz; // aka NIST P-384
+				case "1.3.132.0.35": return NamedCurve.lwiez; // secp521r1 // aka NIST P-521
+				case "1.3.36.3.3.2.8.1.1.7": return NamedCurve.nsgkr; // brainpoolP256r1
+				case "1.3.36.3.3.2.8.1.1.11": return NamedCurve.xiwtw; // brainpoolP384r1
+				case "1.3.36.3.3.2.8.1.1.13": return NamedCurve.oqkvp; // brainpoolP512r1
 				default: return 0;
 			}
 		}
 
-		public static bool GetCurveInfo(bjitn group, out Rebex.Net.TlsEllipticCurve curve, out string oid, out string description, out int size)
+		public static bool GetCurveInfo(NamedCurve group, out Rebex.Net.TlsEllipticCurve curve, out string oid, out string description, out int size)
 		{
 			switch (group)
 			{
-				case bjitn.xkbyb:
+				case NamedCurve.xkbyb:
 					curve = Rebex.Net.TlsEllipticCurve.NistP256;
 					oid = "1.2.840.10045.3.1.7"; // secp256r1
 					description = "NIST P-256 curve"; // aka secp256r1 aka prime256v1
 					size = 32;
 					return true;
-				case bjitn.fwgcz:
+				case NamedCurve.fwgcz:
 					curve = Rebex.Net.TlsEllipticCurve.NistP384;
 					oid = "1.3.132.0.34"; // secp384r1
 					size = 48;
 					description = "NIST P-384 curve"; // aka secp384r1
 					return true;
-				case bjitn.lwiez:
+				case NamedCurve.lwiez:
 					curve = Rebex.Net.TlsEllipticCurve.NistP521;
 					oid = "1.3.132.0.35"; // secp521r1
 					size = 66;
 					description = "NIST P-521 curve"; // aka secp521r1
 					return true;
-				case bjitn.nsgkr: // brainpoolP256r1
+				case NamedCurve.nsgkr: // brainpoolP256r1
 					curve = Rebex.Net.TlsEllipticCurve.BrainpoolP256R1;
 					oid = "1.3.36.3.3.2.8.1.1.7";
 					description = "Brainpool P-256 R1 curve";
 					size = 32;
 					return true;
-				case bjitn.xiwtw: // brainpoolP384r1
+				case NamedCurve.xiwtw: // brainpoolP384r1
 					curve = Rebex.Net.TlsEllipticCurve.BrainpoolP384R1;
 					oid = "1.3.36.3.3.2.8.1.1.11";
 					size = 48;
 					description = "Brainpool P-384 R1 curve";
 					return true;
-				case bjitn.oqkvp: // brainpoolP512r1
+				case NamedCurve.oqkvp: // brainpoolP512r1
 					curve = Rebex.Net.TlsEllipticCurve.BrainpoolP512R1;
 					oid = "1.3.36.3.3.2.8.1.1.13";
 					size = 64;
 					description = "Brainpool P-512 R1 curve";
 					return true;
-				case bjitn.cojnw:
+				case NamedCurve.cojnw:
 					curve = Rebex.Net.TlsEllipticCurve.Curve25519;
 					oid = "curve25519";
 					size = 32;

@@ -42,7 +42,7 @@ namespace pririvia
 			if (this.kemOid != null) // Hybrid
 			{
 				kem = ydzqe.npkws(this.kemOid);
-				clientPublic = ahynv.dhset(kem.xczov(), outgoing);
+				clientPublic = ByteUtil.dhset(kem.xczov(), outgoing);
 			}
 			else
 				clientPublic = outgoing;
@@ -70,11 +70,11 @@ namespace pririvia
 			byte[] sshExchangeHash;
 			if (this.kemOid != null) // Hybrid
 			{
-				sshExchangeHash = HashingAlgorithm.ComputeHash(hashAlgorithm, ahynv.dhset(kemSecret, server));
+				sshExchangeHash = HashingAlgorithm.ComputeHash(hashAlgorithm, ByteUtil.dhset(kemSecret, server));
 			}
 			else
 			{
-				sshExchangeHash = ahynv.jevlu(server);
+				sshExchangeHash = ByteUtil.jevlu(server);
 			}
 
 			// k = shared secret

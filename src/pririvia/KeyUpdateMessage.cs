@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// The KeyUpdate message (RFC 8446, 4.6.3).
 	/// </summary>
-	internal class KeyUpdateMessage : hzdzu
+	internal class KeyUpdateMessage : Tls13HandshakeMessage
 	{
 		public const string MessageId = "KeyUpdate";
 
@@ -51,7 +51,7 @@ namespace pririvia
 			return nkpvi.KeyUpdate;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitKeyUpdate(this);
 		}

@@ -1,6 +1,6 @@
 /*
  * Holds an ML-DSA private key as a 32-byte seed, an expanded key, or both, and moves it to and
- * from ASN.1 through the lsmxn callbacks. The public constructor checks sizes against the named
+ * from ASN.1 through the IAsnNode callbacks. The public constructor checks sizes against the named
  * variant. When parsing, kqhzt picks one of three encodings by the element's tag and builds an
  * inner handler, and the later dmwqb, vlksc and iekrt calls are forwarded to it. ryllp writes back
  * the form that matches whichever values are set.
@@ -10,7 +10,7 @@ using System.Security.Cryptography;
 
 namespace pririvia
 {
-	internal class MlDsaPrivateKey : lsmxn
+	internal class MlDsaPrivateKey : IAsnNode
 	{
 		/// <summary>
 		/// Returns the seed bytes, or null when the key holds only an expanded key.
@@ -100,28 +100,28 @@ namespace pririvia
 			}
 		}
 
-		void lsmxn.kqhzt(obnwk tag, bool constructed, int index)
+		void IAsnNode.kqhzt(AsnType tag, bool constructed, int index)
 		{
 			switch (tag)
 			{
 			// A tohts element is accepted only at index 65536, and its content goes to a jcgmf
 			// built around a new seed holder with 0 and terba. A bare terba at index 0 holds just
 			// the expanded key, and axsqx holds the seed followed by the key.
-			case obnwk.tohts:
+			case AsnType.tohts:
 				if (index != 65536)
 				{
 					throw new CryptographicException("Unexpected ASN.1 position.");
 				}
-				inner = new jcgmf(seedValue = new hpkkf(), 0, obnwk.terba);
+				inner = new jcgmf(seedValue = new hpkkf(), 0, AsnType.terba);
 				break;
-			case obnwk.terba:
+			case AsnType.terba:
 				if (index != 0)
 				{
 					throw new CryptographicException("Unexpected ASN.1 position.");
 				}
 				inner = keyValue = new hpkkf();
 				break;
-			case obnwk.axsqx:
+			case AsnType.axsqx:
 				inner = new SeedWithKey(seedValue = new hpkkf(), keyValue = new hpkkf());
 				break;
 			default:
@@ -130,17 +130,17 @@ namespace pririvia
 			AsnSerializer.drxsh(tag, tag, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk tag, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType tag, bool constructed, int index)
 		{
 			return inner.dmwqb(tag, constructed, index);
 		}
 
-		void lsmxn.vlksc(byte[] data, int offset, int count)
+		void IAsnNode.vlksc(byte[] data, int offset, int count)
 		{
 			inner.vlksc(data, offset, count);
 		}
 
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 			inner.iekrt();
 			// Parsing has no algorithm name, so the expanded key may have any of the three variant
@@ -167,7 +167,7 @@ namespace pririvia
 			}
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
 			if (inner != null)
 			{
@@ -186,11 +186,11 @@ namespace pririvia
 			}
 			else
 			{
-				writer.paggj(new lsmxn[2] { seedValue, keyValue });
+				writer.paggj(new IAsnNode[2] { seedValue, keyValue });
 			}
 		}
 
-		private lsmxn inner;
+		private IAsnNode inner;
 
 		private hpkkf seedValue;
 
@@ -200,7 +200,7 @@ namespace pririvia
 		/// Reads and writes the form that holds both values: child 0 is the seed, child 1 is the
 		/// expanded key, and any further child throws.
 		/// </summary>
-		private class SeedWithKey : lsmxn
+		private class SeedWithKey : IAsnNode
 		{
 			public SeedWithKey(hpkkf seed, hpkkf expandedKey)
 			{
@@ -208,12 +208,12 @@ namespace pririvia
 				keyElement = expandedKey;
 			}
 
-			public void kqhzt(obnwk tag, bool constructed, int index)
+			public void kqhzt(AsnType tag, bool constructed, int index)
 			{
-				AsnSerializer.drxsh(obnwk.axsqx, tag, constructed);
+				AsnSerializer.drxsh(AsnType.axsqx, tag, constructed);
 			}
 
-			public lsmxn dmwqb(obnwk tag, bool constructed, int index)
+			public IAsnNode dmwqb(AsnType tag, bool constructed, int index)
 			{
 				switch (index)
 				{
@@ -234,9 +234,9 @@ namespace pririvia
 			{
 			}
 
-			public void ryllp(kuwyz writer)
+			public void ryllp(DerWriter writer)
 			{
-				writer.paggj(new lsmxn[2] { seedElement, keyElement });
+				writer.paggj(new IAsnNode[2] { seedElement, keyElement });
 			}
 
 			private hpkkf seedElement;

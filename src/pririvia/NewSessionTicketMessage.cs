@@ -84,7 +84,7 @@ namespace pririvia
 			return nkpvi.NewSessionTicket;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitNewSessionTicket(this);
 		}

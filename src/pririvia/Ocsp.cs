@@ -1,9 +1,9 @@
 /*
  * Parses and writes the ASN.1 structures of OCSP requests and single responses. It also wraps
  * X509Chain.Build for certificates whose key algorithm the platform may reject. Each structure
- * implements lsmxn. When reading, kqhzt gets the element's own header, dmwqb is called once per
+ * implements IAsnNode. When reading, kqhzt gets the element's own header, dmwqb is called once per
  * child tag and returns the object that will receive that child, and iekrt then checks the
- * required fields. When writing, ryllp hands the fields to a kuwyz in ASN.1 order, wrapping each
+ * required fields. When writing, ryllp hands the fields to a DerWriter in ASN.1 order, wrapping each
  * optional part in iuqaq with its bracketed tag number and leaving it out when it is null or
  * empty. TryBuildChain returns the Build result, or null when a known platform error for ECDsa,
  * MLDsa or Ed25519 keys is tolerated.
@@ -139,12 +139,12 @@ namespace pririvia
 	/// On reading, dmwqb appends one new, empty SingleResponse per child element and returns it to
 	/// be filled, so the items keep the order of the document.
 	/// </summary>
-	internal class SingleResponseCollection : CryptographicCollection<SingleResponse>, lsmxn
+	internal class SingleResponseCollection : CryptographicCollection<SingleResponse>, IAsnNode
 	{
-		public SingleResponseCollection() : base(obnwk.axsqx) {
+		public SingleResponseCollection() : base(AsnType.axsqx) {
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
+		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			SingleResponse item = new SingleResponse();
 			wsbum.Add(item);
 			return item;
@@ -155,7 +155,7 @@ namespace pririvia
 	/// The status of one certificate. certId, certStatus and thisUpdate are required; nextUpdate
 	/// and the extensions are optional.
 	/// </summary>
-	internal class SingleResponse : lsmxn
+	internal class SingleResponse : IAsnNode
 	{
 		private gexpg certId;
 		private OcspCertStatus certStatus;
@@ -184,21 +184,21 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// Both times are stored as oxzrn with obnwk.ugqfk. A null nextUpdate and a null or empty
+		/// Both times are stored as oxzrn with AsnType.ugqfk. A null nextUpdate and a null or empty
 		/// extension list stay null, so ryllp omits them.
 		/// </summary>
 		public SingleResponse(gexpg certId, OcspCertStatus certStatus, DateTime thisUpdate, DateTime? nextUpdate, params OcspExtension[] singleExtensions) {
 			this.certId = certId;
 			this.certStatus = certStatus;
-			this.thisUpdate = new oxzrn(thisUpdate, obnwk.ugqfk);
+			this.thisUpdate = new oxzrn(thisUpdate, AsnType.ugqfk);
 			if (nextUpdate != null)
-				this.nextUpdate = new oxzrn(nextUpdate.Value, obnwk.ugqfk);
+				this.nextUpdate = new oxzrn(nextUpdate.Value, AsnType.ugqfk);
 			if (singleExtensions != null && singleExtensions.Length > 0)
 				this.acData = OcspExtensionCollection.Create(singleExtensions);
 		}
 
-		void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-			AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
+		void IAsnNode.kqhzt(AsnType context, bool constructed, int tag) {
+			AsnSerializer.drxsh(AsnType.axsqx, context, constructed);
 		}
 
 		/// <summary>
@@ -207,7 +207,7 @@ namespace pririvia
 		/// example, in certId, [1], thisUpdate, [0], the [1] becomes a revoked status and the later
 		/// [0] becomes nextUpdate.
 		/// </summary>
-		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
+		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			switch (tag) {
 				case 0:
 					return certId = new gexpg();
@@ -235,7 +235,7 @@ namespace pririvia
 		/// Throws when any of the three required fields is missing, and calls yiwae on
 		/// singleExtensions only when they were read or given.
 		/// </summary>
-		void lsmxn.iekrt() {
+		void IAsnNode.iekrt() {
 			if (certId == null)
 				throw new CryptographicException("CertID not found in BasicOcspResponse.");
 			if (certStatus == null)
@@ -246,13 +246,13 @@ namespace pririvia
 			if (acData != null) acData.yiwae();
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count) {
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count) {
 		}
 
-		void lsmxn.ryllp(kuwyz context) {
+		void IAsnNode.ryllp(DerWriter context) {
 			// The required fields come first in ASN.1 order. nextUpdate follows under [0] when
 			// present, and the extensions under [1] only when non-empty.
-			List<lsmxn> serializers = new List<lsmxn> { certId, certStatus, thisUpdate };
+			List<IAsnNode> serializers = new List<IAsnNode> { certId, certStatus, thisUpdate };
 			if (nextUpdate != null)
 				serializers.Add(new iuqaq(nextUpdate, 0));
 			if (acData != null && acData.Count > 0)
@@ -281,7 +281,7 @@ namespace pririvia
 		OCSPBoolean ::= BOOLEAN				-- Only TRUE is specified
 	*/
 
-	internal class OcspCertStatus : lsmxn
+	internal class OcspCertStatus : IAsnNode
 	{
 		// bitmap order is: good, revoked, unknown
 
@@ -295,57 +295,57 @@ namespace pririvia
 		/// </summary>
 		public RevokedInfo Revocation => bitmap.gymbz as RevokedInfo;
 
-		private OcspCertStatus(lsmxn data, int position, obnwk context) {
+		private OcspCertStatus(IAsnNode data, int position, AsnType context) {
 			bitmap = new jcgmf(data, position, context);
 		}
 
 		/// <summary>
 		/// Maps the three CertStatus choice tags to a status around an empty holder: good and
-		/// unknown use hwmth with obnwk.xofxg, and revoked uses RevokedInfo with obnwk.axsqx. Any
+		/// unknown use hwmth with AsnType.xofxg, and revoked uses RevokedInfo with AsnType.axsqx. Any
 		/// other tag returns null, and SingleResponse passes that null on.
 		/// </summary>
-		internal static OcspCertStatus Create(obnwk context, bool constructed, int tag) {
+		internal static OcspCertStatus Create(AsnType context, bool constructed, int tag) {
 			switch (tag) {
 				case 0 | (1 << 16):
-					return new OcspCertStatus(new hwmth(), 0, obnwk.xofxg);
+					return new OcspCertStatus(new hwmth(), 0, AsnType.xofxg);
 				case 1 | (1 << 16):
-					return new OcspCertStatus(new RevokedInfo(), 1, obnwk.axsqx);
+					return new OcspCertStatus(new RevokedInfo(), 1, AsnType.axsqx);
 				case 2 | (1 << 16):
-					return new OcspCertStatus(new hwmth(), 2, obnwk.xofxg);
+					return new OcspCertStatus(new hwmth(), 2, AsnType.xofxg);
 			}
 
 			return null;
 		}
 
 		/// <summary>
-		/// Good, Revoked and Unknown build the same positions and obnwk values as Create, for
+		/// Good, Revoked and Unknown build the same positions and AsnType values as Create, for
 		/// writing rather than reading.
 		/// </summary>
 		public static OcspCertStatus Good() {
-			return new OcspCertStatus(new hwmth(), 0, obnwk.xofxg);
+			return new OcspCertStatus(new hwmth(), 0, AsnType.xofxg);
 		}
 
 		public static OcspCertStatus Revoked(RevocationReason revocationReason, DateTime revocationTime) {
-			return new OcspCertStatus(new RevokedInfo(revocationReason, revocationTime), 1, obnwk.axsqx);
+			return new OcspCertStatus(new RevokedInfo(revocationReason, revocationTime), 1, AsnType.axsqx);
 		}
 
 		public static OcspCertStatus Unknown() {
-			return new OcspCertStatus(new hwmth(), 2, obnwk.xofxg);
+			return new OcspCertStatus(new hwmth(), 2, AsnType.xofxg);
 		}
 
-		void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
+		void IAsnNode.kqhzt(AsnType context, bool constructed, int tag) {
 			bitmap.kqhzt(context, constructed, tag);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
+		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			return bitmap.dmwqb(context, constructed, tag);
 		}
 
-		void lsmxn.iekrt() {
+		void IAsnNode.iekrt() {
 			bitmap.iekrt();
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count) {
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count) {
 			bitmap.vlksc(buffer, offset, count);
 		}
 
@@ -353,7 +353,7 @@ namespace pririvia
 		/// Hands only the held choice to bagsm; unlike the sequences here, it is not passed through
 		/// paggj or bjjej.
 		/// </summary>
-		void lsmxn.ryllp(kuwyz context) {
+		void IAsnNode.ryllp(DerWriter context) {
 			context.bagsm(bitmap);
 		}
 	}
@@ -361,7 +361,7 @@ namespace pririvia
 	/// <summary>
 	/// A revocationTime followed by an optional reason under [0].
 	/// </summary>
-	internal class RevokedInfo : lsmxn
+	internal class RevokedInfo : IAsnNode
 		{
 			private oxzrn revocationTime;
 			private RevocationReason reason;
@@ -374,7 +374,7 @@ namespace pririvia
 			}
 
 			public RevokedInfo(RevocationReason reason, DateTime revocationTime) {
-				this.revocationTime = new oxzrn(revocationTime, obnwk.ugqfk);
+				this.revocationTime = new oxzrn(revocationTime, AsnType.ugqfk);
 				this.reason = reason;
 				// Unspecified is never encoded, because the constructor leaves reasonSerializer
 				// null and ryllp then writes the time alone.
@@ -382,11 +382,11 @@ namespace pririvia
 					reasonSerializer = new mdzta((int)reason);
 			}
 
-			void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-				AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
+			void IAsnNode.kqhzt(AsnType context, bool constructed, int tag) {
+				AsnSerializer.drxsh(AsnType.axsqx, context, constructed);
 			}
 
-			lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
+			IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 				switch (tag) {
 					case 0:
 						return revocationTime = new oxzrn();
@@ -398,21 +398,21 @@ namespace pririvia
 				return null;
 			}
 
-			void lsmxn.iekrt() {
+			void IAsnNode.iekrt() {
 				// reason is set from the stream only when a [0] element was read, with a missing
 				// integer value giving 0; otherwise reason keeps its current value.
 				if (reasonSerializer != null)
 					reason = (RevocationReason)(reasonSerializer.xgykr ?? 0);
 			}
 
-			void lsmxn.vlksc(byte[] buffer, int offset, int count) {
+			void IAsnNode.vlksc(byte[] buffer, int offset, int count) {
 			}
 
-			void lsmxn.ryllp(kuwyz context) {
+			void IAsnNode.ryllp(DerWriter context) {
 				if (reasonSerializer == null)
-					context.paggj((new lsmxn[] {revocationTime}));
+					context.paggj((new IAsnNode[] {revocationTime}));
 				else
-					context.paggj(new lsmxn[] {revocationTime, new iuqaq(reasonSerializer, 0)});
+					context.paggj(new IAsnNode[] {revocationTime, new iuqaq(reasonSerializer, 0)});
 			}
 		} 
 
@@ -435,11 +435,11 @@ namespace pririvia
 		}
 	*/
 
-	internal class OcspExtensionCollection : CryptographicCollection<OcspExtension>, lsmxn
+	internal class OcspExtensionCollection : CryptographicCollection<OcspExtension>, IAsnNode
 	{
 		// IMPORTANT: this class is used for both singleExtensions and requestExtensions
 
-		internal OcspExtensionCollection() : base(obnwk.axsqx) {
+		internal OcspExtensionCollection() : base(AsnType.axsqx) {
 		}
 
 		/// <summary>
@@ -461,7 +461,7 @@ namespace pririvia
 		/// <summary>
 		/// Each child element gets a fresh OcspExtension, appended and returned to be filled.
 		/// </summary>
-		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
+		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			OcspExtension item = new OcspExtension();
 			wsbum.Add(item);
 			return item;
@@ -529,13 +529,13 @@ namespace pririvia
 								OPTIONAL }
 	*/
 
-	internal class OcspRequest : lsmxn
+	internal class OcspRequest : IAsnNode
 	{
 		/// <summary>
 		/// tbsRequest holds the encoded TBSRequest that ryllp writes. requestList is its parsed
 		/// TbsRequest form, filled by the building constructor or by iekrt after a read.
 		/// </summary>
-		private rhvol tbsRequest;
+		private RawAsnNode tbsRequest;
 		private TbsRequest requestList;
 		private OcspSignature signature;
 
@@ -552,25 +552,25 @@ namespace pririvia
 		public OcspRequest(gexpg id, params OcspExtension[] requestExtensions) : this(new gexpg[] {id}, requestExtensions) { }
 		/// <summary>
 		/// At least one CertID is required. The TbsRequest is built first and then passed to
-		/// kuwyz.xpitq to produce tbsRequest.
+		/// DerWriter.xpitq to produce tbsRequest.
 		/// </summary>
 		public OcspRequest(gexpg[] ids, params OcspExtension[] requestExtensions) {
 			if (ids == null || ids.Length == 0)
 				throw new ArgumentException("Collection cannot be empty.", "certIds");
 
 			requestList = new TbsRequest(null, ids, requestExtensions);
-			tbsRequest = new rhvol(kuwyz.xpitq(requestList));
+			tbsRequest = new RawAsnNode(DerWriter.xpitq(requestList));
 		}
 
-		void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-			AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
+		void IAsnNode.kqhzt(AsnType context, bool constructed, int tag) {
+			AsnSerializer.drxsh(AsnType.axsqx, context, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
+		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			switch (tag) {
 				case 0:
 					// Untagged 0 is the tbsRequest sequence, and [0] is the optional signature.
-					return tbsRequest = new rhvol();
+					return tbsRequest = new RawAsnNode();
 				case 0 | (1 << 16): // optionalSignature
 					signature = new OcspSignature();
 					return new iuqaq(signature, 0);
@@ -583,7 +583,7 @@ namespace pririvia
 		/// The TbsRequest is parsed from the stored tbsRequest only here, after the whole request
 		/// has been read, so RequestList and RequestExtensions are available only from this point.
 		/// </summary>
-		void lsmxn.iekrt() {
+		void IAsnNode.iekrt() {
 			if (tbsRequest == null)
 				throw new CryptographicException("TBSRequest not found in OcspRequest.");
 
@@ -591,18 +591,18 @@ namespace pririvia
 			AsnSerializer.iyfpu(requestList, tbsRequest.xrtrc);
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count) {
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count) {
 		}
 
 		/// <summary>
 		/// optionalSignature is written under [0] only when one was read; the building constructors
 		/// never set it.
 		/// </summary>
-		void lsmxn.ryllp(kuwyz context) {
+		void IAsnNode.ryllp(DerWriter context) {
 			if (signature == null)
-				context.paggj(new lsmxn[] { tbsRequest });
+				context.paggj(new IAsnNode[] { tbsRequest });
 			else
-				context.paggj(new lsmxn[] { tbsRequest, new iuqaq(signature, 0) });
+				context.paggj(new IAsnNode[] { tbsRequest, new iuqaq(signature, 0) });
 		}
 
 		/// <summary>
@@ -628,7 +628,7 @@ namespace pririvia
 			requestList                 SEQUENCE OF Request,
 			requestExtensions   [2]     EXPLICIT Extensions OPTIONAL }
 	*/
-	internal class TbsRequest : lsmxn
+	internal class TbsRequest : IAsnNode
 	{
 		/// <summary>
 		/// Serves both as the default version value and as a tag number in dmwqb: with bit 16 set
@@ -665,11 +665,11 @@ namespace pririvia
 				this.requestExtensions = OcspExtensionCollection.Create(requestExtensions);
 		}
 
-		void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-			AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
+		void IAsnNode.kqhzt(AsnType context, bool constructed, int tag) {
+			AsnSerializer.drxsh(AsnType.axsqx, context, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
+		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			switch (tag) {
 				case version | (1 << 16):	// version
 					version_context = new qvmfl();
@@ -690,7 +690,7 @@ namespace pririvia
 		/// requestList is the only required field; a version or requestorName that was read is kept
 		/// without further checks.
 		/// </summary>
-		void lsmxn.iekrt() {
+		void IAsnNode.iekrt() {
 			if (requestList == null)
 				throw new CryptographicException("RequestList not found in OcspRequest.");
 
@@ -698,14 +698,14 @@ namespace pririvia
 				requestExtensions.yiwae();
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count) {
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count) {
 		}
 
-		void lsmxn.ryllp(kuwyz context) {
+		void IAsnNode.ryllp(DerWriter context) {
 			// The version is written only when it was read with a value other than 0. A request
 			// read with an explicit version 0 is therefore written without one, and built
 			// requests, which have no version_context, always omit it.
-			List<lsmxn> s = new List<lsmxn>();
+			List<IAsnNode> s = new List<IAsnNode>();
 
 			// version
 			if (version_context != null && version_context.uxoyl() != version)
@@ -731,7 +731,7 @@ namespace pririvia
 	/// Signature of a request: algorithm and signature are required, and certs under [0] is
 	/// optional.
 	/// </summary>
-	internal class OcspSignature : lsmxn
+	internal class OcspSignature : IAsnNode
 	{
 		private AlgorithmIdentifier algorithm;
 		private besir signature;
@@ -741,11 +741,11 @@ namespace pririvia
 		internal OcspSignature() {
 		}
 
-		void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-			AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
+		void IAsnNode.kqhzt(AsnType context, bool constructed, int tag) {
+			AsnSerializer.drxsh(AsnType.axsqx, context, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
+		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			switch (tag) {
 				case 0:
 					return algorithm = new AlgorithmIdentifier();
@@ -761,7 +761,7 @@ namespace pririvia
 		/// <summary>
 		/// Throws when the algorithm or the signature is missing; certs may be absent.
 		/// </summary>
-		void lsmxn.iekrt() {
+		void IAsnNode.iekrt() {
 			if (algorithm == null)
 				throw new CryptographicException("SignatureAlgorithm not found in OcspRequest.");
 
@@ -769,18 +769,18 @@ namespace pririvia
 				throw new CryptographicException("Signature not found in OcspRequest.");
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count) {
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count) {
 		}
 
 		/// <summary>
 		/// Missing or empty certs are omitted, so a signature read with an empty [0] list is
 		/// written back without it.
 		/// </summary>
-		void lsmxn.ryllp(kuwyz context) {
+		void IAsnNode.ryllp(DerWriter context) {
 			if (certs == null || certs.Count == 0)
-				context.paggj(new lsmxn[] { algorithm, signature });
+				context.paggj(new IAsnNode[] { algorithm, signature });
 			else
-				context.paggj(new lsmxn[] { algorithm, signature, new iuqaq(certs, 0) });
+				context.paggj(new IAsnNode[] { algorithm, signature, new iuqaq(certs, 0) });
 		}
 	}
 
@@ -791,15 +791,15 @@ namespace pririvia
 		reqCert                     CertID,
 		singleRequestExtensions     [0] EXPLICIT Extensions OPTIONAL }
 	*/
-	internal class OcspRequestCollection : CryptographicCollection<OcspSingleRequest>, lsmxn
+	internal class OcspRequestCollection : CryptographicCollection<OcspSingleRequest>, IAsnNode
 	{
 		/// <summary>
 		/// Like SingleResponseCollection, dmwqb appends one new OcspSingleRequest per child
 		/// element, in document order.
 		/// </summary>
-		public OcspRequestCollection() : base(obnwk.axsqx) { }
+		public OcspRequestCollection() : base(AsnType.axsqx) { }
 
-		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
+		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			OcspSingleRequest item = new OcspSingleRequest();
 			wsbum.Add(item);
 			return item;
@@ -809,7 +809,7 @@ namespace pririvia
 	/// <summary>
 	/// One Request entry: the CertID plus optional per-request extensions under [0].
 	/// </summary>
-	internal class OcspSingleRequest : lsmxn
+	internal class OcspSingleRequest : IAsnNode
 	{
 		private gexpg certId;
 		private OcspExtensionCollection singleRequestExtensions;
@@ -828,11 +828,11 @@ namespace pririvia
 			this.certId = id;
 		}
 
-		void lsmxn.kqhzt(obnwk context, bool constructed, int tag) {
-			AsnSerializer.drxsh(obnwk.axsqx, context, constructed);
+		void IAsnNode.kqhzt(AsnType context, bool constructed, int tag) {
+			AsnSerializer.drxsh(AsnType.axsqx, context, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk context, bool constructed, int tag) {
+		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			switch (tag) {
 				case 0:
 					return certId = new gexpg();
@@ -848,7 +848,7 @@ namespace pririvia
 		/// <summary>
 		/// certId is required; the extensions get yiwae only when they were read or given.
 		/// </summary>
-		void lsmxn.iekrt() {
+		void IAsnNode.iekrt() {
 			if (certId == null)
 				throw new CryptographicException("CertID not found in OcspRequest.");
 
@@ -856,17 +856,17 @@ namespace pririvia
 				singleRequestExtensions.yiwae();
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count) {
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count) {
 		}
 
 		/// <summary>
 		/// The extensions are written under [0] only when non-empty.
 		/// </summary>
-		void lsmxn.ryllp(kuwyz context) {
+		void IAsnNode.ryllp(DerWriter context) {
 			if (singleRequestExtensions == null || singleRequestExtensions.Count == 0)
-				context.paggj(new lsmxn[] { certId });
+				context.paggj(new IAsnNode[] { certId });
 			else
-				context.paggj(new lsmxn[] { certId, new iuqaq(singleRequestExtensions, 0) });
+				context.paggj(new IAsnNode[] { certId, new iuqaq(singleRequestExtensions, 0) });
 		}
 	}
 
@@ -895,7 +895,7 @@ namespace pririvia
 		/// Maps choice tags [1] and [2] to empty holders for the name form and the byte form; any
 		/// other tag returns null. The result is only returned, not stored in a ResponderId.
 		/// </summary>
-		public static lsmxn CreateChoice(obnwk context, bool constructed, int tag) {
+		public static IAsnNode CreateChoice(AsnType context, bool constructed, int tag) {
 			switch (tag) {
 				case 1 | (1 << 16):
 					return new gzjzk();

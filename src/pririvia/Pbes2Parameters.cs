@@ -11,7 +11,7 @@ using Rebex.Security.Cryptography.Pkcs;
 
 namespace pririvia
 {
-	internal class Pbes2Parameters : lsmxn
+	internal class Pbes2Parameters : IAsnNode
 	{
 		public AlgorithmIdentifier KeyDerivationAlgorithm
 		{
@@ -39,15 +39,15 @@ namespace pririvia
 			encryptionAlgorithm = encryption;
 		}
 
-		void lsmxn.kqhzt(obnwk tag, bool constructed, int index)
+		void IAsnNode.kqhzt(AsnType tag, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, tag, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, tag, constructed);
 		}
 
 		/// <summary>
 		/// Indexes above 1 get null, so extra elements are given no handler.
 		/// </summary>
-		lsmxn lsmxn.dmwqb(obnwk tag, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType tag, bool constructed, int index)
 		{
 			switch (index)
 			{
@@ -62,7 +62,7 @@ namespace pririvia
 			}
 		}
 
-		void lsmxn.vlksc(byte[] data, int offset, int count)
+		void IAsnNode.vlksc(byte[] data, int offset, int count)
 		{
 		}
 
@@ -70,7 +70,7 @@ namespace pririvia
 		/// Fails if either child never appeared in the parsed sequence, naming which one is
 		/// missing.
 		/// </summary>
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 			if (keyDerivationAlgorithm == null)
 			{
@@ -82,9 +82,9 @@ namespace pririvia
 			}
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
-			writer.paggj(new lsmxn[2] { keyDerivationAlgorithm, encryptionAlgorithm });
+			writer.paggj(new IAsnNode[2] { keyDerivationAlgorithm, encryptionAlgorithm });
 		}
 
 		private AlgorithmIdentifier keyDerivationAlgorithm;

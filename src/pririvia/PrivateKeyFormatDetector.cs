@@ -6,7 +6,7 @@
  */
 namespace pririvia
 {
-	internal class PrivateKeyFormatDetector : lsmxn
+	internal class PrivateKeyFormatDetector : IAsnNode
 	{
 		public static bool TryDetect(byte[] data, int length, out Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo.wklwp format, out Rebex.Security.Certificates.KeyAlgorithm keyAlgorithm, out string algorithmId)
 		{
@@ -21,17 +21,17 @@ namespace pririvia
 			{
 				return false;
 			}
-			if (detector.elementTags[0] != obnwk.nkdbr)
+			if (detector.elementTags[0] != AsnType.nkdbr)
 			{
 				if (detector.elementCount == 2)
 				{
-					if (detector.elementTags[1] == obnwk.terba)
+					if (detector.elementTags[1] == AsnType.terba)
 					{
 						format = Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo.wklwp.mmxya;
 						keyAlgorithm = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
 						return true;
 					}
-					if (detector.elementTags[1] == obnwk.qkpku)
+					if (detector.elementTags[1] == AsnType.qkpku)
 					{
 						format = Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo.wklwp.cvnhu;
 						keyAlgorithm = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
@@ -41,7 +41,7 @@ namespace pririvia
 			}
 			else if (detector.elementCount == 2)
 			{
-				if (detector.elementTags[0] == obnwk.nkdbr && detector.elementTags[1] == obnwk.nkdbr)
+				if (detector.elementTags[0] == AsnType.nkdbr && detector.elementTags[1] == AsnType.nkdbr)
 				{
 					format = Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo.wklwp.vxfsd;
 					keyAlgorithm = Rebex.Security.Certificates.KeyAlgorithm.RSA;
@@ -54,9 +54,9 @@ namespace pririvia
 				// row, the child count decides the algorithm: 6 gives DSA and 9 or more gives RSA.
 				// Counts of 3 to 5, 7 or 8 return false with format exulq and an empty algorithmId
 				// already set.
-				if (detector.elementTags[1] == obnwk.nkdbr)
+				if (detector.elementTags[1] == AsnType.nkdbr)
 				{
-					if (detector.elementTags[2] != obnwk.nkdbr)
+					if (detector.elementTags[2] != AsnType.nkdbr)
 					{
 						return false;
 					}
@@ -73,7 +73,7 @@ namespace pririvia
 						return true;
 					}
 				}
-				else if (detector.elementTags[2] == obnwk.terba)
+				else if (detector.elementTags[2] == AsnType.terba)
 				{
 					// Here the second tag is not nkdbr, so a terba third tag alone selects qisar.
 					format = Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo.wklwp.qisar;
@@ -84,12 +84,12 @@ namespace pririvia
 			return false;
 		}
 
-		void lsmxn.kqhzt(obnwk tag, bool constructed, int index)
+		void IAsnNode.kqhzt(AsnType tag, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, tag, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, tag, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk tag, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType tag, bool constructed, int index)
 		{
 			// elementCount ends as the highest index seen plus one, and tags past the fourth are
 			// counted but not kept.
@@ -103,20 +103,20 @@ namespace pririvia
 			return null;
 		}
 
-		void lsmxn.vlksc(byte[] data, int offset, int count)
+		void IAsnNode.vlksc(byte[] data, int offset, int count)
 		{
 		}
 
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
 		}
 
 		private int elementCount;
 
-		private obnwk[] elementTags = new obnwk[4];
+		private AsnType[] elementTags = new AsnType[4];
 	}
 }

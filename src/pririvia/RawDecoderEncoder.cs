@@ -256,9 +256,9 @@ namespace pririvia
             if (length > 16777215)
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
 
-            // ahynv.xcfps gets the length before the padding-length byte at index 4 is set and the
+            // ByteUtil.xcfps gets the length before the padding-length byte at index 4 is set and the
             // payload is copied in at index 5.
-            ahynv.xcfps(packet, 0, length);
+            ByteUtil.xcfps(packet, 0, length);
             packet[4] = (byte)paddingLength;
             Array.Copy((Array)payload, 0, (Array)packet, 5, count);
             // The padding bytes after the payload are filled by _random, which Close disposes.
@@ -318,7 +318,7 @@ namespace pririvia
             // Incrementing first means a single call both advances the counter and uses the new
             // number, so callers must not also call IncrementSequenceNumber for the same packet.
             ++this._sequenceNumber;
-            ahynv.xcfps(this._sequenceBytes, 0, this._sequenceNumber);
+            ByteUtil.xcfps(this._sequenceBytes, 0, this._sequenceNumber);
             // The MAC is reset so each packet's hash covers only its own sequence bytes and data.
             this._mac.Reset();
             this._mac.Process(this._sequenceBytes, 0, 4);
@@ -551,7 +551,7 @@ namespace pririvia
             if (length > 16777215)
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
 
-            ahynv.xcfps(packet, offset, length);
+            ByteUtil.xcfps(packet, offset, length);
             packet[offset + 4] = (byte)paddingLength;
             this.FillPadding(packet, offset + count + 5, paddingLength);
 
@@ -738,8 +738,8 @@ namespace pririvia
             // The sequence number written into the nonce at index 4 is the new one, so each packet
             // uses a different nonce in both ciphers.
             this.IncrementSequenceNumber();
-            ahynv.zmlxu(this._nonce, 4, this.SequenceNumber);
-            ahynv.xcfps(packet, 0, count + paddingLength + 1);
+            ByteUtil.zmlxu(this._nonce, 4, this.SequenceNumber);
+            ByteUtil.xcfps(packet, 0, count + paddingLength + 1);
 
             // The header cipher encrypts only the 4 length bytes.
             this._headerCipher.mxwnj(this._nonce, 0);
@@ -833,7 +833,7 @@ namespace pririvia
             if (length > 16777215)
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
 
-            ahynv.xcfps(packet, 0, length);
+            ByteUtil.xcfps(packet, 0, length);
             packet[4] = (byte)paddingLength;
             this.FillPadding(packet, count + 5, paddingLength);
 

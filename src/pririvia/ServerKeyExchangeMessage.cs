@@ -26,7 +26,7 @@ namespace pririvia
 			get { return this.parameters; }
 		}
 
-		public bjitn Curve { get; private set; }
+		public NamedCurve Curve { get; private set; }
 
 		/// <summary>
 		/// The server's ephemeral public key: the ECDH point or the DH value Ys.
@@ -82,7 +82,7 @@ namespace pririvia
 			{
 				if (end < pos + 4 || p0[pos] != 3)
 					throw Invalid();
-				this.Curve = (bjitn)((p0[pos + 1] << 8) + p0[pos + 2]);
+				this.Curve = (NamedCurve)((p0[pos + 1] << 8) + p0[pos + 2]);
 				pos += 3;
 				this.PublicKey = ReadVector(p0, ref pos, end, 1);
 			}

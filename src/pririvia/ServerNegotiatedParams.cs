@@ -13,7 +13,7 @@ namespace pririvia
 	/// <summary>
 	/// Represents handshake state.
 	/// </summary>
-	internal class ServerNegotiatedParams : hzdzu
+	internal class ServerNegotiatedParams : Tls13HandshakeMessage
 	{
 		/// <summary>
 		/// Message identifier.
@@ -35,7 +35,7 @@ namespace pririvia
 
 		private readonly string serverName; // Server name indication.
 
-		private readonly sfjwy protocolVersion;				  // Protocol version.
+		private readonly TlsProtocolVersion protocolVersion;				  // Protocol version.
 		private readonly StandardCipherSuite cipherSuite; // Cipher suite.
 		[ommug]
 		private snefs<nbuqa> clientRandom;     // optional:  Client random.
@@ -46,7 +46,7 @@ namespace pririvia
 		[ommug]
 		private tzply<TlsSignatureSchemeID> serverKeyExchange;        // Server's HandshakeKeyExchangeParams.
 
-		public ServerNegotiatedParams(sfjwy version, StandardCipherSuite suite, HashingAlgorithmId hashing, snefs<nbuqa> random,
+		public ServerNegotiatedParams(TlsProtocolVersion version, StandardCipherSuite suite, HashingAlgorithmId hashing, snefs<nbuqa> random,
 		    snefs<dqnuj> retryRequest, tzply<TlsSignatureSchemeID> clientParams, tzply<TlsSignatureSchemeID> serverParams, wvcwy authentication, snefs<yxgxg> paddingAlgorithm, tzply<CertificateChain> certificateChain,
 		    string sni)
 		{
@@ -67,7 +67,7 @@ namespace pririvia
 		/// <summary>
 		/// Protocol version of the Tls13 on the server side.
 		/// </summary>
-		public sfjwy ProtocolVersion
+		public TlsProtocolVersion ProtocolVersion
 		{
 			get
 			{
@@ -325,7 +325,7 @@ namespace pririvia
 			return nkpvi.ktyvu;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.cfnvz(this);
 		}

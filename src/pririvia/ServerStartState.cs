@@ -6,15 +6,15 @@ namespace pririvia
 	/// </summary>
 	internal class ServerStartState : gqvsh
 	{
-		public ServerStartState(atlwj owner, rwcgu channel) : base(owner, channel, null, kpxxc.ajdgb)
+		public ServerStartState(atlwj owner, rwcgu channel) : base(owner, channel, null, HandshakeStateId.ajdgb)
 		{
 		}
 
-		public override flzud<rmjbh> VisitServerStart(kggoj message)
+		public override flzud<HandshakeTransition> VisitServerStart(kggoj message)
 		{
 			this.Channel.Settings = message.fkcdy;
 			this.Channel.Keep(message);
-			return this.Go(this.Next(kpxxc.etsbo));
+			return this.Go(this.Next(HandshakeStateId.etsbo));
 		}
 	}
 }

@@ -13,13 +13,13 @@ namespace pririvia
 	/// </summary>
 	internal class ServerWaitForClientCertificateState : gqvsh
 	{
-		public ServerWaitForClientCertificateState(atlwj owner, rwcgu channel, gqvsh previousState, kpxxc id) : base(owner, channel, previousState, id)
+		public ServerWaitForClientCertificateState(atlwj owner, rwcgu channel, gqvsh previousState, HandshakeStateId id) : base(owner, channel, previousState, id)
 		{
 		}
 
-		public override flzud<rmjbh> VisitCertificate(hvhzr message)
+		public override flzud<HandshakeTransition> VisitCertificate(hvhzr message)
 		{
-			if (this.xpnyu != kpxxc.epavb)
+			if (this.xpnyu != HandshakeStateId.epavb)
 			{
 				return this.Unexpected(message);
 			}
@@ -38,7 +38,7 @@ namespace pririvia
 				}
 				chain = parsed.bxzeb();
 			}
-			TlsCertificateAcceptance acceptance = certificates.skbpj(chain, default(rooav));
+			TlsCertificateAcceptance acceptance = certificates.skbpj(chain, default(ServerName));
 			if (acceptance != TlsCertificateAcceptance.Accept)
 			{
 				if (chain.LeafCertificate == null)
@@ -50,7 +50,7 @@ namespace pririvia
 			this.jfnwm(message);
 			if (chain.LeafCertificate == null)
 			{
-				return this.Go(this.Next(kpxxc.vlthb));
+				return this.Go(this.Next(HandshakeStateId.vlthb));
 			}
 			this.kqyvz = chain;
 			snefs<lbkas> session = this.uqytf.xqecj;
@@ -58,12 +58,12 @@ namespace pririvia
 			{
 				session.bxzeb().aypbj = new kozse(session.bxzeb().aypbj.bxzeb().rhmob, chain);
 			}
-			return this.Go(this.Next(kpxxc.rwnqh));
+			return this.Go(this.Next(HandshakeStateId.rwnqh));
 		}
 
-		protected override flzud<rmjbh> bitmh(qiibd certificateVerify)
+		protected override flzud<HandshakeTransition> bitmh(qiibd certificateVerify)
 		{
-			if (this.xpnyu != kpxxc.rwnqh)
+			if (this.xpnyu != HandshakeStateId.rwnqh)
 			{
 				return this.Unexpected(certificateVerify);
 			}
@@ -79,7 +79,7 @@ namespace pririvia
 				return DataflowFailure.qsxhk("ServerWaitForClientCertificateState - Bad Client CertificateVerify.Signature.");
 			}
 			this.jfnwm(certificateVerify);
-			return this.Go(this.Next(kpxxc.vlthb));
+			return this.Go(this.Next(HandshakeStateId.vlthb));
 		}
 	}
 }

@@ -23,20 +23,20 @@ namespace pririvia
 	{
 		private const int RandomLength = 32;
 
-		public ServerWaitForClientHelloState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, kpxxc.etsbo)
+		public ServerWaitForClientHelloState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, HandshakeStateId.etsbo)
 		{
 		}
 
-		public override flzud<rmjbh> VisitClientHello(bnhng clientHello)
+		public override flzud<HandshakeTransition> VisitClientHello(bnhng clientHello)
 		{
 			rwcgu channel = this.Channel;
 			jlhvt settings = channel.Settings;
 			snefs<TlsExtension> versions = clientHello.wxrpn(ExtensionType.bgixh);
 			if (versions.wihny || !versions.bxzeb().balyw<xwuwx>().visqd())
 			{
-				if (!channel.Retried && settings.vsosv.qzdkg.bofex(sfjwy.ksvou))
+				if (!channel.Retried && settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou))
 				{
-					throw new Tls13DowngradeRequiredException(ConnectionEnd.botwi, sfjwy.ksvou, clientHello.jqwbb, clientHello.jqwbb);
+					throw new Tls13DowngradeRequiredException(ConnectionEnd.botwi, TlsProtocolVersion.ksvou, clientHello.jqwbb, clientHello.jqwbb);
 				}
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - The client does not offer TLS 1.3.", Tls13AlertDescription.ProtocolVersion, null);
 			}
@@ -126,7 +126,7 @@ namespace pririvia
 			snefs<TlsExtension> offeredProtocols = clientHello.wxrpn(ExtensionType.ttuvh);
 			OneOrMany<string> offered = offeredProtocols.nfdht ? offeredProtocols.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols : medna.rrboy<string>();
 			TlsParameters parameters = settings.bseze.bxzeb();
-			OneOrMany<rooav> names = serverName.nfdht ? serverName.bxzeb().balyw<yxgxg>().oaiep : medna.rrboy<rooav>();
+			OneOrMany<ServerName> names = serverName.nfdht ? serverName.bxzeb().balyw<yxgxg>().oaiep : medna.rrboy<ServerName>();
 			kdwpx clientHelloInfo = new kdwpx(names.blagq > 0 ? names[0].gqhzd : null, offered, parameters.uigsw, false);
 			parameters.ohvrl(clientHelloInfo);
 			string chosen = clientHelloInfo.fhqpo;
@@ -190,22 +190,22 @@ namespace pririvia
 			return this.Flight(clientHello, suite, clientShare, chain, scheme.bxzeb(), alpn, null, 0);
 		}
 
-		private flzud<rmjbh> Retry(bnhng clientHello, StandardCipherSuite suite, NamedGroup group)
+		private flzud<HandshakeTransition> Retry(bnhng clientHello, StandardCipherSuite suite, NamedGroup group)
 		{
 			rwcgu channel = this.Channel;
 			channel.Retried = true;
 			channel.StartTranscript(suite, true);
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
-			extensions.AddUnique(new xwuwx((OneOrMany<sfjwy>)sfjwy.qwamk, nkpvi.ServerHello));
+			extensions.AddUnique(new xwuwx((OneOrMany<TlsProtocolVersion>)TlsProtocolVersion.qwamk, nkpvi.ServerHello));
 			extensions.AddUnique(new KeyShareClientHelloRetryRequestExtension(group, nkpvi.ServerHello));
-			dqnuj retryRequest = new dqnuj(sfjwy.ksvou, mhqsw.ofxmg, clientHello.otemy, (ushort)suite, 0, extensions);
+			dqnuj retryRequest = new dqnuj(TlsProtocolVersion.ksvou, mhqsw.ofxmg, clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(retryRequest);
-			return new rmjbh(this, new mziyi(retryRequest, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
+			return new HandshakeTransition(this, new mziyi(retryRequest, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
 		}
 
 		// The server's flight; with a ticket the PSK binder is checked first, the ServerHello selects
 		// the PSK (with a key share only for psk_dhe_ke) and no certificate is sent (RFC 8446, 4.2.11).
-		private flzud<rmjbh> Flight(bnhng clientHello, StandardCipherSuite suite, snefs<KeyShareEntry> clientShare, CertificateChain chain, TlsSignatureSchemeID scheme, snefs<TlsExtension> alpn, PskSessionTicket resumed, int pskIndex)
+		private flzud<HandshakeTransition> Flight(bnhng clientHello, StandardCipherSuite suite, snefs<KeyShareEntry> clientShare, CertificateChain chain, TlsSignatureSchemeID scheme, snefs<TlsExtension> alpn, PskSessionTicket resumed, int pskIndex)
 		{
 			rwcgu channel = this.Channel;
 			if (!channel.Retried)
@@ -219,7 +219,7 @@ namespace pririvia
 				return DataflowFailure.qsxhk("ServerWaitForClientHelloState - The PSK binder does not verify.");
 			}
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
-			extensions.AddUnique(new xwuwx((OneOrMany<sfjwy>)sfjwy.qwamk, nkpvi.ServerHello));
+			extensions.AddUnique(new xwuwx((OneOrMany<TlsProtocolVersion>)TlsProtocolVersion.qwamk, nkpvi.ServerHello));
 			snefs<PrivatePublicServerKeyPair> sharedKeys = snefs<PrivatePublicServerKeyPair>.mxgcc;
 			NamedGroup? group = null;
 			if (clientShare.nfdht)
@@ -234,7 +234,7 @@ namespace pririvia
 			{
 				extensions.AddUnique(new pwhdy((ushort)pskIndex, nkpvi.ServerHello));
 			}
-			dqnuj serverHello = new dqnuj(sfjwy.ksvou, RandomNumberGenerator.GetBytes(RandomLength), clientHello.otemy, (ushort)suite, 0, extensions);
+			dqnuj serverHello = new dqnuj(TlsProtocolVersion.ksvou, RandomNumberGenerator.GetBytes(RandomLength), clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(serverHello);
 			KeyScheduleResult handshakeKeys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, group, suite);
 			if (sharedKeys.nfdht)
@@ -245,7 +245,7 @@ namespace pririvia
 			snefs<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
-				session.bxzeb().coorl = resumed != null ? TlsUtils.CreateCipher(sfjwy.qwamk, group ?? default(NamedGroup), suite) : TlsUtils.CreateCipher(sfjwy.qwamk, group.Value, suite, chain.LeafCertificate.KeyAlgorithm);
+				session.bxzeb().coorl = resumed != null ? TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, group ?? default(NamedGroup), suite) : TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, group.Value, suite, chain.LeafCertificate.KeyAlgorithm);
 				session.bxzeb().aypbj = new kozse(chain, snefs<CertificateChain>.mxgcc);
 			}
 			TlsExtensionCollection encrypted = TlsExtensionCollection.Rent();
@@ -288,7 +288,7 @@ namespace pririvia
 			KeyScheduleResult applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
 			KeyScheduleResult keys = channel.KeySchedule.iyazq(handshakeKeys, applicationKeys);
 			channel.Keys = keys;
-			return new rmjbh(this.Next(requestCertificate ? kpxxc.epavb : kpxxc.vlthb), flight.ToArray(), keys);
+			return new HandshakeTransition(this.Next(requestCertificate ? HandshakeStateId.epavb : HandshakeStateId.vlthb), flight.ToArray(), keys);
 		}
 
 		// The binder of the offered PSK: the HMAC of the ClientHello up to the binders with the

@@ -18,11 +18,11 @@ namespace pririvia
 
 		private const uint TicketLifetime = 7200;
 
-		public ServerWaitForFinishedState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, kpxxc.vlthb)
+		public ServerWaitForFinishedState(atlwj owner, rwcgu channel, gqvsh previousState) : base(owner, channel, previousState, HandshakeStateId.vlthb)
 		{
 		}
 
-		public override flzud<rmjbh> VisitFinished(Tls13FinishedMessage message)
+		public override flzud<HandshakeTransition> VisitFinished(Tls13FinishedMessage message)
 		{
 			rwcgu channel = this.Channel;
 			byte[] expected = channel.VerifyData(channel.HandshakeKeys.gjwzy.suijr);
@@ -38,7 +38,7 @@ namespace pririvia
 			snefs<TlsExtension> modes = this.edsnv.bxzeb().wxrpn(ExtensionType.bxyrf);
 			if (modes.nfdht && !(Allows(channel.Settings, PskKeyExchangeMode.psk_dhe_ke) && modes.bxzeb().balyw<cawsf>().mqpxg() || Allows(channel.Settings, PskKeyExchangeMode.psk_ke) && modes.bxzeb().balyw<cawsf>().cswhn()))
 			{
-				return this.Go(this.Next(kpxxc.uwerr));
+				return this.Go(this.Next(HandshakeStateId.uwerr));
 			}
 			byte[] nonce = RandomNumberGenerator.GetBytes(NonceLength);
 			byte[] identity = RandomNumberGenerator.GetBytes(TicketLength);
@@ -46,7 +46,7 @@ namespace pririvia
 			uint ageAdd = System.BitConverter.ToUInt32(RandomNumberGenerator.GetBytes(4), 0);
 			Cache(this.uqytf).Add(new PskSessionTicket(identity, psk, channel.Suite, ageAdd, TicketLifetime, System.DateTime.UtcNow));
 			NewSessionTicketMessage newSessionTicket = new NewSessionTicketMessage(TicketLifetime, ageAdd, nonce, identity, TlsExtensionCollection.Rent());
-			return new rmjbh(this.Next(kpxxc.uwerr), new mziyi(newSessionTicket, keys), keys);
+			return new HandshakeTransition(this.Next(HandshakeStateId.uwerr), new mziyi(newSessionTicket, keys), keys);
 		}
 
 		/// <summary>

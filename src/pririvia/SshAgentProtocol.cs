@@ -410,13 +410,13 @@ namespace pririvia
 			if (!buffer.ejzto)
 			{
 				jaqwi.wzhun(buffer);
-				mehoe<byte>.zjdur.awylk(buffer.cdgnk, false);
+				SharedArrayPool<byte>.zjdur.awylk(buffer.cdgnk, false);
 			}
 		}
 
 		private static tzply<byte> RentBuffer(int length)
 		{
-			return ArrayUtil.jakqg<byte>(mehoe<byte>.zjdur.ammrv(length), 0, length);
+			return ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(length), 0, length);
 		}
 
 		private static void ThrowIfSendFailed(AgentResponse response)
@@ -467,7 +467,7 @@ namespace pririvia
 			{
 				communicator.gfbyy(agentType, timeout);
 				communicator.yvjfz(request);
-				buffer = ArrayUtil.ncvgn<byte>(mehoe<byte>.zjdur.ammrv(InitialResponseBufferSize));
+				buffer = ArrayUtil.ncvgn<byte>(SharedArrayPool<byte>.zjdur.ammrv(InitialResponseBufferSize));
 				// At first only the 4-byte length prefix is requested; remaining shrinks by each
 				// read until it is empty.
 				tzply<byte> remaining = buffer.etzdn(0, SshAgentConstants.LengthPrefixSize);
@@ -489,7 +489,7 @@ namespace pririvia
 					remaining = remaining.jlatj(bytesRead);
 					if (remaining.ejzto && readingLength)
 					{
-						messageLength = ahynv.gbwcb(buffer.cdgnk, 0);
+						messageLength = ByteUtil.gbwcb(buffer.cdgnk, 0);
 						// Lengths above 65540 are refused before any allocation; for example, a
 						// prefix of 70000 throws.
 						if (messageLength > SshAgentConstants.MaxMessageSize)
@@ -502,7 +502,7 @@ namespace pririvia
 						// copied before the initial buffer goes back to the pool.
 						if (messageLength + 4 > InitialResponseBufferSize)
 						{
-							tzply<byte> larger = ArrayUtil.jakqg<byte>(mehoe<byte>.zjdur.ammrv(size + 4), 0, size + 4);
+							tzply<byte> larger = ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(size + 4), 0, size + 4);
 							tzply<byte> header = buffer.etzdn(0, SshAgentConstants.LengthPrefixSize);
 							header.rmlud(larger);
 							ReleaseBuffer(buffer);
@@ -615,7 +615,7 @@ namespace pririvia
 			reiqy flags = GetSignatureFlags(algorithm);
 
 			byte[] signature = _client.Sign(this, data, flags).dtjxj();
-			return transform ? ahynv.jevlu(signature) : signature;
+			return transform ? ByteUtil.jevlu(signature) : signature;
 		}
 
 		public byte[] ppkfq()

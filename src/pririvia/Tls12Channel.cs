@@ -20,7 +20,7 @@ namespace pririvia
 		protected readonly Stream stream;
 		protected readonly TlsParameters parameters;
 		private readonly TlsConnectionEnd role;
-		private uevbo state;
+		private Tls12HandshakeState state;
 		private readonly MemoryStream transcript = new MemoryStream();
 		private readonly byte[] record = new byte[5 + MaxRecord + 2048 + 256];
 		private byte[] handshakeData = new byte[0];
@@ -48,7 +48,7 @@ namespace pririvia
 			this.parameters = parameters;
 			this.role = role;
 			HandshakeStateMachine.Initialize(ref this.state, role);
-			this.state = role == TlsConnectionEnd.Client ? uevbo.afvud : uevbo.otsey;
+			this.state = role == TlsConnectionEnd.Client ? Tls12HandshakeState.afvud : Tls12HandshakeState.otsey;
 		}
 
 		/// <summary>
@@ -313,7 +313,7 @@ namespace pririvia
 			if (this.extendedMasterSecret)
 				this.masterSecret = this.Prf(premasterSecret, "extended master secret", this.TranscriptHash(), 48);
 			else
-				this.masterSecret = this.Prf(premasterSecret, "master secret", ahynv.dhset(this.clientRandom, this.serverRandom), 48);
+				this.masterSecret = this.Prf(premasterSecret, "master secret", ByteUtil.dhset(this.clientRandom, this.serverRandom), 48);
 			Array.Clear(premasterSecret, 0, premasterSecret.Length);
 			this.DeriveKeys();
 		}
@@ -327,7 +327,7 @@ namespace pririvia
 			int macKeyLength = c.CipherMode == TlsBulkCipherMode.CBC ? c.MacLength : 0;
 			int ivLength = c.CipherMode == TlsBulkCipherMode.CBC ? c.BlockSize : c.FixedIvLength;
 			int keyLength = c.KeyMaterialLength;
-			byte[] block = this.Prf(this.masterSecret, "key expansion", ahynv.dhset(this.serverRandom, this.clientRandom), 2 * (macKeyLength + keyLength + ivLength));
+			byte[] block = this.Prf(this.masterSecret, "key expansion", ByteUtil.dhset(this.serverRandom, this.clientRandom), 2 * (macKeyLength + keyLength + ivLength));
 			byte[][] parts = new byte[6][];
 			int[] lengths = { macKeyLength, macKeyLength, keyLength, keyLength, ivLength, ivLength };
 			int pos = 0;

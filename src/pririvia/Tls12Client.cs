@@ -138,7 +138,7 @@ namespace pririvia
 			tzply<byte> alpn = serverHello.ntqbb(kbdjy.hprtz, true);
 			if (!alpn.ejzto)
 				this.applicationProtocol = TlsExtension.Create(ExtensionType.ttuvh, alpn, HandshakeType.ServerHello).balyw<ApplicationLayerProtocolNegotiationExtension>().SelectedProtocol;
-			bool resumed = offered != null && offered.SessionId != null && offered.SessionId.Length > 0 && ahynv.hjjqi(offered.SessionId, serverHello.vltjx) && ahynv.hjjqi(hello.vltjx, serverHello.vltjx);
+			bool resumed = offered != null && offered.SessionId != null && offered.SessionId.Length > 0 && ByteUtil.hjjqi(offered.SessionId, serverHello.vltjx) && ByteUtil.hjjqi(hello.vltjx, serverHello.vltjx);
 			serverHello.urggb = resumed;
 			this.Accept(serverHello, data);
 
@@ -216,7 +216,7 @@ namespace pririvia
 			{
 				if (keyExchange == null)
 					throw new TlsException(TlsAlertDescription.fwcsd, "The server sent no ServerKeyExchange.");
-				TlsSignature.Verify(leaf, keyExchange.SignatureScheme, ahynv.dhset(ahynv.dhset(this.clientRandom, this.serverRandom), keyExchange.Parameters), keyExchange.Signature);
+				TlsSignature.Verify(leaf, keyExchange.SignatureScheme, ByteUtil.dhset(ByteUtil.dhset(this.clientRandom, this.serverRandom), keyExchange.Parameters), keyExchange.Signature);
 				if (IsEcdhe(this.cipher))
 				{
 					if (!EcdheKeyShare.IsSupported(keyExchange.Curve) || !hello.kzedx(keyExchange.Curve))

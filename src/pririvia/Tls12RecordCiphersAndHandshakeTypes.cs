@@ -30,7 +30,7 @@ namespace pririvia
 
 		public override int yvkkq(byte[] buffer, int length)
 		{
-			ahynv.zmlxu(dqqvp, 0, sequenceNumber);
+			ByteUtil.zmlxu(dqqvp, 0, sequenceNumber);
 			sequenceNumber++; 
 			// The header is copied before its length bytes are changed, so the additional data
 			// carries the plaintext length.
@@ -84,7 +84,7 @@ namespace pririvia
 			buffer[4] = (byte)((length - 5) & 255);
 			
 			Array.Copy(buffer, 0, dqqvp, 8, 5); 
-			ahynv.zmlxu(dqqvp, 0, sequenceNumber);
+			ByteUtil.zmlxu(dqqvp, 0, sequenceNumber);
 			sequenceNumber++;
 			
 			try
@@ -144,7 +144,7 @@ namespace pririvia
 
 		public override int yvkkq(byte[] buffer, int length)
 		{
-			ahynv.zmlxu(additionalData, 0, sequenceNumber);
+			ByteUtil.zmlxu(additionalData, 0, sequenceNumber);
 			sequenceNumber++;
 			Array.Copy(buffer, 0, additionalData, 8, 5);
 			// fixedIv must be no longer than 12 bytes, or CopyTo throws.
@@ -196,7 +196,7 @@ namespace pririvia
 			buffer[4] = (byte)((length - 5) & 255);
 			
 			Array.Copy(buffer, 0, additionalData, 8, 5);
-			ahynv.zmlxu(additionalData, 0, sequenceNumber);
+			ByteUtil.zmlxu(additionalData, 0, sequenceNumber);
 			sequenceNumber++;
 			
 			fixedIv.CopyTo(nonce, 0);

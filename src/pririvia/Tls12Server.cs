@@ -106,7 +106,7 @@ namespace pririvia
 				throw new TlsException(TlsAlertDescription.HandshakeFailure, "The server has no certificate with a private key.");
 			Certificate leaf = chain.LeafCertificate;
 			bool ecdsa = TlsSignature.IsEcdsa(leaf);
-			bjitn curve = hello.mxgsi(this.parameters, this.protocol);
+			NamedCurve curve = hello.mxgsi(this.parameters, this.protocol);
 			if (!EcdheKeyShare.IsSupported(curve))
 				curve = 0;
 			TlsCipherSuite allowed = Tls12Client.FilterSupported(this.parameters.jtiun(), this.protocol);
@@ -213,7 +213,7 @@ namespace pririvia
 					byte[] signed = keyParameters.dexif();
 					tzply<byte> schemes = hello.ntqbb(kbdjy.uwhdr, false);
 					int scheme = TlsSignature.Choose(leaf, this.protocol, schemes.igxxi > 2 ? schemes.jlatj(2) : tzply<byte>.mlqfs);
-					byte[] signature = TlsSignature.Sign(leaf, scheme, ahynv.dhset(ahynv.dhset(this.clientRandom, this.serverRandom), signed));
+					byte[] signature = TlsSignature.Sign(leaf, scheme, ByteUtil.dhset(ByteUtil.dhset(this.clientRandom, this.serverRandom), signed));
 					this.Send(new ServerKeyExchangeMessage(signed, scheme, signature));
 				}
 				bool requestCertificate = this.RequestClientCertificate || this.parameters.AcceptableAuthorities != null;

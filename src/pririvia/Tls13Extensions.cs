@@ -141,16 +141,16 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
     }
 
-    internal struct rooav : System.IEquatable<rooav>
+    internal struct ServerName : System.IEquatable<ServerName>
 {
         [ommug] private mewcz serverNameType;
         private bool valid;
 
         private string hostName;
 
-        public rooav(string name, mewcz type)
+        public ServerName(string name, mewcz type)
         {
-            this = default(rooav);
+            this = default(ServerName);
             if (string.IsNullOrEmpty(name))
             {
                 throw new ArgumentException("name");
@@ -160,7 +160,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             klpdt = true;
         }
 
-        public rooav(string name) : this(name, (mewcz)(byte)0)
+        public ServerName(string name) : this(name, (mewcz)(byte)0)
         {
         }
 
@@ -204,7 +204,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
         }
 
-        public static implicit operator string(rooav serverName)
+        public static implicit operator string(ServerName serverName)
         {
             if (!serverName.klpdt)
             {
@@ -213,12 +213,12 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             return serverName.gqhzd;
         }
 
-        public static implicit operator rooav(string serverName)
+        public static implicit operator ServerName(string serverName)
         {
-            return new rooav(serverName);
+            return new ServerName(serverName);
         }
 
-        public bool Equals(rooav other)
+        public bool Equals(ServerName other)
         {
             return klpdt == other.klpdt && string.Equals(gqhzd, other.gqhzd);
         }
@@ -229,7 +229,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             {
                 return false;
             }
-            return obj is rooav && Equals((rooav)obj);
+            return obj is ServerName && Equals((ServerName)obj);
         }
 
         public override int GetHashCode()
@@ -397,16 +397,16 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         public const int nfhgb = 2;
 
         [ommug]
-        private OneOrMany<rooav> serverNames;
+        private OneOrMany<ServerName> serverNames;
         private ushort listLength;
         private ushort extensionLength;
 
         private const string InvalidNameLengthMessage = "SniExtension - invalid name length.";
 
-        public yxgxg(OneOrMany<rooav> names, nkpvi side) : base((ExtensionType)(ushort)0, side)
+        public yxgxg(OneOrMany<ServerName> names, nkpvi side) : base((ExtensionType)(ushort)0, side)
         {
 #pragma warning disable 168
-            using (OneOrMany<rooav>.ygooa enumerator = names.fbfeh())
+            using (OneOrMany<ServerName>.ygooa enumerator = names.fbfeh())
             {
                 while (enumerator.MoveNext())
                 {
@@ -426,7 +426,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             Parse();
         }
 
-        public OneOrMany<rooav> oaiep
+        public OneOrMany<ServerName> oaiep
         {
             get
             {
@@ -447,7 +447,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 {
                     return true;
                 }
-                return !((IEnumerable<rooav>)serverNames).GroupBy(name => name.pzqjf).Any(group => group.Count() > 1);
+                return !((IEnumerable<ServerName>)serverNames).GroupBy(name => name.pzqjf).Any(group => group.Count() > 1);
             }
         }
 
@@ -458,7 +458,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 ushort num;
                 if ((num = reader.nuioy()) == 0)
                 {
-                    serverNames = (OneOrMany<rooav>)tzply<rooav>.mlqfs;
+                    serverNames = (OneOrMany<ServerName>)tzply<ServerName>.mlqfs;
                     return;
                 }
                 if (num < 2)
@@ -470,7 +470,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 {
                     ThrowInvalidData(null, null);
                 }
-                serverNames = (OneOrMany<rooav>)gmdog.mdnbo<rooav>(reader, serverNameReader, num2);
+                serverNames = (OneOrMany<ServerName>)gmdog.mdnbo<ServerName>(reader, serverNameReader, num2);
                 if (!gmdog.wsobb(reader))
                 {
                     ThrowInvalidData(null, null);
@@ -503,7 +503,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             {
                 return 0;
             }
-            listLength = (ushort)(oaiep.ozjnt ? (3 + oaiep.wfbgf.ljgvx) : ((IEnumerable<rooav>)oaiep.ynqqe).Aggregate(0, (total, name) => total + 1 + 2 + name.ljgvx));
+            listLength = (ushort)(oaiep.ozjnt ? (3 + oaiep.wfbgf.ljgvx) : ((IEnumerable<ServerName>)oaiep.ynqqe).Aggregate(0, (total, name) => total + 1 + 2 + name.ljgvx));
             extensionLength = (ushort)(listLength + 2);
             return extensionLength;
         }
@@ -516,11 +516,11 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 return;
             }
             writer.ykihl(listLength);
-            using (OneOrMany<rooav>.ygooa enumerator = serverNames.fbfeh())
+            using (OneOrMany<ServerName>.ygooa enumerator = serverNames.fbfeh())
             {
                 while (enumerator.MoveNext())
                 {
-                    rooav name = enumerator.Current;
+                    ServerName name = enumerator.Current;
                     writer.zzlll((byte)name.pzqjf);
                     writer.ykihl((ushort)name.ljgvx);
                     writer.rkxnm(Rebex.EncodingTools.ASCII.GetBytes((string)name));
@@ -529,7 +529,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         }
 
 
-        private static rooav ReadServerName(BigEndianDataReader reader)
+        private static ServerName ReadServerName(BigEndianDataReader reader)
         {
             mewcz nameType = (mewcz)reader.chgzi();
             if (!mqvco.IsServerNameType(nameType))
@@ -541,11 +541,11 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             {
                 throw new Rebex.Net.Tls13.Tls13SyntaxException("SniExtension - invalid name length.");
             }
-            return new rooav(gmdog.oyrmi(reader, num), nameType);
+            return new ServerName(gmdog.oyrmi(reader, num), nameType);
         }
 
         [ommug]
-        private static System.Func<BigEndianDataReader, rooav> serverNameReader = new System.Func<BigEndianDataReader, rooav>(ReadServerName);
+        private static System.Func<BigEndianDataReader, ServerName> serverNameReader = new System.Func<BigEndianDataReader, ServerName>(ReadServerName);
     }
 
     internal class xwuwx : rwkzy, System.IEquatable<xwuwx>
@@ -554,11 +554,11 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private const int MaxLength = 254;
 
         [ommug]
-        private OneOrMany<sfjwy> versions;
+        private OneOrMany<TlsProtocolVersion> versions;
         private ushort extensionLength;
         private int listLength;
 
-        public xwuwx(OneOrMany<sfjwy> supportedVersions, nkpvi side) : base((ExtensionType)(ushort)43, side)
+        public xwuwx(OneOrMany<TlsProtocolVersion> supportedVersions, nkpvi side) : base((ExtensionType)(ushort)43, side)
         {
             if (supportedVersions.lhfrp)
             {
@@ -572,7 +572,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             Parse();
         }
 
-        public OneOrMany<sfjwy> wqcqm
+        public OneOrMany<TlsProtocolVersion> wqcqm
         {
             get
             {
@@ -580,7 +580,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
         }
 
-        public sfjwy xjras
+        public TlsProtocolVersion xjras
         {
             get
             {
@@ -608,14 +608,14 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
             if (versions.ozjnt)
             {
-                return versions.wfbgf == sfjwy.qwamk;
+                return versions.wfbgf == TlsProtocolVersion.qwamk;
             }
 #pragma warning disable 168
-            using (OneOrMany<sfjwy>.ygooa enumerator = wqcqm.fbfeh())
+            using (OneOrMany<TlsProtocolVersion>.ygooa enumerator = wqcqm.fbfeh())
             {
                 while (enumerator.MoveNext())
                 {
-                    if (enumerator.Current == sfjwy.qwamk)
+                    if (enumerator.Current == TlsProtocolVersion.qwamk)
                     {
                         return true;
                     }
@@ -671,11 +671,11 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             {
                 writer.ykihl(extensionLength);
                 writer.zzlll((byte)listLength);
-                using (OneOrMany<sfjwy>.ygooa enumerator = versions.fbfeh())
+                using (OneOrMany<TlsProtocolVersion>.ygooa enumerator = versions.fbfeh())
                 {
                     while (enumerator.MoveNext())
                     {
-                        sfjwy version = enumerator.Current;
+                        TlsProtocolVersion version = enumerator.Current;
                         writer.ykihl((ushort)version);
                     }
                 }
@@ -709,7 +709,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                     ThrowInvalidData(null, null);
                 }
                 int count = (int)(length / 2);
-                versions = ((count == 1) ? (OneOrMany<sfjwy>)ReadVersion(reader) : (OneOrMany<sfjwy>)gmdog.ykied<sfjwy>(reader, versionReader, count));
+                versions = ((count == 1) ? (OneOrMany<TlsProtocolVersion>)ReadVersion(reader) : (OneOrMany<TlsProtocolVersion>)gmdog.ykied<TlsProtocolVersion>(reader, versionReader, count));
                 if (!gmdog.wsobb(reader))
                 {
                     ThrowInvalidData(null, null);
@@ -717,9 +717,9 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
         }
 
-        private static sfjwy ReadVersion(BigEndianDataReader reader)
+        private static TlsProtocolVersion ReadVersion(BigEndianDataReader reader)
         {
-            return (sfjwy)reader.nuioy();
+            return (TlsProtocolVersion)reader.nuioy();
         }
 
         private static bool IsOdd(byte value)
@@ -736,12 +736,12 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 {
                     ThrowInvalidData(null, null);
                 }
-                versions = (OneOrMany<sfjwy>)(sfjwy)reader.nuioy();
+                versions = (OneOrMany<TlsProtocolVersion>)(TlsProtocolVersion)reader.nuioy();
             }
         }
 
         [ommug]
-        private static System.Func<BigEndianDataReader, sfjwy> versionReader = new System.Func<BigEndianDataReader, sfjwy>(ReadVersion);
+        private static System.Func<BigEndianDataReader, TlsProtocolVersion> versionReader = new System.Func<BigEndianDataReader, TlsProtocolVersion>(ReadVersion);
     }
 
     internal struct iukck : System.IEquatable<iukck>
@@ -849,17 +849,17 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
     internal class lewbo : bixhn
 {
-        public bool ppyfa(kpxxc offered, kpxxc selected, nkpvi side)
+        public bool ppyfa(HandshakeStateId offered, HandshakeStateId selected, nkpvi side)
         {
             return true;
         }
 
-        public bool nkwbo(nzyoa offered, nzyoa selected, nkpvi side)
+        public bool nkwbo(HandshakeState offered, HandshakeState selected, nkpvi side)
         {
             return true;
         }
 
-        public bool fqlqr(nzyoa offered, nzyoa selected, hzdzu context)
+        public bool fqlqr(HandshakeState offered, HandshakeState selected, Tls13HandshakeMessage context)
         {
             return true;
         }

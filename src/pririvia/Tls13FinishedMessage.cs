@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// The TLS 1.3 Finished message (RFC 8446, 4.4.4).
 	/// </summary>
-	internal class Tls13FinishedMessage : hzdzu
+	internal class Tls13FinishedMessage : Tls13HandshakeMessage
 	{
 		public const string MessageId = "Finished";
 
@@ -52,7 +52,7 @@ namespace pririvia
 			return nkpvi.Finished;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitFinished(this);
 		}

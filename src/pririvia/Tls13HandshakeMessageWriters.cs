@@ -98,7 +98,7 @@ namespace pririvia
 		}
 	}
 
-	internal struct tujim<T0> where T0 : hzdzu
+	internal struct tujim<T0> where T0 : Tls13HandshakeMessage
 	{
 		[ommug]
 		private snefs<vsylb> lqcky;

@@ -15,14 +15,14 @@ namespace pririvia
 		private const int LengthLowByteOffset = 4;
 		private const int VersionHighByteOffset = 1;
 		private const int VersionLowByteOffset = 2;
-		public static Func<ftqrp, klrzh, prhbq, Task<crlac<klrzh, flzud<tzply<byte>>>>> hdwsc(afufr receiveChannel)
+		public static Func<ftqrp, klrzh, DataflowContext, Task<StepResult<klrzh, flzud<tzply<byte>>>>> hdwsc(afufr receiveChannel)
 		{
 			if (receiveChannel == null)
 			{
 				throw new ArgumentNullException("receiveChannel");
 			}
 
-			Func<ftqrp, klrzh, prhbq, Task<crlac<klrzh, flzud<tzply<byte>>>>> asyncReceiveFunc = null;
+			Func<ftqrp, klrzh, DataflowContext, Task<StepResult<klrzh, flzud<tzply<byte>>>>> asyncReceiveFunc = null;
 
 			asyncReceiveFunc = (channelInputState, ignoredState, cancellationToken) =>
 			{
@@ -36,7 +36,7 @@ namespace pririvia
 				}
 
 				asyncReceiveFunc = asyncSocketChannel == null
-					? new Func<ftqrp, klrzh, prhbq, Task<crlac<klrzh, flzud<tzply<byte>>>>>(ReceiveCoreAsyncNonblockingChannelBased)
+					? new Func<ftqrp, klrzh, DataflowContext, Task<StepResult<klrzh, flzud<tzply<byte>>>>>(ReceiveCoreAsyncNonblockingChannelBased)
 					: ReceiveCoreAsyncBlockingChannelBased;
 
 				var receiveState = new klrzh(receiveChannel, asyncSocketChannel, false);
@@ -48,7 +48,7 @@ namespace pririvia
 				TaskTimeout.zywzy(asyncReceiveFunc(channelInputState, receiveState, cancellationToken), channelInputState.zxvhm, channelInputState.zdrcs);
 		}
 
-        public static bool khmpz(flzud<ftqrp> isFirstRecord, prhbq cancellationToken)
+        public static bool khmpz(flzud<ftqrp> isFirstRecord, DataflowContext cancellationToken)
         {
 	        return isFirstRecord.xphpp || isFirstRecord.swmhi.bjovb > 0 || !isFirstRecord.swmhi.mdxwp;
         }
@@ -84,12 +84,12 @@ namespace pririvia
 			}
 	    }
 
-		private static async Task<crlac<klrzh, flzud<tzply<byte>>>> ReceiveCoreAsyncBlockingChannelBased(ftqrp receiveParams, klrzh receiveState, prhbq cancellationToken)
+		private static async Task<StepResult<klrzh, flzud<tzply<byte>>>> ReceiveCoreAsyncBlockingChannelBased(ftqrp receiveParams, klrzh receiveState, DataflowContext cancellationToken)
 		{
 			int remaining = HeaderLength;
 			bool readingHeader = true;
 
-			var buffer = ArrayUtil.jakqg(mehoe<byte>.zjdur.ammrv(tomxv), 0, tomxv);
+			var buffer = ArrayUtil.jakqg(SharedArrayPool<byte>.zjdur.ammrv(tomxv), 0, tomxv);
 			int received = 0;
 
 			var segment = buffer.etzdn(0, remaining);
@@ -103,7 +103,7 @@ namespace pririvia
 				if (count == 0)
 				{
 					var closedError = new DataflowFailure(SafeAccessorFactory.bbten<Tls13Alert>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
-					return mywqf.ynlfr(default(klrzh), aadvv.rsrod<tzply<byte>>(closedError));
+					return mywqf.ynlfr(default(klrzh), Tls13ResultHelper.rsrod<tzply<byte>>(closedError));
 				}
 				segment = segment.jlatj(count);
 				if (readingHeader && remaining == 0)
@@ -112,7 +112,7 @@ namespace pririvia
 					if (!receiveState.ycspe)
 					{
 						receiveState = new klrzh(receiveState.dbvav, receiveState.zywpm, true);
-						if (!mqvco.IsSupportedVersion((sfjwy) (ushort) (buffer[1] << 8 | buffer[2])))
+						if (!mqvco.IsSupportedVersion((TlsProtocolVersion) (ushort) (buffer[1] << 8 | buffer[2])))
 						{
 							return mywqf.ynlfr(receiveState, CreateUnsupportedVersionError(buffer));
 						}
@@ -129,16 +129,16 @@ namespace pririvia
 
 			receiveParams.bjovb = 0;
 
-			var info = aadvv.pnsdd<tzply<byte>>(buffer.etzdn(0, received));
+			var info = Tls13ResultHelper.pnsdd<tzply<byte>>(buffer.etzdn(0, received));
 			return mywqf.ynlfr(receiveState, info);
 		}
 
-		private static async Task<crlac<klrzh, flzud<tzply<byte>>>> ReceiveCoreAsyncNonblockingChannelBased(ftqrp receiveParams, klrzh receiveState, prhbq cancellationToken)
+		private static async Task<StepResult<klrzh, flzud<tzply<byte>>>> ReceiveCoreAsyncNonblockingChannelBased(ftqrp receiveParams, klrzh receiveState, DataflowContext cancellationToken)
 		{
 			int remaining = HeaderLength;
 			bool readingHeader = true;
 
-			var buffer = ArrayUtil.jakqg(mehoe<byte>.zjdur.ammrv(tomxv), 0, tomxv);
+			var buffer = ArrayUtil.jakqg(SharedArrayPool<byte>.zjdur.ammrv(tomxv), 0, tomxv);
 			int received = 0;
 
 			var segment = buffer.etzdn(0, remaining);
@@ -151,7 +151,7 @@ namespace pririvia
 				if (count == 0)
 				{
 					var closedError = new DataflowFailure(SafeAccessorFactory.bbten<Tls13Alert>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
-					return mywqf.ynlfr(default(klrzh), aadvv.rsrod<tzply<byte>>(closedError));
+					return mywqf.ynlfr(default(klrzh), Tls13ResultHelper.rsrod<tzply<byte>>(closedError));
 				}
 				segment = segment.jlatj(count);
 				if (readingHeader && remaining == 0)
@@ -160,7 +160,7 @@ namespace pririvia
 					if (!receiveState.ycspe)
 					{
 						receiveState = new klrzh(receiveState.dbvav, receiveState.zywpm, true);
-						if (!mqvco.IsSupportedVersion((sfjwy) (ushort) (buffer[1] << 8 | buffer[2])))
+						if (!mqvco.IsSupportedVersion((TlsProtocolVersion) (ushort) (buffer[1] << 8 | buffer[2])))
 						{
 							return mywqf.ynlfr(receiveState, CreateUnsupportedVersionError(buffer));
 						}
@@ -177,7 +177,7 @@ namespace pririvia
 
 			receiveParams.bjovb = 0;
 
-			var info = aadvv.pnsdd<tzply<byte>>(buffer.etzdn(0, received));
+			var info = Tls13ResultHelper.pnsdd<tzply<byte>>(buffer.etzdn(0, received));
 			return mywqf.ynlfr(receiveState, info);
 		}
 
@@ -226,7 +226,7 @@ namespace pririvia
             #endregion
         }
 
-        public static Func<tzply<byte>, kcspd, prhbq, crlac<kcspd, flzud<DeserializeRecordResult>>> rvccj(fxgul deserializer, Logger log)
+        public static Func<tzply<byte>, kcspd, DataflowContext, StepResult<kcspd, flzud<DeserializeRecordResult>>> rvccj(fxgul deserializer, Logger log)
 		{
 			if (deserializer == null)
 			{
@@ -304,7 +304,7 @@ namespace pririvia
 
 					var symmetricCipher = sendDataRequest.oaoli(channelSettings);
 
-					return aadvv.xrvzh(
+					return Tls13ResultHelper.xrvzh(
 						recordSerializer.qxdan(
 							sendDataRequest.vopyh,
 							sendDataRequest.symfh,
@@ -367,7 +367,7 @@ namespace pririvia
 		private static readonly Func<DeserializeRecordResult, DeserializeRecordResult, flzud<DeserializeRecordResult>> interleavingValidator = ValidateNotInterleaved;
 
 
-		public static Func<flzud<DeserializeRecordResult>, DeserializeRecordResult, prhbq, crlac<DeserializeRecordResult, flzud<DeserializeRecordResult>>> mdxhp(Func<Task> handshakeTaskFunc)
+		public static Func<flzud<DeserializeRecordResult>, DeserializeRecordResult, DataflowContext, StepResult<DeserializeRecordResult, flzud<DeserializeRecordResult>>> mdxhp(Func<Task> handshakeTaskFunc)
 		{
 			if (handshakeTaskFunc == null)
 			{
@@ -381,8 +381,8 @@ namespace pririvia
 					return mywqf.ynlfr(lastProcessed, received);
 				}
 
-				var result = aadvv.izgdt(
-					aadvv.izgdt(
+				var result = Tls13ResultHelper.izgdt(
+					Tls13ResultHelper.izgdt(
 						lknnc.applicationDataValidator(received.swmhi, handshakeTaskFunc),
 						lknnc.changeCipherSpecValidator,
 						handshakeTaskFunc),
@@ -408,7 +408,7 @@ namespace pririvia
 
 			return info;
 		}
-		public static bool gofkl(flzud<DeserializeRecordResult> serverFuture, prhbq cancellationToken)
+		public static bool gofkl(flzud<DeserializeRecordResult> serverFuture, DataflowContext cancellationToken)
 		{
 			return serverFuture.homst(error => true, rec => rec.gindu == jhimg.bbsac);
 		}
@@ -447,7 +447,7 @@ namespace pririvia
 
 	internal static class tozgj
 	{
-		public static sfjwy oaoli(this qrwuv sendDataRequest, dwcfb channelSettings)
+		public static TlsProtocolVersion oaoli(this qrwuv sendDataRequest, dwcfb channelSettings)
 		{
 			if (sendDataRequest == null)
 			{
@@ -456,8 +456,8 @@ namespace pririvia
 
 			var hrm = sendDataRequest.zmyas.uhutk
 					&& channelSettings.qwqay == ConnectionEnd.txvgr
-				? sfjwy.rsczs
-				: sfjwy.ksvou;
+				? TlsProtocolVersion.rsczs
+				: TlsProtocolVersion.ksvou;
 			return hrm;
 		}
 	}

@@ -18,7 +18,7 @@ namespace pririvia
 
 		public static byte[] Derive(SignatureHashAlgorithm hash, byte[] secret, byte[] label, byte[] seed, int length)
 		{
-			byte[] labelSeed = ahynv.dhset(label, seed);
+			byte[] labelSeed = ByteUtil.dhset(label, seed);
 			if (hash != SignatureHashAlgorithm.MD5SHA1)
 				return Expand(GetHashName(hash), secret, labelSeed, length);
 
@@ -40,7 +40,7 @@ namespace pririvia
 		public static byte[] Hash(SignatureHashAlgorithm hash, byte[] data)
 		{
 			if (hash == SignatureHashAlgorithm.MD5SHA1)
-				return ahynv.dhset(MD5.HashData(data), SHA1.HashData(data));
+				return ByteUtil.dhset(MD5.HashData(data), SHA1.HashData(data));
 			using (IncrementalHash h = IncrementalHash.CreateHash(GetHashName(hash)))
 			{
 				h.AppendData(data);

@@ -132,7 +132,7 @@ namespace pririvia
 
 		private static byte[] ToBytes(BigInteger value, int length)
 		{
-			return ahynv.pcdvb(value.ToByteArray(true, true), length);
+			return ByteUtil.pcdvb(value.ToByteArray(true, true), length);
 		}
 	}
 }

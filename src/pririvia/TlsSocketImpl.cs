@@ -54,7 +54,7 @@ namespace pririvia {
 
 		private snefs<nwnjh> secureChannel;
 
-		private rooav serverName;
+		private ServerName serverName;
 
 		private readonly AtomicFlag receiveShutdownFlag;
 
@@ -284,7 +284,7 @@ namespace pririvia {
 		}
 
 		public void Connect(string serverName, int serverPort) {
-			this.serverName = new rooav(serverName);
+			this.serverName = new ServerName(serverName);
 			this.socket.Connect(serverName, serverPort);
 		}
 
@@ -319,7 +319,7 @@ namespace pririvia {
 				return this.serverName.klpdt ? this.serverName.gqhzd : string.Empty;
 			}
 			set {
-				this.serverName = string.IsNullOrEmpty(value) ? default(rooav) : new rooav(value);
+				this.serverName = string.IsNullOrEmpty(value) ? default(ServerName) : new ServerName(value);
 			}
 		}
 
@@ -598,9 +598,9 @@ namespace pririvia {
 			IPEndPoint ipEndPoint = endPoint as IPEndPoint;
 
 			if (ipEndPoint == null || ipEndPoint.Address == null) {
-				this.serverName = default(rooav);
+				this.serverName = default(ServerName);
 			} else {
-				this.serverName = new rooav(ipEndPoint.Address.ToString());
+				this.serverName = new ServerName(ipEndPoint.Address.ToString());
 			}
 		}
 
@@ -627,7 +627,7 @@ namespace pririvia {
 						tcpcj.Fatal, TlsAlertDescription.HandshakeFailure, "All usable signature algorithms have been disabled.", (Exception)null);
 			}
 
-			OneOrMany<sfjwy> cipherSuites = fhfqi.mloza(this.parameters);
+			OneOrMany<TlsProtocolVersion> cipherSuites = fhfqi.mloza(this.parameters);
 
 			// load the stored sessions (if any)
 			OneOrMany<PskSessionTicket> sessions;
@@ -647,7 +647,7 @@ namespace pririvia {
 
 			// use the common name from parameters if set, otherwise the requested server name
 			negotiation.lqxkc = !string.IsNullOrEmpty(this.parameters.CommonName) ?
-				new rooav(this.parameters.CommonName) : this.serverName;
+				new ServerName(this.parameters.CommonName) : this.serverName;
 
 			negotiation.bseze = (snefs<TlsParameters>)this.parameters;
 			negotiation.hbknm = true;
@@ -712,7 +712,7 @@ namespace pririvia {
 		}
 
 		public IAsyncResult BeginConnect(string serverName, int serverPort, AsyncCallback callback, object state) {
-			this.serverName = new rooav(serverName);
+			this.serverName = new ServerName(serverName);
 			return this.GetSocketExt().BeginConnect(serverName, serverPort, callback, state);
 		}
 

@@ -6,7 +6,7 @@ namespace pririvia
 	/// Chains steps that give a result or an error: each step runs on the value of the one before,
 	/// and an error skips the steps after it.
 	/// </summary>
-	internal static class aadvv
+	internal static class Tls13ResultHelper
 	{
 		/// <summary>
 		/// A result that holds the value.

@@ -7,7 +7,7 @@ namespace pririvia
 	/// Reads and writes integers in byte arrays (big-endian unless said otherwise) and handles
 	/// unsigned big-endian numbers held as byte arrays.
 	/// </summary>
-	internal static class ahynv
+	internal static class ByteUtil
 	{
 		public static void rclpj(byte[] buffer, int offset, ushort value)
 		{

@@ -4,11 +4,11 @@ namespace pririvia
 {
     internal interface atlwj : IDisposable
     {
-        nzyoa fznsz(int p0, Logger p1);
-        nzyoa bgdzj(int p0, Logger p1);
-        nzyoa screr(int p0, ijnsf p1, Logger p2);
-        nzyoa xesto(int p0, ijnsf p1, Logger p2);
-        nzyoa bvmsk(nzyoa p0, kpxxc p1);
-        nzyoa iobgr(nzyoa p0, kpxxc p1, ijnsf p2);
+        HandshakeState fznsz(int p0, Logger p1);
+        HandshakeState bgdzj(int p0, Logger p1);
+        HandshakeState screr(int p0, ijnsf p1, Logger p2);
+        HandshakeState xesto(int p0, ijnsf p1, Logger p2);
+        HandshakeState bvmsk(HandshakeState p0, HandshakeStateId p1);
+        HandshakeState iobgr(HandshakeState p0, HandshakeStateId p1, ijnsf p2);
     }
 }

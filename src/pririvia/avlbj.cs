@@ -8,7 +8,7 @@ namespace pririvia
 {
 	internal static class avlbj
 	{
-		public static Func<flzud<TRight>, VoidResult, prhbq, Task<crlac<VoidResult, flzud<TRight>>>> wnwvq<TRight>(uiixp mainChannel, Func<DataflowFailure, prhbq, Task> onError, pgucq alertSerializer, Logger log)
+		public static Func<flzud<TRight>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<TRight>>>> wnwvq<TRight>(uiixp mainChannel, Func<DataflowFailure, DataflowContext, Task> onError, pgucq alertSerializer, Logger log)
 		{
 			if (mainChannel == null)
 			{
@@ -22,9 +22,9 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("log");
 			}
-			Func<DataflowFailure, prhbq, Task> handler = onError ?? ((DataflowFailure _, prhbq __) => TaskHelper.dxwdp);
-			Func<DataflowFailure, prhbq, Task> safeHandler = rnjtp.tiszk<DataflowFailure, prhbq>(handler);
-			return async delegate(flzud<TRight> terminationData, VoidResult state, prhbq context)
+			Func<DataflowFailure, DataflowContext, Task> handler = onError ?? ((DataflowFailure _, DataflowContext __) => TaskHelper.dxwdp);
+			Func<DataflowFailure, DataflowContext, Task> safeHandler = rnjtp.tiszk<DataflowFailure, DataflowContext>(handler);
+			return async delegate(flzud<TRight> terminationData, VoidResult state, DataflowContext context)
 			{
 				Exception failure = null;
 				try
@@ -82,14 +82,14 @@ namespace pririvia
 			}
 		}
 
-		private static void WriteAlert(tzply<byte> data, Tls13Alert alert, uiixp channel, bool isClosure, Func<DataflowFailure, prhbq, Task> onError)
+		private static void WriteAlert(tzply<byte> data, Tls13Alert alert, uiixp channel, bool isClosure, Func<DataflowFailure, DataflowContext, Task> onError)
 		{
 			TaskExtensions.cwocw<int, Task>(channel.xmofr(new zdajc(data, ContentType.Alert, alert), snefs<KeyScheduleResult>.mxgcc, snefs<KeyScheduleResult>.mxgcc, isClosure), async delegate(Task<int> writeTask)
 			{
 				if (writeTask.IsFaulted)
 				{
 					ThrowHelper.urqrt(writeTask.Exception);
-					await TaskExtensions.zptzx(onError((DataflowFailure)writeTask.Exception, (prhbq)iolih.jxlxe), false);
+					await TaskExtensions.zptzx(onError((DataflowFailure)writeTask.Exception, (DataflowContext)iolih.jxlxe), false);
 				}
 			});
 		}

@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 
 namespace pririvia
 {
-	internal class besir : lsmxn
+	internal class besir : IAsnNode
 	{
 		private byte[] value;
 
@@ -16,13 +16,13 @@ namespace pririvia
 		{
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.qkpku, type, constructed);
+			AsnSerializer.drxsh(AsnType.qkpku, type, constructed);
 			content = new MemoryStream();
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			throw new CryptographicException("Constructed BIT STRING is not supported.");
 		}
@@ -42,9 +42,9 @@ namespace pririvia
 			}
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
-			writer.kgzwd(AsnSerializer.Encapsulate(obnwk.qkpku, value));
+			writer.kgzwd(AsnSerializer.Encapsulate(AsnType.qkpku, value));
 		}
 	}
 }

@@ -5,8 +5,8 @@ namespace pririvia
 {
     internal interface bixhn
     {
-        bool ppyfa(kpxxc p0, kpxxc p1, nkpvi p2);
-        bool nkwbo(nzyoa p0, nzyoa p1, nkpvi p2);
-        bool fqlqr(nzyoa p0, nzyoa p1, hzdzu p2);
+        bool ppyfa(HandshakeStateId p0, HandshakeStateId p1, nkpvi p2);
+        bool nkwbo(HandshakeState p0, HandshakeState p1, nkpvi p2);
+        bool fqlqr(HandshakeState p0, HandshakeState p1, Tls13HandshakeMessage p2);
     }
 }

@@ -1,6 +1,6 @@
 namespace pririvia
 {
-    internal enum bjitn
+    internal enum NamedCurve
     {
         xkbyb = 23,
         fwgcz = 24,

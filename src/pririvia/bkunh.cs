@@ -3,7 +3,7 @@ namespace pririvia
 	/// <summary>
 	/// The buffer context of a TLS dataflow operation; pooled ones go back to their pool when released.
 	/// </summary>
-	internal class bkunh : prhbq
+	internal class bkunh : DataflowContext
 	{
 		private int minIncomingBufferSize;
 

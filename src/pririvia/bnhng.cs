@@ -12,7 +12,7 @@ namespace pririvia
 
 		private static readonly xssfv writer = new xssfv();
 
-		private readonly sfjwy legacyVersion;
+		private readonly TlsProtocolVersion legacyVersion;
 
 		[ommug]
 		private readonly tzply<byte> random;
@@ -34,7 +34,7 @@ namespace pririvia
 		/// ClientHello that PSK binders are computed over: it ends before the binders of that
 		/// pre_shared_key extension, and its header keeps the length of the whole message.
 		/// </summary>
-		public bnhng(sfjwy version, tzply<byte> random, tzply<byte> sessionId, tzply<ushort> cipherSuites, tzply<byte> compressionMethods, rkqxa extensions, snefs<pwhdy> bindersLeftOut = default(snefs<pwhdy>))
+		public bnhng(TlsProtocolVersion version, tzply<byte> random, tzply<byte> sessionId, tzply<ushort> cipherSuites, tzply<byte> compressionMethods, rkqxa extensions, snefs<pwhdy> bindersLeftOut = default(snefs<pwhdy>))
 			: base(extensions)
 		{
 			this.legacyVersion = version;
@@ -48,7 +48,7 @@ namespace pririvia
 		/// <summary>
 		/// Makes a ClientHello that was received as the given bytes.
 		/// </summary>
-		public bnhng(sfjwy version, tzply<byte> random, tzply<byte> sessionId, tzply<ushort> cipherSuites, tzply<byte> compressionMethods, rkqxa extensions, tzply<byte> encoded)
+		public bnhng(TlsProtocolVersion version, tzply<byte> random, tzply<byte> sessionId, tzply<ushort> cipherSuites, tzply<byte> compressionMethods, rkqxa extensions, tzply<byte> encoded)
 			: base(extensions, encoded)
 		{
 			this.legacyVersion = version;
@@ -61,7 +61,7 @@ namespace pririvia
 		/// <summary>
 		/// legacy_version.
 		/// </summary>
-		public sfjwy palwr
+		public TlsProtocolVersion palwr
 		{
 			get { return this.legacyVersion; }
 		}
@@ -121,7 +121,7 @@ namespace pririvia
 			return nkpvi.ClientHello;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitClientHello(this);
 		}

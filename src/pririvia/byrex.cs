@@ -83,7 +83,7 @@ namespace pririvia {
                 tzply<byte> buffer = tzply<byte>.mlqfs;
                 tzply<byte> lengthPrefix = tzply<byte>.mlqfs;
                 try {
-                    buffer = ArrayUtil.jakqg<byte>(mehoe<byte>.zjdur.ammrv(cmdzu.jhuvp), 0, cmdzu.jhuvp);
+                    buffer = ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(cmdzu.jhuvp), 0, cmdzu.jhuvp);
                     jaqwi.wzhun<byte>(buffer);
                     ewfyy.rmlud(buffer);
                     // Pinning keeps the array at a fixed address for the native call, and tnctw
@@ -98,8 +98,8 @@ namespace pririvia {
                     using (Rebex.Security.Cryptography.HashingAlgorithm hashAlgorithm = new Rebex.Security.Cryptography.HashingAlgorithm(Rebex.Security.Cryptography.HashingAlgorithmId.SHA256)) {
                         using (Rebex.Security.Cryptography.IHashTransform transform = hashAlgorithm.CreateTransform()) {
                             // The four-byte value is hashed before the buffer itself.
-                            lengthPrefix = ArrayUtil.jakqg<byte>(mehoe<byte>.zjdur.ammrv(4), 0, 4);
-                            ahynv.xcfps(lengthPrefix.cdgnk, 0, buffer.bclaz);
+                            lengthPrefix = ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(4), 0, 4);
+                            ByteUtil.xcfps(lengthPrefix.cdgnk, 0, buffer.bclaz);
                             transform.Process(lengthPrefix.cdgnk, 0, lengthPrefix.bclaz);
                             transform.Process(buffer.cdgnk, buffer.mszdr, buffer.bclaz);
                             return StringUtil.bvnfv(transform.GetHash());
@@ -110,11 +110,11 @@ namespace pririvia {
                     // Both pooled arrays go back through awylk even when hashing throws; ejzto
                     // covers the case where the allocation never happened.
                     if (!buffer.ejzto) {
-                        mehoe<byte>.zjdur.awylk(buffer.cdgnk, true);
+                        SharedArrayPool<byte>.zjdur.awylk(buffer.cdgnk, true);
                     }
 
                     if (!lengthPrefix.ejzto) {
-                        mehoe<byte>.zjdur.awylk(lengthPrefix.cdgnk, true);
+                        SharedArrayPool<byte>.zjdur.awylk(lengthPrefix.cdgnk, true);
                     }
                 }
             }
@@ -134,7 +134,7 @@ namespace pririvia {
                     if (Marshal.GetLastWin32Error() != 234L) {
                         return cmdzu.GetPlainUserName();
                     }
-                    nameBuffer = ArrayUtil.jakqg<char>(mehoe<char>.zjdur.ammrv((int)size), 0, (int)size);
+                    nameBuffer = ArrayUtil.jakqg<char>(SharedArrayPool<char>.zjdur.ammrv((int)size), 0, (int)size);
                     byte result = cmdzu.GetUserNameExW(8, nameBuffer.cdgnk, ref size);
                     int error = Marshal.GetLastWin32Error();
                     if (result == 0) {
@@ -148,7 +148,7 @@ namespace pririvia {
                 }
                 finally {
                     if (!nameBuffer.ejzto) {
-                        mehoe<char>.zjdur.awylk(nameBuffer.cdgnk, true);
+                        SharedArrayPool<char>.zjdur.awylk(nameBuffer.cdgnk, true);
                     }
                 }
             }
@@ -168,7 +168,7 @@ namespace pririvia {
                     if (error != 122) {
                         throw new Rebex.Net.SshException(StringUtil.qkhgj("Cannot connect to Pageant pipe. Method GetUserName failed with error: '{0:x8}'.", error));
                     }
-                    nameBuffer = ArrayUtil.jakqg<char>(mehoe<char>.zjdur.ammrv((int)size), 0, (int)size);
+                    nameBuffer = ArrayUtil.jakqg<char>(SharedArrayPool<char>.zjdur.ammrv((int)size), 0, (int)size);
                     if (cmdzu.GetUserNameW(nameBuffer.cdgnk, ref size) == 0) {
                         int lastError = Marshal.GetLastWin32Error();
                         throw new Rebex.Net.SshException(StringUtil.qkhgj("Cannot connect to Pageant pipe. Method GetUserName failed with error: '{0:x8}'.", lastError));
@@ -177,7 +177,7 @@ namespace pririvia {
                 }
                 finally {
                     if (!nameBuffer.ejzto) {
-                        mehoe<char>.zjdur.awylk(nameBuffer.cdgnk, true);
+                        SharedArrayPool<char>.zjdur.awylk(nameBuffer.cdgnk, true);
                     }
                 }
             }

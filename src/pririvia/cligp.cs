@@ -69,16 +69,16 @@ namespace pririvia {
                     Array.Copy(bufQc, compositeLength, ecdhPart, 0, ecdhLength);
                     using (gceld encapsulation = ydzqe.bnscl(compositeCurveName, compositePart)) {
                         encapsulation.ylgcd(out var bufQp, out var bufKp);
-                        evHostKey = ahynv.dhset(bufQp, ownPublicKey);
+                        evHostKey = ByteUtil.dhset(bufQp, ownPublicKey);
                         byte[] ecdhSecret = asymmetricKeyAlgorithm.dilvg(ecdhPart);
-                        sharedSecret = HashingAlgorithm.ComputeHash(compositeBinderHashId, ahynv.dhset(bufKp, ecdhSecret));
+                        sharedSecret = HashingAlgorithm.ComputeHash(compositeBinderHashId, ByteUtil.dhset(bufKp, ecdhSecret));
                     }
                 }
                 else {
                     bufQc = param.GetPublicKey();
                     evHostKey = asymmetricKeyAlgorithm.tewpl();
                     byte[] bufZ = asymmetricKeyAlgorithm.dilvg(bufQc);
-                    sharedSecret = ahynv.jevlu(bufZ);
+                    sharedSecret = ByteUtil.jevlu(bufZ);
                 }
             }
         }

@@ -7,14 +7,14 @@ namespace pririvia
 	/// The outcome of one step of a processing chain: the state to carry to the next step, together
 	/// with either one result or a sequence of results.
 	/// </summary>
-	internal struct crlac<TState, TResult>
+	internal struct StepResult<TState, TResult>
 	{
 		private readonly TState state;
 		private readonly TResult result;
 		private readonly IEnumerable<TResult> results;
 		private readonly bool single;
 
-		public crlac(TState state, TResult result)
+		public StepResult(TState state, TResult result)
 		{
 			this.state = state;
 			this.result = result;
@@ -22,7 +22,7 @@ namespace pririvia
 			this.single = true;
 		}
 
-		public crlac(TState state, IEnumerable<TResult> results)
+		public StepResult(TState state, IEnumerable<TResult> results)
 		{
 			if (results == null)
 				throw new ArgumentNullException("results");

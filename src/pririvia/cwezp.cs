@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// The EndOfEarlyData message (RFC 8446, 4.5), which has no body.
 	/// </summary>
-	internal class cwezp : hzdzu
+	internal class cwezp : Tls13HandshakeMessage
 	{
 		public const string MessageId = "EndOfEarlyData";
 
@@ -34,7 +34,7 @@ namespace pririvia
 			return nkpvi.EndOfEarlyData;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitEndOfEarlyData(this);
 		}

@@ -4,13 +4,13 @@ namespace pririvia
 {
 	internal static class czfez
 	{
-		public static ivwhy czdqm(ivwhy secret, mvtgn label, yamrj context, HashingAlgorithmId hash)
+		public static ivwhy czdqm(ivwhy secret, KeyScheduleLabel label, yamrj context, HashingAlgorithmId hash)
 		{
 			int outLen = (int)rnazv.yknkl(hash);
 			return czfez.tmwyj(secret, label, (tzupz)context, outLen, hash);
 		}
 
-		public static ivwhy tmwyj(ivwhy secret, mvtgn label, tzupz context, int outLen, HashingAlgorithmId hash)
+		public static ivwhy tmwyj(ivwhy secret, KeyScheduleLabel label, tzupz context, int outLen, HashingAlgorithmId hash)
 		{
 			tzply<byte> hkdfLabel = czfez.kzqgj(label, context, outLen);
 			mbbih derived = nhizn.pbpar((szrfj)secret, hkdfLabel, (int)rnazv.yknkl(hash), outLen, hash);
@@ -18,12 +18,12 @@ namespace pririvia
 			return (ivwhy)derived;
 		}
 
-		private static tzply<byte> kzqgj(mvtgn label, tzupz context, int outLen)
+		private static tzply<byte> kzqgj(KeyScheduleLabel label, tzupz context, int outLen)
 		{
 			int contextLength = context.epxml.igxxi;
 			int labelLength = label.succi.igxxi;
 			int num = 4 + labelLength + contextLength;
-			byte[] array = mehoe<byte>.zjdur.ammrv(num);
+			byte[] array = SharedArrayPool<byte>.zjdur.ammrv(num);
 			tzply<byte> hkdfLabel = ArrayUtil.jakqg<byte>(array, 0, num);
 			using (PacketStream writer = lcclm.frcfx.ehtzr(hkdfLabel))
 			{

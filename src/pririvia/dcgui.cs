@@ -31,7 +31,7 @@ namespace pririvia
 		/// </summary>
 		public void amuzl()
 		{
-			mehoe<ulong>.zjdur.awylk(this.words, true);
+			SharedArrayPool<ulong>.zjdur.awylk(this.words, true);
 		}
 	}
 }

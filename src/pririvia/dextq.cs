@@ -6,7 +6,7 @@ namespace pririvia
 	/// An internal step that enters a state with the outcome of the step before: the messages to
 	/// send and the keys that it brought, which the state passes on.
 	/// </summary>
-	internal class dextq : hzdzu
+	internal class dextq : Tls13HandshakeMessage
 	{
 		public const string MessageId = "EnterState";
 
@@ -15,14 +15,14 @@ namespace pririvia
 		/// </summary>
 		public static readonly dextq pxsvi = new dextq();
 
-		private readonly snefs<rmjbh> previous;
+		private readonly snefs<HandshakeTransition> previous;
 
 		private dextq()
 		{
-			this.previous = snefs<rmjbh>.mxgcc;
+			this.previous = snefs<HandshakeTransition>.mxgcc;
 		}
 
-		public dextq(rmjbh previous)
+		public dextq(HandshakeTransition previous)
 		{
 			if (previous == null)
 			{
@@ -34,7 +34,7 @@ namespace pririvia
 		/// <summary>
 		/// The outcome of the step before.
 		/// </summary>
-		public snefs<rmjbh> Previous
+		public snefs<HandshakeTransition> Previous
 		{
 			get { return this.previous; }
 		}
@@ -59,7 +59,7 @@ namespace pririvia
 			return nkpvi.PseudoEmpty;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.meivz(this);
 		}

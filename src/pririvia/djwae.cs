@@ -69,7 +69,7 @@ get {
 return handshake.otqgi;
 }
 }
-public Task<kpxxc> pxhlt {
+public Task<HandshakeStateId> pxhlt {
 get {
 return handshake.vkoli ();
 }

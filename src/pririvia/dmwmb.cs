@@ -1,6 +1,6 @@
 namespace pririvia
 {
-    internal enum dmwmb : ushort
+    internal enum Tls12SignatureAlgorithm : ushort
     {
         aifbg = 0,
         vdyfq = 1025,

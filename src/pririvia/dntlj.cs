@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// An internal step that asks this end to update its sending keys (RFC 8446, 4.6.3).
 	/// </summary>
-	internal class dntlj : hzdzu
+	internal class dntlj : Tls13HandshakeMessage
 	{
 		public const string MessageId = "KeyUpdateRequest";
 
@@ -29,7 +29,7 @@ namespace pririvia
 			return nkpvi.KeyUpdate;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitKeyUpdateRequest(this);
 		}

@@ -11,7 +11,7 @@ namespace pririvia
 	{
 		public const string MessageId = "ServerHello";
 
-		private readonly sfjwy legacyVersion;
+		private readonly TlsProtocolVersion legacyVersion;
 
 		[ommug]
 		private readonly tzply<byte> random;
@@ -23,7 +23,7 @@ namespace pririvia
 
 		private readonly byte compressionMethod;
 
-		public dqnuj(sfjwy version, tzply<byte> random, tzply<byte> sessionId, ushort cipherSuite, byte compressionMethod, rkqxa extensions)
+		public dqnuj(TlsProtocolVersion version, tzply<byte> random, tzply<byte> sessionId, ushort cipherSuite, byte compressionMethod, rkqxa extensions)
 			: base(extensions)
 		{
 			this.legacyVersion = version;
@@ -33,7 +33,7 @@ namespace pririvia
 			this.compressionMethod = compressionMethod;
 		}
 
-		public dqnuj(sfjwy version, tzply<byte> random, tzply<byte> sessionId, ushort cipherSuite, byte compressionMethod, rkqxa extensions, tzply<byte> encoded)
+		public dqnuj(TlsProtocolVersion version, tzply<byte> random, tzply<byte> sessionId, ushort cipherSuite, byte compressionMethod, rkqxa extensions, tzply<byte> encoded)
 			: base(extensions, encoded)
 		{
 			this.legacyVersion = version;
@@ -46,7 +46,7 @@ namespace pririvia
 		/// <summary>
 		/// legacy_version.
 		/// </summary>
-		public sfjwy LegacyVersion
+		public TlsProtocolVersion LegacyVersion
 		{
 			get { return this.legacyVersion; }
 		}
@@ -111,7 +111,7 @@ namespace pririvia
 			return nkpvi.ServerHello;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitServerHello(this);
 		}

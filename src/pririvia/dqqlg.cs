@@ -28,7 +28,7 @@ namespace pririvia
         {
             this._cipher = cipher;
             this._keys = keys;
-            this._sequenceNumber = ahynv.prixo(keys, 4);
+            this._sequenceNumber = ByteUtil.prixo(keys, 4);
             _lengthBytes = new byte[4];
             _packetLength = -1;
 
@@ -86,7 +86,7 @@ namespace pririvia
             try
             {
                 // sequence number
-                ahynv.zmlxu(_keys, 4, _sequenceNumber);
+                ByteUtil.zmlxu(_keys, 4, _sequenceNumber);
                 _sequenceNumber++;
 
                 // decrypt

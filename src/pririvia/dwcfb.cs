@@ -7,15 +7,15 @@ using Rebex.Net;
 namespace pririvia {
 internal class dwcfb {
 htbxx timeouts;
-OneOrMany<sfjwy> allowedTlsVersions;
+OneOrMany<TlsProtocolVersion> allowedTlsVersions;
 ijnsf scopedServices;
 ConnectionEnd endPointRole;
 
-public dwcfb (ConnectionEnd endPointRole) : this (endPointRole, htbxx.nbqrj, (OneOrMany<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
+public dwcfb (ConnectionEnd endPointRole) : this (endPointRole, htbxx.nbqrj, (OneOrMany<TlsProtocolVersion>) TlsProtocolVersion.qwamk, ijnsf.eqwcz) {
 }
-public dwcfb (ConnectionEnd endPointRole, htbxx timeouts) : this (endPointRole, timeouts, (OneOrMany<sfjwy>) sfjwy.qwamk, ijnsf.eqwcz) {
+public dwcfb (ConnectionEnd endPointRole, htbxx timeouts) : this (endPointRole, timeouts, (OneOrMany<TlsProtocolVersion>) TlsProtocolVersion.qwamk, ijnsf.eqwcz) {
 }
-public dwcfb (ConnectionEnd endPointRole, htbxx timeouts, OneOrMany<sfjwy> allowedTlsVersions, ijnsf scopedServices) {
+public dwcfb (ConnectionEnd endPointRole, htbxx timeouts, OneOrMany<TlsProtocolVersion> allowedTlsVersions, ijnsf scopedServices) {
 if (timeouts == null) {
 throw new ArgumentNullException ("timeouts");
 }
@@ -25,7 +25,7 @@ throw new ArgumentNullException ("scopedServices");
 if (endPointRole == ConnectionEnd.cnwjg) {
 throw new ArgumentException ("endPointRole");
 }
-if (allowedTlsVersions.lhfrp || ( allowedTlsVersions.ozjnt && allowedTlsVersions.wfbgf != sfjwy.qwamk || allowedTlsVersions.lempn && !allowedTlsVersions.qzdkg.fivkg (IsTls13) )) {
+if (allowedTlsVersions.lhfrp || ( allowedTlsVersions.ozjnt && allowedTlsVersions.wfbgf != TlsProtocolVersion.qwamk || allowedTlsVersions.lempn && !allowedTlsVersions.qzdkg.fivkg (IsTls13) )) {
 throw new ArgumentException ("TLS 1.3 is not allowed.", "allowedTlsVersions");
 }
 qwqay = endPointRole;
@@ -42,7 +42,7 @@ private set {
 timeouts = value;
 }
 }
-public OneOrMany<sfjwy> ipaxg {
+public OneOrMany<TlsProtocolVersion> ipaxg {
 get {
 return allowedTlsVersions;
 }
@@ -66,5 +66,5 @@ private set {
 endPointRole = value;
 }
 }
-static readonly Func<sfjwy, bool> IsTls13 = version => version == sfjwy.qwamk;
+static readonly Func<TlsProtocolVersion, bool> IsTls13 = version => version == TlsProtocolVersion.qwamk;
 }}

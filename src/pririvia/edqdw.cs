@@ -6,36 +6,36 @@ namespace pririvia
 	/// Write-only: any parse call throws. Output places the inner node's encoding between kevhk and
 	/// uypzi.
 	/// </summary>
-	internal class edqdw : lsmxn
+	internal class edqdw : IAsnNode
 	{
-		private readonly lsmxn inner;
+		private readonly IAsnNode inner;
 
-		public edqdw(lsmxn inner)
+		public edqdw(IAsnNode inner)
 		{
 			this.inner = inner;
 		}
 
-		void lsmxn.kqhzt(obnwk type, bool constructed, int length)
+		void IAsnNode.kqhzt(AsnType type, bool constructed, int length)
 		{
 			throw new NotSupportedException();
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int length)
+		IAsnNode IAsnNode.dmwqb(AsnType type, bool constructed, int length)
 		{
 			throw new NotSupportedException();
 		}
 
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 			throw new NotSupportedException();
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count)
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count)
 		{
 			throw new NotSupportedException();
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
 			writer.kevhk();
 			inner.ryllp(writer);

@@ -32,7 +32,7 @@ namespace pririvia
 		/// NewSessionTicket to send) to the handshake states; until the handshake ends, goes on
 		/// reading the peer's handshake records.
 		/// </summary>
-		public Func<flzud<hzdzu>, prhbq, Task<int>> svtfj
+		public Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<int>> svtfj
 		{
 			get { return this.SendHandshakeMessageAsync; }
 		}
@@ -139,16 +139,16 @@ namespace pririvia
 			}
 		}
 
-		protected override async Task<int> sajtr(flzud<qrwuv> operation, prhbq context)
+		protected override async Task<int> sajtr(flzud<qrwuv> operation, DataflowContext context)
 		{
 			flzud<itgee> result = await this.handlers.bzgky(operation, context).ConfigureAwait(false);
 			await this.oqcwm(result, context).ConfigureAwait(false);
 			return 0;
 		}
 
-		protected override async Task<int> ixkxo(flzud<ftqrp> operation, prhbq context)
+		protected override async Task<int> ixkxo(flzud<ftqrp> operation, DataflowContext context)
 		{
-			flzud<itgee> result = operation.xphpp ? aadvv.rsrod<itgee>(operation.dubsm) : await this.handlers.ejbqu(operation, context).ConfigureAwait(false);
+			flzud<itgee> result = operation.xphpp ? Tls13ResultHelper.rsrod<itgee>(operation.dubsm) : await this.handlers.ejbqu(operation, context).ConfigureAwait(false);
 			qoeut batch = result.uuzwo ? result.swmhi as qoeut : null;
 			if (batch != null && batch.jibcn.Count > 0)
 			{
@@ -177,7 +177,7 @@ namespace pririvia
 			return new qrwuv(sendDataInfo, currentOptions, this.fjnxj, this.ptnch(), sendCompletion, this.ovhyq, cancellationToken);
 		}
 
-		private async Task<int> SendHandshakeMessageAsync(flzud<hzdzu> message, prhbq context)
+		private async Task<int> SendHandshakeMessageAsync(flzud<Tls13HandshakeMessage> message, DataflowContext context)
 		{
 			flzud<mroem> processed;
 			itgee response;
@@ -203,7 +203,7 @@ namespace pririvia
 
 			if (processed.xphpp)
 			{
-				await this.handlers.bidup.gemde(aadvv.rsrod<qoeut>(processed.dubsm), context).ConfigureAwait(false);
+				await this.handlers.bidup.gemde(Tls13ResultHelper.rsrod<qoeut>(processed.dubsm), context).ConfigureAwait(false);
 				return -1;
 			}
 			qoeut batch = response as qoeut;
@@ -224,13 +224,13 @@ namespace pririvia
 						break;
 					}
 					ftqrp operation = new ftqrp(bfdop.hqhcf, tzply<byte>.mlqfs, this.yosur, this.fjnxj, this.ptnch(), new TaskSource<int>(), this.ovhyq, CancellationToken.None, this.hwstd.iroar, true);
-					prhbq operationContext = this.rcooo(operation);
+					DataflowContext operationContext = this.rcooo(operation);
 					flzud<itgee> result = await this.handlers.ejbqu(operation, operationContext).ConfigureAwait(false);
 					if (result.xphpp)
 					{
 						// the channel ends the operation first (a downgrade waits for it)
 						await this.oqcwm(result, operationContext).ConfigureAwait(false);
-						await this.handlers.bidup.gemde(aadvv.rsrod<qoeut>(result.dubsm), operationContext).ConfigureAwait(false);
+						await this.handlers.bidup.gemde(Tls13ResultHelper.rsrod<qoeut>(result.dubsm), operationContext).ConfigureAwait(false);
 						if (!handshake.IsCompleted && !zupzv.eoeof(result.dubsm))
 						{
 							throw zupzv.qhnlz(result.dubsm, operation);
@@ -257,7 +257,7 @@ namespace pririvia
 		/// </summary>
 		internal class ecrlp
 		{
-			public ecrlp(wbkzq handshakeController, Func<flzud<ftqrp>, prhbq, Task<flzud<itgee>>> handshakeMessageHandler, Func<flzud<qrwuv>, prhbq, Task<flzud<itgee>>> outgoingMessageHandler, Func<flzud<hzdzu>, prhbq, Task<flzud<mroem>>> recordHandler)
+			public ecrlp(wbkzq handshakeController, Func<flzud<ftqrp>, DataflowContext, Task<flzud<itgee>>> handshakeMessageHandler, Func<flzud<qrwuv>, DataflowContext, Task<flzud<itgee>>> outgoingMessageHandler, Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<flzud<mroem>>> recordHandler)
 			{
 				if (handshakeController == null)
 				{
@@ -277,17 +277,17 @@ namespace pririvia
 			/// <summary>
 			/// Reads records for a receive operation and gives its response.
 			/// </summary>
-			public Func<flzud<ftqrp>, prhbq, Task<flzud<itgee>>> ejbqu { get; private set; }
+			public Func<flzud<ftqrp>, DataflowContext, Task<flzud<itgee>>> ejbqu { get; private set; }
 
 			/// <summary>
 			/// Writes the records of a send operation.
 			/// </summary>
-			public Func<flzud<qrwuv>, prhbq, Task<flzud<itgee>>> bzgky { get; private set; }
+			public Func<flzud<qrwuv>, DataflowContext, Task<flzud<itgee>>> bzgky { get; private set; }
 
 			/// <summary>
 			/// Runs a handshake message of this end through the handshake states.
 			/// </summary>
-			public Func<flzud<hzdzu>, prhbq, Task<flzud<mroem>>> kwfod { get; private set; }
+			public Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<flzud<mroem>>> kwfod { get; private set; }
 		}
 	}
 }

@@ -115,7 +115,7 @@ namespace pririvia
 					if (provider == null)
 					{
 						qlomz opened = new qlomz(name.sezcp.gnuwl);
-						if (name.pdkbt == iavjk.nyobj)
+						if (name.pdkbt == SshAlgorithmNames.nyobj)
 						{
 							byte[] curve = Encoding.Unicode.GetBytes(BCryptNative.CurveCurve25519 + "\0");
 							BCryptNative.bvucq(BCryptNative.BCryptSetProperty((BCryptNative.SafeAlgorithmHandle)opened, BCryptNative.EccCurveNameProperty, curve, curve.Length, 0));
@@ -176,7 +176,7 @@ namespace pririvia
 		/// </summary>
 		internal static ejjws ForDiffieHellman(int modulusLength)
 		{
-			string algorithmName = iavjk.gftph + iavjk.xnvhf + modulusLength.ToString(CultureInfo.InvariantCulture);
+			string algorithmName = SshAlgorithmNames.gftph + SshAlgorithmNames.xnvhf + modulusLength.ToString(CultureInfo.InvariantCulture);
 			lock (syncRoot)
 			{
 				ejjws descriptor;
@@ -205,7 +205,7 @@ namespace pririvia
 				qweuo type = (algorithm == AsymmetricKeyAlgorithmId.ECDH) ? qweuo.kzfgw : qweuo.prwgi;
 				yrpfu tag;
 				orzbz sizes;
-				if (name == iavjk.nyobj)
+				if (name == SshAlgorithmNames.nyobj)
 				{
 					tag = new yrpfu(BCryptNative.AlgEcdh);
 					sizes = new orzbz(keySize, 255);
@@ -221,9 +221,9 @@ namespace pririvia
 
 			switch (algorithmName)
 			{
-			case iavjk.wxpwn:
-			case iavjk.ignqq:
-			case iavjk.kjwid:
+			case SshAlgorithmNames.wxpwn:
+			case SshAlgorithmNames.ignqq:
+			case SshAlgorithmNames.kjwid:
 				lafhq mlDsaName = new lafhq(algorithmName, qweuo.None, new yrpfu(BCryptNative.AlgMlDsa), AsymmetricKeyAlgorithmId.MLDsa);
 				return new ejjws(mlDsaName, new KeyFormat(new orzbz(eodht.vusfp(algorithmName), eodht.vusfp(algorithmName)), null, BCryptNative.PqDsaPrivateBlob, BCryptNative.PqDsaPublicBlob));
 			default:

@@ -33,7 +33,7 @@ namespace pririvia
 			}
 
 			string curve;
-			if (name == iavjk.nyobj)
+			if (name == SshAlgorithmNames.nyobj)
 			{
 				algorithmName = name;
 				algorithm = AsymmetricKeyAlgorithmId.ECDH;
@@ -44,11 +44,11 @@ namespace pririvia
 				hashAlgorithm = HashingAlgorithmId.SHA256;
 				return true;
 			}
-			if (name.StartsWith(iavjk.bersy, StringComparison.Ordinal) || name.StartsWith("ECDSA_", StringComparison.Ordinal))
+			if (name.StartsWith(SshAlgorithmNames.bersy, StringComparison.Ordinal) || name.StartsWith("ECDSA_", StringComparison.Ordinal))
 			{
 				algorithm = AsymmetricKeyAlgorithmId.ECDsa;
 			}
-			else if (name.StartsWith(iavjk.sjxcm, StringComparison.Ordinal) || name.StartsWith("ECDH_", StringComparison.Ordinal))
+			else if (name.StartsWith(SshAlgorithmNames.sjxcm, StringComparison.Ordinal) || name.StartsWith("ECDH_", StringComparison.Ordinal))
 			{
 				algorithm = AsymmetricKeyAlgorithmId.ECDH;
 			}
@@ -92,7 +92,7 @@ namespace pririvia
 			// "ECS1", "ECK1" and so on: the digit tells the curve, the letter the algorithm.
 			publicMagic = 0x00004345 | (((algorithm == AsymmetricKeyAlgorithmId.ECDH) ? 'K' : 'S') << 16) | (('0' + magicIndex) << 24);
 			fieldLength = (keySize + 7) / 8;
-			algorithmName = ((algorithm == AsymmetricKeyAlgorithmId.ECDH) ? iavjk.sjxcm : iavjk.bersy) + "sha2-" + curve;
+			algorithmName = ((algorithm == AsymmetricKeyAlgorithmId.ECDH) ? SshAlgorithmNames.sjxcm : SshAlgorithmNames.bersy) + "sha2-" + curve;
 			return true;
 		}
 

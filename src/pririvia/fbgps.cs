@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace pririvia
 {
-	internal class fbgps : lsmxn
+	internal class fbgps : IAsnNode
 	{
 		private readonly List<opdiq> rdns = new List<opdiq>();
 
@@ -19,12 +19,12 @@ namespace pririvia
 			get { return rdns[index]; }
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, type, constructed);
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			opdiq rdn = new opdiq();
 			rdns.Add(rdn);
@@ -39,7 +39,7 @@ namespace pririvia
 		{
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
 			writer.paggj(rdns.ToArray());
 		}

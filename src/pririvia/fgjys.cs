@@ -15,7 +15,7 @@ namespace pririvia
 		private readonly object syncRoot;
 
 		private readonly Rebex.IO.FileSystem.NodeContent content;
-		private readonly veoxy node;
+		private readonly IFileSystemNode node;
 
 		// underlying stream
 		private readonly Stream innerStream;
@@ -34,7 +34,7 @@ namespace pririvia
 		/// <param name="originalStream">The underlying stream.</param>
 		/// <param name="content">The original <see cref="Rebex.IO.FileSystem.NodeContent"/> instance.</param>
 		/// <param name="node">The node which the stream represents.</param>
-		public fgjys(Stream originalStream, Rebex.IO.FileSystem.NodeContent content, veoxy node)
+		public fgjys(Stream originalStream, Rebex.IO.FileSystem.NodeContent content, IFileSystemNode node)
 		{
 			if (content == null)
 				throw new ArgumentNullException("content");
@@ -53,7 +53,7 @@ namespace pririvia
 			this.syncRoot = new object();
 		}
 
-		public fgjys(Stream originalStream, veoxy node)
+		public fgjys(Stream originalStream, IFileSystemNode node)
 			: this(originalStream, Rebex.IO.FileSystem.NodeContent.CreateReadOnlyContent(originalStream), node)
 		{
 		}

@@ -17,7 +17,7 @@ namespace pririvia
 			public long fdmgr;
 		}
 
-		public static Func<qrwuv, txpdy, prhbq, Task<crlac<txpdy, itgee>>> knyxm(ervld lowerLayer, Logger log)
+		public static Func<qrwuv, txpdy, DataflowContext, Task<StepResult<txpdy, itgee>>> knyxm(ervld lowerLayer, Logger log)
 		{
 			if (lowerLayer == null)
 			{
@@ -27,7 +27,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("log");
 			}
-			return async delegate(qrwuv operation, txpdy state, prhbq context)
+			return async delegate(qrwuv operation, txpdy state, DataflowContext context)
 			{
 				tzply<byte> records = operation.ekuda;
 				int offset = 0;

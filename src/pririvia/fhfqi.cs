@@ -8,13 +8,13 @@ namespace pririvia
 	/// </summary>
 	internal static class fhfqi
 	{
-		public static OneOrMany<sfjwy> mloza(TlsParameters parameters)
+		public static OneOrMany<TlsProtocolVersion> mloza(TlsParameters parameters)
 		{
 			if ((parameters.Version & TlsVersion.TLS13) != 0)
 			{
-				return (parameters.Version & TlsVersion.TLS12) != 0 ? (OneOrMany<sfjwy>)new[] { sfjwy.qwamk, sfjwy.ksvou } : (OneOrMany<sfjwy>)sfjwy.qwamk;
+				return (parameters.Version & TlsVersion.TLS12) != 0 ? (OneOrMany<TlsProtocolVersion>)new[] { TlsProtocolVersion.qwamk, TlsProtocolVersion.ksvou } : (OneOrMany<TlsProtocolVersion>)TlsProtocolVersion.qwamk;
 			}
-			return medna.rrboy<sfjwy>();
+			return medna.rrboy<TlsProtocolVersion>();
 		}
 	}
 }

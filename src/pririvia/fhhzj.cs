@@ -197,9 +197,9 @@ namespace pririvia
             byte[] nameBytes = global::System.Text.Encoding.Unicode.GetBytes(parameterSet + "\0");
 
             byte[] blob = new byte[12 + nameBytes.Length + key.Length];
-            global::pririvia.ahynv.tomtz(blob, 0, magic);
-            global::pririvia.ahynv.tomtz(blob, 4, nameBytes.Length);
-            global::pririvia.ahynv.tomtz(blob, 8, key.Length);
+            global::pririvia.ByteUtil.tomtz(blob, 0, magic);
+            global::pririvia.ByteUtil.tomtz(blob, 4, nameBytes.Length);
+            global::pririvia.ByteUtil.tomtz(blob, 8, key.Length);
 
             nameBytes.CopyTo(blob, 12);
             key.CopyTo(blob, 12 + nameBytes.Length);

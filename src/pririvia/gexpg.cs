@@ -7,7 +7,7 @@ using Rebex.Security.Cryptography.Pkcs;
 
 namespace pririvia
 {
-	internal class gexpg : lsmxn
+	internal class gexpg : IAsnNode
 	{
 		private AlgorithmIdentifier hashAlgorithm;
 
@@ -15,7 +15,7 @@ namespace pririvia
 
 		private hpkkf issuerKeyHash;
 
-		private lsmxn serialNumber;
+		private IAsnNode serialNumber;
 
 		public gexpg()
 		{
@@ -30,15 +30,15 @@ namespace pririvia
 			this.hashAlgorithm = hashAlgorithm;
 			this.issuerNameHash = new hpkkf(issuerNameHash);
 			this.issuerKeyHash = new hpkkf(issuerKeyHash);
-			this.serialNumber = new rhvol(AsnSerializer.Encapsulate(obnwk.nkdbr, serialNumber));
+			this.serialNumber = new RawAsnNode(AsnSerializer.Encapsulate(AsnType.nkdbr, serialNumber));
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, type, constructed);
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			switch (index)
 			{
@@ -66,9 +66,9 @@ namespace pririvia
 			}
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
-			writer.paggj(new lsmxn[] { hashAlgorithm, issuerNameHash, issuerKeyHash, serialNumber });
+			writer.paggj(new IAsnNode[] { hashAlgorithm, issuerNameHash, issuerKeyHash, serialNumber });
 		}
 	}
 }

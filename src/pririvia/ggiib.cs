@@ -47,7 +47,7 @@ namespace pririvia
 			return nkpvi.CertificateRequest;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitCertificateRequest(this);
 		}

@@ -9,7 +9,7 @@ namespace pririvia
 	/// unexpected_message unless it handles the message's type, and entering it passes on the
 	/// messages and keys of the step that led to it.
 	/// </summary>
-	internal abstract class gqvsh : nzyoa
+	internal abstract class gqvsh : HandshakeState
 	{
 		private const string UnexpectedMessageFormat = "{0} - Unexpected {1} message.";
 
@@ -17,9 +17,9 @@ namespace pririvia
 
 		private readonly rwcgu channel;
 
-		private readonly kpxxc id;
+		private readonly HandshakeStateId id;
 
-		protected gqvsh(atlwj owner, rwcgu channel, gqvsh previousState, kpxxc id)
+		protected gqvsh(atlwj owner, rwcgu channel, gqvsh previousState, HandshakeStateId id)
 		{
 			if (owner == null)
 			{
@@ -34,7 +34,7 @@ namespace pririvia
 			this.id = id;
 		}
 
-		public override kpxxc xpnyu
+		public override HandshakeStateId xpnyu
 		{
 			get { return this.id; }
 		}
@@ -101,7 +101,7 @@ namespace pririvia
 		/// <summary>
 		/// The last message of the type sent or received.
 		/// </summary>
-		protected snefs<T> dcxdw<T>(nkpvi type) where T : hzdzu
+		protected snefs<T> dcxdw<T>(nkpvi type) where T : Tls13HandshakeMessage
 		{
 			return this.channel.Find<T>(type);
 		}
@@ -109,7 +109,7 @@ namespace pririvia
 		/// <summary>
 		/// Adds the message to the transcript.
 		/// </summary>
-		protected flzud<hzdzu> jfnwm(hzdzu message)
+		protected flzud<Tls13HandshakeMessage> jfnwm(Tls13HandshakeMessage message)
 		{
 			this.channel.Add(message);
 			return message;
@@ -118,7 +118,7 @@ namespace pririvia
 		/// <summary>
 		/// The state with the id, made by the factory.
 		/// </summary>
-		protected nzyoa Next(kpxxc target)
+		protected HandshakeState Next(HandshakeStateId target)
 		{
 			return this.owner.iobgr(this, target, this.uqytf);
 		}
@@ -127,110 +127,110 @@ namespace pririvia
 		/// Goes to the state with nothing to send; the records keep the keys in effect, which the
 		/// flight step installs whenever they differ from the last step's.
 		/// </summary>
-		protected rmjbh Go(nzyoa target)
+		protected HandshakeTransition Go(HandshakeState target)
 		{
-			return new rmjbh(target, medna.rrboy<mziyi>(), this.channel.Keys);
+			return new HandshakeTransition(target, medna.rrboy<mziyi>(), this.channel.Keys);
 		}
 
 		/// <summary>
 		/// Refuses a message that this state does not expect.
 		/// </summary>
-		protected flzud<rmjbh> Unexpected(hzdzu message)
+		protected flzud<HandshakeTransition> Unexpected(Tls13HandshakeMessage message)
 		{
 			return DataflowFailure.dmlcd(StringUtil.glxin(UnexpectedMessageFormat, this.GetType().Name, message.bctmp()));
 		}
 
-		public override flzud<rmjbh> meivz(dextq message)
+		public override flzud<HandshakeTransition> meivz(dextq message)
 		{
 			if (message.Previous.wihny)
 			{
 				return this.Go(this);
 			}
-			rmjbh previous = message.Previous.bxzeb();
-			return new rmjbh(this, previous.pcggc, previous.jrbre.nfdht ? previous.jrbre : this.channel.Keys);
+			HandshakeTransition previous = message.Previous.bxzeb();
+			return new HandshakeTransition(this, previous.pcggc, previous.jrbre.nfdht ? previous.jrbre : this.channel.Keys);
 		}
 
-		protected virtual flzud<rmjbh> bitmh(qiibd certificateVerify)
+		protected virtual flzud<HandshakeTransition> bitmh(qiibd certificateVerify)
 		{
 			return this.Unexpected(certificateVerify);
 		}
 
-		public override flzud<rmjbh> VisitCertificateVerify(qiibd message)
+		public override flzud<HandshakeTransition> VisitCertificateVerify(qiibd message)
 		{
 			return this.bitmh(message);
 		}
 
-		public override flzud<rmjbh> cfnvz(ServerNegotiatedParams message)
+		public override flzud<HandshakeTransition> cfnvz(ServerNegotiatedParams message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitClientHello(bnhng message)
+		public override flzud<HandshakeTransition> VisitClientHello(bnhng message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitServerHello(dqnuj message)
+		public override flzud<HandshakeTransition> VisitServerHello(dqnuj message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitEncryptedExtensions(kybxk message)
+		public override flzud<HandshakeTransition> VisitEncryptedExtensions(kybxk message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitCertificateRequest(ggiib message)
+		public override flzud<HandshakeTransition> VisitCertificateRequest(ggiib message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitCertificate(hvhzr message)
+		public override flzud<HandshakeTransition> VisitCertificate(hvhzr message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitFinished(Tls13FinishedMessage message)
+		public override flzud<HandshakeTransition> VisitFinished(Tls13FinishedMessage message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitEndOfEarlyData(cwezp message)
+		public override flzud<HandshakeTransition> VisitEndOfEarlyData(cwezp message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitNewSessionTicket(NewSessionTicketMessage message)
+		public override flzud<HandshakeTransition> VisitNewSessionTicket(NewSessionTicketMessage message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitKeyUpdate(KeyUpdateMessage message)
+		public override flzud<HandshakeTransition> VisitKeyUpdate(KeyUpdateMessage message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitClientStart(wvcwy message)
+		public override flzud<HandshakeTransition> VisitClientStart(wvcwy message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitServerStart(kggoj message)
+		public override flzud<HandshakeTransition> VisitServerStart(kggoj message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitKeyUpdateRequest(dntlj message)
+		public override flzud<HandshakeTransition> VisitKeyUpdateRequest(dntlj message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitTicketRequest(kjcgq message)
+		public override flzud<HandshakeTransition> VisitTicketRequest(kjcgq message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<rmjbh> VisitEmpty(tflqt message)
+		public override flzud<HandshakeTransition> VisitEmpty(tflqt message)
 		{
 			return this.Go(this);
 		}

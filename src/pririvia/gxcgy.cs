@@ -31,7 +31,7 @@ namespace pririvia
             if (type == NamedGroup.vcnod || type == NamedGroup.rjlln || type == NamedGroup.bqlpa) {
                 sgkzn keyPair = (sgkzn)(object)hybridKeyPair.qqrfb;
                 byte[] classicalSecret = keyPair.jhkju.bxzeb().dilvg(keyPair.ghwyu.xfnjs.dtjxj());
-                if (hybridKeyPair.NamedGroup == NamedGroup.vcnod && ahynv.fxoyp((tzply<byte>)classicalSecret, (tzply<byte>)lmhsz.scxgm)) {
+                if (hybridKeyPair.NamedGroup == NamedGroup.vcnod && ByteUtil.fxoyp((tzply<byte>)classicalSecret, (tzply<byte>)lmhsz.scxgm)) {
                     throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)(byte)47));
                 }
                 byte[] kemSecret;

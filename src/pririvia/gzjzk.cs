@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// A Name, kept as its complete encoding and written back unchanged.
 	/// </summary>
-	internal class gzjzk : rhvol
+	internal class gzjzk : RawAsnNode
 	{
 		internal gzjzk()
 		{

@@ -53,7 +53,7 @@ namespace pririvia
 		public static void aqhlx(Stream stream, byte[] value)
 		{
 			byte[] length = new byte[4];
-			ahynv.xcfps(length, 0, value.Length);
+			ByteUtil.xcfps(length, 0, value.Length);
 			stream.Write(length, 0, 4);
 			stream.Write(value, 0, value.Length);
 		}

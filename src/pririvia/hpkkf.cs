@@ -8,7 +8,7 @@ using System.Security.Cryptography;
 
 namespace pririvia
 {
-	internal class hpkkf : lsmxn
+	internal class hpkkf : IAsnNode
 	{
 		private byte[] value;
 
@@ -43,15 +43,15 @@ namespace pririvia
 
 		public byte[] aqjkn()
 		{
-			return kuwyz.xpitq(this);
+			return DerWriter.xpitq(this);
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.terba, type, constructed);
+			AsnSerializer.drxsh(AsnType.terba, type, constructed);
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			throw new CryptographicException("Constructed OCTET STRING is not supported.");
 		}
@@ -71,7 +71,7 @@ namespace pririvia
 			content = null;
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
 			AsnWriter output = new AsnWriter(AsnEncodingRules.DER);
 			output.WriteOctetString(value);

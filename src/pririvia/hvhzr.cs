@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// The TLS 1.3 Certificate message (RFC 8446, 4.4.2).
 	/// </summary>
-	internal class hvhzr : hzdzu
+	internal class hvhzr : Tls13HandshakeMessage
 	{
 		public const string MessageId = "Certificate";
 
@@ -60,7 +60,7 @@ namespace pririvia
 			return nkpvi.Certificate;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitCertificate(this);
 		}

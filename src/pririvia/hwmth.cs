@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// A NULL value; content is refused.
 	/// </summary>
-	internal class hwmth : lsmxn
+	internal class hwmth : IAsnNode
 	{
 		private static readonly byte[] encoding = new byte[2] { 5, 0 };
 
@@ -14,12 +14,12 @@ namespace pririvia
 			return (byte[])encoding.Clone();
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.xofxg, type, constructed);
+			AsnSerializer.drxsh(AsnType.xofxg, type, constructed);
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			throw new CryptographicException("Invalid NULL value.");
 		}
@@ -36,7 +36,7 @@ namespace pririvia
 		{
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
 			writer.kgzwd(encoding);
 		}

@@ -7,20 +7,20 @@ namespace pririvia
 	/// A TLS 1.3 handshake message, or an internal step that the handshake states pass along like
 	/// one. A state handles it through the visitor method that the message picks.
 	/// </summary>
-	internal abstract class hzdzu : IDisposable
+	internal abstract class Tls13HandshakeMessage : IDisposable
 	{
 		private bool disposed;
 
 		private tzply<byte> encoded;
 
-		protected hzdzu()
+		protected Tls13HandshakeMessage()
 		{
 		}
 
 		/// <summary>
 		/// Makes a message that was received as the given bytes, header included.
 		/// </summary>
-		protected hzdzu(tzply<byte> encoded)
+		protected Tls13HandshakeMessage(tzply<byte> encoded)
 		{
 			this.encoded = encoded;
 		}
@@ -66,7 +66,7 @@ namespace pririvia
 		/// <summary>
 		/// Lets the state handle the message.
 		/// </summary>
-		public flzud<rmjbh> jajxd(nzyoa visitor)
+		public flzud<HandshakeTransition> jajxd(HandshakeState visitor)
 		{
 			this.plpwc();
 			if (visitor == null)
@@ -98,7 +98,7 @@ namespace pririvia
 		/// <summary>
 		/// Calls the visitor method for this message.
 		/// </summary>
-		protected abstract flzud<rmjbh> umvri(nzyoa visitor);
+		protected abstract flzud<HandshakeTransition> umvri(HandshakeState visitor);
 
 		/// <summary>
 		/// Encodes a message made from values; a message that is never sent has no encoding.

@@ -1,6 +1,6 @@
 namespace pririvia
 {
-    internal static class iavjk
+    internal static class SshAlgorithmNames
     {
         public const string bersy = "ecdsa-";
         public const string giwhq = "ecdsa-sha2-nistp256";

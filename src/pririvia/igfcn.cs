@@ -138,7 +138,7 @@ namespace pririvia
 		public byte[] GetHash()
 		{
 			var hash = new byte[4];
-			ahynv.xxhgi(hash, 0, this.checksum);
+			ByteUtil.xxhgi(hash, 0, this.checksum);
 			return hash;
 		}
 

@@ -5,8 +5,8 @@ namespace pririvia
 	/// </summary>
 	internal static class iolih
 	{
-		public static readonly prhbq hhhtf = new prhbq(null, null);
+		public static readonly DataflowContext hhhtf = new DataflowContext(null, null);
 
-		public static readonly prhbq jxlxe = new prhbq(null, null);
+		public static readonly DataflowContext jxlxe = new DataflowContext(null, null);
 	}
 }

@@ -6,24 +6,24 @@ using System.Formats.Asn1;
 
 namespace pririvia
 {
-	internal class iuqaq : lsmxn
+	internal class iuqaq : IAsnNode
 	{
-		private readonly lsmxn inner;
+		private readonly IAsnNode inner;
 
 		private readonly int tag;
 
-		public iuqaq(lsmxn inner, int tag)
+		public iuqaq(IAsnNode inner, int tag)
 		{
 			this.inner = inner;
 			this.tag = tag;
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.tohts, type, constructed);
+			AsnSerializer.drxsh(AsnType.tohts, type, constructed);
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			return inner;
 		}
@@ -36,12 +36,12 @@ namespace pririvia
 		{
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
 			Asn1Tag outerTag = new Asn1Tag(TagClass.ContextSpecific, tag, true);
 			AsnWriter output = new AsnWriter(AsnEncodingRules.DER);
 			output.PushSequence(outerTag);
-			output.WriteEncodedValue(kuwyz.xpitq(inner));
+			output.WriteEncodedValue(DerWriter.xpitq(inner));
 			output.PopSequence(outerTag);
 			writer.kgzwd(output.Encode());
 		}

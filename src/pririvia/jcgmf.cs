@@ -6,19 +6,19 @@ namespace pririvia
 	/// Wraps a node under a tag. Only the outer header is checked here; the inner node then sees
 	/// its own stored type, not the type that was read.
 	/// </summary>
-	internal class jcgmf : lsmxn
+	internal class jcgmf : IAsnNode
 	{
-		private lsmxn inner;
+		private IAsnNode inner;
 
 		private readonly int tag;
 
-		private readonly obnwk innerType;
+		private readonly AsnType innerType;
 
-		internal lsmxn gymbz => inner;
+		internal IAsnNode gymbz => inner;
 
 		public int tqmnv => tag;
 
-		public jcgmf(lsmxn inner, int tag, obnwk innerType)
+		public jcgmf(IAsnNode inner, int tag, AsnType innerType)
 		{
 			if (inner == null)
 			{
@@ -30,16 +30,16 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// Checks the read type against obnwk.tohts, then forwards innerType so the inner node's
+		/// Checks the read type against AsnType.tohts, then forwards innerType so the inner node's
 		/// kqhzt gets its expected type.
 		/// </summary>
-		public void kqhzt(obnwk type, bool constructed, int length)
+		public void kqhzt(AsnType type, bool constructed, int length)
 		{
-			AsnSerializer.drxsh(obnwk.tohts, type, constructed);
+			AsnSerializer.drxsh(AsnType.tohts, type, constructed);
 			inner.kqhzt(innerType, constructed, length);
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int length)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int length)
 		{
 			return inner.dmwqb(type, constructed, length);
 		}
@@ -54,7 +54,7 @@ namespace pririvia
 			inner.iekrt();
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
 			writer.kxtzr(tag, inner);
 		}

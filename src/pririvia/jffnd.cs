@@ -125,7 +125,7 @@ namespace pririvia {
                 asymmetricKeyAlgorithm.ImportKey(parameters);
                 bufK = params1.GetPublicKey();
                 byte[] bufY = asymmetricKeyAlgorithm.dilvg(bufK);
-                sharedSecret = ahynv.jevlu(bufY);
+                sharedSecret = ByteUtil.jevlu(bufY);
                 bufQ = asymmetricKeyAlgorithm.tewpl();
             }
         }

@@ -19,12 +19,12 @@ namespace pririvia
 		/// <summary>
 		/// Holds the TLS handshake protocol related data. Should be used only during the TLS handshake.
 		/// </summary>
-		private rooav _handshakeContext;
+		private ServerName _handshakeContext;
 
 		/// <summary>
 		/// Handshake state. Should be used only during the TLS handshake.
 		/// </summary>
-		private OneOrMany<sfjwy> _handshakeState;
+		private OneOrMany<TlsProtocolVersion> _handshakeState;
 
 		/// <summary>
 		/// A place to store the data, that could be extracted by an included extension processing.
@@ -111,7 +111,7 @@ namespace pririvia
 			_clientNamedGroups = clientNamedGroups;
 			_signatureAlgorithms = signatureAlgorithms;
 
-			_handshakeState = (OneOrMany<sfjwy>)defaultHandshakeStates;
+			_handshakeState = (OneOrMany<TlsProtocolVersion>)defaultHandshakeStates;
 
 			_areCiphersSorted = false;
 			_extensionData = new ijnsf();
@@ -170,7 +170,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets or sets the TLS handshake protocol related data. Should be used only during the TLS handshake.
 		/// </summary>
-		public rooav lqxkc
+		public ServerName lqxkc
 		{
 			get
 			{
@@ -187,7 +187,7 @@ namespace pririvia
 		/// <summary>
 		/// Get the handshake state. This should be used only during the TLS handshake.
 		/// </summary>
-		public OneOrMany<sfjwy> vsosv
+		public OneOrMany<TlsProtocolVersion> vsosv
 		{
 			get
 			{
@@ -518,10 +518,10 @@ namespace pririvia
 		/// Default client handshake state values sets.
 		/// </summary>
 		[ommug]
-		private static tzply<sfjwy> defaultHandshakeStates = new[]
+		private static tzply<TlsProtocolVersion> defaultHandshakeStates = new[]
 		{
-			sfjwy.qwamk,
-			sfjwy.ksvou
+			TlsProtocolVersion.qwamk,
+			TlsProtocolVersion.ksvou
 		};
 
 		/// <summary>

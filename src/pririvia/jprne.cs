@@ -46,10 +46,10 @@ namespace pririvia
 			using (AsymmetricKeyAlgorithm dh = new AsymmetricKeyAlgorithm())
 			{
 				DiffieHellmanParameters parameters = new DiffieHellmanParameters();
-				parameters.P = ahynv.glgah(prime);
-				parameters.G = ahynv.glgah(generator);
+				parameters.P = ByteUtil.glgah(prime);
+				parameters.G = ByteUtil.glgah(generator);
 				dh.ImportKey(parameters);
-				clientValue = ahynv.jevlu(dh.tewpl());
+				clientValue = ByteUtil.jevlu(dh.tewpl());
 				session.wfzbj(new wamtn(clientValue), true);
 
 				packet = session.xgztk(epwuc.jkkrf);
@@ -57,7 +57,7 @@ namespace pririvia
 				signature = reply.jdzny();
 				hostKey = reply.qzicf();
 				serverValue = reply.qaord();
-				keyContext = new HashingSecretHasher(this.hashAlgorithm, ahynv.jevlu(dh.dilvg(serverValue)));
+				keyContext = new HashingSecretHasher(this.hashAlgorithm, ByteUtil.jevlu(dh.dilvg(serverValue)));
 			}
 			nnatg(session);
 
@@ -68,9 +68,9 @@ namespace pririvia
 			hahpd.aqhlx(data, serverKexInit);
 			hahpd.aqhlx(data, hostKey);
 			byte[] sizes = new byte[12];
-			ahynv.xcfps(sizes, 0, minimum);
-			ahynv.xcfps(sizes, 4, preferred);
-			ahynv.xcfps(sizes, 8, MaximumSize);
+			ByteUtil.xcfps(sizes, 0, minimum);
+			ByteUtil.xcfps(sizes, 4, preferred);
+			ByteUtil.xcfps(sizes, 8, MaximumSize);
 			data.Write(sizes, 0, sizes.Length);
 			hahpd.aqhlx(data, prime);
 			hahpd.aqhlx(data, generator);

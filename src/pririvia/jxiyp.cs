@@ -149,13 +149,13 @@ namespace pririvia
 		public void ykihl(ushort value)
 		{
 			int i = this.Advance(2);
-			ahynv.rclpj(this.buffer, i, value);
+			ByteUtil.rclpj(this.buffer, i, value);
 		}
 
 		public void hihor(int value)
 		{
 			int i = this.Advance(4);
-			ahynv.xcfps(this.buffer, i, value);
+			ByteUtil.xcfps(this.buffer, i, value);
 		}
 
 		public void tjzrq(uint value)
@@ -169,7 +169,7 @@ namespace pririvia
 		public void getrk(int value)
 		{
 			int i = this.Advance(4);
-			ahynv.tomtz(this.buffer, i, value);
+			ByteUtil.tomtz(this.buffer, i, value);
 		}
 
 		/// <summary>

@@ -45,7 +45,7 @@ namespace pririvia
             bkunh handshakeBuffer = null;
             uvzjw connectionState = null;
 
-            Func<DataflowRequest, prhbq> getBuffer = bufferType =>
+            Func<DataflowRequest, DataflowContext> getBuffer = bufferType =>
             {
                 switch (bufferType.onvyv)
                 {
@@ -62,24 +62,24 @@ namespace pririvia
                 }
             };
 
-            nzyoa handshakeState;
+            HandshakeState handshakeState;
             if (channelSettings.qwqay != ConnectionEnd.txvgr)
                 handshakeState = _handshakeConnectionStateFactory.xesto(bufferSize, channelSettings.psavi, log);
             else
                 handshakeState = _handshakeConnectionStateFactory.screr(bufferSize, channelSettings.psavi, log);
 
-            Func<ftqrp, hfcod.klrzh, prhbq, Task<crlac<hfcod.klrzh, flzud<tzply<byte>>>>> readRecordAction = hfcod.hdwsc(lowerLayerChannel);
-            Func<qrwuv, fgyks.txpdy, prhbq, Task<crlac<fgyks.txpdy, itgee>>> writeRecordAction = fgyks.knyxm(lowerLayerChannel, log);
+            Func<ftqrp, hfcod.klrzh, DataflowContext, Task<StepResult<hfcod.klrzh, flzud<tzply<byte>>>>> readRecordAction = hfcod.hdwsc(lowerLayerChannel);
+            Func<qrwuv, fgyks.txpdy, DataflowContext, Task<StepResult<fgyks.txpdy, itgee>>> writeRecordAction = fgyks.knyxm(lowerLayerChannel, log);
             shihk<qrwuv, flzud<qrwuv>> outgoingMessageConverter = eltky.ypacs(_sslExceptionSerializer, channelSettings, log);
-            Func<tzply<byte>, qonau.kcspd, prhbq, crlac<qonau.kcspd, flzud<DeserializeRecordResult>>> messageParsingAction = qonau.rvccj(_stateManager, log);
+            Func<tzply<byte>, qonau.kcspd, DataflowContext, StepResult<qonau.kcspd, flzud<DeserializeRecordResult>>> messageParsingAction = qonau.rvccj(_stateManager, log);
 
             yqxla bufferSettings = new yqxla(bufferSize, () => TaskHelper.dxwdp, getBuffer, CompletedCallback, channelSettings, log);
             ehfdg wrapper = new ehfdg(bufferSettings);
-            Func<hzdzu, nzyoa, crlac<nzyoa, flzud<rmjbh>>> handshakeProcessingAction =
+            Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, flzud<HandshakeTransition>>> handshakeProcessingAction =
                 kecyo.siuia(handshakeState, _handshakeConnectionStateFactory, _signedMessageProcessorFactory);
             aihpx roleInfo = aihpx.aqhpb(channelSettings.qwqay);
-            Func<flzud<hzdzu>, VoidResult, prhbq, crlac<VoidResult, flzud<hzdzu>>> incomingRecordAction = excld.jaqqx(roleInfo);
-            Func<flzud<rmjbh>, VoidResult, prhbq, crlac<VoidResult, flzud<rmjbh>>> incomingHandshakeAction = excld.lfrex(roleInfo);
+            Func<flzud<Tls13HandshakeMessage>, VoidResult, DataflowContext, StepResult<VoidResult, flzud<Tls13HandshakeMessage>>> incomingRecordAction = excld.jaqqx(roleInfo);
+            Func<flzud<HandshakeTransition>, VoidResult, DataflowContext, StepResult<VoidResult, flzud<HandshakeTransition>>> incomingHandshakeAction = excld.lfrex(roleInfo);
 
             if (channelSettings.psavi.xqecj.wihny)
                 channelSettings.psavi.xqecj = new snefs<lbkas>(new hqsjc());
@@ -88,17 +88,17 @@ namespace pririvia
                 channelSettings.psavi.xqecj.bxzeb(), true);
 
             Func<flzud<DeserializeRecordResult>, flzud<Tls13Alert>> forwardedMessageFactory = fllab.pdlqu(_stateActionManager, log);
-            Func<flzud<Tls13Alert>, VoidResult, prhbq, Task<crlac<VoidResult, flzud<Tls13Alert>>>> forwardedMessageSendAction =
+            Func<flzud<Tls13Alert>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<Tls13Alert>>>> forwardedMessageSendAction =
                 avlbj.wnwvq<Tls13Alert>(wrapper, CompletedCallback, _messageProcessorProvider, log);
-            Func<DeserializeRecordResult, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> handshakeMessageSendAction = ycmba.pqpni(false);
-            Func<DeserializeRecordResult, tujim<hzdzu>, prhbq, crlac<tujim<hzdzu>, flzud<hzdzu>>> messageSplittingAction = ynmpk.glokp(_messageSerializers, log);
-            Func<rmjbh, vuavw.gunof, crlac<vuavw.gunof, flzud<rmjbh>>> handshakeFlightAction = vuavw.zqqqx(wrapper);
-            Func<Tls13Alert, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> forwardedMessageResponseAction = ycmba.dzcsd(false);
-            Func<rmjbh, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> handshakeResponseAction = ycmba.ldlvw();
-            Func<flzud<DeserializeRecordResult>, DeserializeRecordResult, prhbq, crlac<DeserializeRecordResult, flzud<DeserializeRecordResult>>> messageOrderingAction = lknnc.mdxhp(() => connectionState.otqgi);
-            Func<flzud<itgee>, VoidResult, prhbq, Task<crlac<VoidResult, flzud<itgee>>>> outgoingSendAction =
+            Func<DeserializeRecordResult, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> handshakeMessageSendAction = ycmba.pqpni(false);
+            Func<DeserializeRecordResult, tujim<Tls13HandshakeMessage>, DataflowContext, StepResult<tujim<Tls13HandshakeMessage>, flzud<Tls13HandshakeMessage>>> messageSplittingAction = ynmpk.glokp(_messageSerializers, log);
+            Func<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, flzud<HandshakeTransition>>> handshakeFlightAction = vuavw.zqqqx(wrapper);
+            Func<Tls13Alert, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> forwardedMessageResponseAction = ycmba.dzcsd(false);
+            Func<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> handshakeResponseAction = ycmba.ldlvw();
+            Func<flzud<DeserializeRecordResult>, DeserializeRecordResult, DataflowContext, StepResult<DeserializeRecordResult, flzud<DeserializeRecordResult>>> messageOrderingAction = lknnc.mdxhp(() => connectionState.otqgi);
+            Func<flzud<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<itgee>>>> outgoingSendAction =
                 avlbj.wnwvq<itgee>(wrapper, CompletedCallback, _messageProcessorProvider, log);
-            Func<flzud<itgee>, VoidResult, prhbq, Task<crlac<VoidResult, flzud<itgee>>>> alertSendAction =
+            Func<flzud<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<itgee>>>> alertSendAction =
                 avlbj.wnwvq<itgee>(wrapper, CompletedCallback, _messageProcessorProvider, log);
             mroem processingResult = new mroem();
 
@@ -107,10 +107,10 @@ namespace pririvia
                 forwardedMessageResponseAction, handshakeResponseAction, handshakeMessageSendAction, incomingRecordAction,
                 incomingHandshakeAction, processingResult);
 
-            Func<flzud<ftqrp>, prhbq, Task<flzud<itgee>>> handshakeMessageHandler = CreateHandshakeMessageHandler(context);
-            Func<flzud<qrwuv>, prhbq, Task<flzud<itgee>>> outgoingMessageHandler =
+            Func<flzud<ftqrp>, DataflowContext, Task<flzud<itgee>>> handshakeMessageHandler = CreateHandshakeMessageHandler(context);
+            Func<flzud<qrwuv>, DataflowContext, Task<flzud<itgee>>> outgoingMessageHandler =
                 CreateOutgoingMessageHandler(log, outgoingMessageConverter, writeRecordAction, outgoingSendAction);
-            Func<flzud<hzdzu>, prhbq, Task<flzud<mroem>>> recordHandler = CreateRecordHandler(context);
+            Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<flzud<mroem>>> recordHandler = CreateRecordHandler(context);
             ehfdg.ecrlp handlers = new ehfdg.ecrlp(connectionState, handshakeMessageHandler, outgoingMessageHandler, recordHandler);
             wrapper.avwpg(handlers);
 
@@ -120,7 +120,7 @@ namespace pririvia
         private static Tls13Buffer CreateBuffer(int bufferSize, Logger log, DataflowRequest bufferType)
             => new Tls13Buffer(bufferSize, "TLS 1.3", bufferType, false, log);
 
-        private static Func<flzud<ftqrp>, prhbq, Task<flzud<itgee>>> CreateHandshakeMessageHandler(jamvo context)
+        private static Func<flzud<ftqrp>, DataflowContext, Task<flzud<itgee>>> CreateHandshakeMessageHandler(jamvo context)
         {
             hfcod.klrzh readState = default(hfcod.klrzh);
             qonau.kcspd parseState = null;
@@ -136,16 +136,16 @@ namespace pririvia
                     flzud<mroem> status = (flzud<mroem>)result;
                     do
                     {
-                        crlac<hfcod.klrzh, flzud<tzply<byte>>> readResult =
+                        StepResult<hfcod.klrzh, flzud<tzply<byte>>> readResult =
                             await TaskExtensions.ebolp(context.nevxk(message.swmhi, readState, buffer), false);
                         readState = readResult.uwdeu;
                         if (readResult.fezia.xphpp) return (flzud<itgee>)readResult.fezia.dubsm;
 
-                        crlac<qonau.kcspd, flzud<DeserializeRecordResult>> parseResult = context.wqojw(readResult.fezia.swmhi, parseState, buffer);
+                        StepResult<qonau.kcspd, flzud<DeserializeRecordResult>> parseResult = context.wqojw(readResult.fezia.swmhi, parseState, buffer);
                         if (parseResult.fezia.xphpp) return (flzud<itgee>)parseResult.fezia.dubsm;
                         parseState = parseResult.uwdeu;
 
-                        crlac<DeserializeRecordResult, flzud<DeserializeRecordResult>> orderResult = context.unlhc(parseResult.fezia, lastMessage, buffer);
+                        StepResult<DeserializeRecordResult, flzud<DeserializeRecordResult>> orderResult = context.unlhc(parseResult.fezia, lastMessage, buffer);
                         lastMessage = orderResult.uwdeu;
                         if (orderResult.fezia.xphpp) return (flzud<itgee>)orderResult.fezia.dubsm;
 
@@ -156,7 +156,7 @@ namespace pririvia
                                 flzud<itgee> response = context.keqxt(parsedMessage, VoidResult.tayck, buffer).fezia;
                                 if (response.xphpp)
                                 {
-                                    status = aadvv.rsrod<mroem>(response.dubsm);
+                                    status = Tls13ResultHelper.rsrod<mroem>(response.dubsm);
                                     break;
                                 }
                                 result.vaqlk = true;
@@ -177,7 +177,7 @@ namespace pririvia
                     }
                     while (status.uuzwo && !status.swmhi.vaqlk);
 
-                    if (!status.xphpp) return aadvv.pnsdd<itgee>(status.swmhi.izcsc);
+                    if (!status.xphpp) return Tls13ResultHelper.pnsdd<itgee>(status.swmhi.izcsc);
 
                     flzud<itgee> alertMessage = new flzud<itgee>(status.dubsm);
                     await TaskExtensions.ebolp(context.ffbwk(alertMessage, VoidResult.tayck, buffer), false);
@@ -192,13 +192,13 @@ namespace pririvia
             };
         }
 
-        private static async Task<flzud<mroem>> ProcessMessageRecordsAsync(prhbq buffer, DeserializeRecordResult message, jamvo context)
+        private static async Task<flzud<mroem>> ProcessMessageRecordsAsync(DataflowContext buffer, DeserializeRecordResult message, jamvo context)
         {
             mroem result = context.plhkx;
-            crlac<tujim<hzdzu>, flzud<hzdzu>> splitResult = context.xvffc(message, result.hxigr, buffer);
+            StepResult<tujim<Tls13HandshakeMessage>, flzud<Tls13HandshakeMessage>> splitResult = context.xvffc(message, result.hxigr, buffer);
             result.hxigr = splitResult.uwdeu;
 
-            foreach (flzud<hzdzu> record in splitResult.lihpl)
+            foreach (flzud<Tls13HandshakeMessage> record in splitResult.lihpl)
             {
                 if (record.xphpp) return (flzud<mroem>)record.dubsm;
 
@@ -215,12 +215,12 @@ namespace pririvia
             throw new Rebex.Net.Tls13.Tls13Exception("TLS 1.3 - Unexpected error.");
         }
 
-        private static async Task<flzud<mroem>> ProcessForwardedMessageAsync(prhbq buffer, flzud<DeserializeRecordResult> message, jamvo context)
+        private static async Task<flzud<mroem>> ProcessForwardedMessageAsync(DataflowContext buffer, flzud<DeserializeRecordResult> message, jamvo context)
         {
             mroem result = context.plhkx;
             result.vaqlk = true;
 
-            crlac<VoidResult, flzud<Tls13Alert>> sendResult = await TaskExtensions.ebolp(context.obtae(context.hvaws(message), VoidResult.tayck, buffer), false);
+            StepResult<VoidResult, flzud<Tls13Alert>> sendResult = await TaskExtensions.ebolp(context.obtae(context.hvaws(message), VoidResult.tayck, buffer), false);
             if (sendResult.fezia.xphpp) return (flzud<mroem>)sendResult.fezia.dubsm;
 
             flzud<itgee> response = context.xjuif(sendResult.fezia.swmhi, VoidResult.tayck, buffer).fezia;
@@ -230,23 +230,23 @@ namespace pririvia
             return (flzud<mroem>)result;
         }
 
-        private static Func<flzud<hzdzu>, prhbq, Task<flzud<mroem>>> CreateRecordHandler(jamvo context)
+        private static Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<flzud<mroem>>> CreateRecordHandler(jamvo context)
             => (record, buffer) => ProcessRecordAsync(record, buffer, context);
 
-        private static async Task<flzud<mroem>> ProcessRecordAsync(flzud<hzdzu> record, prhbq buffer, jamvo context)
+        private static async Task<flzud<mroem>> ProcessRecordAsync(flzud<Tls13HandshakeMessage> record, DataflowContext buffer, jamvo context)
         {
             mroem result = context.plhkx;
 
-            flzud<crlac<nzyoa, flzud<rmjbh>>> handshakeResult = aadvv.camxz<hzdzu, nzyoa, crlac<nzyoa, flzud<rmjbh>>>(
+            flzud<StepResult<HandshakeState, flzud<HandshakeTransition>>> handshakeResult = Tls13ResultHelper.camxz<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, flzud<HandshakeTransition>>>(
                 context.zgxau(record, VoidResult.tayck, buffer).fezia, context.avadk, result.rtuib);
             if (!handshakeResult.uuzwo) return (flzud<mroem>)handshakeResult.dubsm;
             result.rtuib = handshakeResult.swmhi.uwdeu;
 
-            flzud<rmjbh> handshakeMessage = handshakeResult.swmhi.fezia;
+            flzud<HandshakeTransition> handshakeMessage = handshakeResult.swmhi.fezia;
             if (handshakeMessage.xphpp) return (flzud<mroem>)handshakeMessage.dubsm;
 
-            crlac<VoidResult, flzud<rmjbh>> incomingResult = context.cbkii(handshakeMessage, VoidResult.tayck, buffer);
-            flzud<crlac<vuavw.gunof, flzud<rmjbh>>> flightResult = aadvv.camxz<rmjbh, vuavw.gunof, crlac<vuavw.gunof, flzud<rmjbh>>>(
+            StepResult<VoidResult, flzud<HandshakeTransition>> incomingResult = context.cbkii(handshakeMessage, VoidResult.tayck, buffer);
+            flzud<StepResult<vuavw.gunof, flzud<HandshakeTransition>>> flightResult = Tls13ResultHelper.camxz<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, flzud<HandshakeTransition>>>(
                 incomingResult.fezia, context.ospii, result.unuqb);
             if (flightResult.xphpp) return (flzud<mroem>)flightResult.dubsm;
             if (flightResult.swmhi.fezia.xphpp) return (flzud<mroem>)flightResult.swmhi.fezia.dubsm;
@@ -265,7 +265,7 @@ namespace pririvia
                 }
             }
 
-            flzud<crlac<VoidResult, flzud<itgee>>> responseResult = aadvv.hawrx<rmjbh, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>>(
+            flzud<StepResult<VoidResult, flzud<itgee>>> responseResult = Tls13ResultHelper.hawrx<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>>(
                 flightResult.swmhi.fezia, context.xketa, VoidResult.tayck, buffer);
             if (responseResult.uuzwo && responseResult.swmhi.hrcps && responseResult.swmhi.fezia.uuzwo)
             {
@@ -277,10 +277,10 @@ namespace pririvia
             return (flzud<mroem>)result;
         }
 
-        private Func<flzud<qrwuv>, prhbq, Task<flzud<itgee>>> CreateOutgoingMessageHandler(Logger log,
+        private Func<flzud<qrwuv>, DataflowContext, Task<flzud<itgee>>> CreateOutgoingMessageHandler(Logger log,
             shihk<qrwuv, flzud<qrwuv>> messageConverter,
-            Func<qrwuv, fgyks.txpdy, prhbq, Task<crlac<fgyks.txpdy, itgee>>> writeAction,
-            Func<flzud<itgee>, VoidResult, prhbq, Task<crlac<VoidResult, flzud<itgee>>>> alertSendAction)
+            Func<qrwuv, fgyks.txpdy, DataflowContext, Task<StepResult<fgyks.txpdy, itgee>>> writeAction,
+            Func<flzud<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<itgee>>>> alertSendAction)
         {
             fgyks.txpdy writeState = default(fgyks.txpdy);
 
@@ -291,19 +291,19 @@ namespace pririvia
                     if (message.xphpp)
                     {
                         await TaskExtensions.ebolp(alertSendAction((flzud<itgee>)message.dubsm, VoidResult.tayck, buffer), false);
-                        return aadvv.rsrod<itgee>(message.dubsm);
+                        return Tls13ResultHelper.rsrod<itgee>(message.dubsm);
                     }
 
                     flzud<qrwuv> convertedMessage = messageConverter(message.swmhi);
                     if (convertedMessage.xphpp)
                     {
                         await TaskExtensions.ebolp(alertSendAction((flzud<itgee>)convertedMessage.dubsm, VoidResult.tayck, buffer), false);
-                        return aadvv.rsrod<itgee>(convertedMessage.dubsm);
+                        return Tls13ResultHelper.rsrod<itgee>(convertedMessage.dubsm);
                     }
 
-                    crlac<fgyks.txpdy, itgee> writeResult = await TaskExtensions.ebolp(writeAction(convertedMessage.swmhi, writeState, buffer), false);
+                    StepResult<fgyks.txpdy, itgee> writeResult = await TaskExtensions.ebolp(writeAction(convertedMessage.swmhi, writeState, buffer), false);
                     writeState = writeResult.uwdeu;
-                    return aadvv.pnsdd<itgee>(writeResult.fezia);
+                    return Tls13ResultHelper.pnsdd<itgee>(writeResult.fezia);
                 }
                 catch (Exception exception)
                 {
@@ -393,7 +393,7 @@ namespace pririvia
 
         private static readonly Func<bkunh> CreatePooledBuffer = bkunh.wjkbr;
 
-        private static readonly Func<DataflowFailure, prhbq, Task> CompletedCallback = (alert, buffer) => TaskHelper.dxwdp;
+        private static readonly Func<DataflowFailure, DataflowContext, Task> CompletedCallback = (alert, buffer) => TaskHelper.dxwdp;
 
         private static readonly pczeh _instance = new kbbwr(new nfiqc());
 

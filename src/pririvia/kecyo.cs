@@ -10,9 +10,9 @@ namespace pririvia
 	{
 		public const string dbpfe = "Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.";
 
-		private static readonly flzud<rmjbh> EmptyResult = new flzud<rmjbh>(DataflowFailure.oeipm(snefs<Exception>.mxgcc));
+		private static readonly flzud<HandshakeTransition> EmptyResult = new flzud<HandshakeTransition>(DataflowFailure.oeipm(snefs<Exception>.mxgcc));
 
-		public static Func<hzdzu, nzyoa, crlac<nzyoa, flzud<rmjbh>>> siuia(nzyoa initialState, atlwj stateFactory, bixhn descriptor)
+		public static Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, flzud<HandshakeTransition>>> siuia(HandshakeState initialState, atlwj stateFactory, bixhn descriptor)
 		{
 			if (initialState == null)
 			{
@@ -22,19 +22,19 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("handshakeStateMachineDescriptor");
 			}
-			flzud<rmjbh> check = initialState.meivz(dextq.pxsvi);
+			flzud<HandshakeTransition> check = initialState.meivz(dextq.pxsvi);
 			if (check.xphpp)
 			{
 				throw new ArgumentException(check.dubsm.rszvx, "initialState");
 			}
-			return delegate(hzdzu handshakeMessage, nzyoa currentState)
+			return delegate(Tls13HandshakeMessage handshakeMessage, HandshakeState currentState)
 			{
-				nzyoa state = currentState ?? initialState;
-				snefs<hzdzu> pending = handshakeMessage;
-				flzud<rmjbh> result = kecyo.EmptyResult;
+				HandshakeState state = currentState ?? initialState;
+				snefs<Tls13HandshakeMessage> pending = handshakeMessage;
+				flzud<HandshakeTransition> result = kecyo.EmptyResult;
 				do
 				{
-					hzdzu message = pending.bxzeb();
+					Tls13HandshakeMessage message = pending.bxzeb();
 					result = message.jajxd(state);
 					if (result.xphpp)
 					{
@@ -42,8 +42,8 @@ namespace pririvia
 					}
 					else
 					{
-						rmjbh nextState = result.swmhi;
-						nzyoa targetState = nextState.xnsdv;
+						HandshakeTransition nextState = result.swmhi;
+						HandshakeState targetState = nextState.xnsdv;
 						if (!descriptor.fqlqr(state, targetState, message))
 						{
 							result = kecyo.CreateTransitionError(state, targetState, message);
@@ -64,36 +64,36 @@ namespace pririvia
 							}
 							else
 							{
-								pending = snefs<hzdzu>.mxgcc;
+								pending = snefs<Tls13HandshakeMessage>.mxgcc;
 								state = targetState;
 							}
 						}
 					}
 				}
 				while (pending.nfdht && result.uuzwo);
-				return mywqf.ynlfr<flzud<rmjbh>, nzyoa>(state, result);
+				return mywqf.ynlfr<flzud<HandshakeTransition>, HandshakeState>(state, result);
 			};
 		}
 
-		private static nzyoa EnterErrorState(DataflowFailure error, atlwj stateFactory, nzyoa state)
+		private static HandshakeState EnterErrorState(DataflowFailure error, atlwj stateFactory, HandshakeState state)
 		{
-			if (state.xpnyu != kpxxc.yruqt && state.xpnyu != kpxxc.qfxoc)
+			if (state.xpnyu != HandshakeStateId.yruqt && state.xpnyu != HandshakeStateId.qfxoc)
 			{
-				nzyoa errorState = (state.qsexj != ConnectionEnd.txvgr) ? stateFactory.bvmsk(state, kpxxc.qfxoc) : stateFactory.bvmsk(state, kpxxc.yruqt);
-				errorState.meivz(new dextq(new rmjbh(errorState)));
+				HandshakeState errorState = (state.qsexj != ConnectionEnd.txvgr) ? stateFactory.bvmsk(state, HandshakeStateId.qfxoc) : stateFactory.bvmsk(state, HandshakeStateId.yruqt);
+				errorState.meivz(new dextq(new HandshakeTransition(errorState)));
 				return errorState;
 			}
 			return state;
 		}
 
-		public static bool hbptx(flzud<hzdzu> result, prhbq context)
+		public static bool hbptx(flzud<Tls13HandshakeMessage> result, DataflowContext context)
 		{
-			return result.homst((DataflowFailure error) => true, (hzdzu handshakeMessage) => handshakeMessage.naimd.ooixu != nkpvi.ngsbd);
+			return result.homst((DataflowFailure error) => true, (Tls13HandshakeMessage handshakeMessage) => handshakeMessage.naimd.ooixu != nkpvi.ngsbd);
 		}
 
-		private static flzud<rmjbh> CreateTransitionError(nzyoa fromState, nzyoa toState, hzdzu message)
+		private static flzud<HandshakeTransition> CreateTransitionError(HandshakeState fromState, HandshakeState toState, Tls13HandshakeMessage message)
 		{
-			return aadvv.rsrod<rmjbh>(DataflowFailure.oeipm(new Tls13HandshakeException(StringUtil.kzskv("Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.", fromState.xpnyu, toState.xpnyu, message.bctmp()))));
+			return Tls13ResultHelper.rsrod<HandshakeTransition>(DataflowFailure.oeipm(new Tls13HandshakeException(StringUtil.kzskv("Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.", fromState.xpnyu, toState.xpnyu, message.bctmp()))));
 		}
 	}
 }

@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// An internal step that starts the server's handshake with its settings.
 	/// </summary>
-	internal class kggoj : hzdzu
+	internal class kggoj : Tls13HandshakeMessage
 	{
 		public const string MessageId = "ServerStart";
 
@@ -48,7 +48,7 @@ namespace pririvia
 			return nkpvi.PseudoServerStartHandshake;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitServerStart(this);
 		}

@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// An internal step that asks the server to send a NewSessionTicket (RFC 8446, 4.6.1).
 	/// </summary>
-	internal class kjcgq : hzdzu
+	internal class kjcgq : Tls13HandshakeMessage
 	{
 		public const string MessageId = "TicketRequest";
 
@@ -34,7 +34,7 @@ namespace pririvia
 			return nkpvi.NewSessionTicket;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitTicketRequest(this);
 		}

@@ -4,7 +4,7 @@ namespace pririvia
 	/// An element of any type in a CryptographicObjectCollection, kept as its complete encoding
 	/// and written back unchanged.
 	/// </summary>
-	internal class klrxe : rhvol
+	internal class klrxe : RawAsnNode
 	{
 		internal klrxe()
 		{

@@ -1,6 +1,6 @@
 namespace pririvia
 {
-    internal enum kpxxc : int
+    internal enum HandshakeStateId : int
     {
         voeog = 0,
         yowin = 1,

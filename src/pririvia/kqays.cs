@@ -7,25 +7,25 @@ namespace pririvia
 	/// when both this header and the child are constructed, and raw bytes only when the header is
 	/// primitive.
 	/// </summary>
-	internal class kqays : iuqaq, lsmxn
+	internal class kqays : iuqaq, IAsnNode
 	{
-		private readonly lsmxn inner;
+		private readonly IAsnNode inner;
 
 		private bool isConstructed;
 
-		public kqays(lsmxn inner, int tag)
+		public kqays(IAsnNode inner, int tag)
 			: base(inner, tag)
 		{
 			this.inner = inner;
 		}
 
-		void lsmxn.kqhzt(obnwk type, bool constructed, int length)
+		void IAsnNode.kqhzt(AsnType type, bool constructed, int length)
 		{
 			isConstructed = constructed;
-			AsnSerializer.drxsh(obnwk.tohts, type, true);
+			AsnSerializer.drxsh(AsnType.tohts, type, true);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int length)
+		IAsnNode IAsnNode.dmwqb(AsnType type, bool constructed, int length)
 		{
 			if (!isConstructed || !constructed)
 			{
@@ -36,7 +36,7 @@ namespace pririvia
 			return dmwqb(type, constructed, length);
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count)
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count)
 		{
 			if (isConstructed)
 			{

@@ -1,5 +1,5 @@
 /*
- * Collects the DER encoding that lsmxn nodes write through ryllp. paggj and bjjej write a SEQUENCE
+ * Collects the DER encoding that IAsnNode nodes write through ryllp. paggj and bjjej write a SEQUENCE
  * of nodes, bagsm writes a node as it is, kgzwd writes an encoded element, kxtzr writes a node under
  * an implicit context tag in place of its own, and kevhk and uypzi open and close an OCTET STRING
  * that encapsulates what is written between them.
@@ -9,33 +9,33 @@ using System.Formats.Asn1;
 
 namespace pririvia
 {
-	internal class kuwyz
+	internal class DerWriter
 	{
 		private readonly AsnWriter writer = new AsnWriter(AsnEncodingRules.DER);
 
-		public static byte[] xpitq(lsmxn node)
+		public static byte[] xpitq(IAsnNode node)
 		{
-			kuwyz output = new kuwyz();
+			DerWriter output = new DerWriter();
 			node.ryllp(output);
 			return output.writer.Encode();
 		}
 
-		public void paggj(lsmxn[] nodes)
+		public void paggj(IAsnNode[] nodes)
 		{
 			writer.PushSequence();
-			foreach (lsmxn node in nodes)
+			foreach (IAsnNode node in nodes)
 			{
 				node.ryllp(this);
 			}
 			writer.PopSequence();
 		}
 
-		public void bjjej(List<lsmxn> nodes)
+		public void bjjej(List<IAsnNode> nodes)
 		{
 			paggj(nodes.ToArray());
 		}
 
-		public void bagsm(lsmxn node)
+		public void bagsm(IAsnNode node)
 		{
 			node.ryllp(this);
 		}
@@ -48,7 +48,7 @@ namespace pririvia
 		/// <summary>
 		/// The node's own outer tag is replaced by [tag]; the constructed flag and the content stay.
 		/// </summary>
-		public void kxtzr(int tag, lsmxn node)
+		public void kxtzr(int tag, IAsnNode node)
 		{
 			byte[] encoded = xpitq(node);
 			int contentOffset;

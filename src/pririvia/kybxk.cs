@@ -34,7 +34,7 @@ namespace pririvia
 			return nkpvi.EncryptedExtensions;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitEncryptedExtensions(this);
 		}

@@ -7,11 +7,11 @@ using Rebex.Security.Cryptography;
 
 namespace pririvia
 {
-	internal class lhdwb : lsmxn
+	internal class lhdwb : IAsnNode
 	{
 		private yzeht type;
 
-		private rhvol value;
+		private RawAsnNode value;
 
 		public ObjectIdentifier flfvl
 		{
@@ -23,19 +23,19 @@ namespace pririvia
 			get { return value.xrtrc; }
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, type, constructed);
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			switch (index)
 			{
 			case 0:
 				return this.type = new yzeht();
 			case 1:
-				return value = new rhvol();
+				return value = new RawAsnNode();
 			}
 			return null;
 		}
@@ -52,9 +52,9 @@ namespace pririvia
 			}
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
-			writer.paggj(new lsmxn[] { type, value });
+			writer.paggj(new IAsnNode[] { type, value });
 		}
 	}
 }

@@ -22,17 +22,17 @@ namespace pririvia
 			this.readers = readers;
 		}
 
-		public tujim<hzdzu> pnvjz(tzply<byte> data)
+		public tujim<Tls13HandshakeMessage> pnvjz(tzply<byte> data)
 		{
-			snefs<vsylb> header = HandshakeMessageReader<hzdzu>.ReadHeader(data);
+			snefs<vsylb> header = HandshakeMessageReader<Tls13HandshakeMessage>.ReadHeader(data);
 			if (header.wihny)
 			{
-				return new tujim<hzdzu>(header, data);
+				return new tujim<Tls13HandshakeMessage>(header, data);
 			}
 			return this.yqgco(data.jlatj(vsylb.HeaderLength), header.bxzeb());
 		}
 
-		public tujim<hzdzu> yqgco(tzply<byte> data, vsylb header)
+		public tujim<Tls13HandshakeMessage> yqgco(tzply<byte> data, vsylb header)
 		{
 			repnk reader;
 			if (!this.readers.TryGetValue(header.ooixu, out reader))

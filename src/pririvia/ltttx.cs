@@ -49,7 +49,7 @@ namespace pririvia
         private ivwhy DeriveAgreedSecret(tzply<byte> peerPublicKey, KeyDerivationParameters parameters) {
             using KeyMaterialDeriver keyMaterialDeriver = smaqd.GetKeyMaterialDeriver(peerPublicKey.dtjxj());
             byte[] array = keyMaterialDeriver.DeriveKeyMaterial(parameters);
-            if (namedGroup == NamedGroup.ruyck && ahynv.fxoyp((tzply<byte>)smaqd.dilvg(peerPublicKey.dtjxj()), (tzply<byte>)lmhsz.scxgm)) {
+            if (namedGroup == NamedGroup.ruyck && ByteUtil.fxoyp((tzply<byte>)smaqd.dilvg(peerPublicKey.dtjxj()), (tzply<byte>)lmhsz.scxgm)) {
                 throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)47));
             }
 
@@ -61,7 +61,7 @@ namespace pririvia
                 throw new Tls13HandshakeException("Unsupported FFDHE group.");
 
             byte[] p = smaqd.dilvg(peerPublicKey.dtjxj());
-            p = ahynv.pcdvb(p, groupParameters.P.Length);
+            p = ByteUtil.pcdvb(p, groupParameters.P.Length);
             return new ivwhy((tzply<byte>)nhizn.ezdhc((tzply<byte>)parameters.HmacKey, new fpvae((tzply<byte>)p), (int)rnazv.yknkl(parameters.HashAlgorithm), parameters.HashAlgorithm));
         }
 

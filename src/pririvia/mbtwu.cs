@@ -117,7 +117,7 @@ namespace pririvia
 			if (recordHeader.wihny)
 			{
 				ContentType contentType;
-				sfjwy version;
+				TlsProtocolVersion version;
 				ushort length;
 				using (BigEndianDataReader reader = this.bigEndianReaderPool.eavur(input))
 				{
@@ -127,7 +127,7 @@ namespace pririvia
 					{
 						return contentTypeCheck.dubsm;
 					}
-					version = (sfjwy)reader.nuioy();
+					version = (TlsProtocolVersion)reader.nuioy();
 					length = reader.nuioy();
 				}
 				flzud<VoidResult> lengthCheck = this.ibqnh(length);
@@ -148,7 +148,7 @@ namespace pririvia
 				return new DeserializeRecordResult(jhimg.wnlol, tzply<byte>.mlqfs, tzply<byte>.mlqfs, input, header.nnfrk, null, header, cb);
 			}
 			tzply<byte> rest = body.jlatj(header.mjcgp);
-			flzud<DeserializeRecordResult> result = aadvv.enaoq<mbtwu.agdnh, njqrw, tzply<byte>, tzply<byte>, DeserializeRecordResult>(aadvv.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(aadvv.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(this.decryptRecord(body.etzdn(0, header.mjcgp), recordProtection, readRecordCounter, header.nnfrk), mbtwu.checkMaxPlainTextSize), mbtwu.checkContentTypeAndContentRules), mbtwu.createResult, header, rest, input);
+			flzud<DeserializeRecordResult> result = Tls13ResultHelper.enaoq<mbtwu.agdnh, njqrw, tzply<byte>, tzply<byte>, DeserializeRecordResult>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(this.decryptRecord(body.etzdn(0, header.mjcgp), recordProtection, readRecordCounter, header.nnfrk), mbtwu.checkMaxPlainTextSize), mbtwu.checkContentTypeAndContentRules), mbtwu.createResult, header, rest, input);
 			if (result.uuzwo && result.swmhi.ajzmt != ContentType.hauqx)
 			{
 				readRecordCounter.pfsvp();

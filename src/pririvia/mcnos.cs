@@ -1,5 +1,5 @@
 /*
- * Walks one BER element and fires the lsmxn callbacks in document order: kqhzt with the element's
+ * Walks one BER element and fires the IAsnNode callbacks in document order: kqhzt with the element's
  * type, constructed flag and position, then the content through vlksc (primitive) or a dmwqb call
  * per child (constructed), then iekrt. A universal element's position is its number among the
  * universal siblings before it (0 for the outermost); any other element gets its class and tag
@@ -15,11 +15,11 @@ namespace pririvia
 {
 	internal class AsnSerializer : Stream
 	{
-		private readonly lsmxn handler;
+		private readonly IAsnNode handler;
 
 		private MemoryStream buffer = new MemoryStream();
 
-		public AsnSerializer(lsmxn handler)
+		public AsnSerializer(IAsnNode handler)
 		{
 			if (handler == null)
 			{
@@ -93,7 +93,7 @@ namespace pririvia
 			}
 		}
 
-		public static void iyfpu(lsmxn handler, byte[] data)
+		public static void iyfpu(IAsnNode handler, byte[] data)
 		{
 			lzzby(handler, data, 0, data.Length);
 		}
@@ -102,7 +102,7 @@ namespace pririvia
 		/// The range must hold exactly one element; malformed, truncated or trailing data throws
 		/// CryptographicException.
 		/// </summary>
-		public static void lzzby(lsmxn handler, byte[] data, int offset, int count)
+		public static void lzzby(IAsnNode handler, byte[] data, int offset, int count)
 		{
 			int consumed;
 			try
@@ -123,7 +123,7 @@ namespace pririvia
 		/// Throws unless the element has the expected type. SEQUENCE and SET must be constructed,
 		/// and INTEGER, NULL and OBJECT IDENTIFIER primitive.
 		/// </summary>
-		public static void drxsh(obnwk expected, obnwk actual, bool constructed)
+		public static void drxsh(AsnType expected, AsnType actual, bool constructed)
 		{
 			if (expected != actual)
 			{
@@ -131,16 +131,16 @@ namespace pririvia
 			}
 			switch (expected)
 			{
-			case obnwk.axsqx:
-			case obnwk.nsnhv:
+			case AsnType.axsqx:
+			case AsnType.nsnhv:
 				if (!constructed)
 				{
 					throw new CryptographicException("Unexpected ASN.1 encoding.");
 				}
 				break;
-			case obnwk.nkdbr:
-			case obnwk.xofxg:
-			case (obnwk)6:
+			case AsnType.nkdbr:
+			case AsnType.xofxg:
+			case (AsnType)6:
 				if (constructed)
 				{
 					throw new CryptographicException("Unexpected ASN.1 encoding.");
@@ -152,7 +152,7 @@ namespace pririvia
 		/// <summary>
 		/// Builds the DER encoding of a primitive universal element from its content.
 		/// </summary>
-		internal static byte[] Encapsulate(obnwk type, byte[] content)
+		internal static byte[] Encapsulate(AsnType type, byte[] content)
 		{
 			AsnWriter writer = new AsnWriter(AsnEncodingRules.DER);
 			writer.WriteOctetString(content);
@@ -164,7 +164,7 @@ namespace pririvia
 		/// <summary>
 		/// universalIndex is the position the element has if it is universal.
 		/// </summary>
-		private static int ParseElement(lsmxn handler, byte[] data, int offset, int end, int universalIndex)
+		private static int ParseElement(IAsnNode handler, byte[] data, int offset, int end, int universalIndex)
 		{
 			int contentOffset;
 			int contentLength;
@@ -187,7 +187,7 @@ namespace pririvia
 					int childContentLength;
 					int childConsumed;
 					Asn1Tag childTag = AsnDecoder.ReadEncodedValue(new ReadOnlySpan<byte>(data, position, contentEnd - position), AsnEncodingRules.BER, out childContentOffset, out childContentLength, out childConsumed);
-					lsmxn child = handler.dmwqb(TypeOf(childTag), childTag.IsConstructed, IndexOf(childTag, universalIndex));
+					IAsnNode child = handler.dmwqb(TypeOf(childTag), childTag.IsConstructed, IndexOf(childTag, universalIndex));
 					if (child != null)
 					{
 						ParseElement(child, data, position, position + childConsumed, universalIndex);
@@ -225,13 +225,13 @@ namespace pririvia
 			return ((int)tag.TagClass << 9) | tag.TagValue;
 		}
 
-		private static obnwk TypeOf(Asn1Tag tag)
+		private static AsnType TypeOf(Asn1Tag tag)
 		{
 			if (tag.TagClass == TagClass.Universal)
 			{
-				return (obnwk)tag.TagValue;
+				return (AsnType)tag.TagValue;
 			}
-			return (obnwk)(int)tag.TagClass;
+			return (AsnType)(int)tag.TagClass;
 		}
 	}
 }

@@ -7,9 +7,9 @@ using System.Security.Cryptography;
 
 namespace pririvia
 {
-	internal class mdzta : lsmxn
+	internal class mdzta : IAsnNode
 	{
-		private const obnwk EnumeratedType = (obnwk)10;
+		private const AsnType EnumeratedType = (AsnType)10;
 
 		private int? value;
 
@@ -32,13 +32,13 @@ namespace pririvia
 			this.value = value;
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
 			AsnSerializer.drxsh(EnumeratedType, type, constructed);
 			content = new MemoryStream();
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			throw new CryptographicException("Invalid ENUMERATED value.");
 		}
@@ -58,7 +58,7 @@ namespace pririvia
 			}
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
 			AsnWriter output = new AsnWriter(AsnEncodingRules.DER);
 			output.WriteInteger(value ?? 0, new Asn1Tag(UniversalTagNumber.Enumerated));

@@ -10,11 +10,11 @@ namespace pririvia
 	/// Shared pool of arrays.
 	/// </summary>
 	/// <typeparam name="T">Element type.</typeparam>
-	internal sealed class mehoe<T>
+	internal sealed class SharedArrayPool<T>
 	{
-		public static readonly mehoe<T> zjdur = new mehoe<T>();
+		public static readonly SharedArrayPool<T> zjdur = new SharedArrayPool<T>();
 
-		private mehoe()
+		private SharedArrayPool()
 		{
 		}
 

@@ -47,19 +47,19 @@ namespace pririvia
 		
 		#region LabelsForHkdfs
 
-		public static mvtgn tfzkq => clientEarlyTrafficSecretLabel;
-		public static mvtgn qmsye => clientHandshakeTrafficSecretLabel;
-		public static mvtgn quqdk => serverHandshakeTrafficSecretLabel;
-		public static mvtgn kplxo => clientApplicationTrafficSecretLabel;
-		public static mvtgn xfqwd => serverApplicationTrafficSecretLabel;
-		public static mvtgn outbm => applicationTrafficSecretUpdateLabel;
-		public static mvtgn eyqyf => derivedSecretLabel;
-		public static mvtgn lajrq => keyLabel;
-		public static mvtgn nwuqn => ivLabel;
-		public static mvtgn ibtwl => finishedLabel;
-		public static mvtgn cgift => resumptionBinderKeyLabel;
-		public static mvtgn mfguq => resumptionMasterSecretLabel;
-		public static mvtgn vrlba => resumptionKeyLabel;
+		public static KeyScheduleLabel tfzkq => clientEarlyTrafficSecretLabel;
+		public static KeyScheduleLabel qmsye => clientHandshakeTrafficSecretLabel;
+		public static KeyScheduleLabel quqdk => serverHandshakeTrafficSecretLabel;
+		public static KeyScheduleLabel kplxo => clientApplicationTrafficSecretLabel;
+		public static KeyScheduleLabel xfqwd => serverApplicationTrafficSecretLabel;
+		public static KeyScheduleLabel outbm => applicationTrafficSecretUpdateLabel;
+		public static KeyScheduleLabel eyqyf => derivedSecretLabel;
+		public static KeyScheduleLabel lajrq => keyLabel;
+		public static KeyScheduleLabel nwuqn => ivLabel;
+		public static KeyScheduleLabel ibtwl => finishedLabel;
+		public static KeyScheduleLabel cgift => resumptionBinderKeyLabel;
+		public static KeyScheduleLabel mfguq => resumptionMasterSecretLabel;
+		public static KeyScheduleLabel vrlba => resumptionKeyLabel;
 
 		#endregion
 
@@ -76,31 +76,31 @@ namespace pririvia
 		#region Properties
 
 		[ommug]
-		private static mvtgn clientEarlyTrafficSecretLabel = new mvtgn(qhlmg + stpcg);
+		private static KeyScheduleLabel clientEarlyTrafficSecretLabel = new KeyScheduleLabel(qhlmg + stpcg);
 		[ommug]
-		private static mvtgn clientHandshakeTrafficSecretLabel = new mvtgn(qhlmg + agqjo);
+		private static KeyScheduleLabel clientHandshakeTrafficSecretLabel = new KeyScheduleLabel(qhlmg + agqjo);
 		[ommug]
-		private static mvtgn serverHandshakeTrafficSecretLabel = new mvtgn(qhlmg + nkwlu);
+		private static KeyScheduleLabel serverHandshakeTrafficSecretLabel = new KeyScheduleLabel(qhlmg + nkwlu);
 		[ommug]
-		private static mvtgn clientApplicationTrafficSecretLabel = new mvtgn($@"{qhlmg}{hmhsy}");
+		private static KeyScheduleLabel clientApplicationTrafficSecretLabel = new KeyScheduleLabel($@"{qhlmg}{hmhsy}");
 		[ommug]
-		private static mvtgn serverApplicationTrafficSecretLabel = new mvtgn($@"{qhlmg}{zojhz}");
+		private static KeyScheduleLabel serverApplicationTrafficSecretLabel = new KeyScheduleLabel($@"{qhlmg}{zojhz}");
 		[ommug]
-		private static mvtgn applicationTrafficSecretUpdateLabel = new mvtgn($@"{qhlmg}{xfpwp}");
+		private static KeyScheduleLabel applicationTrafficSecretUpdateLabel = new KeyScheduleLabel($@"{qhlmg}{xfpwp}");
 		[ommug]
-		private static mvtgn derivedSecretLabel = new mvtgn($@"{qhlmg}{johzb}");
+		private static KeyScheduleLabel derivedSecretLabel = new KeyScheduleLabel($@"{qhlmg}{johzb}");
 		[ommug]
-		private static mvtgn keyLabel = new mvtgn($@"{qhlmg}{qyscd}");
+		private static KeyScheduleLabel keyLabel = new KeyScheduleLabel($@"{qhlmg}{qyscd}");
 		[ommug]
-		private static mvtgn ivLabel = new mvtgn($@"{qhlmg}{kfgqs}");
+		private static KeyScheduleLabel ivLabel = new KeyScheduleLabel($@"{qhlmg}{kfgqs}");
 		[ommug]
-		private static mvtgn finishedLabel = new mvtgn($@"{qhlmg}{ajekv}");
+		private static KeyScheduleLabel finishedLabel = new KeyScheduleLabel($@"{qhlmg}{ajekv}");
 		[ommug]
-		private static mvtgn resumptionBinderKeyLabel = new mvtgn($@"{qhlmg}{lwysy}");
+		private static KeyScheduleLabel resumptionBinderKeyLabel = new KeyScheduleLabel($@"{qhlmg}{lwysy}");
 		[ommug]
-		private static mvtgn resumptionMasterSecretLabel = new mvtgn($@"{qhlmg}{xuwie}");
+		private static KeyScheduleLabel resumptionMasterSecretLabel = new KeyScheduleLabel($@"{qhlmg}{xuwie}");
 		[ommug]
-		private static mvtgn resumptionKeyLabel = new mvtgn($@"{qhlmg}{tybuw}");
+		private static KeyScheduleLabel resumptionKeyLabel = new KeyScheduleLabel($@"{qhlmg}{tybuw}");
 		#endregion
 	}
 }

@@ -19,12 +19,12 @@ namespace pririvia
 		/// <summary>
 		/// The handshake state (none before the first message).
 		/// </summary>
-		public nzyoa rtuib { get; set; }
+		public HandshakeState rtuib { get; set; }
 
 		/// <summary>
 		/// The message splitter's state.
 		/// </summary>
-		public tujim<hzdzu> hxigr { get; set; }
+		public tujim<Tls13HandshakeMessage> hxigr { get; set; }
 
 		/// <summary>
 		/// The flight sender's state.

@@ -3,23 +3,23 @@ using Rebex;
 
 namespace pririvia
 {
-	internal struct mvtgn : IEquatable<mvtgn>
+	internal struct KeyScheduleLabel : IEquatable<KeyScheduleLabel>
 	{
-		static mvtgn()
+		static KeyScheduleLabel()
 		{
-			mvtgn.encodeLabel = new Func<string, tzply<byte>>(mvtgn.EncodeAscii);
-			mvtgn.encodeLabel = rnjtp.uzfpf<tzply<byte>, string>(mvtgn.encodeLabel);
+			KeyScheduleLabel.encodeLabel = new Func<string, tzply<byte>>(KeyScheduleLabel.EncodeAscii);
+			KeyScheduleLabel.encodeLabel = rnjtp.uzfpf<tzply<byte>, string>(KeyScheduleLabel.encodeLabel);
 		}
 
-		public mvtgn(string rawLabel)
+		public KeyScheduleLabel(string rawLabel)
 		{
-			this = default(mvtgn);
+			this = default(KeyScheduleLabel);
 			if (rawLabel == null)
 			{
 				throw new ArgumentNullException("rawLabel");
 			}
 			this.rawLabel = rawLabel;
-			this.value = mvtgn.encodeLabel(rawLabel);
+			this.value = KeyScheduleLabel.encodeLabel(rawLabel);
 			this.isValid = true;
 		}
 
@@ -59,13 +59,13 @@ namespace pririvia
 			}
 		}
 
-		public static implicit operator tzply<byte>(mvtgn label)
+		public static implicit operator tzply<byte>(KeyScheduleLabel label)
 		{
 			label.qkoxz();
 			return label.succi;
 		}
 
-		public bool Equals(mvtgn other)
+		public bool Equals(KeyScheduleLabel other)
 		{
 			return this.infso.Equals(other.infso);
 		}
@@ -76,8 +76,8 @@ namespace pririvia
 			{
 				return false;
 			}
-			bool flag = obj is mvtgn;
-			return flag && this.Equals((mvtgn)obj);
+			bool flag = obj is KeyScheduleLabel;
+			return flag && this.Equals((KeyScheduleLabel)obj);
 		}
 
 		public override int GetHashCode()
@@ -90,7 +90,7 @@ namespace pririvia
 			bool flag = !this.lgfpe;
 			if (flag)
 			{
-				ThrowHelper.ndxuc<mvtgn>();
+				ThrowHelper.ndxuc<KeyScheduleLabel>();
 			}
 		}
 

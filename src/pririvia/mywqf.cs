@@ -3,18 +3,18 @@ using System.Collections.Generic;
 namespace pririvia
 {
 	/// <summary>
-	/// Creates <see cref="crlac{TState,TResult}"/> values.
+	/// Creates <see cref="StepResult{TState,TResult}"/> values.
 	/// </summary>
 	internal static class mywqf
 	{
-		public static crlac<TState, TResult> ynlfr<TResult, TState>(TState state, TResult result)
+		public static StepResult<TState, TResult> ynlfr<TResult, TState>(TState state, TResult result)
 		{
-			return new crlac<TState, TResult>(state, result);
+			return new StepResult<TState, TResult>(state, result);
 		}
 
-		public static crlac<TState, TResult> njsjz<TResult, TState>(TState state, IEnumerable<TResult> results)
+		public static StepResult<TState, TResult> njsjz<TResult, TState>(TState state, IEnumerable<TResult> results)
 		{
-			return new crlac<TState, TResult>(state, results);
+			return new StepResult<TState, TResult>(state, results);
 		}
 	}
 }

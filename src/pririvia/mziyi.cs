@@ -5,11 +5,11 @@ namespace pririvia
 	/// </summary>
 	internal class mziyi
 	{
-		private readonly hzdzu message;
+		private readonly Tls13HandshakeMessage message;
 
 		private readonly snefs<KeyScheduleResult> keys;
 
-		public mziyi(hzdzu message, snefs<KeyScheduleResult> keys)
+		public mziyi(Tls13HandshakeMessage message, snefs<KeyScheduleResult> keys)
 		{
 			if (message == null)
 			{
@@ -22,7 +22,7 @@ namespace pririvia
 		/// <summary>
 		/// The message.
 		/// </summary>
-		public hzdzu ngwki
+		public Tls13HandshakeMessage ngwki
 		{
 			get { return this.message; }
 		}

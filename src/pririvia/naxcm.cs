@@ -38,7 +38,7 @@ namespace pririvia
 
         private readonly vcvlg state;
 
-        private readonly Func<DataflowRequest, prhbq> contextFactory;
+        private readonly Func<DataflowRequest, DataflowContext> contextFactory;
 
         private readonly Queue<tzply<byte>> receivedQueue;
 
@@ -52,7 +52,7 @@ namespace pririvia
 
         private CancellationTokenSource channelCts;
 
-        private Func<DataflowFailure, prhbq, Task> errorHandler;
+        private Func<DataflowFailure, DataflowContext, Task> errorHandler;
 
         private snefs<KeyScheduleResult> sendOptions;
 
@@ -80,7 +80,7 @@ namespace pririvia
 
         protected abstract Task<int> jqunu(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions, bool flag);
 
-        protected abstract Task<int> sajtr(flzud<qrwuv> operation, prhbq context);
+        protected abstract Task<int> sajtr(flzud<qrwuv> operation, DataflowContext context);
 
         protected abstract Task<Task> yhvmy();
 
@@ -88,7 +88,7 @@ namespace pririvia
 
         protected abstract qrwuv bxywn(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, TaskSource<int> sendCompletion, CancellationToken cancellationToken);
 
-        protected abstract Task<int> ixkxo(flzud<ftqrp> operation, prhbq context);
+        protected abstract Task<int> ixkxo(flzud<ftqrp> operation, DataflowContext context);
 
         protected naxcm(yqxla tlsDataFlowChannelData)
         {
@@ -98,7 +98,7 @@ namespace pririvia
             this.yosur = snefs<KeyScheduleResult>.mxgcc;
             this.frcyj = tlsDataFlowChannelData.xtvxf;
             this.contextFactory = tlsDataFlowChannelData.dnahi;
-            this.jxyzw = rnjtp.tiszk<DataflowFailure, prhbq>(tlsDataFlowChannelData.zvxmn);
+            this.jxyzw = rnjtp.tiszk<DataflowFailure, DataflowContext>(tlsDataFlowChannelData.zvxmn);
             this.options = tlsDataFlowChannelData.vzesi.vwfif;
             this.receivedQueue = new Queue<tzply<byte>>();
             this.rehzw = new ucnbm<Task>(TaskHelper.dxwdp);
@@ -151,7 +151,7 @@ namespace pririvia
             }
         }
 
-        protected Func<DataflowRequest, prhbq> rcooo
+        protected Func<DataflowRequest, DataflowContext> rcooo
         {
             get
             {
@@ -167,7 +167,7 @@ namespace pririvia
             }
         }
 
-        protected Func<DataflowFailure, prhbq, Task> jxyzw
+        protected Func<DataflowFailure, DataflowContext, Task> jxyzw
         {
             get
             {
@@ -402,10 +402,10 @@ namespace pririvia
             return xmofr(sendDataInfo, currentOptions, nextOptions, false);
         }
 
-        public virtual async Task<prhbq> norpz()
+        public virtual async Task<DataflowContext> norpz()
         {
             this.dmtsu();
-            prhbq context = null;
+            DataflowContext context = null;
             await this.wxxpv(delegate
             {
                 somve operation = this.canyb();
@@ -520,7 +520,7 @@ namespace pririvia
                 }
                 flzud<qrwuv> alert = this.khlpk();
                 qrwuv operation = this.bxywn(naxcm.xkqlp, snefs<KeyScheduleResult>.mxgcc, alertCompletion, CancellationToken.None);
-                prhbq context = this.contextFactory(operation);
+                DataflowContext context = this.contextFactory(operation);
                 this.wsgur(operation);
                 if (this.zeolf)
                 {
@@ -552,7 +552,7 @@ namespace pririvia
 
         protected flzud<qrwuv> khlpk()
         {
-            return aadvv.rsrod<qrwuv>(new DataflowFailure(CreateCloseNotifyAlert()));
+            return Tls13ResultHelper.rsrod<qrwuv>(new DataflowFailure(CreateCloseNotifyAlert()));
         }
 
         protected virtual Task asnct()
@@ -574,7 +574,7 @@ namespace pririvia
             return this.qdhsb(new jxgfx(action), itemCompletion, flowMode);
         }
 
-        protected Task jrwtu(Exception exception, TaskSource<int> failedCompletion, prhbq context = null)
+        protected Task jrwtu(Exception exception, TaskSource<int> failedCompletion, DataflowContext context = null)
         {
             Exception reported = exception;
             try
@@ -601,7 +601,7 @@ namespace pririvia
             }
         }
 
-        protected Task edxms(Exception exception, prhbq context)
+        protected Task edxms(Exception exception, DataflowContext context)
         {
             try
             {
@@ -667,7 +667,7 @@ namespace pririvia
             return !this.pendingData.ejzto || this.receivedQueue.Count > 0;
         }
 
-        protected virtual Task qjvlc(itgee item, prhbq context)
+        protected virtual Task qjvlc(itgee item, DataflowContext context)
         {
             try
             {
@@ -755,7 +755,7 @@ namespace pririvia
         {
         }
 
-        protected async Task oqcwm(flzud<itgee> result, prhbq context)
+        protected async Task oqcwm(flzud<itgee> result, DataflowContext context)
         {
             bsaeg operation = context.tmvfy as bsaeg;
             Exception error = null;
@@ -807,7 +807,7 @@ namespace pririvia
             }
         }
 
-        protected virtual async Task uhhlt(DataflowFailure error, bsaeg operation, prhbq context)
+        protected virtual async Task uhhlt(DataflowFailure error, bsaeg operation, DataflowContext context)
         {
             Exception failure = null;
             try
@@ -914,7 +914,7 @@ namespace pririvia
                 };
             }
             ftqrp operation = this.fscxq(buffer, currentOptions, receiveCompletion, cancellationToken, timeout, this.lastReceiveFlag);
-            prhbq context = this.contextFactory(operation);
+            DataflowContext context = this.contextFactory(operation);
             this.wsgur(operation);
             this.vnkmy = true;
             return new naxcm.crlzu
@@ -942,8 +942,8 @@ namespace pririvia
             }
             qrwuv operation = this.bxywn(sendDataInfo, currentOptions, sendCompletion, cancellationToken);
             this.lastSendOperation = operation;
-            aadvv.pnsdd<qrwuv>(operation);
-            prhbq context = this.contextFactory(operation);
+            Tls13ResultHelper.pnsdd<qrwuv>(operation);
+            DataflowContext context = this.contextFactory(operation);
             this.wsgur(operation);
             return new naxcm.cowbb
             {
@@ -1026,7 +1026,7 @@ namespace pririvia
         {
             public qrwuv tgjzz;
 
-            public prhbq xoyhc;
+            public DataflowContext xoyhc;
         }
 
 
@@ -1036,7 +1036,7 @@ namespace pririvia
 
             public int dymbz;
 
-            public prhbq yymuk;
+            public DataflowContext yymuk;
         }
     }
 }

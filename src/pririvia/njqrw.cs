@@ -16,12 +16,12 @@ namespace pririvia
 		private readonly ContentType contentType;
 
 		[ommug]
-		private readonly sfjwy version;
+		private readonly TlsProtocolVersion version;
 
 		[ommug]
 		private readonly ushort length;
 
-		public njqrw(ContentType contentType, sfjwy version, ushort length)
+		public njqrw(ContentType contentType, TlsProtocolVersion version, ushort length)
 		{
 			this.contentType = contentType;
 			this.version = version;

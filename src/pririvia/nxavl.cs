@@ -12,7 +12,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="pool">The pool.</param>
 		/// <param name="length">The length of the segment wanted.</param>
-		public static bzcau<ArraySegment<T>> qkfum<T>(mehoe<T> pool, int length)
+		public static bzcau<ArraySegment<T>> qkfum<T>(SharedArrayPool<T> pool, int length)
 		{
 			T[] array = pool.ammrv(length);
 			return new bzcau<ArraySegment<T>>(new ArraySegment<T>(array, 0, length), segment => pool.awylk(segment.Array, false));

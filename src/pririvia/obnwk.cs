@@ -4,7 +4,7 @@ namespace pririvia
 	/// Universal types carry their universal tag number; an element of any other class is reported
 	/// by its class bits (tohts for context-specific tags).
 	/// </summary>
-	internal enum obnwk
+	internal enum AsnType
 	{
 		nkdbr = 2,
 		qkpku = 3,

@@ -2,42 +2,42 @@ namespace pririvia
 {
 	internal static class ojcll
 	{
-		public static snefs<dmwmb> ifynx(string name)
+		public static snefs<Tls12SignatureAlgorithm> ifynx(string name)
 		{
 			if (string.IsNullOrEmpty(name))
 			{
-				return snefs<dmwmb>.mxgcc;
+				return snefs<Tls12SignatureAlgorithm>.mxgcc;
 			}
 			switch (name.ToLowerInvariant())
 			{
 				case "rsa_pkcs1_sha256":
-					return (snefs<dmwmb>)dmwmb.vdyfq;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.vdyfq;
 				case "rsa_pkcs1_sha384":
-					return (snefs<dmwmb>)dmwmb.shgey;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.shgey;
 				case "rsa_pkcs1_sha512":
-					return (snefs<dmwmb>)dmwmb.dnmlh;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.dnmlh;
 				case "ecdsa_secp256r1_sha256":
-					return (snefs<dmwmb>)dmwmb.rkgzz;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.rkgzz;
 				case "ecdsa_secp384r1_sha384":
-					return (snefs<dmwmb>)dmwmb.lruwf;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.lruwf;
 				case "ecdsa_secp521r1_sha512":
-					return (snefs<dmwmb>)dmwmb.gqyjd;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.gqyjd;
 				case "ed25519":
-					return (snefs<dmwmb>)dmwmb.fobql;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.fobql;
 				case "mldsa44":
-					return (snefs<dmwmb>)dmwmb.scoea;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.scoea;
 				case "mldsa65":
-					return (snefs<dmwmb>)dmwmb.otvag;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.otvag;
 				case "mldsa87":
-					return (snefs<dmwmb>)dmwmb.ampad;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.ampad;
 				case "rsa_pkcs1_sha1":
-					return (snefs<dmwmb>)dmwmb.gbems;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.gbems;
 				case "dsa_sha1":
-					return (snefs<dmwmb>)dmwmb.dvmre;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.dvmre;
 				case "ecdsa_sha1":
-					return (snefs<dmwmb>)dmwmb.wsbdu;
+					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.wsbdu;
 				default:
-					return snefs<dmwmb>.mxgcc;
+					return snefs<Tls12SignatureAlgorithm>.mxgcc;
 			}
 		}
 	}

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace pririvia
 {
-	internal class opdiq : lsmxn
+	internal class opdiq : IAsnNode
 	{
 		private readonly List<lhdwb> attributes = new List<lhdwb>();
 
@@ -19,12 +19,12 @@ namespace pririvia
 			get { return attributes[index]; }
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.nsnhv, type, constructed);
+			AsnSerializer.drxsh(AsnType.nsnhv, type, constructed);
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			lhdwb attribute = new lhdwb();
 			attributes.Add(attribute);
@@ -39,7 +39,7 @@ namespace pririvia
 		{
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
 			writer.paggj(attributes.ToArray());
 		}

@@ -20,7 +20,7 @@ namespace pririvia
 
 		protected override dqnuj Read(BigEndianDataReader reader, tzply<byte> encoded)
 		{
-			sfjwy version = (sfjwy)reader.nuioy();
+			TlsProtocolVersion version = (TlsProtocolVersion)reader.nuioy();
 			tzply<byte> random = reader.pcoid(RandomLength);
 			tzply<byte> sessionId = ReadVector8(reader);
 			ushort cipherSuite = reader.nuioy();

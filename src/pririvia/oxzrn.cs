@@ -9,13 +9,13 @@ using System.Security.Cryptography;
 
 namespace pririvia
 {
-	internal class oxzrn : lsmxn
+	internal class oxzrn : IAsnNode
 	{
-		private const obnwk UtcTime = (obnwk)23;
+		private const AsnType UtcTime = (AsnType)23;
 
 		private DateTime value;
 
-		private obnwk type;
+		private AsnType type;
 
 		private MemoryStream content;
 
@@ -23,7 +23,7 @@ namespace pririvia
 		{
 		}
 
-		public oxzrn(DateTime value, obnwk type)
+		public oxzrn(DateTime value, AsnType type)
 		{
 			this.value = value;
 			this.type = type;
@@ -37,9 +37,9 @@ namespace pririvia
 			return value;
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
-			if (type != obnwk.ugqfk)
+			if (type != AsnType.ugqfk)
 			{
 				AsnSerializer.drxsh(UtcTime, type, constructed);
 			}
@@ -47,7 +47,7 @@ namespace pririvia
 			content = new MemoryStream();
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			throw new CryptographicException("Invalid time value.");
 		}
@@ -63,7 +63,7 @@ namespace pririvia
 			content = null;
 			try
 			{
-				DateTimeOffset time = (type == obnwk.ugqfk) ? AsnDecoder.ReadGeneralizedTime(encoded, AsnEncodingRules.BER, out _) : AsnDecoder.ReadUtcTime(encoded, AsnEncodingRules.BER, out _);
+				DateTimeOffset time = (type == AsnType.ugqfk) ? AsnDecoder.ReadGeneralizedTime(encoded, AsnEncodingRules.BER, out _) : AsnDecoder.ReadUtcTime(encoded, AsnEncodingRules.BER, out _);
 				value = time.UtcDateTime;
 			}
 			catch (AsnContentException e)
@@ -72,11 +72,11 @@ namespace pririvia
 			}
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
 			AsnWriter output = new AsnWriter(AsnEncodingRules.DER);
 			DateTimeOffset time = new DateTimeOffset(value.ToUniversalTime());
-			if (type == obnwk.ugqfk)
+			if (type == AsnType.ugqfk)
 			{
 				output.WriteGeneralizedTime(time);
 			}

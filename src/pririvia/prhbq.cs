@@ -4,7 +4,7 @@ namespace pririvia
 	/// The context of one dataflow operation: the operation, the logger, and whether the
 	/// operation's result was taken over.
 	/// </summary>
-	internal class prhbq
+	internal class DataflowContext
 	{
 		private DataflowRequest operation;
 
@@ -12,7 +12,7 @@ namespace pririvia
 
 		private bool acknowledged;
 
-		public prhbq(DataflowRequest operation, Logger log)
+		public DataflowContext(DataflowRequest operation, Logger log)
 		{
 			this.operation = operation;
 			this.log = log ?? widbd.yjovd;

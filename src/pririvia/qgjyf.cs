@@ -249,7 +249,7 @@ namespace pririvia
 		}
 		
 		
-		private KeyScheduleResult DeriveTrafficSecrets(KeyScheduleResult lastKeyScheduleResult, KeyScheduleType keyScheduleType, retps hashService, StandardCipherSuite cipherSuite, vhdvp secret, mvtgn clientLabel, mvtgn serverLabel, tzply<byte>? sharedSecret = null)
+		private KeyScheduleResult DeriveTrafficSecrets(KeyScheduleResult lastKeyScheduleResult, KeyScheduleType keyScheduleType, retps hashService, StandardCipherSuite cipherSuite, vhdvp secret, KeyScheduleLabel clientLabel, KeyScheduleLabel serverLabel, tzply<byte>? sharedSecret = null)
 		{
 			rzpls hashLength = hashService.yzutt;
 			slzdx clientSecret = new slzdx(czfez.czdqm((ivwhy)secret, clientLabel, hashService.oydnr, hashService.dmcyi), hashLength);

@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// The CertificateVerify message (RFC 8446, 4.4.3).
 	/// </summary>
-	internal class qiibd : hzdzu
+	internal class qiibd : Tls13HandshakeMessage
 	{
 		public const string MessageId = "CertificateVerify";
 
@@ -59,7 +59,7 @@ namespace pririvia
 			return nkpvi.CertificateVerify;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitCertificateVerify(this);
 		}

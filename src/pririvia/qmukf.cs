@@ -69,7 +69,7 @@ namespace pririvia
 		/// </returns>
 		private async Task CopyAsync(ISocketChannel source, ISocketChannel target, int bufferSize, bool fromClient)
 		{
-			using (bzcau<ArraySegment<byte>> rented = nxavl.qkfum<byte>(mehoe<byte>.zjdur, bufferSize))
+			using (bzcau<ArraySegment<byte>> rented = nxavl.qkfum<byte>(SharedArrayPool<byte>.zjdur, bufferSize))
 			{
 				ArraySegment<byte> segment = rented.pwpyg;
 				while (true)
@@ -297,7 +297,7 @@ namespace pririvia
 			ushort port;
 			byte[] address = EncodeEndPoint(endPoint, out addressType, out port);
 			int length = 6 + address.Length;
-			byte[] reply = mehoe<byte>.zjdur.ammrv(length);
+			byte[] reply = SharedArrayPool<byte>.zjdur.ammrv(length);
 			try
 			{
 				reply[0] = SocksVersion;
@@ -305,12 +305,12 @@ namespace pririvia
 				reply[2] = 0;
 				reply[3] = (byte)addressType;
 				Array.Copy(address, 0, reply, 4, address.Length);
-				ahynv.rclpj(reply, 4 + address.Length, port);
+				ByteUtil.rclpj(reply, 4 + address.Length, port);
 				await TaskExtensions.zptzx(fleuv.xqkbr(clientChannel, new tzply<byte>(reply, 0, length)), false);
 			}
 			finally
 			{
-				mehoe<byte>.zjdur.awylk(reply, false);
+				SharedArrayPool<byte>.zjdur.awylk(reply, false);
 			}
 		}
 
@@ -349,7 +349,7 @@ namespace pririvia
 		/// </returns>
 		private static async Task SendCodeAsync(ervld channel, byte code, byte code2)
 		{
-			byte[] data = mehoe<byte>.zjdur.ammrv(2);
+			byte[] data = SharedArrayPool<byte>.zjdur.ammrv(2);
 			data[0] = code;
 			data[1] = code2;
 			try
@@ -358,7 +358,7 @@ namespace pririvia
 			}
 			finally
 			{
-				mehoe<byte>.zjdur.awylk(data, false);
+				SharedArrayPool<byte>.zjdur.awylk(data, false);
 			}
 		}
 

@@ -14,7 +14,7 @@ namespace pririvia
 			this.tctoe = operation;
 			this.xzknm = contentType;
 			this.rtwpx = data;
-			this.jibcn = new List<rmjbh>();
+			this.jibcn = new List<HandshakeTransition>();
 		}
 
 		/// <summary>
@@ -43,7 +43,7 @@ namespace pririvia
 		/// <summary>
 		/// The handshake results.
 		/// </summary>
-		public List<rmjbh> jibcn { get; private set; }
+		public List<HandshakeTransition> jibcn { get; private set; }
 
 		public Task tghpu(uiixp channel)
 		{

@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 
 namespace pririvia
 {
-	internal class qvmfl : lsmxn
+	internal class qvmfl : IAsnNode
 	{
 		private byte[] value;
 
@@ -42,7 +42,7 @@ namespace pririvia
 		/// </summary>
 		public static bool nhctx(byte[] a, byte[] b)
 		{
-			return ahynv.hjjqi(a, b);
+			return ByteUtil.hjjqi(a, b);
 		}
 
 		public int uxoyl()
@@ -50,12 +50,12 @@ namespace pririvia
 			return (int)new System.Numerics.BigInteger(value, false, true);
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.nkdbr, type, constructed);
+			AsnSerializer.drxsh(AsnType.nkdbr, type, constructed);
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			throw new CryptographicException("Invalid INTEGER value.");
 		}
@@ -79,9 +79,9 @@ namespace pririvia
 			content = null;
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
-			writer.kgzwd(AsnSerializer.Encapsulate(obnwk.nkdbr, value));
+			writer.kgzwd(AsnSerializer.Encapsulate(AsnType.nkdbr, value));
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace pririvia
 	/// Collects raw bytes. kqhzt opens a buffer, vlksc and any nested child append to it, and iekrt
 	/// moves the bytes into data. xrtrc returns the buffer contents while parsing is under way.
 	/// </summary>
-	internal class rhvol : qqcbn, lsmxn, IComparable<rhvol>
+	internal class RawAsnNode : qqcbn, IAsnNode, IComparable<RawAsnNode>
 	{
 		private byte[] data;
 
@@ -27,7 +27,7 @@ namespace pririvia
 			}
 		}
 
-		public rhvol(byte[] data)
+		public RawAsnNode(byte[] data)
 		{
 			if (data == null)
 			{
@@ -36,16 +36,16 @@ namespace pririvia
 			this.data = data;
 		}
 
-		internal rhvol()
+		internal RawAsnNode()
 		{
 		}
 
 		/// <summary>
 		/// Copies only finished data; bytes still in an open buffer are not carried over.
 		/// </summary>
-		public rhvol xvcfw()
+		public RawAsnNode xvcfw()
 		{
-			rhvol copy = new rhvol();
+			RawAsnNode copy = new RawAsnNode();
 			if (data != null)
 			{
 				copy.data = (byte[])data.Clone();
@@ -53,7 +53,7 @@ namespace pririvia
 			return copy;
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int length)
+		public void kqhzt(AsnType type, bool constructed, int length)
 		{
 			buffer = new MemoryStream();
 		}
@@ -62,7 +62,7 @@ namespace pririvia
 		/// One child is created and reused for every nested level, so all nested content lands flat
 		/// in the same buffer.
 		/// </summary>
-		public virtual lsmxn dmwqb(obnwk type, bool constructed, int length)
+		public virtual IAsnNode dmwqb(AsnType type, bool constructed, int length)
 		{
 			if (child == null)
 			{
@@ -84,7 +84,7 @@ namespace pririvia
 			child = null;
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
 			writer.kgzwd(data);
 		}
@@ -93,7 +93,7 @@ namespace pririvia
 		/// Orders by unsigned bytes, and a prefix sorts first; null data sorts lowest. Example:
 		/// {1,2} against {1,2,0} gives -1, and {2} against {1,9} gives 1.
 		/// </summary>
-		int IComparable<rhvol>.CompareTo(rhvol other)
+		int IComparable<RawAsnNode>.CompareTo(RawAsnNode other)
 		{
 			byte[] array = xrtrc;
 			byte[] array2 = other?.xrtrc;
@@ -124,20 +124,20 @@ namespace pririvia
 		/// <summary>
 		/// Ignores structure and forwards every byte to the owner's buffer.
 		/// </summary>
-		private class ChildNode : qqcbn, lsmxn
+		private class ChildNode : qqcbn, IAsnNode
 		{
-			private readonly rhvol owner;
+			private readonly RawAsnNode owner;
 
-			public ChildNode(rhvol owner)
+			public ChildNode(RawAsnNode owner)
 			{
 				this.owner = owner;
 			}
 
-			public void kqhzt(obnwk type, bool constructed, int length)
+			public void kqhzt(AsnType type, bool constructed, int length)
 			{
 			}
 
-			public lsmxn dmwqb(obnwk type, bool constructed, int length)
+			public IAsnNode dmwqb(AsnType type, bool constructed, int length)
 			{
 				return this;
 			}
@@ -151,7 +151,7 @@ namespace pririvia
 			{
 			}
 
-			void lsmxn.ryllp(kuwyz writer)
+			void IAsnNode.ryllp(DerWriter writer)
 			{
 			}
 		}

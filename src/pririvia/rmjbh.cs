@@ -4,19 +4,19 @@ namespace pririvia
 	/// The outcome of a handshake step: the state to go to, the messages to send, each with the
 	/// keys that protect it, and the keys of the records after the step, if they change.
 	/// </summary>
-	internal class rmjbh
+	internal class HandshakeTransition
 	{
-		private readonly nzyoa target;
+		private readonly HandshakeState target;
 
 		private readonly OneOrMany<mziyi> messages;
 
 		private readonly snefs<KeyScheduleResult> keys;
 
-		public rmjbh(nzyoa target) : this(target, medna.rrboy<mziyi>(), snefs<KeyScheduleResult>.mxgcc)
+		public HandshakeTransition(HandshakeState target) : this(target, medna.rrboy<mziyi>(), snefs<KeyScheduleResult>.mxgcc)
 		{
 		}
 
-		public rmjbh(nzyoa target, OneOrMany<mziyi> messages, snefs<KeyScheduleResult> keys)
+		public HandshakeTransition(HandshakeState target, OneOrMany<mziyi> messages, snefs<KeyScheduleResult> keys)
 		{
 			if (target == null)
 			{
@@ -30,7 +30,7 @@ namespace pririvia
 		/// <summary>
 		/// The state to go to.
 		/// </summary>
-		public nzyoa xnsdv
+		public HandshakeState xnsdv
 		{
 			get { return this.target; }
 		}
@@ -38,7 +38,7 @@ namespace pririvia
 		/// <summary>
 		/// The id of the state to go to.
 		/// </summary>
-		public kpxxc iflct
+		public HandshakeStateId iflct
 		{
 			get { return this.target.xpnyu; }
 		}

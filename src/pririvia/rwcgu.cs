@@ -21,7 +21,7 @@ namespace pririvia
 
 		private readonly Logger log;
 
-		private readonly Dictionary<nkpvi, hzdzu> messages = new Dictionary<nkpvi, hzdzu>();
+		private readonly Dictionary<nkpvi, Tls13HandshakeMessage> messages = new Dictionary<nkpvi, Tls13HandshakeMessage>();
 
 		private readonly List<tzply<byte>> unhashed = new List<tzply<byte>>();
 
@@ -181,7 +181,7 @@ namespace pririvia
 		/// <summary>
 		/// Adds a message to the transcript and keeps it as the last of its type.
 		/// </summary>
-		public void Add(hzdzu message)
+		public void Add(Tls13HandshakeMessage message)
 		{
 			if (this.transcript.nfdht)
 			{
@@ -197,7 +197,7 @@ namespace pririvia
 		/// <summary>
 		/// Keeps a message that is not part of the transcript.
 		/// </summary>
-		public void Keep(hzdzu message)
+		public void Keep(Tls13HandshakeMessage message)
 		{
 			this.messages[message.naimd.ooixu] = message;
 		}
@@ -205,9 +205,9 @@ namespace pririvia
 		/// <summary>
 		/// The last message of the type.
 		/// </summary>
-		public snefs<T> Find<T>(nkpvi type) where T : hzdzu
+		public snefs<T> Find<T>(nkpvi type) where T : Tls13HandshakeMessage
 		{
-			hzdzu message;
+			Tls13HandshakeMessage message;
 			if (this.messages.TryGetValue(type, out message) && message is T)
 			{
 				return (T)message;

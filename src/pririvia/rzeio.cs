@@ -3,7 +3,7 @@ namespace pririvia
 	/// <summary>
 	/// Writes a handshake message of one kind: the header from the message, then the body.
 	/// </summary>
-	internal abstract class rzeio<T0> where T0 : hzdzu
+	internal abstract class rzeio<T0> where T0 : Tls13HandshakeMessage
 	{
 		/// <summary>
 		/// Writes the body of the message.

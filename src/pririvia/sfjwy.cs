@@ -1,6 +1,6 @@
 namespace pririvia
 {
-	internal enum sfjwy : ushort
+	internal enum TlsProtocolVersion : ushort
 	{
 		rsczs = 769,
 		ksvou = 771,

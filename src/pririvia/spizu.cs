@@ -30,7 +30,7 @@ namespace pririvia
             this._blockSize = Math.Max(16, 8);
             this._keys = keys;
             this._keySegment = keys;
-            _sequenceNumber = ahynv.prixo(keys, 4);
+            _sequenceNumber = ByteUtil.prixo(keys, 4);
             this._lengthBytes = new byte[4];
             this._lengthSegment = _lengthBytes;
         }
@@ -46,7 +46,7 @@ namespace pririvia
             int packet_length = WritePadding(view, mac_pos);
 
             // sequence number
-            ahynv.zmlxu(_keys, 4, _sequenceNumber);
+            ByteUtil.zmlxu(_keys, 4, _sequenceNumber);
             _sequenceNumber++;
 
             // encrypt
@@ -75,7 +75,7 @@ namespace pririvia
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", packet_length));
             }
 
-            ahynv.xcfps(view, 0, packet_length);
+            ByteUtil.xcfps(view, 0, packet_length);
             view[4] = (byte)pad_length;
 
             FillPadding(view, 5 + length, pad_length);

@@ -146,15 +146,15 @@ namespace pririvia
 			}
 			return tlsCipher;
 		}
-		public bjitn mxgsi(TlsParameters p0, TlsProtocol p1)
+		public NamedCurve mxgsi(TlsParameters p0, TlsProtocol p1)
 		{
-			return this.FindSupportedGroup<bjitn>((bjitn p2) => (!p0.rgjwg(p2, p1)) ? default(bjitn) : p2, default(bjitn));
+			return this.FindSupportedGroup<NamedCurve>((NamedCurve p2) => (!p0.rgjwg(p2, p1)) ? default(NamedCurve) : p2, default(NamedCurve));
 		}
-		public bool kzedx(bjitn p0)
+		public bool kzedx(NamedCurve p0)
 		{
-			return this.FindSupportedGroup<bool>((bjitn p1) => p1 == p0, false);
+			return this.FindSupportedGroup<bool>((NamedCurve p1) => p1 == p0, false);
 		}
-		private T FindSupportedGroup<T>(Func<bjitn, T> p0, T p1)
+		private T FindSupportedGroup<T>(Func<NamedCurve, T> p0, T p1)
 		{
 			byte[] array = this.ntqbb(kbdjy.dwdwf, false).dtjxj();
 			if (array.Length < 2)
@@ -168,7 +168,7 @@ namespace pririvia
 			}
 			for (int i = 2; i < num; i += 2)
 			{
-				bjitn arg = (bjitn)(array[i] * 256 + array[i + 1]);
+				NamedCurve arg = (NamedCurve)(array[i] * 256 + array[i + 1]);
 				T t = p0(arg);
 				if (!p1.Equals(t))
 				{
@@ -520,7 +520,7 @@ namespace pririvia
 				{
 					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.pyzlz("ClientHello.ServerName extension is invalid.", new object[0]));
 				}
-				OneOrMany<rooav> supportedNameList = serverNameExtension.oaiep;
+				OneOrMany<ServerName> supportedNameList = serverNameExtension.oaiep;
 				return (string)supportedNameList[0];
 			}
 			catch (Tls13Exception)

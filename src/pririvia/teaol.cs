@@ -44,7 +44,7 @@ namespace pririvia
 			return this.helper.IsSignatureAlgorithmInCertificateChain(chain, algorithm);
 		}
 
-		public TlsCertificateAcceptance skbpj(CertificateChain chain, rooav serverName)
+		public TlsCertificateAcceptance skbpj(CertificateChain chain, ServerName serverName)
 		{
 			return this.parameters.CertificateVerifier.Verify(this.socket, serverName.klpdt ? serverName.gqhzd : null, chain);
 		}
@@ -72,7 +72,7 @@ namespace pririvia
 			return this.helper.CreateCertificateMessage(chain, this.parameters.qulqu, sender, requestContext);
 		}
 
-		public tzply<DistinguishedName> lfecl(rooav serverName)
+		public tzply<DistinguishedName> lfecl(ServerName serverName)
 		{
 			DistinguishedName[] names = this.parameters.qjmgo();
 			return names ?? new DistinguishedName[0];

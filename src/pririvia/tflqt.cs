@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// An internal step that stands for no message: the records read so far hold no whole message.
 	/// </summary>
-	internal class tflqt : hzdzu
+	internal class tflqt : Tls13HandshakeMessage
 	{
 		public const string MessageId = "Empty";
 
@@ -34,7 +34,7 @@ namespace pririvia
 			return nkpvi.PseudoEmpty;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitEmpty(this);
 		}

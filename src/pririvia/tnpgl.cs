@@ -18,7 +18,7 @@ namespace pririvia
 			DataflowFailure error = exception is Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException
 				? DataflowFailure.oeipm((snefs<Exception>)exception)
 				: new DataflowFailure((snefs<Tls13Alert>)new Tls13Alert(Tls13AlertLevel._ipcg, exception.hnelf()), (snefs<Exception>)exception, false);
-			return aadvv.rsrod<T>(error);
+			return Tls13ResultHelper.rsrod<T>(error);
 		}
 	}
 }

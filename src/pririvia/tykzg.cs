@@ -1337,20 +1337,20 @@ namespace pririvia
         }
     }
     /// <summary>
-    /// Keeps klrxe objects in the base CryptographicCollection and also answers lsmxn requests.
+    /// Keeps klrxe objects in the base CryptographicCollection and also answers IAsnNode requests.
     /// </summary>
-    internal class CryptographicObjectCollection : CryptographicCollection<klrxe>, lsmxn
+    internal class CryptographicObjectCollection : CryptographicCollection<klrxe>, IAsnNode
     {
         /// <summary>
-        /// The base is constructed with obnwk.axsqx.
+        /// The base is constructed with AsnType.axsqx.
         /// </summary>
-        public CryptographicObjectCollection() : base(obnwk.axsqx) { }
+        public CryptographicObjectCollection() : base(AsnType.axsqx) { }
 
         /// <summary>
         /// All three arguments are ignored: every call creates a new klrxe, adds it to wsbum and
         /// returns it, so each call grows the collection by one.
         /// </summary>
-        lsmxn lsmxn.dmwqb(obnwk type, bool option, int size)
+        IAsnNode IAsnNode.dmwqb(AsnType type, bool option, int size)
         {
             var cryptoObject = new klrxe();
             wsbum.Add(cryptoObject);
@@ -1360,6 +1360,6 @@ namespace pririvia
         /// <summary>
         /// Does nothing.
         /// </summary>
-        void lsmxn.iekrt() { }
+        void IAsnNode.iekrt() { }
     }
 }

@@ -1,6 +1,6 @@
 namespace pririvia
 {
-	internal enum uevbo
+	internal enum Tls12HandshakeState
 	{
 		aujom = 0,
 		ywggf = 1,

@@ -18,10 +18,10 @@ namespace pririvia
 
 		public flzud<sjivi> otsox(tzply<byte> payload, ContentType contentType, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter)
 		{
-			return this.qxdan(payload, contentType, sfjwy.ksvou, recordProtection, writeRecordCounter);
+			return this.qxdan(payload, contentType, TlsProtocolVersion.ksvou, recordProtection, writeRecordCounter);
 		}
 
-		public flzud<sjivi> qxdan(tzply<byte> payload, ContentType contentType, sfjwy version, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter)
+		public flzud<sjivi> qxdan(tzply<byte> payload, ContentType contentType, TlsProtocolVersion version, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter)
 		{
 			flzud<sjivi> result;
 			try
@@ -35,19 +35,19 @@ namespace pririvia
 			return result;
 		}
 
-		protected virtual flzud<sjivi> yhckz(tzply<byte> payload, ContentType contentType, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter, sfjwy version)
+		protected virtual flzud<sjivi> yhckz(tzply<byte> payload, ContentType contentType, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter, TlsProtocolVersion version)
 		{
 			int recordCount = (payload.igxxi >> 14) + 1;
 			int size = checked((payload.igxxi == 0 ? 4096 : payload.igxxi) + (recordCount << 8) + recordCount * 5);
-			byte[] buffer = mehoe<byte>.zjdur.ammrv(size);
+			byte[] buffer = SharedArrayPool<byte>.zjdur.ammrv(size);
 			using (PacketStream bigEndianWriter = lcclm.frcfx.ehtzr((tzply<byte>)buffer))
 			{
-				flzud<tzply<byte>> remaining = aadvv.pnsdd<tzply<byte>>(payload);
+				flzud<tzply<byte>> remaining = Tls13ResultHelper.pnsdd<tzply<byte>>(payload);
 				ulong previousCounter = writeRecordCounter.pmcuv;
 				tzply<byte> rest;
 				do
 				{
-					remaining = aadvv.izgdt<nitrb, tzply<byte>, tzply<byte>>(aadvv.enaoq<nitrb, snefs<IWriteIVSetter>, pcoaz, PacketStream, nitrb>(aadvv.izgdt<vbduc, nfahe, nitrb>(uflfq.createHeader(remaining.swmhi, contentType, version), uflfq.createRecord, this.randomBytesGenerator), uflfq.writeRecord, recordProtection, writeRecordCounter, bigEndianWriter), uflfq.skipWritten, remaining.swmhi);
+					remaining = Tls13ResultHelper.izgdt<nitrb, tzply<byte>, tzply<byte>>(Tls13ResultHelper.enaoq<nitrb, snefs<IWriteIVSetter>, pcoaz, PacketStream, nitrb>(Tls13ResultHelper.izgdt<vbduc, nfahe, nitrb>(uflfq.createHeader(remaining.swmhi, contentType, version), uflfq.createRecord, this.randomBytesGenerator), uflfq.writeRecord, recordProtection, writeRecordCounter, bigEndianWriter), uflfq.skipWritten, remaining.swmhi);
 					if (remaining.uuzwo)
 					{
 						writeRecordCounter.intqi();
@@ -68,7 +68,7 @@ namespace pririvia
 			return payload.jlatj(r.ecqte.jzplc);
 		}
 
-		private static void WriteHeaderStart(PacketStream stagingWriter, ContentType contentType, sfjwy version)
+		private static void WriteHeaderStart(PacketStream stagingWriter, ContentType contentType, TlsProtocolVersion version)
 		{
 			stagingWriter.zzlll((byte)contentType);
 			stagingWriter.ykihl((ushort)version);
@@ -111,7 +111,7 @@ namespace pririvia
 			{
 				bigEndianWriter.kmzrg = length;
 			}
-			uflfq.WriteHeaderStart(bigEndianWriter, ContentType.tnmgc, sfjwy.ksvou);
+			uflfq.WriteHeaderStart(bigEndianWriter, ContentType.tnmgc, TlsProtocolVersion.ksvou);
 			bigEndianWriter.ykihl((ushort)num2);
 			tzply<byte> additionalData = gmdog.ynfms(bigEndianWriter, 0, num);
 			ayice.pggai(bigEndianWriter, record.vysqm);
@@ -130,7 +130,7 @@ namespace pririvia
 			return new nitrb(header, (int)emptyRecordLength);
 		}
 
-		private static flzud<vbduc> CreateHeader(tzply<byte> payload, ContentType contentType, sfjwy version)
+		private static flzud<vbduc> CreateHeader(tzply<byte> payload, ContentType contentType, TlsProtocolVersion version)
 		{
 			int n = Math.Min(payload.igxxi, 16384);
 			return new vbduc(contentType, payload.etzdn(0, n), version);
@@ -149,7 +149,7 @@ namespace pririvia
 			this.ccxot(true);
 		}
 
-		private static readonly Func<tzply<byte>, ContentType, sfjwy, flzud<vbduc>> createHeader = new Func<tzply<byte>, ContentType, sfjwy, flzud<vbduc>>(uflfq.CreateHeader);
+		private static readonly Func<tzply<byte>, ContentType, TlsProtocolVersion, flzud<vbduc>> createHeader = new Func<tzply<byte>, ContentType, TlsProtocolVersion, flzud<vbduc>>(uflfq.CreateHeader);
 
 		private static readonly Func<vbduc, nfahe, flzud<nitrb>> createRecord = new Func<vbduc, nfahe, flzud<nitrb>>(uflfq.CreateRecord);
 

@@ -9,20 +9,20 @@ using Rebex.Security.Certificates;
 
 namespace pririvia
 {
-	internal class ufzkq : lsmxn
+	internal class ufzkq : IAsnNode
 	{
 		private const int DirectoryNameTag = 4;
 
 		private readonly List<int> tags = new List<int>();
 
-		private readonly List<rhvol> names = new List<rhvol>();
+		private readonly List<RawAsnNode> names = new List<RawAsnNode>();
 
 		public void kqpgx(string value, ryiis kind)
 		{
 			AsnWriter writer = new AsnWriter(AsnEncodingRules.DER);
 			writer.WriteCharacterString(UniversalTagNumber.IA5String, value, new Asn1Tag(TagClass.ContextSpecific, (int)kind));
 			tags.Add((int)kind);
-			names.Add(new rhvol(writer.Encode()));
+			names.Add(new RawAsnNode(writer.Encode()));
 		}
 
 		/// <summary>
@@ -57,16 +57,16 @@ namespace pririvia
 			return result.ToArray();
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, type, constructed);
 			tags.Clear();
 			names.Clear();
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
-			rhvol name = new rhvol();
+			RawAsnNode name = new RawAsnNode();
 			tags.Add(index & 0xFFFF);
 			names.Add(name);
 			return name;
@@ -80,7 +80,7 @@ namespace pririvia
 		{
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
 			writer.paggj(names.ToArray());
 		}

@@ -14,7 +14,7 @@ namespace pririvia
 
 		Task ylyvt(snefs<KeyScheduleResult> newOptions);
 
-		Task<prhbq> norpz();
+		Task<DataflowContext> norpz();
 
 		Task<int> cvade(ftjoc flowMode);
 

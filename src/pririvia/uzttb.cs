@@ -27,7 +27,7 @@ namespace pririvia
 		/// <summary>
 		/// Validates the chain for the server name.
 		/// </summary>
-		TlsCertificateAcceptance skbpj(CertificateChain chain, rooav serverName);
+		TlsCertificateAcceptance skbpj(CertificateChain chain, ServerName serverName);
 
 		/// <summary>
 		/// Verifies a CertificateVerify signature made by signer over the transcript hash.

@@ -14,9 +14,9 @@ namespace pririvia
 		private readonly tzply<byte> fragment;
 
 		[ommug]
-		private readonly sfjwy version;
+		private readonly TlsProtocolVersion version;
 
-		public vbduc(ContentType contentType, tzply<byte> fragment, sfjwy version)
+		public vbduc(ContentType contentType, tzply<byte> fragment, TlsProtocolVersion version)
 		{
 			if (fragment.igxxi > ushort.MaxValue)
 			{
@@ -32,7 +32,7 @@ namespace pririvia
 			get { return this.contentType; }
 		}
 
-		public sfjwy qglqr
+		public TlsProtocolVersion qglqr
 		{
 			get { return this.version; }
 		}

@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// A node of a virtual file system.
 	/// </summary>
-	internal interface veoxy
+	internal interface IFileSystemNode
 	{
 		/// <summary>
 		/// Replaces the content of the node.

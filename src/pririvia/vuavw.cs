@@ -49,13 +49,13 @@ namespace pririvia
 			}
 		}
 
-		public static Func<rmjbh, vuavw.gunof, crlac<vuavw.gunof, flzud<rmjbh>>> zqqqx(uiixp dataFlowChannel)
+		public static Func<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, flzud<HandshakeTransition>>> zqqqx(uiixp dataFlowChannel)
 		{
 			if (dataFlowChannel == null)
 			{
 				throw new ArgumentNullException("dataFlowChannel");
 			}
-			return delegate(rmjbh nextDataHandshakeState, vuavw.gunof unsentData)
+			return delegate(HandshakeTransition nextDataHandshakeState, vuavw.gunof unsentData)
 			{
 				if (unsentData == null)
 				{
@@ -74,7 +74,7 @@ namespace pririvia
 					{
 						snefs<KeyScheduleResult> currentKey = item.cjtav;
 						item.ibrad();
-						hzdzu message = item.ngwki;
+						Tls13HandshakeMessage message = item.ngwki;
 						bool isLast = vuavw.IsLastIndex(count, i);
 						snefs<KeyScheduleResult> nextKey = (!(isLast & keyChanged)) ? snefs<KeyScheduleResult>.mxgcc : nextDataHandshakeState.jrbre;
 						vuavw.WriteChangeCipherSpec(dataFlowChannel, pending);
@@ -93,7 +93,7 @@ namespace pririvia
 					pending.cavud.Add(keyTask);
 				}
 				pending.tkkad = nextDataHandshakeState.jrbre;
-				return mywqf.ynlfr<flzud<rmjbh>, vuavw.gunof>(pending, aadvv.pnsdd<rmjbh>(nextDataHandshakeState));
+				return mywqf.ynlfr<flzud<HandshakeTransition>, vuavw.gunof>(pending, Tls13ResultHelper.pnsdd<HandshakeTransition>(nextDataHandshakeState));
 			};
 		}
 

@@ -18,7 +18,7 @@ namespace pririvia
             if (p0.ejzto) return;
             if (p0.thgji)
             {
-                mehoe<byte>.zjdur.awylk(p0.cdgnk, caubj.ycrza);
+                SharedArrayPool<byte>.zjdur.awylk(p0.cdgnk, caubj.ycrza);
             }
             else
             {
@@ -27,7 +27,7 @@ namespace pririvia
                 foreach (var overlap in overlaps)
                 {
                     if (overlap == null) continue;
-                    mehoe<byte>.zjdur.awylk(overlap, caubj.ycrza);
+                    SharedArrayPool<byte>.zjdur.awylk(overlap, caubj.ycrza);
                 }
             }
         }

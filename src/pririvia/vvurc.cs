@@ -12,10 +12,10 @@ namespace pririvia
 	/// <summary>
 	/// Class to parse the content info in container based on CryptographicMessageSyntax.
 	/// </summary>
-	internal class vvurc : lsmxn
+	internal class vvurc : IAsnNode
 	{
 		private readonly yzeht contentType;
-		private lsmxn content;
+		private IAsnNode content;
 		private readonly bool skipUnknownContent;
 		private readonly ndgmz expectedKind;
 		private bool contentFound;
@@ -40,7 +40,7 @@ namespace pririvia
 			this.contentType = new yzeht();
 		}
 
-		internal vvurc(lsmxn innerContent, ndgmz kind, ObjectIdentifier oid)
+		internal vvurc(IAsnNode innerContent, ndgmz kind, ObjectIdentifier oid)
 		{
 			contentType = ((oid != null) ? new yzeht(oid) : new yzeht());
 			expectedKind = kind;
@@ -51,17 +51,17 @@ namespace pririvia
 		/// The base returns null, so with aahtt and skipping off, parsing throws unless a subclass
 		/// overrides this.
 		/// </summary>
-		protected virtual lsmxn umjcy()
+		protected virtual IAsnNode umjcy()
 		{
 			return null;
 		}
 
-		void lsmxn.kqhzt(obnwk tag, bool isConstructed, int index)
+		void IAsnNode.kqhzt(AsnType tag, bool isConstructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, tag, isConstructed);
+			AsnSerializer.drxsh(AsnType.axsqx, tag, isConstructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk tag, bool isConstructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType tag, bool isConstructed, int index)
 		{
 			switch (index)
 			{
@@ -113,11 +113,11 @@ namespace pririvia
 			}
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count)
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count)
 		{
 		}
 
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 			if (!contentFound)
 			{
@@ -125,10 +125,10 @@ namespace pririvia
 			}
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
 			// The type comes first and the wrapped content second, mirroring indexes 0 and 65536.
-			writer.paggj(new lsmxn[] { contentType, new iuqaq(content, 0) });
+			writer.paggj(new IAsnNode[] { contentType, new iuqaq(content, 0) });
 		}
 	}
 }

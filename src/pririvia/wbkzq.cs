@@ -9,11 +9,11 @@ namespace pririvia
 	/// </summary>
 	internal interface wbkzq : ytzxs, IDisposable
 	{
-		Task<kpxxc> vkoli();
+		Task<HandshakeStateId> vkoli();
 
 		Task<flzud<TlsVersion>> rosku(jlhvt handshakeSettings);
 
-		Task gemde(flzud<qoeut> received, prhbq policy);
+		Task gemde(flzud<qoeut> received, DataflowContext policy);
 
 		Task byetq();
 

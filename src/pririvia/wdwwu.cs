@@ -25,7 +25,7 @@ namespace pririvia
 		/// <summary>
 		/// The context errors of the work are reported with.
 		/// </summary>
-		public virtual prhbq faeaa()
+		public virtual DataflowContext faeaa()
 		{
 			return iolih.hhhtf;
 		}

@@ -38,7 +38,7 @@ namespace pririvia
 			Buffer.BlockCopy(key, 0, point, 1, 2 * length);
 			byte[] d = new byte[length];
 			Buffer.BlockCopy(key, 2 * length, d, 0, length);
-			return kuwyz.xpitq(new EcPrivateKey(point, d, new ObjectIdentifier(curveOid)));
+			return DerWriter.xpitq(new EcPrivateKey(point, d, new ObjectIdentifier(curveOid)));
 		}
 	}
 }

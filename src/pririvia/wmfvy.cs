@@ -10,7 +10,7 @@ namespace pririvia
 {
 	internal class wmfvy : gqvsh
 	{
-		public wmfvy(atlwj owner, gqvsh previousState, rwcgu channel, uzttb certificateService, lbkas tlsConnectionInfo) : base(owner, channel, previousState, kpxxc.qmhch)
+		public wmfvy(atlwj owner, gqvsh previousState, rwcgu channel, uzttb certificateService, lbkas tlsConnectionInfo) : base(owner, channel, previousState, HandshakeStateId.qmhch)
 		{
 			if (certificateService == null)
 			{
@@ -24,34 +24,34 @@ namespace pririvia
 			this.tlsConnectionInfo = tlsConnectionInfo;
 		}
 
-		protected override pririvia.flzud<pririvia.rmjbh> bitmh(qiibd certificateVerify)
+		protected override pririvia.flzud<pririvia.HandshakeTransition> bitmh(qiibd certificateVerify)
 		{
-			return pririvia.aadvv.xrvzh<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa>, pririvia.rmjbh>(
-				pririvia.aadvv.xrvzh<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa>>(
-					pririvia.aadvv.mhmwv<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult, pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>>(
-						pririvia.aadvv.mhmwv<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult, pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>>(
-							pririvia.aadvv.mhmwv<CertificateChain, pririvia.hzdzu, pririvia.ylzzy<CertificateChain, pririvia.hzdzu>>(
+			return pririvia.Tls13ResultHelper.xrvzh<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.HandshakeState>, pririvia.HandshakeTransition>(
+				pririvia.Tls13ResultHelper.xrvzh<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.HandshakeState>>(
+					pririvia.Tls13ResultHelper.mhmwv<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult, pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>>(
+						pririvia.Tls13ResultHelper.mhmwv<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult, pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>>(
+							pririvia.Tls13ResultHelper.mhmwv<CertificateChain, pririvia.Tls13HandshakeMessage, pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>>(
 								this.ParseCertificate(certificateVerify),
-								new pririvia.shihk<CertificateChain, pririvia.flzud<pririvia.hzdzu>>(delegate(CertificateChain chain)
+								new pririvia.shihk<CertificateChain, pririvia.flzud<pririvia.Tls13HandshakeMessage>>(delegate(CertificateChain chain)
 								{
 									return this.jfnwm(certificateVerify);
 								}),
-								(CertificateChain chain, pririvia.hzdzu next) => new pririvia.ylzzy<CertificateChain, pririvia.hzdzu>(chain, next)),
-							new pririvia.shihk<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.flzud<pririvia.VoidResult>>(delegate(pririvia.ylzzy<CertificateChain, pririvia.hzdzu> previous)
+								(CertificateChain chain, pririvia.Tls13HandshakeMessage next) => new pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>(chain, next)),
+							new pririvia.shihk<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.flzud<pririvia.VoidResult>>(delegate(pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage> previous)
 							{
 								return this.StoreServerCertificate(previous.qjgde);
 							}),
-							(pririvia.ylzzy<CertificateChain, pririvia.hzdzu> previous, pririvia.VoidResult unit) => new pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>(previous, unit)),
-						new pririvia.shihk<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.flzud<pririvia.VoidResult>>(delegate(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult> previous)
+							(pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage> previous, pririvia.VoidResult unit) => new pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>(previous, unit)),
+						new pririvia.shihk<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.flzud<pririvia.VoidResult>>(delegate(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult> previous)
 						{
 							return this.UpdateCipherSignatureAlgorithm(certificateVerify.jlnjp);
 						}),
-						(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult> previous, pririvia.VoidResult unit) => new pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>(previous, unit)),
-					new pririvia.shihk<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa>>(delegate(pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult> previous)
+						(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult> previous, pririvia.VoidResult unit) => new pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>(previous, unit)),
+					new pririvia.shihk<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.HandshakeState>>(delegate(pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult> previous)
 					{
-						return new pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa>(previous, this.wzqxg.iobgr(this, kpxxc.fdkwt, this.uqytf));
+						return new pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.HandshakeState>(previous, this.wzqxg.iobgr(this, HandshakeStateId.fdkwt, this.uqytf));
 					})),
-				new pririvia.shihk<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa>, pririvia.rmjbh>((pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.hzdzu>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.nzyoa> previous) => new pririvia.rmjbh(previous.keyot)));
+				new pririvia.shihk<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.HandshakeState>, pririvia.HandshakeTransition>((pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.HandshakeState> previous) => new pririvia.HandshakeTransition(previous.keyot)));
 		}
 
 		private pririvia.flzud<pririvia.VoidResult> UpdateCipherSignatureAlgorithm(TlsSignatureSchemeID signatureAlgorithm)
@@ -97,11 +97,11 @@ namespace pririvia
 				}
 				else
 				{
-					result = pririvia.aadvv.xrvzh<pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>, CertificateChain>(
-						pririvia.aadvv.xrvzh<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>>(
-							pririvia.aadvv.mhmwv<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult, pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>>(
-								pririvia.aadvv.xrvzh<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>>(
-									pririvia.aadvv.mhmwv<pririvia.VoidResult, pririvia.VoidResult, pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>>(
+					result = pririvia.Tls13ResultHelper.xrvzh<pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>, CertificateChain>(
+						pririvia.Tls13ResultHelper.xrvzh<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>>(
+							pririvia.Tls13ResultHelper.mhmwv<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult, pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>>(
+								pririvia.Tls13ResultHelper.xrvzh<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>>(
+									pririvia.Tls13ResultHelper.mhmwv<pririvia.VoidResult, pririvia.VoidResult, pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>>(
 										this.TryAssociateOcspResponseWithCertificate(certificateMessage, chain),
 										new pririvia.shihk<pririvia.VoidResult, pririvia.flzud<pririvia.VoidResult>>((pririvia.VoidResult unit) => this.VerifyCertificate(this.certificateService, certificateMessage, chain, settings.lqxkc)),
 										(pririvia.VoidResult first, pririvia.VoidResult second) => new pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>(first, second)),
@@ -132,7 +132,7 @@ namespace pririvia
 			return pririvia.VoidResult.tayck;
 		}
 
-		private pririvia.flzud<pririvia.VoidResult> VerifyCertificate(uzttb service, hvhzr certificateMessage, CertificateChain chain, rooav verificationOptions)
+		private pririvia.flzud<pririvia.VoidResult> VerifyCertificate(uzttb service, hvhzr certificateMessage, CertificateChain chain, ServerName verificationOptions)
 		{
 			if (chain.LeafCertificate == null)
 			{

@@ -5,7 +5,7 @@ namespace pririvia
 	/// <summary>
 	/// An internal step that starts the client's handshake with its settings.
 	/// </summary>
-	internal class wvcwy : hzdzu
+	internal class wvcwy : Tls13HandshakeMessage
 	{
 		public const string MessageId = "ClientStart";
 
@@ -65,7 +65,7 @@ namespace pririvia
 			return nkpvi.PseudoClientStartHandshake;
 		}
 
-		protected override flzud<rmjbh> umvri(nzyoa visitor)
+		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitClientStart(this);
 		}

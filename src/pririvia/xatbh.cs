@@ -119,7 +119,7 @@ namespace pririvia
 			AsnSerializer.iyfpu(key, keyData);
 
 			int length = GetLength(keySize);
-			byte[] d = ahynv.glgah(key.PrivateKey);
+			byte[] d = ByteUtil.glgah(key.PrivateKey);
 			if (d.Length > length)
 			{
 				throw new CryptographicException("Invalid private key.");
@@ -129,7 +129,7 @@ namespace pririvia
 			{
 				ECParameters parameters = new ECParameters();
 				parameters.Curve = ECCurve.CreateFromValue(GetCurveOid(keySize));
-				parameters.D = ahynv.pcdvb(d, length);
+				parameters.D = ByteUtil.pcdvb(d, length);
 				using (ECDsa ecdsa = ECDsa.Create(parameters))
 				{
 					ECParameters full = ecdsa.ExportParameters(false);

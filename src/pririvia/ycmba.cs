@@ -12,24 +12,24 @@ namespace pririvia
 		/// <summary>
 		/// Application data for the operation's buffer.
 		/// </summary>
-		public static Func<DeserializeRecordResult, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> pqpni(bool copyData)
+		public static Func<DeserializeRecordResult, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> pqpni(bool copyData)
 		{
-			return delegate(DeserializeRecordResult record, VoidResult state, prhbq context)
+			return delegate(DeserializeRecordResult record, VoidResult state, DataflowContext context)
 			{
 				tzply<byte> data = copyData ? (tzply<byte>)record.uizqx.dtjxj() : record.uizqx;
 				itgee response = new qoeut(context.tmvfy, ContentType.ApplicationData, data);
-				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, aadvv.pnsdd<itgee>(response));
+				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, Tls13ResultHelper.pnsdd<itgee>(response));
 			};
 		}
 
 		/// <summary>
 		/// A received alert: it ends the operation with the alert as its error; close_notify is a closure.
 		/// </summary>
-		public static Func<Tls13Alert, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> dzcsd(bool ignoreWarnings)
+		public static Func<Tls13Alert, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> dzcsd(bool ignoreWarnings)
 		{
-			return delegate(Tls13Alert alert, VoidResult state, prhbq context)
+			return delegate(Tls13Alert alert, VoidResult state, DataflowContext context)
 			{
-				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, aadvv.rsrod<itgee>(new DataflowFailure(alert)));
+				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, Tls13ResultHelper.rsrod<itgee>(new DataflowFailure(alert)));
 			};
 		}
 
@@ -37,9 +37,9 @@ namespace pririvia
 		/// A handshake step: its result joins the batch of the operation; the batch is the response
 		/// once its last message is processed, or at once when the handshake ends.
 		/// </summary>
-		public static Func<rmjbh, VoidResult, prhbq, crlac<VoidResult, flzud<itgee>>> ldlvw()
+		public static Func<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> ldlvw()
 		{
-			return delegate(rmjbh result, VoidResult state, prhbq context)
+			return delegate(HandshakeTransition result, VoidResult state, DataflowContext context)
 			{
 				DataflowRequest operation = context.tmvfy;
 				qoeut batch = operation.ixdpr;
@@ -62,13 +62,13 @@ namespace pririvia
 				{
 					operation.ixdpr = null;
 				}
-				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, aadvv.pnsdd<itgee>(batch));
+				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, Tls13ResultHelper.pnsdd<itgee>(batch));
 			};
 		}
 
-		private static bool IsFinal(kpxxc state)
+		private static bool IsFinal(HandshakeStateId state)
 		{
-			return state == kpxxc.qfxoc || state == kpxxc.yruqt;
+			return state == HandshakeStateId.qfxoc || state == HandshakeStateId.yruqt;
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace pririvia
 {
 	internal static class ynmpk
 	{
-		public static Func<DeserializeRecordResult, tujim<hzdzu>, prhbq, crlac<tujim<hzdzu>, flzud<hzdzu>>> glokp(repnk deserializer, Logger log)
+		public static Func<DeserializeRecordResult, tujim<Tls13HandshakeMessage>, DataflowContext, StepResult<tujim<Tls13HandshakeMessage>, flzud<Tls13HandshakeMessage>>> glokp(repnk deserializer, Logger log)
 		{
 			if (deserializer == null)
 			{
@@ -17,27 +17,27 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("log");
 			}
-			return delegate(DeserializeRecordResult layerProtocol, tujim<hzdzu> previousState, prhbq context)
+			return delegate(DeserializeRecordResult layerProtocol, tujim<Tls13HandshakeMessage> previousState, DataflowContext context)
 			{
 				ynmpk.ReadResult result = ynmpk.ReadMessages(deserializer, previousState, layerProtocol, context, log);
-				tujim<hzdzu> state = result.State;
+				tujim<Tls13HandshakeMessage> state = result.State;
 				if (!state.cnbvr.ejzto)
 				{
 					layerProtocol.ipuss();
 				}
-				return mywqf.njsjz<flzud<hzdzu>, tujim<hzdzu>>(state, result.Messages);
+				return mywqf.njsjz<flzud<Tls13HandshakeMessage>, tujim<Tls13HandshakeMessage>>(state, result.Messages);
 			};
 		}
 
-		public static bool aufhu(flzud<DeserializeRecordResult> result, prhbq context)
+		public static bool aufhu(flzud<DeserializeRecordResult> result, DataflowContext context)
 		{
 			return result.homst((DataflowFailure error) => true, (DeserializeRecordResult layerProtocol) => (layerProtocol.gindu == jhimg.bbsac && layerProtocol.ajzmt == ContentType.lcxqf));
 		}
 
-		private static ynmpk.ReadResult ReadMessages(repnk deserializer, tujim<hzdzu> previousState, DeserializeRecordResult layerProtocol, prhbq context, Logger log)
+		private static ynmpk.ReadResult ReadMessages(repnk deserializer, tujim<Tls13HandshakeMessage> previousState, DeserializeRecordResult layerProtocol, DataflowContext context, Logger log)
 		{
-			List<flzud<hzdzu>> messages = new List<flzud<hzdzu>>();
-			tujim<hzdzu> state = previousState;
+			List<flzud<Tls13HandshakeMessage>> messages = new List<flzud<Tls13HandshakeMessage>>();
+			tujim<Tls13HandshakeMessage> state = previousState;
 			tzply<byte> data = ynmpk.CombineData(layerProtocol, state);
 			bool messageRead;
 			bool finished = false;
@@ -47,11 +47,11 @@ namespace pririvia
 				messageRead = false;
 				if (state.glner.nfdht)
 				{
-					hzdzu message = state.glner.bxzeb();
+					Tls13HandshakeMessage message = state.glner.bxzeb();
 					ynmpk.LogReceived(log, message);
 					messages.Add(message);
 					finished = message.ipiqy().nfdht;
-					state = new tujim<hzdzu>(snefs<vsylb>.mxgcc, state.cnbvr);
+					state = new tujim<Tls13HandshakeMessage>(snefs<vsylb>.mxgcc, state.cnbvr);
 					messageRead = true;
 				}
 				data = state.cnbvr;
@@ -60,7 +60,7 @@ namespace pririvia
 			int count = messages.Count;
 			if (messages.Count == 0)
 			{
-				messages.Add((hzdzu)tflqt.gvdpj);
+				messages.Add((Tls13HandshakeMessage)tflqt.gvdpj);
 			}
 			else if (count > 1)
 			{
@@ -70,7 +70,7 @@ namespace pririvia
 			return new ynmpk.ReadResult(messages, state);
 		}
 
-		private static void LogReceived(Logger log, hzdzu message)
+		private static void LogReceived(Logger log, Tls13HandshakeMessage message)
 		{
 			if (iegiq.eucat(log, LogLevel.Debug))
 			{
@@ -79,7 +79,7 @@ namespace pririvia
 			iegiq.ravyb(log, LogLevel.Verbose, "TLS", "Received {0}.", message);
 		}
 
-		private static tzply<byte> CombineData(DeserializeRecordResult layerProtocol, tujim<hzdzu> state)
+		private static tzply<byte> CombineData(DeserializeRecordResult layerProtocol, tujim<Tls13HandshakeMessage> state)
 		{
 			if (state.cnbvr.ejzto)
 			{
@@ -90,16 +90,16 @@ namespace pririvia
 
 		private struct ReadResult
 		{
-			public ReadResult(IEnumerable<flzud<hzdzu>> messages, tujim<hzdzu> state)
+			public ReadResult(IEnumerable<flzud<Tls13HandshakeMessage>> messages, tujim<Tls13HandshakeMessage> state)
 			{
 				this = default(ynmpk.ReadResult);
 				this.Messages = messages;
 				this.State = state;
 			}
 
-			public IEnumerable<flzud<hzdzu>> Messages { get; private set; }
+			public IEnumerable<flzud<Tls13HandshakeMessage>> Messages { get; private set; }
 
-			public tujim<hzdzu> State { get; private set; }
+			public tujim<Tls13HandshakeMessage> State { get; private set; }
 		}
 	}
 }

@@ -9,9 +9,9 @@ namespace pririvia
 	/// </summary>
 	internal class yqxla
 	{
-		private readonly Func<DataflowRequest, prhbq> contextFactory;
+		private readonly Func<DataflowRequest, DataflowContext> contextFactory;
 
-		public yqxla(int channelId, Func<Task> disposeAction, Func<DataflowRequest, prhbq> contextFactory, Func<DataflowFailure, prhbq, Task> errorHandler, dwcfb settings, Logger log)
+		public yqxla(int channelId, Func<Task> disposeAction, Func<DataflowRequest, DataflowContext> contextFactory, Func<DataflowFailure, DataflowContext, Task> errorHandler, dwcfb settings, Logger log)
 		{
 			if (contextFactory == null)
 			{
@@ -39,13 +39,13 @@ namespace pririvia
 		/// <summary>
 		/// Gives the context of an operation, bound to that operation.
 		/// </summary>
-		public Func<DataflowRequest, prhbq> dnahi
+		public Func<DataflowRequest, DataflowContext> dnahi
 		{
 			get
 			{
 				return operation =>
 				{
-					prhbq context = this.contextFactory(operation);
+					DataflowContext context = this.contextFactory(operation);
 					if (context.tmvfy != operation)
 					{
 						context.lfuzg(operation, this.xtvxf);
@@ -55,7 +55,7 @@ namespace pririvia
 			}
 		}
 
-		public Func<DataflowFailure, prhbq, Task> zvxmn { get; private set; }
+		public Func<DataflowFailure, DataflowContext, Task> zvxmn { get; private set; }
 
 		public dwcfb vzesi { get; private set; }
 

@@ -8,9 +8,9 @@ using Rebex.Security.Cryptography;
 
 namespace pririvia
 {
-	internal class yzeht : lsmxn
+	internal class yzeht : IAsnNode
 	{
-		private const obnwk ObjectIdentifierType = (obnwk)6;
+		private const AsnType ObjectIdentifierType = (AsnType)6;
 
 		private ObjectIdentifier value;
 
@@ -33,13 +33,13 @@ namespace pririvia
 			this.value = value;
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int index)
+		public void kqhzt(AsnType type, bool constructed, int index)
 		{
 			AsnSerializer.drxsh(ObjectIdentifierType, type, constructed);
 			content = new MemoryStream();
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int index)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int index)
 		{
 			throw new CryptographicException("Invalid object identifier.");
 		}
@@ -63,7 +63,7 @@ namespace pririvia
 			}
 		}
 
-		public void ryllp(kuwyz writer)
+		public void ryllp(DerWriter writer)
 		{
 			AsnWriter output = new AsnWriter(AsnEncodingRules.DER);
 			output.WriteObjectIdentifier(value.Value);

@@ -38,7 +38,7 @@ namespace pririvia
 		protected override byte[] kfgbk(byte[] otherRawPublicKey)
 		{
 			ejjws descriptor = wzywy;
-			return xatbh.ujrjg(otherRawPublicKey, descriptor.hzgnx.ahklf, descriptor.gxfxo.thrfb.ijuyn, descriptor.hzgnx.pdkbt == iavjk.nyobj);
+			return xatbh.ujrjg(otherRawPublicKey, descriptor.hzgnx.ahklf, descriptor.gxfxo.thrfb.ijuyn, descriptor.hzgnx.pdkbt == SshAlgorithmNames.nyobj);
 		}
 	}
 }

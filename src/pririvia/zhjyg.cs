@@ -4,7 +4,7 @@ namespace pririvia
 	/// A shared instance that accepts any content and discards it. dmwqb returns itself, so nested
 	/// content is dropped too, and ryllp writes nothing.
 	/// </summary>
-	internal sealed class zhjyg : lsmxn
+	internal sealed class zhjyg : IAsnNode
 	{
 		public static readonly zhjyg ktoim = new zhjyg();
 
@@ -12,11 +12,11 @@ namespace pririvia
 		{
 		}
 
-		public void kqhzt(obnwk type, bool constructed, int length)
+		public void kqhzt(AsnType type, bool constructed, int length)
 		{
 		}
 
-		public lsmxn dmwqb(obnwk type, bool constructed, int length)
+		public IAsnNode dmwqb(AsnType type, bool constructed, int length)
 		{
 			return this;
 		}
@@ -29,7 +29,7 @@ namespace pririvia
 		{
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
 		}
 	}

@@ -120,9 +120,9 @@ namespace pririvia
             // public key
             byte[] publicKey = reader.hczkv(length);
 
-            prime = global::pririvia.ahynv.glgah(prime);
-            generator = global::pririvia.ahynv.glgah(generator);
-            publicKey = global::pririvia.ahynv.glgah(publicKey);
+            prime = global::pririvia.ByteUtil.glgah(prime);
+            generator = global::pririvia.ByteUtil.glgah(generator);
+            publicKey = global::pririvia.ByteUtil.glgah(publicKey);
 
             global::Rebex.Security.Cryptography.DiffieHellmanParameters parameters = new global::Rebex.Security.Cryptography.DiffieHellmanParameters()
             {
@@ -134,7 +134,7 @@ namespace pririvia
             if (isPrivate)
             {
                 // private key
-                byte[] privateKey = reader.hczkv(length); privateKey = global::pririvia.ahynv.glgah(privateKey);
+                byte[] privateKey = reader.hczkv(length); privateKey = global::pririvia.ByteUtil.glgah(privateKey);
                 parameters.X = privateKey;
             }
 
@@ -239,28 +239,28 @@ namespace pririvia
             bool hasPrivateKey,
             bool hasPublicKey)
         {
-            parameters.P = global::pririvia.ahynv.glgah(parameters.P);
+            parameters.P = global::pririvia.ByteUtil.glgah(parameters.P);
 
             int length = parameters.P.Length;
 
             if (parameters.G.Length > length)
             {
-                parameters.G = global::pririvia.ahynv.glgah(parameters.G);
+                parameters.G = global::pririvia.ByteUtil.glgah(parameters.G);
             }
             if (parameters.G.Length < length)
             {
-                parameters.G = global::pririvia.ahynv.pcdvb(parameters.G, length);
+                parameters.G = global::pririvia.ByteUtil.pcdvb(parameters.G, length);
             }
 
             if (hasPrivateKey)
             {
                 if (parameters.X.Length > length)
                 {
-                    parameters.X = global::pririvia.ahynv.glgah(parameters.X);
+                    parameters.X = global::pririvia.ByteUtil.glgah(parameters.X);
                 }
                 if (parameters.X.Length < length)
                 {
-                    parameters.X = global::pririvia.ahynv.pcdvb(parameters.X, length);
+                    parameters.X = global::pririvia.ByteUtil.pcdvb(parameters.X, length);
                 }
             }
 
@@ -268,11 +268,11 @@ namespace pririvia
             {
                 if (parameters.Y.Length > length)
                 {
-                    parameters.Y = global::pririvia.ahynv.glgah(parameters.Y);
+                    parameters.Y = global::pririvia.ByteUtil.glgah(parameters.Y);
                 }
                 if (parameters.Y.Length < length)
                 {
-                    parameters.Y = global::pririvia.ahynv.pcdvb(parameters.Y, length);
+                    parameters.Y = global::pririvia.ByteUtil.pcdvb(parameters.Y, length);
                 }
             }
         }

@@ -136,7 +136,7 @@ namespace Security.Tests
 			default:
 				AsnWriter writer = new AsnWriter(AsnEncodingRules.DER);
 				writer.PushSequence();
-				writer.WriteEncodedValue(kuwyz.xpitq(new AlgorithmIdentifier(new Rebex.Security.Cryptography.ObjectIdentifier("1.3.101.112"))));
+				writer.WriteEncodedValue(DerWriter.xpitq(new AlgorithmIdentifier(new Rebex.Security.Cryptography.ObjectIdentifier("1.3.101.112"))));
 				writer.PopSequence();
 				data = writer.Encode();
 				break;

@@ -198,7 +198,7 @@ namespace Security.Tests
 			byte[] serial = new byte[] { 0x00, 0x9A, 0x01 };
 			gexpg id = new gexpg(new AlgorithmIdentifier(new ObjectIdentifier("1.3.14.3.2.26")), nameHash, keyHash, serial);
 
-			byte[] der = kuwyz.xpitq(new OcspRequest(id, OcspExtension.CreateNonce(new byte[] { 7, 7 })));
+			byte[] der = DerWriter.xpitq(new OcspRequest(id, OcspExtension.CreateNonce(new byte[] { 7, 7 })));
 
 			AsnReader tbs = new AsnReader(der, AsnEncodingRules.DER).ReadSequence().ReadSequence();
 			AsnReader certId = tbs.ReadSequence().ReadSequence().ReadSequence();
@@ -215,7 +215,7 @@ namespace Security.Tests
 			Assert.Equal(1, read.RequestList.Count);
 			Assert.NotNull(read.RequestExtensions[OcspExtension.NonceOid]);
 			Assert.False(read.IsSigned);
-			Assert.Equal(der, kuwyz.xpitq(read));
+			Assert.Equal(der, DerWriter.xpitq(read));
 		}
 
 		[Fact]
@@ -223,7 +223,7 @@ namespace Security.Tests
 		{
 			CrlDistributionPointCollection points = new CrlDistributionPointCollection();
 			points.Add(new CrlDistributionPoint("http://crl.test/a.crl", "ldap://crl.test/b"));
-			byte[] der = kuwyz.xpitq(points);
+			byte[] der = DerWriter.xpitq(points);
 
 			CrlDistributionPointCollection read = new CrlDistributionPointCollection();
 			AsnSerializer.iyfpu(read, der);

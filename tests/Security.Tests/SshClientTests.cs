@@ -194,7 +194,7 @@ namespace Security.Tests
 
 			public Task<int> SendAsync(tzply<byte> data, CancellationToken cancellationToken)
 			{
-				byte[] answer = mehoe<byte>.zjdur.ammrv(data.Count);
+				byte[] answer = SharedArrayPool<byte>.zjdur.ammrv(data.Count);
 				Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(data.Array, data.Offset, data.Count).ToUpperInvariant(), 0, data.Count, answer, 0);
 				Tunnel.ProcessAsync(new tzply<byte>(answer, 0, data.Count));
 				return Task.FromResult(data.Count);

@@ -42,12 +42,12 @@ namespace Security.Tests
 		{
 			private readonly Stream stream;
 			private readonly repnk reader;
-			private readonly kpxxc connected;
-			private nzyoa state;
+			private readonly HandshakeStateId connected;
+			private HandshakeState state;
 			private KeyScheduleResult keys;
 			private byte[] pending = new byte[0];
 
-			public Client(Stream stream, nzyoa start, kpxxc connected)
+			public Client(Stream stream, HandshakeState start, HandshakeStateId connected)
 			{
 				this.connected = connected;
 				this.stream = stream;
@@ -66,20 +66,20 @@ namespace Security.Tests
 				this.state = start;
 			}
 
-			public kpxxc State => this.state.xpnyu;
+			public HandshakeStateId State => this.state.xpnyu;
 
 			public DataflowFailure Error;
 
 			// Runs a message through the states as kecyo does and sends what the step gives.
-			public void Handle(hzdzu message)
+			public void Handle(Tls13HandshakeMessage message)
 			{
-				flzud<rmjbh> result = message.jajxd(this.state);
+				flzud<HandshakeTransition> result = message.jajxd(this.state);
 				if (result.xphpp)
 				{
 					this.Error = result.dubsm;
 					return;
 				}
-				rmjbh step = result.swmhi;
+				HandshakeTransition step = result.swmhi;
 				if (!ReferenceEquals(step.xnsdv, this.state))
 				{
 					this.state = step.xnsdv;
@@ -156,7 +156,7 @@ namespace Security.Tests
 					this.pending = new byte[0];
 					while (content.igxxi > 0)
 					{
-						tujim<hzdzu> message = this.reader.pnvjz(content);
+						tujim<Tls13HandshakeMessage> message = this.reader.pnvjz(content);
 						if (message.glner.wihny)
 						{
 							this.pending = content.dtjxj();
@@ -193,15 +193,15 @@ namespace Security.Tests
 				new[] { new TlsKeyShare(NamedGroup.x25519, true), new TlsKeyShare(NamedGroup.secp256r1, false), new TlsKeyShare(NamedGroup.secp384r1, false) },
 				new[] { TlsSignatureSchemeID.RSA_PSS_RSAE_SHA256, TlsSignatureSchemeID.ECDSA_SECP256R1_SHA256 });
 			settings = new jlhvt(settings.tpdqd, settings.ovxld, settings.xdtii, groups, settings.veksk);
-			settings.lqxkc = new rooav("localhost");
-			settings.vsosv = sfjwy.qwamk;
+			settings.lqxkc = new ServerName("localhost");
+			settings.vsosv = TlsProtocolVersion.qwamk;
 			settings.bseze = parameters;
 			if (ticket != null)
 			{
 				settings.gnuzd = ticket;
 				settings.ncuwj = pskOnly ? PskKeyExchangeMode.psk_ke : PskKeyExchangeMode.psk_dhe_ke;
 			}
-			var client = new Client(stream, new nfiqc().xesto(1, services, new Logger(typeof(Tls13HandshakeStatesTests))), kpxxc.opdko);
+			var client = new Client(stream, new nfiqc().xesto(1, services, new Logger(typeof(Tls13HandshakeStatesTests))), HandshakeStateId.opdko);
 			client.Handle(new wvcwy(settings));
 			client.Receive(true);
 			return client;
@@ -277,7 +277,7 @@ namespace Security.Tests
 				client.Handle(new dntlj());
 				client.Send("ping");
 				Assert.Equal("pong:ping", client.Receive());
-				Assert.Equal(kpxxc.opdko, client.State);
+				Assert.Equal(HandshakeStateId.opdko, client.State);
 				Assert.Equal("x-test", session.ceozc);
 				Assert.Equal("localhost", verifier.CommonName);
 				Assert.Equal("CN=localhost", verifier.Chain.LeafCertificate.GetSubjectName());
@@ -332,7 +332,7 @@ namespace Security.Tests
 					}
 					hqsjc session;
 					Client client = Connect(tcp.GetStream(), new Verifier(), out session, null, ticket, connection == 2, NamedGroup.x25519);
-					Assert.Equal(kpxxc.opdko, client.State);
+					Assert.Equal(HandshakeStateId.opdko, client.State);
 					client.Send("GET / HTTP/1.0\r\n\r\n");
 					Assert.StartsWith("HTTP/1.0 200 ok", client.Receive());
 					Assert.Equal(connection == 0, session.aanjd.igxxi > 0);
@@ -363,7 +363,7 @@ namespace Security.Tests
 				new[] { StandardCipherSuite.TLS_AES_128_GCM_SHA256, StandardCipherSuite.TLS_CHACHA20_POLY1305_SHA256 },
 				new[] { NamedGroup.secp384r1 },
 				new[] { TlsSignatureSchemeID.RSA_PSS_RSAE_SHA256, TlsSignatureSchemeID.ECDSA_SECP256R1_SHA256 });
-			settings.vsosv = sfjwy.qwamk;
+			settings.vsosv = TlsProtocolVersion.qwamk;
 			settings.bseze = parameters;
 			var listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
@@ -379,7 +379,7 @@ namespace Security.Tests
 					return client.Receive();
 				});
 				using TcpClient accepted = await listener.AcceptTcpClientAsync();
-				var server = new Client(accepted.GetStream(), new nfiqc().screr(2, services, new Logger(typeof(Tls13HandshakeStatesTests))), kpxxc.uwerr);
+				var server = new Client(accepted.GetStream(), new nfiqc().screr(2, services, new Logger(typeof(Tls13HandshakeStatesTests))), HandshakeStateId.uwerr);
 				server.Handle(new kggoj(settings));
 				server.Receive(true);
 				Assert.Null(server.Error);

@@ -27,7 +27,7 @@ namespace Security.Tests
 			tzply<byte> serverShare = server.WithOtherPartyPublicKey(client.wrtrm, ConnectionEnd.Client).GetSharedSecret(server);
 			KeyScheduleResult early = channel.KeySchedule.vkyvn(ConnectionEnd.Server, new fpvae(tzply<byte>.mlqfs), transcript);
 			channel.HandshakeKeys = channel.KeySchedule.tjtoq(early, transcript, client.WithOtherPartyPublicKey(serverShare, ConnectionEnd.Server), NamedGroup.x25519, Suite);
-			return (gqvsh)factory.iobgr(start, kpxxc.fdkwt, services);
+			return (gqvsh)factory.iobgr(start, HandshakeStateId.fdkwt, services);
 		}
 
 		// The server's Finished is checked against the HMAC of the transcript under the server's
@@ -42,12 +42,12 @@ namespace Security.Tests
 			byte[] bad = (byte[])good.Clone();
 			bad[0] ^= 1;
 
-			flzud<rmjbh> refused = new Tls13FinishedMessage(bad).jajxd(state);
+			flzud<HandshakeTransition> refused = new Tls13FinishedMessage(bad).jajxd(state);
 			Assert.True(refused.xphpp);
 			Assert.Equal(Tls13AlertDescription.DecryptError, refused.dubsm.pmgrk.bxzeb().dmuvu);
 
-			flzud<rmjbh> accepted = new Tls13FinishedMessage(good).jajxd(state);
-			Assert.Equal(kpxxc.opdko, accepted.swmhi.iflct);
+			flzud<HandshakeTransition> accepted = new Tls13FinishedMessage(good).jajxd(state);
+			Assert.Equal(HandshakeStateId.opdko, accepted.swmhi.iflct);
 			Assert.IsType<Tls13FinishedMessage>(accepted.swmhi.pcggc[0].ngwki);
 			Assert.Equal(KeyScheduleType.Application, accepted.swmhi.jrbre.bxzeb().krmps);
 		}
@@ -57,8 +57,8 @@ namespace Security.Tests
 		public void UnexpectedMessageIsRefused()
 		{
 			var factory = new nfiqc();
-			nzyoa start = factory.xesto(1, new ijnsf(), new Logger(typeof(Tls13StatesTests)));
-			flzud<rmjbh> result = new Tls13FinishedMessage(new byte[32]).jajxd(start);
+			HandshakeState start = factory.xesto(1, new ijnsf(), new Logger(typeof(Tls13StatesTests)));
+			flzud<HandshakeTransition> result = new Tls13FinishedMessage(new byte[32]).jajxd(start);
 			Assert.True(result.xphpp);
 			Assert.Equal(Tls13AlertDescription.UnexpectedMessage, result.dubsm.pmgrk.bxzeb().dmuvu);
 		}

@@ -73,7 +73,7 @@ namespace Security.Tests
 
 		private static bnhng Read(byte[] message)
 		{
-			tujim<hzdzu> result = CreateReader().pnvjz(message);
+			tujim<Tls13HandshakeMessage> result = CreateReader().pnvjz(message);
 			Assert.True(result.glner.nfdht);
 			Assert.Equal(0, result.cnbvr.igxxi);
 			return Assert.IsType<bnhng>(result.glner.bxzeb());
@@ -133,7 +133,7 @@ namespace Security.Tests
 			Assert.Equal(message, hello.jqwbb.dtjxj());
 
 			// A message that has not fully arrived is kept for the next record.
-			tujim<hzdzu> partial = CreateReader().pnvjz(message.Take(100).ToArray());
+			tujim<Tls13HandshakeMessage> partial = CreateReader().pnvjz(message.Take(100).ToArray());
 			Assert.True(partial.glner.wihny);
 			Assert.Equal(message.Length - 4, partial.gigkx.bxzeb().Length);
 			Assert.Equal(96, partial.cnbvr.igxxi);
@@ -159,10 +159,10 @@ namespace Security.Tests
 			OfferedPskEntry offered = new OfferedPskEntry(new PskIdentity(new byte[] { 1, 2, 3 }, 7), new PskBinder(new byte[32]));
 			pwhdy psk = new pwhdy(offered, HandshakeType.ClientHello);
 			TlsExtensionCollection extensions = new TlsExtensionCollection();
-			extensions.AddUnique(new xwuwx(new[] { sfjwy.Tls13 }, HandshakeType.ClientHello));
+			extensions.AddUnique(new xwuwx(new[] { TlsProtocolVersion.Tls13 }, HandshakeType.ClientHello));
 			extensions.AddUnique(psk);
-			byte[] whole = new bnhng(sfjwy.Tls12, new byte[32], new byte[0], new ushort[] { 0x1301 }, new byte[1], extensions).jqwbb.dtjxj();
-			byte[] truncated = new bnhng(sfjwy.Tls12, new byte[32], new byte[0], new ushort[] { 0x1301 }, new byte[1], extensions, psk).jqwbb.dtjxj();
+			byte[] whole = new bnhng(TlsProtocolVersion.Tls12, new byte[32], new byte[0], new ushort[] { 0x1301 }, new byte[1], extensions).jqwbb.dtjxj();
+			byte[] truncated = new bnhng(TlsProtocolVersion.Tls12, new byte[32], new byte[0], new ushort[] { 0x1301 }, new byte[1], extensions, psk).jqwbb.dtjxj();
 
 			Assert.Equal(2 + 1 + 32, psk.aucuy());
 			Assert.Equal(whole.Take(whole.Length - psk.aucuy()), truncated);
@@ -211,8 +211,8 @@ namespace Security.Tests
 			byte[] version = { 0, 2, 3, 4 };
 			xwuwx versions = Assert.IsType<xwuwx>(TlsExtension.Create(ExtensionType.SupportedVersions, version, HandshakeType.ServerHello));
 			Assert.True(versions.qmlsx);
-			Assert.Equal(sfjwy.Tls13, versions.xjras);
-			Assert.Equal(new byte[] { 0, 43 }.Concat(version), Encode(new xwuwx(sfjwy.Tls13, HandshakeType.ServerHello)));
+			Assert.Equal(TlsProtocolVersion.Tls13, versions.xjras);
+			Assert.Equal(new byte[] { 0, 43 }.Concat(version), Encode(new xwuwx(TlsProtocolVersion.Tls13, HandshakeType.ServerHello)));
 		}
 	}
 }

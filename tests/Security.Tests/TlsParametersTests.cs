@@ -137,7 +137,7 @@ namespace Security.Tests
 			var parameters = new TlsParameters();
 			Assert.Equal(TlsNamedGroup.X25519, parameters.GetNamedGroups().First());
 
-			foreach (bjitn curve in new[] { bjitn.X25519, bjitn.Secp256r1, bjitn.Secp384r1, bjitn.Secp521r1 })
+			foreach (NamedCurve curve in new[] { NamedCurve.X25519, NamedCurve.Secp256r1, NamedCurve.Secp384r1, NamedCurve.Secp521r1 })
 			{
 				Assert.True(parameters.rgjwg(curve, TlsProtocol.TLS12), curve.ToString());
 			}

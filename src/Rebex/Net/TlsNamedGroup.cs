@@ -1,5 +1,5 @@
 using TlsProtocolSettings = pririvia.HelloExtensions;
-using CipherAlgorithm = pririvia.bjitn;
+using CipherAlgorithm = pririvia.NamedCurve;
 using NamedGroup = pririvia.NamedGroup;
 using System;
 using System.Collections.Generic;

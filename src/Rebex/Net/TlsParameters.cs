@@ -1036,7 +1036,7 @@ namespace Rebex.Net
 			return Rebex.Security.Cryptography.AsymmetricKeyAlgorithm.hxnjs();
 		}
 
-		internal bool rgjwg(pririvia.bjitn curveId, TlsProtocol protocol)
+		internal bool rgjwg(pririvia.NamedCurve curveId, TlsProtocol protocol)
 		{
 			if (Rebex.Security.Cryptography.CryptoHelper.UseFipsAlgorithmsOnly && (uint)((int)curveId - 23) > 2u)
 			{
@@ -1546,7 +1546,7 @@ namespace Rebex.Net
 			public pririvia.tzply<pririvia.TlsSignatureSchemeID> uoohq;
 
 			[pririvia.ommug]
-			public System.Collections.Generic.Dictionary<pririvia.dmwmb, TlsSignatureScheme> ntnhz;
+			public System.Collections.Generic.Dictionary<pririvia.Tls12SignatureAlgorithm, TlsSignatureScheme> ntnhz;
 
 			private bool defaultFlag;
 

@@ -7,8 +7,8 @@ namespace Rebex.Net {
 		private bool availableInTls12;
 		private bool isSha1;
 		private pririvia.snefs<pririvia.TlsSignatureSchemeID> tls13Scheme;
-		private pririvia.snefs<pririvia.dmwmb> tls12Algorithm;
-		internal TlsSignatureScheme(string name, pririvia.snefs<pririvia.dmwmb> tls12Algorithm, pririvia.snefs<pririvia.TlsSignatureSchemeID> tls13Scheme) {
+		private pririvia.snefs<pririvia.Tls12SignatureAlgorithm> tls12Algorithm;
+		internal TlsSignatureScheme(string name, pririvia.snefs<pririvia.Tls12SignatureAlgorithm> tls12Algorithm, pririvia.snefs<pririvia.TlsSignatureSchemeID> tls13Scheme) {
 			if (tls12Algorithm.wihny && tls13Scheme.wihny) {
 				throw new System.ArgumentException("name");
 			}
@@ -59,7 +59,7 @@ namespace Rebex.Net {
 				this.tls13Scheme = value;
 			}
 		}
-		internal pririvia.snefs<pririvia.dmwmb> Tls12Algorithm {
+		internal pririvia.snefs<pririvia.Tls12SignatureAlgorithm> Tls12Algorithm {
 			get {
 				return this.tls12Algorithm;
 			}
@@ -231,7 +231,7 @@ namespace Rebex.Net {
 			this.IsSha1 = this.ComputeIsSha1();
 		}
 		private bool ComputeIsSha1() {
-			return this.Tls12Algorithm.nfdht && (this.Tls12Algorithm.bxzeb() & (pririvia.dmwmb)65280) == (pririvia.dmwmb)512;
+			return this.Tls12Algorithm.nfdht && (this.Tls12Algorithm.bxzeb() & (pririvia.Tls12SignatureAlgorithm)65280) == (pririvia.Tls12SignatureAlgorithm)512;
 		}
 		private bool ComputeAvailableInTls12() {
 			if (this.Tls12Algorithm.wihny) {
@@ -241,29 +241,29 @@ namespace Rebex.Net {
 			bool sha384Supported = HashingAlgorithm.IsSupported(HashingAlgorithmId.SHA384);
 			bool sha512Supported = HashingAlgorithm.IsSupported(HashingAlgorithmId.SHA512);
 			switch (this.Tls12Algorithm.bxzeb()) {
-			case pririvia.dmwmb.rkgzz:
+			case pririvia.Tls12SignatureAlgorithm.rkgzz:
 				return sha256Supported;
-			case pririvia.dmwmb.lruwf:
+			case pririvia.Tls12SignatureAlgorithm.lruwf:
 				return sha384Supported;
-			case pririvia.dmwmb.gqyjd:
+			case pririvia.Tls12SignatureAlgorithm.gqyjd:
 				return sha512Supported;
-			case pririvia.dmwmb.vdyfq:
+			case pririvia.Tls12SignatureAlgorithm.vdyfq:
 				return sha256Supported;
-			case pririvia.dmwmb.shgey:
+			case pririvia.Tls12SignatureAlgorithm.shgey:
 				return sha384Supported;
-			case pririvia.dmwmb.dnmlh:
+			case pririvia.Tls12SignatureAlgorithm.dnmlh:
 				return sha512Supported;
-			case pririvia.dmwmb.fobql:
+			case pririvia.Tls12SignatureAlgorithm.fobql:
 				return sha512Supported;
-			case pririvia.dmwmb.wyfbx:
+			case pririvia.Tls12SignatureAlgorithm.wyfbx:
 				return false;
-			case pririvia.dmwmb.gbems:
-			case pririvia.dmwmb.dvmre:
-			case pririvia.dmwmb.wsbdu:
+			case pririvia.Tls12SignatureAlgorithm.gbems:
+			case pririvia.Tls12SignatureAlgorithm.dvmre:
+			case pririvia.Tls12SignatureAlgorithm.wsbdu:
 				return true;
-			case pririvia.dmwmb.scoea:
-			case pririvia.dmwmb.otvag:
-			case pririvia.dmwmb.ampad:
+			case pririvia.Tls12SignatureAlgorithm.scoea:
+			case pririvia.Tls12SignatureAlgorithm.otvag:
+			case pririvia.Tls12SignatureAlgorithm.ampad:
 				return false;
 			default:
 				return false;
@@ -339,28 +339,28 @@ namespace Rebex.Net {
 			TlsSignatureScheme.mldsa65.Refresh();
 			TlsSignatureScheme.mldsa87.Refresh();
 		}
-		private static readonly TlsSignatureScheme rsaPkcs1Sha256 = new TlsSignatureScheme("rsa_pkcs1_sha256", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1025, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1025);
-		private static readonly TlsSignatureScheme rsaPkcs1Sha384 = new TlsSignatureScheme("rsa_pkcs1_sha384", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1281, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1281);
-		private static readonly TlsSignatureScheme rsaPkcs1Sha512 = new TlsSignatureScheme("rsa_pkcs1_sha512", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1537, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1537);
-		private static readonly TlsSignatureScheme ecdsaSecp256r1Sha256 = new TlsSignatureScheme("ecdsa_secp256r1_sha256", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1027, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1027);
-		private static readonly TlsSignatureScheme ecdsaSecp384r1Sha384 = new TlsSignatureScheme("ecdsa_secp384r1_sha384", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1283, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1283);
-		private static readonly TlsSignatureScheme ecdsaSecp521r1Sha512 = new TlsSignatureScheme("ecdsa_secp521r1_sha512", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)1539, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1539);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha256 = new TlsSignatureScheme("rsa_pss_rsae_sha256", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2052);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha384 = new TlsSignatureScheme("rsa_pss_rsae_sha384", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2053);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha512 = new TlsSignatureScheme("rsa_pss_rsae_sha512", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2054);
-		private static readonly TlsSignatureScheme rsaPssPssSha256 = new TlsSignatureScheme("rsa_pss_pss_sha256", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2057);
-		private static readonly TlsSignatureScheme rsaPssPssSha384 = new TlsSignatureScheme("rsa_pss_pss_sha384", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2058);
-		private static readonly TlsSignatureScheme rsaPssPssSha512 = new TlsSignatureScheme("rsa_pss_pss_sha512", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2059);
-		private static readonly TlsSignatureScheme rsaPkcs1Sha1 = new TlsSignatureScheme("rsa_pkcs1_sha1", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)513, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)513);
-		private static readonly TlsSignatureScheme ed25519 = new TlsSignatureScheme("ed25519", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2055, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2055);
-		private static readonly TlsSignatureScheme ed448 = new TlsSignatureScheme("ed448", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2056);
-		private static readonly TlsSignatureScheme ecdsaSha1 = new TlsSignatureScheme("ecdsa_sha1", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)515, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)515);
-		private static readonly TlsSignatureScheme dsaSha1 = new TlsSignatureScheme("dsa_sha1", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)514, pririvia.snefs<pririvia.TlsSignatureSchemeID>.mxgcc);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP256r1Sha256 = new TlsSignatureScheme("ecdsa_brainpoolP256r1tls13_sha256", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2074);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP384r1Sha384 = new TlsSignatureScheme("ecdsa_brainpoolP384r1tls13_sha384", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2075);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP512r1Sha512 = new TlsSignatureScheme("ecdsa_brainpoolP512r1tls13_sha512", pririvia.snefs<pririvia.dmwmb>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2076);
-		private static readonly TlsSignatureScheme mldsa44 = new TlsSignatureScheme("mldsa44", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2308, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2308);
-		private static readonly TlsSignatureScheme mldsa65 = new TlsSignatureScheme("mldsa65", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2309, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2309);
-		private static readonly TlsSignatureScheme mldsa87 = new TlsSignatureScheme("mldsa87", (pririvia.snefs<pririvia.dmwmb>)(pririvia.dmwmb)2310, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2310);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha256 = new TlsSignatureScheme("rsa_pkcs1_sha256", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1025, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1025);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha384 = new TlsSignatureScheme("rsa_pkcs1_sha384", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1281, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1281);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha512 = new TlsSignatureScheme("rsa_pkcs1_sha512", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1537, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1537);
+		private static readonly TlsSignatureScheme ecdsaSecp256r1Sha256 = new TlsSignatureScheme("ecdsa_secp256r1_sha256", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1027, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1027);
+		private static readonly TlsSignatureScheme ecdsaSecp384r1Sha384 = new TlsSignatureScheme("ecdsa_secp384r1_sha384", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1283, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1283);
+		private static readonly TlsSignatureScheme ecdsaSecp521r1Sha512 = new TlsSignatureScheme("ecdsa_secp521r1_sha512", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1539, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1539);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha256 = new TlsSignatureScheme("rsa_pss_rsae_sha256", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2052);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha384 = new TlsSignatureScheme("rsa_pss_rsae_sha384", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2053);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha512 = new TlsSignatureScheme("rsa_pss_rsae_sha512", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2054);
+		private static readonly TlsSignatureScheme rsaPssPssSha256 = new TlsSignatureScheme("rsa_pss_pss_sha256", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2057);
+		private static readonly TlsSignatureScheme rsaPssPssSha384 = new TlsSignatureScheme("rsa_pss_pss_sha384", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2058);
+		private static readonly TlsSignatureScheme rsaPssPssSha512 = new TlsSignatureScheme("rsa_pss_pss_sha512", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2059);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha1 = new TlsSignatureScheme("rsa_pkcs1_sha1", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)513, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)513);
+		private static readonly TlsSignatureScheme ed25519 = new TlsSignatureScheme("ed25519", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2055, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2055);
+		private static readonly TlsSignatureScheme ed448 = new TlsSignatureScheme("ed448", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2056);
+		private static readonly TlsSignatureScheme ecdsaSha1 = new TlsSignatureScheme("ecdsa_sha1", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)515, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)515);
+		private static readonly TlsSignatureScheme dsaSha1 = new TlsSignatureScheme("dsa_sha1", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)514, pririvia.snefs<pririvia.TlsSignatureSchemeID>.mxgcc);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP256r1Sha256 = new TlsSignatureScheme("ecdsa_brainpoolP256r1tls13_sha256", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2074);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP384r1Sha384 = new TlsSignatureScheme("ecdsa_brainpoolP384r1tls13_sha384", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2075);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP512r1Sha512 = new TlsSignatureScheme("ecdsa_brainpoolP512r1tls13_sha512", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2076);
+		private static readonly TlsSignatureScheme mldsa44 = new TlsSignatureScheme("mldsa44", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2308, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2308);
+		private static readonly TlsSignatureScheme mldsa65 = new TlsSignatureScheme("mldsa65", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2309, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2309);
+		private static readonly TlsSignatureScheme mldsa87 = new TlsSignatureScheme("mldsa87", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2310, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2310);
 	}
 }

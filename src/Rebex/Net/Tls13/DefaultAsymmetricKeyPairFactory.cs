@@ -102,7 +102,7 @@ namespace Rebex.Net.Tls13
 				publicKey = key.tewpl();
 				var byteCount = ffdheParams.P.Length;
 				if (publicKey.Length < byteCount)
-					publicKey = pririvia.ahynv.pcdvb(publicKey, byteCount);
+					publicKey = pririvia.ByteUtil.pcdvb(publicKey, byteCount);
 			}
 			else if (namedGroupParams.IsEllipticCurve)
 			{

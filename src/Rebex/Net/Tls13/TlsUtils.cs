@@ -15,11 +15,11 @@ namespace Rebex.Net.Tls13
 	using CertificateVerificationType = pririvia.nsrvw;
 	using ContentType = pririvia.ContentType;
 	using ExtensionType = pririvia.ExtensionType;
-	using LegacyNamedCurve = pririvia.bjitn;
+	using LegacyNamedCurve = pririvia.NamedCurve;
 	using TlsConnectionEnd = Rebex.Net.Tls13.CryptoProtocol.TlsConnectionEnd;
 	using TlsNamedCurve = pririvia.NamedGroup;
 	using TlsSignatureSchemeID = pririvia.TlsSignatureSchemeID;
-	using TlsVersion = pririvia.sfjwy;
+	using TlsVersion = pririvia.TlsProtocolVersion;
 
 	static class TlsUtils
 	{

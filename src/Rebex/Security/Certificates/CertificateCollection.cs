@@ -10,32 +10,32 @@ namespace Rebex.Security.Certificates
 	/// <summary>
 	/// Represents a collection of certificates.
 	/// </summary>
-	public class CertificateCollection : CryptographicCollection<Certificate>, lsmxn
+	public class CertificateCollection : CryptographicCollection<Certificate>, IAsnNode
 	{
 		internal CertificateCollection(bool set)
-			: base(set ? obnwk.nsnhv : obnwk.axsqx)
+			: base(set ? AsnType.nsnhv : AsnType.axsqx)
 		{
 		}
 
 		/// <summary>
 		/// Each child is captured whole and becomes a Certificate when it ends.
 		/// </summary>
-		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType type, bool constructed, int index)
 		{
 			return new Entry(this);
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
-			lsmxn[] items = new lsmxn[Count];
+			IAsnNode[] items = new IAsnNode[Count];
 			for (int i = 0; i < items.Length; i++)
 			{
-				items[i] = new rhvol(this[i].GetRawCertData());
+				items[i] = new RawAsnNode(this[i].GetRawCertData());
 			}
 			writer.paggj(items);
 		}
 
-		private class Entry : rhvol, lsmxn
+		private class Entry : RawAsnNode, IAsnNode
 		{
 			private readonly CertificateCollection owner;
 

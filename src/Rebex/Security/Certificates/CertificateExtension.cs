@@ -12,15 +12,15 @@ namespace Rebex.Security.Certificates
 	/// <summary>
 	/// Represents an X.509 extension.
 	/// </summary>
-	public class CertificateExtension : lsmxn
+	public class CertificateExtension : IAsnNode
 	{
-		private const obnwk BooleanType = (obnwk)1;
+		private const AsnType BooleanType = (AsnType)1;
 
-		private const obnwk ObjectIdentifierType = (obnwk)6;
+		private const AsnType ObjectIdentifierType = (AsnType)6;
 
 		private yzeht oid;
 
-		private rhvol critical;
+		private RawAsnNode critical;
 
 		private hpkkf value;
 
@@ -47,7 +47,7 @@ namespace Rebex.Security.Certificates
 			this.oid = new yzeht(oid);
 			if (critical)
 			{
-				this.critical = new rhvol(new byte[] { 1, 1, 0xFF });
+				this.critical = new RawAsnNode(new byte[] { 1, 1, 0xFF });
 			}
 			this.value = new hpkkf(value);
 		}
@@ -60,30 +60,30 @@ namespace Rebex.Security.Certificates
 			get { return oid.utxjm; }
 		}
 
-		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
+		void IAsnNode.kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, type, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType type, bool constructed, int index)
 		{
 			switch (type)
 			{
 			case ObjectIdentifierType:
 				return oid = new yzeht();
 			case BooleanType:
-				return critical = new rhvol();
-			case obnwk.terba:
+				return critical = new RawAsnNode();
+			case AsnType.terba:
 				return value = new hpkkf();
 			}
 			return null;
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count)
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count)
 		{
 		}
 
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 			if (oid == null || value == null)
 			{
@@ -91,15 +91,15 @@ namespace Rebex.Security.Certificates
 			}
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
 			if (critical == null)
 			{
-				writer.paggj(new lsmxn[] { oid, value });
+				writer.paggj(new IAsnNode[] { oid, value });
 			}
 			else
 			{
-				writer.paggj(new lsmxn[] { oid, critical, value });
+				writer.paggj(new IAsnNode[] { oid, critical, value });
 			}
 		}
 	}

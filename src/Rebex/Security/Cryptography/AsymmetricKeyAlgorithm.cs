@@ -366,7 +366,7 @@ namespace Rebex.Security.Cryptography
 				}
 				if (parameters == X25519Oid || parameters == "curve25519")
 				{
-					return (algorithm == AsymmetricKeyAlgorithmId.ECDH) ? iavjk.nyobj : null;
+					return (algorithm == AsymmetricKeyAlgorithmId.ECDH) ? SshAlgorithmNames.nyobj : null;
 				}
 				identifier = AlgorithmIdentifier.Create(new ObjectIdentifier(EcPublicKeyOid), new ObjectIdentifier(parameters));
 				break;

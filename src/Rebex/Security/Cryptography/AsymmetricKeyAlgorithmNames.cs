@@ -1,5 +1,5 @@
 /*
- * Parses the key algorithm names of the library's names table (iavjk) into an algorithm and a key
+ * Parses the key algorithm names of the library's names table (SshAlgorithmNames) into an algorithm and a key
  * size in bits: "rsa", "dsa" and "dh", each optionally followed by "-" and a size (e.g. "rsa-2048";
  * without one the size is 0), the "ecdsa-sha2-" and "ecdh-sha2-" curve names (e.g.
  * "ecdsa-sha2-nistp256" gives ECDsa and 256), "ssh-ed25519" or "ed25519" (EdDsa, 256),
@@ -24,9 +24,9 @@ namespace Rebex.Security.Cryptography
 			{
 				return false;
 			}
-			if (name.StartsWith(iavjk.bersy, StringComparison.Ordinal) || name.StartsWith(iavjk.sjxcm, StringComparison.Ordinal))
+			if (name.StartsWith(SshAlgorithmNames.bersy, StringComparison.Ordinal) || name.StartsWith(SshAlgorithmNames.sjxcm, StringComparison.Ordinal))
 			{
-				algorithm = name.StartsWith(iavjk.bersy, StringComparison.Ordinal) ? AsymmetricKeyAlgorithmId.ECDsa : AsymmetricKeyAlgorithmId.ECDH;
+				algorithm = name.StartsWith(SshAlgorithmNames.bersy, StringComparison.Ordinal) ? AsymmetricKeyAlgorithmId.ECDsa : AsymmetricKeyAlgorithmId.ECDH;
 				string curve = name.Substring(name.IndexOf('-') + 1);
 				switch (curve)
 				{
@@ -52,42 +52,42 @@ namespace Rebex.Security.Cryptography
 			}
 			switch (name)
 			{
-			case iavjk.stedp:
+			case SshAlgorithmNames.stedp:
 			case "ed25519":
 				algorithm = AsymmetricKeyAlgorithmId.EdDsa;
 				keySize = 256;
 				return true;
-			case iavjk.nyobj:
+			case SshAlgorithmNames.nyobj:
 				algorithm = AsymmetricKeyAlgorithmId.ECDH;
 				keySize = 256;
 				return true;
-			case iavjk.wxpwn:
-			case iavjk.kaxte:
+			case SshAlgorithmNames.wxpwn:
+			case SshAlgorithmNames.kaxte:
 				algorithm = AsymmetricKeyAlgorithmId.MLDsa;
 				keySize = 1312 * 8;
 				return true;
-			case iavjk.ignqq:
-			case iavjk.cpkjw:
+			case SshAlgorithmNames.ignqq:
+			case SshAlgorithmNames.cpkjw:
 				algorithm = AsymmetricKeyAlgorithmId.MLDsa;
 				keySize = 1952 * 8;
 				return true;
-			case iavjk.kjwid:
-			case iavjk.hkazn:
+			case SshAlgorithmNames.kjwid:
+			case SshAlgorithmNames.hkazn:
 				algorithm = AsymmetricKeyAlgorithmId.MLDsa;
 				keySize = 2592 * 8;
 				return true;
 			}
-			int separator = name.IndexOf(iavjk.xnvhf, StringComparison.Ordinal);
+			int separator = name.IndexOf(SshAlgorithmNames.xnvhf, StringComparison.Ordinal);
 			string family = (separator < 0) ? name : name.Substring(0, separator);
 			switch (family)
 			{
-			case iavjk.goeqv:
+			case SshAlgorithmNames.goeqv:
 				algorithm = AsymmetricKeyAlgorithmId.RSA;
 				break;
-			case iavjk.fjslp:
+			case SshAlgorithmNames.fjslp:
 				algorithm = AsymmetricKeyAlgorithmId.DSA;
 				break;
-			case iavjk.gftph:
+			case SshAlgorithmNames.gftph:
 				algorithm = AsymmetricKeyAlgorithmId.DiffieHellman;
 				break;
 			default:
@@ -105,7 +105,7 @@ namespace Rebex.Security.Cryptography
 			switch (algorithm.Oid.Value)
 			{
 			case "1.2.840.10045.2.1":
-				string prefix = (algorithmId == AsymmetricKeyAlgorithmId.ECDH) ? iavjk.sjxcm : iavjk.bersy;
+				string prefix = (algorithmId == AsymmetricKeyAlgorithmId.ECDH) ? SshAlgorithmNames.sjxcm : SshAlgorithmNames.bersy;
 				switch (AsnDecoder.ReadObjectIdentifier(algorithm.Parameters, AsnEncodingRules.DER, out _))
 				{
 				case "1.2.840.10045.3.1.7":
@@ -126,24 +126,24 @@ namespace Rebex.Security.Cryptography
 					throw new System.Security.Cryptography.CryptographicException("Unsupported curve.");
 				}
 			case "1.3.101.110":
-				return iavjk.nyobj;
+				return SshAlgorithmNames.nyobj;
 			case "1.3.101.112":
 				return "ed25519";
 			case "2.16.840.1.101.3.4.3.17":
-				return iavjk.wxpwn;
+				return SshAlgorithmNames.wxpwn;
 			case "2.16.840.1.101.3.4.3.18":
-				return iavjk.ignqq;
+				return SshAlgorithmNames.ignqq;
 			case "2.16.840.1.101.3.4.3.19":
-				return iavjk.kjwid;
+				return SshAlgorithmNames.kjwid;
 			}
 			switch (algorithm.uuhxz())
 			{
 			case AsymmetricKeyAlgorithmId.RSA:
-				return iavjk.goeqv + iavjk.xnvhf + keySize.ToString(CultureInfo.InvariantCulture);
+				return SshAlgorithmNames.goeqv + SshAlgorithmNames.xnvhf + keySize.ToString(CultureInfo.InvariantCulture);
 			case AsymmetricKeyAlgorithmId.DSA:
-				return iavjk.fjslp + iavjk.xnvhf + keySize.ToString(CultureInfo.InvariantCulture);
+				return SshAlgorithmNames.fjslp + SshAlgorithmNames.xnvhf + keySize.ToString(CultureInfo.InvariantCulture);
 			default:
-				return iavjk.gftph + iavjk.xnvhf + keySize.ToString(CultureInfo.InvariantCulture);
+				return SshAlgorithmNames.gftph + SshAlgorithmNames.xnvhf + keySize.ToString(CultureInfo.InvariantCulture);
 			}
 		}
 	}

@@ -2,7 +2,7 @@
  * Untyped base of the cryptographic collections. It holds the list that the typed collection
  * passes in and reads and writes it as one constructed ASN.1 element of the given type, SEQUENCE
  * unless stated otherwise: each item is written in list order, and a subclass that re-implements
- * lsmxn supplies the child handlers through dmwqb.
+ * IAsnNode supplies the child handlers through dmwqb.
  */
 using System.Collections;
 using pririvia;
@@ -12,18 +12,18 @@ namespace Rebex.Security.Cryptography
 	/// <summary>
 	/// Base class of cryptographic collections.
 	/// </summary>
-	public abstract class CryptographicCollection : IEnumerable, lsmxn
+	public abstract class CryptographicCollection : IEnumerable, IAsnNode
 	{
 		private readonly IList list;
 
-		private readonly obnwk type;
+		private readonly AsnType type;
 
 		internal CryptographicCollection(CryptographicObject owner, IList list)
-			: this(obnwk.axsqx, list)
+			: this(AsnType.axsqx, list)
 		{
 		}
 
-		internal CryptographicCollection(obnwk type, IList list)
+		internal CryptographicCollection(AsnType type, IList list)
 		{
 			this.type = type;
 			this.list = list;
@@ -47,30 +47,30 @@ namespace Rebex.Security.Cryptography
 			return list.GetEnumerator();
 		}
 
-		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
+		void IAsnNode.kqhzt(AsnType type, bool constructed, int index)
 		{
 			AsnSerializer.drxsh(this.type, type, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType type, bool constructed, int index)
 		{
 			return null;
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count)
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count)
 		{
 		}
 
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
-			lsmxn[] items = new lsmxn[list.Count];
+			IAsnNode[] items = new IAsnNode[list.Count];
 			for (int i = 0; i < items.Length; i++)
 			{
-				items[i] = (lsmxn)list[i];
+				items[i] = (IAsnNode)list[i];
 			}
 			writer.paggj(items);
 		}

@@ -41,7 +41,7 @@ namespace Rebex.Security.Cryptography
 			_items = (List<T>)BaseList;
 		}
 
-		internal CryptographicCollection(obnwk type)
+		internal CryptographicCollection(AsnType type)
 			: base(type, new List<T>())
 		{
 			_items = (List<T>)BaseList;

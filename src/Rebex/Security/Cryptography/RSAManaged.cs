@@ -248,7 +248,7 @@ namespace Rebex.Security.Cryptography
 				return null;
 			}
 			int length = AlgorithmNames.GetHashSize(hashAlgorithm);
-			byte[] encoded = kuwyz.xpitq(new DigestInfo((ObjectIdentifier)oid, new byte[length]));
+			byte[] encoded = DerWriter.xpitq(new DigestInfo((ObjectIdentifier)oid, new byte[length]));
 			Array.Resize(ref encoded, encoded.Length - length);
 			return encoded;
 		}

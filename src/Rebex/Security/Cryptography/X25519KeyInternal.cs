@@ -44,7 +44,7 @@ namespace Rebex.Security.Cryptography
 
 		public string nxkel
 		{
-			get { return iavjk.nyobj; }
+			get { return SshAlgorithmNames.nyobj; }
 		}
 
 		public AsymmetricKeyAlgorithmId kukge
@@ -98,7 +98,7 @@ namespace Rebex.Security.Cryptography
 
 		internal static IAsymmetricKeyAlgorithmAdapterInternal CreateOrNull(string algorithm)
 		{
-			if (CryptoHelper.UseFipsAlgorithmsOnly || algorithm != iavjk.nyobj)
+			if (CryptoHelper.UseFipsAlgorithmsOnly || algorithm != SshAlgorithmNames.nyobj)
 			{
 				return null;
 			}

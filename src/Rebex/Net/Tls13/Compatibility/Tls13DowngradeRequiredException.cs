@@ -17,7 +17,7 @@ namespace Rebex.Net.Tls13.Compatibility
 		public const string TLS13_DOWNGRADE_REQUIRED_ERROR = "{0} requested downgrade to {1}.";
 		
 		
-		public Tls13DowngradeRequiredException(ConnectionEnd endPointRole, sfjwy requestedTlsVersion, tzply<byte> clientHelloRawData, tzply<byte> replayReceivedData) : base(StringUtil.glxin(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.ToDescriptionString(requestedTlsVersion)))
+		public Tls13DowngradeRequiredException(ConnectionEnd endPointRole, TlsProtocolVersion requestedTlsVersion, tzply<byte> clientHelloRawData, tzply<byte> replayReceivedData) : base(StringUtil.glxin(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.ToDescriptionString(requestedTlsVersion)))
 		{
 			if (clientHelloRawData.ejzto)
 			{
@@ -68,7 +68,7 @@ namespace Rebex.Net.Tls13.Compatibility
 		public ConnectionEnd EndPointRole { get; private set; }
 		
 		
-		public sfjwy RequestedTlsVersion { get; private set; }
+		public TlsProtocolVersion RequestedTlsVersion { get; private set; }
 		
 		
 		public tzply<byte> ReplayReceivedData { get; private set; }

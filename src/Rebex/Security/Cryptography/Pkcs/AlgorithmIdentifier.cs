@@ -13,11 +13,11 @@ namespace Rebex.Security.Cryptography.Pkcs
 	/// <summary>
 	/// Represents an ASN.1 AlgorithmIdentifier.
 	/// </summary>
-	public class AlgorithmIdentifier : lsmxn
+	public class AlgorithmIdentifier : IAsnNode
 	{
 		private yzeht algorithm;
 
-		private rhvol parameters;
+		private RawAsnNode parameters;
 
 		internal AlgorithmIdentifier()
 		{
@@ -46,7 +46,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			algorithm = new yzeht(oid);
 			if (parameters != null)
 			{
-				this.parameters = new rhvol(parameters);
+				this.parameters = new RawAsnNode(parameters);
 			}
 		}
 
@@ -146,12 +146,12 @@ namespace Rebex.Security.Cryptography.Pkcs
 			}
 		}
 
-		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
+		void IAsnNode.kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, type, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType type, bool constructed, int index)
 		{
 			switch (index)
 			{
@@ -159,18 +159,18 @@ namespace Rebex.Security.Cryptography.Pkcs
 				algorithm = new yzeht();
 				return algorithm;
 			case 1:
-				parameters = new rhvol();
+				parameters = new RawAsnNode();
 				return parameters;
 			default:
 				return null;
 			}
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count)
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count)
 		{
 		}
 
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 			if (algorithm == null)
 			{
@@ -178,15 +178,15 @@ namespace Rebex.Security.Cryptography.Pkcs
 			}
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
 			if (parameters == null)
 			{
-				writer.paggj(new lsmxn[1] { algorithm });
+				writer.paggj(new IAsnNode[1] { algorithm });
 			}
 			else
 			{
-				writer.paggj(new lsmxn[2] { algorithm, parameters });
+				writer.paggj(new IAsnNode[2] { algorithm, parameters });
 			}
 		}
 	}

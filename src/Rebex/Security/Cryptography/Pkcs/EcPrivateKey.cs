@@ -9,7 +9,7 @@ using pririvia;
 
 namespace Rebex.Security.Cryptography.Pkcs
 {
-	internal class EcPrivateKey : lsmxn
+	internal class EcPrivateKey : IAsnNode
 	{
 		private qvmfl version;
 
@@ -17,7 +17,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		private yzeht curve;
 
-		private rhvol publicKeyNode;
+		private RawAsnNode publicKeyNode;
 
 		private byte[] publicKey;
 
@@ -66,12 +66,12 @@ namespace Rebex.Security.Cryptography.Pkcs
 			}
 		}
 
-		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
+		void IAsnNode.kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, type, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType type, bool constructed, int index)
 		{
 			switch (index)
 			{
@@ -85,18 +85,18 @@ namespace Rebex.Security.Cryptography.Pkcs
 				curve = new yzeht();
 				return new iuqaq(curve, 0);
 			case 65537:
-				publicKeyNode = new rhvol();
+				publicKeyNode = new RawAsnNode();
 				return new iuqaq(publicKeyNode, 1);
 			default:
 				return null;
 			}
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count)
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count)
 		{
 		}
 
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 			if (version == null || version.uxoyl() != 1 || privateKey == null)
 			{
@@ -109,13 +109,13 @@ namespace Rebex.Security.Cryptography.Pkcs
 			}
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
 			AsnWriter output = new AsnWriter(AsnEncodingRules.DER);
 			output.WriteInteger(1);
 			byte[] encodedVersion = output.Encode();
-			List<lsmxn> nodes = new List<lsmxn>();
-			nodes.Add(new rhvol(encodedVersion));
+			List<IAsnNode> nodes = new List<IAsnNode>();
+			nodes.Add(new RawAsnNode(encodedVersion));
 			nodes.Add(privateKey);
 			if (curve != null)
 			{
@@ -125,7 +125,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			{
 				output = new AsnWriter(AsnEncodingRules.DER);
 				output.WriteBitString(publicKey);
-				nodes.Add(new iuqaq(new rhvol(output.Encode()), 1));
+				nodes.Add(new iuqaq(new RawAsnNode(output.Encode()), 1));
 			}
 			writer.bjjej(nodes);
 		}

@@ -15,7 +15,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 	/// <summary>
 	/// Represents a PKCS#8 private key info.
 	/// </summary>
-	public class PrivateKeyInfo : lsmxn
+	public class PrivateKeyInfo : IAsnNode
 	{
 		internal enum wklwp
 		{
@@ -34,9 +34,9 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		private hpkkf privateKey;
 
-		private rhvol attributes;
+		private RawAsnNode attributes;
 
-		private rhvol publicKeyNode;
+		private RawAsnNode publicKeyNode;
 
 		private byte[] publicKey;
 
@@ -68,12 +68,12 @@ namespace Rebex.Security.Cryptography.Pkcs
 		}
 
 		internal PrivateKeyInfo(EcPrivateKey key, AsymmetricKeyAlgorithmId algorithmId)
-			: this(AlgorithmIdentifier.Create(new ObjectIdentifier(EcOid), key.CurveOid), kuwyz.xpitq(key), null, algorithmId)
+			: this(AlgorithmIdentifier.Create(new ObjectIdentifier(EcOid), key.CurveOid), DerWriter.xpitq(key), null, algorithmId)
 		{
 		}
 
 		internal PrivateKeyInfo(MlDsaPrivateKey key, byte[] publicKey, AlgorithmIdentifier algorithm)
-			: this(algorithm, kuwyz.xpitq(key), publicKey, AsymmetricKeyAlgorithmId.MLDsa)
+			: this(algorithm, DerWriter.xpitq(key), publicKey, AsymmetricKeyAlgorithmId.MLDsa)
 		{
 		}
 
@@ -90,7 +90,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// </summary>
 		public byte[] Encode()
 		{
-			return kuwyz.xpitq(this);
+			return DerWriter.xpitq(this);
 		}
 
 		/// <summary>
@@ -324,12 +324,12 @@ namespace Rebex.Security.Cryptography.Pkcs
 			return writer.Encode();
 		}
 
-		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
+		void IAsnNode.kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, type, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType type, bool constructed, int index)
 		{
 			switch (index)
 			{
@@ -343,21 +343,21 @@ namespace Rebex.Security.Cryptography.Pkcs
 				privateKey = new hpkkf();
 				return privateKey;
 			case 65536:
-				attributes = new rhvol();
+				attributes = new RawAsnNode();
 				return attributes;
 			case 65537:
-				publicKeyNode = new rhvol();
+				publicKeyNode = new RawAsnNode();
 				return publicKeyNode;
 			default:
 				return null;
 			}
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count)
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count)
 		{
 		}
 
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 			if (version == null || algorithm == null || privateKey == null)
 			{
@@ -374,12 +374,12 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// <summary>
 		/// Built keys get version 1 when they carry a public key, else 0.
 		/// </summary>
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
 			AsnWriter output = new AsnWriter(AsnEncodingRules.DER);
 			output.WriteInteger((version != null) ? version.uxoyl() : ((publicKey != null) ? 1 : 0));
-			System.Collections.Generic.List<lsmxn> nodes = new System.Collections.Generic.List<lsmxn>();
-			nodes.Add(new rhvol(output.Encode()));
+			System.Collections.Generic.List<IAsnNode> nodes = new System.Collections.Generic.List<IAsnNode>();
+			nodes.Add(new RawAsnNode(output.Encode()));
 			nodes.Add(algorithm);
 			nodes.Add(privateKey);
 			if (attributes != null)
@@ -390,7 +390,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			{
 				output = new AsnWriter(AsnEncodingRules.DER);
 				output.WriteBitString(publicKey, 0, new Asn1Tag(TagClass.ContextSpecific, 1));
-				nodes.Add(new rhvol(output.Encode()));
+				nodes.Add(new RawAsnNode(output.Encode()));
 			}
 			writer.bjjej(nodes);
 		}

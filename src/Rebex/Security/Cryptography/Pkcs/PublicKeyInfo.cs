@@ -12,7 +12,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 	/// <summary>
 	/// Represents an ASN.1 SubjectPublicKeyInfo.
 	/// </summary>
-	public class PublicKeyInfo : lsmxn
+	public class PublicKeyInfo : IAsnNode
 	{
 		internal const string RsaOid = "1.2.840.113549.1.1.1";
 
@@ -20,7 +20,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		private AlgorithmIdentifier algorithm;
 
-		private rhvol publicKeyNode;
+		private RawAsnNode publicKeyNode;
 
 		private byte[] publicKey;
 
@@ -74,7 +74,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// </summary>
 		public byte[] Encode()
 		{
-			return kuwyz.xpitq(this);
+			return DerWriter.xpitq(this);
 		}
 
 		/// <summary>
@@ -152,12 +152,12 @@ namespace Rebex.Security.Cryptography.Pkcs
 			return writer.Encode();
 		}
 
-		void lsmxn.kqhzt(obnwk type, bool constructed, int index)
+		void IAsnNode.kqhzt(AsnType type, bool constructed, int index)
 		{
-			AsnSerializer.drxsh(obnwk.axsqx, type, constructed);
+			AsnSerializer.drxsh(AsnType.axsqx, type, constructed);
 		}
 
-		lsmxn lsmxn.dmwqb(obnwk type, bool constructed, int index)
+		IAsnNode IAsnNode.dmwqb(AsnType type, bool constructed, int index)
 		{
 			switch (index)
 			{
@@ -165,19 +165,19 @@ namespace Rebex.Security.Cryptography.Pkcs
 				algorithm = new AlgorithmIdentifier();
 				return algorithm;
 			case 1:
-				AsnSerializer.drxsh(obnwk.qkpku, type, constructed);
-				publicKeyNode = new rhvol();
+				AsnSerializer.drxsh(AsnType.qkpku, type, constructed);
+				publicKeyNode = new RawAsnNode();
 				return publicKeyNode;
 			default:
 				return null;
 			}
 		}
 
-		void lsmxn.vlksc(byte[] buffer, int offset, int count)
+		void IAsnNode.vlksc(byte[] buffer, int offset, int count)
 		{
 		}
 
-		void lsmxn.iekrt()
+		void IAsnNode.iekrt()
 		{
 			if (algorithm == null || publicKeyNode == null)
 			{
@@ -194,11 +194,11 @@ namespace Rebex.Security.Cryptography.Pkcs
 			publicKeyNode = null;
 		}
 
-		void lsmxn.ryllp(kuwyz writer)
+		void IAsnNode.ryllp(DerWriter writer)
 		{
 			AsnWriter output = new AsnWriter(AsnEncodingRules.DER);
 			output.WriteBitString(publicKey);
-			writer.paggj(new lsmxn[2] { algorithm, new rhvol(output.Encode()) });
+			writer.paggj(new IAsnNode[2] { algorithm, new RawAsnNode(output.Encode()) });
 		}
 	}
 }
