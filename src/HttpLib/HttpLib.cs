@@ -18,13 +18,13 @@ using pvikx = pririvia.CertificateEntry;
 
 namespace HttpLib {
     interface ICertificateProvider : System.IDisposable {
-        tzply<pvikx> EncodeChainWithOptions(Rebex.Security.Certificates.CertificateChain chain, nsrvw options);
-        tzply<pvikx> EncodeChain(Rebex.Security.Certificates.CertificateChain chain);
-        ksmln Sign(Rebex.Security.Certificates.Certificate certificate, System.Collections.Generic.IEnumerable<TlsSignatureSchemeID> algorithms, tzply<byte> data, ConnectionEnd options);
-        snefs<Rebex.Security.Certificates.CertificateChain> DecodeChain(tzply<pvikx> encoded);
-        bool Verify(Rebex.Security.Certificates.Certificate certificate, tzply<byte> data, TlsSignatureSchemeID algorithm, tzply<byte> signature, ConnectionEnd options);
-        snefs<Rebex.Security.Certificates.CertificateChain> FindChainsByIssuers(tzply<Rebex.Security.Certificates.DistinguishedName> issuers);
-        snefs<Rebex.Security.Certificates.CertificateChain> SelectChains(tzply<Rebex.Security.Certificates.CertificateChain> chains, tzply<TlsSignatureSchemeID> signatureAlgorithms, tzply<TlsSignatureSchemeID> certificateAlgorithms);
+        ArraySlice<pvikx> EncodeChainWithOptions(Rebex.Security.Certificates.CertificateChain chain, nsrvw options);
+        ArraySlice<pvikx> EncodeChain(Rebex.Security.Certificates.CertificateChain chain);
+        ksmln Sign(Rebex.Security.Certificates.Certificate certificate, System.Collections.Generic.IEnumerable<TlsSignatureSchemeID> algorithms, ArraySlice<byte> data, ConnectionEnd options);
+        Optional<Rebex.Security.Certificates.CertificateChain> DecodeChain(ArraySlice<pvikx> encoded);
+        bool Verify(Rebex.Security.Certificates.Certificate certificate, ArraySlice<byte> data, TlsSignatureSchemeID algorithm, ArraySlice<byte> signature, ConnectionEnd options);
+        Optional<Rebex.Security.Certificates.CertificateChain> FindChainsByIssuers(ArraySlice<Rebex.Security.Certificates.DistinguishedName> issuers);
+        Optional<Rebex.Security.Certificates.CertificateChain> SelectChains(ArraySlice<Rebex.Security.Certificates.CertificateChain> chains, ArraySlice<TlsSignatureSchemeID> signatureAlgorithms, ArraySlice<TlsSignatureSchemeID> certificateAlgorithms);
         Rebex.Net.TlsCertificateAcceptance ValidateChain(Rebex.Security.Certificates.CertificateChain chain, ServerName context);
         bool IsAlgorithmSupported(TlsSignatureSchemeID algorithm);
         bool IsChainSuitable(Rebex.Security.Certificates.CertificateChain chain, TlsSignatureSchemeID algorithm);
@@ -63,8 +63,8 @@ namespace HttpLib {
         bool Any(System.Func<IFileNode, bool> predicate);
     }
     interface ISignatureEngine : System.IDisposable {
-        bool VerifySignature(ivwhy key, yamrj data, tzply<byte> signature, Rebex.Security.Cryptography.HashingAlgorithmId hashAlgorithm);
-        tzply<byte> CreateSignature(ivwhy key, yamrj data, Rebex.Security.Cryptography.HashingAlgorithmId hashAlgorithm);
+        bool VerifySignature(ivwhy key, yamrj data, ArraySlice<byte> signature, Rebex.Security.Cryptography.HashingAlgorithmId hashAlgorithm);
+        ArraySlice<byte> CreateSignature(ivwhy key, yamrj data, Rebex.Security.Cryptography.HashingAlgorithmId hashAlgorithm);
     }
     interface IService {
         ServiceState State { get; }
@@ -117,8 +117,8 @@ namespace HttpLib {
     interface ITlsChannel : IAsyncDisposableResource, System.IDisposable {
         System.Threading.Tasks.Task Completion { get; }
         System.Threading.Tasks.Task<HandshakeStateId> ReceiveAsync();
-        System.Threading.Tasks.Task<flzud<Rebex.Net.TlsVersion>> NegotiateAsync(jlhvt parameters);
-        System.Threading.Tasks.Task SendAsync(flzud<qoeut> records, DataflowContext buffer);
+        System.Threading.Tasks.Task<Tls13Result<Rebex.Net.TlsVersion>> NegotiateAsync(jlhvt parameters);
+        System.Threading.Tasks.Task SendAsync(Tls13Result<qoeut> records, DataflowContext buffer);
         System.Threading.Tasks.Task CloseAsync();
     }
     enum TransferDirection {
@@ -234,7 +234,7 @@ namespace HttpLib {
         Both = 3,
     }
     interface IKeyDerivation : System.IDisposable {
-        ivwhy DeriveKey(tzply<byte> password, Rebex.Security.Cryptography.KeyDerivationParameters parameters, out System.Nullable<tzply<byte>> salt);
+        ivwhy DeriveKey(ArraySlice<byte> password, Rebex.Security.Cryptography.KeyDerivationParameters parameters, out System.Nullable<ArraySlice<byte>> salt);
     }
     interface IPathResolver {
         qnnst OpenFile(string path, mwhce basePath, vexjt context);
@@ -301,8 +301,8 @@ namespace HttpLib {
     interface IKeyFactory : dwtin, System.IDisposable {
         PskSessionTicket Create(yfvkm algorithm, KeyScheduleResult parameters);
         PskSessionTicket CreateWithOptions(yfvkm algorithm, KeyScheduleResult parameters, ejhiu options);
-        snefs<PskSessionTicket> ImportPublicKey(tzply<byte> data);
-        snefs<PskSessionTicket> ImportPrivateKey(tzply<byte> data);
+        Optional<PskSessionTicket> ImportPublicKey(ArraySlice<byte> data);
+        Optional<PskSessionTicket> ImportPrivateKey(ArraySlice<byte> data);
     }
     [System.Flags]
     enum FeatureLevel : int {
@@ -321,8 +321,8 @@ namespace HttpLib {
         Closed = 6,
     }
     interface ISocketHolder {
-        snefs<Rebex.Net.ISocket> Socket { get; }
-        snefs<System.Net.Sockets.Socket> UnderlyingSocket { get; }
+        Optional<Rebex.Net.ISocket> Socket { get; }
+        Optional<System.Net.Sockets.Socket> UnderlyingSocket { get; }
     }
     interface IPrivateKeyCodec {
         Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo Decode(byte[] data);
@@ -335,7 +335,7 @@ namespace HttpLib {
         byte ReadByte();
         void Read(byte[] buffer, int offset, int count);
         byte[] ReadBytes(int count);
-        tzply<byte> ReadSegment(int count);
+        ArraySlice<byte> ReadSegment(int count);
         byte[] ReadRemaining();
         bool ReadBoolean();
         long ReadInt64();
@@ -350,8 +350,8 @@ namespace HttpLib {
         string[] ReadNameList();
         byte[] ReadMpint();
         string ReadUtf8String();
-        tzply<byte> ReadBlobSegment();
-        tzply<byte> ReadMpintSegment();
-        tzply<byte> ReadInto(tzply<byte> target);
+        ArraySlice<byte> ReadBlobSegment();
+        ArraySlice<byte> ReadMpintSegment();
+        ArraySlice<byte> ReadInto(ArraySlice<byte> target);
     }
 }

@@ -20,7 +20,7 @@ namespace HttpLib
 			this.mClientShares = clientShares;
 		}
 
-		public KeyShareClientHelloExtension(pririvia.tzply<byte> rawData, HandshakeType handshakeType)
+		public KeyShareClientHelloExtension(pririvia.ArraySlice<byte> rawData, HandshakeType handshakeType)
 			: base(ExtensionType.KeyShare, rawData, handshakeType)
 		{
 			this.Parse();
@@ -90,12 +90,12 @@ namespace HttpLib
 			}
 		}
 
-		private static pririvia.tzply<KeyShareEntry> ReadClientShares(BigEndianDataReader reader)
+		private static pririvia.ArraySlice<KeyShareEntry> ReadClientShares(BigEndianDataReader reader)
 		{
 			ushort length = reader.nuioy();
 			if (length == 0)
 			{
-				return pririvia.tzply<KeyShareEntry>.Empty;
+				return pririvia.ArraySlice<KeyShareEntry>.Empty;
 			}
 			return pririvia.gmdog.mdnbo<KeyShareEntry>(reader, sEntryReader, length);
 		}

@@ -22,7 +22,7 @@ namespace HttpLib
 			this.mNamedGroup = selectedGroup;
 		}
 
-		public KeyShareClientHelloRetryRequestExtension(pririvia.tzply<byte> rawData, HandshakeType handshakeType)
+		public KeyShareClientHelloRetryRequestExtension(pririvia.ArraySlice<byte> rawData, HandshakeType handshakeType)
 			: base(ExtensionType.KeyShare, rawData, handshakeType)
 		{
 			this.Parse();

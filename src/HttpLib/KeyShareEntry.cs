@@ -8,7 +8,7 @@ namespace HttpLib
 	{
 		private readonly NamedGroup mGroup;
 
-		private readonly pririvia.tzply<byte> mKeyExchange;
+		private readonly pririvia.ArraySlice<byte> mKeyExchange;
 
 		private readonly bool mIsValid;
 
@@ -16,7 +16,7 @@ namespace HttpLib
 
 		public const int MaxKeyExchangeLength = 65535;
 
-		public KeyShareEntry(NamedGroup group, pririvia.tzply<byte> keyExchange)
+		public KeyShareEntry(NamedGroup group, pririvia.ArraySlice<byte> keyExchange)
 		{
 			this = default(KeyShareEntry);
 			if (keyExchange.IsNull)
@@ -36,7 +36,7 @@ namespace HttpLib
 			}
 		}
 
-		public pririvia.tzply<byte> KeyExchange
+		public pririvia.ArraySlice<byte> KeyExchange
 		{
 			get
 			{
@@ -84,7 +84,7 @@ namespace HttpLib
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
-			pririvia.tzply<byte> keyExchange = reader.pcoid(length);
+			pririvia.ArraySlice<byte> keyExchange = reader.pcoid(length);
 			return new KeyShareEntry((NamedGroup)group, keyExchange);
 		}
 

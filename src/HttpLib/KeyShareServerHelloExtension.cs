@@ -23,7 +23,7 @@ namespace HttpLib
 			this.mServerShare = serverShare;
 		}
 
-		public KeyShareServerHelloExtension(pririvia.tzply<byte> rawData, HandshakeType handshakeType)
+		public KeyShareServerHelloExtension(pririvia.ArraySlice<byte> rawData, HandshakeType handshakeType)
 			: base(ExtensionType.KeyShare, rawData, handshakeType)
 		{
 			this.Parse();

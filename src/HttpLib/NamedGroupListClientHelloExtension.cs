@@ -11,13 +11,13 @@ namespace HttpLib
 {
 	internal class NamedGroupListClientHelloExtension : Extension, IEquatable<NamedGroupListClientHelloExtension>
 	{
-		private pririvia.tzply<NamedGroup> mList;
+		private pririvia.ArraySlice<NamedGroup> mList;
 		private int mNamedGroupsSectionRawLength;
 		private ushort mRawExtensionLength;
 		public const int MinListLength = 2;
 		public const int MaxListLength = 65535;
 
-		public NamedGroupListClientHelloExtension(pririvia.tzply<NamedGroup> list, HandshakeType handshakeType)
+		public NamedGroupListClientHelloExtension(pririvia.ArraySlice<NamedGroup> list, HandshakeType handshakeType)
 			: base(ExtensionType.SupportedGroups, handshakeType)
 		{
 			if (list.IsNull)
@@ -27,13 +27,13 @@ namespace HttpLib
 			this.mList = list;
 		}
 
-		public NamedGroupListClientHelloExtension(pririvia.tzply<byte> rawData, HandshakeType handshakeType)
+		public NamedGroupListClientHelloExtension(pririvia.ArraySlice<byte> rawData, HandshakeType handshakeType)
 			: base(ExtensionType.SupportedGroups, rawData, handshakeType)
 		{
 			this.Parse();
 		}
 
-		public pririvia.tzply<NamedGroup> NamedGroups
+		public pririvia.ArraySlice<NamedGroup> NamedGroups
 		{
 			get
 			{
@@ -59,7 +59,7 @@ namespace HttpLib
 					base.ThrowInvalidData(null, null);
 				}
 				int count = length / 2;
-				this.mList = (pririvia.tzply<NamedGroup>)pririvia.gmdog.ykied<NamedGroup>(reader, sNamedGroupReader, count);
+				this.mList = (pririvia.ArraySlice<NamedGroup>)pririvia.gmdog.ykied<NamedGroup>(reader, sNamedGroupReader, count);
 				if (!pririvia.gmdog.wsobb(reader))
 				{
 					base.ThrowInvalidData(null, null);

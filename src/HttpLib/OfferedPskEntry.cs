@@ -153,13 +153,13 @@ namespace HttpLib
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
-			pririvia.tzply<PskIdentity> identities = pririvia.gmdog.mdnbo<PskIdentity>(reader, PskIdentity.ReaderFunc, identitiesLength);
+			pririvia.ArraySlice<PskIdentity> identities = pririvia.gmdog.mdnbo<PskIdentity>(reader, PskIdentity.ReaderFunc, identitiesLength);
 			ushort bindersLength = reader.nuioy();
 			if (bindersLength < MinBindersLength || bindersLength > 65535)
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
-			pririvia.tzply<PskBinder> binders = pririvia.gmdog.mdnbo<PskBinder>(reader, PskBinder.ReaderFunc, bindersLength);
+			pririvia.ArraySlice<PskBinder> binders = pririvia.gmdog.mdnbo<PskBinder>(reader, PskBinder.ReaderFunc, bindersLength);
 			return new OfferedPskEntry((pririvia.OneOrMany<PskIdentity>)identities, (pririvia.OneOrMany<PskBinder>)binders);
 		}
 

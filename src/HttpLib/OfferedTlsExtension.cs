@@ -7,9 +7,9 @@ namespace HttpLib
 	{
 		private readonly bool mIsInitialized;
 
-		private readonly pririvia.tzply<byte> mCertificateExtensionOid;
+		private readonly pririvia.ArraySlice<byte> mCertificateExtensionOid;
 
-		private readonly pririvia.tzply<byte> mCertificateExtendionValues;
+		private readonly pririvia.ArraySlice<byte> mCertificateExtendionValues;
 
 		public bool IsInitialized
 		{
@@ -19,7 +19,7 @@ namespace HttpLib
 			}
 		}
 
-		public pririvia.tzply<byte> CertificateExtensionOid
+		public pririvia.ArraySlice<byte> CertificateExtensionOid
 		{
 			get
 			{
@@ -27,7 +27,7 @@ namespace HttpLib
 			}
 		}
 
-		public pririvia.tzply<byte> CertificateExtendionValues
+		public pririvia.ArraySlice<byte> CertificateExtendionValues
 		{
 			get
 			{
@@ -35,7 +35,7 @@ namespace HttpLib
 			}
 		}
 
-		public OfferedTlsExtension(pririvia.tzply<byte> certificateExtensionOid, pririvia.tzply<byte> certificateExtensionValues)
+		public OfferedTlsExtension(pririvia.ArraySlice<byte> certificateExtensionOid, pririvia.ArraySlice<byte> certificateExtensionValues)
 		{
 			this = default(OfferedTlsExtension);
 			if (certificateExtensionOid.IsNull)

@@ -8,9 +8,9 @@ namespace HttpLib
 {
 	internal class OidFiltersCertificateRequestExtension : Extension, IEquatable<OidFiltersCertificateRequestExtension>
 	{
-		private readonly pririvia.tzply<OfferedTlsExtension> mFilters;
+		private readonly pririvia.ArraySlice<OfferedTlsExtension> mFilters;
 
-		public OidFiltersCertificateRequestExtension(pririvia.tzply<OfferedTlsExtension> filters, HandshakeType handshakeType)
+		public OidFiltersCertificateRequestExtension(pririvia.ArraySlice<OfferedTlsExtension> filters, HandshakeType handshakeType)
 			: base(ExtensionType.OidFilters, handshakeType)
 		{
 			if (filters.IsNull)
@@ -20,7 +20,7 @@ namespace HttpLib
 			this.mFilters = filters;
 		}
 
-		public pririvia.tzply<OfferedTlsExtension> Filters
+		public pririvia.ArraySlice<OfferedTlsExtension> Filters
 		{
 			get
 			{

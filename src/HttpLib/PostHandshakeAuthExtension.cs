@@ -17,7 +17,7 @@ namespace HttpLib
 		{
 		}
 
-		public PostHandshakeAuthExtension(pririvia.tzply<byte> rawData, HandshakeType handshakeType)
+		public PostHandshakeAuthExtension(pririvia.ArraySlice<byte> rawData, HandshakeType handshakeType)
 			: base(ExtensionType.PostHandshakeAuth, rawData, handshakeType)
 		{
 			this.Parse();

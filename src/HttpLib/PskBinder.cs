@@ -10,9 +10,9 @@ namespace HttpLib
 
 		private readonly bool mIsValid;
 
-		private readonly pririvia.tzply<byte> mValue;
+		private readonly pririvia.ArraySlice<byte> mValue;
 
-		public PskBinder(pririvia.tzply<byte> value)
+		public PskBinder(pririvia.ArraySlice<byte> value)
 		{
 			this = default(PskBinder);
 			if (value.IsNull || value.Length < MinLength || value.Length > MaxLength)
@@ -23,7 +23,7 @@ namespace HttpLib
 			this.mIsValid = true;
 		}
 
-		public pririvia.tzply<byte> Value
+		public pririvia.ArraySlice<byte> Value
 		{
 			get
 			{

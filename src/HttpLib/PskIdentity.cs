@@ -10,11 +10,11 @@ namespace HttpLib
 
 		private readonly bool mIsValid;
 
-		private readonly pririvia.tzply<byte> mIdentity;
+		private readonly pririvia.ArraySlice<byte> mIdentity;
 
 		private readonly uint mObfuscatedTicketAge;
 
-		public PskIdentity(pririvia.tzply<byte> identity, uint obfuscatedTicketAge)
+		public PskIdentity(pririvia.ArraySlice<byte> identity, uint obfuscatedTicketAge)
 		{
 			this = default(PskIdentity);
 			if (identity.IsNull || identity.Length > MaxLength || identity.Length < 1)
@@ -34,7 +34,7 @@ namespace HttpLib
 			}
 		}
 
-		public pririvia.tzply<byte> Identity
+		public pririvia.ArraySlice<byte> Identity
 		{
 			get
 			{
@@ -86,7 +86,7 @@ namespace HttpLib
 				throw new ArgumentNullException("bigEndianDataReader");
 			}
 			ushort length = reader.nuioy();
-			pririvia.tzply<byte> identity = reader.pcoid(length);
+			pririvia.ArraySlice<byte> identity = reader.pcoid(length);
 			uint obfuscatedTicketAge = reader.onhyf();
 			return new PskIdentity(identity, obfuscatedTicketAge);
 		}

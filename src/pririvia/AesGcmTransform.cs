@@ -19,7 +19,7 @@ namespace pririvia
 		/// <summary>
 		/// Encrypts the input into the output, writes the tag and returns the ciphertext length.
 		/// </summary>
-		public int affdt(tzply<byte> input, tzply<byte> output, tzply<byte> nonce, tzply<byte> tag, tzply<byte> additionalData)
+		public int affdt(ArraySlice<byte> input, ArraySlice<byte> output, ArraySlice<byte> nonce, ArraySlice<byte> tag, ArraySlice<byte> additionalData)
 		{
 			this.aes.Encrypt(nonce.yrttp, Apart(input, output), output.yrttp, tag.yrttp, additionalData.yrttp);
 			return input.bclaz;
@@ -29,7 +29,7 @@ namespace pririvia
 		/// Checks the tag, decrypts the input into the output and returns the plaintext length;
 		/// a wrong tag throws.
 		/// </summary>
-		public int ixwkp(tzply<byte> input, tzply<byte> output, tzply<byte> nonce, tzply<byte> tag, tzply<byte> additionalData)
+		public int ixwkp(ArraySlice<byte> input, ArraySlice<byte> output, ArraySlice<byte> nonce, ArraySlice<byte> tag, ArraySlice<byte> additionalData)
 		{
 			this.aes.Decrypt(nonce.yrttp, Apart(input, output), tag.yrttp, output.yrttp, additionalData.yrttp);
 			return input.bclaz;
@@ -39,7 +39,7 @@ namespace pririvia
 		/// The input, copied when the output overlaps it at a shift (the platform's cipher needs
 		/// its input and output to be the same span or apart).
 		/// </summary>
-		private static ArraySegment<byte> Apart(tzply<byte> input, tzply<byte> output)
+		private static ArraySegment<byte> Apart(ArraySlice<byte> input, ArraySlice<byte> output)
 		{
 			return input.yrttp.AsSpan().Overlaps(output.yrttp, out int shift) && shift != 0 ? input.dtjxj() : input.yrttp;
 		}

@@ -24,7 +24,7 @@ namespace pririvia
 		private bool hasSelectedProtocol;
 
 		// Resources.
-		private OneOrMany<tzply<byte>> encodedProtocols;
+		private OneOrMany<ArraySlice<byte>> encodedProtocols;
 		private int protocolListLength;
 		private ushort totalLength;
 
@@ -60,7 +60,7 @@ namespace pririvia
 		/// <summary>
 		/// Creates a new AppLayerProtocolNegotiation extension.
 		/// </summary>
-		public ApplicationLayerProtocolNegotiationExtension(tzply<byte> data, nkpvi role)
+		public ApplicationLayerProtocolNegotiationExtension(ArraySlice<byte> data, nkpvi role)
 			: base(ExtensionType.ttuvh, data, role)
 		{
 			Decode();
@@ -163,7 +163,7 @@ namespace pririvia
 			protocolListLength = 0;
 			if (protocols.lempn)
 			{
-				var encoded = new tzply<byte>[protocols.blagq];
+				var encoded = new ArraySlice<byte>[protocols.blagq];
 				for (var i = 0; i < protocols.blagq; i++)
 				{
 					var name = protocols[i];
@@ -174,7 +174,7 @@ namespace pririvia
 			}
 			else
 			{
-				encodedProtocols = new OneOrMany<tzply<byte>>((tzply<byte>)EncodeProtocolName(protocols.wfbgf));
+				encodedProtocols = new OneOrMany<ArraySlice<byte>>((ArraySlice<byte>)EncodeProtocolName(protocols.wfbgf));
 			}
 
 			totalLength = (ushort)(protocolListLength + ListHeaderLength); // total lengthu + header
@@ -261,7 +261,7 @@ namespace pririvia
 		}
 
 		/// <remarks>allocation minimization</remarks>
-		private static tzply<string> ReadProtocolNames(BigEndianDataReader reader, int length)
+		private static ArraySlice<string> ReadProtocolNames(BigEndianDataReader reader, int length)
 		{
 			return gmdog.mdnbo(reader, protocolNameReader, length);
 		}

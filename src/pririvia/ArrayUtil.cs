@@ -1,5 +1,5 @@
 /*
- * Checks that an array is not null, then wraps it in a tzply<T>, either whole or from a start
+ * Checks that an array is not null, then wraps it in a ArraySlice<T>, either whole or from a start
  * index with an optional length; the AsMemory and AsReadOnlyMemory forms return that same view.
  * Resize passes straight through to Array.Resize. The IndexOfAny methods search an array, or a
  * range of it, for any of several values.
@@ -18,66 +18,66 @@ namespace pririvia
 			Array.Resize<T>(ref array, newSize);
 		}
 
-		public static tzply<T> AsSpan<T>(this T[] array, int start)
+		public static ArraySlice<T> AsSpan<T>(this T[] array, int start)
 		{
 			if (array == null)
 			{
 				throw new ArgumentNullException("array");
 			}
 
-			return new tzply<T>(array, start);
+			return new ArraySlice<T>(array, start);
 		}
 
-		public static tzply<T> ckvin<T>(this T[] array)
+		public static ArraySlice<T> ckvin<T>(this T[] array)
 		{
 			if (array == null)
 			{
 				throw new ArgumentNullException("array");
 			}
 
-			return new tzply<T>(array);
+			return new ArraySlice<T>(array);
 		}
 
-		public static tzply<T> AsSpan<T>(this T[] array, int start, int length)
+		public static ArraySlice<T> AsSpan<T>(this T[] array, int start, int length)
 		{
 			if (array == null)
 			{
 				throw new ArgumentNullException("array");
 			}
 
-			return new tzply<T>(array, start, length);
+			return new ArraySlice<T>(array, start, length);
 		}
 
 		/// <summary>
 		/// All AsMemory and AsReadOnlyMemory overloads return the AsSpan result, so they share its
 		/// null check.
 		/// </summary>
-		public static tzply<T> ncvgn<T>(this T[] array)
+		public static ArraySlice<T> ncvgn<T>(this T[] array)
 		{
 			return ckvin<T>(array);
 		}
 
-		public static tzply<T> bgehh<T>(this T[] array, int start)
+		public static ArraySlice<T> bgehh<T>(this T[] array, int start)
 		{
 			return AsSpan<T>(array, start);
 		}
 
-		public static tzply<T> jakqg<T>(this T[] array, int start, int length)
+		public static ArraySlice<T> jakqg<T>(this T[] array, int start, int length)
 		{
 			return AsSpan<T>(array, start, length);
 		}
 
-		public static tzply<T> cppfq<T>(this T[] array)
+		public static ArraySlice<T> cppfq<T>(this T[] array)
 		{
 			return ckvin<T>(array);
 		}
 
-		public static tzply<T> lehrj<T>(this T[] array, int start)
+		public static ArraySlice<T> lehrj<T>(this T[] array, int start)
 		{
 			return AsSpan<T>(array, start);
 		}
 
-		public static tzply<T> dbapz<T>(this T[] array, int start, int length)
+		public static ArraySlice<T> dbapz<T>(this T[] array, int start, int length)
 		{
 			return AsSpan<T>(array, start, length);
 		}

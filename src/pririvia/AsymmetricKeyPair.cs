@@ -11,19 +11,19 @@ namespace pririvia
 	internal abstract class AsymmetricKeyPair : IDisposable
 	{
 		[EarlyDisposable]
-		private pririvia.tzply<byte> publicKey;
+		private pririvia.ArraySlice<byte> publicKey;
 		[EarlyDisposable]
-		private pririvia.snefs<AsymmetricKeyAlgorithm> algorithm;
+		private pririvia.Optional<AsymmetricKeyAlgorithm> algorithm;
 		[EarlyDisposable]
-		private pririvia.snefs<PqKem> kem;
+		private pririvia.Optional<PqKem> kem;
 		private bool publicOnly;
 		private bool disposed;
 		private bool hasPrivateKey;
 		private bool isPostQuantum;
 
-		public abstract AsymmetricKeyPair siqcx(pririvia.tzply<byte> otherPartyPublicKey, NamedGroup p, ConnectionEnd connectionEnd);
+		public abstract AsymmetricKeyPair siqcx(pririvia.ArraySlice<byte> otherPartyPublicKey, NamedGroup p, ConnectionEnd connectionEnd);
 
-		protected AsymmetricKeyPair(pririvia.tzply<byte> publicKey)
+		protected AsymmetricKeyPair(pririvia.ArraySlice<byte> publicKey)
 		{
 			this.publicKey = publicKey;
 			algorithm = SafeAccessorFactory.bbten<AsymmetricKeyAlgorithm>();
@@ -45,7 +45,7 @@ namespace pririvia
 			}
 		}
 
-		public pririvia.tzply<byte> xfnjs
+		public pririvia.ArraySlice<byte> xfnjs
 		{
 			get
 			{
@@ -53,7 +53,7 @@ namespace pririvia
 			}
 		}
 
-		public pririvia.snefs<AsymmetricKeyAlgorithm> jhkju
+		public pririvia.Optional<AsymmetricKeyAlgorithm> jhkju
 		{
 			get
 			{
@@ -65,7 +65,7 @@ namespace pririvia
 			}
 		}
 
-		public pririvia.snefs<PqKem> xzaik
+		public pririvia.Optional<PqKem> xzaik
 		{
 			get
 			{
@@ -115,7 +115,7 @@ namespace pririvia
 			disposed = true;
 		}
 
-		public virtual pririvia.tzply<byte> njwdx(AsymmetricKeyPair otherPartyKeys, NamedGroup namedGroup)
+		public virtual pririvia.ArraySlice<byte> njwdx(AsymmetricKeyPair otherPartyKeys, NamedGroup namedGroup)
 		{
 			if (otherPartyKeys == null)
 				throw new ArgumentNullException("serverPrivatePublicKeyPair");

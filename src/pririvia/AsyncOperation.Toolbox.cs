@@ -302,7 +302,7 @@ namespace pririvia
             // length.
             return WrapSegment(joined.Item1, 0, joined.Item2, SharedArrayPool<T>.zjdur);
         }
-        public static bzcau<tzply<T>> ConcatSlice<T>(params T[][] arrays)
+        public static bzcau<ArraySlice<T>> ConcatSlice<T>(params T[][] arrays)
         {
             var joined = Concatenate<T>(arrays);
             return WrapSlice(joined.Item1, 0, joined.Item2, SharedArrayPool<T>.zjdur);
@@ -315,11 +315,11 @@ namespace pririvia
         {
             return WrapSegment(pool.ammrv(length), 0, length, pool);
         }
-        public static bzcau<tzply<T>> RentSlice<T>(int length)
+        public static bzcau<ArraySlice<T>> RentSlice<T>(int length)
         {
             return RentSliceFrom<T>(SharedArrayPool<T>.zjdur, length);
         }
-        public static bzcau<tzply<T>> RentSliceFrom<T>(this SharedArrayPool<T> pool, int length)
+        public static bzcau<ArraySlice<T>> RentSliceFrom<T>(this SharedArrayPool<T> pool, int length)
         {
             return WrapSlice(pool.ammrv(length), 0, length, pool);
         }
@@ -341,9 +341,9 @@ namespace pririvia
                 pool.Return(stream);
             });
         }
-        public static bzcau<tzply<T>> WrapSlice<T>(T[] array, int offset, int count, SharedArrayPool<T> pool)
+        public static bzcau<ArraySlice<T>> WrapSlice<T>(T[] array, int offset, int count, SharedArrayPool<T> pool)
         {
-            return new bzcau<tzply<T>>(new tzply<T>(array, offset, count), _ =>
+            return new bzcau<ArraySlice<T>>(new ArraySlice<T>(array, offset, count), _ =>
             {
                 pool.awylk(_.cdgnk, false);
             });
@@ -371,9 +371,9 @@ namespace pririvia
         public pxdkp<T0> qejmx(int length)
         {
             var array = SharedArrayPool<T0>.zjdur.ammrv(length);
-            // The same array is carried twice, once cast to tzply<T0> and once raw, so kzcab can
+            // The same array is carried twice, once cast to ArraySlice<T0> and once raw, so kzcab can
             // return it.
-            return new pxdkp<T0>((tzply<T0>)array, array);
+            return new pxdkp<T0>((ArraySlice<T0>)array, array);
         }
         public void kzcab(pxdkp<T0> buffer)
         {

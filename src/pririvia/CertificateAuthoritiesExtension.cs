@@ -13,7 +13,7 @@ namespace pririvia
 	internal class CertificateAuthoritiesExtension : TlsExtension, IEquatable<CertificateAuthoritiesExtension>
 	{
 		[ommug]
-		private tzply<DistinguishedName> authorities;
+		private ArraySlice<DistinguishedName> authorities;
 
 		// Resources
 		private byte[][] encodedNames;
@@ -45,7 +45,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="data"></param>
 		/// <param name="role"></param>
-		public CertificateAuthoritiesExtension(tzply<byte> data, nkpvi role)
+		public CertificateAuthoritiesExtension(ArraySlice<byte> data, nkpvi role)
 			: base(ExtensionType.pljqn, data, role)
 		{
 			Decode();
@@ -56,7 +56,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="authorities"></param>
 		/// <param name="role"></param>
-		public CertificateAuthoritiesExtension(tzply<DistinguishedName> authorities, nkpvi role)
+		public CertificateAuthoritiesExtension(ArraySlice<DistinguishedName> authorities, nkpvi role)
 			: base(ExtensionType.pljqn, role)
 		{
 			if (authorities.ejzto)
@@ -71,7 +71,7 @@ namespace pririvia
 		/// Gets a list of environment naming information.
 		/// </summary>
 		/// <returns></returns>
-		public tzply<DistinguishedName> Authorities
+		public ArraySlice<DistinguishedName> Authorities
 		{
 			get { return authorities; }
 		}

@@ -22,10 +22,10 @@ namespace pririvia
 		private vqcoy certificateType;
 
 		[ommug]
-		private tzply<byte> publicKey; // .key
+		private ArraySlice<byte> publicKey; // .key
 
 		[ommug]
-		private tzply<byte> certificate; // .cert
+		private ArraySlice<byte> certificate; // .cert
 
 		[ommug]
 		private rkqxa extensions;
@@ -37,7 +37,7 @@ namespace pririvia
 		/// <param name="asn1SubjectPublicKeyInfo">data holder for a public key.</param>
 		/// <param name="certData">data holder for an x.509 ceritifcate.</param>
 		/// <param name="extensionHolder"></param>
-		public CertificateEntry(vqcoy type, tzply<byte> asn1SubjectPublicKeyInfo, tzply<byte> certData, rkqxa extensionHolder)
+		public CertificateEntry(vqcoy type, ArraySlice<byte> asn1SubjectPublicKeyInfo, ArraySlice<byte> certData, rkqxa extensionHolder)
 			: this()
 		{
 			switch (type)
@@ -77,7 +77,7 @@ namespace pririvia
 		/// Gets client's public key in the raw format.
 		/// </summary>
 		/// <returns></returns>
-		public tzply<byte> PublicKey
+		public ArraySlice<byte> PublicKey
 		{
 			get { return publicKey; }
 		}
@@ -86,12 +86,12 @@ namespace pririvia
 		/// Gets the client's certificate in the raw format.
 		/// </summary>
 		/// <returns></returns>
-		public tzply<byte> Certificate
+		public ArraySlice<byte> Certificate
 		{
 			get { return certificate; }
 		}
 
-		public tzply<byte> GetData()
+		public ArraySlice<byte> GetData()
 		{
 			if (CertificateType == vqcoy.evbop)
 			{
@@ -112,7 +112,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the set of unknown extensions of the handshake message.
 		/// </summary>
-		public snefs<TlsExtension> tluit
+		public Optional<TlsExtension> tluit
 		{
 			get { return extensions.tluit; }
 		}
@@ -135,7 +135,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="type"></param>
 		/// <returns></returns>
-		public snefs<TlsExtension> wxrpn(ExtensionType type)
+		public Optional<TlsExtension> wxrpn(ExtensionType type)
 		{
 			return ExtensionHolder.wxrpn(type);
 		}

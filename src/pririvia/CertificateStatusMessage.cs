@@ -14,7 +14,7 @@ namespace pririvia {
 		public const int MinimumLength = 8;
 
 		[ommug]
-		private tzply<byte> data;
+		private ArraySlice<byte> data;
 		private kvtrp ocspResponse;
 
 		public CertificateStatusMessage(byte[] rawData, int offset, int length) 
@@ -55,7 +55,7 @@ namespace pririvia {
 
 		private void Parse() {
 			try { 
-				tzply<byte> a = data.jlatj(4);
+				ArraySlice<byte> a = data.jlatj(4);
 
 				// check status type
 				if (a[0] != 1) {
@@ -72,7 +72,7 @@ namespace pririvia {
 				}
 
 				// extract response buffer
-				tzply<byte> b = a.etzdn(4, (int)resp_length);
+				ArraySlice<byte> b = a.etzdn(4, (int)resp_length);
 
 				// construct OCSP response
 				OcspResponse = kvtrp.tirbj(new MemoryStream(b.dtjxj()), null);

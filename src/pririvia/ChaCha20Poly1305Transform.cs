@@ -16,13 +16,13 @@ namespace pririvia
 			this.cipher = new ChaCha20Poly1305(key);
 		}
 
-		public int affdt(tzply<byte> input, tzply<byte> output, tzply<byte> nonce, tzply<byte> tag, tzply<byte> additionalData)
+		public int affdt(ArraySlice<byte> input, ArraySlice<byte> output, ArraySlice<byte> nonce, ArraySlice<byte> tag, ArraySlice<byte> additionalData)
 		{
 			this.cipher.Encrypt(nonce.yrttp, input.yrttp, output.yrttp, tag.yrttp, additionalData.yrttp);
 			return input.bclaz;
 		}
 
-		public int ixwkp(tzply<byte> input, tzply<byte> output, tzply<byte> nonce, tzply<byte> tag, tzply<byte> additionalData)
+		public int ixwkp(ArraySlice<byte> input, ArraySlice<byte> output, ArraySlice<byte> nonce, ArraySlice<byte> tag, ArraySlice<byte> additionalData)
 		{
 			this.cipher.Decrypt(nonce.yrttp, input.yrttp, tag.yrttp, output.yrttp, additionalData.yrttp);
 			return input.bclaz;

@@ -15,7 +15,7 @@ namespace pririvia
 		private readonly IPskBinderService pskBinderService;
 
 		public ClientHelloContext(TlsContext tlsContext, ConnectionInfo connectionInfo, int clientHelloSentTimeout, IRandomBytesGenerator randomBytesGenerator, IKeyPairGenerator keyPairGenerator, IPskTicketService pskTicketService, IPskBinderService pskBinderService)
-			: base(tlsContext, connectionInfo, ConnectionEnd.Client, HandshakeProcessingState.ClientHello, clientHelloSentTimeout, pririvia.snefs<HelloRetryRequest>.None)
+			: base(tlsContext, connectionInfo, ConnectionEnd.Client, HandshakeProcessingState.ClientHello, clientHelloSentTimeout, pririvia.Optional<HelloRetryRequest>.None)
 		{
 			if (randomBytesGenerator == null)
 			{
@@ -65,8 +65,8 @@ namespace pririvia
 			ClientHandshakeParameters parameters = innerContext.Parameters;
 			handshakeParameters = parameters;
 
-			tzply<byte> random = randomBytesGenerator.GetRandomBytes(32);
-			tzply<byte> sessionId = randomBytesGenerator.GetRandomBytes(32);
+			ArraySlice<byte> random = randomBytesGenerator.GetRandomBytes(32);
+			ArraySlice<byte> sessionId = randomBytesGenerator.GetRandomBytes(32);
 			OneOrMany<KeyShareEntry> keyShares = default(OneOrMany<KeyShareEntry>);
 
 			if (parameters.SupportsTls13)
@@ -152,7 +152,7 @@ namespace pririvia
 			OneOrMany<PskTicket> tickets = parameters.PskTickets;
 			bool sendPsk = hasPskModes && ((tickets.ozjnt && tickets.wfbgf.IsUsable) || (tickets.lempn && tickets.ynqqe.Any(ticket => ticket.IsUsable)));
 
-			pririvia.snefs<PreSharedKeyExtension> preSharedKey = pririvia.snefs<PreSharedKeyExtension>.None;
+			pririvia.Optional<PreSharedKeyExtension> preSharedKey = pririvia.Optional<PreSharedKeyExtension>.None;
 
 			if (parameters.PaddingEnabled)
 			{
@@ -164,10 +164,10 @@ namespace pririvia
 			{
 				PreSharedKeyExtension preSharedKeyExtension = PskHelper.CreateExtension(tickets);
 				extensions.Add(preSharedKeyExtension);
-				preSharedKey = (pririvia.snefs<PreSharedKeyExtension>)preSharedKeyExtension;
+				preSharedKey = (pririvia.Optional<PreSharedKeyExtension>)preSharedKeyExtension;
 			}
 
-			ClientHello clientHello = new ClientHello(ProtocolVersion.Tls12, random, sessionId, innerContext.CipherSuites, (tzply<byte>)ClientHello.NullCompression, (ExtensionList)extensions, preSharedKey);
+			ClientHello clientHello = new ClientHello(ProtocolVersion.Tls12, random, sessionId, innerContext.CipherSuites, (ArraySlice<byte>)ClientHello.NullCompression, (ExtensionList)extensions, preSharedKey);
 			ClientHello result;
 
 			if (hasLegacyParameters && legacyParameters.SupportsAnyVersion(TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12))
@@ -203,9 +203,9 @@ namespace pririvia
 			return built;
 		}
 
-		private AsyncValue<ClientHello> ComputeBinders(ClientHello clientHello, ClientHandshakeParameters parameters, pririvia.snefs<PreSharedKeyExtension> preSharedKey, OneOrMany<PskTicket> tickets)
+		private AsyncValue<ClientHello> ComputeBinders(ClientHello clientHello, ClientHandshakeParameters parameters, pririvia.Optional<PreSharedKeyExtension> preSharedKey, OneOrMany<PskTicket> tickets)
 		{
-			tzply<byte> encoded = HandshakeEncoder.Encode(clientHello);
+			ArraySlice<byte> encoded = HandshakeEncoder.Encode(clientHello);
 			clientHello.EncodedBytes = encoded;
 
 			OneOrMany<PskIdentity> identities = preSharedKey.GetValue().Offer.Identities;

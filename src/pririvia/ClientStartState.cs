@@ -23,7 +23,7 @@ namespace pririvia
 		{
 		}
 
-		public override flzud<HandshakeTransition> VisitClientStart(wvcwy message)
+		public override Tls13Result<HandshakeTransition> VisitClientStart(wvcwy message)
 		{
 			rwcgu channel = this.Channel;
 			channel.Settings = message.fkcdy;
@@ -34,24 +34,24 @@ namespace pririvia
 			}
 			byte[] random = RandomNumberGenerator.GetBytes(RandomLength);
 			byte[] sessionId = channel.Settings.zyhli ? RandomNumberGenerator.GetBytes(RandomLength) : new byte[0];
-			bnhng clientHello = Build(channel, random, sessionId, snefs<TlsExtension>.mxgcc);
+			bnhng clientHello = Build(channel, random, sessionId, Optional<TlsExtension>.mxgcc);
 			this.jfnwm(clientHello);
-			return new HandshakeTransition(this.Next(HandshakeStateId.yowin), new mziyi(clientHello, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
+			return new HandshakeTransition(this.Next(HandshakeStateId.yowin), new mziyi(clientHello, Optional<KeyScheduleResult>.mxgcc), Optional<KeyScheduleResult>.mxgcc);
 		}
 
 		/// <summary>
 		/// Makes a ClientHello of the settings and the key shares of the channel; after a
 		/// HelloRetryRequest with the same random and session id, and its cookie.
 		/// </summary>
-		public static bnhng Build(rwcgu channel, tzply<byte> random, tzply<byte> sessionId, snefs<TlsExtension> cookie)
+		public static bnhng Build(rwcgu channel, ArraySlice<byte> random, ArraySlice<byte> sessionId, Optional<TlsExtension> cookie)
 		{
-			snefs<PskSessionTicket> offered = OfferedTicket(channel);
+			Optional<PskSessionTicket> offered = OfferedTicket(channel);
 			if (offered.wihny)
 			{
-				return Build(channel, random, sessionId, cookie, snefs<pwhdy>.mxgcc, false);
+				return Build(channel, random, sessionId, cookie, Optional<pwhdy>.mxgcc, false);
 			}
 			PskSessionTicket ticket = offered.bxzeb();
-			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(ticket.Psk), channel.HashWith(ticket.Suite, tzply<byte>.mlqfs));
+			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(ticket.Psk), channel.HashWith(ticket.Suite, ArraySlice<byte>.mlqfs));
 			byte[] placeholder = new byte[early.gjwzy.ypqon.nectw.igxxi];
 			uint age = ticket.ObfuscatedAge(DateTime.UtcNow);
 			bnhng truncated = Build(channel, random, sessionId, cookie, PreSharedKey(ticket, age, placeholder), true);
@@ -60,7 +60,7 @@ namespace pririvia
 		}
 
 		// The first ticket of the settings whose suite the client offers, if its lifetime lasts.
-		private static snefs<PskSessionTicket> OfferedTicket(rwcgu channel)
+		private static Optional<PskSessionTicket> OfferedTicket(rwcgu channel)
 		{
 			foreach (PskSessionTicket ticket in channel.Settings.gnuzd)
 			{
@@ -69,16 +69,16 @@ namespace pririvia
 					return ticket;
 				}
 			}
-			return snefs<PskSessionTicket>.mxgcc;
+			return Optional<PskSessionTicket>.mxgcc;
 		}
 
-		private static snefs<pwhdy> PreSharedKey(PskSessionTicket ticket, uint age, byte[] binder)
+		private static Optional<pwhdy> PreSharedKey(PskSessionTicket ticket, uint age, byte[] binder)
 		{
 			OfferedPskEntry entry = new OfferedPskEntry(new PskIdentity(ticket.Ticket, age), new PskBinder(binder));
 			return new pwhdy(entry, nkpvi.ClientHello);
 		}
 
-		private static bnhng Build(rwcgu channel, tzply<byte> random, tzply<byte> sessionId, snefs<TlsExtension> cookie, snefs<pwhdy> preSharedKey, bool truncated)
+		private static bnhng Build(rwcgu channel, ArraySlice<byte> random, ArraySlice<byte> sessionId, Optional<TlsExtension> cookie, Optional<pwhdy> preSharedKey, bool truncated)
 		{
 			jlhvt settings = channel.Settings;
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
@@ -129,7 +129,7 @@ namespace pririvia
 				extensions.AddUnique(new cawsf(settings.ncuwj, nkpvi.ClientHello));
 				extensions.AddUnique(preSharedKey.bxzeb());
 			}
-			tzply<StandardCipherSuite> suites = settings.tpdqd;
+			ArraySlice<StandardCipherSuite> suites = settings.tpdqd;
 			ushort[] suiteCodes = new ushort[suites.igxxi];
 			for (int i = 0; i < suiteCodes.Length; i++)
 			{
@@ -139,7 +139,7 @@ namespace pririvia
 			{
 				suiteCodes = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(suiteCodes, Tls12Client.GetLegacySuiteCodes(settings.bseze.bxzeb())));
 			}
-			return new bnhng(TlsProtocolVersion.ksvou, random, sessionId, suiteCodes, new byte[] { 0 }, extensions, truncated ? preSharedKey : snefs<pwhdy>.mxgcc);
+			return new bnhng(TlsProtocolVersion.ksvou, random, sessionId, suiteCodes, new byte[] { 0 }, extensions, truncated ? preSharedKey : Optional<pwhdy>.mxgcc);
 		}
 	}
 }

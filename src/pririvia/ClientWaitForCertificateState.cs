@@ -12,7 +12,7 @@ namespace pririvia
 		{
 		}
 
-		public override flzud<HandshakeTransition> VisitCertificateRequest(ggiib message)
+		public override Tls13Result<HandshakeTransition> VisitCertificateRequest(ggiib message)
 		{
 			if (this.xpnyu != HandshakeStateId.ywywh)
 			{
@@ -30,7 +30,7 @@ namespace pririvia
 			return this.Go(this.Next(HandshakeStateId.fxjnp));
 		}
 
-		public override flzud<HandshakeTransition> VisitCertificate(hvhzr message)
+		public override Tls13Result<HandshakeTransition> VisitCertificate(hvhzr message)
 		{
 			if (message.uzkbw.igxxi == 0)
 			{
@@ -40,7 +40,7 @@ namespace pririvia
 			{
 				return DataflowFailure.iwfdv("ClientWaitForCertificateState - The certificate_request_context of the server's Certificate is not empty.");
 			}
-			snefs<lbkas> session = this.uqytf.xqecj;
+			Optional<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
 				session.bxzeb().aanjd = message.uzkbw[0].Certificate;

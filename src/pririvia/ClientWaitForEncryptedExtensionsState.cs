@@ -14,22 +14,22 @@ namespace pririvia
 		{
 		}
 
-		public override flzud<HandshakeTransition> VisitEncryptedExtensions(kybxk message)
+		public override Tls13Result<HandshakeTransition> VisitEncryptedExtensions(kybxk message)
 		{
 			if (message.fejid(ExtensionType.ifyos) || message.fejid(ExtensionType.bgixh) || message.fejid(ExtensionType.bdmnd))
 			{
 				return DataflowFailure.avcil("ClientWaitForEncryptedExtensionsState - EncryptedExtensions holds an extension of the ServerHello.");
 			}
-			snefs<TlsExtension> alpn = message.wxrpn(ExtensionType.ttuvh);
+			Optional<TlsExtension> alpn = message.wxrpn(ExtensionType.ttuvh);
 			if (alpn.nfdht)
 			{
 				ApplicationLayerProtocolNegotiationExtension selected = alpn.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>();
-				snefs<TlsExtension> offered = this.edsnv.bxzeb().wxrpn(ExtensionType.ttuvh);
+				Optional<TlsExtension> offered = this.edsnv.bxzeb().wxrpn(ExtensionType.ttuvh);
 				if (offered.wihny || !selected.HasSelectedProtocol || Array.IndexOf(offered.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols.qzdkg.dtjxj(), selected.SelectedProtocol) < 0)
 				{
 					return DataflowFailure.iwfdv("ClientWaitForEncryptedExtensionsState - The server chose an ALPN protocol that was not offered.");
 				}
-				snefs<lbkas> session = this.uqytf.xqecj;
+				Optional<lbkas> session = this.uqytf.xqecj;
 				if (session.nfdht)
 				{
 					session.bxzeb().ceozc = selected.SelectedProtocol;

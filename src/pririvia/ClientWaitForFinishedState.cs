@@ -18,7 +18,7 @@ namespace pririvia
 		{
 		}
 
-		public override flzud<HandshakeTransition> VisitFinished(Tls13FinishedMessage message)
+		public override Tls13Result<HandshakeTransition> VisitFinished(Tls13FinishedMessage message)
 		{
 			rwcgu channel = this.Channel;
 			KeyScheduleResult handshakeKeys = channel.HandshakeKeys;
@@ -30,18 +30,18 @@ namespace pririvia
 			this.jfnwm(message);
 			retps transcript = this.enxnb.bxzeb();
 			KeyScheduleResult applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
-			snefs<ggiib> request = this.dcxdw<ggiib>(nkpvi.CertificateRequest);
+			Optional<ggiib> request = this.dcxdw<ggiib>(nkpvi.CertificateRequest);
 			List<mziyi> messages = new List<mziyi>();
 			if (request.nfdht)
 			{
 				CertificateChain chain = channel.Settings.bseze.nfdht ? channel.Settings.bseze.bxzeb().Certificate : null;
-				snefs<TlsSignatureSchemeID> scheme = chain != null && chain.LeafCertificate != null && chain.LeafCertificate.HasPrivateKey() ? this.ChooseScheme(request.bxzeb(), chain) : snefs<TlsSignatureSchemeID>.mxgcc;
+				Optional<TlsSignatureSchemeID> scheme = chain != null && chain.LeafCertificate != null && chain.LeafCertificate.HasPrivateKey() ? this.ChooseScheme(request.bxzeb(), chain) : Optional<TlsSignatureSchemeID>.mxgcc;
 				hvhzr certificateMessage = scheme.nfdht ? this.uqytf.yjjtd.CreateCertificateMessage(chain, request.bxzeb().iyahv, ConnectionEnd.botwi) : new hvhzr(request.bxzeb().iyahv, new CertificateEntry[0]);
 				this.jfnwm(certificateMessage);
 				messages.Add(new mziyi(certificateMessage, handshakeKeys));
 				if (scheme.nfdht)
 				{
-					tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme.bxzeb(), (tzply<byte>)transcript.oydnr, ConnectionEnd.botwi);
+					ArraySlice<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme.bxzeb(), (ArraySlice<byte>)transcript.oydnr, ConnectionEnd.botwi);
 					qiibd certificateVerify = new qiibd(scheme.bxzeb(), signature);
 					this.jfnwm(certificateVerify);
 					messages.Add(new mziyi(certificateVerify, handshakeKeys));
@@ -56,9 +56,9 @@ namespace pririvia
 		}
 
 		// The first scheme of the CertificateRequest that this end allows and its key fits.
-		private snefs<TlsSignatureSchemeID> ChooseScheme(ggiib request, CertificateChain chain)
+		private Optional<TlsSignatureSchemeID> ChooseScheme(ggiib request, CertificateChain chain)
 		{
-			snefs<TlsExtension> schemes = request.wxrpn(ExtensionType.nvxap);
+			Optional<TlsExtension> schemes = request.wxrpn(ExtensionType.nvxap);
 			uzttb certificates = this.uqytf.yjjtd;
 			foreach (TlsSignatureSchemeID scheme in schemes.bxzeb().balyw<jtygs>().ybgyw)
 			{
@@ -67,7 +67,7 @@ namespace pririvia
 					return scheme;
 				}
 			}
-			return snefs<TlsSignatureSchemeID>.mxgcc;
+			return Optional<TlsSignatureSchemeID>.mxgcc;
 		}
 	}
 }

@@ -19,11 +19,11 @@ namespace pririvia
 		{
 		}
 
-		public override flzud<HandshakeTransition> VisitServerHello(dqnuj serverHello)
+		public override Tls13Result<HandshakeTransition> VisitServerHello(dqnuj serverHello)
 		{
 			rwcgu channel = this.Channel;
 			bnhng clientHello = this.edsnv.bxzeb();
-			snefs<TlsExtension> versionExtension = serverHello.wxrpn(ExtensionType.bgixh);
+			Optional<TlsExtension> versionExtension = serverHello.wxrpn(ExtensionType.bgixh);
 			if (versionExtension.wihny)
 			{
 				if (!serverHello.IsHelloRetryRequest && serverHello.LegacyVersion == TlsProtocolVersion.ksvou && channel.Settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou))
@@ -53,8 +53,8 @@ namespace pririvia
 			{
 				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected another cipher suite than HelloRetryRequest.");
 			}
-			snefs<TlsExtension> keyShareExtension = serverHello.wxrpn(ExtensionType.ifyos);
-			snefs<TlsExtension> modes = clientHello.wxrpn(ExtensionType.bxyrf);
+			Optional<TlsExtension> keyShareExtension = serverHello.wxrpn(ExtensionType.ifyos);
+			Optional<TlsExtension> modes = clientHello.wxrpn(ExtensionType.bxyrf);
 			bool pskOnly = keyShareExtension.wihny && serverHello.fejid(ExtensionType.bdmnd) && modes.nfdht && modes.bxzeb().balyw<cawsf>().cswhn();
 			if (keyShareExtension.wihny && !pskOnly)
 			{
@@ -72,11 +72,11 @@ namespace pririvia
 			}
 			this.jfnwm(serverHello);
 			retps transcript = this.enxnb.bxzeb();
-			fpvae psk = new fpvae(tzply<byte>.mlqfs);
-			snefs<TlsExtension> selected = serverHello.wxrpn(ExtensionType.bdmnd);
+			fpvae psk = new fpvae(ArraySlice<byte>.mlqfs);
+			Optional<TlsExtension> selected = serverHello.wxrpn(ExtensionType.bdmnd);
 			if (selected.nfdht)
 			{
-				snefs<TlsExtension> offered = clientHello.wxrpn(ExtensionType.bdmnd);
+				Optional<TlsExtension> offered = clientHello.wxrpn(ExtensionType.bdmnd);
 				PskSessionTicket ticket = null;
 				foreach (PskSessionTicket candidate in channel.Settings.gnuzd)
 				{
@@ -85,7 +85,7 @@ namespace pririvia
 						ticket = candidate;
 					}
 				}
-				if (ticket == null || selected.bxzeb().balyw<pwhdy>().SelectedIdentity != 0 || channel.HashWith(ticket.Suite, tzply<byte>.mlqfs).dmcyi != transcript.dmcyi)
+				if (ticket == null || selected.bxzeb().balyw<pwhdy>().SelectedIdentity != 0 || channel.HashWith(ticket.Suite, ArraySlice<byte>.mlqfs).dmcyi != transcript.dmcyi)
 				{
 					return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected a pre-shared key that was not offered for its suite.");
 				}
@@ -96,7 +96,7 @@ namespace pririvia
 			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, psk, transcript);
 			if (pskOnly)
 			{
-				keys = channel.KeySchedule.tjtoq(early, transcript, snefs<PrivatePublicServerKeyPair>.mxgcc, null, suite);
+				keys = channel.KeySchedule.tjtoq(early, transcript, Optional<PrivatePublicServerKeyPair>.mxgcc, null, suite);
 			}
 			else
 			{
@@ -107,7 +107,7 @@ namespace pririvia
 			}
 			channel.HandshakeKeys = keys;
 			channel.Keys = keys;
-			snefs<lbkas> session = this.uqytf.xqecj;
+			Optional<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
 				session.bxzeb().coorl = TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, pskOnly ? NamedGroup.axptm : serverShare.Group, suite);
@@ -115,15 +115,15 @@ namespace pririvia
 			return new HandshakeTransition(this.Next(HandshakeStateId.vzwmw), medna.rrboy<mziyi>(), keys);
 		}
 
-		private flzud<HandshakeTransition> Retry(dqnuj retryRequest, bnhng clientHello, StandardCipherSuite suite)
+		private Tls13Result<HandshakeTransition> Retry(dqnuj retryRequest, bnhng clientHello, StandardCipherSuite suite)
 		{
 			rwcgu channel = this.Channel;
 			if (channel.Retried)
 			{
 				return DataflowFailure.dmlcd("ClientWaitForServerHelloState - A second HelloRetryRequest.");
 			}
-			snefs<TlsExtension> keyShareExtension = retryRequest.wxrpn(ExtensionType.ifyos);
-			snefs<TlsExtension> cookie = retryRequest.wxrpn(ExtensionType.pkvjh);
+			Optional<TlsExtension> keyShareExtension = retryRequest.wxrpn(ExtensionType.ifyos);
+			Optional<TlsExtension> cookie = retryRequest.wxrpn(ExtensionType.pkvjh);
 			if (keyShareExtension.wihny && cookie.wihny)
 			{
 				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - HelloRetryRequest would not change the ClientHello.");
@@ -152,7 +152,7 @@ namespace pririvia
 			this.jfnwm(retryRequest);
 			bnhng secondHello = ClientStartState.Build(channel, clientHello.jbjal, clientHello.otemy, cookie);
 			this.jfnwm(secondHello);
-			return new HandshakeTransition(this, new mziyi(secondHello, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
+			return new HandshakeTransition(this, new mziyi(secondHello, Optional<KeyScheduleResult>.mxgcc), Optional<KeyScheduleResult>.mxgcc);
 		}
 	}
 }

@@ -473,15 +473,15 @@ namespace pririvia
 		}
 		#endregion
 
-		snefs<Rebex.Net.ISocket> zvoxc.qvbad
+		Optional<Rebex.Net.ISocket> zvoxc.qvbad
 		{
 			get
 			{
-				return snefs<Rebex.Net.ISocket>.mxgcc;
+				return Optional<Rebex.Net.ISocket>.mxgcc;
 			}
 		}
 
-		snefs<System.Net.Sockets.Socket> zvoxc.opbnk
+		Optional<System.Net.Sockets.Socket> zvoxc.opbnk
 		{
 			get
 			{

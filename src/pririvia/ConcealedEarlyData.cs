@@ -9,13 +9,13 @@ namespace pririvia
 	internal struct ConcealedEarlyData
 	{
 		[ommug]
-		private tzply<byte> data; // Data holder for a protected data.
+		private ArraySlice<byte> data; // Data holder for a protected data.
 
 		/// <summary>
 		/// Initializes a new instances of <see cref="ConcealedEarlyData"/> class.
 		/// </summary>
 		/// <param name="value">Field holder for arbitrary binary data.</param>
-		public ConcealedEarlyData(tzply<byte> value)
+		public ConcealedEarlyData(ArraySlice<byte> value)
 			: this()
 		{
 			// Field check.
@@ -31,7 +31,7 @@ namespace pririvia
 		/// Gets data holder for a concealed message.
 		/// </summary>
 		/// <returns></returns>
-		public tzply<byte> Data
+		public ArraySlice<byte> Data
 		{
 			get { return data; }
 		}

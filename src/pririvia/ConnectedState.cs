@@ -13,7 +13,7 @@ namespace pririvia
 		{
 		}
 
-		public override flzud<HandshakeTransition> VisitNewSessionTicket(NewSessionTicketMessage message)
+		public override Tls13Result<HandshakeTransition> VisitNewSessionTicket(NewSessionTicketMessage message)
 		{
 			if (this.qsexj == ConnectionEnd.txvgr)
 			{
@@ -22,8 +22,8 @@ namespace pririvia
 			rwcgu channel = this.Channel;
 			channel.Tickets.Add(message);
 			KeyScheduleResult keys = channel.Keys.bxzeb();
-			byte[] psk = ((tzply<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(message.Nonce), keys.gjwzy.bqvvp.rxrbg.igxxi, keys.umuex)).dtjxj();
-			snefs<lbkas> session = this.uqytf.xqecj;
+			byte[] psk = ((ArraySlice<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(message.Nonce), keys.gjwzy.bqvvp.rxrbg.igxxi, keys.umuex)).dtjxj();
+			Optional<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
 				session.bxzeb().aotnq = new PskSessionTicket(message.Ticket, psk, channel.Suite, message.AgeAdd, message.Lifetime, System.DateTime.UtcNow);
@@ -31,7 +31,7 @@ namespace pririvia
 			return this.Go(this);
 		}
 
-		public override flzud<HandshakeTransition> VisitKeyUpdate(KeyUpdateMessage message)
+		public override Tls13Result<HandshakeTransition> VisitKeyUpdate(KeyUpdateMessage message)
 		{
 			rwcgu channel = this.Channel;
 			KeyScheduleResult keys = this.UpdateReceiving(channel.Keys.bxzeb());
@@ -43,12 +43,12 @@ namespace pririvia
 			return this.SendKeyUpdate(false);
 		}
 
-		public override flzud<HandshakeTransition> VisitKeyUpdateRequest(dntlj message)
+		public override Tls13Result<HandshakeTransition> VisitKeyUpdateRequest(dntlj message)
 		{
 			return this.SendKeyUpdate(true);
 		}
 
-		private flzud<HandshakeTransition> SendKeyUpdate(bool updateRequested)
+		private Tls13Result<HandshakeTransition> SendKeyUpdate(bool updateRequested)
 		{
 			rwcgu channel = this.Channel;
 			KeyScheduleResult keys = channel.Keys.bxzeb();
@@ -77,7 +77,7 @@ namespace pririvia
 			KeyScheduleResult updated = this.Channel.KeySchedule.pbujs(current);
 			rqadu secrets = current.gjwzy;
 			rqadu next = updated.gjwzy;
-			KeyScheduleResult result = new otoyy(current.oxkck, current.krmps, sending ? updated.zkklu : current.zkklu, sending ? current.gmmob : updated.gmmob, snefs<IWriteIVSetter>.mxgcc, snefs<IReadIVSetter>.mxgcc, new rqadu(secrets.fpvfw, sending ? secrets.suijr : next.suijr, sending ? next.opuvg : secrets.opuvg, secrets.ypqon, secrets.bqvvp), current.umuex, current.ijuub, (snefs<KeyScheduleResult>)(KeyScheduleResult)null, sending ? current.mnvef.mlkea() : current.mnvef.wzner(), default(tzply<byte>?)).lzver();
+			KeyScheduleResult result = new otoyy(current.oxkck, current.krmps, sending ? updated.zkklu : current.zkklu, sending ? current.gmmob : updated.gmmob, Optional<IWriteIVSetter>.mxgcc, Optional<IReadIVSetter>.mxgcc, new rqadu(secrets.fpvfw, sending ? secrets.suijr : next.suijr, sending ? next.opuvg : secrets.opuvg, secrets.ypqon, secrets.bqvvp), current.umuex, current.ijuub, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, sending ? current.mnvef.mlkea() : current.mnvef.wzner(), default(ArraySlice<byte>?)).lzver();
 			if (sending)
 			{
 				current.cgogt();

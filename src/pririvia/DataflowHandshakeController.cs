@@ -21,9 +21,9 @@ namespace pririvia
 
         private const string DefaultControllerName = "DataflowHandshakeController";
 
-        private readonly ucnbm<TaskSource<flzud<TlsVersion>>> _initiateHandshake;
+        private readonly ucnbm<TaskSource<Tls13Result<TlsVersion>>> _initiateHandshake;
 
-        private readonly Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<int>> _sendMessageAsync;
+        private readonly Func<Tls13Result<Tls13HandshakeMessage>, DataflowContext, Task<int>> _sendMessageAsync;
 
         private string _controllerName;
 
@@ -47,13 +47,13 @@ namespace pririvia
 
         private CancellationTokenSource _errorCheckCancellationSource;
 
-        private Task<flzud<TlsVersion>> _handshakeCompletionSourceTask;
+        private Task<Tls13Result<TlsVersion>> _handshakeCompletionSourceTask;
 
         private readonly AtomicFlag _disposalState;
 
         private readonly htbxx _timeoutInfo;
 
-        public DataflowHandshakeController(uiixp tlsDataFlowChannel, htbxx timeoutInfo, Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<int>> handshakeMessageNode, ConnectionEnd endPointRole, lbkas tlsConnectionInfo, bool singleKeyUpdateAcbxFix = false)
+        public DataflowHandshakeController(uiixp tlsDataFlowChannel, htbxx timeoutInfo, Func<Tls13Result<Tls13HandshakeMessage>, DataflowContext, Task<int>> handshakeMessageNode, ConnectionEnd endPointRole, lbkas tlsConnectionInfo, bool singleKeyUpdateAcbxFix = false)
         {
             if (tlsDataFlowChannel == null)
             {
@@ -87,7 +87,7 @@ namespace pririvia
             _tlsConnectionInfo = tlsConnectionInfo;
             _singleKeyUpdateAcbxFix = singleKeyUpdateAcbxFix;
             _handshakeStateAfterStart = HandshakeStateId.voeog;
-            _initiateHandshake = new ucnbm<TaskSource<flzud<TlsVersion>>>();
+            _initiateHandshake = new ucnbm<TaskSource<Tls13Result<TlsVersion>>>();
             _isClosed = false;
             _keyUpdatesWaitForAcknowledgement = null;
 
@@ -107,7 +107,7 @@ namespace pririvia
         }
 
         /// <inheritdoc />
-        public virtual Task<flzud<TlsVersion>> rosku(jlhvt handshakeSettings)
+        public virtual Task<Tls13Result<TlsVersion>> rosku(jlhvt handshakeSettings)
         {
             vbpzu();
             if (handshakeSettings == null)
@@ -115,13 +115,13 @@ namespace pririvia
                 throw new ArgumentNullException("handshakeSettings");
             }
 
-            TaskSource<flzud<TlsVersion>> started = _initiateHandshake.xteme;
+            TaskSource<Tls13Result<TlsVersion>> started = _initiateHandshake.xteme;
             if (started != null)
             {
                 return started.ralkf;
             }
 
-            if (_initiateHandshake.qnray(new TaskSource<flzud<TlsVersion>>(), (current, candidate) => current == null))
+            if (_initiateHandshake.qnray(new TaskSource<Tls13Result<TlsVersion>>(), (current, candidate) => current == null))
             {
                 _handshakeCompletionSourceTask = DoHandshakeAsync(handshakeSettings);
             }
@@ -130,7 +130,7 @@ namespace pririvia
         }
 
         /// <inheritdoc />
-        public async Task gemde(flzud<qoeut> received, DataflowContext policy)
+        public async Task gemde(Tls13Result<qoeut> received, DataflowContext policy)
         {
             try
             {
@@ -252,17 +252,17 @@ namespace pririvia
                 errorCheck.Cancel();
             }
 
-            ucnbm<TaskSource<flzud<TlsVersion>>> initiateHandshake = _initiateHandshake;
+            ucnbm<TaskSource<Tls13Result<TlsVersion>>> initiateHandshake = _initiateHandshake;
             if (initiateHandshake != null)
             {
-                TaskSource<flzud<TlsVersion>> completion = initiateHandshake.xteme;
+                TaskSource<Tls13Result<TlsVersion>> completion = initiateHandshake.xteme;
                 if (completion != null)
                 {
                     try
                     {
                         try
                         {
-                            await TaskExtensions.ebolp(TaskTimeout.mtexy<flzud<TlsVersion>>(_handshakeCompletionSourceTask, _timeoutInfo.scutk), false);
+                            await TaskExtensions.ebolp(TaskTimeout.mtexy<Tls13Result<TlsVersion>>(_handshakeCompletionSourceTask, _timeoutInfo.scutk), false);
                         }
                         catch (Exception)
                         {
@@ -287,7 +287,7 @@ namespace pririvia
         }
 
         /// <returns>Negotiated TLS version.</returns>
-        private async Task<flzud<TlsVersion>> DoHandshakeAsync(jlhvt handshakeSettings)
+        private async Task<Tls13Result<TlsVersion>> DoHandshakeAsync(jlhvt handshakeSettings)
         {
             try
             {
@@ -317,7 +317,7 @@ namespace pririvia
             return await TaskExtensions.ebolp(_initiateHandshake.xteme.ralkf, false);
         }
 
-        private async Task ProcessMessageAsync(flzud<HandshakeTransition> message, DataflowContext policy)
+        private async Task ProcessMessageAsync(Tls13Result<HandshakeTransition> message, DataflowContext policy)
         {
             try
             {
@@ -332,7 +332,7 @@ namespace pririvia
                     return;
                 }
 
-                Task<flzud<TlsVersion>> handshakeCompletion = _initiateHandshake.xteme.ralkf;
+                Task<Tls13Result<TlsVersion>> handshakeCompletion = _initiateHandshake.xteme.ralkf;
                 if (handshakeCompletion.IsCompleted)
                 {
                     if (message.uuzwo)
@@ -358,7 +358,7 @@ namespace pririvia
             }
         }
 
-        private void ObserveKeyUpdate(flzud<HandshakeTransition> message)
+        private void ObserveKeyUpdate(Tls13Result<HandshakeTransition> message)
         {
             if (message.xphpp || message.swmhi.iflct == HandshakeStateId.qfxoc || message.swmhi.iflct == HandshakeStateId.yruqt || message.swmhi.jrbre.wihny)
             {

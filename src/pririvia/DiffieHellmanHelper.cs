@@ -212,7 +212,7 @@ namespace pririvia
 		/// Non-throwing check that also requires Y.bclaz to equal P's byte length, so an in-range
 		/// value of a different length still fails.
 		/// </summary>
-		public static bool IsValidPublicKey(DiffieHellmanParameters parameters, tzply<byte> Y)
+		public static bool IsValidPublicKey(DiffieHellmanParameters parameters, ArraySlice<byte> Y)
 		{
 			byte[] P = parameters.P;
 

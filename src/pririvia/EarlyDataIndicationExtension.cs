@@ -32,7 +32,7 @@ namespace pririvia
 			earlyData = data;
 		}
 
-		public EarlyDataIndicationExtension(tzply<byte> data, nkpvi role)
+		public EarlyDataIndicationExtension(ArraySlice<byte> data, nkpvi role)
 			: base(ExtensionType.tqzzd, data, role)
 		{
 			Decode();
@@ -42,7 +42,7 @@ namespace pririvia
 		/// Gets data holder for a concealed message.
 		/// </summary>
 		/// <returns></returns>
-		public tzply<byte> EarlyData
+		public ArraySlice<byte> EarlyData
 		{
 			get { return earlyData.Data; }
 		}

@@ -27,7 +27,7 @@ namespace pririvia
 			maxEarlyDataSize = maxSize;
 		}
 
-		public EarlyDataSizeExtension(tzply<byte> data, nkpvi role) : base(ExtensionType.naneb, data, role)
+		public EarlyDataSizeExtension(ArraySlice<byte> data, nkpvi role) : base(ExtensionType.naneb, data, role)
 		{
 			Decode();
 		}

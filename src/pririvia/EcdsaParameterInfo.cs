@@ -12,8 +12,8 @@ namespace pririvia
 
         public EcdsaParameterInfo(
             AsymmetricKeyAlgorithmId curveId,
-            pririvia.snefs<AsymmetricKeyAlgorithm> signKeyAlgorithm,
-            pririvia.tzply<byte> rawPublicKey)
+            pririvia.Optional<AsymmetricKeyAlgorithm> signKeyAlgorithm,
+            pririvia.ArraySlice<byte> rawPublicKey)
             : base(rawPublicKey)
         {
             this.curveId = curveId;
@@ -32,7 +32,7 @@ namespace pririvia
         }
 
         public override PublicKeyInfo siqcx(
-            pririvia.tzply<byte> newPublicKey,
+            pririvia.ArraySlice<byte> newPublicKey,
             KeyShareContext context,
             KeyShareOptions options
             )

@@ -9,7 +9,7 @@ namespace pririvia
 		{
 		}
 
-		public override flzud<HandshakeTransition> VisitEmpty(tflqt message)
+		public override Tls13Result<HandshakeTransition> VisitEmpty(tflqt message)
 		{
 			return this.Unexpected(message);
 		}

@@ -15,7 +15,7 @@ namespace pririvia
 			this.extensions = extensions ?? TlsExtensionCollection.Empty;
 		}
 
-		protected ExtensionsHandshakeMessage(rkqxa extensions, tzply<byte> encoded) : base(encoded)
+		protected ExtensionsHandshakeMessage(rkqxa extensions, ArraySlice<byte> encoded) : base(encoded)
 		{
 			this.extensions = extensions ?? TlsExtensionCollection.Empty;
 		}
@@ -25,7 +25,7 @@ namespace pririvia
 			get { return this.extensions.vgore; }
 		}
 
-		public snefs<TlsExtension> tluit
+		public Optional<TlsExtension> tluit
 		{
 			get { return this.extensions.tluit; }
 		}
@@ -35,7 +35,7 @@ namespace pririvia
 			get { return this.extensions.lpjvc; }
 		}
 
-		public snefs<TlsExtension> wxrpn(ExtensionType type)
+		public Optional<TlsExtension> wxrpn(ExtensionType type)
 		{
 			return this.extensions.wxrpn(type);
 		}

@@ -36,11 +36,11 @@ namespace pririvia
 		/// <summary>
 		/// Reads the fields of the body; encoded is the whole message, header included.
 		/// </summary>
-		protected abstract T0 Read(BigEndianDataReader reader, tzply<byte> encoded);
+		protected abstract T0 Read(BigEndianDataReader reader, ArraySlice<byte> encoded);
 
-		public tujim<Tls13HandshakeMessage> pnvjz(tzply<byte> data)
+		public tujim<Tls13HandshakeMessage> pnvjz(ArraySlice<byte> data)
 		{
-			snefs<vsylb> header = ReadHeader(data);
+			Optional<vsylb> header = ReadHeader(data);
 			if (header.wihny)
 			{
 				return new tujim<Tls13HandshakeMessage>(header, data);
@@ -48,7 +48,7 @@ namespace pririvia
 			return this.yqgco(data.jlatj(vsylb.HeaderLength), header.bxzeb());
 		}
 
-		public tujim<Tls13HandshakeMessage> yqgco(tzply<byte> data, vsylb header)
+		public tujim<Tls13HandshakeMessage> yqgco(ArraySlice<byte> data, vsylb header)
 		{
 			if (header.ooixu != this.MessageType)
 			{
@@ -63,9 +63,9 @@ namespace pririvia
 			encoded[1] = (byte)(header.Length >> 16);
 			encoded[2] = (byte)(header.Length >> 8);
 			encoded[3] = (byte)header.Length;
-			data.etzdn(0, header.Length).rmlud(new tzply<byte>(encoded, vsylb.HeaderLength, header.Length));
+			data.etzdn(0, header.Length).rmlud(new ArraySlice<byte>(encoded, vsylb.HeaderLength, header.Length));
 			T0 message;
-			using (BigEndianDataReader reader = this.readers.eavur(new tzply<byte>(encoded, vsylb.HeaderLength, header.Length)))
+			using (BigEndianDataReader reader = this.readers.eavur(new ArraySlice<byte>(encoded, vsylb.HeaderLength, header.Length)))
 			{
 				try
 				{
@@ -87,11 +87,11 @@ namespace pririvia
 		/// <summary>
 		/// Reads a message header, or returns none while fewer than four bytes are there.
 		/// </summary>
-		public static snefs<vsylb> ReadHeader(tzply<byte> data)
+		public static Optional<vsylb> ReadHeader(ArraySlice<byte> data)
 		{
 			if (data.igxxi < vsylb.HeaderLength)
 			{
-				return snefs<vsylb>.mxgcc;
+				return Optional<vsylb>.mxgcc;
 			}
 			return new vsylb((nkpvi)data[0], (int)new usbcb(data[3], data[2], data[1]));
 		}
@@ -99,7 +99,7 @@ namespace pririvia
 		/// <summary>
 		/// Reads a vector with a one-byte length.
 		/// </summary>
-		protected static tzply<byte> ReadVector8(BigEndianDataReader reader)
+		protected static ArraySlice<byte> ReadVector8(BigEndianDataReader reader)
 		{
 			return reader.pcoid(reader.chgzi());
 		}
@@ -107,7 +107,7 @@ namespace pririvia
 		/// <summary>
 		/// Reads a vector with a two-byte length.
 		/// </summary>
-		protected static tzply<byte> ReadVector16(BigEndianDataReader reader)
+		protected static ArraySlice<byte> ReadVector16(BigEndianDataReader reader)
 		{
 			return reader.pcoid(reader.nuioy());
 		}

@@ -15,7 +15,7 @@ namespace pririvia
 		/// Hash bytes.
 		/// </summary>
 		[ommug]
-		private tzply<byte> _hash;
+		private ArraySlice<byte> _hash;
 		
 		/// <summary>
 		/// Type of the Hash.
@@ -36,7 +36,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="hash">Hash bytes.</param>
 		/// <param name="hashAlgorithmId">Used hash algorithm.</param>
-		public yamrj(tzply<byte> hash, HashingAlgorithmId hashAlgorithmId)
+		public yamrj(ArraySlice<byte> hash, HashingAlgorithmId hashAlgorithmId)
 		{
 			this = default(yamrj);
 
@@ -52,7 +52,7 @@ namespace pririvia
 		/// <summary>
 		/// Returns the hash bytes.
 		/// </summary>
-		public tzply<byte> qczrg => _hash;
+		public ArraySlice<byte> qczrg => _hash;
 		public int ttrtb => qczrg.igxxi;
 		public bool jfwyu => _Initialized;
 		public HashingAlgorithmId xdizo => _hashAlgorithmId;
@@ -93,11 +93,11 @@ namespace pririvia
 		public override int GetHashCode() => qczrg.GetHashCode();
 
 		/// <summary>
-		/// Casts from HelloRetryRequestMessagesHash to tzply.
+		/// Casts from HelloRetryRequestMessagesHash to ArraySlice.
 		/// </summary>
 		/// <param name="messagesHash">messagesHash object.</param>
 		/// <returns></returns>
-		public static implicit operator tzply<byte>(yamrj messagesHash)
+		public static implicit operator ArraySlice<byte>(yamrj messagesHash)
 		{
 			messagesHash.guzqw();
 			return messagesHash.qczrg;
@@ -183,7 +183,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the value of the structure, which should be used for PreBaseSecret calculation.
 		/// </summary>
-		public tzply<byte> rozsl => _preBaseSecretKeyDerivationProcessInfo.teufm;
+		public ArraySlice<byte> rozsl => _preBaseSecretKeyDerivationProcessInfo.teufm;
 
 		/// <summary>
 		/// Gets the hash size for the PreBaseSecret calculation.
@@ -232,7 +232,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="preBaseSecret">Object to cast.</param>
 		/// <returns>Value.</returns>
-		public static implicit operator tzply<byte>(yklat preBaseSecret)
+		public static implicit operator ArraySlice<byte>(yklat preBaseSecret)
 		{
 			preBaseSecret.xdfom();
 			return preBaseSecret.rozsl;
@@ -316,7 +316,7 @@ namespace pririvia
 		/// <summary>
 		/// Value to use for a resumption secret.
 		/// </summary>
-		public tzply<byte> rxrbg => _resumptionSecretKeyDerivationProcessInfo.teufm;
+		public ArraySlice<byte> rxrbg => _resumptionSecretKeyDerivationProcessInfo.teufm;
 
 		/// <summary>
 		/// Resumption secret hash size.
@@ -364,7 +364,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="resumptionSecret">Object to cast.</param>
 		/// <returns>Value.</returns>
-		public static implicit operator tzply<byte>(eosff resumptionSecret)
+		public static implicit operator ArraySlice<byte>(eosff resumptionSecret)
 		{
 			resumptionSecret.nosyc();
 			return resumptionSecret.rxrbg;
@@ -380,7 +380,7 @@ namespace pririvia
 		/// A secret bytes as received from the key derivation function.
 		/// </summary>
 		[ommug]
-		private tzply<byte> _secret;
+		private ArraySlice<byte> _secret;
 		
 		/// <summary>
 		/// Informs about the state of the object. If it has been initialized.
@@ -392,7 +392,7 @@ namespace pririvia
 		/// Creates the secret information from the secret bytes.
 		/// </summary>
 		/// <param name="preBaseSecretDerivationProcess">Secret bytes.</param>
-		public ivwhy(tzply<byte> preBaseSecretDerivationProcess)
+		public ivwhy(ArraySlice<byte> preBaseSecretDerivationProcess)
 		{
 			this = default(ivwhy);
 
@@ -412,7 +412,7 @@ namespace pririvia
 		/// <summary>
 		/// Actual secret bytes.
 		/// </summary>
-		public tzply<byte> teufm => _secret;
+		public ArraySlice<byte> teufm => _secret;
 
 		/// <summary>
 		/// Validates whether the object was initialized.
@@ -450,11 +450,11 @@ namespace pririvia
 		public override int GetHashCode() => _secret.GetHashCode();
 
 		/// <summary>
-		/// Casts from PreBaseSecretKeyDerivationProcessInfo to tzply.
+		/// Casts from PreBaseSecretKeyDerivationProcessInfo to ArraySlice.
 		/// </summary>
 		/// <param name="secret">secret object.</param>
 		/// <returns></returns>
-		public static implicit operator tzply<byte>(ivwhy secret)
+		public static implicit operator ArraySlice<byte>(ivwhy secret)
 		{
 			secret.qduig();
 			return secret._secret;
@@ -564,7 +564,7 @@ namespace pririvia
 		/// <summary>
 		/// A value used for a server secret derivation.
 		/// </summary>
-		public tzply<byte> woznm => _serverSecretKeyDerivationProcessInfo.teufm;
+		public ArraySlice<byte> woznm => _serverSecretKeyDerivationProcessInfo.teufm;
 		
 		/// <summary>
 		/// Hash size of the resulting server secret.
@@ -613,7 +613,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="serverSecret">Object to cast.</param>
 		/// <returns>Value.</returns>
-		public static implicit operator tzply<byte>(dchbc serverSecret)
+		public static implicit operator ArraySlice<byte>(dchbc serverSecret)
 		{
 			serverSecret.morjz();
 			return serverSecret.woznm;

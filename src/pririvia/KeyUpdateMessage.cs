@@ -18,7 +18,7 @@ namespace pririvia
 			this.updateRequested = updateRequested;
 		}
 
-		public KeyUpdateMessage(bool updateRequested, tzply<byte> encoded) : base(encoded)
+		public KeyUpdateMessage(bool updateRequested, ArraySlice<byte> encoded) : base(encoded)
 		{
 			this.updateRequested = updateRequested;
 		}
@@ -36,7 +36,7 @@ namespace pririvia
 			return MessageId;
 		}
 
-		public override snefs<VoidResult> ipiqy()
+		public override Optional<VoidResult> ipiqy()
 		{
 			return VoidResult.tayck;
 		}
@@ -51,12 +51,12 @@ namespace pririvia
 			return nkpvi.KeyUpdate;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitKeyUpdate(this);
 		}
 
-		protected override tzply<byte> Encode()
+		protected override ArraySlice<byte> Encode()
 		{
 			return writer.Write(this);
 		}

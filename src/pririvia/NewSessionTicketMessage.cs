@@ -16,12 +16,12 @@ namespace pririvia
 		private readonly uint ageAdd;
 
 		[ommug]
-		private readonly tzply<byte> nonce;
+		private readonly ArraySlice<byte> nonce;
 
 		[ommug]
-		private readonly tzply<byte> ticket;
+		private readonly ArraySlice<byte> ticket;
 
-		public NewSessionTicketMessage(uint lifetime, uint ageAdd, tzply<byte> nonce, tzply<byte> ticket, rkqxa extensions) : base(extensions)
+		public NewSessionTicketMessage(uint lifetime, uint ageAdd, ArraySlice<byte> nonce, ArraySlice<byte> ticket, rkqxa extensions) : base(extensions)
 		{
 			this.lifetime = lifetime;
 			this.ageAdd = ageAdd;
@@ -29,7 +29,7 @@ namespace pririvia
 			this.ticket = ticket;
 		}
 
-		public NewSessionTicketMessage(uint lifetime, uint ageAdd, tzply<byte> nonce, tzply<byte> ticket, rkqxa extensions, tzply<byte> encoded) : base(extensions, encoded)
+		public NewSessionTicketMessage(uint lifetime, uint ageAdd, ArraySlice<byte> nonce, ArraySlice<byte> ticket, rkqxa extensions, ArraySlice<byte> encoded) : base(extensions, encoded)
 		{
 			this.lifetime = lifetime;
 			this.ageAdd = ageAdd;
@@ -56,7 +56,7 @@ namespace pririvia
 		/// <summary>
 		/// ticket_nonce.
 		/// </summary>
-		public tzply<byte> Nonce
+		public ArraySlice<byte> Nonce
 		{
 			get { return this.nonce; }
 		}
@@ -64,7 +64,7 @@ namespace pririvia
 		/// <summary>
 		/// The ticket.
 		/// </summary>
-		public tzply<byte> Ticket
+		public ArraySlice<byte> Ticket
 		{
 			get { return this.ticket; }
 		}
@@ -84,12 +84,12 @@ namespace pririvia
 			return nkpvi.NewSessionTicket;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitNewSessionTicket(this);
 		}
 
-		protected override tzply<byte> Encode()
+		protected override ArraySlice<byte> Encode()
 		{
 			return writer.Write(this);
 		}

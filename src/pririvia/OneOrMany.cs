@@ -1,10 +1,10 @@
 /*
  * Holds nothing, one item or an array, tagged by kind, and lets callers read, compare and
  * enumerate it without caring which it holds. medna builds instances, and implicit conversions
- * turn an item, an array or a tzply view into one, with a null array becoming the empty default.
+ * turn an item, an array or a ArraySlice view into one, with a null array becoming the empty default.
  * Emptiness covers both the empty kind and a zero-length array, and equality, hashing and
  * enumeration all treat those two alike. The nested enumerator copies the value when it is created
- * and walks an array through tzply's own enumerator.
+ * and walks an array through ArraySlice's own enumerator.
  */
 using System;
 using System.Collections;
@@ -123,12 +123,12 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// Turns array into <see cref="tzply{T}"/>.
+		/// Turns array into <see cref="ArraySlice{T}"/>.
 		/// </summary>
 		[Pure]
-		public tzply<T0> qzdkg
+		public ArraySlice<T0> qzdkg
 		{
-			get { return new tzply<T0>(ynqqe); }
+			get { return new ArraySlice<T0>(ynqqe); }
 		}
 
 		public T0 this[int index]
@@ -180,7 +180,7 @@ namespace pririvia
 		}
 
 		[Pure]
-		public static implicit operator OneOrMany<T0>(tzply<T0> itemsView)
+		public static implicit operator OneOrMany<T0>(ArraySlice<T0> itemsView)
 		{
 			return new OneOrMany<T0>(itemsView.dtjxj());
 		}
@@ -200,9 +200,9 @@ namespace pririvia
 		}
 
 		[Pure]
-		public static explicit operator tzply<T0>(OneOrMany<T0> oneItemOrArray)
+		public static explicit operator ArraySlice<T0>(OneOrMany<T0> oneItemOrArray)
 		{
-			return (tzply<T0>)oneItemOrArray.ynqqe;
+			return (ArraySlice<T0>)oneItemOrArray.ynqqe;
 		}
 		#endregion
 
@@ -273,7 +273,7 @@ namespace pririvia
 			[ommug]
 			private OneOrMany<T0> owner;
 			[ommug]
-			private tzply<T0>.krvfz arrayEnumerator;
+			private ArraySlice<T0>.krvfz arrayEnumerator;
 			[ommug]
 			private bool finished;
 
@@ -285,7 +285,7 @@ namespace pririvia
 			{
 				owner = oneItemOrArray;
 				arrayEnumerator = oneItemOrArray.lempn ?
-								oneItemOrArray.qzdkg.fyqxn() : default(tzply<T0>.krvfz);
+								oneItemOrArray.qzdkg.fyqxn() : default(ArraySlice<T0>.krvfz);
 				// Empty values start finished, so MoveNext returns false at once.
 				finished = oneItemOrArray.lhfrp;
 			}

@@ -204,11 +204,11 @@ namespace pririvia
 
             // split remaining part of path
             if (path.Length > 0)
-                components.gqfsn((tzply<string>)path.Split(separators));
+                components.gqfsn((ArraySlice<string>)path.Split(separators));
 
             // split relativePath
             if (relativePath != null && relativePath.Length > 0)
-                components.gqfsn((tzply<string>)relativePath.Split(separators));
+                components.gqfsn((ArraySlice<string>)relativePath.Split(separators));
 
             // normalize path components (remove empty, expand . and ..)
             for (int i = keepFirst ? 1 : 0; i < components.suwkg; i++)

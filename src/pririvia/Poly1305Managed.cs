@@ -31,7 +31,7 @@ namespace pririvia
 		/// <exception cref="System.ArgumentException">
 		/// The <paramref name="key"/> is not 32 bytes long.
 		/// </exception>
-		public Poly1305Managed(tzply<byte> key) : this()
+		public Poly1305Managed(ArraySlice<byte> key) : this()
 		{
 			this.SetKey(key);
 		}
@@ -61,7 +61,7 @@ namespace pririvia
 		public override byte[] GetHash()
 		{
 			var result = new byte[16];
-			this.mdxgj((tzply<byte>) result);
+			this.mdxgj((ArraySlice<byte>) result);
 			return result;
 		}
 
@@ -77,7 +77,7 @@ namespace pririvia
 		#region Implementation (overrides)
 
 		/// <inheritdoc/>
-		protected override void ziwhr(tzply<byte> key)
+		protected override void ziwhr(ArraySlice<byte> key)
 		{
 			this.SetKey(key);
 		}
@@ -155,7 +155,7 @@ namespace pririvia
 		}
 
 		/// <inheritdoc/>
-		protected override void mugoi(tzply<byte> output)
+		protected override void mugoi(ArraySlice<byte> output)
 		{
 			this.FinalizeTag(output);
 		}
@@ -188,7 +188,7 @@ namespace pririvia
 			Array.Clear(array, 0, array.Length);
 		}
 
-		private void SetKey(tzply<byte> key)
+		private void SetKey(ArraySlice<byte> key)
 		{
 			if (key.bclaz != 32)
 				throw new ArgumentException(ssscf, "key");
@@ -214,7 +214,7 @@ namespace pririvia
 			this.ZeroMemory(this.m_buffer);
 		}
 
-		private void ProcessBlocks(tzply<byte> data, bool addHighBit)
+		private void ProcessBlocks(ArraySlice<byte> data, bool addHighBit)
 		{
 			dcgui words = wowib.wjyqd(data.cdgnk, data.mszdr, data.igxxi, true);
 
@@ -315,7 +315,7 @@ namespace pririvia
 			this.m_h2 = top;
 		}
 
-		private void FinalizeTag(tzply<byte> output)
+		private void FinalizeTag(ArraySlice<byte> output)
 		{
 			if (this.m_isFinal)
 			{
@@ -462,7 +462,7 @@ namespace pririvia
 			}
 
 			[SecuritySafeCritical]
-			public void WriteTo(tzply<byte> output)
+			public void WriteTo(ArraySlice<byte> output)
 			{
 				if (BitConverter.IsLittleEndian)
 				{
@@ -533,11 +533,11 @@ namespace pririvia
 		/// </summary>
 		private struct PackedLittleEndianKeySource
 		{
-			private readonly tzply<byte> keyData;
+			private readonly ArraySlice<byte> keyData;
 			private readonly int valueCount;
 			private readonly int byteOffset;
 
-			public PackedLittleEndianKeySource(tzply<byte> keyData)
+			public PackedLittleEndianKeySource(ArraySlice<byte> keyData)
 			{
 				this = default(PackedLittleEndianKeySource);
 				this.keyData = keyData;

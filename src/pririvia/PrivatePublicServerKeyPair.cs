@@ -38,8 +38,8 @@ namespace pririvia
 			}
 		}
 
-		public pririvia.snefs<Rebex.Security.Cryptography.AsymmetricKeyAlgorithm> Algorithm { get { return keyPair.jhkju; } }
-		public pririvia.tzply<byte> wrtrm { get { return keyPair.xfnjs; } }
+		public pririvia.Optional<Rebex.Security.Cryptography.AsymmetricKeyAlgorithm> Algorithm { get { return keyPair.jhkju; } }
+		public pririvia.ArraySlice<byte> wrtrm { get { return keyPair.xfnjs; } }
 		public bool HasPrivateKey { get { return keyPair.jdpju; } }
 		public bool IsPostQuantum { get { return keyPair.hubhl; } }
 
@@ -63,12 +63,12 @@ namespace pririvia
 				ThrowHelper.xfdoq(typeof(PrivatePublicServerKeyPair));
 		}
 
-		public PrivatePublicServerKeyPair WithOtherPartyPublicKey(pririvia.tzply<byte> otherPartyPublicKey, ConnectionEnd connectionEnd)
+		public PrivatePublicServerKeyPair WithOtherPartyPublicKey(pririvia.ArraySlice<byte> otherPartyPublicKey, ConnectionEnd connectionEnd)
 		{
 			return new PrivatePublicServerKeyPair(keyPair.siqcx(otherPartyPublicKey, namedGroup, connectionEnd), NamedGroup);
 		}
 
-		public pririvia.tzply<byte> GetSharedSecret(PrivatePublicServerKeyPair privatePublicServerKeys)
+		public pririvia.ArraySlice<byte> GetSharedSecret(PrivatePublicServerKeyPair privatePublicServerKeys)
 		{
 			if (privatePublicServerKeys == null)
 				throw new ArgumentNullException("privatePublicServerKeys");

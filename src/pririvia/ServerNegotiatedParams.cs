@@ -27,27 +27,27 @@ namespace pririvia
 		private readonly wvcwy clientAuthentication; // Selected client authentication.
 
 		[ommug]
-		private snefs<yxgxg> padding; // Derived padding algorithm.
+		private Optional<yxgxg> padding; // Derived padding algorithm.
 
 		[ommug]
 
-		private tzply<CertificateChain> serverCertificateChain; // (Builded) server certificate chain.
+		private ArraySlice<CertificateChain> serverCertificateChain; // (Builded) server certificate chain.
 
 		private readonly string serverName; // Server name indication.
 
 		private readonly TlsProtocolVersion protocolVersion;				  // Protocol version.
 		private readonly StandardCipherSuite cipherSuite; // Cipher suite.
 		[ommug]
-		private snefs<nbuqa> clientRandom;     // optional:  Client random.
+		private Optional<nbuqa> clientRandom;     // optional:  Client random.
 		[ommug]
-		private snefs<dqnuj> helloRetryRequest;       // optional: Retry HelloRetryRequest.
+		private Optional<dqnuj> helloRetryRequest;       // optional: Retry HelloRetryRequest.
 		[ommug]
-		private tzply<TlsSignatureSchemeID> clientKeyExchange;        // Client's HandshakeKeyExchangeParams.
+		private ArraySlice<TlsSignatureSchemeID> clientKeyExchange;        // Client's HandshakeKeyExchangeParams.
 		[ommug]
-		private tzply<TlsSignatureSchemeID> serverKeyExchange;        // Server's HandshakeKeyExchangeParams.
+		private ArraySlice<TlsSignatureSchemeID> serverKeyExchange;        // Server's HandshakeKeyExchangeParams.
 
-		public ServerNegotiatedParams(TlsProtocolVersion version, StandardCipherSuite suite, HashingAlgorithmId hashing, snefs<nbuqa> random,
-		    snefs<dqnuj> retryRequest, tzply<TlsSignatureSchemeID> clientParams, tzply<TlsSignatureSchemeID> serverParams, wvcwy authentication, snefs<yxgxg> paddingAlgorithm, tzply<CertificateChain> certificateChain,
+		public ServerNegotiatedParams(TlsProtocolVersion version, StandardCipherSuite suite, HashingAlgorithmId hashing, Optional<nbuqa> random,
+		    Optional<dqnuj> retryRequest, ArraySlice<TlsSignatureSchemeID> clientParams, ArraySlice<TlsSignatureSchemeID> serverParams, wvcwy authentication, Optional<yxgxg> paddingAlgorithm, ArraySlice<CertificateChain> certificateChain,
 		    string sni)
 		{
 			protocolVersion = version;
@@ -91,7 +91,7 @@ namespace pririvia
 		/// <summary>
 		/// Random number, that was send in ClientHello.
 		/// </summary>
-		public snefs<nbuqa> ClientRandom
+		public Optional<nbuqa> ClientRandom
 		{
 			get
 			{
@@ -117,7 +117,7 @@ namespace pririvia
 		/// <summary>
 		/// Retry HelloRetryRequest message.
 		/// </summary>
-		public snefs<dqnuj> HelloRetryRequest
+		public Optional<dqnuj> HelloRetryRequest
 		{
 			get
 			{
@@ -141,7 +141,7 @@ namespace pririvia
 		/// <summary>
 		/// Client's <see cref="PublicKeyInfo"/> and <see cref="jvrhq"/>.
 		/// </summary>
-		public tzply<TlsSignatureSchemeID> ClientKeyExchangeParams
+		public ArraySlice<TlsSignatureSchemeID> ClientKeyExchangeParams
 		{
 			get
 			{
@@ -153,7 +153,7 @@ namespace pririvia
 		/// <summary>
 		/// Server's <see cref="PublicKeyInfo"/> and <see cref="jvrhq"/>.
 		/// </summary>
-		public tzply<TlsSignatureSchemeID> ServerKeyExchangeParams
+		public ArraySlice<TlsSignatureSchemeID> ServerKeyExchangeParams
 		{
 			get
 			{
@@ -224,7 +224,7 @@ namespace pririvia
 		/// <summary>
 		/// Returns server padding algorithm to use.
 		/// </summary>
-		public snefs<yxgxg> Padding
+		public Optional<yxgxg> Padding
 		{
 			get
 			{
@@ -236,7 +236,7 @@ namespace pririvia
 		/// <summary>
 		/// Returns server TLS certificate chain.
 		/// </summary>
-		public tzply<CertificateChain> ServerCertificateChain
+		public ArraySlice<CertificateChain> ServerCertificateChain
 		{
 			get
 			{
@@ -325,7 +325,7 @@ namespace pririvia
 			return nkpvi.ktyvu;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.cfnvz(this);
 		}

@@ -10,7 +10,7 @@ namespace pririvia
 		{
 		}
 
-		public override flzud<HandshakeTransition> VisitServerStart(kggoj message)
+		public override Tls13Result<HandshakeTransition> VisitServerStart(kggoj message)
 		{
 			this.Channel.Settings = message.fkcdy;
 			this.Channel.Keep(message);

@@ -17,7 +17,7 @@ namespace pririvia
 		{
 		}
 
-		public override flzud<HandshakeTransition> VisitCertificate(hvhzr message)
+		public override Tls13Result<HandshakeTransition> VisitCertificate(hvhzr message)
 		{
 			if (this.xpnyu != HandshakeStateId.epavb)
 			{
@@ -31,7 +31,7 @@ namespace pririvia
 			CertificateChain chain = new CertificateChain();
 			if (message.uzkbw.igxxi > 0)
 			{
-				snefs<CertificateChain> parsed = certificates.jhelu(message.uzkbw);
+				Optional<CertificateChain> parsed = certificates.jhelu(message.uzkbw);
 				if (parsed.wihny)
 				{
 					return DataflowFailure.wnpzp("ServerWaitForClientCertificateState - Cannot build the client's certificate chain.");
@@ -53,7 +53,7 @@ namespace pririvia
 				return this.Go(this.Next(HandshakeStateId.vlthb));
 			}
 			this.kqyvz = chain;
-			snefs<lbkas> session = this.uqytf.xqecj;
+			Optional<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
 				session.bxzeb().aypbj = new kozse(session.bxzeb().aypbj.bxzeb().rhmob, chain);
@@ -61,7 +61,7 @@ namespace pririvia
 			return this.Go(this.Next(HandshakeStateId.rwnqh));
 		}
 
-		protected override flzud<HandshakeTransition> bitmh(qiibd certificateVerify)
+		protected override Tls13Result<HandshakeTransition> bitmh(qiibd certificateVerify)
 		{
 			if (this.xpnyu != HandshakeStateId.rwnqh)
 			{
@@ -73,7 +73,7 @@ namespace pririvia
 			{
 				return DataflowFailure.iwfdv("ServerWaitForClientCertificateState - The client's CertificateVerify uses a signature scheme that was not requested or does not fit its certificate.");
 			}
-			tzply<byte> transcriptHash = (tzply<byte>)this.enxnb.bxzeb().oydnr;
+			ArraySlice<byte> transcriptHash = (ArraySlice<byte>)this.enxnb.bxzeb().oydnr;
 			if (!certificates.dvnrv(this.kqyvz.LeafCertificate, certificateVerify.ptjze, scheme, transcriptHash, ConnectionEnd.botwi))
 			{
 				return DataflowFailure.qsxhk("ServerWaitForClientCertificateState - Bad Client CertificateVerify.Signature.");

@@ -27,11 +27,11 @@ namespace pririvia
 		{
 		}
 
-		public override flzud<HandshakeTransition> VisitClientHello(bnhng clientHello)
+		public override Tls13Result<HandshakeTransition> VisitClientHello(bnhng clientHello)
 		{
 			rwcgu channel = this.Channel;
 			jlhvt settings = channel.Settings;
-			snefs<TlsExtension> versions = clientHello.wxrpn(ExtensionType.bgixh);
+			Optional<TlsExtension> versions = clientHello.wxrpn(ExtensionType.bgixh);
 			if (versions.wihny || !versions.bxzeb().balyw<xwuwx>().visqd())
 			{
 				if (!channel.Retried && settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou))
@@ -58,17 +58,17 @@ namespace pririvia
 			{
 				return DataflowFailure.iwfdv("ServerWaitForClientHelloState - The second ClientHello changed the cipher suites.");
 			}
-			snefs<TlsExtension> sharesExtension = clientHello.wxrpn(ExtensionType.ifyos);
-			snefs<TlsExtension> groupsExtension = clientHello.wxrpn(ExtensionType.wratu);
+			Optional<TlsExtension> sharesExtension = clientHello.wxrpn(ExtensionType.ifyos);
+			Optional<TlsExtension> groupsExtension = clientHello.wxrpn(ExtensionType.wratu);
 			if (sharesExtension.wihny || groupsExtension.wihny)
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello has no key_share or supported_groups.", Tls13AlertDescription.MissingExtension, null);
 			}
 			OneOrMany<KeyShareEntry> clientShares = sharesExtension.bxzeb().balyw<KeyShareClientHelloExtension>().ClientShares;
-			tzply<NamedGroup> clientGroups = groupsExtension.bxzeb().balyw<NamedGroupListClientHelloExtension>().NamedGroups;
+			ArraySlice<NamedGroup> clientGroups = groupsExtension.bxzeb().balyw<NamedGroupListClientHelloExtension>().NamedGroups;
 			KeyShareEntry clientShare = default(KeyShareEntry);
 			bool shareFound = false;
-			snefs<NamedGroup> retryGroup = snefs<NamedGroup>.mxgcc;
+			Optional<NamedGroup> retryGroup = Optional<NamedGroup>.mxgcc;
 			foreach (TlsKeyShare info in settings.xdtii)
 			{
 				foreach (KeyShareEntry share in clientShares)
@@ -89,13 +89,13 @@ namespace pririvia
 			{
 				return DataflowFailure.iwfdv("ServerWaitForClientHelloState - The client's key share is not valid.");
 			}
-			snefs<TlsExtension> pskExtension = clientHello.wxrpn(ExtensionType.bdmnd);
-			snefs<TlsExtension> modesExtension = clientHello.wxrpn(ExtensionType.bxyrf);
+			Optional<TlsExtension> pskExtension = clientHello.wxrpn(ExtensionType.bdmnd);
+			Optional<TlsExtension> modesExtension = clientHello.wxrpn(ExtensionType.bxyrf);
 			if (pskExtension.nfdht && modesExtension.wihny)
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello offers a PSK without psk_key_exchange_modes.", Tls13AlertDescription.MissingExtension, null);
 			}
-			snefs<PskSessionTicket> resumed = snefs<PskSessionTicket>.mxgcc;
+			Optional<PskSessionTicket> resumed = Optional<PskSessionTicket>.mxgcc;
 			int pskIndex = 0;
 			bool pskDhe = false;
 			if (pskExtension.nfdht && !channel.Retried)
@@ -109,7 +109,7 @@ namespace pririvia
 					resumed = ServerWaitForFinishedState.Cache(this.uqytf).Find(identities[i].Identity);
 					if (resumed.nfdht && resumed.bxzeb().Suite != suite)
 					{
-						resumed = snefs<PskSessionTicket>.mxgcc;
+						resumed = Optional<PskSessionTicket>.mxgcc;
 					}
 					pskIndex = i;
 				}
@@ -122,8 +122,8 @@ namespace pririvia
 				}
 				return this.Retry(clientHello, suite, retryGroup.bxzeb());
 			}
-			snefs<TlsExtension> serverName = clientHello.wxrpn(ExtensionType.jnhcz);
-			snefs<TlsExtension> offeredProtocols = clientHello.wxrpn(ExtensionType.ttuvh);
+			Optional<TlsExtension> serverName = clientHello.wxrpn(ExtensionType.jnhcz);
+			Optional<TlsExtension> offeredProtocols = clientHello.wxrpn(ExtensionType.ttuvh);
 			OneOrMany<string> offered = offeredProtocols.nfdht ? offeredProtocols.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols : medna.rrboy<string>();
 			TlsParameters parameters = settings.bseze.bxzeb();
 			OneOrMany<ServerName> names = serverName.nfdht ? serverName.bxzeb().balyw<yxgxg>().oaiep : medna.rrboy<ServerName>();
@@ -142,11 +142,11 @@ namespace pririvia
 					return DataflowFailure.dnghv("ServerWaitForClientHelloState - No application protocol in common.", Tls13AlertDescription.NoApplicationProtocol, null);
 				}
 			}
-			snefs<TlsExtension> alpn = snefs<TlsExtension>.mxgcc;
+			Optional<TlsExtension> alpn = Optional<TlsExtension>.mxgcc;
 			if (chosen != null)
 			{
 				alpn = new ApplicationLayerProtocolNegotiationExtension((OneOrMany<string>)chosen, nkpvi.EncryptedExtensions);
-				snefs<lbkas> session = this.uqytf.xqecj;
+				Optional<lbkas> session = this.uqytf.xqecj;
 				if (session.nfdht)
 				{
 					session.bxzeb().ceozc = chosen;
@@ -154,16 +154,16 @@ namespace pririvia
 			}
 			if (resumed.nfdht)
 			{
-				return this.Flight(clientHello, suite, pskDhe ? clientShare : snefs<KeyShareEntry>.mxgcc, null, default(TlsSignatureSchemeID), alpn, resumed.bxzeb(), pskIndex);
+				return this.Flight(clientHello, suite, pskDhe ? clientShare : Optional<KeyShareEntry>.mxgcc, null, default(TlsSignatureSchemeID), alpn, resumed.bxzeb(), pskIndex);
 			}
-			snefs<TlsExtension> schemesExtension = clientHello.wxrpn(ExtensionType.nvxap);
+			Optional<TlsExtension> schemesExtension = clientHello.wxrpn(ExtensionType.nvxap);
 			if (schemesExtension.wihny)
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello has no signature_algorithms.", Tls13AlertDescription.MissingExtension, null);
 			}
 			uzttb certificates = this.uqytf.yjjtd;
 			CertificateChain chain = null;
-			snefs<TlsSignatureSchemeID> scheme = snefs<TlsSignatureSchemeID>.mxgcc;
+			Optional<TlsSignatureSchemeID> scheme = Optional<TlsSignatureSchemeID>.mxgcc;
 			foreach (CertificateChain candidate in clientHelloInfo.quxhz)
 			{
 				if (chain != null || candidate == null || candidate.LeafCertificate == null || !candidate.LeafCertificate.HasPrivateKey())
@@ -190,7 +190,7 @@ namespace pririvia
 			return this.Flight(clientHello, suite, clientShare, chain, scheme.bxzeb(), alpn, null, 0);
 		}
 
-		private flzud<HandshakeTransition> Retry(bnhng clientHello, StandardCipherSuite suite, NamedGroup group)
+		private Tls13Result<HandshakeTransition> Retry(bnhng clientHello, StandardCipherSuite suite, NamedGroup group)
 		{
 			rwcgu channel = this.Channel;
 			channel.Retried = true;
@@ -200,12 +200,12 @@ namespace pririvia
 			extensions.AddUnique(new KeyShareClientHelloRetryRequestExtension(group, nkpvi.ServerHello));
 			dqnuj retryRequest = new dqnuj(TlsProtocolVersion.ksvou, mhqsw.ofxmg, clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(retryRequest);
-			return new HandshakeTransition(this, new mziyi(retryRequest, snefs<KeyScheduleResult>.mxgcc), snefs<KeyScheduleResult>.mxgcc);
+			return new HandshakeTransition(this, new mziyi(retryRequest, Optional<KeyScheduleResult>.mxgcc), Optional<KeyScheduleResult>.mxgcc);
 		}
 
 		// The server's flight; with a ticket the PSK binder is checked first, the ServerHello selects
 		// the PSK (with a key share only for psk_dhe_ke) and no certificate is sent (RFC 8446, 4.2.11).
-		private flzud<HandshakeTransition> Flight(bnhng clientHello, StandardCipherSuite suite, snefs<KeyShareEntry> clientShare, CertificateChain chain, TlsSignatureSchemeID scheme, snefs<TlsExtension> alpn, PskSessionTicket resumed, int pskIndex)
+		private Tls13Result<HandshakeTransition> Flight(bnhng clientHello, StandardCipherSuite suite, Optional<KeyShareEntry> clientShare, CertificateChain chain, TlsSignatureSchemeID scheme, Optional<TlsExtension> alpn, PskSessionTicket resumed, int pskIndex)
 		{
 			rwcgu channel = this.Channel;
 			if (!channel.Retried)
@@ -213,14 +213,14 @@ namespace pririvia
 				channel.StartTranscript(suite, false);
 			}
 			retps transcript = this.enxnb.bxzeb();
-			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(resumed != null ? resumed.Psk : tzply<byte>.mlqfs), transcript);
+			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(resumed != null ? resumed.Psk : ArraySlice<byte>.mlqfs), transcript);
 			if (resumed != null && !BinderVerifies(clientHello, pskIndex, early, transcript))
 			{
 				return DataflowFailure.qsxhk("ServerWaitForClientHelloState - The PSK binder does not verify.");
 			}
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
 			extensions.AddUnique(new xwuwx((OneOrMany<TlsProtocolVersion>)TlsProtocolVersion.qwamk, nkpvi.ServerHello));
-			snefs<PrivatePublicServerKeyPair> sharedKeys = snefs<PrivatePublicServerKeyPair>.mxgcc;
+			Optional<PrivatePublicServerKeyPair> sharedKeys = Optional<PrivatePublicServerKeyPair>.mxgcc;
 			NamedGroup? group = null;
 			if (clientShare.nfdht)
 			{
@@ -242,11 +242,11 @@ namespace pririvia
 				sharedKeys.bxzeb().Dispose();
 			}
 			channel.HandshakeKeys = handshakeKeys;
-			snefs<lbkas> session = this.uqytf.xqecj;
+			Optional<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{
 				session.bxzeb().coorl = resumed != null ? TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, group ?? default(NamedGroup), suite) : TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, group.Value, suite, chain.LeafCertificate.KeyAlgorithm);
-				session.bxzeb().aypbj = new kozse(chain, snefs<CertificateChain>.mxgcc);
+				session.bxzeb().aypbj = new kozse(chain, Optional<CertificateChain>.mxgcc);
 			}
 			TlsExtensionCollection encrypted = TlsExtensionCollection.Rent();
 			if (alpn.nfdht)
@@ -256,28 +256,28 @@ namespace pririvia
 			kybxk encryptedExtensions = new kybxk(encrypted);
 			this.jfnwm(encryptedExtensions);
 			List<mziyi> flight = new List<mziyi>();
-			flight.Add(new mziyi(serverHello, snefs<KeyScheduleResult>.mxgcc));
+			flight.Add(new mziyi(serverHello, Optional<KeyScheduleResult>.mxgcc));
 			flight.Add(new mziyi(encryptedExtensions, handshakeKeys));
 			bool requestCertificate = resumed == null && this.Channel.Settings.bseze.bxzeb().AcceptableAuthorities != null;
 			if (requestCertificate)
 			{
 				TlsExtensionCollection requested = TlsExtensionCollection.Rent();
 				requested.AddUnique(new jtygs(ExtensionType.nvxap, channel.Settings.veksk, nkpvi.CertificateRequest));
-				tzply<DistinguishedName> authorities = this.uqytf.zvaab.lfecl(channel.Settings.lqxkc);
+				ArraySlice<DistinguishedName> authorities = this.uqytf.zvaab.lfecl(channel.Settings.lqxkc);
 				if (authorities.igxxi > 0)
 				{
 					requested.AddUnique(new CertificateAuthoritiesExtension(authorities, nkpvi.CertificateRequest));
 				}
-				ggiib certificateRequest = new ggiib(tzply<byte>.mlqfs, requested);
+				ggiib certificateRequest = new ggiib(ArraySlice<byte>.mlqfs, requested);
 				this.jfnwm(certificateRequest);
 				flight.Add(new mziyi(certificateRequest, handshakeKeys));
 			}
 			if (resumed == null)
 			{
-				hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, tzply<byte>.mlqfs, ConnectionEnd.txvgr);
+				hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, ArraySlice<byte>.mlqfs, ConnectionEnd.txvgr);
 				this.jfnwm(certificateMessage);
 				flight.Add(new mziyi(certificateMessage, handshakeKeys));
-				tzply<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme, (tzply<byte>)transcript.oydnr, ConnectionEnd.txvgr);
+				ArraySlice<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme, (ArraySlice<byte>)transcript.oydnr, ConnectionEnd.txvgr);
 				qiibd certificateVerify = new qiibd(scheme, signature);
 				this.jfnwm(certificateVerify);
 				flight.Add(new mziyi(certificateVerify, handshakeKeys));

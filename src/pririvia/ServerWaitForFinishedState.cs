@@ -22,7 +22,7 @@ namespace pririvia
 		{
 		}
 
-		public override flzud<HandshakeTransition> VisitFinished(Tls13FinishedMessage message)
+		public override Tls13Result<HandshakeTransition> VisitFinished(Tls13FinishedMessage message)
 		{
 			rwcgu channel = this.Channel;
 			byte[] expected = channel.VerifyData(channel.HandshakeKeys.gjwzy.suijr);
@@ -35,14 +35,14 @@ namespace pririvia
 			KeyScheduleResult applicationKeys = channel.KeySchedule.sukjw(channel.Keys.bxzeb());
 			KeyScheduleResult keys = channel.KeySchedule.yhvne(applicationKeys, transcript);
 			channel.Keys = keys;
-			snefs<TlsExtension> modes = this.edsnv.bxzeb().wxrpn(ExtensionType.bxyrf);
+			Optional<TlsExtension> modes = this.edsnv.bxzeb().wxrpn(ExtensionType.bxyrf);
 			if (modes.nfdht && !(Allows(channel.Settings, PskKeyExchangeMode.psk_dhe_ke) && modes.bxzeb().balyw<cawsf>().mqpxg() || Allows(channel.Settings, PskKeyExchangeMode.psk_ke) && modes.bxzeb().balyw<cawsf>().cswhn()))
 			{
 				return this.Go(this.Next(HandshakeStateId.uwerr));
 			}
 			byte[] nonce = RandomNumberGenerator.GetBytes(NonceLength);
 			byte[] identity = RandomNumberGenerator.GetBytes(TicketLength);
-			byte[] psk = ((tzply<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(nonce), (int)transcript.yzutt, transcript.dmcyi)).dtjxj();
+			byte[] psk = ((ArraySlice<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(nonce), (int)transcript.yzutt, transcript.dmcyi)).dtjxj();
 			uint ageAdd = System.BitConverter.ToUInt32(RandomNumberGenerator.GetBytes(4), 0);
 			Cache(this.uqytf).Add(new PskSessionTicket(identity, psk, channel.Suite, ageAdd, TicketLifetime, System.DateTime.UtcNow));
 			NewSessionTicketMessage newSessionTicket = new NewSessionTicketMessage(TicketLifetime, ageAdd, nonce, identity, TlsExtensionCollection.Rent());

@@ -1,6 +1,6 @@
 /*
  * Gets arrays from SharedArrayPool<T>.zjdur.ammrv and hands them back through awylk with true, either bare
- * or wrapped in a pxdkp<T> that holds a tzply<T> over the same array.
+ * or wrapped in a pxdkp<T> that holds a ArraySlice<T> over the same array.
  */
 namespace pririvia
 {
@@ -14,7 +14,7 @@ namespace pririvia
 		{
 			var array = SharedArrayPool<T>.zjdur.ammrv(minimumLength);
 
-			return new pxdkp<T>(new tzply<T>(array), array);
+			return new pxdkp<T>(new ArraySlice<T>(array), array);
 		}
 
 		public void kzcab(pxdkp<T> owner)

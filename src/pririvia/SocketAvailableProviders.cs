@@ -237,7 +237,7 @@ namespace pririvia
 
     private static vmgjl FromSocketAdapter(zvoxc socket)
     {
-      snefs<vmgjl> availableProvider = zoozl.nzpfb<Rebex.Net.ISocketExt, vmgjl>(
+      Optional<vmgjl> availableProvider = zoozl.nzpfb<Rebex.Net.ISocketExt, vmgjl>(
           zoozl.nzpfb<Rebex.Net.ISocket, Rebex.Net.ISocketExt>(socket.qvbad, item => item as Rebex.Net.ISocketExt),
           SocketExtAvailableProvider.Create);
       availableProvider = availableProvider.vxgwc(() => zoozl.nzpfb<Socket, vmgjl>(socket.opbnk, NetSocketAvailableProvider.Create));

@@ -206,7 +206,7 @@ namespace pririvia
 		#region Extensions to Channel::ReceiveAsync<byte> for ISimpleChannel type
 
 		// Receive data until the whole buffer is filled
-		public static async Task ReceiveAllAsync(this afufr channel, tzply<byte> data)
+		public static async Task ReceiveAllAsync(this afufr channel, ArraySlice<byte> data)
 		{
 			int remaining = data.igxxi;
 			while (remaining > 0)
@@ -225,13 +225,13 @@ namespace pririvia
 		#region Extensions to send a whole buffer for ISocketChannel type
 
 		// Send the whole buffer
-		public static Task SendAllAsync(this ervld channel, tzply<byte> data)
+		public static Task SendAllAsync(this ervld channel, ArraySlice<byte> data)
 		{
 			return (SendAllCoreAsync(channel, data, CancellationToken.None));
 		}
 
 		// Send the whole buffer with cancellation support
-		public static Task SendAllAsync(this ervld channel, tzply<byte> data, CancellationToken cancellation)
+		public static Task SendAllAsync(this ervld channel, ArraySlice<byte> data, CancellationToken cancellation)
 		{
 			if (channel == null)
 			{
@@ -241,7 +241,7 @@ namespace pririvia
 		}
 
 		// Send the whole buffer within specified timeout
-		public static Task SendAllAsync(this ervld channel, tzply<byte> data, int timeoutMs)
+		public static Task SendAllAsync(this ervld channel, ArraySlice<byte> data, int timeoutMs)
 		{
 			if (channel == null)
 			{
@@ -251,7 +251,7 @@ namespace pririvia
 		}
 
 		// Send the whole buffer within specified timeout
-		public static Task SendAllAsync(this ervld channel, tzply<byte> data, TimeSpan timeout)
+		public static Task SendAllAsync(this ervld channel, ArraySlice<byte> data, TimeSpan timeout)
 		{
 			if (channel == null)
 			{
@@ -271,11 +271,11 @@ namespace pririvia
 			{
 				throw new ArgumentException("Array cannot be null.", "data");
 			}
-			return (SendAllCoreAsync(channel, (tzply<byte>)data, cancellation).vrhia(cancellation));
+			return (SendAllCoreAsync(channel, (ArraySlice<byte>)data, cancellation).vrhia(cancellation));
 		}
 
 		// Send the whole buffer within specified timeout with cancellation support
-		public static Task SendAllAsync(this ervld channel, tzply<byte> data, TimeSpan timeout, CancellationToken cancellation)
+		public static Task SendAllAsync(this ervld channel, ArraySlice<byte> data, TimeSpan timeout, CancellationToken cancellation)
 		{
 			if (channel == null)
 			{
@@ -285,7 +285,7 @@ namespace pririvia
 		}
 
 		// Send the whole buffer within specified timeout with cancellation support
-		public static Task SendAllAsync(this ervld channel, tzply<byte> data, int timeoutMs, CancellationToken cancellation)
+		public static Task SendAllAsync(this ervld channel, ArraySlice<byte> data, int timeoutMs, CancellationToken cancellation)
 		{
 			if (channel == null)
 			{
@@ -321,7 +321,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (SendAllAsync(channel, (tzply<byte>)data).ynsnk(timeout).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
+			return (SendAllAsync(channel, (ArraySlice<byte>)data).ynsnk(timeout).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
 		}
 
 		// Send the whole buffer within specified timeout, the channel is disposed on timeout
@@ -331,7 +331,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (SendAllAsync(channel, (tzply<byte>)data).ynsnk(TimeSpan.FromMilliseconds(timeoutMs)).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
+			return (SendAllAsync(channel, (ArraySlice<byte>)data).ynsnk(TimeSpan.FromMilliseconds(timeoutMs)).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
 		}
 
 		#endregion Extensions to send a whole buffer for ISocketChannel type
@@ -367,7 +367,7 @@ namespace pririvia
 		}
 
 		// Send data until the whole buffer is written
-		private static async Task SendAllCoreAsync(ervld channel, tzply<byte> data, CancellationToken cancellation)
+		private static async Task SendAllCoreAsync(ervld channel, ArraySlice<byte> data, CancellationToken cancellation)
 		{
 			while (!data.ejzto)
 			{

@@ -53,14 +53,14 @@ namespace pririvia
 		public const byte MessageType = 27;
 
 		private string _extensionType;
-		private tzply<byte> _contents;
+		private ArraySlice<byte> _contents;
 		/// <summary>
 		/// Shared request that QueryExtensions sends, with the name query and
-		/// tzply&lt;byte&gt;.mlqfs as contents; its setters are private, so it cannot be changed.
+		/// ArraySlice&lt;byte&gt;.mlqfs as contents; its setters are private, so it cannot be changed.
 		/// </summary>
-		public static readonly SshAgentExtension Query = new SshAgentExtension(SshAgentConstants.QueryExtensionName, tzply<byte>.mlqfs);
+		public static readonly SshAgentExtension Query = new SshAgentExtension(SshAgentConstants.QueryExtensionName, ArraySlice<byte>.mlqfs);
 
-		public SshAgentExtension(string extensionType, tzply<byte> contents)
+		public SshAgentExtension(string extensionType, ArraySlice<byte> contents)
 		{
 			// The type is sent as a length-prefixed UTF-8 name, so null or empty is rejected; the
 			// contents are stored as given.
@@ -78,7 +78,7 @@ namespace pririvia
 			private set { _extensionType = value; }
 		}
 
-		public tzply<byte> Contents
+		public ArraySlice<byte> Contents
 		{
 			get { return _contents; }
 			private set { _contents = value; }

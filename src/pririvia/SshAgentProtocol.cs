@@ -34,7 +34,7 @@ namespace pririvia
 		/// Implementations report transport failures through AgentResponse.Error instead of
 		/// throwing; on success the caller owns Buffer and must release it.
 		/// </summary>
-		internal abstract AgentResponse SendRequest(tzply<byte> request);
+		internal abstract AgentResponse SendRequest(ArraySlice<byte> request);
 
 		protected SshAgentProtocolClient(SshAuthenticationAgentType agentType, int timeout = DefaultTimeout)
 		{
@@ -55,7 +55,7 @@ namespace pririvia
 			private set { _agentType = value; }
 		}
 
-		public tzply<byte> Sign(SshAgentKey publicKey, tzply<byte> data, reiqy flags = reiqy.yxiyb)
+		public ArraySlice<byte> Sign(SshAgentKey publicKey, ArraySlice<byte> data, reiqy flags = reiqy.yxiyb)
 		{
 			if (publicKey == null)
 			{
@@ -67,7 +67,7 @@ namespace pririvia
 			// data's prefix and the data, and the 4-byte flags. For example, a 51-byte blob and 32
 			// bytes of data give 96, and the buffer adds 4 for the outer prefix, making 100.
 			int length = 5 + keyBlob.Length + 4 + data.bclaz + 4;
-			tzply<byte> request = RentBuffer(length + 4);
+			ArraySlice<byte> request = RentBuffer(length + 4);
 			// Initialised so that the finally block can pass response.Buffer to ReleaseBuffer on
 			// every path, including failures before SendRequest.
 			AgentResponse response = default;
@@ -129,7 +129,7 @@ namespace pririvia
 		/// </summary>
 		private OneOrMany<TReturn> RequestIdentities<TReturn>() where TReturn : class
 		{
-			tzply<byte> request = RentBuffer(5);
+			ArraySlice<byte> request = RentBuffer(5);
 			AgentResponse response = default;
 
 			try
@@ -195,7 +195,7 @@ namespace pririvia
 		{
 			// Only the type byte follows the prefix, so the request is 5 bytes long.
 			int length = 1;
-			tzply<byte> request = RentBuffer(length + 4);
+			ArraySlice<byte> request = RentBuffer(length + 4);
 			AgentResponse response = default;
 
 			try
@@ -235,7 +235,7 @@ namespace pririvia
 			byte[] keyBlob = sshAutAgentKey.ppkfq();
 			// The type byte plus the blob's 4-byte prefix, then the blob itself.
 			int length = 5 + keyBlob.Length;
-			tzply<byte> request = RentBuffer(length + 4);
+			ArraySlice<byte> request = RentBuffer(length + 4);
 			AgentResponse response = default(AgentResponse);
 			try
 			{
@@ -272,13 +272,13 @@ namespace pririvia
 			SendLockRequest(password, SshAgentConstants.SSH_AGENTC_UNLOCK);
 		}
 
-		public tzply<string> QueryExtensions()
+		public ArraySlice<string> QueryExtensions()
 		{
 			try
 			{
 				// SendExtension hands back bytes that start with a message type, which is read
 				// here and must be SSH_AGENT_SUCCESS.
-				tzply<byte> answer = SendExtension(SshAgentExtension.Query);
+				ArraySlice<byte> answer = SendExtension(SshAgentExtension.Query);
 				using BigEndianDataReader reader = lcclm.cdvvz.eavur(answer);
 				byte messageType = reader.chgzi();
 				if (messageType != SshAgentConstants.SSH_AGENT_SUCCESS)
@@ -296,9 +296,9 @@ namespace pririvia
 					names.iqvzq(item);
 				}
 
-				tzply<string> collected = names.zkuhx();
+				ArraySlice<string> collected = names.zkuhx();
 				// The result is taken with dvclg before names.kvwdz is called.
-				tzply<string> result = collected.dvclg();
+				ArraySlice<string> result = collected.dvclg();
 				names.kvwdz();
 				return result;
 			}
@@ -310,7 +310,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<byte> SendExtension(SshAgentExtension sshAgentExtension)
+		public ArraySlice<byte> SendExtension(SshAgentExtension sshAgentExtension)
 		{
 			if (sshAgentExtension == null)
 			{
@@ -322,7 +322,7 @@ namespace pririvia
 			// contents. For example, a 5-byte name with 10 bytes of contents gives 24 and a
 			// 28-byte buffer.
 			int length = 5 + typeBytes.Length + 4 + sshAgentExtension.Contents.bclaz;
-			tzply<byte> request = RentBuffer(length + 4);
+			ArraySlice<byte> request = RentBuffer(length + 4);
 			AgentResponse response = default(AgentResponse);
 			try
 			{
@@ -373,7 +373,7 @@ namespace pririvia
 
 			byte[] passwordBytes = EncodingTools.UTF8.GetBytes(password);
 			int length = 5 + passwordBytes.Length;
-			tzply<byte> request = RentBuffer(length + 4);
+			ArraySlice<byte> request = RentBuffer(length + 4);
 			AgentResponse response = default(AgentResponse);
 			try
 			{
@@ -403,7 +403,7 @@ namespace pririvia
 			}
 		}
 
-		protected static void ReleaseBuffer(tzply<byte> buffer)
+		protected static void ReleaseBuffer(ArraySlice<byte> buffer)
 		{
 			// Buffers whose ejzto is set are skipped; Exchange uses the same test to tell that a
 			// slice has been fully read.
@@ -414,7 +414,7 @@ namespace pririvia
 			}
 		}
 
-		private static tzply<byte> RentBuffer(int length)
+		private static ArraySlice<byte> RentBuffer(int length)
 		{
 			return ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(length), 0, length);
 		}
@@ -458,10 +458,10 @@ namespace pririvia
 		/// visible to yvjfz and bnwuh. Failures are returned in Error, and the communicator is
 		/// disposed on every path.
 		/// </summary>
-		internal static AgentResponse Exchange<TCommunicator>(tzply<byte> request, SshAuthenticationAgentType agentType, int timeout) where TCommunicator : AgentMessage
+		internal static AgentResponse Exchange<TCommunicator>(ArraySlice<byte> request, SshAuthenticationAgentType agentType, int timeout) where TCommunicator : AgentMessage
 		{
 			var communicator = default(TCommunicator);
-			tzply<byte> buffer = tzply<byte>.mlqfs;
+			ArraySlice<byte> buffer = ArraySlice<byte>.mlqfs;
 
 			try
 			{
@@ -470,7 +470,7 @@ namespace pririvia
 				buffer = ArrayUtil.ncvgn<byte>(SharedArrayPool<byte>.zjdur.ammrv(InitialResponseBufferSize));
 				// At first only the 4-byte length prefix is requested; remaining shrinks by each
 				// read until it is empty.
-				tzply<byte> remaining = buffer.etzdn(0, SshAgentConstants.LengthPrefixSize);
+				ArraySlice<byte> remaining = buffer.etzdn(0, SshAgentConstants.LengthPrefixSize);
 				bool readingLength = true;
 				uint messageLength = 0u;
 				int bytesRead;
@@ -502,8 +502,8 @@ namespace pririvia
 						// copied before the initial buffer goes back to the pool.
 						if (messageLength + 4 > InitialResponseBufferSize)
 						{
-							tzply<byte> larger = ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(size + 4), 0, size + 4);
-							tzply<byte> header = buffer.etzdn(0, SshAgentConstants.LengthPrefixSize);
+							ArraySlice<byte> larger = ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(size + 4), 0, size + 4);
+							ArraySlice<byte> header = buffer.etzdn(0, SshAgentConstants.LengthPrefixSize);
 							header.rmlud(larger);
 							ReleaseBuffer(buffer);
 							buffer = larger;
@@ -541,7 +541,7 @@ namespace pririvia
 		internal struct AgentResponse
 		{
 			public uint Length;
-			public tzply<byte> Buffer;
+			public ArraySlice<byte> Buffer;
 			public BigEndianDataReader Reader;
 			public Exception Error;
 		}

@@ -391,12 +391,12 @@ namespace pririvia
         {
         }
 
-        public epidi(tzply<byte> data)
+        public epidi(ArraySlice<byte> data)
             : base(data)
         {
         }
 
-        public epidi eygby(tzply<byte> data)
+        public epidi eygby(ArraySlice<byte> data)
         {
             efctj(data);
             return this;

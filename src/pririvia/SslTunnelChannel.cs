@@ -203,7 +203,7 @@ namespace pririvia
 
 		#endregion
 
-		public snefs<Rebex.Net.ISocket> qvbad
+		public Optional<Rebex.Net.ISocket> qvbad
 		{
 			get
 			{
@@ -211,11 +211,11 @@ namespace pririvia
 			}
 		}
 
-		public snefs<System.Net.Sockets.Socket> opbnk
+		public Optional<System.Net.Sockets.Socket> opbnk
 		{
 			get
 			{
-				return snefs<System.Net.Sockets.Socket>.mxgcc;
+				return Optional<System.Net.Sockets.Socket>.mxgcc;
 			}
 		}
 

@@ -656,7 +656,7 @@ namespace pririvia
 			// Bytes collect in the frkks value from tjbqw.hcxcx<byte>(8), which is passed by ref
 			// so that DecodeBlock's changes carry over, and jtupx turns it into the result.
 			frkks<byte, SharedArrayPoolAllocator<byte>> output = tjbqw.hcxcx<byte>(8);
-			var chars = new tzply<char>(data.ToCharArray());
+			var chars = new ArraySlice<char>(data.ToCharArray());
 
 			for (int i = 0; i < data.Length; i += 8)
 			{
@@ -666,7 +666,7 @@ namespace pririvia
 			return output.jtupx();
 		}
 
-		private static void DecodeBlock(tzply<char> block, ref frkks<byte, SharedArrayPoolAllocator<byte>> output)
+		private static void DecodeBlock(ArraySlice<char> block, ref frkks<byte, SharedArrayPoolAllocator<byte>> output)
 		{
 			long value = 0L;
 			int paddingIndex = block.zsskh(PaddingChar);

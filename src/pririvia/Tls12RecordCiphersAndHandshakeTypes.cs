@@ -36,9 +36,9 @@ namespace pririvia
 			// carries the plaintext length.
 			Array.Copy(buffer, 0, dqqvp, 8, 5); 
 			Array.Copy(dqqvp, 0, zphqt, 4, 8);
-			tzply<byte> plaintextBuffer = new tzply<byte>(buffer, 5, (int)length - 5); 
-			tzply<byte> tmp1 = new tzply<byte>(buffer, 13, plaintextBuffer.bclaz); 
-			tzply<byte> tmp2 = new tzply<byte>(buffer, 13 + plaintextBuffer.bclaz, 16);
+			ArraySlice<byte> plaintextBuffer = new ArraySlice<byte>(buffer, 5, (int)length - 5); 
+			ArraySlice<byte> tmp1 = new ArraySlice<byte>(buffer, 13, plaintextBuffer.bclaz); 
+			ArraySlice<byte> tmp2 = new ArraySlice<byte>(buffer, 13 + plaintextBuffer.bclaz, 16);
 			int additionalBytes = encryptor.affdt(
 					plaintextBuffer, tmp1, cynjw, tmp2, wbudh);
 			// The 16-byte tag and the 13 bytes of header and explicit part are added. For example,
@@ -75,7 +75,7 @@ namespace pririvia
 		/// </summary>
 		public override int yvkkq(byte[] buffer, int length)
 		{
-			tzply<byte> mac = new tzply<byte>(buffer, (int)length - 16, 16);
+			ArraySlice<byte> mac = new ArraySlice<byte>(buffer, (int)length - 16, 16);
 			Array.Copy(buffer, 5, zphqt, 4, 8);
 			// Removes the 8 explicit bytes and the 16-byte tag. For example, 129 becomes 105, so
 			// the header records 100, the same value the encryptor put in its additional data.
@@ -89,8 +89,8 @@ namespace pririvia
 			
 			try
 			{
-				tzply<byte> src = new tzply<byte>(buffer, 13, length - 5);
-				tzply<byte> data1 = new tzply<byte>(buffer, 5, src.bclaz);
+				ArraySlice<byte> src = new ArraySlice<byte>(buffer, 13, length - 5);
+				ArraySlice<byte> data1 = new ArraySlice<byte>(buffer, 5, src.bclaz);
 				return decryptor.ixwkp(src, data1, cynjw, mac, wbudh) + 5;
 			}
 			catch (Exception inner)
@@ -117,18 +117,18 @@ namespace pririvia
 		protected readonly byte[] additionalData;
 		
 		[ommug]
-		protected tzply<byte> nonceBuffer;
+		protected ArraySlice<byte> nonceBuffer;
 		
 		[ommug]
-		protected tzply<byte> additionalDataBuffer;
+		protected ArraySlice<byte> additionalDataBuffer;
 		
 		public XorNonceRecordCipher(byte[] iv)
 		{
 			fixedIv = iv;
 			nonce = new byte[12]; 
-			nonceBuffer = (tzply<byte>)nonce;
+			nonceBuffer = (ArraySlice<byte>)nonce;
 			additionalData = new byte[13];
-			additionalDataBuffer = (tzply<byte>)additionalData;
+			additionalDataBuffer = (ArraySlice<byte>)additionalData;
 		}
 	}
 
@@ -152,9 +152,9 @@ namespace pririvia
 			for (int index = 0; index < 8; ++index)
 				nonce[index + 4] ^= additionalData[index];
 			               
-			tzply<byte> tmp1;
+			ArraySlice<byte> tmp1;
 			int additionalBytes;
-			tmp1 = new tzply<byte>(buffer, 5, (int)length - 5);
+			tmp1 = new ArraySlice<byte>(buffer, 5, (int)length - 5);
 			// The record is encrypted in place at offset 5, and the tag goes right after the
 			// ciphertext.
 			additionalBytes = encryptor.affdt(
@@ -188,7 +188,7 @@ namespace pririvia
 
 		public override int yvkkq(byte[] buffer, int length)
 		{
-			tzply<byte> mac = new tzply<byte>(buffer, (int)length - 16, 16);
+			ArraySlice<byte> mac = new ArraySlice<byte>(buffer, (int)length - 16, 16);
 			// Only the tag is removed before the header is rewritten, which matches the length the
 			// encryptor used as additional data.
 			length -= 16;
@@ -205,7 +205,7 @@ namespace pririvia
 				
 			try
 			{
-				tzply<byte> tmp1 = new tzply<byte>(buffer, 5, length - 5);
+				ArraySlice<byte> tmp1 = new ArraySlice<byte>(buffer, 5, length - 5);
 				return decryptor.ixwkp(tmp1, tmp1, nonceBuffer, mac, additionalDataBuffer) + 5;
 			}
 			catch (Exception inner)
@@ -223,7 +223,7 @@ namespace pririvia
 	/// <summary>
 	/// Every field except SelectedChain and Description is fixed at construction or through
 	/// SetAvailableChains. The three-argument constructor starts with
-	/// tzply&lt;CertificateChain&gt;.mlqfs as the available chains.
+	/// ArraySlice&lt;CertificateChain&gt;.mlqfs as the available chains.
 	/// </summary>
 	internal class CertificateRequestInfo
 	{
@@ -231,17 +231,17 @@ namespace pririvia
 		private OneOrMany<string> acceptableIssuers;
 		private string hostName;
 		private bool flag;
-		private tzply<CertificateChain> availableChains;
-		private tzply<CertificateChain> selectedChain;
+		private ArraySlice<CertificateChain> availableChains;
+		private ArraySlice<CertificateChain> selectedChain;
 		private string description;
 
 		public CertificateRequestInfo(string hostName, OneOrMany<string> issuers, bool flag) : 
-				this(hostName, issuers, tzply<CertificateChain>.mlqfs, flag)
+				this(hostName, issuers, ArraySlice<CertificateChain>.mlqfs, flag)
 		{
 		}
 
 		public CertificateRequestInfo(string hostName, OneOrMany<string> issuers, 
-			tzply<CertificateChain> chains, bool flag)
+			ArraySlice<CertificateChain> chains, bool flag)
 		{
 			HostName = hostName;
 			acceptableIssuers = issuers;
@@ -249,7 +249,7 @@ namespace pririvia
 			AvailableChains = chains;
 		}
 
-		public void SetAvailableChains(tzply<CertificateChain> chains)
+		public void SetAvailableChains(ArraySlice<CertificateChain> chains)
 		{
 			AvailableChains = chains;
 		}
@@ -260,13 +260,13 @@ namespace pririvia
 		
 		public bool Flag { get { return flag; } private set { flag = value; } }
 
-		public tzply<CertificateChain> AvailableChains
+		public ArraySlice<CertificateChain> AvailableChains
 		{
 			get { return availableChains; }
 			private set { availableChains = value; }
 		}
 
-		public tzply<CertificateChain> SelectedChain { get { return selectedChain; } set { selectedChain = value; } }
+		public ArraySlice<CertificateChain> SelectedChain { get { return selectedChain; } set { selectedChain = value; } }
 		public string Description { get { return description; } set { description = value; } }
 	}
 

@@ -66,7 +66,7 @@ namespace pririvia
 		/// </summary>
 		public static bool OffersTls13(byte[] hello)
 		{
-			tzply<byte> versions = new tdjop(hello, 0, hello.Length).ntqbb(kbdjy.bybzk, false);
+			ArraySlice<byte> versions = new tdjop(hello, 0, hello.Length).ntqbb(kbdjy.bybzk, false);
 			for (int i = 1; i + 1 < versions.igxxi; i += 2)
 			{
 				if (versions[i] == 3 && versions[i + 1] == 4)
@@ -211,8 +211,8 @@ namespace pririvia
 						}
 					}
 					byte[] signed = keyParameters.dexif();
-					tzply<byte> schemes = hello.ntqbb(kbdjy.uwhdr, false);
-					int scheme = TlsSignature.Choose(leaf, this.protocol, schemes.igxxi > 2 ? schemes.jlatj(2) : tzply<byte>.mlqfs);
+					ArraySlice<byte> schemes = hello.ntqbb(kbdjy.uwhdr, false);
+					int scheme = TlsSignature.Choose(leaf, this.protocol, schemes.igxxi > 2 ? schemes.jlatj(2) : ArraySlice<byte>.mlqfs);
 					byte[] signature = TlsSignature.Sign(leaf, scheme, ByteUtil.dhset(ByteUtil.dhset(this.clientRandom, this.serverRandom), signed));
 					this.Send(new ServerKeyExchangeMessage(signed, scheme, signature));
 				}

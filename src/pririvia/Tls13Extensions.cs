@@ -26,7 +26,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             modes = keModes;
         }
 
-        public cawsf(tzply<byte> data, nkpvi side) : base((ExtensionType)(ushort)45, data, side)
+        public cawsf(ArraySlice<byte> data, nkpvi side) : base((ExtensionType)(ushort)45, data, side)
         {
             Parse();
         }
@@ -250,11 +250,11 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         public const int wnrli = 65534;
 
         [ommug]
-        private tzply<TlsSignatureSchemeID> algorithms;
+        private ArraySlice<TlsSignatureSchemeID> algorithms;
         private ushort listLength;
         private ushort extensionLength;
 
-        public jtygs(ExtensionType extensionType, tzply<TlsSignatureSchemeID> supportedSignatureAlgorithms, nkpvi side) : base(extensionType, side)
+        public jtygs(ExtensionType extensionType, ArraySlice<TlsSignatureSchemeID> supportedSignatureAlgorithms, nkpvi side) : base(extensionType, side)
         {
             switch (extensionType)
             {
@@ -273,7 +273,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
         }
 
-        public jtygs(ExtensionType extensionType, tzply<byte> data, nkpvi side) : base(extensionType, data, side)
+        public jtygs(ExtensionType extensionType, ArraySlice<byte> data, nkpvi side) : base(extensionType, data, side)
         {
             switch (extensionType)
             {
@@ -289,7 +289,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
         }
 
-        public tzply<TlsSignatureSchemeID> ybgyw
+        public ArraySlice<TlsSignatureSchemeID> ybgyw
         {
             get
             {
@@ -315,7 +315,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                     ThrowInvalidData(null, null);
                 }
                 int count = (int)(num / 2);
-                algorithms = (tzply<TlsSignatureSchemeID>)gmdog.ykied<TlsSignatureSchemeID>(reader, algorithmReader, count);
+                algorithms = (ArraySlice<TlsSignatureSchemeID>)gmdog.ykied<TlsSignatureSchemeID>(reader, algorithmReader, count);
                 if (!gmdog.wsobb(reader))
                 {
                     ThrowInvalidData(null, null);
@@ -353,7 +353,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
             writer.ykihl(extensionLength);
             writer.ykihl(listLength);
-            tzply<TlsSignatureSchemeID>.krvfz enumerator = ybgyw.fyqxn();
+            ArraySlice<TlsSignatureSchemeID>.krvfz enumerator = ybgyw.fyqxn();
             try
             {
                 while (enumerator.MoveNext())
@@ -421,7 +421,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             serverNames = names;
         }
 
-        public yxgxg(tzply<byte> data, nkpvi side) : base((ExtensionType)(ushort)0, data, side)
+        public yxgxg(ArraySlice<byte> data, nkpvi side) : base((ExtensionType)(ushort)0, data, side)
         {
             Parse();
         }
@@ -458,7 +458,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 ushort num;
                 if ((num = reader.nuioy()) == 0)
                 {
-                    serverNames = (OneOrMany<ServerName>)tzply<ServerName>.mlqfs;
+                    serverNames = (OneOrMany<ServerName>)ArraySlice<ServerName>.mlqfs;
                     return;
                 }
                 if (num < 2)
@@ -567,7 +567,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             versions = supportedVersions;
         }
 
-        public xwuwx(tzply<byte> data, nkpvi side) : base((ExtensionType)(ushort)43, data, side)
+        public xwuwx(ArraySlice<byte> data, nkpvi side) : base((ExtensionType)(ushort)43, data, side)
         {
             Parse();
         }
@@ -747,9 +747,9 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
     internal struct iukck : System.IEquatable<iukck>
     {
         private bool valid;
-        private tzply<byte> xCoordinate;
-        private tzply<byte> yCoordinate;
-        public iukck(tzply<byte> x, tzply<byte> y)
+        private ArraySlice<byte> xCoordinate;
+        private ArraySlice<byte> yCoordinate;
+        public iukck(ArraySlice<byte> x, ArraySlice<byte> y)
         {
             this = default(iukck);
             if (x.ejzto)
@@ -785,7 +785,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
         }
 
-        public tzply<byte> fvzxt
+        public ArraySlice<byte> fvzxt
         {
             get
             {
@@ -797,7 +797,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
         }
 
-        public tzply<byte> higps
+        public ArraySlice<byte> higps
         {
             get
             {
@@ -832,7 +832,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 {
         private const string UnknownExtensionMessage = "Could not process unknown extension {0}.";
 
-        public gaqiz(ExtensionType extensionType, tzply<byte> data, nkpvi side) : base(extensionType, data, side)
+        public gaqiz(ExtensionType extensionType, ArraySlice<byte> data, nkpvi side) : base(extensionType, data, side)
         {
         }
 

@@ -12,14 +12,14 @@ namespace pririvia
 		private static readonly Writer writer = new Writer();
 
 		[ommug]
-		private readonly tzply<byte> verifyData;
+		private readonly ArraySlice<byte> verifyData;
 
-		public Tls13FinishedMessage(tzply<byte> verifyData)
+		public Tls13FinishedMessage(ArraySlice<byte> verifyData)
 		{
 			this.verifyData = verifyData;
 		}
 
-		public Tls13FinishedMessage(tzply<byte> verifyData, tzply<byte> encoded) : base(encoded)
+		public Tls13FinishedMessage(ArraySlice<byte> verifyData, ArraySlice<byte> encoded) : base(encoded)
 		{
 			this.verifyData = verifyData;
 		}
@@ -27,7 +27,7 @@ namespace pririvia
 		/// <summary>
 		/// verify_data.
 		/// </summary>
-		public tzply<byte> VerifyData
+		public ArraySlice<byte> VerifyData
 		{
 			get { return this.verifyData; }
 		}
@@ -37,7 +37,7 @@ namespace pririvia
 			return MessageId;
 		}
 
-		public override snefs<VoidResult> ipiqy()
+		public override Optional<VoidResult> ipiqy()
 		{
 			return VoidResult.tayck;
 		}
@@ -52,12 +52,12 @@ namespace pririvia
 			return nkpvi.Finished;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitFinished(this);
 		}
 
-		protected override tzply<byte> Encode()
+		protected override ArraySlice<byte> Encode()
 		{
 			return writer.Write(this);
 		}

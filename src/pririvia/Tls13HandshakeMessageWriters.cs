@@ -24,13 +24,13 @@ namespace pririvia
 			ayice.pggai(writer, value.usmuj);
 
 			ayice.bolqp(writer,(usbcb)dtzun.gvppe(value.uzkbw));
-			tzply<pvikx>.krvfz enumerator = value.uzkbw.fyqxn();
+			ArraySlice<pvikx>.krvfz enumerator = value.uzkbw.fyqxn();
 			try
 			{
 				while (enumerator.MoveNext())
 				{
 					pvikx cookie = enumerator.Current;
-					tzply<byte> extensionValue = cookie.GetData();
+					ArraySlice<byte> extensionValue = cookie.GetData();
 					
 					ayice.bolqp(writer,(usbcb)extensionValue.igxxi);
 					ayice.pggai(writer, extensionValue);
@@ -71,7 +71,7 @@ namespace pririvia
 
 			writer.ykihl((ushort)(value.vknbe.igxxi * 2));
 
-			tzply<ushort>.krvfz enumerator = value.vknbe.fyqxn();
+			ArraySlice<ushort>.krvfz enumerator = value.vknbe.fyqxn();
 			try
 			{
 				while (enumerator.MoveNext())
@@ -101,18 +101,18 @@ namespace pririvia
 	internal struct tujim<T0> where T0 : Tls13HandshakeMessage
 	{
 		[ommug]
-		private snefs<vsylb> lqcky;
+		private Optional<vsylb> lqcky;
 		[ommug]
-		private snefs<T0> mxlai;
+		private Optional<T0> mxlai;
 		[ommug]
-		private tzply<byte> mfgam;
+		private ArraySlice<byte> mfgam;
 		
-		public tujim(snefs<T0> extension, tzply<byte> cookie)
+		public tujim(Optional<T0> extension, ArraySlice<byte> cookie)
 		{
 			mxlai = extension;
 			lqcky = extension.nfdht
-				? (snefs<vsylb>)extension.bxzeb().naimd
-				: snefs<vsylb>.mxgcc;
+				? (Optional<vsylb>)extension.bxzeb().naimd
+				: Optional<vsylb>.mxgcc;
 			mfgam = cookie;
 		}
 
@@ -121,27 +121,27 @@ namespace pririvia
 		/// </summary>
 		/// <param name="cipherInfo">Cipher with info to process the extension.</param>
 		/// <param name="cookie">Cookie bytes.</param>
-		public tujim(snefs<vsylb> cipherInfo, tzply<byte> cookie)
+		public tujim(Optional<vsylb> cipherInfo, ArraySlice<byte> cookie)
 		{
 			lqcky = cipherInfo;
-			mxlai = snefs<T0>.mxgcc;
+			mxlai = Optional<T0>.mxgcc;
 			mfgam = cookie;
 		}
 
 		/// <summary>
 		/// Gets the cipher, which contains the info about the extension to process.
 		/// </summary>
-		public snefs<vsylb> gigkx => lqcky;
+		public Optional<vsylb> gigkx => lqcky;
 
 		/// <summary>
 		/// Gets an extension instance.
 		/// </summary>
-		public snefs<T0> glner => mxlai;
+		public Optional<T0> glner => mxlai;
 		
 		/// <summary>
 		/// Gets the cookie.
 		/// </summary>
-		public tzply<byte> cnbvr => mfgam;
+		public ArraySlice<byte> cnbvr => mfgam;
 	}
 
 	internal class ojlbm : rzeio<kybxk>

@@ -15,14 +15,14 @@ namespace pririvia
 		private const int LengthLowByteOffset = 4;
 		private const int VersionHighByteOffset = 1;
 		private const int VersionLowByteOffset = 2;
-		public static Func<ftqrp, klrzh, DataflowContext, Task<StepResult<klrzh, flzud<tzply<byte>>>>> hdwsc(afufr receiveChannel)
+		public static Func<ftqrp, klrzh, DataflowContext, Task<StepResult<klrzh, Tls13Result<ArraySlice<byte>>>>> hdwsc(afufr receiveChannel)
 		{
 			if (receiveChannel == null)
 			{
 				throw new ArgumentNullException("receiveChannel");
 			}
 
-			Func<ftqrp, klrzh, DataflowContext, Task<StepResult<klrzh, flzud<tzply<byte>>>>> asyncReceiveFunc = null;
+			Func<ftqrp, klrzh, DataflowContext, Task<StepResult<klrzh, Tls13Result<ArraySlice<byte>>>>> asyncReceiveFunc = null;
 
 			asyncReceiveFunc = (channelInputState, ignoredState, cancellationToken) =>
 			{
@@ -36,7 +36,7 @@ namespace pririvia
 				}
 
 				asyncReceiveFunc = asyncSocketChannel == null
-					? new Func<ftqrp, klrzh, DataflowContext, Task<StepResult<klrzh, flzud<tzply<byte>>>>>(ReceiveCoreAsyncNonblockingChannelBased)
+					? new Func<ftqrp, klrzh, DataflowContext, Task<StepResult<klrzh, Tls13Result<ArraySlice<byte>>>>>(ReceiveCoreAsyncNonblockingChannelBased)
 					: ReceiveCoreAsyncBlockingChannelBased;
 
 				var receiveState = new klrzh(receiveChannel, asyncSocketChannel, false);
@@ -48,7 +48,7 @@ namespace pririvia
 				TaskTimeout.zywzy(asyncReceiveFunc(channelInputState, receiveState, cancellationToken), channelInputState.zxvhm, channelInputState.zdrcs);
 		}
 
-        public static bool khmpz(flzud<ftqrp> isFirstRecord, DataflowContext cancellationToken)
+        public static bool khmpz(Tls13Result<ftqrp> isFirstRecord, DataflowContext cancellationToken)
         {
 	        return isFirstRecord.xphpp || isFirstRecord.swmhi.bjovb > 0 || !isFirstRecord.swmhi.mdxwp;
         }
@@ -84,7 +84,7 @@ namespace pririvia
 			}
 	    }
 
-		private static async Task<StepResult<klrzh, flzud<tzply<byte>>>> ReceiveCoreAsyncBlockingChannelBased(ftqrp receiveParams, klrzh receiveState, DataflowContext cancellationToken)
+		private static async Task<StepResult<klrzh, Tls13Result<ArraySlice<byte>>>> ReceiveCoreAsyncBlockingChannelBased(ftqrp receiveParams, klrzh receiveState, DataflowContext cancellationToken)
 		{
 			int remaining = HeaderLength;
 			bool readingHeader = true;
@@ -102,8 +102,8 @@ namespace pririvia
 				remaining -= count;
 				if (count == 0)
 				{
-					var closedError = new DataflowFailure(SafeAccessorFactory.bbten<Tls13Alert>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
-					return mywqf.ynlfr(default(klrzh), Tls13ResultHelper.rsrod<tzply<byte>>(closedError));
+					var closedError = new DataflowFailure(SafeAccessorFactory.bbten<Tls13Alert>(), (Optional<Exception>)new Tls13ReceiveChannelClosedException(), true);
+					return mywqf.ynlfr(default(klrzh), Tls13ResultHelper.rsrod<ArraySlice<byte>>(closedError));
 				}
 				segment = segment.jlatj(count);
 				if (readingHeader && remaining == 0)
@@ -129,11 +129,11 @@ namespace pririvia
 
 			receiveParams.bjovb = 0;
 
-			var info = Tls13ResultHelper.pnsdd<tzply<byte>>(buffer.etzdn(0, received));
+			var info = Tls13ResultHelper.pnsdd<ArraySlice<byte>>(buffer.etzdn(0, received));
 			return mywqf.ynlfr(receiveState, info);
 		}
 
-		private static async Task<StepResult<klrzh, flzud<tzply<byte>>>> ReceiveCoreAsyncNonblockingChannelBased(ftqrp receiveParams, klrzh receiveState, DataflowContext cancellationToken)
+		private static async Task<StepResult<klrzh, Tls13Result<ArraySlice<byte>>>> ReceiveCoreAsyncNonblockingChannelBased(ftqrp receiveParams, klrzh receiveState, DataflowContext cancellationToken)
 		{
 			int remaining = HeaderLength;
 			bool readingHeader = true;
@@ -150,8 +150,8 @@ namespace pririvia
 				remaining -= count;
 				if (count == 0)
 				{
-					var closedError = new DataflowFailure(SafeAccessorFactory.bbten<Tls13Alert>(), (snefs<Exception>)new Tls13ReceiveChannelClosedException(), true);
-					return mywqf.ynlfr(default(klrzh), Tls13ResultHelper.rsrod<tzply<byte>>(closedError));
+					var closedError = new DataflowFailure(SafeAccessorFactory.bbten<Tls13Alert>(), (Optional<Exception>)new Tls13ReceiveChannelClosedException(), true);
+					return mywqf.ynlfr(default(klrzh), Tls13ResultHelper.rsrod<ArraySlice<byte>>(closedError));
 				}
 				segment = segment.jlatj(count);
 				if (readingHeader && remaining == 0)
@@ -177,11 +177,11 @@ namespace pririvia
 
 			receiveParams.bjovb = 0;
 
-			var info = Tls13ResultHelper.pnsdd<tzply<byte>>(buffer.etzdn(0, received));
+			var info = Tls13ResultHelper.pnsdd<ArraySlice<byte>>(buffer.etzdn(0, received));
 			return mywqf.ynlfr(receiveState, info);
 		}
 
-		private static flzud<tzply<byte>> CreateUnsupportedVersionError(tzply<byte> bytes)
+		private static Tls13Result<ArraySlice<byte>> CreateUnsupportedVersionError(ArraySlice<byte> bytes)
 		{
 			var result = DataflowFailure.dnghv("Client is trying to use a version of TLS/SSL protocol that is not supported by the server.", Tls13AlertDescription.krnfa, null);
 
@@ -226,7 +226,7 @@ namespace pririvia
             #endregion
         }
 
-        public static Func<tzply<byte>, kcspd, DataflowContext, StepResult<kcspd, flzud<DeserializeRecordResult>>> rvccj(fxgul deserializer, Logger log)
+        public static Func<ArraySlice<byte>, kcspd, DataflowContext, StepResult<kcspd, Tls13Result<DeserializeRecordResult>>> rvccj(fxgul deserializer, Logger log)
 		{
 			if (deserializer == null)
 			{
@@ -245,9 +245,9 @@ namespace pririvia
 				}
                 var channelInputState = cancellationToken.tmvfy as ftqrp;
 			    
-                flzud<DeserializeRecordResult> result;
+                Tls13Result<DeserializeRecordResult> result;
 
-				if ((result = deserializer.lkepp(recordBytes, snefs<njqrw>.mxgcc, channelInputState.ujmxr, channelInputState.xbyqd)).uuzwo && channelInputState.frvxm)
+				if ((result = deserializer.lkepp(recordBytes, Optional<njqrw>.mxgcc, channelInputState.ujmxr, channelInputState.xbyqd)).uuzwo && channelInputState.frvxm)
 				{
 				    // the number of 0-RTT bytes received exceeded the limit, turning the rest bytes (starting at this record) into 1-RTT bytes
 					resultValue.fdzvt = true;
@@ -269,7 +269,7 @@ namespace pririvia
 					}
 				}
 
-				return mywqf.ynlfr<flzud<DeserializeRecordResult>, kcspd>(resultValue, result);
+				return mywqf.ynlfr<Tls13Result<DeserializeRecordResult>, kcspd>(resultValue, result);
 			};
 		}
 
@@ -281,7 +281,7 @@ namespace pririvia
 
 	internal static class eltky
 	{
-		public static shihk<qrwuv, flzud<qrwuv>> ypacs(uflfq recordSerializer, dwcfb channelSettings, Logger log)
+		public static shihk<qrwuv, Tls13Result<qrwuv>> ypacs(uflfq recordSerializer, dwcfb channelSettings, Logger log)
 		{
 		    if (recordSerializer == null)
 			{
@@ -360,14 +360,14 @@ namespace pririvia
 
 		public const string uxllp = "Application data record is not allowed." +
 									"Reason: Handshake is not completed or/and application data are not protected.";
-		private static readonly Func<DeserializeRecordResult, Func<Task>, flzud<DeserializeRecordResult>> applicationDataValidator = ValidateApplicationData;
+		private static readonly Func<DeserializeRecordResult, Func<Task>, Tls13Result<DeserializeRecordResult>> applicationDataValidator = ValidateApplicationData;
 
-		private static readonly Func<DeserializeRecordResult, Func<Task>, flzud<DeserializeRecordResult>> changeCipherSpecValidator = ValidateChangeCipherSpec;
+		private static readonly Func<DeserializeRecordResult, Func<Task>, Tls13Result<DeserializeRecordResult>> changeCipherSpecValidator = ValidateChangeCipherSpec;
 
-		private static readonly Func<DeserializeRecordResult, DeserializeRecordResult, flzud<DeserializeRecordResult>> interleavingValidator = ValidateNotInterleaved;
+		private static readonly Func<DeserializeRecordResult, DeserializeRecordResult, Tls13Result<DeserializeRecordResult>> interleavingValidator = ValidateNotInterleaved;
 
 
-		public static Func<flzud<DeserializeRecordResult>, DeserializeRecordResult, DataflowContext, StepResult<DeserializeRecordResult, flzud<DeserializeRecordResult>>> mdxhp(Func<Task> handshakeTaskFunc)
+		public static Func<Tls13Result<DeserializeRecordResult>, DeserializeRecordResult, DataflowContext, StepResult<DeserializeRecordResult, Tls13Result<DeserializeRecordResult>>> mdxhp(Func<Task> handshakeTaskFunc)
 		{
 			if (handshakeTaskFunc == null)
 			{
@@ -393,7 +393,7 @@ namespace pririvia
 			};
 		}
 
-		private static flzud<DeserializeRecordResult> ValidateChangeCipherSpec(DeserializeRecordResult info, Func<Task> handshakeTaskFunc)
+		private static Tls13Result<DeserializeRecordResult> ValidateChangeCipherSpec(DeserializeRecordResult info, Func<Task> handshakeTaskFunc)
 		{
 			var handshakeTask = handshakeTaskFunc();
 
@@ -408,12 +408,12 @@ namespace pririvia
 
 			return info;
 		}
-		public static bool gofkl(flzud<DeserializeRecordResult> serverFuture, DataflowContext cancellationToken)
+		public static bool gofkl(Tls13Result<DeserializeRecordResult> serverFuture, DataflowContext cancellationToken)
 		{
 			return serverFuture.homst(error => true, rec => rec.gindu == jhimg.bbsac);
 		}
 
-		private static flzud<DeserializeRecordResult> ValidateNotInterleaved(DeserializeRecordResult info, DeserializeRecordResult lastProcessed)
+		private static Tls13Result<DeserializeRecordResult> ValidateNotInterleaved(DeserializeRecordResult info, DeserializeRecordResult lastProcessed)
 		{
 			if (lastProcessed != null
 				&& lastProcessed.ixsgk
@@ -426,7 +426,7 @@ namespace pririvia
 			return info;
 		}
 
-		private static flzud<DeserializeRecordResult> ValidateApplicationData(DeserializeRecordResult info, Func<Task> handshakeTaskFunc)
+		private static Tls13Result<DeserializeRecordResult> ValidateApplicationData(DeserializeRecordResult info, Func<Task> handshakeTaskFunc)
 		{
 			var handshakeTask = handshakeTaskFunc();
 

@@ -23,7 +23,7 @@ namespace pririvia
 			}
 		}
 
-		public snefs<PskSessionTicket> Find(tzply<byte> identity)
+		public Optional<PskSessionTicket> Find(ArraySlice<byte> identity)
 		{
 			string key = Convert.ToHexString(identity.dtjxj());
 			lock (this.tickets)
@@ -31,12 +31,12 @@ namespace pririvia
 				PskSessionTicket ticket;
 				if (!this.tickets.TryGetValue(key, out ticket))
 				{
-					return snefs<PskSessionTicket>.mxgcc;
+					return Optional<PskSessionTicket>.mxgcc;
 				}
 				if (DateTime.UtcNow >= ticket.Received.AddSeconds(ticket.Lifetime))
 				{
 					this.tickets.Remove(key);
-					return snefs<PskSessionTicket>.mxgcc;
+					return Optional<PskSessionTicket>.mxgcc;
 				}
 				return ticket;
 			}

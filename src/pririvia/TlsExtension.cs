@@ -24,7 +24,7 @@ namespace pririvia
 		private ushort? length;
 
 		[ommug]
-		private tzply<byte> data;
+		private ArraySlice<byte> data;
 
 		[ommug]
 		private ExtensionType extensionType; // Encoding extension type.
@@ -67,7 +67,7 @@ namespace pririvia
 		/// <param name="type"></param>
 		/// <param name="rawData"></param>
 		/// <param name="senderRole"></param>
-		protected TlsExtension(ExtensionType type, tzply<byte> rawData, nkpvi senderRole)
+		protected TlsExtension(ExtensionType type, ArraySlice<byte> rawData, nkpvi senderRole)
 		{
 			extensionType = type;
 			data = rawData;
@@ -115,7 +115,7 @@ namespace pririvia
 		/// Gets an actual data of the extension.
 		/// </summary>
 		/// <returns></returns>
-		public tzply<byte> Data => data;
+		public ArraySlice<byte> Data => data;
 
 		/// <summary>
 		/// Returns a value that <see cref="TlsExtension"/> has been sent to the counterpart.
@@ -273,7 +273,7 @@ namespace pririvia
 		/// <param name="rawData">data holder</param>
 		/// <param name="senderRole"></param>
 		/// <returns>Instance of TlsExtension object.</returns>
-		public static TlsExtension Create(ExtensionType type, tzply<byte> rawData, nkpvi senderRole)
+		public static TlsExtension Create(ExtensionType type, ArraySlice<byte> rawData, nkpvi senderRole)
 		{
 			switch (type)
 			{

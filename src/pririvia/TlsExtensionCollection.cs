@@ -71,11 +71,11 @@ namespace pririvia
 		/// handled by digesting method.
 		/// </summary>
 		/// <returns></returns>
-		public snefs<TlsExtension> tluit
+		public Optional<TlsExtension> tluit
 		{
 			get
 			{
-				return Count == 0 ? snefs<TlsExtension>.mxgcc : (snefs<TlsExtension>)base.vwprr(Count - 1).Value;
+				return Count == 0 ? Optional<TlsExtension>.mxgcc : (Optional<TlsExtension>)base.vwprr(Count - 1).Value;
 			}
 		}
 
@@ -102,7 +102,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="type"></param>
 		/// <returns></returns>
-		public snefs<TlsExtension> wxrpn(ExtensionType type)
+		public Optional<TlsExtension> wxrpn(ExtensionType type)
 		{
 			TlsExtension extension;
 			if (TryGetValue(type, out extension))
@@ -110,7 +110,7 @@ namespace pririvia
 				return extension;
 
 			}
-			return snefs<TlsExtension>.mxgcc;
+			return Optional<TlsExtension>.mxgcc;
 		}
 
 		#endregion IndexerDerivedClass
@@ -268,11 +268,11 @@ namespace pririvia
 			/// <summary>
 			/// <see cref="TlsExtensionCollection.tluit"/>
 			/// </summary>
-			public snefs<TlsExtension> tluit
+			public Optional<TlsExtension> tluit
 			{
 				get
 				{
-					return snefs<TlsExtension>.mxgcc;
+					return Optional<TlsExtension>.mxgcc;
 				}
 			}
 
@@ -287,9 +287,9 @@ namespace pririvia
 			/// <summary>
 			/// <see cref="TlsExtensionCollection.wxrpn"/>
 			/// </summary>
-			public snefs<TlsExtension> wxrpn(ExtensionType type)
+			public Optional<TlsExtension> wxrpn(ExtensionType type)
 			{
-				return snefs<TlsExtension>.mxgcc;
+				return Optional<TlsExtension>.mxgcc;
 			}
 
 			/// <summary>

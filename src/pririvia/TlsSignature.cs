@@ -18,7 +18,7 @@ namespace pririvia
 		/// Picks the scheme for the certificate's key among those the peer listed (two bytes each); SHA-256 when
 		/// the peer listed none. Returns -1 before TLS 1.2.
 		/// </summary>
-		public static int Choose(Certificate certificate, TlsProtocol protocol, tzply<byte> offered)
+		public static int Choose(Certificate certificate, TlsProtocol protocol, ArraySlice<byte> offered)
 		{
 			if (protocol < TlsProtocol.TLS12)
 				return -1;

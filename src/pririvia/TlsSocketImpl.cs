@@ -50,15 +50,15 @@ namespace pririvia {
 
 		private readonly ynauw timeouts;
 
-		private snefs<nwnjh> activeChannel;
+		private Optional<nwnjh> activeChannel;
 
-		private snefs<nwnjh> secureChannel;
+		private Optional<nwnjh> secureChannel;
 
 		private ServerName serverName;
 
 		private readonly AtomicFlag receiveShutdownFlag;
 
-		private snefs<lbkas> sessionState;
+		private Optional<lbkas> sessionState;
 
 		private readonly ISocketExt socketExt;
 
@@ -67,7 +67,7 @@ namespace pririvia {
 		private static readonly Task<int> CompletedPollTask = TaskHelper.illmn<int>(1);
 
 		// channel binding types supported by this secure socket ("tls-server-end-point" is the only supported type)
-		private static tzply<ChannelBindingType> SupportedChannelBindingTypes = ArrayUtil.ncvgn<ChannelBindingType>(new ChannelBindingType[]
+		private static ArraySlice<ChannelBindingType> SupportedChannelBindingTypes = ArrayUtil.ncvgn<ChannelBindingType>(new ChannelBindingType[]
 			{
 				ChannelBindingType.TlsServerEndPoint,
 			});
@@ -81,12 +81,12 @@ namespace pririvia {
 
 			this.channelHolder = ptwwx.vuukd(this.innerChannel);
 
-			this.sessionState = snefs<lbkas>.mxgcc;
+			this.sessionState = Optional<lbkas>.mxgcc;
 
 			this.tlsSocket = options.fpihj ?? TlsSocket.mqbqd();
 			this.ownsTlsSocket = options.fpihj == null;
 
-			this.activeChannel = this.secureChannel = snefs<nwnjh>.mxgcc;
+			this.activeChannel = this.secureChannel = Optional<nwnjh>.mxgcc;
 
 			this.hjtib = this.tlsSocket.Parameters;
 
@@ -250,8 +250,8 @@ namespace pririvia {
 			TaskExtensions.ihzso(this.NegotiateCoreAsync());
 		}
 
-		public flzud<TlsVersion> hcuzr() {
-			Task<flzud<TlsVersion>> negotiation = this.NegotiateCoreAsync();
+		public Tls13Result<TlsVersion> hcuzr() {
+			Task<Tls13Result<TlsVersion>> negotiation = this.NegotiateCoreAsync();
 			TaskExtensions.ihzso(negotiation);
 
 			return negotiation.Result;
@@ -267,7 +267,7 @@ namespace pririvia {
 					throw new InvalidOperationException("Socket has not been secured yet.");
 				}
 
-				snefs<nwnjh> channel = this.activeChannel;
+				Optional<nwnjh> channel = this.activeChannel;
 				this.DeactivateChannel();
 
 				if (channel.nfdht) {
@@ -369,7 +369,7 @@ namespace pririvia {
 			set {
 				this.timeouts.iriih(value);
 
-				snefs<Socket> nativeSocket = ztmnx.uwscv(this.socket).srovw;
+				Optional<Socket> nativeSocket = ztmnx.uwscv(this.socket).srovw;
 				if (nativeSocket.nfdht)
 					nativeSocket.bxzeb().ReceiveTimeout = this.timeouts.dtmyv;
 				else
@@ -387,7 +387,7 @@ namespace pririvia {
 			set {
 				this.timeouts.wwvtz(value);
 
-				snefs<Socket> nativeSocket = ztmnx.uwscv(this.socket).srovw;
+				Optional<Socket> nativeSocket = ztmnx.uwscv(this.socket).srovw;
 				if (nativeSocket.nfdht)
 					nativeSocket.bxzeb().SendTimeout = this.timeouts.rpdft;
 				else
@@ -431,7 +431,7 @@ namespace pririvia {
 		public TlsSession fquoz {
 			get {
 				try {
-					snefs<TlsSession> session = zoozl.nzpfb<PskSessionTicket, TlsSession>(
+					Optional<TlsSession> session = zoozl.nzpfb<PskSessionTicket, TlsSession>(
 						zoozl.nzpfb<lbkas, PskSessionTicket>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.aotnq),
 						x => new TlsSession(x));
 
@@ -446,8 +446,8 @@ namespace pririvia {
 			get {
 				try {
 					if (!this.sessionState.wihny) {
-						snefs<TlsCipher> cipher = zoozl.ujuae<TlsCipher>(
-							zoozl.nzpfb<lbkas, snefs<TlsCipher>>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.coorl));
+						Optional<TlsCipher> cipher = zoozl.ujuae<TlsCipher>(
+							zoozl.nzpfb<lbkas, Optional<TlsCipher>>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.coorl));
 						return cipher.oqxwy(null);
 					} else {
 						return TlsCipher.None;
@@ -477,7 +477,7 @@ namespace pririvia {
 		public string mobtw {
 			get {
 				try {
-					snefs<string> name = zoozl.nzpfb<lbkas, string>(
+					Optional<string> name = zoozl.nzpfb<lbkas, string>(
 						zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi),
 						x => string.IsNullOrEmpty(x.ceozc) ? null : x.ceozc);
 
@@ -491,10 +491,10 @@ namespace pririvia {
 		public CertificateChain nayun {
 			get {
 				try {
-					snefs<CertificateChain> chain = zoozl.ujuae<CertificateChain>(
-						zoozl.nzpfb<lbkas, snefs<CertificateChain>>(
+					Optional<CertificateChain> chain = zoozl.ujuae<CertificateChain>(
+						zoozl.nzpfb<lbkas, Optional<CertificateChain>>(
 							zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi),
-							x => zoozl.ujuae<CertificateChain>(zoozl.nzpfb<kozse, snefs<CertificateChain>>(x.aypbj, y => y.xkcip))));
+							x => zoozl.ujuae<CertificateChain>(zoozl.nzpfb<kozse, Optional<CertificateChain>>(x.aypbj, y => y.xkcip))));
 
 					return chain.oqxwy(null);
 				} catch (Tls13Exception e) {
@@ -506,10 +506,10 @@ namespace pririvia {
 		public CertificateChain gpiqs {
 			get {
 				try {
-					snefs<CertificateChain> chain = zoozl.ujuae<CertificateChain>(
-						zoozl.nzpfb<lbkas, snefs<CertificateChain>>(
+					Optional<CertificateChain> chain = zoozl.ujuae<CertificateChain>(
+						zoozl.nzpfb<lbkas, Optional<CertificateChain>>(
 							zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi),
-							x => zoozl.ujuae<CertificateChain>(zoozl.nzpfb<kozse, snefs<CertificateChain>>(x.aypbj, y => y.rhmob))));
+							x => zoozl.ujuae<CertificateChain>(zoozl.nzpfb<kozse, Optional<CertificateChain>>(x.aypbj, y => y.rhmob))));
 
 					return chain.oqxwy(null);
 				} catch (Tls13Exception e) {
@@ -608,20 +608,20 @@ namespace pririvia {
 
 			hqsjc state = new hqsjc();
 			state.vpeow = this.tlsSocket.fvtku;
-			this.sessionState = new snefs<lbkas>(state);
+			this.sessionState = new Optional<lbkas>(state);
 
 			TlsParameters.autro versions = this.parameters.hmfeh();
 			TlsParameters.MiscellaneousParameters groups = this.parameters.cnunh();
 
 			// throw an exception if there are no usable named groups
-			tzply<TlsNamedGroup> namedGroups = groups.siasy;
+			ArraySlice<TlsNamedGroup> namedGroups = groups.siasy;
 			if (namedGroups.ejzto) {
 				throw new TlsException(
 						tcpcj.Fatal, TlsAlertDescription.HandshakeFailure, "Unable to use TLS 1.3. No usable named groups are available.", (Exception)null);
 			}
 
 			// throw an exception if there are no usable signature algorithms
-			tzply<TlsSignatureSchemeID> signatureAlgorithms = this.parameters.txdpo().uoohq;
+			ArraySlice<TlsSignatureSchemeID> signatureAlgorithms = this.parameters.txdpo().uoohq;
 			if (signatureAlgorithms.ejzto) {
 				throw new TlsException(
 						tcpcj.Fatal, TlsAlertDescription.HandshakeFailure, "All usable signature algorithms have been disabled.", (Exception)null);
@@ -649,7 +649,7 @@ namespace pririvia {
 			negotiation.lqxkc = !string.IsNullOrEmpty(this.parameters.CommonName) ?
 				new ServerName(this.parameters.CommonName) : this.serverName;
 
-			negotiation.bseze = (snefs<TlsParameters>)this.parameters;
+			negotiation.bseze = (Optional<TlsParameters>)this.parameters;
 			negotiation.hbknm = true;
 			negotiation.gnuzd = sessions;
 			negotiation.ncuwj = this.parameters.vkayu();
@@ -663,7 +663,7 @@ namespace pririvia {
 		}
 
 		private void DeactivateChannel() {
-			this.activeChannel = snefs<nwnjh>.mxgcc;
+			this.activeChannel = Optional<nwnjh>.mxgcc;
 
 			if (this.channelHolder != null) {
 				this.channelHolder.idxec = null;
@@ -739,7 +739,7 @@ namespace pririvia {
 
 		public IAsyncResult BeginSend(byte[] buffer, int offset, int size, SocketFlags socketFlags, AsyncCallback callback, object state) {
 
-			tzply<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
+			ArraySlice<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
 
 			try {
 
@@ -764,7 +764,7 @@ namespace pririvia {
 
 		public IAsyncResult BeginReceive(byte[] buffer, int offset, int size, SocketFlags socketFlags, AsyncCallback callback, object state) {
 
-			tzply<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
+			ArraySlice<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
 
 			try {
 
@@ -800,7 +800,7 @@ namespace pririvia {
 			await TaskExtensions.ebolp(this.NegotiateCoreAsync(), false);
 		}
 
-		public Task<flzud<TlsVersion>> rpkae() {
+		public Task<Tls13Result<TlsVersion>> rpkae() {
 			return this.NegotiateCoreAsync();
 		}
 
@@ -842,7 +842,7 @@ namespace pririvia {
 			}
 		}
 
-		private async Task<flzud<TlsVersion>> NegotiateCoreAsync() {
+		private async Task<Tls13Result<TlsVersion>> NegotiateCoreAsync() {
 
 			if (!this.securedFlag.dedpc()) {
 				throw new InvalidOperationException("Socket is already secured.");
@@ -866,10 +866,10 @@ namespace pririvia {
 
 			// assign the secure channel
 			this.channelHolder.idxec = channel;
-			this.activeChannel = this.secureChannel = new snefs<nwnjh>(channel);
+			this.activeChannel = this.secureChannel = new Optional<nwnjh>(channel);
 			this.sessionState.bxzeb().kzjcf = channel.wektl;
 
-			flzud<TlsVersion> version = await TaskExtensions.ebolp(channel.gtfza(negotiation), false);
+			Tls13Result<TlsVersion> version = await TaskExtensions.ebolp(channel.gtfza(negotiation), false);
 
 			if (version.uuzwo) {
 				iegiq.ravyb(this.logger, LogLevel.Info, "TLS", "Connection secured using cipher: {0}.", this.awhqm);
@@ -880,7 +880,7 @@ namespace pririvia {
 
 		private Task<int> StartReceive(byte[] buffer, int offset, int size) {
 
-			tzply<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
+			ArraySlice<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
 
 			if (this.receiveShutdownFlag.mpqxd) {
 				throw new TlsException("Could not receive data. (Receive) channel is invalid/disposed.");
@@ -891,7 +891,7 @@ namespace pririvia {
 			return this.ReceiveAfterPollAsync(buffer, offset, size, segment);
 		}
 
-		private async Task<int> ReceiveAfterPollAsync(byte[] buffer, int offset, int size, tzply<byte> segment) {
+		private async Task<int> ReceiveAfterPollAsync(byte[] buffer, int offset, int size, ArraySlice<byte> segment) {
 			try {
 				// if a polling read was initiated, wait until it finishes
 				// to be sure that data read order is consistent
@@ -925,7 +925,7 @@ namespace pririvia {
 
 		private Task<int> StartSend(byte[] buffer, int offset, int size) {
 
-			tzply<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
+			ArraySlice<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
 
 			if (!this.activeChannel.nfdht) {
 				return TaskTimeout.mtexy<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));

@@ -11,80 +11,80 @@ namespace pririvia
 		/// <summary>
 		/// A result that holds the value.
 		/// </summary>
-		public static flzud<T> pnsdd<T>(T value)
+		public static Tls13Result<T> pnsdd<T>(T value)
 		{
-			return new flzud<T>(value);
+			return new Tls13Result<T>(value);
 		}
 
-		public static flzud<TResult> hwpzu<T, TResult>(flzud<T> result, shihk<T, flzud<TResult>> next)
+		public static Tls13Result<TResult> hwpzu<T, TResult>(Tls13Result<T> result, shihk<T, Tls13Result<TResult>> next)
 		{
 			if (next == null)
 			{
 				throw new ArgumentNullException("next");
 			}
-			return result.xphpp ? new flzud<TResult>(result.dubsm) : next(result.swmhi);
+			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : next(result.swmhi);
 		}
 
-		public static flzud<TResult> izgdt<T, T1, TResult>(flzud<T> result, Func<T, T1, flzud<TResult>> next, T1 arg1)
+		public static Tls13Result<TResult> izgdt<T, T1, TResult>(Tls13Result<T> result, Func<T, T1, Tls13Result<TResult>> next, T1 arg1)
 		{
 			if (next == null)
 			{
 				throw new ArgumentNullException("next");
 			}
-			return result.xphpp ? new flzud<TResult>(result.dubsm) : next(result.swmhi, arg1);
+			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : next(result.swmhi, arg1);
 		}
 
-		public static flzud<TResult> enaoq<T, T1, T2, T3, TResult>(flzud<T> result, Func<T, T1, T2, T3, flzud<TResult>> next, T1 arg1, T2 arg2, T3 arg3)
+		public static Tls13Result<TResult> enaoq<T, T1, T2, T3, TResult>(Tls13Result<T> result, Func<T, T1, T2, T3, Tls13Result<TResult>> next, T1 arg1, T2 arg2, T3 arg3)
 		{
 			if (next == null)
 			{
 				throw new ArgumentNullException("next");
 			}
-			return result.xphpp ? new flzud<TResult>(result.dubsm) : next(result.swmhi, arg1, arg2, arg3);
+			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : next(result.swmhi, arg1, arg2, arg3);
 		}
 
 		/// <summary>
 		/// A result that holds the error.
 		/// </summary>
-		public static flzud<T> rsrod<T>(DataflowFailure error)
+		public static Tls13Result<T> rsrod<T>(DataflowFailure error)
 		{
-			return new flzud<T>(error);
+			return new Tls13Result<T>(error);
 		}
 
-		public static flzud<TResult> camxz<T, T1, TResult>(flzud<T> result, Func<T, T1, TResult> next, T1 arg1)
+		public static Tls13Result<TResult> camxz<T, T1, TResult>(Tls13Result<T> result, Func<T, T1, TResult> next, T1 arg1)
 		{
 			if (next == null)
 			{
 				throw new ArgumentNullException("next");
 			}
-			return result.xphpp ? new flzud<TResult>(result.dubsm) : new flzud<TResult>(next(result.swmhi, arg1));
+			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : new Tls13Result<TResult>(next(result.swmhi, arg1));
 		}
 
-		public static flzud<TResult> hawrx<T, T1, T2, TResult>(flzud<T> result, Func<T, T1, T2, TResult> next, T1 arg1, T2 arg2)
+		public static Tls13Result<TResult> hawrx<T, T1, T2, TResult>(Tls13Result<T> result, Func<T, T1, T2, TResult> next, T1 arg1, T2 arg2)
 		{
 			if (next == null)
 			{
 				throw new ArgumentNullException("next");
 			}
-			return result.xphpp ? new flzud<TResult>(result.dubsm) : new flzud<TResult>(next(result.swmhi, arg1, arg2));
+			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : new Tls13Result<TResult>(next(result.swmhi, arg1, arg2));
 		}
 
 		/// <summary>
 		/// Maps the value.
 		/// </summary>
-		public static flzud<TResult> xrvzh<T, TResult>(flzud<T> result, shihk<T, TResult> map)
+		public static Tls13Result<TResult> xrvzh<T, TResult>(Tls13Result<T> result, shihk<T, TResult> map)
 		{
 			if (map == null)
 			{
 				throw new ArgumentNullException("map");
 			}
-			return result.xphpp ? new flzud<TResult>(result.dubsm) : new flzud<TResult>(map(result.swmhi));
+			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : new Tls13Result<TResult>(map(result.swmhi));
 		}
 
 		/// <summary>
 		/// Runs the next step on the value and combines both values.
 		/// </summary>
-		public static flzud<TResult> mhmwv<T, T1, TResult>(flzud<T> result, shihk<T, flzud<T1>> next, Func<T, T1, TResult> combine)
+		public static Tls13Result<TResult> mhmwv<T, T1, TResult>(Tls13Result<T> result, shihk<T, Tls13Result<T1>> next, Func<T, T1, TResult> combine)
 		{
 			if (next == null)
 			{
@@ -96,10 +96,10 @@ namespace pririvia
 			}
 			if (result.xphpp)
 			{
-				return new flzud<TResult>(result.dubsm);
+				return new Tls13Result<TResult>(result.dubsm);
 			}
-			flzud<T1> second = next(result.swmhi);
-			return second.xphpp ? new flzud<TResult>(second.dubsm) : new flzud<TResult>(combine(result.swmhi, second.swmhi));
+			Tls13Result<T1> second = next(result.swmhi);
+			return second.xphpp ? new Tls13Result<TResult>(second.dubsm) : new Tls13Result<TResult>(combine(result.swmhi, second.swmhi));
 		}
 	}
 }

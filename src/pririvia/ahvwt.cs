@@ -75,7 +75,7 @@ namespace pririvia
         {
             using (global::pririvia.BCryptNative.SafeSecretHandle agreedSecret = this.AgreeSecret())
             {
-                return DeriveKey(global::pririvia.tzply<global::pririvia.ahvtg>.mlqfs, agreedSecret, "TRUNCATE");
+                return DeriveKey(global::pririvia.ArraySlice<global::pririvia.ahvtg>.mlqfs, agreedSecret, "TRUNCATE");
             }
         }
 
@@ -94,11 +94,11 @@ namespace pririvia
                 if (count == 0)
                 {
                     // if no other parameters are specified, the hash algorithm is passed directly in pbInput
-                    return DeriveKey(global::pririvia.tzply<global::pririvia.ahvtg>.mlqfs, agreedSecret, "HMAC", global::pririvia.BCryptNative.KdfUseSecretAsHmacKeyFlag);
+                    return DeriveKey(global::pririvia.ArraySlice<global::pririvia.ahvtg>.mlqfs, agreedSecret, "HMAC", global::pririvia.BCryptNative.KdfUseSecretAsHmacKeyFlag);
                 }
 
                 // create parameter set
-                global::pririvia.tzply<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.cppfq<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
+                global::pririvia.ArraySlice<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.cppfq<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
 
                 // iterator
                 global::pririvia.frkks<global::pririvia.ahvtg, global::pririvia.xoiaq<global::pririvia.ahvtg>> iterator = global::pririvia.tjbqw.ppfsb(parameterSet.yrttp);
@@ -143,7 +143,7 @@ namespace pririvia
                 int count = 2 + this.CountHashAlgorithm(parameters) + this.CountOptional(hasVersion);
 
                 // create parameter set
-                global::pririvia.tzply<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.cppfq<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
+                global::pririvia.ArraySlice<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.cppfq<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
 
                 // iterator
                 global::pririvia.frkks<global::pririvia.ahvtg, global::pririvia.xoiaq<global::pririvia.ahvtg>> iterator = global::pririvia.tjbqw.ppfsb(parameterSet.yrttp);
@@ -184,7 +184,7 @@ namespace pririvia
         /// Derives key material from the agreed secret using the specified KDF and parameters.
         /// </summary>
         private static byte[] DeriveKey(
-            global::pririvia.tzply<global::pririvia.ahvtg> parameterSet,
+            global::pririvia.ArraySlice<global::pririvia.ahvtg> parameterSet,
             global::pririvia.BCryptNative.SafeSecretHandle agreedSecret,
             string kdf,
             int flags = 0)
@@ -219,11 +219,11 @@ namespace pririvia
                 if (count == 0)
                 {
                     // if no other parameters are specified, the hash algorithm is passed directly in pbInput
-                    return DeriveKey(global::pririvia.tzply<global::pririvia.ahvtg>.mlqfs, agreedSecret, "HASH");
+                    return DeriveKey(global::pririvia.ArraySlice<global::pririvia.ahvtg>.mlqfs, agreedSecret, "HASH");
                 }
 
                 // create parameter set
-                global::pririvia.tzply<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.cppfq<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
+                global::pririvia.ArraySlice<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.cppfq<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
 
                 // iterator
                 global::pririvia.frkks<global::pririvia.ahvtg, global::pririvia.xoiaq<global::pririvia.ahvtg>> iterator = global::pririvia.tjbqw.ppfsb(parameterSet.yrttp);

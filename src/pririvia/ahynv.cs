@@ -106,7 +106,7 @@ namespace pririvia
 		/// <summary>
 		/// Compares two byte sequences in time that does not depend on where they differ.
 		/// </summary>
-		public static bool fxoyp(tzply<byte> a, tzply<byte> b)
+		public static bool fxoyp(ArraySlice<byte> a, ArraySlice<byte> b)
 		{
 			return CryptographicOperations.FixedTimeEquals(new ReadOnlySpan<byte>(a.cdgnk, a.mszdr, a.bclaz), new ReadOnlySpan<byte>(b.cdgnk, b.mszdr, b.bclaz));
 		}

@@ -53,8 +53,8 @@ namespace pririvia
             disposed = true;
         }
 
-        public void ezudj(tzply<byte> data) {
-            tzply<byte> segment = data.tjirn();
+        public void ezudj(ArraySlice<byte> data) {
+            ArraySlice<byte> segment = data.tjirn();
             if (!data.ejzto) {
                 if (cachedHash.jfwyu) {
                     cachedHash = default(yamrj);
@@ -111,11 +111,11 @@ namespace pririvia
 
         private static yamrj ComputeEmptyHash(HashingAlgorithmId id) {
             using HashingAlgorithm hashingAlgorithm = new HashingAlgorithm(id);
-            return new yamrj((tzply<byte>)hashingAlgorithm.ComputeHash(lmhsz.ddgmx), id);
+            return new yamrj((ArraySlice<byte>)hashingAlgorithm.ComputeHash(lmhsz.ddgmx), id);
         }
 
         private void UpdateCachedHash() {
-            cachedHash = ((buffer.Length != 0L) ? new yamrj((tzply<byte>)transform.GetHash(), dmcyi) : emptyHashFactory(hashId));
+            cachedHash = ((buffer.Length != 0L) ? new yamrj((ArraySlice<byte>)transform.GetHash(), dmcyi) : emptyHashFactory(hashId));
         }
     }
 }

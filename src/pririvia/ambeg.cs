@@ -16,7 +16,7 @@ namespace pririvia
 			get { return nkpvi.EncryptedExtensions; }
 		}
 
-		protected override kybxk Read(BigEndianDataReader reader, tzply<byte> encoded)
+		protected override kybxk Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
 			return new kybxk(ReadExtensions(reader, nkpvi.EncryptedExtensions), encoded);
 		}

@@ -8,7 +8,7 @@ namespace pririvia
 {
 	internal static class avlbj
 	{
-		public static Func<flzud<TRight>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<TRight>>>> wnwvq<TRight>(uiixp mainChannel, Func<DataflowFailure, DataflowContext, Task> onError, pgucq alertSerializer, Logger log)
+		public static Func<Tls13Result<TRight>, VoidResult, DataflowContext, Task<StepResult<VoidResult, Tls13Result<TRight>>>> wnwvq<TRight>(uiixp mainChannel, Func<DataflowFailure, DataflowContext, Task> onError, pgucq alertSerializer, Logger log)
 		{
 			if (mainChannel == null)
 			{
@@ -24,24 +24,24 @@ namespace pririvia
 			}
 			Func<DataflowFailure, DataflowContext, Task> handler = onError ?? ((DataflowFailure _, DataflowContext __) => TaskHelper.dxwdp);
 			Func<DataflowFailure, DataflowContext, Task> safeHandler = rnjtp.tiszk<DataflowFailure, DataflowContext>(handler);
-			return async delegate(flzud<TRight> terminationData, VoidResult state, DataflowContext context)
+			return async delegate(Tls13Result<TRight> terminationData, VoidResult state, DataflowContext context)
 			{
 				Exception failure = null;
 				try
 				{
 					if (terminationData.uuzwo)
 					{
-						return mywqf.ynlfr<flzud<TRight>, VoidResult>(VoidResult.tayck, terminationData);
+						return mywqf.ynlfr<Tls13Result<TRight>, VoidResult>(VoidResult.tayck, terminationData);
 					}
 					DataflowFailure error = terminationData.dubsm;
 					if (!error.wzjae() || !error.zvtks())
 					{
-						return mywqf.ynlfr<flzud<TRight>, VoidResult>(VoidResult.tayck, terminationData);
+						return mywqf.ynlfr<Tls13Result<TRight>, VoidResult>(VoidResult.tayck, terminationData);
 					}
 					avlbj.LogError(log, error);
 					if (error.cujmu())
 					{
-						return mywqf.ynlfr<flzud<TRight>, VoidResult>(VoidResult.tayck, terminationData);
+						return mywqf.ynlfr<Tls13Result<TRight>, VoidResult>(VoidResult.tayck, terminationData);
 					}
 					Tls13Alert alert = error.qlcza();
 					bool isClosure = error.pqufu();
@@ -57,7 +57,7 @@ namespace pririvia
 				{
 					await TaskExtensions.zptzx(safeHandler((DataflowFailure)failure, context), false);
 				}
-				return mywqf.ynlfr<flzud<TRight>, VoidResult>(VoidResult.tayck, terminationData);
+				return mywqf.ynlfr<Tls13Result<TRight>, VoidResult>(VoidResult.tayck, terminationData);
 			};
 		}
 
@@ -82,9 +82,9 @@ namespace pririvia
 			}
 		}
 
-		private static void WriteAlert(tzply<byte> data, Tls13Alert alert, uiixp channel, bool isClosure, Func<DataflowFailure, DataflowContext, Task> onError)
+		private static void WriteAlert(ArraySlice<byte> data, Tls13Alert alert, uiixp channel, bool isClosure, Func<DataflowFailure, DataflowContext, Task> onError)
 		{
-			TaskExtensions.cwocw<int, Task>(channel.xmofr(new zdajc(data, ContentType.Alert, alert), snefs<KeyScheduleResult>.mxgcc, snefs<KeyScheduleResult>.mxgcc, isClosure), async delegate(Task<int> writeTask)
+			TaskExtensions.cwocw<int, Task>(channel.xmofr(new zdajc(data, ContentType.Alert, alert), Optional<KeyScheduleResult>.mxgcc, Optional<KeyScheduleResult>.mxgcc, isClosure), async delegate(Task<int> writeTask)
 			{
 				if (writeTask.IsFaulted)
 				{
@@ -94,7 +94,7 @@ namespace pririvia
 			});
 		}
 
-		private static tzply<byte> SerializeAlert(Tls13Alert alert, pgucq alertSerializer)
+		private static ArraySlice<byte> SerializeAlert(Tls13Alert alert, pgucq alertSerializer)
 		{
 			using (PacketStream stream = lcclm.frcfx.jdilj())
 			{

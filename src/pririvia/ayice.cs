@@ -8,7 +8,7 @@ namespace pririvia
 		/// <summary>
 		/// Writes the bytes of the range with no length prefix.
 		/// </summary>
-		public static void pggai(PacketStream writer, tzply<byte> data)
+		public static void pggai(PacketStream writer, ArraySlice<byte> data)
 		{
 			if (data.igxxi == 0)
 			{

@@ -18,18 +18,18 @@ namespace pririvia
 			get { return nkpvi.ClientHello; }
 		}
 
-		protected override bnhng Read(BigEndianDataReader reader, tzply<byte> encoded)
+		protected override bnhng Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
 			TlsProtocolVersion version = (TlsProtocolVersion)reader.nuioy();
-			tzply<byte> random = reader.pcoid(RandomLength);
-			tzply<byte> sessionId = ReadVector8(reader);
+			ArraySlice<byte> random = reader.pcoid(RandomLength);
+			ArraySlice<byte> sessionId = ReadVector8(reader);
 			int suitesLength = reader.nuioy();
 			if (suitesLength % 2 != 0)
 			{
 				throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.qkhgj(InvalidMessageFormat, nkpvi.ClientHello));
 			}
-			tzply<ushort> cipherSuites = gmdog.ykied(reader, ReadCipherSuite, suitesLength / 2);
-			tzply<byte> compressionMethods = ReadVector8(reader);
+			ArraySlice<ushort> cipherSuites = gmdog.ykied(reader, ReadCipherSuite, suitesLength / 2);
+			ArraySlice<byte> compressionMethods = ReadVector8(reader);
 			rkqxa extensions = ReadExtensions(reader, nkpvi.ClientHello);
 			return new bnhng(version, random, sessionId, cipherSuites, compressionMethods, extensions, encoded);
 		}

@@ -16,12 +16,12 @@ namespace pririvia
 			get { return nkpvi.NewSessionTicket; }
 		}
 
-		protected override NewSessionTicketMessage Read(BigEndianDataReader reader, tzply<byte> encoded)
+		protected override NewSessionTicketMessage Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
 			uint lifetime = reader.onhyf();
 			uint ageAdd = reader.onhyf();
-			tzply<byte> nonce = ReadVector8(reader);
-			tzply<byte> ticket = ReadVector16(reader);
+			ArraySlice<byte> nonce = ReadVector8(reader);
+			ArraySlice<byte> ticket = ReadVector16(reader);
 			return new NewSessionTicketMessage(lifetime, ageAdd, nonce, ticket, ReadExtensions(reader, nkpvi.NewSessionTicket), encoded);
 		}
 	}

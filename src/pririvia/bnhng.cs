@@ -15,26 +15,26 @@ namespace pririvia
 		private readonly TlsProtocolVersion legacyVersion;
 
 		[ommug]
-		private readonly tzply<byte> random;
+		private readonly ArraySlice<byte> random;
 
 		[ommug]
-		private readonly tzply<byte> sessionId;
+		private readonly ArraySlice<byte> sessionId;
 
 		[ommug]
-		private readonly tzply<ushort> cipherSuites;
+		private readonly ArraySlice<ushort> cipherSuites;
 
 		[ommug]
-		private readonly tzply<byte> compressionMethods;
+		private readonly ArraySlice<byte> compressionMethods;
 
 		[ommug]
-		private readonly snefs<pwhdy> bindersLeftOut;
+		private readonly Optional<pwhdy> bindersLeftOut;
 
 		/// <summary>
 		/// Makes a ClientHello from its fields. With bindersLeftOut, the message is the truncated
 		/// ClientHello that PSK binders are computed over: it ends before the binders of that
 		/// pre_shared_key extension, and its header keeps the length of the whole message.
 		/// </summary>
-		public bnhng(TlsProtocolVersion version, tzply<byte> random, tzply<byte> sessionId, tzply<ushort> cipherSuites, tzply<byte> compressionMethods, rkqxa extensions, snefs<pwhdy> bindersLeftOut = default(snefs<pwhdy>))
+		public bnhng(TlsProtocolVersion version, ArraySlice<byte> random, ArraySlice<byte> sessionId, ArraySlice<ushort> cipherSuites, ArraySlice<byte> compressionMethods, rkqxa extensions, Optional<pwhdy> bindersLeftOut = default(Optional<pwhdy>))
 			: base(extensions)
 		{
 			this.legacyVersion = version;
@@ -48,7 +48,7 @@ namespace pririvia
 		/// <summary>
 		/// Makes a ClientHello that was received as the given bytes.
 		/// </summary>
-		public bnhng(TlsProtocolVersion version, tzply<byte> random, tzply<byte> sessionId, tzply<ushort> cipherSuites, tzply<byte> compressionMethods, rkqxa extensions, tzply<byte> encoded)
+		public bnhng(TlsProtocolVersion version, ArraySlice<byte> random, ArraySlice<byte> sessionId, ArraySlice<ushort> cipherSuites, ArraySlice<byte> compressionMethods, rkqxa extensions, ArraySlice<byte> encoded)
 			: base(extensions, encoded)
 		{
 			this.legacyVersion = version;
@@ -69,7 +69,7 @@ namespace pririvia
 		/// <summary>
 		/// The 32 random bytes.
 		/// </summary>
-		public tzply<byte> jbjal
+		public ArraySlice<byte> jbjal
 		{
 			get { return this.random; }
 		}
@@ -77,7 +77,7 @@ namespace pririvia
 		/// <summary>
 		/// legacy_session_id.
 		/// </summary>
-		public tzply<byte> otemy
+		public ArraySlice<byte> otemy
 		{
 			get { return this.sessionId; }
 		}
@@ -85,7 +85,7 @@ namespace pririvia
 		/// <summary>
 		/// The offered cipher suites.
 		/// </summary>
-		public tzply<ushort> vknbe
+		public ArraySlice<ushort> vknbe
 		{
 			get { return this.cipherSuites; }
 		}
@@ -93,7 +93,7 @@ namespace pririvia
 		/// <summary>
 		/// legacy_compression_methods.
 		/// </summary>
-		public tzply<byte> ewwbk
+		public ArraySlice<byte> ewwbk
 		{
 			get { return this.compressionMethods; }
 		}
@@ -101,7 +101,7 @@ namespace pririvia
 		/// <summary>
 		/// The pre_shared_key extension whose binders the encoding leaves out, if any.
 		/// </summary>
-		public snefs<pwhdy> iglvy
+		public Optional<pwhdy> iglvy
 		{
 			get { return this.bindersLeftOut; }
 		}
@@ -121,12 +121,12 @@ namespace pririvia
 			return nkpvi.ClientHello;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitClientHello(this);
 		}
 
-		protected override tzply<byte> Encode()
+		protected override ArraySlice<byte> Encode()
 		{
 			return writer.Write(this);
 		}

@@ -12,7 +12,7 @@ namespace pririvia
         Task<int> ReceiveAsync(ArraySegment<byte> buffer);
         Task<int> SendAsync(ArraySegment<byte> buffer);
         Task ShutdownAsync();
-        Task<flzud<TlsVersion>> rpkae();
+        Task<Tls13Result<TlsVersion>> rpkae();
         Task yhsnd();
     }
 }

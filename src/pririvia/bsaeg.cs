@@ -15,7 +15,7 @@ namespace pririvia
 
 		private readonly int channelId;
 
-		private readonly tzply<byte> buffer;
+		private readonly ArraySlice<byte> buffer;
 
 		private readonly TaskSource<int> completion;
 
@@ -29,7 +29,7 @@ namespace pririvia
 
 		private bool delivered;
 
-		protected bsaeg(bfdop kind, tzply<byte> buffer, int channelId, long id, TaskSource<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken, TimeSpan timeout)
+		protected bsaeg(bfdop kind, ArraySlice<byte> buffer, int channelId, long id, TaskSource<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken, TimeSpan timeout)
 		{
 			this.kind = kind;
 			this.buffer = buffer;
@@ -52,7 +52,7 @@ namespace pririvia
 			get { return this.id; }
 		}
 
-		public tzply<byte> vopyh
+		public ArraySlice<byte> vopyh
 		{
 			get { return this.buffer; }
 		}

@@ -37,7 +37,7 @@ namespace pririvia {
             public const string abcyf = "pageant.{0}.{1}";
 
             [ommug]
-            public static tzply<byte> ewfyy = (tzply<byte>)System.Text.Encoding.ASCII.GetBytes("Pageant");
+            public static ArraySlice<byte> ewfyy = (ArraySlice<byte>)System.Text.Encoding.ASCII.GetBytes("Pageant");
             /// <summary>
             /// Sets the size of the buffer that gets protected: ewfyy's length plus one, rounded up
             /// to a multiple of 16, the block size CryptProtectMemory requires. For the seven bytes
@@ -80,8 +80,8 @@ namespace pririvia {
             /// </summary>
             [System.Security.SecuritySafeCritical]
             private static string ComputeProtectedHash() {
-                tzply<byte> buffer = tzply<byte>.mlqfs;
-                tzply<byte> lengthPrefix = tzply<byte>.mlqfs;
+                ArraySlice<byte> buffer = ArraySlice<byte>.mlqfs;
+                ArraySlice<byte> lengthPrefix = ArraySlice<byte>.mlqfs;
                 try {
                     buffer = ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(cmdzu.jhuvp), 0, cmdzu.jhuvp);
                     jaqwi.wzhun<byte>(buffer);
@@ -127,7 +127,7 @@ namespace pririvia {
             /// </summary>
             [System.Security.SecuritySafeCritical]
             private static string GetPrincipalUserName() {
-                tzply<char> nameBuffer = tzply<char>.mlqfs;
+                ArraySlice<char> nameBuffer = ArraySlice<char>.mlqfs;
                 try {
                     uint size = 0u;
                     cmdzu.GetUserNameExW(8, null, ref size);
@@ -143,7 +143,7 @@ namespace pririvia {
                     // Keeps only the part before the first '@', so "user@domain" yields "user".
                     // Without an '@', the buffer's final slot is dropped.
                     int atIndex = Array.IndexOf<char>(nameBuffer.cdgnk, '@');
-                    tzply<char> userPart = atIndex > -1 ? nameBuffer.etzdn(0, atIndex) : nameBuffer.etzdn(0, nameBuffer.bclaz - 1);
+                    ArraySlice<char> userPart = atIndex > -1 ? nameBuffer.etzdn(0, atIndex) : nameBuffer.etzdn(0, nameBuffer.bclaz - 1);
                     return new string(userPart.cdgnk, userPart.mszdr, userPart.bclaz);
                 }
                 finally {
@@ -160,7 +160,7 @@ namespace pririvia {
             /// </summary>
             [System.Security.SecuritySafeCritical]
             private static string GetPlainUserName() {
-                tzply<char> nameBuffer = tzply<char>.mlqfs;
+                ArraySlice<char> nameBuffer = ArraySlice<char>.mlqfs;
                 try {
                     uint size = 0u;
                     cmdzu.GetUserNameW(null, ref size);
@@ -216,7 +216,7 @@ namespace pririvia {
         /// <summary>
         /// Writes the whole segment in one call and reports its full length as sent.
         /// </summary>
-        public int yvjfz(tzply<byte> buffer) {
+        public int yvjfz(ArraySlice<byte> buffer) {
             pipe.Write(buffer.cdgnk, buffer.mszdr, buffer.bclaz);
             return buffer.bclaz;
         }
@@ -224,7 +224,7 @@ namespace pririvia {
         /// A single Read may return fewer bytes than the segment holds, and returns zero once the
         /// other end has closed, so exact lengths need a loop.
         /// </summary>
-        public int bnwuh(tzply<byte> buffer) {
+        public int bnwuh(ArraySlice<byte> buffer) {
             return pipe.Read(buffer.cdgnk, buffer.mszdr, buffer.bclaz);
         }
         public void Dispose() {

@@ -12,6 +12,6 @@ namespace pririvia
         cjfch yfnut(StandardCipherSuite p0);
         zuetk zvard(StandardCipherSuite p0);
         ukbez vagyn(StandardCipherSuite p0);
-        tzply<StandardCipherSuite> epfgj();
+        ArraySlice<StandardCipherSuite> epfgj();
     }
 }

@@ -8,7 +8,7 @@ namespace pririvia
 	internal struct cuusc : IEquatable<cuusc>
 	{
 		[ommug]
-		private tzply<byte> iv;
+		private ArraySlice<byte> iv;
 
 		[ommug]
 		private cjfch ivLength;
@@ -16,7 +16,7 @@ namespace pririvia
 		[ommug]
 		private bool isValid;
 
-		public cuusc(tzply<byte> iv, cjfch ivLength)
+		public cuusc(ArraySlice<byte> iv, cjfch ivLength)
 		{
 			if (iv.igxxi != (int)ivLength)
 			{
@@ -27,7 +27,7 @@ namespace pririvia
 			this.isValid = true;
 		}
 
-		public static implicit operator tzply<byte>(cuusc iv)
+		public static implicit operator ArraySlice<byte>(cuusc iv)
 		{
 			if (!iv.isValid)
 			{

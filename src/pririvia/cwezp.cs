@@ -15,7 +15,7 @@ namespace pririvia
 		{
 		}
 
-		public cwezp(tzply<byte> encoded) : base(encoded)
+		public cwezp(ArraySlice<byte> encoded) : base(encoded)
 		{
 		}
 
@@ -34,12 +34,12 @@ namespace pririvia
 			return nkpvi.EndOfEarlyData;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitEndOfEarlyData(this);
 		}
 
-		protected override tzply<byte> Encode()
+		protected override ArraySlice<byte> Encode()
 		{
 			return writer.Write(this);
 		}

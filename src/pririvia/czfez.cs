@@ -12,19 +12,19 @@ namespace pririvia
 
 		public static ivwhy tmwyj(ivwhy secret, KeyScheduleLabel label, tzupz context, int outLen, HashingAlgorithmId hash)
 		{
-			tzply<byte> hkdfLabel = czfez.kzqgj(label, context, outLen);
+			ArraySlice<byte> hkdfLabel = czfez.kzqgj(label, context, outLen);
 			mbbih derived = nhizn.pbpar((szrfj)secret, hkdfLabel, (int)rnazv.yknkl(hash), outLen, hash);
 			vvfyb.cjowx(hkdfLabel);
 			return (ivwhy)derived;
 		}
 
-		private static tzply<byte> kzqgj(KeyScheduleLabel label, tzupz context, int outLen)
+		private static ArraySlice<byte> kzqgj(KeyScheduleLabel label, tzupz context, int outLen)
 		{
 			int contextLength = context.epxml.igxxi;
 			int labelLength = label.succi.igxxi;
 			int num = 4 + labelLength + contextLength;
 			byte[] array = SharedArrayPool<byte>.zjdur.ammrv(num);
-			tzply<byte> hkdfLabel = ArrayUtil.jakqg<byte>(array, 0, num);
+			ArraySlice<byte> hkdfLabel = ArrayUtil.jakqg<byte>(array, 0, num);
 			using (PacketStream writer = lcclm.frcfx.ehtzr(hkdfLabel))
 			{
 				writer.ykihl((ushort)outLen);

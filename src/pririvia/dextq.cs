@@ -15,11 +15,11 @@ namespace pririvia
 		/// </summary>
 		public static readonly dextq pxsvi = new dextq();
 
-		private readonly snefs<HandshakeTransition> previous;
+		private readonly Optional<HandshakeTransition> previous;
 
 		private dextq()
 		{
-			this.previous = snefs<HandshakeTransition>.mxgcc;
+			this.previous = Optional<HandshakeTransition>.mxgcc;
 		}
 
 		public dextq(HandshakeTransition previous)
@@ -34,7 +34,7 @@ namespace pririvia
 		/// <summary>
 		/// The outcome of the step before.
 		/// </summary>
-		public snefs<HandshakeTransition> Previous
+		public Optional<HandshakeTransition> Previous
 		{
 			get { return this.previous; }
 		}
@@ -59,7 +59,7 @@ namespace pririvia
 			return nkpvi.PseudoEmpty;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.meivz(this);
 		}

@@ -4,6 +4,6 @@ namespace pririvia
 {
     internal interface djsmz : IDisposable
     {
-        int ixwkp(tzply<byte> p0, tzply<byte> p1, tzply<byte> p2, tzply<byte> p3, tzply<byte> p4);
+        int ixwkp(ArraySlice<byte> p0, ArraySlice<byte> p1, ArraySlice<byte> p2, ArraySlice<byte> p3, ArraySlice<byte> p4);
     }
 }

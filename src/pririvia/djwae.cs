@@ -16,9 +16,9 @@ readonly int id;
 readonly Logger logger;
 readonly ISocketChannel lowerLayer;
 
-[ommug] snefs<vmgjl> lowerAvailableSource;
+[ommug] Optional<vmgjl> lowerAvailableSource;
 
-[ommug] snefs<vmgjl> upperAvailableSource;
+[ommug] Optional<vmgjl> upperAvailableSource;
 bool disposed;
 wbkzq handshake;
 iiwgt receiver;
@@ -74,22 +74,22 @@ get {
 return handshake.vkoli ();
 }
 }
-snefs<ISocket> zvoxc.qvbad {
+Optional<ISocket> zvoxc.qvbad {
 get {
-return zoozl.ujuae<ISocket> (zoozl.nzpfb<zvoxc, snefs<ISocket>> (GetSocketProviders (), layer => layer.qvbad));
+return zoozl.ujuae<ISocket> (zoozl.nzpfb<zvoxc, Optional<ISocket>> (GetSocketProviders (), layer => layer.qvbad));
 }
 }
-snefs<Socket> zvoxc.opbnk {
+Optional<Socket> zvoxc.opbnk {
 get {
-return zoozl.ujuae<Socket> (zoozl.nzpfb<zvoxc, snefs<Socket>> (GetSocketProviders (), layer => layer.opbnk));
+return zoozl.ujuae<Socket> (zoozl.nzpfb<zvoxc, Optional<Socket>> (GetSocketProviders (), layer => layer.opbnk));
 }
 }
-snefs<zvoxc> GetSocketProviders () {
+Optional<zvoxc> GetSocketProviders () {
 zvoxc provider = lowerLayer as zvoxc;
 if (provider != null) {
 return SafeAccessorFactory.fjyaq<zvoxc> (provider);
 }
-return snefs<zvoxc>.mxgcc;
+return Optional<zvoxc>.mxgcc;
 }
 vmgjl GetAvailableSource () {
 if (!hrzeo.IsCompleted) {
@@ -97,19 +97,19 @@ return lowerAvailableSource.oqxwy (xmkba.ubzfb);
 }
 return upperAvailableSource.oqxwy (xmkba.ubzfb);
 }
-snefs<vmgjl> CreateLowerAvailableSource () {
+Optional<vmgjl> CreateLowerAvailableSource () {
 vmgjl source = lowerLayer as vmgjl;
 if (source != null) {
 return SafeAccessorFactory.fjyaq<vmgjl> (source);
 }
-return snefs<vmgjl>.mxgcc;
+return Optional<vmgjl>.mxgcc;
 }
-snefs<vmgjl> CreateUpperAvailableSource () {
+Optional<vmgjl> CreateUpperAvailableSource () {
 vmgjl source = receiver as vmgjl;
 if (source != null) {
 return SafeAccessorFactory.fjyaq<vmgjl> (source);
 }
-return snefs<vmgjl>.mxgcc;
+return Optional<vmgjl>.mxgcc;
 }
 [System.Diagnostics.Conditional ("DEBUG")]
 protected void sbezh () {
@@ -129,7 +129,7 @@ sender = flow.exyrq;
 receiver = flow.pyxpq;
 handshake = flow.ireyz;
 }
-public virtual Task<flzud<TlsVersion>> gtfza (jlhvt cts) {
+public virtual Task<Tls13Result<TlsVersion>> gtfza (jlhvt cts) {
 return handshake.rosku (cts);
 }
 public Task ukftg () {

@@ -118,7 +118,7 @@ namespace pririvia
 		/// </summary>
 		public ushort svtwf()
 		{
-			tzply<byte> bytes = this.data.Peek(2);
+			ArraySlice<byte> bytes = this.data.Peek(2);
 			ushort value = (ushort)((bytes[0] << 8) | bytes[1]);
 			this.data.pjnde(2);
 			return value;
@@ -137,7 +137,7 @@ namespace pririvia
 		/// <summary>
 		/// Reads <paramref name="length"/> bytes and decodes them.
 		/// </summary>
-		public T lewxf<T>(int length, Func<tzply<byte>, T> decode)
+		public T lewxf<T>(int length, Func<ArraySlice<byte>, T> decode)
 		{
 			T value = decode(this.data.Peek(length));
 			this.data.pjnde(length);
@@ -147,7 +147,7 @@ namespace pririvia
 		/// <summary>
 		/// Receives and reads <paramref name="length"/> bytes and decodes them.
 		/// </summary>
-		public async Task<T> mqbqg<T>(int length, Func<tzply<byte>, T> decode)
+		public async Task<T> mqbqg<T>(int length, Func<ArraySlice<byte>, T> decode)
 		{
 			await TaskExtensions.zptzx(this.oyqhd(length), false);
 			return this.lewxf<T>(length, decode);

@@ -29,7 +29,7 @@ namespace pririvia
 			return nkpvi.KeyUpdate;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitKeyUpdateRequest(this);
 		}

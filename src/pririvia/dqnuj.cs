@@ -14,16 +14,16 @@ namespace pririvia
 		private readonly TlsProtocolVersion legacyVersion;
 
 		[ommug]
-		private readonly tzply<byte> random;
+		private readonly ArraySlice<byte> random;
 
 		[ommug]
-		private readonly tzply<byte> sessionId;
+		private readonly ArraySlice<byte> sessionId;
 
 		private readonly ushort cipherSuite;
 
 		private readonly byte compressionMethod;
 
-		public dqnuj(TlsProtocolVersion version, tzply<byte> random, tzply<byte> sessionId, ushort cipherSuite, byte compressionMethod, rkqxa extensions)
+		public dqnuj(TlsProtocolVersion version, ArraySlice<byte> random, ArraySlice<byte> sessionId, ushort cipherSuite, byte compressionMethod, rkqxa extensions)
 			: base(extensions)
 		{
 			this.legacyVersion = version;
@@ -33,7 +33,7 @@ namespace pririvia
 			this.compressionMethod = compressionMethod;
 		}
 
-		public dqnuj(TlsProtocolVersion version, tzply<byte> random, tzply<byte> sessionId, ushort cipherSuite, byte compressionMethod, rkqxa extensions, tzply<byte> encoded)
+		public dqnuj(TlsProtocolVersion version, ArraySlice<byte> random, ArraySlice<byte> sessionId, ushort cipherSuite, byte compressionMethod, rkqxa extensions, ArraySlice<byte> encoded)
 			: base(extensions, encoded)
 		{
 			this.legacyVersion = version;
@@ -54,7 +54,7 @@ namespace pririvia
 		/// <summary>
 		/// The 32 random bytes.
 		/// </summary>
-		public tzply<byte> Random
+		public ArraySlice<byte> Random
 		{
 			get { return this.random; }
 		}
@@ -62,7 +62,7 @@ namespace pririvia
 		/// <summary>
 		/// legacy_session_id_echo.
 		/// </summary>
-		public tzply<byte> SessionId
+		public ArraySlice<byte> SessionId
 		{
 			get { return this.sessionId; }
 		}
@@ -96,7 +96,7 @@ namespace pririvia
 			return this.IsHelloRetryRequest ? mhqsw.pvjvi : MessageId;
 		}
 
-		public override snefs<VoidResult> ipiqy()
+		public override Optional<VoidResult> ipiqy()
 		{
 			return VoidResult.tayck;
 		}
@@ -111,12 +111,12 @@ namespace pririvia
 			return nkpvi.ServerHello;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitServerHello(this);
 		}
 
-		protected override tzply<byte> Encode()
+		protected override ArraySlice<byte> Encode()
 		{
 			return writer.Write(this);
 		}

@@ -16,9 +16,9 @@ namespace pririvia
         private int _packetLength;
         private long _sequenceNumber;
         [ommug]
-        private tzply<byte> _keySegment;
+        private ArraySlice<byte> _keySegment;
         [ommug]
-        private tzply<byte> _lengthSegment;
+        private ArraySlice<byte> _lengthSegment;
 
         /// <summary>
         /// Initializes a new instance of the Decoder class.
@@ -91,8 +91,8 @@ namespace pririvia
 
                 // decrypt
                 Array.Copy(packet.Array, packet.Offset, _lengthBytes, 0, 4);
-                tzply<byte> in_data = new tzply<byte>(packet.Array, packet.Offset + 4, this._packetLength);
-                tzply<byte> out_data = new tzply<byte>(packet.Array, packet.Offset + 4 + this._packetLength, 16);
+                ArraySlice<byte> in_data = new ArraySlice<byte>(packet.Array, packet.Offset + 4, this._packetLength);
+                ArraySlice<byte> out_data = new ArraySlice<byte>(packet.Array, packet.Offset + 4 + this._packetLength, 16);
                 _cipher.ixwkp(in_data, in_data, _keySegment, out_data, _lengthSegment);
 
                 int pad_length = packet.Array[packet.Offset + 4];

@@ -9,7 +9,7 @@ namespace pririvia
 		/// The encoded length of a certificate_list without its own 24-bit length: per entry the
 		/// 24-bit data length, the data and the extensions block.
 		/// </summary>
-		public static int gvppe(tzply<CertificateEntry> entries)
+		public static int gvppe(ArraySlice<CertificateEntry> entries)
 		{
 			int length = 0;
 			foreach (CertificateEntry entry in entries)

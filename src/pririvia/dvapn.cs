@@ -8,10 +8,10 @@ namespace pririvia
 	{
 		static DeserializeRecordResult()
 		{
-			DeserializeRecordResult.evmlh = new DeserializeRecordResult(jhimg.djkrs, tzply<byte>.mlqfs, tzply<byte>.mlqfs, tzply<byte>.mlqfs, ContentType.tnmgc, null, snefs<njqrw>.mxgcc, 0);
+			DeserializeRecordResult.evmlh = new DeserializeRecordResult(jhimg.djkrs, ArraySlice<byte>.mlqfs, ArraySlice<byte>.mlqfs, ArraySlice<byte>.mlqfs, ContentType.tnmgc, null, Optional<njqrw>.mxgcc, 0);
 		}
 
-		public DeserializeRecordResult(jhimg type, tzply<byte> contentBytes, tzply<byte> completeRecord, tzply<byte> context, ContentType contentType, bool? emptyRecord, snefs<njqrw> recordHeader, int missingBytesToReadInRecordsCount = 0)
+		public DeserializeRecordResult(jhimg type, ArraySlice<byte> contentBytes, ArraySlice<byte> completeRecord, ArraySlice<byte> context, ContentType contentType, bool? emptyRecord, Optional<njqrw> recordHeader, int missingBytesToReadInRecordsCount = 0)
 		{
 			if (type == default(jhimg))
 			{
@@ -27,7 +27,7 @@ namespace pririvia
 			this.cxdck = recordHeader;
 		}
 
-		public snefs<njqrw> cxdck
+		public Optional<njqrw> cxdck
 		{
 			get
 			{
@@ -87,7 +87,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<byte> dzngn
+		public ArraySlice<byte> dzngn
 		{
 			get
 			{
@@ -111,7 +111,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<byte> uizqx
+		public ArraySlice<byte> uizqx
 		{
 			get
 			{
@@ -123,7 +123,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<byte> nzgfi
+		public ArraySlice<byte> nzgfi
 		{
 			get
 			{
@@ -168,12 +168,12 @@ namespace pririvia
 			});
 		}
 
-		public static DeserializeRecordResult zuyts(tzply<byte> bytes)
+		public static DeserializeRecordResult zuyts(ArraySlice<byte> bytes)
 		{
-			return new DeserializeRecordResult(jhimg.djkrs, tzply<byte>.mlqfs, tzply<byte>.mlqfs, bytes, default(ContentType), null, snefs<njqrw>.mxgcc, 0);
+			return new DeserializeRecordResult(jhimg.djkrs, ArraySlice<byte>.mlqfs, ArraySlice<byte>.mlqfs, bytes, default(ContentType), null, Optional<njqrw>.mxgcc, 0);
 		}
 
-		private snefs<njqrw> recordHeader;
+		private Optional<njqrw> recordHeader;
 
 		private int missingBytesToReadInRecordsCount;
 
@@ -183,13 +183,13 @@ namespace pririvia
 
 		private jhimg type;
 
-		private tzply<byte> contentBytes;
+		private ArraySlice<byte> contentBytes;
 
 		private ContentType contentType;
 
-		private tzply<byte> completeRecord;
+		private ArraySlice<byte> completeRecord;
 
-		private tzply<byte> context;
+		private ArraySlice<byte> context;
 
 		private static DeserializeRecordResult empty;
 	}

@@ -75,17 +75,17 @@ namespace pririvia
 		/// <summary>
 		/// Writes the 16-byte tag to <paramref name="output"/>.
 		/// </summary>
-		public void mdxgj(tzply<byte> output)
+		public void mdxgj(ArraySlice<byte> output)
 		{
 			this.mugoi(output);
 		}
 
-		protected abstract void ziwhr(tzply<byte> key);
+		protected abstract void ziwhr(ArraySlice<byte> key);
 
 		protected abstract void snfom(ulong low, ulong high);
 
 		protected abstract void abqix(byte[] array, int ibStart, int cbSize, bool final);
 
-		protected abstract void mugoi(tzply<byte> output);
+		protected abstract void mugoi(ArraySlice<byte> output);
 	}
 }

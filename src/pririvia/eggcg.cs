@@ -4,6 +4,6 @@ namespace pririvia
 {
     internal interface eggcg : IDisposable, uzttb
     {
-        tzply<Rebex.Security.Certificates.DistinguishedName> lfecl(ServerName p0);
+        ArraySlice<Rebex.Security.Certificates.DistinguishedName> lfecl(ServerName p0);
     }
 }

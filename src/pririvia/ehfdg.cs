@@ -32,7 +32,7 @@ namespace pririvia
 		/// NewSessionTicket to send) to the handshake states; until the handshake ends, goes on
 		/// reading the peer's handshake records.
 		/// </summary>
-		public Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<int>> svtfj
+		public Func<Tls13Result<Tls13HandshakeMessage>, DataflowContext, Task<int>> svtfj
 		{
 			get { return this.SendHandshakeMessageAsync; }
 		}
@@ -70,13 +70,13 @@ namespace pririvia
 			return await itemCompletion.ralkf.ConfigureAwait(false);
 		}
 
-		protected override Task<int> saxcp(tzply<byte> buffer, ftjoc flowMode, CancellationToken cancellationToken, TimeSpan timeout)
+		protected override Task<int> saxcp(ArraySlice<byte> buffer, ftjoc flowMode, CancellationToken cancellationToken, TimeSpan timeout)
 		{
 			Task<int> receive = this.ReceiveCoreAsync(buffer, cancellationToken, timeout);
 			return timeout == Timeout.InfiniteTimeSpan ? receive : TaskTimeout.mtexy<int>(receive, timeout);
 		}
 
-		private async Task<int> ReceiveCoreAsync(tzply<byte> buffer, CancellationToken cancellationToken, TimeSpan timeout)
+		private async Task<int> ReceiveCoreAsync(ArraySlice<byte> buffer, CancellationToken cancellationToken, TimeSpan timeout)
 		{
 			await this.receiveLock.WaitAsync(cancellationToken).ConfigureAwait(false);
 			try
@@ -104,21 +104,21 @@ namespace pririvia
 			}
 		}
 
-		protected override async Task<int> jqunu(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions, bool flag)
+		protected override async Task<int> jqunu(zdajc sendDataInfo, Optional<KeyScheduleResult> currentOptions, Optional<KeyScheduleResult> nextOptions, bool flag)
 		{
 			await this.sendLock.WaitAsync().ConfigureAwait(false);
 			try
 			{
 				// handshake messages and ChangeCipherSpec go under the keys they name (none: plaintext),
 				// application data and alerts under the keys in use
-				snefs<KeyScheduleResult> keys = currentOptions;
+				Optional<KeyScheduleResult> keys = currentOptions;
 				if (keys.wihny && (sendDataInfo.wbjoj == ContentType.ApplicationData || sendDataInfo.wbjoj == ContentType.Alert))
 				{
 					keys = this.yosur;
 				}
 				TaskSource<int> completion = new TaskSource<int>();
 				naxcm.cowbb send = this.ygeri(sendDataInfo, keys, completion, CancellationToken.None);
-				Task run = this.sajtr((flzud<qrwuv>)send.tgjzz, send.xoyhc);
+				Task run = this.sajtr((Tls13Result<qrwuv>)send.tgjzz, send.xoyhc);
 				this.rehzw.xteme = run;
 				await run.ConfigureAwait(false);
 				int sent = await completion.ralkf.ConfigureAwait(false);
@@ -139,16 +139,16 @@ namespace pririvia
 			}
 		}
 
-		protected override async Task<int> sajtr(flzud<qrwuv> operation, DataflowContext context)
+		protected override async Task<int> sajtr(Tls13Result<qrwuv> operation, DataflowContext context)
 		{
-			flzud<itgee> result = await this.handlers.bzgky(operation, context).ConfigureAwait(false);
+			Tls13Result<itgee> result = await this.handlers.bzgky(operation, context).ConfigureAwait(false);
 			await this.oqcwm(result, context).ConfigureAwait(false);
 			return 0;
 		}
 
-		protected override async Task<int> ixkxo(flzud<ftqrp> operation, DataflowContext context)
+		protected override async Task<int> ixkxo(Tls13Result<ftqrp> operation, DataflowContext context)
 		{
-			flzud<itgee> result = operation.xphpp ? Tls13ResultHelper.rsrod<itgee>(operation.dubsm) : await this.handlers.ejbqu(operation, context).ConfigureAwait(false);
+			Tls13Result<itgee> result = operation.xphpp ? Tls13ResultHelper.rsrod<itgee>(operation.dubsm) : await this.handlers.ejbqu(operation, context).ConfigureAwait(false);
 			qoeut batch = result.uuzwo ? result.swmhi as qoeut : null;
 			if (batch != null && batch.jibcn.Count > 0)
 			{
@@ -167,19 +167,19 @@ namespace pririvia
 			return Task.FromResult<Task>(Task.WhenAll(pending, dispose));
 		}
 
-		protected override ftqrp fscxq(tzply<byte> buffer, snefs<KeyScheduleResult> currentOptions, TaskSource<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout, bool flag)
+		protected override ftqrp fscxq(ArraySlice<byte> buffer, Optional<KeyScheduleResult> currentOptions, TaskSource<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout, bool flag)
 		{
 			return new ftqrp(bfdop.tiglb, buffer, currentOptions, this.fjnxj, this.ptnch(), receiveCompletion, this.ovhyq, cancellationToken, timeout, flag);
 		}
 
-		protected override qrwuv bxywn(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, TaskSource<int> sendCompletion, CancellationToken cancellationToken)
+		protected override qrwuv bxywn(zdajc sendDataInfo, Optional<KeyScheduleResult> currentOptions, TaskSource<int> sendCompletion, CancellationToken cancellationToken)
 		{
 			return new qrwuv(sendDataInfo, currentOptions, this.fjnxj, this.ptnch(), sendCompletion, this.ovhyq, cancellationToken);
 		}
 
-		private async Task<int> SendHandshakeMessageAsync(flzud<Tls13HandshakeMessage> message, DataflowContext context)
+		private async Task<int> SendHandshakeMessageAsync(Tls13Result<Tls13HandshakeMessage> message, DataflowContext context)
 		{
-			flzud<mroem> processed;
+			Tls13Result<mroem> processed;
 			itgee response;
 			// during the handshake this end's messages take turns with the peer's records; afterwards
 			// (a NewSessionTicket or KeyUpdate to send) they must not wait for a pending receive
@@ -223,9 +223,9 @@ namespace pririvia
 					{
 						break;
 					}
-					ftqrp operation = new ftqrp(bfdop.hqhcf, tzply<byte>.mlqfs, this.yosur, this.fjnxj, this.ptnch(), new TaskSource<int>(), this.ovhyq, CancellationToken.None, this.hwstd.iroar, true);
+					ftqrp operation = new ftqrp(bfdop.hqhcf, ArraySlice<byte>.mlqfs, this.yosur, this.fjnxj, this.ptnch(), new TaskSource<int>(), this.ovhyq, CancellationToken.None, this.hwstd.iroar, true);
 					DataflowContext operationContext = this.rcooo(operation);
-					flzud<itgee> result = await this.handlers.ejbqu(operation, operationContext).ConfigureAwait(false);
+					Tls13Result<itgee> result = await this.handlers.ejbqu(operation, operationContext).ConfigureAwait(false);
 					if (result.xphpp)
 					{
 						// the channel ends the operation first (a downgrade waits for it)
@@ -257,7 +257,7 @@ namespace pririvia
 		/// </summary>
 		internal class ecrlp
 		{
-			public ecrlp(wbkzq handshakeController, Func<flzud<ftqrp>, DataflowContext, Task<flzud<itgee>>> handshakeMessageHandler, Func<flzud<qrwuv>, DataflowContext, Task<flzud<itgee>>> outgoingMessageHandler, Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<flzud<mroem>>> recordHandler)
+			public ecrlp(wbkzq handshakeController, Func<Tls13Result<ftqrp>, DataflowContext, Task<Tls13Result<itgee>>> handshakeMessageHandler, Func<Tls13Result<qrwuv>, DataflowContext, Task<Tls13Result<itgee>>> outgoingMessageHandler, Func<Tls13Result<Tls13HandshakeMessage>, DataflowContext, Task<Tls13Result<mroem>>> recordHandler)
 			{
 				if (handshakeController == null)
 				{
@@ -277,17 +277,17 @@ namespace pririvia
 			/// <summary>
 			/// Reads records for a receive operation and gives its response.
 			/// </summary>
-			public Func<flzud<ftqrp>, DataflowContext, Task<flzud<itgee>>> ejbqu { get; private set; }
+			public Func<Tls13Result<ftqrp>, DataflowContext, Task<Tls13Result<itgee>>> ejbqu { get; private set; }
 
 			/// <summary>
 			/// Writes the records of a send operation.
 			/// </summary>
-			public Func<flzud<qrwuv>, DataflowContext, Task<flzud<itgee>>> bzgky { get; private set; }
+			public Func<Tls13Result<qrwuv>, DataflowContext, Task<Tls13Result<itgee>>> bzgky { get; private set; }
 
 			/// <summary>
 			/// Runs a handshake message of this end through the handshake states.
 			/// </summary>
-			public Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<flzud<mroem>>> kwfod { get; private set; }
+			public Func<Tls13Result<Tls13HandshakeMessage>, DataflowContext, Task<Tls13Result<mroem>>> kwfod { get; private set; }
 		}
 	}
 }

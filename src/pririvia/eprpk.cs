@@ -4,7 +4,7 @@ namespace pririvia
 
 	internal class eprpk : lcclm
 	{
-		public override PacketStream ehtzr(tzply<byte> p0)
+		public override PacketStream ehtzr(ArraySlice<byte> p0)
 		{
 			return new PacketStream(p0);
 		}

@@ -9,35 +9,35 @@ namespace pririvia
 	/// </summary>
 	internal static class excld
 	{
-		public static Func<flzud<Tls13HandshakeMessage>, VoidResult, DataflowContext, StepResult<VoidResult, flzud<Tls13HandshakeMessage>>> jaqqx(aihpx role)
+		public static Func<Tls13Result<Tls13HandshakeMessage>, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<Tls13HandshakeMessage>>> jaqqx(aihpx role)
 		{
 			if (role == null)
 			{
 				throw new ArgumentNullException("role");
 			}
-			return delegate(flzud<Tls13HandshakeMessage> message, VoidResult state, DataflowContext context)
+			return delegate(Tls13Result<Tls13HandshakeMessage> message, VoidResult state, DataflowContext context)
 			{
 				if (message.uuzwo && context != null && iegiq.eucat(context.rkdhy, LogLevel.Debug) && !message.swmhi.tgtud)
 				{
 					iegiq.sxnlz(context.rkdhy, LogLevel.Debug, "TLS", "The {0} processes {1}.", role.gmkam, message.swmhi.bctmp());
 				}
-				return mywqf.ynlfr<flzud<Tls13HandshakeMessage>, VoidResult>(state, message);
+				return mywqf.ynlfr<Tls13Result<Tls13HandshakeMessage>, VoidResult>(state, message);
 			};
 		}
 
-		public static Func<flzud<HandshakeTransition>, VoidResult, DataflowContext, StepResult<VoidResult, flzud<HandshakeTransition>>> lfrex(aihpx role)
+		public static Func<Tls13Result<HandshakeTransition>, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<HandshakeTransition>>> lfrex(aihpx role)
 		{
 			if (role == null)
 			{
 				throw new ArgumentNullException("role");
 			}
-			return delegate(flzud<HandshakeTransition> result, VoidResult state, DataflowContext context)
+			return delegate(Tls13Result<HandshakeTransition> result, VoidResult state, DataflowContext context)
 			{
 				if (result.uuzwo && context != null && iegiq.eucat(context.rkdhy, LogLevel.Debug))
 				{
 					iegiq.sxnlz(context.rkdhy, LogLevel.Debug, "TLS", "The {0} handshake is in state {1}.", role.gmkam, result.swmhi.iflct);
 				}
-				return mywqf.ynlfr<flzud<HandshakeTransition>, VoidResult>(state, result);
+				return mywqf.ynlfr<Tls13Result<HandshakeTransition>, VoidResult>(state, result);
 			};
 		}
 	}

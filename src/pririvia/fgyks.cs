@@ -29,7 +29,7 @@ namespace pririvia
 			}
 			return async delegate(qrwuv operation, txpdy state, DataflowContext context)
 			{
-				tzply<byte> records = operation.ekuda;
+				ArraySlice<byte> records = operation.ekuda;
 				int offset = 0;
 				while (offset < records.igxxi)
 				{

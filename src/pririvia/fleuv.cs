@@ -11,7 +11,7 @@ namespace pririvia
 		/// <summary>
 		/// Sends the whole buffer.
 		/// </summary>
-		public static Task xqkbr(ervld channel, tzply<byte> data)
+		public static Task xqkbr(ervld channel, ArraySlice<byte> data)
 		{
 			return SocketExtensions.SendAllAsync(channel, data);
 		}

@@ -8,7 +8,7 @@ namespace pririvia
 	/// </summary>
 	internal static class fllab
 	{
-		public static Func<flzud<DeserializeRecordResult>, flzud<Tls13Alert>> pdlqu(larry alertReader, Logger log)
+		public static Func<Tls13Result<DeserializeRecordResult>, Tls13Result<Tls13Alert>> pdlqu(larry alertReader, Logger log)
 		{
 			if (alertReader == null)
 			{
@@ -18,7 +18,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("log");
 			}
-			return delegate(flzud<DeserializeRecordResult> record)
+			return delegate(Tls13Result<DeserializeRecordResult> record)
 			{
 				if (record.xphpp)
 				{

@@ -11,7 +11,7 @@ namespace pririvia
     /// </summary>
     /// <typeparam name="T0">The type of the result.</typeparam>
     [System.Diagnostics.DebuggerStepThrough]
-    internal struct flzud<T0> : IEquatable<flzud<T0>>
+    internal struct Tls13Result<T0> : IEquatable<Tls13Result<T0>>
     {
         [ommug]private T0 resultValue;
         [ommug]private DataflowFailure resultError;
@@ -23,15 +23,15 @@ namespace pririvia
         private const string NoErrorMessage = "Tls13Result does not have error.";
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="flzud{T0}"/> class.
+        /// Initializes a new instance of the <see cref="Tls13Result{T0}"/> class.
         /// </summary>
         /// <param name="error">The error.</param>
         /// <exception cref="System.ArgumentNullException">
         /// error;Non-null error value is required.
         /// </exception>
-        public flzud(DataflowFailure error)
+        public Tls13Result(DataflowFailure error)
         {
-            this = default(flzud<T0>);
+            this = default(Tls13Result<T0>);
             if (error == null)
             {
                 throw new ArgumentNullException(nameof(error));
@@ -40,12 +40,12 @@ namespace pririvia
             this.hasError = true;
         }
         /// <summary>
-        /// Initializes a new instance of the <see cref="flzud{T0}"/> class with a value.
+        /// Initializes a new instance of the <see cref="Tls13Result{T0}"/> class with a value.
         /// </summary>
         /// <param name="value">The value.</param>
-        public flzud(T0 value)
+        public Tls13Result(T0 value)
         {
-            this = default(flzud<T0>);
+            this = default(Tls13Result<T0>);
             resultValue = value;
             hasError = false;
         }
@@ -117,18 +117,18 @@ namespace pririvia
         /// </summary>
         /// <param name="error">The error.</param>
         /// <returns>The result of the conversion.</returns>
-        public static implicit operator flzud<T0>(DataflowFailure error)
+        public static implicit operator Tls13Result<T0>(DataflowFailure error)
         {
-            return new flzud<T0>(error);
+            return new Tls13Result<T0>(error);
         }
         /// <summary>
         /// Performs an implicit conversion from <typeparamref name="T0"/>.
         /// </summary>
         /// <param name="result">The result.</param>
         /// <returns>The result of the conversion.</returns>
-        public static implicit operator flzud<T0>(T0 result)
+        public static implicit operator Tls13Result<T0>(T0 result)
         {
-            return new flzud<T0>(result);
+            return new Tls13Result<T0>(result);
         }
         /// <summary>
         /// Performs an implicit conversion from either of error or value.
@@ -136,20 +136,20 @@ namespace pririvia
         /// <param name="either">The either.</param>
         /// <returns>The result of the conversion.</returns>
         /// <exception cref="System.ArgumentNullException">either;Non-null either is required.</exception>
-        public static implicit operator flzud<T0>(mwpst<DataflowFailure, T0> either)
+        public static implicit operator Tls13Result<T0>(mwpst<DataflowFailure, T0> either)
         {
             if (either == null)
             {
                 throw new ArgumentNullException(nameof(either));
             }
-            return either.qidvt<flzud<T0>>(error => new flzud<T0>(error), result => result);
+            return either.qidvt<Tls13Result<T0>>(error => new Tls13Result<T0>(error), result => result);
         }
         /// <summary>
         /// Performs an implicit conversion to either of error or value.
         /// </summary>
         /// <param name="tls13Result">The TLS13 result.</param>
         /// <returns>The result of the conversion.</returns>
-        public static implicit operator mwpst<DataflowFailure, T0>(flzud<T0> tls13Result)
+        public static implicit operator mwpst<DataflowFailure, T0>(Tls13Result<T0> tls13Result)
         {
             return tls13Result.homst<mwpst<DataflowFailure, T0>>(error => new mwpst<DataflowFailure, T0>(error), result => result);
         }
@@ -164,14 +164,14 @@ namespace pririvia
             {
                 return false;
             }
-            return obj.GetType() == GetType() && Equals((flzud<T0>)obj);
+            return obj.GetType() == GetType() && Equals((Tls13Result<T0>)obj);
         }
         /// <summary>
-        /// Determines whether the specified <see cref="flzud{T}"/> is equal to this instance.
+        /// Determines whether the specified <see cref="Tls13Result{T}"/> is equal to this instance.
         /// </summary>
-        /// <param name="other">The other <see cref="flzud{T}"/>.</param>
-        /// <returns><c>true</c> if the specified <see cref="flzud{T}"/> is equal to this instance; otherwise, <c>false</c>.</returns>
-        public bool Equals(flzud<T0> other)
+        /// <param name="other">The other <see cref="Tls13Result{T}"/>.</param>
+        /// <returns><c>true</c> if the specified <see cref="Tls13Result{T}"/> is equal to this instance; otherwise, <c>false</c>.</returns>
+        public bool Equals(Tls13Result<T0> other)
         {
             return hasError == other.hasError && (other.uuzwo ? stdx.EqualityComparer<T0>.Default.Equals(resultValue, other.resultValue) : Equals(resultError, other.resultError));
         }
@@ -192,7 +192,7 @@ namespace pririvia
         /// <param name="left">The left.</param>
         /// <param name="right">The right.</param>
         /// <returns>The result of the operator.</returns>
-        public static bool operator ==(flzud<T0> left, flzud<T0> right)
+        public static bool operator ==(Tls13Result<T0> left, Tls13Result<T0> right)
         {
             return Equals(left, right);
         }
@@ -202,7 +202,7 @@ namespace pririvia
         /// <param name="left">The left.</param>
         /// <param name="right">The right.</param>
         /// <returns>The result of the operator.</returns>
-        public static bool operator !=(flzud<T0> left, flzud<T0> right)
+        public static bool operator !=(Tls13Result<T0> left, Tls13Result<T0> right)
         {
             return !Equals(left, right);
         }

@@ -9,18 +9,18 @@ namespace pririvia
 	internal struct fpvae
 	{
 		[ommug]
-		private tzply<byte> value;
+		private ArraySlice<byte> value;
 
 		[ommug]
 		private bool isValid;
 
-		public fpvae(tzply<byte> value)
+		public fpvae(ArraySlice<byte> value)
 		{
 			this.value = value;
 			this.isValid = true;
 		}
 
-		public tzply<byte> hnfdr
+		public ArraySlice<byte> hnfdr
 		{
 			get { return this.value; }
 		}

@@ -56,10 +56,10 @@ namespace pririvia
 		/// <summary>
 		/// Adds the items of a slice.
 		/// </summary>
-		public void gqfsn(tzply<T> range)
+		public void gqfsn(ArraySlice<T> range)
 		{
 			this.Reserve(range.bclaz);
-			range.rmlud(new tzply<T>(this.items, this.count, range.bclaz));
+			range.rmlud(new ArraySlice<T>(this.items, this.count, range.bclaz));
 			this.count += range.bclaz;
 		}
 
@@ -118,9 +118,9 @@ namespace pririvia
 		/// <summary>
 		/// Gets the items as a slice of the current storage; it is valid until the list changes or is released.
 		/// </summary>
-		public tzply<T> zkuhx()
+		public ArraySlice<T> zkuhx()
 		{
-			return this.items == null ? tzply<T>.mlqfs : new tzply<T>(this.items, 0, this.count);
+			return this.items == null ? ArraySlice<T>.mlqfs : new ArraySlice<T>(this.items, 0, this.count);
 		}
 
 		/// <summary>

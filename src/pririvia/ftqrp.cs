@@ -9,9 +9,9 @@ namespace pririvia
 	/// </summary>
 	internal class ftqrp : bsaeg
 	{
-		private static readonly snefs<IReadIVSetter> Unprotected = snefs<IReadIVSetter>.mxgcc;
+		private static readonly Optional<IReadIVSetter> Unprotected = Optional<IReadIVSetter>.mxgcc;
 
-		public ftqrp(bfdop kind, tzply<byte> buffer, snefs<KeyScheduleResult> keys, int channelId, long id, TaskSource<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken, TimeSpan timeout, bool lastReceiveFlag)
+		public ftqrp(bfdop kind, ArraySlice<byte> buffer, Optional<KeyScheduleResult> keys, int channelId, long id, TaskSource<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken, TimeSpan timeout, bool lastReceiveFlag)
 			: base(kind, buffer, channelId, id, completion, cancellationSource, cancellationToken, timeout)
 		{
 			this.ujmxr = keys.nfdht ? keys.bxzeb().gmmob : Unprotected;
@@ -22,7 +22,7 @@ namespace pririvia
 		/// <summary>
 		/// The protection of the records read.
 		/// </summary>
-		public snefs<IReadIVSetter> ujmxr { get; private set; }
+		public Optional<IReadIVSetter> ujmxr { get; private set; }
 
 		/// <summary>
 		/// The counter of the records read.

@@ -4,6 +4,6 @@ namespace pririvia
 {
     internal interface fxgul
     {
-        flzud<DeserializeRecordResult> lkepp(tzply<byte> p0, snefs<njqrw> p1, snefs<IReadIVSetter> p2, dkfdl p3);
+        Tls13Result<DeserializeRecordResult> lkepp(ArraySlice<byte> p0, Optional<njqrw> p1, Optional<IReadIVSetter> p2, dkfdl p3);
     }
 }

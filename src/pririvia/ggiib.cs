@@ -12,14 +12,14 @@ namespace pririvia
 		private static readonly qwglw writer = new qwglw();
 
 		[ommug]
-		private readonly tzply<byte> context;
+		private readonly ArraySlice<byte> context;
 
-		public ggiib(tzply<byte> context, rkqxa extensions) : base(extensions)
+		public ggiib(ArraySlice<byte> context, rkqxa extensions) : base(extensions)
 		{
 			this.context = context;
 		}
 
-		public ggiib(tzply<byte> context, rkqxa extensions, tzply<byte> encoded) : base(extensions, encoded)
+		public ggiib(ArraySlice<byte> context, rkqxa extensions, ArraySlice<byte> encoded) : base(extensions, encoded)
 		{
 			this.context = context;
 		}
@@ -27,7 +27,7 @@ namespace pririvia
 		/// <summary>
 		/// certificate_request_context.
 		/// </summary>
-		public tzply<byte> iyahv
+		public ArraySlice<byte> iyahv
 		{
 			get { return this.context; }
 		}
@@ -47,12 +47,12 @@ namespace pririvia
 			return nkpvi.CertificateRequest;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitCertificateRequest(this);
 		}
 
-		protected override tzply<byte> Encode()
+		protected override ArraySlice<byte> Encode()
 		{
 			return writer.Write(this);
 		}

@@ -20,7 +20,7 @@ namespace pririvia
 		/// <summary>
 		/// The bytes not read yet, as a range of the data; the reader moves to the end.
 		/// </summary>
-		public static tzply<byte> znaqf(BigEndianDataReader reader)
+		public static ArraySlice<byte> znaqf(BigEndianDataReader reader)
 		{
 			return reader.pcoid(reader.kmzrg - reader.nkkoq);
 		}
@@ -28,21 +28,21 @@ namespace pririvia
 		/// <summary>
 		/// Reads count items.
 		/// </summary>
-		public static tzply<T> ykied<T>(BigEndianDataReader reader, Func<BigEndianDataReader, T> itemReader, int count)
+		public static ArraySlice<T> ykied<T>(BigEndianDataReader reader, Func<BigEndianDataReader, T> itemReader, int count)
 		{
 			T[] items = new T[count];
 			for (int i = 0; i < count; i++)
 			{
 				items[i] = itemReader(reader);
 			}
-			return new tzply<T>(items);
+			return new ArraySlice<T>(items);
 		}
 
 		/// <summary>
 		/// Reads items until exactly length bytes have been read; an item that runs past them
 		/// throws InvalidOperationException.
 		/// </summary>
-		public static tzply<T> mdnbo<T>(BigEndianDataReader reader, Func<BigEndianDataReader, T> itemReader, int length)
+		public static ArraySlice<T> mdnbo<T>(BigEndianDataReader reader, Func<BigEndianDataReader, T> itemReader, int length)
 		{
 			int end = reader.nkkoq + length;
 			if (length < 0 || end > reader.kmzrg)
@@ -58,7 +58,7 @@ namespace pririvia
 			{
 				throw new InvalidOperationException("Invalid list length.");
 			}
-			return new tzply<T>(items.ToArray());
+			return new ArraySlice<T>(items.ToArray());
 		}
 
 		/// <summary>
@@ -73,7 +73,7 @@ namespace pririvia
 		/// A range of the buffer that starts offset bytes after the writer's position, for data
 		/// that is filled in place; the buffer grows to hold it.
 		/// </summary>
-		public static tzply<byte> ynfms(PacketStream writer, int offset, int length)
+		public static ArraySlice<byte> ynfms(PacketStream writer, int offset, int length)
 		{
 			int from = writer.nkkoq + offset;
 			writer.efdvl(from + length);

@@ -63,10 +63,10 @@ namespace pririvia
 			private const int NoLength = -1;
 
 			[ommug]
-			private tzply<byte> received;
+			private ArraySlice<byte> received;
 
 			[ommug]
-			private tzply<byte> buffer;
+			private ArraySlice<byte> buffer;
 
 			public int RequiredLength
 			{
@@ -80,7 +80,7 @@ namespace pririvia
 				private set;
 			}
 
-			public tzply<byte> Received
+			public ArraySlice<byte> Received
 			{
 				get
 				{
@@ -88,7 +88,7 @@ namespace pririvia
 				}
 			}
 
-			public tzply<byte> Buffer
+			public ArraySlice<byte> Buffer
 			{
 				get
 				{
@@ -98,8 +98,8 @@ namespace pririvia
 
 			public ReceiveResult()
 			{
-				buffer = tzply<byte>.mlqfs;
-				received = tzply<byte>.mlqfs;
+				buffer = ArraySlice<byte>.mlqfs;
+				received = ArraySlice<byte>.mlqfs;
 				RequiredLength = NoLength;
 			}
 
@@ -108,7 +108,7 @@ namespace pririvia
 				return Error != null;
 			}
 
-			public void Set(tzply<byte> receivedData, tzply<byte> bufferData, int requiredLength, Exception error = null)
+			public void Set(ArraySlice<byte> receivedData, ArraySlice<byte> bufferData, int requiredLength, Exception error = null)
 			{
 				buffer = bufferData;
 				received = receivedData;
@@ -1060,7 +1060,7 @@ namespace pririvia
 			{
 				lifetime.jbiny();
 			}
-			packetReader = new epidi(tzply<byte>.mlqfs);
+			packetReader = new epidi(ArraySlice<byte>.mlqfs);
 			delayedPackets = new lzqqj<DelayedPacket>();
 		}
 
@@ -1226,7 +1226,7 @@ namespace pririvia
 							}
 						}
 						int sendLength = sendCipher.Encode(sendBuffer.xswxd(), length, sendData);
-						await TaskExtensions.zptzx(fleuv.xqkbr(transport, (tzply<byte>)new ArraySegment<byte>(sendData, 0, sendLength)), false);
+						await TaskExtensions.zptzx(fleuv.xqkbr(transport, (ArraySlice<byte>)new ArraySegment<byte>(sendData, 0, sendLength)), false);
 						lock (syncRoot)
 						{
 							transferredBytes += length;
@@ -1327,7 +1327,7 @@ namespace pririvia
 			sglbh(Rebex.LogLevel.Debug, "Local SSH version: {0}", version);
 			localIdentification = Rebex.EncodingTools.UTF8.GetBytes(version);
 			byte[] data = Rebex.EncodingTools.UTF8.GetBytes(version + "\r\n");
-			await TaskExtensions.zptzx(fleuv.xqkbr(transport, (tzply<byte>)new ArraySegment<byte>(data)), false);
+			await TaskExtensions.zptzx(fleuv.xqkbr(transport, (ArraySlice<byte>)new ArraySegment<byte>(data)), false);
 		}
 
 		private async Task ReceiveLoopAsync(int initialLength)
@@ -1339,8 +1339,8 @@ namespace pririvia
 				ReceiveResult result = new ReceiveResult();
 				do
 				{
-					tzply<byte> all = receiveBuffer.dxzmm();
-					tzply<byte> pending = all.etzdn(receiveBuffer.nkkoq, receiveBuffer.kmzrg - receiveBuffer.nkkoq);
+					ArraySlice<byte> all = receiveBuffer.dxzmm();
+					ArraySlice<byte> pending = all.etzdn(receiveBuffer.nkkoq, receiveBuffer.kmzrg - receiveBuffer.nkkoq);
 					if (pending.bclaz >= required)
 					{
 						required = await TaskExtensions.ebolp<int>(ProcessSafeAsync(), false);
@@ -1366,8 +1366,8 @@ namespace pririvia
 						ISocketChannel channel = transport;
 						Exception error = null;
 						int received = 0;
-						tzply<byte> remaining = ArrayUtil.jakqg<byte>(data, receiveBuffer.kmzrg, required - receiveBuffer.kmzrg);
-						tzply<byte> start = remaining;
+						ArraySlice<byte> remaining = ArrayUtil.jakqg<byte>(data, receiveBuffer.kmzrg, required - receiveBuffer.kmzrg);
+						ArraySlice<byte> start = remaining;
 						bool aborted = false;
 						do
 						{
@@ -1416,8 +1416,8 @@ namespace pririvia
 						{
 							fuxnm(Rebex.LogLevel.Verbose, "Last required receive length: '{0}' bytes. Received '{1}' bytes.", required, received);
 						}
-						tzply<byte> receivedData = start.etzdn(0, received);
-						tzply<byte> whole = ArrayUtil.jakqg<byte>(data, 0, receiveBuffer.kmzrg + receivedData.bclaz);
+						ArraySlice<byte> receivedData = start.etzdn(0, received);
+						ArraySlice<byte> whole = ArrayUtil.jakqg<byte>(data, 0, receiveBuffer.kmzrg + receivedData.bclaz);
 						result.Set(receivedData, whole, required, error);
 						required = await TaskExtensions.ebolp<int>(ProcessReceivedAsync(result), false);
 					}
@@ -1623,7 +1623,7 @@ namespace pririvia
 
 		private async Task<int> ProcessIdentificationAsync()
 		{
-			tzply<byte> data = receiveBuffer.dxzmm();
+			ArraySlice<byte> data = receiveBuffer.dxzmm();
 			data = data.etzdn(0, receiveBuffer.kmzrg);
 			int lineEnd = data.zsskh(10);
 			bool found = lineEnd >= 0;
@@ -2775,11 +2775,11 @@ namespace pririvia
 			}
 		}
 
-		private snefs<Exception> GetStopCause(Exception reason, StopReason stopReason)
+		private Optional<Exception> GetStopCause(Exception reason, StopReason stopReason)
 		{
 			if (stopReason == StopReason.Disconnect)
 			{
-				return snefs<Exception>.mxgcc;
+				return Optional<Exception>.mxgcc;
 			}
 			if (stopReason == StopReason.Receive)
 			{
@@ -2811,16 +2811,16 @@ namespace pririvia
 					if (message != null)
 					{
 						rdyte(Rebex.LogLevel.Info, "Stopped receiving packets. " + message);
-						return snefs<Exception>.mxgcc;
+						return Optional<Exception>.mxgcc;
 					}
 				}
 				if (reason is Rebex.Net.SshException && ((Rebex.Net.SshException)reason).xrixz)
 				{
 					rdyte(Rebex.LogLevel.Info, "Stopped receiving packets.");
-					return snefs<Exception>.mxgcc;
+					return Optional<Exception>.mxgcc;
 				}
 			}
-			return (snefs<Exception>)reason;
+			return (Optional<Exception>)reason;
 		}
 
 		protected virtual void txhuh(Exception p0)

@@ -76,7 +76,7 @@ namespace pririvia
 		/// <summary>
 		/// The ClientHello, once sent or received.
 		/// </summary>
-		protected snefs<bnhng> edsnv
+		protected Optional<bnhng> edsnv
 		{
 			get { return this.channel.Find<bnhng>(nkpvi.ClientHello); }
 		}
@@ -84,7 +84,7 @@ namespace pririvia
 		/// <summary>
 		/// The transcript hash, once the cipher suite is known.
 		/// </summary>
-		protected snefs<retps> enxnb
+		protected Optional<retps> enxnb
 		{
 			get { return this.channel.Transcript; }
 		}
@@ -101,7 +101,7 @@ namespace pririvia
 		/// <summary>
 		/// The last message of the type sent or received.
 		/// </summary>
-		protected snefs<T> dcxdw<T>(nkpvi type) where T : Tls13HandshakeMessage
+		protected Optional<T> dcxdw<T>(nkpvi type) where T : Tls13HandshakeMessage
 		{
 			return this.channel.Find<T>(type);
 		}
@@ -109,7 +109,7 @@ namespace pririvia
 		/// <summary>
 		/// Adds the message to the transcript.
 		/// </summary>
-		protected flzud<Tls13HandshakeMessage> jfnwm(Tls13HandshakeMessage message)
+		protected Tls13Result<Tls13HandshakeMessage> jfnwm(Tls13HandshakeMessage message)
 		{
 			this.channel.Add(message);
 			return message;
@@ -135,12 +135,12 @@ namespace pririvia
 		/// <summary>
 		/// Refuses a message that this state does not expect.
 		/// </summary>
-		protected flzud<HandshakeTransition> Unexpected(Tls13HandshakeMessage message)
+		protected Tls13Result<HandshakeTransition> Unexpected(Tls13HandshakeMessage message)
 		{
 			return DataflowFailure.dmlcd(StringUtil.glxin(UnexpectedMessageFormat, this.GetType().Name, message.bctmp()));
 		}
 
-		public override flzud<HandshakeTransition> meivz(dextq message)
+		public override Tls13Result<HandshakeTransition> meivz(dextq message)
 		{
 			if (message.Previous.wihny)
 			{
@@ -150,87 +150,87 @@ namespace pririvia
 			return new HandshakeTransition(this, previous.pcggc, previous.jrbre.nfdht ? previous.jrbre : this.channel.Keys);
 		}
 
-		protected virtual flzud<HandshakeTransition> bitmh(qiibd certificateVerify)
+		protected virtual Tls13Result<HandshakeTransition> bitmh(qiibd certificateVerify)
 		{
 			return this.Unexpected(certificateVerify);
 		}
 
-		public override flzud<HandshakeTransition> VisitCertificateVerify(qiibd message)
+		public override Tls13Result<HandshakeTransition> VisitCertificateVerify(qiibd message)
 		{
 			return this.bitmh(message);
 		}
 
-		public override flzud<HandshakeTransition> cfnvz(ServerNegotiatedParams message)
+		public override Tls13Result<HandshakeTransition> cfnvz(ServerNegotiatedParams message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitClientHello(bnhng message)
+		public override Tls13Result<HandshakeTransition> VisitClientHello(bnhng message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitServerHello(dqnuj message)
+		public override Tls13Result<HandshakeTransition> VisitServerHello(dqnuj message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitEncryptedExtensions(kybxk message)
+		public override Tls13Result<HandshakeTransition> VisitEncryptedExtensions(kybxk message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitCertificateRequest(ggiib message)
+		public override Tls13Result<HandshakeTransition> VisitCertificateRequest(ggiib message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitCertificate(hvhzr message)
+		public override Tls13Result<HandshakeTransition> VisitCertificate(hvhzr message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitFinished(Tls13FinishedMessage message)
+		public override Tls13Result<HandshakeTransition> VisitFinished(Tls13FinishedMessage message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitEndOfEarlyData(cwezp message)
+		public override Tls13Result<HandshakeTransition> VisitEndOfEarlyData(cwezp message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitNewSessionTicket(NewSessionTicketMessage message)
+		public override Tls13Result<HandshakeTransition> VisitNewSessionTicket(NewSessionTicketMessage message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitKeyUpdate(KeyUpdateMessage message)
+		public override Tls13Result<HandshakeTransition> VisitKeyUpdate(KeyUpdateMessage message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitClientStart(wvcwy message)
+		public override Tls13Result<HandshakeTransition> VisitClientStart(wvcwy message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitServerStart(kggoj message)
+		public override Tls13Result<HandshakeTransition> VisitServerStart(kggoj message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitKeyUpdateRequest(dntlj message)
+		public override Tls13Result<HandshakeTransition> VisitKeyUpdateRequest(dntlj message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitTicketRequest(kjcgq message)
+		public override Tls13Result<HandshakeTransition> VisitTicketRequest(kjcgq message)
 		{
 			return this.Unexpected(message);
 		}
 
-		public override flzud<HandshakeTransition> VisitEmpty(tflqt message)
+		public override Tls13Result<HandshakeTransition> VisitEmpty(tflqt message)
 		{
 			return this.Go(this);
 		}

@@ -11,18 +11,18 @@ namespace pririvia
 		protected readonly byte[] zphqt;
 
 		[ommug]
-		protected tzply<byte> cynjw;
+		protected ArraySlice<byte> cynjw;
 
 		[ommug]
-		protected tzply<byte> wbudh;
+		protected ArraySlice<byte> wbudh;
 
 		protected gskvr(byte[] salt)
 		{
 			dqqvp = new byte[13];
 			zphqt = new byte[12];
 			System.Array.Copy(salt, 0, zphqt, 0, 4);
-			cynjw = (tzply<byte>)zphqt;
-			wbudh = (tzply<byte>)dqqvp;
+			cynjw = (ArraySlice<byte>)zphqt;
+			wbudh = (ArraySlice<byte>)dqqvp;
 		}
 	}
 }

@@ -24,15 +24,15 @@ namespace pririvia
             hybridKeyPair = hybridPrivatePublicKeyPair;
         }
 
-        public ivwhy cymic(tzply<byte> peerKeyShare, KeyDerivationParameters parameters, out tzply<byte>? extraSecret) {
+        public ivwhy cymic(ArraySlice<byte> peerKeyShare, KeyDerivationParameters parameters, out ArraySlice<byte>? extraSecret) {
             ThrowIfDisposed();
             extraSecret = null;
             NamedGroup type = hybridKeyPair.NamedGroup;
             if (type == NamedGroup.vcnod || type == NamedGroup.rjlln || type == NamedGroup.bqlpa) {
                 sgkzn keyPair = (sgkzn)(object)hybridKeyPair.qqrfb;
                 byte[] classicalSecret = keyPair.jhkju.bxzeb().dilvg(keyPair.ghwyu.xfnjs.dtjxj());
-                if (hybridKeyPair.NamedGroup == NamedGroup.vcnod && ByteUtil.fxoyp((tzply<byte>)classicalSecret, (tzply<byte>)lmhsz.scxgm)) {
-                    throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)(byte)47));
+                if (hybridKeyPair.NamedGroup == NamedGroup.vcnod && ByteUtil.fxoyp((ArraySlice<byte>)classicalSecret, (ArraySlice<byte>)lmhsz.scxgm)) {
+                    throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (Optional<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)(byte)47));
                 }
                 byte[] kemSecret;
                 if (endpointRole == ConnectionEnd.txvgr) {
@@ -40,16 +40,16 @@ namespace pririvia
                 } else {
                     kemSecret = keyPair.axdvu.bfufb.dtjxj();
                 }
-                tzply<byte> combinedSecret;
+                ArraySlice<byte> combinedSecret;
                 switch (hybridKeyPair.NamedGroup)
                 {
-                    case NamedGroup.vcnod: combinedSecret = ArrayUtil.ncvgn(kemSecret).dbmed((tzply<byte>)classicalSecret); break;
+                    case NamedGroup.vcnod: combinedSecret = ArrayUtil.ncvgn(kemSecret).dbmed((ArraySlice<byte>)classicalSecret); break;
                     case NamedGroup.rjlln:
                     case NamedGroup.bqlpa: combinedSecret = ArrayUtil.ncvgn(classicalSecret).dbmed(ArrayUtil.ncvgn(kemSecret)); break;
                     default: throw new ArgumentOutOfRangeException();
                 }
 
-                return new ivwhy((tzply<byte>)nhizn.ezdhc((tzply<byte>)parameters.HmacKey, new fpvae(combinedSecret), (int)rnazv.yknkl(parameters.HashAlgorithm), parameters.HashAlgorithm));
+                return new ivwhy((ArraySlice<byte>)nhizn.ezdhc((ArraySlice<byte>)parameters.HmacKey, new fpvae(combinedSecret), (int)rnazv.yknkl(parameters.HashAlgorithm), parameters.HashAlgorithm));
             }
 
             throw new ArgumentOutOfRangeException();

@@ -5,6 +5,6 @@ namespace pririvia
     internal interface hfdbk : IDisposable
     {
         PrivatePublicServerKeyPair rvjjf(ConnectionEnd p0, NamedGroup p1);
-        bool cpkdd(ConnectionEnd p0, NamedGroup p1, tzply<byte> p2);
+        bool cpkdd(ConnectionEnd p0, NamedGroup p1, ArraySlice<byte> p2);
     }
 }

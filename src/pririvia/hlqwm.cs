@@ -7,7 +7,7 @@ namespace pririvia
     {
         void cmpkk();
         void gfbyy(SshAuthenticationAgentType p0, int p1);
-        int bnwuh(tzply<byte> p0);
-        int yvjfz(tzply<byte> p0);
+        int bnwuh(ArraySlice<byte> p0);
+        int yvjfz(ArraySlice<byte> p0);
     }
 }

@@ -13,11 +13,11 @@ namespace pririvia
         private readonly AtomicFlag ticketState;
         private int sessionId;
         private Nullable<int> maxEarlyDataSize;
-        private snefs<kozse> pskSuite;
-        private snefs<TlsCipher> cipher;
+        private Optional<kozse> pskSuite;
+        private Optional<TlsCipher> cipher;
         private PskSessionTicket sessionTicket;
         private string alpnProtocol;
-        private tzply<byte> serverCertificate;
+        private ArraySlice<byte> serverCertificate;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="hqsjc"/> class.
@@ -25,8 +25,8 @@ namespace pririvia
         public hqsjc()
         {
             ticketState = new AtomicFlag();
-            aypbj = snefs<kozse>.mxgcc;
-            coorl = snefs<TlsCipher>.mxgcc;
+            aypbj = Optional<kozse>.mxgcc;
+            coorl = Optional<TlsCipher>.mxgcc;
             ceozc = string.Empty;
             kzjcf = -1;
             vpeow = null;
@@ -53,7 +53,7 @@ namespace pririvia
         /// Gets or sets the PSK suite.
         /// </summary>
         /// <value>The PSK suite.</value>
-        public snefs<kozse> aypbj
+        public Optional<kozse> aypbj
         {
             get {return pskSuite;}
             set {pskSuite = value;}
@@ -62,7 +62,7 @@ namespace pririvia
         /// Gets or sets the negotiated cipher suite.
         /// </summary>
         /// <returns>The negotiated cipher suite.</returns>
-        public snefs<TlsCipher> coorl
+        public Optional<TlsCipher> coorl
         {
             get {return cipher;}
             set {cipher = value;}
@@ -98,7 +98,7 @@ namespace pririvia
         /// Gets or sets the raw server certificate (null when not received).
         /// </summary>
         /// <returns>Raw server certificate.</returns>
-        public tzply<byte> aanjd
+        public ArraySlice<byte> aanjd
         {
             get {return serverCertificate;}
             set {serverCertificate = value;}

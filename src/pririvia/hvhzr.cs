@@ -12,18 +12,18 @@ namespace pririvia
 		private static readonly nyagi writer = new nyagi();
 
 		[ommug]
-		private readonly tzply<byte> context;
+		private readonly ArraySlice<byte> context;
 
 		[ommug]
-		private readonly tzply<CertificateEntry> entries;
+		private readonly ArraySlice<CertificateEntry> entries;
 
-		public hvhzr(tzply<byte> context, tzply<CertificateEntry> entries)
+		public hvhzr(ArraySlice<byte> context, ArraySlice<CertificateEntry> entries)
 		{
 			this.context = context;
 			this.entries = entries;
 		}
 
-		public hvhzr(tzply<byte> context, tzply<CertificateEntry> entries, tzply<byte> encoded) : base(encoded)
+		public hvhzr(ArraySlice<byte> context, ArraySlice<CertificateEntry> entries, ArraySlice<byte> encoded) : base(encoded)
 		{
 			this.context = context;
 			this.entries = entries;
@@ -32,7 +32,7 @@ namespace pririvia
 		/// <summary>
 		/// certificate_request_context.
 		/// </summary>
-		public tzply<byte> usmuj
+		public ArraySlice<byte> usmuj
 		{
 			get { return this.context; }
 		}
@@ -40,7 +40,7 @@ namespace pririvia
 		/// <summary>
 		/// The certificate entries, the end-entity one first.
 		/// </summary>
-		public tzply<CertificateEntry> uzkbw
+		public ArraySlice<CertificateEntry> uzkbw
 		{
 			get { return this.entries; }
 		}
@@ -60,12 +60,12 @@ namespace pririvia
 			return nkpvi.Certificate;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitCertificate(this);
 		}
 
-		protected override tzply<byte> Encode()
+		protected override ArraySlice<byte> Encode()
 		{
 			return writer.Write(this);
 		}

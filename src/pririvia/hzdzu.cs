@@ -11,7 +11,7 @@ namespace pririvia
 	{
 		private bool disposed;
 
-		private tzply<byte> encoded;
+		private ArraySlice<byte> encoded;
 
 		protected Tls13HandshakeMessage()
 		{
@@ -20,7 +20,7 @@ namespace pririvia
 		/// <summary>
 		/// Makes a message that was received as the given bytes, header included.
 		/// </summary>
-		protected Tls13HandshakeMessage(tzply<byte> encoded)
+		protected Tls13HandshakeMessage(ArraySlice<byte> encoded)
 		{
 			this.encoded = encoded;
 		}
@@ -45,7 +45,7 @@ namespace pririvia
 		/// The message as it goes on the wire, header included: the received bytes, or the
 		/// encoding of the values it was made from.
 		/// </summary>
-		public tzply<byte> jqwbb
+		public ArraySlice<byte> jqwbb
 		{
 			get
 			{
@@ -66,7 +66,7 @@ namespace pririvia
 		/// <summary>
 		/// Lets the state handle the message.
 		/// </summary>
-		public flzud<HandshakeTransition> jajxd(HandshakeState visitor)
+		public Tls13Result<HandshakeTransition> jajxd(HandshakeState visitor)
 		{
 			this.plpwc();
 			if (visitor == null)
@@ -80,9 +80,9 @@ namespace pririvia
 		/// Some when the keys of the records change after this message, so the record that holds it
 		/// must end with it (RFC 8446, 5.1); none for other messages.
 		/// </summary>
-		public virtual snefs<VoidResult> ipiqy()
+		public virtual Optional<VoidResult> ipiqy()
 		{
-			return snefs<VoidResult>.mxgcc;
+			return Optional<VoidResult>.mxgcc;
 		}
 
 		/// <summary>
@@ -98,12 +98,12 @@ namespace pririvia
 		/// <summary>
 		/// Calls the visitor method for this message.
 		/// </summary>
-		protected abstract flzud<HandshakeTransition> umvri(HandshakeState visitor);
+		protected abstract Tls13Result<HandshakeTransition> umvri(HandshakeState visitor);
 
 		/// <summary>
 		/// Encodes a message made from values; a message that is never sent has no encoding.
 		/// </summary>
-		protected virtual tzply<byte> Encode()
+		protected virtual ArraySlice<byte> Encode()
 		{
 			throw new NotSupportedException(this.bctmp() + " is not sent.");
 		}

@@ -4,7 +4,7 @@ namespace pririvia
 {
     internal interface iecez
     {
-        flzud<sjivi> otsox(tzply<byte> p0, ContentType p1, snefs<IWriteIVSetter> p2, pcoaz p3);
-        flzud<sjivi> qxdan(tzply<byte> p0, ContentType p1, TlsProtocolVersion p2, snefs<IWriteIVSetter> p3, pcoaz p4);
+        Tls13Result<sjivi> otsox(ArraySlice<byte> p0, ContentType p1, Optional<IWriteIVSetter> p2, pcoaz p3);
+        Tls13Result<sjivi> qxdan(ArraySlice<byte> p0, ContentType p1, TlsProtocolVersion p2, Optional<IWriteIVSetter> p3, pcoaz p4);
     }
 }

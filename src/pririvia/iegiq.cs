@@ -52,7 +52,7 @@ namespace pririvia
 		/// <summary>
 		/// Writes the message followed by a hex dump of the data.
 		/// </summary>
-		public static void gaqur(this Logger log, LogLevel level, string area, string message, tzply<byte> data)
+		public static void gaqur(this Logger log, LogLevel level, string area, string message, ArraySlice<byte> data)
 		{
 			if (eucat(log, level))
 			{

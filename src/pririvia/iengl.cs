@@ -8,17 +8,17 @@ namespace pririvia
 		/// <summary>
 		/// Returns an option that holds the value.
 		/// </summary>
-		public static snefs<T> fjyaq<T>(T value)
+		public static Optional<T> fjyaq<T>(T value)
 		{
-			return new snefs<T>(value);
+			return new Optional<T>(value);
 		}
 
 		/// <summary>
 		/// Returns the empty option.
 		/// </summary>
-		public static snefs<T> bbten<T>()
+		public static Optional<T> bbten<T>()
 		{
-			return snefs<T>.mxgcc;
+			return Optional<T>.mxgcc;
 		}
 	}
 }

@@ -16,8 +16,8 @@ namespace pririvia
 
 		public ijnsf()
 		{
-			this.xqecj = snefs<lbkas>.mxgcc;
-			this.mdbnt = snefs<zcjtj>.mxgcc;
+			this.xqecj = Optional<lbkas>.mxgcc;
+			this.mdbnt = Optional<zcjtj>.mxgcc;
 		}
 
 		/// <summary>
@@ -38,12 +38,12 @@ namespace pririvia
 		/// <summary>
 		/// The state of the TLS session.
 		/// </summary>
-		public snefs<lbkas> xqecj { get; set; }
+		public Optional<lbkas> xqecj { get; set; }
 
 		/// <summary>
 		/// The session cache of a server.
 		/// </summary>
-		public snefs<zcjtj> mdbnt { get; set; }
+		public Optional<zcjtj> mdbnt { get; set; }
 
 		/// <summary>
 		/// Releases the certificate services.

@@ -16,9 +16,9 @@ namespace pririvia
 			get { return nkpvi.Certificate; }
 		}
 
-		protected override hvhzr Read(BigEndianDataReader reader, tzply<byte> encoded)
+		protected override hvhzr Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
-			tzply<byte> context = ReadVector8(reader);
+			ArraySlice<byte> context = ReadVector8(reader);
 			int end = ReadLength24(reader) + reader.nkkoq;
 			if (end > reader.kmzrg)
 			{
@@ -29,13 +29,13 @@ namespace pririvia
 			{
 				while (reader.nkkoq < end)
 				{
-					tzply<byte> data = reader.pcoid(ReadLength24(reader));
+					ArraySlice<byte> data = reader.pcoid(ReadLength24(reader));
 					if (data.igxxi == 0)
 					{
 						throw new System.InvalidOperationException("Empty certificate.");
 					}
 					rkqxa extensions = ReadExtensions(reader, nkpvi.Certificate);
-					entries.Add(new CertificateEntry(vqcoy.X509, tzply<byte>.mlqfs, data, extensions));
+					entries.Add(new CertificateEntry(vqcoy.X509, ArraySlice<byte>.mlqfs, data, extensions));
 				}
 				if (reader.nkkoq != end)
 				{

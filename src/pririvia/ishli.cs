@@ -22,7 +22,7 @@ namespace pririvia
 			{
 				throw new ArgumentOutOfRangeException("encryptedRecordLength");
 			}
-			tzply<byte> bytes = buffer.Bytes;
+			ArraySlice<byte> bytes = buffer.Bytes;
 			byte[] array = bytes.cdgnk;
 			int offset = bytes.mszdr;
 			array[offset] = (byte)contentType;

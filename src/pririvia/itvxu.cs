@@ -5,7 +5,7 @@ namespace pririvia
 {
     internal interface itvxu : IDisposable
     {
-        bool lefcf(ivwhy p0, yamrj p1, tzply<byte> p2, HashingAlgorithmId p3);
-        tzply<byte> ejzok(ivwhy p0, yamrj p1, HashingAlgorithmId p2);
+        bool lefcf(ivwhy p0, yamrj p1, ArraySlice<byte> p2, HashingAlgorithmId p3);
+        ArraySlice<byte> ejzok(ivwhy p0, yamrj p1, HashingAlgorithmId p2);
     }
 }

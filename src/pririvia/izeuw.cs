@@ -15,7 +15,7 @@ namespace pririvia
 {
     internal class izeuw : yjfte
     {
-        private List<tzply<byte>> certificates;
+        private List<ArraySlice<byte>> certificates;
         private int certificatesLength;
 
         public override int ihbac
@@ -40,14 +40,14 @@ namespace pririvia
             p1 += 3;
             for (int i = 0; i < certificates.Count; i++)
             {
-                tzply<byte> data = certificates[i];
+                ArraySlice<byte> data = certificates[i];
                 p0[p1] = (byte)(data.igxxi >> 16 & 255);
                 p0[p1 + 1] = (byte)(data.igxxi >> 8 & 255);
                 p0[p1 + 2] = (byte)(data.igxxi & 255);
                 p1 += 3;
                 // p0 must hold ihbac bytes from the starting offset, because every entry is copied
                 // in here.
-                data.rmlud(new tzply<byte>(p0, p1));
+                data.rmlud(new ArraySlice<byte>(p0, p1));
                 p1 += data.igxxi;
             }
         }
@@ -58,7 +58,7 @@ namespace pririvia
             if (certificates.Count == 0)
                 return null;
             CertificateChain certificateChain = new CertificateChain();
-            foreach (tzply<byte> current in certificates)
+            foreach (ArraySlice<byte> current in certificates)
             {
                 Certificate certificate = new Certificate(current.dtjxj());
                 certificateChain.Add(certificate);
@@ -77,7 +77,7 @@ namespace pririvia
             certificatesLength = num2;
             num += 3;
             int num3 = num + num2;
-            certificates = new List<tzply<byte>>();
+            certificates = new List<ArraySlice<byte>>();
             // Each entry is a 24-bit length followed by that many bytes, and any read past p1 + p2
             // throws TlsException.
             while (num < num3)
@@ -89,7 +89,7 @@ namespace pririvia
                     throw new TlsException(TlsAlertDescription.lsghb, StringUtil.qkhgj("Invalid {0} message.", "Certificate"));
                 byte[] array = new byte[num2];
                 Array.Copy(p0, num + 3, array, 0, num2);
-                certificates.Add(new tzply<byte>(array));
+                certificates.Add(new ArraySlice<byte>(array));
                 num += 3 + num2;
             }
         }
@@ -97,13 +97,13 @@ namespace pririvia
         public izeuw(CertificateChain p0, TlsParameters p1)
             : base(HandshakeType.Certificate)
         {
-            certificates = new List<tzply<byte>>();
+            certificates = new List<ArraySlice<byte>>();
             // A null chain, or one without a leaf, leaves the list empty, so ihbac is 7.
             if (p0 != null && p0.LeafCertificate != null)
             {
                 using (msefr chainEncoder = new msefr())
                 {
-                    using (tzply<pvikx>.krvfz enumerator = 
+                    using (ArraySlice<pvikx>.krvfz enumerator = 
                         chainEncoder.ctgxh(p0, p1.qulqu)
                         .fyqxn())
                     {

@@ -12,20 +12,20 @@ namespace pririvia
 	{
 		public jamvo(
 			Logger log,
-			Func<ftqrp, hfcod.klrzh, DataflowContext, Task<StepResult<hfcod.klrzh, flzud<tzply<byte>>>>> readRecordAction,
-			Func<tzply<byte>, qonau.kcspd, DataflowContext, StepResult<qonau.kcspd, flzud<DeserializeRecordResult>>> messageParsingAction,
-			Func<flzud<DeserializeRecordResult>, DeserializeRecordResult, DataflowContext, StepResult<DeserializeRecordResult, flzud<DeserializeRecordResult>>> messageOrderingAction,
-			Func<DeserializeRecordResult, tujim<Tls13HandshakeMessage>, DataflowContext, StepResult<tujim<Tls13HandshakeMessage>, flzud<Tls13HandshakeMessage>>> messageSplittingAction,
-			Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, flzud<HandshakeTransition>>> handshakeProcessingAction,
-			Func<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, flzud<HandshakeTransition>>> handshakeFlightAction,
-			Func<flzud<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<itgee>>>> alertSendAction,
-			Func<flzud<DeserializeRecordResult>, flzud<Tls13Alert>> forwardedMessageFactory,
-			Func<flzud<Tls13Alert>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<Tls13Alert>>>> forwardedMessageSendAction,
-			Func<Tls13Alert, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> forwardedMessageResponseAction,
-			Func<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> handshakeResponseAction,
-			Func<DeserializeRecordResult, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> handshakeMessageSendAction,
-			Func<flzud<Tls13HandshakeMessage>, VoidResult, DataflowContext, StepResult<VoidResult, flzud<Tls13HandshakeMessage>>> incomingRecordAction,
-			Func<flzud<HandshakeTransition>, VoidResult, DataflowContext, StepResult<VoidResult, flzud<HandshakeTransition>>> incomingHandshakeAction,
+			Func<ftqrp, hfcod.klrzh, DataflowContext, Task<StepResult<hfcod.klrzh, Tls13Result<ArraySlice<byte>>>>> readRecordAction,
+			Func<ArraySlice<byte>, qonau.kcspd, DataflowContext, StepResult<qonau.kcspd, Tls13Result<DeserializeRecordResult>>> messageParsingAction,
+			Func<Tls13Result<DeserializeRecordResult>, DeserializeRecordResult, DataflowContext, StepResult<DeserializeRecordResult, Tls13Result<DeserializeRecordResult>>> messageOrderingAction,
+			Func<DeserializeRecordResult, tujim<Tls13HandshakeMessage>, DataflowContext, StepResult<tujim<Tls13HandshakeMessage>, Tls13Result<Tls13HandshakeMessage>>> messageSplittingAction,
+			Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, Tls13Result<HandshakeTransition>>> handshakeProcessingAction,
+			Func<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, Tls13Result<HandshakeTransition>>> handshakeFlightAction,
+			Func<Tls13Result<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, Tls13Result<itgee>>>> alertSendAction,
+			Func<Tls13Result<DeserializeRecordResult>, Tls13Result<Tls13Alert>> forwardedMessageFactory,
+			Func<Tls13Result<Tls13Alert>, VoidResult, DataflowContext, Task<StepResult<VoidResult, Tls13Result<Tls13Alert>>>> forwardedMessageSendAction,
+			Func<Tls13Alert, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> forwardedMessageResponseAction,
+			Func<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> handshakeResponseAction,
+			Func<DeserializeRecordResult, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> handshakeMessageSendAction,
+			Func<Tls13Result<Tls13HandshakeMessage>, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<Tls13HandshakeMessage>>> incomingRecordAction,
+			Func<Tls13Result<HandshakeTransition>, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<HandshakeTransition>>> incomingHandshakeAction,
 			mroem processingResult)
 		{
 			this.zzpnr = log;
@@ -48,33 +48,33 @@ namespace pririvia
 
 		public Logger zzpnr { get; private set; }
 
-		public Func<ftqrp, hfcod.klrzh, DataflowContext, Task<StepResult<hfcod.klrzh, flzud<tzply<byte>>>>> nevxk { get; private set; }
+		public Func<ftqrp, hfcod.klrzh, DataflowContext, Task<StepResult<hfcod.klrzh, Tls13Result<ArraySlice<byte>>>>> nevxk { get; private set; }
 
-		public Func<tzply<byte>, qonau.kcspd, DataflowContext, StepResult<qonau.kcspd, flzud<DeserializeRecordResult>>> wqojw { get; private set; }
+		public Func<ArraySlice<byte>, qonau.kcspd, DataflowContext, StepResult<qonau.kcspd, Tls13Result<DeserializeRecordResult>>> wqojw { get; private set; }
 
-		public Func<flzud<DeserializeRecordResult>, DeserializeRecordResult, DataflowContext, StepResult<DeserializeRecordResult, flzud<DeserializeRecordResult>>> unlhc { get; private set; }
+		public Func<Tls13Result<DeserializeRecordResult>, DeserializeRecordResult, DataflowContext, StepResult<DeserializeRecordResult, Tls13Result<DeserializeRecordResult>>> unlhc { get; private set; }
 
-		public Func<DeserializeRecordResult, tujim<Tls13HandshakeMessage>, DataflowContext, StepResult<tujim<Tls13HandshakeMessage>, flzud<Tls13HandshakeMessage>>> xvffc { get; private set; }
+		public Func<DeserializeRecordResult, tujim<Tls13HandshakeMessage>, DataflowContext, StepResult<tujim<Tls13HandshakeMessage>, Tls13Result<Tls13HandshakeMessage>>> xvffc { get; private set; }
 
-		public Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, flzud<HandshakeTransition>>> avadk { get; private set; }
+		public Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, Tls13Result<HandshakeTransition>>> avadk { get; private set; }
 
-		public Func<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, flzud<HandshakeTransition>>> ospii { get; private set; }
+		public Func<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, Tls13Result<HandshakeTransition>>> ospii { get; private set; }
 
-		public Func<flzud<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<itgee>>>> ffbwk { get; private set; }
+		public Func<Tls13Result<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, Tls13Result<itgee>>>> ffbwk { get; private set; }
 
-		public Func<flzud<DeserializeRecordResult>, flzud<Tls13Alert>> hvaws { get; private set; }
+		public Func<Tls13Result<DeserializeRecordResult>, Tls13Result<Tls13Alert>> hvaws { get; private set; }
 
-		public Func<flzud<Tls13Alert>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<Tls13Alert>>>> obtae { get; private set; }
+		public Func<Tls13Result<Tls13Alert>, VoidResult, DataflowContext, Task<StepResult<VoidResult, Tls13Result<Tls13Alert>>>> obtae { get; private set; }
 
-		public Func<Tls13Alert, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> xjuif { get; private set; }
+		public Func<Tls13Alert, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> xjuif { get; private set; }
 
-		public Func<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> xketa { get; private set; }
+		public Func<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> xketa { get; private set; }
 
-		public Func<DeserializeRecordResult, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> keqxt { get; private set; }
+		public Func<DeserializeRecordResult, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> keqxt { get; private set; }
 
-		public Func<flzud<Tls13HandshakeMessage>, VoidResult, DataflowContext, StepResult<VoidResult, flzud<Tls13HandshakeMessage>>> zgxau { get; private set; }
+		public Func<Tls13Result<Tls13HandshakeMessage>, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<Tls13HandshakeMessage>>> zgxau { get; private set; }
 
-		public Func<flzud<HandshakeTransition>, VoidResult, DataflowContext, StepResult<VoidResult, flzud<HandshakeTransition>>> cbkii { get; private set; }
+		public Func<Tls13Result<HandshakeTransition>, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<HandshakeTransition>>> cbkii { get; private set; }
 
 		public mroem plhkx { get; private set; }
 	}

@@ -11,11 +11,11 @@ namespace pririvia
 	/// </summary>
 	internal static class jaqwi
 	{
-		public static void wzhun<T>(tzply<T> slice)
+		public static void wzhun<T>(ArraySlice<T> slice)
 		{
 			if (slice.smspx)
 			{
-				foreach (tzply<T> part in slice.dmqmd)
+				foreach (ArraySlice<T> part in slice.dmqmd)
 				{
 					wzhun(part);
 				}
@@ -26,16 +26,16 @@ namespace pririvia
 			}
 		}
 
-		public static void lmrmn(tzply<byte> slice)
+		public static void lmrmn(ArraySlice<byte> slice)
 		{
 			wzhun(slice);
 		}
 
-		public static tzply<T> unemq<T>(tzply<T> first, tzply<T> second)
+		public static ArraySlice<T> unemq<T>(ArraySlice<T> first, ArraySlice<T> second)
 		{
 			var result = new T[first.bclaz + second.bclaz];
 			first.rmlud(result);
-			second.rmlud(new tzply<T>(result, first.bclaz));
+			second.rmlud(new ArraySlice<T>(result, first.bclaz));
 			return result;
 		}
 	}

@@ -80,7 +80,7 @@ namespace pririvia {
             return num;
         }
 
-        private async Task<int> ReceiveCoreAsync(tzply<byte> buffer) {
+        private async Task<int> ReceiveCoreAsync(ArraySlice<byte> buffer) {
             if (this.pendingReceive != null) {
                 throw new InvalidOperationException("Previous receive not finished yet.");
             }
@@ -188,7 +188,7 @@ namespace pririvia {
                 return false;
             }
             if (this.pendingReceive == null) {
-                this.pendingReceive = this.ReceiveCoreAsync((tzply<byte>)this.readBuffer);
+                this.pendingReceive = this.ReceiveCoreAsync((ArraySlice<byte>)this.readBuffer);
             }
             if (!this.pendingReceive.IsCompleted) {
                 if (timeout == 0) {
@@ -304,7 +304,7 @@ namespace pririvia {
             return num;
         }
 
-        public async Task<int> igapj(tzply<byte> buffer) {
+        public async Task<int> igapj(ArraySlice<byte> buffer) {
             int total = 0;
             // A pending fill is awaited first so its bytes land in readBuffer and are copied out
             // before any new receive, which would otherwise throw.
@@ -313,7 +313,7 @@ namespace pririvia {
             }
             if (this.bufferPosition < this.bufferLength && !buffer.ejzto) {
                 int count = Math.Min(this.bufferLength - this.bufferPosition, buffer.igxxi);
-                tzply<byte> buffered = ArrayUtil.jakqg<byte>(this.readBuffer, this.bufferPosition, count);
+                ArraySlice<byte> buffered = ArrayUtil.jakqg<byte>(this.readBuffer, this.bufferPosition, count);
                 buffered.rmlud(buffer);
                 total += count;
                 buffer = buffer.jlatj(count);

@@ -17,20 +17,20 @@ namespace pririvia
 		/// <summary>
 		/// Allocates new array.
 		/// </summary>
-		/// <param name="size">Desired number of elements (maximum number of elements that can be handled by <see cref="tzply{T}"/> over this allocation).</param>
-		/// <returns>Allocation token. Wraps <see cref="tzply{T}"/> allocated over array with input capacity.</returns>
+		/// <param name="size">Desired number of elements (maximum number of elements that can be handled by <see cref="ArraySlice{T}"/> over this allocation).</param>
+		/// <returns>Allocation token. Wraps <see cref="ArraySlice{T}"/> allocated over array with input capacity.</returns>
 		public pxdkp<T> qejmx(int size)
 		{
-			// The same array r goes into the token twice, once cast to a tzply view and once as
+			// The same array r goes into the token twice, once cast to a ArraySlice view and once as
 			// the array itself.
 			var r = new T[size];
-			return new pxdkp<T>((tzply<T>)r, r);
+			return new pxdkp<T>((ArraySlice<T>)r, r);
 		}
 
 		/// <summary>
-		/// Deallocates <see cref="tzply{T}"/> over array.
+		/// Deallocates <see cref="ArraySlice{T}"/> over array.
 		/// </summary>
-		/// <param name="allocationToken">Allocation token. Wraps <see cref="tzply{T}"/> over allocated array.</param>
+		/// <param name="allocationToken">Allocation token. Wraps <see cref="ArraySlice{T}"/> over allocated array.</param>
 		public void kzcab(pxdkp<T> allocationToken)
 		{
 			var source = allocationToken.cwwcc;

@@ -36,24 +36,24 @@ namespace pririvia
 		/// Contains all possible cipher suites to use.
 		/// </summary>
 		[ommug]
-		private tzply<Rebex.Net.Tls13.StandardCipherSuite> _cipherSuites;
+		private ArraySlice<Rebex.Net.Tls13.StandardCipherSuite> _cipherSuites;
 
 		/// <summary>
 		/// Contains all possible named groups to use.
 		/// </summary>
 		[ommug]
-		private tzply<TlsKeyShare> _namedGroupInfos;
+		private ArraySlice<TlsKeyShare> _namedGroupInfos;
 
 		/// <summary>
 		/// Contains all possible named groups to send to another side.
 		/// </summary>
-		private readonly tzply<NamedGroup> _clientNamedGroups;
+		private readonly ArraySlice<NamedGroup> _clientNamedGroups;
 
 		/// <summary>
 		/// Contains all possible signature algorithms to use.
 		/// </summary>
 		[ommug]
-		private tzply<TlsSignatureSchemeID> _signatureAlgorithms;
+		private ArraySlice<TlsSignatureSchemeID> _signatureAlgorithms;
 
 		private bool _areCiphersSorted;
 		private bool _isSecureRenegotiationEnabled;
@@ -63,13 +63,13 @@ namespace pririvia
 		/// <summary>
 		/// Context holding advanced TLS connection settings. It contains all TLS parameters, that are not a part of a standard.
 		/// </summary>
-		private snefs<Rebex.Net.TlsParameters> _userTlsParameters;
+		private Optional<Rebex.Net.TlsParameters> _userTlsParameters;
 
 		private OneOrMany<PskSessionTicket> _preSharedKeys;
 		private OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> _pskKeyExchangeModes;
 
 		[ommug]
-		private tzply<ushort> _preSharedKeyCipherSuites;
+		private ArraySlice<ushort> _preSharedKeyCipherSuites;
 
 		private ulong _earlyDataSize;
 		private int? _clientHelloPaddingSize;
@@ -85,11 +85,11 @@ namespace pririvia
 		/// <param name="clientNamedGroups">Supported named groups, which the client wants to use for key exchange, ordered by priority.</param>
 		/// <param name="signatureAlgorithms">Supported signature algorithms.</param>
 		public jlhvt(
-			tzply<Rebex.Net.Tls13.StandardCipherSuite> cipherSuites,
-			tzply<ushort> preSharedKeyCipherSuites,
-			tzply<TlsKeyShare> namedGroupsInfos,
-			tzply<NamedGroup> clientNamedGroups,
-			tzply<TlsSignatureSchemeID> signatureAlgorithms)
+			ArraySlice<Rebex.Net.Tls13.StandardCipherSuite> cipherSuites,
+			ArraySlice<ushort> preSharedKeyCipherSuites,
+			ArraySlice<TlsKeyShare> namedGroupsInfos,
+			ArraySlice<NamedGroup> clientNamedGroups,
+			ArraySlice<TlsSignatureSchemeID> signatureAlgorithms)
 		{
 			if (cipherSuites.ejzto)
 			{
@@ -120,7 +120,7 @@ namespace pririvia
 			_isCompressionEnabled = false;
 			_isCompatibilityModeEnabled = caubj.nlkvj;
 			
-			_userTlsParameters = snefs<Rebex.Net.TlsParameters>.mxgcc;
+			_userTlsParameters = Optional<Rebex.Net.TlsParameters>.mxgcc;
 			_preSharedKeys = medna.rrboy<PskSessionTicket>();
 			_pskKeyExchangeModes = defaultPskKeyExchangeModes;
 			_preSharedKeyCipherSuites = preSharedKeyCipherSuites;
@@ -136,14 +136,14 @@ namespace pririvia
 		/// <param name="namedGroupsInfos">Supported named group infos ordered by priority.</param>
 		/// <param name="signatureAlgorithms">Supported signature algorithms.</param>
 		public jlhvt(
-			tzply<Rebex.Net.Tls13.StandardCipherSuite> cipherSuites,
-			tzply<TlsKeyShare> namedGroupsInfos,
-			tzply<TlsSignatureSchemeID> signatureAlgorithms)
+			ArraySlice<Rebex.Net.Tls13.StandardCipherSuite> cipherSuites,
+			ArraySlice<TlsKeyShare> namedGroupsInfos,
+			ArraySlice<TlsSignatureSchemeID> signatureAlgorithms)
 			: this(
 				cipherSuites,
-				(tzply<ushort>)((IEnumerable<Rebex.Net.Tls13.StandardCipherSuite>)cipherSuites).Select(cipherSuite => (ushort)cipherSuite).ToArray(),
+				(ArraySlice<ushort>)((IEnumerable<Rebex.Net.Tls13.StandardCipherSuite>)cipherSuites).Select(cipherSuite => (ushort)cipherSuite).ToArray(),
 				namedGroupsInfos,
-				(tzply<NamedGroup>)((IEnumerable<TlsKeyShare>)namedGroupsInfos).Select(namedGroupInfo => namedGroupInfo.vjadx).ToArray(),
+				(ArraySlice<NamedGroup>)((IEnumerable<TlsKeyShare>)namedGroupsInfos).Select(namedGroupInfo => namedGroupInfo.vjadx).ToArray(),
 				signatureAlgorithms)
 		{
 		}
@@ -155,13 +155,13 @@ namespace pririvia
 		/// <param name="clientNamedGroups">Supported named groups, which the client wants to use for key exchange, ordered by priority.</param>
 		/// <param name="signatureAlgorithms">Supported signature algorithms.</param>
 		public jlhvt(
-			tzply<Rebex.Net.Tls13.StandardCipherSuite> cipherSuites,
-			tzply<NamedGroup> clientNamedGroups,
-			tzply<TlsSignatureSchemeID> signatureAlgorithms)
+			ArraySlice<Rebex.Net.Tls13.StandardCipherSuite> cipherSuites,
+			ArraySlice<NamedGroup> clientNamedGroups,
+			ArraySlice<TlsSignatureSchemeID> signatureAlgorithms)
 			: this(
 				cipherSuites,
-				(tzply<ushort>)((IEnumerable<Rebex.Net.Tls13.StandardCipherSuite>)cipherSuites).Select(cipherSuite => (ushort)cipherSuite).ToArray(),
-				(tzply<TlsKeyShare>)((IEnumerable<NamedGroup>)clientNamedGroups).Select(namedGroup => new TlsKeyShare(namedGroup, true)).ToArray(),
+				(ArraySlice<ushort>)((IEnumerable<Rebex.Net.Tls13.StandardCipherSuite>)cipherSuites).Select(cipherSuite => (ushort)cipherSuite).ToArray(),
+				(ArraySlice<TlsKeyShare>)((IEnumerable<NamedGroup>)clientNamedGroups).Select(namedGroup => new TlsKeyShare(namedGroup, true)).ToArray(),
 				clientNamedGroups,
 				signatureAlgorithms)
 		{
@@ -204,7 +204,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets or sets advanced TLS connection settings. It contains all TLS parameters, that are not a part of a standard.
 		/// </summary>
-		public snefs<Rebex.Net.TlsParameters> bseze
+		public Optional<Rebex.Net.TlsParameters> bseze
 		{
 			get
 			{
@@ -221,7 +221,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the collection of supported cipher suites.
 		/// </summary>
-		public tzply<Rebex.Net.Tls13.StandardCipherSuite> tpdqd
+		public ArraySlice<Rebex.Net.Tls13.StandardCipherSuite> tpdqd
 		{
 			get
 			{
@@ -233,7 +233,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the infos about supported named groups.
 		/// </summary>
-		public tzply<TlsKeyShare> xdtii
+		public ArraySlice<TlsKeyShare> xdtii
 		{
 			get
 			{
@@ -245,7 +245,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the list of named groups, which the client wants to use for a key exchange.
 		/// </summary>
-		public tzply<NamedGroup> oetbv
+		public ArraySlice<NamedGroup> oetbv
 		{
 			get
 			{
@@ -257,7 +257,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the collection of supported signature algorithms.
 		/// </summary>
-		public tzply<TlsSignatureSchemeID> veksk
+		public ArraySlice<TlsSignatureSchemeID> veksk
 		{
 			get
 			{
@@ -384,7 +384,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the client supported (local) cipher suites.
 		/// </summary>
-		public tzply<ushort> ovxld => _preSharedKeyCipherSuites;
+		public ArraySlice<ushort> ovxld => _preSharedKeyCipherSuites;
 
 		/// <summary>
 		/// A place to store the data, that could be extracted by an included extension processing.
@@ -456,13 +456,13 @@ namespace pririvia
 		/// <summary>
 		/// Gets the extension holding the raw TLS server extension containing server OCSP response.
 		/// </summary>
-		public snefs<dswky> tmwoc
+		public Optional<dswky> tmwoc
 		{
 			get
 			{
 				return !_userTlsParameters.wihny && _userTlsParameters.bxzeb().sidyk != null
-					? new snefs<dswky>(_userTlsParameters.bxzeb().sidyk)
-					: snefs<dswky>.mxgcc;
+					? new Optional<dswky>(_userTlsParameters.bxzeb().sidyk)
+					: Optional<dswky>.mxgcc;
 			}
 		}
 
@@ -492,7 +492,7 @@ namespace pririvia
 
 			if (bseze.nfdht && bseze.bxzeb().sidyk != null)
 			{
-				_extensionData.mdbnt = snefs<zcjtj>.mxgcc;
+				_extensionData.mdbnt = Optional<zcjtj>.mxgcc;
 			}
 
 			_extensionData.hvltl();
@@ -518,7 +518,7 @@ namespace pririvia
 		/// Default client handshake state values sets.
 		/// </summary>
 		[ommug]
-		private static tzply<TlsProtocolVersion> defaultHandshakeStates = new[]
+		private static ArraySlice<TlsProtocolVersion> defaultHandshakeStates = new[]
 		{
 			TlsProtocolVersion.qwamk,
 			TlsProtocolVersion.ksvou

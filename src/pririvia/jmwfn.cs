@@ -125,7 +125,7 @@ namespace pririvia
 			readonly int recipientChannel;
 			xfkga message;
 			int dataTypeCode;
-			tzply<byte>? data;
+			ArraySlice<byte>? data;
 
 			protected override void InnerSerialize(PacketBuffer writer)
 			{
@@ -165,7 +165,7 @@ namespace pririvia
 				ArgumentChecks.iauve(buffer, offset, count);
 				this.SetData(ArrayUtil.jakqg(buffer, offset, count), dataTypeCode);
 			}
-			public void SetData(tzply<byte> data, int dataTypeCode)
+			public void SetData(ArraySlice<byte> data, int dataTypeCode)
 			{
 				this.message = null;
 				this.dataTypeCode = dataTypeCode;
@@ -277,7 +277,7 @@ namespace pririvia
 			return await TaskExtensions.ebolp<int>(this.vstis(dataType, ArrayUtil.jakqg<byte>(buffer, offset, count)), false);
 		}
 
-		public async Task<int> oeaao(int dataType, tzply<byte> data, CancellationToken cancellationToken)
+		public async Task<int> oeaao(int dataType, ArraySlice<byte> data, CancellationToken cancellationToken)
 		{
 			int sent = 0;
 			int remaining = data.bclaz;
@@ -331,17 +331,17 @@ namespace pririvia
 			return sent;
 		}
 
-		public Task<int> hllsr(tzply<byte> data)
+		public Task<int> hllsr(ArraySlice<byte> data)
 		{
 			return this.oeaao(-1, data, CancellationToken.None);
 		}
 
-		public Task<int> enfto(tzply<byte> data, CancellationToken cancellationToken)
+		public Task<int> enfto(ArraySlice<byte> data, CancellationToken cancellationToken)
 		{
 			return this.oeaao(-1, data, cancellationToken);
 		}
 
-		public Task<int> vstis(int dataType, tzply<byte> data)
+		public Task<int> vstis(int dataType, ArraySlice<byte> data)
 		{
 			return this.oeaao(dataType, data, CancellationToken.None);
 		}
@@ -454,7 +454,7 @@ namespace pririvia
 		}
 		private async Task ProcessDataAsync(PacketStream reader, int length)
 		{
-			tzply<byte> data;
+			ArraySlice<byte> data;
 			var buffer = reader.dxzmm();
 			data = buffer.etzdn(reader.nkkoq, length);
 			reader.ijcdu();
@@ -911,7 +911,7 @@ namespace pririvia
 			[ommug]
 			public xfkga Message;
 			[ommug]
-			public tzply<byte> Data;
+			public ArraySlice<byte> Data;
 			[ommug]
 			public readonly int DataTypeCode;
 			public OutgoingPacket(xfkga message)
@@ -925,7 +925,7 @@ namespace pririvia
 				this = default(OutgoingPacket);
 				this.Type = type;
 			}
-			public OutgoingPacket(tzply<byte> data, int dataTypeCode)
+			public OutgoingPacket(ArraySlice<byte> data, int dataTypeCode)
 			{
 				this = default(OutgoingPacket);
 				this.Data = data;

@@ -16,13 +16,13 @@ namespace pririvia
 
 		public abstract KeyScheduleType krmps { get; }
 
-		public abstract snefs<IWriteIVSetter> zkklu { get; }
+		public abstract Optional<IWriteIVSetter> zkklu { get; }
 
-		public abstract snefs<IReadIVSetter> gmmob { get; }
+		public abstract Optional<IReadIVSetter> gmmob { get; }
 
-		public abstract snefs<IWriteIVSetter> haoto { get; }
+		public abstract Optional<IWriteIVSetter> haoto { get; }
 
-		public abstract snefs<IReadIVSetter> fuwct { get; }
+		public abstract Optional<IReadIVSetter> fuwct { get; }
 
 		public abstract rqadu gjwzy { get; }
 
@@ -30,7 +30,7 @@ namespace pririvia
 
 		public abstract StandardCipherSuite ijuub { get; }
 
-		public abstract snefs<KeyScheduleResult> ecfwz { get; }
+		public abstract Optional<KeyScheduleResult> ecfwz { get; }
 
 		public abstract rbyea mnvef { get; }
 

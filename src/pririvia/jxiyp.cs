@@ -27,7 +27,7 @@ namespace pririvia
 			this.length = length;
 		}
 
-		public PacketStream(tzply<byte> data) : base(data)
+		public PacketStream(ArraySlice<byte> data) : base(data)
 		{
 		}
 
@@ -256,9 +256,9 @@ namespace pririvia
 		/// <summary>
 		/// Returns a copy of the data as a range, so it outlives the buffer.
 		/// </summary>
-		public tzply<byte> bsiil()
+		public ArraySlice<byte> bsiil()
 		{
-			return new tzply<byte>(this.dexif());
+			return new ArraySlice<byte>(this.dexif());
 		}
 
 		/// <summary>
@@ -273,9 +273,9 @@ namespace pririvia
 		/// <summary>
 		/// The whole room of the buffer, data and free space, as a range of the array.
 		/// </summary>
-		public tzply<byte> dxzmm()
+		public ArraySlice<byte> dxzmm()
 		{
-			return new tzply<byte>(this.buffer, this.start, this.fjodo);
+			return new ArraySlice<byte>(this.buffer, this.start, this.fjodo);
 		}
 
 		/// <summary>
@@ -304,9 +304,9 @@ namespace pririvia
 		/// <summary>
 		/// Hands over the room of the buffer and leaves it empty.
 		/// </summary>
-		public tzply<byte> ijcdu()
+		public ArraySlice<byte> ijcdu()
 		{
-			tzply<byte> result = this.buffer == null ? tzply<byte>.mlqfs : this.dxzmm();
+			ArraySlice<byte> result = this.buffer == null ? ArraySlice<byte>.mlqfs : this.dxzmm();
 			base.Dispose();
 			return result;
 		}

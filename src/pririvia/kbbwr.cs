@@ -68,37 +68,37 @@ namespace pririvia
             else
                 handshakeState = _handshakeConnectionStateFactory.screr(bufferSize, channelSettings.psavi, log);
 
-            Func<ftqrp, hfcod.klrzh, DataflowContext, Task<StepResult<hfcod.klrzh, flzud<tzply<byte>>>>> readRecordAction = hfcod.hdwsc(lowerLayerChannel);
+            Func<ftqrp, hfcod.klrzh, DataflowContext, Task<StepResult<hfcod.klrzh, Tls13Result<ArraySlice<byte>>>>> readRecordAction = hfcod.hdwsc(lowerLayerChannel);
             Func<qrwuv, fgyks.txpdy, DataflowContext, Task<StepResult<fgyks.txpdy, itgee>>> writeRecordAction = fgyks.knyxm(lowerLayerChannel, log);
-            shihk<qrwuv, flzud<qrwuv>> outgoingMessageConverter = eltky.ypacs(_sslExceptionSerializer, channelSettings, log);
-            Func<tzply<byte>, qonau.kcspd, DataflowContext, StepResult<qonau.kcspd, flzud<DeserializeRecordResult>>> messageParsingAction = qonau.rvccj(_stateManager, log);
+            shihk<qrwuv, Tls13Result<qrwuv>> outgoingMessageConverter = eltky.ypacs(_sslExceptionSerializer, channelSettings, log);
+            Func<ArraySlice<byte>, qonau.kcspd, DataflowContext, StepResult<qonau.kcspd, Tls13Result<DeserializeRecordResult>>> messageParsingAction = qonau.rvccj(_stateManager, log);
 
             yqxla bufferSettings = new yqxla(bufferSize, () => TaskHelper.dxwdp, getBuffer, CompletedCallback, channelSettings, log);
             ehfdg wrapper = new ehfdg(bufferSettings);
-            Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, flzud<HandshakeTransition>>> handshakeProcessingAction =
+            Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, Tls13Result<HandshakeTransition>>> handshakeProcessingAction =
                 kecyo.siuia(handshakeState, _handshakeConnectionStateFactory, _signedMessageProcessorFactory);
             aihpx roleInfo = aihpx.aqhpb(channelSettings.qwqay);
-            Func<flzud<Tls13HandshakeMessage>, VoidResult, DataflowContext, StepResult<VoidResult, flzud<Tls13HandshakeMessage>>> incomingRecordAction = excld.jaqqx(roleInfo);
-            Func<flzud<HandshakeTransition>, VoidResult, DataflowContext, StepResult<VoidResult, flzud<HandshakeTransition>>> incomingHandshakeAction = excld.lfrex(roleInfo);
+            Func<Tls13Result<Tls13HandshakeMessage>, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<Tls13HandshakeMessage>>> incomingRecordAction = excld.jaqqx(roleInfo);
+            Func<Tls13Result<HandshakeTransition>, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<HandshakeTransition>>> incomingHandshakeAction = excld.lfrex(roleInfo);
 
             if (channelSettings.psavi.xqecj.wihny)
-                channelSettings.psavi.xqecj = new snefs<lbkas>(new hqsjc());
+                channelSettings.psavi.xqecj = new Optional<lbkas>(new hqsjc());
 
             connectionState = new uvzjw(wrapper, bufferSettings.vzesi.vwfif, wrapper.svtfj, channelSettings.qwqay,
                 channelSettings.psavi.xqecj.bxzeb(), true);
 
-            Func<flzud<DeserializeRecordResult>, flzud<Tls13Alert>> forwardedMessageFactory = fllab.pdlqu(_stateActionManager, log);
-            Func<flzud<Tls13Alert>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<Tls13Alert>>>> forwardedMessageSendAction =
+            Func<Tls13Result<DeserializeRecordResult>, Tls13Result<Tls13Alert>> forwardedMessageFactory = fllab.pdlqu(_stateActionManager, log);
+            Func<Tls13Result<Tls13Alert>, VoidResult, DataflowContext, Task<StepResult<VoidResult, Tls13Result<Tls13Alert>>>> forwardedMessageSendAction =
                 avlbj.wnwvq<Tls13Alert>(wrapper, CompletedCallback, _messageProcessorProvider, log);
-            Func<DeserializeRecordResult, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> handshakeMessageSendAction = ycmba.pqpni(false);
-            Func<DeserializeRecordResult, tujim<Tls13HandshakeMessage>, DataflowContext, StepResult<tujim<Tls13HandshakeMessage>, flzud<Tls13HandshakeMessage>>> messageSplittingAction = ynmpk.glokp(_messageSerializers, log);
-            Func<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, flzud<HandshakeTransition>>> handshakeFlightAction = vuavw.zqqqx(wrapper);
-            Func<Tls13Alert, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> forwardedMessageResponseAction = ycmba.dzcsd(false);
-            Func<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> handshakeResponseAction = ycmba.ldlvw();
-            Func<flzud<DeserializeRecordResult>, DeserializeRecordResult, DataflowContext, StepResult<DeserializeRecordResult, flzud<DeserializeRecordResult>>> messageOrderingAction = lknnc.mdxhp(() => connectionState.otqgi);
-            Func<flzud<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<itgee>>>> outgoingSendAction =
+            Func<DeserializeRecordResult, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> handshakeMessageSendAction = ycmba.pqpni(false);
+            Func<DeserializeRecordResult, tujim<Tls13HandshakeMessage>, DataflowContext, StepResult<tujim<Tls13HandshakeMessage>, Tls13Result<Tls13HandshakeMessage>>> messageSplittingAction = ynmpk.glokp(_messageSerializers, log);
+            Func<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, Tls13Result<HandshakeTransition>>> handshakeFlightAction = vuavw.zqqqx(wrapper);
+            Func<Tls13Alert, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> forwardedMessageResponseAction = ycmba.dzcsd(false);
+            Func<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> handshakeResponseAction = ycmba.ldlvw();
+            Func<Tls13Result<DeserializeRecordResult>, DeserializeRecordResult, DataflowContext, StepResult<DeserializeRecordResult, Tls13Result<DeserializeRecordResult>>> messageOrderingAction = lknnc.mdxhp(() => connectionState.otqgi);
+            Func<Tls13Result<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, Tls13Result<itgee>>>> outgoingSendAction =
                 avlbj.wnwvq<itgee>(wrapper, CompletedCallback, _messageProcessorProvider, log);
-            Func<flzud<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<itgee>>>> alertSendAction =
+            Func<Tls13Result<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, Tls13Result<itgee>>>> alertSendAction =
                 avlbj.wnwvq<itgee>(wrapper, CompletedCallback, _messageProcessorProvider, log);
             mroem processingResult = new mroem();
 
@@ -107,10 +107,10 @@ namespace pririvia
                 forwardedMessageResponseAction, handshakeResponseAction, handshakeMessageSendAction, incomingRecordAction,
                 incomingHandshakeAction, processingResult);
 
-            Func<flzud<ftqrp>, DataflowContext, Task<flzud<itgee>>> handshakeMessageHandler = CreateHandshakeMessageHandler(context);
-            Func<flzud<qrwuv>, DataflowContext, Task<flzud<itgee>>> outgoingMessageHandler =
+            Func<Tls13Result<ftqrp>, DataflowContext, Task<Tls13Result<itgee>>> handshakeMessageHandler = CreateHandshakeMessageHandler(context);
+            Func<Tls13Result<qrwuv>, DataflowContext, Task<Tls13Result<itgee>>> outgoingMessageHandler =
                 CreateOutgoingMessageHandler(log, outgoingMessageConverter, writeRecordAction, outgoingSendAction);
-            Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<flzud<mroem>>> recordHandler = CreateRecordHandler(context);
+            Func<Tls13Result<Tls13HandshakeMessage>, DataflowContext, Task<Tls13Result<mroem>>> recordHandler = CreateRecordHandler(context);
             ehfdg.ecrlp handlers = new ehfdg.ecrlp(connectionState, handshakeMessageHandler, outgoingMessageHandler, recordHandler);
             wrapper.avwpg(handlers);
 
@@ -120,7 +120,7 @@ namespace pririvia
         private static Tls13Buffer CreateBuffer(int bufferSize, Logger log, DataflowRequest bufferType)
             => new Tls13Buffer(bufferSize, "TLS 1.3", bufferType, false, log);
 
-        private static Func<flzud<ftqrp>, DataflowContext, Task<flzud<itgee>>> CreateHandshakeMessageHandler(jamvo context)
+        private static Func<Tls13Result<ftqrp>, DataflowContext, Task<Tls13Result<itgee>>> CreateHandshakeMessageHandler(jamvo context)
         {
             hfcod.klrzh readState = default(hfcod.klrzh);
             qonau.kcspd parseState = null;
@@ -133,27 +133,27 @@ namespace pririvia
                 result.izcsc = null;
                 try
                 {
-                    flzud<mroem> status = (flzud<mroem>)result;
+                    Tls13Result<mroem> status = (Tls13Result<mroem>)result;
                     do
                     {
-                        StepResult<hfcod.klrzh, flzud<tzply<byte>>> readResult =
+                        StepResult<hfcod.klrzh, Tls13Result<ArraySlice<byte>>> readResult =
                             await TaskExtensions.ebolp(context.nevxk(message.swmhi, readState, buffer), false);
                         readState = readResult.uwdeu;
-                        if (readResult.fezia.xphpp) return (flzud<itgee>)readResult.fezia.dubsm;
+                        if (readResult.fezia.xphpp) return (Tls13Result<itgee>)readResult.fezia.dubsm;
 
-                        StepResult<qonau.kcspd, flzud<DeserializeRecordResult>> parseResult = context.wqojw(readResult.fezia.swmhi, parseState, buffer);
-                        if (parseResult.fezia.xphpp) return (flzud<itgee>)parseResult.fezia.dubsm;
+                        StepResult<qonau.kcspd, Tls13Result<DeserializeRecordResult>> parseResult = context.wqojw(readResult.fezia.swmhi, parseState, buffer);
+                        if (parseResult.fezia.xphpp) return (Tls13Result<itgee>)parseResult.fezia.dubsm;
                         parseState = parseResult.uwdeu;
 
-                        StepResult<DeserializeRecordResult, flzud<DeserializeRecordResult>> orderResult = context.unlhc(parseResult.fezia, lastMessage, buffer);
+                        StepResult<DeserializeRecordResult, Tls13Result<DeserializeRecordResult>> orderResult = context.unlhc(parseResult.fezia, lastMessage, buffer);
                         lastMessage = orderResult.uwdeu;
-                        if (orderResult.fezia.xphpp) return (flzud<itgee>)orderResult.fezia.dubsm;
+                        if (orderResult.fezia.xphpp) return (Tls13Result<itgee>)orderResult.fezia.dubsm;
 
                         DeserializeRecordResult parsedMessage = orderResult.fezia.swmhi;
                         switch (parsedMessage.ajzmt)
                         {
                             case ContentType.tnmgc:
-                                flzud<itgee> response = context.keqxt(parsedMessage, VoidResult.tayck, buffer).fezia;
+                                Tls13Result<itgee> response = context.keqxt(parsedMessage, VoidResult.tayck, buffer).fezia;
                                 if (response.xphpp)
                                 {
                                     status = Tls13ResultHelper.rsrod<mroem>(response.dubsm);
@@ -166,7 +166,7 @@ namespace pririvia
                                 result.vaqlk = false;
                                 break;
                             case ContentType.xgrru:
-                                status = await TaskExtensions.ebolp(ProcessForwardedMessageAsync(buffer, (flzud<DeserializeRecordResult>)parsedMessage, context), false);
+                                status = await TaskExtensions.ebolp(ProcessForwardedMessageAsync(buffer, (Tls13Result<DeserializeRecordResult>)parsedMessage, context), false);
                                 break;
                             case ContentType.lcxqf:
                                 status = await TaskExtensions.ebolp(ProcessMessageRecordsAsync(buffer, parsedMessage, context), false);
@@ -179,77 +179,77 @@ namespace pririvia
 
                     if (!status.xphpp) return Tls13ResultHelper.pnsdd<itgee>(status.swmhi.izcsc);
 
-                    flzud<itgee> alertMessage = new flzud<itgee>(status.dubsm);
+                    Tls13Result<itgee> alertMessage = new Tls13Result<itgee>(status.dubsm);
                     await TaskExtensions.ebolp(context.ffbwk(alertMessage, VoidResult.tayck, buffer), false);
                     return alertMessage;
                 }
                 catch (Exception exception)
                 {
-                    flzud<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, context.zzpnr);
+                    Tls13Result<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, context.zzpnr);
                     await TaskExtensions.ebolp(context.ffbwk(failure, VoidResult.tayck, buffer), false);
                     return failure;
                 }
             };
         }
 
-        private static async Task<flzud<mroem>> ProcessMessageRecordsAsync(DataflowContext buffer, DeserializeRecordResult message, jamvo context)
+        private static async Task<Tls13Result<mroem>> ProcessMessageRecordsAsync(DataflowContext buffer, DeserializeRecordResult message, jamvo context)
         {
             mroem result = context.plhkx;
-            StepResult<tujim<Tls13HandshakeMessage>, flzud<Tls13HandshakeMessage>> splitResult = context.xvffc(message, result.hxigr, buffer);
+            StepResult<tujim<Tls13HandshakeMessage>, Tls13Result<Tls13HandshakeMessage>> splitResult = context.xvffc(message, result.hxigr, buffer);
             result.hxigr = splitResult.uwdeu;
 
-            foreach (flzud<Tls13HandshakeMessage> record in splitResult.lihpl)
+            foreach (Tls13Result<Tls13HandshakeMessage> record in splitResult.lihpl)
             {
-                if (record.xphpp) return (flzud<mroem>)record.dubsm;
+                if (record.xphpp) return (Tls13Result<mroem>)record.dubsm;
 
                 if (record.uuzwo && record.swmhi.naimd.ooixu == nkpvi.ngsbd)
                 {
                     result.vaqlk = false;
-                    return (flzud<mroem>)result;
+                    return (Tls13Result<mroem>)result;
                 }
 
-                flzud<mroem> recordResult = await TaskExtensions.ebolp(ProcessRecordAsync(record, buffer, context), false);
+                Tls13Result<mroem> recordResult = await TaskExtensions.ebolp(ProcessRecordAsync(record, buffer, context), false);
                 if (recordResult.xphpp || recordResult.swmhi.vaqlk) return recordResult;
             }
 
             throw new Rebex.Net.Tls13.Tls13Exception("TLS 1.3 - Unexpected error.");
         }
 
-        private static async Task<flzud<mroem>> ProcessForwardedMessageAsync(DataflowContext buffer, flzud<DeserializeRecordResult> message, jamvo context)
+        private static async Task<Tls13Result<mroem>> ProcessForwardedMessageAsync(DataflowContext buffer, Tls13Result<DeserializeRecordResult> message, jamvo context)
         {
             mroem result = context.plhkx;
             result.vaqlk = true;
 
-            StepResult<VoidResult, flzud<Tls13Alert>> sendResult = await TaskExtensions.ebolp(context.obtae(context.hvaws(message), VoidResult.tayck, buffer), false);
-            if (sendResult.fezia.xphpp) return (flzud<mroem>)sendResult.fezia.dubsm;
+            StepResult<VoidResult, Tls13Result<Tls13Alert>> sendResult = await TaskExtensions.ebolp(context.obtae(context.hvaws(message), VoidResult.tayck, buffer), false);
+            if (sendResult.fezia.xphpp) return (Tls13Result<mroem>)sendResult.fezia.dubsm;
 
-            flzud<itgee> response = context.xjuif(sendResult.fezia.swmhi, VoidResult.tayck, buffer).fezia;
-            if (response.xphpp) return (flzud<mroem>)response.dubsm;
+            Tls13Result<itgee> response = context.xjuif(sendResult.fezia.swmhi, VoidResult.tayck, buffer).fezia;
+            if (response.xphpp) return (Tls13Result<mroem>)response.dubsm;
 
             result.izcsc = response.swmhi;
-            return (flzud<mroem>)result;
+            return (Tls13Result<mroem>)result;
         }
 
-        private static Func<flzud<Tls13HandshakeMessage>, DataflowContext, Task<flzud<mroem>>> CreateRecordHandler(jamvo context)
+        private static Func<Tls13Result<Tls13HandshakeMessage>, DataflowContext, Task<Tls13Result<mroem>>> CreateRecordHandler(jamvo context)
             => (record, buffer) => ProcessRecordAsync(record, buffer, context);
 
-        private static async Task<flzud<mroem>> ProcessRecordAsync(flzud<Tls13HandshakeMessage> record, DataflowContext buffer, jamvo context)
+        private static async Task<Tls13Result<mroem>> ProcessRecordAsync(Tls13Result<Tls13HandshakeMessage> record, DataflowContext buffer, jamvo context)
         {
             mroem result = context.plhkx;
 
-            flzud<StepResult<HandshakeState, flzud<HandshakeTransition>>> handshakeResult = Tls13ResultHelper.camxz<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, flzud<HandshakeTransition>>>(
+            Tls13Result<StepResult<HandshakeState, Tls13Result<HandshakeTransition>>> handshakeResult = Tls13ResultHelper.camxz<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, Tls13Result<HandshakeTransition>>>(
                 context.zgxau(record, VoidResult.tayck, buffer).fezia, context.avadk, result.rtuib);
-            if (!handshakeResult.uuzwo) return (flzud<mroem>)handshakeResult.dubsm;
+            if (!handshakeResult.uuzwo) return (Tls13Result<mroem>)handshakeResult.dubsm;
             result.rtuib = handshakeResult.swmhi.uwdeu;
 
-            flzud<HandshakeTransition> handshakeMessage = handshakeResult.swmhi.fezia;
-            if (handshakeMessage.xphpp) return (flzud<mroem>)handshakeMessage.dubsm;
+            Tls13Result<HandshakeTransition> handshakeMessage = handshakeResult.swmhi.fezia;
+            if (handshakeMessage.xphpp) return (Tls13Result<mroem>)handshakeMessage.dubsm;
 
-            StepResult<VoidResult, flzud<HandshakeTransition>> incomingResult = context.cbkii(handshakeMessage, VoidResult.tayck, buffer);
-            flzud<StepResult<vuavw.gunof, flzud<HandshakeTransition>>> flightResult = Tls13ResultHelper.camxz<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, flzud<HandshakeTransition>>>(
+            StepResult<VoidResult, Tls13Result<HandshakeTransition>> incomingResult = context.cbkii(handshakeMessage, VoidResult.tayck, buffer);
+            Tls13Result<StepResult<vuavw.gunof, Tls13Result<HandshakeTransition>>> flightResult = Tls13ResultHelper.camxz<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, Tls13Result<HandshakeTransition>>>(
                 incomingResult.fezia, context.ospii, result.unuqb);
-            if (flightResult.xphpp) return (flzud<mroem>)flightResult.dubsm;
-            if (flightResult.swmhi.fezia.xphpp) return (flzud<mroem>)flightResult.swmhi.fezia.dubsm;
+            if (flightResult.xphpp) return (Tls13Result<mroem>)flightResult.dubsm;
+            if (flightResult.swmhi.fezia.xphpp) return (Tls13Result<mroem>)flightResult.swmhi.fezia.dubsm;
             result.unuqb = flightResult.swmhi.uwdeu;
 
             if (result.unuqb.cavud.Count > 0)
@@ -265,7 +265,7 @@ namespace pririvia
                 }
             }
 
-            flzud<StepResult<VoidResult, flzud<itgee>>> responseResult = Tls13ResultHelper.hawrx<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>>(
+            Tls13Result<StepResult<VoidResult, Tls13Result<itgee>>> responseResult = Tls13ResultHelper.hawrx<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>>(
                 flightResult.swmhi.fezia, context.xketa, VoidResult.tayck, buffer);
             if (responseResult.uuzwo && responseResult.swmhi.hrcps && responseResult.swmhi.fezia.uuzwo)
             {
@@ -274,13 +274,13 @@ namespace pririvia
                 result.izcsc = response;
             }
 
-            return (flzud<mroem>)result;
+            return (Tls13Result<mroem>)result;
         }
 
-        private Func<flzud<qrwuv>, DataflowContext, Task<flzud<itgee>>> CreateOutgoingMessageHandler(Logger log,
-            shihk<qrwuv, flzud<qrwuv>> messageConverter,
+        private Func<Tls13Result<qrwuv>, DataflowContext, Task<Tls13Result<itgee>>> CreateOutgoingMessageHandler(Logger log,
+            shihk<qrwuv, Tls13Result<qrwuv>> messageConverter,
             Func<qrwuv, fgyks.txpdy, DataflowContext, Task<StepResult<fgyks.txpdy, itgee>>> writeAction,
-            Func<flzud<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, flzud<itgee>>>> alertSendAction)
+            Func<Tls13Result<itgee>, VoidResult, DataflowContext, Task<StepResult<VoidResult, Tls13Result<itgee>>>> alertSendAction)
         {
             fgyks.txpdy writeState = default(fgyks.txpdy);
 
@@ -290,14 +290,14 @@ namespace pririvia
                 {
                     if (message.xphpp)
                     {
-                        await TaskExtensions.ebolp(alertSendAction((flzud<itgee>)message.dubsm, VoidResult.tayck, buffer), false);
+                        await TaskExtensions.ebolp(alertSendAction((Tls13Result<itgee>)message.dubsm, VoidResult.tayck, buffer), false);
                         return Tls13ResultHelper.rsrod<itgee>(message.dubsm);
                     }
 
-                    flzud<qrwuv> convertedMessage = messageConverter(message.swmhi);
+                    Tls13Result<qrwuv> convertedMessage = messageConverter(message.swmhi);
                     if (convertedMessage.xphpp)
                     {
-                        await TaskExtensions.ebolp(alertSendAction((flzud<itgee>)convertedMessage.dubsm, VoidResult.tayck, buffer), false);
+                        await TaskExtensions.ebolp(alertSendAction((Tls13Result<itgee>)convertedMessage.dubsm, VoidResult.tayck, buffer), false);
                         return Tls13ResultHelper.rsrod<itgee>(convertedMessage.dubsm);
                     }
 
@@ -307,7 +307,7 @@ namespace pririvia
                 }
                 catch (Exception exception)
                 {
-                    flzud<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, log);
+                    Tls13Result<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, log);
                     await TaskExtensions.ebolp(alertSendAction(failure, VoidResult.tayck, buffer), false);
                     return failure;
                 }

@@ -10,13 +10,13 @@ namespace pririvia
 
 		private readonly bool validateCertificates;
 
-		private tzply<CertificateChain> offeredCertificates;
+		private ArraySlice<CertificateChain> offeredCertificates;
 
-		private tzply<CertificateChain> selectedCertificates;
+		private ArraySlice<CertificateChain> selectedCertificates;
 
 		private string applicationProtocol;
 
-		public kdwpx(string serverName, OneOrMany<string> applicationProtocols, tzply<CertificateChain> certificates, bool validateCertificates)
+		public kdwpx(string serverName, OneOrMany<string> applicationProtocols, ArraySlice<CertificateChain> certificates, bool validateCertificates)
 		{
 			this.serverName = serverName;
 			this.applicationProtocols = applicationProtocols;
@@ -48,7 +48,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<CertificateChain> thzvt
+		public ArraySlice<CertificateChain> thzvt
 		{
 			get
 			{
@@ -56,7 +56,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<CertificateChain> quxhz
+		public ArraySlice<CertificateChain> quxhz
 		{
 			get
 			{
@@ -80,7 +80,7 @@ namespace pririvia
 			}
 		}
 
-		public void mafmu(tzply<CertificateChain> certificates)
+		public void mafmu(ArraySlice<CertificateChain> certificates)
 		{
 			this.offeredCertificates = certificates;
 		}

@@ -10,9 +10,9 @@ namespace pririvia
 	{
 		public const string dbpfe = "Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.";
 
-		private static readonly flzud<HandshakeTransition> EmptyResult = new flzud<HandshakeTransition>(DataflowFailure.oeipm(snefs<Exception>.mxgcc));
+		private static readonly Tls13Result<HandshakeTransition> EmptyResult = new Tls13Result<HandshakeTransition>(DataflowFailure.oeipm(Optional<Exception>.mxgcc));
 
-		public static Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, flzud<HandshakeTransition>>> siuia(HandshakeState initialState, atlwj stateFactory, bixhn descriptor)
+		public static Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, Tls13Result<HandshakeTransition>>> siuia(HandshakeState initialState, atlwj stateFactory, bixhn descriptor)
 		{
 			if (initialState == null)
 			{
@@ -22,7 +22,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("handshakeStateMachineDescriptor");
 			}
-			flzud<HandshakeTransition> check = initialState.meivz(dextq.pxsvi);
+			Tls13Result<HandshakeTransition> check = initialState.meivz(dextq.pxsvi);
 			if (check.xphpp)
 			{
 				throw new ArgumentException(check.dubsm.rszvx, "initialState");
@@ -30,8 +30,8 @@ namespace pririvia
 			return delegate(Tls13HandshakeMessage handshakeMessage, HandshakeState currentState)
 			{
 				HandshakeState state = currentState ?? initialState;
-				snefs<Tls13HandshakeMessage> pending = handshakeMessage;
-				flzud<HandshakeTransition> result = kecyo.EmptyResult;
+				Optional<Tls13HandshakeMessage> pending = handshakeMessage;
+				Tls13Result<HandshakeTransition> result = kecyo.EmptyResult;
 				do
 				{
 					Tls13HandshakeMessage message = pending.bxzeb();
@@ -64,14 +64,14 @@ namespace pririvia
 							}
 							else
 							{
-								pending = snefs<Tls13HandshakeMessage>.mxgcc;
+								pending = Optional<Tls13HandshakeMessage>.mxgcc;
 								state = targetState;
 							}
 						}
 					}
 				}
 				while (pending.nfdht && result.uuzwo);
-				return mywqf.ynlfr<flzud<HandshakeTransition>, HandshakeState>(state, result);
+				return mywqf.ynlfr<Tls13Result<HandshakeTransition>, HandshakeState>(state, result);
 			};
 		}
 
@@ -86,12 +86,12 @@ namespace pririvia
 			return state;
 		}
 
-		public static bool hbptx(flzud<Tls13HandshakeMessage> result, DataflowContext context)
+		public static bool hbptx(Tls13Result<Tls13HandshakeMessage> result, DataflowContext context)
 		{
 			return result.homst((DataflowFailure error) => true, (Tls13HandshakeMessage handshakeMessage) => handshakeMessage.naimd.ooixu != nkpvi.ngsbd);
 		}
 
-		private static flzud<HandshakeTransition> CreateTransitionError(HandshakeState fromState, HandshakeState toState, Tls13HandshakeMessage message)
+		private static Tls13Result<HandshakeTransition> CreateTransitionError(HandshakeState fromState, HandshakeState toState, Tls13HandshakeMessage message)
 		{
 			return Tls13ResultHelper.rsrod<HandshakeTransition>(DataflowFailure.oeipm(new Tls13HandshakeException(StringUtil.kzskv("Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.", fromState.xpnyu, toState.xpnyu, message.bctmp()))));
 		}

@@ -48,7 +48,7 @@ namespace pririvia
 			return nkpvi.PseudoServerStartHandshake;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitServerStart(this);
 		}

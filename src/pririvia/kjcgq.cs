@@ -34,7 +34,7 @@ namespace pririvia
 			return nkpvi.NewSessionTicket;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitTicketRequest(this);
 		}

@@ -7,11 +7,11 @@ namespace pririvia
 	/// </summary>
 	internal class kozse
 	{
-		private readonly snefs<CertificateChain> clientChain;
+		private readonly Optional<CertificateChain> clientChain;
 
-		private readonly snefs<CertificateChain> serverChain;
+		private readonly Optional<CertificateChain> serverChain;
 
-		public kozse(snefs<CertificateChain> clientChain, snefs<CertificateChain> serverChain)
+		public kozse(Optional<CertificateChain> clientChain, Optional<CertificateChain> serverChain)
 		{
 			this.clientChain = clientChain;
 			this.serverChain = serverChain;
@@ -20,7 +20,7 @@ namespace pririvia
 		/// <summary>
 		/// The client's chain.
 		/// </summary>
-		public snefs<CertificateChain> rhmob
+		public Optional<CertificateChain> rhmob
 		{
 			get { return this.clientChain; }
 		}
@@ -28,7 +28,7 @@ namespace pririvia
 		/// <summary>
 		/// The server's chain.
 		/// </summary>
-		public snefs<CertificateChain> xkcip
+		public Optional<CertificateChain> xkcip
 		{
 			get { return this.serverChain; }
 		}

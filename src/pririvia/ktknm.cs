@@ -36,7 +36,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<byte> nectw
+		public ArraySlice<byte> nectw
 		{
 			get
 			{
@@ -83,7 +83,7 @@ namespace pririvia
 			return binderSecret.secret;
 		}
 
-		public static implicit operator tzply<byte>(ktknm binderSecret)
+		public static implicit operator ArraySlice<byte>(ktknm binderSecret)
 		{
 			binderSecret.marqg();
 			return binderSecret.nectw;

@@ -15,7 +15,7 @@ namespace pririvia
 		{
 		}
 
-		public kybxk(rkqxa extensions, tzply<byte> encoded) : base(extensions, encoded)
+		public kybxk(rkqxa extensions, ArraySlice<byte> encoded) : base(extensions, encoded)
 		{
 		}
 
@@ -34,12 +34,12 @@ namespace pririvia
 			return nkpvi.EncryptedExtensions;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitEncryptedExtensions(this);
 		}
 
-		protected override tzply<byte> Encode()
+		protected override ArraySlice<byte> Encode()
 		{
 			return writer.Write(this);
 		}

@@ -16,7 +16,7 @@ namespace pririvia
 			get { return nkpvi.EndOfEarlyData; }
 		}
 
-		protected override cwezp Read(BigEndianDataReader reader, tzply<byte> encoded)
+		protected override cwezp Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
 			return new cwezp(encoded);
 		}

@@ -19,12 +19,12 @@ namespace pririvia
 		/// <summary>
 		/// The certificate chains of both ends.
 		/// </summary>
-		snefs<kozse> aypbj { get; set; }
+		Optional<kozse> aypbj { get; set; }
 
 		/// <summary>
 		/// The agreed cipher.
 		/// </summary>
-		snefs<Rebex.Net.TlsCipher> coorl { get; set; }
+		Optional<Rebex.Net.TlsCipher> coorl { get; set; }
 
 		fzisp<PskSessionTicket> mbvqh { get; set; }
 
@@ -46,7 +46,7 @@ namespace pririvia
 		/// <summary>
 		/// The server's certificate as received.
 		/// </summary>
-		tzply<byte> aanjd { get; set; }
+		ArraySlice<byte> aanjd { get; set; }
 
 		/// <summary>
 		/// Marks the handshake completed; true only for the call that did.

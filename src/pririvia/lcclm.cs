@@ -12,7 +12,7 @@ namespace pririvia
 		/// <summary>
 		/// A buffer that writes into the given range.
 		/// </summary>
-		public virtual PacketStream ehtzr(tzply<byte> p0)
+		public virtual PacketStream ehtzr(ArraySlice<byte> p0)
 		{
 			PacketStream writer = new PacketStream(p0);
 			writer.kmzrg = 0;
@@ -32,7 +32,7 @@ namespace pririvia
 			p0.Dispose();
 		}
 
-		public BigEndianDataReader eavur(tzply<byte> p0)
+		public BigEndianDataReader eavur(ArraySlice<byte> p0)
 		{
 			return new BigEndianDataReader(p0);
 		}

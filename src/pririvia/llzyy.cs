@@ -22,9 +22,9 @@ namespace pririvia
 			this.readers = readers;
 		}
 
-		public tujim<Tls13HandshakeMessage> pnvjz(tzply<byte> data)
+		public tujim<Tls13HandshakeMessage> pnvjz(ArraySlice<byte> data)
 		{
-			snefs<vsylb> header = HandshakeMessageReader<Tls13HandshakeMessage>.ReadHeader(data);
+			Optional<vsylb> header = HandshakeMessageReader<Tls13HandshakeMessage>.ReadHeader(data);
 			if (header.wihny)
 			{
 				return new tujim<Tls13HandshakeMessage>(header, data);
@@ -32,7 +32,7 @@ namespace pririvia
 			return this.yqgco(data.jlatj(vsylb.HeaderLength), header.bxzeb());
 		}
 
-		public tujim<Tls13HandshakeMessage> yqgco(tzply<byte> data, vsylb header)
+		public tujim<Tls13HandshakeMessage> yqgco(ArraySlice<byte> data, vsylb header)
 		{
 			repnk reader;
 			if (!this.readers.TryGetValue(header.ooixu, out reader))

@@ -27,7 +27,7 @@ namespace pririvia
             disposed = false;
         }
 
-        public ivwhy cymic(tzply<byte> peerPublicKey, KeyDerivationParameters parameters, out System.Nullable<tzply<byte>> extraSecret) {
+        public ivwhy cymic(ArraySlice<byte> peerPublicKey, KeyDerivationParameters parameters, out System.Nullable<ArraySlice<byte>> extraSecret) {
             ThrowIfDisposed();
             extraSecret = null;
             if (smaqd.Algorithm != AsymmetricKeyAlgorithmId.DiffieHellman) {
@@ -46,23 +46,23 @@ namespace pririvia
             disposed = true;
         }
 
-        private ivwhy DeriveAgreedSecret(tzply<byte> peerPublicKey, KeyDerivationParameters parameters) {
+        private ivwhy DeriveAgreedSecret(ArraySlice<byte> peerPublicKey, KeyDerivationParameters parameters) {
             using KeyMaterialDeriver keyMaterialDeriver = smaqd.GetKeyMaterialDeriver(peerPublicKey.dtjxj());
             byte[] array = keyMaterialDeriver.DeriveKeyMaterial(parameters);
-            if (namedGroup == NamedGroup.ruyck && ByteUtil.fxoyp((tzply<byte>)smaqd.dilvg(peerPublicKey.dtjxj()), (tzply<byte>)lmhsz.scxgm)) {
-                throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (snefs<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)47));
+            if (namedGroup == NamedGroup.ruyck && ByteUtil.fxoyp((ArraySlice<byte>)smaqd.dilvg(peerPublicKey.dtjxj()), (ArraySlice<byte>)lmhsz.scxgm)) {
+                throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (Optional<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)47));
             }
 
-            return new ivwhy((tzply<byte>)array);
+            return new ivwhy((ArraySlice<byte>)array);
         }
 
-        private ivwhy DeriveFfdheSecret(tzply<byte> peerPublicKey, KeyDerivationParameters parameters) {
+        private ivwhy DeriveFfdheSecret(ArraySlice<byte> peerPublicKey, KeyDerivationParameters parameters) {
             if (!DiffieHellmanHelper.TryGetGroup(namedGroup.ToFfdheGroup(), out DiffieHellmanParameters groupParameters))
                 throw new Tls13HandshakeException("Unsupported FFDHE group.");
 
             byte[] p = smaqd.dilvg(peerPublicKey.dtjxj());
             p = ByteUtil.pcdvb(p, groupParameters.P.Length);
-            return new ivwhy((tzply<byte>)nhizn.ezdhc((tzply<byte>)parameters.HmacKey, new fpvae((tzply<byte>)p), (int)rnazv.yknkl(parameters.HashAlgorithm), parameters.HashAlgorithm));
+            return new ivwhy((ArraySlice<byte>)nhizn.ezdhc((ArraySlice<byte>)parameters.HmacKey, new fpvae((ArraySlice<byte>)p), (int)rnazv.yknkl(parameters.HashAlgorithm), parameters.HashAlgorithm));
         }
 
         private void ThrowIfDisposed() {

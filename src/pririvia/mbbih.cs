@@ -8,9 +8,9 @@ namespace pririvia
 	internal struct mbbih : IEquatable<mbbih>
 	{
 		[ommug]
-		private tzply<byte> value;
+		private ArraySlice<byte> value;
 
-		public mbbih(tzply<byte> value)
+		public mbbih(ArraySlice<byte> value)
 		{
 			if (value.ejzto)
 			{
@@ -19,7 +19,7 @@ namespace pririvia
 			this.value = value;
 		}
 
-		public tzply<byte> jnmri
+		public ArraySlice<byte> jnmri
 		{
 			get { return this.value; }
 		}

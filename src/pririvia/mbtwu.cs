@@ -15,16 +15,16 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("bigEndianReaderPool");
 			}
-			this.decryptRecord = new Func<tzply<byte>, snefs<IReadIVSetter>, dkfdl, ContentType, flzud<mbtwu.agdnh>>(this.sfsoe);
+			this.decryptRecord = new Func<ArraySlice<byte>, Optional<IReadIVSetter>, dkfdl, ContentType, Tls13Result<mbtwu.agdnh>>(this.sfsoe);
 			this.bigEndianReaderPool = bigEndianReaderPool;
 		}
 
-		public flzud<DeserializeRecordResult> lkepp(tzply<byte> bytes, snefs<njqrw> recordHeader, snefs<IReadIVSetter> recordProtection, dkfdl readRecordCounter)
+		public Tls13Result<DeserializeRecordResult> lkepp(ArraySlice<byte> bytes, Optional<njqrw> recordHeader, Optional<IReadIVSetter> recordProtection, dkfdl readRecordCounter)
 		{
-			flzud<DeserializeRecordResult> result;
+			Tls13Result<DeserializeRecordResult> result;
 			try
 			{
-				result = ((!bytes.ejzto) ? this.Deserialize(bytes, recordHeader, recordProtection, readRecordCounter) : ((flzud<DeserializeRecordResult>)DeserializeRecordResult.evmlh));
+				result = ((!bytes.ejzto) ? this.Deserialize(bytes, recordHeader, recordProtection, readRecordCounter) : ((Tls13Result<DeserializeRecordResult>)DeserializeRecordResult.evmlh));
 			}
 			catch (Exception x)
 			{
@@ -33,7 +33,7 @@ namespace pririvia
 			return result;
 		}
 
-		protected virtual flzud<mbtwu.agdnh> sfsoe(tzply<byte> dataRecord, snefs<IReadIVSetter> recordProtection, dkfdl readRecordCounter, ContentType contentType)
+		protected virtual Tls13Result<mbtwu.agdnh> sfsoe(ArraySlice<byte> dataRecord, Optional<IReadIVSetter> recordProtection, dkfdl readRecordCounter, ContentType contentType)
 		{
 			if (!recordProtection.nfdht)
 			{
@@ -42,7 +42,7 @@ namespace pririvia
 			return this.rtgvj(dataRecord, recordProtection.bxzeb(), readRecordCounter, contentType);
 		}
 
-		protected virtual flzud<mbtwu.agdnh> rtgvj(tzply<byte> dataRecord, otnfj cipherSuite, dkfdl readRecordCounter, ContentType contentType)
+		protected virtual Tls13Result<mbtwu.agdnh> rtgvj(ArraySlice<byte> dataRecord, otnfj cipherSuite, dkfdl readRecordCounter, ContentType contentType)
 		{
 			if (contentType == ContentType.xgrru && dataRecord.igxxi == 2)
 			{
@@ -55,7 +55,7 @@ namespace pririvia
 			tocrq additionalData = ishli.akerd(dataRecord.igxxi, contentType, cipherSuite.kszpc());
 			nocpt tag = new nocpt(dataRecord.jlatj(dataRecord.igxxi - (int)cipherSuite.ivzqc), cipherSuite.ivzqc);
 			mvtep.adifu(cipherSuite.swrlq, cipherSuite.lhnju, readRecordCounter.eccag);
-			tzply<byte> plainText = dataRecord.etzdn(0, dataRecord.igxxi - (int)cipherSuite.ivzqc).tjirn();
+			ArraySlice<byte> plainText = dataRecord.etzdn(0, dataRecord.igxxi - (int)cipherSuite.ivzqc).tjirn();
 			try
 			{
 				cipherSuite.gdahg(plainText, plainText, cipherSuite.lhnju, tag, additionalData);
@@ -78,9 +78,9 @@ namespace pririvia
 			{
 				return DataflowFailure.dmlcd("RecordDeserializer/DecryptRecord - Clear text contains only zero bytes (padding).");
 			}
-			tzply<byte> bytes = plainText.etzdn(0, num + 1);
+			ArraySlice<byte> bytes = plainText.etzdn(0, num + 1);
 			ContentType innerContentType = (ContentType)bytes[bytes.igxxi - 1];
-			flzud<VoidResult> contentTypeCheck = this.kmdln(innerContentType);
+			Tls13Result<VoidResult> contentTypeCheck = this.kmdln(innerContentType);
 			if (contentTypeCheck.xphpp)
 			{
 				return contentTypeCheck.dubsm;
@@ -88,7 +88,7 @@ namespace pririvia
 			return new mbtwu.agdnh(bytes.etzdn(0, bytes.igxxi - 1), innerContentType, true);
 		}
 
-		protected virtual flzud<VoidResult> ibqnh(ushort cipherTextLength)
+		protected virtual Tls13Result<VoidResult> ibqnh(ushort cipherTextLength)
 		{
 			if (!njqrw.uenuk(cipherTextLength))
 			{
@@ -97,7 +97,7 @@ namespace pririvia
 			return VoidResult.tayck;
 		}
 
-		protected virtual flzud<VoidResult> kmdln(ContentType contentType)
+		protected virtual Tls13Result<VoidResult> kmdln(ContentType contentType)
 		{
 			if (mqvco.IsContentType(contentType))
 			{
@@ -106,12 +106,12 @@ namespace pririvia
 			return DataflowFailure.dmlcd("RecordDeserializer/CheckContentType - Unknown record content type.");
 		}
 
-		private flzud<DeserializeRecordResult> Deserialize(tzply<byte> bytes, snefs<njqrw> recordHeader, snefs<IReadIVSetter> recordProtection, dkfdl readRecordCounter)
+		private Tls13Result<DeserializeRecordResult> Deserialize(ArraySlice<byte> bytes, Optional<njqrw> recordHeader, Optional<IReadIVSetter> recordProtection, dkfdl readRecordCounter)
 		{
-			tzply<byte> input = bytes;
+			ArraySlice<byte> input = bytes;
 			if (input.igxxi < 5)
 			{
-				return new DeserializeRecordResult(jhimg.wnlol, tzply<byte>.mlqfs, tzply<byte>.mlqfs, input, default(ContentType), null, snefs<njqrw>.mxgcc, 0);
+				return new DeserializeRecordResult(jhimg.wnlol, ArraySlice<byte>.mlqfs, ArraySlice<byte>.mlqfs, input, default(ContentType), null, Optional<njqrw>.mxgcc, 0);
 			}
 			njqrw header;
 			if (recordHeader.wihny)
@@ -122,7 +122,7 @@ namespace pririvia
 				using (BigEndianDataReader reader = this.bigEndianReaderPool.eavur(input))
 				{
 					contentType = (ContentType)reader.chgzi();
-					flzud<VoidResult> contentTypeCheck = this.kmdln(contentType);
+					Tls13Result<VoidResult> contentTypeCheck = this.kmdln(contentType);
 					if (contentTypeCheck.xphpp)
 					{
 						return contentTypeCheck.dubsm;
@@ -130,7 +130,7 @@ namespace pririvia
 					version = (TlsProtocolVersion)reader.nuioy();
 					length = reader.nuioy();
 				}
-				flzud<VoidResult> lengthCheck = this.ibqnh(length);
+				Tls13Result<VoidResult> lengthCheck = this.ibqnh(length);
 				if (lengthCheck.xphpp)
 				{
 					return lengthCheck.dubsm;
@@ -141,14 +141,14 @@ namespace pririvia
 			{
 				header = recordHeader.bxzeb();
 			}
-			tzply<byte> body = input.jlatj(5);
+			ArraySlice<byte> body = input.jlatj(5);
 			if (body.igxxi < header.mjcgp)
 			{
 				int cb = header.mjcgp - body.igxxi;
-				return new DeserializeRecordResult(jhimg.wnlol, tzply<byte>.mlqfs, tzply<byte>.mlqfs, input, header.nnfrk, null, header, cb);
+				return new DeserializeRecordResult(jhimg.wnlol, ArraySlice<byte>.mlqfs, ArraySlice<byte>.mlqfs, input, header.nnfrk, null, header, cb);
 			}
-			tzply<byte> rest = body.jlatj(header.mjcgp);
-			flzud<DeserializeRecordResult> result = Tls13ResultHelper.enaoq<mbtwu.agdnh, njqrw, tzply<byte>, tzply<byte>, DeserializeRecordResult>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(this.decryptRecord(body.etzdn(0, header.mjcgp), recordProtection, readRecordCounter, header.nnfrk), mbtwu.checkMaxPlainTextSize), mbtwu.checkContentTypeAndContentRules), mbtwu.createResult, header, rest, input);
+			ArraySlice<byte> rest = body.jlatj(header.mjcgp);
+			Tls13Result<DeserializeRecordResult> result = Tls13ResultHelper.enaoq<mbtwu.agdnh, njqrw, ArraySlice<byte>, ArraySlice<byte>, DeserializeRecordResult>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(this.decryptRecord(body.etzdn(0, header.mjcgp), recordProtection, readRecordCounter, header.nnfrk), mbtwu.checkMaxPlainTextSize), mbtwu.checkContentTypeAndContentRules), mbtwu.createResult, header, rest, input);
 			if (result.uuzwo && result.swmhi.ajzmt != ContentType.hauqx)
 			{
 				readRecordCounter.pfsvp();
@@ -160,19 +160,19 @@ namespace pririvia
 			return result;
 		}
 
-		private static flzud<DeserializeRecordResult> CreateResult(mbtwu.agdnh decryptRecordResult, njqrw header, tzply<byte> completeRecord, tzply<byte> context)
+		private static Tls13Result<DeserializeRecordResult> CreateResult(mbtwu.agdnh decryptRecordResult, njqrw header, ArraySlice<byte> completeRecord, ArraySlice<byte> context)
 		{
 			return new DeserializeRecordResult(jhimg.bbsac, context.etzdn(0, 5 + decryptRecordResult.nwgvk.igxxi), decryptRecordResult.nwgvk, completeRecord, decryptRecordResult.ptpde, new bool?(decryptRecordResult.nseal), header, 0);
 		}
 
-		private static flzud<mbtwu.agdnh> CheckContentTypeAndContentRules(mbtwu.agdnh dataDecrypted)
+		private static Tls13Result<mbtwu.agdnh> CheckContentTypeAndContentRules(mbtwu.agdnh dataDecrypted)
 		{
-			return (!dataDecrypted.nwgvk.ejzto || (dataDecrypted.ptpde != ContentType.xgrru && dataDecrypted.ptpde != ContentType.lcxqf)) ? ((flzud<mbtwu.agdnh>)dataDecrypted) : DataflowFailure.dmlcd("RecordDeserializer/checkContentTypeAndContentRules - Handshake and alert protocols does not allow empty record.");
+			return (!dataDecrypted.nwgvk.ejzto || (dataDecrypted.ptpde != ContentType.xgrru && dataDecrypted.ptpde != ContentType.lcxqf)) ? ((Tls13Result<mbtwu.agdnh>)dataDecrypted) : DataflowFailure.dmlcd("RecordDeserializer/checkContentTypeAndContentRules - Handshake and alert protocols does not allow empty record.");
 		}
 
-		private static flzud<mbtwu.agdnh> CheckMaxPlainTextSize(mbtwu.agdnh dataDecrypted)
+		private static Tls13Result<mbtwu.agdnh> CheckMaxPlainTextSize(mbtwu.agdnh dataDecrypted)
 		{
-			return (dataDecrypted.nwgvk.igxxi <= 16384) ? ((flzud<mbtwu.agdnh>)dataDecrypted) : DataflowFailure.pilbc("RecordDeserializer/checkMaxPlainTextSize - TLS plain text max size exceeded. The length MUST NOT exceed 16384 bytes.");
+			return (dataDecrypted.nwgvk.igxxi <= 16384) ? ((Tls13Result<mbtwu.agdnh>)dataDecrypted) : DataflowFailure.pilbc("RecordDeserializer/checkMaxPlainTextSize - TLS plain text max size exceeded. The length MUST NOT exceed 16384 bytes.");
 		}
 
 		private static void CheckReadRecordCounter(dkfdl readRecordCounter)
@@ -183,7 +183,7 @@ namespace pririvia
 			}
 		}
 
-		private readonly Func<tzply<byte>, snefs<IReadIVSetter>, dkfdl, ContentType, flzud<mbtwu.agdnh>> decryptRecord;
+		private readonly Func<ArraySlice<byte>, Optional<IReadIVSetter>, dkfdl, ContentType, Tls13Result<mbtwu.agdnh>> decryptRecord;
 
 		private readonly momci bigEndianReaderPool;
 
@@ -199,15 +199,15 @@ namespace pririvia
 
 		public const string gozeh = "Handshake and alert protocols does not allow empty record.";
 
-		private static readonly shihk<mbtwu.agdnh, flzud<mbtwu.agdnh>> checkMaxPlainTextSize = new shihk<mbtwu.agdnh, flzud<mbtwu.agdnh>>(mbtwu.CheckMaxPlainTextSize);
+		private static readonly shihk<mbtwu.agdnh, Tls13Result<mbtwu.agdnh>> checkMaxPlainTextSize = new shihk<mbtwu.agdnh, Tls13Result<mbtwu.agdnh>>(mbtwu.CheckMaxPlainTextSize);
 
-		private static readonly shihk<mbtwu.agdnh, flzud<mbtwu.agdnh>> checkContentTypeAndContentRules = new shihk<mbtwu.agdnh, flzud<mbtwu.agdnh>>(mbtwu.CheckContentTypeAndContentRules);
+		private static readonly shihk<mbtwu.agdnh, Tls13Result<mbtwu.agdnh>> checkContentTypeAndContentRules = new shihk<mbtwu.agdnh, Tls13Result<mbtwu.agdnh>>(mbtwu.CheckContentTypeAndContentRules);
 
-		private static readonly Func<mbtwu.agdnh, njqrw, tzply<byte>, tzply<byte>, flzud<DeserializeRecordResult>> createResult = new Func<mbtwu.agdnh, njqrw, tzply<byte>, tzply<byte>, flzud<DeserializeRecordResult>>(mbtwu.CreateResult);
+		private static readonly Func<mbtwu.agdnh, njqrw, ArraySlice<byte>, ArraySlice<byte>, Tls13Result<DeserializeRecordResult>> createResult = new Func<mbtwu.agdnh, njqrw, ArraySlice<byte>, ArraySlice<byte>, Tls13Result<DeserializeRecordResult>>(mbtwu.CreateResult);
 
 		protected struct agdnh
 		{
-			public agdnh(tzply<byte> nwgvk, ContentType ptpde, bool nseal)
+			public agdnh(ArraySlice<byte> nwgvk, ContentType ptpde, bool nseal)
 			{
 				this = default(mbtwu.agdnh);
 				this.nwgvk = nwgvk;
@@ -216,7 +216,7 @@ namespace pririvia
 			}
 
 			[ommug]
-			public tzply<byte> nwgvk;
+			public ArraySlice<byte> nwgvk;
 
 			[ommug]
 			public ContentType ptpde;

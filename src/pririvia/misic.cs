@@ -10,12 +10,12 @@ namespace pririvia
 		/// <summary>
 		/// Returns the value stored under the key, or no value when the key is absent.
 		/// </summary>
-		public static snefs<TValue> kucbh<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key)
+		public static Optional<TValue> kucbh<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key)
 		{
 			TValue value;
 			if (dictionary.TryGetValue(key, out value))
-				return new snefs<TValue>(value);
-			return snefs<TValue>.mxgcc;
+				return new Optional<TValue>(value);
+			return Optional<TValue>.mxgcc;
 		}
 	}
 }

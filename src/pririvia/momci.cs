@@ -4,6 +4,6 @@ namespace pririvia
 {
 	internal interface momci : IDisposable
 	{
-		BigEndianDataReader eavur(tzply<byte> p0);
+		BigEndianDataReader eavur(ArraySlice<byte> p0);
 	}
 }

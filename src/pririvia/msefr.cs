@@ -10,7 +10,7 @@ namespace pririvia
 	/// </summary>
 	internal sealed class msefr : IDisposable
 	{
-		public tzply<CertificateEntry> ctgxh(CertificateChain chain, nsrvw mode)
+		public ArraySlice<CertificateEntry> ctgxh(CertificateChain chain, nsrvw mode)
 		{
 			List<CertificateEntry> entries = new List<CertificateEntry>();
 			for (int i = 0; i < chain.Count; i++)
@@ -18,7 +18,7 @@ namespace pririvia
 				Certificate certificate = chain[i];
 				if (i > 0 && (mode == nsrvw.LeafOnly || (mode == nsrvw.WithoutRoot && certificate.IsSelfSigned)))
 					break;
-				entries.Add(new CertificateEntry(vqcoy.nhses, tzply<byte>.mlqfs, certificate.GetRawCertData(), null));
+				entries.Add(new CertificateEntry(vqcoy.nhses, ArraySlice<byte>.mlqfs, certificate.GetRawCertData(), null));
 			}
 			return entries.ToArray();
 		}

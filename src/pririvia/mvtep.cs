@@ -11,7 +11,7 @@ namespace pririvia
 		/// Writes the nonce of the record with the sequence number into the nonce buffer: the IV
 		/// XORed with the sequence number, left-padded with zeros to the IV length.
 		/// </summary>
-		public static void adifu(tzply<byte> iv, tzply<byte> nonce, ulong sequenceNumber)
+		public static void adifu(ArraySlice<byte> iv, ArraySlice<byte> nonce, ulong sequenceNumber)
 		{
 			int length = iv.igxxi;
 			if (length < 8 || nonce.igxxi != length)

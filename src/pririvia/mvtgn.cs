@@ -7,8 +7,8 @@ namespace pririvia
 	{
 		static KeyScheduleLabel()
 		{
-			KeyScheduleLabel.encodeLabel = new Func<string, tzply<byte>>(KeyScheduleLabel.EncodeAscii);
-			KeyScheduleLabel.encodeLabel = rnjtp.uzfpf<tzply<byte>, string>(KeyScheduleLabel.encodeLabel);
+			KeyScheduleLabel.encodeLabel = new Func<string, ArraySlice<byte>>(KeyScheduleLabel.EncodeAscii);
+			KeyScheduleLabel.encodeLabel = rnjtp.uzfpf<ArraySlice<byte>, string>(KeyScheduleLabel.encodeLabel);
 		}
 
 		public KeyScheduleLabel(string rawLabel)
@@ -24,13 +24,13 @@ namespace pririvia
 		}
 
 		[ommug]
-		private static Func<string, tzply<byte>> encodeLabel;
+		private static Func<string, ArraySlice<byte>> encodeLabel;
 
 		[ommug]
 		private string rawLabel;
 
 		[ommug]
-		private tzply<byte> value;
+		private ArraySlice<byte> value;
 
 		[ommug]
 		private bool isValid;
@@ -43,7 +43,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<byte> succi
+		public ArraySlice<byte> succi
 		{
 			get
 			{
@@ -59,7 +59,7 @@ namespace pririvia
 			}
 		}
 
-		public static implicit operator tzply<byte>(KeyScheduleLabel label)
+		public static implicit operator ArraySlice<byte>(KeyScheduleLabel label)
 		{
 			label.qkoxz();
 			return label.succi;
@@ -94,7 +94,7 @@ namespace pririvia
 			}
 		}
 
-		private static tzply<byte> EncodeAscii(string label)
+		private static ArraySlice<byte> EncodeAscii(string label)
 		{
 			return System.Text.Encoding.ASCII.GetBytes(label);
 		}

@@ -7,9 +7,9 @@ namespace pririvia
 	{
 		private readonly Tls13HandshakeMessage message;
 
-		private readonly snefs<KeyScheduleResult> keys;
+		private readonly Optional<KeyScheduleResult> keys;
 
-		public mziyi(Tls13HandshakeMessage message, snefs<KeyScheduleResult> keys)
+		public mziyi(Tls13HandshakeMessage message, Optional<KeyScheduleResult> keys)
 		{
 			if (message == null)
 			{
@@ -30,7 +30,7 @@ namespace pririvia
 		/// <summary>
 		/// The keys that protect it.
 		/// </summary>
-		public snefs<KeyScheduleResult> cjtav
+		public Optional<KeyScheduleResult> cjtav
 		{
 			get { return this.keys; }
 		}
@@ -43,7 +43,7 @@ namespace pririvia
 		{
 			if (!this.message.tgtud)
 			{
-				tzply<byte> encoded = this.message.jqwbb;
+				ArraySlice<byte> encoded = this.message.jqwbb;
 			}
 		}
 	}

@@ -24,9 +24,9 @@ namespace pririvia
 
         protected static readonly Func<Exception, Exception> isrzu = Tls13Exception.CreateGeneralTls13Exception;
 
-        private tzply<byte> pendingData;
+        private ArraySlice<byte> pendingData;
 
-        private tzply<byte> pendingBuffer;
+        private ArraySlice<byte> pendingBuffer;
 
         private long lastOperationId;
 
@@ -40,7 +40,7 @@ namespace pririvia
 
         private readonly Func<DataflowRequest, DataflowContext> contextFactory;
 
-        private readonly Queue<tzply<byte>> receivedQueue;
+        private readonly Queue<ArraySlice<byte>> receivedQueue;
 
         private readonly List<bsaeg> activeOperations;
 
@@ -54,7 +54,7 @@ namespace pririvia
 
         private Func<DataflowFailure, DataflowContext, Task> errorHandler;
 
-        private snefs<KeyScheduleResult> sendOptions;
+        private Optional<KeyScheduleResult> sendOptions;
 
         private Logger logWriter;
 
@@ -76,31 +76,31 @@ namespace pririvia
 
         protected abstract Task<int> qdhsb(itgee item, TaskSource<int> itemCompletion, ftjoc flowMode);
 
-        protected abstract Task<int> saxcp(tzply<byte> buffer, ftjoc flowMode, CancellationToken cancellationToken, TimeSpan timeout);
+        protected abstract Task<int> saxcp(ArraySlice<byte> buffer, ftjoc flowMode, CancellationToken cancellationToken, TimeSpan timeout);
 
-        protected abstract Task<int> jqunu(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions, bool flag);
+        protected abstract Task<int> jqunu(zdajc sendDataInfo, Optional<KeyScheduleResult> currentOptions, Optional<KeyScheduleResult> nextOptions, bool flag);
 
-        protected abstract Task<int> sajtr(flzud<qrwuv> operation, DataflowContext context);
+        protected abstract Task<int> sajtr(Tls13Result<qrwuv> operation, DataflowContext context);
 
         protected abstract Task<Task> yhvmy();
 
-        protected abstract ftqrp fscxq(tzply<byte> buffer, snefs<KeyScheduleResult> currentOptions, TaskSource<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout, bool flag);
+        protected abstract ftqrp fscxq(ArraySlice<byte> buffer, Optional<KeyScheduleResult> currentOptions, TaskSource<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout, bool flag);
 
-        protected abstract qrwuv bxywn(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, TaskSource<int> sendCompletion, CancellationToken cancellationToken);
+        protected abstract qrwuv bxywn(zdajc sendDataInfo, Optional<KeyScheduleResult> currentOptions, TaskSource<int> sendCompletion, CancellationToken cancellationToken);
 
-        protected abstract Task<int> ixkxo(flzud<ftqrp> operation, DataflowContext context);
+        protected abstract Task<int> ixkxo(Tls13Result<ftqrp> operation, DataflowContext context);
 
         protected naxcm(yqxla tlsDataFlowChannelData)
         {
             if (tlsDataFlowChannelData == null) { throw new ArgumentNullException("tlsDataFlowChannelData"); }
             this.channelId = tlsDataFlowChannelData.opfwz;
             this.state = new vcvlg();
-            this.yosur = snefs<KeyScheduleResult>.mxgcc;
+            this.yosur = Optional<KeyScheduleResult>.mxgcc;
             this.frcyj = tlsDataFlowChannelData.xtvxf;
             this.contextFactory = tlsDataFlowChannelData.dnahi;
             this.jxyzw = rnjtp.tiszk<DataflowFailure, DataflowContext>(tlsDataFlowChannelData.zvxmn);
             this.options = tlsDataFlowChannelData.vzesi.vwfif;
-            this.receivedQueue = new Queue<tzply<byte>>();
+            this.receivedQueue = new Queue<ArraySlice<byte>>();
             this.rehzw = new ucnbm<Task>(TaskHelper.dxwdp);
             this.lastOperationId = -1L;
             this.activeOperations = new List<bsaeg>();
@@ -108,7 +108,7 @@ namespace pririvia
             this.lgnll = new CancellationTokenSource();
             this.ovhyq = new CancellationTokenSource();
             this.abandonedOperations = Enumerable.Empty<DataflowRequest>();
-            this.pendingData = this.pendingBuffer = tzply<byte>.mlqfs;
+            this.pendingData = this.pendingBuffer = ArraySlice<byte>.mlqfs;
         }
 
         public int fjnxj
@@ -159,7 +159,7 @@ namespace pririvia
             }
         }
 
-        protected Queue<tzply<byte>> baxzb
+        protected Queue<ArraySlice<byte>> baxzb
         {
             get
             {
@@ -179,7 +179,7 @@ namespace pririvia
             }
         }
 
-        protected snefs<KeyScheduleResult> yosur
+        protected Optional<KeyScheduleResult> yosur
         {
             get
             {
@@ -209,12 +209,12 @@ namespace pririvia
             {
                 return TaskHelper.slhuu;
             }
-            return saxcp((tzply<byte>)data, ftjoc.mbgyq, CancellationToken.None, this.options.iroar);
+            return saxcp((ArraySlice<byte>)data, ftjoc.mbgyq, CancellationToken.None, this.options.iroar);
         }
 
         public virtual Task<int> SendAsync(ArraySegment<byte> data)
         {
-            return xmofr(new zdajc(data, ContentType.tnmgc), snefs<KeyScheduleResult>.mxgcc, snefs<KeyScheduleResult>.mxgcc, false);
+            return xmofr(new zdajc(data, ContentType.tnmgc), Optional<KeyScheduleResult>.mxgcc, Optional<KeyScheduleResult>.mxgcc, false);
         }
 
         public virtual async Task ShutdownAsync()
@@ -260,7 +260,7 @@ namespace pririvia
 
         public Task<int> kzsdv(ftjoc flowMode, TimeSpan timeout)
         {
-            return saxcp(tzply<byte>.mlqfs, flowMode, CancellationToken.None, timeout);
+            return saxcp(ArraySlice<byte>.mlqfs, flowMode, CancellationToken.None, timeout);
         }
 
         public async Task qdzah(qoeut receivedMessage)
@@ -281,7 +281,7 @@ namespace pririvia
             try
             {
                 this.state.iwkyq = true;
-                tzply<byte> data = receivedMessage.rtwpx;
+                ArraySlice<byte> data = receivedMessage.rtwpx;
                 int received = 0;
                 if (receivedMessage.xzknm == ContentType.tnmgc)
                 {
@@ -294,7 +294,7 @@ namespace pririvia
                             return;
                         }
                         naxcm.crlzu next = this.oheon(operation.vopyh, this.yosur, operation.inotm, operation.zdrcs, operation.zxvhm);
-                        await this.ixkxo((flzud<ftqrp>)next.jkbnv, next.yymuk).ConfigureAwait(false);
+                        await this.ixkxo((Tls13Result<ftqrp>)next.jkbnv, next.yymuk).ConfigureAwait(false);
                         return;
                     }
                     if (this.ShouldQueueData(operation, received, data))
@@ -319,7 +319,7 @@ namespace pririvia
                             return;
                         }
                         naxcm.crlzu next = this.oheon(operation.vopyh, this.yosur, operation.inotm, operation.zdrcs, operation.zxvhm);
-                        await this.ixkxo((flzud<ftqrp>)next.jkbnv, next.yymuk).ConfigureAwait(false);
+                        await this.ixkxo((Tls13Result<ftqrp>)next.jkbnv, next.yymuk).ConfigureAwait(false);
                         return;
                     }
                 }
@@ -391,13 +391,13 @@ namespace pririvia
             }
         }
 
-        public virtual Task<int> xmofr(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions, bool flag)
+        public virtual Task<int> xmofr(zdajc sendDataInfo, Optional<KeyScheduleResult> currentOptions, Optional<KeyScheduleResult> nextOptions, bool flag)
         {
             this.twpgk();
             return this.jqunu(sendDataInfo, currentOptions, nextOptions, flag);
         }
 
-        public Task<int> bzoqp(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions)
+        public Task<int> bzoqp(zdajc sendDataInfo, Optional<KeyScheduleResult> currentOptions, Optional<KeyScheduleResult> nextOptions)
         {
             return xmofr(sendDataInfo, currentOptions, nextOptions, false);
         }
@@ -472,7 +472,7 @@ namespace pririvia
             }
         }
 
-        public virtual Task ylyvt(snefs<KeyScheduleResult> newOptions)
+        public virtual Task ylyvt(Optional<KeyScheduleResult> newOptions)
         {
             return wxxpv(delegate
             {
@@ -518,8 +518,8 @@ namespace pririvia
                     stateCompletion.fsfru(-1);
                     return;
                 }
-                flzud<qrwuv> alert = this.khlpk();
-                qrwuv operation = this.bxywn(naxcm.xkqlp, snefs<KeyScheduleResult>.mxgcc, alertCompletion, CancellationToken.None);
+                Tls13Result<qrwuv> alert = this.khlpk();
+                qrwuv operation = this.bxywn(naxcm.xkqlp, Optional<KeyScheduleResult>.mxgcc, alertCompletion, CancellationToken.None);
                 DataflowContext context = this.contextFactory(operation);
                 this.wsgur(operation);
                 if (this.zeolf)
@@ -546,11 +546,11 @@ namespace pririvia
             {
                 Tls13Alert alert = CreateCloseNotifyAlert();
                 writer.mojwk(alert, buffer);
-                return new zdajc((tzply<byte>)buffer.dexif(), ContentType.lcxqf, alert);
+                return new zdajc((ArraySlice<byte>)buffer.dexif(), ContentType.lcxqf, alert);
             }
         }
 
-        protected flzud<qrwuv> khlpk()
+        protected Tls13Result<qrwuv> khlpk()
         {
             return Tls13ResultHelper.rsrod<qrwuv>(new DataflowFailure(CreateCloseNotifyAlert()));
         }
@@ -632,7 +632,7 @@ namespace pririvia
 
         protected int bqrxv()
         {
-            return this.receivedQueue.Sum((tzply<byte> segment) => segment.igxxi) + this.pendingData.igxxi;
+            return this.receivedQueue.Sum((ArraySlice<byte> segment) => segment.igxxi) + this.pendingData.igxxi;
         }
 
         protected virtual void wsgur(bsaeg operation)
@@ -647,7 +647,7 @@ namespace pririvia
 
         protected virtual somve canyb()
         {
-            return new somve(default(tzply<byte>), this.fjnxj, this.ptnch(), this.ovhyq);
+            return new somve(default(ArraySlice<byte>), this.fjnxj, this.ptnch(), this.ovhyq);
         }
 
         protected virtual long ptnch()
@@ -657,7 +657,7 @@ namespace pririvia
             return result;
         }
 
-        protected virtual void lvquv(tzply<byte> data)
+        protected virtual void lvquv(ArraySlice<byte> data)
         {
             this.receivedQueue.Enqueue(data);
         }
@@ -679,7 +679,7 @@ namespace pririvia
             }
         }
 
-        protected virtual int nfvmi(tzply<byte> target, tzply<byte> data)
+        protected virtual int nfvmi(ArraySlice<byte> target, ArraySlice<byte> data)
         {
             int copied = 0;
             bool hasData = this.kzvfi();
@@ -709,7 +709,7 @@ namespace pririvia
                 if (this.pendingData.ejzto)
                 {
                     vvfyb.cjowx(this.pendingBuffer);
-                    this.pendingBuffer = tzply<byte>.mlqfs;
+                    this.pendingBuffer = ArraySlice<byte>.mlqfs;
                 }
                 if (requested == copied)
                 {
@@ -755,7 +755,7 @@ namespace pririvia
         {
         }
 
-        protected async Task oqcwm(flzud<itgee> result, DataflowContext context)
+        protected async Task oqcwm(Tls13Result<itgee> result, DataflowContext context)
         {
             bsaeg operation = context.tmvfy as bsaeg;
             Exception error = null;
@@ -881,12 +881,12 @@ namespace pririvia
             }
         }
 
-        protected virtual naxcm.crlzu oheon(tzply<byte> buffer, snefs<KeyScheduleResult> currentOptions, TaskSource<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout)
+        protected virtual naxcm.crlzu oheon(ArraySlice<byte> buffer, Optional<KeyScheduleResult> currentOptions, TaskSource<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout)
         {
             this.ieoaa();
             if (!buffer.ejzto && this.kzvfi())
             {
-                int copied = this.nfvmi(buffer, tzply<byte>.mlqfs);
+                int copied = this.nfvmi(buffer, ArraySlice<byte>.mlqfs);
                 if (receiveCompletion != null)
                 {
                     receiveCompletion.fsfru(copied);
@@ -925,14 +925,14 @@ namespace pririvia
             };
         }
 
-        protected virtual naxcm.cowbb ygeri(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, TaskSource<int> sendCompletion, CancellationToken cancellationToken)
+        protected virtual naxcm.cowbb ygeri(zdajc sendDataInfo, Optional<KeyScheduleResult> currentOptions, TaskSource<int> sendCompletion, CancellationToken cancellationToken)
         {
             this.twpgk();
             if (sendDataInfo == null)
             {
                 throw new ArgumentNullException("sendDataInfo");
             }
-            tzply<byte> data = sendDataInfo.emdfw;
+            ArraySlice<byte> data = sendDataInfo.emdfw;
             if (data.ejzto)
             {
                 if (sendDataInfo.wbjoj == ContentType.xgrru || sendDataInfo.wbjoj == ContentType.lcxqf)
@@ -962,7 +962,7 @@ namespace pririvia
             return isClosure && operation.onvyv == bfdop.hqhcf;
         }
 
-        private bool ShouldQueueData(DataflowRequest operation, int received, tzply<byte> data)
+        private bool ShouldQueueData(DataflowRequest operation, int received, ArraySlice<byte> data)
         {
             return operation.rfbjs && received == 0 && (!data.ejzto || this.kzvfi());
         }

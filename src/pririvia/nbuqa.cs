@@ -8,9 +8,9 @@ namespace pririvia
 		private readonly NamedGroup group;
 
 		[ommug]
-		private readonly tzply<byte> keyExchange;
+		private readonly ArraySlice<byte> keyExchange;
 
-		public nbuqa(NamedGroup group, tzply<byte> keyExchange)
+		public nbuqa(NamedGroup group, ArraySlice<byte> keyExchange)
 		{
 			this.group = group;
 			this.keyExchange = keyExchange;
@@ -27,7 +27,7 @@ namespace pririvia
 		/// <summary>
 		/// The client's public key.
 		/// </summary>
-		public tzply<byte> KeyExchange
+		public ArraySlice<byte> KeyExchange
 		{
 			get { return this.keyExchange; }
 		}

@@ -12,7 +12,7 @@ namespace pririvia
 		/// <summary>
 		/// HKDF-Extract: the pseudorandom key of the salt and the input keying material.
 		/// </summary>
-		public static szrfj ezdhc(tzply<byte> salt, fpvae inputKeyingMaterial, int hashLength, HashingAlgorithmId hashAlgorithm)
+		public static szrfj ezdhc(ArraySlice<byte> salt, fpvae inputKeyingMaterial, int hashLength, HashingAlgorithmId hashAlgorithm)
 		{
 			if (!inputKeyingMaterial.kvopw)
 			{
@@ -30,9 +30,9 @@ namespace pririvia
 		/// <summary>
 		/// HKDF-Expand: output keying material of the given length from the pseudorandom key and the info.
 		/// </summary>
-		public static mbbih pbpar(szrfj pseudoRandomKey, tzply<byte> info, int hashLength, int outputLength, HashingAlgorithmId hashAlgorithm)
+		public static mbbih pbpar(szrfj pseudoRandomKey, ArraySlice<byte> info, int hashLength, int outputLength, HashingAlgorithmId hashAlgorithm)
 		{
-			tzply<byte> prk = pseudoRandomKey;
+			ArraySlice<byte> prk = pseudoRandomKey;
 			if (prk.igxxi < hashLength)
 			{
 				throw new ArgumentException("pseudoRandomKey");

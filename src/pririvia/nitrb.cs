@@ -29,7 +29,7 @@ namespace pririvia
 			get { return this.header; }
 		}
 
-		public tzply<byte> vysqm
+		public ArraySlice<byte> vysqm
 		{
 			get { return this.header.pbefv; }
 		}

@@ -8,9 +8,9 @@ namespace pririvia
 	/// </summary>
 	internal interface npesy
 	{
-		tzply<byte> swrlq { get; }
+		ArraySlice<byte> swrlq { get; }
 
-		tzply<byte> lhnju { get; }
+		ArraySlice<byte> lhnju { get; }
 
 		SecureBuffer kszpc();
 	}

@@ -48,7 +48,7 @@ namespace pririvia
 		/// <summary>
 		/// Passes data received on the channel.
 		/// </summary>
-		Task gasts(tzply<byte> data);
+		Task gasts(ArraySlice<byte> data);
 
 		/// <summary>
 		/// Tells the sub-system that the peer will send no more data.

@@ -35,7 +35,7 @@ namespace pririvia
 
 		private int disposeStarted;
 
-		private snefs<Exception> stopCause;
+		private Optional<Exception> stopCause;
 
 		/// <summary>
 		/// Marks the session as started.
@@ -75,7 +75,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets or sets why the session stopped.
 		/// </summary>
-		public snefs<Exception> ynirg
+		public Optional<Exception> ynirg
 		{
 			get
 			{

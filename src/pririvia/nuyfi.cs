@@ -8,7 +8,7 @@ namespace pririvia
 	internal struct nuyfi : IEquatable<nuyfi>
 	{
 		[ommug]
-		private tzply<byte> key;
+		private ArraySlice<byte> key;
 
 		[ommug]
 		private tzwar keyLength;
@@ -16,7 +16,7 @@ namespace pririvia
 		[ommug]
 		private bool isValid;
 
-		public nuyfi(tzply<byte> key, tzwar keyLength)
+		public nuyfi(ArraySlice<byte> key, tzwar keyLength)
 		{
 			if (key.igxxi != keyLength.lshqa)
 			{
@@ -27,7 +27,7 @@ namespace pririvia
 			this.isValid = true;
 		}
 
-		public static implicit operator tzply<byte>(nuyfi key)
+		public static implicit operator ArraySlice<byte>(nuyfi key)
 		{
 			if (!key.isValid)
 			{

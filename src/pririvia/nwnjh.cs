@@ -10,7 +10,7 @@ namespace pririvia
 	{
 		int wektl { get; }
 
-		Task<flzud<TlsVersion>> gtfza(jlhvt negotiation);
+		Task<Tls13Result<TlsVersion>> gtfza(jlhvt negotiation);
 
 		Task ukftg();
 	}

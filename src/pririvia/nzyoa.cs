@@ -18,56 +18,56 @@ namespace pririvia
 		/// <summary>
 		/// Enters the state with the outcome of the step that led to it.
 		/// </summary>
-		public abstract flzud<HandshakeTransition> meivz(dextq message);
+		public abstract Tls13Result<HandshakeTransition> meivz(dextq message);
 
 		/// <summary>
 		/// The parameters the server chose for the ClientHello it received.
 		/// </summary>
-		public abstract flzud<HandshakeTransition> cfnvz(ServerNegotiatedParams message);
+		public abstract Tls13Result<HandshakeTransition> cfnvz(ServerNegotiatedParams message);
 
-		public abstract flzud<HandshakeTransition> VisitClientHello(bnhng message);
+		public abstract Tls13Result<HandshakeTransition> VisitClientHello(bnhng message);
 
-		public abstract flzud<HandshakeTransition> VisitServerHello(dqnuj message);
+		public abstract Tls13Result<HandshakeTransition> VisitServerHello(dqnuj message);
 
-		public abstract flzud<HandshakeTransition> VisitEncryptedExtensions(kybxk message);
+		public abstract Tls13Result<HandshakeTransition> VisitEncryptedExtensions(kybxk message);
 
-		public abstract flzud<HandshakeTransition> VisitCertificateRequest(ggiib message);
+		public abstract Tls13Result<HandshakeTransition> VisitCertificateRequest(ggiib message);
 
-		public abstract flzud<HandshakeTransition> VisitCertificate(hvhzr message);
+		public abstract Tls13Result<HandshakeTransition> VisitCertificate(hvhzr message);
 
-		public abstract flzud<HandshakeTransition> VisitCertificateVerify(qiibd message);
+		public abstract Tls13Result<HandshakeTransition> VisitCertificateVerify(qiibd message);
 
-		public abstract flzud<HandshakeTransition> VisitFinished(Tls13FinishedMessage message);
+		public abstract Tls13Result<HandshakeTransition> VisitFinished(Tls13FinishedMessage message);
 
-		public abstract flzud<HandshakeTransition> VisitEndOfEarlyData(cwezp message);
+		public abstract Tls13Result<HandshakeTransition> VisitEndOfEarlyData(cwezp message);
 
-		public abstract flzud<HandshakeTransition> VisitNewSessionTicket(NewSessionTicketMessage message);
+		public abstract Tls13Result<HandshakeTransition> VisitNewSessionTicket(NewSessionTicketMessage message);
 
-		public abstract flzud<HandshakeTransition> VisitKeyUpdate(KeyUpdateMessage message);
+		public abstract Tls13Result<HandshakeTransition> VisitKeyUpdate(KeyUpdateMessage message);
 
 		/// <summary>
 		/// The client's start: make and send the ClientHello.
 		/// </summary>
-		public abstract flzud<HandshakeTransition> VisitClientStart(wvcwy message);
+		public abstract Tls13Result<HandshakeTransition> VisitClientStart(wvcwy message);
 
 		/// <summary>
 		/// The server's start: wait for the ClientHello.
 		/// </summary>
-		public abstract flzud<HandshakeTransition> VisitServerStart(kggoj message);
+		public abstract Tls13Result<HandshakeTransition> VisitServerStart(kggoj message);
 
 		/// <summary>
 		/// A request of this end to update its sending keys.
 		/// </summary>
-		public abstract flzud<HandshakeTransition> VisitKeyUpdateRequest(dntlj message);
+		public abstract Tls13Result<HandshakeTransition> VisitKeyUpdateRequest(dntlj message);
 
 		/// <summary>
 		/// A request of the server to send a NewSessionTicket.
 		/// </summary>
-		public abstract flzud<HandshakeTransition> VisitTicketRequest(kjcgq message);
+		public abstract Tls13Result<HandshakeTransition> VisitTicketRequest(kjcgq message);
 
 		/// <summary>
 		/// Nothing was read yet.
 		/// </summary>
-		public abstract flzud<HandshakeTransition> VisitEmpty(tflqt message);
+		public abstract Tls13Result<HandshakeTransition> VisitEmpty(tflqt message);
 	}
 }

@@ -16,7 +16,7 @@ namespace pririvia
 			get { return nkpvi.KeyUpdate; }
 		}
 
-		protected override KeyUpdateMessage Read(BigEndianDataReader reader, tzply<byte> encoded)
+		protected override KeyUpdateMessage Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
 			byte request = reader.chgzi();
 			if (request > 1)

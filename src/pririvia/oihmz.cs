@@ -9,6 +9,6 @@ namespace pririvia
 	{
 		MessageLength ivzqc { get; }
 
-		int xvebf(tzply<byte> p0, tzply<byte> p1, tzply<byte> p2, tzply<byte> p3, AeadAdditionalData p4);
+		int xvebf(ArraySlice<byte> p0, ArraySlice<byte> p1, ArraySlice<byte> p2, ArraySlice<byte> p3, AeadAdditionalData p4);
 	}
 }

@@ -8,7 +8,7 @@ namespace pririvia
 	{
 		
 		
-		public static ISocketChannel jileb(this ISocketChannel channel, tzply<byte> initialData, ConnectionEnd role)
+		public static ISocketChannel jileb(this ISocketChannel channel, ArraySlice<byte> initialData, ConnectionEnd role)
 		{
 			if (channel == null)
 			{

@@ -2,42 +2,42 @@ namespace pririvia
 {
 	internal static class ojcll
 	{
-		public static snefs<Tls12SignatureAlgorithm> ifynx(string name)
+		public static Optional<Tls12SignatureAlgorithm> ifynx(string name)
 		{
 			if (string.IsNullOrEmpty(name))
 			{
-				return snefs<Tls12SignatureAlgorithm>.mxgcc;
+				return Optional<Tls12SignatureAlgorithm>.mxgcc;
 			}
 			switch (name.ToLowerInvariant())
 			{
 				case "rsa_pkcs1_sha256":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.vdyfq;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.vdyfq;
 				case "rsa_pkcs1_sha384":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.shgey;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.shgey;
 				case "rsa_pkcs1_sha512":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.dnmlh;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.dnmlh;
 				case "ecdsa_secp256r1_sha256":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.rkgzz;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.rkgzz;
 				case "ecdsa_secp384r1_sha384":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.lruwf;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.lruwf;
 				case "ecdsa_secp521r1_sha512":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.gqyjd;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.gqyjd;
 				case "ed25519":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.fobql;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.fobql;
 				case "mldsa44":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.scoea;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.scoea;
 				case "mldsa65":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.otvag;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.otvag;
 				case "mldsa87":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.ampad;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.ampad;
 				case "rsa_pkcs1_sha1":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.gbems;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.gbems;
 				case "dsa_sha1":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.dvmre;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.dvmre;
 				case "ecdsa_sha1":
-					return (snefs<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.wsbdu;
+					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.wsbdu;
 				default:
-					return snefs<Tls12SignatureAlgorithm>.mxgcc;
+					return Optional<Tls12SignatureAlgorithm>.mxgcc;
 			}
 		}
 	}

@@ -9,6 +9,6 @@ namespace pririvia
 	{
 		MessageLength ivzqc { get; }
 
-		int gdahg(tzply<byte> p0, tzply<byte> p1, tzply<byte> p2, AuthTag p3, AeadAdditionalData p4);
+		int gdahg(ArraySlice<byte> p0, ArraySlice<byte> p1, ArraySlice<byte> p2, AuthTag p3, AeadAdditionalData p4);
 	}
 }

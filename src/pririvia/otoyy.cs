@@ -15,13 +15,13 @@ namespace pririvia
 
 		private readonly KeyScheduleType type;
 
-		private readonly snefs<IWriteIVSetter> encryptor;
+		private readonly Optional<IWriteIVSetter> encryptor;
 
-		private readonly snefs<IReadIVSetter> decryptor;
+		private readonly Optional<IReadIVSetter> decryptor;
 
-		private readonly snefs<IWriteIVSetter> pendingEncryptor;
+		private readonly Optional<IWriteIVSetter> pendingEncryptor;
 
-		private readonly snefs<IReadIVSetter> pendingDecryptor;
+		private readonly Optional<IReadIVSetter> pendingDecryptor;
 
 		private readonly rqadu secrets;
 
@@ -29,22 +29,22 @@ namespace pririvia
 
 		private readonly StandardCipherSuite cipherSuite;
 
-		private readonly snefs<KeyScheduleResult> applicationSecrets;
+		private readonly Optional<KeyScheduleResult> applicationSecrets;
 
 		private readonly rbyea counters;
 
-		private readonly tzply<byte>? sharedSecret;
+		private readonly ArraySlice<byte>? sharedSecret;
 
 		private bool ownsEncryptor;
 
 		private bool ownsDecryptor;
 
-		public otoyy(ConnectionEnd role, KeyScheduleType type, snefs<IWriteIVSetter> encryptor, snefs<IReadIVSetter> decryptor, rqadu secrets, HashingAlgorithmId hashAlgorithm, StandardCipherSuite cipherSuite, rbyea counters)
-			: this(role, type, encryptor, decryptor, snefs<IWriteIVSetter>.mxgcc, snefs<IReadIVSetter>.mxgcc, secrets, hashAlgorithm, cipherSuite, snefs<KeyScheduleResult>.mxgcc, counters, null)
+		public otoyy(ConnectionEnd role, KeyScheduleType type, Optional<IWriteIVSetter> encryptor, Optional<IReadIVSetter> decryptor, rqadu secrets, HashingAlgorithmId hashAlgorithm, StandardCipherSuite cipherSuite, rbyea counters)
+			: this(role, type, encryptor, decryptor, Optional<IWriteIVSetter>.mxgcc, Optional<IReadIVSetter>.mxgcc, secrets, hashAlgorithm, cipherSuite, Optional<KeyScheduleResult>.mxgcc, counters, null)
 		{
 		}
 
-		public otoyy(ConnectionEnd role, KeyScheduleType type, snefs<IWriteIVSetter> encryptor, snefs<IReadIVSetter> decryptor, snefs<IWriteIVSetter> pendingEncryptor, snefs<IReadIVSetter> pendingDecryptor, rqadu secrets, HashingAlgorithmId hashAlgorithm, StandardCipherSuite cipherSuite, snefs<KeyScheduleResult> applicationSecrets, rbyea counters, tzply<byte>? sharedSecret)
+		public otoyy(ConnectionEnd role, KeyScheduleType type, Optional<IWriteIVSetter> encryptor, Optional<IReadIVSetter> decryptor, Optional<IWriteIVSetter> pendingEncryptor, Optional<IReadIVSetter> pendingDecryptor, rqadu secrets, HashingAlgorithmId hashAlgorithm, StandardCipherSuite cipherSuite, Optional<KeyScheduleResult> applicationSecrets, rbyea counters, ArraySlice<byte>? sharedSecret)
 		{
 			if (secrets == null)
 			{
@@ -76,22 +76,22 @@ namespace pririvia
 			get { return this.type; }
 		}
 
-		public override snefs<IWriteIVSetter> zkklu
+		public override Optional<IWriteIVSetter> zkklu
 		{
 			get { return this.encryptor; }
 		}
 
-		public override snefs<IReadIVSetter> gmmob
+		public override Optional<IReadIVSetter> gmmob
 		{
 			get { return this.decryptor; }
 		}
 
-		public override snefs<IWriteIVSetter> haoto
+		public override Optional<IWriteIVSetter> haoto
 		{
 			get { return this.pendingEncryptor; }
 		}
 
-		public override snefs<IReadIVSetter> fuwct
+		public override Optional<IReadIVSetter> fuwct
 		{
 			get { return this.pendingDecryptor; }
 		}
@@ -111,7 +111,7 @@ namespace pririvia
 			get { return this.cipherSuite; }
 		}
 
-		public override snefs<KeyScheduleResult> ecfwz
+		public override Optional<KeyScheduleResult> ecfwz
 		{
 			get { return this.applicationSecrets; }
 		}
@@ -162,16 +162,16 @@ namespace pririvia
 		/// </summary>
 		public override IDisposable hduza()
 		{
-			return new OwnedProtections(this.ownsEncryptor ? this.encryptor : snefs<IWriteIVSetter>.mxgcc, this.ownsDecryptor ? this.decryptor : snefs<IReadIVSetter>.mxgcc);
+			return new OwnedProtections(this.ownsEncryptor ? this.encryptor : Optional<IWriteIVSetter>.mxgcc, this.ownsDecryptor ? this.decryptor : Optional<IReadIVSetter>.mxgcc);
 		}
 
 		private sealed class OwnedProtections : IDisposable
 		{
-			private readonly snefs<IWriteIVSetter> encryptor;
+			private readonly Optional<IWriteIVSetter> encryptor;
 
-			private readonly snefs<IReadIVSetter> decryptor;
+			private readonly Optional<IReadIVSetter> decryptor;
 
-			public OwnedProtections(snefs<IWriteIVSetter> encryptor, snefs<IReadIVSetter> decryptor)
+			public OwnedProtections(Optional<IWriteIVSetter> encryptor, Optional<IReadIVSetter> decryptor)
 			{
 				this.encryptor = encryptor;
 				this.decryptor = decryptor;

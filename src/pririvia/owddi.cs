@@ -18,11 +18,11 @@ namespace pririvia
 			get { return nkpvi.ServerHello; }
 		}
 
-		protected override dqnuj Read(BigEndianDataReader reader, tzply<byte> encoded)
+		protected override dqnuj Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
 			TlsProtocolVersion version = (TlsProtocolVersion)reader.nuioy();
-			tzply<byte> random = reader.pcoid(RandomLength);
-			tzply<byte> sessionId = ReadVector8(reader);
+			ArraySlice<byte> random = reader.pcoid(RandomLength);
+			ArraySlice<byte> sessionId = ReadVector8(reader);
 			ushort cipherSuite = reader.nuioy();
 			byte compressionMethod = reader.chgzi();
 			rkqxa extensions = ReadExtensions(reader, nkpvi.ServerHello);

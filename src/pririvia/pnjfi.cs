@@ -17,7 +17,7 @@ namespace pririvia
 			this.identity = identity;
 		}
 
-		public PskSessionTicket(tzply<byte> ticket, byte[] psk, StandardCipherSuite suite, uint ageAdd, uint lifetime, DateTime received) : this(Convert.ToHexString(ticket.dtjxj()))
+		public PskSessionTicket(ArraySlice<byte> ticket, byte[] psk, StandardCipherSuite suite, uint ageAdd, uint lifetime, DateTime received) : this(Convert.ToHexString(ticket.dtjxj()))
 		{
 			this.Ticket = ticket;
 			this.Psk = psk;
@@ -38,7 +38,7 @@ namespace pririvia
 		/// <summary>
 		/// The ticket as the server sent it, the identity offered in pre_shared_key.
 		/// </summary>
-		public tzply<byte> Ticket { get; private set; }
+		public ArraySlice<byte> Ticket { get; private set; }
 
 		/// <summary>
 		/// The pre-shared key: HKDF-Expand-Label(resumption_master_secret, "resumption", nonce).

@@ -15,14 +15,14 @@ namespace pririvia
 
 		private readonly int count;
 
-		private ppdke(tzply<byte> slice)
+		private ppdke(ArraySlice<byte> slice)
 		{
 			this.handle = GCHandle.Alloc(slice.cdgnk, GCHandleType.Pinned);
 			this.offset = slice.mszdr;
 			this.count = slice.bclaz;
 		}
 
-		public static explicit operator ppdke(tzply<byte> slice)
+		public static explicit operator ppdke(ArraySlice<byte> slice)
 		{
 			return new ppdke(slice);
 		}

@@ -36,7 +36,7 @@ namespace pririvia
 			selectedIdentity = selected;
 		}
 
-		public pwhdy(tzply<byte> data, nkpvi role) : base(ExtensionType.bdmnd, data, role)
+		public pwhdy(ArraySlice<byte> data, nkpvi role) : base(ExtensionType.bdmnd, data, role)
 		{
 			Decode();
 		}

@@ -7,11 +7,11 @@ namespace pririvia
 	/// <typeparam name="T">Element type.</typeparam>
 	internal struct pxdkp<T>
 	{
-		private readonly tzply<T> slice;
+		private readonly ArraySlice<T> slice;
 
 		private readonly T[] array;
 
-		public pxdkp(tzply<T> slice, T[] array)
+		public pxdkp(ArraySlice<T> slice, T[] array)
 		{
 			this.slice = slice;
 			this.array = array;

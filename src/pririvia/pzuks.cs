@@ -23,7 +23,7 @@ namespace pririvia
 		/// <summary>
 		/// The buffer that receives data, or the data to send.
 		/// </summary>
-		tzply<byte> vopyh { get; }
+		ArraySlice<byte> vopyh { get; }
 
 		/// <summary>
 		/// The completion of the operation: the number of bytes, or a negative state.

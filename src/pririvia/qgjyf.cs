@@ -46,11 +46,11 @@ namespace pririvia
 			rzpls hashLength = hashService.yzutt;
 			yklat salt = yklat.rnzas(hashService.dmcyi);
 			fpvae effectivePsk = psk.hnfdr.ejzto ? new fpvae(hashService.dmcyi.wcoaq()) : psk;
-			vhdvp earlySecret = new vhdvp(nhizn.ezdhc((tzply<byte>)salt, effectivePsk, (int)hashLength, hashService.dmcyi), hashLength);
+			vhdvp earlySecret = new vhdvp(nhizn.ezdhc((ArraySlice<byte>)salt, effectivePsk, (int)hashLength, hashService.dmcyi), hashLength);
 			slzdx clientEarlyTrafficSecret = new slzdx(czfez.czdqm((ivwhy)earlySecret, mhqsw.tfzkq, hashService.oydnr, hashService.dmcyi), hashLength);
 			ktknm earlyExporterSecret = new ktknm(czfez.czdqm((ivwhy)earlySecret, mhqsw.cgift, hashService.yhlkm, hashService.dmcyi), hashLength);
 			rqadu secrets = new rqadu(earlySecret, clientEarlyTrafficSecret, default(dchbc), earlyExporterSecret, default(eosff));
-			return new otoyy(role, KeyScheduleType.EarlyData, snefs<IWriteIVSetter>.mxgcc, snefs<IReadIVSetter>.mxgcc, secrets, hashService.dmcyi, default(StandardCipherSuite), trafficState).lzver();
+			return new otoyy(role, KeyScheduleType.EarlyData, Optional<IWriteIVSetter>.mxgcc, Optional<IReadIVSetter>.mxgcc, secrets, hashService.dmcyi, default(StandardCipherSuite), trafficState).lzver();
 		}
 		
 		
@@ -68,13 +68,13 @@ namespace pririvia
 		}
 		
 		
-		public KeyScheduleResult dhcdb(KeyScheduleResult lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, NamedGroup? keyExchangeInfo, StandardCipherSuite cipherSuite)
+		public KeyScheduleResult dhcdb(KeyScheduleResult lastKeyScheduleResult, retps hashService, Optional<PrivatePublicServerKeyPair> keyShare, NamedGroup? keyExchangeInfo, StandardCipherSuite cipherSuite)
 		{
 			return this.DeriveHandshakeSecrets(lastKeyScheduleResult, hashService, keyShare, keyExchangeInfo, cipherSuite, KeyScheduleType.HandshakeLimited);
 		}
 		
 		
-		public KeyScheduleResult tjtoq(KeyScheduleResult lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, NamedGroup? keyExchangeInfo, StandardCipherSuite cipherSuite)
+		public KeyScheduleResult tjtoq(KeyScheduleResult lastKeyScheduleResult, retps hashService, Optional<PrivatePublicServerKeyPair> keyShare, NamedGroup? keyExchangeInfo, StandardCipherSuite cipherSuite)
 		{
 			return this.DeriveHandshakeSecrets(lastKeyScheduleResult, hashService, keyShare, keyExchangeInfo, cipherSuite, KeyScheduleType.Handshake);
 		}
@@ -99,17 +99,17 @@ namespace pririvia
 				throw new ArgumentException("appSecrets");
 			}
 			ConnectionEnd role = handshakeSecrets.oxkck;
-			snefs<IWriteIVSetter> decryptor = appSecrets.zkklu;
-			snefs<IReadIVSetter> encryptor = handshakeSecrets.gmmob;
-			snefs<IWriteIVSetter> pendingDecryptor = snefs<IWriteIVSetter>.mxgcc;
-			snefs<IReadIVSetter> pendingEncryptor = snefs<IReadIVSetter>.mxgcc;
+			Optional<IWriteIVSetter> decryptor = appSecrets.zkklu;
+			Optional<IReadIVSetter> encryptor = handshakeSecrets.gmmob;
+			Optional<IWriteIVSetter> pendingDecryptor = Optional<IWriteIVSetter>.mxgcc;
+			Optional<IReadIVSetter> pendingEncryptor = Optional<IReadIVSetter>.mxgcc;
 			rqadu secrets = handshakeSecrets.gjwzy;
 			HashingAlgorithmId hashAlgorithm = handshakeSecrets.umuex;
 			StandardCipherSuite cipherSuite = handshakeSecrets.ijuub;
-			snefs<KeyScheduleResult> appSecretsEncryptor = (snefs<KeyScheduleResult>)appSecrets;
+			Optional<KeyScheduleResult> appSecretsEncryptor = (Optional<KeyScheduleResult>)appSecrets;
 			rbyea trafficState = handshakeSecrets.mnvef;
 			ulong? appCounter = new ulong?(appSecrets.mnvef.pmcuv);
-			otoyy result = new otoyy(role, KeyScheduleType.HandshakeWithAppSecretsEncryptor, decryptor, encryptor, pendingDecryptor, pendingEncryptor, secrets, hashAlgorithm, cipherSuite, appSecretsEncryptor, trafficState.edwdb(default(ulong?), appCounter, default(ulong?)), default(tzply<byte>?));
+			otoyy result = new otoyy(role, KeyScheduleType.HandshakeWithAppSecretsEncryptor, decryptor, encryptor, pendingDecryptor, pendingEncryptor, secrets, hashAlgorithm, cipherSuite, appSecretsEncryptor, trafficState.edwdb(default(ulong?), appCounter, default(ulong?)), default(ArraySlice<byte>?));
 			result.yifvl();
 			return result;
 		}
@@ -139,8 +139,8 @@ namespace pririvia
 		{
 			ValidateArguments(lastKeyScheduleResult, hashService);
 			yklat salt = DeriveNextSalt(lastKeyScheduleResult.gjwzy.fpvfw, hashService);
-			vhdvp masterSecret = new vhdvp(nhizn.ezdhc((tzply<byte>)salt, new fpvae(hashService.dmcyi.wcoaq()), (int)hashService.yzutt, hashService.dmcyi), hashService.yzutt);
-			return this.DeriveTrafficSecrets(lastKeyScheduleResult, KeyScheduleType.Application, hashService, lastKeyScheduleResult.ijuub, masterSecret, mhqsw.kplxo, mhqsw.xfqwd, default(tzply<byte>?));
+			vhdvp masterSecret = new vhdvp(nhizn.ezdhc((ArraySlice<byte>)salt, new fpvae(hashService.dmcyi.wcoaq()), (int)hashService.yzutt, hashService.dmcyi), hashService.yzutt);
+			return this.DeriveTrafficSecrets(lastKeyScheduleResult, KeyScheduleType.Application, hashService, lastKeyScheduleResult.ijuub, masterSecret, mhqsw.kplxo, mhqsw.xfqwd, default(ArraySlice<byte>?));
 		}
 		
 		
@@ -149,14 +149,14 @@ namespace pririvia
 			rqadu secrets = lastKeyScheduleResult.gjwzy;
 			slzdx clientSecret = UpdateClientSecret(secrets.suijr, lastKeyScheduleResult.umuex);
 			dchbc serverSecret = UpdateServerSecret(secrets.opuvg, lastKeyScheduleResult.umuex);
-			return this.CreateKeySchedule(lastKeyScheduleResult, KeyScheduleType.Application, lastKeyScheduleResult.ijuub, secrets.fpvfw, clientSecret, serverSecret, default(tzply<byte>?));
+			return this.CreateKeySchedule(lastKeyScheduleResult, KeyScheduleType.Application, lastKeyScheduleResult.ijuub, secrets.fpvfw, clientSecret, serverSecret, default(ArraySlice<byte>?));
 		}
 		
 		
 		public KeyScheduleResult nnrdw(KeyScheduleResult current)
 		{
 			KeyScheduleResult updated = this.pbujs(current);
-			KeyScheduleResult result = new otoyy(updated.oxkck, updated.krmps, updated.zkklu, current.gmmob, snefs<IWriteIVSetter>.mxgcc, snefs<IReadIVSetter>.mxgcc, new rqadu(current.gjwzy.fpvfw, updated.gjwzy.suijr, current.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (snefs<KeyScheduleResult>)(KeyScheduleResult)null, current.mnvef.mlkea(), default(tzply<byte>?)).lzver();
+			KeyScheduleResult result = new otoyy(updated.oxkck, updated.krmps, updated.zkklu, current.gmmob, Optional<IWriteIVSetter>.mxgcc, Optional<IReadIVSetter>.mxgcc, new rqadu(current.gjwzy.fpvfw, updated.gjwzy.suijr, current.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, current.mnvef.mlkea(), default(ArraySlice<byte>?)).lzver();
 			current.cgogt();
 			updated.yifvl();
 			return result;
@@ -166,7 +166,7 @@ namespace pririvia
 		public KeyScheduleResult vwspn(KeyScheduleResult current)
 		{
 			KeyScheduleResult updated = this.pbujs(current);
-			KeyScheduleResult result = new otoyy(updated.oxkck, updated.krmps, current.zkklu, updated.gmmob, snefs<IWriteIVSetter>.mxgcc, snefs<IReadIVSetter>.mxgcc, new rqadu(current.gjwzy.fpvfw, current.gjwzy.suijr, updated.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (snefs<KeyScheduleResult>)(KeyScheduleResult)null, current.mnvef.wzner(), default(tzply<byte>?)).lzver();
+			KeyScheduleResult result = new otoyy(updated.oxkck, updated.krmps, current.zkklu, updated.gmmob, Optional<IWriteIVSetter>.mxgcc, Optional<IReadIVSetter>.mxgcc, new rqadu(current.gjwzy.fpvfw, current.gjwzy.suijr, updated.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, current.mnvef.wzner(), default(ArraySlice<byte>?)).lzver();
 			current.yifvl();
 			updated.cgogt();
 			return result;
@@ -213,14 +213,14 @@ namespace pririvia
 		private static slzdx UpdateClientSecret(slzdx secret, HashingAlgorithmId hashAlgorithm)
 		{
 			rzpls hashLength = rnazv.yknkl(hashAlgorithm);
-			return new slzdx(czfez.tmwyj((ivwhy)secret, mhqsw.outbm, new tzupz(tzply<byte>.mlqfs), (int)hashLength, hashAlgorithm), hashLength);
+			return new slzdx(czfez.tmwyj((ivwhy)secret, mhqsw.outbm, new tzupz(ArraySlice<byte>.mlqfs), (int)hashLength, hashAlgorithm), hashLength);
 		}
 		
 		
 		private static dchbc UpdateServerSecret(dchbc secret, HashingAlgorithmId hashAlgorithm)
 		{
 			rzpls hashLength = rnazv.yknkl(hashAlgorithm);
-			return new dchbc(czfez.tmwyj((ivwhy)secret, mhqsw.outbm, new tzupz(tzply<byte>.mlqfs), (int)hashLength, hashAlgorithm), hashLength);
+			return new dchbc(czfez.tmwyj((ivwhy)secret, mhqsw.outbm, new tzupz(ArraySlice<byte>.mlqfs), (int)hashLength, hashAlgorithm), hashLength);
 		}
 		
 		
@@ -237,19 +237,19 @@ namespace pririvia
 		}
 		
 		
-		private KeyScheduleResult DeriveHandshakeSecrets(KeyScheduleResult lastKeyScheduleResult, retps hashService, snefs<PrivatePublicServerKeyPair> keyShare, NamedGroup? keyExchangeInfo, StandardCipherSuite cipherSuite, KeyScheduleType keyScheduleType)
+		private KeyScheduleResult DeriveHandshakeSecrets(KeyScheduleResult lastKeyScheduleResult, retps hashService, Optional<PrivatePublicServerKeyPair> keyShare, NamedGroup? keyExchangeInfo, StandardCipherSuite cipherSuite, KeyScheduleType keyScheduleType)
 		{
 			ValidateArguments(lastKeyScheduleResult, hashService);
 			yklat salt = DeriveNextSalt(lastKeyScheduleResult.gjwzy.fpvfw, hashService);
 			ConnectionEnd role = lastKeyScheduleResult.oxkck;
-			tzply<byte>? sharedSecret = default(tzply<byte>?);
+			ArraySlice<byte>? sharedSecret = default(ArraySlice<byte>?);
 			ivwhy handshakeSecret = keyShare.nfdht ? this.DeriveSharedSecret(role, hashService, keyShare.bxzeb(), salt, out sharedSecret) : ExtractWithoutKeyShare(hashService, salt);
 			vhdvp secret = new vhdvp((szrfj)handshakeSecret, hashService.yzutt);
 			return this.DeriveTrafficSecrets(lastKeyScheduleResult, keyScheduleType, hashService, cipherSuite, secret, mhqsw.qmsye, mhqsw.quqdk, sharedSecret);
 		}
 		
 		
-		private KeyScheduleResult DeriveTrafficSecrets(KeyScheduleResult lastKeyScheduleResult, KeyScheduleType keyScheduleType, retps hashService, StandardCipherSuite cipherSuite, vhdvp secret, KeyScheduleLabel clientLabel, KeyScheduleLabel serverLabel, tzply<byte>? sharedSecret = null)
+		private KeyScheduleResult DeriveTrafficSecrets(KeyScheduleResult lastKeyScheduleResult, KeyScheduleType keyScheduleType, retps hashService, StandardCipherSuite cipherSuite, vhdvp secret, KeyScheduleLabel clientLabel, KeyScheduleLabel serverLabel, ArraySlice<byte>? sharedSecret = null)
 		{
 			rzpls hashLength = hashService.yzutt;
 			slzdx clientSecret = new slzdx(czfez.czdqm((ivwhy)secret, clientLabel, hashService.oydnr, hashService.dmcyi), hashLength);
@@ -258,7 +258,7 @@ namespace pririvia
 		}
 		
 		
-		private KeyScheduleResult CreateKeySchedule(KeyScheduleResult lastKeyScheduleResult, KeyScheduleType keyScheduleType, StandardCipherSuite cipherSuite, vhdvp secret, slzdx clientSecret, dchbc serverSecret, tzply<byte>? sharedSecret = null)
+		private KeyScheduleResult CreateKeySchedule(KeyScheduleResult lastKeyScheduleResult, KeyScheduleType keyScheduleType, StandardCipherSuite cipherSuite, vhdvp secret, slzdx clientSecret, dchbc serverSecret, ArraySlice<byte>? sharedSecret = null)
 		{
 			tzwar keyLength = this.aeadTransformProvider.hmqdg(cipherSuite);
 			HashingAlgorithmId hashAlgorithm = lastKeyScheduleResult.umuex;
@@ -274,7 +274,7 @@ namespace pririvia
 			bool deferDecryptor = isServer && keyScheduleType == KeyScheduleType.HandshakeLimited;
 			bool deferEncryptor = !isServer && keyScheduleType == KeyScheduleType.HandshakeLimited;
 			rqadu previousSecrets = lastKeyScheduleResult.gjwzy;
-			return new otoyy(role, keyScheduleType, deferDecryptor ? snefs<IWriteIVSetter>.mxgcc : SafeAccessorFactory.fjyaq<IWriteIVSetter>(decryptor), deferEncryptor ? snefs<IReadIVSetter>.mxgcc : SafeAccessorFactory.fjyaq<IReadIVSetter>(encryptor), deferDecryptor ? SafeAccessorFactory.fjyaq<IWriteIVSetter>(decryptor) : snefs<IWriteIVSetter>.mxgcc, deferEncryptor ? SafeAccessorFactory.fjyaq<IReadIVSetter>(encryptor) : snefs<IReadIVSetter>.mxgcc, new rqadu(secret, clientSecret, serverSecret, previousSecrets.ypqon, previousSecrets.bqvvp), hashAlgorithm, cipherSuite, (snefs<KeyScheduleResult>)(KeyScheduleResult)null, lastKeyScheduleResult.mnvef.edwdb(new ulong?(0UL), new ulong?(0UL), default(ulong?)), sharedSecret).lzver();
+			return new otoyy(role, keyScheduleType, deferDecryptor ? Optional<IWriteIVSetter>.mxgcc : SafeAccessorFactory.fjyaq<IWriteIVSetter>(decryptor), deferEncryptor ? Optional<IReadIVSetter>.mxgcc : SafeAccessorFactory.fjyaq<IReadIVSetter>(encryptor), deferDecryptor ? SafeAccessorFactory.fjyaq<IWriteIVSetter>(decryptor) : Optional<IWriteIVSetter>.mxgcc, deferEncryptor ? SafeAccessorFactory.fjyaq<IReadIVSetter>(encryptor) : Optional<IReadIVSetter>.mxgcc, new rqadu(secret, clientSecret, serverSecret, previousSecrets.ypqon, previousSecrets.bqvvp), hashAlgorithm, cipherSuite, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, lastKeyScheduleResult.mnvef.edwdb(new ulong?(0UL), new ulong?(0UL), default(ulong?)), sharedSecret).lzver();
 		}
 		
 		
@@ -334,15 +334,15 @@ namespace pririvia
 		}
 		
 		
-		private static tzply<byte> DeriveIv(ivwhy secret, HashingAlgorithmId hashAlgorithm, cjfch ivLength)
+		private static ArraySlice<byte> DeriveIv(ivwhy secret, HashingAlgorithmId hashAlgorithm, cjfch ivLength)
 		{
-			return (tzply<byte>)czfez.tmwyj(secret, mhqsw.nwuqn, new tzupz(tzply<byte>.mlqfs), (int)ivLength, hashAlgorithm);
+			return (ArraySlice<byte>)czfez.tmwyj(secret, mhqsw.nwuqn, new tzupz(ArraySlice<byte>.mlqfs), (int)ivLength, hashAlgorithm);
 		}
 		
 		
-		private static tzply<byte> DeriveKey(ivwhy secret, HashingAlgorithmId hashAlgorithm, tzwar keyLength)
+		private static ArraySlice<byte> DeriveKey(ivwhy secret, HashingAlgorithmId hashAlgorithm, tzwar keyLength)
 		{
-			return (tzply<byte>)czfez.tmwyj(secret, mhqsw.lajrq, new tzupz(tzply<byte>.mlqfs), keyLength.lshqa, hashAlgorithm);
+			return (ArraySlice<byte>)czfez.tmwyj(secret, mhqsw.lajrq, new tzupz(ArraySlice<byte>.mlqfs), keyLength.lshqa, hashAlgorithm);
 		}
 		
 		
@@ -354,11 +354,11 @@ namespace pririvia
 		
 		private static ivwhy ExtractWithoutKeyShare(retps hashService, yklat salt)
 		{
-			return (ivwhy)nhizn.ezdhc((tzply<byte>)salt, new fpvae(hashService.dmcyi.wcoaq()), (int)hashService.yzutt, hashService.dmcyi);
+			return (ivwhy)nhizn.ezdhc((ArraySlice<byte>)salt, new fpvae(hashService.dmcyi.wcoaq()), (int)hashService.yzutt, hashService.dmcyi);
 		}
 		
 		
-		private ivwhy DeriveSharedSecret(ConnectionEnd role, retps hashService, PrivatePublicServerKeyPair keyShare, yklat salt, out tzply<byte>? sharedSecret)
+		private ivwhy DeriveSharedSecret(ConnectionEnd role, retps hashService, PrivatePublicServerKeyPair keyShare, yklat salt, out ArraySlice<byte>? sharedSecret)
 		{
 			ivwhy secret;
 			using (xvrmk deriver = this.handshakeSecretDeriverProvider.drtiy(role, keyShare))

@@ -14,15 +14,15 @@ namespace pririvia
 		private readonly TlsSignatureSchemeID algorithm;
 
 		[ommug]
-		private readonly tzply<byte> signature;
+		private readonly ArraySlice<byte> signature;
 
-		public qiibd(TlsSignatureSchemeID algorithm, tzply<byte> signature)
+		public qiibd(TlsSignatureSchemeID algorithm, ArraySlice<byte> signature)
 		{
 			this.algorithm = algorithm;
 			this.signature = signature;
 		}
 
-		public qiibd(TlsSignatureSchemeID algorithm, tzply<byte> signature, tzply<byte> encoded) : base(encoded)
+		public qiibd(TlsSignatureSchemeID algorithm, ArraySlice<byte> signature, ArraySlice<byte> encoded) : base(encoded)
 		{
 			this.algorithm = algorithm;
 			this.signature = signature;
@@ -39,7 +39,7 @@ namespace pririvia
 		/// <summary>
 		/// The signature.
 		/// </summary>
-		public tzply<byte> ptjze
+		public ArraySlice<byte> ptjze
 		{
 			get { return this.signature; }
 		}
@@ -59,12 +59,12 @@ namespace pririvia
 			return nkpvi.CertificateVerify;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitCertificateVerify(this);
 		}
 
-		protected override tzply<byte> Encode()
+		protected override ArraySlice<byte> Encode()
 		{
 			return writer.Write(this);
 		}

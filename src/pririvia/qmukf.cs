@@ -79,7 +79,7 @@ namespace pririvia
 					{
 						break;
 					}
-					await TaskExtensions.zptzx(fleuv.xqkbr(target, new tzply<byte>(segment.Array, 0, count)), false);
+					await TaskExtensions.zptzx(fleuv.xqkbr(target, new ArraySlice<byte>(segment.Array, 0, count)), false);
 				}
 			}
 			await TaskExtensions.zptzx(target.ShutdownAsync(), false);
@@ -306,7 +306,7 @@ namespace pririvia
 				reply[3] = (byte)addressType;
 				Array.Copy(address, 0, reply, 4, address.Length);
 				ByteUtil.rclpj(reply, 4 + address.Length, port);
-				await TaskExtensions.zptzx(fleuv.xqkbr(clientChannel, new tzply<byte>(reply, 0, length)), false);
+				await TaskExtensions.zptzx(fleuv.xqkbr(clientChannel, new ArraySlice<byte>(reply, 0, length)), false);
 			}
 			finally
 			{
@@ -354,7 +354,7 @@ namespace pririvia
 			data[1] = code2;
 			try
 			{
-				await TaskExtensions.zptzx(fleuv.xqkbr(channel, new tzply<byte>(data, 0, 2)), false);
+				await TaskExtensions.zptzx(fleuv.xqkbr(channel, new ArraySlice<byte>(data, 0, 2)), false);
 			}
 			finally
 			{

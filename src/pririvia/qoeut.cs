@@ -9,7 +9,7 @@ namespace pririvia
 	/// </summary>
 	internal class qoeut : itgee
 	{
-		public qoeut(DataflowRequest operation, ContentType contentType, tzply<byte> data)
+		public qoeut(DataflowRequest operation, ContentType contentType, ArraySlice<byte> data)
 		{
 			this.tctoe = operation;
 			this.xzknm = contentType;
@@ -38,7 +38,7 @@ namespace pririvia
 		/// <summary>
 		/// The application data.
 		/// </summary>
-		public tzply<byte> rtwpx { get; private set; }
+		public ArraySlice<byte> rtwpx { get; private set; }
 
 		/// <summary>
 		/// The handshake results.

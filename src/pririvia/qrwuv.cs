@@ -13,11 +13,11 @@ namespace pririvia
 
 		private IDisposable retiredKeys;
 
-		public qrwuv(zdajc sendDataInfo, snefs<KeyScheduleResult> keys, int channelId, long id, TaskSource<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken)
+		public qrwuv(zdajc sendDataInfo, Optional<KeyScheduleResult> keys, int channelId, long id, TaskSource<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken)
 			: base(bfdop.spumr, sendDataInfo.emdfw, channelId, id, completion, cancellationSource, cancellationToken, Timeout.InfiniteTimeSpan)
 		{
 			this.sendDataInfo = sendDataInfo;
-			this.wpmtl = keys.nfdht ? keys.bxzeb().zkklu : snefs<IWriteIVSetter>.mxgcc;
+			this.wpmtl = keys.nfdht ? keys.bxzeb().zkklu : Optional<IWriteIVSetter>.mxgcc;
 			this.zyfcq = keys.nfdht ? (pcoaz)keys.bxzeb().mnvef : new rbyea(0);
 			this.lmdie = keys;
 		}
@@ -41,29 +41,29 @@ namespace pririvia
 		/// <summary>
 		/// The message sent, if any (a handshake message or an alert).
 		/// </summary>
-		public snefs<object> obdou
+		public Optional<object> obdou
 		{
-			get { return this.sendDataInfo.ffgqx == null ? snefs<object>.mxgcc : this.sendDataInfo.ffgqx; }
+			get { return this.sendDataInfo.ffgqx == null ? Optional<object>.mxgcc : this.sendDataInfo.ffgqx; }
 		}
 
 		/// <summary>
 		/// The keys the data are sent under.
 		/// </summary>
-		public snefs<KeyScheduleResult> lmdie { get; private set; }
+		public Optional<KeyScheduleResult> lmdie { get; private set; }
 
-		public snefs<IWriteIVSetter> wpmtl { get; private set; }
+		public Optional<IWriteIVSetter> wpmtl { get; private set; }
 
 		public pcoaz zyfcq { get; private set; }
 
 		/// <summary>
 		/// The records to write.
 		/// </summary>
-		public tzply<byte> ekuda { get; private set; }
+		public ArraySlice<byte> ekuda { get; private set; }
 
 		/// <summary>
 		/// Takes the records the data became.
 		/// </summary>
-		public qrwuv fksba(tzply<byte> records)
+		public qrwuv fksba(ArraySlice<byte> records)
 		{
 			this.ekuda = records;
 			return this;

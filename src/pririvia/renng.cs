@@ -16,7 +16,7 @@ namespace pririvia
 			get { return nkpvi.CertificateVerify; }
 		}
 
-		protected override qiibd Read(BigEndianDataReader reader, tzply<byte> encoded)
+		protected override qiibd Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
 			TlsSignatureSchemeID algorithm = (TlsSignatureSchemeID)reader.nuioy();
 			return new qiibd(algorithm, ReadVector16(reader), encoded);

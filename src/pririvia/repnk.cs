@@ -11,11 +11,11 @@ namespace pririvia
 		/// <summary>
 		/// Reads a message from bytes that start with its header.
 		/// </summary>
-		tujim<Tls13HandshakeMessage> pnvjz(tzply<byte> data);
+		tujim<Tls13HandshakeMessage> pnvjz(ArraySlice<byte> data);
 
 		/// <summary>
 		/// Reads the body of a message whose header has been read.
 		/// </summary>
-		tujim<Tls13HandshakeMessage> yqgco(tzply<byte> data, vsylb header);
+		tujim<Tls13HandshakeMessage> yqgco(ArraySlice<byte> data, vsylb header);
 	}
 }

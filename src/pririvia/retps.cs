@@ -8,7 +8,7 @@ namespace pririvia
 	/// </summary>
 	internal interface retps : IDisposable
 	{
-		void ezudj(tzply<byte> p0);
+		void ezudj(ArraySlice<byte> p0);
 
 		yamrj yhlkm { get; }
 

@@ -17,7 +17,7 @@ namespace pririvia
 		/// <summary>
 		/// The last extension, if any.
 		/// </summary>
-		snefs<TlsExtension> tluit { get; }
+		Optional<TlsExtension> tluit { get; }
 
 		/// <summary>
 		/// The number of extensions.
@@ -27,7 +27,7 @@ namespace pririvia
 		/// <summary>
 		/// The extension of the given type, if present.
 		/// </summary>
-		snefs<TlsExtension> wxrpn(ExtensionType type);
+		Optional<TlsExtension> wxrpn(ExtensionType type);
 
 		/// <summary>
 		/// The encoded length of all extensions, without the two-byte length of the block.

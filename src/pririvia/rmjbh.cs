@@ -10,13 +10,13 @@ namespace pririvia
 
 		private readonly OneOrMany<mziyi> messages;
 
-		private readonly snefs<KeyScheduleResult> keys;
+		private readonly Optional<KeyScheduleResult> keys;
 
-		public HandshakeTransition(HandshakeState target) : this(target, medna.rrboy<mziyi>(), snefs<KeyScheduleResult>.mxgcc)
+		public HandshakeTransition(HandshakeState target) : this(target, medna.rrboy<mziyi>(), Optional<KeyScheduleResult>.mxgcc)
 		{
 		}
 
-		public HandshakeTransition(HandshakeState target, OneOrMany<mziyi> messages, snefs<KeyScheduleResult> keys)
+		public HandshakeTransition(HandshakeState target, OneOrMany<mziyi> messages, Optional<KeyScheduleResult> keys)
 		{
 			if (target == null)
 			{
@@ -54,7 +54,7 @@ namespace pririvia
 		/// <summary>
 		/// The keys of the records after this step.
 		/// </summary>
-		public snefs<KeyScheduleResult> jrbre
+		public Optional<KeyScheduleResult> jrbre
 		{
 			get { return this.keys; }
 		}

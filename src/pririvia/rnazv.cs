@@ -16,15 +16,15 @@ namespace pririvia
 		}
 		
 		
-		public static tzply<byte> wcoaq(this HashingAlgorithmId algorithm)
+		public static ArraySlice<byte> wcoaq(this HashingAlgorithmId algorithm)
 		{
 			return rnazv.zeroBuffers.GetOrAdd(algorithm, rnazv.createZeroBuffer);
 		}
 		
 		
-		private static readonly ConcurrentDictionary<HashingAlgorithmId, tzply<byte>> zeroBuffers = new ConcurrentDictionary<HashingAlgorithmId, tzply<byte>>();
+		private static readonly ConcurrentDictionary<HashingAlgorithmId, ArraySlice<byte>> zeroBuffers = new ConcurrentDictionary<HashingAlgorithmId, ArraySlice<byte>>();
 		
 		
-		private static readonly Func<HashingAlgorithmId, tzply<byte>> createZeroBuffer = (HashingAlgorithmId algorithm) => (tzply<byte>)new byte[(int)algorithm.yknkl()];
+		private static readonly Func<HashingAlgorithmId, ArraySlice<byte>> createZeroBuffer = (HashingAlgorithmId algorithm) => (ArraySlice<byte>)new byte[(int)algorithm.yknkl()];
 	}
 }

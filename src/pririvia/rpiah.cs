@@ -20,7 +20,7 @@ namespace pririvia
 
 		private readonly int count;
 
-		public rpiah(tzply<ahvtg> parameters)
+		public rpiah(ArraySlice<ahvtg> parameters)
 		{
 			count = parameters.Count;
 			dataPointers = new IntPtr[count];

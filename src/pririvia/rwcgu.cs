@@ -23,7 +23,7 @@ namespace pririvia
 
 		private readonly Dictionary<nkpvi, Tls13HandshakeMessage> messages = new Dictionary<nkpvi, Tls13HandshakeMessage>();
 
-		private readonly List<tzply<byte>> unhashed = new List<tzply<byte>>();
+		private readonly List<ArraySlice<byte>> unhashed = new List<ArraySlice<byte>>();
 
 		private readonly List<PrivatePublicServerKeyPair> keyShares = new List<PrivatePublicServerKeyPair>();
 
@@ -33,7 +33,7 @@ namespace pririvia
 
 		private readonly DefaultAsymmetricKeyPairFactory keyPairs = new DefaultAsymmetricKeyPairFactory();
 
-		private snefs<retps> transcript;
+		private Optional<retps> transcript;
 
 		private bool disposed;
 
@@ -51,8 +51,8 @@ namespace pririvia
 			this.id = id;
 			this.services = services;
 			this.log = log;
-			this.transcript = snefs<retps>.mxgcc;
-			this.Keys = snefs<KeyScheduleResult>.mxgcc;
+			this.transcript = Optional<retps>.mxgcc;
+			this.Keys = Optional<KeyScheduleResult>.mxgcc;
 		}
 
 		/// <summary>
@@ -102,7 +102,7 @@ namespace pririvia
 		/// <summary>
 		/// The keys of the last step of the key schedule.
 		/// </summary>
-		public snefs<KeyScheduleResult> Keys { get; set; }
+		public Optional<KeyScheduleResult> Keys { get; set; }
 
 		/// <summary>
 		/// The handshake keys, which protect the handshake messages after the ServerHello.
@@ -145,7 +145,7 @@ namespace pririvia
 		/// <summary>
 		/// The transcript hash, once the cipher suite is known.
 		/// </summary>
-		public snefs<retps> Transcript
+		public Optional<retps> Transcript
 		{
 			get { return this.transcript; }
 		}
@@ -175,7 +175,7 @@ namespace pririvia
 				}
 			}
 			this.unhashed.Clear();
-			this.transcript = new snefs<retps>(hash);
+			this.transcript = new Optional<retps>(hash);
 		}
 
 		/// <summary>
@@ -205,14 +205,14 @@ namespace pririvia
 		/// <summary>
 		/// The last message of the type.
 		/// </summary>
-		public snefs<T> Find<T>(nkpvi type) where T : Tls13HandshakeMessage
+		public Optional<T> Find<T>(nkpvi type) where T : Tls13HandshakeMessage
 		{
 			Tls13HandshakeMessage message;
 			if (this.messages.TryGetValue(type, out message) && message is T)
 			{
 				return (T)message;
 			}
-			return snefs<T>.mxgcc;
+			return Optional<T>.mxgcc;
 		}
 
 		/// <summary>
@@ -234,15 +234,15 @@ namespace pririvia
 		/// </summary>
 		public static byte[] Hmac(ivwhy secret, retps hash)
 		{
-			byte[] finishedKey = ((tzply<byte>)czfez.tmwyj(secret, mhqsw.ibtwl, new tzupz(tzply<byte>.mlqfs), (int)hash.yzutt, hash.dmcyi)).dtjxj();
-			byte[] transcriptHash = ((tzply<byte>)hash.oydnr).dtjxj();
+			byte[] finishedKey = ((ArraySlice<byte>)czfez.tmwyj(secret, mhqsw.ibtwl, new tzupz(ArraySlice<byte>.mlqfs), (int)hash.yzutt, hash.dmcyi)).dtjxj();
+			byte[] transcriptHash = ((ArraySlice<byte>)hash.oydnr).dtjxj();
 			return System.Security.Cryptography.CryptographicOperations.HmacData(HashingAlgorithm.GetName(hash.dmcyi), finishedKey, transcriptHash);
 		}
 
 		/// <summary>
 		/// A transcript hash of the suite's algorithm over the messages so far and the bytes.
 		/// </summary>
-		public retps HashWith(StandardCipherSuite suite, tzply<byte> data)
+		public retps HashWith(StandardCipherSuite suite, ArraySlice<byte> data)
 		{
 			retps hash = this.transcript.nfdht ? this.transcript.bxzeb().ghdbv() : this.hashes.setbd(suite);
 			hash.ezudj(data);

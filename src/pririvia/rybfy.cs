@@ -54,16 +54,16 @@ namespace pririvia
 		}
 		
 		
-		public snefs<zcjtj> jjdfb
+		public Optional<zcjtj> jjdfb
 		{
 			get
 			{
 				this.ThrowIfDisposed();
 				if (this.sessionCache != null)
 				{
-					return new snefs<zcjtj>(this.sessionCache);
+					return new Optional<zcjtj>(this.sessionCache);
 				}
-				return snefs<zcjtj>.mxgcc;
+				return Optional<zcjtj>.mxgcc;
 			}
 		}
 		

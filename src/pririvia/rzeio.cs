@@ -14,7 +14,7 @@ namespace pririvia
 		/// Returns the encoded message, header included. The header carries the length the message
 		/// states, so a body that the writer shortens keeps the header of the whole message.
 		/// </summary>
-		public tzply<byte> Write(T0 value)
+		public ArraySlice<byte> Write(T0 value)
 		{
 			if (value == null)
 			{

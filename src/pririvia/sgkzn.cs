@@ -27,7 +27,7 @@ namespace pririvia
 
         public olqcg axdvu => mlKemKeyPair;
 
-        public sgkzn(tzply<byte> keyShare, EcdsaParameterInfo firstKeyPair, olqcg secondKeyPair)
+        public sgkzn(ArraySlice<byte> keyShare, EcdsaParameterInfo firstKeyPair, olqcg secondKeyPair)
             : base(keyShare)
         {
             if (firstKeyPair == null) {
@@ -47,30 +47,30 @@ namespace pririvia
             hubhl = true;
         }
 
-        public override tzply<byte> njwdx(AsymmetricKeyPair peer, NamedGroup namedGroup)
+        public override ArraySlice<byte> njwdx(AsymmetricKeyPair peer, NamedGroup namedGroup)
         {
             sgkzn peerPair;
-            tzply<byte> combined;
+            ArraySlice<byte> combined;
 
             switch (namedGroup) {
                 case NamedGroup.vcnod:
                     peerPair = (sgkzn)(object)peer;
                     combined = mlKemKeyPair.njwdx(peer, namedGroup);
                     combined = combined.dbmed(peerPair.ghwyu.njwdx(peer, namedGroup));
-                    return (tzply<byte>)combined.dvclg();
+                    return (ArraySlice<byte>)combined.dvclg();
 
                 case NamedGroup.rjlln:
                 case NamedGroup.bqlpa:
                     combined = ((sgkzn)(object)peer).ghwyu.njwdx(peer, namedGroup);
                     combined = combined.dbmed(mlKemKeyPair.njwdx(peer, namedGroup));
-                    return (tzply<byte>)combined.dvclg();
+                    return (ArraySlice<byte>)combined.dvclg();
 
                 default:
                     throw new ArgumentOutOfRangeException("namedGroup", namedGroup, null);
             }
         }
 
-        public override AsymmetricKeyPair siqcx(tzply<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
+        public override AsymmetricKeyPair siqcx(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             switch (namedGroup) {
                 case NamedGroup.vcnod:
                     return CreateX25519Hybrid(newPublicKey, namedGroup, role);
@@ -83,7 +83,7 @@ namespace pririvia
             }
         }
 
-        public static bool luixo(ConnectionEnd role, tzply<byte> keyShare) {
+        public static bool luixo(ConnectionEnd role, ArraySlice<byte> keyShare) {
             if (role == ConnectionEnd.txvgr && keyShare.bclaz == X25519MlKem768CiphertextLength) {
                 return true;
             }
@@ -91,7 +91,7 @@ namespace pririvia
             return role == ConnectionEnd.botwi && keyShare.bclaz == X25519MlKem768PublicKeyLength;
         }
 
-        public static bool izsrm(ConnectionEnd role, tzply<byte> keyShare) {
+        public static bool izsrm(ConnectionEnd role, ArraySlice<byte> keyShare) {
             if (role == ConnectionEnd.txvgr && keyShare.bclaz == P256MlKem768CiphertextLength) {
                 return true;
             }
@@ -99,7 +99,7 @@ namespace pririvia
             return role == ConnectionEnd.botwi && keyShare.bclaz == P256MlKem768PublicKeyLength;
         }
 
-        public static bool zdior(ConnectionEnd role, tzply<byte> keyShare) {
+        public static bool zdior(ConnectionEnd role, ArraySlice<byte> keyShare) {
             if (role == ConnectionEnd.txvgr && keyShare.bclaz == 1665) {
                 return true;
             }
@@ -118,18 +118,18 @@ namespace pririvia
             }
         }
 
-        private AsymmetricKeyPair CreateP384Hybrid(tzply<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
+        private AsymmetricKeyPair CreateP384Hybrid(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == 1665) {
-                tzply<byte> ciphertext = newPublicKey.jlatj(97);
+                ArraySlice<byte> ciphertext = newPublicKey.jlatj(97);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
-                snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
+                Optional<gceld> mlKemKey = mlKemKeyPair.xzaik;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 97), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
             if (role == ConnectionEnd.botwi && newPublicKey.bclaz == 1665) {
-                tzply<byte> mlKemPublicKey = newPublicKey.jlatj(97);
+                ArraySlice<byte> mlKemPublicKey = newPublicKey.jlatj(97);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
                 mlKemPart.acjkn();
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 97), namedGroup, role);
@@ -139,18 +139,18 @@ namespace pririvia
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
         }
 
-        private AsymmetricKeyPair CreateP256Hybrid(tzply<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
+        private AsymmetricKeyPair CreateP256Hybrid(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == P256MlKem768CiphertextLength) {
-                tzply<byte> ciphertext = newPublicKey.jlatj(65);
+                ArraySlice<byte> ciphertext = newPublicKey.jlatj(65);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
-                snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
+                Optional<gceld> mlKemKey = mlKemKeyPair.xzaik;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 65), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
             if (role == ConnectionEnd.botwi && newPublicKey.bclaz == P256MlKem768PublicKeyLength) {
-                tzply<byte> mlKemPublicKey = newPublicKey.jlatj(65);
+                ArraySlice<byte> mlKemPublicKey = newPublicKey.jlatj(65);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
                 mlKemPart.acjkn();
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 65), namedGroup, role);
@@ -160,18 +160,18 @@ namespace pririvia
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
         }
 
-        private AsymmetricKeyPair CreateX25519Hybrid(tzply<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
+        private AsymmetricKeyPair CreateX25519Hybrid(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == X25519MlKem768CiphertextLength) {
-                tzply<byte> ciphertext = newPublicKey.etzdn(0, 1088);
+                ArraySlice<byte> ciphertext = newPublicKey.etzdn(0, 1088);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
-                snefs<gceld> mlKemKey = mlKemKeyPair.xzaik;
+                Optional<gceld> mlKemKey = mlKemKeyPair.xzaik;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.jlatj(1088), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
             if (role == ConnectionEnd.botwi && newPublicKey.bclaz == X25519MlKem768PublicKeyLength) {
-                tzply<byte> mlKemPublicKey = newPublicKey.etzdn(0, 1184);
+                ArraySlice<byte> mlKemPublicKey = newPublicKey.etzdn(0, 1184);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
                 mlKemPart.acjkn();
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.jlatj(1184), namedGroup, role);

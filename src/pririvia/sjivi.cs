@@ -4,13 +4,13 @@ namespace pririvia
 {
 	internal struct sjivi
 	{
-		public sjivi(tzply<byte> record, ulong counter)
+		public sjivi(ArraySlice<byte> record, ulong counter)
 		{
 			this.record = record;
 			this.counter = counter;
 		}
 
-		public tzply<byte> ytpad
+		public ArraySlice<byte> ytpad
 		{
 			get
 			{
@@ -27,7 +27,7 @@ namespace pririvia
 		}
 
 		[ommug]
-		private tzply<byte> record;
+		private ArraySlice<byte> record;
 
 		[ommug]
 		private ulong counter;

@@ -36,7 +36,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<byte> itvzj
+		public ArraySlice<byte> itvzj
 		{
 			get
 			{
@@ -83,7 +83,7 @@ namespace pririvia
 			return clientSecret.secret;
 		}
 
-		public static implicit operator tzply<byte>(slzdx clientSecret)
+		public static implicit operator ArraySlice<byte>(slzdx clientSecret)
 		{
 			clientSecret.axkro();
 			return clientSecret.itvzj;

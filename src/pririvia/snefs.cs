@@ -6,25 +6,25 @@ namespace pririvia
 	/// <summary>
 	/// A value that may be absent. A null reference converts to the absent value.
 	/// </summary>
-	internal struct snefs<T>
+	internal struct Optional<T>
 	{
 		/// <summary>
 		/// The absent value.
 		/// </summary>
-		public static readonly snefs<T> mxgcc = default(snefs<T>);
+		public static readonly Optional<T> mxgcc = default(Optional<T>);
 
 		private readonly T value;
 		private readonly bool present;
 
-		public snefs(T value)
+		public Optional(T value)
 		{
 			this.value = value;
 			this.present = value != null;
 		}
 
-		public static implicit operator snefs<T>(T value)
+		public static implicit operator Optional<T>(T value)
 		{
-			return new snefs<T>(value);
+			return new Optional<T>(value);
 		}
 
 		/// <summary>
@@ -83,7 +83,7 @@ namespace pririvia
 		/// <summary>
 		/// Returns this when a value is present, else what the factory makes.
 		/// </summary>
-		public snefs<T> vxgwc(Func<snefs<T>> factory)
+		public Optional<T> vxgwc(Func<Optional<T>> factory)
 		{
 			return this.present ? this : factory();
 		}
@@ -99,14 +99,14 @@ namespace pririvia
 		/// <summary>
 		/// Tells whether both are absent, or both hold equal values.
 		/// </summary>
-		public bool xxpdn(snefs<T> other)
+		public bool xxpdn(Optional<T> other)
 		{
 			if (this.present != other.present)
 				return false;
 			return !this.present || EqualityComparer<T>.Default.Equals(this.value, other.value);
 		}
 
-		public static snefs<T> None
+		public static Optional<T> None
 		{
 			get { return mxgcc; }
 		}

@@ -7,7 +7,7 @@ namespace pririvia
 	/// </summary>
 	internal class somve : bsaeg
 	{
-		public somve(tzply<byte> buffer, int channelId, long id, CancellationTokenSource cancellationSource)
+		public somve(ArraySlice<byte> buffer, int channelId, long id, CancellationTokenSource cancellationSource)
 			: base(bfdop.spumr, buffer, channelId, id, null, cancellationSource, CancellationToken.None, Timeout.InfiniteTimeSpan)
 		{
 		}

@@ -16,9 +16,9 @@ namespace pririvia
         private readonly byte[] _lengthBytes;
         private long _sequenceNumber;
         [ommug]
-        private tzply<byte> _keySegment;
+        private ArraySlice<byte> _keySegment;
         [ommug]
-        private tzply<byte> _lengthSegment;
+        private ArraySlice<byte> _lengthSegment;
 
         /// <summary>
         /// Initializes a new instance of the Encoder class.
@@ -51,8 +51,8 @@ namespace pririvia
 
             // encrypt
             Array.Copy(view, 0, _lengthBytes, 0, 4);
-            tzply<byte> in_data = new tzply<byte>(view, 4, packet_length);
-            tzply<byte> out_data = new tzply<byte>(view, 4 + in_data.bclaz, 16);
+            ArraySlice<byte> in_data = new ArraySlice<byte>(view, 4, packet_length);
+            ArraySlice<byte> out_data = new ArraySlice<byte>(view, 4 + in_data.bclaz, 16);
             packet_length = this._cipher.affdt(in_data, in_data, _keySegment, out_data, _lengthSegment);
 
             IncrementSequenceNumber();

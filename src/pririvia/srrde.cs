@@ -16,7 +16,7 @@ namespace pririvia
 			get { return nkpvi.Finished; }
 		}
 
-		protected override Tls13FinishedMessage Read(BigEndianDataReader reader, tzply<byte> encoded)
+		protected override Tls13FinishedMessage Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
 			return new Tls13FinishedMessage(reader.pcoid(reader.kmzrg - reader.nkkoq), encoded);
 		}

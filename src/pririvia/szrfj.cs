@@ -8,12 +8,12 @@ namespace pririvia
 	internal struct szrfj : IEquatable<szrfj>
 	{
 		[ommug]
-		private tzply<byte> value;
+		private ArraySlice<byte> value;
 
 		[ommug]
 		private bool isValid;
 
-		public szrfj(tzply<byte> value)
+		public szrfj(ArraySlice<byte> value)
 		{
 			if (value.ejzto)
 			{
@@ -23,7 +23,7 @@ namespace pririvia
 			this.isValid = true;
 		}
 
-		public tzply<byte> qxtii
+		public ArraySlice<byte> qxtii
 		{
 			get { return this.value; }
 		}
@@ -51,7 +51,7 @@ namespace pririvia
 			return this.value.GetHashCode();
 		}
 
-		public static implicit operator tzply<byte>(szrfj pseudoRandomKey)
+		public static implicit operator ArraySlice<byte>(szrfj pseudoRandomKey)
 		{
 			pseudoRandomKey.zqtia();
 			return pseudoRandomKey.value;

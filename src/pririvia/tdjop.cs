@@ -181,7 +181,7 @@ namespace pririvia
 		{
 			if (this.protocolVersion > 770 && (p0 & TlsVersion.TLS12) != TlsVersion.None)
 			{
-				tzply<byte> tlvSegment = this.ntqbb(kbdjy.bybzk, false);
+				ArraySlice<byte> tlvSegment = this.ntqbb(kbdjy.bybzk, false);
 				if (!tlvSegment.ejzto)
 				{
 					if (tlvSegment.bclaz < 2)
@@ -236,7 +236,7 @@ namespace pririvia
 		{
 			return this.AnyCipherSuite((TlsCipherSuiteId p1) => p1 == p0);
 		}
-		public tzply<ushort> cvdnv()
+		public ArraySlice<ushort> cvdnv()
 		{
 			List<ushort> data = new List<ushort>();
 			this.AnyCipherSuite(delegate (TlsCipherSuiteId p2)
@@ -260,7 +260,7 @@ namespace pririvia
 		}
 		public byte[] bxvwr()
 		{
-			tzply<byte> tlvSegment = this.ntqbb(kbdjy.ikdwa, false);
+			ArraySlice<byte> tlvSegment = this.ntqbb(kbdjy.ikdwa, false);
 			if (!tlvSegment.ejzto)
 			{
 				return tlvSegment.dtjxj();
@@ -277,7 +277,7 @@ namespace pririvia
 		}
 		public bool dctmk()
 		{
-			tzply<byte> tlvSegment = this.ntqbb(kbdjy.defdb, true);
+			ArraySlice<byte> tlvSegment = this.ntqbb(kbdjy.defdb, true);
 			return tlvSegment.igxxi == 2 && tlvSegment[0] == 0 && tlvSegment[1] == 0;
 		}
 		public override void soemo(byte[] p0, int p1)
@@ -486,10 +486,10 @@ namespace pririvia
 		}
 		public OneOrMany<string> wxzba()
 		{
-			tzply<byte> tlvSegment = this.ntqbb(kbdjy.hprtz, true);
+			ArraySlice<byte> tlvSegment = this.ntqbb(kbdjy.hprtz, true);
 			if (tlvSegment.ejzto)
 			{
-				return (OneOrMany<string>)tzply<string>.mlqfs;
+				return (OneOrMany<string>)ArraySlice<string>.mlqfs;
 			}
 			try
 			{
@@ -508,7 +508,7 @@ namespace pririvia
 		}
 		public string heekh()
 		{
-			tzply<byte> tlvSegment = this.ntqbb(kbdjy.pnnbx, true);
+			ArraySlice<byte> tlvSegment = this.ntqbb(kbdjy.pnnbx, true);
 			if (tlvSegment.ejzto)
 			{
 				return null;

@@ -34,7 +34,7 @@ namespace pririvia
 			return this.helper.IsSignatureAlgorithmSupported(algorithm);
 		}
 
-		public snefs<CertificateChain> jhelu(tzply<CertificateEntry> entries)
+		public Optional<CertificateChain> jhelu(ArraySlice<CertificateEntry> entries)
 		{
 			return this.helper.TryCreateCertificateChain(entries);
 		}
@@ -49,7 +49,7 @@ namespace pririvia
 			return this.parameters.CertificateVerifier.Verify(this.socket, serverName.klpdt ? serverName.gqhzd : null, chain);
 		}
 
-		public bool dvnrv(Certificate certificate, tzply<byte> signature, TlsSignatureSchemeID algorithm, tzply<byte> transcriptHash, ConnectionEnd signer)
+		public bool dvnrv(Certificate certificate, ArraySlice<byte> signature, TlsSignatureSchemeID algorithm, ArraySlice<byte> transcriptHash, ConnectionEnd signer)
 		{
 			try
 			{
@@ -62,17 +62,17 @@ namespace pririvia
 			}
 		}
 
-		public tzply<byte> Sign(Certificate certificate, TlsSignatureSchemeID algorithm, tzply<byte> transcriptHash, ConnectionEnd signer)
+		public ArraySlice<byte> Sign(Certificate certificate, TlsSignatureSchemeID algorithm, ArraySlice<byte> transcriptHash, ConnectionEnd signer)
 		{
 			return this.helper.CreateHashSignDigitally(certificate, new[] { algorithm }, transcriptHash, signer).ptjze;
 		}
 
-		public hvhzr CreateCertificateMessage(CertificateChain chain, tzply<byte> requestContext, ConnectionEnd sender)
+		public hvhzr CreateCertificateMessage(CertificateChain chain, ArraySlice<byte> requestContext, ConnectionEnd sender)
 		{
 			return this.helper.CreateCertificateMessage(chain, this.parameters.qulqu, sender, requestContext);
 		}
 
-		public tzply<DistinguishedName> lfecl(ServerName serverName)
+		public ArraySlice<DistinguishedName> lfecl(ServerName serverName)
 		{
 			DistinguishedName[] names = this.parameters.qjmgo();
 			return names ?? new DistinguishedName[0];

@@ -16,9 +16,9 @@ namespace pririvia
 			get { return nkpvi.CertificateRequest; }
 		}
 
-		protected override ggiib Read(BigEndianDataReader reader, tzply<byte> encoded)
+		protected override ggiib Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
-			tzply<byte> context = ReadVector8(reader);
+			ArraySlice<byte> context = ReadVector8(reader);
 			return new ggiib(context, ReadExtensions(reader, nkpvi.CertificateRequest), encoded);
 		}
 	}

@@ -8,7 +8,7 @@ namespace pririvia
 	/// </summary>
 	internal static class tnpgl
 	{
-		public static flzud<T> vlrbj<T>(Exception exception, object message, Logger log)
+		public static Tls13Result<T> vlrbj<T>(Exception exception, object message, Logger log)
 		{
 			if (log != null && iegiq.eucat(log, LogLevel.Debug))
 			{
@@ -16,8 +16,8 @@ namespace pririvia
 			}
 			// a peer that answers with an older version is handed over, not alerted
 			DataflowFailure error = exception is Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException
-				? DataflowFailure.oeipm((snefs<Exception>)exception)
-				: new DataflowFailure((snefs<Tls13Alert>)new Tls13Alert(Tls13AlertLevel._ipcg, exception.hnelf()), (snefs<Exception>)exception, false);
+				? DataflowFailure.oeipm((Optional<Exception>)exception)
+				: new DataflowFailure((Optional<Tls13Alert>)new Tls13Alert(Tls13AlertLevel._ipcg, exception.hnelf()), (Optional<Exception>)exception, false);
 			return Tls13ResultHelper.rsrod<T>(error);
 		}
 	}

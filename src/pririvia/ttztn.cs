@@ -13,9 +13,9 @@ namespace pririvia
 
 		KeyScheduleResult yhvne(KeyScheduleResult p0, retps p1);
 
-		KeyScheduleResult dhcdb(KeyScheduleResult p0, retps p1, snefs<PrivatePublicServerKeyPair> p2, NamedGroup? p3, StandardCipherSuite p4);
+		KeyScheduleResult dhcdb(KeyScheduleResult p0, retps p1, Optional<PrivatePublicServerKeyPair> p2, NamedGroup? p3, StandardCipherSuite p4);
 
-		KeyScheduleResult tjtoq(KeyScheduleResult p0, retps p1, snefs<PrivatePublicServerKeyPair> p2, NamedGroup? p3, StandardCipherSuite p4);
+		KeyScheduleResult tjtoq(KeyScheduleResult p0, retps p1, Optional<PrivatePublicServerKeyPair> p2, NamedGroup? p3, StandardCipherSuite p4);
 
 		KeyScheduleResult iyazq(KeyScheduleResult p0, KeyScheduleResult p1);
 

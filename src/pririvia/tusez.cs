@@ -71,10 +71,10 @@ namespace pririvia
 		/// <summary>
 		/// Returns the first <paramref name="length"/> items, leaving them in the buffer.
 		/// </summary>
-		public tzply<T> Peek(int length)
+		public ArraySlice<T> Peek(int length)
 		{
 			this.CheckLength(length);
-			return new tzply<T>(this.items, this.start, length);
+			return new ArraySlice<T>(this.items, this.start, length);
 		}
 
 		/// <summary>

@@ -6,10 +6,10 @@ namespace pririvia
 	internal sealed class DataflowFailure
 	{
 		[ommug]
-		private snefs<Tls13Alert> alert;
+		private Optional<Tls13Alert> alert;
 
 		[ommug]
-		private snefs<Exception> exception;
+		private Optional<Exception> exception;
 
 		private readonly bool closure;
 
@@ -18,17 +18,17 @@ namespace pririvia
 		/// <summary>
 		/// The bytes that followed the record this error came from, not yet read.
 		/// </summary>
-		private tzply<byte> unread;
+		private ArraySlice<byte> unread;
 
-		public DataflowFailure(snefs<Tls13Alert> alert, snefs<Exception> exception, bool closure) : this(alert, exception, closure, null)
+		public DataflowFailure(Optional<Tls13Alert> alert, Optional<Exception> exception, bool closure) : this(alert, exception, closure, null)
 		{
 		}
 
-		public DataflowFailure(Tls13Alert alert) : this((snefs<Tls13Alert>)alert, snefs<Exception>.mxgcc, alert.dmuvu == Tls13AlertDescription.vphxy, null)
+		public DataflowFailure(Tls13Alert alert) : this((Optional<Tls13Alert>)alert, Optional<Exception>.mxgcc, alert.dmuvu == Tls13AlertDescription.vphxy, null)
 		{
 		}
 
-		private DataflowFailure(snefs<Tls13Alert> alert, snefs<Exception> exception, bool closure, string message)
+		private DataflowFailure(Optional<Tls13Alert> alert, Optional<Exception> exception, bool closure, string message)
 		{
 			this.alert = alert;
 			this.exception = exception;
@@ -44,7 +44,7 @@ namespace pririvia
 			}
 		}
 
-		public snefs<Exception> nriii
+		public Optional<Exception> nriii
 		{
 			get
 			{
@@ -52,7 +52,7 @@ namespace pririvia
 			}
 		}
 
-		public snefs<Tls13Alert> pmgrk
+		public Optional<Tls13Alert> pmgrk
 		{
 			get
 			{
@@ -116,28 +116,28 @@ namespace pririvia
 		/// Returns this error with the bytes that follow the failed record, so that a reader that
 		/// skips the record can go on with them.
 		/// </summary>
-		public DataflowFailure ssyxq(tzply<byte> unreadBytes)
+		public DataflowFailure ssyxq(ArraySlice<byte> unreadBytes)
 		{
 			DataflowFailure result = new DataflowFailure(this.alert, this.exception, this.closure, this.message);
 			result.unread = unreadBytes;
 			return result;
 		}
 
-		public static DataflowFailure oeipm(snefs<Exception> exception)
+		public static DataflowFailure oeipm(Optional<Exception> exception)
 		{
-			return new DataflowFailure(snefs<Tls13Alert>.mxgcc, exception, false);
+			return new DataflowFailure(Optional<Tls13Alert>.mxgcc, exception, false);
 		}
 
 		public static DataflowFailure yunbb(Exception exception)
 		{
-			return new DataflowFailure((snefs<Tls13Alert>)new Tls13Alert(Tls13AlertLevel._ipcg, Tls13AlertDescription.BadRecordMac), (snefs<Exception>)exception, false, exception.Message);
+			return new DataflowFailure((Optional<Tls13Alert>)new Tls13Alert(Tls13AlertLevel._ipcg, Tls13AlertDescription.BadRecordMac), (Optional<Exception>)exception, false, exception.Message);
 		}
 
 		public static DataflowFailure dnghv(string message, Tls13AlertDescription description, Exception innerException)
 		{
 			Tls13Alert alert = new Tls13Alert(Tls13AlertLevel._ipcg, description);
-			Exception error = new Tls13Exception(message, innerException, (snefs<Tls13Alert>)alert);
-			return new DataflowFailure((snefs<Tls13Alert>)alert, (snefs<Exception>)error, false, message);
+			Exception error = new Tls13Exception(message, innerException, (Optional<Tls13Alert>)alert);
+			return new DataflowFailure((Optional<Tls13Alert>)alert, (Optional<Exception>)error, false, message);
 		}
 
 		public static DataflowFailure iwfdv(string message)
@@ -177,7 +177,7 @@ namespace pririvia
 
 		public static explicit operator DataflowFailure(Exception exception)
 		{
-			return oeipm((snefs<Exception>)exception);
+			return oeipm((Optional<Exception>)exception);
 		}
 	}
 }

@@ -16,20 +16,20 @@ namespace pririvia
 	/// Array view, either a single range of one array or a sequence of parts.
 	/// </summary>
 	/// <typeparam name="T">Element type.</typeparam>
-	internal struct tzply<T> : IEnumerable<T>
+	internal struct ArraySlice<T> : IEnumerable<T>
 	{
 		#region Private members
 
 		private readonly T[] array;
 		private readonly int offset;
 		private readonly int count;
-		private readonly tzply<T>[] parts;
+		private readonly ArraySlice<T>[] parts;
 
 		#endregion
 
 		#region Constructors
 
-		public tzply(T[] array)
+		public ArraySlice(T[] array)
 			: this()
 		{
 			if (array != null)
@@ -39,12 +39,12 @@ namespace pririvia
 			}
 		}
 
-		public tzply(T[] array, int offset)
+		public ArraySlice(T[] array, int offset)
 			: this(array, "array", offset, "offset", (array == null ? 0 : array.Length) - offset, "offset")
 		{
 		}
 
-		public tzply(T[] array, int offset, int count)
+		public ArraySlice(T[] array, int offset, int count)
 			: this(array, "array", offset, "offset", count, "count")
 		{
 		}
@@ -52,7 +52,7 @@ namespace pririvia
 		/// <summary>
 		/// Checks the range like the other constructors but reports the caller's parameter names.
 		/// </summary>
-		public tzply(T[] array, string arrayName, int offset, string offsetName, int count, string countName)
+		public ArraySlice(T[] array, string arrayName, int offset, string offsetName, int count, string countName)
 			: this()
 		{
 			if (array == null)
@@ -81,7 +81,7 @@ namespace pririvia
 			this.count = count;
 		}
 
-		private tzply(tzply<T>[] parts, int count)
+		private ArraySlice(ArraySlice<T>[] parts, int count)
 			: this()
 		{
 			this.parts = parts;
@@ -92,17 +92,17 @@ namespace pririvia
 
 		#region Operators/conversion
 
-		public static implicit operator tzply<T>(T[] array)
+		public static implicit operator ArraySlice<T>(T[] array)
 		{
-			return new tzply<T>(array);
+			return new ArraySlice<T>(array);
 		}
 
-		public static explicit operator tzply<T>(ArraySegment<T> segment)
+		public static explicit operator ArraySlice<T>(ArraySegment<T> segment)
 		{
-			return new tzply<T>(segment.Array, segment.Offset, segment.Count);
+			return new ArraySlice<T>(segment.Array, segment.Offset, segment.Count);
 		}
 
-		public static implicit operator ArraySegment<T>(tzply<T> slice)
+		public static implicit operator ArraySegment<T>(ArraySlice<T> slice)
 		{
 			if (slice.parts == null && slice.array == null)
 			{
@@ -117,9 +117,9 @@ namespace pririvia
 
 		#region Public methods/properties
 
-		public static readonly tzply<T> mlqfs = default(tzply<T>);
+		public static readonly ArraySlice<T> mlqfs = default(ArraySlice<T>);
 
-		public static readonly tzply<T> Empty = default(tzply<T>);
+		public static readonly ArraySlice<T> Empty = default(ArraySlice<T>);
 
 		public T[] cdgnk
 		{
@@ -205,7 +205,7 @@ namespace pririvia
 		/// <summary>
 		/// The parts in order; a view without parts is its own only part.
 		/// </summary>
-		public IEnumerable<tzply<T>> dmqmd
+		public IEnumerable<ArraySlice<T>> dmqmd
 		{
 			get { return parts ?? new[] { this }; }
 		}
@@ -236,7 +236,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<T> jlatj(int start)
+		public ArraySlice<T> jlatj(int start)
 		{
 			if (start < 0 || start > count)
 			{
@@ -246,7 +246,7 @@ namespace pririvia
 			return etzdn(start, count - start);
 		}
 
-		public tzply<T> etzdn(int start, int length)
+		public ArraySlice<T> etzdn(int start, int length)
 		{
 			if (start < 0 || start > count)
 			{
@@ -260,13 +260,13 @@ namespace pririvia
 
 			if (parts == null)
 			{
-				return array == null ? this : new tzply<T>(array, offset + start, length);
+				return array == null ? this : new ArraySlice<T>(array, offset + start, length);
 			}
 
 			// Keep only the parts the range touches, each cut to the range.
 			int total = length;
-			var list = new List<tzply<T>>();
-			foreach (tzply<T> part in parts)
+			var list = new List<ArraySlice<T>>();
+			foreach (ArraySlice<T> part in parts)
 			{
 				if (length == 0)
 				{
@@ -290,12 +290,12 @@ namespace pririvia
 				return mlqfs;
 			}
 
-			return list.Count == 1 ? list[0] : new tzply<T>(list.ToArray(), total);
+			return list.Count == 1 ? list[0] : new ArraySlice<T>(list.ToArray(), total);
 		}
 
-		public tzply<T> dbmed(tzply<T> other)
+		public ArraySlice<T> dbmed(ArraySlice<T> other)
 		{
-			return new tzply<T>(new[] { this, other }, count + other.count);
+			return new ArraySlice<T>(new[] { this, other }, count + other.count);
 		}
 
 		public int zsskh(T value)
@@ -312,7 +312,7 @@ namespace pririvia
 			}
 
 			int position = 0;
-			foreach (tzply<T> part in parts)
+			foreach (ArraySlice<T> part in parts)
 			{
 				int index = part.zsskh(value);
 				if (index >= 0)
@@ -372,20 +372,20 @@ namespace pririvia
 			return result;
 		}
 
-		public tzply<T> dvclg()
+		public ArraySlice<T> dvclg()
 		{
-			return new tzply<T>(dtjxj());
+			return new ArraySlice<T>(dtjxj());
 		}
 
 		/// <summary>
 		/// Returns a view without parts: this one, or a copy of the parts in one new array.
 		/// </summary>
-		public tzply<T> tjirn()
+		public ArraySlice<T> tjirn()
 		{
 			return parts == null ? this : dvclg();
 		}
 
-		public void rmlud(tzply<T> destination)
+		public void rmlud(ArraySlice<T> destination)
 		{
 			if (count > destination.count)
 			{
@@ -395,7 +395,7 @@ namespace pririvia
 			if (parts != null)
 			{
 				int position = 0;
-				foreach (tzply<T> part in parts)
+				foreach (ArraySlice<T> part in parts)
 				{
 					part.rmlud(destination.etzdn(position, part.count));
 					position += part.count;
@@ -404,7 +404,7 @@ namespace pririvia
 			else if (destination.parts != null)
 			{
 				int position = 0;
-				foreach (tzply<T> part in destination.parts)
+				foreach (ArraySlice<T> part in destination.parts)
 				{
 					int n = Math.Min(part.count, count - position);
 					if (n == 0)
@@ -482,10 +482,10 @@ namespace pririvia
 		/// </summary>
 		public struct krvfz : IEnumerator<T>
 		{
-				private tzply<T> owner;
+				private ArraySlice<T> owner;
 				private int index;
 
-			public krvfz(tzply<T> owner)
+			public krvfz(ArraySlice<T> owner)
 			{
 				this.owner = owner;
 				this.index = -1;

@@ -5,7 +5,7 @@ namespace pririvia
 {
 	internal struct tzupz : IEquatable<tzupz>
 	{
-		public tzupz(tzply<byte> context)
+		public tzupz(ArraySlice<byte> context)
 		{
 			this = default(tzupz);
 			this.context = context;
@@ -20,7 +20,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<byte> epxml
+		public ArraySlice<byte> epxml
 		{
 			get
 			{
@@ -48,7 +48,7 @@ namespace pririvia
 			return this.epxml.GetHashCode();
 		}
 
-		public static implicit operator tzply<byte>(tzupz context)
+		public static implicit operator ArraySlice<byte>(tzupz context)
 		{
 			bool flag = !context.qoish;
 			if (flag)
@@ -59,7 +59,7 @@ namespace pririvia
 		}
 
 		[ommug]
-		private tzply<byte> context;
+		private ArraySlice<byte> context;
 
 		[ommug]
 		private bool isValid;

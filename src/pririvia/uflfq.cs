@@ -16,14 +16,14 @@ namespace pririvia
 			this.randomBytesGenerator = randomBytesGenerator;
 		}
 
-		public flzud<sjivi> otsox(tzply<byte> payload, ContentType contentType, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter)
+		public Tls13Result<sjivi> otsox(ArraySlice<byte> payload, ContentType contentType, Optional<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter)
 		{
 			return this.qxdan(payload, contentType, TlsProtocolVersion.ksvou, recordProtection, writeRecordCounter);
 		}
 
-		public flzud<sjivi> qxdan(tzply<byte> payload, ContentType contentType, TlsProtocolVersion version, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter)
+		public Tls13Result<sjivi> qxdan(ArraySlice<byte> payload, ContentType contentType, TlsProtocolVersion version, Optional<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter)
 		{
-			flzud<sjivi> result;
+			Tls13Result<sjivi> result;
 			try
 			{
 				result = this.yhckz(payload, contentType, recordProtection, writeRecordCounter, version);
@@ -35,19 +35,19 @@ namespace pririvia
 			return result;
 		}
 
-		protected virtual flzud<sjivi> yhckz(tzply<byte> payload, ContentType contentType, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter, TlsProtocolVersion version)
+		protected virtual Tls13Result<sjivi> yhckz(ArraySlice<byte> payload, ContentType contentType, Optional<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter, TlsProtocolVersion version)
 		{
 			int recordCount = (payload.igxxi >> 14) + 1;
 			int size = checked((payload.igxxi == 0 ? 4096 : payload.igxxi) + (recordCount << 8) + recordCount * 5);
 			byte[] buffer = SharedArrayPool<byte>.zjdur.ammrv(size);
-			using (PacketStream bigEndianWriter = lcclm.frcfx.ehtzr((tzply<byte>)buffer))
+			using (PacketStream bigEndianWriter = lcclm.frcfx.ehtzr((ArraySlice<byte>)buffer))
 			{
-				flzud<tzply<byte>> remaining = Tls13ResultHelper.pnsdd<tzply<byte>>(payload);
+				Tls13Result<ArraySlice<byte>> remaining = Tls13ResultHelper.pnsdd<ArraySlice<byte>>(payload);
 				ulong previousCounter = writeRecordCounter.pmcuv;
-				tzply<byte> rest;
+				ArraySlice<byte> rest;
 				do
 				{
-					remaining = Tls13ResultHelper.izgdt<nitrb, tzply<byte>, tzply<byte>>(Tls13ResultHelper.enaoq<nitrb, snefs<IWriteIVSetter>, pcoaz, PacketStream, nitrb>(Tls13ResultHelper.izgdt<vbduc, nfahe, nitrb>(uflfq.createHeader(remaining.swmhi, contentType, version), uflfq.createRecord, this.randomBytesGenerator), uflfq.writeRecord, recordProtection, writeRecordCounter, bigEndianWriter), uflfq.skipWritten, remaining.swmhi);
+					remaining = Tls13ResultHelper.izgdt<nitrb, ArraySlice<byte>, ArraySlice<byte>>(Tls13ResultHelper.enaoq<nitrb, Optional<IWriteIVSetter>, pcoaz, PacketStream, nitrb>(Tls13ResultHelper.izgdt<vbduc, nfahe, nitrb>(uflfq.createHeader(remaining.swmhi, contentType, version), uflfq.createRecord, this.randomBytesGenerator), uflfq.writeRecord, recordProtection, writeRecordCounter, bigEndianWriter), uflfq.skipWritten, remaining.swmhi);
 					if (remaining.uuzwo)
 					{
 						writeRecordCounter.intqi();
@@ -59,11 +59,11 @@ namespace pririvia
 					rest = remaining.swmhi;
 				}
 				while (!rest.ejzto);
-				return remaining.uuzwo ? ((flzud<sjivi>)uflfq.CreateResult(writeRecordCounter, bigEndianWriter, size, buffer, previousCounter)) : new flzud<sjivi>(remaining.dubsm);
+				return remaining.uuzwo ? ((Tls13Result<sjivi>)uflfq.CreateResult(writeRecordCounter, bigEndianWriter, size, buffer, previousCounter)) : new Tls13Result<sjivi>(remaining.dubsm);
 			}
 		}
 
-		private static flzud<tzply<byte>> SkipWritten(nitrb r, tzply<byte> payload)
+		private static Tls13Result<ArraySlice<byte>> SkipWritten(nitrb r, ArraySlice<byte> payload)
 		{
 			return payload.jlatj(r.ecqte.jzplc);
 		}
@@ -76,12 +76,12 @@ namespace pririvia
 
 		private static sjivi CreateResult(pcoaz writeRecordCounter, PacketStream bigEndianWriter, int n, byte[] array, ulong previousCounter)
 		{
-			tzply<byte> record = bigEndianWriter.bsiil();
+			ArraySlice<byte> record = bigEndianWriter.bsiil();
 			ulong a = writeRecordCounter.pmcuv - previousCounter;
 			return new sjivi(record, a);
 		}
 
-		private static flzud<nitrb> WriteRecord(nitrb record, snefs<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter, PacketStream bigEndianWriter)
+		private static Tls13Result<nitrb> WriteRecord(nitrb record, Optional<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter, PacketStream bigEndianWriter)
 		{
 			bool flag = recordProtection.nfdht;
 			if (flag)
@@ -113,24 +113,24 @@ namespace pririvia
 			}
 			uflfq.WriteHeaderStart(bigEndianWriter, ContentType.tnmgc, TlsProtocolVersion.ksvou);
 			bigEndianWriter.ykihl((ushort)num2);
-			tzply<byte> additionalData = gmdog.ynfms(bigEndianWriter, 0, num);
+			ArraySlice<byte> additionalData = gmdog.ynfms(bigEndianWriter, 0, num);
 			ayice.pggai(bigEndianWriter, record.vysqm);
 			bigEndianWriter.zzlll((byte)record.hfxyb);
 			bigEndianWriter.vnakw(record.wlxdz);
 			mvtep.adifu(cipherSuite.swrlq, cipherSuite.lhnju, counter.pmcuv);
 			tocrq associatedData = ishli.akerd(num2, ContentType.tnmgc, cipherSuite.kszpc());
-			tzply<byte> plainText = gmdog.ynfms(bigEndianWriter, 0, (int)cipherSuite.ivzqc);
+			ArraySlice<byte> plainText = gmdog.ynfms(bigEndianWriter, 0, (int)cipherSuite.ivzqc);
 			cipherSuite.xvebf(additionalData, additionalData, cipherSuite.lhnju, plainText, associatedData);
 			bigEndianWriter.nkkoq += (int)cipherSuite.ivzqc;
 		}
 
-		private static flzud<nitrb> CreateRecord(vbduc header, nfahe generator)
+		private static Tls13Result<nitrb> CreateRecord(vbduc header, nfahe generator)
 		{
 			uint emptyRecordLength = (uint)((header.pbefv.ejzto && header.ttibt == ContentType.tnmgc) ? ((int)generator.suigs(uflfq.maxPaddingLength)) : 0);
 			return new nitrb(header, (int)emptyRecordLength);
 		}
 
-		private static flzud<vbduc> CreateHeader(tzply<byte> payload, ContentType contentType, TlsProtocolVersion version)
+		private static Tls13Result<vbduc> CreateHeader(ArraySlice<byte> payload, ContentType contentType, TlsProtocolVersion version)
 		{
 			int n = Math.Min(payload.igxxi, 16384);
 			return new vbduc(contentType, payload.etzdn(0, n), version);
@@ -149,13 +149,13 @@ namespace pririvia
 			this.ccxot(true);
 		}
 
-		private static readonly Func<tzply<byte>, ContentType, TlsProtocolVersion, flzud<vbduc>> createHeader = new Func<tzply<byte>, ContentType, TlsProtocolVersion, flzud<vbduc>>(uflfq.CreateHeader);
+		private static readonly Func<ArraySlice<byte>, ContentType, TlsProtocolVersion, Tls13Result<vbduc>> createHeader = new Func<ArraySlice<byte>, ContentType, TlsProtocolVersion, Tls13Result<vbduc>>(uflfq.CreateHeader);
 
-		private static readonly Func<vbduc, nfahe, flzud<nitrb>> createRecord = new Func<vbduc, nfahe, flzud<nitrb>>(uflfq.CreateRecord);
+		private static readonly Func<vbduc, nfahe, Tls13Result<nitrb>> createRecord = new Func<vbduc, nfahe, Tls13Result<nitrb>>(uflfq.CreateRecord);
 
-		private static readonly Func<nitrb, snefs<IWriteIVSetter>, pcoaz, PacketStream, flzud<nitrb>> writeRecord = new Func<nitrb, snefs<IWriteIVSetter>, pcoaz, PacketStream, flzud<nitrb>>(uflfq.WriteRecord);
+		private static readonly Func<nitrb, Optional<IWriteIVSetter>, pcoaz, PacketStream, Tls13Result<nitrb>> writeRecord = new Func<nitrb, Optional<IWriteIVSetter>, pcoaz, PacketStream, Tls13Result<nitrb>>(uflfq.WriteRecord);
 
-		private static readonly Func<nitrb, tzply<byte>, flzud<tzply<byte>>> skipWritten = new Func<nitrb, tzply<byte>, flzud<tzply<byte>>>(uflfq.SkipWritten);
+		private static readonly Func<nitrb, ArraySlice<byte>, Tls13Result<ArraySlice<byte>>> skipWritten = new Func<nitrb, ArraySlice<byte>, Tls13Result<ArraySlice<byte>>>(uflfq.SkipWritten);
 
 		private readonly nfahe randomBytesGenerator;
 

@@ -8,11 +8,11 @@ namespace pririvia
 	/// </summary>
 	internal interface uiixp
 	{
-		Task<int> bzoqp(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions);
+		Task<int> bzoqp(zdajc sendDataInfo, Optional<KeyScheduleResult> currentOptions, Optional<KeyScheduleResult> nextOptions);
 
-		Task<int> xmofr(zdajc sendDataInfo, snefs<KeyScheduleResult> currentOptions, snefs<KeyScheduleResult> nextOptions, bool flag);
+		Task<int> xmofr(zdajc sendDataInfo, Optional<KeyScheduleResult> currentOptions, Optional<KeyScheduleResult> nextOptions, bool flag);
 
-		Task ylyvt(snefs<KeyScheduleResult> newOptions);
+		Task ylyvt(Optional<KeyScheduleResult> newOptions);
 
 		Task<DataflowContext> norpz();
 

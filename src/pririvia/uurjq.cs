@@ -10,7 +10,7 @@ namespace pririvia
 		[ommug]
 		private int paddingLength;
 
-		public uurjq(tzply<byte> data, nkpvi role) : base(ExtensionType.vdqmh, data, role)
+		public uurjq(ArraySlice<byte> data, nkpvi role) : base(ExtensionType.vdqmh, data, role)
 		{
 			Decode();
 		}

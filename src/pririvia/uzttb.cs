@@ -17,7 +17,7 @@ namespace pririvia
 		/// <summary>
 		/// Builds a chain of the certificate entries; none when an entry is not a certificate.
 		/// </summary>
-		snefs<CertificateChain> jhelu(tzply<CertificateEntry> entries);
+		Optional<CertificateChain> jhelu(ArraySlice<CertificateEntry> entries);
 
 		/// <summary>
 		/// Whether the signature scheme fits the public key of the chain's leaf certificate.
@@ -32,16 +32,16 @@ namespace pririvia
 		/// <summary>
 		/// Verifies a CertificateVerify signature made by signer over the transcript hash.
 		/// </summary>
-		bool dvnrv(Certificate certificate, tzply<byte> signature, TlsSignatureSchemeID algorithm, tzply<byte> transcriptHash, ConnectionEnd signer);
+		bool dvnrv(Certificate certificate, ArraySlice<byte> signature, TlsSignatureSchemeID algorithm, ArraySlice<byte> transcriptHash, ConnectionEnd signer);
 
 		/// <summary>
 		/// Signs the transcript hash for this end's CertificateVerify with the certificate's key.
 		/// </summary>
-		tzply<byte> Sign(Certificate certificate, TlsSignatureSchemeID algorithm, tzply<byte> transcriptHash, ConnectionEnd signer);
+		ArraySlice<byte> Sign(Certificate certificate, TlsSignatureSchemeID algorithm, ArraySlice<byte> transcriptHash, ConnectionEnd signer);
 
 		/// <summary>
 		/// The Certificate message of this end's chain, cut as the parameters' CertificateChainMode says.
 		/// </summary>
-		hvhzr CreateCertificateMessage(CertificateChain chain, tzply<byte> requestContext, ConnectionEnd sender);
+		hvhzr CreateCertificateMessage(CertificateChain chain, ArraySlice<byte> requestContext, ConnectionEnd sender);
 	}
 }

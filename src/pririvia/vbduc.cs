@@ -11,12 +11,12 @@ namespace pririvia
 		private readonly ContentType contentType;
 
 		[ommug]
-		private readonly tzply<byte> fragment;
+		private readonly ArraySlice<byte> fragment;
 
 		[ommug]
 		private readonly TlsProtocolVersion version;
 
-		public vbduc(ContentType contentType, tzply<byte> fragment, TlsProtocolVersion version)
+		public vbduc(ContentType contentType, ArraySlice<byte> fragment, TlsProtocolVersion version)
 		{
 			if (fragment.igxxi > ushort.MaxValue)
 			{
@@ -42,7 +42,7 @@ namespace pririvia
 			get { return (ushort)this.fragment.igxxi; }
 		}
 
-		public tzply<byte> pbefv
+		public ArraySlice<byte> pbefv
 		{
 			get { return this.fragment; }
 		}

@@ -46,7 +46,7 @@ namespace pririvia
 		/// <summary>
 		/// The error that failed the channel.
 		/// </summary>
-		public snefs<Exception> ynirg { get; set; }
+		public Optional<Exception> ynirg { get; set; }
 
 		/// <summary>
 		/// Whether data have gone through the channel.

@@ -87,7 +87,7 @@ namespace pririvia
 		/// <summary>
 		/// The suites the platform has.
 		/// </summary>
-		public tzply<StandardCipherSuite> epfgj()
+		public ArraySlice<StandardCipherSuite> epfgj()
 		{
 			return Array.FindAll(cipherSuites, this.wblye);
 		}
@@ -165,19 +165,19 @@ namespace pririvia
 			this.disposed = true;
 		}
 
-		private RecordEncryptor CreateEncryptor(StandardCipherSuite cipherSuite, tzply<byte> key, tzwar keyLength)
+		private RecordEncryptor CreateEncryptor(StandardCipherSuite cipherSuite, ArraySlice<byte> key, tzwar keyLength)
 		{
 			this.CheckKey(cipherSuite, key, keyLength);
 			return new RecordEncryptor(new AeadEncryptor(cipherSuite, key));
 		}
 
-		private RecordDecryptor CreateDecryptor(StandardCipherSuite cipherSuite, tzply<byte> key, tzwar keyLength)
+		private RecordDecryptor CreateDecryptor(StandardCipherSuite cipherSuite, ArraySlice<byte> key, tzwar keyLength)
 		{
 			this.CheckKey(cipherSuite, key, keyLength);
 			return new RecordDecryptor(new AeadDecryptor(cipherSuite, key));
 		}
 
-		private void CheckKey(StandardCipherSuite cipherSuite, tzply<byte> key, tzwar keyLength)
+		private void CheckKey(StandardCipherSuite cipherSuite, ArraySlice<byte> key, tzwar keyLength)
 		{
 			if (this.disposed)
 			{

@@ -37,7 +37,7 @@ namespace pririvia
 			}
 		}
 
-		public tzply<byte> fgkfr
+		public ArraySlice<byte> fgkfr
 		{
 			get
 			{
@@ -84,7 +84,7 @@ namespace pririvia
 			return baseSecret.secret;
 		}
 
-		public static implicit operator tzply<byte>(vhdvp baseSecret)
+		public static implicit operator ArraySlice<byte>(vhdvp baseSecret)
 		{
 			baseSecret.nxoik();
 			return baseSecret.fgkfr;

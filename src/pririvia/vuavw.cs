@@ -11,7 +11,7 @@ namespace pririvia
 		{
 			private const int DefaultTaskCapacity = 8;
 
-			public snefs<KeyScheduleResult> tkkad
+			public Optional<KeyScheduleResult> tkkad
 			{
 				get;
 				set;
@@ -43,13 +43,13 @@ namespace pririvia
 			public gunof()
 			{
 				this.rwgiu = false;
-				this.tkkad = snefs<KeyScheduleResult>.mxgcc;
+				this.tkkad = Optional<KeyScheduleResult>.mxgcc;
 				this.qjvfh = false;
 				this.cavud = new List<Task>(DefaultTaskCapacity);
 			}
 		}
 
-		public static Func<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, flzud<HandshakeTransition>>> zqqqx(uiixp dataFlowChannel)
+		public static Func<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, Tls13Result<HandshakeTransition>>> zqqqx(uiixp dataFlowChannel)
 		{
 			if (dataFlowChannel == null)
 			{
@@ -72,11 +72,11 @@ namespace pririvia
 					mziyi item = pendingMessages[i];
 					if (!item.ngwki.tgtud)
 					{
-						snefs<KeyScheduleResult> currentKey = item.cjtav;
+						Optional<KeyScheduleResult> currentKey = item.cjtav;
 						item.ibrad();
 						Tls13HandshakeMessage message = item.ngwki;
 						bool isLast = vuavw.IsLastIndex(count, i);
-						snefs<KeyScheduleResult> nextKey = (!(isLast & keyChanged)) ? snefs<KeyScheduleResult>.mxgcc : nextDataHandshakeState.jrbre;
+						Optional<KeyScheduleResult> nextKey = (!(isLast & keyChanged)) ? Optional<KeyScheduleResult>.mxgcc : nextDataHandshakeState.jrbre;
 						vuavw.WriteChangeCipherSpec(dataFlowChannel, pending);
 						Task<int> task = dataFlowChannel.bzoqp(new zdajc(message.jqwbb, ContentType.Handshake, item, !pending.rwgiu), currentKey, nextKey);
 						pending.cavud.Add(task);
@@ -93,7 +93,7 @@ namespace pririvia
 					pending.cavud.Add(keyTask);
 				}
 				pending.tkkad = nextDataHandshakeState.jrbre;
-				return mywqf.ynlfr<flzud<HandshakeTransition>, vuavw.gunof>(pending, Tls13ResultHelper.pnsdd<HandshakeTransition>(nextDataHandshakeState));
+				return mywqf.ynlfr<Tls13Result<HandshakeTransition>, vuavw.gunof>(pending, Tls13ResultHelper.pnsdd<HandshakeTransition>(nextDataHandshakeState));
 			};
 		}
 
@@ -103,12 +103,12 @@ namespace pririvia
 			{
 				return;
 			}
-			Task<int> item = dataFlowChannel.bzoqp(new zdajc((ArraySegment<byte>)rxqaz.zmnol.azjaz, ContentType.hauqx), snefs<KeyScheduleResult>.mxgcc, snefs<KeyScheduleResult>.mxgcc);
+			Task<int> item = dataFlowChannel.bzoqp(new zdajc((ArraySegment<byte>)rxqaz.zmnol.azjaz, ContentType.hauqx), Optional<KeyScheduleResult>.mxgcc, Optional<KeyScheduleResult>.mxgcc);
 			pending.cavud.Add(item);
 			pending.qjvfh = true;
 		}
 
-		private static bool IsDifferent(snefs<KeyScheduleResult> first, snefs<KeyScheduleResult> second)
+		private static bool IsDifferent(Optional<KeyScheduleResult> first, Optional<KeyScheduleResult> second)
 		{
 			return !first.xxpdn(second);
 		}

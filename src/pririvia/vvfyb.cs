@@ -4,7 +4,7 @@ namespace pririvia
     using Hdd=System.Collections.Generic.HashSet<byte[]>;
 
     /// <summary>
-    /// Support operation with data in <see cref="tzply{T}"/>.
+    /// Support operation with data in <see cref="ArraySlice{T}"/>.
     /// </summary>
     internal static class vvfyb
     {
@@ -12,7 +12,7 @@ namespace pririvia
         /// Clears data in buffer.
         /// </summary>
         /// <param name="p0">The data.</param>
-        public static void cjowx(this tzply<byte> p0)
+        public static void cjowx(this ArraySlice<byte> p0)
         {
             if (!caubj.hunqx) return;
             if (p0.ejzto) return;
@@ -31,7 +31,7 @@ namespace pririvia
                 }
             }
         }
-        private static void CollectBuffers(tzply<byte> p0, Hdd p1)
+        private static void CollectBuffers(ArraySlice<byte> p0, Hdd p1)
         {
             foreach (var part in p0.dmqmd)
             {

@@ -11,9 +11,9 @@ namespace pririvia
 	{
 		Task<HandshakeStateId> vkoli();
 
-		Task<flzud<TlsVersion>> rosku(jlhvt handshakeSettings);
+		Task<Tls13Result<TlsVersion>> rosku(jlhvt handshakeSettings);
 
-		Task gemde(flzud<qoeut> received, DataflowContext policy);
+		Task gemde(Tls13Result<qoeut> received, DataflowContext policy);
 
 		Task byetq();
 

@@ -13,9 +13,9 @@ namespace pririvia
 		private const byte OcspStatusType = 1;
 
 		[ommug]
-		private snefs<kvtrp> response;
+		private Optional<kvtrp> response;
 
-		public wcjoh(tzply<byte> data, nkpvi role) : base(ExtensionType.szfsf, data, role)
+		public wcjoh(ArraySlice<byte> data, nkpvi role) : base(ExtensionType.szfsf, data, role)
 		{
 			Decode();
 		}
@@ -31,7 +31,7 @@ namespace pririvia
 		/// <summary>
 		/// The OCSP response of a CertificateEntry.
 		/// </summary>
-		public snefs<kvtrp> jtoag
+		public Optional<kvtrp> jtoag
 		{
 			get { return response; }
 		}

@@ -9,9 +9,9 @@ namespace pririvia
 	internal class wcxmr : TlsExtension
 	{
 		[ommug]
-		private tzply<byte> cookie;
+		private ArraySlice<byte> cookie;
 
-		public wcxmr(tzply<byte> data, nkpvi role) : base(ExtensionType.pkvjh, data, role)
+		public wcxmr(ArraySlice<byte> data, nkpvi role) : base(ExtensionType.pkvjh, data, role)
 		{
 			Decode();
 		}
@@ -19,7 +19,7 @@ namespace pririvia
 		/// <summary>
 		/// The cookie bytes.
 		/// </summary>
-		public tzply<byte> Cookie => cookie;
+		public ArraySlice<byte> Cookie => cookie;
 
 		private void Decode()
 		{

@@ -116,7 +116,7 @@ namespace pririvia
 		}
 
 		[SecuritySafeCritical]
-		public int yvjfz(tzply<byte> request)
+		public int yvjfz(ArraySlice<byte> request)
 		{
 			PageantNativeMethods.COPYDATASTRUCT copyData = default(PageantNativeMethods.COPYDATASTRUCT);
 			_mappingNamePtr = Marshal.StringToHGlobalAnsi(_mappingName);
@@ -144,7 +144,7 @@ namespace pririvia
 			return request.bclaz;
 		}
 
-		public int bnwuh(tzply<byte> buffer)
+		public int bnwuh(ArraySlice<byte> buffer)
 		{
 			// Reads continue from the view's current position, so successive calls walk forward
 			// through the reply.

@@ -24,7 +24,7 @@ namespace pririvia
 			this.tlsConnectionInfo = tlsConnectionInfo;
 		}
 
-		protected override pririvia.flzud<pririvia.HandshakeTransition> bitmh(qiibd certificateVerify)
+		protected override pririvia.Tls13Result<pririvia.HandshakeTransition> bitmh(qiibd certificateVerify)
 		{
 			return pririvia.Tls13ResultHelper.xrvzh<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.HandshakeState>, pririvia.HandshakeTransition>(
 				pririvia.Tls13ResultHelper.xrvzh<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.HandshakeState>>(
@@ -32,17 +32,17 @@ namespace pririvia
 						pririvia.Tls13ResultHelper.mhmwv<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult, pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>>(
 							pririvia.Tls13ResultHelper.mhmwv<CertificateChain, pririvia.Tls13HandshakeMessage, pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>>(
 								this.ParseCertificate(certificateVerify),
-								new pririvia.shihk<CertificateChain, pririvia.flzud<pririvia.Tls13HandshakeMessage>>(delegate(CertificateChain chain)
+								new pririvia.shihk<CertificateChain, pririvia.Tls13Result<pririvia.Tls13HandshakeMessage>>(delegate(CertificateChain chain)
 								{
 									return this.jfnwm(certificateVerify);
 								}),
 								(CertificateChain chain, pririvia.Tls13HandshakeMessage next) => new pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>(chain, next)),
-							new pririvia.shihk<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.flzud<pririvia.VoidResult>>(delegate(pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage> previous)
+							new pririvia.shihk<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.Tls13Result<pririvia.VoidResult>>(delegate(pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage> previous)
 							{
 								return this.StoreServerCertificate(previous.qjgde);
 							}),
 							(pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage> previous, pririvia.VoidResult unit) => new pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>(previous, unit)),
-						new pririvia.shihk<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.flzud<pririvia.VoidResult>>(delegate(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult> previous)
+						new pririvia.shihk<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.Tls13Result<pririvia.VoidResult>>(delegate(pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult> previous)
 						{
 							return this.UpdateCipherSignatureAlgorithm(certificateVerify.jlnjp);
 						}),
@@ -54,7 +54,7 @@ namespace pririvia
 				new pririvia.shihk<pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.HandshakeState>, pririvia.HandshakeTransition>((pririvia.hrnst<pririvia.ggfve<pririvia.msxpw<pririvia.ylzzy<CertificateChain, pririvia.Tls13HandshakeMessage>, pririvia.VoidResult>, pririvia.VoidResult>, pririvia.HandshakeState> previous) => new pririvia.HandshakeTransition(previous.keyot)));
 		}
 
-		private pririvia.flzud<pririvia.VoidResult> UpdateCipherSignatureAlgorithm(TlsSignatureSchemeID signatureAlgorithm)
+		private pririvia.Tls13Result<pririvia.VoidResult> UpdateCipherSignatureAlgorithm(TlsSignatureSchemeID signatureAlgorithm)
 		{
 			if (this.tlsConnectionInfo.coorl.nfdht)
 			{
@@ -63,17 +63,17 @@ namespace pririvia
 			return pririvia.VoidResult.tayck;
 		}
 
-		private pririvia.flzud<CertificateChain> ParseCertificate(qiibd certificateVerify)
+		private pririvia.Tls13Result<CertificateChain> ParseCertificate(qiibd certificateVerify)
 		{
 			wvcwy state = base.dcxdw<wvcwy>(nkpvi.edfob).bxzeb();
-			pririvia.snefs<bnhng> clientHelloOption = this.edsnv;
+			pririvia.Optional<bnhng> clientHelloOption = this.edsnv;
 			bnhng clientHello = clientHelloOption.bxzeb();
-			pririvia.snefs<hvhzr> certificateOption = base.dcxdw<hvhzr>(nkpvi.ttdtw);
+			pririvia.Optional<hvhzr> certificateOption = base.dcxdw<hvhzr>(nkpvi.ttdtw);
 			hvhzr certificateMessage = certificateOption.bxzeb();
 			jlhvt settings = state.fkcdy;
 			TlsSignatureSchemeID signatureAlgorithm = certificateVerify.jlnjp;
-			pririvia.snefs<rwkzy> extension = clientHello.wxrpn(ExtensionType.nvxap);
-			pririvia.tzply<TlsSignatureSchemeID> offeredAlgorithms = extension.bxzeb().balyw<jtygs>().ybgyw;
+			pririvia.Optional<rwkzy> extension = clientHello.wxrpn(ExtensionType.nvxap);
+			pririvia.ArraySlice<TlsSignatureSchemeID> offeredAlgorithms = extension.bxzeb().balyw<jtygs>().ybgyw;
 			if (!offeredAlgorithms.fivkg((TlsSignatureSchemeID algorithm) => algorithm == signatureAlgorithm))
 			{
 				return pririvia.DataflowFailure.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not allowed by the ClientHello-SignatureAlgorithms extension.");
@@ -82,13 +82,13 @@ namespace pririvia
 			{
 				return pririvia.DataflowFailure.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not allowed by TLS 1.3 protocol.");
 			}
-			pririvia.snefs<CertificateChain> chainOption = this.certificateService.jhelu(certificateMessage.uzkbw);
+			pririvia.Optional<CertificateChain> chainOption = this.certificateService.jhelu(certificateMessage.uzkbw);
 			if (chainOption.wihny)
 			{
 				return pririvia.DataflowFailure.wnpzp("ClientWaitForCertificateVerifyState/parseCertificate  - Cannot build valid certificate chain.");
 			}
 			CertificateChain chain = chainOption.bxzeb();
-			pririvia.flzud<CertificateChain> result;
+			pririvia.Tls13Result<CertificateChain> result;
 			try
 			{
 				if (!this.certificateService.pnrjp(chain, signatureAlgorithm))
@@ -103,13 +103,13 @@ namespace pririvia
 								pririvia.Tls13ResultHelper.xrvzh<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>>(
 									pririvia.Tls13ResultHelper.mhmwv<pririvia.VoidResult, pririvia.VoidResult, pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>>(
 										this.TryAssociateOcspResponseWithCertificate(certificateMessage, chain),
-										new pririvia.shihk<pririvia.VoidResult, pririvia.flzud<pririvia.VoidResult>>((pririvia.VoidResult unit) => this.VerifyCertificate(this.certificateService, certificateMessage, chain, settings.lqxkc)),
+										new pririvia.shihk<pririvia.VoidResult, pririvia.Tls13Result<pririvia.VoidResult>>((pririvia.VoidResult unit) => this.VerifyCertificate(this.certificateService, certificateMessage, chain, settings.lqxkc)),
 										(pririvia.VoidResult first, pririvia.VoidResult second) => new pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>(first, second)),
 									new pririvia.shihk<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>>(delegate(pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult> previous)
 									{
 										return new pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>(previous, this.enxnb.bxzeb().oydnr);
 									})),
-								new pririvia.shihk<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.flzud<pririvia.VoidResult>>((pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj> previous) => this.ValidateSignature(chain, certificateVerify, (pririvia.tzply<byte>)previous.sygkw)),
+								new pririvia.shihk<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.Tls13Result<pririvia.VoidResult>>((pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj> previous) => this.ValidateSignature(chain, certificateVerify, (pririvia.ArraySlice<byte>)previous.sygkw)),
 								(pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj> previous, pririvia.VoidResult unit) => new pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>(previous, unit)),
 							new pririvia.shihk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>>((pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult> previous) => new pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>(previous, chain.sdusw()))),
 						new pririvia.shihk<pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain>, CertificateChain>((pririvia.lluwk<pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>, CertificateChain> previous) => previous.vgvur));
@@ -125,14 +125,14 @@ namespace pririvia
 			return result;
 		}
 
-		private pririvia.flzud<pririvia.VoidResult> StoreServerCertificate(CertificateChain chain)
+		private pririvia.Tls13Result<pririvia.VoidResult> StoreServerCertificate(CertificateChain chain)
 		{
 			this.kqyvz = chain.sdusw();
-			this.tlsConnectionInfo.aypbj = new kozse(zoozl.ujuae<CertificateChain>(zoozl.nzpfb<kozse, pririvia.snefs<CertificateChain>>(this.tlsConnectionInfo.aypbj, (kozse info) => info.rhmob)), chain.sdusw());
+			this.tlsConnectionInfo.aypbj = new kozse(zoozl.ujuae<CertificateChain>(zoozl.nzpfb<kozse, pririvia.Optional<CertificateChain>>(this.tlsConnectionInfo.aypbj, (kozse info) => info.rhmob)), chain.sdusw());
 			return pririvia.VoidResult.tayck;
 		}
 
-		private pririvia.flzud<pririvia.VoidResult> VerifyCertificate(uzttb service, hvhzr certificateMessage, CertificateChain chain, ServerName verificationOptions)
+		private pririvia.Tls13Result<pririvia.VoidResult> VerifyCertificate(uzttb service, hvhzr certificateMessage, CertificateChain chain, ServerName verificationOptions)
 		{
 			if (chain.LeafCertificate == null)
 			{
@@ -151,9 +151,9 @@ namespace pririvia
 			return pririvia.VoidResult.tayck;
 		}
 
-		private pririvia.flzud<pririvia.VoidResult> TryAssociateOcspResponseWithCertificate(hvhzr certificateMessage, CertificateChain chain)
+		private pririvia.Tls13Result<pririvia.VoidResult> TryAssociateOcspResponseWithCertificate(hvhzr certificateMessage, CertificateChain chain)
 		{
-			pririvia.snefs<rwkzy> statusExtension = certificateMessage.uzkbw.lnkrp().wxrpn(ExtensionType.szfsf);
+			pririvia.Optional<rwkzy> statusExtension = certificateMessage.uzkbw.lnkrp().wxrpn(ExtensionType.szfsf);
 			if (statusExtension.wihny)
 			{
 				return pririvia.VoidResult.tayck;
@@ -176,7 +176,7 @@ namespace pririvia
 			return pririvia.VoidResult.tayck;
 		}
 
-		private pririvia.flzud<pririvia.VoidResult> ValidateSignature(CertificateChain chain, qiibd certificateVerify, pririvia.tzply<byte> signedContent)
+		private pririvia.Tls13Result<pririvia.VoidResult> ValidateSignature(CertificateChain chain, qiibd certificateVerify, pririvia.ArraySlice<byte> signedContent)
 		{
 			if (iegiq.eucat(this.lfkpo, LogLevel.Debug))
 			{

@@ -65,7 +65,7 @@ namespace pririvia
 			return nkpvi.PseudoClientStartHandshake;
 		}
 
-		protected override flzud<HandshakeTransition> umvri(HandshakeState visitor)
+		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)
 		{
 			return visitor.VisitClientStart(this);
 		}

@@ -9,7 +9,7 @@ namespace pririvia
 {
 	/// <summary>
 	/// <see cref="xoiaq{T}"/> is 'placeholder' implementation of <see cref="uypao{T}"/> interface.
-	/// Use it if you need to instantiate tzply{T} with requested type but no allocation will occur.
+	/// Use it if you need to instantiate ArraySlice{T} with requested type but no allocation will occur.
 	/// </summary>
 	/// <typeparam name="T">Type.</typeparam>
 	internal struct xoiaq<T> : uypao<T>

@@ -9,6 +9,6 @@ namespace pririvia
 	/// </summary>
 	internal interface xvrmk : IDisposable
 	{
-		ivwhy cymic(tzply<byte> p0, KeyDerivationParameters p1, out tzply<byte>? p2);
+		ivwhy cymic(ArraySlice<byte> p0, KeyDerivationParameters p1, out ArraySlice<byte>? p2);
 	}
 }

@@ -12,24 +12,24 @@ namespace pririvia
 		/// <summary>
 		/// Application data for the operation's buffer.
 		/// </summary>
-		public static Func<DeserializeRecordResult, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> pqpni(bool copyData)
+		public static Func<DeserializeRecordResult, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> pqpni(bool copyData)
 		{
 			return delegate(DeserializeRecordResult record, VoidResult state, DataflowContext context)
 			{
-				tzply<byte> data = copyData ? (tzply<byte>)record.uizqx.dtjxj() : record.uizqx;
+				ArraySlice<byte> data = copyData ? (ArraySlice<byte>)record.uizqx.dtjxj() : record.uizqx;
 				itgee response = new qoeut(context.tmvfy, ContentType.ApplicationData, data);
-				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, Tls13ResultHelper.pnsdd<itgee>(response));
+				return mywqf.ynlfr<Tls13Result<itgee>, VoidResult>(state, Tls13ResultHelper.pnsdd<itgee>(response));
 			};
 		}
 
 		/// <summary>
 		/// A received alert: it ends the operation with the alert as its error; close_notify is a closure.
 		/// </summary>
-		public static Func<Tls13Alert, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> dzcsd(bool ignoreWarnings)
+		public static Func<Tls13Alert, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> dzcsd(bool ignoreWarnings)
 		{
 			return delegate(Tls13Alert alert, VoidResult state, DataflowContext context)
 			{
-				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, Tls13ResultHelper.rsrod<itgee>(new DataflowFailure(alert)));
+				return mywqf.ynlfr<Tls13Result<itgee>, VoidResult>(state, Tls13ResultHelper.rsrod<itgee>(new DataflowFailure(alert)));
 			};
 		}
 
@@ -37,7 +37,7 @@ namespace pririvia
 		/// A handshake step: its result joins the batch of the operation; the batch is the response
 		/// once its last message is processed, or at once when the handshake ends.
 		/// </summary>
-		public static Func<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, flzud<itgee>>> ldlvw()
+		public static Func<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>> ldlvw()
 		{
 			return delegate(HandshakeTransition result, VoidResult state, DataflowContext context)
 			{
@@ -45,13 +45,13 @@ namespace pririvia
 				qoeut batch = operation.ixdpr;
 				if (batch == null)
 				{
-					batch = new qoeut(operation, ContentType.Handshake, tzply<byte>.mlqfs);
+					batch = new qoeut(operation, ContentType.Handshake, ArraySlice<byte>.mlqfs);
 					operation.ixdpr = batch;
 				}
 				batch.jibcn.Add(result);
 				if (batch.jibcn.Count < operation.fbfel && !IsFinal(result.iflct))
 				{
-					return mywqf.njsjz<flzud<itgee>, VoidResult>(state, new List<flzud<itgee>>());
+					return mywqf.njsjz<Tls13Result<itgee>, VoidResult>(state, new List<Tls13Result<itgee>>());
 				}
 				var current = operation as bsaeg;
 				if (current != null)
@@ -62,7 +62,7 @@ namespace pririvia
 				{
 					operation.ixdpr = null;
 				}
-				return mywqf.ynlfr<flzud<itgee>, VoidResult>(state, Tls13ResultHelper.pnsdd<itgee>(batch));
+				return mywqf.ynlfr<Tls13Result<itgee>, VoidResult>(state, Tls13ResultHelper.pnsdd<itgee>(batch));
 			};
 		}
 

@@ -45,7 +45,7 @@ namespace pririvia
 		/// Finds the extension of the given type in <see cref="lmvvd"/>: its data, with its two-byte length in front
 		/// when <paramref name="withLength"/> is set; an empty range when the message doesn't hold it.
 		/// </summary>
-		public tzply<byte> ntqbb(kbdjy type, bool withLength)
+		public ArraySlice<byte> ntqbb(kbdjy type, bool withLength)
 		{
 			byte[] data = this.lmvvd;
 			int i = 0;
@@ -55,10 +55,10 @@ namespace pririvia
 				if (i + 4 + length > data.Length)
 					throw new Rebex.Net.TlsException(TlsAlertDescription.DecodeError, "Invalid extension data.");
 				if ((data[i] << 8) + data[i + 1] == (int)type)
-					return withLength ? new tzply<byte>(data, i + 2, length + 2) : new tzply<byte>(data, i + 4, length);
+					return withLength ? new ArraySlice<byte>(data, i + 2, length + 2) : new ArraySlice<byte>(data, i + 4, length);
 				i += 4 + length;
 			}
-			return tzply<byte>.mlqfs;
+			return ArraySlice<byte>.mlqfs;
 		}
 
 		public override void Write(byte[] data, int offset)

@@ -7,7 +7,7 @@ namespace pririvia
 {
 	internal static class ynmpk
 	{
-		public static Func<DeserializeRecordResult, tujim<Tls13HandshakeMessage>, DataflowContext, StepResult<tujim<Tls13HandshakeMessage>, flzud<Tls13HandshakeMessage>>> glokp(repnk deserializer, Logger log)
+		public static Func<DeserializeRecordResult, tujim<Tls13HandshakeMessage>, DataflowContext, StepResult<tujim<Tls13HandshakeMessage>, Tls13Result<Tls13HandshakeMessage>>> glokp(repnk deserializer, Logger log)
 		{
 			if (deserializer == null)
 			{
@@ -25,20 +25,20 @@ namespace pririvia
 				{
 					layerProtocol.ipuss();
 				}
-				return mywqf.njsjz<flzud<Tls13HandshakeMessage>, tujim<Tls13HandshakeMessage>>(state, result.Messages);
+				return mywqf.njsjz<Tls13Result<Tls13HandshakeMessage>, tujim<Tls13HandshakeMessage>>(state, result.Messages);
 			};
 		}
 
-		public static bool aufhu(flzud<DeserializeRecordResult> result, DataflowContext context)
+		public static bool aufhu(Tls13Result<DeserializeRecordResult> result, DataflowContext context)
 		{
 			return result.homst((DataflowFailure error) => true, (DeserializeRecordResult layerProtocol) => (layerProtocol.gindu == jhimg.bbsac && layerProtocol.ajzmt == ContentType.lcxqf));
 		}
 
 		private static ynmpk.ReadResult ReadMessages(repnk deserializer, tujim<Tls13HandshakeMessage> previousState, DeserializeRecordResult layerProtocol, DataflowContext context, Logger log)
 		{
-			List<flzud<Tls13HandshakeMessage>> messages = new List<flzud<Tls13HandshakeMessage>>();
+			List<Tls13Result<Tls13HandshakeMessage>> messages = new List<Tls13Result<Tls13HandshakeMessage>>();
 			tujim<Tls13HandshakeMessage> state = previousState;
-			tzply<byte> data = ynmpk.CombineData(layerProtocol, state);
+			ArraySlice<byte> data = ynmpk.CombineData(layerProtocol, state);
 			bool messageRead;
 			bool finished = false;
 			do
@@ -51,7 +51,7 @@ namespace pririvia
 					ynmpk.LogReceived(log, message);
 					messages.Add(message);
 					finished = message.ipiqy().nfdht;
-					state = new tujim<Tls13HandshakeMessage>(snefs<vsylb>.mxgcc, state.cnbvr);
+					state = new tujim<Tls13HandshakeMessage>(Optional<vsylb>.mxgcc, state.cnbvr);
 					messageRead = true;
 				}
 				data = state.cnbvr;
@@ -79,7 +79,7 @@ namespace pririvia
 			iegiq.ravyb(log, LogLevel.Verbose, "TLS", "Received {0}.", message);
 		}
 
-		private static tzply<byte> CombineData(DeserializeRecordResult layerProtocol, tujim<Tls13HandshakeMessage> state)
+		private static ArraySlice<byte> CombineData(DeserializeRecordResult layerProtocol, tujim<Tls13HandshakeMessage> state)
 		{
 			if (state.cnbvr.ejzto)
 			{
@@ -90,14 +90,14 @@ namespace pririvia
 
 		private struct ReadResult
 		{
-			public ReadResult(IEnumerable<flzud<Tls13HandshakeMessage>> messages, tujim<Tls13HandshakeMessage> state)
+			public ReadResult(IEnumerable<Tls13Result<Tls13HandshakeMessage>> messages, tujim<Tls13HandshakeMessage> state)
 			{
 				this = default(ynmpk.ReadResult);
 				this.Messages = messages;
 				this.State = state;
 			}
 
-			public IEnumerable<flzud<Tls13HandshakeMessage>> Messages { get; private set; }
+			public IEnumerable<Tls13Result<Tls13HandshakeMessage>> Messages { get; private set; }
 
 			public tujim<Tls13HandshakeMessage> State { get; private set; }
 		}

@@ -14,6 +14,6 @@ namespace pririvia
 		/// <summary>
 		/// The ticket with the identity, if it was issued and has not expired.
 		/// </summary>
-		snefs<PskSessionTicket> Find(tzply<byte> identity);
+		Optional<PskSessionTicket> Find(ArraySlice<byte> identity);
 	}
 }

@@ -8,19 +8,19 @@ namespace pririvia
 	/// </summary>
 	internal class zdajc
 	{
-		public zdajc(ArraySegment<byte> data, ContentType contentType) : this((tzply<byte>)data, contentType, null, false)
+		public zdajc(ArraySegment<byte> data, ContentType contentType) : this((ArraySlice<byte>)data, contentType, null, false)
 		{
 		}
 
-		public zdajc(tzply<byte> data, ContentType contentType) : this(data, contentType, null, false)
+		public zdajc(ArraySlice<byte> data, ContentType contentType) : this(data, contentType, null, false)
 		{
 		}
 
-		public zdajc(tzply<byte> data, ContentType contentType, object message) : this(data, contentType, message, false)
+		public zdajc(ArraySlice<byte> data, ContentType contentType, object message) : this(data, contentType, message, false)
 		{
 		}
 
-		public zdajc(tzply<byte> data, ContentType contentType, object message, bool first)
+		public zdajc(ArraySlice<byte> data, ContentType contentType, object message, bool first)
 		{
 			this.emdfw = data;
 			this.wbjoj = contentType;
@@ -28,7 +28,7 @@ namespace pririvia
 			this.uhutk = first;
 		}
 
-		public tzply<byte> emdfw { get; private set; }
+		public ArraySlice<byte> emdfw { get; private set; }
 
 		public ContentType wbjoj { get; private set; }
 

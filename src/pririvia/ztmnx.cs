@@ -8,12 +8,12 @@ namespace pririvia
 	/// </summary>
 	internal sealed class ztmnx
 	{
-		private ztmnx(snefs<Socket> socket)
+		private ztmnx(Optional<Socket> socket)
 		{
 			this.srovw = socket;
 		}
 
-		public snefs<Socket> srovw { get; private set; }
+		public Optional<Socket> srovw { get; private set; }
 
 		public static ztmnx uwscv(ISocket socket)
 		{
@@ -31,7 +31,7 @@ namespace pririvia
 					native = channel.opbnk.oqxwy(null);
 				}
 			}
-			return new ztmnx(native == null ? snefs<Socket>.mxgcc : native);
+			return new ztmnx(native == null ? Optional<Socket>.mxgcc : native);
 		}
 	}
 }

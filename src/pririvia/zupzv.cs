@@ -25,7 +25,7 @@ namespace pririvia
 				string message = alert.zpnsq()
 					? StringUtil.qkhgj("The remote connection end sent a {0}.", alert)
 					: StringUtil.qkhgj("The connection failed with a {0}.", alert);
-				return new Tls13Exception(message, null, (snefs<Tls13Alert>)alert);
+				return new Tls13Exception(message, null, (Optional<Tls13Alert>)alert);
 			}
 			return new Tls13Exception(string.IsNullOrEmpty(error.rszvx) ? "TLS 1.3 channel error." : error.rszvx);
 		}

@@ -7,8 +7,8 @@ namespace pririvia
 	/// </summary>
 	internal interface zvoxc : ISocketChannel
 	{
-		snefs<Rebex.Net.ISocket> qvbad { get; }
+		Optional<Rebex.Net.ISocket> qvbad { get; }
 
-		snefs<Socket> opbnk { get; }
+		Optional<Socket> opbnk { get; }
 	}
 }

@@ -20,7 +20,7 @@ namespace pririvia
 		{
 		}
 
-		public BigEndianDataReader(tzply<byte> data)
+		public BigEndianDataReader(ArraySlice<byte> data)
 		{
 			this.efctj(data);
 		}
@@ -28,7 +28,7 @@ namespace pririvia
 		/// <summary>
 		/// Makes the range the data to read, from its first byte.
 		/// </summary>
-		protected void efctj(tzply<byte> data)
+		protected void efctj(ArraySlice<byte> data)
 		{
 			this.buffer = data.cdgnk;
 			this.start = data.mszdr;
@@ -139,10 +139,10 @@ namespace pririvia
 		/// <summary>
 		/// Returns the next count bytes as a range of the data itself, without copying.
 		/// </summary>
-		public tzply<byte> pcoid(int count)
+		public ArraySlice<byte> pcoid(int count)
 		{
 			this.Need(count);
-			tzply<byte> result = new tzply<byte>(this.buffer, this.start + this.position, count);
+			ArraySlice<byte> result = new ArraySlice<byte>(this.buffer, this.start + this.position, count);
 			this.position += count;
 			return result;
 		}

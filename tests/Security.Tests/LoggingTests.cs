@@ -113,7 +113,7 @@ namespace Security.Tests
 			log.ravyb(LogLevel.Debug, "TLS", "Sending {0}.", 42);
 			log.WriteLine(LogLevel.Info, "Service started.");
 			iegiq.fwcon(log, LogLevel.Error, "TLS", "An error occurred:", new InvalidOperationException("boom"));
-			iegiq.gaqur(log, LogLevel.Debug, "TLS", "Received:", new tzply<byte>(new byte[] { 1, 2, 0x41, 4 }, 1, 2));
+			iegiq.gaqur(log, LogLevel.Debug, "TLS", "Received:", new ArraySlice<byte>(new byte[] { 1, 2, 0x41, 4 }, 1, 2));
 
 			Assert.Equal(4, writer.Messages.Count);
 			Assert.Matches("^" + Stamp + " Debug LoggingTests\\(\\d+\\) TLS: Sending 42\\.\r?\n$", writer.Messages[0]);

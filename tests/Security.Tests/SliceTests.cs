@@ -10,7 +10,7 @@ namespace Security.Tests
 		public void SlicesShareTheArrayWithRelativeOffsets()
 		{
 			byte[] data = { 0, 1, 2, 3, 4, 5, 6, 7 };
-			tzply<byte> slice = ArrayUtil.jakqg<byte>(data, 2, 5).etzdn(1, 3);
+			ArraySlice<byte> slice = ArrayUtil.jakqg<byte>(data, 2, 5).etzdn(1, 3);
 
 			Assert.Equal(new byte[] { 3, 4, 5 }, slice.dtjxj());
 			Assert.Equal(3, slice.mszdr);
@@ -27,7 +27,7 @@ namespace Security.Tests
 		{
 			byte[] first = { 1, 2, 3 };
 			byte[] second = { 4, 5 };
-			tzply<byte> joined = ArrayUtil.ncvgn(first).dbmed(ArrayUtil.ncvgn(second));
+			ArraySlice<byte> joined = ArrayUtil.ncvgn(first).dbmed(ArrayUtil.ncvgn(second));
 
 			Assert.True(joined.smspx);
 			Assert.Equal(5, joined.igxxi);
@@ -40,7 +40,7 @@ namespace Security.Tests
 			joined[4] = 7;
 			Assert.Equal(7, second[1]);
 
-			tzply<byte> contiguous = joined.dbmed(new byte[] { 6 }).tjirn();
+			ArraySlice<byte> contiguous = joined.dbmed(new byte[] { 6 }).tjirn();
 			Assert.True(contiguous.thgji);
 			Assert.Equal(new byte[] { 1, 2, 3, 4, 7, 6 }, contiguous.cdgnk);
 		}
@@ -48,15 +48,15 @@ namespace Security.Tests
 		[Fact]
 		public void OutOfRangeUseThrows()
 		{
-			tzply<byte> slice = ArrayUtil.jakqg<byte>(new byte[8], 2, 4);
+			ArraySlice<byte> slice = ArrayUtil.jakqg<byte>(new byte[8], 2, 4);
 
 			Assert.Throws<ArgumentNullException>(() => ArrayUtil.jakqg<byte>(null, 0, 0));
-			Assert.Throws<ArgumentNullException>(() => new tzply<byte>(null, "buffer", 0, "offset", 1, "count"));
+			Assert.Throws<ArgumentNullException>(() => new ArraySlice<byte>(null, "buffer", 0, "offset", 1, "count"));
 			Assert.Throws<ArgumentOutOfRangeException>(() => slice.etzdn(2, 3));
 			Assert.Throws<ArgumentOutOfRangeException>(() => slice.jlatj(5));
 			Assert.Throws<ArgumentOutOfRangeException>(() => slice[4]);
 			Assert.Throws<ArgumentException>(() => slice.rmlud(new byte[3]));
-			Assert.True(new tzply<byte>(null).IsNull);
+			Assert.True(new ArraySlice<byte>(null).IsNull);
 		}
 
 		[Fact]

@@ -192,11 +192,11 @@ namespace Security.Tests
 
 			public int Id => 7;
 
-			public Task<int> SendAsync(tzply<byte> data, CancellationToken cancellationToken)
+			public Task<int> SendAsync(ArraySlice<byte> data, CancellationToken cancellationToken)
 			{
 				byte[] answer = SharedArrayPool<byte>.zjdur.ammrv(data.Count);
 				Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(data.Array, data.Offset, data.Count).ToUpperInvariant(), 0, data.Count, answer, 0);
-				Tunnel.ProcessAsync(new tzply<byte>(answer, 0, data.Count));
+				Tunnel.ProcessAsync(new ArraySlice<byte>(answer, 0, data.Count));
 				return Task.FromResult(data.Count);
 			}
 

@@ -68,7 +68,7 @@ namespace Security.Tests
 			public Task oyoki => this.done.Task;
 			public void ciezl(string terminalType, int columns, int rows) { }
 			public Task snxts(jmwfn channel, string command) { this.channel = channel; this.command = command ?? ""; return Task.CompletedTask; }
-			public Task gasts(tzply<byte> data) => Task.CompletedTask;
+			public Task gasts(ArraySlice<byte> data) => Task.CompletedTask;
 			public Task ylxyd() => Task.CompletedTask;
 			public Task gevdi() { this.done.TrySetResult(true); return Task.CompletedTask; }
 			public Task DisposeAsync() => Task.CompletedTask;

@@ -73,7 +73,7 @@ namespace Security.Tests
 			// Runs a message through the states as kecyo does and sends what the step gives.
 			public void Handle(Tls13HandshakeMessage message)
 			{
-				flzud<HandshakeTransition> result = message.jajxd(this.state);
+				Tls13Result<HandshakeTransition> result = message.jajxd(this.state);
 				if (result.xphpp)
 				{
 					this.Error = result.dubsm;
@@ -96,7 +96,7 @@ namespace Security.Tests
 				}
 			}
 
-			public void Write(tzply<byte> payload, ContentType type, snefs<KeyScheduleResult> protection)
+			public void Write(ArraySlice<byte> payload, ContentType type, Optional<KeyScheduleResult> protection)
 			{
 				byte[] record;
 				if (protection.wihny)
@@ -134,13 +134,13 @@ namespace Security.Tests
 					{
 						continue;
 					}
-					tzply<byte> content = body;
+					ArraySlice<byte> content = body;
 					if (header[0] == 23)
 					{
 						byte[] record = new byte[5 + body.Length];
 						header.CopyTo(record, 0);
 						body.CopyTo(record, 5);
-						flzud<DeserializeRecordResult> read = new mbtwu(lcclm.cdvvz).lkepp(record, snefs<njqrw>.mxgcc, this.keys.gmmob, this.keys.mnvef);
+						Tls13Result<DeserializeRecordResult> read = new mbtwu(lcclm.cdvvz).lkepp(record, Optional<njqrw>.mxgcc, this.keys.gmmob, this.keys.mnvef);
 						Assert.True(read.uuzwo, read.xphpp ? read.dubsm.rszvx + " " + read.dubsm.nriii.xsyee(e => e.ToString(), () => "") : "");
 						if (read.swmhi.ajzmt == ContentType.ApplicationData)
 						{
@@ -187,7 +187,7 @@ namespace Security.Tests
 			var parameters = new TlsParameters { CertificateVerifier = verifier, Certificate = own };
 			parameters.SetApplicationLayerProtocols("x-test");
 			session = new hqsjc();
-			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
+			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new Optional<lbkas>(session) };
 			var settings = new jlhvt(
 				new[] { StandardCipherSuite.TLS_AES_256_GCM_SHA384, StandardCipherSuite.TLS_AES_128_GCM_SHA256 },
 				new[] { new TlsKeyShare(NamedGroup.x25519, true), new TlsKeyShare(NamedGroup.secp256r1, false), new TlsKeyShare(NamedGroup.secp384r1, false) },
@@ -358,7 +358,7 @@ namespace Security.Tests
 			var parameters = new TlsParameters { Certificate = WithKey(certificate) };
 			parameters.SetApplicationLayerProtocols("x-test");
 			var session = new hqsjc();
-			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new snefs<lbkas>(session) };
+			var services = new ijnsf { yjjtd = new teaol(null, parameters), xqecj = new Optional<lbkas>(session) };
 			var settings = new jlhvt(
 				new[] { StandardCipherSuite.TLS_AES_128_GCM_SHA256, StandardCipherSuite.TLS_CHACHA20_POLY1305_SHA256 },
 				new[] { NamedGroup.secp384r1 },

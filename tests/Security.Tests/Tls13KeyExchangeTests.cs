@@ -26,7 +26,7 @@ namespace Security.Tests
 				Assert.True(pairs.cpkdd(ConnectionEnd.Client, group, client.wrtrm));
 
 				PrivatePublicServerKeyPair serverKeys = server.WithOtherPartyPublicKey(client.wrtrm, ConnectionEnd.Client);
-				tzply<byte> serverShare = serverKeys.GetSharedSecret(server);
+				ArraySlice<byte> serverShare = serverKeys.GetSharedSecret(server);
 				Assert.True(pairs.cpkdd(ConnectionEnd.Server, group, serverShare));
 				PrivatePublicServerKeyPair clientKeys = client.WithOtherPartyPublicKey(serverShare, ConnectionEnd.Server);
 
@@ -45,7 +45,7 @@ namespace Security.Tests
 			using (var factory = new DefaultAsymmetricKeyPairFactory())
 			{
 				PrivatePublicServerKeyPair client = factory.Create(ConnectionEnd.Client, NamedGroup.x25519);
-				PrivatePublicServerKeyPair keys = client.WithOtherPartyPublicKey((tzply<byte>)new byte[32], ConnectionEnd.Server);
+				PrivatePublicServerKeyPair keys = client.WithOtherPartyPublicKey((ArraySlice<byte>)new byte[32], ConnectionEnd.Server);
 				var parameters = new KeyDerivationParameters { KeyDerivationFunction = "HMAC", HashAlgorithm = HashingAlgorithmId.SHA256, HmacKey = new byte[32] };
 				axgcx helper = new KeyAgreementHelper();
 				Assert.Throws<Tls13HandshakeException>(() => helper.drtiy(ConnectionEnd.Server, keys).cymic(keys.wrtrm, parameters, out _));
@@ -58,7 +58,7 @@ namespace Security.Tests
 			using (var factory = new DefaultAsymmetricKeyPairFactory())
 			{
 				PrivatePublicServerKeyPair client = factory.Create(ConnectionEnd.Client, NamedGroup.X25519MLKEM768);
-				var shortShare = (tzply<byte>)new byte[1119];
+				var shortShare = (ArraySlice<byte>)new byte[1119];
 				Assert.False(factory.IsOtherPartyKeyValid(ConnectionEnd.Server, NamedGroup.X25519MLKEM768, shortShare));
 				Assert.Throws<Tls13SemanticException>(() => client.WithOtherPartyPublicKey(shortShare, ConnectionEnd.Server));
 			}

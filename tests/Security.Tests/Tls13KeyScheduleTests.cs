@@ -26,7 +26,7 @@ namespace Security.Tests
 		{
 			public byte[] Hash;
 
-			public void ezudj(tzply<byte> data) { throw new NotSupportedException(); }
+			public void ezudj(ArraySlice<byte> data) { throw new NotSupportedException(); }
 			public yamrj yhlkm { get { return new yamrj(SHA256.HashData(new byte[0]), HashingAlgorithmId.SHA256); } }
 			public retps ghdbv() { throw new NotSupportedException(); }
 			public yamrj oydnr { get { return new yamrj(Hash, HashingAlgorithmId.SHA256); } }
@@ -42,13 +42,13 @@ namespace Security.Tests
 			writer.WriteOctetString(Hex("49af42ba7f7994852d713ef2784bcbcaa7911de26adc5642cb634540e7ea5005"));
 			var clientKey = new AsymmetricKeyAlgorithm();
 			clientKey.ImportKey(new PrivateKeyInfo(new AlgorithmIdentifier(new ObjectIdentifier("1.3.101.110")), writer.Encode(), null, AsymmetricKeyAlgorithmId.ECDH));
-			var serverShare = (tzply<byte>)Hex("c9828876112095fe66762bdbf7c672e156d6cc253b833df1dd69b1b04e751f0f");
+			var serverShare = (ArraySlice<byte>)Hex("c9828876112095fe66762bdbf7c672e156d6cc253b833df1dd69b1b04e751f0f");
 			var keyShare = new PrivatePublicServerKeyPair(new EcdsaParameterInfo(AsymmetricKeyAlgorithmId.ECDH, clientKey, serverShare), NamedGroup.x25519);
 
 			var transcript = new RfcTranscript { Hash = Hex("860c06edc07858ee8e78f0e7428c58edd6b43f2ca3e6e95f02ed063cf0e1cad8") };
 			using (var keySchedule = new qgjyf(new KeyAgreementHelper(), new vgxlw()))
 			{
-				KeyScheduleResult early = keySchedule.vkyvn(ConnectionEnd.Server, new fpvae(tzply<byte>.mlqfs), transcript);
+				KeyScheduleResult early = keySchedule.vkyvn(ConnectionEnd.Server, new fpvae(ArraySlice<byte>.mlqfs), transcript);
 				Assert.Equal(Hex("33ad0a1c607ec03b09e6cd9893680ce210adf300aa1f2660e1b22e10f170f92a"), early.gjwzy.fpvfw.fgkfr.dtjxj());
 
 				// The handshake secret comes from the X25519 shared secret
@@ -74,7 +74,7 @@ namespace Security.Tests
 					gcm.Encrypt(Hex("5d313eb2671276ee13000b30"), Hex("080000020000" + "16"), new Span<byte>(sealedRecord, 5, 7), new Span<byte>(sealedRecord, 12, 16), header);
 				}
 				var reader = new mbtwu(lcclm.cdvvz);
-				flzud<DeserializeRecordResult> read = reader.lkepp(sealedRecord, snefs<njqrw>.mxgcc, handshake.gmmob, handshake.mnvef);
+				Tls13Result<DeserializeRecordResult> read = reader.lkepp(sealedRecord, Optional<njqrw>.mxgcc, handshake.gmmob, handshake.mnvef);
 				Assert.Equal(ContentType.Handshake, read.swmhi.ajzmt);
 				Assert.Equal(Hex("080000020000"), read.swmhi.uizqx.dtjxj());
 
@@ -96,8 +96,8 @@ namespace Security.Tests
 				byte[] changed = (byte[])serverRecord.Clone();
 				changed[20] ^= 1;
 				application.mnvef.pfsvp();
-				Assert.True(reader.lkepp(changed, snefs<njqrw>.mxgcc, application.gmmob, application.mnvef).xphpp);
-				read = reader.lkepp(serverRecord, snefs<njqrw>.mxgcc, application.gmmob, application.mnvef);
+				Assert.True(reader.lkepp(changed, Optional<njqrw>.mxgcc, application.gmmob, application.mnvef).xphpp);
+				read = reader.lkepp(serverRecord, Optional<njqrw>.mxgcc, application.gmmob, application.mnvef);
 				Assert.Equal(ContentType.ApplicationData, read.swmhi.ajzmt);
 				Assert.Equal(data, read.swmhi.uizqx.dtjxj());
 				Assert.Equal(2UL, application.mnvef.eccag);

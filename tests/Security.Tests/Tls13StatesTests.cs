@@ -15,7 +15,7 @@ namespace Security.Tests
 		private static gqvsh WaitForFinished(out rwcgu channel)
 		{
 			var services = new ijnsf();
-			services.xqecj = new snefs<lbkas>(new hqsjc());
+			services.xqecj = new Optional<lbkas>(new hqsjc());
 			var factory = new nfiqc();
 			var start = (gqvsh)factory.xesto(1, services, new Logger(typeof(Tls13StatesTests)));
 			channel = start.Channel;
@@ -24,8 +24,8 @@ namespace Security.Tests
 			retps transcript = channel.Transcript.bxzeb();
 			PrivatePublicServerKeyPair client = channel.KeyPairs.Create(ConnectionEnd.Client, NamedGroup.x25519);
 			PrivatePublicServerKeyPair server = channel.KeyPairs.Create(ConnectionEnd.Server, NamedGroup.x25519);
-			tzply<byte> serverShare = server.WithOtherPartyPublicKey(client.wrtrm, ConnectionEnd.Client).GetSharedSecret(server);
-			KeyScheduleResult early = channel.KeySchedule.vkyvn(ConnectionEnd.Server, new fpvae(tzply<byte>.mlqfs), transcript);
+			ArraySlice<byte> serverShare = server.WithOtherPartyPublicKey(client.wrtrm, ConnectionEnd.Client).GetSharedSecret(server);
+			KeyScheduleResult early = channel.KeySchedule.vkyvn(ConnectionEnd.Server, new fpvae(ArraySlice<byte>.mlqfs), transcript);
 			channel.HandshakeKeys = channel.KeySchedule.tjtoq(early, transcript, client.WithOtherPartyPublicKey(serverShare, ConnectionEnd.Server), NamedGroup.x25519, Suite);
 			return (gqvsh)factory.iobgr(start, HandshakeStateId.fdkwt, services);
 		}
@@ -42,11 +42,11 @@ namespace Security.Tests
 			byte[] bad = (byte[])good.Clone();
 			bad[0] ^= 1;
 
-			flzud<HandshakeTransition> refused = new Tls13FinishedMessage(bad).jajxd(state);
+			Tls13Result<HandshakeTransition> refused = new Tls13FinishedMessage(bad).jajxd(state);
 			Assert.True(refused.xphpp);
 			Assert.Equal(Tls13AlertDescription.DecryptError, refused.dubsm.pmgrk.bxzeb().dmuvu);
 
-			flzud<HandshakeTransition> accepted = new Tls13FinishedMessage(good).jajxd(state);
+			Tls13Result<HandshakeTransition> accepted = new Tls13FinishedMessage(good).jajxd(state);
 			Assert.Equal(HandshakeStateId.opdko, accepted.swmhi.iflct);
 			Assert.IsType<Tls13FinishedMessage>(accepted.swmhi.pcggc[0].ngwki);
 			Assert.Equal(KeyScheduleType.Application, accepted.swmhi.jrbre.bxzeb().krmps);
@@ -58,7 +58,7 @@ namespace Security.Tests
 		{
 			var factory = new nfiqc();
 			HandshakeState start = factory.xesto(1, new ijnsf(), new Logger(typeof(Tls13StatesTests)));
-			flzud<HandshakeTransition> result = new Tls13FinishedMessage(new byte[32]).jajxd(start);
+			Tls13Result<HandshakeTransition> result = new Tls13FinishedMessage(new byte[32]).jajxd(start);
 			Assert.True(result.xphpp);
 			Assert.Equal(Tls13AlertDescription.UnexpectedMessage, result.dubsm.pmgrk.bxzeb().dmuvu);
 		}

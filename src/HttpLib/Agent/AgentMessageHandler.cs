@@ -15,7 +15,7 @@ namespace HttpLib.Agent
         {
         }
 
-        internal override SshAgentProtocolClient.AgentResponse SendRequest(tzply<byte> data)
+        internal override SshAgentProtocolClient.AgentResponse SendRequest(ArraySlice<byte> data)
         {
             // Timeout is 200 unless the constructor was given another value.
             return SshAgentProtocolClient.Exchange<TMessage>(data, AgentType, Timeout);

@@ -596,8 +596,8 @@ namespace HttpLib.Impl
             System.Runtime.CompilerServices.MethodImplOptions.NoInlining |
             System.Runtime.CompilerServices.MethodImplOptions.NoOptimization)]
         internal static bool ConstantTimeEquals(
-            tzply<byte> x,
-            tzply<byte> y)
+            ArraySlice<byte> x,
+            ArraySlice<byte> y)
         {
             if (x.IsEmpty && y.IsEmpty)
                 return true;

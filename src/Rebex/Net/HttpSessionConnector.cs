@@ -602,7 +602,7 @@ namespace Rebex.Net
 
 		private Task SendAsync(ArraySegment<byte> data, CancellationToken cancellation)
 		{
-			return this.channel.SendAllAsync((tzply<byte>)data, TimeSpan.FromMilliseconds(this.timeout), cancellation);
+			return this.channel.SendAllAsync((ArraySlice<byte>)data, TimeSpan.FromMilliseconds(this.timeout), cancellation);
 		}
 
 		private Task SendAsync(byte[] data, CancellationToken cancellation)

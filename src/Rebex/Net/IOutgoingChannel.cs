@@ -18,7 +18,7 @@ namespace Rebex.Net
 		/// <summary>
 		/// Sends data; the task gives the number of bytes the peer's window took.
 		/// </summary>
-		Task<int> SendAsync(tzply<byte> data, CancellationToken cancellationToken);
+		Task<int> SendAsync(ArraySlice<byte> data, CancellationToken cancellationToken);
 
 		/// <summary>
 		/// Opens the receive window again by what the tunnel has passed on.

@@ -22,7 +22,7 @@ namespace Rebex.Net
 		/// <summary>
 		/// Takes data received via the channel; the tunnel owns the pooled array from then on.
 		/// </summary>
-		Task ProcessAsync(tzply<byte> data);
+		Task ProcessAsync(ArraySlice<byte> data);
 
 		/// <summary>
 		/// Takes the end of file received via the channel.

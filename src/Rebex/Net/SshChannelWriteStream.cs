@@ -50,14 +50,14 @@ namespace Rebex.Net {
 		public async Task WriteAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken) {
 			qkoax();
 
-			var segment = new tzply<byte>(buffer, "buffer", offset, "offset", count, "count");
+			var segment = new ArraySlice<byte>(buffer, "buffer", offset, "offset", count, "count");
 			await WriteCoreAsync(segment, cancellationToken).ConfigureAwait(false);
 		}
 
 		async Task<int> ervld.SendAsync(ArraySegment<byte> segment) {
 			qkoax();
 
-			await WriteCoreAsync((tzply<byte>)segment, CancellationToken.None).ConfigureAwait(false);
+			await WriteCoreAsync((ArraySlice<byte>)segment, CancellationToken.None).ConfigureAwait(false);
 			return segment.Count;
 		}
 
@@ -65,7 +65,7 @@ namespace Rebex.Net {
 		public override void Write(byte[] buffer, int offset, int count) {
 			qkoax();
 
-			var segment = new tzply<byte>(buffer, "buffer", offset, "offset", count, "count");
+			var segment = new ArraySlice<byte>(buffer, "buffer", offset, "offset", count, "count");
 			TaskExtensions.ihzso(TaskExtensions.lapaa(WriteCoreAsync(segment, CancellationToken.None)));
 		}
 
@@ -214,7 +214,7 @@ namespace Rebex.Net {
 		private readonly TaskSource<VoidResult> stopIoCompletionSource;
 		private readonly AtomicFlag callDisposableDerivedClass;
 
-		private async Task WriteCoreAsync(tzply<byte> segment, CancellationToken cancellationToken) {
+		private async Task WriteCoreAsync(ArraySlice<byte> segment, CancellationToken cancellationToken) {
 			CancellationTokenSource tokenSource = cancellationTokenSource;
 			try {
 				if (!callDisposableDerivedClass.dedpc()) {

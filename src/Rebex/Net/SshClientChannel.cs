@@ -28,7 +28,7 @@ namespace Rebex.Net
 
 		public abstract int Id { get; }
 
-		public abstract Task<int> SendAsync(tzply<byte> data, CancellationToken cancellationToken);
+		public abstract Task<int> SendAsync(ArraySlice<byte> data, CancellationToken cancellationToken);
 
 		public abstract Task AdjustWindowAsync();
 

@@ -81,7 +81,7 @@ namespace Co.Rebex.Net
         private int remainingBufferSize;
 
         // Queue of data to process.
-        private readonly AsyncQueue<tzply<byte>> toSendQueue;
+        private readonly AsyncQueue<ArraySlice<byte>> toSendQueue;
 
         private readonly string displayName;
 
@@ -119,7 +119,7 @@ namespace Co.Rebex.Net
             socket = channel;
             remoteEndPointDescription = remoteEndPoint;
             this.logWriter = logWriter;
-            toSendQueue = new AsyncQueue<tzply<byte>>();
+            toSendQueue = new AsyncQueue<ArraySlice<byte>>();
             threadCancellationTokenSource = new CancellationTokenSource();
             isDisposed = 0;
             tunnelStopped = new TaskSource<pririvia.VoidResult>();
@@ -331,13 +331,13 @@ namespace Co.Rebex.Net
             if (localState != ServiceStatus.Running)
                 WriteToLogLocal(LogLevel.Error, "Ssh Channel EOF received in invalid Tunnel state. {0}. EOF ignored.", localState);
 
-            toSendQueue.qqtrp(tzply<byte>.Empty);
+            toSendQueue.qqtrp(ArraySlice<byte>.Empty);
             return TaskHelper.dxwdp;
         }
 
         private async Task ProcessReceivedDataFromSocketLoopAsync(CancellationToken token)
         {
-            tzply<byte>[] leftovers = null;
+            ArraySlice<byte>[] leftovers = null;
             Exception sendException = null;
 
             try
@@ -347,9 +347,9 @@ namespace Co.Rebex.Net
 
                 while (true)
                 {
-                    tzply<byte> data = await toSendQueue.vnznf(token);
+                    ArraySlice<byte> data = await toSendQueue.vnznf(token);
 
-                    tzply<byte> item = data;
+                    ArraySlice<byte> item = data;
 
                     if (item.IsEmpty)
                         break; // here's the exit point - EOF was received
@@ -392,7 +392,7 @@ namespace Co.Rebex.Net
                     // some data has not been processed yet, try to pass it on
                     for (; index < leftovers.Length; index++)
                     {
-                        tzply<byte> data = leftovers[index];
+                        ArraySlice<byte> data = leftovers[index];
                         await SocketExtensions.SendWithCancellationAsync(socket, data, CancellationToken.None).ConfigureAwait(false);
                         WriteToLogLocal(LogLevel.Verbose, "Passed {0} bytes of data received via SSH channel to TCP socket.", data.Count);
 
@@ -413,7 +413,7 @@ namespace Co.Rebex.Net
             WriteToLogLocal(LogLevel.Debug, "RunSendToSocketLoopAsync finished.");
         }
 
-        public Task ProcessAsync(tzply<byte> data)
+        public Task ProcessAsync(ArraySlice<byte> data)
         {
             if (data.IsEmpty)
                 return TaskHelper.dxwdp;
@@ -555,7 +555,7 @@ namespace Co.Rebex.Net
                     }
 
                     WriteToLogLocal(LogLevel.Debug, "Passing {0} bytes of data received via TCP socket to SSH channel.", bytesTransferred);
-                    tzply<byte> byteArray = new tzply<byte>(buffer, 0, bytesTransferred);
+                    ArraySlice<byte> byteArray = new ArraySlice<byte>(buffer, 0, bytesTransferred);
                     while (!byteArray.IsEmpty)
                     {
                         int number = await channel.SendAsync(byteArray, token).ConfigureAwait(false);

@@ -28,7 +28,7 @@ namespace Rebex.Net
 		private readonly SslSettings tlsSettings;
 
 		private string resolvedServerName;
-		private pririvia.snefs<LogWriterHandle> logWriterHandle;
+		private pririvia.Optional<LogWriterHandle> logWriterHandle;
 		private EventHandler<SslCertificateValidationEventArgs> validatingCertificate;
 
 		private static readonly Func<IAsyncResult, pririvia.VoidResult> endSocketConnect = EndSocketConnect;

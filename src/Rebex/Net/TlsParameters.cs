@@ -49,7 +49,7 @@ namespace Rebex.Net
 
 		private static MiscellaneousParameters defaultNamedGroupConfig;
 
-		private pririvia.tzply<ushort> cipherSuiteIds;
+		private pririvia.ArraySlice<ushort> cipherSuiteIds;
 
 		private TlsSymmetricCipherSuite[] symmetricCipherSuites;
 
@@ -431,7 +431,7 @@ namespace Rebex.Net
 				{
 					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("The 'schemes' array contains a null item at index {0}.", i), "schemes");
 				}
-				pririvia.snefs<Rebex.Net.Tls13.StandardCipherSuite> mapped = tlsSymmetricCipherSuite.vhdke();
+				pririvia.Optional<Rebex.Net.Tls13.StandardCipherSuite> mapped = tlsSymmetricCipherSuite.vhdke();
 				if (mapped.wihny)
 				{
 					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("Unsupported cipher suite '{0}'.", tlsSymmetricCipherSuite), "schemes");
@@ -446,7 +446,7 @@ namespace Rebex.Net
 			CheckNotInUse();
 			symmetricCipherSuites = (TlsSymmetricCipherSuite[])schemes.Clone();
 			cipherSuites = array;
-			cipherSuiteIds = (pririvia.tzply<ushort>)System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(cipherSuites, cipherSuiteToId));
+			cipherSuiteIds = (pririvia.ArraySlice<ushort>)System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(cipherSuites, cipherSuiteToId));
 		}
 
 		/// <summary>
@@ -518,7 +518,7 @@ namespace Rebex.Net
 				array[i] = pskKeyExchangeMode;
 			}
 			CheckNotInUse();
-			pskModeConfig = new enrvr((pririvia.tzply<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)array, (pririvia.tzply<TlsPskKeyExchangeMode>)pskKeyExchangeModes);
+			pskModeConfig = new enrvr((pririvia.ArraySlice<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)array, (pririvia.ArraySlice<TlsPskKeyExchangeMode>)pskKeyExchangeModes);
 		}
 
 		/// <summary>
@@ -559,7 +559,7 @@ namespace Rebex.Net
 			CheckNotInUse();
 			lock (syncRoot)
 			{
-				namedGroupConfig = new MiscellaneousParameters((pririvia.tzply<TlsNamedGroup>)namedGroups, (pririvia.tzply<pririvia.TlsKeyShare>)array, false, namedGroupConfig.orcuo);
+				namedGroupConfig = new MiscellaneousParameters((pririvia.ArraySlice<TlsNamedGroup>)namedGroups, (pririvia.ArraySlice<pririvia.TlsKeyShare>)array, false, namedGroupConfig.orcuo);
 			}
 		}
 
@@ -598,7 +598,7 @@ namespace Rebex.Net
 			CheckNotInUse();
 			lock (syncRoot)
 			{
-				signatureSchemeConfig = new ideoz((pririvia.tzply<TlsSignatureScheme>)signatureSchemes, false, signatureSchemeConfig.vpmqe);
+				signatureSchemeConfig = new ideoz((pririvia.ArraySlice<TlsSignatureScheme>)signatureSchemes, false, signatureSchemeConfig.vpmqe);
 			}
 		}
 
@@ -1150,8 +1150,8 @@ namespace Rebex.Net
 			InitializeCipherSuites();
 			InitializePskModes();
 			int revision = -1;
-			defaultNamedGroupConfig = new MiscellaneousParameters(pririvia.tzply<TlsNamedGroup>.mlqfs, pririvia.tzply<pririvia.TlsKeyShare>.mlqfs, true, revision);
-			defaultSignatureSchemeConfig = new ideoz(pririvia.tzply<TlsSignatureScheme>.mlqfs, true, revision);
+			defaultNamedGroupConfig = new MiscellaneousParameters(pririvia.ArraySlice<TlsNamedGroup>.mlqfs, pririvia.ArraySlice<pririvia.TlsKeyShare>.mlqfs, true, revision);
+			defaultSignatureSchemeConfig = new ideoz(pririvia.ArraySlice<TlsSignatureScheme>.mlqfs, true, revision);
 		}
 
 		void pririvia.mgklr.lhgom(string name, object value)
@@ -1217,7 +1217,7 @@ namespace Rebex.Net
 			}
 		}
 
-		internal void mkglt(pririvia.tzply<Rebex.Security.Certificates.CertificateChain> chains)
+		internal void mkglt(pririvia.ArraySlice<Rebex.Security.Certificates.CertificateChain> chains)
 		{
 			if (Entity == TlsConnectionEnd.Server)
 			{
@@ -1225,7 +1225,7 @@ namespace Rebex.Net
 			}
 		}
 
-		internal static void lthtu(pririvia.tzply<Rebex.Security.Certificates.CertificateChain> chains, System.Func<string, System.Exception> createException)
+		internal static void lthtu(pririvia.ArraySlice<Rebex.Security.Certificates.CertificateChain> chains, System.Func<string, System.Exception> createException)
 		{
 			if (chains.ejzto)
 			{
@@ -1354,7 +1354,7 @@ namespace Rebex.Net
 			MiscellaneousParameters config;
 			if (!TlsNamedGroup.RequiredKeyPairsExist())
 			{
-				config = new MiscellaneousParameters(pririvia.tzply<TlsNamedGroup>.mlqfs, pririvia.tzply<pririvia.TlsKeyShare>.mlqfs, true, revision);
+				config = new MiscellaneousParameters(pririvia.ArraySlice<TlsNamedGroup>.mlqfs, pririvia.ArraySlice<pririvia.TlsKeyShare>.mlqfs, true, revision);
 			}
 			else
 			{
@@ -1513,11 +1513,11 @@ namespace Rebex.Net
 
 		internal struct autro
 		{
-			public pririvia.tzply<Rebex.Net.Tls13.StandardCipherSuite> qdtor;
+			public pririvia.ArraySlice<Rebex.Net.Tls13.StandardCipherSuite> qdtor;
 
-			public pririvia.tzply<ushort> aeffa;
+			public pririvia.ArraySlice<ushort> aeffa;
 
-			public autro(pririvia.tzply<Rebex.Net.Tls13.StandardCipherSuite> suites, pririvia.tzply<ushort> ids)
+			public autro(pririvia.ArraySlice<Rebex.Net.Tls13.StandardCipherSuite> suites, pririvia.ArraySlice<ushort> ids)
 			{
 				qdtor = suites;
 				aeffa = ids;
@@ -1526,11 +1526,11 @@ namespace Rebex.Net
 
 		internal struct enrvr
 		{
-			public pririvia.tzply<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> tpkec;
+			public pririvia.ArraySlice<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> tpkec;
 
-			public pririvia.tzply<TlsPskKeyExchangeMode> immau;
+			public pririvia.ArraySlice<TlsPskKeyExchangeMode> immau;
 
-			public enrvr(pririvia.tzply<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> modes, pririvia.tzply<TlsPskKeyExchangeMode> publicModes)
+			public enrvr(pririvia.ArraySlice<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> modes, pririvia.ArraySlice<TlsPskKeyExchangeMode> publicModes)
 			{
 				tpkec = modes;
 				immau = publicModes;
@@ -1540,10 +1540,10 @@ namespace Rebex.Net
 		internal class ideoz
 		{
 			[pririvia.ommug]
-			public pririvia.tzply<TlsSignatureScheme> iajzf;
+			public pririvia.ArraySlice<TlsSignatureScheme> iajzf;
 
 			[pririvia.ommug]
-			public pririvia.tzply<pririvia.TlsSignatureSchemeID> uoohq;
+			public pririvia.ArraySlice<pririvia.TlsSignatureSchemeID> uoohq;
 
 			[pririvia.ommug]
 			public System.Collections.Generic.Dictionary<pririvia.Tls12SignatureAlgorithm, TlsSignatureScheme> ntnhz;
@@ -1576,7 +1576,7 @@ namespace Rebex.Net
 				}
 			}
 
-			public ideoz(pririvia.tzply<TlsSignatureScheme> schemes, bool isDefault, int revision)
+			public ideoz(pririvia.ArraySlice<TlsSignatureScheme> schemes, bool isDefault, int revision)
 			{
 				iajzf = schemes;
 				uoohq = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(iajzf, scheme => scheme.IsAvailableInTLS13), scheme => scheme.Tls13Scheme.bxzeb()));
@@ -1594,19 +1594,19 @@ namespace Rebex.Net
 		internal class MiscellaneousParameters
 		{
 			[pririvia.ommug]
-			private pririvia.tzply<pririvia.TlsKeyShare> allGroupIds;
+			private pririvia.ArraySlice<pririvia.TlsKeyShare> allGroupIds;
 
 			[pririvia.ommug]
-			private pririvia.tzply<TlsNamedGroup> allGroups;
+			private pririvia.ArraySlice<TlsNamedGroup> allGroups;
 
 			[pririvia.ommug]
-			private pririvia.tzply<pririvia.TlsKeyShare> availableGroupIds;
+			private pririvia.ArraySlice<pririvia.TlsKeyShare> availableGroupIds;
 
 			[pririvia.ommug]
-			private pririvia.tzply<TlsNamedGroup> availableGroups;
+			private pririvia.ArraySlice<TlsNamedGroup> availableGroups;
 
 			[pririvia.ommug]
-			private pririvia.tzply<pririvia.NamedGroup> availableKeyExchanges;
+			private pririvia.ArraySlice<pririvia.NamedGroup> availableKeyExchanges;
 
 			private bool defaultFlag;
 
@@ -1624,9 +1624,9 @@ namespace Rebex.Net
 				}
 			}
 
-			public pririvia.tzply<pririvia.TlsKeyShare> mvyty => availableGroupIds;
+			public pririvia.ArraySlice<pririvia.TlsKeyShare> mvyty => availableGroupIds;
 
-			public pririvia.tzply<pririvia.TlsKeyShare> fybfp
+			public pririvia.ArraySlice<pririvia.TlsKeyShare> fybfp
 			{
 				get
 				{
@@ -1638,11 +1638,11 @@ namespace Rebex.Net
 				}
 			}
 
-			public pririvia.tzply<TlsNamedGroup> vzxto => allGroups;
+			public pririvia.ArraySlice<TlsNamedGroup> vzxto => allGroups;
 
-			public pririvia.tzply<TlsNamedGroup> siasy => availableGroups;
+			public pririvia.ArraySlice<TlsNamedGroup> siasy => availableGroups;
 
-			public pririvia.tzply<pririvia.NamedGroup> mmekt => availableKeyExchanges;
+			public pririvia.ArraySlice<pririvia.NamedGroup> mmekt => availableKeyExchanges;
 
 			public int orcuo
 			{
@@ -1656,7 +1656,7 @@ namespace Rebex.Net
 				}
 			}
 
-			public MiscellaneousParameters(pririvia.tzply<TlsNamedGroup> groups, pririvia.tzply<pririvia.TlsKeyShare> groupIds, bool isDefault, int revision)
+			public MiscellaneousParameters(pririvia.ArraySlice<TlsNamedGroup> groups, pririvia.ArraySlice<pririvia.TlsKeyShare> groupIds, bool isDefault, int revision)
 			{
 				allGroupIds = groupIds;
 				allGroups = groups;

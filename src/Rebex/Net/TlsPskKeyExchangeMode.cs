@@ -1,7 +1,7 @@
 using System;
 namespace Rebex.Net {
 	public sealed class TlsPskKeyExchangeMode : IEquatable<TlsPskKeyExchangeMode> {
-		internal TlsPskKeyExchangeMode(string name, pririvia.snefs<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> mode) {
+		internal TlsPskKeyExchangeMode(string name, pririvia.Optional<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> mode) {
 			if (mode.wihny) {
 				throw new System.ArgumentException("name");
 			}
@@ -36,8 +36,8 @@ namespace Rebex.Net {
 				return TlsPskKeyExchangeMode.pskDheKe;
 			}
 		}
-		private static readonly TlsPskKeyExchangeMode pskKe = new TlsPskKeyExchangeMode("psk_ke", new pririvia.snefs<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode.psk_ke));
-		private static readonly TlsPskKeyExchangeMode pskDheKe = new TlsPskKeyExchangeMode("psk_dhe_ke", new pririvia.snefs<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode.psk_dhe_ke));
+		private static readonly TlsPskKeyExchangeMode pskKe = new TlsPskKeyExchangeMode("psk_ke", new pririvia.Optional<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode.psk_ke));
+		private static readonly TlsPskKeyExchangeMode pskDheKe = new TlsPskKeyExchangeMode("psk_dhe_ke", new pririvia.Optional<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode.psk_dhe_ke));
 		private string name;
 		private Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode mode;
 		public bool Equals(TlsPskKeyExchangeMode other) {

@@ -22,13 +22,13 @@ namespace Rebex.Net
 		private TlsParameters tlsParameters;
 		private readonly SslSettings tlsSettings;
 
-		private pririvia.snefs<LogWriterHandle> logWriterHandle;
+		private pririvia.Optional<LogWriterHandle> logWriterHandle;
 		private EventHandler<SslCertificateValidationEventArgs> validatingCertificate;
 		private EventHandler<TlsClientHelloReceivedEventArgs> clientHelloReceived;
 
 		private static TlsParameters.MiscellaneousParameters fallbackMiscData = new TlsParameters.MiscellaneousParameters(
-			pririvia.tzply<TlsNamedGroup>.mlqfs,
-			pririvia.tzply<pririvia.TlsKeyShare>.mlqfs,
+			pririvia.ArraySlice<TlsNamedGroup>.mlqfs,
+			pririvia.ArraySlice<pririvia.TlsKeyShare>.mlqfs,
 			false,
 			-1);
 

@@ -12,7 +12,7 @@ namespace Rebex.Net {
 		private const long CleanupInterval = 60000L;
 		private const int CleanupThreshold = 100;
 		[pririvia.ommug]
-		private pririvia.snefs<pririvia.PskSessionTicket> pskTicket;
+		private pririvia.Optional<pririvia.PskSessionTicket> pskTicket;
 		private readonly string id;
 		private long lastUsedTime;
 		private readonly long createdTime;
@@ -45,14 +45,14 @@ namespace Rebex.Net {
 			this.remoteCertificateChain = remoteCertificateChain;
 			this.localCertificateChain = localCertificateChain;
 			this.hasExtendedMasterSecret = hasExtendedMasterSecret;
-			this.pskTicket = pririvia.snefs<pririvia.PskSessionTicket>.mxgcc;
+			this.pskTicket = pririvia.Optional<pririvia.PskSessionTicket>.mxgcc;
 		}
 		internal TlsSession(pririvia.PskSessionTicket pskSessionTicket) {
 			if (pskSessionTicket == null) {
 				throw new System.ArgumentNullException("pskSessionTicket");
 			}
 			this.id = pskSessionTicket.sjezz;
-			this.pskTicket = (pririvia.snefs<pririvia.PskSessionTicket>)pskSessionTicket;
+			this.pskTicket = (pririvia.Optional<pririvia.PskSessionTicket>)pskSessionTicket;
 		}
 		internal static object SyncRoot {
 			get {
@@ -122,7 +122,7 @@ namespace Rebex.Net {
 			get;
 			set;
 		}
-		internal pririvia.snefs<pririvia.PskSessionTicket> PskTicket {
+		internal pririvia.Optional<pririvia.PskSessionTicket> PskTicket {
 			get {
 				return this.pskTicket;
 			}

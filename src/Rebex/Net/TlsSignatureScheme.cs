@@ -6,9 +6,9 @@ namespace Rebex.Net {
 		private bool availableInTls13;
 		private bool availableInTls12;
 		private bool isSha1;
-		private pririvia.snefs<pririvia.TlsSignatureSchemeID> tls13Scheme;
-		private pririvia.snefs<pririvia.Tls12SignatureAlgorithm> tls12Algorithm;
-		internal TlsSignatureScheme(string name, pririvia.snefs<pririvia.Tls12SignatureAlgorithm> tls12Algorithm, pririvia.snefs<pririvia.TlsSignatureSchemeID> tls13Scheme) {
+		private pririvia.Optional<pririvia.TlsSignatureSchemeID> tls13Scheme;
+		private pririvia.Optional<pririvia.Tls12SignatureAlgorithm> tls12Algorithm;
+		internal TlsSignatureScheme(string name, pririvia.Optional<pririvia.Tls12SignatureAlgorithm> tls12Algorithm, pririvia.Optional<pririvia.TlsSignatureSchemeID> tls13Scheme) {
 			if (tls12Algorithm.wihny && tls13Scheme.wihny) {
 				throw new System.ArgumentException("name");
 			}
@@ -51,7 +51,7 @@ namespace Rebex.Net {
 				this.isSha1 = value;
 			}
 		}
-		internal pririvia.snefs<pririvia.TlsSignatureSchemeID> Tls13Scheme {
+		internal pririvia.Optional<pririvia.TlsSignatureSchemeID> Tls13Scheme {
 			get {
 				return this.tls13Scheme;
 			}
@@ -59,7 +59,7 @@ namespace Rebex.Net {
 				this.tls13Scheme = value;
 			}
 		}
-		internal pririvia.snefs<pririvia.Tls12SignatureAlgorithm> Tls12Algorithm {
+		internal pririvia.Optional<pririvia.Tls12SignatureAlgorithm> Tls12Algorithm {
 			get {
 				return this.tls12Algorithm;
 			}
@@ -339,28 +339,28 @@ namespace Rebex.Net {
 			TlsSignatureScheme.mldsa65.Refresh();
 			TlsSignatureScheme.mldsa87.Refresh();
 		}
-		private static readonly TlsSignatureScheme rsaPkcs1Sha256 = new TlsSignatureScheme("rsa_pkcs1_sha256", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1025, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1025);
-		private static readonly TlsSignatureScheme rsaPkcs1Sha384 = new TlsSignatureScheme("rsa_pkcs1_sha384", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1281, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1281);
-		private static readonly TlsSignatureScheme rsaPkcs1Sha512 = new TlsSignatureScheme("rsa_pkcs1_sha512", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1537, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1537);
-		private static readonly TlsSignatureScheme ecdsaSecp256r1Sha256 = new TlsSignatureScheme("ecdsa_secp256r1_sha256", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1027, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1027);
-		private static readonly TlsSignatureScheme ecdsaSecp384r1Sha384 = new TlsSignatureScheme("ecdsa_secp384r1_sha384", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1283, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1283);
-		private static readonly TlsSignatureScheme ecdsaSecp521r1Sha512 = new TlsSignatureScheme("ecdsa_secp521r1_sha512", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1539, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1539);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha256 = new TlsSignatureScheme("rsa_pss_rsae_sha256", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2052);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha384 = new TlsSignatureScheme("rsa_pss_rsae_sha384", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2053);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha512 = new TlsSignatureScheme("rsa_pss_rsae_sha512", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2054);
-		private static readonly TlsSignatureScheme rsaPssPssSha256 = new TlsSignatureScheme("rsa_pss_pss_sha256", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2057);
-		private static readonly TlsSignatureScheme rsaPssPssSha384 = new TlsSignatureScheme("rsa_pss_pss_sha384", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2058);
-		private static readonly TlsSignatureScheme rsaPssPssSha512 = new TlsSignatureScheme("rsa_pss_pss_sha512", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2059);
-		private static readonly TlsSignatureScheme rsaPkcs1Sha1 = new TlsSignatureScheme("rsa_pkcs1_sha1", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)513, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)513);
-		private static readonly TlsSignatureScheme ed25519 = new TlsSignatureScheme("ed25519", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2055, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2055);
-		private static readonly TlsSignatureScheme ed448 = new TlsSignatureScheme("ed448", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2056);
-		private static readonly TlsSignatureScheme ecdsaSha1 = new TlsSignatureScheme("ecdsa_sha1", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)515, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)515);
-		private static readonly TlsSignatureScheme dsaSha1 = new TlsSignatureScheme("dsa_sha1", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)514, pririvia.snefs<pririvia.TlsSignatureSchemeID>.mxgcc);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP256r1Sha256 = new TlsSignatureScheme("ecdsa_brainpoolP256r1tls13_sha256", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2074);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP384r1Sha384 = new TlsSignatureScheme("ecdsa_brainpoolP384r1tls13_sha384", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2075);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP512r1Sha512 = new TlsSignatureScheme("ecdsa_brainpoolP512r1tls13_sha512", pririvia.snefs<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2076);
-		private static readonly TlsSignatureScheme mldsa44 = new TlsSignatureScheme("mldsa44", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2308, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2308);
-		private static readonly TlsSignatureScheme mldsa65 = new TlsSignatureScheme("mldsa65", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2309, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2309);
-		private static readonly TlsSignatureScheme mldsa87 = new TlsSignatureScheme("mldsa87", (pririvia.snefs<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2310, (pririvia.snefs<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2310);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha256 = new TlsSignatureScheme("rsa_pkcs1_sha256", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1025, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1025);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha384 = new TlsSignatureScheme("rsa_pkcs1_sha384", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1281, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1281);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha512 = new TlsSignatureScheme("rsa_pkcs1_sha512", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1537, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1537);
+		private static readonly TlsSignatureScheme ecdsaSecp256r1Sha256 = new TlsSignatureScheme("ecdsa_secp256r1_sha256", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1027, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1027);
+		private static readonly TlsSignatureScheme ecdsaSecp384r1Sha384 = new TlsSignatureScheme("ecdsa_secp384r1_sha384", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1283, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1283);
+		private static readonly TlsSignatureScheme ecdsaSecp521r1Sha512 = new TlsSignatureScheme("ecdsa_secp521r1_sha512", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1539, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1539);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha256 = new TlsSignatureScheme("rsa_pss_rsae_sha256", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2052);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha384 = new TlsSignatureScheme("rsa_pss_rsae_sha384", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2053);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha512 = new TlsSignatureScheme("rsa_pss_rsae_sha512", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2054);
+		private static readonly TlsSignatureScheme rsaPssPssSha256 = new TlsSignatureScheme("rsa_pss_pss_sha256", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2057);
+		private static readonly TlsSignatureScheme rsaPssPssSha384 = new TlsSignatureScheme("rsa_pss_pss_sha384", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2058);
+		private static readonly TlsSignatureScheme rsaPssPssSha512 = new TlsSignatureScheme("rsa_pss_pss_sha512", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2059);
+		private static readonly TlsSignatureScheme rsaPkcs1Sha1 = new TlsSignatureScheme("rsa_pkcs1_sha1", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)513, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)513);
+		private static readonly TlsSignatureScheme ed25519 = new TlsSignatureScheme("ed25519", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2055, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2055);
+		private static readonly TlsSignatureScheme ed448 = new TlsSignatureScheme("ed448", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2056);
+		private static readonly TlsSignatureScheme ecdsaSha1 = new TlsSignatureScheme("ecdsa_sha1", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)515, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)515);
+		private static readonly TlsSignatureScheme dsaSha1 = new TlsSignatureScheme("dsa_sha1", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)514, pririvia.Optional<pririvia.TlsSignatureSchemeID>.mxgcc);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP256r1Sha256 = new TlsSignatureScheme("ecdsa_brainpoolP256r1tls13_sha256", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2074);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP384r1Sha384 = new TlsSignatureScheme("ecdsa_brainpoolP384r1tls13_sha384", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2075);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP512r1Sha512 = new TlsSignatureScheme("ecdsa_brainpoolP512r1tls13_sha512", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2076);
+		private static readonly TlsSignatureScheme mldsa44 = new TlsSignatureScheme("mldsa44", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2308, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2308);
+		private static readonly TlsSignatureScheme mldsa65 = new TlsSignatureScheme("mldsa65", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2309, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2309);
+		private static readonly TlsSignatureScheme mldsa87 = new TlsSignatureScheme("mldsa87", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2310, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2310);
 	}
 }

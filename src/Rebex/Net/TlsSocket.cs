@@ -263,7 +263,7 @@ namespace Rebex.Net
 			try
 			{
 				// a downgrade ends the TLS 1.3 negotiation with an error result that carries it
-				pririvia.flzud<TlsVersion> version = await this.impl.rpkae().ConfigureAwait(false);
+				pririvia.Tls13Result<TlsVersion> version = await this.impl.rpkae().ConfigureAwait(false);
 				if (version.uuzwo)
 				{
 					return;

@@ -72,16 +72,16 @@ namespace Rebex.Net
 			}
 		}
 
-		internal snefs<StandardCipherSuite> vhdke()
+		internal Optional<StandardCipherSuite> vhdke()
 		{
 			foreach (StandardCipherSuite suite in Enum.GetValues<StandardCipherSuite>())
 			{
 				if (suite != StandardCipherSuite.None && string.Equals(this.name, suite.ToString(), StringComparison.OrdinalIgnoreCase))
 				{
-					return (snefs<StandardCipherSuite>)suite;
+					return (Optional<StandardCipherSuite>)suite;
 				}
 			}
-			return snefs<StandardCipherSuite>.mxgcc;
+			return Optional<StandardCipherSuite>.mxgcc;
 		}
 
 		/// <summary>

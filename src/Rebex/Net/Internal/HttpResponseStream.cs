@@ -89,7 +89,7 @@ namespace Rebex.Net.Internal
 				return 0;
 			}
 			int wanted = this.remaining < 0 ? count : (int)Math.Min(count, this.remaining);
-			int received = await this.reader.igapj(new tzply<byte>(buffer, offset, wanted)).ConfigureAwait(false);
+			int received = await this.reader.igapj(new ArraySlice<byte>(buffer, offset, wanted)).ConfigureAwait(false);
 			if (received == 0)
 			{
 				if (this.remaining >= 0)

@@ -28,7 +28,7 @@ namespace Rebex.Net.Protocol
 		{
 		}
 
-		public PacketBuffer(tzply<byte> data) : base(data)
+		public PacketBuffer(ArraySlice<byte> data) : base(data)
 		{
 		}
 

@@ -395,7 +395,7 @@ namespace Rebex.Net.Servers
 				head.CopyTo(data, 0);
 				body.CopyTo(data, head.Length);
 			}
-			await channel.SendAllAsync(new tzply<byte>(data), m_sendTimeout ?? 0, stopToken).ConfigureAwait(false);
+			await channel.SendAllAsync(new ArraySlice<byte>(data), m_sendTimeout ?? 0, stopToken).ConfigureAwait(false);
 		}
 
 		private static void AppendHeaders(StringBuilder header, HttpHeaders headers)
@@ -419,7 +419,7 @@ namespace Rebex.Net.Servers
 			return true;
 		}
 
-		private static int IndexOf(tzply<byte> data, byte[] value, int start)
+		private static int IndexOf(ArraySlice<byte> data, byte[] value, int start)
 		{
 			for (int i = start; i <= data.Count - value.Length; i++)
 			{

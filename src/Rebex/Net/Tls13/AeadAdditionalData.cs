@@ -9,7 +9,7 @@ namespace Rebex.Net.Tls13
     internal struct AeadAdditionalData : IEquatable<AeadAdditionalData>
     {
         [Preserve]
-        pririvia.tzply<byte> bytes;
+        pririvia.ArraySlice<byte> bytes;
 
         /// <summary>
         /// True when the value was created from valid data.
@@ -21,7 +21,7 @@ namespace Rebex.Net.Tls13
         [Preserve]
         bool isValid;
 
-        public AeadAdditionalData(pririvia.tzply<byte> value)
+        public AeadAdditionalData(pririvia.ArraySlice<byte> value)
         {
             if (value.Count != 5)
                 throw new ArgumentException("value");
@@ -30,7 +30,7 @@ namespace Rebex.Net.Tls13
             isValid = true;
         }
 
-        public pririvia.tzply<byte> Bytes
+        public pririvia.ArraySlice<byte> Bytes
         {
             get { return bytes; }
         }
@@ -42,7 +42,7 @@ namespace Rebex.Net.Tls13
                 pririvia.ThrowHelper.ndxuc<AeadAdditionalData>();
         }
 
-        public static implicit operator pririvia.tzply<byte>(AeadAdditionalData aeadAdditionalData)
+        public static implicit operator pririvia.ArraySlice<byte>(AeadAdditionalData aeadAdditionalData)
         {
             return aeadAdditionalData.Bytes;
         }

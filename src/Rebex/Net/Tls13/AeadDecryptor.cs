@@ -12,7 +12,7 @@ namespace Rebex.Net.Tls13
 		private readonly IDisposable cipher;
 		private readonly int tagLength;
 
-		public AeadDecryptor(StandardCipherSuite cipherSuite, pririvia.tzply<byte> key)
+		public AeadDecryptor(StandardCipherSuite cipherSuite, pririvia.ArraySlice<byte> key)
 		{
 			cipher = AeadEncryptor.CreateCipher(cipherSuite, key, out tagLength);
 		}
@@ -29,7 +29,7 @@ namespace Rebex.Net.Tls13
 		/// Decrypts the encrypted data into data; returns the length of the data. The data and the
 		/// encrypted data may be the same bytes.
 		/// </summary>
-		public int Decrypt(pririvia.tzply<byte> data, pririvia.tzply<byte> additionalData, pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> iv, pririvia.tzply<byte> tag)
+		public int Decrypt(pririvia.ArraySlice<byte> data, pririvia.ArraySlice<byte> additionalData, pririvia.ArraySlice<byte> encryptedData, pririvia.ArraySlice<byte> iv, pririvia.ArraySlice<byte> tag)
 		{
 			if (data.Count < encryptedData.Count || tag.Count != tagLength)
 				throw new CryptographicException("Invalid authentication tag length.");

@@ -11,7 +11,7 @@ namespace Rebex.Net.Tls13
 		private readonly IDisposable cipher;
 		private readonly int tagLength;
 
-		public AeadEncryptor(StandardCipherSuite cipherSuite, pririvia.tzply<byte> key)
+		public AeadEncryptor(StandardCipherSuite cipherSuite, pririvia.ArraySlice<byte> key)
 		{
 			cipher = CreateCipher(cipherSuite, key, out tagLength);
 		}
@@ -28,7 +28,7 @@ namespace Rebex.Net.Tls13
 		/// Encrypts the data into encryptedData and writes the tag into tagSpace; returns the length
 		/// of the encrypted data. The data and the encrypted data may be the same bytes.
 		/// </summary>
-		public int Encrypt(pririvia.tzply<byte> data, pririvia.tzply<byte> additionalData, pririvia.tzply<byte> iv, pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> tagSpace)
+		public int Encrypt(pririvia.ArraySlice<byte> data, pririvia.ArraySlice<byte> additionalData, pririvia.ArraySlice<byte> iv, pririvia.ArraySlice<byte> encryptedData, pririvia.ArraySlice<byte> tagSpace)
 		{
 			if (encryptedData.Count < data.Count || tagSpace.Count < tagLength)
 				throw new ArgumentException("encryptedData");
@@ -55,7 +55,7 @@ namespace Rebex.Net.Tls13
 		/// <summary>
 		/// Makes the platform's cipher of the suite with the key.
 		/// </summary>
-		internal static IDisposable CreateCipher(StandardCipherSuite cipherSuite, pririvia.tzply<byte> key, out int tagLength)
+		internal static IDisposable CreateCipher(StandardCipherSuite cipherSuite, pririvia.ArraySlice<byte> key, out int tagLength)
 		{
 			byte[] keyBytes = key.dtjxj();
 			tagLength = 16;
@@ -76,7 +76,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		internal static Span<byte> Span(pririvia.tzply<byte> bytes)
+		internal static Span<byte> Span(pririvia.ArraySlice<byte> bytes)
 		{
 			bytes = bytes.tjirn();
 			return new Span<byte>(bytes.Array, bytes.Offset, bytes.Count);

@@ -6,7 +6,7 @@ namespace Rebex.Net.Tls13
     internal struct AuthTag : IEquatable<AuthTag>
     {
         [Preserve]
-        pririvia.tzply<byte> bytes;
+        pririvia.ArraySlice<byte> bytes;
 
         [Preserve]
         readonly MessageLength length;
@@ -18,7 +18,7 @@ namespace Rebex.Net.Tls13
         [Preserve]
         bool isValid;
 
-        public AuthTag(pririvia.tzply<byte> value, MessageLength length)
+        public AuthTag(pririvia.ArraySlice<byte> value, MessageLength length)
         {
             if (value.Count != length)
                 throw new ArgumentException("value");
@@ -28,7 +28,7 @@ namespace Rebex.Net.Tls13
             this.isValid = true;
         }
 
-        public AuthTag(pririvia.tzply<byte> value)
+        public AuthTag(pririvia.ArraySlice<byte> value)
             : this(value, new MessageLength(value.Count)) { }
 
         public MessageLength Length
@@ -36,7 +36,7 @@ namespace Rebex.Net.Tls13
             get { return length; }
         }
 
-        public pririvia.tzply<byte> Bytes
+        public pririvia.ArraySlice<byte> Bytes
         {
             get { return bytes; }
         }
@@ -48,7 +48,7 @@ namespace Rebex.Net.Tls13
                 pririvia.ThrowHelper.ndxuc<AuthTag>();
         }
 
-        public static implicit operator pririvia.tzply<byte>(AuthTag authTag)
+        public static implicit operator pririvia.ArraySlice<byte>(AuthTag authTag)
         {
             return authTag.Bytes;
         }

@@ -9,7 +9,7 @@ namespace Rebex.Net.Tls13
     internal struct Iv : IEquatable<Iv>
     {
         [ImmutableValue]
-        private pririvia.tzply<byte> ivValue;
+        private pririvia.ArraySlice<byte> ivValue;
 
         [ImmutableValue]
         private readonly CipherSuiteInfo cipherSuiteInfo;
@@ -17,7 +17,7 @@ namespace Rebex.Net.Tls13
         [ImmutableValue]
         private bool isInitialized;
 
-        public Iv(pririvia.tzply<byte> ivValue, CipherSuiteInfo cipherSuiteInfo)
+        public Iv(pririvia.ArraySlice<byte> ivValue, CipherSuiteInfo cipherSuiteInfo)
         {
             if (ivValue.Count != cipherSuiteInfo.IVLength)
             {
@@ -34,7 +34,7 @@ namespace Rebex.Net.Tls13
             get { return this.isInitialized; }
         }
 
-        public pririvia.tzply<byte> IvValue
+        public pririvia.ArraySlice<byte> IvValue
         {
             get { return this.ivValue; }
         }
@@ -53,7 +53,7 @@ namespace Rebex.Net.Tls13
             }
         }
 
-        public static implicit operator pririvia.tzply<byte>(Iv iv)
+        public static implicit operator pririvia.ArraySlice<byte>(Iv iv)
         {
             return iv.IvValue;
         }
@@ -90,7 +90,7 @@ namespace Rebex.Net.Tls13
     internal struct Key : IEquatable<Key>
     {
         [ImmutableValue]
-        private pririvia.tzply<byte> keyValue;
+        private pririvia.ArraySlice<byte> keyValue;
 
         [ImmutableValue]
         private readonly CipherAlgorithmInfo algorithmInfo;
@@ -98,7 +98,7 @@ namespace Rebex.Net.Tls13
         [ImmutableValue]
         private bool isInitialized;
 
-        public Key(pririvia.tzply<byte> keyValue, CipherAlgorithmInfo algorithmInfo)
+        public Key(pririvia.ArraySlice<byte> keyValue, CipherAlgorithmInfo algorithmInfo)
         {
             if (keyValue.Count != algorithmInfo.KeyLength)
             {
@@ -115,7 +115,7 @@ namespace Rebex.Net.Tls13
             get { return this.isInitialized; }
         }
 
-        public pririvia.tzply<byte> KeyValue
+        public pririvia.ArraySlice<byte> KeyValue
         {
             get { return this.keyValue; }
         }
@@ -133,7 +133,7 @@ namespace Rebex.Net.Tls13
             }
         }
 
-        public static implicit operator pririvia.tzply<byte>(Key key)
+        public static implicit operator pririvia.ArraySlice<byte>(Key key)
         {
             key.IsInitializationChecked();
             return key.KeyValue;

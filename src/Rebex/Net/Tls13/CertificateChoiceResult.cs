@@ -4,22 +4,22 @@ namespace Rebex.Net.Tls13
 {
     internal class CertificateChoiceResult
     {
-        private pririvia.snefs<CertificateChain> certificateChain;
-        private pririvia.snefs<CertificateChain> capturedCertificates;
+        private pririvia.Optional<CertificateChain> certificateChain;
+        private pririvia.Optional<CertificateChain> capturedCertificates;
 
-        public CertificateChoiceResult(pririvia.snefs<CertificateChain> certificateChain, pririvia.snefs<CertificateChain> capturedCertificates)
+        public CertificateChoiceResult(pririvia.Optional<CertificateChain> certificateChain, pririvia.Optional<CertificateChain> capturedCertificates)
         {
             this.CertificateChain = certificateChain;
             this.CapturedCertificates = capturedCertificates;
         }
 
-        public pririvia.snefs<CertificateChain> CertificateChain
+        public pririvia.Optional<CertificateChain> CertificateChain
         {
             get { return this.certificateChain; }
             private set { this.certificateChain = value; }
         }
 
-        public pririvia.snefs<CertificateChain> CapturedCertificates
+        public pririvia.Optional<CertificateChain> CapturedCertificates
         {
             get { return this.capturedCertificates; }
             private set { this.capturedCertificates = value; }
@@ -31,6 +31,6 @@ namespace Rebex.Net.Tls13
         }
 
         private static readonly CertificateChoiceResult defaultEmpty =
-            new CertificateChoiceResult(pririvia.snefs<CertificateChain>.None, pririvia.snefs<CertificateChain>.None);
+            new CertificateChoiceResult(pririvia.Optional<CertificateChain>.None, pririvia.Optional<CertificateChain>.None);
     }
 }

@@ -35,7 +35,7 @@ namespace Rebex.Net.Tls13
 			return new PrivatePublicServerKeyPair(CreateClassic(namedGroup, parameters), namedGroup);
 		}
 
-		public bool IsOtherPartyKeyValid(ConnectionEnd connectionEnd, NamedGroup namedGroup, pririvia.tzply<byte> otherPartyKey)
+		public bool IsOtherPartyKeyValid(ConnectionEnd connectionEnd, NamedGroup namedGroup, pririvia.ArraySlice<byte> otherPartyKey)
 		{
 			OnDisposeCheck();
 			switch (namedGroup)
@@ -65,7 +65,7 @@ namespace Rebex.Net.Tls13
 			return Create(connectionEnd, namedGroup);
 		}
 
-		bool IAsymmetricKeyPairFactory.cpkdd(ConnectionEnd connectionEnd, NamedGroup namedGroup, pririvia.tzply<byte> otherPartyKey)
+		bool IAsymmetricKeyPairFactory.cpkdd(ConnectionEnd connectionEnd, NamedGroup namedGroup, pririvia.ArraySlice<byte> otherPartyKey)
 		{
 			return IsOtherPartyKeyValid(connectionEnd, namedGroup, otherPartyKey);
 		}
@@ -114,14 +114,14 @@ namespace Rebex.Net.Tls13
 				throw new Tls13HandshakeException(UnsupportedGroup);
 			}
 			return new ClassicKeyPair(key.Algorithm,
-				key.PublicOnly ? pririvia.snefs<AsymmetricKeyAlgorithm>.None : (pririvia.snefs<AsymmetricKeyAlgorithm>)key, (pririvia.tzply<byte>)publicKey);
+				key.PublicOnly ? pririvia.Optional<AsymmetricKeyAlgorithm>.None : (pririvia.Optional<AsymmetricKeyAlgorithm>)key, (pririvia.ArraySlice<byte>)publicKey);
 		}
 
 		private static HybridKeyPair CreateHybrid(NamedGroup namedGroup, NamedGroupParams namedGroupParams, ConnectionEnd connectionEnd)
 		{
 			var classicKeyPair = CreateClassic(namedGroup, namedGroupParams);
 			var postQuantumKeyPair = CreatePostQuantum(namedGroup, namedGroupParams, connectionEnd);
-			pririvia.tzply<byte> publicKey;
+			pririvia.ArraySlice<byte> publicKey;
 			switch (namedGroup)
 			{
 				case NamedGroup.X25519MLKEM768:
@@ -144,9 +144,9 @@ namespace Rebex.Net.Tls13
 				throw new Tls13HandshakeException(UnsupportedGroup);
 			var kem = pririvia.SafeAccessorFactory.bbten<PqKem>();
 			if (connectionEnd == ConnectionEnd.Client)
-				kem = (pririvia.snefs<PqKem>)pririvia.ydzqe.npkws(pqParams.Id);
-			var publicKey = kem.HasValue ? (pririvia.tzply<byte>)kem.GetValue().xczov() : pririvia.tzply<byte>.Empty;
-			return new PostQuantumKeyPair(pqParams, kem, publicKey, pririvia.tzply<byte>.Empty, pririvia.tzply<byte>.Empty);
+				kem = (pririvia.Optional<PqKem>)pririvia.ydzqe.npkws(pqParams.Id);
+			var publicKey = kem.HasValue ? (pririvia.ArraySlice<byte>)kem.GetValue().xczov() : pririvia.ArraySlice<byte>.Empty;
+			return new PostQuantumKeyPair(pqParams, kem, publicKey, pririvia.ArraySlice<byte>.Empty, pririvia.ArraySlice<byte>.Empty);
 		}
 	}
 }

@@ -12,12 +12,12 @@ namespace Rebex.Net.Tls13
 
 		#endregion
 
-		public pririvia.tzply<byte> GetRandomBytes(int numberOfBytes)
+		public pririvia.ArraySlice<byte> GetRandomBytes(int numberOfBytes)
 		{
 			OnDisposeCheck();
 			if (numberOfBytes <= 0)
 				throw new ArgumentOutOfRangeException("numberOfBytes");
-			return (pririvia.tzply<byte>)CryptoHelper.GetRandomBytes(numberOfBytes);
+			return (pririvia.ArraySlice<byte>)CryptoHelper.GetRandomBytes(numberOfBytes);
 		}
 
 		public UInt32 GetUInt32()

@@ -92,7 +92,7 @@ namespace Rebex.Net.Tls13
             TRecord context,
             SendControl control)
         {
-            pririvia.tzply<byte> bytes = record.Bytes;
+            pririvia.ArraySlice<byte> bytes = record.Bytes;
             if (bytes.IsNull)
                 return SendResult.Create<TWrittenRecord, TRecord>(context, record);
 
@@ -108,7 +108,7 @@ namespace Rebex.Net.Tls13
             TRecord context,
             SendControl control)
         {
-            pririvia.tzply<byte> remaining = record.Bytes;
+            pririvia.ArraySlice<byte> remaining = record.Bytes;
             if (remaining.IsNull)
                 return SendResult.Create<TWrittenRecord, TRecord>(context, record);
 

@@ -126,7 +126,7 @@ namespace Rebex.Net.Tls13
         };
 
         public virtual TlsCertificateMessage CreateCertificateMessage(CertificateChain certificateChain,
-            ChainModes chainMode, TransportRole senderRole, pririvia.tzply<byte> certificateRequestContext)
+            ChainModes chainMode, TransportRole senderRole, pririvia.ArraySlice<byte> certificateRequestContext)
         {
             this.EnsureNotDisposed();
 
@@ -147,7 +147,7 @@ namespace Rebex.Net.Tls13
             return new TlsCertificateMessage(certificateRequestContext, certificates.dvclg());
         }
 
-        public virtual pririvia.tzply<TlsCertificate> CreateCertificateChain(CertificateChain chain, ChainModes chainMode)
+        public virtual pririvia.ArraySlice<TlsCertificate> CreateCertificateChain(CertificateChain chain, ChainModes chainMode)
         {
             this.EnsureNotDisposed();
 
@@ -198,13 +198,13 @@ namespace Rebex.Net.Tls13
             return certs;
         }
 
-        public virtual pririvia.tzply<TlsCertificate> CreateCertificateChain(CertificateChain chain)
+        public virtual pririvia.ArraySlice<TlsCertificate> CreateCertificateChain(CertificateChain chain)
         {
             return this.CreateCertificateChain(chain, ChainModes.FullChain);
         }
 
         public virtual TlsCertificateVerifyMessage CreateHashSignDigitally(Certificate key, IEnumerable<BidirSignatureAlgorithm> peerAlgorithms,
-            pririvia.tzply<byte> transcriptHash, TransportRole senderRole)
+            pririvia.ArraySlice<byte> transcriptHash, TransportRole senderRole)
         {
             this.EnsureNotDisposed();
 
@@ -253,13 +253,13 @@ namespace Rebex.Net.Tls13
                 key.SignMessage(transcriptHashToSign, parameters));
         }
 
-        public virtual pririvia.snefs<CertificateChain> TryCreateCertificateChain(pririvia.tzply<TlsCertificate> tlsCertificates)
+        public virtual pririvia.Optional<CertificateChain> TryCreateCertificateChain(pririvia.ArraySlice<TlsCertificate> tlsCertificates)
         {
             this.EnsureNotDisposed();
 
             if (tlsCertificates.IsNull)
             {
-                return pririvia.snefs<CertificateChain>.None;
+                return pririvia.Optional<CertificateChain>.None;
             }
 
             var chain = new CertificateChain();
@@ -280,7 +280,7 @@ namespace Rebex.Net.Tls13
                             }
                             catch (CertificateException)
                             {
-                                return pririvia.snefs<CertificateChain>.None;
+                                return pririvia.Optional<CertificateChain>.None;
                             }
                             catch (Exception ex)
                             {
@@ -300,8 +300,8 @@ namespace Rebex.Net.Tls13
             return chain;
         }
 
-        public virtual bool TryVerifyHashSignedDigitally(Certificate key, pririvia.tzply<byte> signedData,
-            BidirSignatureAlgorithm signatureAlgorithm, pririvia.tzply<byte> transcriptHash, TransportRole senderRole)
+        public virtual bool TryVerifyHashSignedDigitally(Certificate key, pririvia.ArraySlice<byte> signedData,
+            BidirSignatureAlgorithm signatureAlgorithm, pririvia.ArraySlice<byte> transcriptHash, TransportRole senderRole)
         {
             this.EnsureNotDisposed();
 
@@ -348,15 +348,15 @@ namespace Rebex.Net.Tls13
             return result;
         }
 
-        public virtual pririvia.snefs<CertificateChain> TryCreateCertificates(pririvia.tzply<DistinguishedName> distinguishedNames)
+        public virtual pririvia.Optional<CertificateChain> TryCreateCertificates(pririvia.ArraySlice<DistinguishedName> distinguishedNames)
         {
             this.EnsureNotDisposed();
 
             throw new InvalidOperationException(SpecificImplementationRequired);
         }
 
-        public virtual pririvia.snefs<CertificateChain> TrySelectClientCertificate(pririvia.tzply<CertificateChain> candidates,
-            pririvia.tzply<BidirSignatureAlgorithm> issuers, pririvia.tzply<BidirSignatureAlgorithm> clientSignatureAlgorithms)
+        public virtual pririvia.Optional<CertificateChain> TrySelectClientCertificate(pririvia.ArraySlice<CertificateChain> candidates,
+            pririvia.ArraySlice<BidirSignatureAlgorithm> issuers, pririvia.ArraySlice<BidirSignatureAlgorithm> clientSignatureAlgorithms)
         {
             this.EnsureNotDisposed();
 
@@ -370,7 +370,7 @@ namespace Rebex.Net.Tls13
             throw new InvalidOperationException(SpecificImplementationRequired);
         }
 
-        public virtual pririvia.tzply<DistinguishedName> GetIssuers(TlsClientHello hello)
+        public virtual pririvia.ArraySlice<DistinguishedName> GetIssuers(TlsClientHello hello)
         {
             this.EnsureNotDisposed();
 
@@ -551,7 +551,7 @@ namespace Rebex.Net.Tls13
 
         private static TlsCertificate ConvertCertificate(Certificate certificate)
         {
-            return new TlsCertificate(CertificateType.X509, pririvia.tzply<byte>.Empty, certificate.GetRawCertData(),
+            return new TlsCertificate(CertificateType.X509, pririvia.ArraySlice<byte>.Empty, certificate.GetRawCertData(),
                 pririvia.TlsExtensionCollection.Rent());
         }
 

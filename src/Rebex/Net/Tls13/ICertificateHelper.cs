@@ -10,11 +10,11 @@ namespace Rebex.Net.Tls13
 		/// <summary>
 		/// The entries of the chain that the mode sends.
 		/// </summary>
-		pririvia.tzply<pririvia.CertificateEntry> CreateCertificateChain(CertificateChain chain, pririvia.nsrvw chainMode);
+		pririvia.ArraySlice<pririvia.CertificateEntry> CreateCertificateChain(CertificateChain chain, pririvia.nsrvw chainMode);
 
 		/// <summary>
 		/// The chain of the received entries; none when a certificate cannot be read.
 		/// </summary>
-		pririvia.snefs<CertificateChain> TryCreateCertificateChain(pririvia.tzply<pririvia.CertificateEntry> tlsCertificates);
+		pririvia.Optional<CertificateChain> TryCreateCertificateChain(pririvia.ArraySlice<pririvia.CertificateEntry> tlsCertificates);
 	}
 }

@@ -12,11 +12,11 @@ namespace Rebex.Net.Tls13
 		/// Signs the transcript hash with the certificate's private key, with the context string of the sender's role,
 		/// using the first of the certificate's schemes that the peer offers.
 		/// </summary>
-		pririvia.qiibd CreateHashSignDigitally(Certificate key, IEnumerable<pririvia.TlsSignatureSchemeID> peerAlgorithms, pririvia.tzply<byte> transcriptHash, pririvia.ConnectionEnd senderRole);
+		pririvia.qiibd CreateHashSignDigitally(Certificate key, IEnumerable<pririvia.TlsSignatureSchemeID> peerAlgorithms, pririvia.ArraySlice<byte> transcriptHash, pririvia.ConnectionEnd senderRole);
 
 		/// <summary>
 		/// Verifies the peer's signature of the transcript hash; the role is this end's, the context string the peer's.
 		/// </summary>
-		bool TryVerifyHashSignedDigitally(Certificate key, pririvia.tzply<byte> signedData, pririvia.TlsSignatureSchemeID signatureAlgorithm, pririvia.tzply<byte> transcriptHash, pririvia.ConnectionEnd senderRole);
+		bool TryVerifyHashSignedDigitally(Certificate key, pririvia.ArraySlice<byte> signedData, pririvia.TlsSignatureSchemeID signatureAlgorithm, pririvia.ArraySlice<byte> transcriptHash, pririvia.ConnectionEnd senderRole);
 	}
 }

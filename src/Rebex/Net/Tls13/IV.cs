@@ -8,13 +8,13 @@ namespace Rebex.Net.Tls13
 	internal struct IV : IEquatable<IV>
 	{
 		[EarlyDisposable]
-		private pririvia.tzply<byte> value;
+		private pririvia.ArraySlice<byte> value;
 		[EarlyDisposable]
 		private readonly CipherSuiteParams cipherParams;
 		[EarlyDisposable]
 		private bool isSet;
 
-		public IV(pririvia.tzply<byte> value, CipherSuiteParams cipherParams) : this()
+		public IV(pririvia.ArraySlice<byte> value, CipherSuiteParams cipherParams) : this()
 		{
 			if (value.Length != cipherParams.IVLength)
 				throw new ArgumentException("key");
@@ -31,7 +31,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public pririvia.tzply<byte> Value
+		public pririvia.ArraySlice<byte> Value
 		{
 			get { return value; }
 		}
@@ -50,7 +50,7 @@ namespace Rebex.Net.Tls13
 
 		#region Implicit conversion
 
-		public static implicit operator pririvia.tzply<byte>(IV iv)
+		public static implicit operator pririvia.ArraySlice<byte>(IV iv)
 		{
 			return iv.Value;
 		}

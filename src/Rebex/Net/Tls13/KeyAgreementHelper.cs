@@ -28,7 +28,7 @@ namespace Rebex.Net.Tls13
         }
 
         public ServerKey CreateServerKey(TransportRole role, NamedGroup namedGroup,
-            pririvia.snefs<AsymmetricKeyAlgorithm> privateKey)
+            pririvia.Optional<AsymmetricKeyAlgorithm> privateKey)
         {
             this.EnsureNotDisposed();
 
@@ -79,7 +79,7 @@ namespace Rebex.Net.Tls13
             return this.supportedAlgorithms.Contains(namedGroup);
         }
 
-        ServerKey IKeyAgreementHelper.pripb(TransportRole role, NamedGroup namedGroup, pririvia.snefs<AsymmetricKeyAlgorithm> privateKey)
+        ServerKey IKeyAgreementHelper.pripb(TransportRole role, NamedGroup namedGroup, pririvia.Optional<AsymmetricKeyAlgorithm> privateKey)
         {
             return this.CreateServerKey(role, namedGroup, privateKey);
         }

@@ -6,13 +6,13 @@ namespace Rebex.Net.Tls13
 	internal struct PreMasterSecret : IEquatable<PreMasterSecret>
 	{
 		[EarlyDisposable]
-		private pririvia.tzply<byte> key;
+		private pririvia.ArraySlice<byte> key;
 		[EarlyDisposable]
 		private readonly DiffieHellmanParams cipherParams;
 		[EarlyDisposable]
 		private bool isSet;
 
-		public PreMasterSecret(pririvia.tzply<byte> key, DiffieHellmanParams diffieHellmanParams)
+		public PreMasterSecret(pririvia.ArraySlice<byte> key, DiffieHellmanParams diffieHellmanParams)
 		{
 			if (key.Length != diffieHellmanParams.NumberOfBytes)
 				throw new ArgumentException("key");
@@ -29,7 +29,7 @@ namespace Rebex.Net.Tls13
 			}
 		}
 
-		public pririvia.tzply<byte> Key
+		public pririvia.ArraySlice<byte> Key
 		{
 			get
 			{
@@ -52,7 +52,7 @@ namespace Rebex.Net.Tls13
 		}
 
 		#region Implicit conversion
-		public static implicit operator pririvia.tzply<byte>(PreMasterSecret key)
+		public static implicit operator pririvia.ArraySlice<byte>(PreMasterSecret key)
 		{
 			key.EnsureIsSet();
 			return key.Key;

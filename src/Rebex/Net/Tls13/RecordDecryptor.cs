@@ -26,16 +26,16 @@ namespace Rebex.Net.Tls13
 
 		public void SetIV(IV p)
 		{
-			ApplyIV((pririvia.tzply<byte>)p);
+			ApplyIV((pririvia.ArraySlice<byte>)p);
 		}
 
 		public void SetIV(TrafficIV p)
 		{
-			ApplyIV((pririvia.tzply<byte>)p);
+			ApplyIV((pririvia.ArraySlice<byte>)p);
 		}
 
-		public int Decrypt(pririvia.tzply<byte> data, pririvia.tzply<byte> additionalData,
-			pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> iv, pririvia.tzply<byte> tag)
+		public int Decrypt(pririvia.ArraySlice<byte> data, pririvia.ArraySlice<byte> additionalData,
+			pririvia.ArraySlice<byte> encryptedData, pririvia.ArraySlice<byte> iv, pririvia.ArraySlice<byte> tag)
 		{
 			return aeadDecryptor.Decrypt(data, additionalData, encryptedData, iv, tag);
 		}
@@ -45,7 +45,7 @@ namespace Rebex.Net.Tls13
 			get { return new MessageLength(aeadDecryptor.TagLength); }
 		}
 
-		int IRecordDecryption.gdahg(pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> data, pririvia.tzply<byte> nonce, AuthTag tag, AeadAdditionalData additionalData)
+		int IRecordDecryption.gdahg(pririvia.ArraySlice<byte> encryptedData, pririvia.ArraySlice<byte> data, pririvia.ArraySlice<byte> nonce, AuthTag tag, AeadAdditionalData additionalData)
 		{
 			return Decrypt(data, additionalData, encryptedData, nonce, tag);
 		}

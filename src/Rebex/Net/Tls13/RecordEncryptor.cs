@@ -18,12 +18,12 @@ namespace Rebex.Net.Tls13
 
 		public void SetIV(TrafficIV p)
 		{
-			ApplyIV((pririvia.tzply<byte>)p);
+			ApplyIV((pririvia.ArraySlice<byte>)p);
 		}
 
 		public void SetIV(IV p)
 		{
-			ApplyIV((pririvia.tzply<byte>)p);
+			ApplyIV((pririvia.ArraySlice<byte>)p);
 		}
 
 		public void UpdateNonce(WriteRecordStatistics writeRecordStatistics)
@@ -32,7 +32,7 @@ namespace Rebex.Net.Tls13
 			pririvia.mvtep.adifu(Iv, NonceBuffer, writeRecordStatistics.pmcuv);
 		}
 
-		public int Encrypt(pririvia.tzply<byte> data, pririvia.tzply<byte> additionalData, pririvia.tzply<byte> iv, pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> tagSpace)
+		public int Encrypt(pririvia.ArraySlice<byte> data, pririvia.ArraySlice<byte> additionalData, pririvia.ArraySlice<byte> iv, pririvia.ArraySlice<byte> encryptedData, pririvia.ArraySlice<byte> tagSpace)
 		{
 			return aeadEncryptor.Encrypt(data, additionalData, iv, encryptedData, tagSpace);
 		}
@@ -42,7 +42,7 @@ namespace Rebex.Net.Tls13
 			get { return new MessageLength(aeadEncryptor.TagLength); }
 		}
 
-		int IRecordEncryption.xvebf(pririvia.tzply<byte> data, pririvia.tzply<byte> encryptedData, pririvia.tzply<byte> nonce, pririvia.tzply<byte> tagSpace, AeadAdditionalData additionalData)
+		int IRecordEncryption.xvebf(pririvia.ArraySlice<byte> data, pririvia.ArraySlice<byte> encryptedData, pririvia.ArraySlice<byte> nonce, pririvia.ArraySlice<byte> tagSpace, AeadAdditionalData additionalData)
 		{
 			return Encrypt(data, additionalData, nonce, encryptedData, tagSpace);
 		}

@@ -7,23 +7,23 @@ namespace Rebex.Net.Tls13
 	internal class RecordProtector : IRecordProtector, IDisposable
 	{
 		private readonly SecureBuffer additionalData;
-		private pririvia.tzply<byte> iv;
+		private pririvia.ArraySlice<byte> iv;
 		private bool disposed;
-		private pririvia.tzply<byte> nonce;
+		private pririvia.ArraySlice<byte> nonce;
 
 		public RecordProtector()
 		{
-			additionalData = SecureBufferRegistry.Instance.Register((pririvia.tzply<byte>)new byte[5]);
+			additionalData = SecureBufferRegistry.Instance.Register((pririvia.ArraySlice<byte>)new byte[5]);
 			disposed = false;
 		}
 
-		protected pririvia.tzply<byte> NonceBuffer
+		protected pririvia.ArraySlice<byte> NonceBuffer
 		{
 			get { return nonce; }
 			set { nonce = value; }
 		}
 
-		public pririvia.tzply<byte> Iv
+		public pririvia.ArraySlice<byte> Iv
 		{
 			get { return iv; }
 			set { iv = value; }
@@ -34,7 +34,7 @@ namespace Rebex.Net.Tls13
 			return additionalData;
 		}
 
-		public pririvia.tzply<byte> Nonce
+		public pririvia.ArraySlice<byte> Nonce
 		{
 			get { return nonce; }
 		}
@@ -49,9 +49,9 @@ namespace Rebex.Net.Tls13
 
 		public RecordProtectorState State { get { return new RecordProtectorState(16); } }
 
-		pririvia.tzply<byte> IRecordProtector.swrlq { get { return iv; } }
+		pririvia.ArraySlice<byte> IRecordProtector.swrlq { get { return iv; } }
 
-		pririvia.tzply<byte> IRecordProtector.lhnju { get { return nonce; } }
+		pririvia.ArraySlice<byte> IRecordProtector.lhnju { get { return nonce; } }
 
 		SecureBuffer IRecordProtector.kszpc()
 		{
@@ -70,11 +70,11 @@ namespace Rebex.Net.Tls13
 				pririvia.ThrowHelper.xfdoq(GetType());
 		}
 
-		protected void ApplyIV(pririvia.tzply<byte> p)
+		protected void ApplyIV(pririvia.ArraySlice<byte> p)
 		{
 			iv = p;
 			if (nonce.Count != iv.Count)
-				nonce = (pririvia.tzply<byte>)new byte[iv.Count];
+				nonce = (pririvia.ArraySlice<byte>)new byte[iv.Count];
 		}
 	}
 }

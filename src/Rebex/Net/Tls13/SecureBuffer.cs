@@ -7,9 +7,9 @@ namespace Rebex.Net.Tls13
 	/// </summary>
 	internal sealed class SecureBuffer
 	{
-		private readonly pririvia.tzply<byte> bytes;
+		private readonly pririvia.ArraySlice<byte> bytes;
 
-		public SecureBuffer(pririvia.tzply<byte> bytes)
+		public SecureBuffer(pririvia.ArraySlice<byte> bytes)
 		{
 			if (bytes.IsNull)
 				throw new ArgumentNullException("bytes");
@@ -19,7 +19,7 @@ namespace Rebex.Net.Tls13
 		/// <summary>
 		/// Gets the bytes of the buffer.
 		/// </summary>
-		public pririvia.tzply<byte> Bytes
+		public pririvia.ArraySlice<byte> Bytes
 		{
 			get { return bytes; }
 		}

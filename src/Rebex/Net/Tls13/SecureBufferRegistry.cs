@@ -20,7 +20,7 @@ namespace Rebex.Net.Tls13
 		/// <summary>
 		/// Registers the bytes as a secure buffer.
 		/// </summary>
-		public SecureBuffer Register(pririvia.tzply<byte> bytes)
+		public SecureBuffer Register(pririvia.ArraySlice<byte> bytes)
 		{
 			var buffer = new SecureBuffer(bytes);
 			lock (buffers)

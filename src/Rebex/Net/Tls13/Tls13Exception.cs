@@ -15,25 +15,25 @@ namespace Rebex.Net.Tls13
 	[Reflection.Obfuscation(Exclude = true)]
 	internal class Tls13Exception : TlsException
 	{
-		private snefs<Tls13Alert> tls13Alert;
+		private Optional<Tls13Alert> tls13Alert;
 		/// <summary>
 		/// Initializes a new instance of the <see cref="Tls13Exception"/> class with a default error message and no alert.
 		/// </summary>
-		public Tls13Exception() : this(snefs<Tls13Alert>.mxgcc)
+		public Tls13Exception() : this(Optional<Tls13Alert>.mxgcc)
 		{
 		}
 		/// <summary>
 		/// Initializes a new instance of the <see cref="Tls13Exception"/> class with a default error message and with given alert.
 		/// </summary>
 		/// <param name="alert">The alert to use.</param>
-		public Tls13Exception(snefs<Tls13Alert> alert) : this(string.Empty, null, alert)
+		public Tls13Exception(Optional<Tls13Alert> alert) : this(string.Empty, null, alert)
 		{
 		}
 		/// <summary>
 		/// Initializes a new instance of the <see cref="Tls13Exception"/> class with a specified error message and without alert.
 		/// </summary>
 		/// <param name="message">A message that describes the error.</param>
-		public Tls13Exception(string message) : this(message, snefs<Tls13Alert>.mxgcc)
+		public Tls13Exception(string message) : this(message, Optional<Tls13Alert>.mxgcc)
 		{
 		}
 		/// <summary>
@@ -41,7 +41,7 @@ namespace Rebex.Net.Tls13
 		/// </summary>
 		/// <param name="message">A message that describes the error.</param>
 		/// <param name="alert">The alert to use.</param>
-		public Tls13Exception(string message, snefs<Tls13Alert> alert) : this(message, null, alert)
+		public Tls13Exception(string message, Optional<Tls13Alert> alert) : this(message, null, alert)
 		{
 		}
 		/// <summary>
@@ -50,7 +50,7 @@ namespace Rebex.Net.Tls13
 		/// </summary>
 		/// <param name="message">The error message that explains the reason for the exception.</param>
 		/// <param name="innerException">The exception that is the cause of the current exception.</param>
-		public Tls13Exception(string message, Exception innerException) : this(message, innerException, snefs<Tls13Alert>.mxgcc)
+		public Tls13Exception(string message, Exception innerException) : this(message, innerException, Optional<Tls13Alert>.mxgcc)
 		{
 		}
 		/// <summary>
@@ -60,7 +60,7 @@ namespace Rebex.Net.Tls13
 		/// <param name="message">The error message that explains the reason for the exception.</param>
 		/// <param name="innerException">The exception that is the cause of the current exception.</param>
 		/// <param name="alert">The alert</param>
-		public Tls13Exception(string message, Exception innerException, snefs<Tls13Alert> alert) : base(message, innerException)
+		public Tls13Exception(string message, Exception innerException, Optional<Tls13Alert> alert) : base(message, innerException)
 		{
 			Tls13Alert = alert;
 			if (alert.nfdht)
@@ -90,7 +90,7 @@ namespace Rebex.Net.Tls13
 		/// Gets the TLS 1.3 alert.
 		/// </summary>
 		/// <value>The TLS 1.3 alert.</value>
-		public snefs<Tls13Alert> Tls13Alert
+		public Optional<Tls13Alert> Tls13Alert
 		{
 			get {return tls13Alert;}
 			private set {tls13Alert = value;}
@@ -112,7 +112,7 @@ namespace Rebex.Net.Tls13
 		/// <returns>Instance of <see cref="Tls13Exception"/>.</returns>
 		public static Tls13Exception CreateGeneralTls13Exception(string message, Exception currentException)
 		{
-			return CreateGeneralTls13Exception(message, currentException, snefs<Tls13Alert>.mxgcc);
+			return CreateGeneralTls13Exception(message, currentException, Optional<Tls13Alert>.mxgcc);
 		}
 		/// <summary>
 		/// Creates the general TLS 1.3 exception.
@@ -121,7 +121,7 @@ namespace Rebex.Net.Tls13
 		/// <param name="currentException">The current exception.</param>
 		/// <param name="alert">The alert to use.</param>
 		/// <returns>Instance of <see cref="Tls13Exception"/>.</returns>
-		public static Tls13Exception CreateGeneralTls13Exception(string message, Exception currentException, snefs<Tls13Alert> alert)
+		public static Tls13Exception CreateGeneralTls13Exception(string message, Exception currentException, Optional<Tls13Alert> alert)
 		{
 			return new Tls13Exception(string.IsNullOrEmpty(message) ? GetDefaultMessage(currentException) : message, currentException, alert);
 		}

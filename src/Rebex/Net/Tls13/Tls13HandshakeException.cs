@@ -21,7 +21,7 @@ namespace Rebex.Net.Tls13
 		/// Initializes a new instance of the <see cref="Tls13HandshakeException"/> class with a default error message and with given alert.
 		/// </summary>
 		/// <param name="alert">The alert to use.</param>
-		public Tls13HandshakeException(snefs<Tls13Alert> alert) : base(alert)
+		public Tls13HandshakeException(Optional<Tls13Alert> alert) : base(alert)
 		{
 		}
 		/// <summary>
@@ -36,7 +36,7 @@ namespace Rebex.Net.Tls13
 		/// </summary>
 		/// <param name="message">A message that describes the error.</param>
 		/// <param name="alert">The alert to use.</param>
-		public Tls13HandshakeException(string message, snefs<Tls13Alert> alert) : base(message, alert)
+		public Tls13HandshakeException(string message, Optional<Tls13Alert> alert) : base(message, alert)
 		{
 		}
 		/// <summary>
@@ -46,7 +46,7 @@ namespace Rebex.Net.Tls13
 		/// <param name="message">A message that describes the error.</param>
 		/// <param name="innerException">The inner exception.</param>
 		/// <param name="alert">The alert to use.</param>
-		public Tls13HandshakeException(string message, Exception innerException, snefs<Tls13Alert> alert) : base(message, innerException, alert)
+		public Tls13HandshakeException(string message, Exception innerException, Optional<Tls13Alert> alert) : base(message, innerException, alert)
 		{
 		}
 		/// <summary>

@@ -11,7 +11,7 @@ namespace Rebex.Net.Tls13
 	[Reflection.Obfuscation(Exclude = true)]
 	internal class Tls13SemanticException : Tls13Exception
 	{
-		[ommug]private static snefs<Tls13Alert> semanticAlert = new Tls13Alert(Tls13AlertLevel._ipcg, Tls13AlertDescription._his);
+		[ommug]private static Optional<Tls13Alert> semanticAlert = new Tls13Alert(Tls13AlertLevel._ipcg, Tls13AlertDescription._his);
 		/// <summary>
 		/// Initializes a new instance of the <see cref="Tls13SemanticException"/> class with a default error message.
 		/// </summary>
@@ -48,7 +48,7 @@ namespace Rebex.Net.Tls13
 		/// <value>The type of protocol exception.</value>
 		public override cwqph Type =>
 			cwqph.gmivi;
-		private static snefs<Tls13Alert> GetSemanticAlert()
+		private static Optional<Tls13Alert> GetSemanticAlert()
 		{
 			return semanticAlert;
 		}

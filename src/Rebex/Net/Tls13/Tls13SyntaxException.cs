@@ -11,7 +11,7 @@ namespace Rebex.Net.Tls13
 	[Reflection.Obfuscation(Exclude = true)]
 	internal class Tls13SyntaxException : Tls13Exception
 	{
-		[ommug]private static snefs<Tls13Alert> syntaxAlert = new Tls13Alert(Tls13AlertLevel._ipcg, Tls13AlertDescription._wvd);
+		[ommug]private static Optional<Tls13Alert> syntaxAlert = new Tls13Alert(Tls13AlertLevel._ipcg, Tls13AlertDescription._wvd);
 		/// <summary>
 		/// Initializes a new instance of the <see cref="Tls13SyntaxException"/> class with a default error message.
 		/// </summary>
@@ -48,7 +48,7 @@ namespace Rebex.Net.Tls13
 		/// <value>The type of protocol exception.</value>
 		public override cwqph Type =>
 			cwqph.idhpa;
-		private static snefs<Tls13Alert> GetSyntaxAlert()
+		private static Optional<Tls13Alert> GetSyntaxAlert()
 		{
 			return syntaxAlert;
 		}

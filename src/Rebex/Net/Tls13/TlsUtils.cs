@@ -1018,20 +1018,20 @@ namespace Rebex.Net.Tls13
 		/// <returns>
 		/// Parsing result (empty when parsing failed).
 		/// </returns>
-		public static pririvia.snefs<PskKeyExchangeMode> ParsePskKeyExchangeMode(string s)
+		public static pririvia.Optional<PskKeyExchangeMode> ParsePskKeyExchangeMode(string s)
 		{
 			if (string.IsNullOrEmpty(s))
 			{
-				return pririvia.snefs<PskKeyExchangeMode>.None;
+				return pririvia.Optional<PskKeyExchangeMode>.None;
 			}
 			switch (s.ToLowerInvariant())
 			{
 				case "psk_ke":
-					return (pririvia.snefs<PskKeyExchangeMode>)PskKeyExchangeMode.psk_ke;
+					return (pririvia.Optional<PskKeyExchangeMode>)PskKeyExchangeMode.psk_ke;
 				case "psk_dhe_ke":
-					return (pririvia.snefs<PskKeyExchangeMode>)PskKeyExchangeMode.psk_dhe_ke;
+					return (pririvia.Optional<PskKeyExchangeMode>)PskKeyExchangeMode.psk_dhe_ke;
 				default:
-					return pririvia.snefs<PskKeyExchangeMode>.None;
+					return pririvia.Optional<PskKeyExchangeMode>.None;
 			}
 		}
 
@@ -1041,60 +1041,60 @@ namespace Rebex.Net.Tls13
 		/// <returns>
 		/// Parsing result (empty when parsing failed).
 		/// </returns>
-		public static pririvia.snefs<TlsSignatureSchemeID> ParseTlsSignatureSchemeID(string s)
+		public static pririvia.Optional<TlsSignatureSchemeID> ParseTlsSignatureSchemeID(string s)
 		{
 			if (string.IsNullOrEmpty(s))
 			{
-				return pririvia.snefs<TlsSignatureSchemeID>.None;
+				return pririvia.Optional<TlsSignatureSchemeID>.None;
 			}
 			switch (s.ToLowerInvariant())
 			{
 				case "rsa_pkcs1_sha256":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPkcs1Sha256;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPkcs1Sha256;
 				case "rsa_pkcs1_sha384":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPkcs1Sha384;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPkcs1Sha384;
 				case "rsa_pkcs1_sha512":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPkcs1Sha512;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPkcs1Sha512;
 				case "ecdsa_secp256r1_sha256":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaSecp256r1Sha256;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaSecp256r1Sha256;
 				case "ecdsa_secp384r1_sha384":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaSecp384r1Sha384;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaSecp384r1Sha384;
 				case "ecdsa_secp521r1_sha512":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaSecp521r1Sha512;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaSecp521r1Sha512;
 				case "rsa_pss_rsae_sha256":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssRsaeSha256;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssRsaeSha256;
 				case "rsa_pss_rsae_sha384":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssRsaeSha384;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssRsaeSha384;
 				case "rsa_pss_rsae_sha512":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssRsaeSha512;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssRsaeSha512;
 				case "ed25519":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.Ed25519;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.Ed25519;
 				case "ed448":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.Ed448;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.Ed448;
 				case "rsa_pss_pss_sha256":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssPssSha256;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssPssSha256;
 				case "rsa_pss_pss_sha384":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssPssSha384;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssPssSha384;
 				case "rsa_pss_pss_sha512":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssPssSha512;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPssPssSha512;
 				case "rsa_pkcs1_sha1":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPkcs1Sha1;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.RsaPkcs1Sha1;
 				case "ecdsa_sha1":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaSha1;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaSha1;
 				case "ecdsa_brainpoolp256r1tls13_sha256":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaBrainpoolP256r1Tls13Sha256;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaBrainpoolP256r1Tls13Sha256;
 				case "ecdsa_brainpoolp384r1tls13_sha384":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaBrainpoolP384r1Tls13Sha384;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaBrainpoolP384r1Tls13Sha384;
 				case "ecdsa_brainpoolp512r1tls13_sha512":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaBrainpoolP512r1Tls13Sha512;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.EcdsaBrainpoolP512r1Tls13Sha512;
 				case "mldsa44":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.MLDsa44;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.MLDsa44;
 				case "mldsa65":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.MLDsa65;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.MLDsa65;
 				case "mldsa87":
-					return (pririvia.snefs<TlsSignatureSchemeID>)TlsSignatureSchemeID.MLDsa87;
+					return (pririvia.Optional<TlsSignatureSchemeID>)TlsSignatureSchemeID.MLDsa87;
 				default:
-					return pririvia.snefs<TlsSignatureSchemeID>.None;
+					return pririvia.Optional<TlsSignatureSchemeID>.None;
 			}
 		}
 	}

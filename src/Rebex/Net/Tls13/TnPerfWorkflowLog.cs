@@ -14,7 +14,7 @@ namespace Rebex.Net.Tls13
         public const string RequestProcessingErrorMessageFormat = "An error occurred while processing request: {0}\n{1}";
 
 
-        public static pririvia.flzud<TOutput> CreateExceptionFlow<TOutput>(
+        public static pririvia.Tls13Result<TOutput> CreateExceptionFlow<TOutput>(
             Exception exception,
             DataflowRequest data,
             ILog log)
@@ -25,11 +25,11 @@ namespace Rebex.Net.Tls13
             {
                 WriteExceptionToLog(log, exception, data);
 
-                var result = new DataflowFailure(tlsException.Tls13Alert, (pririvia.snefs<Exception>)tlsException, false);
+                var result = new DataflowFailure(tlsException.Tls13Alert, (pririvia.Optional<Exception>)tlsException, false);
 
                 data.xubhe(tlsException);
 
-                return (pririvia.flzud<TOutput>)result;
+                return (pririvia.Tls13Result<TOutput>)result;
             }
             else
             {
@@ -45,7 +45,7 @@ namespace Rebex.Net.Tls13
 
                     data.xubhe(syntaxException);
 
-                    return (pririvia.flzud<TOutput>)result;
+                    return (pririvia.Tls13Result<TOutput>)result;
                 }
                 else
                 {
@@ -55,7 +55,7 @@ namespace Rebex.Net.Tls13
 
                     data.xubhe(exception);
 
-                    return (pririvia.flzud<TOutput>)result;
+                    return (pririvia.Tls13Result<TOutput>)result;
                 }
             }
         }

@@ -17,7 +17,7 @@ namespace Rebex.Net.Tls13.Compatibility
 		public const string TLS13_DOWNGRADE_REQUIRED_ERROR = "{0} requested downgrade to {1}.";
 		
 		
-		public Tls13DowngradeRequiredException(ConnectionEnd endPointRole, TlsProtocolVersion requestedTlsVersion, tzply<byte> clientHelloRawData, tzply<byte> replayReceivedData) : base(StringUtil.glxin(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.ToDescriptionString(requestedTlsVersion)))
+		public Tls13DowngradeRequiredException(ConnectionEnd endPointRole, TlsProtocolVersion requestedTlsVersion, ArraySlice<byte> clientHelloRawData, ArraySlice<byte> replayReceivedData) : base(StringUtil.glxin(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.ToDescriptionString(requestedTlsVersion)))
 		{
 			if (clientHelloRawData.ejzto)
 			{
@@ -53,7 +53,7 @@ namespace Rebex.Net.Tls13.Compatibility
 		}
 		
 		
-		public tzply<byte> ClientHelloRawData { get; private set; }
+		public ArraySlice<byte> ClientHelloRawData { get; private set; }
 		
 		
 		public override cwqph Type
@@ -71,7 +71,7 @@ namespace Rebex.Net.Tls13.Compatibility
 		public TlsProtocolVersion RequestedTlsVersion { get; private set; }
 		
 		
-		public tzply<byte> ReplayReceivedData { get; private set; }
+		public ArraySlice<byte> ReplayReceivedData { get; private set; }
 		
 		
 		public Task Tls13Completion { get; internal set; }
