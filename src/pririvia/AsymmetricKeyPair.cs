@@ -1,5 +1,3 @@
-using NamedGroup = pririvia.NamedGroup;
-using ConnectionEnd = pririvia.ConnectionEnd;
 using EarlyDisposable = pririvia.ommugAttribute;
 using System;
 using System.Diagnostics;

@@ -1,4 +1,3 @@
-using ExtensionType = pririvia.ExtensionType;
 using HandshakeMessageType = Rebex.Net.HandshakeType;
 using System;
 using System.Linq;

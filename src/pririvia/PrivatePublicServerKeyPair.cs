@@ -1,7 +1,3 @@
-using NamedGroup = pririvia.NamedGroup;
-using ConnectionEnd = pririvia.ConnectionEnd;
-using AsymmetricKeyPair = pririvia.AsymmetricKeyPair;
-using PrivatePublicServerKeyPair = pririvia.PrivatePublicServerKeyPair;
 using System;
 
 namespace pririvia

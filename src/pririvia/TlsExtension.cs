@@ -1,5 +1,4 @@
 using mqvco = Rebex.Net.Tls13.TlsUtils;
-using ExtensionType = pririvia.ExtensionType;
 using nkpvi = Rebex.Net.HandshakeType;
 using nbtyr = HttpLib.KeyShareClientHelloExtension;
 using xglyr = HttpLib.KeyShareClientHelloRetryRequestExtension;

@@ -1,4 +1,3 @@
-using ExtensionType = pririvia.ExtensionType;
 #if !REBEX_PUBLIC
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using TlsAlertDescription = pririvia.TlsAlertDescription;
 using System;
 using System.Net;
 using System.Net.Sockets;

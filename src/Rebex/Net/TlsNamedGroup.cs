@@ -1,6 +1,5 @@
 using TlsProtocolSettings = pririvia.HelloExtensions;
 using CipherAlgorithm = pririvia.NamedCurve;
-using NamedGroup = pririvia.NamedGroup;
 using System;
 using System.Collections.Generic;
 using pririvia;

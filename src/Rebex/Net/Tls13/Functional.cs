@@ -1,4 +1,3 @@
-using ContentType = pririvia.ContentType;
 using System;
 using System.Threading.Tasks;
 
