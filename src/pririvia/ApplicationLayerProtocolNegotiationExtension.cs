@@ -212,7 +212,7 @@ namespace pririvia
 		public override string ToString()
 		{
 			var list = FormatProtocols();
-			return HasSelectedProtocol ? StringUtil.qkhgj("SelectedProtocol: {0}", SelectedProtocol) : StringUtil.qkhgj("Protocols: {0}", list);
+			return HasSelectedProtocol ? StringUtil.Format("SelectedProtocol: {0}", SelectedProtocol) : StringUtil.Format("Protocols: {0}", list);
 		}
 
 		private void DecodeServerResponse()

@@ -52,32 +52,32 @@ namespace pririvia
 		/// All AsMemory and AsReadOnlyMemory overloads return the AsSpan result, so they share its
 		/// null check.
 		/// </summary>
-		public static ArraySlice<T> ncvgn<T>(this T[] array)
+		public static ArraySlice<T> AsMemory<T>(this T[] array)
 		{
 			return ckvin<T>(array);
 		}
 
-		public static ArraySlice<T> bgehh<T>(this T[] array, int start)
+		public static ArraySlice<T> AsMemory<T>(this T[] array, int start)
 		{
 			return AsSpan<T>(array, start);
 		}
 
-		public static ArraySlice<T> jakqg<T>(this T[] array, int start, int length)
+		public static ArraySlice<T> AsMemory<T>(this T[] array, int start, int length)
 		{
 			return AsSpan<T>(array, start, length);
 		}
 
-		public static ArraySlice<T> cppfq<T>(this T[] array)
+		public static ArraySlice<T> AsReadOnlyMemory<T>(this T[] array)
 		{
 			return ckvin<T>(array);
 		}
 
-		public static ArraySlice<T> lehrj<T>(this T[] array, int start)
+		public static ArraySlice<T> AsReadOnlyMemory<T>(this T[] array, int start)
 		{
 			return AsSpan<T>(array, start);
 		}
 
-		public static ArraySlice<T> dbapz<T>(this T[] array, int start, int length)
+		public static ArraySlice<T> AsReadOnlyMemory<T>(this T[] array, int start, int length)
 		{
 			return AsSpan<T>(array, start, length);
 		}

@@ -83,8 +83,8 @@ namespace pririvia
                 int num = Math.Min(_pending.Count, data.Count);
                 Array.Copy(_pending.Array, _pending.Offset, data.Array, data.Offset, num);
                 _pending = new ArraySegment<byte>(_pending.Array, _pending.Offset + num, _pending.Count - num);
-                // The count is wrapped by TaskHelper.illmn<int> without any call to the inner channel.
-                return TaskHelper.illmn<int>(num);
+                // The count is wrapped by TaskHelper.FromResult<int> without any call to the inner channel.
+                return TaskHelper.FromResult<int>(num);
             }
             return _inner.ReceiveAsync(data);
         }

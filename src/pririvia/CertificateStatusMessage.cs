@@ -28,7 +28,7 @@ namespace pririvia {
 				throw new Rebex.Net.TlsException(TlsAlertDescription.InsufficientSecurity, "Invalid CertificateStatus data.");
 			}
 
-			data = ArrayUtil.jakqg<byte>(rawData, offset, length);
+			data = ArrayUtil.AsMemory<byte>(rawData, offset, length);
 
 			Parse();
 		}
@@ -50,7 +50,7 @@ namespace pririvia {
 
 		public override void soemo(byte[] buffer, int offset) {
 			base.soemo(buffer, offset);
-			data.jlatj(4).rmlud(ArrayUtil.bgehh<byte>(buffer, offset + 4));
+			data.jlatj(4).rmlud(ArrayUtil.AsMemory<byte>(buffer, offset + 4));
 		}
 
 		private void Parse() {

@@ -49,7 +49,7 @@ namespace pririvia
 			if (protocol >= TlsProtocol.TLS12)
 			{
 				if (p1 + p2 < pos + 2)
-					throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "CertificateVerify"));
+					throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "CertificateVerify"));
 				this.SignatureScheme = (p0[pos] << 8) + p0[pos + 1];
 				pos += 2;
 			}

@@ -103,7 +103,7 @@ namespace pririvia
 				}
 				else if (logger.Level <= LogLevel.Debug)
 				{
-					LogHelper.Write(logger, LogLevel.Debug, "TLS", () => StringUtil.pyzlz("Key shares generated ({0}).", string.Join(", ", keyShares.Select(entry => NamedGroupNames.GetName(entry.NamedCurve)).ToArray())));
+					LogHelper.Write(logger, LogLevel.Debug, "TLS", () => StringUtil.Format("Key shares generated ({0}).", string.Join(", ", keyShares.Select(entry => NamedGroupNames.GetName(entry.NamedCurve)).ToArray())));
 				}
 			}
 

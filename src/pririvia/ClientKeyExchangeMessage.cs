@@ -43,7 +43,7 @@ namespace pririvia
 			int pos = p1 + 4;
 			this.exchangeKeys = ServerKeyExchangeMessage.ReadVector(p0, ref pos, p1 + p2, this.lengthBytes);
 			if (pos != p1 + p2)
-				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientKeyExchange"));
+				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ClientKeyExchange"));
 		}
 	}
 }

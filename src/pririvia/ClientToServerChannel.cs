@@ -35,7 +35,7 @@ namespace pririvia
 				global::pririvia.TaskSource<VoidResult> p = null;
 				try
 				{
-					using (syncLock.beyxt().hiryu())
+					using (syncLock.beyxt().WaitForResult())
 					{
 						if (disposeTask == null)
 						{
@@ -60,7 +60,7 @@ namespace pririvia
 					}
 					else
 					{
-						TaskExtensions.ihzso(disposeTask);
+						TaskExtensions.WaitAndUnwrap(disposeTask);
 					}
 				}
 				finally
@@ -90,7 +90,7 @@ namespace pririvia
 			{
 				try
 				{
-					using (await syncLock.beyxt().ebolp(false))
+					using (await syncLock.beyxt().ConfigureAwait(false))
 					{
 						if (shutdownTask == null)
 						{
@@ -101,7 +101,7 @@ namespace pririvia
 				catch (vxuej) { } // Silently suppress cancellation exceptions...
 				catch (ObjectDisposedException) { } // Silently suppress this channel object disposed exception...
 			}
-			await shutdownTask.zptzx(false);
+			await shutdownTask.ConfigureAwait(false);
 		}
 
 		// Dispose a channel...
@@ -112,11 +112,11 @@ namespace pririvia
 			{
 				try
 				{
-					using (await syncLock.beyxt().ebolp(false))
+					using (await syncLock.beyxt().ConfigureAwait(false))
 					{
 						if (disposeTask == null)
 						{
-							disposeTask = channel.DisposeAsync().lapaa();
+							disposeTask = channel.DisposeAsync().AsTask();
 							shutdownTask = disposeTask;
 						}
 					}
@@ -124,7 +124,7 @@ namespace pririvia
 				catch (vxuej) { } // Silently suppress cancellation exceptions...
 				catch (ObjectDisposedException) { } // Silently suppress this channel object disposed exception...
 			}
-			await disposeTask.zptzx(false);
+			await disposeTask.ConfigureAwait(false);
 			CleanupHelper p = syncLock;
 			if (p != null)
 			{

@@ -43,7 +43,7 @@ namespace pririvia
 		// P.S. In such way the instance of channel become useless!
 		public Task DisposeAsync()
 		{
-			if (!lazyChannel.IsValueCreated && !IsAutoCreate()) return (TaskHelper.cmwba);
+			if (!lazyChannel.IsValueCreated && !IsAutoCreate()) return (TaskHelper.ZeroDelay);
 			return (lazyChannel.Value.DisposeAsync());
 		}
 
@@ -63,7 +63,7 @@ namespace pririvia
 		// P.S. In such way the instance of channel become useless: anyway, Shutdown - off!
 		public Task ShutdownAsync()
 		{
-			if (!lazyChannel.IsValueCreated) return (TaskHelper.dxwdp);
+			if (!lazyChannel.IsValueCreated) return (TaskHelper.CompletedTask);
 			return (lazyChannel.Value.ShutdownAsync());
 		}
 

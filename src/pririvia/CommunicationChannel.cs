@@ -108,7 +108,7 @@ namespace pririvia
 		/// </summary>
 		public void Dispose()
 		{
-			TaskExtensions.lapaa(DisposeAsync()).Wait();
+			TaskExtensions.AsTask(DisposeAsync()).Wait();
 		}
 
 		/// <summary>
@@ -158,7 +158,7 @@ namespace pririvia
 					throw;
 			}
 
-			return TaskHelper.dxwdp;
+			return TaskHelper.CompletedTask;
 		}
 
 		#endregion
@@ -396,8 +396,8 @@ namespace pririvia
 		{
 			try
 			{
-				await TaskExtensions.zptzx(rnjtp.wqtrg(ShutdownInternal), false);
-				await TaskExtensions.zptzx(rnjtp.wqtrg(ReleaseAsync), false);
+				await TaskExtensions.ConfigureAwait(rnjtp.wqtrg(ShutdownInternal), false);
+				await TaskExtensions.ConfigureAwait(rnjtp.wqtrg(ReleaseAsync), false);
 			}
 			catch (Exception)
 			{
@@ -431,7 +431,7 @@ namespace pririvia
 		public override string ToString()
 		{
 			guard.arcfy();
-			return StringUtil.qkhgj("Channel Info: {0}", guard);
+			return StringUtil.Format("Channel Info: {0}", guard);
 		}
 
 		#region PRIVATE METHODS
@@ -469,7 +469,7 @@ namespace pririvia
 		private Task Release()
 		{
 			DisposeCore();
-			return TaskHelper.dxwdp;
+			return TaskHelper.CompletedTask;
 		}
 		#endregion
 

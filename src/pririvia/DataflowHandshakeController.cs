@@ -103,7 +103,7 @@ namespace pririvia
         public virtual Task<HandshakeStateId> vkoli()
         {
             vbpzu();
-            return TaskExtensions.gjjuz<HandshakeStateId>(_handshakeStateAfterStart);
+            return TaskExtensions.ToCompletedTask<HandshakeStateId>(_handshakeStateAfterStart);
         }
 
         /// <inheritdoc />
@@ -136,7 +136,7 @@ namespace pririvia
             {
                 if (received.xphpp)
                 {
-                    await TaskExtensions.zptzx(ProcessMessageAsync(Tls13ResultHelper.rsrod<HandshakeTransition>(received.dubsm), policy), false);
+                    await TaskExtensions.ConfigureAwait(ProcessMessageAsync(Tls13ResultHelper.rsrod<HandshakeTransition>(received.dubsm), policy), false);
                     return;
                 }
 
@@ -145,7 +145,7 @@ namespace pririvia
                 for (int i = 0; i < count; i++)
                 {
                     HandshakeTransition message = messages.jibcn[i];
-                    await TaskExtensions.zptzx(ProcessMessageAsync(message, policy), false);
+                    await TaskExtensions.ConfigureAwait(ProcessMessageAsync(message, policy), false);
                 }
 
                 if (!_initiateHandshake.xteme.ralkf.IsCompleted)
@@ -165,12 +165,12 @@ namespace pririvia
         public async Task byetq()
         {
             vbpzu();
-            await TaskExtensions.zptzx(otqgi, false);
+            await TaskExtensions.ConfigureAwait(otqgi, false);
             try
             {
-                DataflowContext policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
-                await TaskExtensions.ebolp(_sendMessageAsync.Invoke(Tls13ResultHelper.pnsdd<Tls13HandshakeMessage>(kjcgq.khfnw), policy), false);
-                await TaskExtensions.ebolp(policy.tmvfy.zjdfm, false);
+                DataflowContext policy = await TaskExtensions.ConfigureAwait(_tlsDataFlowChannel.norpz(), false);
+                await TaskExtensions.ConfigureAwait(_sendMessageAsync.Invoke(Tls13ResultHelper.pnsdd<Tls13HandshakeMessage>(kjcgq.khfnw), policy), false);
+                await TaskExtensions.ConfigureAwait(policy.tmvfy.zjdfm, false);
             }
             catch (Exception ex)
             {
@@ -182,13 +182,13 @@ namespace pririvia
         /// <inheritdoc />
         public async Task DisposeAsync()
         {
-            await TaskExtensions.zptzx(uvboe(), false);
+            await TaskExtensions.ConfigureAwait(uvboe(), false);
         }
 
         /// <inheritdoc />
         public void Dispose()
         {
-            TaskExtensions.lapaa(DisposeAsync()).Wait();
+            TaskExtensions.AsTask(DisposeAsync()).Wait();
         }
 
         /// <inheritdoc />
@@ -262,7 +262,7 @@ namespace pririvia
                     {
                         try
                         {
-                            await TaskExtensions.ebolp(TaskTimeout.mtexy<Tls13Result<TlsVersion>>(_handshakeCompletionSourceTask, _timeoutInfo.scutk), false);
+                            await TaskExtensions.ConfigureAwait(TaskTimeout.TimeoutAfter<Tls13Result<TlsVersion>>(_handshakeCompletionSourceTask, _timeoutInfo.scutk), false);
                         }
                         catch (Exception)
                         {
@@ -275,7 +275,7 @@ namespace pririvia
 
                     try
                     {
-                        await TaskExtensions.ebolp(_handshakeCompletionSourceTask, false);
+                        await TaskExtensions.ConfigureAwait(_handshakeCompletionSourceTask, false);
                     }
                     catch (Exception)
                     {
@@ -291,7 +291,7 @@ namespace pririvia
         {
             try
             {
-                DataflowContext policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
+                DataflowContext policy = await TaskExtensions.ConfigureAwait(_tlsDataFlowChannel.norpz(), false);
                 Tls13HandshakeMessage hello;
                 if (_endPointRole != ConnectionEnd.txvgr)
                 {
@@ -303,10 +303,10 @@ namespace pririvia
                 }
 
                 Task<int> sendTask = _sendMessageAsync.Invoke(Tls13ResultHelper.pnsdd<Tls13HandshakeMessage>(hello), policy);
-                Task first = await TaskExtensions.ebolp(TaskHelper.fgpcs(sendTask, _initiateHandshake.xteme.ralkf), false);
+                Task first = await TaskExtensions.ConfigureAwait(TaskHelper.WhenAny(sendTask, _initiateHandshake.xteme.ralkf), false);
                 if (first == sendTask)
                 {
-                    await TaskExtensions.ebolp(sendTask, false);
+                    await TaskExtensions.ConfigureAwait(sendTask, false);
                 }
             }
             catch (Exception ex)
@@ -314,7 +314,7 @@ namespace pririvia
                 CompleteHandshakeTask(ex);
             }
 
-            return await TaskExtensions.ebolp(_initiateHandshake.xteme.ralkf, false);
+            return await TaskExtensions.ConfigureAwait(_initiateHandshake.xteme.ralkf, false);
         }
 
         private async Task ProcessMessageAsync(Tls13Result<HandshakeTransition> message, DataflowContext policy)
@@ -344,7 +344,7 @@ namespace pririvia
                     return;
                 }
 
-                await TaskExtensions.zptzx(message.homst<Task>(alert => HandleAlertAsync(alert, policy.tmvfy), item => HandleMessageAsync(item, policy)), false);
+                await TaskExtensions.ConfigureAwait(message.homst<Task>(alert => HandleAlertAsync(alert, policy.tmvfy), item => HandleMessageAsync(item, policy)), false);
                 if (handshakeCompletion.IsCompleted)
                 {
                     ObserveKeyUpdate(message);
@@ -377,7 +377,7 @@ namespace pririvia
             }
 
             _errorCheckCancellationSource = new CancellationTokenSource();
-            TaskExtensions.crxyn(TaskExtensions.cwocw<bfdop, Task>(TaskTimeout.kagtw<bfdop>(keyUpdate.ndqbe, _errorCheckCancellationSource.Token), OnRecordLimitTaskCompletedAsync));
+            TaskExtensions.Forget(TaskExtensions.ContinueOnDefault<bfdop, Task>(TaskTimeout.WithCancellation<bfdop>(keyUpdate.ndqbe, _errorCheckCancellationSource.Token), OnRecordLimitTaskCompletedAsync));
             _observedKeyUpdate = keyUpdate;
         }
 
@@ -391,8 +391,8 @@ namespace pririvia
                     return;
                 }
 
-                DataflowContext policy = await TaskExtensions.ebolp(_tlsDataFlowChannel.norpz(), false);
-                await TaskExtensions.ebolp(_sendMessageAsync.Invoke(Tls13ResultHelper.pnsdd<Tls13HandshakeMessage>(new dntlj()), policy), false);
+                DataflowContext policy = await TaskExtensions.ConfigureAwait(_tlsDataFlowChannel.norpz(), false);
+                await TaskExtensions.ConfigureAwait(_sendMessageAsync.Invoke(Tls13ResultHelper.pnsdd<Tls13HandshakeMessage>(new dntlj()), policy), false);
             }
             catch (Exception ex)
             {
@@ -419,7 +419,7 @@ namespace pririvia
                 if (CheckKeyUpdateThresholdAndReport(policy) && !_singleKeyUpdateAcbxFix)
                 {
                     policy.uwuak();
-                    await TaskExtensions.ebolp(_tlsDataFlowChannel.cvade(ftjoc.udqgf), false);
+                    await TaskExtensions.ConfigureAwait(_tlsDataFlowChannel.cvade(ftjoc.udqgf), false);
                 }
             }
             catch (Exception ex)
@@ -487,7 +487,7 @@ namespace pririvia
                 {
                     if (session.zjdfm != null)
                     {
-                        await TaskExtensions.ebolp(rnjtp.ctstc<int>(() => session.zjdfm), false);
+                        await TaskExtensions.ConfigureAwait(rnjtp.ctstc<int>(() => session.zjdfm), false);
                     }
 
                     _initiateHandshake.xteme.fsfru(alert);
@@ -546,7 +546,7 @@ namespace pririvia
 
         private static string CreateReasonMessage(Exception error)
         {
-            return error == null ? ewbaw : StringUtil.glxin("{0}{1}", xmvwi, error.Message);
+            return error == null ? ewbaw : StringUtil.Format("{0}{1}", xmvwi, error.Message);
         }
     }
 }

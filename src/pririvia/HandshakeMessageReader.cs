@@ -73,12 +73,12 @@ namespace pririvia
 				}
 				catch (InvalidOperationException ex)
 				{
-					throw new Tls13SyntaxException(StringUtil.qkhgj(InvalidMessageFormat, this.MessageType), ex);
+					throw new Tls13SyntaxException(StringUtil.Format(InvalidMessageFormat, this.MessageType), ex);
 				}
 				if (!gmdog.wsobb(reader))
 				{
 					message.Dispose();
-					throw new Tls13SyntaxException(StringUtil.qkhgj(InvalidMessageFormat, this.MessageType));
+					throw new Tls13SyntaxException(StringUtil.Format(InvalidMessageFormat, this.MessageType));
 				}
 			}
 			return new tujim<Tls13HandshakeMessage>((Tls13HandshakeMessage)message, data.jlatj(header.Length));

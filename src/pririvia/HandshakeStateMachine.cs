@@ -60,7 +60,7 @@ namespace pririvia
 
 		private static void ThrowUnexpectedMessage(string what)
 		{
-			throw new Rebex.Net.TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", what));
+			throw new Rebex.Net.TlsException(TlsAlertDescription.fwcsd, StringUtil.Format("Received unexpected {0}.", what));
 		}
 
 		// BEGIN OF DEFAULT STATE MACHINE

@@ -219,9 +219,9 @@ namespace pririvia
         public static bool HasWildcardInDirectoryPart(string path, char[] separators)
         {
             int num = path.IndexOfAny(ArgumentChecks.uiowz);
-            int num2 = StringUtil.xyeam(path, separators);
+            int num2 = StringUtil.LastIndexOfAny(path, separators);
             // True only when a character from ArgumentChecks.uiowz occurs and lies before the index
-            // returned by StringUtil.xyeam.
+            // returned by StringUtil.LastIndexOfAny.
             return num >= 0 && num < num2;
         }
     }

@@ -214,7 +214,7 @@ namespace pririvia
 		/// <returns>The hash code for all hash bytes.</returns>
 		public override int GetHashCode() => _preBaseSecretKeyDerivationProcessInfo.GetHashCode() * 397 ^ _preBaseSecretHashSizeInBytes.GetHashCode();
 		
-		public override string ToString() => StringUtil.glxin("PreBaseSecret: HashHashSizeInBytes: {0}, Secret: {1}", _preBaseSecretHashSizeInBytes, _preBaseSecretKeyDerivationProcessInfo);
+		public override string ToString() => StringUtil.Format("PreBaseSecret: HashHashSizeInBytes: {0}, Secret: {1}", _preBaseSecretHashSizeInBytes, _preBaseSecretKeyDerivationProcessInfo);
 
 		/// <summary>
 		/// Casts to PreBaseSecretKeyDerivationProcessInfo.
@@ -347,7 +347,7 @@ namespace pririvia
 		/// <returns>The hash code for all hash bytes.</returns>
 		public override int GetHashCode() => _resumptionSecretKeyDerivationProcessInfo.GetHashCode() * 397 ^ _resumptionSecretHashSizeInBytes.GetHashCode();
 		
-		public override string ToString() => StringUtil.glxin("ResumptionSecret: HashHashSizeInBytes: {0}, Secret: {1}", _resumptionSecretHashSizeInBytes, _resumptionSecretKeyDerivationProcessInfo);
+		public override string ToString() => StringUtil.Format("ResumptionSecret: HashHashSizeInBytes: {0}, Secret: {1}", _resumptionSecretHashSizeInBytes, _resumptionSecretKeyDerivationProcessInfo);
 
 		/// <summary>
 		/// Casts to ResumptionSecretKeyDerivationProcessInfo.
@@ -491,7 +491,7 @@ namespace pririvia
 			return new ivwhy(outputKeyingMaterial.jnmri);
 		}
 		
-		public override string ToString() => StringUtil.qkhgj("Value: {0}", _secret);
+		public override string ToString() => StringUtil.Format("Value: {0}", _secret);
 
 	}
 
@@ -595,7 +595,7 @@ namespace pririvia
 		/// <returns>The hash code for all hash bytes.</returns>
 		public override int GetHashCode() => _serverSecretKeyDerivationProcessInfo.GetHashCode() * 397 ^ _serverSecretHashSizeInBytes.GetHashCode();
 		
-		public override string ToString() => StringUtil.glxin("ServerSecret: HashHashSizeInBytes: {0}, Secret: {1}", _serverSecretHashSizeInBytes, _serverSecretKeyDerivationProcessInfo);
+		public override string ToString() => StringUtil.Format("ServerSecret: HashHashSizeInBytes: {0}, Secret: {1}", _serverSecretHashSizeInBytes, _serverSecretKeyDerivationProcessInfo);
 
 		/// <summary>
 		/// Casts to PreBaseSecretKeyDerivationProcessInfo.

@@ -96,17 +96,17 @@ namespace pririvia
 
 		private void HashBytes(byte[] array, int ibStart, int cbSize, bool final)
 		{
-			var hashData = ArrayUtil.dbapz<byte>(array, ibStart, cbSize);
+			var hashData = ArrayUtil.AsReadOnlyMemory<byte>(array, ibStart, cbSize);
 
 			if (hashData.bclaz + this.m_nextKeyIndex >= 16 || final)
 			{
 				if (hashData.bclaz + this.m_nextKeyIndex >= 16 && this.m_nextKeyIndex > 0)
 				{
 					var padSize = 16 - this.m_nextKeyIndex;
-					hashData.etzdn(0, padSize).rmlud(ArrayUtil.dbapz<byte>(this.m_buffer, this.m_nextKeyIndex, padSize));
+					hashData.etzdn(0, padSize).rmlud(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, this.m_nextKeyIndex, padSize));
 					hashData = hashData.jlatj(padSize);
 
-					this.ProcessBlocks(ArrayUtil.dbapz<byte>(this.m_buffer, 0, 16), true);
+					this.ProcessBlocks(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, 0, 16), true);
 					this.ZeroMemory(this.m_buffer);
 					this.m_nextKeyIndex = 0;
 				}
@@ -120,11 +120,11 @@ namespace pririvia
 
 				if (cbLast > 0)
 				{
-					hashData.etzdn(hashData.bclaz - cbLast, cbLast).rmlud(ArrayUtil.lehrj<byte>(this.m_buffer, this.m_nextKeyIndex));
+					hashData.etzdn(hashData.bclaz - cbLast, cbLast).rmlud(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, this.m_nextKeyIndex));
 
 					if (final)
 					{
-						this.ProcessBlocks(ArrayUtil.dbapz<byte>(this.m_buffer, 0, 16), true);
+						this.ProcessBlocks(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, 0, 16), true);
 						this.ZeroMemory(this.m_buffer);
 						this.m_nextKeyIndex = 0;
 					}
@@ -136,7 +136,7 @@ namespace pririvia
 			}
 			else
 			{
-				hashData.rmlud(ArrayUtil.lehrj<byte>(this.m_buffer, this.m_nextKeyIndex));
+				hashData.rmlud(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, this.m_nextKeyIndex));
 				this.m_nextKeyIndex += hashData.bclaz;
 			}
 		}
@@ -326,7 +326,7 @@ namespace pririvia
 			if (this.m_nextKeyIndex > 0)
 			{
 				this.m_buffer[this.m_nextKeyIndex] = 1;
-				this.ProcessBlocks(ArrayUtil.dbapz<byte>(this.m_buffer, 0, 16), false);
+				this.ProcessBlocks(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, 0, 16), false);
 			}
 
 			UIntBorrow d0 = SubtractWithBorrow(this.m_h0, dwpuu, 0);

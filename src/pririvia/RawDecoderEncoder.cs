@@ -254,7 +254,7 @@ namespace pririvia
             int length = count + paddingLength + 1;
 
             if (length > 16777215)
-                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.Format("Attempt to send a packet that is too long - {0} bytes.", (object)length));
 
             // ByteUtil.xcfps gets the length before the padding-length byte at index 4 is set and the
             // payload is copied in at index 5.
@@ -549,7 +549,7 @@ namespace pririvia
             int length = count + paddingLength + 1;
 
             if (length > 16777215)
-                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.Format("Attempt to send a packet that is too long - {0} bytes.", (object)length));
 
             ByteUtil.xcfps(packet, offset, length);
             packet[offset + 4] = (byte)paddingLength;
@@ -762,7 +762,7 @@ namespace pririvia
             // them.
             this._poly.hlyvg(this._polyKey);
             this._poly.Process(packet, 0, count + 4);
-            this._poly.mdxgj(ArrayUtil.dbapz(packet, count + 4, 16));
+            this._poly.mdxgj(ArrayUtil.AsReadOnlyMemory(packet, count + 4, 16));
 
             // Example: count 10 becomes 16, so 16 + 4 + 16 = 36 bytes are returned.
             return count + 4 + 16;
@@ -831,7 +831,7 @@ namespace pririvia
             int length = count + paddingLength + 1;
 
             if (length > 16777215)
-                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", (object)length));
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.Format("Attempt to send a packet that is too long - {0} bytes.", (object)length));
 
             ByteUtil.xcfps(packet, 0, length);
             packet[4] = (byte)paddingLength;

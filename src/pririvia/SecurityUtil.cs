@@ -29,7 +29,7 @@ namespace pririvia
 			// The format of the response is
 			//	user={username}ctrl+Aauth=Bearer {access}ctrl+Actrl+A
 			// This data is Base64 encoded.
-			var asciiSource = StringUtil.kzskv("user={0}{1}auth=Bearer {2}{1}{1}", username, (char)1, password);
+			var asciiSource = StringUtil.Format("user={0}{1}auth=Bearer {2}{1}{1}", username, (char)1, password);
 			// Encoding.ASCII turns non-ASCII characters in the username or token into question
 			// marks.
 			var bytes = Encoding.ASCII.GetBytes(asciiSource);

@@ -126,7 +126,7 @@ namespace pririvia
 
 		private static TlsException Invalid()
 		{
-			return new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "handshake"));
+			return new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "handshake"));
 		}
 	}
 }

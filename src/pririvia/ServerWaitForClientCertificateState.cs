@@ -45,7 +45,7 @@ namespace pririvia
 				{
 					return DataflowFailure.dnghv("ServerWaitForClientCertificateState - The client sent no certificate.", Tls13AlertDescription.CertificateRequired, null);
 				}
-				return DataflowFailure.dnghv("ServerWaitForClientCertificateState - " + StringUtil.qkhgj("Validation of Client Certificate failed with: {0}.", acceptance), TlsUtils.ToAlertDescription(acceptance), null);
+				return DataflowFailure.dnghv("ServerWaitForClientCertificateState - " + StringUtil.Format("Validation of Client Certificate failed with: {0}.", acceptance), TlsUtils.ToAlertDescription(acceptance), null);
 			}
 			this.jfnwm(message);
 			if (chain.LeafCertificate == null)

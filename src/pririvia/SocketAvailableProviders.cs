@@ -107,7 +107,7 @@ namespace pririvia
     {
       get
       {
-        return StringUtil.glxin(descriptionFormat, idxec, heacn);
+        return StringUtil.Format(descriptionFormat, idxec, heacn);
       }
     }
     private class SocketExtAvailableProvider : vmgjl
@@ -128,7 +128,7 @@ namespace pririvia
 
       public Task<int> kcdcu()
       {
-        return TaskExtensions.gjjuz<int>(socketExt.Available);
+        return TaskExtensions.ToCompletedTask<int>(socketExt.Available);
       }
 
       public string gmkam
@@ -162,7 +162,7 @@ namespace pririvia
 
       public Task<int> kcdcu()
       {
-        return TaskExtensions.gjjuz<int>(socket.Available);
+        return TaskExtensions.ToCompletedTask<int>(socket.Available);
       }
 
       public string gmkam
@@ -258,7 +258,7 @@ namespace pririvia
     }
     public Task<int> kcdcu()
     {
-      return TaskHelper.slhuu;
+      return TaskHelper.ZeroTask;
     }
 
     public string gmkam

@@ -16,7 +16,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (channel.ReceiveAsync(buffer).mtexy(TimeSpan.FromMilliseconds(timeoutMs)));
+			return (channel.ReceiveAsync(buffer).TimeoutAfter(TimeSpan.FromMilliseconds(timeoutMs)));
 		}
 	
 		// Execute ReceiveAsync operation within specified timeout
@@ -26,7 +26,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (channel.ReceiveAsync(buffer).mtexy(timeout));
+			return (channel.ReceiveAsync(buffer).TimeoutAfter(timeout));
 		}
 	
 		// Execute ReceiveAsync operation with cancellation support
@@ -36,7 +36,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (channel.ReceiveAsync(buffer).kagtw(cancellation));
+			return (channel.ReceiveAsync(buffer).WithCancellation(cancellation));
 		}
 
 		// Execute ReceiveAsync operation within specified timeout with cancellation support
@@ -70,7 +70,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return channel.SendAsync(buffer).mtexy(TimeSpan.FromMilliseconds(timeoutMs));
+			return channel.SendAsync(buffer).TimeoutAfter(TimeSpan.FromMilliseconds(timeoutMs));
 		}
 
 		// Execute SendAsync asynchronous operation within specified timeout
@@ -80,7 +80,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return channel.SendAsync(buffer).mtexy(timeout);
+			return channel.SendAsync(buffer).TimeoutAfter(timeout);
 		}
 
 		// Execute SendAsync asynchronous operation with cancellation support
@@ -90,7 +90,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return channel.SendAsync(buffer).kagtw(cancellation);
+			return channel.SendAsync(buffer).WithCancellation(cancellation);
 		}
 
 		// Execute SendAsync operation within specified timeout with cancellation support
@@ -126,7 +126,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (channel.ReceiveAsync(buffer).zywzy(TimeSpan.FromMilliseconds(timeoutMs), cancellation).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+			return (channel.ReceiveAsync(buffer).zywzy(TimeSpan.FromMilliseconds(timeoutMs), cancellation).ContinueOnDefault(temp => GetResultOrDisposeOnTimeout(channel, temp)));
 		}
 
 		// Execute Channel::ReceiveAsync operation within specified timeout with cancellation support
@@ -136,7 +136,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (channel.ReceiveAsync(buffer).zywzy(timeout, cancellation).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+			return (channel.ReceiveAsync(buffer).zywzy(timeout, cancellation).ContinueOnDefault(temp => GetResultOrDisposeOnTimeout(channel, temp)));
 		}
 
 		// Execute Channel::ReceiveAsync operation within specified timeout
@@ -146,7 +146,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (channel.ReceiveAsync(buffer).mtexy(TimeSpan.FromMilliseconds(timeoutMs)).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+			return (channel.ReceiveAsync(buffer).TimeoutAfter(TimeSpan.FromMilliseconds(timeoutMs)).ContinueOnDefault(temp => GetResultOrDisposeOnTimeout(channel, temp)));
 		}
 	
 		// Execute Channel::ReceiveAsync operation within specified timeout
@@ -156,7 +156,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (channel.ReceiveAsync(buffer).mtexy(timeout).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+			return (channel.ReceiveAsync(buffer).TimeoutAfter(timeout).ContinueOnDefault(temp => GetResultOrDisposeOnTimeout(channel, temp)));
 		}
 	
 		#region Extensions to Channel::SendAync for ISocketChannel type...
@@ -168,7 +168,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (channel.SendAsync(buffer).zywzy(TimeSpan.FromMilliseconds(timeoutMs), cancellation).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+			return (channel.SendAsync(buffer).zywzy(TimeSpan.FromMilliseconds(timeoutMs), cancellation).ContinueOnDefault(temp => GetResultOrDisposeOnTimeout(channel, temp)));
 		}
 
 		// Execute Channel::SendAync operation within specified timeout with cancellation support
@@ -178,7 +178,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (channel.SendAsync(buffer).zywzy(timeout, cancellation).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+			return (channel.SendAsync(buffer).zywzy(timeout, cancellation).ContinueOnDefault(temp => GetResultOrDisposeOnTimeout(channel, temp)));
 		}
 
 		// Execute Channel::SendAync operation within specified timeout
@@ -188,7 +188,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (channel.SendAsync(buffer).mtexy(timeout).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+			return (channel.SendAsync(buffer).TimeoutAfter(timeout).ContinueOnDefault(temp => GetResultOrDisposeOnTimeout(channel, temp)));
 		}
 	
 		// Execute Channel::SendAync operation within specified timeout
@@ -198,7 +198,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (channel.SendAsync(buffer).mtexy(TimeSpan.FromMilliseconds(timeoutMs)).cwocw(temp => GetResultOrDisposeOnTimeout(channel, temp)));
+			return (channel.SendAsync(buffer).TimeoutAfter(TimeSpan.FromMilliseconds(timeoutMs)).ContinueOnDefault(temp => GetResultOrDisposeOnTimeout(channel, temp)));
 		}
 
 		#endregion Extensions to Channel::SendAsync for ISocketChannel type
@@ -211,7 +211,7 @@ namespace pririvia
 			int remaining = data.igxxi;
 			while (remaining > 0)
 			{
-				int bytesRead = await channel.ReceiveAsync((ArraySegment<byte>)data.jlatj(data.igxxi - remaining)).ebolp(false);
+				int bytesRead = await channel.ReceiveAsync((ArraySegment<byte>)data.jlatj(data.igxxi - remaining)).ConfigureAwait(false);
 				if (bytesRead == 0)
 				{
 					throw new System.IO.EndOfStreamException();
@@ -247,7 +247,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (SendAllAsync(channel, data).ynsnk(TimeSpan.FromMilliseconds(timeoutMs)));
+			return (SendAllAsync(channel, data).TimeoutAfter(TimeSpan.FromMilliseconds(timeoutMs)));
 		}
 
 		// Send the whole buffer within specified timeout
@@ -257,7 +257,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (SendAllAsync(channel, data).ynsnk(timeout));
+			return (SendAllAsync(channel, data).TimeoutAfter(timeout));
 		}
 
 		// Send the whole buffer with cancellation support
@@ -301,7 +301,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (SendAllAsync(channel, data, cancellation).xawxf(TimeSpan.FromMilliseconds(timeoutMs), cancellation).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
+			return (SendAllAsync(channel, data, cancellation).xawxf(TimeSpan.FromMilliseconds(timeoutMs), cancellation).ContinueOnDefault((Task temp) => DisposeOnTimeout(channel, temp)));
 		}
 
 		// Send the whole buffer within specified timeout with cancellation support, the channel is disposed on timeout
@@ -311,7 +311,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (SendAllAsync(channel, data, cancellation).xawxf(timeout, cancellation).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
+			return (SendAllAsync(channel, data, cancellation).xawxf(timeout, cancellation).ContinueOnDefault((Task temp) => DisposeOnTimeout(channel, temp)));
 		}
 
 		// Send the whole buffer within specified timeout, the channel is disposed on timeout
@@ -321,7 +321,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (SendAllAsync(channel, (ArraySlice<byte>)data).ynsnk(timeout).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
+			return (SendAllAsync(channel, (ArraySlice<byte>)data).TimeoutAfter(timeout).ContinueOnDefault((Task temp) => DisposeOnTimeout(channel, temp)));
 		}
 
 		// Send the whole buffer within specified timeout, the channel is disposed on timeout
@@ -331,7 +331,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("channel");
 			}
-			return (SendAllAsync(channel, (ArraySlice<byte>)data).ynsnk(TimeSpan.FromMilliseconds(timeoutMs)).cukbe((Task temp) => DisposeOnTimeout(channel, temp)));
+			return (SendAllAsync(channel, (ArraySlice<byte>)data).TimeoutAfter(TimeSpan.FromMilliseconds(timeoutMs)).ContinueOnDefault((Task temp) => DisposeOnTimeout(channel, temp)));
 		}
 
 		#endregion Extensions to send a whole buffer for ISocketChannel type
@@ -347,7 +347,7 @@ namespace pririvia
 			{
 				channel.Dispose(); // IMPORTANT!!! Dispose the channel to not let asynchronous operation to be executed in background!!!
 			}
-			TaskExtensions.ihzso(task);
+			TaskExtensions.WaitAndUnwrap(task);
 			return (task.Result);
 		}
 
@@ -372,7 +372,7 @@ namespace pririvia
 			while (!data.ejzto)
 			{
 				cancellation.ThrowIfCancellationRequested();
-				int bytesWritten = await channel.SendAsync((ArraySegment<byte>)data).ebolp(false);
+				int bytesWritten = await channel.SendAsync((ArraySegment<byte>)data).ConfigureAwait(false);
 				data = data.jlatj(bytesWritten);
 			}
 		}

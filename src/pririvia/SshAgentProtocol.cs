@@ -92,7 +92,7 @@ namespace pririvia
 
 				if (messageType != SshAgentConstants.SSH2_AGENT_SIGN_RESPONSE)
 				{
-					throw new SshException(StringUtil.glxin(UnexpectedResponseTypeMessage, SshAgentConstants.SSH2_AGENT_SIGN_RESPONSE, messageType));
+					throw new SshException(StringUtil.Format(UnexpectedResponseTypeMessage, SshAgentConstants.SSH2_AGENT_SIGN_RESPONSE, messageType));
 				}
 
 				// The signature is read as a length-prefixed blob from the body.
@@ -146,7 +146,7 @@ namespace pririvia
 
 				if (messageType != SshAgentConstants.SSH2_AGENT_IDENTITIES_ANSWER)
 				{
-					throw new SshException(StringUtil.glxin(UnexpectedResponseTypeMessage, SshAgentConstants.SSH2_AGENT_IDENTITIES_ANSWER, messageType));
+					throw new SshException(StringUtil.Format(UnexpectedResponseTypeMessage, SshAgentConstants.SSH2_AGENT_IDENTITIES_ANSWER, messageType));
 				}
 
 				uint count = reader.onhyf();
@@ -283,7 +283,7 @@ namespace pririvia
 				byte messageType = reader.chgzi();
 				if (messageType != SshAgentConstants.SSH_AGENT_SUCCESS)
 				{
-					throw new SshException(StringUtil.qkhgj(UnexpectedSuccessResponseMessage, messageType));
+					throw new SshException(StringUtil.Format(UnexpectedSuccessResponseMessage, messageType));
 				}
 
 				frkks<string, SharedArrayPoolAllocator<string>> names = tjbqw.hcxcx<string>(8);
@@ -343,7 +343,7 @@ namespace pririvia
 
 				if (messageType == SshAgentConstants.SSH_AGENT_EXTENSION_FAILURE)
 				{
-					throw new SshException(StringUtil.qkhgj(ExtensionFailureMessage, sshAgentExtension.ExtensionType));
+					throw new SshException(StringUtil.Format(ExtensionFailureMessage, sshAgentExtension.ExtensionType));
 				}
 
 				// nkkoq is decremented before the remainder is taken, and QueryExtensions reads a
@@ -389,7 +389,7 @@ namespace pririvia
 				// CheckResponseType accepts other types.
 				if (responseType != SshAgentConstants.SSH_AGENT_SUCCESS)
 				{
-					throw new SshException(StringUtil.glxin(UnexpectedResponseTypeMessage, SshAgentConstants.SSH_AGENT_SUCCESS, responseType));
+					throw new SshException(StringUtil.Format(UnexpectedResponseTypeMessage, SshAgentConstants.SSH_AGENT_SUCCESS, responseType));
 				}
 			}
 			catch (Exception ex)
@@ -416,7 +416,7 @@ namespace pririvia
 
 		private static ArraySlice<byte> RentBuffer(int length)
 		{
-			return ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(length), 0, length);
+			return ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(length), 0, length);
 		}
 
 		private static void ThrowIfSendFailed(AgentResponse response)
@@ -438,7 +438,7 @@ namespace pririvia
 				case SshAgentConstants.SSH_AGENT_FAILURE:
 					throw new SshException(AgentFailureMessage);
 				default:
-					throw new SshException(StringUtil.glxin(UnexpectedResponseTypeMessage, SshAgentConstants.SSH_AGENT_SUCCESS, messageType));
+					throw new SshException(StringUtil.Format(UnexpectedResponseTypeMessage, SshAgentConstants.SSH_AGENT_SUCCESS, messageType));
 			}
 		}
 
@@ -467,7 +467,7 @@ namespace pririvia
 			{
 				communicator.gfbyy(agentType, timeout);
 				communicator.yvjfz(request);
-				buffer = ArrayUtil.ncvgn<byte>(SharedArrayPool<byte>.zjdur.ammrv(InitialResponseBufferSize));
+				buffer = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(InitialResponseBufferSize));
 				// At first only the 4-byte length prefix is requested; remaining shrinks by each
 				// read until it is empty.
 				ArraySlice<byte> remaining = buffer.etzdn(0, SshAgentConstants.LengthPrefixSize);
@@ -494,7 +494,7 @@ namespace pririvia
 						// prefix of 70000 throws.
 						if (messageLength > SshAgentConstants.MaxMessageSize)
 						{
-							throw new SshException(StringUtil.glxin(MessageSizeExceededMessage, messageLength, SshAgentConstants.MaxMessageSize));
+							throw new SshException(StringUtil.Format(MessageSizeExceededMessage, messageLength, SshAgentConstants.MaxMessageSize));
 						}
 						int size = (int)messageLength;
 						// A 100-byte reply fits with its prefix in the initial 8192-byte buffer. A
@@ -502,7 +502,7 @@ namespace pririvia
 						// copied before the initial buffer goes back to the pool.
 						if (messageLength + 4 > InitialResponseBufferSize)
 						{
-							ArraySlice<byte> larger = ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(size + 4), 0, size + 4);
+							ArraySlice<byte> larger = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(size + 4), 0, size + 4);
 							ArraySlice<byte> header = buffer.etzdn(0, SshAgentConstants.LengthPrefixSize);
 							header.rmlud(larger);
 							ReleaseBuffer(buffer);

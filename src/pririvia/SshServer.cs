@@ -110,7 +110,7 @@ namespace pririvia
 
         public bool jhzji
         {
-            get { return Status == Rebex.Net.Servers.ServiceStatus.Running && TaskExtensions.ljzfj(chlue); }
+            get { return Status == Rebex.Net.Servers.ServiceStatus.Running && TaskExtensions.IsSucceeded(chlue); }
         }
 
         public System.Threading.Tasks.Task viwej
@@ -157,7 +157,7 @@ namespace pririvia
                 {
                     try
                     {
-                        System.Threading.Tasks.Task<System.Net.Sockets.Socket> acceptTask = TaskTimeout.kagtw<System.Net.Sockets.Socket>(rhqfd.hnirw(this.listenSocket), cancellationToken);
+                        System.Threading.Tasks.Task<System.Net.Sockets.Socket> acceptTask = TaskTimeout.WithCancellation<System.Net.Sockets.Socket>(rhqfd.hnirw(this.listenSocket), cancellationToken);
 
                         if (isFirstAccept)
                         {
@@ -165,7 +165,7 @@ namespace pririvia
                             isFirstAccept = false;
                         }
 
-                        client = await TaskExtensions.ebolp<System.Net.Sockets.Socket>(acceptTask, false);
+                        client = await TaskExtensions.ConfigureAwait<System.Net.Sockets.Socket>(acceptTask, false);
                     }
                     catch (System.OperationCanceledException)
                     {
@@ -195,12 +195,12 @@ namespace pririvia
                             System.Threading.Tasks.Task startTask = this.oonaj.zfhye(client);
 
                             if (startTask.IsCompleted)
-                                await TaskExtensions.zptzx(startTask, false);
+                                await TaskExtensions.ConfigureAwait(startTask, false);
                             else
                             {
-                                var pendingTask = TaskExtensions.lapaa(startTask);
+                                var pendingTask = TaskExtensions.AsTask(startTask);
                                 pendingStartTasks.abexu(pendingTask);
-                                TaskExtensions.crxyn(TaskExtensions.cukbe(pendingTask, startTaskCompletedHandler));
+                                TaskExtensions.Forget(TaskExtensions.ContinueOnDefault(pendingTask, startTaskCompletedHandler));
                             }
                         }
                         catch (System.Exception startError)
@@ -261,7 +261,7 @@ namespace pririvia
                     System.Threading.Tasks.Task[] pending = this.pendingStartTasks.bzjwa();
                     this.pendingStartTasks.ofynl();
 
-                    await TaskExtensions.zptzx(TaskHelper.ixvgr(pending), false);
+                    await TaskExtensions.ConfigureAwait(TaskHelper.WhenAll(pending), false);
                 }
             }
             catch (System.Exception waitError)
@@ -272,7 +272,7 @@ namespace pririvia
 
         protected async override System.Threading.Tasks.Task CleanupAsync()
         {
-            await TaskExtensions.zptzx(base.CleanupAsync(), false);
+            await TaskExtensions.ConfigureAwait(base.CleanupAsync(), false);
 
             var listener = this.listenSocket;
             if (listener != null && (listener = System.Threading.Interlocked.CompareExchange<System.Net.Sockets.Socket>(ref this.listenSocket, null, listener)) != null)
@@ -303,7 +303,7 @@ namespace pririvia
             if (task.IsFaulted || task.IsCanceled)
             {
                 var exception = task.Exception;
-                wqyof.ibqam(Rebex.LogLevel.Debug, StringUtil.glxin("{0}: Start task failed with the exception: {1}", ServiceName, exception));
+                wqyof.ibqam(Rebex.LogLevel.Debug, StringUtil.Format("{0}: Start task failed with the exception: {1}", ServiceName, exception));
             }
 
             pendingStartTasks.wouml(task);
@@ -558,7 +558,7 @@ namespace pririvia
 
         public virtual System.Threading.Tasks.Task xgnbe()
         {
-            return TaskHelper.dxwdp;
+            return TaskHelper.CompletedTask;
         }
 
         public virtual string ttsyx
@@ -570,14 +570,14 @@ namespace pririvia
         {
             if (Interlocked.Increment(ref this.disposeState) == Disposed)
             {
-                await TaskExtensions.zptzx(bnsxo(), false);
+                await TaskExtensions.ConfigureAwait(bnsxo(), false);
                 GC.SuppressFinalize(this);
             }
         }
 
         protected virtual System.Threading.Tasks.Task bnsxo()
         {
-            return TaskHelper.cmwba;
+            return TaskHelper.ZeroDelay;
         }
 
         [System.Diagnostics.Conditional("DEBUG")]

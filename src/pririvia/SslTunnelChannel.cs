@@ -52,7 +52,7 @@ namespace pririvia
 		/// </summary>
 		public void Dispose()
 		{
-			TaskExtensions.lapaa(DisposeAsync()).Wait();
+			TaskExtensions.AsTask(DisposeAsync()).Wait();
 		}
 
 		/// <summary>
@@ -78,7 +78,7 @@ namespace pririvia
 			guard.arcfy();
 			guard.wkmhz();
 
-			return TaskHelper.dnadp<int>(() =>
+			return TaskHelper.StartNewFunc<int>(() =>
 			{
 				try
 				{
@@ -114,7 +114,7 @@ namespace pririvia
 			guard.rbsdk();
 			guard.quqru();
 
-			return TaskHelper.dnadp<int>(() =>
+			return TaskHelper.StartNewFunc<int>(() =>
 			{
 				try
 				{
@@ -144,7 +144,7 @@ namespace pririvia
 		public override string ToString()
 		{
 			guard.arcfy();
-			return StringUtil.qkhgj("Channel Info: {0}", guard);
+			return StringUtil.Format("Channel Info: {0}", guard);
 		}
 
 		#endregion
@@ -157,13 +157,13 @@ namespace pririvia
 			{
 				try
 				{
-					await TaskExtensions.zptzx(ShutdownInternal(), false);
+					await TaskExtensions.ConfigureAwait(ShutdownInternal(), false);
 				}
 				catch (Exception)
 				{
 					// shutdown errors do not prevent releasing the socket
 				}
-				await TaskExtensions.zptzx(guard.eyinv(ReleaseSocket), false);
+				await TaskExtensions.ConfigureAwait(guard.eyinv(ReleaseSocket), false);
 			}
 			catch (Exception)
 			{
@@ -180,7 +180,7 @@ namespace pririvia
 		{
 			var socket = System.Threading.Interlocked.Exchange(ref innerSocket, null);
 			if (socket == null)
-				return TaskHelper.dxwdp;
+				return TaskHelper.CompletedTask;
 
 			var disposable = socket as IDisposable;
 			if (disposable != null)
@@ -188,7 +188,7 @@ namespace pririvia
 			else
 				socket.Close();
 
-			return TaskHelper.dxwdp;
+			return TaskHelper.CompletedTask;
 		}
 
 		/// <summary>
@@ -198,7 +198,7 @@ namespace pririvia
 		private Task ShutdownSocket()
 		{
 			innerSocket.Shutdown(SocketShutdown.Send);
-			return TaskHelper.dxwdp;
+			return TaskHelper.CompletedTask;
 		}
 
 		#endregion

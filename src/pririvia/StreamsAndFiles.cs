@@ -70,7 +70,7 @@ namespace pririvia
         /// </summary>
         protected virtual System.Threading.Tasks.Task<bool> kbtik()
         {
-            return TaskHelper.tauxd;
+            return TaskHelper.FalseTask;
         }
 
         /// <summary>

@@ -94,7 +94,7 @@ namespace pririvia
 			return str.LastIndexOf(value);
 		}
 
-		public static int xyeam(string str, params char[] anyOf)
+		public static int LastIndexOfAny(string str, params char[] anyOf)
 		{
 			if (str == null)
 			{
@@ -150,7 +150,7 @@ namespace pririvia
 		/// With no args the format text is returned untouched, so braces in it such as "{x}" cause
 		/// no FormatException; with args it is formatted with the invariant culture.
 		/// </summary>
-		public static string agmtm(string format, params object[] args)
+		public static string FormatOptional(string format, params object[] args)
 		{
 			if (args == null || args.Length == 0)
 			{
@@ -202,7 +202,7 @@ namespace pririvia
 			return sb.ToString();
 		}
 
-		public static string pyzlz(string format, params object[] args)
+		public static string Format(string format, params object[] args)
 		{
 			return string.Format(CultureInfo.InvariantCulture, format, args);
 		}
@@ -211,17 +211,17 @@ namespace pririvia
 		/// The fixed-arity overloads build the argument array themselves and format with the
 		/// invariant culture, just like the params overload.
 		/// </summary>
-		public static string qkhgj(string format, object arg0)
+		public static string Format(string format, object arg0)
 		{
 			return string.Format(CultureInfo.InvariantCulture, format, new object[] { arg0 });
 		}
 
-		public static string glxin(string format, object arg0, object arg1)
+		public static string Format(string format, object arg0, object arg1)
 		{
 			return string.Format(CultureInfo.InvariantCulture, format, new object[] { arg0, arg1 });
 		}
 
-		public static string kzskv(string format, object arg0, object arg1, object arg2)
+		public static string Format(string format, object arg0, object arg1, object arg2)
 		{
 			return string.Format(CultureInfo.InvariantCulture, format, new object[] { arg0, arg1, arg2 });
 		}
@@ -300,14 +300,14 @@ namespace pririvia
 				return c - 'A' + 10;
 			}
 
-			throw new FormatException(qkhgj("Character at position {0} is not a valid hexadecimal digit.", position));
+			throw new FormatException(Format("Character at position {0} is not a valid hexadecimal digit.", position));
 		}
 
 		/// <summary>
 		/// Passes each byte to jvuae.gnxor with the two-digit lowercase hex format "{0:x2}", which
 		/// makes this the reverse of FromHex.
 		/// </summary>
-		public static string bvnfv(byte[] data)
+		public static string ToHex(byte[] data)
 		{
 			var sb = new StringBuilder();
 
@@ -377,7 +377,7 @@ namespace pririvia
 				case "PDT":
 					return new TimeSpan(-7, 0, 0);
 				default:
-					throw new qcrpw(qkhgj("Unknown time zone ({0}).", zone));
+					throw new qcrpw(Format("Unknown time zone ({0}).", zone));
 			}
 		}
 
@@ -849,7 +849,7 @@ namespace pririvia
 			return string.Equals(a, b, StringComparison.Ordinal);
 		}
 
-		public static bool xznah(this string a, string b)
+		public static bool EqualsIgnoreCase(this string a, string b)
 		{
 			return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 		}

@@ -39,7 +39,7 @@ namespace pririvia
         /// <param name="task">The task to await.</param>
         /// <param name="continueOnCapturedContext">True to continue on the captured context.</param>
         /// <returns>The awaitable.</returns>
-        public static ConfiguredTaskAwaitable zptzx(this Task task, bool continueOnCapturedContext)
+        public static ConfiguredTaskAwaitable ConfigureAwait(this Task task, bool continueOnCapturedContext)
         {
             return task.ConfigureAwait(continueOnCapturedContext);
         }
@@ -51,7 +51,7 @@ namespace pririvia
         /// <param name="task">The task to await.</param>
         /// <param name="continueOnCapturedContext">True to continue on the captured context.</param>
         /// <returns>The awaitable.</returns>
-        public static ConfiguredTaskAwaitable<TResult> ebolp<TResult>(this Task<TResult> task, bool continueOnCapturedContext)
+        public static ConfiguredTaskAwaitable<TResult> ConfigureAwait<TResult>(this Task<TResult> task, bool continueOnCapturedContext)
         {
             return task.ConfigureAwait(continueOnCapturedContext);
         }
@@ -62,9 +62,9 @@ namespace pririvia
         /// <typeparam name="TResult">The result type.</typeparam>
         /// <param name="task">The task.</param>
         /// <returns>The result.</returns>
-        public static TResult hiryu<TResult>(this Task<TResult> task)
+        public static TResult WaitForResult<TResult>(this Task<TResult> task)
         {
-            ihzso(task);
+            WaitAndUnwrap(task);
             return task.Result;
         }
 
@@ -78,7 +78,7 @@ namespace pririvia
         /// <returns>True if the task completed within the timeout.</returns>
         public static bool TryGetResult<TResult>(this Task<TResult> task, int millisecondsTimeout, out TResult result)
         {
-            if (!tldne(task, millisecondsTimeout))
+            if (!WaitAndUnwrap(task, millisecondsTimeout))
             {
                 result = default(TResult);
                 return false;
@@ -91,7 +91,7 @@ namespace pririvia
         /// Waits for the task, rethrowing the inner exception.
         /// </summary>
         /// <param name="task">The task.</param>
-        public static void ihzso(this Task task)
+        public static void WaitAndUnwrap(this Task task)
         {
             try
             {
@@ -110,15 +110,15 @@ namespace pririvia
         /// <param name="task">The task.</param>
         /// <param name="millisecondsTimeout">The timeout in milliseconds.</param>
         /// <returns>True if the task completed within the timeout.</returns>
-        public static bool tldne(this Task task, TimeSpan timeout)
+        public static bool WaitAndUnwrap(this Task task, TimeSpan timeout)
         {
-            return tldne(task, timeout == System.Threading.Timeout.InfiniteTimeSpan ? -1 : (int)Math.Min(int.MaxValue, Math.Max(0, timeout.TotalMilliseconds)));
+            return WaitAndUnwrap(task, timeout == System.Threading.Timeout.InfiniteTimeSpan ? -1 : (int)Math.Min(int.MaxValue, Math.Max(0, timeout.TotalMilliseconds)));
         }
 
         /// <summary>
         /// Waits for the task within the timeout, rethrowing the inner exception.
         /// </summary>
-        public static bool tldne(this Task task, int millisecondsTimeout)
+        public static bool WaitAndUnwrap(this Task task, int millisecondsTimeout)
         {
             try
             {
@@ -145,7 +145,7 @@ namespace pririvia
                 return task;
 
             TimeSpan timeout = new TimeSpan(0, 0, 0, 0, millisecondsTimeout);
-            return TaskTimeout.ynsnk(task, timeout);
+            return TaskTimeout.TimeoutAfter(task, timeout);
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace pririvia
                 return task;
 
             TimeSpan timeout = new TimeSpan(0, 0, 0, 0, millisecondsTimeout);
-            return TaskTimeout.mtexy<T>(task, timeout);
+            return TaskTimeout.TimeoutAfter<T>(task, timeout);
         }
 
         /// <summary>
@@ -169,7 +169,7 @@ namespace pririvia
         /// </summary>
         /// <param name="task">The task.</param>
         /// <returns>True if successful.</returns>
-        public static bool ljzfj(this Task task)
+        public static bool IsSucceeded(this Task task)
         {
             if (task == null)
                 throw new ArgumentNullException("task");
@@ -194,7 +194,7 @@ namespace pririvia
         /// <param name="task">The task.</param>
         /// <param name="continuation">The continuation.</param>
         /// <returns>The continuation task.</returns>
-        public static Task cukbe(this Task task, Action<Task> continuation)
+        public static Task ContinueOnDefault(this Task task, Action<Task> continuation)
         {
             if (task == null)
                 throw new ArgumentNullException("task");
@@ -210,7 +210,7 @@ namespace pririvia
         /// <param name="continuation">The continuation.</param>
         /// <param name="state">The state passed to the continuation.</param>
         /// <returns>The continuation task.</returns>
-        public static Task tkysw(this Task task, Action<Task, object> continuation, object state)
+        public static Task ContinueOnDefault(this Task task, Action<Task, object> continuation, object state)
         {
             if (task == null)
                 throw new ArgumentNullException("task");
@@ -243,7 +243,7 @@ namespace pririvia
         /// <param name="task">The task.</param>
         /// <param name="continuation">The continuation.</param>
         /// <returns>The continuation task.</returns>
-        public static Task<TContinuationResult> cwocw<TOriginalResult, TContinuationResult>(this Task<TOriginalResult> task, Func<Task<TOriginalResult>, TContinuationResult> continuation)
+        public static Task<TContinuationResult> ContinueOnDefault<TOriginalResult, TContinuationResult>(this Task<TOriginalResult> task, Func<Task<TOriginalResult>, TContinuationResult> continuation)
         {
             if (task == null)
                 throw new ArgumentNullException("task");
@@ -258,9 +258,9 @@ namespace pririvia
         /// <typeparam name="TValue">The value type.</typeparam>
         /// <param name="value">The value.</param>
         /// <returns>The completed task.</returns>
-        public static Task<TValue> gjjuz<TValue>(this TValue value)
+        public static Task<TValue> ToCompletedTask<TValue>(this TValue value)
         {
-            return TaskHelper.illmn<TValue>(value);
+            return TaskHelper.FromResult<TValue>(value);
         }
 
         /// <summary>
@@ -268,7 +268,7 @@ namespace pririvia
         /// </summary>
         /// <param name="task">The task.</param>
         /// <returns>The task.</returns>
-        public static Task lapaa(this Task task)
+        public static Task AsTask(this Task task)
         {
             return task;
         }
@@ -278,7 +278,7 @@ namespace pririvia
         /// </summary>
         /// <param name="task">The task.</param>
         /// <returns>The task.</returns>
-        public static Task syggc(this Task task)
+        public static Task AsPlainTask(this Task task)
         {
             return task;
         }
@@ -287,7 +287,7 @@ namespace pririvia
         /// Waits for the task, rethrowing the first inner exception.
         /// </summary>
         /// <param name="task">The task.</param>
-        public static void pccwf(this Task task)
+        public static void WaitAndRethrow(this Task task)
         {
             try
             {
@@ -398,7 +398,7 @@ namespace pririvia
                 throw new ArgumentNullException("selectManyFunc");
             if (projectionFunc == null)
                 throw new ArgumentNullException("projectionFunc");
-            return SelectMany<TA1, TR>(sourceTask, a => SelectMany<TA2, TR>(selectManyFunc(a), b => gjjuz<TR>(projectionFunc(a, b))));
+            return SelectMany<TA1, TR>(sourceTask, a => SelectMany<TA2, TR>(selectManyFunc(a), b => ToCompletedTask<TR>(projectionFunc(a, b))));
         }
 
         /// <summary>
@@ -418,7 +418,7 @@ namespace pririvia
         /// Lets the task run without waiting for it.
         /// </summary>
         /// <param name="task">The task.</param>
-        public static void crxyn(this Task task)
+        public static void Forget(this Task task)
         {
             if (task == null)
                 throw new ArgumentNullException("task");
@@ -428,7 +428,7 @@ namespace pririvia
                 _ = task.IsFaulted;
                 return;
             }
-            cukbe(task, t => { _ = t.IsFaulted; });
+            ContinueOnDefault(task, t => { _ = t.IsFaulted; });
         }
 
         private static Task ContinueWithDefault(Task task, Action<Task> continuation, CancellationToken cancellationToken, TaskContinuationOptions continuationOptions)

@@ -282,7 +282,7 @@ namespace pririvia
 			if (this.record[5] != (byte)tcpcj.Warning)
 			{
 				this.closed = true;
-				throw new TlsException((tcpcj)this.record[5], (TlsAlertDescription)this.record[6], StringUtil.qkhgj("Fatal error '{0}' has been reported by the remote connection end.", (TlsAlertDescription)this.record[6]));
+				throw new TlsException((tcpcj)this.record[5], (TlsAlertDescription)this.record[6], StringUtil.Format("Fatal error '{0}' has been reported by the remote connection end.", (TlsAlertDescription)this.record[6]));
 			}
 		}
 
@@ -376,7 +376,7 @@ namespace pririvia
 			HandshakeType type;
 			byte[] data = this.Receive(out type);
 			if (type != HandshakeType.Finished)
-				throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+				throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.Format("Received unexpected {0}.", type));
 			byte[] expected = this.ComputeVerifyData(this.role != TlsConnectionEnd.Client);
 			FinishedMessage finished = new FinishedMessage(data, 0, data.Length);
 			if (!System.Security.Cryptography.CryptographicOperations.FixedTimeEquals(expected, finished.VerifyData))

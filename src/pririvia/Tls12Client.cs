@@ -122,7 +122,7 @@ namespace pririvia
 			HandshakeType type;
 			byte[] data = this.Receive(out type);
 			if (type != HandshakeType.ServerHello)
-				throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+				throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.Format("Received unexpected {0}.", type));
 			mzqld serverHello = new mzqld(data, 0, data.Length);
 			this.cipher = hello.seoif(serverHello, versions);
 			this.protocol = this.cipher.Protocol;
@@ -187,7 +187,7 @@ namespace pririvia
 						message = new bovos(data, 0, data.Length);
 						break;
 					default:
-						throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+						throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.Format("Received unexpected {0}.", type));
 				}
 				this.Accept(message, data);
 			}
@@ -272,7 +272,7 @@ namespace pririvia
 				return;
 			TlsCertificateAcceptance acceptance = verifier.Verify(this.socket, this.parameters.CommonName, this.remoteChain);
 			if (acceptance != TlsCertificateAcceptance.Accept)
-				throw new TlsException(TlsAlertDescription.BadCertificate, StringUtil.qkhgj("Server certificate was rejected by the verifier because of {0}.", acceptance));
+				throw new TlsException(TlsAlertDescription.BadCertificate, StringUtil.Format("Server certificate was rejected by the verifier because of {0}.", acceptance));
 		}
 	}
 }

@@ -159,7 +159,7 @@ namespace pririvia
 			// ciphertext.
 			additionalBytes = encryptor.affdt(
 					tmp1, tmp1,
-					nonceBuffer, ArrayUtil.jakqg<byte>(buffer, 5 + tmp1.bclaz, 16),
+					nonceBuffer, ArrayUtil.AsMemory<byte>(buffer, 5 + tmp1.bclaz, 16),
 					additionalDataBuffer);
 			// Only the tag and the header are added. For example, a return of 100 gives 121, and
 			// the header length becomes 116.

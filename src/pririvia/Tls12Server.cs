@@ -86,7 +86,7 @@ namespace pririvia
 			HandshakeType type = HandshakeType.ClientHello;
 			byte[] data = this.receivedHello ?? this.Receive(out type);
 			if (type != HandshakeType.ClientHello)
-				throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+				throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.Format("Received unexpected {0}.", type));
 			tdjop hello = new tdjop(data, 0, data.Length);
 			this.Accept(hello, data);
 			this.protocol = hello.xwgxf(this.parameters.jaokh() & ~TlsVersion.TLS13);
@@ -225,18 +225,18 @@ namespace pririvia
 				{
 					data = this.Receive(out type);
 					if (type != HandshakeType.Certificate)
-						throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+						throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.Format("Received unexpected {0}.", type));
 					izeuw certificate = new izeuw(data, 0, data.Length);
 					this.remoteChain = certificate.ihlwi();
 					this.Accept(certificate, data);
 					ICertificateVerifier verifier = this.parameters.CertificateVerifier;
 					TlsCertificateAcceptance acceptance = verifier == null ? TlsCertificateAcceptance.Accept : verifier.Verify(this.socket, null, this.remoteChain);
 					if (acceptance != TlsCertificateAcceptance.Accept)
-						throw new TlsException(this.remoteChain == null ? TlsAlertDescription.HandshakeFailure : TlsAlertDescription.BadCertificate, StringUtil.qkhgj("Client certificate was rejected by the verifier because of {0}.", acceptance));
+						throw new TlsException(this.remoteChain == null ? TlsAlertDescription.HandshakeFailure : TlsAlertDescription.BadCertificate, StringUtil.Format("Client certificate was rejected by the verifier because of {0}.", acceptance));
 				}
 				data = this.Receive(out type);
 				if (type != HandshakeType.ClientKeyExchange)
-					throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+					throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.Format("Received unexpected {0}.", type));
 				ClientKeyExchangeMessage keyExchange = new ClientKeyExchangeMessage(data, 0, data.Length, ecdhe);
 				this.Accept(keyExchange, data);
 				byte[] premasterSecret;
@@ -265,7 +265,7 @@ namespace pririvia
 				byte[] signed = this.TranscriptBytes();
 				data = this.Receive(out type);
 				if (type != HandshakeType.CertificateVerify)
-					throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.qkhgj("Received unexpected {0}.", type));
+					throw new TlsException(TlsAlertDescription.fwcsd, StringUtil.Format("Received unexpected {0}.", type));
 				CertificateVerifyMessage verify = new CertificateVerifyMessage(data, 0, data.Length, this.protocol);
 				TlsSignature.Verify(this.remoteChain.LeafCertificate, verify.SignatureScheme, signed, verify.Signature);
 				this.Accept(verify, data);

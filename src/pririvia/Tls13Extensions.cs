@@ -91,7 +91,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode pskKeyExchangeMode = (Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode)reader.chgzi();
             if (!mqvco.IsPskKeyExchangeMode(pskKeyExchangeMode))
             {
-                throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.qkhgj("PskKeyExchangeModesExtension - PskKeyExchangeMode '{0}' is undefined.", (object)pskKeyExchangeMode));
+                throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.Format("PskKeyExchangeModesExtension - PskKeyExchangeMode '{0}' is undefined.", (object)pskKeyExchangeMode));
             }
             return pskKeyExchangeMode;
         }
@@ -838,12 +838,12 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         protected override void EncodeContent(PacketStream writer)
         {
-            throw new NotImplementedException(StringUtil.qkhgj("Could not process unknown extension {0}.", (object)ExtensionType));
+            throw new NotImplementedException(StringUtil.Format("Could not process unknown extension {0}.", (object)ExtensionType));
         }
 
         protected override ushort ComputeLength()
         {
-            throw new NotImplementedException(StringUtil.qkhgj("Could not process unknown extension {0}.", (object)ExtensionType));
+            throw new NotImplementedException(StringUtil.Format("Could not process unknown extension {0}.", (object)ExtensionType));
         }
     }
 

@@ -89,7 +89,7 @@ namespace pririvia
 			int remaining = HeaderLength;
 			bool readingHeader = true;
 
-			var buffer = ArrayUtil.jakqg(SharedArrayPool<byte>.zjdur.ammrv(tomxv), 0, tomxv);
+			var buffer = ArrayUtil.AsMemory(SharedArrayPool<byte>.zjdur.ammrv(tomxv), 0, tomxv);
 			int received = 0;
 
 			var segment = buffer.etzdn(0, remaining);
@@ -138,14 +138,14 @@ namespace pririvia
 			int remaining = HeaderLength;
 			bool readingHeader = true;
 
-			var buffer = ArrayUtil.jakqg(SharedArrayPool<byte>.zjdur.ammrv(tomxv), 0, tomxv);
+			var buffer = ArrayUtil.AsMemory(SharedArrayPool<byte>.zjdur.ammrv(tomxv), 0, tomxv);
 			int received = 0;
 
 			var segment = buffer.etzdn(0, remaining);
 
 			while (remaining > 0)
 			{
-				int count = await TaskExtensions.ebolp<int>(receiveState.dbvav.ReceiveAsync(segment), false);
+				int count = await TaskExtensions.ConfigureAwait<int>(receiveState.dbvav.ReceiveAsync(segment), false);
 				received += count;
 				remaining -= count;
 				if (count == 0)
@@ -275,7 +275,7 @@ namespace pririvia
 
 		private static void LogReceivedRecord(Logger log, DeserializeRecordResult message)
 		{
-			iegiq.gaqur(log, LogLevel.Verbose, "TLS", StringUtil.qkhgj("Received TLS packet ({0}):", mqvco.ToString(message.ajzmt)), message.uizqx);
+			iegiq.gaqur(log, LogLevel.Verbose, "TLS", StringUtil.Format("Received TLS packet ({0}):", mqvco.ToString(message.ajzmt)), message.uizqx);
 		}
 	}
 
@@ -329,7 +329,7 @@ namespace pririvia
 		        return;
 		    }
 
-			iegiq.gaqur(log, LogLevel.Verbose, "TLS", StringUtil.qkhgj("Sending TLS packet ({0}):", mqvco.ToString(sendDataRequest.symfh)), sendDataRequest.vopyh);
+			iegiq.gaqur(log, LogLevel.Verbose, "TLS", StringUtil.Format("Sending TLS packet ({0}):", mqvco.ToString(sendDataRequest.symfh)), sendDataRequest.vopyh);
 
 			if (sendDataRequest.symfh == ContentType.xgrru)
 			{

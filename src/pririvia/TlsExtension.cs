@@ -235,7 +235,7 @@ namespace pririvia
 		/// <returns></returns>
 		public override string ToString()
 		{
-			return StringUtil.glxin("{0}: data=byte[{1}]", mqvco.ToString(ExtensionType), Data.igxxi);
+			return StringUtil.Format("{0}: data=byte[{1}]", mqvco.ToString(ExtensionType), Data.igxxi);
 		}
 
 		protected virtual ushort? ComputeTotalLength()
@@ -247,7 +247,7 @@ namespace pririvia
 		{
 			prefix = prefix ?? string.Empty;
 			suffix = suffix ?? string.Empty;
-			throw new Tls13SyntaxException(StringUtil.kzskv(InvalidDataFormat, prefix, mqvco.ToString(ExtensionType), suffix));
+			throw new Tls13SyntaxException(StringUtil.Format(InvalidDataFormat, prefix, mqvco.ToString(ExtensionType), suffix));
 		}
 
 		private void EncodeBody(PacketStream stream)

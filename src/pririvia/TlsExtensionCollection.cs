@@ -194,7 +194,7 @@ namespace pririvia
 			}
 			catch (ArgumentException ex)
 			{
-				throw new Tls13SemanticException(StringUtil.qkhgj(DuplicateExtensionMessage, extension.ExtensionType), ex);
+				throw new Tls13SemanticException(StringUtil.Format(DuplicateExtensionMessage, extension.ExtensionType), ex);
 			}
 		}
 

@@ -64,10 +64,10 @@ namespace pririvia {
 
 		private ILogWriter logWriter;
 
-		private static readonly Task<int> CompletedPollTask = TaskHelper.illmn<int>(1);
+		private static readonly Task<int> CompletedPollTask = TaskHelper.FromResult<int>(1);
 
 		// channel binding types supported by this secure socket ("tls-server-end-point" is the only supported type)
-		private static ArraySlice<ChannelBindingType> SupportedChannelBindingTypes = ArrayUtil.ncvgn<ChannelBindingType>(new ChannelBindingType[]
+		private static ArraySlice<ChannelBindingType> SupportedChannelBindingTypes = ArrayUtil.AsMemory<ChannelBindingType>(new ChannelBindingType[]
 			{
 				ChannelBindingType.TlsServerEndPoint,
 			});
@@ -151,12 +151,12 @@ namespace pririvia {
 						TimeSpan.FromMilliseconds((microSeconds - elapsed) * 0.001) : TimeSpan.FromMilliseconds(htbxx.nbqrj.dtmyv);
 
 					// this can't be awaited because of the synchronous contract
-					if (!TaskExtensions.tldne(this.pendingRead, remaining) && !this.pendingRead.IsCompleted) {
+					if (!TaskExtensions.WaitAndUnwrap(this.pendingRead, remaining) && !this.pendingRead.IsCompleted) {
 						return false;
 					}
 				} else {
 					// let the exception (if any) be thrown
-					TaskExtensions.ihzso(this.pendingRead);
+					TaskExtensions.WaitAndUnwrap(this.pendingRead);
 				}
 
 				int result = this.pendingRead.Result;
@@ -200,7 +200,7 @@ namespace pririvia {
 			try {
 
 				Task<int> sendTask = this.StartSend(buffer, offset, size);
-				TaskExtensions.ihzso(sendTask);
+				TaskExtensions.WaitAndUnwrap(sendTask);
 
 				return sendTask.Result;
 
@@ -235,7 +235,7 @@ namespace pririvia {
 			try {
 
 				Task<int> receiveTask = this.StartReceive(buffer, offset, size);
-				TaskExtensions.ihzso(receiveTask);
+				TaskExtensions.WaitAndUnwrap(receiveTask);
 
 				return receiveTask.Result;
 
@@ -247,12 +247,12 @@ namespace pririvia {
 		}
 
 		public void mnmpt() {
-			TaskExtensions.ihzso(this.NegotiateCoreAsync());
+			TaskExtensions.WaitAndUnwrap(this.NegotiateCoreAsync());
 		}
 
 		public Tls13Result<TlsVersion> hcuzr() {
 			Task<Tls13Result<TlsVersion>> negotiation = this.NegotiateCoreAsync();
-			TaskExtensions.ihzso(negotiation);
+			TaskExtensions.WaitAndUnwrap(negotiation);
 
 			return negotiation.Result;
 		}
@@ -290,7 +290,7 @@ namespace pririvia {
 
 		public void Shutdown(SocketShutdown how) {
 			try {
-				TaskExtensions.ihzso(this.ShutdownCoreAsync(how));
+				TaskExtensions.WaitAndUnwrap(this.ShutdownCoreAsync(how));
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
 			}
@@ -684,7 +684,7 @@ namespace pririvia {
 		/// </summary>
 		private int GetAvailable() {
 			Task<int> availableTask = this.channelHolder.kcdcu();
-			TaskExtensions.ihzso(availableTask);
+			TaskExtensions.WaitAndUnwrap(availableTask);
 			return availableTask.Result;
 		}
 
@@ -739,13 +739,13 @@ namespace pririvia {
 
 		public IAsyncResult BeginSend(byte[] buffer, int offset, int size, SocketFlags socketFlags, AsyncCallback callback, object state) {
 
-			ArraySlice<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
+			ArraySlice<byte> segment = ArrayUtil.AsMemory<byte>(buffer, offset, size);
 
 			try {
 
 				Task sendTask = this.activeChannel.nfdht ?
 					this.activeChannel.bxzeb().SendAsync((ArraySegment<byte>)segment) :
-					TaskTimeout.mtexy<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
+					TaskTimeout.TimeoutAfter<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
 
 				return HttpLib.AsyncTask.ToAsyncResult(callback, state, sendTask);
 
@@ -764,13 +764,13 @@ namespace pririvia {
 
 		public IAsyncResult BeginReceive(byte[] buffer, int offset, int size, SocketFlags socketFlags, AsyncCallback callback, object state) {
 
-			ArraySlice<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
+			ArraySlice<byte> segment = ArrayUtil.AsMemory<byte>(buffer, offset, size);
 
 			try {
 
 				Task receiveTask = this.activeChannel.nfdht ?
 					this.activeChannel.bxzeb().ReceiveAsync((ArraySegment<byte>)segment) :
-					TaskTimeout.mtexy<int>(this.innerChannel.ReceiveAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
+					TaskTimeout.TimeoutAfter<int>(this.innerChannel.ReceiveAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
 
 				return HttpLib.AsyncTask.ToAsyncResult(callback, state, receiveTask);
 
@@ -797,7 +797,7 @@ namespace pririvia {
 		}
 
 		public async Task rynez() {
-			await TaskExtensions.ebolp(this.NegotiateCoreAsync(), false);
+			await TaskExtensions.ConfigureAwait(this.NegotiateCoreAsync(), false);
 		}
 
 		public Task<Tls13Result<TlsVersion>> rpkae() {
@@ -826,7 +826,7 @@ namespace pririvia {
 
 		public async Task<int> SendAsync(ArraySegment<byte> buffer) {
 			try {
-				return await TaskExtensions.ebolp(this.StartSend(buffer.Array, buffer.Offset, buffer.Count), false);
+				return await TaskExtensions.ConfigureAwait(this.StartSend(buffer.Array, buffer.Offset, buffer.Count), false);
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
 			} catch (ObjectDisposedException) {
@@ -836,7 +836,7 @@ namespace pririvia {
 
 		public async Task ShutdownAsync() {
 			try {
-				await TaskExtensions.zptzx(this.ShutdownCoreAsync(SocketShutdown.Send), false);
+				await TaskExtensions.ConfigureAwait(this.ShutdownCoreAsync(SocketShutdown.Send), false);
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
 			}
@@ -869,7 +869,7 @@ namespace pririvia {
 			this.activeChannel = this.secureChannel = new Optional<nwnjh>(channel);
 			this.sessionState.bxzeb().kzjcf = channel.wektl;
 
-			Tls13Result<TlsVersion> version = await TaskExtensions.ebolp(channel.gtfza(negotiation), false);
+			Tls13Result<TlsVersion> version = await TaskExtensions.ConfigureAwait(channel.gtfza(negotiation), false);
 
 			if (version.uuzwo) {
 				iegiq.ravyb(this.logger, LogLevel.Info, "TLS", "Connection secured using cipher: {0}.", this.awhqm);
@@ -880,12 +880,12 @@ namespace pririvia {
 
 		private Task<int> StartReceive(byte[] buffer, int offset, int size) {
 
-			ArraySlice<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
+			ArraySlice<byte> segment = ArrayUtil.AsMemory<byte>(buffer, offset, size);
 
 			if (this.receiveShutdownFlag.mpqxd) {
 				throw new TlsException("Could not receive data. (Receive) channel is invalid/disposed.");
 			} else if (this.endOfStreamFlag.mpqxd) {
-				return TaskHelper.slhuu;
+				return TaskHelper.ZeroTask;
 			}
 
 			return this.ReceiveAfterPollAsync(buffer, offset, size, segment);
@@ -897,18 +897,18 @@ namespace pririvia {
 				// to be sure that data read order is consistent
 				if (this.pendingRead != null) {
 					if (this.pendingRead.IsCompleted) {
-						await TaskExtensions.ebolp(this.pendingRead, false);
+						await TaskExtensions.ConfigureAwait(this.pendingRead, false);
 					} else {
-						await TaskExtensions.ebolp(TaskTimeout.mtexy<int>(this.pendingRead, this.timeouts.iroar), false);
+						await TaskExtensions.ConfigureAwait(TaskTimeout.TimeoutAfter<int>(this.pendingRead, this.timeouts.iroar), false);
 					}
 
 					this.pendingRead = null;
 				}
 
-				int received = await TaskExtensions.ebolp(
+				int received = await TaskExtensions.ConfigureAwait(
 					this.activeChannel.nfdht ?
 						this.activeChannel.bxzeb().ReceiveAsync((ArraySegment<byte>)segment) :
-						TaskExtensions.gjjuz<int>(this.socket.Receive(buffer, offset, size, SocketFlags.None)),
+						TaskExtensions.ToCompletedTask<int>(this.socket.Receive(buffer, offset, size, SocketFlags.None)),
 					false);
 
 				if (received == 0) {
@@ -925,10 +925,10 @@ namespace pririvia {
 
 		private Task<int> StartSend(byte[] buffer, int offset, int size) {
 
-			ArraySlice<byte> segment = ArrayUtil.jakqg<byte>(buffer, offset, size);
+			ArraySlice<byte> segment = ArrayUtil.AsMemory<byte>(buffer, offset, size);
 
 			if (!this.activeChannel.nfdht) {
-				return TaskTimeout.mtexy<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
+				return TaskTimeout.TimeoutAfter<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
 			}
 
 			return this.activeChannel.bxzeb().SendAsync((ArraySegment<byte>)segment);
@@ -942,7 +942,7 @@ namespace pririvia {
 				}
 
 				if (this.activeChannel.nfdht) {
-					await TaskExtensions.zptzx(this.activeChannel.bxzeb().ShutdownAsync(), false);
+					await TaskExtensions.ConfigureAwait(this.activeChannel.bxzeb().ShutdownAsync(), false);
 				} else {
 					rnjtp.tffhl(() => this.socket.Shutdown(how));
 				}
@@ -958,13 +958,13 @@ namespace pririvia {
 				this.DeactivateChannel();
 
 				if (this.secureChannel.nfdht) {
-					await TaskExtensions.zptzx(this.secureChannel.bxzeb().DisposeAsync(), false);
+					await TaskExtensions.ConfigureAwait(this.secureChannel.bxzeb().DisposeAsync(), false);
 				} else {
 					this.socket.Close();
 				}
 
 				if (this.ownsTlsSocket) {
-					await TaskExtensions.zptzx(this.tlsSocket.CloseAsync(), false);
+					await TaskExtensions.ConfigureAwait(this.tlsSocket.CloseAsync(), false);
 				}
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);

@@ -83,11 +83,11 @@ namespace pririvia
 
         public bool HasRepeatedLinkCycle(char[] separators)
         {
-            // Splits the chain at the index from StringUtil.xyeam and looks for the tail repeated twice
+            // Splits the chain at the index from StringUtil.LastIndexOfAny and looks for the tail repeated twice
             // just before it. Example with that index at 8 in "/a/b/a/b/a": the tail "/a" is last
             // found at 4, giving "/a/b", and then at 0, giving "/a/b" again, so the result is
             // true.
-            int num = StringUtil.xyeam(_linkChain, separators);
+            int num = StringUtil.LastIndexOfAny(_linkChain, separators);
             if (num <= 0)
             {
                 return false;

@@ -98,7 +98,7 @@ namespace pririvia
                 }
 
                 // create parameter set
-                global::pririvia.ArraySlice<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.cppfq<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
+                global::pririvia.ArraySlice<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.AsReadOnlyMemory<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
 
                 // iterator
                 global::pririvia.frkks<global::pririvia.ahvtg, global::pririvia.xoiaq<global::pririvia.ahvtg>> iterator = global::pririvia.tjbqw.ppfsb(parameterSet.yrttp);
@@ -143,7 +143,7 @@ namespace pririvia
                 int count = 2 + this.CountHashAlgorithm(parameters) + this.CountOptional(hasVersion);
 
                 // create parameter set
-                global::pririvia.ArraySlice<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.cppfq<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
+                global::pririvia.ArraySlice<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.AsReadOnlyMemory<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
 
                 // iterator
                 global::pririvia.frkks<global::pririvia.ahvtg, global::pririvia.xoiaq<global::pririvia.ahvtg>> iterator = global::pririvia.tjbqw.ppfsb(parameterSet.yrttp);
@@ -223,7 +223,7 @@ namespace pririvia
                 }
 
                 // create parameter set
-                global::pririvia.ArraySlice<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.cppfq<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
+                global::pririvia.ArraySlice<global::pririvia.ahvtg> parameterSet = global::pririvia.ArrayUtil.AsReadOnlyMemory<global::pririvia.ahvtg>(new global::pririvia.ahvtg[count]);
 
                 // iterator
                 global::pririvia.frkks<global::pririvia.ahvtg, global::pririvia.xoiaq<global::pririvia.ahvtg>> iterator = global::pririvia.tjbqw.ppfsb(parameterSet.yrttp);

@@ -22,7 +22,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("log");
 			}
-			Func<DataflowFailure, DataflowContext, Task> handler = onError ?? ((DataflowFailure _, DataflowContext __) => TaskHelper.dxwdp);
+			Func<DataflowFailure, DataflowContext, Task> handler = onError ?? ((DataflowFailure _, DataflowContext __) => TaskHelper.CompletedTask);
 			Func<DataflowFailure, DataflowContext, Task> safeHandler = rnjtp.tiszk<DataflowFailure, DataflowContext>(handler);
 			return async delegate(Tls13Result<TRight> terminationData, VoidResult state, DataflowContext context)
 			{
@@ -46,7 +46,7 @@ namespace pririvia
 					Tls13Alert alert = error.qlcza();
 					bool isClosure = error.pqufu();
 					avlbj.WriteAlert(avlbj.SerializeAlert(alert, alertSerializer), alert, mainChannel, isClosure, safeHandler);
-					await TaskExtensions.zptzx(safeHandler(error, context), false);
+					await TaskExtensions.ConfigureAwait(safeHandler(error, context), false);
 				}
 				catch (Exception ex)
 				{
@@ -55,7 +55,7 @@ namespace pririvia
 				}
 				if (failure != null)
 				{
-					await TaskExtensions.zptzx(safeHandler((DataflowFailure)failure, context), false);
+					await TaskExtensions.ConfigureAwait(safeHandler((DataflowFailure)failure, context), false);
 				}
 				return mywqf.ynlfr<Tls13Result<TRight>, VoidResult>(VoidResult.tayck, terminationData);
 			};
@@ -84,12 +84,12 @@ namespace pririvia
 
 		private static void WriteAlert(ArraySlice<byte> data, Tls13Alert alert, uiixp channel, bool isClosure, Func<DataflowFailure, DataflowContext, Task> onError)
 		{
-			TaskExtensions.cwocw<int, Task>(channel.xmofr(new zdajc(data, ContentType.Alert, alert), Optional<KeyScheduleResult>.mxgcc, Optional<KeyScheduleResult>.mxgcc, isClosure), async delegate(Task<int> writeTask)
+			TaskExtensions.ContinueOnDefault<int, Task>(channel.xmofr(new zdajc(data, ContentType.Alert, alert), Optional<KeyScheduleResult>.mxgcc, Optional<KeyScheduleResult>.mxgcc, isClosure), async delegate(Task<int> writeTask)
 			{
 				if (writeTask.IsFaulted)
 				{
 					ThrowHelper.urqrt(writeTask.Exception);
-					await TaskExtensions.zptzx(onError((DataflowFailure)writeTask.Exception, (DataflowContext)iolih.jxlxe), false);
+					await TaskExtensions.ConfigureAwait(onError((DataflowFailure)writeTask.Exception, (DataflowContext)iolih.jxlxe), false);
 				}
 			});
 		}

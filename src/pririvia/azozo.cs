@@ -26,7 +26,7 @@ namespace pririvia
 			int suitesLength = reader.nuioy();
 			if (suitesLength % 2 != 0)
 			{
-				throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.qkhgj(InvalidMessageFormat, nkpvi.ClientHello));
+				throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.Format(InvalidMessageFormat, nkpvi.ClientHello));
 			}
 			ArraySlice<ushort> cipherSuites = gmdog.ykied(reader, ReadCipherSuite, suitesLength / 2);
 			ArraySlice<byte> compressionMethods = ReadVector8(reader);

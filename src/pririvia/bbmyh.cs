@@ -47,7 +47,7 @@ namespace pririvia
 							}
 						catch(System.Exception ex)
 							{
-								owner.Logger.mqlaf(LogLevel.Error, "TLS", StringUtil.qkhgj("ClientHelloReceived event handler throws exception: {0}", ex));
+								owner.Logger.mqlaf(LogLevel.Error, "TLS", StringUtil.Format("ClientHelloReceived event handler throws exception: {0}", ex));
 								throw;
 							}
 					}

@@ -142,7 +142,7 @@ namespace pririvia
 
 		public override string ToString()
 		{
-			return StringUtil.pyzlz("{0} #{1} (channel {2})", new object[] { this.GetType().Name, this.id, this.channelId });
+			return StringUtil.Format("{0} #{1} (channel {2})", new object[] { this.GetType().Name, this.id, this.channelId });
 		}
 	}
 }

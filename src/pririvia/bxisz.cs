@@ -42,7 +42,7 @@ namespace pririvia
 			}
 			else
 			{
-				int last = StringUtil.xyeam(normalized, separators);
+				int last = StringUtil.LastIndexOfAny(normalized, separators);
 				this.basePath = normalized.Substring(0, last + 1);
 				this.mask = normalized.Substring(last + 1);
 			}

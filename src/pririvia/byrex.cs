@@ -83,7 +83,7 @@ namespace pririvia {
                 ArraySlice<byte> buffer = ArraySlice<byte>.mlqfs;
                 ArraySlice<byte> lengthPrefix = ArraySlice<byte>.mlqfs;
                 try {
-                    buffer = ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(cmdzu.jhuvp), 0, cmdzu.jhuvp);
+                    buffer = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(cmdzu.jhuvp), 0, cmdzu.jhuvp);
                     jaqwi.wzhun<byte>(buffer);
                     ewfyy.rmlud(buffer);
                     // Pinning keeps the array at a fixed address for the native call, and tnctw
@@ -98,11 +98,11 @@ namespace pririvia {
                     using (Rebex.Security.Cryptography.HashingAlgorithm hashAlgorithm = new Rebex.Security.Cryptography.HashingAlgorithm(Rebex.Security.Cryptography.HashingAlgorithmId.SHA256)) {
                         using (Rebex.Security.Cryptography.IHashTransform transform = hashAlgorithm.CreateTransform()) {
                             // The four-byte value is hashed before the buffer itself.
-                            lengthPrefix = ArrayUtil.jakqg<byte>(SharedArrayPool<byte>.zjdur.ammrv(4), 0, 4);
+                            lengthPrefix = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(4), 0, 4);
                             ByteUtil.xcfps(lengthPrefix.cdgnk, 0, buffer.bclaz);
                             transform.Process(lengthPrefix.cdgnk, 0, lengthPrefix.bclaz);
                             transform.Process(buffer.cdgnk, buffer.mszdr, buffer.bclaz);
-                            return StringUtil.bvnfv(transform.GetHash());
+                            return StringUtil.ToHex(transform.GetHash());
                         }
                     }
                 }
@@ -134,11 +134,11 @@ namespace pririvia {
                     if (Marshal.GetLastWin32Error() != 234L) {
                         return cmdzu.GetPlainUserName();
                     }
-                    nameBuffer = ArrayUtil.jakqg<char>(SharedArrayPool<char>.zjdur.ammrv((int)size), 0, (int)size);
+                    nameBuffer = ArrayUtil.AsMemory<char>(SharedArrayPool<char>.zjdur.ammrv((int)size), 0, (int)size);
                     byte result = cmdzu.GetUserNameExW(8, nameBuffer.cdgnk, ref size);
                     int error = Marshal.GetLastWin32Error();
                     if (result == 0) {
-                        throw new Rebex.Net.SshException(StringUtil.qkhgj("Cannot connect to Pageant pipe. Method GetUserNameExW failed with error: '{0:x8}'.", error));
+                        throw new Rebex.Net.SshException(StringUtil.Format("Cannot connect to Pageant pipe. Method GetUserNameExW failed with error: '{0:x8}'.", error));
                     }
                     // Keeps only the part before the first '@', so "user@domain" yields "user".
                     // Without an '@', the buffer's final slot is dropped.
@@ -166,12 +166,12 @@ namespace pririvia {
                     cmdzu.GetUserNameW(null, ref size);
                     int error = Marshal.GetLastWin32Error();
                     if (error != 122) {
-                        throw new Rebex.Net.SshException(StringUtil.qkhgj("Cannot connect to Pageant pipe. Method GetUserName failed with error: '{0:x8}'.", error));
+                        throw new Rebex.Net.SshException(StringUtil.Format("Cannot connect to Pageant pipe. Method GetUserName failed with error: '{0:x8}'.", error));
                     }
-                    nameBuffer = ArrayUtil.jakqg<char>(SharedArrayPool<char>.zjdur.ammrv((int)size), 0, (int)size);
+                    nameBuffer = ArrayUtil.AsMemory<char>(SharedArrayPool<char>.zjdur.ammrv((int)size), 0, (int)size);
                     if (cmdzu.GetUserNameW(nameBuffer.cdgnk, ref size) == 0) {
                         int lastError = Marshal.GetLastWin32Error();
-                        throw new Rebex.Net.SshException(StringUtil.qkhgj("Cannot connect to Pageant pipe. Method GetUserName failed with error: '{0:x8}'.", lastError));
+                        throw new Rebex.Net.SshException(StringUtil.Format("Cannot connect to Pageant pipe. Method GetUserName failed with error: '{0:x8}'.", lastError));
                     }
                     return new string(nameBuffer.cdgnk, nameBuffer.mszdr, nameBuffer.bclaz - 1);
                 }

@@ -22,7 +22,7 @@ namespace pririvia {
             // A mismatched first byte throws SshException before the name is read.
             if (packetType != 5) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             serviceName = reader.nrpal();
         }

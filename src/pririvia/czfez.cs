@@ -24,7 +24,7 @@ namespace pririvia
 			int labelLength = label.succi.igxxi;
 			int num = 4 + labelLength + contextLength;
 			byte[] array = SharedArrayPool<byte>.zjdur.ammrv(num);
-			ArraySlice<byte> hkdfLabel = ArrayUtil.jakqg<byte>(array, 0, num);
+			ArraySlice<byte> hkdfLabel = ArrayUtil.AsMemory<byte>(array, 0, num);
 			using (PacketStream writer = lcclm.frcfx.ehtzr(hkdfLabel))
 			{
 				writer.ykihl((ushort)outLen);

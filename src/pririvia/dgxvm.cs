@@ -22,7 +22,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 3) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             sequenceNumber = reader.hbckj();
         }

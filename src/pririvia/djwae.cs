@@ -143,7 +143,7 @@ public virtual Task<int> ReceiveAsync (ArraySegment<byte> data) {
 if (!handshake.otqgi.IsCompleted) {
 return ReceiveAfterHandshakeAsync (data);
 }
-TaskExtensions.ihzso (handshake.otqgi);
+TaskExtensions.WaitAndUnwrap (handshake.otqgi);
 return receiver.ReceiveAsync (data);
 }
 async Task<int> ReceiveAfterHandshakeAsync (ArraySegment<byte> data) {
@@ -155,7 +155,7 @@ public virtual Task<int> SendAsync (ArraySegment<byte> data) {
 if (!handshake.otqgi.IsCompleted) {
 return SendAfterHandshakeAsync (data);
 }
-TaskExtensions.ihzso (handshake.otqgi);
+TaskExtensions.WaitAndUnwrap (handshake.otqgi);
 return sender.SendAsync (data);
 }
 async Task<int> SendAfterHandshakeAsync (ArraySegment<byte> data) {
@@ -191,7 +191,7 @@ logger.mqlaf (Rebex.LogLevel.Verbose, "TLS", lowerError.ToString ());
 }
 }
 public virtual void Dispose () {
-TaskExtensions.lapaa (DisposeAsync ()).Wait ();
+TaskExtensions.AsTask (DisposeAsync ()).Wait ();
 }
 public virtual async Task DisposeAsync () {
 try {

@@ -50,7 +50,7 @@ namespace pririvia
 		{
 			while (this.data.Count < length)
 			{
-				int received = await TaskExtensions.ebolp<int>(this.channel.ReceiveAsync(this.data.GetFreeSpace(length - this.data.Count)), false);
+				int received = await TaskExtensions.ConfigureAwait<int>(this.channel.ReceiveAsync(this.data.GetFreeSpace(length - this.data.Count)), false);
 				if (received == 0)
 				{
 					throw new EndOfStreamException("The connection was closed in the middle of a SOCKS5 message.");
@@ -74,7 +74,7 @@ namespace pririvia
 		/// </summary>
 		public async Task<byte> wdkqa()
 		{
-			await TaskExtensions.zptzx(this.oyqhd(1), false);
+			await TaskExtensions.ConfigureAwait(this.oyqhd(1), false);
 			return this.mbrbd();
 		}
 
@@ -87,7 +87,7 @@ namespace pririvia
 			byte value = this.mbrbd();
 			if (value != expected)
 			{
-				throw new ProtocolViolationException(message ?? StringUtil.glxin("Unexpected value {0} where {1} is expected.", value, expected));
+				throw new ProtocolViolationException(message ?? StringUtil.Format("Unexpected value {0} where {1} is expected.", value, expected));
 			}
 		}
 
@@ -100,7 +100,7 @@ namespace pririvia
 			byte value = this.mbrbd();
 			if (!predicate(value))
 			{
-				throw new ProtocolViolationException(message ?? StringUtil.qkhgj("Unexpected value {0}.", value));
+				throw new ProtocolViolationException(message ?? StringUtil.Format("Unexpected value {0}.", value));
 			}
 			return value;
 		}
@@ -149,7 +149,7 @@ namespace pririvia
 		/// </summary>
 		public async Task<T> mqbqg<T>(int length, Func<ArraySlice<byte>, T> decode)
 		{
-			await TaskExtensions.zptzx(this.oyqhd(length), false);
+			await TaskExtensions.ConfigureAwait(this.oyqhd(length), false);
 			return this.lewxf<T>(length, decode);
 		}
 	}

@@ -29,7 +29,7 @@ namespace pririvia {
 
         public virtual Task gpqzp(HashingAlgorithm hashingAlgorithm, byte[] clientIdentification, byte[] serverIdentification, byte[] clientKexInit, byte[] serverKexInit) {
             arecx(hashingAlgorithm, clientIdentification, serverIdentification, clientKexInit, serverKexInit);
-            return TaskHelper.dxwdp;
+            return TaskHelper.CompletedTask;
         }
 
         protected void arecx(HashingAlgorithm hashingAlgorithm, byte[] clientIdentification, byte[] serverIdentification, byte[] clientKexInit, byte[] serverKexInit) {
@@ -48,7 +48,7 @@ namespace pririvia {
         }
 
         protected virtual Task rgeup() {
-            return TaskHelper.cmwba;
+            return TaskHelper.ZeroDelay;
         }
 
         [System.Diagnostics.Conditional("DEBUG")]

@@ -159,7 +159,7 @@ namespace pririvia
 
 		public override string ToString()
 		{
-			return StringUtil.pyzlz("DeserializeRecordResult - ContentType: {0}, FragmentStart: {1}, IsKnownFragmentedHandshakeRecord: {2}, Type: {3}", new object[]
+			return StringUtil.Format("DeserializeRecordResult - ContentType: {0}, FragmentStart: {1}, IsKnownFragmentedHandshakeRecord: {2}, Type: {3}", new object[]
 			{
 				this.ajzmt,
 				this.nzgfi,

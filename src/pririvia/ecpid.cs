@@ -33,7 +33,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 2) {
                 throw new SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             // Parsing always fills the payload from the message.
             payload = reader.kexvf();

@@ -73,7 +73,7 @@ namespace pririvia
 		protected override Task<int> saxcp(ArraySlice<byte> buffer, ftjoc flowMode, CancellationToken cancellationToken, TimeSpan timeout)
 		{
 			Task<int> receive = this.ReceiveCoreAsync(buffer, cancellationToken, timeout);
-			return timeout == Timeout.InfiniteTimeSpan ? receive : TaskTimeout.mtexy<int>(receive, timeout);
+			return timeout == Timeout.InfiniteTimeSpan ? receive : TaskTimeout.TimeoutAfter<int>(receive, timeout);
 		}
 
 		private async Task<int> ReceiveCoreAsync(ArraySlice<byte> buffer, CancellationToken cancellationToken, TimeSpan timeout)
@@ -162,7 +162,7 @@ namespace pririvia
 		{
 			this.vvoiz.dtkok();
 			this.lgnll.Cancel();
-			Task pending = this.rehzw.xteme ?? TaskHelper.dxwdp;
+			Task pending = this.rehzw.xteme ?? TaskHelper.CompletedTask;
 			Task dispose = this.settings.ljdse();
 			return Task.FromResult<Task>(Task.WhenAll(pending, dispose));
 		}

@@ -22,7 +22,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 4) {
                 throw new SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             // Fields are read in wire order; the flag and the language are stored but never read
             // in this class.

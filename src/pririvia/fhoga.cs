@@ -25,7 +25,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 51) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             // The name list comes before the boolean on the wire, so the read order matters.
             authenticationMethods = reader.fllyf();

@@ -6,7 +6,7 @@ namespace pririvia
 {
 	class flmlx : IDisposable
 	{
-		Task task = TaskHelper.dxwdp;
+		Task task = TaskHelper.CompletedTask;
 		readonly CancellationTokenSource cts = new CancellationTokenSource();
 
 		private
@@ -19,7 +19,7 @@ namespace pririvia
 
 			try
 			{
-				await TaskExtensions.zptzx(oldTask, false);
+				await TaskExtensions.ConfigureAwait(oldTask, false);
 			}
 			catch
 			{
@@ -44,11 +44,11 @@ namespace pririvia
 		public
 		async Task zpjvk(Func<Task> operation, Action<Task> done = null)
 		{
-			var entry = await TaskExtensions.ebolp(this.AcquireAsync(), false);
+			var entry = await TaskExtensions.ConfigureAwait(this.AcquireAsync(), false);
 			try
 			{
 				var task = operation();
-				await TaskExtensions.zptzx(task, false);
+				await TaskExtensions.ConfigureAwait(task, false);
 
 				done?.Invoke(task);
 			}
@@ -61,12 +61,12 @@ namespace pririvia
 		public
 		async Task<T> wnryc<T>(Func<Task<T>> operation, Action<Task<T>> done = null)
 		{
-			var entry = await TaskExtensions.ebolp(this.AcquireAsync(), false);
+			var entry = await TaskExtensions.ConfigureAwait(this.AcquireAsync(), false);
 
 			try
 			{
 				var task = operation();
-				await TaskExtensions.ebolp(task, false);
+				await TaskExtensions.ConfigureAwait(task, false);
 
 				done?.Invoke(task);
 

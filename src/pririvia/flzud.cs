@@ -212,7 +212,7 @@ namespace pririvia
         /// <returns>A <see cref="System.String" /> that represents this instance.</returns>
         public override string ToString()
         {
-            return homst(error => StringUtil.qkhgj(ErrorFormat, error), result => StringUtil.qkhgj(ValueFormat, result));
+            return homst(error => StringUtil.Format(ErrorFormat, error), result => StringUtil.Format(ValueFormat, result));
         }
     }
 }

@@ -248,7 +248,7 @@ namespace pririvia
 
 		private static readonly Func<Exception, Exception> wrapSendError = ex => new Rebex.Net.SshException(false, SshProblem.mdzcw, ex.Message, ex);
 
-		private static readonly Task notStartedTask = TaskHelper.gxgyu(new InvalidOperationException("Session not started!"));
+		private static readonly Task notStartedTask = TaskHelper.FromException(new InvalidOperationException("Session not started!"));
 
 		private readonly CancellationTokenSource timerCancellation;
 
@@ -798,7 +798,7 @@ namespace pririvia
 			string text = message;
 			if (kind == piwub.skjwq)
 			{
-				text = StringUtil.glxin("Session {0}: {1}", sessionNumber, message);
+				text = StringUtil.Format("Session {0}: {1}", sessionNumber, message);
 			}
 			logWriter.Write(level, sourceType, sourceId, "SSH", text);
 		}
@@ -815,7 +815,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.agmtm(p1, p2));
+				WriteLog(p0, StringUtil.FormatOptional(p1, p2));
 			}
 		}
 
@@ -823,7 +823,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.qkhgj(p1, p2));
+				WriteLog(p0, StringUtil.Format(p1, p2));
 			}
 		}
 
@@ -832,7 +832,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)level >= (int)logWriter.Level)
 			{
-				WriteLog(level, StringUtil.qkhgj(format, argument));
+				WriteLog(level, StringUtil.Format(format, argument));
 			}
 		}
 
@@ -849,7 +849,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.glxin(p1, p2, p3));
+				WriteLog(p0, StringUtil.Format(p1, p2, p3));
 			}
 		}
 
@@ -857,7 +857,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.kzskv(p1, p2, p3, p4));
+				WriteLog(p0, StringUtil.Format(p1, p2, p3, p4));
 			}
 		}
 
@@ -873,7 +873,7 @@ namespace pririvia
 		{
 			if (kind == piwub.skjwq && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.qkhgj(p1, p2));
+				WriteLog(p0, StringUtil.Format(p1, p2));
 			}
 		}
 
@@ -881,7 +881,7 @@ namespace pririvia
 		{
 			if (kind == piwub.skjwq && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.glxin(p1, p2, p3));
+				WriteLog(p0, StringUtil.Format(p1, p2, p3));
 			}
 		}
 
@@ -889,7 +889,7 @@ namespace pririvia
 		{
 			if (kind == piwub.skjwq && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.kzskv(p1, p2, p3, p4));
+				WriteLog(p0, StringUtil.Format(p1, p2, p3, p4));
 			}
 		}
 
@@ -897,7 +897,7 @@ namespace pririvia
 		{
 			if (kind == piwub.skjwq && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.agmtm(p1, p2));
+				WriteLog(p0, StringUtil.FormatOptional(p1, p2));
 			}
 		}
 
@@ -913,7 +913,7 @@ namespace pririvia
 		{
 			if ((int)kind == 0 && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.qkhgj(p1, p2));
+				WriteLog(p0, StringUtil.Format(p1, p2));
 			}
 		}
 
@@ -921,7 +921,7 @@ namespace pririvia
 		{
 			if ((int)kind == 0 && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.glxin(p1, p2, p3));
+				WriteLog(p0, StringUtil.Format(p1, p2, p3));
 			}
 		}
 
@@ -929,7 +929,7 @@ namespace pririvia
 		{
 			if ((int)kind == 0 && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.kzskv(p1, p2, p3, p4));
+				WriteLog(p0, StringUtil.Format(p1, p2, p3, p4));
 			}
 		}
 
@@ -937,7 +937,7 @@ namespace pririvia
 		{
 			if ((int)kind == 0 && logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				WriteLog(p0, StringUtil.agmtm(p1, p2));
+				WriteLog(p0, StringUtil.FormatOptional(p1, p2));
 			}
 		}
 
@@ -945,7 +945,7 @@ namespace pririvia
 		{
 			if (logWriter != null && (int)p0 >= (int)logWriter.Level)
 			{
-				logWriter.Write(p0, p1, p2, p3, StringUtil.agmtm(p4, p5));
+				logWriter.Write(p0, p1, p2, p3, StringUtil.FormatOptional(p4, p5));
 			}
 		}
 
@@ -981,7 +981,7 @@ namespace pririvia
 
 		protected async Task nrtdp(string description, int reasonCode)
 		{
-			await TaskExtensions.zptzx(SendIdentificationAsync(), false);
+			await TaskExtensions.ConfigureAwait(SendIdentificationAsync(), false);
 			lock (syncRoot)
 			{
 				sessionState = miutx.qpeaa;
@@ -992,10 +992,10 @@ namespace pririvia
 				IPAddress address = endPoint.Address;
 				if (address != null && address.AddressFamily == AddressFamily.InterNetwork && IPAddress.IsLoopback(address))
 				{
-					await TaskExtensions.zptzx(TaskHelper.afmcs(50), false);
+					await TaskExtensions.ConfigureAwait(TaskHelper.Delay(50), false);
 				}
 			}
-			await TaskExtensions.zptzx(SendDisconnectAsync(description, (SshProblem)reasonCode), false);
+			await TaskExtensions.ConfigureAwait(SendDisconnectAsync(description, (SshProblem)reasonCode), false);
 		}
 
 		/// <summary>
@@ -1047,14 +1047,14 @@ namespace pririvia
 			keepAlivePacket = new MSG_IGNORE(new byte[4]);
 			timer = new Timer(OnTimer, null, -1, TimerPeriod);
 			timeoutCheckGate = new AtomicFlag();
-			timeoutCheckTask = TaskHelper.dxwdp;
+			timeoutCheckTask = TaskHelper.CompletedTask;
 			sessionStatus = etdgt.qwvbt;
 			maxPacketSize = 131072;
 			cancellation = new CancellationTokenSource();
 			receiveCancellation = new CancellationTokenSource();
 			timerCancellation = new CancellationTokenSource();
 			receiveTask = notStartedTask;
-			delayedSendTask = TaskHelper.dxwdp;
+			delayedSendTask = TaskHelper.CompletedTask;
 			lifetime = new nsnfo();
 			if (this.kind == piwub.fejek)
 			{
@@ -1122,10 +1122,10 @@ namespace pririvia
 					{
 						try
 						{
-							rdyte(Rebex.LogLevel.Verbose, StringUtil.qkhgj("SendPacket waits for negotiation task. {0}", packet.MessageType));
-							await TaskExtensions.zptzx(negotiationTask, false);
+							rdyte(Rebex.LogLevel.Verbose, StringUtil.Format("SendPacket waits for negotiation task. {0}", packet.MessageType));
+							await TaskExtensions.ConfigureAwait(negotiationTask, false);
 							negotiationTask = null;
-							rdyte(Rebex.LogLevel.Verbose, StringUtil.qkhgj("SendPacket waits for negotiation task. END {0}", packet.MessageType));
+							rdyte(Rebex.LogLevel.Verbose, StringUtil.Format("SendPacket waits for negotiation task. END {0}", packet.MessageType));
 						}
 						catch (OperationCanceledException)
 						{
@@ -1135,7 +1135,7 @@ namespace pririvia
 							throw new Rebex.Net.SshException(false, SshProblem.andnk, message).cjdgr();
 						}
 					}
-					using (IDisposable sendLease = await TaskExtensions.ebolp<IDisposable>(sendLock.fnpoa(chsne.Token), false))
+					using (IDisposable sendLease = await TaskExtensions.ConfigureAwait<IDisposable>(sendLock.fnpoa(chsne.Token), false))
 					{
 						if (!lifetime.qkbue)
 						{
@@ -1182,9 +1182,9 @@ namespace pririvia
 							{
 								continue;
 							}
-							rdyte(Rebex.LogLevel.Debug, StringUtil.pyzlz("Delaying SSH_MSG_CHANNEL_WINDOW_ADJUST packet due to the ongoing negotiation.", new object[0]));
+							rdyte(Rebex.LogLevel.Debug, StringUtil.Format("Delaying SSH_MSG_CHANNEL_WINDOW_ADJUST packet due to the ongoing negotiation.", new object[0]));
 							Packet delayed = packet.GetClone();
-							await TaskExtensions.zptzx(delayedPackets.dhrzc(new DelayedPacket(delayed, negotiation)), false);
+							await TaskExtensions.ConfigureAwait(delayedPackets.dhrzc(new DelayedPacket(delayed, negotiation)), false);
 							return;
 						}
 						sendBuffer.hyptn();
@@ -1213,20 +1213,20 @@ namespace pririvia
 							{
 								if ((type == PacketType.UserAuthRequest || type == PacketType.UserAuthInfoResponse) && !IsSensitiveLoggingAllowed(log))
 								{
-									string hiddenMessage = StringUtil.glxin("Sending packet {0} ({1} hidden bytes).", PacketTypeExtensions.GetProtocolName(type), length);
+									string hiddenMessage = StringUtil.Format("Sending packet {0} ({1} hidden bytes).", PacketTypeExtensions.GetProtocolName(type), length);
 									log.Write(Rebex.LogLevel.Verbose, sourceType, sourceId, "SSH", hiddenMessage);
 								}
 								else
 								{
 									logData = sendBuffer.dexif();
-									string dataMessage = StringUtil.glxin("Sending packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), length);
+									string dataMessage = StringUtil.Format("Sending packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), length);
 									log.Write(Rebex.LogLevel.Verbose, sourceType, sourceId, "SSH", dataMessage, logData, 0, logData.Length);
 								}
 								log = null;
 							}
 						}
 						int sendLength = sendCipher.Encode(sendBuffer.xswxd(), length, sendData);
-						await TaskExtensions.zptzx(fleuv.xqkbr(transport, (ArraySlice<byte>)new ArraySegment<byte>(sendData, 0, sendLength)), false);
+						await TaskExtensions.ConfigureAwait(fleuv.xqkbr(transport, (ArraySlice<byte>)new ArraySegment<byte>(sendData, 0, sendLength)), false);
 						lock (syncRoot)
 						{
 							transferredBytes += length;
@@ -1245,7 +1245,7 @@ namespace pririvia
 							try
 							{
 								lifetime.wishc(null);
-								await TaskExtensions.zptzx(transport.ShutdownAsync(), false);
+								await TaskExtensions.ConfigureAwait(transport.ShutdownAsync(), false);
 							}
 							catch (Exception ex)
 							{
@@ -1316,7 +1316,7 @@ namespace pririvia
 			}
 			if (error != null)
 			{
-				TaskExtensions.crxyn(StopSessionCoreAsync(error, StopReason.Send));
+				TaskExtensions.Forget(StopSessionCoreAsync(error, StopReason.Send));
 				throw new Rebex.Net.SshException(error);
 			}
 		}
@@ -1327,7 +1327,7 @@ namespace pririvia
 			sglbh(Rebex.LogLevel.Debug, "Local SSH version: {0}", version);
 			localIdentification = Rebex.EncodingTools.UTF8.GetBytes(version);
 			byte[] data = Rebex.EncodingTools.UTF8.GetBytes(version + "\r\n");
-			await TaskExtensions.zptzx(fleuv.xqkbr(transport, (ArraySlice<byte>)new ArraySegment<byte>(data)), false);
+			await TaskExtensions.ConfigureAwait(fleuv.xqkbr(transport, (ArraySlice<byte>)new ArraySegment<byte>(data)), false);
 		}
 
 		private async Task ReceiveLoopAsync(int initialLength)
@@ -1343,11 +1343,11 @@ namespace pririvia
 					ArraySlice<byte> pending = all.etzdn(receiveBuffer.nkkoq, receiveBuffer.kmzrg - receiveBuffer.nkkoq);
 					if (pending.bclaz >= required)
 					{
-						required = await TaskExtensions.ebolp<int>(ProcessSafeAsync(), false);
+						required = await TaskExtensions.ConfigureAwait<int>(ProcessSafeAsync(), false);
 						if (required <= 0)
 						{
 							sglbh(Rebex.LogLevel.Debug, "ProcessSafeAsync returned '{0}' bytes. StartReceiveAsync loop now exits.", required);
-							await TaskExtensions.zptzx(StopSessionCoreAsync(null, StopReason.Receive), false);
+							await TaskExtensions.ConfigureAwait(StopSessionCoreAsync(null, StopReason.Receive), false);
 							return;
 						}
 					}
@@ -1366,7 +1366,7 @@ namespace pririvia
 						ISocketChannel channel = transport;
 						Exception error = null;
 						int received = 0;
-						ArraySlice<byte> remaining = ArrayUtil.jakqg<byte>(data, receiveBuffer.kmzrg, required - receiveBuffer.kmzrg);
+						ArraySlice<byte> remaining = ArrayUtil.AsMemory<byte>(data, receiveBuffer.kmzrg, required - receiveBuffer.kmzrg);
 						ArraySlice<byte> start = remaining;
 						bool aborted = false;
 						do
@@ -1378,7 +1378,7 @@ namespace pririvia
 									fuxnm(Rebex.LogLevel.Verbose, "StartReceiveAsync detected closed receive channel. Last required receive length: '{0}' bytes. Received '{1}' bytes.", required, received);
 									break;
 								}
-								int count = await TaskExtensions.ebolp<int>(TaskTimeout.kagtw<int>(channel.ReceiveAsync((ArraySegment<byte>)remaining), receiveCancellation.Token), false);
+								int count = await TaskExtensions.ConfigureAwait<int>(TaskTimeout.WithCancellation<int>(channel.ReceiveAsync((ArraySegment<byte>)remaining), receiveCancellation.Token), false);
 								if (count == 0)
 								{
 									rdyte(Rebex.LogLevel.Verbose, "StartReceiveAsync received end of data.");
@@ -1417,9 +1417,9 @@ namespace pririvia
 							fuxnm(Rebex.LogLevel.Verbose, "Last required receive length: '{0}' bytes. Received '{1}' bytes.", required, received);
 						}
 						ArraySlice<byte> receivedData = start.etzdn(0, received);
-						ArraySlice<byte> whole = ArrayUtil.jakqg<byte>(data, 0, receiveBuffer.kmzrg + receivedData.bclaz);
+						ArraySlice<byte> whole = ArrayUtil.AsMemory<byte>(data, 0, receiveBuffer.kmzrg + receivedData.bclaz);
 						result.Set(receivedData, whole, required, error);
-						required = await TaskExtensions.ebolp<int>(ProcessReceivedAsync(result), false);
+						required = await TaskExtensions.ConfigureAwait<int>(ProcessReceivedAsync(result), false);
 					}
 				}
 				while (required > 0 && lifetime.vavxr);
@@ -1432,7 +1432,7 @@ namespace pririvia
 			}
 			if (failure != null)
 			{
-				await TaskExtensions.zptzx(StopSessionCoreAsync(failure, StopReason.Receive), false);
+				await TaskExtensions.ConfigureAwait(StopSessionCoreAsync(failure, StopReason.Receive), false);
 			}
 		}
 
@@ -1483,14 +1483,14 @@ namespace pririvia
 					sglbh(Rebex.LogLevel.Error, "Connection failed due to error: {0}", error);
 				}
 			}
-			await TaskExtensions.zptzx(StopSessionCoreAsync(error, StopReason.Receive), false);
+			await TaskExtensions.ConfigureAwait(StopSessionCoreAsync(error, StopReason.Receive), false);
 			return 0;
 		}
 
 		private async Task<int> OnReceiveFailedAsync(Exception error)
 		{
 			Exception reason = (error is OperationCanceledException) ? null : error.GetBaseException();
-			await TaskExtensions.zptzx(StopSessionCoreAsync(reason, StopReason.Receive), false);
+			await TaskExtensions.ConfigureAwait(StopSessionCoreAsync(reason, StopReason.Receive), false);
 			return 0;
 		}
 
@@ -1507,7 +1507,7 @@ namespace pririvia
 					rdyte(Rebex.LogLevel.Info, "Session closed.");
 					return 0;
 				case miutx.nmmto:
-					return await TaskExtensions.ebolp<int>(ProcessIdentificationAsync(), false);
+					return await TaskExtensions.ConfigureAwait<int>(ProcessIdentificationAsync(), false);
 				}
 				byte[] data = receiveBuffer.xswxd();
 				int offset = receiveBuffer.nkkoq;
@@ -1517,11 +1517,11 @@ namespace pririvia
 					packetLength = receiveCipher.DecodeLength(data, offset, headerLength);
 					if (packetLength > xzmpn)
 					{
-						throw new Rebex.Net.SshException(false, SshProblem.PacketParseError, StringUtil.qkhgj("Received packet is too long ({0} bytes).", packetLength)).xywza();
+						throw new Rebex.Net.SshException(false, SshProblem.PacketParseError, StringUtil.Format("Received packet is too long ({0} bytes).", packetLength)).xywza();
 					}
 					if (packetLength < receiveCipher.PaddingBlockSize)
 					{
-						throw new Rebex.Net.SshException(false, SshProblem.PacketParseError, StringUtil.qkhgj("Received packet is too short ({0} bytes).", packetLength)).xywza();
+						throw new Rebex.Net.SshException(false, SshProblem.PacketParseError, StringUtil.Format("Received packet is too short ({0} bytes).", packetLength)).xywza();
 					}
 				}
 				if (packetLength > receiveBuffer.kmzrg - receiveBuffer.nkkoq)
@@ -1531,13 +1531,13 @@ namespace pririvia
 				byte[] decrypted;
 				int length = receiveCipher.DecodePayload(new ArraySegment<byte>(data, offset, packetLength), out decrypted);
 				diwko result;
-				using (epidi scope = packetReader.eygby(ArrayUtil.jakqg<byte>(decrypted, 0, length)))
+				using (epidi scope = packetReader.eygby(ArrayUtil.AsMemory<byte>(decrypted, 0, length)))
 				{
 					int sequence = receiveCipher.SequenceNumber;
 					receiveBuffer.sklwb(packetLength);
 					epidi reader = packetReader;
 					type = (PacketType)reader.chgzi();
-					result = await TaskExtensions.ebolp<diwko>(DispatchPacketAsync(reader, type, sequence), false);
+					result = await TaskExtensions.ConfigureAwait<diwko>(DispatchPacketAsync(reader, type, sequence), false);
 					type = default(PacketType);
 				}
 				switch (result)
@@ -1555,7 +1555,7 @@ namespace pririvia
 					sglbh(Rebex.LogLevel.Error, "Stopping session. Unexpected result {0}.", result);
 					break;
 				}
-				await TaskExtensions.zptzx(StopSessionCoreAsync(null, StopReason.Receive), false);
+				await TaskExtensions.ConfigureAwait(StopSessionCoreAsync(null, StopReason.Receive), false);
 				return 0;
 			}
 			catch (Rebex.Net.SshException ex)
@@ -1591,11 +1591,11 @@ namespace pririvia
 			{
 				if (sshError != null && sshError.nstkt)
 				{
-					await TaskExtensions.zptzx(SendDisconnectAsync(sshError.Message, sshError.rxnfv), false);
+					await TaskExtensions.ConfigureAwait(SendDisconnectAsync(sshError.Message, sshError.rxnfv), false);
 				}
 				else if (!(error is SocketException))
 				{
-					await TaskExtensions.zptzx(SendDisconnectAsync("Internal server error.", SshProblem.bfkcq), false);
+					await TaskExtensions.ConfigureAwait(SendDisconnectAsync("Internal server error.", SshProblem.bfkcq), false);
 				}
 			}
 			catch (Rebex.Net.SshException ex)
@@ -1609,7 +1609,7 @@ namespace pririvia
 			{
 				sglbh(Rebex.LogLevel.Error, "Nested error in ProcessSafeAsync exception handler: {0}", ex);
 			}
-			await TaskExtensions.zptzx(StopSessionCoreAsync(error, StopReason.Receive), false);
+			await TaskExtensions.ConfigureAwait(StopSessionCoreAsync(error, StopReason.Receive), false);
 			return 0;
 		}
 
@@ -1683,7 +1683,7 @@ namespace pririvia
 				sessionState = miutx.qpeaa;
 			}
 			ParseRemoteVersion(version);
-			await TaskExtensions.ebolp<qxzhu>(StartNegotiationAsync(), false);
+			await TaskExtensions.ConfigureAwait<qxzhu>(StartNegotiationAsync(), false);
 			return receiveCipher.PaddingBlockSize;
 		}
 
@@ -1723,7 +1723,7 @@ namespace pririvia
 			try
 			{
 				timer.Change(TimerPeriod, TimerPeriod);
-				await TaskExtensions.zptzx(SendIdentificationAsync(), false);
+				await TaskExtensions.ConfigureAwait(SendIdentificationAsync(), false);
 				delayedSendTask = DelayedSendLoopAsync(chsne.Token);
 				receiveTask = ReceiveLoopAsync(1);
 				return;
@@ -1737,7 +1737,7 @@ namespace pririvia
 				sessionStatus = etdgt.rwscu;
 				sessionState = miutx.xspqa;
 			}
-			await TaskExtensions.zptzx(transport.DisposeAsync(), false);
+			await TaskExtensions.ConfigureAwait(transport.DisposeAsync(), false);
 			timerCancellation.Cancel();
 			timer.Dispose();
 			if (error is SocketException)
@@ -1781,7 +1781,7 @@ namespace pririvia
 			{
 				if ((int)kind == 0 && (int)log.Level <= 10)
 				{
-					string message = StringUtil.glxin("Received packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), reader.kmzrg);
+					string message = StringUtil.Format("Received packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), reader.kmzrg);
 					log.Write(Rebex.LogLevel.Verbose, sourceType, sourceId, "SSH", message, reader.xswxd(), 0, reader.kmzrg);
 				}
 				else if ((int)log.Level <= (int)packetLogLevel)
@@ -1802,7 +1802,7 @@ namespace pririvia
 			case 0:
 			case 1:
 			case 2:
-				return await TaskExtensions.ebolp<diwko>(ProcessTransportPacketAsync(type, reader, sequence), false);
+				return await TaskExtensions.ConfigureAwait<diwko>(ProcessTransportPacketAsync(type, reader, sequence), false);
 			case 3:
 			case 4:
 			{
@@ -1815,7 +1815,7 @@ namespace pririvia
 				{
 					throw qabkm(SshProblem.PacketParseError, "Negotiation packet received while negotiation was not in progress.", true);
 				}
-				await TaskExtensions.zptzx(negotiation.hqepv(type, reader), false);
+				await TaskExtensions.ConfigureAwait(negotiation.hqepv(type, reader), false);
 				return diwko.myrps;
 			}
 			case 5:
@@ -1837,9 +1837,9 @@ namespace pririvia
 				{
 					throw qabkm(SshProblem.PacketParseError, "Authentication packet received while negotiation was in progress.", true);
 				}
-				if (!await TaskExtensions.ebolp<bool>(authentication.dvqhw(type, reader), false))
+				if (!await TaskExtensions.ConfigureAwait<bool>(authentication.dvqhw(type, reader), false))
 				{
-					await TaskExtensions.zptzx(CompleteAuthenticationAsync(), false);
+					await TaskExtensions.ConfigureAwait(CompleteAuthenticationAsync(), false);
 				}
 				return diwko.myrps;
 			}
@@ -1865,10 +1865,10 @@ namespace pririvia
 					{
 						throw qabkm(SshProblem.PacketParseError, "Received packet " + PacketTypeExtensions.GetProtocolName(type) + " before authentication.", true);
 					}
-					await TaskExtensions.zptzx(fcsrj(new MSG_UNIMPLEMENTED(sequence)), false);
+					await TaskExtensions.ConfigureAwait(fcsrj(new MSG_UNIMPLEMENTED(sequence)), false);
 					return diwko.myrps;
 				}
-				await TaskExtensions.zptzx(connection.HandleAsync(type, reader, sequence), false);
+				await TaskExtensions.ConfigureAwait(connection.HandleAsync(type, reader, sequence), false);
 				return diwko.myrps;
 			}
 			}
@@ -1899,7 +1899,7 @@ namespace pririvia
 				}
 				new MSG_UNIMPLEMENTED((PacketBuffer)reader);
 				sglbh(Rebex.LogLevel.Info, "Received SSH_MSG_UNIMPLEMENTED packet.", peerName);
-				await TaskExtensions.zptzx(SendDisconnectAsync("Closing connection.", SshProblem.bfkcq), false);
+				await TaskExtensions.ConfigureAwait(SendDisconnectAsync("Closing connection.", SshProblem.bfkcq), false);
 				throw new Rebex.Net.SshException(false, SshProblem.bfkcq, "Not implemented by the " + peerName + ".").cjdgr();
 			case PacketType.Debug:
 				if (strict)
@@ -1942,13 +1942,13 @@ namespace pririvia
 				}
 				rdyte(Rebex.LogLevel.Debug, "Performing authentication.");
 				authentication = lshct();
-				await TaskExtensions.zptzx(authentication.xgnbe(), false);
+				await TaskExtensions.ConfigureAwait(authentication.xgnbe(), false);
 				lock (syncRoot)
 				{
 					activeAuthentication = authentication;
 				}
 				MSG_SERVICE_ACCEPT accept = new MSG_SERVICE_ACCEPT(request.ServiceName);
-				await TaskExtensions.zptzx(fcsrj(accept), false);
+				await TaskExtensions.ConfigureAwait(fcsrj(accept), false);
 				break;
 			}
 			case PacketType.ServiceAccept:
@@ -1972,7 +1972,7 @@ namespace pririvia
 				{
 					throw qabkm(SshProblem.PacketParseError, "No authentication in progress.", true);
 				}
-				await TaskExtensions.ebolp<bool>(authentication.dvqhw(type, reader), false);
+				await TaskExtensions.ConfigureAwait<bool>(authentication.dvqhw(type, reader), false);
 				break;
 			}
 			case PacketType.KexInit:
@@ -2010,7 +2010,7 @@ namespace pririvia
 						}
 					}
 				}
-				ccqfx verdict = await TaskExtensions.ebolp<ccqfx>(calpe(renegotiation), false);
+				ccqfx verdict = await TaskExtensions.ConfigureAwait<ccqfx>(calpe(renegotiation), false);
 				if (!verdict.fovuv)
 				{
 					SshProblem code = (SshProblem)verdict.zyvcj;
@@ -2039,7 +2039,7 @@ namespace pririvia
 					}
 					throw qabkm(code, message, true);
 				}
-				qxzhu negotiation = await TaskExtensions.ebolp<qxzhu>(StartNegotiationAsync(), false);
+				qxzhu negotiation = await TaskExtensions.ConfigureAwait<qxzhu>(StartNegotiationAsync(), false);
 				byte[] localId;
 				byte[] remoteId;
 				MSG_KEXINIT localInit;
@@ -2051,7 +2051,7 @@ namespace pririvia
 					localInit = localKexInit;
 					remoteInit = remoteKexInit;
 				}
-				Rebex.Net.SshCipher cipher = await TaskExtensions.ebolp<Rebex.Net.SshCipher>(negotiation.rmcal(localId, remoteId, localInit, remoteInit), false);
+				Rebex.Net.SshCipher cipher = await TaskExtensions.ConfigureAwait<Rebex.Net.SshCipher>(negotiation.rmcal(localId, remoteId, localInit, remoteInit), false);
 				lock (syncRoot)
 				{
 					negotiatedCipher = cipher;
@@ -2069,8 +2069,8 @@ namespace pririvia
 				{
 					throw new Rebex.Net.SshException(true, SshProblem.PacketParseError, "No negotiation in progress.");
 				}
-				await TaskExtensions.zptzx(negotiation.hqepv(type, reader), false);
-				await TaskExtensions.zptzx(CompleteNegotiationAsync(), false);
+				await TaskExtensions.ConfigureAwait(negotiation.hqepv(type, reader), false);
+				await TaskExtensions.ConfigureAwait(CompleteNegotiationAsync(), false);
 				break;
 			}
 			case PacketType.ExtInfo:
@@ -2107,7 +2107,7 @@ namespace pririvia
 				}
 				sglbh(Rebex.LogLevel.Debug, "Disconnect requested by the {0}.", peerName);
 				new MSG_DISCONNECT((PacketBuffer)reader);
-				await TaskExtensions.zptzx(SendDisconnectAsync("Closing connection.", SshProblem.bfkcq), false);
+				await TaskExtensions.ConfigureAwait(SendDisconnectAsync("Closing connection.", SshProblem.bfkcq), false);
 				return diwko.hlzhr;
 			default:
 				unsupported = true;
@@ -2120,19 +2120,19 @@ namespace pririvia
 			if (unexpected)
 			{
 				sglbh(Rebex.LogLevel.Debug, "Received unexpected SSH packet {0}.", (int)type);
-				await TaskExtensions.zptzx(SendDisconnectAsync("Unexpected packet " + ((int)type).ToString() + ".", SshProblem.PacketParseError), false);
+				await TaskExtensions.ConfigureAwait(SendDisconnectAsync("Unexpected packet " + ((int)type).ToString() + ".", SshProblem.PacketParseError), false);
 				return diwko.hnbos;
 			}
 			if (unsupported)
 			{
-				await TaskExtensions.zptzx(fcsrj(new MSG_UNIMPLEMENTED(sequence)), false);
+				await TaskExtensions.ConfigureAwait(fcsrj(new MSG_UNIMPLEMENTED(sequence)), false);
 			}
 			return diwko.myrps;
 		}
 
 		protected virtual Task<ccqfx> calpe(bool p0)
 		{
-			return TaskHelper.illmn(new ccqfx(isCompleted: true));
+			return TaskHelper.FromResult(new ccqfx(isCompleted: true));
 		}
 
 		private async Task<qxzhu> StartNegotiationAsync()
@@ -2163,7 +2163,7 @@ namespace pririvia
 			}
 			if (existing != null)
 			{
-				await TaskExtensions.zptzx(negotiation.DisposeAsync(), false);
+				await TaskExtensions.ConfigureAwait(negotiation.DisposeAsync(), false);
 				return existing;
 			}
 			if (lifetime.cjuzj)
@@ -2175,7 +2175,7 @@ namespace pririvia
 			Exception error = null;
 			try
 			{
-				await TaskExtensions.zptzx(fcsrj(localKexInit), false);
+				await TaskExtensions.ConfigureAwait(fcsrj(localKexInit), false);
 			}
 			catch (Exception ex)
 			{
@@ -2187,7 +2187,7 @@ namespace pririvia
 				{
 					activeNegotiation = null;
 				}
-				await TaskExtensions.zptzx(negotiation.DisposeAsync(), false);
+				await TaskExtensions.ConfigureAwait(negotiation.DisposeAsync(), false);
 				ncnof.bbxfd(error);
 			}
 			return negotiation;
@@ -2195,14 +2195,14 @@ namespace pririvia
 
 		public async Task nydxf()
 		{
-			qxzhu negotiation = await TaskExtensions.ebolp<qxzhu>(StartNegotiationAsync(), false);
-			await TaskExtensions.zptzx(negotiation.vdwzf, false);
+			qxzhu negotiation = await TaskExtensions.ConfigureAwait<qxzhu>(StartNegotiationAsync(), false);
+			await TaskExtensions.ConfigureAwait(negotiation.vdwzf, false);
 		}
 
 		internal async Task jzbok(Action p0)
 		{
 			MSG_NEWKEYS packet = new MSG_NEWKEYS();
-			await TaskExtensions.zptzx(SendPacketCoreAsync(packet, p0), false);
+			await TaskExtensions.ConfigureAwait(SendPacketCoreAsync(packet, p0), false);
 		}
 
 		private async Task CompleteNegotiationAsync()
@@ -2226,7 +2226,7 @@ namespace pririvia
 				connection = connectionLayer;
 			}
 			aoozq(Rebex.LogLevel.Debug, "Key exchange finished.");
-			await TaskExtensions.zptzx(negotiation.DisposeAsync(), false);
+			await TaskExtensions.ConfigureAwait(negotiation.DisposeAsync(), false);
 			if (connection != null)
 			{
 				SetStatus(etdgt.zlhko);
@@ -2264,7 +2264,7 @@ namespace pririvia
 			}
 			if (authentication != null)
 			{
-				await TaskExtensions.zptzx(authentication.xgnbe(), false);
+				await TaskExtensions.ConfigureAwait(authentication.xgnbe(), false);
 			}
 		}
 
@@ -2282,7 +2282,7 @@ namespace pririvia
 				}
 				activeAuthentication = authentication;
 			}
-			await TaskExtensions.zptzx(authentication.xgnbe(), false);
+			await TaskExtensions.ConfigureAwait(authentication.xgnbe(), false);
 		}
 
 		private async Task CompleteAuthenticationAsync()
@@ -2298,7 +2298,7 @@ namespace pririvia
 			SetStatus(etdgt.zlhko);
 			if (kind == piwub.skjwq)
 			{
-				await TaskExtensions.zptzx(connection.StartAsync(CancellationToken.None), false);
+				await TaskExtensions.ConfigureAwait(connection.StartAsync(CancellationToken.None), false);
 			}
 			else
 			{
@@ -2310,7 +2310,7 @@ namespace pririvia
 				activeAuthentication = null;
 			}
 			onupt();
-			await TaskExtensions.zptzx(authentication.DisposeAsync(), false);
+			await TaskExtensions.ConfigureAwait(authentication.DisposeAsync(), false);
 		}
 
 		private void SetStatus(etdgt status)
@@ -2384,7 +2384,7 @@ namespace pririvia
 						if (idleSeconds >= InitializationTimeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Session initialization timed out after {0} seconds of inactivity.", idleSeconds);
-							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Session initialization timed out.", SshProblem.bfkcq), false);
+							await TaskExtensions.ConfigureAwait(SendDisconnectAndStopSessionAsync("Session initialization timed out.", SshProblem.bfkcq), false);
 						}
 						return;
 					}
@@ -2398,7 +2398,7 @@ namespace pririvia
 						if (idleSeconds >= NegotiationTimeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Key exchange timed out after {0} seconds of inactivity.", idleSeconds);
-							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Key exchange timed out.", SshProblem.andnk), false);
+							await TaskExtensions.ConfigureAwait(SendDisconnectAndStopSessionAsync("Key exchange timed out.", SshProblem.andnk), false);
 						}
 						return;
 					}
@@ -2417,7 +2417,7 @@ namespace pririvia
 						if (authTimeout >= 10 && sinceKeyExchange >= authTimeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Closing session because of incomplete authentication after {0} seconds.", sinceKeyExchange);
-							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Closing session because of incomplete authentication.", SshProblem.bfkcq), false);
+							await TaskExtensions.ConfigureAwait(SendDisconnectAndStopSessionAsync("Closing session because of incomplete authentication.", SshProblem.bfkcq), false);
 						}
 						return;
 					}
@@ -2436,7 +2436,7 @@ namespace pririvia
 						if (inactiveSeconds >= timeout)
 						{
 							sglbh(Rebex.LogLevel.Info, "Closing session because of inactivity after {0} seconds.", inactiveSeconds);
-							await TaskExtensions.zptzx(SendDisconnectAndStopSessionAsync("Closing session because of inactivity.", SshProblem.bfkcq), false);
+							await TaskExtensions.ConfigureAwait(SendDisconnectAndStopSessionAsync("Closing session because of inactivity.", SshProblem.bfkcq), false);
 							return;
 						}
 					}
@@ -2458,7 +2458,7 @@ namespace pririvia
 						if ((period >= 10 && sinceKeyExchange >= period) || (byteLimit > 0L && transferred >= byteLimit))
 						{
 							rdyte(Rebex.LogLevel.Debug, "Initiating renegotiation.");
-							await TaskExtensions.ebolp<qxzhu>(StartNegotiationAsync(), false);
+							await TaskExtensions.ConfigureAwait<qxzhu>(StartNegotiationAsync(), false);
 							return;
 						}
 					}
@@ -2473,7 +2473,7 @@ namespace pririvia
 					{
 						rdyte(Rebex.LogLevel.Debug, "Sending keep-alive packet.");
 						packet.Randomize();
-						await TaskExtensions.zptzx(fcsrj(packet), false);
+						await TaskExtensions.ConfigureAwait(fcsrj(packet), false);
 					}
 				}
 				catch (Exception ex)
@@ -2492,18 +2492,18 @@ namespace pririvia
 		{
 			try
 			{
-				await TaskExtensions.zptzx(SendDisconnectAsync("Session closed.", SshProblem.bfkcq), false);
+				await TaskExtensions.ConfigureAwait(SendDisconnectAsync("Session closed.", SshProblem.bfkcq), false);
 			}
 			catch (Exception ex)
 			{
 				sglbh(Rebex.LogLevel.Error, "Error while calling SendDisconnectAsync: {0}", ex);
 			}
-			await TaskExtensions.zptzx(DisposeAsync(), false);
+			await TaskExtensions.ConfigureAwait(DisposeAsync(), false);
 		}
 
 		public async Task DisposeAsync()
 		{
-			await TaskExtensions.zptzx(DisposeCoreAsync(), false);
+			await TaskExtensions.ConfigureAwait(DisposeCoreAsync(), false);
 			GC.SuppressFinalize(this);
 		}
 
@@ -2511,14 +2511,14 @@ namespace pririvia
 		{
 			if (!lifetime.tqhzd())
 			{
-				await TaskExtensions.zptzx(lifetime.wbkho, false);
+				await TaskExtensions.ConfigureAwait(lifetime.wbkho, false);
 				return;
 			}
 			try
 			{
 				try
 				{
-					await TaskExtensions.zptzx(StopSessionCoreAsync(null, StopReason.Dispose), false);
+					await TaskExtensions.ConfigureAwait(StopSessionCoreAsync(null, StopReason.Dispose), false);
 					PacketEncoder sendTransform = sendCipher;
 					PacketEncoder receiveTransform = receiveCipher;
 					PacketStream inputBuffer = receiveBuffer;
@@ -2534,10 +2534,10 @@ namespace pririvia
 					qxzhu negotiation = activeNegotiation;
 					if (negotiation != null)
 					{
-						await TaskExtensions.zptzx(negotiation.DisposeAsync(), false);
+						await TaskExtensions.ConfigureAwait(negotiation.DisposeAsync(), false);
 						try
 						{
-							await TaskExtensions.zptzx(negotiation.vdwzf, false);
+							await TaskExtensions.ConfigureAwait(negotiation.vdwzf, false);
 						}
 						catch
 						{
@@ -2550,7 +2550,7 @@ namespace pririvia
 					hpphe authentication = activeAuthentication;
 					if (authentication != null)
 					{
-						await TaskExtensions.zptzx(authentication.DisposeAsync(), false);
+						await TaskExtensions.ConfigureAwait(authentication.DisposeAsync(), false);
 					}
 					if (!ciaiv.IsCompleted)
 					{
@@ -2564,7 +2564,7 @@ namespace pririvia
 					{
 						if (pending != null)
 						{
-							await TaskExtensions.zptzx(TaskHelper.wrnqu(pending), false);
+							await TaskExtensions.ConfigureAwait(TaskHelper.WhenAll(pending), false);
 						}
 					}
 					catch (Exception)
@@ -2591,7 +2591,7 @@ namespace pririvia
 					sendLock.Dispose();
 					if (connection != null)
 					{
-						await TaskExtensions.zptzx(connection.DisposeAsync(), false);
+						await TaskExtensions.ConfigureAwait(connection.DisposeAsync(), false);
 					}
 					delayedPackets.Dispose();
 				}
@@ -2642,7 +2642,7 @@ namespace pririvia
 						byte[] data = Encoding.ASCII.GetBytes(description);
 						if (lifetime.yrxzc())
 						{
-							await TaskExtensions.ebolp<int>(transport.SendAsync(new ArraySegment<byte>(data, 0, data.Length)), false);
+							await TaskExtensions.ConfigureAwait<int>(transport.SendAsync(new ArraySegment<byte>(data, 0, data.Length)), false);
 						}
 					}
 					else if (state >= miutx.qpeaa && state <= miutx.gfuqe)
@@ -2650,7 +2650,7 @@ namespace pririvia
 						MSG_DISCONNECT packet = new MSG_DISCONNECT(code, description);
 						if (lifetime.yrxzc())
 						{
-							await TaskExtensions.zptzx(fcsrj(packet), false);
+							await TaskExtensions.ConfigureAwait(fcsrj(packet), false);
 						}
 					}
 				}
@@ -2687,13 +2687,13 @@ namespace pririvia
 		{
 			try
 			{
-				await TaskExtensions.zptzx(SendDisconnectAsync(description, code), false);
+				await TaskExtensions.ConfigureAwait(SendDisconnectAsync(description, code), false);
 			}
 			catch (Exception ex)
 			{
 				sglbh(Rebex.LogLevel.Debug, "Unexpected exception in SendDisconnectAndStopSessionCoreAsync-SendDisconnectAsync: {0}", ex);
 			}
-			await TaskExtensions.zptzx(StopSessionCoreAsync(new Rebex.Net.SshException(true, code, description).cjdgr(), StopReason.Disconnect), false);
+			await TaskExtensions.ConfigureAwait(StopSessionCoreAsync(new Rebex.Net.SshException(true, code, description).cjdgr(), StopReason.Disconnect), false);
 		}
 
 		private async Task StopSessionCoreAsync(Exception reason, StopReason stopReason)
@@ -2704,7 +2704,7 @@ namespace pririvia
 				{
 					return;
 				}
-				await TaskExtensions.zptzx(lifetime.hosob, false);
+				await TaskExtensions.ConfigureAwait(lifetime.hosob, false);
 				return;
 			}
 			ISocketChannel channel = null;
@@ -2731,7 +2731,7 @@ namespace pririvia
 					{
 						try
 						{
-							await TaskExtensions.zptzx(receiveTask, false);
+							await TaskExtensions.ConfigureAwait(receiveTask, false);
 						}
 						catch (Exception)
 						{
@@ -2739,17 +2739,17 @@ namespace pririvia
 					}
 					if (connection != null)
 					{
-						await TaskExtensions.zptzx(connection.StopAsync(), false);
+						await TaskExtensions.ConfigureAwait(connection.StopAsync(), false);
 					}
 					timerCancellation.Cancel();
 					chsne.Cancel();
 					lifetime.wishc(reason);
-					await TaskExtensions.zptzx(delayedSendTask, false);
-					using (await TaskExtensions.ebolp<IDisposable>(sendLock.beyxt(), false))
+					await TaskExtensions.ConfigureAwait(delayedSendTask, false);
+					using (await TaskExtensions.ConfigureAwait<IDisposable>(sendLock.beyxt(), false))
 					{
 						lifetime.dfvor();
 					}
-					await TaskExtensions.zptzx(channel.DisposeAsync(), false);
+					await TaskExtensions.ConfigureAwait(channel.DisposeAsync(), false);
 					channel = null;
 				}
 				catch (Exception ex)
@@ -2771,7 +2771,7 @@ namespace pririvia
 			}
 			if (failure != null && channel != null)
 			{
-				await TaskExtensions.zptzx(channel.DisposeAsync(), false);
+				await TaskExtensions.ConfigureAwait(channel.DisposeAsync(), false);
 			}
 		}
 
@@ -2850,8 +2850,8 @@ namespace pririvia
 					lzqqj<DelayedPacket>.jqube entry = await delayedPackets.exxgh(cancellationToken);
 					DelayedPacket delayed = entry.Item;
 					rdyte(Rebex.LogLevel.Debug, "Processing delayed send packet.");
-					await TaskExtensions.zptzx(delayed.Negotiation.vdwzf, false);
-					await TaskExtensions.zptzx(fcsrj(delayed.Packet), false);
+					await TaskExtensions.ConfigureAwait(delayed.Negotiation.vdwzf, false);
+					await TaskExtensions.ConfigureAwait(fcsrj(delayed.Packet), false);
 				}
 			}
 			catch (OperationCanceledException)
@@ -2862,7 +2862,7 @@ namespace pririvia
 			catch (Exception ex)
 			{
 				DelayedPacket[] abandoned = delayedPackets.pootg();
-				rdyte(Rebex.LogLevel.Error, StringUtil.glxin("Error in delayed send packets loop: {0}. Exiting. Abandoned items in queue: {1}", ex, abandoned.Length));
+				rdyte(Rebex.LogLevel.Error, StringUtil.Format("Error in delayed send packets loop: {0}. Exiting. Abandoned items in queue: {1}", ex, abandoned.Length));
 			}
 		}
 	}

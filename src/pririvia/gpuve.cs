@@ -49,7 +49,7 @@ namespace pririvia
 			ThrowIfDisposed();
 			AddItem(item);
 
-			return TaskHelper.dxwdp;
+			return TaskHelper.CompletedTask;
 		}
 
 		public Task<T> vnznf(CancellationToken cancellationToken)

@@ -137,7 +137,7 @@ namespace pririvia
 		/// </summary>
 		protected Tls13Result<HandshakeTransition> Unexpected(Tls13HandshakeMessage message)
 		{
-			return DataflowFailure.dmlcd(StringUtil.glxin(UnexpectedMessageFormat, this.GetType().Name, message.bctmp()));
+			return DataflowFailure.dmlcd(StringUtil.Format(UnexpectedMessageFormat, this.GetType().Name, message.bctmp()));
 		}
 
 		public override Tls13Result<HandshakeTransition> meivz(dextq message)

@@ -73,7 +73,7 @@ namespace pririvia
 		public Task npmlz(Func<Task> shutdown)
 		{
 			if (Volatile.Read(ref this.disposed) != 0 || Interlocked.Exchange(ref this.shutdown, 1) != 0)
-				return TaskHelper.dxwdp;
+				return TaskHelper.CompletedTask;
 			return shutdown();
 		}
 
@@ -88,7 +88,7 @@ namespace pririvia
 
 		public override string ToString()
 		{
-			return StringUtil.kzskv("{0} (shut down: {1}, closed: {2})", typeof(T).Name, Volatile.Read(ref this.shutdown) != 0, Volatile.Read(ref this.disposed) != 0);
+			return StringUtil.Format("{0} (shut down: {1}, closed: {2})", typeof(T).Name, Volatile.Read(ref this.shutdown) != 0, Volatile.Read(ref this.disposed) != 0);
 		}
 	}
 }

@@ -31,7 +31,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != (byte)expectedType) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             hostKey = reader.kexvf();
             serverPublicKey = reader.kexvf();

@@ -43,9 +43,9 @@ namespace pririvia
                 ArraySlice<byte> combinedSecret;
                 switch (hybridKeyPair.NamedGroup)
                 {
-                    case NamedGroup.vcnod: combinedSecret = ArrayUtil.ncvgn(kemSecret).dbmed((ArraySlice<byte>)classicalSecret); break;
+                    case NamedGroup.vcnod: combinedSecret = ArrayUtil.AsMemory(kemSecret).dbmed((ArraySlice<byte>)classicalSecret); break;
                     case NamedGroup.rjlln:
-                    case NamedGroup.bqlpa: combinedSecret = ArrayUtil.ncvgn(classicalSecret).dbmed(ArrayUtil.ncvgn(kemSecret)); break;
+                    case NamedGroup.bqlpa: combinedSecret = ArrayUtil.AsMemory(classicalSecret).dbmed(ArrayUtil.AsMemory(kemSecret)); break;
                     default: throw new ArgumentOutOfRangeException();
                 }
 

@@ -74,7 +74,7 @@ namespace pririvia
 			}
 			if (serverKey.KeyAlgorithm != SshPublicKey.nmrhr(this.hostKeyAlgorithm))
 			{
-				throw new SshException(true, SshProblem.andnk, StringUtil.qkhgj("The server sent a host key of another algorithm than '{0}'.", this.hostKeyAlgorithm));
+				throw new SshException(true, SshProblem.andnk, StringUtil.Format("The server sent a host key of another algorithm than '{0}'.", this.hostKeyAlgorithm));
 			}
 			if (!serverKey.VerifySignature(this.hostKeyAlgorithm, exchangeHash, signature))
 			{

@@ -18,7 +18,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 21) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
         }
     }

@@ -72,7 +72,7 @@ namespace pririvia
             // The message occupies p2 bytes from p1, and its first four bytes are skipped.
             int num = p1 + 4;
             if (p1 + p2 < num + 3)
-                throw new TlsException(TlsAlertDescription.lsghb, StringUtil.qkhgj("Invalid {0} message.", "Certificate"));
+                throw new TlsException(TlsAlertDescription.lsghb, StringUtil.Format("Invalid {0} message.", "Certificate"));
             int num2 = (int)p0[num] * 65536 + (int)p0[num + 1] * 256 + (int)p0[num + 2];
             certificatesLength = num2;
             num += 3;
@@ -83,10 +83,10 @@ namespace pririvia
             while (num < num3)
             {
                 if (p1 + p2 < num + 3)
-                    throw new TlsException(TlsAlertDescription.lsghb, StringUtil.qkhgj("Invalid {0} message.", "Certificate"));
+                    throw new TlsException(TlsAlertDescription.lsghb, StringUtil.Format("Invalid {0} message.", "Certificate"));
                 num2 = (int)p0[num] * 65536 + (int)p0[num + 1] * 256 + (int)p0[num + 2];
                 if (p1 + p2 < num + 3 + num2 || num3 < num + 3 + num2)
-                    throw new TlsException(TlsAlertDescription.lsghb, StringUtil.qkhgj("Invalid {0} message.", "Certificate"));
+                    throw new TlsException(TlsAlertDescription.lsghb, StringUtil.Format("Invalid {0} message.", "Certificate"));
                 byte[] array = new byte[num2];
                 Array.Copy(p0, num + 3, array, 0, num2);
                 certificates.Add(new ArraySlice<byte>(array));

@@ -88,16 +88,16 @@ namespace pririvia {
                 this.machine.qzglk();
                 return 0;
             }
-            // The receive task goes through TaskTimeout.mtexy when gqfus is positive and through
-            // TaskTimeout.kagtw when the token can be canceled; the TimeoutException and
+            // The receive task goes through TaskTimeout.TimeoutAfter when gqfus is positive and through
+            // TaskTimeout.WithCancellation when the token can be canceled; the TimeoutException and
             // OperationCanceledException caught below become HttpException with HttpExceptionStatus.Timeout or
             // RequestCanceled.
             Task<int> receive = this.socket.ReceiveAsync((ArraySegment<byte>)buffer);
             if (this.machine.gqfus > 0) {
-                receive = TaskTimeout.mtexy<int>(receive, TimeSpan.FromMilliseconds((double)this.machine.gqfus));
+                receive = TaskTimeout.TimeoutAfter<int>(receive, TimeSpan.FromMilliseconds((double)this.machine.gqfus));
             }
             if (this.machine.wbszu != null && this.machine.wbszu.Token.CanBeCanceled) {
-                receive = TaskTimeout.kagtw<int>(receive, this.machine.wbszu.Token);
+                receive = TaskTimeout.WithCancellation<int>(receive, this.machine.wbszu.Token);
             }
             try {
                 int num = await receive.ConfigureAwait(false);
@@ -161,19 +161,19 @@ namespace pririvia {
         }
 
         /// <summary>
-        /// Unlike poack, a closed reader completes with TaskHelper.mordz, the same value returned when
+        /// Unlike poack, a closed reader completes with TaskHelper.TrueTask, the same value returned when
         /// bytes are already buffered.
         /// </summary>
         public Task<bool> kwbjp(int timeout) {
             if (this.closed || this.bufferPosition < this.bufferLength) {
-                return TaskHelper.mordz;
+                return TaskHelper.TrueTask;
             }
             return this.FillBufferAsync(timeout);
         }
 
         /// <summary>
         /// A timeout of 0 only polls. InfiniteTimeout waits for the receive, and any other value
-        /// races it against TaskHelper.afmcs(timeout); losing the race returns false but keeps
+        /// races it against TaskHelper.Delay(timeout); losing the race returns false but keeps
         /// pendingReceive, so the next call resumes the same receive instead of starting another.
         /// </summary>
         private async Task<bool> FillBufferAsync(int timeout) {
@@ -195,8 +195,8 @@ namespace pririvia {
                     return false;
                 }
                 if (timeout != InfiniteTimeout) {
-                    Task delay = TaskHelper.afmcs(timeout);
-                    Task finished = await TaskHelper.fgpcs(this.pendingReceive, delay).ConfigureAwait(false);
+                    Task delay = TaskHelper.Delay(timeout);
+                    Task finished = await TaskHelper.WhenAny(this.pendingReceive, delay).ConfigureAwait(false);
                     if (finished == delay) {
                         return false;
                     }
@@ -313,7 +313,7 @@ namespace pririvia {
             }
             if (this.bufferPosition < this.bufferLength && !buffer.ejzto) {
                 int count = Math.Min(this.bufferLength - this.bufferPosition, buffer.igxxi);
-                ArraySlice<byte> buffered = ArrayUtil.jakqg<byte>(this.readBuffer, this.bufferPosition, count);
+                ArraySlice<byte> buffered = ArrayUtil.AsMemory<byte>(this.readBuffer, this.bufferPosition, count);
                 buffered.rmlud(buffer);
                 total += count;
                 buffer = buffer.jlatj(count);
@@ -362,14 +362,14 @@ namespace pririvia {
         private Task CloseSocketAsync() {
             this.closed = true;
             if (!this.detached) {
-                return TaskExtensions.lapaa(this.socket.DisposeAsync());
+                return TaskExtensions.AsTask(this.socket.DisposeAsync());
             }
-            return TaskHelper.dxwdp;
+            return TaskHelper.CompletedTask;
         }
 
         private Task<bool> EnsureDataAsync() {
             if (this.bufferPosition < this.bufferLength) {
-                return TaskHelper.mordz;
+                return TaskHelper.TrueTask;
             }
             return this.yghoj(true);
         }

@@ -80,7 +80,7 @@ namespace pririvia {
                     }
                 }
                 if (selectedSize == 0 || !groupStore.aqjoa(selectedSize, out parameters)) {
-                    throw new SshException(true, SshProblem.PacketParseError, StringUtil.kzskv("Requested key size [{0},{1},{2}] is not supported.", groupRequest.MinGroupSize, groupRequest.PrefGroupSize, groupRequest.MaxGroupSize));
+                    throw new SshException(true, SshProblem.PacketParseError, StringUtil.Format("Requested key size [{0},{1},{2}] is not supported.", groupRequest.MinGroupSize, groupRequest.PrefGroupSize, groupRequest.MaxGroupSize));
                 }
                 lmvla.sglbh(LogLevel.Debug, "Using {0}-bit ephemeral Diffie-Hellman key.", selectedSize);
                 MSG_KEX_DH_GEX_GROUP groupPacket = new MSG_KEX_DH_GEX_GROUP(parameters.P, parameters.G, replyType);

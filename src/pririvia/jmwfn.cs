@@ -163,7 +163,7 @@ namespace pririvia
 			public void SetData(int dataTypeCode, byte[] buffer, int offset, int count)
 			{
 				ArgumentChecks.iauve(buffer, offset, count);
-				this.SetData(ArrayUtil.jakqg(buffer, offset, count), dataTypeCode);
+				this.SetData(ArrayUtil.AsMemory(buffer, offset, count), dataTypeCode);
 			}
 			public void SetData(ArraySlice<byte> data, int dataTypeCode)
 			{
@@ -198,7 +198,7 @@ namespace pririvia
 				};
 				if (this.data != null)
 				{
-					var buffer = ArrayUtil.ncvgn(new byte[this.data.Value.bclaz]);
+					var buffer = ArrayUtil.AsMemory(new byte[this.data.Value.bclaz]);
 					this.data.Value.rmlud(buffer);
 					copy.data = buffer;
 				}
@@ -236,20 +236,20 @@ namespace pririvia
 			}
 			if (exitStatus.HasValue && !shutDown)
 			{
-				await TaskExtensions.zptzx(this.SendMessageAsync(lbjep.ogzes(exitStatus.Value)), false);
+				await TaskExtensions.ConfigureAwait(this.SendMessageAsync(lbjep.ogzes(exitStatus.Value)), false);
 				if (!eofSent)
 				{
-					await TaskExtensions.zptzx(this.SendEofAsync(true), false);
+					await TaskExtensions.ConfigureAwait(this.SendEofAsync(true), false);
 				}
 			}
-			await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelClose), false);
+			await TaskExtensions.ConfigureAwait(this.SendSimpleMessageAsync(PacketType.ChannelClose), false);
 		}
 
 		/// <summary> Sends an EOF message unless one has already been sent. </summary>
 		/// <returns> Awaitable task, which completes after the message has been sent. </returns>
 		public async Task hnzej()
 		{
-			await TaskExtensions.zptzx(this.SendEofAsync(false), false);
+			await TaskExtensions.ConfigureAwait(this.SendEofAsync(false), false);
 		}
 
 		private async Task SendEofAsync(bool force = false)
@@ -266,7 +266,7 @@ namespace pririvia
 				}
 				this.state |= drvnp.lhrfq;
 			}
-			await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelEof), false);
+			await TaskExtensions.ConfigureAwait(this.SendSimpleMessageAsync(PacketType.ChannelEof), false);
 		}
 
 		#region data-reception
@@ -274,7 +274,7 @@ namespace pririvia
 		public async Task<int> drimr(int dataType, byte[] buffer, int offset, int count)
 		{
 			ArgumentChecks.iauve(buffer, offset, count);
-			return await TaskExtensions.ebolp<int>(this.vstis(dataType, ArrayUtil.jakqg<byte>(buffer, offset, count)), false);
+			return await TaskExtensions.ConfigureAwait<int>(this.vstis(dataType, ArrayUtil.AsMemory<byte>(buffer, offset, count)), false);
 		}
 
 		public async Task<int> oeaao(int dataType, ArraySlice<byte> data, CancellationToken cancellationToken)
@@ -316,13 +316,13 @@ namespace pririvia
 				if (packetSize == 0)
 				{
 					this.session.rdyte(LogLevel.Debug, "Waiting for remote window slot.");
-					await TaskExtensions.zptzx(this.remoteWindowAvailable.rsswz(cancellationToken), false);
+					await TaskExtensions.ConfigureAwait(this.remoteWindowAvailable.rsswz(cancellationToken), false);
 					this.session.rdyte(LogLevel.Debug, "Waiting for remote window slot completed.");
 					continue;
 				}
 				this.session.sglbh(LogLevel.Debug, "Preparing 'outgoing' packet. Packet size: {0} bytes.", packetSize);
 				var packet = new OutgoingPacket(data.etzdn(0, packetSize), dataType);
-				await TaskExtensions.zptzx(this.SendAsync(packet), false);
+				await TaskExtensions.ConfigureAwait(this.SendAsync(packet), false);
 				sent += packetSize;
 				Interlocked.Add(ref this.bytesSent, packetSize);
 				data = data.jlatj(packetSize);
@@ -368,7 +368,7 @@ namespace pririvia
 			{
 				ChannelPacket channelPacket = null;
 				Task sendTask;
-				using (await TaskExtensions.ebolp<IDisposable>(this.sendLock.beyxt(), false))
+				using (await TaskExtensions.ConfigureAwait<IDisposable>(this.sendLock.beyxt(), false))
 				{
 					if ((this.sendState & SendState.CloseSent) != 0)
 					{
@@ -417,7 +417,7 @@ namespace pririvia
 					packet.ApplyTo(channelPacket);
 					sendTask = this.session.fcsrj(channelPacket);
 				}
-				await TaskExtensions.zptzx(sendTask, false);
+				await TaskExtensions.ConfigureAwait(sendTask, false);
 				if (channelPacket != null)
 				{
 					this.packetPool.kqaec(channelPacket);
@@ -458,12 +458,12 @@ namespace pririvia
 			var buffer = reader.dxzmm();
 			data = buffer.etzdn(reader.nkkoq, length);
 			reader.ijcdu();
-			await TaskExtensions.zptzx(this.subsystem.gasts(data), false);
-			await TaskExtensions.zptzx(this.AdjustLocalWindowAsync(), false);
+			await TaskExtensions.ConfigureAwait(this.subsystem.gasts(data), false);
+			await TaskExtensions.ConfigureAwait(this.AdjustLocalWindowAsync(), false);
 		}
 		public async Task iawwb()
 		{
-			await TaskExtensions.zptzx(this.AdjustLocalWindowAsync(), false);
+			await TaskExtensions.ConfigureAwait(this.AdjustLocalWindowAsync(), false);
 		}
 		private Task AdjustLocalWindowAsync()
 		{
@@ -484,7 +484,7 @@ namespace pririvia
 				this.session.sglbh(LogLevel.Debug, "Adjusting local window size to {0} bytes.", windowSize);
 				return this.SendMessageAsync(new syfzc(increment));
 			}
-			return TaskHelper.cmwba;
+			return TaskHelper.ZeroDelay;
 		}
 
 		private async Task<bool> StartSubsystemAsync(string subsystemName, string command, bool wantReply)
@@ -508,7 +508,7 @@ namespace pririvia
 				if (this.subsystem != null)
 				{
 					this.subsystem.ciezl(this.terminalType, this.terminalColumns, this.terminalRows);
-					await TaskExtensions.zptzx(this.subsystem.snxts(this, command), false);
+					await TaskExtensions.ConfigureAwait(this.subsystem.snxts(this, command), false);
 					started = true;
 				}
 			}
@@ -522,21 +522,21 @@ namespace pririvia
 				this.session.fuxnm(LogLevel.Error, "Error while initializing subsystem '{0}': {1}", name, error);
 				if (wantReply)
 				{
-					await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelFailure), false);
+					await TaskExtensions.ConfigureAwait(this.SendSimpleMessageAsync(PacketType.ChannelFailure), false);
 				}
 				return false;
 			}
 			if (wantReply)
 			{
-				await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelSuccess), false);
+				await TaskExtensions.ConfigureAwait(this.SendSimpleMessageAsync(PacketType.ChannelSuccess), false);
 			}
 			lock (this.syncRoot)
 			{
 				this.state |= drvnp.zpsxm;
 			}
-			await TaskExtensions.zptzx(this.subsystem.jzcye(), false);
-			await TaskExtensions.zptzx(this.subsystem.ounfs, false);
-			await TaskExtensions.zptzx(this.AdjustLocalWindowAsync(), false);
+			await TaskExtensions.ConfigureAwait(this.subsystem.jzcye(), false);
+			await TaskExtensions.ConfigureAwait(this.subsystem.ounfs, false);
+			await TaskExtensions.ConfigureAwait(this.AdjustLocalWindowAsync(), false);
 			return true;
 		}
 		/// <summary> Attaches a sub-system to the channel and starts it. </summary>
@@ -564,10 +564,10 @@ namespace pririvia
 			}
 			try
 			{
-				await TaskExtensions.zptzx(this.subsystem.snxts(this, null), false);
-				await TaskExtensions.zptzx(this.subsystem.jzcye(), false);
-				await TaskExtensions.zptzx(this.subsystem.ounfs, false);
-				await TaskExtensions.zptzx(this.AdjustLocalWindowAsync(), false);
+				await TaskExtensions.ConfigureAwait(this.subsystem.snxts(this, null), false);
+				await TaskExtensions.ConfigureAwait(this.subsystem.jzcye(), false);
+				await TaskExtensions.ConfigureAwait(this.subsystem.ounfs, false);
+				await TaskExtensions.ConfigureAwait(this.AdjustLocalWindowAsync(), false);
 			}
 			catch (Exception ex)
 			{
@@ -623,7 +623,7 @@ namespace pririvia
 						{
 							this.remoteWindowAvailable.spxtt();
 						}
-						return TaskHelper.cmwba;
+						return TaskHelper.ZeroDelay;
 					}
 				case PacketType.ChannelData:
 				case PacketType.ChannelExtendedData:
@@ -631,7 +631,7 @@ namespace pririvia
 						int length = reader.nbtge();
 						if (length == 0)
 						{
-							return TaskHelper.cmwba;
+							return TaskHelper.ZeroDelay;
 						}
 						lock (this.syncRoot)
 						{
@@ -655,7 +655,7 @@ namespace pririvia
 						{
 							return task;
 						}
-						return TaskHelper.cmwba;
+						return TaskHelper.ZeroDelay;
 					}
 				case PacketType.ChannelEof:
 					bool noSubsystemOnEof;
@@ -670,9 +670,9 @@ namespace pririvia
 					}
 					if (noSubsystemOnEof)
 					{
-						return TaskExtensions.syggc(this.bohwq(null));
+						return TaskExtensions.AsPlainTask(this.bohwq(null));
 					}
-					return TaskExtensions.syggc(this.subsystem.ylxyd());
+					return TaskExtensions.AsPlainTask(this.subsystem.ylxyd());
 				case PacketType.ChannelClose:
 					bool noSubsystemOnClose;
 					lock (this.syncRoot)
@@ -687,11 +687,11 @@ namespace pririvia
 					this.exitStatusSource.fsfru(this.receivedExitStatus);
 					if (noSubsystemOnClose)
 					{
-						return TaskExtensions.syggc(this.bohwq(null));
+						return TaskExtensions.AsPlainTask(this.bohwq(null));
 					}
 					if (this.subsystem.oyoki.IsCompleted)
-						return TaskHelper.cmwba;
-					return TaskExtensions.syggc(this.subsystem.gevdi());
+						return TaskHelper.ZeroDelay;
+					return TaskExtensions.AsPlainTask(this.subsystem.gevdi());
 
 				case PacketType.ChannelRequest:
 					return this.ProcessRequestAsync(reader);
@@ -708,7 +708,7 @@ namespace pririvia
 						this.pendingRequest = null;
 					}
 					request.imgfp(messageType == PacketType.ChannelSuccess);
-					return TaskHelper.cmwba;
+					return TaskHelper.ZeroDelay;
 
 				default:
 					return this.SendAsync(new OutgoingPacket(new MSG_UNIMPLEMENTED(packetNumber)));
@@ -722,19 +722,19 @@ namespace pririvia
 			switch (request.pgvad)
 			{
 				case "shell":
-					if (await TaskExtensions.ebolp<bool>(this.StartSubsystemAsync(null, null, request.ndkyk), false))
+					if (await TaskExtensions.ConfigureAwait<bool>(this.StartSubsystemAsync(null, null, request.ndkyk), false))
 					{
 						return;
 					}
 					break;
 				case "exec":
-					if (await TaskExtensions.ebolp<bool>(this.StartSubsystemAsync(null, request.cjkkr, request.ndkyk), false))
+					if (await TaskExtensions.ConfigureAwait<bool>(this.StartSubsystemAsync(null, request.cjkkr, request.ndkyk), false))
 					{
 						return;
 					}
 					break;
 				case "subsystem":
-					if (await TaskExtensions.ebolp<bool>(this.StartSubsystemAsync(request.cjkkr, null, request.ndkyk), false))
+					if (await TaskExtensions.ConfigureAwait<bool>(this.StartSubsystemAsync(request.cjkkr, null, request.ndkyk), false))
 					{
 						return;
 					}
@@ -747,7 +747,7 @@ namespace pririvia
 					this.terminalType = request.cjkkr;
 					if (request.ndkyk)
 					{
-						await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelSuccess), false);
+						await TaskExtensions.ConfigureAwait(this.SendSimpleMessageAsync(PacketType.ChannelSuccess), false);
 					}
 					return;
 				case "window-change":
@@ -785,7 +785,7 @@ namespace pririvia
 				{
 					this.session.sglbh(LogLevel.Debug, "Received {0} with wrong want-reply.", request.pgvad);
 				}
-				await TaskExtensions.zptzx(this.SendSimpleMessageAsync(PacketType.ChannelFailure), false);
+				await TaskExtensions.ConfigureAwait(this.SendSimpleMessageAsync(PacketType.ChannelFailure), false);
 			}
 		}
 
@@ -803,7 +803,7 @@ namespace pririvia
 		}
 		internal void hncyj()
 		{
-			TaskExtensions.ihzso(this.ewjyr());
+			TaskExtensions.WaitAndUnwrap(this.ewjyr());
 		}
 		
 		internal async Task ewjyr()
@@ -831,7 +831,7 @@ namespace pririvia
 					this.remoteWindowAvailable.spxtt();
 					if (alreadyShutDown)
 					{
-						await TaskExtensions.ebolp<VoidResult>(this.shutdownSource.ralkf, false);
+						await TaskExtensions.ConfigureAwait<VoidResult>(this.shutdownSource.ralkf, false);
 						return;
 					}
 					TaskSource<bool> request = this.pendingRequest;
@@ -842,7 +842,7 @@ namespace pririvia
 					}
 					if (!this.subsystem.oyoki.IsCompleted)
 					{
-						await TaskExtensions.zptzx(this.subsystem.gevdi(), false);
+						await TaskExtensions.ConfigureAwait(this.subsystem.gevdi(), false);
 					}
 				}
 				catch (Exception ex)
@@ -865,22 +865,22 @@ namespace pririvia
 		{
 			if (disposing)
 			{
-				TaskExtensions.ihzso(TaskExtensions.lapaa(this.biuub()));
+				TaskExtensions.WaitAndUnwrap(TaskExtensions.AsTask(this.biuub()));
 			}
 		}
 		public async Task DisposeAsync()
 		{
 			Interlocked.Increment(ref this.disposeState);
-			await TaskExtensions.zptzx(this.biuub(), false);
+			await TaskExtensions.ConfigureAwait(this.biuub(), false);
 			this.dtihd(false);
 			GC.SuppressFinalize(this);
 		}
 		protected virtual async Task biuub()
 		{
-			await TaskExtensions.zptzx(this.ewjyr(), false);
+			await TaskExtensions.ConfigureAwait(this.ewjyr(), false);
 			if (this.subsystem != null)
 			{
-				await TaskExtensions.zptzx(this.subsystem.DisposeAsync(), false);
+				await TaskExtensions.ConfigureAwait(this.subsystem.DisposeAsync(), false);
 			}
 			this.remoteWindowAvailable.Dispose();
 			this.packetPool.Dispose();

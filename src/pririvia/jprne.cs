@@ -38,7 +38,7 @@ namespace pririvia
 			int size = Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo.BitLength(prime);
 			if (size < minimum || size > MaximumSize)
 			{
-				throw new SshException(true, SshProblem.andnk, StringUtil.kzskv("The server's {0}-bit Diffie-Hellman prime is outside the requested range [{1},{2}].", size, minimum, MaximumSize));
+				throw new SshException(true, SshProblem.andnk, StringUtil.Format("The server's {0}-bit Diffie-Hellman prime is outside the requested range [{1},{2}].", size, minimum, MaximumSize));
 			}
 			session.lysdr(LogLevel.Debug, "Using {0}-bit Diffie-Hellman prime (minimum allowed size is {1} bits).", new object[] { size, minimum });
 

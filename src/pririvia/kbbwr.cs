@@ -73,7 +73,7 @@ namespace pririvia
             shihk<qrwuv, Tls13Result<qrwuv>> outgoingMessageConverter = eltky.ypacs(_sslExceptionSerializer, channelSettings, log);
             Func<ArraySlice<byte>, qonau.kcspd, DataflowContext, StepResult<qonau.kcspd, Tls13Result<DeserializeRecordResult>>> messageParsingAction = qonau.rvccj(_stateManager, log);
 
-            yqxla bufferSettings = new yqxla(bufferSize, () => TaskHelper.dxwdp, getBuffer, CompletedCallback, channelSettings, log);
+            yqxla bufferSettings = new yqxla(bufferSize, () => TaskHelper.CompletedTask, getBuffer, CompletedCallback, channelSettings, log);
             ehfdg wrapper = new ehfdg(bufferSettings);
             Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, Tls13Result<HandshakeTransition>>> handshakeProcessingAction =
                 kecyo.siuia(handshakeState, _handshakeConnectionStateFactory, _signedMessageProcessorFactory);
@@ -137,7 +137,7 @@ namespace pririvia
                     do
                     {
                         StepResult<hfcod.klrzh, Tls13Result<ArraySlice<byte>>> readResult =
-                            await TaskExtensions.ebolp(context.nevxk(message.swmhi, readState, buffer), false);
+                            await TaskExtensions.ConfigureAwait(context.nevxk(message.swmhi, readState, buffer), false);
                         readState = readResult.uwdeu;
                         if (readResult.fezia.xphpp) return (Tls13Result<itgee>)readResult.fezia.dubsm;
 
@@ -166,10 +166,10 @@ namespace pririvia
                                 result.vaqlk = false;
                                 break;
                             case ContentType.xgrru:
-                                status = await TaskExtensions.ebolp(ProcessForwardedMessageAsync(buffer, (Tls13Result<DeserializeRecordResult>)parsedMessage, context), false);
+                                status = await TaskExtensions.ConfigureAwait(ProcessForwardedMessageAsync(buffer, (Tls13Result<DeserializeRecordResult>)parsedMessage, context), false);
                                 break;
                             case ContentType.lcxqf:
-                                status = await TaskExtensions.ebolp(ProcessMessageRecordsAsync(buffer, parsedMessage, context), false);
+                                status = await TaskExtensions.ConfigureAwait(ProcessMessageRecordsAsync(buffer, parsedMessage, context), false);
                                 break;
                             default:
                                 throw new ArgumentOutOfRangeException();
@@ -180,13 +180,13 @@ namespace pririvia
                     if (!status.xphpp) return Tls13ResultHelper.pnsdd<itgee>(status.swmhi.izcsc);
 
                     Tls13Result<itgee> alertMessage = new Tls13Result<itgee>(status.dubsm);
-                    await TaskExtensions.ebolp(context.ffbwk(alertMessage, VoidResult.tayck, buffer), false);
+                    await TaskExtensions.ConfigureAwait(context.ffbwk(alertMessage, VoidResult.tayck, buffer), false);
                     return alertMessage;
                 }
                 catch (Exception exception)
                 {
                     Tls13Result<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, context.zzpnr);
-                    await TaskExtensions.ebolp(context.ffbwk(failure, VoidResult.tayck, buffer), false);
+                    await TaskExtensions.ConfigureAwait(context.ffbwk(failure, VoidResult.tayck, buffer), false);
                     return failure;
                 }
             };
@@ -208,7 +208,7 @@ namespace pririvia
                     return (Tls13Result<mroem>)result;
                 }
 
-                Tls13Result<mroem> recordResult = await TaskExtensions.ebolp(ProcessRecordAsync(record, buffer, context), false);
+                Tls13Result<mroem> recordResult = await TaskExtensions.ConfigureAwait(ProcessRecordAsync(record, buffer, context), false);
                 if (recordResult.xphpp || recordResult.swmhi.vaqlk) return recordResult;
             }
 
@@ -220,7 +220,7 @@ namespace pririvia
             mroem result = context.plhkx;
             result.vaqlk = true;
 
-            StepResult<VoidResult, Tls13Result<Tls13Alert>> sendResult = await TaskExtensions.ebolp(context.obtae(context.hvaws(message), VoidResult.tayck, buffer), false);
+            StepResult<VoidResult, Tls13Result<Tls13Alert>> sendResult = await TaskExtensions.ConfigureAwait(context.obtae(context.hvaws(message), VoidResult.tayck, buffer), false);
             if (sendResult.fezia.xphpp) return (Tls13Result<mroem>)sendResult.fezia.dubsm;
 
             Tls13Result<itgee> response = context.xjuif(sendResult.fezia.swmhi, VoidResult.tayck, buffer).fezia;
@@ -256,7 +256,7 @@ namespace pririvia
             {
                 try
                 {
-                    await TaskExtensions.zptzx(TaskHelper.wrnqu(result.unuqb.cavud), false);
+                    await TaskExtensions.ConfigureAwait(TaskHelper.WhenAll(result.unuqb.cavud), false);
                 }
                 catch (Exception exception)
                 {
@@ -290,25 +290,25 @@ namespace pririvia
                 {
                     if (message.xphpp)
                     {
-                        await TaskExtensions.ebolp(alertSendAction((Tls13Result<itgee>)message.dubsm, VoidResult.tayck, buffer), false);
+                        await TaskExtensions.ConfigureAwait(alertSendAction((Tls13Result<itgee>)message.dubsm, VoidResult.tayck, buffer), false);
                         return Tls13ResultHelper.rsrod<itgee>(message.dubsm);
                     }
 
                     Tls13Result<qrwuv> convertedMessage = messageConverter(message.swmhi);
                     if (convertedMessage.xphpp)
                     {
-                        await TaskExtensions.ebolp(alertSendAction((Tls13Result<itgee>)convertedMessage.dubsm, VoidResult.tayck, buffer), false);
+                        await TaskExtensions.ConfigureAwait(alertSendAction((Tls13Result<itgee>)convertedMessage.dubsm, VoidResult.tayck, buffer), false);
                         return Tls13ResultHelper.rsrod<itgee>(convertedMessage.dubsm);
                     }
 
-                    StepResult<fgyks.txpdy, itgee> writeResult = await TaskExtensions.ebolp(writeAction(convertedMessage.swmhi, writeState, buffer), false);
+                    StepResult<fgyks.txpdy, itgee> writeResult = await TaskExtensions.ConfigureAwait(writeAction(convertedMessage.swmhi, writeState, buffer), false);
                     writeState = writeResult.uwdeu;
                     return Tls13ResultHelper.pnsdd<itgee>(writeResult.fezia);
                 }
                 catch (Exception exception)
                 {
                     Tls13Result<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, log);
-                    await TaskExtensions.ebolp(alertSendAction(failure, VoidResult.tayck, buffer), false);
+                    await TaskExtensions.ConfigureAwait(alertSendAction(failure, VoidResult.tayck, buffer), false);
                     return failure;
                 }
             };
@@ -316,7 +316,7 @@ namespace pririvia
 
         public async Task DisposeAsync()
         {
-            await TaskExtensions.zptzx(DisposeAsyncCore(), false);
+            await TaskExtensions.ConfigureAwait(DisposeAsyncCore(), false);
             _isDisposed = true;
         }
 
@@ -326,7 +326,7 @@ namespace pririvia
             _state.Dispose();
             _messageBufferFactory.Dispose();
             _handshakeConnectionStateFactory.Dispose();
-            return TaskHelper.dxwdp;
+            return TaskHelper.CompletedTask;
         }
 
         protected void ThrowIfDisposed()
@@ -393,7 +393,7 @@ namespace pririvia
 
         private static readonly Func<bkunh> CreatePooledBuffer = bkunh.wjkbr;
 
-        private static readonly Func<DataflowFailure, DataflowContext, Task> CompletedCallback = (alert, buffer) => TaskHelper.dxwdp;
+        private static readonly Func<DataflowFailure, DataflowContext, Task> CompletedCallback = (alert, buffer) => TaskHelper.CompletedTask;
 
         private static readonly pczeh _instance = new kbbwr(new nfiqc());
 

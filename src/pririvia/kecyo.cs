@@ -93,7 +93,7 @@ namespace pririvia
 
 		private static Tls13Result<HandshakeTransition> CreateTransitionError(HandshakeState fromState, HandshakeState toState, Tls13HandshakeMessage message)
 		{
-			return Tls13ResultHelper.rsrod<HandshakeTransition>(DataflowFailure.oeipm(new Tls13HandshakeException(StringUtil.kzskv("Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.", fromState.xpnyu, toState.xpnyu, message.bctmp()))));
+			return Tls13ResultHelper.rsrod<HandshakeTransition>(DataflowFailure.oeipm(new Tls13HandshakeException(StringUtil.Format("Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.", fromState.xpnyu, toState.xpnyu, message.bctmp()))));
 		}
 	}
 }

@@ -74,7 +74,7 @@ namespace pririvia
 
 		public override string ToString()
 		{
-			return StringUtil.glxin("BinderSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
+			return StringUtil.Format("BinderSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
 		}
 
 		public static implicit operator ivwhy(ktknm binderSecret)

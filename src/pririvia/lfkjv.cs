@@ -131,14 +131,14 @@ namespace pririvia
             readerSignal.imgfp(null);
 
             // Wait for the producer/writer to unblock this call.
-            await TaskExtensions.ebolp(writerSignal.ralkf, false);
+            await TaskExtensions.ConfigureAwait(writerSignal.ralkf, false);
         }
 
         internal async Task bxref()
         {
             // Awaits disposal first so that the failure checked below includes a short-length
             // error set by kbtik.
-            await TaskExtensions.zptzx(DisposeAsync(), false);
+            await TaskExtensions.ConfigureAwait(DisposeAsync(), false);
 
             if (failure != null)
                 throw failure;
@@ -147,7 +147,7 @@ namespace pririvia
         protected override void aywmb()
         {
             // This is a synchronous wait on purpose.
-            TaskExtensions.hiryu(kbtik());
+            TaskExtensions.WaitForResult(kbtik());
         }
 
         protected override async Task<bool> kbtik()
@@ -160,7 +160,7 @@ namespace pririvia
 
                 // Taken with no token, so disposal waits for a callback already running to
                 // complete instead of being cancelled.
-                using (await TaskExtensions.ebolp(writeLock.fnpoa(CancellationToken.None), false))
+                using (await TaskExtensions.ConfigureAwait(writeLock.fnpoa(CancellationToken.None), false))
                 {
                     callback = null;
 
@@ -182,7 +182,7 @@ namespace pririvia
             {
                 // Any error while closing still signals writerSignal, here with an HttpException
                 // carrying the error message.
-                writerSignal.fsfru(new HttpException(StringUtil.qkhgj("Http request failed: {0}", ex.Message), HttpInternal.HttpExceptionStatus.UnknownError));
+                writerSignal.fsfru(new HttpException(StringUtil.Format("Http request failed: {0}", ex.Message), HttpInternal.HttpExceptionStatus.UnknownError));
             }
             finally
             {
@@ -228,7 +228,7 @@ namespace pririvia
 
             try
             {
-                using (await TaskExtensions.ebolp(writeLock.fnpoa(token), false))
+                using (await TaskExtensions.ConfigureAwait(writeLock.fnpoa(token), false))
                 {
                     // Checked before the callback, so an over-long block is rejected whole and
                     // none of it is sent; the stored failure also blocks later writes.
@@ -249,7 +249,7 @@ namespace pririvia
 
                     // WARNING: This is an unbounded asynchronous wait. It only returns
                     // once the callback invoked here has completed.
-                    await TaskExtensions.zptzx(cb(new ArraySegment<byte>(buffer, offset, count), callbackState), false);
+                    await TaskExtensions.ConfigureAwait(cb(new ArraySegment<byte>(buffer, offset, count), callbackState), false);
 
                     // Counted only after the callback finishes, so a block whose callback throws
                     // is not counted.
@@ -267,7 +267,7 @@ namespace pririvia
         public override void Write(byte[] buffer, int offset, int count)
         {
             // Synchronous and Begin/End writes both run WriteAsync without a caller token.
-            TaskExtensions.pccwf(WriteAsync(buffer, offset, count, CancellationToken.None));
+            TaskExtensions.WaitAndRethrow(WriteAsync(buffer, offset, count, CancellationToken.None));
         }
 
         public override IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state)

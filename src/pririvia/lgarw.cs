@@ -126,7 +126,7 @@ namespace pririvia
         Task AsyncWriteStream.WriteAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken)
         {
             // Failed checks are thrown straight to the caller, while an error from the buffer
-            // write is passed to TaskHelper.gxgyu instead of being thrown.
+            // write is passed to TaskHelper.FromException instead of being thrown.
             EnsureWritable();
 
             try
@@ -135,10 +135,10 @@ namespace pririvia
             }
             catch (Exception ex)
             {
-                return TaskHelper.gxgyu(ex);
+                return TaskHelper.FromException(ex);
             }
 
-            return TaskHelper.dxwdp;
+            return TaskHelper.CompletedTask;
         }
 
         // This stream is write-only, so neither reading nor seeking is available.
@@ -175,7 +175,7 @@ namespace pririvia
 
         protected override Task<bool> kbtik()
         {
-            return TaskHelper.mordz;
+            return TaskHelper.TrueTask;
         }
     }
 }

@@ -37,7 +37,7 @@ namespace pririvia
 			repnk reader;
 			if (!this.readers.TryGetValue(header.ooixu, out reader))
 			{
-				throw new Tls13Exception(StringUtil.qkhgj("Unexpected handshake message type {0}.", (byte)header.ooixu), new Tls13Alert(Tls13AlertLevel.Fatal, Tls13AlertDescription.UnexpectedMessage));
+				throw new Tls13Exception(StringUtil.Format("Unexpected handshake message type {0}.", (byte)header.ooixu), new Tls13Alert(Tls13AlertLevel.Fatal, Tls13AlertDescription.UnexpectedMessage));
 			}
 			return reader.yqgco(data, header);
 		}

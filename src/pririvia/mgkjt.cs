@@ -170,7 +170,7 @@ namespace pririvia
         }
 
         /// <summary>
-        /// Returns the text after the index from StringUtil.xyeam, or the whole path when that index is
+        /// Returns the text after the index from StringUtil.LastIndexOfAny, or the whole path when that index is
         /// negative; for example, index 3 in "dir/f.txt" gives "f.txt".
         /// </summary>
         private static string GetFileName(string path, char[] separators)
@@ -178,7 +178,7 @@ namespace pririvia
             if (path == null)
                 return null;
 
-            int lastNdx = StringUtil.xyeam(path, separators);
+            int lastNdx = StringUtil.LastIndexOfAny(path, separators);
             if (lastNdx < 0)
                 return path;
            

@@ -17,7 +17,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 53) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             string text = reader.nrpal();
             StringBuilder stringBuilder = new StringBuilder();

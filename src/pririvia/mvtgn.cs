@@ -101,7 +101,7 @@ namespace pririvia
 
 		public override string ToString()
 		{
-			return StringUtil.kzskv("IsValid: {0}, RawLabel: {1}, Value: {2}", this.lgfpe, this.infso, this.succi);
+			return StringUtil.Format("IsValid: {0}, RawLabel: {1}, Value: {2}", this.lgfpe, this.infso, this.succi);
 		}
 	}
 }

@@ -76,7 +76,7 @@ namespace pririvia
 			int end = p1 + p2;
 			int pos = p1 + 4;
 			if (end < pos + 38 || end < pos + 38 + p0[pos + 34] || p0[pos + 34] > 32)
-				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ServerHello"));
+				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ServerHello"));
 			this.protocolVersion = (p0[pos] << 8) + p0[pos + 1];
 			this.random = new byte[32];
 			Array.Copy(p0, pos + 2, this.random, 0, 32);
@@ -92,7 +92,7 @@ namespace pririvia
 			{
 				int length = (p0[pos] << 8) + p0[pos + 1];
 				if (end != pos + 2 + length)
-					throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ServerHello"));
+					throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ServerHello"));
 				this.lmvvd = new byte[length];
 				Array.Copy(p0, pos + 2, this.lmvvd, 0, length);
 			}

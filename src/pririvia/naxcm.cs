@@ -16,7 +16,7 @@ namespace pririvia
 
         public const string lqfjc = "Send operation failed. Data for handshake message/alert should not be empty.";
 
-        private static readonly string DisposedInstanceMessage = StringUtil.qkhgj("TLS 1.3: Cannot access a disposed instance ({0}).", "TlsDataFlowChannelBase");
+        private static readonly string DisposedInstanceMessage = StringUtil.Format("TLS 1.3: Cannot access a disposed instance ({0}).", "TlsDataFlowChannelBase");
 
         public const int tkmeg = 3;
 
@@ -101,7 +101,7 @@ namespace pririvia
             this.jxyzw = rnjtp.tiszk<DataflowFailure, DataflowContext>(tlsDataFlowChannelData.zvxmn);
             this.options = tlsDataFlowChannelData.vzesi.vwfif;
             this.receivedQueue = new Queue<ArraySlice<byte>>();
-            this.rehzw = new ucnbm<Task>(TaskHelper.dxwdp);
+            this.rehzw = new ucnbm<Task>(TaskHelper.CompletedTask);
             this.lastOperationId = -1L;
             this.activeOperations = new List<bsaeg>();
             this.vnkmy = false;
@@ -207,7 +207,7 @@ namespace pririvia
         {
             if (data.Count == 0)
             {
-                return TaskHelper.slhuu;
+                return TaskHelper.ZeroTask;
             }
             return saxcp((ArraySlice<byte>)data, ftjoc.mbgyq, CancellationToken.None, this.options.iroar);
         }
@@ -239,7 +239,7 @@ namespace pririvia
                     }
                     TaskSource<int> shutdownCompletion = new TaskSource<int>();
                     await this.ajvux(async () => await this.onbef(shutdownCompletion).ConfigureAwait(false), shutdownCompletion, ftjoc.mbgyq).ConfigureAwait(false);
-                    await TaskTimeout.ynsnk(this.state.hosob, this.options.scutk).ConfigureAwait(false);
+                    await TaskTimeout.TimeoutAfter(this.state.hosob, this.options.scutk).ConfigureAwait(false);
                 }
                 catch (Exception ex)
                 {
@@ -411,7 +411,7 @@ namespace pririvia
                 somve operation = this.canyb();
                 context = this.contextFactory(operation);
                 this.wsgur(operation);
-                return TaskHelper.dxwdp;
+                return TaskHelper.CompletedTask;
             }, ftjoc.mbgyq).ConfigureAwait(false);
             return context;
         }
@@ -488,7 +488,7 @@ namespace pririvia
                     }
                 }
                 this.yosur = newOptions;
-                return TaskHelper.dxwdp;
+                return TaskHelper.CompletedTask;
             }, ftjoc.udqgf);
         }
 
@@ -498,13 +498,13 @@ namespace pririvia
 
         public void Dispose()
         {
-            TaskExtensions.lapaa(DisposeAsync()).Wait();
+            TaskExtensions.AsTask(DisposeAsync()).Wait();
         }
 
         public async Task DisposeAsync()
         {
-            Task pendingTask = await TaskTimeout.mtexy<Task>(this.yhvmy(), this.options.scutk).ConfigureAwait(false);
-            await TaskTimeout.ynsnk(pendingTask, this.options.scutk).ConfigureAwait(false);
+            Task pendingTask = await TaskTimeout.TimeoutAfter<Task>(this.yhvmy(), this.options.scutk).ConfigureAwait(false);
+            await TaskTimeout.TimeoutAfter(pendingTask, this.options.scutk).ConfigureAwait(false);
         }
 
         protected virtual async Task onbef(TaskSource<int> alertCompletion)
@@ -528,7 +528,7 @@ namespace pririvia
                 }
                 else
                 {
-                    TaskExtensions.crxyn(this.sajtr(alert, context));
+                    TaskExtensions.Forget(this.sajtr(alert, context));
                     alertCompletion.imgfp(-1);
                 }
             }
@@ -558,7 +558,7 @@ namespace pririvia
         protected virtual Task asnct()
         {
             this.vnkmy = false;
-            return TaskHelper.dxwdp;
+            return TaskHelper.CompletedTask;
         }
 
 
@@ -975,7 +975,7 @@ namespace pririvia
         private Task InvalidateOperations()
         {
             ezugs();
-            return TaskHelper.dxwdp;
+            return TaskHelper.CompletedTask;
         }
 
         private static Tls13Alert CreateCloseNotifyAlert()

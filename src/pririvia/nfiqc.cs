@@ -67,7 +67,7 @@ namespace pririvia
 				case HandshakeStateId.yruqt:
 					return new ErrorState(this, channel, from, p1);
 				default:
-					throw new ArgumentException(StringUtil.qkhgj(UnknownStateFormat, p1), "p1");
+					throw new ArgumentException(StringUtil.Format(UnknownStateFormat, p1), "p1");
 			}
 		}
 

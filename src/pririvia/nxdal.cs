@@ -21,13 +21,13 @@ namespace pririvia
             headers = col;
 
             // In read-only mode the jnccs entry is copied first, and the loop below skips keys for
-            // which StringUtil.xznah(key, jnccs) holds.
+            // which StringUtil.EqualsIgnoreCase(key, jnccs) holds.
             if (asReadOnly)
                 awjgu(jnccs, col[jnccs]);
 
             foreach (string key in col.AllKeys)
             {
-                if (!asReadOnly || !StringUtil.xznah(key, jnccs))
+                if (!asReadOnly || !StringUtil.EqualsIgnoreCase(key, jnccs))
                     awjgu(key, col[key]);
             }
 

@@ -81,10 +81,10 @@ namespace pririvia
 
 				// This mirrors iffnd, but both the name resolution and the follow-up step are
 				// awaited.
-				ip = await TaskExtensions.ebolp(qugbk(dns.Host, dns.Port, ProxySocketExceptionStatus.NameResolutionFailure), false);
+				ip = await TaskExtensions.ConfigureAwait(qugbk(dns.Host, dns.Port, ProxySocketExceptionStatus.NameResolutionFailure), false);
 			}
 
-			await TaskExtensions.zptzx(fedsr(ip), false);
+			await TaskExtensions.ConfigureAwait(fedsr(ip), false);
 			return ip;
 		}
 

@@ -87,7 +87,7 @@ namespace pririvia
 						this.channels.TryGetValue(channelId, out channel);
 					}
 					if (channel == null)
-						throw new SshException(true, SshProblem.PacketParseError, StringUtil.qkhgj("Received packet for unknown channel {0}.", channelId));
+						throw new SshException(true, SshProblem.PacketParseError, StringUtil.Format("Received packet for unknown channel {0}.", channelId));
 
 					await channel.wicln(request, context, index).ConfigureAwait(false);
 					if (request == PacketType.ChannelClose)

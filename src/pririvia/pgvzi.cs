@@ -60,7 +60,7 @@ namespace pririvia
 						signature = EncodeEcdsa(signer.SignMessage(data, SignatureParameters.Create(GetEcdsaHash(this.key.KeyAlgorithm), AsymmetricKeyAlgorithmId.ECDsa)));
 						break;
 					default:
-						throw new SshException(SshProblem.bfkcq, StringUtil.qkhgj("Host key algorithm '{0}' is not supported.", this.algorithm));
+						throw new SshException(SshProblem.bfkcq, StringUtil.Format("Host key algorithm '{0}' is not supported.", this.algorithm));
 				}
 			}
 

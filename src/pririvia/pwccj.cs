@@ -294,7 +294,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 20) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             // The cookie is read as exactly 16 bytes, with no length field.
             this.cookie = reader.lupiy(16);

@@ -21,7 +21,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 31) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             prime = reader.kexvf();
             generator = reader.kexvf();

@@ -111,13 +111,13 @@ namespace pririvia {
             int pos = p1 + 4;
 
             if (p1 + p2 < pos + 1)
-                throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.qkhgj("Invalid {0} message.", "CertificateRequest"));
+                throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.Format("Invalid {0} message.", "CertificateRequest"));
 
             int count = p0[pos];
             pos++;
 
             if (p1 + p2 < pos + count)
-                throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.qkhgj("Invalid {0} message.", "CertificateRequest"));
+                throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.Format("Invalid {0} message.", "CertificateRequest"));
 
             certificateTypes = new byte[count];
             Array.Copy(p0, pos, certificateTypes, 0, count);
@@ -125,14 +125,14 @@ namespace pririvia {
 
             if ((int) p3 >= 0x0303) {
                 if (p1 + p2 < pos + 2)
-                    throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.qkhgj("Invalid {0} message.", "CertificateRequest"));
+                    throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.Format("Invalid {0} message.", "CertificateRequest"));
 
                 count = p0[pos] * 256 + p0[pos + 1];
                 pos += 2;
 
                 // Each algorithm takes two bytes, so an odd count is rejected.
                 if (p1 + p2 < pos + count || ((count & 1) != 0))
-                    throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.qkhgj("Invalid {0} message.", "CertificateRequest"));
+                    throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.Format("Invalid {0} message.", "CertificateRequest"));
 
                 count = count / 2;
                 signatureAlgorithms = new ushort[count];
@@ -144,7 +144,7 @@ namespace pririvia {
             }
 
             if (p1 + p2 < pos + 2)
-                throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.qkhgj("Invalid {0} message.", "CertificateRequest"));
+                throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.Format("Invalid {0} message.", "CertificateRequest"));
 
             count = p0[pos] * 256 + p0[pos + 1];
             pos += 2;
@@ -155,12 +155,12 @@ namespace pririvia {
             // empty array.
             while (pos < end) {
                 if (p1 + p2 < pos + 2)
-                    throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.qkhgj("Invalid {0} message.", "CertificateRequest"));
+                    throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.Format("Invalid {0} message.", "CertificateRequest"));
 
                 count = p0[pos] * 256 + p0[pos + 1];
 
                 if (p1 + p2 < pos + 2 + count)
-                    throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.qkhgj("Invalid {0} message.", "CertificateRequest"));
+                    throw new Rebex.Net.TlsException(TlsAlertDescription.qlsaz, StringUtil.Format("Invalid {0} message.", "CertificateRequest"));
 
                 byte[] dn = new byte[count];
                 Array.Copy(p0, pos + 2, dn, 0, count);

@@ -59,11 +59,11 @@ namespace pririvia
         {
             if (!Enum.IsDefined(typeof(yyfmw), action))
             {
-                throw new ArgumentException(StringUtil.qkhgj("The specified value ({0}) is not a valid action.", actionName), "value");
+                throw new ArgumentException(StringUtil.Format("The specified value ({0}) is not a valid action.", actionName), "value");
             }
             if (!this.ojaxz(action))
             {
-                throw new InvalidOperationException(StringUtil.qkhgj("The specified action ({0}) cannot be selected in the current state.  Use the PossibleActions property or the IsActionPossible method to determine whether an action is possible.", actionName));
+                throw new InvalidOperationException(StringUtil.Format("The specified action ({0}) cannot be selected in the current state.  Use the PossibleActions property or the IsActionPossible method to determine whether an action is possible.", actionName));
             }           
         }
 
@@ -83,7 +83,7 @@ namespace pririvia
             }
             if (newName.IndexOfAny(fqzie) >= 0)
             {
-                throw new ArgumentException(StringUtil.qkhgj("NewName '{0}' contains one or more invalid characters.", newName), "value");
+                throw new ArgumentException(StringUtil.Format("NewName '{0}' contains one or more invalid characters.", newName), "value");
             }
         }
 

@@ -19,40 +19,40 @@ namespace pririvia
 		{
 			tusez<byte> data = new tusez<byte>(1024);
 			dlljg buffer = new dlljg(data, clientChannel);
-			uqfic method = await TaskExtensions.ebolp<uqfic>(NegotiateMethodAsync(buffer, clientChannel), false);
+			uqfic method = await TaskExtensions.ConfigureAwait<uqfic>(NegotiateMethodAsync(buffer, clientChannel), false);
 			if ((byte)method != 0)
 			{
 				if (method != uqfic.fqwgn)
 				{
 					return;
 				}
-				if (!await TaskExtensions.ebolp<bool>(AuthenticateAsync(buffer, clientChannel, settings.jvwfq), false))
+				if (!await TaskExtensions.ConfigureAwait<bool>(AuthenticateAsync(buffer, clientChannel, settings.jvwfq), false))
 				{
 					return;
 				}
 			}
-			SocksRequest request = await TaskExtensions.ebolp<SocksRequest>(ReceiveRequestAsync(buffer), false);
+			SocksRequest request = await TaskExtensions.ConfigureAwait<SocksRequest>(ReceiveRequestAsync(buffer), false);
 			if (request == null)
 			{
 				return;
 			}
 			if (request.Command == xugnz.gsjjf)
 			{
-				await TaskExtensions.zptzx(ConnectAsync(request.EndPoint), false);
+				await TaskExtensions.ConfigureAwait(ConnectAsync(request.EndPoint), false);
 			}
 			else if (request.Command == xugnz.pgbfi && settings.uabrd)
 			{
-				await TaskExtensions.zptzx(BindAsync(request.EndPoint), false);
+				await TaskExtensions.ConfigureAwait(BindAsync(request.EndPoint), false);
 			}
 			else
 			{
-				await TaskExtensions.zptzx(SendReplyAsync(gfmxj.hcxfm, null), false);
+				await TaskExtensions.ConfigureAwait(SendReplyAsync(gfmxj.hcxfm, null), false);
 			}
 		}
 
 		private Task RelayAsync(ISocketChannel hostChannel)
 		{
-			return TaskHelper.ixvgr(new Task[]
+			return TaskHelper.WhenAll(new Task[]
 			{
 				CopyAsync(clientChannel, hostChannel, 65536, true),
 				CopyAsync(hostChannel, clientChannel, 65536, false)
@@ -74,15 +74,15 @@ namespace pririvia
 				ArraySegment<byte> segment = rented.pwpyg;
 				while (true)
 				{
-					int count = await TaskExtensions.ebolp<int>(source.ReceiveAsync(segment), false);
+					int count = await TaskExtensions.ConfigureAwait<int>(source.ReceiveAsync(segment), false);
 					if (count == 0)
 					{
 						break;
 					}
-					await TaskExtensions.zptzx(fleuv.xqkbr(target, new ArraySlice<byte>(segment.Array, 0, count)), false);
+					await TaskExtensions.ConfigureAwait(fleuv.xqkbr(target, new ArraySlice<byte>(segment.Array, 0, count)), false);
 				}
 			}
-			await TaskExtensions.zptzx(target.ShutdownAsync(), false);
+			await TaskExtensions.ConfigureAwait(target.ShutdownAsync(), false);
 		}
 
 		/// <summary>
@@ -134,11 +134,11 @@ namespace pririvia
 			}
 			if (binding == null)
 			{
-				await TaskExtensions.zptzx(SendReplyAsync(gfmxj.bctku, null), false);
+				await TaskExtensions.ConfigureAwait(SendReplyAsync(gfmxj.bctku, null), false);
 				return;
 			}
-			EndPoint listeningEndPoint = await TaskExtensions.ebolp<EndPoint>(binding.bkaad, false);
-			await TaskExtensions.zptzx(SendReplyAsync(gfmxj.fqvml, listeningEndPoint), false);
+			EndPoint listeningEndPoint = await TaskExtensions.ConfigureAwait<EndPoint>(binding.bkaad, false);
+			await TaskExtensions.ConfigureAwait(SendReplyAsync(gfmxj.fqvml, listeningEndPoint), false);
 			iegiq.rcbdk(logger, LogLevel.Debug, "SocksServer", "SOCKS5 Bind on session #{0}: (client) {1} <==> {2} (proxy) {3} <==> (waiting for connection).", new object[]
 			{
 				debbi,
@@ -146,10 +146,10 @@ namespace pririvia
 				(clientSocket != null) ? (object)clientSocket.LocalEndPoint : "-",
 				listeningEndPoint
 			});
-			hvbio connection = await TaskExtensions.ebolp<hvbio>(binding.hfzkt, false);
+			hvbio connection = await TaskExtensions.ConfigureAwait<hvbio>(binding.hfzkt, false);
 			hostChannel = connection.vysjp;
-			await TaskExtensions.zptzx(SendReplyAsync(gfmxj.fqvml, connection.kjwqb), false);
-			await TaskExtensions.zptzx(RelayAsync(connection.vysjp), false);
+			await TaskExtensions.ConfigureAwait(SendReplyAsync(gfmxj.fqvml, connection.kjwqb), false);
+			await TaskExtensions.ConfigureAwait(RelayAsync(connection.vysjp), false);
 			jdesw();
 		}
 
@@ -166,17 +166,17 @@ namespace pririvia
 			hvbio connection = null;
 			if (connector != null)
 			{
-				connection = await TaskExtensions.ebolp<hvbio>(connector(targetEndPoint), false);
+				connection = await TaskExtensions.ConfigureAwait<hvbio>(connector(targetEndPoint), false);
 			}
 			if (connection == null)
 			{
-				await TaskExtensions.zptzx(SendReplyAsync(gfmxj.bctku, null), false);
+				await TaskExtensions.ConfigureAwait(SendReplyAsync(gfmxj.bctku, null), false);
 				return;
 			}
 			iwsgt = targetEndPoint;
 			mbbxf = connection.sifdv;
 			hostChannel = connection.vysjp;
-			await TaskExtensions.zptzx(SendReplyAsync(gfmxj.fqvml, connection.sifdv), false);
+			await TaskExtensions.ConfigureAwait(SendReplyAsync(gfmxj.fqvml, connection.sifdv), false);
 			iegiq.rcbdk(logger, LogLevel.Debug, "SocksServer", "SOCKS5 Connect on session #{0}: (client) {1} <==> {2} (proxy) {3} <==> {4} (target).", new object[]
 			{
 				debbi,
@@ -185,7 +185,7 @@ namespace pririvia
 				(connection.sifdv != null) ? (object)connection.sifdv : "-",
 				targetEndPoint
 			});
-			await TaskExtensions.zptzx(RelayAsync(connection.vysjp), false);
+			await TaskExtensions.ConfigureAwait(RelayAsync(connection.vysjp), false);
 			jdesw();
 		}
 
@@ -199,10 +199,10 @@ namespace pririvia
 		/// </returns>
 		private async Task<uqfic> NegotiateMethodAsync(dlljg buffer, ervld channel)
 		{
-			await TaskExtensions.zptzx(buffer.oyqhd(2), false);
+			await TaskExtensions.ConfigureAwait(buffer.oyqhd(2), false);
 			buffer.qiyvs(SocksVersion, VersionExpectedMessage);
 			byte methodCount = buffer.wbqwh(value => value != 0, "At least one SOCKS5 method is expected.");
-			await TaskExtensions.zptzx(buffer.oyqhd(methodCount), false);
+			await TaskExtensions.ConfigureAwait(buffer.oyqhd(methodCount), false);
 			uqfic selected = uqfic.vpwkf;
 			foreach (uqfic method in buffer.qommk.widsv(methodCount))
 			{
@@ -213,7 +213,7 @@ namespace pririvia
 				}
 			}
 			buffer.qommk.pjnde(methodCount);
-			await TaskExtensions.zptzx(SendCodeAsync(channel, SocksVersion, (byte)selected), false);
+			await TaskExtensions.ConfigureAwait(SendCodeAsync(channel, SocksVersion, (byte)selected), false);
 			return selected;
 		}
 
@@ -226,7 +226,7 @@ namespace pririvia
 		/// </returns>
 		private async Task<SocksRequest> ReceiveRequestAsync(dlljg buffer)
 		{
-			await TaskExtensions.zptzx(buffer.oyqhd(4), false);
+			await TaskExtensions.ConfigureAwait(buffer.oyqhd(4), false);
 			buffer.qiyvs(SocksVersion, VersionExpectedMessage);
 			xugnz command = buffer.siham<xugnz>();
 			buffer.qiyvs(0, null);
@@ -237,26 +237,26 @@ namespace pririvia
 			switch (addressType)
 			{
 				case dzgtc.uxbnr:
-					await TaskExtensions.zptzx(buffer.oyqhd(6), false);
+					await TaskExtensions.ConfigureAwait(buffer.oyqhd(6), false);
 					address = buffer.xqitk(4);
 					port = buffer.svtwf();
 					endPoint = new IPEndPoint(new IPAddress(address), port);
 					break;
 				case dzgtc.pzvwl:
-					await TaskExtensions.zptzx(buffer.oyqhd(18), false);
+					await TaskExtensions.ConfigureAwait(buffer.oyqhd(18), false);
 					address = buffer.xqitk(16);
 					port = buffer.svtwf();
 					endPoint = new IPEndPoint(new IPAddress(address), port);
 					break;
 				case dzgtc.uuxji:
-					byte hostLength = await TaskExtensions.ebolp<byte>(buffer.wdkqa(), false);
-					await TaskExtensions.zptzx(buffer.oyqhd(hostLength + 2), false);
+					byte hostLength = await TaskExtensions.ConfigureAwait<byte>(buffer.wdkqa(), false);
+					await TaskExtensions.ConfigureAwait(buffer.oyqhd(hostLength + 2), false);
 					string host = buffer.lewxf<string>(hostLength, data => Encoding.ASCII.GetString(data.cdgnk, data.mszdr, hostLength));
 					port = buffer.svtwf();
 					endPoint = new DnsEndPoint(host, port);
 					break;
 				default:
-					await TaskExtensions.zptzx(SendReplyAsync(gfmxj.fwbki, null), false);
+					await TaskExtensions.ConfigureAwait(SendReplyAsync(gfmxj.fwbki, null), false);
 					return null;
 			}
 			return new SocksRequest
@@ -306,7 +306,7 @@ namespace pririvia
 				reply[3] = (byte)addressType;
 				Array.Copy(address, 0, reply, 4, address.Length);
 				ByteUtil.rclpj(reply, 4 + address.Length, port);
-				await TaskExtensions.zptzx(fleuv.xqkbr(clientChannel, new ArraySlice<byte>(reply, 0, length)), false);
+				await TaskExtensions.ConfigureAwait(fleuv.xqkbr(clientChannel, new ArraySlice<byte>(reply, 0, length)), false);
 			}
 			finally
 			{
@@ -325,16 +325,16 @@ namespace pririvia
 		/// </returns>
 		private async Task<bool> AuthenticateAsync(dlljg buffer, ervld channel, evxdi validationCallback)
 		{
-			await TaskExtensions.zptzx(buffer.oyqhd(2), false);
+			await TaskExtensions.ConfigureAwait(buffer.oyqhd(2), false);
 			buffer.qiyvs(AuthVersion, null);
 			byte userNameLength = buffer.mbrbd();
-			await TaskExtensions.zptzx(buffer.oyqhd(userNameLength + 1), false);
+			await TaskExtensions.ConfigureAwait(buffer.oyqhd(userNameLength + 1), false);
 			string userName = buffer.lewxf<string>(userNameLength, data => Encoding.ASCII.GetString(data.cdgnk, data.mszdr, userNameLength));
 			byte passwordLength = buffer.mbrbd();
-			string password = await TaskExtensions.ebolp<string>(buffer.mqbqg<string>(passwordLength, data => Encoding.ASCII.GetString(data.cdgnk, data.mszdr, passwordLength)), false);
-			bool valid = await TaskExtensions.ebolp<bool>(validationCallback(userName, password), false);
+			string password = await TaskExtensions.ConfigureAwait<string>(buffer.mqbqg<string>(passwordLength, data => Encoding.ASCII.GetString(data.cdgnk, data.mszdr, passwordLength)), false);
+			bool valid = await TaskExtensions.ConfigureAwait<bool>(validationCallback(userName, password), false);
 			gfmxj status = valid ? gfmxj.fqvml : gfmxj.bctku;
-			await TaskExtensions.zptzx(SendCodeAsync(channel, AuthVersion, (byte)status), false);
+			await TaskExtensions.ConfigureAwait(SendCodeAsync(channel, AuthVersion, (byte)status), false);
 			return valid;
 		}
 
@@ -354,7 +354,7 @@ namespace pririvia
 			data[1] = code2;
 			try
 			{
-				await TaskExtensions.zptzx(fleuv.xqkbr(channel, new ArraySlice<byte>(data, 0, 2)), false);
+				await TaskExtensions.ConfigureAwait(fleuv.xqkbr(channel, new ArraySlice<byte>(data, 0, 2)), false);
 			}
 			finally
 			{

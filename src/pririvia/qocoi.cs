@@ -28,7 +28,7 @@ namespace pririvia
             int sepNdx = path.IndexOfAny(ArgumentChecks.uiowz);
             if (sepNdx >= 0)
             {
-                int lastNdx = StringUtil.xyeam(path, rsep);
+                int lastNdx = StringUtil.LastIndexOfAny(path, rsep);
                 if (sepNdx < lastNdx)
                 {
                     throw new ArgumentException("Illegal use of wildcards in path.", paramName);

@@ -49,7 +49,7 @@ namespace pririvia
 			{
 				return this.innerChannel.DisposeAsync();
 			}
-			return TaskHelper.cmwba;
+			return TaskHelper.ZeroDelay;
 		}
 		
 		
@@ -71,7 +71,7 @@ namespace pririvia
 			{
 				return this.innerChannel.ShutdownAsync();
 			}
-			return TaskHelper.dxwdp;
+			return TaskHelper.CompletedTask;
 		}
 		
 		

@@ -286,7 +286,7 @@ namespace pririvia
 				if (algorithmKind != null)
 				{
 					string message = isServer ? "No common {0} algorithms." : "The client and the server have no common {0} algorithm.";
-					message = StringUtil.qkhgj(message, algorithmKind);
+					message = StringUtil.Format(message, algorithmKind);
 					SshException error = this.session.qabkm(SshProblem.andnk, message, true);
 					if (detail != null)
 					{

@@ -67,7 +67,7 @@ namespace pririvia
             qgmsh();
 
             if (!hashServiceFactories.TryGetValue(cipherSuite, out var value)) {
-                throw new Tls13Exception(StringUtil.qkhgj(UnsupportedCipherSuiteMessage, cipherSuite));
+                throw new Tls13Exception(StringUtil.Format(UnsupportedCipherSuiteMessage, cipherSuite));
             }
 
             return value();

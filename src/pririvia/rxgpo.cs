@@ -11,26 +11,26 @@ namespace pririvia
 	/// </summary>
 	internal static class TaskTimeout
 	{
-		public static Task ynsnk(this Task task, TimeSpan timeout)
+		public static Task TimeoutAfter(this Task task, TimeSpan timeout)
 		{
 			if (timeout <= TimeSpan.Zero)
 				return task;
 			return task.WaitAsync(timeout);
 		}
 
-		public static Task<T> mtexy<T>(this Task<T> task, TimeSpan timeout)
+		public static Task<T> TimeoutAfter<T>(this Task<T> task, TimeSpan timeout)
 		{
 			if (timeout <= TimeSpan.Zero)
 				return task;
 			return task.WaitAsync(timeout);
 		}
 
-		public static Task kagtw(this Task task, CancellationToken cancellationToken)
+		public static Task WithCancellation(this Task task, CancellationToken cancellationToken)
 		{
 			return task.WaitAsync(cancellationToken);
 		}
 
-		public static Task<T> kagtw<T>(this Task<T> task, CancellationToken cancellationToken)
+		public static Task<T> WithCancellation<T>(this Task<T> task, CancellationToken cancellationToken)
 		{
 			return task.WaitAsync(cancellationToken);
 		}
@@ -44,7 +44,7 @@ namespace pririvia
 
 		public static Task vrhia(this Task task, CancellationToken cancellationToken)
 		{
-			return kagtw(task, cancellationToken);
+			return WithCancellation(task, cancellationToken);
 		}
 
 		public static Task xawxf(this Task task, TimeSpan timeout, CancellationToken cancellationToken)

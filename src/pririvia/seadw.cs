@@ -46,7 +46,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != 7) {
                 throw new SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             // The loop runs exactly the count read from the message, and zero or a negative count
             // reads no pairs.

@@ -173,7 +173,7 @@ namespace pririvia
 		/// </summary>
 		protected void stsnm(IPEndPoint endPoint)
 		{
-			this.fedsr(endPoint).ihzso();
+			this.fedsr(endPoint).WaitAndUnwrap();
 		}
 
 		/// <summary>
@@ -192,18 +192,18 @@ namespace pririvia
 						socket.SendBufferSize = this.banrh.Value;
 				}
 				socket.NoDelay = true;
-				await socket.ConnectAsync(endPoint).ynsnk(TimeSpan.FromMilliseconds(this.emkbc)).ConfigureAwait(false);
+				await socket.ConnectAsync(endPoint).TimeoutAfter(TimeSpan.FromMilliseconds(this.emkbc)).ConfigureAwait(false);
 			}
 			catch (Exception ex)
 			{
 				socket.Close();
 				if (ex is TimeoutException)
 				{
-					throw new ProxySocketException(StringUtil.pyzlz("Connection to {0} timed out.", endPoint), ProxySocketExceptionStatus.Timeout, ex);
+					throw new ProxySocketException(StringUtil.Format("Connection to {0} timed out.", endPoint), ProxySocketExceptionStatus.Timeout, ex);
 				}
 				if (ex is SocketException)
 				{
-					throw new ProxySocketException(StringUtil.pyzlz("Unable to connect to {0}: {1}", endPoint, ex.Message), ProxySocketExceptionStatus.ConnectFailure, ex);
+					throw new ProxySocketException(StringUtil.Format("Unable to connect to {0}: {1}", endPoint, ex.Message), ProxySocketExceptionStatus.ConnectFailure, ex);
 				}
 				throw;
 			}

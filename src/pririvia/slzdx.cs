@@ -74,7 +74,7 @@ namespace pririvia
 
 		public override string ToString()
 		{
-			return StringUtil.glxin("ClientSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
+			return StringUtil.Format("ClientSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
 		}
 
 		public static implicit operator ivwhy(slzdx clientSecret)

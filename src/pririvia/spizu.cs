@@ -72,7 +72,7 @@ namespace pririvia
             int packet_length = length + pad_length + 1;
             if (packet_length > 16777215)
             {
-                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.qkhgj("Attempt to send a packet that is too long - {0} bytes.", packet_length));
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.Format("Attempt to send a packet that is too long - {0} bytes.", packet_length));
             }
 
             ByteUtil.xcfps(view, 0, packet_length);

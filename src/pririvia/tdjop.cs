@@ -110,7 +110,7 @@ namespace pririvia
 				}
 				if (!flag)
 				{
-					string message2 = StringUtil.qkhgj("Server is trying to use {0} protocol that is not enabled at the client.", TlsCipher.ilabt(tlsProtocol));
+					string message2 = StringUtil.Format("Server is trying to use {0} protocol that is not enabled at the client.", TlsCipher.ilabt(tlsProtocol));
 					throw new TlsException(tcpcj.Fatal, TlsAlertDescription.ProtocolVersion, message2, null);
 				}
 			}
@@ -244,7 +244,7 @@ namespace pririvia
 				data.Add((ushort)p2);
 				return false;
 			});
-			return ArrayUtil.ncvgn<ushort>(data.ToArray());
+			return ArrayUtil.AsMemory<ushort>(data.ToArray());
 		}
 		private bool AnyCipherSuite(Func<TlsCipherSuiteId, bool> p0)
 		{
@@ -328,7 +328,7 @@ namespace pririvia
 			}
 			if (num > 0)
 			{
-				using (PacketStream writer = lcclm.frcfx.ehtzr(ArrayUtil.bgehh<byte>(p0, p1)))
+				using (PacketStream writer = lcclm.frcfx.ehtzr(ArrayUtil.AsMemory<byte>(p0, p1)))
 				{
 					ycfkp.ckzez(writer, num);
 				}
@@ -338,7 +338,7 @@ namespace pririvia
 		{
 			if (p2 < 9 || p1 < 0 || p1 > p0.Length - p2)
 			{
-				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
+				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ClientHello"));
 			}
 			this.protocolVersion = ((int)p0[p1 + 1] << 8) + (int)p0[p1 + 2];
 			int num = ((int)p0[p1 + 3] << 8) + (int)p0[p1 + 4];
@@ -346,7 +346,7 @@ namespace pririvia
 			int num3 = ((int)p0[p1 + 7] << 8) + (int)p0[p1 + 8];
 			if (num % 3 != 0 || 9 + num + num2 + num3 > p2)
 			{
-				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
+				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ClientHello"));
 			}
 			MemoryStream memoryStream = new MemoryStream();
 			int num4 = p1 + 9;
@@ -387,7 +387,7 @@ namespace pririvia
 			}
 			if (p2 < 39)
 			{
-				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
+				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ClientHello"));
 			}
 			if (p0[p1 + 4 + 32 + 2] < 0 || p0[p1 + 4 + 32 + 2] > 32 || p2 - (int)p0[p1 + 4 + 32 + 2] - 42 < 0)
 			{
@@ -428,7 +428,7 @@ namespace pririvia
 				p1 += 2;
 				if (num < p1 + num2)
 				{
-					throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello"));
+					throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ClientHello"));
 				}
 				this.lmvvd = new byte[num2];
 				Array.Copy(p0, p1, this.lmvvd, 0, num2);
@@ -496,7 +496,7 @@ namespace pririvia
 				itttu alpnExtension = rwkzy.Create(ExtensionType.ttuvh, tlvSegment, nkpvi.ziyzf).balyw<itttu>();
 				if (!alpnExtension.IsRequest || alpnExtension.Protocols.lhfrp)
 				{
-					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.pyzlz("ClientHello.ApplicationLayerProtocolNegotiation extension is invalid.", new object[0]));
+					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.Format("ClientHello.ApplicationLayerProtocolNegotiation extension is invalid.", new object[0]));
 				}
 				OneOrMany<string> protocolNameList = alpnExtension.Protocols;
 				return protocolNameList;
@@ -504,7 +504,7 @@ namespace pririvia
 			catch (Tls13Exception)
 			{
 			}
-			throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello.ApplicationLayerProtocolNegotiation extension"));
+			throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ClientHello.ApplicationLayerProtocolNegotiation extension"));
 		}
 		public string heekh()
 		{
@@ -518,7 +518,7 @@ namespace pririvia
 				yxgxg serverNameExtension = rwkzy.Create(ExtensionType.jnhcz, tlvSegment, nkpvi.ziyzf).balyw<yxgxg>();
 				if (serverNameExtension.ivzid() || !serverNameExtension.fqjqv)
 				{
-					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.pyzlz("ClientHello.ServerName extension is invalid.", new object[0]));
+					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.Format("ClientHello.ServerName extension is invalid.", new object[0]));
 				}
 				OneOrMany<ServerName> supportedNameList = serverNameExtension.oaiep;
 				return (string)supportedNameList[0];
@@ -526,7 +526,7 @@ namespace pririvia
 			catch (Tls13Exception)
 			{
 			}
-			throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.qkhgj("Invalid {0} message.", "ClientHello.ServerName extension"));
+			throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ClientHello.ServerName extension"));
 		}
 	}
 }

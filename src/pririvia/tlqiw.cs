@@ -20,7 +20,7 @@ namespace pririvia
 					missing.Add(name);
 			}
 			string peer = role == piwub.skjwq ? "client" : "server";
-			return StringUtil.glxin("Supported algorithms the {0} does not offer: {1}.", peer, string.Join(",", missing));
+			return StringUtil.Format("Supported algorithms the {0} does not offer: {1}.", peer, string.Join(",", missing));
 		}
 	}
 }

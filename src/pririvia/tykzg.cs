@@ -1,7 +1,7 @@
 /*
  * Supplies task helpers that the .NET Framework 4.0 Task type does not offer, built mostly from
- * TaskCompletionSource objects. Timers, token registrations, or delegates handed to TaskExtensions.tkysw
- * and TaskExtensions.cukbe complete those sources. The static constructor builds shared finished tasks and
+ * TaskCompletionSource objects. Timers, token registrations, or delegates handed to TaskExtensions.ContinueOnDefault
+ * and TaskExtensions.ContinueOnDefault complete those sources. The static constructor builds shared finished tasks and
  * reusable delegates that receive their target as a state argument, then subscribes once to
  * unobserved task exceptions, counting them and marking them observed. Delay pairs a timer and a
  * token registration in one DisposableHelper object so they can be released together. WhenAll and
@@ -61,7 +61,7 @@ namespace pririvia
         private static readonly Action<object> cancelCompletionSource;
 
         /// <summary>
-        /// Disposes whatever IDisposable it receives as state; Delay hands it to TaskExtensions.tkysw
+        /// Disposes whatever IDisposable it receives as state; Delay hands it to TaskExtensions.ContinueOnDefault
         /// together with the timer and registration cleanup object.
         /// </summary>
         private static readonly Action<Task, object> disposeState;
@@ -153,7 +153,7 @@ namespace pririvia
         /// ]]>
         /// </code>
         /// </remarks>
-        public static Task<TResult> dnadp<TResult>(Func<TResult> function)
+        public static Task<TResult> StartNewFunc<TResult>(Func<TResult> function)
         {
             return Task.Factory.StartNew<TResult>(function, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.Default);
         }
@@ -227,7 +227,7 @@ namespace pririvia
         /// </summary>
         /// <param name="exception">An exception that belongs to the Task</param>
         /// <returns>A faulted task.</returns>
-        public static Task gxgyu(Exception exception)
+        public static Task FromException(Exception exception)
         {
             // Task<object> derives from Task, so the generic overload serves this one; the
             // exception is later reported wrapped in the task's AggregateException.
@@ -257,7 +257,7 @@ namespace pririvia
         /// <typeparam name="TResult">The type of the result created by the task.</typeparam>
         /// <param name="result">The result of the task.</param>
         /// <returns>A <see cref="Task{TResult}"/> whose result is set to <paramref name="result"/>.</returns>
-        public static Task<TResult> illmn<TResult>(TResult result)
+        public static Task<TResult> FromResult<TResult>(TResult result)
         {
             TaskCompletionSource<TResult> source;
             source = new TaskCompletionSource<TResult>();
@@ -307,7 +307,7 @@ namespace pririvia
         {
             // As in FromFunction, a null function yields a faulted task instead of throwing.
             if (originalFunction == null)
-                return gxgyu(new ArgumentNullException("originalFunction"));
+                return FromException(new ArgumentNullException("originalFunction"));
 
             try
             {
@@ -357,7 +357,7 @@ namespace pririvia
         /// Gets an already completed task.
         /// </summary>
         /// <value>An already completed task.</value>
-        public static Task dxwdp
+        public static Task CompletedTask
         {
             get { return completedTask; }
         }
@@ -388,7 +388,7 @@ namespace pririvia
         /// Gets a task representing the <see cref="Int32"/> value 0.
         /// </summary>
         /// <value>The task that represents the <see cref="Int32"/> value of 0.</value>
-        public static Task<int> slhuu
+        public static Task<int> ZeroTask
         {
             get { return zeroTask; }
         }
@@ -397,7 +397,7 @@ namespace pririvia
         /// Gets a task representing the <see cref="Boolean"/> value <c>true</c>.
         /// </summary>
         /// <value>The task that represents the <see cref="Boolean"/> value of <c>true</c>.</value>
-        public static Task<bool> mordz
+        public static Task<bool> TrueTask
         {
             get { return trueTask; }
         }
@@ -406,7 +406,7 @@ namespace pririvia
         /// Gets a task representing the <see cref="Boolean"/> value <c>false</c>.
         /// </summary>
         /// <value>The task that represents the <see cref="Boolean"/> value of <c>false</c>.</value>
-        public static Task<bool> tauxd
+        public static Task<bool> FalseTask
         {
             get { return falseTask; }
         }
@@ -415,10 +415,10 @@ namespace pririvia
         /// Gets a task representing <see cref="TimeSpan.Zero"/>.
         /// </summary>
         /// <value>The task that represents a delay of <see cref="TimeSpan.Zero"/>.</value>
-        public static Task cmwba
+        public static Task ZeroDelay
         {
             // Returns the same shared instance that Delay returns for a zero delay.
-            get { return dxwdp; }
+            get { return CompletedTask; }
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace pririvia
         /// <para>-or-</para>
         /// <para><paramref name="milliseconds"/> is less than <c>-1</c>.</para>
         /// </exception>
-        public static Task afmcs(int milliseconds)
+        public static Task Delay(int milliseconds)
         {
             // -1 is let through because new TimeSpan(0, 0, 0, 0, -1) equals Infinite. For example,
             // 250 becomes a 250 ms TimeSpan, while -2 throws the exception built by ExceptionHelper.fsbrm.
@@ -464,7 +464,7 @@ namespace pririvia
             if (delay <= TimeSpan.Zero)
             {
                 if (delay == TimeSpan.Zero)
-                    return dxwdp;
+                    return CompletedTask;
                 if (delay != Infinite)
                     throw ExceptionHelper.fsbrm("delay", delay, "Invalid argument.");
             }
@@ -522,7 +522,7 @@ namespace pririvia
             if (delay <= TimeSpan.Zero)
             {
                 if (delay == TimeSpan.Zero)
-                    return dxwdp;
+                    return CompletedTask;
                 if (delay != Infinite)
                     throw ExceptionHelper.fsbrm("delay", delay, "Invalid argument.");
             }
@@ -566,10 +566,10 @@ namespace pririvia
             else
                 disposable = timer;
 
-            // The task, disposeState and the cleanup object go to TaskExtensions.tkysw. disposeState
+            // The task, disposeState and the cleanup object go to TaskExtensions.ContinueOnDefault. disposeState
             // disposes whatever state it is called with, which ties the release of timer and
             // registration to that call.
-            return TaskExtensions.tkysw(tcs.Task, disposeState, disposable);
+            return TaskExtensions.ContinueOnDefault(tcs.Task, disposeState, disposable);
         }
 
         /// <summary>
@@ -582,7 +582,7 @@ namespace pririvia
         /// </returns>
         /// <exception cref="T:System.ArgumentNullException"><paramref name="tasks"/> is <c>null</c>.</exception>
         /// <exception cref="T:System.ArgumentException"><paramref name="tasks"/> contains <c>null</c>.</exception>
-        public static Task wrnqu(IEnumerable<Task> tasks)
+        public static Task WhenAll(IEnumerable<Task> tasks)
         {
             // Null is rejected here, so the exception is thrown synchronously by the call rather
             // than stored in the returned task; a null element throws from WhenAllCore the same
@@ -621,14 +621,14 @@ namespace pririvia
         /// </returns>
         /// <exception cref="T:System.ArgumentNullException"><paramref name="tasks"/> is <c>null</c>.</exception>
         /// <exception cref="T:System.ArgumentException"><paramref name="tasks"/> contains <c>null</c>.</exception>
-        public static Task ixvgr(params Task[] tasks)
+        public static Task WhenAll(params Task[] tasks)
         {
             if (tasks == null)
                 throw new ArgumentNullException("tasks");
             // Only this overload returns the shared CompletedTask for no tasks; the other
             // overloads go through WhenAllCore and finish with an empty array.
             if (tasks.Length == 0)
-                return dxwdp;
+                return CompletedTask;
             
             return WhenAllCore<object>(tasks);
         }
@@ -735,11 +735,11 @@ namespace pririvia
                 tcs.SetResult(task2);
                 return tcs.Task;
             }
-            // Each task gets TaskResultSetter<TResult>.Continuation with tcs through TaskExtensions.tkysw;
+            // Each task gets TaskResultSetter<TResult>.Continuation with tcs through TaskExtensions.ContinueOnDefault;
             // the setter uses TrySetResult, so the first task to finish sets the result and the
             // other call has no effect.
-            TaskExtensions.tkysw(task1, TaskResultSetter<TResult>.Continuation, tcs);
-            TaskExtensions.tkysw(task2, TaskResultSetter<TResult>.Continuation, tcs);
+            TaskExtensions.ContinueOnDefault(task1, TaskResultSetter<TResult>.Continuation, tcs);
+            TaskExtensions.ContinueOnDefault(task2, TaskResultSetter<TResult>.Continuation, tcs);
             return tcs.Task;
         }
 
@@ -754,7 +754,7 @@ namespace pririvia
         /// and the result it holds will be the first task that has ended.
         /// </returns>
         /// <exception cref="T:System.ArgumentNullException"><paramref name="task1"/> or <paramref name="task2"/> is <c>null</c>.</exception>
-        public static Task<Task> fgpcs(Task task1, Task task2)
+        public static Task<Task> WhenAny(Task task1, Task task2)
         {
             if (task1 == null)
                 throw new ArgumentNullException("task1");
@@ -774,8 +774,8 @@ namespace pririvia
             }
             // Same ordering and first-wins rule as the generic overload, using setCompletedTask
             // for the untyped completion source.
-            TaskExtensions.tkysw(task1, setCompletedTask, tcs);
-            TaskExtensions.tkysw(task2, setCompletedTask, tcs);
+            TaskExtensions.ContinueOnDefault(task1, setCompletedTask, tcs);
+            TaskExtensions.ContinueOnDefault(task2, setCompletedTask, tcs);
             return tcs.Task;
         }
 
@@ -849,10 +849,10 @@ namespace pririvia
             using (var enumerator = taskList.cyjer())
             {
                 // Every unfinished task gets the same delegate and completion source through
-                // TaskExtensions.tkysw; the Try call inside the delegate lets only the first completion set
+                // TaskExtensions.ContinueOnDefault; the Try call inside the delegate lets only the first completion set
                 // the result.
                 while (enumerator.MoveNext())
-                    TaskExtensions.tkysw(enumerator.Current, continuationDelegate, completionSource);
+                    TaskExtensions.ContinueOnDefault(enumerator.Current, continuationDelegate, completionSource);
             }
             taskList.kvwdz();
             return completionSource.Task;
@@ -917,8 +917,8 @@ namespace pririvia
                     while (e.MoveNext())
                     {
                         Task t = e.Current;
-                        // Each unfinished task is given the counting lambda through TaskExtensions.cukbe.
-                        TaskExtensions.cukbe(t, all);
+                        // Each unfinished task is given the counting lambda through TaskExtensions.ContinueOnDefault.
+                        TaskExtensions.ContinueOnDefault(t, all);
                     }
                 }
             }
@@ -995,7 +995,7 @@ namespace pririvia
             // that object; the lambda ignores its argument and calls action on a pool thread.
             var task = StartNewFuncWithState<TResult>(_ => action.Invoke(), state);
             if (callback != null)
-                TaskExtensions.cukbe(task, t => callback.Invoke(task));
+                TaskExtensions.ContinueOnDefault(task, t => callback.Invoke(task));
             // Task implements IAsyncResult, so the task itself serves as the begin handle.
             return task;
         }
@@ -1016,12 +1016,12 @@ namespace pririvia
             if (asyncResult == null)
                 throw new ArgumentNullException("asyncResult");
             // The type test rejects handles from elsewhere, for example a Task<string> passed to
-            // EndExecute<int>; the message is formatted by StringUtil.qkhgj with an empty name.
+            // EndExecute<int>; the message is formatted by StringUtil.Format with an empty name.
             var task = asyncResult as Task<TResult>;
             if (!(asyncResult is Task<TResult>))
-                throw new ArgumentException(pririvia.StringUtil.qkhgj("The IAsyncResult object supplied to End{0} was not returned from the corresponding Begin{0} method on this class.", ""));
-            // The checked task goes to TaskExtensions.hiryu, whose value is returned.
-            return TaskExtensions.hiryu<TResult>(task);
+                throw new ArgumentException(pririvia.StringUtil.Format("The IAsyncResult object supplied to End{0} was not returned from the corresponding Begin{0} method on this class.", ""));
+            // The checked task goes to TaskExtensions.WaitForResult, whose value is returned.
+            return TaskExtensions.WaitForResult<TResult>(task);
         }
 
         /// <summary>
@@ -1258,10 +1258,10 @@ namespace pririvia
         {
             // -1 ms, the same value Delay(int) builds from -1, so both overloads treat it alike.
             Infinite = new TimeSpan(0, 0, 0, 0, -1);
-            completedTask = illmn<object>(null);
-            zeroTask = illmn<int>(0);
-            trueTask = illmn<bool>(true);
-            falseTask = illmn<bool>(false);
+            completedTask = FromResult<object>(null);
+            zeroTask = FromResult<int>(0);
+            trueTask = FromResult<bool>(true);
+            falseTask = FromResult<bool>(false);
 
             // The delegates below receive their target as a state argument instead of capturing
             // it, so each is created once here and shared by every call.

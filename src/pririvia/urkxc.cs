@@ -60,19 +60,19 @@ namespace pririvia
 			switch (messageType)
 			{
 			case PacketType.UserAuthRequest:
-				return await TaskExtensions.ebolp<bool>(this.HandleRequestAsync(new uirvc(payload)), false);
+				return await TaskExtensions.ConfigureAwait<bool>(this.HandleRequestAsync(new uirvc(payload)), false);
 			case PacketType.UserAuthInfoResponse:
 				if (this.keyboardInteractiveHandler != null)
 				{
-					return await TaskExtensions.ebolp<bool>(this.HandleInfoResponseAsync(new zesqm(payload)), false);
+					return await TaskExtensions.ConfigureAwait<bool>(this.HandleInfoResponseAsync(new zesqm(payload)), false);
 				}
 				if (this.gssapiAuthentication != null)
 				{
-					return await TaskExtensions.ebolp<bool>(this.HandleGssapiTokenAsync(new lsujn(payload)), false);
+					return await TaskExtensions.ConfigureAwait<bool>(this.HandleGssapiTokenAsync(new lsujn(payload)), false);
 				}
 				break;
 			case PacketType.UserAuthGssapiMic:
-				return await TaskExtensions.ebolp<bool>(this.HandleGssapiMicAsync(new txrfk(payload)), false);
+				return await TaskExtensions.ConfigureAwait<bool>(this.HandleGssapiMicAsync(new txrfk(payload)), false);
 			case PacketType.UserAuthGssapiErrorToken:
 				return true;
 			}
@@ -106,7 +106,7 @@ namespace pririvia
 				this.pendingCodeVerifier = null;
 				this.pendingPromptOptions = null;
 				this.pendingResult = null;
-				await TaskExtensions.zptzx(this.userAuthentication.zuxmr(), false);
+				await TaskExtensions.ConfigureAwait(this.userAuthentication.zuxmr(), false);
 				if (!this.userAuthentication.jiwlu())
 				{
 					this.session.sglbh(LogLevel.Error, "Unsupported service '{0}'.", this.serviceName);
@@ -119,7 +119,7 @@ namespace pririvia
 			{
 				if (this.banner != null)
 				{
-					await TaskExtensions.zptzx(this.session.fcsrj(new cqtou(this.banner)), false);
+					await TaskExtensions.ConfigureAwait(this.session.fcsrj(new cqtou(this.banner)), false);
 				}
 				this.bannerSent = true;
 			}
@@ -143,34 +143,34 @@ namespace pririvia
 				if (request.dcqnj != null)
 				{
 					string newPassword = request.dcqnj;
-					if (!await TaskExtensions.ebolp<bool>(this.userAuthentication.vojmp(password, newPassword), false))
+					if (!await TaskExtensions.ConfigureAwait<bool>(this.userAuthentication.vojmp(password, newPassword), false))
 					{
-						await TaskExtensions.zptzx(this.FailAttemptAsync(), false);
+						await TaskExtensions.ConfigureAwait(this.FailAttemptAsync(), false);
 						return true;
 					}
 					this.session.sglbh(LogLevel.Debug, "Password changed for '{0}'.", this.userName);
 					password = newPassword;
 				}
-				ozetd result = await TaskExtensions.ebolp<ozetd>(this.userAuthentication.jkuan(password), false);
+				ozetd result = await TaskExtensions.ConfigureAwait<ozetd>(this.userAuthentication.jkuan(password), false);
 				if (result == null)
 				{
 					this.session.sglbh(LogLevel.Debug, "Invalid password for '{0}'.", this.userName);
-					await TaskExtensions.zptzx(this.FailAttemptAsync(), false);
+					await TaskExtensions.ConfigureAwait(this.FailAttemptAsync(), false);
 					return true;
 				}
 				this.remainingMethods.Remove("password");
 				if (result.vrkgp)
 				{
 					this.session.sglbh(LogLevel.Debug, "Partially authenticated '{0}'.", this.userName);
-					await TaskExtensions.zptzx(this.session.fcsrj(new bjzjd(true, result.ldonl)), false);
+					await TaskExtensions.ConfigureAwait(this.session.fcsrj(new bjzjd(true, result.ldonl)), false);
 					return true;
 				}
-				if (await TaskExtensions.ebolp<bool>(this.TryStartSecondFactorAsync(result), false))
+				if (await TaskExtensions.ConfigureAwait<bool>(this.TryStartSecondFactorAsync(result), false))
 				{
 					return true;
 				}
 				this.authenticatedUser = result.yarlj;
-				await TaskExtensions.zptzx(this.session.fcsrj(new ipguo()), false);
+				await TaskExtensions.ConfigureAwait(this.session.fcsrj(new ipguo()), false);
 				return false;
 			}
 			case "keyboard-interactive":
@@ -195,7 +195,7 @@ namespace pririvia
 					this.pendingCodeVerifier = null;
 					this.pendingPromptOptions = null;
 				}
-				await TaskExtensions.zptzx(this.SendInfoRequestAsync(), false);
+				await TaskExtensions.ConfigureAwait(this.SendInfoRequestAsync(), false);
 				return true;
 			case "gssapi-with-mic":
 				if (this.gssapiAuthentication != null)
@@ -209,7 +209,7 @@ namespace pririvia
 				{
 					break;
 				}
-				await TaskExtensions.zptzx(this.session.fcsrj(new dujmz(mechanism)), false);
+				await TaskExtensions.ConfigureAwait(this.session.fcsrj(new dujmz(mechanism)), false);
 				return true;
 			case "publickey":
 			{
@@ -252,7 +252,7 @@ namespace pririvia
 				}
 				if (!supported)
 				{
-					await TaskExtensions.zptzx(this.SendFailureAsync(), false);
+					await TaskExtensions.ConfigureAwait(this.SendFailureAsync(), false);
 					return true;
 				}
 				byte[] keyBlob = request.wswba;
@@ -276,12 +276,12 @@ namespace pririvia
 				byte[] signature = request.gbvlo;
 				if (signature == null)
 				{
-					if (!await TaskExtensions.ebolp<bool>(this.userAuthentication.lpddl(publicKey, request.naykq), false))
+					if (!await TaskExtensions.ConfigureAwait<bool>(this.userAuthentication.lpddl(publicKey, request.naykq), false))
 					{
-						await TaskExtensions.zptzx(this.SendFailureAsync(), false);
+						await TaskExtensions.ConfigureAwait(this.SendFailureAsync(), false);
 						return true;
 					}
-					await TaskExtensions.zptzx(this.session.fcsrj(new ygbgr(request.naykq, keyBlob)), false);
+					await TaskExtensions.ConfigureAwait(this.session.fcsrj(new ygbgr(request.naykq, keyBlob)), false);
 					return true;
 				}
 				PacketStream writer = new PacketStream();
@@ -294,44 +294,44 @@ namespace pririvia
 				writer.mxvof(request.naykq);
 				writer.aiftd(keyBlob);
 				byte[] signedData = writer.dexif();
-				ozetd result = await TaskExtensions.ebolp<ozetd>(this.userAuthentication.fgzvz(publicKey, signedData, signature, request.naykq), false);
+				ozetd result = await TaskExtensions.ConfigureAwait<ozetd>(this.userAuthentication.fgzvz(publicKey, signedData, signature, request.naykq), false);
 				if (result == null)
 				{
 					this.session.sglbh(LogLevel.Debug, "Unable to authenticate '{0}' using a private key.", this.userName);
-					await TaskExtensions.zptzx(this.FailAttemptAsync(), false);
+					await TaskExtensions.ConfigureAwait(this.FailAttemptAsync(), false);
 					return true;
 				}
 				this.remainingMethods.Remove("publickey");
 				if (result.vrkgp)
 				{
 					this.session.sglbh(LogLevel.Debug, "Partially authenticated '{0}'.", this.userName);
-					await TaskExtensions.zptzx(this.session.fcsrj(new bjzjd(true, result.ldonl)), false);
+					await TaskExtensions.ConfigureAwait(this.session.fcsrj(new bjzjd(true, result.ldonl)), false);
 					return true;
 				}
-				if (await TaskExtensions.ebolp<bool>(this.TryStartSecondFactorAsync(result), false))
+				if (await TaskExtensions.ConfigureAwait<bool>(this.TryStartSecondFactorAsync(result), false))
 				{
 					return true;
 				}
 				this.authenticatedUser = result.yarlj;
-				await TaskExtensions.zptzx(this.session.fcsrj(new ipguo()), false);
+				await TaskExtensions.ConfigureAwait(this.session.fcsrj(new ipguo()), false);
 				return false;
 			}
 			case "none":
 				this.authenticatedUser = this.userAuthentication.wbeuy();
 				if (this.authenticatedUser == null)
 				{
-					await TaskExtensions.zptzx(this.SendFailureAsync(), false);
+					await TaskExtensions.ConfigureAwait(this.SendFailureAsync(), false);
 					return true;
 				}
-				await TaskExtensions.zptzx(this.session.fcsrj(new ipguo()), false);
+				await TaskExtensions.ConfigureAwait(this.session.fcsrj(new ipguo()), false);
 				return false;
 			case null:
 				break;
 			default:
-				await TaskExtensions.zptzx(this.SendFailureAsync(), false);
+				await TaskExtensions.ConfigureAwait(this.SendFailureAsync(), false);
 				return true;
 			}
-			await TaskExtensions.zptzx(this.FailAttemptAsync(), false);
+			await TaskExtensions.ConfigureAwait(this.FailAttemptAsync(), false);
 			return true;
 		}
 
@@ -343,7 +343,7 @@ namespace pririvia
 			}
 			this.secondFactorPending = true;
 			this.pendingResult = result;
-			await TaskExtensions.zptzx(this.session.fcsrj(new bjzjd(true, new string[]
+			await TaskExtensions.ConfigureAwait(this.session.fcsrj(new bjzjd(true, new string[]
 			{
 				"keyboard-interactive"
 			})), false);
@@ -352,7 +352,7 @@ namespace pririvia
 
 		private async Task SendFailureAsync()
 		{
-			await TaskExtensions.zptzx(this.session.fcsrj(new bjzjd(false, this.remainingMethods)), false);
+			await TaskExtensions.ConfigureAwait(this.session.fcsrj(new bjzjd(false, this.remainingMethods)), false);
 		}
 
 		private async Task FailAttemptAsync()
@@ -362,7 +362,7 @@ namespace pririvia
 			{
 				throw this.session.qabkm(SshProblem.bfkcq, "Too many authentication attempts.", true);
 			}
-			await TaskExtensions.zptzx(this.SendFailureAsync(), false);
+			await TaskExtensions.ConfigureAwait(this.SendFailureAsync(), false);
 		}
 
 		private async Task<bool> HandleGssapiTokenAsync(lsujn message)
@@ -375,7 +375,7 @@ namespace pririvia
 			byte[] nextMessage = this.gssapiAuthentication.GetNextMessage(data, out this.gssapiComplete);
 			if (nextMessage.Length != 0)
 			{
-				await TaskExtensions.zptzx(this.session.fcsrj(new lsujn(nextMessage)), false);
+				await TaskExtensions.ConfigureAwait(this.session.fcsrj(new lsujn(nextMessage)), false);
 			}
 			return true;
 		}
@@ -397,25 +397,25 @@ namespace pririvia
 			{
 				if (!verified)
 				{
-					await TaskExtensions.zptzx(this.FailAttemptAsync(), false);
+					await TaskExtensions.ConfigureAwait(this.FailAttemptAsync(), false);
 					return true;
 				}
-				ozetd result = await TaskExtensions.ebolp<ozetd>(this.userAuthentication.iucoh(this.gssapiAuthentication.ccjon()), false);
+				ozetd result = await TaskExtensions.ConfigureAwait<ozetd>(this.userAuthentication.iucoh(this.gssapiAuthentication.ccjon()), false);
 				if (result == null)
 				{
 					this.session.sglbh(LogLevel.Debug, "Unable to authenticate '{0}' using GSS-API.", this.userName);
-					await TaskExtensions.zptzx(this.FailAttemptAsync(), false);
+					await TaskExtensions.ConfigureAwait(this.FailAttemptAsync(), false);
 					return true;
 				}
 				this.remainingMethods.Remove("gssapi-with-mic");
 				if (result.vrkgp)
 				{
 					this.session.sglbh(LogLevel.Debug, "Partially authenticated '{0}'.", this.userName);
-					await TaskExtensions.zptzx(this.session.fcsrj(new bjzjd(true, result.ldonl)), false);
+					await TaskExtensions.ConfigureAwait(this.session.fcsrj(new bjzjd(true, result.ldonl)), false);
 					return true;
 				}
 				this.authenticatedUser = result.yarlj;
-				await TaskExtensions.zptzx(this.session.fcsrj(new ipguo()), false);
+				await TaskExtensions.ConfigureAwait(this.session.fcsrj(new ipguo()), false);
 				return false;
 			}
 			finally
@@ -427,28 +427,28 @@ namespace pririvia
 
 		private async Task<bool> HandleInfoResponseAsync(zesqm response)
 		{
-			bool accepted = await TaskExtensions.ebolp<bool>(this.keyboardInteractiveHandler.ngrbr(response.shrcu), false);
+			bool accepted = await TaskExtensions.ConfigureAwait<bool>(this.keyboardInteractiveHandler.ngrbr(response.shrcu), false);
 			if (!accepted)
 			{
 				this.session.sglbh(LogLevel.Debug, "Response from '{0}' not accepted.", this.userName);
-				await TaskExtensions.zptzx(this.FailAttemptAsync(), false);
+				await TaskExtensions.ConfigureAwait(this.FailAttemptAsync(), false);
 				return true;
 			}
 			ozetd result = this.keyboardInteractiveHandler.yvfqu();
 			if (result == null)
 			{
-				await TaskExtensions.zptzx(this.SendInfoRequestAsync(), false);
+				await TaskExtensions.ConfigureAwait(this.SendInfoRequestAsync(), false);
 				return true;
 			}
 			this.remainingMethods.Remove("keyboard-interactive");
 			if (result.vrkgp)
 			{
 				this.session.sglbh(LogLevel.Debug, "Partially authenticated '{0}'.", this.userName);
-				await TaskExtensions.zptzx(this.session.fcsrj(new bjzjd(true, result.ldonl)), false);
+				await TaskExtensions.ConfigureAwait(this.session.fcsrj(new bjzjd(true, result.ldonl)), false);
 				return true;
 			}
 			this.authenticatedUser = result.yarlj;
-			await TaskExtensions.zptzx(this.session.fcsrj(new ipguo()), false);
+			await TaskExtensions.ConfigureAwait(this.session.fcsrj(new ipguo()), false);
 			return false;
 		}
 
@@ -459,7 +459,7 @@ namespace pririvia
 			string[] prompts;
 			bool[] echo;
 			this.keyboardInteractiveHandler.ipqth(out name, out instruction, out prompts, out echo);
-			await TaskExtensions.zptzx(this.session.fcsrj(new xezit(name, instruction, prompts, echo)), false);
+			await TaskExtensions.ConfigureAwait(this.session.fcsrj(new xezit(name, instruction, prompts, echo)), false);
 		}
 
 		protected override Task bnsxo()
@@ -577,7 +577,7 @@ namespace pririvia
 					{
 						return false;
 					}
-					bool? accepted = await TaskExtensions.ebolp<bool?>(this.codeVerifier(responses[0]), false);
+					bool? accepted = await TaskExtensions.ConfigureAwait<bool?>(this.codeVerifier(responses[0]), false);
 					if (accepted == true)
 					{
 						this.codeVerifier = null;
@@ -595,7 +595,7 @@ namespace pririvia
 				{
 					return false;
 				}
-				this.result = await TaskExtensions.ebolp<ozetd>(this.authentication.jkuan(responses[0]), false);
+				this.result = await TaskExtensions.ConfigureAwait<ozetd>(this.authentication.jkuan(responses[0]), false);
 				if (this.result != null)
 				{
 					this.result.mabdp(out this.codeVerifier, out this.promptOptions);

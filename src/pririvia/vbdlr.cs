@@ -46,7 +46,7 @@ namespace pririvia {
             byte packetType = reader.jwwfv();
             if (packetType != (byte)expectedType) {
                 throw new Rebex.Net.SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             this.hostKey = reader.kexvf();
             this.serverPublicValue = reader.kexvf();

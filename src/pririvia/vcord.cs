@@ -17,13 +17,13 @@ namespace pririvia
 			vcord transport = new vcord(channel, localEP, remoteEP, parameters);
 			try
 			{
-				await TaskExtensions.zptzx(transport.nrtdp(identification, timeout), false);
-				await TaskExtensions.ebolp<int>(fleuv.ntsxe(channel, new ArraySegment<byte>(new byte[4096]), 5000), false);
-				await TaskExtensions.zptzx(channel.DisposeAsync(), false);
+				await TaskExtensions.ConfigureAwait(transport.nrtdp(identification, timeout), false);
+				await TaskExtensions.ConfigureAwait<int>(fleuv.ntsxe(channel, new ArraySegment<byte>(new byte[4096]), 5000), false);
+				await TaskExtensions.ConfigureAwait(channel.DisposeAsync(), false);
 			}
 			finally
 			{
-				await TaskExtensions.zptzx(transport.DisposeAsync(), false);
+				await TaskExtensions.ConfigureAwait(transport.DisposeAsync(), false);
 			}
 		}
 

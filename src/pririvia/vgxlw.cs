@@ -199,7 +199,7 @@ namespace pririvia
 
 		private static Exception Unsupported(StandardCipherSuite cipherSuite)
 		{
-			return new NotSupportedException(StringUtil.qkhgj("Unsupported cipher suite {0}.", cipherSuite));
+			return new NotSupportedException(StringUtil.Format("Unsupported cipher suite {0}.", cipherSuite));
 		}
 	}
 }

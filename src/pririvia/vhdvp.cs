@@ -75,7 +75,7 @@ namespace pririvia
 
 		public override string ToString()
 		{
-			return StringUtil.glxin("BaseSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
+			return StringUtil.Format("BaseSecret: HashHashSizeInBytes: {0}, Secret: {1}", this.hashSizeInBytes, this.secret);
 		}
 
 		public static implicit operator szrfj(vhdvp baseSecret)

@@ -45,7 +45,7 @@ namespace pririvia
 		public Task DisposeAsync()
 		{
 			this.stream.Dispose();
-			return TaskHelper.dxwdp;
+			return TaskHelper.CompletedTask;
 		}
 	}
 }

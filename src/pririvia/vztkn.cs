@@ -54,7 +54,7 @@ namespace pririvia {
             // Any other first byte raises SshException with SshProblem.PacketParseError and names the byte.
             if (packetType != 1) {
                 throw new SshException(SshProblem.PacketParseError,
-                    StringUtil.qkhgj("Unexpected packet {0}.", packetType));
+                    StringUtil.Format("Unexpected packet {0}.", packetType));
             }
             reasonCode = reader.znlyi();
             description = reader.nrpal();

@@ -65,7 +65,7 @@ namespace pririvia
 						}
 						catch (CryptographicException ex)
 						{
-							throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.kzskv(InvalidDataFormat, string.Empty, ExtensionType, string.Empty), ex);
+							throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.Format(InvalidDataFormat, string.Empty, ExtensionType, string.Empty), ex);
 						}
 					}
 					else

@@ -84,7 +84,7 @@ namespace pririvia
 			// The format string turns thread id 0x1A2B into PageantRequest00001a2b, and the agent
 			// opens the mapping by that name; CreateNew throws if a mapping with that name already
 			// exists.
-			_mappingName = StringUtil.qkhgj(MappingNameFormat, threadId);
+			_mappingName = StringUtil.Format(MappingNameFormat, threadId);
 			_mapping = MemoryMappedFile.CreateNew(_mappingName, PageantNativeMethods.AgentMaxMessageLength, MemoryMappedFileAccess.ReadWrite);
 		}
 

@@ -146,7 +146,7 @@ namespace pririvia
 			iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Certificate verification result: {0}.", tlsCertificateAcceptance);
 			if (tlsCertificateAcceptance != TlsCertificateAcceptance.Accept)
 			{
-				return pririvia.DataflowFailure.dnghv("ClientWaitForCertificateVerifyState/verifyCertificate - " + StringUtil.qkhgj(CertificateValidationFailedMessage, tlsCertificateAcceptance), mqvco.ToAlertDescription(tlsCertificateAcceptance), CertificateVerifier.oniju(tlsCertificateAcceptance, "server", chain, verificationOptions.gqhzd));
+				return pririvia.DataflowFailure.dnghv("ClientWaitForCertificateVerifyState/verifyCertificate - " + StringUtil.Format(CertificateValidationFailedMessage, tlsCertificateAcceptance), mqvco.ToAlertDescription(tlsCertificateAcceptance), CertificateVerifier.oniju(tlsCertificateAcceptance, "server", chain, verificationOptions.gqhzd));
 			}
 			return pririvia.VoidResult.tayck;
 		}
@@ -170,7 +170,7 @@ namespace pririvia
 			kvtrp ocspResponse = statusRequest.jtoag.bxzeb();
 			if (ocspResponse.grwmm != kfxpl.xqtmt)
 			{
-				return pririvia.DataflowFailure.zaiij("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - " + StringUtil.qkhgj(OcspStatusMessage, ocspResponse.grwmm));
+				return pririvia.DataflowFailure.zaiij("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - " + StringUtil.Format(OcspStatusMessage, ocspResponse.grwmm));
 			}
 			chain[0].byiqj = ocspResponse;
 			return pririvia.VoidResult.tayck;

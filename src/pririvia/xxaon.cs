@@ -16,7 +16,7 @@ namespace pririvia
 		private static string GetKey(string host, int port, bool secure, string scheme, string realm)
 		{
 			// Host and scheme names ignore case; realms do not.
-			return StringUtil.pyzlz("{0}://{1}:{2} {3} {4}", secure ? "https" : "http", host.ToLowerInvariant(), port, scheme.ToLowerInvariant(), realm);
+			return StringUtil.Format("{0}://{1}:{2} {3} {4}", secure ? "https" : "http", host.ToLowerInvariant(), port, scheme.ToLowerInvariant(), realm);
 		}
 
 		/// <summary>

@@ -22,7 +22,7 @@ namespace pririvia
 				throw new ArgumentNullException("settings");
 			}
 			this.opfwz = channelId;
-			this.ljdse = disposeAction ?? (() => TaskHelper.dxwdp);
+			this.ljdse = disposeAction ?? (() => TaskHelper.CompletedTask);
 			this.contextFactory = contextFactory;
 			this.zvxmn = errorHandler;
 			this.vzesi = settings;

@@ -23,8 +23,8 @@ namespace pririvia
 			{
 				Tls13Alert alert = error.pmgrk.bxzeb();
 				string message = alert.zpnsq()
-					? StringUtil.qkhgj("The remote connection end sent a {0}.", alert)
-					: StringUtil.qkhgj("The connection failed with a {0}.", alert);
+					? StringUtil.Format("The remote connection end sent a {0}.", alert)
+					: StringUtil.Format("The connection failed with a {0}.", alert);
 				return new Tls13Exception(message, null, (Optional<Tls13Alert>)alert);
 			}
 			return new Tls13Exception(string.IsNullOrEmpty(error.rszvx) ? "TLS 1.3 channel error." : error.rszvx);

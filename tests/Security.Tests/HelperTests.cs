@@ -59,11 +59,11 @@ namespace Security.Tests
 		public async Task TimeoutOfZeroOrLessMeansNone()
 		{
 			var pending = new TaskCompletionSource<int>().Task;
-			Assert.Same(pending, TaskTimeout.mtexy(pending, TimeSpan.Zero));
-			Assert.Same(pending, TaskTimeout.mtexy(pending, TimeSpan.FromMilliseconds(-1)));
-			await Assert.ThrowsAsync<TimeoutException>(() => TaskTimeout.mtexy(pending, TimeSpan.FromMilliseconds(20)));
-			await Assert.ThrowsAnyAsync<OperationCanceledException>(() => TaskTimeout.kagtw(pending, new CancellationToken(true)));
-			Assert.Equal(5, await TaskTimeout.mtexy(Task.FromResult(5), TimeSpan.FromSeconds(5)));
+			Assert.Same(pending, TaskTimeout.TimeoutAfter(pending, TimeSpan.Zero));
+			Assert.Same(pending, TaskTimeout.TimeoutAfter(pending, TimeSpan.FromMilliseconds(-1)));
+			await Assert.ThrowsAsync<TimeoutException>(() => TaskTimeout.TimeoutAfter(pending, TimeSpan.FromMilliseconds(20)));
+			await Assert.ThrowsAnyAsync<OperationCanceledException>(() => TaskTimeout.WithCancellation(pending, new CancellationToken(true)));
+			Assert.Equal(5, await TaskTimeout.TimeoutAfter(Task.FromResult(5), TimeSpan.FromSeconds(5)));
 		}
 
 		[Fact]
@@ -73,41 +73,41 @@ namespace Security.Tests
 			try
 			{
 				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-				Assert.Equal("a 1.5", StringUtil.qkhgj("a {0}", 1.5));
-				Assert.Equal("1.5-2", StringUtil.glxin("{0}-{1}", 1.5, 2));
-				Assert.Equal("1,2,3.5", StringUtil.kzskv("{0},{1},{2}", 1, 2, 3.5));
-				Assert.Equal("x 2.5", StringUtil.pyzlz("x {0}", new object[] { 2.5 }));
+				Assert.Equal("a 1.5", StringUtil.Format("a {0}", 1.5));
+				Assert.Equal("1.5-2", StringUtil.Format("{0}-{1}", 1.5, 2));
+				Assert.Equal("1,2,3.5", StringUtil.Format("{0},{1},{2}", 1, 2, 3.5));
+				Assert.Equal("x 2.5", StringUtil.Format("x {0}", new object[] { 2.5 }));
 			}
 			finally
 			{
 				CultureInfo.CurrentCulture = saved;
 			}
 			// Without arguments the optional form leaves braces alone; the plain form rejects them.
-			Assert.Equal("{x}", StringUtil.agmtm("{x}", new object[0]));
-			Assert.Throws<FormatException>(() => StringUtil.pyzlz("{x}", new object[0]));
+			Assert.Equal("{x}", StringUtil.FormatOptional("{x}", new object[0]));
+			Assert.Throws<FormatException>(() => StringUtil.Format("{x}", new object[0]));
 
-			Assert.Equal("000aff", StringUtil.bvnfv(new byte[] { 0x00, 0x0A, 0xFF }));
+			Assert.Equal("000aff", StringUtil.ToHex(new byte[] { 0x00, 0x0A, 0xFF }));
 			Assert.Equal(new byte[] { 0x00, 0x0A, 0xFF }, StringUtil.FromHex("000aFF"));
 			Assert.Throws<ArgumentException>(() => StringUtil.FromHex("abc"));
 			Assert.Throws<FormatException>(() => StringUtil.FromHex("0g"));
-			Assert.Equal(3, StringUtil.xyeam("a/b\\c", '/', '\\'));
-			Assert.True(StringUtil.xznah("Content-Type", "content-type"));
+			Assert.Equal(3, StringUtil.LastIndexOfAny("a/b\\c", '/', '\\'));
+			Assert.True(StringUtil.EqualsIgnoreCase("Content-Type", "content-type"));
 		}
 
 		[Fact]
 		public void WaitingUnwrapsTheTaskException()
 		{
 			var error = new MarkerException();
-			Assert.Same(error, Assert.Throws<MarkerException>(() => TaskExtensions.ihzso(Task.FromException(error))));
-			Assert.Same(error, Assert.Throws<MarkerException>(() => TaskExtensions.hiryu(Task.FromException<int>(error))));
-			Assert.Throws<TaskCanceledException>(() => TaskExtensions.ihzso(Task.FromCanceled(new CancellationToken(true))));
-			Assert.Equal(3, TaskExtensions.hiryu(TaskExtensions.gjjuz(3)));
+			Assert.Same(error, Assert.Throws<MarkerException>(() => TaskExtensions.WaitAndUnwrap(Task.FromException(error))));
+			Assert.Same(error, Assert.Throws<MarkerException>(() => TaskExtensions.WaitForResult(Task.FromException<int>(error))));
+			Assert.Throws<TaskCanceledException>(() => TaskExtensions.WaitAndUnwrap(Task.FromCanceled(new CancellationToken(true))));
+			Assert.Equal(3, TaskExtensions.WaitForResult(TaskExtensions.ToCompletedTask(3)));
 
 			var pending = new TaskCompletionSource<int>();
-			Assert.False(TaskExtensions.tldne(pending.Task, 10));
+			Assert.False(TaskExtensions.WaitAndUnwrap(pending.Task, 10));
 			pending.SetResult(1);
-			Assert.True(TaskExtensions.tldne(pending.Task, 10));
-			Assert.True(TaskExtensions.ljzfj(pending.Task));
+			Assert.True(TaskExtensions.WaitAndUnwrap(pending.Task, 10));
+			Assert.True(TaskExtensions.IsSucceeded(pending.Task));
 		}
 
 		[Fact]
@@ -115,24 +115,24 @@ namespace Security.Tests
 		{
 			var error = new MarkerException();
 			var gate = new TaskCompletionSource<int>();
-			Task all = TaskHelper.ixvgr(gate.Task, Task.FromException(error));
+			Task all = TaskHelper.WhenAll(gate.Task, Task.FromException(error));
 			Assert.False(all.IsCompleted);
 			gate.SetResult(1);
 			Assert.Same(error, await Assert.ThrowsAsync<MarkerException>(() => all));
-			Assert.Same(TaskHelper.dxwdp, TaskHelper.ixvgr());
-			await TaskHelper.wrnqu(new[] { TaskHelper.dxwdp, Task.Delay(10) });
+			Assert.Same(TaskHelper.CompletedTask, TaskHelper.WhenAll());
+			await TaskHelper.WhenAll((System.Collections.Generic.IEnumerable<Task>)new[] { TaskHelper.CompletedTask, Task.Delay(10) });
 
 			Task slow = new TaskCompletionSource<int>().Task;
-			Task delay = TaskHelper.afmcs(10);
-			Assert.Same(delay, await TaskHelper.fgpcs(slow, delay));
-			Action badDelay = () => TaskHelper.afmcs(-2);
+			Task delay = TaskHelper.Delay(10);
+			Assert.Same(delay, await TaskHelper.WhenAny(slow, delay));
+			Action badDelay = () => TaskHelper.Delay(-2);
 			Assert.Throws<ArgumentOutOfRangeException>(badDelay);
-			Assert.True(TaskHelper.afmcs(0).IsCompleted);
+			Assert.True(TaskHelper.Delay(0).IsCompleted);
 
 			// A function that throws before returning its task yields a faulted task, not a throw.
 			Task thrown = TaskHelper.FromTaskFunction(() => { throw error; });
 			Assert.Same(error, thrown.Exception.InnerException);
-			Assert.Equal(4, await TaskHelper.dnadp(() => 4));
+			Assert.Equal(4, await TaskHelper.StartNewFunc(() => 4));
 		}
 
 		[Fact]

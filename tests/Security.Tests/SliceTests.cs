@@ -10,7 +10,7 @@ namespace Security.Tests
 		public void SlicesShareTheArrayWithRelativeOffsets()
 		{
 			byte[] data = { 0, 1, 2, 3, 4, 5, 6, 7 };
-			ArraySlice<byte> slice = ArrayUtil.jakqg<byte>(data, 2, 5).etzdn(1, 3);
+			ArraySlice<byte> slice = ArrayUtil.AsMemory<byte>(data, 2, 5).etzdn(1, 3);
 
 			Assert.Equal(new byte[] { 3, 4, 5 }, slice.dtjxj());
 			Assert.Equal(3, slice.mszdr);
@@ -27,7 +27,7 @@ namespace Security.Tests
 		{
 			byte[] first = { 1, 2, 3 };
 			byte[] second = { 4, 5 };
-			ArraySlice<byte> joined = ArrayUtil.ncvgn(first).dbmed(ArrayUtil.ncvgn(second));
+			ArraySlice<byte> joined = ArrayUtil.AsMemory(first).dbmed(ArrayUtil.AsMemory(second));
 
 			Assert.True(joined.smspx);
 			Assert.Equal(5, joined.igxxi);
@@ -48,9 +48,9 @@ namespace Security.Tests
 		[Fact]
 		public void OutOfRangeUseThrows()
 		{
-			ArraySlice<byte> slice = ArrayUtil.jakqg<byte>(new byte[8], 2, 4);
+			ArraySlice<byte> slice = ArrayUtil.AsMemory<byte>(new byte[8], 2, 4);
 
-			Assert.Throws<ArgumentNullException>(() => ArrayUtil.jakqg<byte>(null, 0, 0));
+			Assert.Throws<ArgumentNullException>(() => ArrayUtil.AsMemory<byte>(null, 0, 0));
 			Assert.Throws<ArgumentNullException>(() => new ArraySlice<byte>(null, "buffer", 0, "offset", 1, "count"));
 			Assert.Throws<ArgumentOutOfRangeException>(() => slice.etzdn(2, 3));
 			Assert.Throws<ArgumentOutOfRangeException>(() => slice.jlatj(5));

@@ -330,7 +330,7 @@ namespace HttpLib.Impl
                         if (shrink > maxShrink)
                         {
                             exceptionHandler = exceptionHandler ?? (_ => new InvalidOperationException(_));
-                            throw exceptionHandler(StringUtil.glxin("The integer does not fit into the specified number of bytes ({0}, {1}).", shrink, maxShrink));
+                            throw exceptionHandler(StringUtil.Format("The integer does not fit into the specified number of bytes ({0}, {1}).", shrink, maxShrink));
                         }
                         count = shrink;
                     }
@@ -456,7 +456,7 @@ namespace HttpLib.Impl
                     if (value[i] != 0)
                     {
                         throw new ArgumentException(
-                            StringUtil.glxin("Value is too long. Expected {0}, got {1}.", requiredLength, value.Length));
+                            StringUtil.Format("Value is too long. Expected {0}, got {1}.", requiredLength, value.Length));
                     }
                 }
 

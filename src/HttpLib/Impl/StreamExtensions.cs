@@ -53,7 +53,7 @@ namespace HttpLib.Impl
             else if ((stream is MemoryStream) || (stream is MemoryBufferStream))
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                return TaskHelper.illmn(stream.Read(buffer, offset, count));
+                return TaskHelper.FromResult(stream.Read(buffer, offset, count));
             }
             else
             {
@@ -63,7 +63,7 @@ namespace HttpLib.Impl
             }
 
             if (cancellationToken.CanBeCanceled)
-                task = TaskTimeout.kagtw(task, cancellationToken);
+                task = TaskTimeout.WithCancellation(task, cancellationToken);
 
             return task;
         }
@@ -105,7 +105,7 @@ namespace HttpLib.Impl
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 stream.Write(buffer, offset, count);
-                return TaskHelper.dxwdp;
+                return TaskHelper.CompletedTask;
             }
             else
             {
@@ -115,7 +115,7 @@ namespace HttpLib.Impl
             }
 
             if (cancellationToken.CanBeCanceled)
-                task = TaskTimeout.kagtw(task, cancellationToken);
+                task = TaskTimeout.WithCancellation(task, cancellationToken);
 
             return task;
         }

@@ -450,7 +450,7 @@ namespace Rebex.Net
 					Uri next;
 					if (!Uri.TryCreate(uri, location, out next) || (next.Scheme != Uri.UriSchemeHttp && next.Scheme != Uri.UriSchemeHttps))
 					{
-						throw new HttpException(StringUtil.pyzlz("Invalid redirect location '{0}'.", location), HttpExceptionStatus.ProtocolError).WithResponse(response);
+						throw new HttpException(StringUtil.Format("Invalid redirect location '{0}'.", location), HttpExceptionStatus.ProtocolError).WithResponse(response);
 					}
 
 					// 307 and 308 repeat the request as it was; 303, and 301 or 302 after a POST, continue with GET.
@@ -477,7 +477,7 @@ namespace Rebex.Net
 				this.address = uri;
 				if (code >= 400)
 				{
-					throw new HttpException(StringUtil.pyzlz("The remote server returned an error: ({0}) {1}.", code, reader.StatusDescription), HttpExceptionStatus.ProtocolError).WithResponse(response);
+					throw new HttpException(StringUtil.Format("The remote server returned an error: ({0}) {1}.", code, reader.StatusDescription), HttpExceptionStatus.ProtocolError).WithResponse(response);
 				}
 				return response;
 			}

@@ -366,7 +366,7 @@ namespace Rebex.Net
 						}
 						else
 						{
-							throw new ProtocolViolationException(pririvia.StringUtil.pyzlz("The value of the Last-Modified header is invalid ({0}).", lastModifiedHeader));
+							throw new ProtocolViolationException(pririvia.StringUtil.Format("The value of the Last-Modified header is invalid ({0}).", lastModifiedHeader));
 						}
 					}
 				}

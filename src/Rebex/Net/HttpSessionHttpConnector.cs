@@ -52,7 +52,7 @@ namespace Rebex.Net
 
 			try
 			{
-				return new Uri(StringUtil.pyzlz("http{0}://{1}:{2}/", https ? "s" : "", host, port));
+				return new Uri(StringUtil.Format("http{0}://{1}:{2}/", https ? "s" : "", host, port));
 			}
 			catch (UriFormatException)
 			{

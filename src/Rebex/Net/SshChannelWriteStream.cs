@@ -66,7 +66,7 @@ namespace Rebex.Net {
 			qkoax();
 
 			var segment = new ArraySlice<byte>(buffer, "buffer", offset, "offset", count, "count");
-			TaskExtensions.ihzso(TaskExtensions.lapaa(WriteCoreAsync(segment, CancellationToken.None)));
+			TaskExtensions.WaitAndUnwrap(TaskExtensions.AsTask(WriteCoreAsync(segment, CancellationToken.None)));
 		}
 
 		/// <inheritdoc />
@@ -113,11 +113,11 @@ namespace Rebex.Net {
 
 		/// <inheritdoc />
 		protected override void aywmb() {
-			TaskExtensions.ihzso(StopIoAsync());
+			TaskExtensions.WaitAndUnwrap(StopIoAsync());
 
 			if (gdeht.xlyat(streamBehavior) && streamOwner != null) {
 				try {
-					TaskExtensions.ihzso(streamOwner.lkdtz(this));
+					TaskExtensions.WaitAndUnwrap(streamOwner.lkdtz(this));
 				}
 				catch (Exception) {
 					// well... ignore

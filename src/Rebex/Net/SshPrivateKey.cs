@@ -73,7 +73,7 @@ namespace Rebex.Net
 				case "PRIVATE KEY":
 					break;
 				default:
-					throw new SshException(StringUtil.qkhgj("Unsupported private key format '{0}'.", label));
+					throw new SshException(StringUtil.Format("Unsupported private key format '{0}'.", label));
 				}
 
 				this.privateKey = new PrivateKeyInfo();
@@ -146,7 +146,7 @@ namespace Rebex.Net
 			string kdf = file.ReadSsh2String();
 			if (cipher != "none" || kdf != "none")
 			{
-				throw new SshException(StringUtil.glxin("OpenSSH private keys encrypted with '{0}' and '{1}' are not supported.", cipher, kdf));
+				throw new SshException(StringUtil.Format("OpenSSH private keys encrypted with '{0}' and '{1}' are not supported.", cipher, kdf));
 			}
 			file.SkipBlob();
 			if (file.ReadInt32() < 1)
@@ -231,13 +231,13 @@ namespace Rebex.Net
 			byte[] encrypted = info.ReadOctetString();
 			if (scheme.Oid != "1.2.840.113549.1.5.13")
 			{
-				throw new SshException(StringUtil.qkhgj("Unsupported private key encryption '{0}'.", scheme.Oid));
+				throw new SshException(StringUtil.Format("Unsupported private key encryption '{0}'.", scheme.Oid));
 			}
 			Pbes2Parameters parameters = new Pbes2Parameters();
 			AsnSerializer.iyfpu(parameters, scheme.Parameters);
 			if (parameters.KeyDerivationAlgorithm.Oid != "1.2.840.113549.1.5.12")
 			{
-				throw new SshException(StringUtil.qkhgj("Unsupported key derivation '{0}'.", parameters.KeyDerivationAlgorithm.Oid));
+				throw new SshException(StringUtil.Format("Unsupported key derivation '{0}'.", parameters.KeyDerivationAlgorithm.Oid));
 			}
 
 			int keyLength;
@@ -253,7 +253,7 @@ namespace Rebex.Net
 				keyLength = 32;
 				break;
 			default:
-				throw new SshException(StringUtil.qkhgj("Unsupported private key cipher '{0}'.", parameters.EncryptionAlgorithm.Oid));
+				throw new SshException(StringUtil.Format("Unsupported private key cipher '{0}'.", parameters.EncryptionAlgorithm.Oid));
 			}
 			byte[] iv = AsnDecoder.ReadOctetString(parameters.EncryptionAlgorithm.Parameters, AsnEncodingRules.BER, out _);
 

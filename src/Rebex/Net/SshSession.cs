@@ -295,14 +295,14 @@ namespace Rebex.Net
 				case 1:
 					vztkn disconnect = new vztkn(payload, 0, payload.Length, Encoding.UTF8);
 					this.Close();
-					throw new SshException(disconnect.npekl, StringUtil.glxin("The server closed the connection: {0} ({1}).", disconnect.qowbw, (int)disconnect.npekl));
+					throw new SshException(disconnect.npekl, StringUtil.Format("The server closed the connection: {0} ({1}).", disconnect.qowbw, (int)disconnect.npekl));
 				case 2:
 				case 3:
 				case 4:
 					// The strict key exchange takes no other packets until the first NEWKEYS.
 					if (this.strictKeyExchange && this.keyExchangeRunning)
 					{
-						throw new SshException(true, SshProblem.PacketParseError, StringUtil.qkhgj("Unexpected packet {0} during strict key exchange.", type));
+						throw new SshException(true, SshProblem.PacketParseError, StringUtil.Format("Unexpected packet {0} during strict key exchange.", type));
 					}
 					continue;
 				}
@@ -310,12 +310,12 @@ namespace Rebex.Net
 				{
 					if (this.keyExchange == null || type < 30 || type > 49)
 					{
-						throw new SshException(true, SshProblem.PacketParseError, StringUtil.qkhgj("Unexpected packet {0} during key exchange.", type));
+						throw new SshException(true, SshProblem.PacketParseError, StringUtil.Format("Unexpected packet {0} during key exchange.", type));
 					}
 				}
 				else if (this.keyExchangeRunning && type >= 30 && type <= 49)
 				{
-					throw new SshException(true, SshProblem.PacketParseError, StringUtil.qkhgj("Unexpected key exchange packet {0}.", type));
+					throw new SshException(true, SshProblem.PacketParseError, StringUtil.Format("Unexpected key exchange packet {0}.", type));
 				}
 				return payload;
 			}
@@ -506,7 +506,7 @@ namespace Rebex.Net
 			int length = this.receiveCipher.DecodeLength(this.receiveData, 0, head);
 			if (length > MaxPacketLength || length < head)
 			{
-				throw new SshException(true, SshProblem.PacketParseError, StringUtil.qkhgj("Invalid packet length {0}.", length));
+				throw new SshException(true, SshProblem.PacketParseError, StringUtil.Format("Invalid packet length {0}.", length));
 			}
 			if (this.receiveData.Length < length)
 			{

@@ -129,7 +129,7 @@ namespace Co.Rebex.Net
             remainingBufferSize = DefaultTunnelDataBufferSize;
             LogWriter = this.logWriter;
             disposed = false;
-            receiveLoopTask = sendLoopTask = TaskHelper.dxwdp;
+            receiveLoopTask = sendLoopTask = TaskHelper.CompletedTask;
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, StringUtil.qkhgj(fmt, arg1));
+            WriteToLog(level, StringUtil.Format(fmt, arg1));
         }
 
         private void WriteToLogLocal(
@@ -176,7 +176,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, StringUtil.glxin(fmt, arg1, arg2));
+            WriteToLog(level, StringUtil.Format(fmt, arg1, arg2));
         }
 
         private void WriteToLogLocal(
@@ -192,7 +192,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, StringUtil.kzskv(fmt, arg1, arg2, arg3));
+            WriteToLog(level, StringUtil.Format(fmt, arg1, arg2, arg3));
         }
 
         private void WriteToLogLocal(
@@ -206,7 +206,7 @@ namespace Co.Rebex.Net
             if (logWriter.Level > level)
                 return;
 
-            WriteToLog(level, StringUtil.pyzlz(fmt, args));
+            WriteToLog(level, StringUtil.Format(fmt, args));
         }
 
         [Conditional("SSH_CHECKED_BUILD")]
@@ -218,7 +218,7 @@ namespace Co.Rebex.Net
             if (level < logWriter.Level)
                 return;
 
-            WriteToLog(level, StringUtil.qkhgj(fmt, arg1));
+            WriteToLog(level, StringUtil.Format(fmt, arg1));
         }
 
         [Conditional("SSH_CHECKED_BUILD")]
@@ -297,7 +297,7 @@ namespace Co.Rebex.Net
             ServiceStatus localState = Status;
 
             if (localState != ServiceStatus.NotStarted)
-                throw new InvalidOperationException(StringUtil.qkhgj(
+                throw new InvalidOperationException(StringUtil.Format(
                     "InitializeAsync should be be called only in 'Created' state. Current state: '{0}'.", localState));
 
             this.channel = channel;
@@ -307,7 +307,7 @@ namespace Co.Rebex.Net
                 this.tunnelId = clientChannel.LocalChannel;
 
             WriteToLogLocal(LogLevel.Info, "Started tunnel {0} to remote {1} on SSH channel {2}.", this.tunnelId, remoteEndPointDescription, channel.Id);
-            return TaskHelper.dxwdp;
+            return TaskHelper.CompletedTask;
         }
 
         public Task StartAsync()
@@ -332,7 +332,7 @@ namespace Co.Rebex.Net
                 WriteToLogLocal(LogLevel.Error, "Ssh Channel EOF received in invalid Tunnel state. {0}. EOF ignored.", localState);
 
             toSendQueue.qqtrp(ArraySlice<byte>.Empty);
-            return TaskHelper.dxwdp;
+            return TaskHelper.CompletedTask;
         }
 
         private async Task ProcessReceivedDataFromSocketLoopAsync(CancellationToken token)
@@ -416,14 +416,14 @@ namespace Co.Rebex.Net
         public Task ProcessAsync(ArraySlice<byte> data)
         {
             if (data.IsEmpty)
-                return TaskHelper.dxwdp;
+                return TaskHelper.CompletedTask;
 
             int dataToProcessLength = data.Count;
 
             if (stopRequested.mpqxd)
             {
                 WriteToLogLocal(LogLevel.Debug, "Tunnel Stop requested. Data in Process method ignored.");
-                return TaskHelper.dxwdp;
+                return TaskHelper.CompletedTask;
             }
 
             Interlocked.Add(ref this.remainingBufferSize, -dataToProcessLength);
@@ -442,9 +442,9 @@ namespace Co.Rebex.Net
 
             // rethrow only after the tunnel has been shut down
             if (sendEx != null)
-                return TaskExtensions.cukbe(ShutdownAsync(sendEx, CloseType.Abort), task => ExceptionHelper.Rethrow(sendEx));
+                return TaskExtensions.ContinueOnDefault(ShutdownAsync(sendEx, CloseType.Abort), task => ExceptionHelper.Rethrow(sendEx));
 
-            return TaskHelper.dxwdp;
+            return TaskHelper.CompletedTask;
         }
 
         void ITunnelConnection.ReceiveUnparsedReceiveWindowAdjust(string requestName, int wantReply, int wasParsed)
@@ -483,7 +483,7 @@ namespace Co.Rebex.Net
                             await sendLoopTask.ConfigureAwait(false);
                             break;
                         default:
-                            await TaskHelper.ixvgr(new Task[] { sendLoopTask, receiveLoopTask }).ConfigureAwait(false);
+                            await TaskHelper.WhenAll(new Task[] { sendLoopTask, receiveLoopTask }).ConfigureAwait(false);
                             break;
                     }
 
@@ -680,7 +680,7 @@ namespace Co.Rebex.Net
 		public override async Task StopAsync()
 		{
             if (LogWriterInternal.eucat(LogLevel.Verbose))
-                LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.qkhgj("Entering '{0}' overridden StopAsync method.", ServiceName));
+                LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.Format("Entering '{0}' overridden StopAsync method.", ServiceName));
 
             try
             {
@@ -712,11 +712,11 @@ namespace Co.Rebex.Net
             else
             {
                 if (LogWriterInternal.eucat(LogLevel.Verbose))
-                    LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.qkhgj("Base '{0}' StopAsync method already called.", ServiceName));
+                    LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.Format("Base '{0}' StopAsync method already called.", ServiceName));
             }
 
             if (LogWriterInternal.eucat(LogLevel.Verbose))
-                LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.qkhgj("Exiting '{0}' overridden StopAsync method.", ServiceName));
+                LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.Format("Exiting '{0}' overridden StopAsync method.", ServiceName));
 
             await stopCompleted.ralkf.ConfigureAwait(false);
 		}

@@ -429,17 +429,17 @@ namespace Rebex.Net
 				TlsSymmetricCipherSuite tlsSymmetricCipherSuite = schemes[i];
 				if (tlsSymmetricCipherSuite == null)
 				{
-					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("The 'schemes' array contains a null item at index {0}.", i), "schemes");
+					throw new System.ArgumentException(pririvia.StringUtil.Format("The 'schemes' array contains a null item at index {0}.", i), "schemes");
 				}
 				pririvia.Optional<Rebex.Net.Tls13.StandardCipherSuite> mapped = tlsSymmetricCipherSuite.vhdke();
 				if (mapped.wihny)
 				{
-					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("Unsupported cipher suite '{0}'.", tlsSymmetricCipherSuite), "schemes");
+					throw new System.ArgumentException(pririvia.StringUtil.Format("Unsupported cipher suite '{0}'.", tlsSymmetricCipherSuite), "schemes");
 				}
 				Rebex.Net.Tls13.StandardCipherSuite value = mapped.bxzeb();
 				if (seen.myckm(value))
 				{
-					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("Duplicate cipher suite '{0}'.", tlsSymmetricCipherSuite), "schemes");
+					throw new System.ArgumentException(pririvia.StringUtil.Format("Duplicate cipher suite '{0}'.", tlsSymmetricCipherSuite), "schemes");
 				}
 				seen.iqvzq(value);
 			}
@@ -508,12 +508,12 @@ namespace Rebex.Net
 				TlsPskKeyExchangeMode tlsPskKeyExchangeMode = pskKeyExchangeModes[i];
 				if (tlsPskKeyExchangeMode == null)
 				{
-					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("The 'pskKeyExchangeModes' array contains a null item at index {0}.", i), "pskKeyExchangeModes");
+					throw new System.ArgumentException(pririvia.StringUtil.Format("The 'pskKeyExchangeModes' array contains a null item at index {0}.", i), "pskKeyExchangeModes");
 				}
 				Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode pskKeyExchangeMode = tlsPskKeyExchangeMode.GetMode();
-				if (pririvia.ArrayUtil.jakqg(array, 0, i).bofex(pskKeyExchangeMode))
+				if (pririvia.ArrayUtil.AsMemory(array, 0, i).bofex(pskKeyExchangeMode))
 				{
-					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("Duplicate PSK key exchange mode '{0}'.", tlsPskKeyExchangeMode), "pskKeyExchangeModes");
+					throw new System.ArgumentException(pririvia.StringUtil.Format("Duplicate PSK key exchange mode '{0}'.", tlsPskKeyExchangeMode), "pskKeyExchangeModes");
 				}
 				array[i] = pskKeyExchangeMode;
 			}
@@ -547,12 +547,12 @@ namespace Rebex.Net
 				TlsNamedGroup tlsNamedGroup = namedGroups[i];
 				if (tlsNamedGroup == null)
 				{
-					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("The 'namedGroups' array contains a null item at index {0}.", i), "namedGroups");
+					throw new System.ArgumentException(pririvia.StringUtil.Format("The 'namedGroups' array contains a null item at index {0}.", i), "namedGroups");
 				}
 				pririvia.TlsKeyShare groupId = tlsNamedGroup.citfm();
 				if (System.Linq.Enumerable.Contains(array, groupId))
 				{
-					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("Duplicate named group '{0}'.", tlsNamedGroup.Name), "namedGroups");
+					throw new System.ArgumentException(pririvia.StringUtil.Format("Duplicate named group '{0}'.", tlsNamedGroup.Name), "namedGroups");
 				}
 				array[i] = groupId;
 			}
@@ -588,11 +588,11 @@ namespace Rebex.Net
 				TlsSignatureScheme tlsSignatureScheme = signatureSchemes[i];
 				if (tlsSignatureScheme == null)
 				{
-					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("The 'signatureSchemes' array contains a null item at index {0}.", i), "signatureSchemes");
+					throw new System.ArgumentException(pririvia.StringUtil.Format("The 'signatureSchemes' array contains a null item at index {0}.", i), "signatureSchemes");
 				}
-				if (i > 0 && pririvia.ArrayUtil.jakqg(signatureSchemes, 0, i).bofex(tlsSignatureScheme))
+				if (i > 0 && pririvia.ArrayUtil.AsMemory(signatureSchemes, 0, i).bofex(tlsSignatureScheme))
 				{
-					throw new System.ArgumentException(pririvia.StringUtil.qkhgj("Duplicate signature scheme '{0}'.", tlsSignatureScheme), "signatureSchemes");
+					throw new System.ArgumentException(pririvia.StringUtil.Format("Duplicate signature scheme '{0}'.", tlsSignatureScheme), "signatureSchemes");
 				}
 			}
 			CheckNotInUse();
@@ -1236,16 +1236,16 @@ namespace Rebex.Net
 				Rebex.Security.Certificates.CertificateChain certificateChain = chains[i];
 				if (certificateChain == null)
 				{
-					throw createException(pririvia.StringUtil.qkhgj("Server certificate at index {0} is null.", i));
+					throw createException(pririvia.StringUtil.Format("Server certificate at index {0} is null.", i));
 				}
 				if (System.Linq.Enumerable.Any<Rebex.Security.Certificates.Certificate>(certificateChain, certificate => certificate == null))
 				{
-					throw createException(pririvia.StringUtil.qkhgj("Server certificate at index {0} is invalid.", i));
+					throw createException(pririvia.StringUtil.Format("Server certificate at index {0} is invalid.", i));
 				}
 				Rebex.Security.Certificates.Certificate leafCertificate = certificateChain.LeafCertificate;
 				if (leafCertificate == null)
 				{
-					throw createException(pririvia.StringUtil.qkhgj("Server certificate is missing from chain.", i));
+					throw createException(pririvia.StringUtil.Format("Server certificate is missing from chain.", i));
 				}
 				if (Rebex.Security.Cryptography.CryptoHelper.UseFipsAlgorithmsOnly)
 				{
@@ -1254,18 +1254,18 @@ namespace Rebex.Net
 					case Rebex.Security.Certificates.KeyAlgorithm.ECDsa:
 						if (!pririvia.HelloExtensions.HasSupportedCurve(leafCertificate))
 						{
-							throw createException(pririvia.StringUtil.glxin("Server certificate at index {0} uses ECDSA algorithm with {1} curve which is not allowed in FIPS-only mode.", i, leafCertificate.cdudn()));
+							throw createException(pririvia.StringUtil.Format("Server certificate at index {0} uses ECDSA algorithm with {1} curve which is not allowed in FIPS-only mode.", i, leafCertificate.cdudn()));
 						}
 						break;
 					case Rebex.Security.Certificates.KeyAlgorithm.RSA:
 						break;
 					default:
-						throw createException(pririvia.StringUtil.glxin("Server certificate at index {0} uses {1} algorithm which is not allowed in FIPS-only mode.", i, leafCertificate.KeyAlgorithm));
+						throw createException(pririvia.StringUtil.Format("Server certificate at index {0} uses {1} algorithm which is not allowed in FIPS-only mode.", i, leafCertificate.KeyAlgorithm));
 					}
 				}
 				if (!leafCertificate.HasPrivateKey())
 				{
-					throw createException(pririvia.StringUtil.qkhgj("Server certificate at index {0} has no associated private key.", i));
+					throw createException(pririvia.StringUtil.Format("Server certificate at index {0} has no associated private key.", i));
 				}
 			}
 		}
@@ -1387,7 +1387,7 @@ namespace Rebex.Net
 						array[num++] = new TlsNamedGroup(TlsNamedGroup.Secp521r1.Name, false);
 					}
 				}
-				pririvia.TlsKeyShare[] ids = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pririvia.ArrayUtil.jakqg(array, 0, num), group => group.citfm()));
+				pririvia.TlsKeyShare[] ids = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pririvia.ArrayUtil.AsMemory(array, 0, num), group => group.citfm()));
 				config = new MiscellaneousParameters(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(array, num)), ids, true, revision);
 			}
 			System.Threading.Interlocked.CompareExchange(ref defaultNamedGroupConfig, config, previous);

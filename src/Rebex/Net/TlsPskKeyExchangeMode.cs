@@ -68,7 +68,7 @@ namespace Rebex.Net {
 			return StringComparer.OrdinalIgnoreCase.GetHashCode(this.Name);
 		}
 		public override string ToString() {
-			return pririvia.StringUtil.qkhgj("Name: {0}", this.Name);
+			return pririvia.StringUtil.Format("Name: {0}", this.Name);
 		}
 		internal Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode GetMode() {
 			return this.Mode;

@@ -191,7 +191,7 @@ namespace Rebex.Net
 		/// </summary>
 		public void Negotiate()
 		{
-			pririvia.TaskExtensions.ihzso(this.NegotiateAsync());
+			pririvia.TaskExtensions.WaitAndUnwrap(this.NegotiateAsync());
 		}
 
 		/// <summary>

@@ -135,7 +135,7 @@ namespace Rebex.Net.Internal
 					int colon = line.IndexOf(':');
 					if (colon <= 0)
 					{
-						throw new HttpException(StringUtil.pyzlz("Invalid response header '{0}'.", line), HttpExceptionStatus.ServerProtocolViolation);
+						throw new HttpException(StringUtil.Format("Invalid response header '{0}'.", line), HttpExceptionStatus.ServerProtocolViolation);
 					}
 					name = line.Substring(0, colon).Trim();
 					value = line.Substring(colon + 1).Trim();
@@ -165,12 +165,12 @@ namespace Rebex.Net.Internal
 			if (parts.Length < 2 || !parts[0].StartsWith("HTTP/", StringComparison.Ordinal) || parts[1].Length != 3
 				|| !int.TryParse(parts[1], NumberStyles.None, CultureInfo.InvariantCulture, out code))
 			{
-				throw new HttpException(StringUtil.pyzlz("Invalid response status line '{0}'.", line), HttpExceptionStatus.ServerProtocolViolation);
+				throw new HttpException(StringUtil.Format("Invalid response status line '{0}'.", line), HttpExceptionStatus.ServerProtocolViolation);
 			}
 			Version parsed;
 			if (!Version.TryParse(parts[0].Substring(5), out parsed))
 			{
-				throw new HttpException(StringUtil.pyzlz("Invalid HTTP version in '{0}'.", line), HttpExceptionStatus.ServerProtocolViolation);
+				throw new HttpException(StringUtil.Format("Invalid HTTP version in '{0}'.", line), HttpExceptionStatus.ServerProtocolViolation);
 			}
 			this.version = parsed;
 			this.statusCode = (HttpStatusCode)code;
@@ -199,7 +199,7 @@ namespace Rebex.Net.Internal
 				string[] codings = transferEncoding.Split(',');
 				if (!string.Equals(codings[codings.Length - 1].Trim(), "chunked", StringComparison.OrdinalIgnoreCase))
 				{
-					throw new HttpException(StringUtil.pyzlz("Unsupported transfer encoding '{0}'.", transferEncoding), HttpExceptionStatus.ServerProtocolViolation);
+					throw new HttpException(StringUtil.Format("Unsupported transfer encoding '{0}'.", transferEncoding), HttpExceptionStatus.ServerProtocolViolation);
 				}
 				this.chunked = true;
 				return;
@@ -216,7 +216,7 @@ namespace Rebex.Net.Internal
 					long value;
 					if (!long.TryParse(item.Trim(), NumberStyles.None, CultureInfo.InvariantCulture, out value) || (parsed >= 0 && value != parsed))
 					{
-						throw new HttpException(StringUtil.pyzlz("Invalid Content-Length '{0}'.", length), HttpExceptionStatus.ServerProtocolViolation);
+						throw new HttpException(StringUtil.Format("Invalid Content-Length '{0}'.", length), HttpExceptionStatus.ServerProtocolViolation);
 					}
 					parsed = value;
 				}

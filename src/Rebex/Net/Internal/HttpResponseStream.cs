@@ -129,7 +129,7 @@ namespace Rebex.Net.Internal
 			long length;
 			if (size.Length == 0 || !long.TryParse(size, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out length) || length < 0)
 			{
-				throw new HttpException(StringUtil.pyzlz("Invalid chunk size '{0}'.", line), HttpExceptionStatus.ServerProtocolViolation);
+				throw new HttpException(StringUtil.Format("Invalid chunk size '{0}'.", line), HttpExceptionStatus.ServerProtocolViolation);
 			}
 			if (length > 0)
 			{

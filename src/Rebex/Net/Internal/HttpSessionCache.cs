@@ -132,7 +132,7 @@ namespace Rebex.Net.Internal
 		private static string GetHostKey(string userName, string hostName, int port)
 		{
 			// Produces keys such as "example.org:443:alice".
-			return pririvia.StringUtil.pyzlz("{0}:{1}:{2}", hostName, port, userName);
+			return pririvia.StringUtil.Format("{0}:{1}:{2}", hostName, port, userName);
 		}
 
 		private static string GetDirectoryPath(string uri)

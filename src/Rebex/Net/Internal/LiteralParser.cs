@@ -65,7 +65,7 @@ namespace Rebex.Net.Internal
 		public void Expect(char c)
 		{
 			if (Current != c)
-				throw new FormatException(StringUtil.glxin("'{0}' expected at position {1}.", c, position));
+				throw new FormatException(StringUtil.Format("'{0}' expected at position {1}.", c, position));
 
 			position++;
 		}
@@ -104,7 +104,7 @@ namespace Rebex.Net.Internal
 			}
 
 			if (position == start)
-				throw new FormatException(StringUtil.qkhgj("Word expected at position {0}.", position));
+				throw new FormatException(StringUtil.Format("Word expected at position {0}.", position));
 
 			return text.Substring(start, position - start);
 		}
@@ -119,10 +119,10 @@ namespace Rebex.Net.Internal
 			int start = position;
 			int value = ReadDigits(maxDigits);
 			if (position == start)
-				throw new FormatException(StringUtil.qkhgj("Number expected at position {0}.", position));
+				throw new FormatException(StringUtil.Format("Number expected at position {0}.", position));
 
 			if (terminators != null && !IsEof && Array.IndexOf(terminators, text[position]) < 0)
-				throw new FormatException(StringUtil.qkhgj("Unexpected character at position {0}.", position));
+				throw new FormatException(StringUtil.Format("Unexpected character at position {0}.", position));
 
 			return value;
 		}
@@ -138,7 +138,7 @@ namespace Rebex.Net.Internal
 			int value = ReadDigits(digits);
 			int count = position - start;
 			if (count == 0 || (count < digits && !allowFewer))
-				throw new FormatException(StringUtil.glxin("{0}-digit number expected at position {1}.", digits, start));
+				throw new FormatException(StringUtil.Format("{0}-digit number expected at position {1}.", digits, start));
 
 			return value;
 		}
@@ -153,7 +153,7 @@ namespace Rebex.Net.Internal
 			int year = ReadDigits(4);
 			int count = position - start;
 			if (count < 2)
-				throw new FormatException(StringUtil.qkhgj("Year expected at position {0}.", start));
+				throw new FormatException(StringUtil.Format("Year expected at position {0}.", start));
 
 			if (count == 2)
 				year += year < pivot ? 2000 : 1900;
@@ -175,7 +175,7 @@ namespace Rebex.Net.Internal
 				int hours = ReadFixedNumber(2, false);
 				int minutes = ReadFixedNumber(2, false);
 				if (minutes > 59)
-					throw new FormatException(StringUtil.qkhgj("Invalid time zone offset at position {0}.", position));
+					throw new FormatException(StringUtil.Format("Invalid time zone offset at position {0}.", position));
 
 				TimeSpan offset = new TimeSpan(hours, minutes, 0);
 				return c == '-' ? offset.Negate() : offset;

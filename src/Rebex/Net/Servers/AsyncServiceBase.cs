@@ -79,7 +79,7 @@ namespace Rebex.Net.Servers
 			try
 			{
 				if (LogWriterInternal.eucat(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.qkhgj("Entering '{0}' StartAsync method.", ServiceName));
+					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Entering '{0}' StartAsync method.", ServiceName));
 
 				await ChangeStateAsync(ServiceStatus.NotStarted, ServiceStatus.Starting)
 					.ConfigureAwait(false);
@@ -101,11 +101,11 @@ namespace Rebex.Net.Servers
 					await m_processingTask.ConfigureAwait(false);
 
 				if (LogWriterInternal.eucat(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.qkhgj("Exiting '{0}' StartAsync method. Success.", ServiceName));
+					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Exiting '{0}' StartAsync method. Success.", ServiceName));
 			}
 			catch (Exception ex)
 			{
-				LogWriterInternal.WriteLine(LogLevel.Error, StringUtil.glxin("Exiting '{0}' StartAsync method. Exception: {1}", ServiceName, ex));
+				LogWriterInternal.WriteLine(LogLevel.Error, StringUtil.Format("Exiting '{0}' StartAsync method. Exception: {1}", ServiceName, ex));
 
 				exception = ex;
 			}
@@ -129,7 +129,7 @@ namespace Rebex.Net.Servers
 			try
 			{
 				if (LogWriterInternal.eucat(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.qkhgj("Entering '{0}' StopAsync method.", ServiceName));
+					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Entering '{0}' StopAsync method.", ServiceName));
 
 				await ChangeStateAsync(ServiceStatus.Running, ServiceStatus.Stopping)
 					.ConfigureAwait(false);
@@ -142,18 +142,18 @@ namespace Rebex.Net.Servers
 				}
 				catch (Exception ex)
 				{
-					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.qkhgj("Awaiting of processing task failed. Exception: {0}", ex));
+					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Awaiting of processing task failed. Exception: {0}", ex));
 				}
 
 				await ChangeStateAsync(ServiceStatus.Stopping, ServiceStatus.Stopped)
 					.ConfigureAwait(false);
 
 				if (LogWriterInternal.eucat(LogLevel.Debug))
-					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.qkhgj("Exiting '{0}' StopAsync method. Success.", ServiceName));
+					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Exiting '{0}' StopAsync method. Success.", ServiceName));
 			}
 			catch (Exception ex)
 			{
-				LogWriterInternal.WriteLine(LogLevel.Error, StringUtil.glxin("Exiting '{0}' StopAsync method. Exception: {1}", ServiceName, ex));
+				LogWriterInternal.WriteLine(LogLevel.Error, StringUtil.Format("Exiting '{0}' StopAsync method. Exception: {1}", ServiceName, ex));
 
 				exception = ex;
 			}

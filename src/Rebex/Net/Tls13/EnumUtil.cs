@@ -14,7 +14,7 @@ namespace Rebex.Net.Tls13
 		{
 			if (!value.HasValue)
 				return "none";
-			return pririvia.StringUtil.glxin("{0} (0x{1:X})", value.Value, Convert.ToUInt64(value.Value));
+			return pririvia.StringUtil.Format("{0} (0x{1:X})", value.Value, Convert.ToUInt64(value.Value));
 		}
 	}
 }

@@ -34,7 +34,7 @@ namespace Rebex.Net.Tls13
 
             if (!this.IsNamedGroupSupported(namedGroup))
             {
-                throw new ArgumentException(pririvia.StringUtil.qkhgj(UnsupportedNamedGroup, EnumUtil.ToLogString((NamedGroup?)namedGroup)));
+                throw new ArgumentException(pririvia.StringUtil.Format(UnsupportedNamedGroup, EnumUtil.ToLogString((NamedGroup?)namedGroup)));
             }
 
             if (privateKey.wihny)
@@ -62,7 +62,7 @@ namespace Rebex.Net.Tls13
 
             if (!this.IsNamedGroupSupported(privatePublicKeyForNamedGroup.NamedGroup))
             {
-                throw new ArgumentException(pririvia.StringUtil.qkhgj(UnsupportedNamedGroup,
+                throw new ArgumentException(pririvia.StringUtil.Format(UnsupportedNamedGroup,
                     EnumUtil.ToLogString((NamedGroup?)privatePublicKeyForNamedGroup.NamedGroup)));
             }
 

@@ -137,7 +137,7 @@ namespace Rebex.Net.Tls13
 		private static string GetDefaultMessage(Exception currentException)
 		{
 			if (currentException == null) return "TLS 1.3 - Unexpected error.";
-			return StringUtil.glxin("{0} {1}", "TLS 1.3 - Unexpected error.", currentException.Message);
+			return StringUtil.Format("{0} {1}", "TLS 1.3 - Unexpected error.", currentException.Message);
 		}
 		/// <summary>
 		/// Wraps any exception as TLS 1.3 SSL exception instance.

@@ -69,7 +69,7 @@ namespace Rebex.Net.Protocols.Ssh
 			ConcurrentDictionary<int, Channel> channels = this.channels;
 			if (channels == null)
 			{
-				return TaskHelper.mordz;
+				return TaskHelper.TrueTask;
 			}
 
 			if (!channels.TryRemove(channelNumber, out Channel channel))
@@ -77,7 +77,7 @@ namespace Rebex.Net.Protocols.Ssh
 				throw new SshException(
 					true,
 					SshProblem.PacketParseError,
-					StringUtil.qkhgj("Channel {0} does not exist.", channelNumber));
+					StringUtil.Format("Channel {0} does not exist.", channelNumber));
 			}
 
 			if (channel != null)
@@ -85,7 +85,7 @@ namespace Rebex.Net.Protocols.Ssh
 				logger.WriteLine(LogLevel.Debug, "Removed channel {0}.", channel.Number);
 			}
 
-			return channel != null ? this.ShutdownChannelAsync(channel) : TaskHelper.mordz;
+			return channel != null ? this.ShutdownChannelAsync(channel) : TaskHelper.TrueTask;
 		}
 
 		private async Task<bool> ShutdownChannelAsync(Channel channel)

@@ -17,7 +17,7 @@ namespace Rebex.Net.Tls13.Compatibility
 		public const string TLS13_DOWNGRADE_REQUIRED_ERROR = "{0} requested downgrade to {1}.";
 		
 		
-		public Tls13DowngradeRequiredException(ConnectionEnd endPointRole, TlsProtocolVersion requestedTlsVersion, ArraySlice<byte> clientHelloRawData, ArraySlice<byte> replayReceivedData) : base(StringUtil.glxin(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.ToDescriptionString(requestedTlsVersion)))
+		public Tls13DowngradeRequiredException(ConnectionEnd endPointRole, TlsProtocolVersion requestedTlsVersion, ArraySlice<byte> clientHelloRawData, ArraySlice<byte> replayReceivedData) : base(StringUtil.Format(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.ToDescriptionString(requestedTlsVersion)))
 		{
 			if (clientHelloRawData.ejzto)
 			{
