@@ -65,7 +65,7 @@ namespace HttpLib
 			}
 			if (!this.IsValid)
 			{
-				pririvia.ThrowHelper.ndxuc<KeyShareEntry>();
+				pririvia.ThrowHelper.ThrowMisuseOfStruct<KeyShareEntry>();
 			}
 			stream.ykihl((ushort)this.Group);
 			stream.ykihl((ushort)this.KeyExchange.Length);

@@ -189,7 +189,7 @@ namespace HttpLib
 		{
 			if (!IsInitialized)
 			{
-				pririvia.ThrowHelper.ndxuc<OfferedPskEntry>();
+				pririvia.ThrowHelper.ThrowMisuseOfStruct<OfferedPskEntry>();
 			}
 		}
 

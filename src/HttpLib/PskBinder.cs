@@ -89,7 +89,7 @@ namespace HttpLib
 		{
 			if (!IsValid)
 			{
-				pririvia.ThrowHelper.ndxuc<PskBinder>();
+				pririvia.ThrowHelper.ThrowMisuseOfStruct<PskBinder>();
 			}
 		}
 

@@ -107,7 +107,7 @@ namespace HttpLib
 		{
 			if (!IsValid)
 			{
-				pririvia.ThrowHelper.ndxuc<PskIdentity>();
+				pririvia.ThrowHelper.ThrowMisuseOfStruct<PskIdentity>();
 			}
 		}
 

@@ -19,19 +19,19 @@ namespace pririvia
 		private bool hasPrivateKey;
 		private bool isPostQuantum;
 
-		public abstract AsymmetricKeyPair siqcx(pririvia.ArraySlice<byte> otherPartyPublicKey, NamedGroup p, ConnectionEnd connectionEnd);
+		public abstract AsymmetricKeyPair GenerateForNamedGroup(pririvia.ArraySlice<byte> otherPartyPublicKey, NamedGroup p, ConnectionEnd connectionEnd);
 
 		protected AsymmetricKeyPair(pririvia.ArraySlice<byte> publicKey)
 		{
 			this.publicKey = publicKey;
-			algorithm = SafeAccessorFactory.bbten<AsymmetricKeyAlgorithm>();
+			algorithm = SafeAccessorFactory.Empty<AsymmetricKeyAlgorithm>();
 			publicOnly = false;
 			hasPrivateKey = publicKey.Count > 0;
 			isPostQuantum = false;
 			disposed = false;
 		}
 
-		public bool kwvod
+		public bool PublicOnly
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace pririvia
 			}
 		}
 
-		public pririvia.ArraySlice<byte> xfnjs
+		public pririvia.ArraySlice<byte> PublicKey
 		{
 			get
 			{
@@ -51,7 +51,7 @@ namespace pririvia
 			}
 		}
 
-		public pririvia.Optional<AsymmetricKeyAlgorithm> jhkju
+		public pririvia.Optional<AsymmetricKeyAlgorithm> Algorithm
 		{
 			get
 			{
@@ -63,7 +63,7 @@ namespace pririvia
 			}
 		}
 
-		public pririvia.Optional<PqKem> xzaik
+		public pririvia.Optional<PqKem> Kem
 		{
 			get
 			{
@@ -76,7 +76,7 @@ namespace pririvia
 
 		}
 
-		public bool jdpju
+		public bool HasPrivateKey
 		{
 			get
 			{
@@ -88,7 +88,7 @@ namespace pririvia
 			}
 		}
 
-		public bool hubhl
+		public bool IsPostQuantum
 		{
 			get
 			{
@@ -101,7 +101,7 @@ namespace pririvia
 		}
 
 
-		public virtual void acjkn()
+		public virtual void Validate()
 		{
 		}
 
@@ -109,24 +109,24 @@ namespace pririvia
 		{
 			if (disposed)
 				return;
-			lgftd(true);
+			OnDispose(true);
 			disposed = true;
 		}
 
-		public virtual pririvia.ArraySlice<byte> njwdx(AsymmetricKeyPair otherPartyKeys, NamedGroup namedGroup)
+		public virtual pririvia.ArraySlice<byte> GetSharedSecret(AsymmetricKeyPair otherPartyKeys, NamedGroup namedGroup)
 		{
 			if (otherPartyKeys == null)
 				throw new ArgumentNullException("serverPrivatePublicKeyPair");
-			return otherPartyKeys.xfnjs;
+			return otherPartyKeys.PublicKey;
 		}
 
-		protected virtual void lgftd(bool disposing)
+		protected virtual void OnDispose(bool disposing)
 		{
 			if (!disposing)
 				return;
-			if (!algorithm.wihny)
+			if (!algorithm.IsEmpty)
 				algorithm.GetValue().Dispose();
-			if (!kem.wihny)
+			if (!kem.IsEmpty)
 				kem.GetValue().Dispose();
 		}
 
@@ -134,7 +134,7 @@ namespace pririvia
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				ThrowHelper.xfdoq(typeof(AsymmetricKeyPair));
+				ThrowHelper.ThrowObjectDisposed(typeof(AsymmetricKeyPair));
 		}
 	}
 }

@@ -31,11 +31,11 @@ namespace pririvia
 
 		private bool disposed;
 
-		public string nxkel => publicKeyAlgorithm.nxkel;
+		public string AlgorithmName => publicKeyAlgorithm.AlgorithmName;
 
 		public int KeySize => publicKeyAlgorithm.KeySize;
 
-		public AsymmetricKeyAlgorithmId kukge => algorithmId;
+		public AsymmetricKeyAlgorithmId AlgorithmId => algorithmId;
 
 		public ftgjw(IAsymmetricKeyInternal publicKeyAlgorithm, AsymmetricKeyBase privateKey)
 		{
@@ -48,7 +48,7 @@ namespace pririvia
 				throw new ArgumentNullException("privateKey");
 			}
 			this.publicKeyAlgorithm = publicKeyAlgorithm;
-			algorithmId = publicKeyAlgorithm.kukge;
+			algorithmId = publicKeyAlgorithm.AlgorithmId;
 			this.privateKey = privateKey;
 		}
 
@@ -71,7 +71,7 @@ namespace pririvia
 			return encryptor.xruzr(data, parameters);
 		}
 
-		byte[] yjhbj.qyobp(byte[] data, ucuop parameters)
+		byte[] yjhbj.Decrypt(byte[] data, ucuop parameters)
 		{
 			AsymmetricKeyBase key = privateKey;
 			// The copied key is used only for padding lofqj.ururl with a hash other than SHA1 on
@@ -83,10 +83,10 @@ namespace pririvia
 				yjhbj decryptor = GetModernKey() as yjhbj;
 				if (decryptor != null)
 				{
-					return decryptor.qyobp(data, parameters);
+					return decryptor.Decrypt(data, parameters);
 				}
 			}
-			return key.qyobp(data, parameters);
+			return key.Decrypt(data, parameters);
 		}
 
 		bool ISignerInternal.obvtf(SignatureParameters parameters)
@@ -94,7 +94,7 @@ namespace pririvia
 			return true;
 		}
 
-		byte[] ISignerInternal.hgrdf(byte[] hash, SignatureParameters parameters)
+		byte[] ISignerInternal.SignHash(byte[] hash, SignatureParameters parameters)
 		{
 			AsymmetricKeyBase key = privateKey;
 			// Same fallback rule as decryption, but the only test is padding SignaturePadding.Pss on an
@@ -104,40 +104,40 @@ namespace pririvia
 				ISignerInternal signer = GetModernKey() as ISignerInternal;
 				if (signer != null)
 				{
-					return signer.hgrdf(hash, parameters);
+					return signer.SignHash(hash, parameters);
 				}
 			}
-			return key.hgrdf(hash, parameters);
+			return key.SignHash(hash, parameters);
 		}
 
-		bool ISignerInternal.munri(byte[] hash, byte[] signature, SignatureParameters parameters)
+		bool ISignerInternal.VerifyHash(byte[] hash, byte[] signature, SignatureParameters parameters)
 		{
 			ISignerInternal verifier = publicKeyAlgorithm as ISignerInternal;
 			if (verifier == null)
 			{
 				throw new CryptographicException("Not supported for this key algorithm.");
 			}
-			return verifier.munri(hash, signature, parameters);
+			return verifier.VerifyHash(hash, signature, parameters);
 		}
 
-		PublicKeyInfo IKeyInfoProviderInternal.envjc()
+		PublicKeyInfo IKeyInfoProviderInternal.GetPublicKeyInfo()
 		{
 			IKeyInfoProviderInternal keyInfoProvider = publicKeyAlgorithm as IKeyInfoProviderInternal;
 			if (keyInfoProvider != null)
 			{
-				return keyInfoProvider.envjc();
+				return keyInfoProvider.GetPublicKeyInfo();
 			}
 			throw new CryptographicException("Not supported for this key algorithm.");
 		}
 
-		PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool exportable)
+		PrivateKeyInfo IKeyInfoProviderInternal.GetPrivateKeyInfo(bool exportable)
 		{
-			return privateKey.xdjto(exportable);
+			return privateKey.GetPrivateKeyInfo(exportable);
 		}
 
-		System.Security.Cryptography.CspParameters IKeyInfoProviderInternal.vaxno()
+		System.Security.Cryptography.CspParameters IKeyInfoProviderInternal.GetCapiParameters()
 		{
-			return privateKey.vaxno();
+			return privateKey.GetCapiParameters();
 		}
 
 		/// <summary>
@@ -155,7 +155,7 @@ namespace pririvia
 				try
 				{
 					bool exportable = !CryptoHelper.IsStrictFipsMode;
-					keyInfo = privateKey.xdjto(exportable);
+					keyInfo = privateKey.GetPrivateKeyInfo(exportable);
 				}
 				catch (Exception innerException)
 				{
@@ -166,7 +166,7 @@ namespace pririvia
 				{
 					return null;
 				}
-				modernKey = key = factory.yotoz(keyInfo);
+				modernKey = key = factory.FromPrivateKeyInfo(keyInfo);
 			}
 			return key;
 		}

@@ -72,7 +72,7 @@ namespace pririvia
             this.publicKeyAlgorithm = publicKeyAlgorithm;
             // Every broker method compares this identifier to Rsa, so keys of any other type are
             // never transferred and always use their own implementation.
-            this.keyAlgorithmIdentifier = publicKeyAlgorithm.kukge;
+            this.keyAlgorithmIdentifier = publicKeyAlgorithm.AlgorithmId;
             this.privateKeyAlgorithm = privateKeyAlgorithm;
         }
 
@@ -86,9 +86,9 @@ namespace pririvia
                 throw new CryptographicException("Private key not available.");
         }
 
-        public string nxkel => publicKeyAlgorithm.nxkel;
+        public string AlgorithmName => publicKeyAlgorithm.AlgorithmName;
         public int KeySize => publicKeyAlgorithm.KeySize;
-        public AsymmetricKeyAlgorithmId kukge => keyAlgorithmIdentifier;
+        public AsymmetricKeyAlgorithmId AlgorithmId => keyAlgorithmIdentifier;
 
 
         #region yjhbj
@@ -118,7 +118,7 @@ namespace pririvia
             return provider.xruzr(input, parameters);
         }
 
-        byte[] yjhbj.qyobp(byte[] input, ucuop parameters)
+        byte[] yjhbj.Decrypt(byte[] input, ucuop parameters)
         {
             EnsurePrivateKey();
 
@@ -127,31 +127,31 @@ namespace pririvia
             // A null provider means the key is not RSA, the private key prefers to handle the
             // parameters itself, or no transfer was possible.
             if (provider != null)
-                return provider.qyobp(input, parameters);
+                return provider.Decrypt(input, parameters);
 
-            return privateKeyAlgorithm.qyobp(input, parameters);
+            return privateKeyAlgorithm.Decrypt(input, parameters);
         }
         #endregion
 
         #region ISignerInternal
         bool ISignerInternal.obvtf(SignatureParameters parameters) => true;
-        byte[] ISignerInternal.hgrdf(byte[] hash, SignatureParameters parameters)
+        byte[] ISignerInternal.SignHash(byte[] hash, SignatureParameters parameters)
         {
             EnsurePrivateKey();
 
             // prefer key algorithm
             var provider = GetSigningProvider(parameters);
             if (provider != null)
-                return provider.hgrdf(hash, parameters);
+                return provider.SignHash(hash, parameters);
 
-            return privateKeyAlgorithm.hgrdf(hash, parameters);
+            return privateKeyAlgorithm.SignHash(hash, parameters);
         }
 
         /// <summary>
         /// Verification resolves its provider like encryption does: broker first, then the wrapped
         /// public key.
         /// </summary>
-        bool ISignerInternal.munri(byte[] hash, byte[] signature, SignatureParameters parameters)
+        bool ISignerInternal.VerifyHash(byte[] hash, byte[] signature, SignatureParameters parameters)
         {
             // prefer public key algorithm
             var provider = GetVerificationProvider(parameters);
@@ -162,7 +162,7 @@ namespace pririvia
                     throw new CryptographicException(@"Not supported for this key algorithm.");
             }
 
-            return provider.munri(hash, signature, parameters);
+            return provider.VerifyHash(hash, signature, parameters);
         }
         #endregion
 
@@ -172,39 +172,39 @@ namespace pririvia
         /// Public key info is only ever taken from the wrapped public key, never from a cached
         /// provider.
         /// </summary>
-        Rebex.Security.Cryptography.Pkcs.PublicKeyInfo IKeyInfoProviderInternal.envjc()
+        Rebex.Security.Cryptography.Pkcs.PublicKeyInfo IKeyInfoProviderInternal.GetPublicKeyInfo()
         {
             // prefer public key algorithm
             if (publicKeyAlgorithm is IKeyInfoProviderInternal pki)
-                return pki.envjc();
+                return pki.GetPublicKeyInfo();
 
             throw new CryptographicException(@"Not supported for this key algorithm.");
         }
 
-        Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool allowUnsafeExport)
+        Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo IKeyInfoProviderInternal.GetPrivateKeyInfo(bool allowUnsafeExport)
         {
             EnsurePrivateKey();
 
             // prefer our private key implementation (may have included unsupported bits, like RSA MD5SHA1)
-            return privateKeyAlgorithm.xdjto(allowUnsafeExport);
+            return privateKeyAlgorithm.GetPrivateKeyInfo(allowUnsafeExport);
         }
 
 
         /// <summary>
         /// CSP parameters come straight from the private key; this throws when there is none.
         /// </summary>
-        System.Security.Cryptography.CspParameters IKeyInfoProviderInternal.vaxno()
+        System.Security.Cryptography.CspParameters IKeyInfoProviderInternal.GetCapiParameters()
         {
             EnsurePrivateKey();
 
-            return privateKeyAlgorithm.vaxno();
+            return privateKeyAlgorithm.GetCapiParameters();
         }
         #endregion
 
         #region var broker
 
         /// <summary>
-        /// Returns null for non-RSA keys or when gnirb reports that the private key prefers these
+        /// Returns null for non-RSA keys or when CanDecrypt reports that the private key prefers these
         /// parameters. Otherwise the result may still be null, under FIPS-only mode or with no
         /// factory, and the caller then falls back to the private key.
         /// </summary>
@@ -215,7 +215,7 @@ namespace pririvia
                 return null;
 
             // if private key algorithm prefers RSA encode hash, use it
-            if (privateKeyAlgorithm.gnirb(parameters, true))
+            if (privateKeyAlgorithm.CanDecrypt(parameters, true))
                 return null;
 
             return GetPrivateKeyAlgorithm(parameters) as yjhbj;
@@ -254,7 +254,7 @@ namespace pririvia
             try
             {
                 bool unsafeKeyExport = !CryptoHelper.IsStrictFipsMode;
-                pki = source.xdjto(unsafeKeyExport);
+                pki = source.GetPrivateKeyInfo(unsafeKeyExport);
             }
             catch (Exception ex)
             {
@@ -268,7 +268,7 @@ namespace pririvia
                 return null;
             }
 
-            return f.yotoz(pki);
+            return f.FromPrivateKeyInfo(pki);
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace pririvia
                 if (alg is RSAManaged)
                     return alg;
 
-                alg = TransferPrivateKey(privateKeyAlgorithm, RSAManaged.biear, "managed");
+                alg = TransferPrivateKey(privateKeyAlgorithm, RSAManaged.CreateAdapterOrNull, "managed");
                 // The replaced provider is disposed before the field is overwritten, so the only
                 // reference to it is not lost.
                 if (systemAlgorithm is IDisposable d)
@@ -378,7 +378,7 @@ namespace pririvia
             {
                 if (source is IKeyInfoProviderInternal pkpi)
                 {
-                    pki = pkpi.envjc();
+                    pki = pkpi.GetPublicKeyInfo();
                 }
             }
             catch (Exception cex)
@@ -398,7 +398,7 @@ namespace pririvia
                 return null;
             }
 
-            return f.jyscm(pki);
+            return f.FromPublicKeyInfo(pki);
         }
 
         /// <summary>
@@ -418,7 +418,7 @@ namespace pririvia
                 if (alg is RSAManaged)
                     return alg;
 
-                alg = TransferPublicKey(publicKeyAlgorithm, RSAManaged.biear, "managed");
+                alg = TransferPublicKey(publicKeyAlgorithm, RSAManaged.CreateAdapterOrNull, "managed");
                 if (managedAlgorithm is IDisposable d)
                     d.Dispose();
                 managedAlgorithm = alg;

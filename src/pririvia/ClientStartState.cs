@@ -46,7 +46,7 @@ namespace pririvia
 		public static bnhng Build(rwcgu channel, ArraySlice<byte> random, ArraySlice<byte> sessionId, Optional<TlsExtension> cookie)
 		{
 			Optional<PskSessionTicket> offered = OfferedTicket(channel);
-			if (offered.wihny)
+			if (offered.IsEmpty)
 			{
 				return Build(channel, random, sessionId, cookie, Optional<pwhdy>.mxgcc, false);
 			}
@@ -117,7 +117,7 @@ namespace pririvia
 			List<KeyShareEntry> shares = new List<KeyShareEntry>();
 			foreach (PrivatePublicServerKeyPair share in channel.KeyShares)
 			{
-				shares.Add(new KeyShareEntry(share.NamedGroup, share.wrtrm));
+				shares.Add(new KeyShareEntry(share.NamedGroup, share.PublicKey));
 			}
 			extensions.AddUnique(new KeyShareClientHelloExtension((OneOrMany<KeyShareEntry>)shares.ToArray(), nkpvi.ClientHello));
 			if (cookie.nfdht)

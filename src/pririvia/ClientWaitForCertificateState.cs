@@ -22,7 +22,7 @@ namespace pririvia
 			{
 				return DataflowFailure.iwfdv("ClientWaitForCertificateState - The certificate_request_context of a handshake CertificateRequest is not empty.");
 			}
-			if (message.wxrpn(ExtensionType.nvxap).wihny)
+			if (message.wxrpn(ExtensionType.nvxap).IsEmpty)
 			{
 				return DataflowFailure.dnghv("ClientWaitForCertificateState - CertificateRequest has no signature_algorithms.", Tls13AlertDescription.MissingExtension, null);
 			}

@@ -25,7 +25,7 @@ namespace pririvia
 			{
 				ApplicationLayerProtocolNegotiationExtension selected = alpn.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>();
 				Optional<TlsExtension> offered = this.edsnv.bxzeb().wxrpn(ExtensionType.ttuvh);
-				if (offered.wihny || !selected.HasSelectedProtocol || Array.IndexOf(offered.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols.qzdkg.dtjxj(), selected.SelectedProtocol) < 0)
+				if (offered.IsEmpty || !selected.HasSelectedProtocol || Array.IndexOf(offered.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols.qzdkg.dtjxj(), selected.SelectedProtocol) < 0)
 				{
 					return DataflowFailure.iwfdv("ClientWaitForEncryptedExtensionsState - The server chose an ALPN protocol that was not offered.");
 				}

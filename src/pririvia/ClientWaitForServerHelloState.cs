@@ -24,7 +24,7 @@ namespace pririvia
 			rwcgu channel = this.Channel;
 			bnhng clientHello = this.edsnv.bxzeb();
 			Optional<TlsExtension> versionExtension = serverHello.wxrpn(ExtensionType.bgixh);
-			if (versionExtension.wihny)
+			if (versionExtension.IsEmpty)
 			{
 				if (!serverHello.IsHelloRetryRequest && serverHello.LegacyVersion == TlsProtocolVersion.ksvou && channel.Settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou))
 				{
@@ -55,8 +55,8 @@ namespace pririvia
 			}
 			Optional<TlsExtension> keyShareExtension = serverHello.wxrpn(ExtensionType.ifyos);
 			Optional<TlsExtension> modes = clientHello.wxrpn(ExtensionType.bxyrf);
-			bool pskOnly = keyShareExtension.wihny && serverHello.fejid(ExtensionType.bdmnd) && modes.nfdht && modes.bxzeb().balyw<cawsf>().cswhn();
-			if (keyShareExtension.wihny && !pskOnly)
+			bool pskOnly = keyShareExtension.IsEmpty && serverHello.fejid(ExtensionType.bdmnd) && modes.nfdht && modes.bxzeb().balyw<cawsf>().cswhn();
+			if (keyShareExtension.IsEmpty && !pskOnly)
 			{
 				return DataflowFailure.dnghv("ClientWaitForServerHelloState - ServerHello has no key_share.", Tls13AlertDescription.MissingExtension, null);
 			}
@@ -124,7 +124,7 @@ namespace pririvia
 			}
 			Optional<TlsExtension> keyShareExtension = retryRequest.wxrpn(ExtensionType.ifyos);
 			Optional<TlsExtension> cookie = retryRequest.wxrpn(ExtensionType.pkvjh);
-			if (keyShareExtension.wihny && cookie.wihny)
+			if (keyShareExtension.IsEmpty && cookie.IsEmpty)
 			{
 				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - HelloRetryRequest would not change the ClientHello.");
 			}

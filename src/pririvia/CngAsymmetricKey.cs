@@ -79,7 +79,7 @@ namespace pririvia
                 descriptor = value;
             }
         }
-        public virtual Rebex.Security.Cryptography.AsymmetricKeyAlgorithmId kukge
+        public virtual Rebex.Security.Cryptography.AsymmetricKeyAlgorithmId AlgorithmId
         {
             get
             {
@@ -87,7 +87,7 @@ namespace pririvia
                 return wzywy.nkwkr;
             }
         }
-        public virtual string nxkel
+        public virtual string AlgorithmName
         {
             get
             {
@@ -198,19 +198,19 @@ namespace pririvia
             byte[] blob = jmwaf.wgdrn(publicKey);
             qhzxc(blob);
         }
-        public virtual Rebex.Security.Cryptography.Pkcs.PublicKeyInfo envjc()
+        public virtual Rebex.Security.Cryptography.Pkcs.PublicKeyInfo GetPublicKeyInfo()
         {
             japou();
             byte[] blob = zqdaj();
             return jmwaf.dbfsf(blob);
         }
-        public virtual Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo xdjto(bool exportable)
+        public virtual Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo GetPrivateKeyInfo(bool exportable)
         {
             japou();
             byte[] blob = cwson();
             return jmwaf.bqizp(blob);
         }
-        public virtual System.Security.Cryptography.CspParameters vaxno()
+        public virtual System.Security.Cryptography.CspParameters GetCapiParameters()
         {
             japou();
             return null;
@@ -239,9 +239,9 @@ namespace pririvia
             using( PaddingInfo padding = CreatePaddingInfo(signVerifyParameters) )
             {
                 int size;
-                BCryptNative.bvucq(BCryptNative.BCryptSignHash(fhmun, padding.Pointer, hash, hash.Length, null, 0, out size, padding.Flags));
+                BCryptNative.CheckStatus(BCryptNative.BCryptSignHash(fhmun, padding.Pointer, hash, hash.Length, null, 0, out size, padding.Flags));
                 byte[] signature = new byte[size];
-                BCryptNative.bvucq(BCryptNative.BCryptSignHash(fhmun, padding.Pointer, hash, hash.Length, signature, signature.Length, out size, padding.Flags));
+                BCryptNative.CheckStatus(BCryptNative.BCryptSignHash(fhmun, padding.Pointer, hash, hash.Length, signature, signature.Length, out size, padding.Flags));
                 return signature;
             }
         }
@@ -272,7 +272,7 @@ namespace pririvia
                 {
                     return false;
                 }
-                BCryptNative.bvucq(status);
+                BCryptNative.CheckStatus(status);
                 return true;
             }
         }
@@ -285,9 +285,9 @@ namespace pririvia
         {
             ficsl();
             uint size = 0;
-            BCryptNative.bvucq(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, PublicExportBlobType(), null, 0, out size, 0));
+            BCryptNative.CheckStatus(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, PublicExportBlobType(), null, 0, out size, 0));
             byte[] blob = new byte[size];
-            BCryptNative.bvucq(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, PublicExportBlobType(), blob, size, out size, 0));
+            BCryptNative.CheckStatus(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, PublicExportBlobType(), blob, size, out size, 0));
             return blob;
         }
         protected virtual void moimv(bool disposing)
@@ -307,9 +307,9 @@ namespace pririvia
                 length = 0;
             }
 
-            BCryptNative.bvucq(BCryptNative.BCryptGenerateKeyPair((BCryptNative.SafeAlgorithmHandle)descriptor.iyaxk, out fhmun, length, 0));
+            BCryptNative.CheckStatus(BCryptNative.BCryptGenerateKeyPair((BCryptNative.SafeAlgorithmHandle)descriptor.iyaxk, out fhmun, length, 0));
             aomid(fhmun, options);
-            BCryptNative.bvucq(BCryptNative.BCryptFinalizeKeyPair(fhmun, 0));
+            BCryptNative.CheckStatus(BCryptNative.BCryptFinalizeKeyPair(fhmun, 0));
             MarkKeyPairPresent();
         }
 
@@ -346,7 +346,7 @@ namespace pririvia
             {
                 return new byte[0];
             }
-            BCryptNative.twkam operation = BCryptNative.BCryptEncrypt;
+            BCryptNative.CipherBytesFunc operation = BCryptNative.BCryptEncrypt;
             return Crypt(rgb, parameters, operation);
         }
         protected byte[] sbtjo(byte[] rgb, ucuop parameters)
@@ -359,17 +359,17 @@ namespace pririvia
             {
                 return new byte[0];
             }
-            BCryptNative.twkam operation = BCryptNative.BCryptDecrypt;
+            BCryptNative.CipherBytesFunc operation = BCryptNative.BCryptDecrypt;
             return Crypt(rgb, parameters, operation);
         }
 
         protected virtual void gttjm(byte[] keyBlob, string blobType)
         {
             byte[] blob = keyBlob;
-            BCryptNative.bvucq(BCryptNative.BCryptImportKeyPair((BCryptNative.SafeAlgorithmHandle)descriptor.iyaxk, emptyKeyHandle, blobType, out fhmun, blob, blob.Length, 0));
+            BCryptNative.CheckStatus(BCryptNative.BCryptImportKeyPair((BCryptNative.SafeAlgorithmHandle)descriptor.iyaxk, emptyKeyHandle, blobType, out fhmun, blob, blob.Length, 0));
         }
 
-        private byte[] Crypt(byte[] input, ucuop parameters, BCryptNative.twkam operation)
+        private byte[] Crypt(byte[] input, ucuop parameters, BCryptNative.CipherBytesFunc operation)
         {
             if( parameters.fhtyp == Rebex.Security.Cryptography.HashingAlgorithmId.SHA224 )
             {
@@ -395,9 +395,9 @@ namespace pririvia
                 BCryptNative.SafeHGlobalHandle paddingInfo = (oaepInfo == null) ? new BCryptNative.SafeHGlobalHandle(IntPtr.Zero) : (BCryptNative.SafeHGlobalHandle)oaepInfo;
                 uint flags = (useOaep ? 0x00000004u : 0x000000002u);
                 int size;
-                BCryptNative.bvucq(operation(fhmun, input, input.Length, paddingInfo, null, 0, null, 0, out size, flags));
+                BCryptNative.CheckStatus(operation(fhmun, input, input.Length, paddingInfo, null, 0, null, 0, out size, flags));
                 output = new byte[size];
-                BCryptNative.bvucq(operation(fhmun, input, input.Length, paddingInfo, null, 0, output, size, out size, flags));
+                BCryptNative.CheckStatus(operation(fhmun, input, input.Length, paddingInfo, null, 0, output, size, out size, flags));
             }
             return output;
         }
@@ -412,7 +412,7 @@ namespace pririvia
             {
                 throw new CryptographicException("Unable to import public key.");
             }
-            BCryptNative.bvucq(status);
+            BCryptNative.CheckStatus(status);
         }
         protected virtual void mozny()
         {
@@ -669,9 +669,9 @@ namespace pririvia
             mozny();
 
             uint size = 0;
-            BCryptNative.bvucq(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, blobType, null, 0, out size, 0));
+            BCryptNative.CheckStatus(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, blobType, null, 0, out size, 0));
             byte[] blob = new byte[size];
-            BCryptNative.bvucq(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, blobType, blob, size, out size, 0));
+            BCryptNative.CheckStatus(BCryptNative.BCryptExportKey(fhmun, emptyKeyHandle, blobType, blob, size, out size, 0));
             return blob;
         }
         private PaddingInfo CreatePaddingInfo(SignatureParameters parameters)
@@ -743,7 +743,7 @@ namespace pririvia
             {
                 using( kglrg key = new kglrg(algorithm) )
                 {
-                    return (key.envjc() != null);
+                    return (key.GetPublicKeyInfo() != null);
                 }
             } catch( CryptographicException )
             {
@@ -783,7 +783,7 @@ namespace pririvia
                 {
                     using( zarvu remoteKey = new zarvu(algorithm) )
                     {
-                        byte[] remotePublicKey = remoteKey.envjc().ToBytes();
+                        byte[] remotePublicKey = remoteKey.GetPublicKeyInfo().ToBytes();
                         using( KeyMaterialDeriver deriver = localKey.ergmi(remotePublicKey) )
                         {
                             deriver.DeriveKeyMaterial(parameters);

@@ -239,7 +239,7 @@ namespace pririvia
         {
             if (_isClosed)
             {
-                ThrowHelper.xfdoq(GetType());
+                ThrowHelper.ThrowObjectDisposed(GetType());
             }
         }
 
@@ -360,7 +360,7 @@ namespace pririvia
 
         private void ObserveKeyUpdate(Tls13Result<HandshakeTransition> message)
         {
-            if (message.xphpp || message.swmhi.iflct == HandshakeStateId.qfxoc || message.swmhi.iflct == HandshakeStateId.yruqt || message.swmhi.jrbre.wihny)
+            if (message.xphpp || message.swmhi.iflct == HandshakeStateId.qfxoc || message.swmhi.iflct == HandshakeStateId.yruqt || message.swmhi.jrbre.IsEmpty)
             {
                 return;
             }

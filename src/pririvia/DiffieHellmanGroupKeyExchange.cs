@@ -26,7 +26,7 @@ namespace pririvia {
                 int minimumSize = session.Parameters.laisz();
                 int keySize = dh.KeySize;
                 session.lysdr(Rebex.LogLevel.Debug, "Using {0}-bit Diffie-Hellman prime (minimum allowed size is {1} bits).", new object[]{keySize, minimumSize});
-                clientValue = ByteUtil.jevlu(dh.tewpl());
+                clientValue = ByteUtil.jevlu(dh.ExportSubjectPublicKey());
                 inzvm request = new inzvm(clientValue);
                 session.wfzbj(request, true);
                 byte[] reply = session.xgztk(epwuc.jkkrf);

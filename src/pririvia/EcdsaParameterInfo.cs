@@ -17,7 +17,7 @@ namespace pririvia
             : base(rawPublicKey)
         {
             this.curveId = curveId;
-            jhkju = signKeyAlgorithm;
+            Algorithm = signKeyAlgorithm;
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace pririvia
             }
         }
 
-        public override PublicKeyInfo siqcx(
+        public override PublicKeyInfo GenerateForNamedGroup(
             pririvia.ArraySlice<byte> newPublicKey,
             KeyShareContext context,
             KeyShareOptions options
@@ -40,7 +40,7 @@ namespace pririvia
             if (newPublicKey.IsNull)
                 throw new ArgumentException("Invalid newPublicKey", "newPublicKey");
 
-            return new EcdsaParameterInfo(curveId, jhkju, newPublicKey);
+            return new EcdsaParameterInfo(curveId, Algorithm, newPublicKey);
         }
     }
 }

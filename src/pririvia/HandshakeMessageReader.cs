@@ -41,7 +41,7 @@ namespace pririvia
 		public tujim<Tls13HandshakeMessage> pnvjz(ArraySlice<byte> data)
 		{
 			Optional<vsylb> header = ReadHeader(data);
-			if (header.wihny)
+			if (header.IsEmpty)
 			{
 				return new tujim<Tls13HandshakeMessage>(header, data);
 			}

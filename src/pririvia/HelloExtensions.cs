@@ -151,7 +151,7 @@ namespace pririvia
 		private static int WriteSignatureScheme(Tls12SignatureAlgorithm key, PacketStream writer, System.Collections.Generic.Dictionary<Tls12SignatureAlgorithm, Rebex.Net.TlsSignatureScheme> dict)
 		{
 			var schemeNull = misic.kucbh(dict, key);
-			if (schemeNull.wihny)
+			if (schemeNull.IsEmpty)
 				return 0;
 
 			var scheme = schemeNull.bxzeb();

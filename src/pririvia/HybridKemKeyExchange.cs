@@ -37,12 +37,12 @@ namespace pririvia
 			ecdh.ferki(AsymmetricKeyAlgorithmId.ECDH, curveOid, 0);
 			// sends his key and receives server key
 			byte[] hostKey, signature;
-			byte[] outgoing = ecdh.tewpl();
+			byte[] outgoing = ecdh.ExportSubjectPublicKey();
 			byte[] clientPublic;
 			if (this.kemOid != null) // Hybrid
 			{
 				kem = ydzqe.npkws(this.kemOid);
-				clientPublic = ByteUtil.dhset(kem.xczov(), outgoing);
+				clientPublic = ByteUtil.dhset(kem.GeneratePublicKey(), outgoing);
 			}
 			else
 				clientPublic = outgoing;

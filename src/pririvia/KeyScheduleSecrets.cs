@@ -64,7 +64,7 @@ namespace pririvia
 		{
 			if (!jfwyu)
 			{
-				ThrowHelper.ndxuc<tzupz>();
+				ThrowHelper.ThrowMisuseOfStruct<tzupz>();
 			}
 		}
 
@@ -176,7 +176,7 @@ namespace pririvia
 		{
 			if (!hnijh)
 			{
-				ThrowHelper.ndxuc<yklat>();
+				ThrowHelper.ThrowMisuseOfStruct<yklat>();
 			}
 		}
 
@@ -309,7 +309,7 @@ namespace pririvia
 		{
 			if (!kbknc)
 			{
-				ThrowHelper.ndxuc<eosff>();
+				ThrowHelper.ThrowMisuseOfStruct<eosff>();
 			}
 		}
 
@@ -421,7 +421,7 @@ namespace pririvia
 		{
 			if(!fxlch)
 			{
-				ThrowHelper.ndxuc<ivwhy>();
+				ThrowHelper.ThrowMisuseOfStruct<ivwhy>();
 			}
 		}
 
@@ -557,7 +557,7 @@ namespace pririvia
 		{
 			if (!vnght)
 			{
-				ThrowHelper.ndxuc<dchbc>();
+				ThrowHelper.ThrowMisuseOfStruct<dchbc>();
 			}
 		}
 

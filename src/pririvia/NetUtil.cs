@@ -269,9 +269,9 @@ namespace pririvia
 
 			// retrieve socket stream
 			var m = socket as zvoxc;
-			// The custom path needs a zvoxc socket; any other socket type, or a set wihny flag,
+			// The custom path needs a zvoxc socket; any other socket type, or a set IsEmpty flag,
 			// throws InvalidOperationException.
-			if (m == null || m.opbnk.wihny)
+			if (m == null || m.opbnk.IsEmpty)
 			{
 				throw new InvalidOperationException("Unable to acquire transport stream.");
 			}

@@ -16,7 +16,7 @@ namespace pririvia
 			disposed = false;
 		}
 
-		public AsymmetricKeyPair qqrfb
+		public AsymmetricKeyPair KeyPair
 		{
 			get
 			{
@@ -34,15 +34,15 @@ namespace pririvia
 			}
 		}
 
-		public pririvia.Optional<Rebex.Security.Cryptography.AsymmetricKeyAlgorithm> Algorithm { get { return keyPair.jhkju; } }
-		public pririvia.ArraySlice<byte> wrtrm { get { return keyPair.xfnjs; } }
-		public bool HasPrivateKey { get { return keyPair.jdpju; } }
-		public bool IsPostQuantum { get { return keyPair.hubhl; } }
+		public pririvia.Optional<Rebex.Security.Cryptography.AsymmetricKeyAlgorithm> Algorithm { get { return keyPair.Algorithm; } }
+		public pririvia.ArraySlice<byte> PublicKey { get { return keyPair.PublicKey; } }
+		public bool HasPrivateKey { get { return keyPair.HasPrivateKey; } }
+		public bool IsPostQuantum { get { return keyPair.IsPostQuantum; } }
 
 		protected virtual void OnDispose(bool disposing)
 		{
 			if (disposing)
-				qqrfb.Dispose();
+				KeyPair.Dispose();
 		}
 
 		public void Dispose()
@@ -56,12 +56,12 @@ namespace pririvia
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				ThrowHelper.xfdoq(typeof(PrivatePublicServerKeyPair));
+				ThrowHelper.ThrowObjectDisposed(typeof(PrivatePublicServerKeyPair));
 		}
 
 		public PrivatePublicServerKeyPair WithOtherPartyPublicKey(pririvia.ArraySlice<byte> otherPartyPublicKey, ConnectionEnd connectionEnd)
 		{
-			return new PrivatePublicServerKeyPair(keyPair.siqcx(otherPartyPublicKey, namedGroup, connectionEnd), NamedGroup);
+			return new PrivatePublicServerKeyPair(keyPair.GenerateForNamedGroup(otherPartyPublicKey, namedGroup, connectionEnd), NamedGroup);
 		}
 
 		public pririvia.ArraySlice<byte> GetSharedSecret(PrivatePublicServerKeyPair privatePublicServerKeys)
@@ -70,7 +70,7 @@ namespace pririvia
 				throw new ArgumentNullException("privatePublicServerKeys");
 			if (namedGroup != privatePublicServerKeys.NamedGroup)
 				throw new ArgumentException(PublicPartOfTheKeysDoesNotMatchFormat, "privatePublicServerKeys");
-			return keyPair.njwdx(privatePublicServerKeys.qqrfb, namedGroup);
+			return keyPair.GetSharedSecret(privatePublicServerKeys.KeyPair, namedGroup);
 		}
 	}
 }

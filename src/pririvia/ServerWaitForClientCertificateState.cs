@@ -32,7 +32,7 @@ namespace pririvia
 			if (message.uzkbw.igxxi > 0)
 			{
 				Optional<CertificateChain> parsed = certificates.jhelu(message.uzkbw);
-				if (parsed.wihny)
+				if (parsed.IsEmpty)
 				{
 					return DataflowFailure.wnpzp("ServerWaitForClientCertificateState - Cannot build the client's certificate chain.");
 				}

@@ -32,7 +32,7 @@ namespace pririvia
 			rwcgu channel = this.Channel;
 			jlhvt settings = channel.Settings;
 			Optional<TlsExtension> versions = clientHello.wxrpn(ExtensionType.bgixh);
-			if (versions.wihny || !versions.bxzeb().balyw<xwuwx>().visqd())
+			if (versions.IsEmpty || !versions.bxzeb().balyw<xwuwx>().visqd())
 			{
 				if (!channel.Retried && settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou))
 				{
@@ -60,7 +60,7 @@ namespace pririvia
 			}
 			Optional<TlsExtension> sharesExtension = clientHello.wxrpn(ExtensionType.ifyos);
 			Optional<TlsExtension> groupsExtension = clientHello.wxrpn(ExtensionType.wratu);
-			if (sharesExtension.wihny || groupsExtension.wihny)
+			if (sharesExtension.IsEmpty || groupsExtension.IsEmpty)
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello has no key_share or supported_groups.", Tls13AlertDescription.MissingExtension, null);
 			}
@@ -79,7 +79,7 @@ namespace pririvia
 						shareFound = true;
 					}
 				}
-				if (retryGroup.wihny && clientGroups.bofex(info.vjadx))
+				if (retryGroup.IsEmpty && clientGroups.bofex(info.vjadx))
 				{
 					retryGroup = info.vjadx;
 				}
@@ -91,7 +91,7 @@ namespace pririvia
 			}
 			Optional<TlsExtension> pskExtension = clientHello.wxrpn(ExtensionType.bdmnd);
 			Optional<TlsExtension> modesExtension = clientHello.wxrpn(ExtensionType.bxyrf);
-			if (pskExtension.nfdht && modesExtension.wihny)
+			if (pskExtension.nfdht && modesExtension.IsEmpty)
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello offers a PSK without psk_key_exchange_modes.", Tls13AlertDescription.MissingExtension, null);
 			}
@@ -104,7 +104,7 @@ namespace pririvia
 				pskDhe = shareFound && modes.mqpxg() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_dhe_ke);
 				bool ke = modes.cswhn() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_ke);
 				OneOrMany<PskIdentity> identities = pskExtension.bxzeb().balyw<pwhdy>().Offered.Identities;
-				for (int i = 0; (pskDhe || ke) && resumed.wihny && i < identities.blagq; i++)
+				for (int i = 0; (pskDhe || ke) && resumed.IsEmpty && i < identities.blagq; i++)
 				{
 					resumed = ServerWaitForFinishedState.Cache(this.uqytf).Find(identities[i].Identity);
 					if (resumed.nfdht && resumed.bxzeb().Suite != suite)
@@ -114,9 +114,9 @@ namespace pririvia
 					pskIndex = i;
 				}
 			}
-			if (!shareFound && resumed.wihny)
+			if (!shareFound && resumed.IsEmpty)
 			{
-				if (channel.Retried || retryGroup.wihny)
+				if (channel.Retried || retryGroup.IsEmpty)
 				{
 					return DataflowFailure.dnghv("ServerWaitForClientHelloState - No named group in common.", Tls13AlertDescription.HandshakeFailure, null);
 				}
@@ -157,7 +157,7 @@ namespace pririvia
 				return this.Flight(clientHello, suite, pskDhe ? clientShare : Optional<KeyShareEntry>.mxgcc, null, default(TlsSignatureSchemeID), alpn, resumed.bxzeb(), pskIndex);
 			}
 			Optional<TlsExtension> schemesExtension = clientHello.wxrpn(ExtensionType.nvxap);
-			if (schemesExtension.wihny)
+			if (schemesExtension.IsEmpty)
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello has no signature_algorithms.", Tls13AlertDescription.MissingExtension, null);
 			}
@@ -172,7 +172,7 @@ namespace pririvia
 				}
 				foreach (TlsSignatureSchemeID proposed in schemesExtension.bxzeb().balyw<jtygs>().ybgyw)
 				{
-					if (scheme.wihny && settings.veksk.bofex(proposed) && certificates.trskg(proposed) && certificates.pnrjp(candidate, proposed))
+					if (scheme.IsEmpty && settings.veksk.bofex(proposed) && certificates.trskg(proposed) && certificates.pnrjp(candidate, proposed))
 					{
 						scheme = proposed;
 						chain = candidate;
@@ -183,7 +183,7 @@ namespace pririvia
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - No server certificate is configured.", Tls13AlertDescription.HandshakeFailure, null);
 			}
-			if (scheme.wihny)
+			if (scheme.IsEmpty)
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - No signature scheme in common for the server certificate.", Tls13AlertDescription.HandshakeFailure, null);
 			}

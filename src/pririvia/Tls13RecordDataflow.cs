@@ -102,7 +102,7 @@ namespace pririvia
 				remaining -= count;
 				if (count == 0)
 				{
-					var closedError = new DataflowFailure(SafeAccessorFactory.bbten<Tls13Alert>(), (Optional<Exception>)new Tls13ReceiveChannelClosedException(), true);
+					var closedError = new DataflowFailure(SafeAccessorFactory.Empty<Tls13Alert>(), (Optional<Exception>)new Tls13ReceiveChannelClosedException(), true);
 					return mywqf.ynlfr(default(klrzh), Tls13ResultHelper.rsrod<ArraySlice<byte>>(closedError));
 				}
 				segment = segment.jlatj(count);
@@ -150,7 +150,7 @@ namespace pririvia
 				remaining -= count;
 				if (count == 0)
 				{
-					var closedError = new DataflowFailure(SafeAccessorFactory.bbten<Tls13Alert>(), (Optional<Exception>)new Tls13ReceiveChannelClosedException(), true);
+					var closedError = new DataflowFailure(SafeAccessorFactory.Empty<Tls13Alert>(), (Optional<Exception>)new Tls13ReceiveChannelClosedException(), true);
 					return mywqf.ynlfr(default(klrzh), Tls13ResultHelper.rsrod<ArraySlice<byte>>(closedError));
 				}
 				segment = segment.jlatj(count);

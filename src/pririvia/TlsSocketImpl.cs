@@ -445,7 +445,7 @@ namespace pririvia {
 		public TlsCipher awhqm {
 			get {
 				try {
-					if (!this.sessionState.wihny) {
+					if (!this.sessionState.IsEmpty) {
 						Optional<TlsCipher> cipher = zoozl.ujuae<TlsCipher>(
 							zoozl.nzpfb<lbkas, Optional<TlsCipher>>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.coorl));
 						return cipher.oqxwy(null);
@@ -466,7 +466,7 @@ namespace pririvia {
 				}
 
 				// return null if there is no encryption
-				return this.sessionState.wihny ?
+				return this.sessionState.IsEmpty ?
 					null :
 					zoozl.nzpfb<lbkas, byte[]>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.aanjd.dtjxj()).oqxwy(null);
 			} catch (Tls13Exception e) {
@@ -807,7 +807,7 @@ namespace pririvia {
 		public Task yhsnd() {
 
 			// check if the connection was secured, otherwise throw an exception
-			if (this.activeChannel.wihny) {
+			if (this.activeChannel.IsEmpty) {
 				throw new InvalidOperationException("Cannot send session ticket because the connection has not been secured. Call NegotiateAsync method first.");
 			}
 

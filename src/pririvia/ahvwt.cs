@@ -111,7 +111,7 @@ namespace pririvia
                 // hmac key
                 if (hasHmacKey)
                 {
-                    global::pririvia.ahvtg hmacKey = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.yedfw, parameters.HmacKey);
+                    global::pririvia.ahvtg hmacKey = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.HmacKey, parameters.HmacKey);
                     iterator.iqvzq(hmacKey);
                 }
 
@@ -148,15 +148,15 @@ namespace pririvia
                 // iterator
                 global::pririvia.frkks<global::pririvia.ahvtg, global::pririvia.xoiaq<global::pririvia.ahvtg>> iterator = global::pririvia.tjbqw.ppfsb(parameterSet.yrttp);
 
-                global::pririvia.ahvtg label = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.exzdv, parameters.txzip);
+                global::pririvia.ahvtg label = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.TlsPrfLabel, parameters.txzip);
                 iterator.iqvzq(label);
 
-                global::pririvia.ahvtg seed = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.grvxw, parameters.wodui);
+                global::pririvia.ahvtg seed = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.TlsPrfSeed, parameters.wodui);
                 iterator.iqvzq(seed);
 
                 if (hasVersion)
                 {
-                    global::pririvia.ahvtg version = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.wwhfi, (object)parameters.coudv);
+                    global::pririvia.ahvtg version = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.TlsPrfProtocol, (object)parameters.coudv);
                     iterator.iqvzq(version);
                 }
 
@@ -286,7 +286,7 @@ namespace pririvia
             // BCRYPT_KDF_SECRET_APPEND: the data is appended to the generated secret before returning it to the caller of the BCryptDeriveKey function
             if (parameters.SecretAppend != null && parameters.SecretAppend.Length != 0)
             {
-                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.kadie, parameters.SecretAppend);
+                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.SecretAppend, parameters.SecretAppend);
                 iterator.iqvzq(item);
             }
         }
@@ -301,7 +301,7 @@ namespace pririvia
             // BCRYPT_KDF_SECRET_PREPEND: the data is prepended to the generated secret before the secret is turned into the derived key
             if (parameters.SecretPrepend != null && parameters.SecretPrepend.Length != 0)
             {
-                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.wxtir, parameters.SecretPrepend);
+                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.SecretPrepend, parameters.SecretPrepend);
                 iterator.iqvzq(item);
             }
         }
@@ -316,7 +316,7 @@ namespace pririvia
             // BCRYPT_KDF_HASH_ALGORITHM: Name of the hash algorithm to use for this KDF
             if (parameters.HashAlgorithm != default(global::Rebex.Security.Cryptography.HashingAlgorithmId))
             {
-                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.yslfm, parameters.HashAlgorithm.ToString());
+                global::pririvia.ahvtg item = new global::pririvia.ahvtg(global::pririvia.BCryptNative.KdfBufferType.HashAlgorithm, parameters.HashAlgorithm.ToString());
                 iterator.iqvzq(item);
             }
         }
@@ -327,7 +327,7 @@ namespace pririvia
         private static void CheckResult(
             uint status)
         {
-            global::pririvia.BCryptNative.bvucq(status);
+            global::pririvia.BCryptNative.CheckStatus(status);
         }
 
         /// <summary>

@@ -105,7 +105,7 @@ namespace pririvia
         [Conditional("DEBUG")]
         private void AssertNotDisposed() {
             if (disposed) {
-                ThrowHelper.xfdoq(GetType());
+                ThrowHelper.ThrowObjectDisposed(GetType());
             }
         }
 

@@ -36,7 +36,7 @@ namespace pririvia
         /// <summary>
         /// Converts the object to JLtkn object.
         /// </summary>
-        global::pririvia.IAsymmetricKeyInternal global::pririvia.IAsymmetricKeyAlgorithmAdapterInternal.yotoz(global::Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo privateKeyInfo)
+        global::pririvia.IAsymmetricKeyInternal global::pririvia.IAsymmetricKeyAlgorithmAdapterInternal.FromPrivateKeyInfo(global::Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo privateKeyInfo)
         {
             myzat key = this.keyFactory.zathn();
             key.prcgj(privateKeyInfo);
@@ -46,7 +46,7 @@ namespace pririvia
         /// <summary>
         /// Converts the object to JLtkn object.
         /// </summary>
-        global::pririvia.IAsymmetricKeyInternal global::pririvia.IAsymmetricKeyAlgorithmAdapterInternal.jyscm(global::Rebex.Security.Cryptography.Pkcs.PublicKeyInfo publicKeyInfo)
+        global::pririvia.IAsymmetricKeyInternal global::pririvia.IAsymmetricKeyAlgorithmAdapterInternal.FromPublicKeyInfo(global::Rebex.Security.Cryptography.Pkcs.PublicKeyInfo publicKeyInfo)
         {
             myzat key = this.keyFactory.zathn();
             key.ytdqz(publicKeyInfo);
@@ -56,10 +56,10 @@ namespace pririvia
         /// <summary>
         /// Creates empty JLtkn object.
         /// </summary>
-        global::pririvia.IAsymmetricKeyInternal global::pririvia.IAsymmetricKeyAlgorithmAdapterInternal.tizbt()
+        global::pririvia.IAsymmetricKeyInternal global::pririvia.IAsymmetricKeyAlgorithmAdapterInternal.CreateKey()
         {
             myzat key = this.keyFactory.zathn();
-            key.envjc();
+            key.GetPublicKeyInfo();
             return key;
         }
     }

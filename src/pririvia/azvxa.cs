@@ -5,8 +5,8 @@ namespace pririvia
 {
     internal interface IAsymmetricKeyAlgorithmAdapterInternal
     {
-        IAsymmetricKeyInternal tizbt();
-        IAsymmetricKeyInternal yotoz(PrivateKeyInfo p0);
-        IAsymmetricKeyInternal jyscm(PublicKeyInfo p0);
+        IAsymmetricKeyInternal CreateKey();
+        IAsymmetricKeyInternal FromPrivateKeyInfo(PrivateKeyInfo p0);
+        IAsymmetricKeyInternal FromPublicKeyInfo(PublicKeyInfo p0);
     }
 }

@@ -103,7 +103,7 @@ namespace pririvia
             // key size
             writer.getrk(keySize);
 
-            global::pririvia.BCryptNative.zugki hashAlgorithm = global::pririvia.fhhzj.fdnxg(groupSize);
+            global::pririvia.BCryptNative.DsaHashAlgorithm hashAlgorithm = global::pririvia.fhhzj.fdnxg(groupSize);
 
             writer.getrk((int)hashAlgorithm);
             writer.getrk(1);

@@ -56,7 +56,7 @@ namespace pririvia {
             using (AsymmetricKeyAlgorithm asymmetricKeyAlgorithm = new AsymmetricKeyAlgorithm()) {
                 asymmetricKeyAlgorithm.GenerateKey(AsymmetricKeyAlgorithmId.ECDH, curveName);
                 if (compositeCurveName != null) {
-                    byte[] ownPublicKey = asymmetricKeyAlgorithm.tewpl();
+                    byte[] ownPublicKey = asymmetricKeyAlgorithm.ExportSubjectPublicKey();
                     bufQc = param.GetPublicKey();
                     int compositeLength = ydzqe.qqqlc(compositeCurveName);
                     int ecdhLength = bufQc.Length - compositeLength;
@@ -76,7 +76,7 @@ namespace pririvia {
                 }
                 else {
                     bufQc = param.GetPublicKey();
-                    evHostKey = asymmetricKeyAlgorithm.tewpl();
+                    evHostKey = asymmetricKeyAlgorithm.ExportSubjectPublicKey();
                     byte[] bufZ = asymmetricKeyAlgorithm.dilvg(bufQc);
                     sharedSecret = ByteUtil.jevlu(bufZ);
                 }

@@ -31,7 +31,7 @@ namespace pririvia
 		{
 			if (!iv.isValid)
 			{
-				ThrowHelper.ndxuc<cuusc>();
+				ThrowHelper.ThrowMisuseOfStruct<cuusc>();
 			}
 			return iv.iv;
 		}

@@ -114,7 +114,7 @@ return Optional<vmgjl>.mxgcc;
 [System.Diagnostics.Conditional ("DEBUG")]
 protected void sbezh () {
 if (disposed) {
-ThrowHelper.xfdoq (GetType ());
+ThrowHelper.ThrowObjectDisposed (GetType ());
 }
 }
 static int NextId () {

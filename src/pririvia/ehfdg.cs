@@ -112,7 +112,7 @@ namespace pririvia
 				// handshake messages and ChangeCipherSpec go under the keys they name (none: plaintext),
 				// application data and alerts under the keys in use
 				Optional<KeyScheduleResult> keys = currentOptions;
-				if (keys.wihny && (sendDataInfo.wbjoj == ContentType.ApplicationData || sendDataInfo.wbjoj == ContentType.Alert))
+				if (keys.IsEmpty && (sendDataInfo.wbjoj == ContentType.ApplicationData || sendDataInfo.wbjoj == ContentType.Alert))
 				{
 					keys = this.yosur;
 				}

@@ -118,7 +118,7 @@ namespace pririvia
 						if (name.pdkbt == SshAlgorithmNames.nyobj)
 						{
 							byte[] curve = Encoding.Unicode.GetBytes(BCryptNative.CurveCurve25519 + "\0");
-							BCryptNative.bvucq(BCryptNative.BCryptSetProperty((BCryptNative.SafeAlgorithmHandle)opened, BCryptNative.EccCurveNameProperty, curve, curve.Length, 0));
+							BCryptNative.CheckStatus(BCryptNative.BCryptSetProperty((BCryptNative.SafeAlgorithmHandle)opened, BCryptNative.EccCurveNameProperty, curve, curve.Length, 0));
 						}
 						provider = opened;
 					}

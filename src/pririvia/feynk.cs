@@ -11,7 +11,7 @@ namespace pririvia
 		/// <summary>
 		/// Throws the exception for use of a disposed object of the given type.
 		/// </summary>
-		public static void xfdoq(Type type)
+		public static void ThrowObjectDisposed(Type type)
 		{
 			throw new ObjectDisposedException(type.Name);
 		}
@@ -19,7 +19,7 @@ namespace pririvia
 		/// <summary>
 		/// Throws the exception for use of an instance of T that was not initialized.
 		/// </summary>
-		public static void ndxuc<T>()
+		public static void ThrowMisuseOfStruct<T>()
 		{
 			throw new InvalidOperationException(typeof(T).Name + " is not initialized.");
 		}

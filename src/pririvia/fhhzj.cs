@@ -33,7 +33,7 @@ namespace pririvia
 
             byte[] buffer = new byte[4];
             int size = 0;
-            global::pririvia.BCryptNative.bvucq(global::pririvia.BCryptNative.BCryptGetProperty(
+            global::pririvia.BCryptNative.CheckStatus(global::pririvia.BCryptNative.BCryptGetProperty(
                 handle,
                 propertyName,
                 buffer,
@@ -43,36 +43,36 @@ namespace pririvia
             return System.BitConverter.ToInt32(buffer, 0);
         }
 
-        public static global::pririvia.BCryptNative.wzzsu cjvpt(
+        public static global::pririvia.BCryptNative.KeyLengths cjvpt(
             global::pririvia.qlomz algorithmHandle)
         {
-            return global::pririvia.fhhzj.QueryProperty<global::pririvia.BCryptNative.wzzsu>("AuthTagLength", algorithmHandle);
+            return global::pririvia.fhhzj.QueryProperty<global::pririvia.BCryptNative.KeyLengths>("AuthTagLength", algorithmHandle);
         }
 
         public static global::System.Security.Cryptography.KeySizes[] ksqea(
             global::pririvia.qlomz algorithmHandle)
         {
-            global::pririvia.BCryptNative.wzzsu keyLengths = global::pririvia.fhhzj.QueryProperty<global::pririvia.BCryptNative.wzzsu>("KeyLengths", algorithmHandle);
+            global::pririvia.BCryptNative.KeyLengths keyLengths = global::pririvia.fhhzj.QueryProperty<global::pririvia.BCryptNative.KeyLengths>("KeyLengths", algorithmHandle);
             return new global::System.Security.Cryptography.KeySizes[] { global::pririvia.fhhzj.ycvkv(keyLengths) };
         }
 
         public static global::System.Security.Cryptography.KeySizes ycvkv(
-            global::pririvia.BCryptNative.wzzsu keyLengths)
+            global::pririvia.BCryptNative.KeyLengths keyLengths)
         {
-            return new global::System.Security.Cryptography.KeySizes(keyLengths.tkevs, keyLengths.xjwuc, keyLengths.hqgtt);
+            return new global::System.Security.Cryptography.KeySizes(keyLengths.MinLength, keyLengths.MaxLength, keyLengths.Increment);
         }
 
-        public static global::pririvia.BCryptNative.zugki fdnxg(
+        public static global::pririvia.BCryptNative.DsaHashAlgorithm fdnxg(
             int hashSize)
         {
             switch (hashSize)
             {
                 case global::pririvia.fhhzj.itmwa:
-                    return global::pririvia.BCryptNative.zugki.aujgc;
+                    return global::pririvia.BCryptNative.DsaHashAlgorithm.Sha1;
                 case global::pririvia.fhhzj.kinpl:
-                    return global::pririvia.BCryptNative.zugki.crvnp;
+                    return global::pririvia.BCryptNative.DsaHashAlgorithm.Sha256;
                 case global::pririvia.fhhzj.rgpdp:
-                    return global::pririvia.BCryptNative.zugki.orowd;
+                    return global::pririvia.BCryptNative.DsaHashAlgorithm.Sha512;
             }
             throw new global::System.ArgumentOutOfRangeException("hashSize");
         }
@@ -138,7 +138,7 @@ namespace pririvia
             {
                 int resultLength = 0;
 
-                global::pririvia.BCryptNative.bvucq(global::pririvia.BCryptNative.BCryptGetProperty(
+                global::pririvia.BCryptNative.CheckStatus(global::pririvia.BCryptNative.BCryptGetProperty(
                     handle,
                     propertyName,
                     buffer.DangerousGetHandle(),

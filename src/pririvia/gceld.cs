@@ -29,7 +29,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the encapsulation (public) key.
 		/// </summary>
-		public byte[] xczov()
+		public byte[] GeneratePublicKey()
 		{
 			EnsureNotDisposed();
 			return publicKey.GetEncoded();

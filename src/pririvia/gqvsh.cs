@@ -142,7 +142,7 @@ namespace pririvia
 
 		public override Tls13Result<HandshakeTransition> meivz(dextq message)
 		{
-			if (message.Previous.wihny)
+			if (message.Previous.IsEmpty)
 			{
 				return this.Go(this);
 			}

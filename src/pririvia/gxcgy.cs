@@ -29,14 +29,14 @@ namespace pririvia
             extraSecret = null;
             NamedGroup type = hybridKeyPair.NamedGroup;
             if (type == NamedGroup.vcnod || type == NamedGroup.rjlln || type == NamedGroup.bqlpa) {
-                sgkzn keyPair = (sgkzn)(object)hybridKeyPair.qqrfb;
-                byte[] classicalSecret = keyPair.jhkju.bxzeb().dilvg(keyPair.ghwyu.xfnjs.dtjxj());
+                sgkzn keyPair = (sgkzn)(object)hybridKeyPair.KeyPair;
+                byte[] classicalSecret = keyPair.Algorithm.bxzeb().dilvg(keyPair.ghwyu.PublicKey.dtjxj());
                 if (hybridKeyPair.NamedGroup == NamedGroup.vcnod && ByteUtil.fxoyp((ArraySlice<byte>)classicalSecret, (ArraySlice<byte>)lmhsz.scxgm)) {
                     throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (Optional<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)(byte)47));
                 }
                 byte[] kemSecret;
                 if (endpointRole == ConnectionEnd.txvgr) {
-                    kemSecret = keyPair.axdvu.xzaik.bxzeb().qoizv(keyPair.axdvu.jothe.dtjxj());
+                    kemSecret = keyPair.axdvu.Kem.bxzeb().qoizv(keyPair.axdvu.jothe.dtjxj());
                 } else {
                     kemSecret = keyPair.axdvu.bfufb.dtjxj();
                 }
@@ -66,7 +66,7 @@ namespace pririvia
 
         private void ThrowIfDisposed() {
             if (disposed) {
-                ThrowHelper.xfdoq(GetType());
+                ThrowHelper.ThrowObjectDisposed(GetType());
             }
         }
     }

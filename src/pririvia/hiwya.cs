@@ -36,7 +36,7 @@ namespace pririvia
 			return new hiwya();
 		}
 
-		public IAsymmetricKeyInternal jyscm(Rebex.Security.Cryptography.Pkcs.PublicKeyInfo publicKey)
+		public IAsymmetricKeyInternal FromPublicKeyInfo(Rebex.Security.Cryptography.Pkcs.PublicKeyInfo publicKey)
 		{
 			if (publicKey == null)
 			{
@@ -49,12 +49,12 @@ namespace pririvia
 			return njgja.ozwop(publicKey);
 		}
 
-		public IAsymmetricKeyInternal tizbt()
+		public IAsymmetricKeyInternal CreateKey()
 		{
 			throw new System.Security.Cryptography.CryptographicException("Only public keys are supported.");
 		}
 
-		public IAsymmetricKeyInternal yotoz(Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo privateKey)
+		public IAsymmetricKeyInternal FromPrivateKeyInfo(Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo privateKey)
 		{
 			throw new System.Security.Cryptography.CryptographicException("Only public keys are supported.");
 		}

@@ -115,7 +115,7 @@ namespace pririvia
 		{
 			if (this.disposed)
 			{
-				ThrowHelper.xfdoq(this.GetType());
+				ThrowHelper.ThrowObjectDisposed(this.GetType());
 			}
 		}
 

@@ -44,25 +44,25 @@ namespace pririvia
             using (global::pririvia.BCryptNative.SafeHGlobalHandle hashObject = new global::pririvia.BCryptNative.SafeHGlobalHandle(global::System.Runtime.InteropServices.Marshal.AllocHGlobal(objectLength)))
             {
                 global::pririvia.BCryptNative.SafeHashHandle hashHandle;
-                global::pririvia.BCryptNative.bvucq(global::pririvia.BCryptNative.BCryptCreateHash(this.algorithmHandle, out hashHandle, hashObject, objectLength, null, 0, 0));
+                global::pririvia.BCryptNative.CheckStatus(global::pririvia.BCryptNative.BCryptCreateHash(this.algorithmHandle, out hashHandle, hashObject, objectLength, null, 0, 0));
 
                 using (hashHandle)
                 {
                     // hash data
-                    global::pririvia.BCryptNative.bvucq(global::pririvia.BCryptNative.BCryptHashData(hashHandle, inputData, inputData.Length, 0));
+                    global::pririvia.BCryptNative.CheckStatus(global::pririvia.BCryptNative.BCryptHashData(hashHandle, inputData, inputData.Length, 0));
 
                     // get the size of the hash
                     byte[] lengthBuffer = new byte[] { 0, 0, 0, 0 };
                     int resultLength = 0;
 
-                    global::pririvia.BCryptNative.bvucq(global::pririvia.BCryptNative.BCryptGetProperty(hashHandle, "HashDigestLength", lengthBuffer, lengthBuffer.Length, ref resultLength, 0));
+                    global::pririvia.BCryptNative.CheckStatus(global::pririvia.BCryptNative.BCryptGetProperty(hashHandle, "HashDigestLength", lengthBuffer, lengthBuffer.Length, ref resultLength, 0));
                     int hashLength = global::System.BitConverter.ToInt32(lengthBuffer, 0);
 
                     // output parameter
                     byte[] hash = new byte[hashLength];
 
                     // finalize
-                    global::pririvia.BCryptNative.bvucq(global::pririvia.BCryptNative.BCryptFinishHash(hashHandle, hash, hashLength, 0));
+                    global::pririvia.BCryptNative.CheckStatus(global::pririvia.BCryptNative.BCryptFinishHash(hashHandle, hash, hashLength, 0));
                     return hash;
                 }
             }

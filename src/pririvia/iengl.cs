@@ -16,7 +16,7 @@ namespace pririvia
 		/// <summary>
 		/// Returns the empty option.
 		/// </summary>
-		public static Optional<T> bbten<T>()
+		public static Optional<T> Empty<T>()
 		{
 			return Optional<T>.mxgcc;
 		}

@@ -17,7 +17,7 @@ namespace pririvia
 
 		public static IAsymmetricKeyAlgorithmAdapterInternal euszw(string algorithm)
 		{
-			return RSAManaged.biear(algorithm);
+			return RSAManaged.CreateAdapterOrNull(algorithm);
 		}
 
 		public static DiffieHellman rndtt()

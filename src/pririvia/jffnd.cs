@@ -126,7 +126,7 @@ namespace pririvia {
                 bufK = params1.GetPublicKey();
                 byte[] bufY = asymmetricKeyAlgorithm.dilvg(bufK);
                 sharedSecret = ByteUtil.jevlu(bufY);
-                bufQ = asymmetricKeyAlgorithm.tewpl();
+                bufQ = asymmetricKeyAlgorithm.ExportSubjectPublicKey();
             }
         }
 

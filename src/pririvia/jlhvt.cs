@@ -460,7 +460,7 @@ namespace pririvia
 		{
 			get
 			{
-				return !_userTlsParameters.wihny && _userTlsParameters.bxzeb().sidyk != null
+				return !_userTlsParameters.IsEmpty && _userTlsParameters.bxzeb().sidyk != null
 					? new Optional<dswky>(_userTlsParameters.bxzeb().sidyk)
 					: Optional<dswky>.mxgcc;
 			}
@@ -505,7 +505,7 @@ namespace pririvia
 		{
 			if (_disposed)
 			{
-				ThrowHelper.xfdoq(GetType());
+				ThrowHelper.ThrowObjectDisposed(GetType());
 			}
 		}
 

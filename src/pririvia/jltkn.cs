@@ -4,11 +4,11 @@ namespace pririvia
 {
     internal interface IAsymmetricKeyInternal
     {
-        string nxkel
+        string AlgorithmName
         {
             get; 
         }
-        AsymmetricKeyAlgorithmId kukge
+        AsymmetricKeyAlgorithmId AlgorithmId
         {
             get; 
         }

@@ -49,7 +49,7 @@ namespace pririvia
 				parameters.P = ByteUtil.glgah(prime);
 				parameters.G = ByteUtil.glgah(generator);
 				dh.ImportKey(parameters);
-				clientValue = ByteUtil.jevlu(dh.tewpl());
+				clientValue = ByteUtil.jevlu(dh.ExportSubjectPublicKey());
 				session.wfzbj(new wamtn(clientValue), true);
 
 				packet = session.xgztk(epwuc.jkkrf);

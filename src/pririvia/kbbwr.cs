@@ -81,7 +81,7 @@ namespace pririvia
             Func<Tls13Result<Tls13HandshakeMessage>, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<Tls13HandshakeMessage>>> incomingRecordAction = excld.jaqqx(roleInfo);
             Func<Tls13Result<HandshakeTransition>, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<HandshakeTransition>>> incomingHandshakeAction = excld.lfrex(roleInfo);
 
-            if (channelSettings.psavi.xqecj.wihny)
+            if (channelSettings.psavi.xqecj.IsEmpty)
                 channelSettings.psavi.xqecj = new Optional<lbkas>(new hqsjc());
 
             connectionState = new uvzjw(wrapper, bufferSettings.vzesi.vwfif, wrapper.svtfj, channelSettings.qwqay,
@@ -331,7 +331,7 @@ namespace pririvia
 
         protected void ThrowIfDisposed()
         {
-            if (_isDisposed) ThrowHelper.xfdoq(GetType());
+            if (_isDisposed) ThrowHelper.ThrowObjectDisposed(GetType());
         }
 
         private static repnk CreateMessageSerializers(momci binaryRepresentationBufferFactory)

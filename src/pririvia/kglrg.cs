@@ -27,20 +27,20 @@ namespace pririvia
 			return parameters.PaddingScheme == SignaturePadding.None;
 		}
 
-		public byte[] hgrdf(byte[] message, SignatureParameters parameters)
+		public byte[] SignHash(byte[] message, SignatureParameters parameters)
 		{
 			return jjlzj(message, parameters);
 		}
 
-		public bool munri(byte[] message, byte[] signature, SignatureParameters parameters)
+		public bool VerifyHash(byte[] message, byte[] signature, SignatureParameters parameters)
 		{
 			return enlwr(message, signature, parameters);
 		}
 
-		public override PublicKeyInfo envjc()
+		public override PublicKeyInfo GetPublicKeyInfo()
 		{
 			byte[] key = fhhzj.phwvp(BCryptNative.PqDsaPublicMagic, parameterSet, zqdaj());
-			return new PublicKeyInfo(AlgorithmIdentifier.FromAlgorithmName(nxkel), key);
+			return new PublicKeyInfo(AlgorithmIdentifier.FromAlgorithmName(AlgorithmName), key);
 		}
 
 		public override void ytdqz(PublicKeyInfo publicKey)
@@ -66,17 +66,17 @@ namespace pririvia
 			}
 		}
 
-		public override PrivateKeyInfo xdjto(bool exportable)
+		public override PrivateKeyInfo GetPrivateKeyInfo(bool exportable)
 		{
 			byte[] seed = fhhzj.phwvp(BCryptNative.PqDsaPrivateSeedMagic, parameterSet, vwlju(BCryptNative.PqDsaPrivateSeedBlob));
 			byte[] expandedKey = fhhzj.phwvp(BCryptNative.PqDsaPrivateMagic, parameterSet, vwlju(BCryptNative.PqDsaPrivateBlob));
-			return new PrivateKeyInfo(new MlDsaPrivateKey(nxkel, seed, expandedKey), envjc().ToBytes(), AlgorithmIdentifier.FromAlgorithmName(nxkel));
+			return new PrivateKeyInfo(new MlDsaPrivateKey(AlgorithmName, seed, expandedKey), GetPublicKeyInfo().ToBytes(), AlgorithmIdentifier.FromAlgorithmName(AlgorithmName));
 		}
 
 		protected override void aomid(BCryptNative.SafeKeyHandle keyHandle, object options)
 		{
 			byte[] value = Encoding.Unicode.GetBytes(parameterSet + "\0");
-			BCryptNative.bvucq(BCryptNative.BCryptSetProperty(keyHandle, BCryptNative.ParameterSetNameProperty, value, value.Length, 0));
+			BCryptNative.CheckStatus(BCryptNative.BCryptSetProperty(keyHandle, BCryptNative.ParameterSetNameProperty, value, value.Length, 0));
 		}
 	}
 }

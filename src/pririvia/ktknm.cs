@@ -32,7 +32,7 @@ namespace pririvia
 			bool flag = !this.kluun;
 			if (flag)
 			{
-				ThrowHelper.ndxuc<ktknm>();
+				ThrowHelper.ThrowMisuseOfStruct<ktknm>();
 			}
 		}
 

@@ -12,14 +12,14 @@ internal class BCryptNative
 {
 public enum KdfBufferType: int
 {
-yslfm = 0,
-wxtir = 1,
-kadie = 2,
-yedfw = 3,
-exzdv = 4,
-grvxw = 5,
+HashAlgorithm = 0,
+SecretPrepend = 1,
+SecretAppend = 2,
+HmacKey = 3,
+TlsPrfLabel = 4,
+TlsPrfSeed = 5,
 SecretHandle = 6,
-wwhfi = 7,
+TlsPrfProtocol = 7,
 AlgorithmId = 8,
 PartyUInfo = 9,
 PartyVInfo = 10,
@@ -34,11 +34,11 @@ PkcsAlgParam = 42,
 PkcsKeyName = 45,
 PkcsSecret = 46,
 }
-public enum zugki: int
+public enum DsaHashAlgorithm: int
 {
-aujgc = 0,
-crvnp = 1,
-orowd = 2,
+Sha1 = 0,
+Sha256 = 1,
+Sha512 = 2,
 }
 public enum TlsProtocolVersion: int
 {
@@ -72,7 +72,7 @@ public struct DsaKeyBlobV2
 {
 public int Magic;
 public int KeyLength;
-public zugki HashAlgorithm;
+public DsaHashAlgorithm HashAlgorithm;
 public DsaFipsVersion StandardVersion;
 public int SeedLength;
 public int GroupSize;
@@ -452,7 +452,7 @@ public static extern uint BCryptGenerateSymmetricKey(
 [In]byte[] secret,
 [In]int secretSize,
 [In]uint flags);
-public static void bvucq(uint status)
+public static void CheckStatus(uint status)
 {
 if (status == StatusSuccess)
 {
@@ -465,17 +465,17 @@ public interface ICipher
 {
 uint Transform(SafeKeyHandle keyHandle, nint input, int inputSize, SafeHGlobalHandle paddingInfo, byte[] iv, int ivSize, nint output, int outputSize, out int resultSize, uint flags);
 }
-public delegate uint twkam(SafeKeyHandle keyHandle, byte[] input, int inputBytesSize, [In] BCryptNative.SafeHGlobalHandle paddingInfo, byte[] IV, int IVSize, [Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 7)]byte[] output, [In]int outputSize, out int resultSize, [In]uint flags);
+public delegate uint CipherBytesFunc(SafeKeyHandle keyHandle, byte[] input, int inputBytesSize, [In] BCryptNative.SafeHGlobalHandle paddingInfo, byte[] IV, int IVSize, [Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 7)]byte[] output, [In]int outputSize, out int resultSize, [In]uint flags);
 [StructLayout(LayoutKind.Sequential)]
 public struct Pkcs1PaddingInfo
 {
 internal nint AlgorithmId;
 }
-public struct wzzsu
+public struct KeyLengths
 {
-public int tkevs;
-public int xjwuc;
-public int hqgtt;
+public int MinLength;
+public int MaxLength;
+public int Increment;
 }
 public struct RsaKeyBlob
 {

@@ -32,7 +32,7 @@ namespace pririvia
            base(AsymmetricKeyAlgorithmId.MLDsa, proceessHandle, keyHandle, getCspParameters, isPrivateKey)
         {
             // The parameter set name is joined to the "mldsa" prefix. For example, a set named
-            // "44" gives "mldsa44", which is then used for key size lookup, nxkel and the exported
+            // "44" gives "mldsa44", which is then used for key size lookup, AlgorithmName and the exported
             // algorithm identifier.
             this.mlDsaParameterSet = this.xrwxl("ParameterSetName");
             this.keyGenerationAlgorithmId = "mldsa" + this.mlDsaParameterSet;
@@ -42,11 +42,11 @@ namespace pririvia
                 throw new System.Security.Cryptography.CryptographicException("Unsupported parameter set.");
         }
 
-        public string nxkel => this.keyGenerationAlgorithmId;
+        public string AlgorithmName => this.keyGenerationAlgorithmId;
 
         public int KeySize => this.keySizeBits;
 
-        public override Rebex.Security.Cryptography.Pkcs.PublicKeyInfo envjc()
+        public override Rebex.Security.Cryptography.Pkcs.PublicKeyInfo GetPublicKeyInfo()
         {
             this.gxiiz();
 
@@ -65,7 +65,7 @@ namespace pririvia
         /// <summary>
         /// Signing a hash is not supported by this implementation.
         /// </summary>
-        public override byte[] hgrdf(byte[] hash, SignatureParameters parameters)
+        public override byte[] SignHash(byte[] hash, SignatureParameters parameters)
         {
             // Callers must sign the data itself through vykhh.
             throw new NotSupportedException();

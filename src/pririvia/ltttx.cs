@@ -67,7 +67,7 @@ namespace pririvia
 
         private void ThrowIfDisposed() {
             if (disposed) {
-                ThrowHelper.xfdoq(GetType());
+                ThrowHelper.ThrowObjectDisposed(GetType());
             }
         }
     }

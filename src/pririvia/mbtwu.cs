@@ -114,7 +114,7 @@ namespace pririvia
 				return new DeserializeRecordResult(jhimg.wnlol, ArraySlice<byte>.mlqfs, ArraySlice<byte>.mlqfs, input, default(ContentType), null, Optional<njqrw>.mxgcc, 0);
 			}
 			njqrw header;
-			if (recordHeader.wihny)
+			if (recordHeader.IsEmpty)
 			{
 				ContentType contentType;
 				TlsProtocolVersion version;

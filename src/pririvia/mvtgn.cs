@@ -90,7 +90,7 @@ namespace pririvia
 			bool flag = !this.lgfpe;
 			if (flag)
 			{
-				ThrowHelper.ndxuc<KeyScheduleLabel>();
+				ThrowHelper.ThrowMisuseOfStruct<KeyScheduleLabel>();
 			}
 		}
 

@@ -38,12 +38,12 @@ namespace pririvia
 			return new njgja(rsa);
 		}
 
-		public string nxkel
+		public string AlgorithmName
 		{
 			get { return AsymmetricKeyAlgorithmNames.GetName(AlgorithmIdentifier.FromOid(PublicKeyInfo.RsaOid), AsymmetricKeyAlgorithmId.RSA, KeySize); }
 		}
 
-		public AsymmetricKeyAlgorithmId kukge
+		public AsymmetricKeyAlgorithmId AlgorithmId
 		{
 			get { return AsymmetricKeyAlgorithmId.RSA; }
 		}
@@ -53,19 +53,19 @@ namespace pririvia
 			get { return rsa.KeySize; }
 		}
 
-		public override PrivateKeyInfo xdjto(bool includePublic)
+		public override PrivateKeyInfo GetPrivateKeyInfo(bool includePublic)
 		{
 			EnsureNotDisposed();
 			return new PrivateKeyInfo(rsa.ExportParameters(true));
 		}
 
-		public PublicKeyInfo envjc()
+		public PublicKeyInfo GetPublicKeyInfo()
 		{
 			EnsureNotDisposed();
 			return new PublicKeyInfo(rsa.ExportParameters(false));
 		}
 
-		public override CspParameters vaxno()
+		public override CspParameters GetCapiParameters()
 		{
 			return null;
 		}
@@ -86,7 +86,7 @@ namespace pririvia
 			return apiiv(parameters, false);
 		}
 
-		public override byte[] hgrdf(byte[] value, SignatureParameters parameters)
+		public override byte[] SignHash(byte[] value, SignatureParameters parameters)
 		{
 			EnsureNotDisposed();
 			apiiv(parameters, true);
@@ -95,7 +95,7 @@ namespace pririvia
 			return rsa.SignHash(value, name, RSASignaturePadding.Pkcs1);
 		}
 
-		public bool munri(byte[] value, byte[] signature, SignatureParameters parameters)
+		public bool VerifyHash(byte[] value, byte[] signature, SignatureParameters parameters)
 		{
 			EnsureNotDisposed();
 			apiiv(parameters, true);
@@ -104,7 +104,7 @@ namespace pririvia
 			return rsa.VerifyHash(value, signature, name, RSASignaturePadding.Pkcs1);
 		}
 
-		public override bool gnirb(ucuop parameters, bool throwIfNotSupported)
+		public override bool CanDecrypt(ucuop parameters, bool throwIfNotSupported)
 		{
 			bool supported = parameters.panab != EncryptionPaddingScheme.Oaep || (parameters.fhtyp == HashingAlgorithmId.SHA1 && parameters.kioug == HashingAlgorithmId.SHA1 && (parameters.dbthy == null || parameters.dbthy.Length == 0));
 			if (!supported && throwIfNotSupported)
@@ -116,20 +116,20 @@ namespace pririvia
 
 		public bool rutke(ucuop parameters)
 		{
-			return gnirb(parameters, false);
+			return CanDecrypt(parameters, false);
 		}
 
 		public byte[] xruzr(byte[] data, ucuop parameters)
 		{
 			EnsureNotDisposed();
-			gnirb(parameters, true);
+			CanDecrypt(parameters, true);
 			return rsa.Encrypt(data, parameters.panab == EncryptionPaddingScheme.Oaep);
 		}
 
-		public override byte[] qyobp(byte[] data, ucuop parameters)
+		public override byte[] Decrypt(byte[] data, ucuop parameters)
 		{
 			EnsureNotDisposed();
-			gnirb(parameters, true);
+			CanDecrypt(parameters, true);
 			return rsa.Decrypt(data, parameters.panab == EncryptionPaddingScheme.Oaep);
 		}
 

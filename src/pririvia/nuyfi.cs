@@ -31,7 +31,7 @@ namespace pririvia
 		{
 			if (!key.isValid)
 			{
-				ThrowHelper.ndxuc<nuyfi>();
+				ThrowHelper.ThrowMisuseOfStruct<nuyfi>();
 			}
 			return key.key;
 		}

@@ -26,15 +26,15 @@ namespace pririvia
             algorithmInfo = (Optional<tawsh>)mlKemAlgorithmInfo;
             ciphertext = encapsulatedKey;
             sharedSecret = secret;
-            xzaik = key;
-            hubhl = true;
+            Kem = key;
+            IsPostQuantum = true;
         }
 
-        public override ArraySlice<byte> njwdx(AsymmetricKeyPair peer, NamedGroup namedGroup) {
+        public override ArraySlice<byte> GetSharedSecret(AsymmetricKeyPair peer, NamedGroup namedGroup) {
             return jothe;
         }
 
-        public override AsymmetricKeyPair siqcx(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
+        public override AsymmetricKeyPair GenerateForNamedGroup(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             if (newPublicKey.ejzto) {
                 throw new System.ArgumentException("Invalid newPublicKey", "newPublicKey");
             }
@@ -42,8 +42,8 @@ namespace pririvia
             return mvyxo(algorithmInfo.bxzeb(), Optional<gceld>.mxgcc, newPublicKey);
         }
 
-        public override void acjkn() {
-            using gceld encapsulator = ydzqe.bnscl(algorithmInfo.bxzeb().Id, xfnjs.dtjxj());
+        public override void Validate() {
+            using gceld encapsulator = ydzqe.bnscl(algorithmInfo.bxzeb().Id, PublicKey.dtjxj());
             encapsulator.ylgcd(out var encapsulated, out var secret);
             ciphertext = (ArraySlice<byte>)encapsulated;
             sharedSecret = (ArraySlice<byte>)secret;
@@ -64,13 +64,13 @@ namespace pririvia
             return new olqcg(info, keyObject, publicKeyValue, encapsulatedKeyValue, optional.HasValue ? optional.GetValueOrDefault() : ArraySlice<byte>.mlqfs);
         }
 
-        protected override void lgftd(bool disposing) {
+        protected override void OnDispose(bool disposing) {
             if (disposing && caubj.ycrza) {
                 jaqwi.lmrmn(ciphertext);
                 jaqwi.lmrmn(sharedSecret);
             }
 
-            base.lgftd(disposing);
+            base.OnDispose(disposing);
         }
     }
 }

@@ -134,7 +134,7 @@ namespace pririvia
 			{
 				throw new InvalidOperationException("The key schedule has no type.");
 			}
-			if (this.type == KeyScheduleType.Application && (this.encryptor.wihny || this.decryptor.wihny))
+			if (this.type == KeyScheduleType.Application && (this.encryptor.IsEmpty || this.decryptor.IsEmpty))
 			{
 				throw new InvalidOperationException("The application keys protect both directions.");
 			}

@@ -68,7 +68,7 @@ namespace pririvia
 		{
 			if (_disposed)
 			{
-				ThrowHelper.xfdoq(GetType());
+				ThrowHelper.ThrowObjectDisposed(GetType());
 			}
 		}
 

@@ -44,9 +44,9 @@ namespace pririvia
 			}
 		}
 
-		public abstract AsymmetricKeyAlgorithmId kukge { get; }
+		public abstract AsymmetricKeyAlgorithmId AlgorithmId { get; }
 
-		public abstract string nxkel { get; }
+		public abstract string AlgorithmName { get; }
 
 		public virtual int KeySize
 		{
@@ -86,7 +86,7 @@ namespace pririvia
 		/// <summary>
 		/// Signs a hash.
 		/// </summary>
-		public virtual byte[] hgrdf(byte[] hash, SignatureParameters parameters)
+		public virtual byte[] SignHash(byte[] hash, SignatureParameters parameters)
 		{
 			AsymmetricAlgorithm key = msuiv;
 			RSA rsa = key as RSA;
@@ -111,7 +111,7 @@ namespace pririvia
 		/// <summary>
 		/// Verifies a signature of a hash.
 		/// </summary>
-		public virtual bool munri(byte[] hash, byte[] signature, SignatureParameters parameters)
+		public virtual bool VerifyHash(byte[] hash, byte[] signature, SignatureParameters parameters)
 		{
 			AsymmetricAlgorithm key = msuiv;
 			RSA rsa = key as RSA;
@@ -133,21 +133,21 @@ namespace pririvia
 			throw new CryptographicException("Verification is not supported by this algorithm.");
 		}
 
-		public virtual PublicKeyInfo envjc()
+		public virtual PublicKeyInfo GetPublicKeyInfo()
 		{
 			PublicKeyInfo info = new PublicKeyInfo();
 			AsnSerializer.iyfpu(info, msuiv.ExportSubjectPublicKeyInfo());
 			return info;
 		}
 
-		public virtual PrivateKeyInfo xdjto(bool includePublic)
+		public virtual PrivateKeyInfo GetPrivateKeyInfo(bool includePublic)
 		{
 			PrivateKeyInfo info = new PrivateKeyInfo();
 			AsnSerializer.iyfpu(info, msuiv.ExportPkcs8PrivateKey());
 			return info;
 		}
 
-		public virtual CspParameters vaxno()
+		public virtual CspParameters GetCapiParameters()
 		{
 			return null;
 		}

@@ -179,7 +179,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("handshakeSecretsWithAppSecretsEncryptor");
 			}
-			if (handshakeSecretsWithAppSecretsEncryptor.krmps != KeyScheduleType.HandshakeWithAppSecretsEncryptor || handshakeSecretsWithAppSecretsEncryptor.ecfwz.wihny || handshakeSecretsWithAppSecretsEncryptor.ecfwz.bxzeb().krmps != KeyScheduleType.Application)
+			if (handshakeSecretsWithAppSecretsEncryptor.krmps != KeyScheduleType.HandshakeWithAppSecretsEncryptor || handshakeSecretsWithAppSecretsEncryptor.ecfwz.IsEmpty || handshakeSecretsWithAppSecretsEncryptor.ecfwz.bxzeb().krmps != KeyScheduleType.Application)
 			{
 				throw new ArgumentException("handshakeSecretsWithAppSecretsEncryptor");
 			}
@@ -202,7 +202,7 @@ namespace pririvia
 		{
 			if (this.disposed)
 			{
-				ThrowHelper.xfdoq(base.GetType());
+				ThrowHelper.ThrowObjectDisposed(base.GetType());
 			}
 		}
 		
@@ -363,7 +363,7 @@ namespace pririvia
 			ivwhy secret;
 			using (xvrmk deriver = this.handshakeSecretDeriverProvider.drtiy(role, keyShare))
 			{
-				secret = deriver.cymic(keyShare.wrtrm, new KeyDerivationParameters
+				secret = deriver.cymic(keyShare.PublicKey, new KeyDerivationParameters
 				{
 					HashAlgorithm = hashService.dmcyi,
 					HmacKey = salt.rozsl.dtjxj(),

@@ -14,7 +14,7 @@ namespace pririvia
 
 		public qlomz(string algorithm)
 		{
-			BCryptNative.bvucq(BCryptNative.BCryptOpenAlgorithmProvider(out handle, algorithm, null, 0));
+			BCryptNative.CheckStatus(BCryptNative.BCryptOpenAlgorithmProvider(out handle, algorithm, null, 0));
 		}
 
 		public static implicit operator BCryptNative.SafeAlgorithmHandle(qlomz value)

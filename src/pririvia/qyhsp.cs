@@ -110,7 +110,7 @@ namespace pririvia
 
         protected virtual void qgmsh() {
             if (disposed) {
-                ThrowHelper.xfdoq(GetType());
+                ThrowHelper.ThrowObjectDisposed(GetType());
             }
         }
 

@@ -22,7 +22,7 @@ namespace pririvia
 		public void phhfq()
 		{
 			if (this.value == 0)
-				ThrowHelper.ndxuc<rzpls>();
+				ThrowHelper.ThrowMisuseOfStruct<rzpls>();
 		}
 
 		public static explicit operator int(rzpls size)

@@ -40,14 +40,14 @@ namespace pririvia
 
             classicalKeyPair = firstKeyPair;
             mlKemKeyPair = secondKeyPair;
-            jhkju = firstKeyPair.jhkju;
-            xzaik = secondKeyPair.xzaik;
-            kwvod = true;
-            jdpju = firstKeyPair.jdpju && (secondKeyPair.jdpju || secondKeyPair.jothe.ddcck());
-            hubhl = true;
+            Algorithm = firstKeyPair.Algorithm;
+            Kem = secondKeyPair.Kem;
+            PublicOnly = true;
+            HasPrivateKey = firstKeyPair.HasPrivateKey && (secondKeyPair.HasPrivateKey || secondKeyPair.jothe.ddcck());
+            IsPostQuantum = true;
         }
 
-        public override ArraySlice<byte> njwdx(AsymmetricKeyPair peer, NamedGroup namedGroup)
+        public override ArraySlice<byte> GetSharedSecret(AsymmetricKeyPair peer, NamedGroup namedGroup)
         {
             sgkzn peerPair;
             ArraySlice<byte> combined;
@@ -55,14 +55,14 @@ namespace pririvia
             switch (namedGroup) {
                 case NamedGroup.vcnod:
                     peerPair = (sgkzn)(object)peer;
-                    combined = mlKemKeyPair.njwdx(peer, namedGroup);
-                    combined = combined.dbmed(peerPair.ghwyu.njwdx(peer, namedGroup));
+                    combined = mlKemKeyPair.GetSharedSecret(peer, namedGroup);
+                    combined = combined.dbmed(peerPair.ghwyu.GetSharedSecret(peer, namedGroup));
                     return (ArraySlice<byte>)combined.dvclg();
 
                 case NamedGroup.rjlln:
                 case NamedGroup.bqlpa:
-                    combined = ((sgkzn)(object)peer).ghwyu.njwdx(peer, namedGroup);
-                    combined = combined.dbmed(mlKemKeyPair.njwdx(peer, namedGroup));
+                    combined = ((sgkzn)(object)peer).ghwyu.GetSharedSecret(peer, namedGroup);
+                    combined = combined.dbmed(mlKemKeyPair.GetSharedSecret(peer, namedGroup));
                     return (ArraySlice<byte>)combined.dvclg();
 
                 default:
@@ -70,7 +70,7 @@ namespace pririvia
             }
         }
 
-        public override AsymmetricKeyPair siqcx(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
+        public override AsymmetricKeyPair GenerateForNamedGroup(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             switch (namedGroup) {
                 case NamedGroup.vcnod:
                     return CreateX25519Hybrid(newPublicKey, namedGroup, role);
@@ -83,7 +83,7 @@ namespace pririvia
             }
         }
 
-        public static bool luixo(ConnectionEnd role, ArraySlice<byte> keyShare) {
+        public static bool IsValidX25519MLKem768Key(ConnectionEnd role, ArraySlice<byte> keyShare) {
             if (role == ConnectionEnd.txvgr && keyShare.bclaz == X25519MlKem768CiphertextLength) {
                 return true;
             }
@@ -91,7 +91,7 @@ namespace pririvia
             return role == ConnectionEnd.botwi && keyShare.bclaz == X25519MlKem768PublicKeyLength;
         }
 
-        public static bool izsrm(ConnectionEnd role, ArraySlice<byte> keyShare) {
+        public static bool IsValidSecP256r1MLKem768Key(ConnectionEnd role, ArraySlice<byte> keyShare) {
             if (role == ConnectionEnd.txvgr && keyShare.bclaz == P256MlKem768CiphertextLength) {
                 return true;
             }
@@ -99,7 +99,7 @@ namespace pririvia
             return role == ConnectionEnd.botwi && keyShare.bclaz == P256MlKem768PublicKeyLength;
         }
 
-        public static bool zdior(ConnectionEnd role, ArraySlice<byte> keyShare) {
+        public static bool IsValidSecP384r1MLKem1024Key(ConnectionEnd role, ArraySlice<byte> keyShare) {
             if (role == ConnectionEnd.txvgr && keyShare.bclaz == 1665) {
                 return true;
             }
@@ -107,11 +107,11 @@ namespace pririvia
             return role == ConnectionEnd.botwi && keyShare.bclaz == 1665;
         }
 
-        public override void acjkn() {
-            mlKemKeyPair.acjkn();
+        public override void Validate() {
+            mlKemKeyPair.Validate();
         }
 
-        protected override void lgftd(bool disposing) {  // overrides base
+        protected override void OnDispose(bool disposing) {  // overrides base
             if (disposing) {
                 classicalKeyPair.Dispose();
                 mlKemKeyPair.Dispose();
@@ -122,18 +122,18 @@ namespace pririvia
             if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == 1665) {
                 ArraySlice<byte> ciphertext = newPublicKey.jlatj(97);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
-                Optional<gceld> mlKemKey = mlKemKeyPair.xzaik;
+                Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 97), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.etzdn(0, 97), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
             if (role == ConnectionEnd.botwi && newPublicKey.bclaz == 1665) {
                 ArraySlice<byte> mlKemPublicKey = newPublicKey.jlatj(97);
-                olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
-                mlKemPart.acjkn();
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 97), namedGroup, role);
-                return new sgkzn(classicalPart.xfnjs.dbmed(mlKemPart.xfnjs), classicalPart, mlKemPart);
+                olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.GenerateForNamedGroup(mlKemPublicKey, namedGroup, role);
+                mlKemPart.Validate();
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.etzdn(0, 97), namedGroup, role);
+                return new sgkzn(classicalPart.PublicKey.dbmed(mlKemPart.PublicKey), classicalPart, mlKemPart);
             }
 
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
@@ -143,18 +143,18 @@ namespace pririvia
             if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == P256MlKem768CiphertextLength) {
                 ArraySlice<byte> ciphertext = newPublicKey.jlatj(65);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
-                Optional<gceld> mlKemKey = mlKemKeyPair.xzaik;
+                Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 65), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.etzdn(0, 65), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
             if (role == ConnectionEnd.botwi && newPublicKey.bclaz == P256MlKem768PublicKeyLength) {
                 ArraySlice<byte> mlKemPublicKey = newPublicKey.jlatj(65);
-                olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
-                mlKemPart.acjkn();
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.etzdn(0, 65), namedGroup, role);
-                return new sgkzn(classicalPart.xfnjs.dbmed(mlKemPart.xfnjs), classicalPart, mlKemPart);
+                olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.GenerateForNamedGroup(mlKemPublicKey, namedGroup, role);
+                mlKemPart.Validate();
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.etzdn(0, 65), namedGroup, role);
+                return new sgkzn(classicalPart.PublicKey.dbmed(mlKemPart.PublicKey), classicalPart, mlKemPart);
             }
 
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
@@ -164,18 +164,18 @@ namespace pririvia
             if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == X25519MlKem768CiphertextLength) {
                 ArraySlice<byte> ciphertext = newPublicKey.etzdn(0, 1088);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
-                Optional<gceld> mlKemKey = mlKemKeyPair.xzaik;
+                Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.jlatj(1088), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.jlatj(1088), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
             if (role == ConnectionEnd.botwi && newPublicKey.bclaz == X25519MlKem768PublicKeyLength) {
                 ArraySlice<byte> mlKemPublicKey = newPublicKey.etzdn(0, 1184);
-                olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.siqcx(mlKemPublicKey, namedGroup, role);
-                mlKemPart.acjkn();
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.siqcx(newPublicKey.jlatj(1184), namedGroup, role);
-                return new sgkzn(mlKemPart.xfnjs.dbmed(classicalPart.xfnjs), classicalPart, mlKemPart);
+                olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.GenerateForNamedGroup(mlKemPublicKey, namedGroup, role);
+                mlKemPart.Validate();
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.jlatj(1184), namedGroup, role);
+                return new sgkzn(mlKemPart.PublicKey.dbmed(classicalPart.PublicKey), classicalPart, mlKemPart);
             }
 
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");

@@ -32,7 +32,7 @@ namespace pririvia
 			bool flag = !this.sjpum;
 			if (flag)
 			{
-				ThrowHelper.ndxuc<slzdx>();
+				ThrowHelper.ThrowMisuseOfStruct<slzdx>();
 			}
 		}
 

@@ -38,7 +38,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets whether no value is present.
 		/// </summary>
-		public bool wihny
+		public bool IsEmpty
 		{
 			get { return !this.present; }
 		}

@@ -32,7 +32,7 @@ namespace pririvia
 		{
 			if (!this.isValid)
 			{
-				ThrowHelper.ndxuc<szrfj>();
+				ThrowHelper.ThrowMisuseOfStruct<szrfj>();
 			}
 		}
 

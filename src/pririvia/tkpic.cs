@@ -31,7 +31,7 @@ namespace pririvia
 		{
 			if (!key.isValid)
 			{
-				ThrowHelper.ndxuc<tkpic>();
+				ThrowHelper.ThrowMisuseOfStruct<tkpic>();
 			}
 			return key.key;
 		}

@@ -53,7 +53,7 @@ namespace pririvia
 			bool flag = !context.qoish;
 			if (flag)
 			{
-				ThrowHelper.ndxuc<tzupz>();
+				ThrowHelper.ThrowMisuseOfStruct<tzupz>();
 			}
 			return context.epxml;
 		}

@@ -28,13 +28,13 @@ namespace pririvia
         private readonly string algorithmName;
 
         /// <summary>
-        /// The CNG key behind the wrapped object. It is exported by xdjto and passed to tmumd, and
+        /// The CNG key behind the wrapped object. It is exported by GetPrivateKeyInfo and passed to tmumd, and
         /// its Provider is reused when ergmi imports an ECDH peer key.
         /// </summary>
         private readonly CngKey key;
         private readonly CngAlgorithm cngAlgorithm;
         /// <summary>
-        /// Curve OID parsed from the CNG algorithm name; envjc writes it into the public key
+        /// Curve OID parsed from the CNG algorithm name; GetPublicKeyInfo writes it into the public key
         /// record.
         /// </summary>
         private readonly string curveOid;
@@ -101,7 +101,7 @@ namespace pririvia
         /// <value>
         /// The key algorithm.
         /// </value>
-        public override AsymmetricKeyAlgorithmId kukge
+        public override AsymmetricKeyAlgorithmId AlgorithmId
         {
             get { return keyAlgorithm; }
         }
@@ -109,7 +109,7 @@ namespace pririvia
         /// <summary>
         /// Gets the key exchange algorithm name.
         /// </summary>
-        public override string nxkel
+        public override string AlgorithmName
         {
             get { return algorithmName; }
         }
@@ -145,13 +145,13 @@ namespace pririvia
         /// The resulting signature.
         /// </returns>
         /// <exception cref="System.Security.Cryptography.CryptographicException">The padding scheme is not supported for this algorithm.</exception>
-        public override byte[] hgrdf(byte[] hash, SignatureParameters padding)
+        public override byte[] SignHash(byte[] hash, SignatureParameters padding)
         {
             // ReSharper disable once SuspiciousTypeConversion.Global
             ECDsa ecdsa = msuiv as ECDsa;
             if (ecdsa != null)
             {
-                // Any other padding throws rather than being ignored, which keeps hgrdf consistent
+                // Any other padding throws rather than being ignored, which keeps SignHash consistent
                 // with apiiv.
                 if (padding.PaddingScheme != SignaturePadding.None)
                 {
@@ -161,7 +161,7 @@ namespace pririvia
                 // a digest.
                 return ecdsa.SignHash(hash);
             }
-            return base.hgrdf(hash, padding);
+            return base.SignHash(hash, padding);
         }
 
         /// <summary>
@@ -174,13 +174,13 @@ namespace pririvia
         ///   <c>true</c> if the specified signature is valid; otherwise, <c>false</c>.
         /// </returns>
         /// <exception cref="System.Security.Cryptography.CryptographicException">The padding scheme is not supported for this algorithm.</exception>
-        public override bool munri(byte[] hash, byte[] signature, SignatureParameters padding)
+        public override bool VerifyHash(byte[] hash, byte[] signature, SignatureParameters padding)
         {
             // ReSharper disable once SuspiciousTypeConversion.Global
             ECDsa ecdsa = msuiv as ECDsa;
             if (ecdsa != null)
             {
-                // Uses the same padding rule as hgrdf, so a signature from hgrdf verifies only
+                // Uses the same padding rule as SignHash, so a signature from SignHash verifies only
                 // when the same padding kind is passed.
                 if (padding.PaddingScheme != SignaturePadding.None)
                 {
@@ -188,7 +188,7 @@ namespace pririvia
                 }
                 return ecdsa.VerifyHash(hash, signature);
             }
-            return base.munri(hash, signature, padding);
+            return base.VerifyHash(hash, signature, padding);
         }
 
         /// <exception cref="System.Security.Cryptography.CryptographicException">Not supported for this key algorithm.</exception>
@@ -216,7 +216,7 @@ namespace pririvia
         /// <returns>
         /// Public key record.
         /// </returns>
-        public override PublicKeyInfo envjc()
+        public override PublicKeyInfo GetPublicKeyInfo()
         {
             // Reads the key from the algorithm object rather than from the key field. It stays
             // null when msuiv is neither CNG type, which sends the call to the base
@@ -241,12 +241,12 @@ namespace pririvia
                 // names the curve as well as the key type.
                 return new PublicKeyInfo(AlgorithmIdentifier.Create((ObjectIdentifier)"1.2.840.10045.2.1", (ObjectIdentifier)curveOid), keyData);
             }
-            return base.envjc();
+            return base.GetPublicKeyInfo();
         }
 
         // https://msdn.microsoft.com/en-us/library/e8f0b5ck%28v=vs.110%29.aspx
         // Export(ECCPRIVATEBLOB) requires KeyExportPolicies.AllowPlaintextExport
-        public override PrivateKeyInfo xdjto(bool flag)
+        public override PrivateKeyInfo GetPrivateKeyInfo(bool flag)
         {
             CngKey privateKey = key;
             if (privateKey != null)
@@ -266,13 +266,13 @@ namespace pririvia
                 info.dlqwu(keyAlgorithm);
                 return info;
             }
-            return base.xdjto(flag);
+            return base.GetPrivateKeyInfo(flag);
         }
 
         /// <summary>
         /// Delegates to tmumd, passing the CNG key.
         /// </summary>
-        public override CspParameters vaxno()
+        public override CspParameters GetCapiParameters()
         {
             return tmumd(key);
         }
@@ -317,7 +317,7 @@ namespace pririvia
         // list of algorithm names https://msdn.microsoft.com/en-us/library/windows/desktop/bb540810.aspx
         private static CngKey CreateKey(string algorithmName)
         {
-            // Setting both flags lets a key made here pass the plaintext-export check in xdjto.
+            // Setting both flags lets a key made here pass the plaintext-export check in GetPrivateKeyInfo.
             CngKeyCreationParameters parameters = new CngKeyCreationParameters();
             // allow PKCS#8 export of generated keys via Export(CngKeyBlobFormat.Pkcs8PrivateBlob)
             parameters.ExportPolicy = CngExportPolicies.AllowPlaintextExport | CngExportPolicies.AllowExport;

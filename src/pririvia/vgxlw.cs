@@ -181,7 +181,7 @@ namespace pririvia
 		{
 			if (this.disposed)
 			{
-				ThrowHelper.xfdoq(this.GetType());
+				ThrowHelper.ThrowObjectDisposed(this.GetType());
 			}
 			if (key.igxxi != keyLength.lshqa)
 			{

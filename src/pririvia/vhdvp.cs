@@ -33,7 +33,7 @@ namespace pririvia
 			bool flag = !this.tnjiu;
 			if (flag)
 			{
-				ThrowHelper.ndxuc<vhdvp>();
+				ThrowHelper.ThrowMisuseOfStruct<vhdvp>();
 			}
 		}
 

@@ -83,7 +83,7 @@ namespace pririvia
 				return pririvia.DataflowFailure.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not allowed by TLS 1.3 protocol.");
 			}
 			pririvia.Optional<CertificateChain> chainOption = this.certificateService.jhelu(certificateMessage.uzkbw);
-			if (chainOption.wihny)
+			if (chainOption.IsEmpty)
 			{
 				return pririvia.DataflowFailure.wnpzp("ClientWaitForCertificateVerifyState/parseCertificate  - Cannot build valid certificate chain.");
 			}
@@ -154,7 +154,7 @@ namespace pririvia
 		private pririvia.Tls13Result<pririvia.VoidResult> TryAssociateOcspResponseWithCertificate(hvhzr certificateMessage, CertificateChain chain)
 		{
 			pririvia.Optional<rwkzy> statusExtension = certificateMessage.uzkbw.lnkrp().wxrpn(ExtensionType.szfsf);
-			if (statusExtension.wihny)
+			if (statusExtension.IsEmpty)
 			{
 				return pririvia.VoidResult.tayck;
 			}

@@ -4,8 +4,8 @@ namespace pririvia
 {
     internal interface IKeyInfoProviderInternal
     {
-        System.Security.Cryptography.CspParameters vaxno();
-        PublicKeyInfo envjc();
-        PrivateKeyInfo xdjto(bool p0);
+        System.Security.Cryptography.CspParameters GetCapiParameters();
+        PublicKeyInfo GetPublicKeyInfo();
+        PrivateKeyInfo GetPrivateKeyInfo(bool p0);
     }
 }

@@ -64,7 +64,7 @@ namespace pririvia
 			if (options is DiffieHellmanParameters)
 			{
 				byte[] blob = zvzkc.bxxbk((DiffieHellmanParameters)options, false, false);
-				BCryptNative.bvucq(BCryptNative.BCryptSetProperty(keyHandle, BCryptNative.DhParametersProperty, blob, blob.Length, 0));
+				BCryptNative.CheckStatus(BCryptNative.BCryptSetProperty(keyHandle, BCryptNative.DhParametersProperty, blob, blob.Length, 0));
 			}
 		}
 

@@ -53,19 +53,19 @@ namespace pririvia
 			this.isPrivateKey = isPrivateKey;
 		}
 
-		public AsymmetricKeyAlgorithmId kukge
+		public AsymmetricKeyAlgorithmId AlgorithmId
 		{
 			get { return algorithm; }
 		}
 
-		public abstract PublicKeyInfo envjc();
+		public abstract PublicKeyInfo GetPublicKeyInfo();
 
-		public virtual PrivateKeyInfo xdjto(bool exportable)
+		public virtual PrivateKeyInfo GetPrivateKeyInfo(bool exportable)
 		{
 			throw new CryptographicException("Private key export is not supported for this key.");
 		}
 
-		public virtual CspParameters vaxno()
+		public virtual CspParameters GetCapiParameters()
 		{
 			gxiiz();
 			return (getCspParameters != null) ? getCspParameters() : null;
@@ -77,12 +77,12 @@ namespace pririvia
 			return isPrivateKey;
 		}
 
-		public virtual byte[] hgrdf(byte[] hash, SignatureParameters parameters)
+		public virtual byte[] SignHash(byte[] hash, SignatureParameters parameters)
 		{
 			return hflmr(hash, parameters);
 		}
 
-		public virtual bool munri(byte[] hash, byte[] signature, SignatureParameters parameters)
+		public virtual bool VerifyHash(byte[] hash, byte[] signature, SignatureParameters parameters)
 		{
 			return mbmyp(hash, signature, parameters);
 		}

@@ -15,7 +15,7 @@ namespace pririvia
         private readonly AsymmetricKeyAlgorithmId algorithm;
         private readonly string curveOid;
         /// <summary>
-        /// Used only by jyscm when importing a public key.
+        /// Used only by FromPublicKeyInfo when importing a public key.
         /// </summary>
         private readonly int keySize;
 
@@ -54,7 +54,7 @@ namespace pririvia
                     return null;
             }
 
-            // These are the same three OIDs that utvch.mnhsm maps, so tizbt never reaches mnhsm's
+            // These are the same three OIDs that utvch.mnhsm maps, so CreateKey never reaches mnhsm's
             // null result for an unknown curve.
             switch (parsedCurveOid)
             {
@@ -70,20 +70,20 @@ namespace pririvia
         }
 
         /// <exception cref="System.Security.Cryptography.CryptographicException">Unsupported key algorithm.</exception>
-        IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.tizbt()
+        IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.CreateKey()
         {
             // Creates a new key on the stored curve for the stored algorithm.
             return utvch.mnhsm(algorithm, curveOid);
         }
 
         /// <exception cref="System.Security.Cryptography.CryptographicException">Unsupported key algorithm.</exception>
-        IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.yotoz(PrivateKeyInfo privateKeyInfo)
+        IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.FromPrivateKeyInfo(PrivateKeyInfo privateKeyInfo)
         {
             return utvch.mtxaz(algorithm, privateKeyInfo);
         }
 
         /// <exception cref="System.Security.Cryptography.CryptographicException">Unsupported key algorithm.</exception>
-        IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.jyscm(PublicKeyInfo publicKeyInfo)
+        IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.FromPublicKeyInfo(PublicKeyInfo publicKeyInfo)
         {
             // Passes the key size parsed from the name to the public key conversion.
             return utvch.cqxkl(algorithm, keySize, publicKeyInfo);

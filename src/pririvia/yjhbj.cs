@@ -4,6 +4,6 @@ namespace pririvia
     {
         bool rutke(ucuop p0);
         byte[] xruzr(byte[] p0, ucuop p1);
-        byte[] qyobp(byte[] p0, ucuop p1);
+        byte[] Decrypt(byte[] p0, ucuop p1);
     }
 }

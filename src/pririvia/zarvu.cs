@@ -17,15 +17,15 @@ namespace pririvia
 
 		public override bool obvtf(SignatureParameters parameters)
 		{
-			return kukge == AsymmetricKeyAlgorithmId.ECDsa && parameters.PaddingScheme == SignaturePadding.None;
+			return AlgorithmId == AsymmetricKeyAlgorithmId.ECDsa && parameters.PaddingScheme == SignaturePadding.None;
 		}
 
-		public byte[] hgrdf(byte[] hash, SignatureParameters parameters)
+		public byte[] SignHash(byte[] hash, SignatureParameters parameters)
 		{
 			return jjlzj(hash, parameters);
 		}
 
-		public bool munri(byte[] hash, byte[] signature, SignatureParameters parameters)
+		public bool VerifyHash(byte[] hash, byte[] signature, SignatureParameters parameters)
 		{
 			return enlwr(hash, signature, parameters);
 		}

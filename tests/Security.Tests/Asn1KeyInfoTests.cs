@@ -148,20 +148,20 @@ namespace Security.Tests
 		public void MlDsaKeyFromBouncyCastleSurvivesPkcs8()
 		{
 			IAsymmetricKeyAlgorithmAdapterInternal adapter = MLDsaSshKeyInternal.CreateOrNull("mldsa44", MLDsaSupport.GetMethods("mldsa44"));
-			IAsymmetricKeyInternal key = adapter.tizbt();
-			byte[] pkcs8 = ((IKeyInfoProviderInternal)key).xdjto(false).Encode();
+			IAsymmetricKeyInternal key = adapter.CreateKey();
+			byte[] pkcs8 = ((IKeyInfoProviderInternal)key).GetPrivateKeyInfo(false).Encode();
 
 			// seed and expanded key are read back through the key info and give the same key
 			PrivateKeyInfo info = new PrivateKeyInfo();
 			AsnSerializer.iyfpu(info, pkcs8);
 			Assert.Equal(pkcs8, info.Encode());
 			Assert.Equal(32, info.GetPrivateSeed().Length);
-			IAsymmetricKeyInternal imported = adapter.yotoz(info);
+			IAsymmetricKeyInternal imported = adapter.FromPrivateKeyInfo(info);
 			SignatureParameters parameters = SignatureParameters.CreateDefault();
-			byte[] signature = ((ISignerInternal)imported).hgrdf(new byte[] { 1, 2, 3 }, parameters);
-			IAsymmetricKeyInternal verifier = adapter.jyscm(((IKeyInfoProviderInternal)key).envjc());
-			Assert.True(((ISignerInternal)verifier).munri(new byte[] { 1, 2, 3 }, signature, parameters));
-			Assert.False(((ISignerInternal)verifier).munri(new byte[] { 1, 2, 4 }, signature, parameters));
+			byte[] signature = ((ISignerInternal)imported).SignHash(new byte[] { 1, 2, 3 }, parameters);
+			IAsymmetricKeyInternal verifier = adapter.FromPublicKeyInfo(((IKeyInfoProviderInternal)key).GetPublicKeyInfo());
+			Assert.True(((ISignerInternal)verifier).VerifyHash(new byte[] { 1, 2, 3 }, signature, parameters));
+			Assert.False(((ISignerInternal)verifier).VerifyHash(new byte[] { 1, 2, 4 }, signature, parameters));
 
 			// a seed alone is written under [0] and read back
 			PrivateKeyInfo seedOnly = new PrivateKeyInfo(new MlDsaPrivateKey("mldsa44", info.GetPrivateSeed(), null), null, AlgorithmIdentifier.FromAlgorithmName("mldsa44"));

@@ -29,8 +29,8 @@ namespace Security.Tests
 
 				Assert.True(AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.ECDH, curveOid, 0));
 				Assert.Equal(AsymmetricKeyAlgorithmId.ECDH, alice.Algorithm);
-				byte[] secret = alice.dilvg(bob.tewpl());
-				Assert.Equal(secret, bob.dilvg(alice.tewpl()));
+				byte[] secret = alice.dilvg(bob.ExportSubjectPublicKey());
+				Assert.Equal(secret, bob.dilvg(alice.ExportSubjectPublicKey()));
 				Assert.NotEqual(new byte[secret.Length], secret);
 			}
 		}
@@ -47,7 +47,7 @@ namespace Security.Tests
 			using (var alice = new AsymmetricKeyAlgorithm())
 			{
 				alice.ImportKey(keyInfo);
-				Assert.Equal(Convert.FromHexString("8520f0098930a754748b7ddcb43ef75a0dbf3a0d26381af4eba4a98eaa9b4e6a"), alice.tewpl());
+				Assert.Equal(Convert.FromHexString("8520f0098930a754748b7ddcb43ef75a0dbf3a0d26381af4eba4a98eaa9b4e6a"), alice.ExportSubjectPublicKey());
 				byte[] secret = alice.dilvg(Convert.FromHexString("de9edb7d7b7dc1b4d35b61c2ece435373f8343c85b78674dadfc7e146f882b4f"));
 				Assert.Equal(Convert.FromHexString("4a5d9d5ba4ce2de1728e3bf480350f25e07e21c947d19e3376f09b3c1e161742"), secret);
 				Assert.Throws<CryptographicException>(() => alice.dilvg(new byte[31]));
@@ -84,26 +84,26 @@ namespace Security.Tests
 			byte[] message = Encoding.ASCII.GetBytes("signed message");
 			var sha256 = new SignatureParameters(SignatureHashAlgorithm.SHA256, SignatureHashAlgorithm.SHA256, SignaturePadding.Pkcs1, 0);
 			var md5sha1 = new SignatureParameters(SignatureHashAlgorithm.MD5SHA1, SignatureHashAlgorithm.MD5SHA1, SignaturePadding.Pkcs1, 0);
-			IAsymmetricKeyInternal key = imujt.euszw("rsa-2048").tizbt();
+			IAsymmetricKeyInternal key = imujt.euszw("rsa-2048").CreateKey();
 			using (RSA platform = RSA.Create())
 			{
-				platform.ImportSubjectPublicKeyInfo(((IKeyInfoProviderInternal)key).envjc().Encode(), out _);
+				platform.ImportSubjectPublicKeyInfo(((IKeyInfoProviderInternal)key).GetPublicKeyInfo().Encode(), out _);
 
 				byte[] hash = SHA256.HashData(message);
-				byte[] signature = ((ISignerInternal)key).hgrdf(hash, sha256);
+				byte[] signature = ((ISignerInternal)key).SignHash(hash, sha256);
 				Assert.True(platform.VerifyHash(hash, signature, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
 
 				// The platform refuses MD5+SHA-1 without a DigestInfo; the legacy provider signs it.
 				byte[] both = new byte[36];
 				MD5.HashData(message).CopyTo(both, 0);
 				SHA1.HashData(message).CopyTo(both, 16);
-				signature = ((ISignerInternal)key).hgrdf(both, md5sha1);
-				Assert.True(((ISignerInternal)key).munri(both, signature, md5sha1));
+				signature = ((ISignerInternal)key).SignHash(both, md5sha1);
+				Assert.True(((ISignerInternal)key).VerifyHash(both, signature, md5sha1));
 				both[0] ^= 1;
-				Assert.False(((ISignerInternal)key).munri(both, signature, md5sha1));
+				Assert.False(((ISignerInternal)key).VerifyHash(both, signature, md5sha1));
 
 				var pkcs1 = new ucuop(EncryptionPaddingScheme.Pkcs1, HashingAlgorithmId.SHA1, HashingAlgorithmId.SHA1, null);
-				Assert.Equal(message, ((yjhbj)key).qyobp(platform.Encrypt(message, RSAEncryptionPadding.Pkcs1), pkcs1));
+				Assert.Equal(message, ((yjhbj)key).Decrypt(platform.Encrypt(message, RSAEncryptionPadding.Pkcs1), pkcs1));
 			}
 		}
 
@@ -119,7 +119,7 @@ namespace Security.Tests
 
 				Assert.Equal(2048, alice.KeySize);
 				Assert.True(AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.DiffieHellman, null, 2048));
-				Assert.Equal(alice.dilvg(bob.tewpl()), bob.dilvg(alice.tewpl()));
+				Assert.Equal(alice.dilvg(bob.ExportSubjectPublicKey()), bob.dilvg(alice.ExportSubjectPublicKey()));
 				Assert.Throws<CryptographicException>(() => alice.dilvg(new byte[] { 1 }));
 				byte[] pMinusOne = hpchp.flvzy;
 				pMinusOne[pMinusOne.Length - 1]--;
@@ -134,7 +134,7 @@ namespace Security.Tests
 		{
 			using (gceld receiver = ydzqe.npkws(oid))
 			{
-				byte[] publicKey = receiver.xczov();
+				byte[] publicKey = receiver.GeneratePublicKey();
 				Assert.Equal(ydzqe.qqqlc(oid), publicKey.Length);
 				using (gceld sender = ydzqe.bnscl(oid, publicKey))
 				{
@@ -173,7 +173,7 @@ namespace Security.Tests
 			{
 				key.GenerateKey(AsymmetricKeyAlgorithmId.ECDH, P256);
 				ECParameters own = peer.ExportParameters(false);
-				own.Q = new ECPoint { X = key.tewpl()[1..33], Y = key.tewpl()[33..] };
+				own.Q = new ECPoint { X = key.ExportSubjectPublicKey()[1..33], Y = key.ExportSubjectPublicKey()[33..] };
 				byte[] expected;
 				using (var ownPublic = ECDiffieHellman.Create(own))
 				using (ECDiffieHellmanPublicKey ownKey = ownPublic.PublicKey)

@@ -24,37 +24,37 @@ namespace Security.Tests
 			byte[] data = Convert.FromHexString(message);
 
 			Assert.Equal(Convert.FromHexString(publicKey), privateKey.PublicKey);
-			Assert.Equal(Convert.FromHexString(signature), ((ISignerInternal)privateKey).hgrdf(data, parameters));
+			Assert.Equal(Convert.FromHexString(signature), ((ISignerInternal)privateKey).SignHash(data, parameters));
 
 			ISignerInternal verifier = new Ed25519ManagedInternal(null, Convert.FromHexString(publicKey));
-			Assert.True(verifier.munri(data, Convert.FromHexString(signature), parameters));
-			Assert.False(verifier.munri(Concat(data, new byte[] { 1 }), Convert.FromHexString(signature), parameters));
+			Assert.True(verifier.VerifyHash(data, Convert.FromHexString(signature), parameters));
+			Assert.False(verifier.VerifyHash(Concat(data, new byte[] { 1 }), Convert.FromHexString(signature), parameters));
 		}
 
 		[Fact]
 		public void Ed25519RefusesBadSignaturesAndMismatchedKeys()
 		{
 			var parameters = SignatureParameters.Create(SignatureHashAlgorithm.SHA512, AsymmetricKeyAlgorithmId.EdDsa);
-			ISignerInternal key = (ISignerInternal)Ed25519ManagedInternal.CreateOrNull("ssh-ed25519").tizbt();
+			ISignerInternal key = (ISignerInternal)Ed25519ManagedInternal.CreateOrNull("ssh-ed25519").CreateKey();
 			byte[] data = Encoding.ASCII.GetBytes("message");
-			byte[] signature = key.hgrdf(data, parameters);
-			Assert.True(key.munri(data, signature, parameters));
+			byte[] signature = key.SignHash(data, parameters);
+			Assert.True(key.VerifyHash(data, signature, parameters));
 
 			// S at or above the group order is refused, as is a signature of the wrong length.
 			byte[] highS = (byte[])signature.Clone();
 			highS[63] |= 0xF0;
-			Assert.False(key.munri(data, highS, parameters));
-			Assert.False(key.munri(data, new byte[63], parameters));
+			Assert.False(key.VerifyHash(data, highS, parameters));
+			Assert.False(key.VerifyHash(data, new byte[63], parameters));
 
-			Assert.Throws<CryptographicException>(() => key.hgrdf(data, SignatureParameters.Create(SignatureHashAlgorithm.SHA256, AsymmetricKeyAlgorithmId.EdDsa)));
+			Assert.Throws<CryptographicException>(() => key.SignHash(data, SignatureParameters.Create(SignatureHashAlgorithm.SHA256, AsymmetricKeyAlgorithmId.EdDsa)));
 
 			byte[] otherPublic = new Ed25519ManagedInternal(new byte[32], null).PublicKey;
 			byte[] seed = new byte[32];
 			seed[0] = 1;
 			ISignerInternal mismatched = new Ed25519ManagedInternal(seed, otherPublic);
 			// Signing uses only the seed; the supplied public key is checked against it once both are known.
-			byte[] mismatchedSignature = mismatched.hgrdf(data, parameters);
-			Assert.Throws<CryptographicException>(() => mismatched.munri(data, mismatchedSignature, parameters));
+			byte[] mismatchedSignature = mismatched.SignHash(data, parameters);
+			Assert.Throws<CryptographicException>(() => mismatched.VerifyHash(data, mismatchedSignature, parameters));
 		}
 
 		[Fact]

@@ -99,7 +99,7 @@ namespace Security.Tests
 			public void Write(ArraySlice<byte> payload, ContentType type, Optional<KeyScheduleResult> protection)
 			{
 				byte[] record;
-				if (protection.wihny)
+				if (protection.IsEmpty)
 				{
 					record = new byte[5 + payload.igxxi];
 					record[0] = (byte)type;
@@ -157,7 +157,7 @@ namespace Security.Tests
 					while (content.igxxi > 0)
 					{
 						tujim<Tls13HandshakeMessage> message = this.reader.pnvjz(content);
-						if (message.glner.wihny)
+						if (message.glner.IsEmpty)
 						{
 							this.pending = content.dtjxj();
 							break;

@@ -23,16 +23,16 @@ namespace Security.Tests
 				axgcx helper = new KeyAgreementHelper();
 				PrivatePublicServerKeyPair client = pairs.rvjjf(ConnectionEnd.Client, group);
 				PrivatePublicServerKeyPair server = pairs.rvjjf(ConnectionEnd.Server, group);
-				Assert.True(pairs.cpkdd(ConnectionEnd.Client, group, client.wrtrm));
+				Assert.True(pairs.cpkdd(ConnectionEnd.Client, group, client.PublicKey));
 
-				PrivatePublicServerKeyPair serverKeys = server.WithOtherPartyPublicKey(client.wrtrm, ConnectionEnd.Client);
+				PrivatePublicServerKeyPair serverKeys = server.WithOtherPartyPublicKey(client.PublicKey, ConnectionEnd.Client);
 				ArraySlice<byte> serverShare = serverKeys.GetSharedSecret(server);
 				Assert.True(pairs.cpkdd(ConnectionEnd.Server, group, serverShare));
 				PrivatePublicServerKeyPair clientKeys = client.WithOtherPartyPublicKey(serverShare, ConnectionEnd.Server);
 
 				var parameters = new KeyDerivationParameters { KeyDerivationFunction = "HMAC", HashAlgorithm = HashingAlgorithmId.SHA256, HmacKey = new byte[32] };
-				ivwhy serverSecret = helper.drtiy(ConnectionEnd.Client, serverKeys).cymic(serverKeys.wrtrm, parameters, out _);
-				ivwhy clientSecret = helper.drtiy(ConnectionEnd.Server, clientKeys).cymic(clientKeys.wrtrm, parameters, out _);
+				ivwhy serverSecret = helper.drtiy(ConnectionEnd.Client, serverKeys).cymic(serverKeys.PublicKey, parameters, out _);
+				ivwhy clientSecret = helper.drtiy(ConnectionEnd.Server, clientKeys).cymic(clientKeys.PublicKey, parameters, out _);
 				Assert.Equal(32, serverSecret.teufm.igxxi);
 				Assert.Equal(serverSecret.teufm.dtjxj(), clientSecret.teufm.dtjxj());
 			}
@@ -48,7 +48,7 @@ namespace Security.Tests
 				PrivatePublicServerKeyPair keys = client.WithOtherPartyPublicKey((ArraySlice<byte>)new byte[32], ConnectionEnd.Server);
 				var parameters = new KeyDerivationParameters { KeyDerivationFunction = "HMAC", HashAlgorithm = HashingAlgorithmId.SHA256, HmacKey = new byte[32] };
 				axgcx helper = new KeyAgreementHelper();
-				Assert.Throws<Tls13HandshakeException>(() => helper.drtiy(ConnectionEnd.Server, keys).cymic(keys.wrtrm, parameters, out _));
+				Assert.Throws<Tls13HandshakeException>(() => helper.drtiy(ConnectionEnd.Server, keys).cymic(keys.PublicKey, parameters, out _));
 			}
 		}
 

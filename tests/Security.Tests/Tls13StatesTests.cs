@@ -24,7 +24,7 @@ namespace Security.Tests
 			retps transcript = channel.Transcript.bxzeb();
 			PrivatePublicServerKeyPair client = channel.KeyPairs.Create(ConnectionEnd.Client, NamedGroup.x25519);
 			PrivatePublicServerKeyPair server = channel.KeyPairs.Create(ConnectionEnd.Server, NamedGroup.x25519);
-			ArraySlice<byte> serverShare = server.WithOtherPartyPublicKey(client.wrtrm, ConnectionEnd.Client).GetSharedSecret(server);
+			ArraySlice<byte> serverShare = server.WithOtherPartyPublicKey(client.PublicKey, ConnectionEnd.Client).GetSharedSecret(server);
 			KeyScheduleResult early = channel.KeySchedule.vkyvn(ConnectionEnd.Server, new fpvae(ArraySlice<byte>.mlqfs), transcript);
 			channel.HandshakeKeys = channel.KeySchedule.tjtoq(early, transcript, client.WithOtherPartyPublicKey(serverShare, ConnectionEnd.Server), NamedGroup.x25519, Suite);
 			return (gqvsh)factory.iobgr(start, HandshakeStateId.fdkwt, services);

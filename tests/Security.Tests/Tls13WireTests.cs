@@ -134,7 +134,7 @@ namespace Security.Tests
 
 			// A message that has not fully arrived is kept for the next record.
 			tujim<Tls13HandshakeMessage> partial = CreateReader().pnvjz(message.Take(100).ToArray());
-			Assert.True(partial.glner.wihny);
+			Assert.True(partial.glner.IsEmpty);
 			Assert.Equal(message.Length - 4, partial.gigkx.bxzeb().Length);
 			Assert.Equal(96, partial.cnbvr.igxxi);
 

@@ -218,7 +218,7 @@ namespace Rebex.Net
 				}
 			case SshHostKeyAlgorithm.ED25519:
 				ISignerInternal ed25519 = new Ed25519ManagedInternal(null, key.kexvf());
-				return ed25519.munri(data, value, SignatureParameters.Create(SignatureHashAlgorithm.SHA512, AsymmetricKeyAlgorithmId.EdDsa));
+				return ed25519.VerifyHash(data, value, SignatureParameters.Create(SignatureHashAlgorithm.SHA512, AsymmetricKeyAlgorithmId.EdDsa));
 			default:
 				return false;
 			}

@@ -432,7 +432,7 @@ namespace Rebex.Net
 					throw new System.ArgumentException(pririvia.StringUtil.Format("The 'schemes' array contains a null item at index {0}.", i), "schemes");
 				}
 				pririvia.Optional<Rebex.Net.Tls13.StandardCipherSuite> mapped = tlsSymmetricCipherSuite.vhdke();
-				if (mapped.wihny)
+				if (mapped.IsEmpty)
 				{
 					throw new System.ArgumentException(pririvia.StringUtil.Format("Unsupported cipher suite '{0}'.", tlsSymmetricCipherSuite), "schemes");
 				}

@@ -2,7 +2,7 @@ using System;
 namespace Rebex.Net {
 	public sealed class TlsPskKeyExchangeMode : IEquatable<TlsPskKeyExchangeMode> {
 		internal TlsPskKeyExchangeMode(string name, pririvia.Optional<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> mode) {
-			if (mode.wihny) {
+			if (mode.IsEmpty) {
 				throw new System.ArgumentException("name");
 			}
 			this.Name = name;

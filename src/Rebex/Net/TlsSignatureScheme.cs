@@ -9,7 +9,7 @@ namespace Rebex.Net {
 		private pririvia.Optional<pririvia.TlsSignatureSchemeID> tls13Scheme;
 		private pririvia.Optional<pririvia.Tls12SignatureAlgorithm> tls12Algorithm;
 		internal TlsSignatureScheme(string name, pririvia.Optional<pririvia.Tls12SignatureAlgorithm> tls12Algorithm, pririvia.Optional<pririvia.TlsSignatureSchemeID> tls13Scheme) {
-			if (tls12Algorithm.wihny && tls13Scheme.wihny) {
+			if (tls12Algorithm.IsEmpty && tls13Scheme.IsEmpty) {
 				throw new System.ArgumentException("name");
 			}
 			this.Name = name;
@@ -216,7 +216,7 @@ namespace Rebex.Net {
 			return pririvia.StringUtil.Format("Name: {0}", this.Name);
 		}
 		internal bool IsBrainpool() {
-			if (this.Tls13Scheme.wihny) {
+			if (this.Tls13Scheme.IsEmpty) {
 				return false;
 			}
 			ushort code = (ushort)this.Tls13Scheme.bxzeb();
@@ -234,7 +234,7 @@ namespace Rebex.Net {
 			return this.Tls12Algorithm.nfdht && (this.Tls12Algorithm.bxzeb() & (pririvia.Tls12SignatureAlgorithm)65280) == (pririvia.Tls12SignatureAlgorithm)512;
 		}
 		private bool ComputeAvailableInTls12() {
-			if (this.Tls12Algorithm.wihny) {
+			if (this.Tls12Algorithm.IsEmpty) {
 				return false;
 			}
 			bool sha256Supported = HashingAlgorithm.IsSupported(HashingAlgorithmId.SHA256);
@@ -270,7 +270,7 @@ namespace Rebex.Net {
 			}
 		}
 		private bool ComputeAvailableInTls13() {
-			if (this.Tls13Scheme.wihny) {
+			if (this.Tls13Scheme.IsEmpty) {
 				return false;
 			}
 			switch (this.Tls13Scheme.bxzeb()) {

@@ -39,7 +39,7 @@ namespace Rebex.Net.Tls13
         public void Debug_ThrowIfInvalid()
         {
             if (!IsValid)
-                pririvia.ThrowHelper.ndxuc<AeadAdditionalData>();
+                pririvia.ThrowHelper.ThrowMisuseOfStruct<AeadAdditionalData>();
         }
 
         public static implicit operator pririvia.ArraySlice<byte>(AeadAdditionalData aeadAdditionalData)

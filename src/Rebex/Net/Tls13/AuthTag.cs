@@ -45,7 +45,7 @@ namespace Rebex.Net.Tls13
         public void Debug_ThrowIfInvalid()
         {
             if (!IsValid)
-                pririvia.ThrowHelper.ndxuc<AuthTag>();
+                pririvia.ThrowHelper.ThrowMisuseOfStruct<AuthTag>();
         }
 
         public static implicit operator pririvia.ArraySlice<byte>(AuthTag authTag)

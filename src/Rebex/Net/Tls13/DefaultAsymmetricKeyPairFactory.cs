@@ -50,11 +50,11 @@ namespace Rebex.Net.Tls13
 						return false;
 					return pririvia.DiffieHellmanHelper.IsValidPublicKey(diffieHellmanParameters, otherPartyKey);
 				case NamedGroup.X25519MLKEM768:
-					return HybridKeyPair.luixo(connectionEnd, otherPartyKey);
+					return HybridKeyPair.IsValidX25519MLKem768Key(connectionEnd, otherPartyKey);
 				case NamedGroup.SecP256r1MLKEM768:
-					return HybridKeyPair.izsrm(connectionEnd, otherPartyKey);
+					return HybridKeyPair.IsValidSecP256r1MLKem768Key(connectionEnd, otherPartyKey);
 				case NamedGroup.SecP384r1MLKEM1024:
-					return HybridKeyPair.zdior(connectionEnd, otherPartyKey);
+					return HybridKeyPair.IsValidSecP384r1MLKem1024Key(connectionEnd, otherPartyKey);
 				default:
 					return true;
 			}
@@ -85,7 +85,7 @@ namespace Rebex.Net.Tls13
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				pririvia.ThrowHelper.xfdoq(GetType());
+				pririvia.ThrowHelper.ThrowObjectDisposed(GetType());
 		}
 
 		private static ClassicKeyPair CreateClassic(NamedGroup namedGroup, NamedGroupParams namedGroupParams)
@@ -99,7 +99,7 @@ namespace Rebex.Net.Tls13
 				if (!pririvia.DiffieHellmanHelper.TryGetGroup(namedGroup.ToFfdheGroup(), out ffdheParams))
 					throw new Tls13HandshakeException(UnsupportedFFDHEgroup);
 				key.ImportKey(ffdheParams);
-				publicKey = key.tewpl();
+				publicKey = key.ExportSubjectPublicKey();
 				var byteCount = ffdheParams.P.Length;
 				if (publicKey.Length < byteCount)
 					publicKey = pririvia.ByteUtil.pcdvb(publicKey, byteCount);
@@ -107,7 +107,7 @@ namespace Rebex.Net.Tls13
 			else if (namedGroupParams.IsEllipticCurve)
 			{
 				key.GenerateKey(algorithm.Value, (string)namedGroupParams.CurveInfo);
-				publicKey = key.tewpl();
+				publicKey = key.ExportSubjectPublicKey();
 			}
 			else
 			{
@@ -125,11 +125,11 @@ namespace Rebex.Net.Tls13
 			switch (namedGroup)
 			{
 				case NamedGroup.X25519MLKEM768:
-					publicKey = postQuantumKeyPair.xfnjs.dbmed(classicKeyPair.xfnjs);
+					publicKey = postQuantumKeyPair.PublicKey.dbmed(classicKeyPair.PublicKey);
 					break;
 				case NamedGroup.SecP256r1MLKEM768:
 				case NamedGroup.SecP384r1MLKEM1024:
-					publicKey = classicKeyPair.xfnjs.dbmed(postQuantumKeyPair.xfnjs);
+					publicKey = classicKeyPair.PublicKey.dbmed(postQuantumKeyPair.PublicKey);
 					break;
 				default:
 					throw new ArgumentOutOfRangeException("namedGroup", namedGroup, null);
@@ -142,10 +142,10 @@ namespace Rebex.Net.Tls13
 			var pqParams = namedGroupParams.MlKemInfo;
 			if (pqParams == null)
 				throw new Tls13HandshakeException(UnsupportedGroup);
-			var kem = pririvia.SafeAccessorFactory.bbten<PqKem>();
+			var kem = pririvia.SafeAccessorFactory.Empty<PqKem>();
 			if (connectionEnd == ConnectionEnd.Client)
 				kem = (pririvia.Optional<PqKem>)pririvia.ydzqe.npkws(pqParams.Id);
-			var publicKey = kem.HasValue ? (pririvia.ArraySlice<byte>)kem.GetValue().xczov() : pririvia.ArraySlice<byte>.Empty;
+			var publicKey = kem.HasValue ? (pririvia.ArraySlice<byte>)kem.GetValue().GeneratePublicKey() : pririvia.ArraySlice<byte>.Empty;
 			return new PostQuantumKeyPair(pqParams, kem, publicKey, pririvia.ArraySlice<byte>.Empty, pririvia.ArraySlice<byte>.Empty);
 		}
 	}

@@ -53,7 +53,7 @@ namespace Rebex.Net.Tls13
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				pririvia.ThrowHelper.xfdoq(GetType());
+				pririvia.ThrowHelper.ThrowObjectDisposed(GetType());
 		}
 		#endregion
 	}

@@ -412,7 +412,7 @@ namespace Rebex.Net.Tls13
         {
             if (this.disposed)
             {
-                pririvia.ThrowHelper.xfdoq(this.GetType());
+                pririvia.ThrowHelper.ThrowObjectDisposed(this.GetType());
             }
         }
 

@@ -45,7 +45,7 @@ namespace Rebex.Net.Tls13
 		public void EnsureIsSet()
 		{
 			if (!IsSet)
-				pririvia.ThrowHelper.ndxuc<IV>();
+				pririvia.ThrowHelper.ThrowMisuseOfStruct<IV>();
 		}
 
 		#region Implicit conversion

@@ -37,7 +37,7 @@ namespace Rebex.Net.Tls13
                 throw new ArgumentException(pririvia.StringUtil.Format(UnsupportedNamedGroup, EnumUtil.ToLogString((NamedGroup?)namedGroup)));
             }
 
-            if (privateKey.wihny)
+            if (privateKey.IsEmpty)
             {
                 throw new ArgumentException("privateKey");
             }
@@ -118,7 +118,7 @@ namespace Rebex.Net.Tls13
         {
             if (this.disposed)
             {
-                pririvia.ThrowHelper.xfdoq(this.GetType());
+                pririvia.ThrowHelper.ThrowObjectDisposed(this.GetType());
             }
         }
 

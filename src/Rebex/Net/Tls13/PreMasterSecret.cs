@@ -48,7 +48,7 @@ namespace Rebex.Net.Tls13
 		public void EnsureIsSet()
 		{
 			if (!IsSet)
-				pririvia.ThrowHelper.ndxuc<PreMasterSecret>();
+				pririvia.ThrowHelper.ThrowMisuseOfStruct<PreMasterSecret>();
 		}
 
 		#region Implicit conversion

@@ -67,7 +67,7 @@ namespace Rebex.Net.Tls13
 		protected virtual void OnDisposeCheck()
 		{
 			if (disposed)
-				pririvia.ThrowHelper.xfdoq(GetType());
+				pririvia.ThrowHelper.ThrowObjectDisposed(GetType());
 		}
 
 		protected void ApplyIV(pririvia.ArraySlice<byte> p)

@@ -50,7 +50,7 @@ namespace Rebex.Security.Cryptography
 		/// </summary>
 		public AsymmetricKeyAlgorithmId Algorithm
 		{
-			get { return Key.kukge; }
+			get { return Key.AlgorithmId; }
 		}
 
 		/// <summary>
@@ -123,7 +123,7 @@ namespace Rebex.Security.Cryptography
 				return;
 			}
 			IAsymmetricKeyAlgorithmAdapterInternal factory = GetFactory(GetAlgorithmName(algorithm, parameters, keySize));
-			SetKey(factory.tizbt(), false);
+			SetKey(factory.CreateKey(), false);
 		}
 
 		/// <summary>
@@ -153,7 +153,7 @@ namespace Rebex.Security.Cryptography
 			{
 				throw new ArgumentNullException("privateKey");
 			}
-			SetKey(GetFactory(privateKey.rpqxd()).yotoz(privateKey), false);
+			SetKey(GetFactory(privateKey.rpqxd()).FromPrivateKeyInfo(privateKey), false);
 		}
 
 		/// <summary>
@@ -165,14 +165,14 @@ namespace Rebex.Security.Cryptography
 			{
 				throw new ArgumentNullException("publicKey");
 			}
-			SetKey(GetFactory(publicKey.ssqqg()).jyscm(publicKey), true);
+			SetKey(GetFactory(publicKey.ssqqg()).FromPublicKeyInfo(publicKey), true);
 		}
 
 		/// <summary>
 		/// Gets the public key bytes sent to the other party: the point of an EC key, the
 		/// u-coordinate of an X25519 key, the public value of a Diffie-Hellman key.
 		/// </summary>
-		internal byte[] tewpl()
+		internal byte[] ExportSubjectPublicKey()
 		{
 			DiffieHellman dh = Key as DiffieHellman;
 			if (dh != null)
@@ -192,7 +192,7 @@ namespace Rebex.Security.Cryptography
 			{
 				throw new CryptographicException("Public key export is not supported by this algorithm.");
 			}
-			return provider.envjc();
+			return provider.GetPublicKeyInfo();
 		}
 
 		/// <summary>
@@ -237,7 +237,7 @@ namespace Rebex.Security.Cryptography
 		/// </summary>
 		internal byte[] SignMessage(byte[] message, SignatureParameters parameters)
 		{
-			return GetSigner().hgrdf(HashMessage(message, parameters), parameters);
+			return GetSigner().SignHash(HashMessage(message, parameters), parameters);
 		}
 
 		/// <summary>
@@ -245,7 +245,7 @@ namespace Rebex.Security.Cryptography
 		/// </summary>
 		internal bool VerifyMessage(byte[] message, byte[] signature, SignatureParameters parameters)
 		{
-			return GetSigner().munri(HashMessage(message, parameters), signature, parameters);
+			return GetSigner().VerifyHash(HashMessage(message, parameters), signature, parameters);
 		}
 
 		public void Dispose()
@@ -302,7 +302,7 @@ namespace Rebex.Security.Cryptography
 
 		private byte[] HashMessage(byte[] message, SignatureParameters parameters)
 		{
-			switch (Key.kukge)
+			switch (Key.AlgorithmId)
 			{
 			case AsymmetricKeyAlgorithmId.EdDsa:
 			case AsymmetricKeyAlgorithmId.MLDsa:

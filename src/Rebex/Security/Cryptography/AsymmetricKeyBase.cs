@@ -14,17 +14,17 @@ namespace Rebex.Security.Cryptography
 	{
 		private bool disposed;
 
-		public abstract PrivateKeyInfo xdjto(bool includePublic);
+		public abstract PrivateKeyInfo GetPrivateKeyInfo(bool includePublic);
 
-		public abstract CspParameters vaxno();
+		public abstract CspParameters GetCapiParameters();
 
 		public abstract bool apiiv(SignatureParameters parameters, bool throwIfNotSupported);
 
-		public abstract byte[] hgrdf(byte[] value, SignatureParameters parameters);
+		public abstract byte[] SignHash(byte[] value, SignatureParameters parameters);
 
-		public abstract bool gnirb(ucuop parameters, bool throwIfNotSupported);
+		public abstract bool CanDecrypt(ucuop parameters, bool throwIfNotSupported);
 
-		public abstract byte[] qyobp(byte[] data, ucuop parameters);
+		public abstract byte[] Decrypt(byte[] data, ucuop parameters);
 
 		protected abstract void DisposeCore(bool disposing);
 

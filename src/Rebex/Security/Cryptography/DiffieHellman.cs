@@ -16,9 +16,9 @@ namespace Rebex.Security.Cryptography
 			"EF9519B3CD3A431B302B0A6DF25F14374FE1356D6D51C245E485B576625E7EC6F44C42E9A637ED6B0BFF5CB6F406B7ED" +
 			"EE386BFB5A899FA5AE9F24117C4B1FE649286651ECE65381FFFFFFFFFFFFFFFF";
 
-		public abstract string nxkel { get; }
+		public abstract string AlgorithmName { get; }
 
-		public AsymmetricKeyAlgorithmId kukge
+		public AsymmetricKeyAlgorithmId AlgorithmId
 		{
 			get { return AsymmetricKeyAlgorithmId.DiffieHellman; }
 		}

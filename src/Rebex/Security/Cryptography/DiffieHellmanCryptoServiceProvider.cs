@@ -28,7 +28,7 @@ namespace Rebex.Security.Cryptography
 			return vmdic.vhkmo() && modulusLength <= vmdic.uidzp();
 		}
 
-		public override string nxkel
+		public override string AlgorithmName
 		{
 			get { throw new PlatformNotSupportedException(); }
 		}

@@ -30,7 +30,7 @@ namespace Rebex.Security.Cryptography
 			return MaximumModulusLength;
 		}
 
-		public override string nxkel
+		public override string AlgorithmName
 		{
 			get { return "dh-" + KeySize.ToString(CultureInfo.InvariantCulture); }
 		}

@@ -159,7 +159,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		string IAsymmetricKeyInternal.nxkel
+		string IAsymmetricKeyInternal.AlgorithmName
 		{
 			get
 			{
@@ -167,7 +167,7 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		AsymmetricKeyAlgorithmId IAsymmetricKeyInternal.kukge
+		AsymmetricKeyAlgorithmId IAsymmetricKeyInternal.AlgorithmId
 		{
 			get
 			{
@@ -188,19 +188,19 @@ namespace Rebex.Security.Cryptography
 
 		#region Key info
 
-		CspParameters IKeyInfoProviderInternal.vaxno()
+		CspParameters IKeyInfoProviderInternal.GetCapiParameters()
 		{
 			return null;
 		}
 
-		PublicKeyInfo IKeyInfoProviderInternal.envjc()
+		PublicKeyInfo IKeyInfoProviderInternal.GetPublicKeyInfo()
 		{
 			// The same identifier fills both arguments, and reading PublicKey may first derive the
 			// public key from the seed.
 			return new PublicKeyInfo(AlgorithmIdentifier.Create((ObjectIdentifier)"1.3.101.112", (ObjectIdentifier)"1.3.101.112"), PublicKey);
 		}
 
-		PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool includePublic)
+		PrivateKeyInfo IKeyInfoProviderInternal.GetPrivateKeyInfo(bool includePublic)
 		{
 			if (privateKey == null)
 			{
@@ -236,7 +236,7 @@ namespace Rebex.Security.Cryptography
 		/// <remarks>
 		/// This implementation of Ed25519 based on RFC 8032. It uses SHA-512 hash function.
 		/// </remarks>
-		byte[] ISignerInternal.hgrdf(byte[] value, SignatureParameters parameters)
+		byte[] ISignerInternal.SignHash(byte[] value, SignatureParameters parameters)
 		{
 			// According to RFC 8032, only SHA-512 is supported.
 			if (parameters.HashAlgorithm != Rebex.Security.Certificates.SignatureHashAlgorithm.SHA512)
@@ -304,7 +304,7 @@ namespace Rebex.Security.Cryptography
 		/// <remarks>
 		/// This implementation of Ed25519 based on RFC 8032. It uses SHA-512 hash function.
 		/// </remarks>
-		bool ISignerInternal.munri(byte[] value, byte[] signature, SignatureParameters parameters)
+		bool ISignerInternal.VerifyHash(byte[] value, byte[] signature, SignatureParameters parameters)
 		{
 			// According to RFC 8032, only SHA-512 is supported.
 			if (parameters.HashAlgorithm != Rebex.Security.Certificates.SignatureHashAlgorithm.SHA512)
@@ -865,19 +865,19 @@ namespace Rebex.Security.Cryptography
 
 		private class AlgorithmAdapter : IAsymmetricKeyAlgorithmAdapterInternal
 		{
-			public IAsymmetricKeyInternal yotoz(PrivateKeyInfo privateKeyInfo)
+			public IAsymmetricKeyInternal FromPrivateKeyInfo(PrivateKeyInfo privateKeyInfo)
 			{
 				// A null public key lets the seed stand alone. Both keys null, or a length other
 				// than 32, throws ArgumentException in the constructor.
 				return new Ed25519ManagedInternal(privateKeyInfo.GetPrivateSeed(), privateKeyInfo.GetPublicKey()?.ToBytes());
 			}
 
-			public IAsymmetricKeyInternal jyscm(PublicKeyInfo publicKeyInfo)
+			public IAsymmetricKeyInternal FromPublicKeyInfo(PublicKeyInfo publicKeyInfo)
 			{
 				return new Ed25519ManagedInternal(null, publicKeyInfo.ToBytes());
 			}
 
-			public IAsymmetricKeyInternal tizbt()
+			public IAsymmetricKeyInternal CreateKey()
 			{
 				// A fresh key is 32 random bytes used as the seed; its public key is derived on
 				// first use.

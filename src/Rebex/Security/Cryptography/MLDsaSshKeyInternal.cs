@@ -29,7 +29,7 @@ namespace Rebex.Security.Cryptography
 			this.methods = methods;
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.yotoz(PrivateKeyInfo privateKeyInfo)
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.FromPrivateKeyInfo(PrivateKeyInfo privateKeyInfo)
 		{
 			// A stored seed takes precedence; only without one is the expanded private key
 			// imported. The original PrivateKeyInfo is kept for export.
@@ -38,7 +38,7 @@ namespace Rebex.Security.Cryptography
 			return new MLDsaKey(algorithm, publicKeyLength, signatureLength, methods, key, privateKeyInfo);
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.jyscm(PublicKeyInfo publicKeyInfo)
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.FromPublicKeyInfo(PublicKeyInfo publicKeyInfo)
 		{
 			// Public-only keys keep no PrivateKeyInfo, so exporting the private key from them
 			// throws.
@@ -46,7 +46,7 @@ namespace Rebex.Security.Cryptography
 			return new MLDsaKey(algorithm, publicKeyLength, signatureLength, methods, key, null);
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.tizbt()
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.CreateKey()
 		{
 			// Seed, expanded private key and public key are all exported right away, so
 			// GetPrivateKeyInfo can later return them without calling the delegates.
@@ -138,7 +138,7 @@ namespace Rebex.Security.Cryptography
 			private readonly object key;
 			private readonly PrivateKeyInfo privateKeyInfo;
 
-			public string nxkel
+			public string AlgorithmName
 			{
 				get
 				{
@@ -146,7 +146,7 @@ namespace Rebex.Security.Cryptography
 				}
 			}
 
-			public AsymmetricKeyAlgorithmId kukge
+			public AsymmetricKeyAlgorithmId AlgorithmId
 			{
 				get
 				{
@@ -177,14 +177,14 @@ namespace Rebex.Security.Cryptography
 				return true;
 			}
 
-			public byte[] hgrdf(byte[] value, SignatureParameters parameters)
+			public byte[] SignHash(byte[] value, SignatureParameters parameters)
 			{
 				// The value is passed as the whole message, with the context from the signature
 				// parameters as the third argument.
 				return methods.SignMessage(key, value, parameters.Context);
 			}
 
-			public bool munri(byte[] value, byte[] signature, SignatureParameters parameters)
+			public bool VerifyHash(byte[] value, byte[] signature, SignatureParameters parameters)
 			{
 				// A signature of the wrong length is rejected without calling the delegate, e.g.
 				// anything other than 3309 bytes for mldsa65.
@@ -196,19 +196,19 @@ namespace Rebex.Security.Cryptography
 				return methods.VerifyMessage(key, value, signature, parameters.Context);
 			}
 
-			CspParameters IKeyInfoProviderInternal.vaxno()
+			CspParameters IKeyInfoProviderInternal.GetCapiParameters()
 			{
 				return null;
 			}
 
-			PublicKeyInfo IKeyInfoProviderInternal.envjc()
+			PublicKeyInfo IKeyInfoProviderInternal.GetPublicKeyInfo()
 			{
 				// The public key is exported anew on every call; nothing is cached.
 				byte[] publicKey = methods.ExportPublicKey(key);
-				return new PublicKeyInfo(AlgorithmIdentifier.FromAlgorithmName(nxkel), publicKey);
+				return new PublicKeyInfo(AlgorithmIdentifier.FromAlgorithmName(AlgorithmName), publicKey);
 			}
 
-			PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool includePublic)
+			PrivateKeyInfo IKeyInfoProviderInternal.GetPrivateKeyInfo(bool includePublic)
 			{
 				if (privateKeyInfo == null)
 				{

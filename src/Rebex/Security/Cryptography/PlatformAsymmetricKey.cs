@@ -22,7 +22,7 @@ namespace Rebex.Security.Cryptography
 			this.privateKey = privateKey;
 		}
 
-		public override AsymmetricKeyAlgorithmId kukge
+		public override AsymmetricKeyAlgorithmId AlgorithmId
 		{
 			get
 			{
@@ -43,21 +43,21 @@ namespace Rebex.Security.Cryptography
 			}
 		}
 
-		public override string nxkel
+		public override string AlgorithmName
 		{
-			get { return AsymmetricKeyAlgorithmNames.GetName(envjc().KeyAlgorithm, kukge, KeySize); }
+			get { return AsymmetricKeyAlgorithmNames.GetName(GetPublicKeyInfo().KeyAlgorithm, AlgorithmId, KeySize); }
 		}
 
-		public override byte[] hgrdf(byte[] hash, SignatureParameters parameters)
+		public override byte[] SignHash(byte[] hash, SignatureParameters parameters)
 		{
 			EnsurePrivateKey();
-			return base.hgrdf(hash, parameters);
+			return base.SignHash(hash, parameters);
 		}
 
-		public override PrivateKeyInfo xdjto(bool includePublic)
+		public override PrivateKeyInfo GetPrivateKeyInfo(bool includePublic)
 		{
 			EnsurePrivateKey();
-			return base.xdjto(includePublic);
+			return base.GetPrivateKeyInfo(includePublic);
 		}
 
 		/// <summary>
@@ -105,7 +105,7 @@ namespace Rebex.Security.Cryptography
 			return GetRsa().Encrypt(data, GetPadding(parameters));
 		}
 
-		public byte[] qyobp(byte[] data, ucuop parameters)
+		public byte[] Decrypt(byte[] data, ucuop parameters)
 		{
 			EnsurePrivateKey();
 			return GetRsa().Decrypt(data, GetPadding(parameters));

@@ -25,23 +25,23 @@ namespace Rebex.Security.Cryptography
 
 			var keyFactory = PlatformKeyFactory.CreateOrNull(algorithm);
 			if (keyFactory == null)
-				return RSAManaged.biear(algorithm);
+				return RSAManaged.CreateAdapterOrNull(algorithm);
 
 			return new PlatformAsymmetricKeyAlgorithmAdapter(keyFactory);
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.yotoz(PrivateKeyInfo privateKeyInfo)
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.FromPrivateKeyInfo(PrivateKeyInfo privateKeyInfo)
 		{
 			var key = keyFactory.ImportPrivateKey(privateKeyInfo);
 			return new PlatformAsymmetricKey(key, key);
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.jyscm(PublicKeyInfo publicKeyInfo)
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.FromPublicKeyInfo(PublicKeyInfo publicKeyInfo)
 		{
 			return new PlatformAsymmetricKey(keyFactory.ImportPublicKey(publicKeyInfo), null);
 		}
 
-		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.tizbt()
+		IAsymmetricKeyInternal IAsymmetricKeyAlgorithmAdapterInternal.CreateKey()
 		{
 			var key = keyFactory.GenerateKey();
 			return new PlatformAsymmetricKey(key, key);

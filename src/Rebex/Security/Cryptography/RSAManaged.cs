@@ -25,12 +25,12 @@ namespace Rebex.Security.Cryptography
 			this.hasPrivateKey = hasPrivateKey;
 		}
 
-		public string nxkel
+		public string AlgorithmName
 		{
 			get { return AsymmetricKeyAlgorithmNames.GetName(AlgorithmIdentifier.FromOid(PublicKeyInfo.RsaOid), AsymmetricKeyAlgorithmId.RSA, KeySize); }
 		}
 
-		public AsymmetricKeyAlgorithmId kukge
+		public AsymmetricKeyAlgorithmId AlgorithmId
 		{
 			get { return AsymmetricKeyAlgorithmId.RSA; }
 		}
@@ -43,7 +43,7 @@ namespace Rebex.Security.Cryptography
 		/// <summary>
 		/// Returns the factory of managed RSA keys for an RSA algorithm name, or null.
 		/// </summary>
-		public static IAsymmetricKeyAlgorithmAdapterInternal biear(string algorithm)
+		public static IAsymmetricKeyAlgorithmAdapterInternal CreateAdapterOrNull(string algorithm)
 		{
 			if (CryptoHelper.UseFipsAlgorithmsOnly)
 			{
@@ -63,7 +63,7 @@ namespace Rebex.Security.Cryptography
 			return parameters.PaddingScheme == SignaturePadding.Pkcs1 && GetDigestPrefix(parameters.HashAlgorithm) != null;
 		}
 
-		byte[] ISignerInternal.hgrdf(byte[] hash, SignatureParameters parameters)
+		byte[] ISignerInternal.SignHash(byte[] hash, SignatureParameters parameters)
 		{
 			if (!hasPrivateKey)
 			{
@@ -75,7 +75,7 @@ namespace Rebex.Security.Cryptography
 			return ToBytes(s, block.Length);
 		}
 
-		bool ISignerInternal.munri(byte[] hash, byte[] signature, SignatureParameters parameters)
+		bool ISignerInternal.VerifyHash(byte[] hash, byte[] signature, SignatureParameters parameters)
 		{
 			byte[] block = EncodeSignatureBlock(hash, parameters);
 			if (signature == null || signature.Length != block.Length)
@@ -124,7 +124,7 @@ namespace Rebex.Security.Cryptography
 			return ToBytes(c, length);
 		}
 
-		byte[] yjhbj.qyobp(byte[] data, ucuop parameters)
+		byte[] yjhbj.Decrypt(byte[] data, ucuop parameters)
 		{
 			CheckEncryptionPadding(parameters);
 			if (!hasPrivateKey)
@@ -149,12 +149,12 @@ namespace Rebex.Security.Cryptography
 			return result;
 		}
 
-		CspParameters IKeyInfoProviderInternal.vaxno()
+		CspParameters IKeyInfoProviderInternal.GetCapiParameters()
 		{
 			return null;
 		}
 
-		PublicKeyInfo IKeyInfoProviderInternal.envjc()
+		PublicKeyInfo IKeyInfoProviderInternal.GetPublicKeyInfo()
 		{
 			RSAParameters publicParameters = new RSAParameters();
 			publicParameters.Modulus = parameters.Modulus;
@@ -162,7 +162,7 @@ namespace Rebex.Security.Cryptography
 			return new PublicKeyInfo(publicParameters);
 		}
 
-		PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool includePublic)
+		PrivateKeyInfo IKeyInfoProviderInternal.GetPrivateKeyInfo(bool includePublic)
 		{
 			if (!hasPrivateKey)
 			{
@@ -287,17 +287,17 @@ namespace Rebex.Security.Cryptography
 				this.keySize = keySize;
 			}
 
-			public IAsymmetricKeyInternal yotoz(PrivateKeyInfo privateKeyInfo)
+			public IAsymmetricKeyInternal FromPrivateKeyInfo(PrivateKeyInfo privateKeyInfo)
 			{
 				return new RSAManaged(privateKeyInfo.GetRSAParameters(), true);
 			}
 
-			public IAsymmetricKeyInternal jyscm(PublicKeyInfo publicKeyInfo)
+			public IAsymmetricKeyInternal FromPublicKeyInfo(PublicKeyInfo publicKeyInfo)
 			{
 				return new RSAManaged(publicKeyInfo.GetRSAParameters(), false);
 			}
 
-			public IAsymmetricKeyInternal tizbt()
+			public IAsymmetricKeyInternal CreateKey()
 			{
 				using (RSA rsa = RSA.Create((keySize != 0) ? keySize : 2048))
 				{

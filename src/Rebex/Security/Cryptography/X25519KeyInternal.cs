@@ -42,12 +42,12 @@ namespace Rebex.Security.Cryptography
 			this.publicKey = publicKey;
 		}
 
-		public string nxkel
+		public string AlgorithmName
 		{
 			get { return SshAlgorithmNames.nyobj; }
 		}
 
-		public AsymmetricKeyAlgorithmId kukge
+		public AsymmetricKeyAlgorithmId AlgorithmId
 		{
 			get { return AsymmetricKeyAlgorithmId.ECDH; }
 		}
@@ -75,17 +75,17 @@ namespace Rebex.Security.Cryptography
 			return new RawSecretKeyMaterialDeriver(secret);
 		}
 
-		CspParameters IKeyInfoProviderInternal.vaxno()
+		CspParameters IKeyInfoProviderInternal.GetCapiParameters()
 		{
 			return null;
 		}
 
-		PublicKeyInfo IKeyInfoProviderInternal.envjc()
+		PublicKeyInfo IKeyInfoProviderInternal.GetPublicKeyInfo()
 		{
 			return new PublicKeyInfo(new AlgorithmIdentifier(new ObjectIdentifier(Oid)), (byte[])publicKey.Clone());
 		}
 
-		PrivateKeyInfo IKeyInfoProviderInternal.xdjto(bool includePublic)
+		PrivateKeyInfo IKeyInfoProviderInternal.GetPrivateKeyInfo(bool includePublic)
 		{
 			if (privateKey == null)
 			{
@@ -107,7 +107,7 @@ namespace Rebex.Security.Cryptography
 
 		private class AlgorithmAdapter : IAsymmetricKeyAlgorithmAdapterInternal
 		{
-			public IAsymmetricKeyInternal yotoz(PrivateKeyInfo privateKeyInfo)
+			public IAsymmetricKeyInternal FromPrivateKeyInfo(PrivateKeyInfo privateKeyInfo)
 			{
 				// The private key is a CurvePrivateKey, an OCTET STRING inside the PKCS#8 one.
 				byte[] key = privateKeyInfo.GetRawPrivateKey();
@@ -119,12 +119,12 @@ namespace Rebex.Security.Cryptography
 				return new X25519KeyInternal(key, (publicKeyInfo != null) ? publicKeyInfo.ToBytes() : null);
 			}
 
-			public IAsymmetricKeyInternal jyscm(PublicKeyInfo publicKeyInfo)
+			public IAsymmetricKeyInternal FromPublicKeyInfo(PublicKeyInfo publicKeyInfo)
 			{
 				return new X25519KeyInternal(null, publicKeyInfo.ToBytes());
 			}
 
-			public IAsymmetricKeyInternal tizbt()
+			public IAsymmetricKeyInternal CreateKey()
 			{
 				byte[] key = CryptoHelper.GetRandomBytes(KeyLength);
 				return new X25519KeyInternal(key, null);
