@@ -38,7 +38,7 @@ namespace HttpLib
 		{
 			using (BigEndianDataReader reader = pririvia.lcclm.cdvvz.eavur(this.Data))
 			{
-				if (reader.nuioy() < 2)
+				if (reader.ReadUInt16() < 2)
 				{
 					base.ThrowInvalidData(null, null);
 				}
@@ -82,8 +82,8 @@ namespace HttpLib
 
 		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.ykihl(this.mExtensionRawLength);
-			stream.ykihl((ushort)this.mClientSharesRawLength);
+			stream.WriteUInt16(this.mExtensionRawLength);
+			stream.WriteUInt16((ushort)this.mClientSharesRawLength);
 			foreach (KeyShareEntry item in this.ClientShares)
 			{
 				item.PackTo(stream);
@@ -92,7 +92,7 @@ namespace HttpLib
 
 		private static pririvia.ArraySlice<KeyShareEntry> ReadClientShares(BigEndianDataReader reader)
 		{
-			ushort length = reader.nuioy();
+			ushort length = reader.ReadUInt16();
 			if (length == 0)
 			{
 				return pririvia.ArraySlice<KeyShareEntry>.Empty;

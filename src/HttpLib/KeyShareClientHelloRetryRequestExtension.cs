@@ -40,11 +40,11 @@ namespace HttpLib
 		{
 			using (BigEndianDataReader reader = pririvia.lcclm.cdvvz.eavur(this.Data))
 			{
-				if (reader.nuioy() != 2)
+				if (reader.ReadUInt16() != 2)
 				{
 					base.ThrowInvalidData(null, null);
 				}
-				this.mNamedGroup = (NamedGroup)reader.nuioy();
+				this.mNamedGroup = (NamedGroup)reader.ReadUInt16();
 				if (!pririvia.gmdog.wsobb(reader))
 				{
 					base.ThrowInvalidData(null, null);
@@ -78,8 +78,8 @@ namespace HttpLib
 
 		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.ykihl(2);
-			stream.ykihl((ushort)this.mNamedGroup);
+			stream.WriteUInt16(2);
+			stream.WriteUInt16((ushort)this.mNamedGroup);
 		}
 	}
 }

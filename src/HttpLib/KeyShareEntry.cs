@@ -67,9 +67,9 @@ namespace HttpLib
 			{
 				pririvia.ThrowHelper.ThrowMisuseOfStruct<KeyShareEntry>();
 			}
-			stream.ykihl((ushort)this.Group);
-			stream.ykihl((ushort)this.KeyExchange.Length);
-			stream.rkxnm(this.KeyExchange.dtjxj());
+			stream.WriteUInt16((ushort)this.Group);
+			stream.WriteUInt16((ushort)this.KeyExchange.Length);
+			stream.WriteBytes(this.KeyExchange.dtjxj());
 		}
 
 		public static KeyShareEntry ReadFrom(pririvia.BigEndianDataReader reader)
@@ -78,8 +78,8 @@ namespace HttpLib
 			{
 				throw new ArgumentNullException("bigEndianReader");
 			}
-			ushort group = reader.nuioy();
-			ushort length = reader.nuioy();
+			ushort group = reader.ReadUInt16();
+			ushort length = reader.ReadUInt16();
 			if (length < 1 || length > MaxKeyExchangeLength)
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");

@@ -41,7 +41,7 @@ namespace HttpLib
 		{
 			using (BigEndianDataReader reader = pririvia.lcclm.cdvvz.eavur(this.Data))
 			{
-				if (reader.nuioy() == 0)
+				if (reader.ReadUInt16() == 0)
 				{
 					base.ThrowInvalidData(null, null);
 				}
@@ -84,7 +84,7 @@ namespace HttpLib
 			{
 				throw new InvalidOperationException("Invalid (uninitialized) extension.");
 			}
-			stream.ykihl(this.mExtensionRawlength);
+			stream.WriteUInt16(this.mExtensionRawlength);
 			this.mServerShare.PackTo(stream);
 		}
 	}

@@ -45,11 +45,11 @@ namespace HttpLib
 		{
 			using (BigEndianDataReader reader = pririvia.lcclm.cdvvz.eavur(this.Data))
 			{
-				if (reader.nuioy() < 2)
+				if (reader.ReadUInt16() < 2)
 				{
 					base.ThrowInvalidData(null, null);
 				}
-				ushort length = reader.nuioy();
+				ushort length = reader.ReadUInt16();
 				if (length == 0)
 				{
 					base.ThrowInvalidData(null, " Received empty extension.");
@@ -69,7 +69,7 @@ namespace HttpLib
 
 		private static NamedGroup ReadNamedGroup(BigEndianDataReader reader)
 		{
-			return (NamedGroup)reader.nuioy();
+			return (NamedGroup)reader.ReadUInt16();
 		}
 
 		private static bool IsOdd(ushort value)
@@ -105,11 +105,11 @@ namespace HttpLib
 
 		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.ykihl(this.mRawExtensionLength);
-			stream.ykihl((ushort)this.mNamedGroupsSectionRawLength);
+			stream.WriteUInt16(this.mRawExtensionLength);
+			stream.WriteUInt16((ushort)this.mNamedGroupsSectionRawLength);
 			foreach (NamedGroup item in this.mList)
 			{
-				stream.ykihl((ushort)item);
+				stream.WriteUInt16((ushort)item);
 			}
 		}
 

@@ -25,15 +25,15 @@ namespace HttpLib
 
 		public OfferedPskEntry(pririvia.OneOrMany<PskIdentity> identities, pririvia.OneOrMany<PskBinder> binders)
 		{
-			if (identities.lhfrp || (identities.ozjnt && !identities.wfbgf.IsValid || identities.lempn && !AreIdentitiesValid(identities)))
+			if (identities.IsEmpty || (identities.IsSingle && !identities.Single.IsValid || identities.IsMany && !AreIdentitiesValid(identities)))
 			{
 				throw new ArgumentException("identities");
 			}
-			if (binders.lhfrp || (binders.ozjnt && !binders.wfbgf.IsValid || binders.lempn && !AreBindersValid(binders)))
+			if (binders.IsEmpty || (binders.IsSingle && !binders.Single.IsValid || binders.IsMany && !AreBindersValid(binders)))
 			{
 				throw new ArgumentException("binders");
 			}
-			if (identities.blagq != binders.blagq)
+			if (identities.Count != binders.Count)
 			{
 				throw new ArgumentException(LengthMismatchMessage);
 			}
@@ -127,10 +127,10 @@ namespace HttpLib
 			}
 			ThrowIfNotInitialized();
 			PackJoinedIdentitiesTo(stream);
-			stream.ykihl(GetJoinedBindersLength());
-			if (mBinders.ozjnt)
+			stream.WriteUInt16(GetJoinedBindersLength());
+			if (mBinders.IsSingle)
 			{
-				PskBinder soleItem = mBinders.wfbgf;
+				PskBinder soleItem = mBinders.Single;
 				soleItem.PackTo(stream);
 			}
 			else
@@ -148,13 +148,13 @@ namespace HttpLib
 			{
 				throw new ArgumentNullException("bigEndianDataReader");
 			}
-			ushort identitiesLength = reader.nuioy();
+			ushort identitiesLength = reader.ReadUInt16();
 			if (identitiesLength < 7 || identitiesLength > 65535)
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
 			}
 			pririvia.ArraySlice<PskIdentity> identities = pririvia.gmdog.mdnbo<PskIdentity>(reader, PskIdentity.ReaderFunc, identitiesLength);
-			ushort bindersLength = reader.nuioy();
+			ushort bindersLength = reader.ReadUInt16();
 			if (bindersLength < MinBindersLength || bindersLength > 65535)
 			{
 				throw new Tls13SyntaxException("Invalid raw (byte[]) data for extension.");
@@ -170,15 +170,15 @@ namespace HttpLib
 
 		private void PackJoinedIdentitiesTo(PacketStream stream)
 		{
-			stream.ykihl(GetJoinedIdentitiesLength());
-			if (mIdentities.ozjnt)
+			stream.WriteUInt16(GetJoinedIdentitiesLength());
+			if (mIdentities.IsSingle)
 			{
-				PskIdentity soleItem = mIdentities.wfbgf;
+				PskIdentity soleItem = mIdentities.Single;
 				soleItem.PackTo(stream);
 			}
 			else
 			{
-				foreach (PskIdentity item in mIdentities.ynqqe)
+				foreach (PskIdentity item in mIdentities.Many)
 				{
 					item.PackTo(stream);
 				}
@@ -196,13 +196,13 @@ namespace HttpLib
 		private ushort GetJoinedBindersLength()
 		{
 			int total;
-			if (mBinders.ozjnt)
+			if (mBinders.IsSingle)
 			{
-				PskBinder soleItem = mBinders.wfbgf;
+				PskBinder soleItem = mBinders.Single;
 				return (ushort)soleItem.GetRawLength();
 			}
 			total = 0;
-			foreach (PskBinder item in mBinders.ynqqe)
+			foreach (PskBinder item in mBinders.Many)
 			{
 				total += item.GetRawLength();
 			}
@@ -212,13 +212,13 @@ namespace HttpLib
 		private ushort GetJoinedIdentitiesLength()
 		{
 			int total;
-			if (mIdentities.ozjnt)
+			if (mIdentities.IsSingle)
 			{
-				PskIdentity soleItem = mIdentities.wfbgf;
+				PskIdentity soleItem = mIdentities.Single;
 				return (ushort)soleItem.GetRawLength();
 			}
 			total = 0;
-			foreach (PskIdentity item in mIdentities.ynqqe)
+			foreach (PskIdentity item in mIdentities.Many)
 			{
 				total += item.GetRawLength();
 			}

@@ -60,13 +60,13 @@ namespace HttpLib
 		protected override void EncodeContent(pririvia.PacketStream stream)
 		{
 			ushort length = this.ComputeLength();
-			stream.ykihl(length);
-			stream.ykihl((ushort)(length - 2));
+			stream.WriteUInt16(length);
+			stream.WriteUInt16((ushort)(length - 2));
 			foreach (OfferedTlsExtension filter in this.mFilters)
 			{
 				stream.zzlll((byte)filter.CertificateExtensionOid.Length);
 				pririvia.ayice.pggai(stream, filter.CertificateExtensionOid);
-				stream.ykihl((ushort)filter.CertificateExtendionValues.Length);
+				stream.WriteUInt16((ushort)filter.CertificateExtendionValues.Length);
 				pririvia.ayice.pggai(stream, filter.CertificateExtendionValues);
 			}
 		}

@@ -25,12 +25,12 @@ namespace HttpLib
         {
             private readonly Stream innerStream;
 
-            public bool iqibf { get { return innerStream is gmfka; } }
-            public long tfnmb { get { return innerStream.Length; } }
+            public bool IsCarrier { get { return innerStream is gmfka; } }
+            public long Length { get { return innerStream.Length; } }
 
-            public bool flxgk { get { return innerStream == System.IO.Stream.Null; } }
+            public bool IsNull { get { return innerStream == System.IO.Stream.Null; } }
 
-            public uwjic<byte> twvdm()
+            public uwjic<byte> ToVector()
             {
                 var vector = innerStream as gmfka;
                 return (vector != null)
@@ -48,17 +48,17 @@ namespace HttpLib
         {
             private readonly HP segment;
             
-            public bool iqibf { get { return true; } }
-            public long tfnmb { get { return segment.Count; } }
+            public bool IsCarrier { get { return true; } }
+            public long Length { get { return segment.Count; } }
 
-            public bool flxgk { get { return false; } }
+            public bool IsNull { get { return false; } }
 
-            public uwjic<byte> twvdm()
+            public uwjic<byte> ToVector()
             {
                 return this;
             }
 
-            Task uwjic<byte>.lajmp(Func<HP, object, Task> handler, object state)
+            Task uwjic<byte>.CopyToAsync(Func<HP, object, Task> handler, object state)
             {
                 return segment.ForEachChunkAsync(handler, state, BUFSIZE);
             }

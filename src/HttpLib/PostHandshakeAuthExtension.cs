@@ -57,14 +57,14 @@ namespace HttpLib
 
 		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.ykihl(0);
+			stream.WriteUInt16(0);
 		}
 
 		private void Parse()
 		{
 			using (BigEndianDataReader reader = pririvia.lcclm.cdvvz.eavur(this.Data))
 			{
-				if (reader.nuioy() != 0 || !pririvia.gmdog.wsobb(reader))
+				if (reader.ReadUInt16() != 0 || !pririvia.gmdog.wsobb(reader))
 				{
 					base.ThrowInvalidData(null, null);
 				}

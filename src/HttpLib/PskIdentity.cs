@@ -85,9 +85,9 @@ namespace HttpLib
 			{
 				throw new ArgumentNullException("bigEndianDataReader");
 			}
-			ushort length = reader.nuioy();
+			ushort length = reader.ReadUInt16();
 			pririvia.ArraySlice<byte> identity = reader.pcoid(length);
-			uint obfuscatedTicketAge = reader.onhyf();
+			uint obfuscatedTicketAge = reader.ReadUInt32();
 			return new PskIdentity(identity, obfuscatedTicketAge);
 		}
 
@@ -98,9 +98,9 @@ namespace HttpLib
 				throw new ArgumentNullException("stream");
 			}
 			ThrowIfUninitialized();
-			stream.ykihl((ushort)this.mIdentity.Length);
-			stream.rkxnm(this.mIdentity.dtjxj());
-			stream.tjzrq(this.mObfuscatedTicketAge);
+			stream.WriteUInt16((ushort)this.mIdentity.Length);
+			stream.WriteBytes(this.mIdentity.dtjxj());
+			stream.WriteUInt32(this.mObfuscatedTicketAge);
 		}
 
 		private void ThrowIfUninitialized()

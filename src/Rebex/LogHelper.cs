@@ -12,7 +12,7 @@ namespace Rebex
 		/// </summary>
 		public static bool IsEnabled(Logger log, LogLevel level)
 		{
-			return log != null && log.eucat(level);
+			return log != null && log.ShouldLog(level);
 		}
 
 		/// <summary>
@@ -22,7 +22,7 @@ namespace Rebex
 		{
 			if (IsEnabled(log, level))
 			{
-				log.ravyb(level, area, format, args);
+				log.Log(level, area, format, args);
 			}
 		}
 	}

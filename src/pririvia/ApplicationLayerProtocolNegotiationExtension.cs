@@ -47,7 +47,7 @@ namespace pririvia
 		public ApplicationLayerProtocolNegotiationExtension(OneOrMany<string> appProtocolNames, nkpvi role)
 			: base(ExtensionType.ttuvh, role)
 		{
-			if (appProtocolNames.lhfrp)
+			if (appProtocolNames.IsEmpty)
 			{
 				throw new ArgumentException(@"appProtocolNames");
 			}
@@ -95,7 +95,7 @@ namespace pririvia
 		/// </summary>
 		public string SelectedProtocol
 		{
-			get { return protocols.wfbgf; }
+			get { return protocols.Single; }
 		}
 
 		private void Decode()
@@ -161,10 +161,10 @@ namespace pririvia
 		protected override ushort ComputeLength()
 		{
 			protocolListLength = 0;
-			if (protocols.lempn)
+			if (protocols.IsMany)
 			{
-				var encoded = new ArraySlice<byte>[protocols.blagq];
-				for (var i = 0; i < protocols.blagq; i++)
+				var encoded = new ArraySlice<byte>[protocols.Count];
+				for (var i = 0; i < protocols.Count; i++)
 				{
 					var name = protocols[i];
 					encoded[i] = EncodeProtocolName(name);
@@ -174,7 +174,7 @@ namespace pririvia
 			}
 			else
 			{
-				encodedProtocols = new OneOrMany<ArraySlice<byte>>((ArraySlice<byte>)EncodeProtocolName(protocols.wfbgf));
+				encodedProtocols = new OneOrMany<ArraySlice<byte>>((ArraySlice<byte>)EncodeProtocolName(protocols.Single));
 			}
 
 			totalLength = (ushort)(protocolListLength + ListHeaderLength); // total lengthu + header
@@ -192,8 +192,8 @@ namespace pririvia
 
 		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.ykihl(totalLength);
-			stream.ykihl((ushort)protocolListLength);
+			stream.WriteUInt16(totalLength);
+			stream.WriteUInt16((ushort)protocolListLength);
 			using (var enumerator = encodedProtocols.fbfeh())
 			{
 				while (enumerator.MoveNext())
@@ -219,9 +219,9 @@ namespace pririvia
 		{
 			using (var reader = lcclm.cdvvz.eavur(Data))
 			{
-				var extensionLength = reader.nuioy();
+				var extensionLength = reader.ReadUInt16();
 				CheckListLength(extensionLength);
-				var listLength = reader.nuioy();
+				var listLength = reader.ReadUInt16();
 				var names = ReadProtocolNames(reader, listLength);
 				if (names.igxxi != 1)
 				{
@@ -247,10 +247,10 @@ namespace pririvia
 		{
 			using (var reader = lcclm.cdvvz.eavur(Data))
 			{
-				var extensionLength = reader.nuioy();
+				var extensionLength = reader.ReadUInt16();
 				CheckListLength(extensionLength);
-				var listLength = reader.nuioy();
-				protocols = ReadProtocolNames(reader, listLength).dvclg();
+				var listLength = reader.ReadUInt16();
+				protocols = ReadProtocolNames(reader, listLength).Clone();
 				isRequest = true;
 				hasSelectedProtocol = false;
 				if (!gmdog.wsobb(reader))

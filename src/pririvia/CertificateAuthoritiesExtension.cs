@@ -24,7 +24,7 @@ namespace pririvia
 		[ommug]
 		private static readonly Func<BigEndianDataReader, DistinguishedName> nameReader = reader =>
 		{
-			var length = reader.nuioy();
+			var length = reader.ReadUInt16();
 			if (length < MinNameLength || length > MaxNameLength)
 			{
 				throw new Tls13SyntaxException(InvalidNameLengthMessage);
@@ -117,12 +117,12 @@ namespace pririvia
 
 		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.ykihl(totalLength);
-			stream.ykihl(namesLength);
+			stream.WriteUInt16(totalLength);
+			stream.WriteUInt16(namesLength);
 			foreach (var name in encodedNames)
 			{
-				stream.ykihl((ushort)name.Length);
-				stream.rkxnm(name);
+				stream.WriteUInt16((ushort)name.Length);
+				stream.WriteBytes(name);
 			}
 		}
 
@@ -158,13 +158,13 @@ namespace pririvia
 		{
 			using (var reader = lcclm.cdvvz.eavur(Data))
 			{
-				var extensionLength = reader.nuioy();
+				var extensionLength = reader.ReadUInt16();
 				if (extensionLength < MinTotalLength || extensionLength > MaxTotalLength)
 				{
 					ThrowInvalidData();
 				}
 
-				var listLength = reader.nuioy();
+				var listLength = reader.ReadUInt16();
 				if (listLength < MinListLength || extensionLength > MaxListLength)
 				{
 					ThrowInvalidData();
@@ -182,7 +182,7 @@ namespace pririvia
 		private string FormatAuthorities()
 		{
 			var text = string.Empty;
-			using (var enumerator = Authorities.fyqxn())
+			using (var enumerator = Authorities.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{

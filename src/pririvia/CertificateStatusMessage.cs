@@ -50,12 +50,12 @@ namespace pririvia {
 
 		public override void soemo(byte[] buffer, int offset) {
 			base.soemo(buffer, offset);
-			data.jlatj(4).rmlud(ArrayUtil.AsMemory<byte>(buffer, offset + 4));
+			data.Skip(4).rmlud(ArrayUtil.AsMemory<byte>(buffer, offset + 4));
 		}
 
 		private void Parse() {
 			try { 
-				ArraySlice<byte> a = data.jlatj(4);
+				ArraySlice<byte> a = data.Skip(4);
 
 				// check status type
 				if (a[0] != 1) {

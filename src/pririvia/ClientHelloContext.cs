@@ -85,7 +85,7 @@ namespace pririvia
 
 						innerContext.AddKeyPair(generatedKeyPair);
 
-						if (keyShares.lhfrp)
+						if (keyShares.IsEmpty)
 						{
 							keyShares = new OneOrMany<KeyShareEntry>(new KeyShareEntry(generatedKeyPair.NamedCurve, generatedKeyPair.Public));
 						}
@@ -97,7 +97,7 @@ namespace pririvia
 					keyShares = (OneOrMany<KeyShareEntry>)innerContext.KeyPairs.Select(keyPair => new KeyShareEntry(keyPair.NamedCurve, keyPair.Public)).ToArray();
 				}
 
-				if (keyShares.lhfrp)
+				if (keyShares.IsEmpty)
 				{
 					logger.Log(LogLevel.Debug, "TLS", "No key shares generated.");
 				}
@@ -149,7 +149,7 @@ namespace pririvia
 			}
 
 			OneOrMany<PskTicket> tickets = parameters.PskTickets;
-			bool sendPsk = hasPskModes && ((tickets.ozjnt && tickets.wfbgf.IsUsable) || (tickets.lempn && tickets.ynqqe.Any(ticket => ticket.IsUsable)));
+			bool sendPsk = hasPskModes && ((tickets.IsSingle && tickets.Single.IsUsable) || (tickets.IsMany && tickets.Many.Any(ticket => ticket.IsUsable)));
 
 			pririvia.Optional<PreSharedKeyExtension> preSharedKey = pririvia.Optional<PreSharedKeyExtension>.None;
 
@@ -215,9 +215,9 @@ namespace pririvia
 				PskBinderResult binderResult = binding.Result;
 				OneOrMany<BinderKey> keys = binderResult.Keys;
 
-				if (keys.ozjnt)
+				if (keys.IsSingle)
 				{
-					KeyMaterial.Clear(keys.wfbgf);
+					KeyMaterial.Clear(keys.Single);
 				}
 				else
 				{

@@ -35,12 +35,12 @@ namespace pririvia
 				global::pririvia.TaskSource<VoidResult> p = null;
 				try
 				{
-					using (syncLock.beyxt().WaitForResult())
+					using (syncLock.EnterSurroundedByCleanupAsync().WaitForResult())
 					{
 						if (disposeTask == null)
 						{
 							p = new global::pririvia.TaskSource<VoidResult>();
-							disposeTask = p.ralkf;
+							disposeTask = p.Task;
 							if (shutdownTask == null)
 							{
 								shutdownTask = disposeTask;
@@ -90,7 +90,7 @@ namespace pririvia
 			{
 				try
 				{
-					using (await syncLock.beyxt().ConfigureAwait(false))
+					using (await syncLock.EnterSurroundedByCleanupAsync().ConfigureAwait(false))
 					{
 						if (shutdownTask == null)
 						{
@@ -112,7 +112,7 @@ namespace pririvia
 			{
 				try
 				{
-					using (await syncLock.beyxt().ConfigureAwait(false))
+					using (await syncLock.EnterSurroundedByCleanupAsync().ConfigureAwait(false))
 					{
 						if (disposeTask == null)
 						{

@@ -60,7 +60,7 @@ namespace pririvia
 		{
 			Optional<TlsExtension> schemes = request.wxrpn(ExtensionType.nvxap);
 			uzttb certificates = this.uqytf.yjjtd;
-			foreach (TlsSignatureSchemeID scheme in schemes.bxzeb().balyw<jtygs>().ybgyw)
+			foreach (TlsSignatureSchemeID scheme in schemes.bxzeb().As<jtygs>().ybgyw)
 			{
 				if (this.Channel.Settings.veksk.bofex(scheme) && certificates.trskg(scheme) && certificates.pnrjp(chain, scheme))
 				{

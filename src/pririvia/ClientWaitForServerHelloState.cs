@@ -32,7 +32,7 @@ namespace pririvia
 				}
 				return DataflowFailure.dnghv("ClientWaitForServerHelloState - The server does not support TLS 1.3.", Tls13AlertDescription.ProtocolVersion, null);
 			}
-			if (versionExtension.bxzeb().balyw<xwuwx>().xjras != TlsProtocolVersion.qwamk || serverHello.LegacyVersion != TlsProtocolVersion.ksvou)
+			if (versionExtension.bxzeb().As<xwuwx>().xjras != TlsProtocolVersion.qwamk || serverHello.LegacyVersion != TlsProtocolVersion.ksvou)
 			{
 				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected a version other than TLS 1.3.");
 			}
@@ -55,12 +55,12 @@ namespace pririvia
 			}
 			Optional<TlsExtension> keyShareExtension = serverHello.wxrpn(ExtensionType.ifyos);
 			Optional<TlsExtension> modes = clientHello.wxrpn(ExtensionType.bxyrf);
-			bool pskOnly = keyShareExtension.IsEmpty && serverHello.fejid(ExtensionType.bdmnd) && modes.nfdht && modes.bxzeb().balyw<cawsf>().cswhn();
+			bool pskOnly = keyShareExtension.IsEmpty && serverHello.fejid(ExtensionType.bdmnd) && modes.nfdht && modes.bxzeb().As<cawsf>().cswhn();
 			if (keyShareExtension.IsEmpty && !pskOnly)
 			{
 				return DataflowFailure.dnghv("ClientWaitForServerHelloState - ServerHello has no key_share.", Tls13AlertDescription.MissingExtension, null);
 			}
-			KeyShareEntry serverShare = pskOnly ? default(KeyShareEntry) : keyShareExtension.bxzeb().balyw<KeyShareServerHelloExtension>().ServerShare;
+			KeyShareEntry serverShare = pskOnly ? default(KeyShareEntry) : keyShareExtension.bxzeb().As<KeyShareServerHelloExtension>().ServerShare;
 			PrivatePublicServerKeyPair ownShare = pskOnly ? null : channel.KeyShares.Find(share => share.NamedGroup == serverShare.Group);
 			if (!pskOnly && (ownShare == null || !channel.KeyPairs.IsOtherPartyKeyValid(ConnectionEnd.txvgr, serverShare.Group, serverShare.KeyExchange)))
 			{
@@ -80,12 +80,12 @@ namespace pririvia
 				PskSessionTicket ticket = null;
 				foreach (PskSessionTicket candidate in channel.Settings.gnuzd)
 				{
-					if (ticket == null && offered.nfdht && candidate.Ticket.dtjxj().AsSpan().SequenceEqual(offered.bxzeb().balyw<pwhdy>().Offered.Identities[0].Identity.dtjxj()))
+					if (ticket == null && offered.nfdht && candidate.Ticket.dtjxj().AsSpan().SequenceEqual(offered.bxzeb().As<pwhdy>().Offered.Identities[0].Identity.dtjxj()))
 					{
 						ticket = candidate;
 					}
 				}
-				if (ticket == null || selected.bxzeb().balyw<pwhdy>().SelectedIdentity != 0 || channel.HashWith(ticket.Suite, ArraySlice<byte>.mlqfs).dmcyi != transcript.dmcyi)
+				if (ticket == null || selected.bxzeb().As<pwhdy>().SelectedIdentity != 0 || channel.HashWith(ticket.Suite, ArraySlice<byte>.mlqfs).dmcyi != transcript.dmcyi)
 				{
 					return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected a pre-shared key that was not offered for its suite.");
 				}
@@ -130,7 +130,7 @@ namespace pririvia
 			}
 			if (keyShareExtension.nfdht)
 			{
-				NamedGroup group = keyShareExtension.bxzeb().balyw<KeyShareClientHelloRetryRequestExtension>().SelectedGroup;
+				NamedGroup group = keyShareExtension.bxzeb().As<KeyShareClientHelloRetryRequestExtension>().SelectedGroup;
 				bool offered = false;
 				foreach (TlsKeyShare info in channel.Settings.xdtii)
 				{

@@ -118,7 +118,7 @@ namespace pririvia
             TaskSource<Tls13Result<TlsVersion>> started = _initiateHandshake.xteme;
             if (started != null)
             {
-                return started.ralkf;
+                return started.Task;
             }
 
             if (_initiateHandshake.qnray(new TaskSource<Tls13Result<TlsVersion>>(), (current, candidate) => current == null))
@@ -126,7 +126,7 @@ namespace pririvia
                 _handshakeCompletionSourceTask = DoHandshakeAsync(handshakeSettings);
             }
 
-            return _initiateHandshake.xteme.ralkf;
+            return _initiateHandshake.xteme.Task;
         }
 
         /// <inheritdoc />
@@ -148,7 +148,7 @@ namespace pririvia
                     await TaskExtensions.ConfigureAwait(ProcessMessageAsync(message, policy), false);
                 }
 
-                if (!_initiateHandshake.xteme.ralkf.IsCompleted)
+                if (!_initiateHandshake.xteme.Task.IsCompleted)
                 {
                     policy.tmvfy.zpafd(-2);
                 }
@@ -157,7 +157,7 @@ namespace pririvia
             {
                 iegiq.fwcon(policy.rkdhy, LogLevel.Error, "TLS", "An error occurred during handshake:", ex);
                 CompleteHandshakeTask(ex);
-                policy.tmvfy.xubhe(ex);
+                policy.tmvfy.Fail(ex);
             }
         }
 
@@ -224,7 +224,7 @@ namespace pririvia
                     throw new InvalidOperationException(ncuzg);
                 }
 
-                return taskNotNull.ralkf;
+                return taskNotNull.Task;
             }
         }
 
@@ -245,7 +245,7 @@ namespace pririvia
 
         protected virtual async Task uvboe()
         {
-            _disposalState.dedpc();
+            _disposalState.TrySet();
             CancellationTokenSource errorCheck = _errorCheckCancellationSource;
             if (errorCheck != null)
             {
@@ -270,7 +270,7 @@ namespace pririvia
                     }
                     finally
                     {
-                        completion.glkfo();
+                        completion.TrySetCanceled();
                     }
 
                     try
@@ -303,7 +303,7 @@ namespace pririvia
                 }
 
                 Task<int> sendTask = _sendMessageAsync.Invoke(Tls13ResultHelper.pnsdd<Tls13HandshakeMessage>(hello), policy);
-                Task first = await TaskExtensions.ConfigureAwait(TaskHelper.WhenAny(sendTask, _initiateHandshake.xteme.ralkf), false);
+                Task first = await TaskExtensions.ConfigureAwait(TaskHelper.WhenAny(sendTask, _initiateHandshake.xteme.Task), false);
                 if (first == sendTask)
                 {
                     await TaskExtensions.ConfigureAwait(sendTask, false);
@@ -314,7 +314,7 @@ namespace pririvia
                 CompleteHandshakeTask(ex);
             }
 
-            return await TaskExtensions.ConfigureAwait(_initiateHandshake.xteme.ralkf, false);
+            return await TaskExtensions.ConfigureAwait(_initiateHandshake.xteme.Task, false);
         }
 
         private async Task ProcessMessageAsync(Tls13Result<HandshakeTransition> message, DataflowContext policy)
@@ -326,13 +326,13 @@ namespace pririvia
                     return;
                 }
 
-                if (_disposalState.mpqxd)
+                if (_disposalState.IsSet)
                 {
-                    _initiateHandshake.xteme.glkfo();
+                    _initiateHandshake.xteme.TrySetCanceled();
                     return;
                 }
 
-                Task<Tls13Result<TlsVersion>> handshakeCompletion = _initiateHandshake.xteme.ralkf;
+                Task<Tls13Result<TlsVersion>> handshakeCompletion = _initiateHandshake.xteme.Task;
                 if (handshakeCompletion.IsCompleted)
                 {
                     if (message.uuzwo)
@@ -406,7 +406,7 @@ namespace pririvia
             {
                 _handshakeStateAfterStart = message.iflct;
                 UpdateHandshakeCompletionFromState();
-                if (_initiateHandshake.xteme.ralkf.IsCompleted)
+                if (_initiateHandshake.xteme.Task.IsCompleted)
                 {
                     if (!_singleKeyUpdateAcbxFix)
                     {
@@ -451,8 +451,8 @@ namespace pririvia
                 case HandshakeStateId.opdko:
                 case HandshakeStateId.uwerr:
                     _tlsConnectionInfo.ogbzv();
-                    if (!_initiateHandshake.xteme.fsfru(TlsVersion.TLS13)
-                    && (_initiateHandshake.xteme.ralkf.IsFaulted || _initiateHandshake.xteme.ralkf.IsCanceled))
+                    if (!_initiateHandshake.xteme.TrySetResult(TlsVersion.TLS13)
+                    && (_initiateHandshake.xteme.Task.IsFaulted || _initiateHandshake.xteme.Task.IsCanceled))
                     {
                         _tlsConnectionInfo.zxokt();
                     }
@@ -490,7 +490,7 @@ namespace pririvia
                         await TaskExtensions.ConfigureAwait(rnjtp.ctstc<int>(() => session.zjdfm), false);
                     }
 
-                    _initiateHandshake.xteme.fsfru(alert);
+                    _initiateHandshake.xteme.TrySetResult(alert);
                     return;
                 }
 
@@ -511,7 +511,7 @@ namespace pririvia
         private void CompleteHandshakeTask(Exception error)
         {
             var manualCompletion = _initiateHandshake.xteme;
-            if (manualCompletion == null || manualCompletion.ralkf.IsCompleted)
+            if (manualCompletion == null || manualCompletion.Task.IsCompleted)
             {
                 return;
             }
@@ -523,7 +523,7 @@ namespace pririvia
 
             if (error is ObjectDisposedException)
             {
-                _initiateHandshake.xteme.glkfo();
+                _initiateHandshake.xteme.TrySetCanceled();
                 return;
             }
 
@@ -541,7 +541,7 @@ namespace pririvia
                 handshakeError = new Tls13HandshakeException(CreateReasonMessage(error), error);
             }
 
-            _initiateHandshake.xteme.oswpx(handshakeError);
+            _initiateHandshake.xteme.TrySetException(handshakeError);
         }
 
         private static string CreateReasonMessage(Exception error)

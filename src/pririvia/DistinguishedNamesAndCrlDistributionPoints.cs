@@ -255,12 +255,12 @@ namespace Rebex.Security.Certificates {
 		}
 
 		/// <summary>
-		/// Each call ignores its arguments, appends a new empty CrlDistributionPoint to wsbum and
+		/// Each call ignores its arguments, appends a new empty CrlDistributionPoint to Items and
 		/// returns it, so every item that is read becomes one more point.
 		/// </summary>
 		IAsnNode IAsnNode.dmwqb(AsnType p0, bool p1, int p2) {
 			CrlDistributionPoint item = new CrlDistributionPoint();
-			wsbum.Add(item);
+			Items.Add(item);
 			return item;
 		}
 

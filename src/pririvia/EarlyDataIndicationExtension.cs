@@ -51,11 +51,11 @@ namespace pririvia
 		{
 			using (var reader = lcclm.cdvvz.eavur(Data))
 			{
-				if (reader.nuioy() < 2)
+				if (reader.ReadUInt16() < 2)
 				{
 					ThrowInvalidData();
 				}
-				var length = reader.nuioy();
+				var length = reader.ReadUInt16();
 				if (length < MinDataLength || length > MaxDataLength)
 				{
 					ThrowInvalidData();
@@ -106,8 +106,8 @@ namespace pririvia
 
 		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.ykihl(totalLength);
-			stream.ykihl((ushort)earlyData.Data.igxxi);
+			stream.WriteUInt16(totalLength);
+			stream.WriteUInt16((ushort)earlyData.Data.igxxi);
 			ayice.pggai(stream, earlyData.Data);
 		}
 

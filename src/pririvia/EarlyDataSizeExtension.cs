@@ -42,8 +42,8 @@ namespace pririvia
 		{
 			using (var reader = lcclm.cdvvz.eavur(Data))
 			{
-				var length = reader.nuioy();
-				maxEarlyDataSize = length != 0 ? (uint?)reader.onhyf() : default(uint?);
+				var length = reader.ReadUInt16();
+				maxEarlyDataSize = length != 0 ? (uint?)reader.ReadUInt32() : default(uint?);
 				if (!gmdog.wsobb(reader))
 				{
 					ThrowInvalidData();
@@ -95,10 +95,10 @@ namespace pririvia
 
 		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.ykihl(contentLength);
+			stream.WriteUInt16(contentLength);
 			if (maxEarlyDataSize.HasValue)
 			{
-				stream.tjzrq(maxEarlyDataSize.Value);
+				stream.WriteUInt32(maxEarlyDataSize.Value);
 			}
 		}
 	}

@@ -45,7 +45,7 @@ namespace pririvia
 			{
 				return new tujim<Tls13HandshakeMessage>(header, data);
 			}
-			return this.yqgco(data.jlatj(vsylb.HeaderLength), header.bxzeb());
+			return this.yqgco(data.Skip(vsylb.HeaderLength), header.bxzeb());
 		}
 
 		public tujim<Tls13HandshakeMessage> yqgco(ArraySlice<byte> data, vsylb header)
@@ -81,7 +81,7 @@ namespace pririvia
 					throw new Tls13SyntaxException(StringUtil.Format(InvalidMessageFormat, this.MessageType));
 				}
 			}
-			return new tujim<Tls13HandshakeMessage>((Tls13HandshakeMessage)message, data.jlatj(header.Length));
+			return new tujim<Tls13HandshakeMessage>((Tls13HandshakeMessage)message, data.Skip(header.Length));
 		}
 
 		/// <summary>
@@ -109,7 +109,7 @@ namespace pririvia
 		/// </summary>
 		protected static ArraySlice<byte> ReadVector16(BigEndianDataReader reader)
 		{
-			return reader.pcoid(reader.nuioy());
+			return reader.pcoid(reader.ReadUInt16());
 		}
 
 		/// <summary>
@@ -118,7 +118,7 @@ namespace pririvia
 		/// </summary>
 		protected static rkqxa ReadExtensions(BigEndianDataReader reader, nkpvi role)
 		{
-			int end = reader.nuioy() + reader.nkkoq;
+			int end = reader.ReadUInt16() + reader.nkkoq;
 			if (end > reader.kmzrg)
 			{
 				throw new InvalidOperationException("Not enough data.");
@@ -128,8 +128,8 @@ namespace pririvia
 			{
 				while (reader.nkkoq < end)
 				{
-					ExtensionType type = (ExtensionType)reader.nuioy();
-					int length = reader.nuioy();
+					ExtensionType type = (ExtensionType)reader.ReadUInt16();
+					int length = reader.ReadUInt16();
 					if (reader.nkkoq + length > end)
 					{
 						throw new InvalidOperationException("Not enough data.");

@@ -8,8 +8,8 @@ namespace pririvia
 	{
 		public static void WriteExtendedMasterSecret(PacketStream writer)
 		{
-			writer.ykihl(23); // extension type (extended_master_secret)
-			writer.ykihl(0); // extension length
+			writer.WriteUInt16(23); // extension type (extended_master_secret)
+			writer.WriteUInt16(0); // extension length
 		}
 
 		public static void WriteRenegotiationInfo(PacketStream writer, byte[] clientVerifyData, byte[] serverVerifyData)
@@ -17,29 +17,29 @@ namespace pririvia
 			int length = (clientVerifyData != null ? clientVerifyData.Length : 0) + (serverVerifyData != null ? serverVerifyData.Length : 0);
 
 			// extension type (renegotiation_info)
-			writer.ykihl(65281);
+			writer.WriteUInt16(65281);
 			// extension length
-			writer.ykihl((ushort)(length + 1));
+			writer.WriteUInt16((ushort)(length + 1));
 			// renegotiated connection length
 			writer.zzlll((byte)length);
 
 			// client verify data
 			if (clientVerifyData != null)
-				writer.rkxnm(clientVerifyData);
+				writer.WriteBytes(clientVerifyData);
 
 			// server verify data
 			if (serverVerifyData != null)
-				writer.rkxnm(serverVerifyData);
+				writer.WriteBytes(serverVerifyData);
 		}
 
 		public static void WriteSignatureAlgorithms(PacketStream writer, Rebex.Net.TlsParameters parameters, Rebex.Net.TlsCipherSuite suites)
 		{
 			// extension type 13
-			writer.ykihl(13);
+			writer.WriteUInt16(13);
 
 			// skip extension length
 			int position = writer.nkkoq;
-			writer.tjzrq(0);
+			writer.WriteUInt32(0);
 
 			int count = 0;
 			var dict = parameters.txdpo().ntnhz;
@@ -142,8 +142,8 @@ namespace pririvia
 			int position2 = writer.nkkoq;
 			writer.nkkoq = position;
 
-			writer.ykihl((ushort)(count * 2 + 2)); // extension length
-			writer.ykihl((ushort)(count * 2)); // signature schemes length
+			writer.WriteUInt16((ushort)(count * 2 + 2)); // extension length
+			writer.WriteUInt16((ushort)(count * 2)); // signature schemes length
 
 			writer.nkkoq = position2;
 		}
@@ -158,7 +158,7 @@ namespace pririvia
 			if (!scheme.IsAvailableInTLS12)
 				return 0;
 
-			writer.ykihl((ushort)scheme.Tls12Algorithm.bxzeb());
+			writer.WriteUInt16((ushort)scheme.Tls12Algorithm.bxzeb());
 			return 1;
 		}
 
@@ -168,11 +168,11 @@ namespace pririvia
 			int tempPos = writer.nkkoq;
 
 			// extension type 10
-			writer.ykihl(10);
+			writer.WriteUInt16(10);
 
 			// skip extension length
 			int position = writer.nkkoq;
-			writer.tjzrq(0);
+			writer.WriteUInt32(0);
 
 			int count = 0;
 			var supported = new[] { NamedCurve.cojnw, NamedCurve.xkbyb, NamedCurve.fwgcz, NamedCurve.lwiez, NamedCurve.nsgkr, NamedCurve.xiwtw, NamedCurve.oqkvp };
@@ -193,7 +193,7 @@ namespace pririvia
 				if (curve == NamedCurve.cojnw)
 					x25519Added = true;
 
-				writer.ykihl((ushort)curve);
+				writer.WriteUInt16((ushort)curve);
 				count++;
 			}
 
@@ -201,8 +201,8 @@ namespace pririvia
 			int position2 = writer.nkkoq;
 			writer.nkkoq = position;
 
-			writer.ykihl((ushort)(count * 2 + 2)); // extension length
-			writer.ykihl((ushort)(count * 2)); // curve list length
+			writer.WriteUInt16((ushort)(count * 2 + 2)); // extension length
+			writer.WriteUInt16((ushort)(count * 2)); // curve list length
 
 			writer.nkkoq = position2;
 
@@ -213,8 +213,8 @@ namespace pririvia
 				return false;
 			}
 
-			writer.ykihl(11); // ec_point_formats extension
-			writer.ykihl(2); // extension length
+			writer.WriteUInt16(11); // ec_point_formats extension
+			writer.WriteUInt16(2); // extension length
 			writer.zzlll(1); // formats list length
 			writer.zzlll(0); // uncompressed
 

@@ -98,13 +98,13 @@ namespace pririvia
 		{
 			protected override void pqyon(PacketStream stream, NewSessionTicketMessage value)
 			{
-				stream.ykihl((ushort)(value.lifetime >> 16));
-				stream.ykihl((ushort)value.lifetime);
-				stream.ykihl((ushort)(value.ageAdd >> 16));
-				stream.ykihl((ushort)value.ageAdd);
+				stream.WriteUInt16((ushort)(value.lifetime >> 16));
+				stream.WriteUInt16((ushort)value.lifetime);
+				stream.WriteUInt16((ushort)(value.ageAdd >> 16));
+				stream.WriteUInt16((ushort)value.ageAdd);
 				stream.zzlll((byte)value.nonce.igxxi);
 				ayice.pggai(stream, value.nonce);
-				stream.ykihl((ushort)value.ticket.igxxi);
+				stream.WriteUInt16((ushort)value.ticket.igxxi);
 				ayice.pggai(stream, value.ticket);
 				xgsnu(stream, value);
 			}

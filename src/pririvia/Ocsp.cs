@@ -146,7 +146,7 @@ namespace pririvia
 
 		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			SingleResponse item = new SingleResponse();
-			wsbum.Add(item);
+			Items.Add(item);
 			return item;
 		}
 	}
@@ -232,7 +232,7 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// Throws when any of the three required fields is missing, and calls yiwae on
+		/// Throws when any of the three required fields is missing, and calls MakeReadOnly on
 		/// singleExtensions only when they were read or given.
 		/// </summary>
 		void IAsnNode.iekrt() {
@@ -243,7 +243,7 @@ namespace pririvia
 			if (thisUpdate == null)
 				throw new CryptographicException("ThisUpdate not found in BasicOcspResponse.");
 
-			if (acData != null) acData.yiwae();
+			if (acData != null) acData.MakeReadOnly();
 		}
 
 		void IAsnNode.vlksc(byte[] buffer, int offset, int count) {
@@ -443,7 +443,7 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// A null array gives an empty collection. yiwae runs once, after all extensions have been
+		/// A null array gives an empty collection. MakeReadOnly runs once, after all extensions have been
 		/// added, just as the iekrt methods call it after parsing.
 		/// </summary>
 		internal static OcspExtensionCollection Create(params OcspExtension[] extensions) {
@@ -454,7 +454,7 @@ namespace pririvia
 					result.Add(extension);
 			}
 
-			result.yiwae();
+			result.MakeReadOnly();
 			return result;
 		}
 
@@ -463,7 +463,7 @@ namespace pririvia
 		/// </summary>
 		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			OcspExtension item = new OcspExtension();
-			wsbum.Add(item);
+			Items.Add(item);
 			return item;
 		}
 
@@ -475,7 +475,7 @@ namespace pririvia
 			get {
 				if (oid == null)
 					throw new ArgumentNullException("oid");
-				return wsbum.FirstOrDefault(p => p.Oid == oid);
+				return Items.FirstOrDefault(p => p.Oid == oid);
 			}
 		}
 	}
@@ -695,7 +695,7 @@ namespace pririvia
 				throw new CryptographicException("RequestList not found in OcspRequest.");
 
 			if (requestExtensions != null)
-				requestExtensions.yiwae();
+				requestExtensions.MakeReadOnly();
 		}
 
 		void IAsnNode.vlksc(byte[] buffer, int offset, int count) {
@@ -801,7 +801,7 @@ namespace pririvia
 
 		IAsnNode IAsnNode.dmwqb(AsnType context, bool constructed, int tag) {
 			OcspSingleRequest item = new OcspSingleRequest();
-			wsbum.Add(item);
+			Items.Add(item);
 			return item;
 		}
 	}
@@ -846,14 +846,14 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// certId is required; the extensions get yiwae only when they were read or given.
+		/// certId is required; the extensions get MakeReadOnly only when they were read or given.
 		/// </summary>
 		void IAsnNode.iekrt() {
 			if (certId == null)
 				throw new CryptographicException("CertID not found in OcspRequest.");
 
 			if (singleRequestExtensions != null)
-				singleRequestExtensions.yiwae();
+				singleRequestExtensions.MakeReadOnly();
 		}
 
 		void IAsnNode.vlksc(byte[] buffer, int offset, int count) {

@@ -80,34 +80,34 @@ namespace pririvia
 
 		#region Public/internal methods/properties
 
-		public bool ozjnt
+		public bool IsSingle
 		{
 			get { return kind == jeutf.cvnpz; }
 		}
 
-		public bool lempn
+		public bool IsMany
 		{
 			get { return kind == jeutf.zbbyn; }
 		}
 
-		public bool lhfrp
+		public bool IsEmpty
 		{
 			// True for the empty kind and also for an array of length zero, so a value built from
 			// new T0[0] counts as empty.
-			get { return kind == jeutf.rjdze || blagq == 0; }
+			get { return kind == jeutf.rjdze || Count == 0; }
 		}
 
-		public T0 wfbgf
+		public T0 Single
 		{
 			get { return singleItem; }
 		}
 
-		public T0[] ynqqe
+		public T0[] Many
 		{
 			get { return array; }
 		}
 
-		public int blagq
+		public int Count
 		{
 			get
 			{
@@ -128,7 +128,7 @@ namespace pririvia
 		[Pure]
 		public ArraySlice<T0> qzdkg
 		{
-			get { return new ArraySlice<T0>(ynqqe); }
+			get { return new ArraySlice<T0>(Many); }
 		}
 
 		public T0 this[int index]
@@ -138,9 +138,9 @@ namespace pririvia
 				// A single item answers only index 0, and an array index goes straight to the
 				// array, which throws for out-of-range values; an empty value throws for any
 				// index.
-				if (!lhfrp)
+				if (!IsEmpty)
 				{
-					if (ozjnt)
+					if (IsSingle)
 					{
 						if (index != 0)
 						{
@@ -190,19 +190,19 @@ namespace pririvia
 		{
 			// Returns the stored item whatever the kind, so a value holding an array yields
 			// default(T0).
-			return oneItemOrArray.wfbgf;
+			return oneItemOrArray.Single;
 		}
 
 		[Pure]
 		public static explicit operator T0[](OneOrMany<T0> oneItemOrArray)
 		{
-			return oneItemOrArray.ynqqe;
+			return oneItemOrArray.Many;
 		}
 
 		[Pure]
 		public static explicit operator ArraySlice<T0>(OneOrMany<T0> oneItemOrArray)
 		{
-			return (ArraySlice<T0>)oneItemOrArray.ynqqe;
+			return (ArraySlice<T0>)oneItemOrArray.Many;
 		}
 		#endregion
 
@@ -212,7 +212,7 @@ namespace pririvia
 		{
 			// Any two empty values are equal regardless of kind, so the default value equals one
 			// that wraps a zero-length array.
-			if (lhfrp && other.lhfrp)
+			if (IsEmpty && other.IsEmpty)
 			{
 				return true;
 			}
@@ -251,7 +251,7 @@ namespace pririvia
 		{
 			// All empty values hash to 0 to match Equals; otherwise the array's reference hash,
 			// the item hash and the kind are folded together using the multiplier 397.
-			if (lhfrp)
+			if (IsEmpty)
 			{
 				return 0;
 			}
@@ -284,10 +284,10 @@ namespace pririvia
 			public ygooa(OneOrMany<T0> oneItemOrArray)
 			{
 				owner = oneItemOrArray;
-				arrayEnumerator = oneItemOrArray.lempn ?
-								oneItemOrArray.qzdkg.fyqxn() : default(ArraySlice<T0>.krvfz);
+				arrayEnumerator = oneItemOrArray.IsMany ?
+								oneItemOrArray.qzdkg.GetEnumerator() : default(ArraySlice<T0>.krvfz);
 				// Empty values start finished, so MoveNext returns false at once.
-				finished = oneItemOrArray.lhfrp;
+				finished = oneItemOrArray.IsEmpty;
 			}
 
 			#endregion
@@ -308,7 +308,7 @@ namespace pririvia
 
 				// A single item is reported once: the first call sets finished and returns true,
 				// and the next call returns false.
-				if (owner.ozjnt)
+				if (owner.IsSingle)
 				{
 					finished = true;
 					return true;
@@ -328,14 +328,14 @@ namespace pririvia
 			{
 				get
 				{
-					if (owner.lhfrp)
+					if (owner.IsEmpty)
 					{
 						throw new InvalidOperationException();
 					}
 
-					if (owner.ozjnt)
+					if (owner.IsSingle)
 					{
-						return owner.wfbgf;
+						return owner.Single;
 					}
 
 					return arrayEnumerator.Current;

@@ -104,7 +104,7 @@ namespace pririvia
 				{
 					var padSize = 16 - this.m_nextKeyIndex;
 					hashData.etzdn(0, padSize).rmlud(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, this.m_nextKeyIndex, padSize));
-					hashData = hashData.jlatj(padSize);
+					hashData = hashData.Skip(padSize);
 
 					this.ProcessBlocks(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, 0, 16), true);
 					this.ZeroMemory(this.m_buffer);

@@ -68,7 +68,7 @@ namespace pririvia
 
         public Task ShutdownCompletion
         {
-            get { return shutdownCompletion.ralkf; }
+            get { return shutdownCompletion.Task; }
         }
 
         public virtual Task StartAsync(CancellationToken cancellationToken)
@@ -112,17 +112,17 @@ namespace pririvia
                 }
                 else
                 {
-                    await shutdownCompletion.ralkf.ConfigureAwait(false);
+                    await shutdownCompletion.Task.ConfigureAwait(false);
                 }
             }
             catch (Exception ex)
             {
                 Session.sglbh(LogLevel.Verbose, "Unexpected exception in Service Shutdown: {0}", ex);
-                shutdownCompletion.oswpx(ex);
+                shutdownCompletion.TrySetException(ex);
             }
             finally
             {
-                shutdownCompletion.fsfru(VoidResult.tayck);
+                shutdownCompletion.TrySetResult(VoidResult.tayck);
             }
         }
 

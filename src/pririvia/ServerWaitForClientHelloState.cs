@@ -32,7 +32,7 @@ namespace pririvia
 			rwcgu channel = this.Channel;
 			jlhvt settings = channel.Settings;
 			Optional<TlsExtension> versions = clientHello.wxrpn(ExtensionType.bgixh);
-			if (versions.IsEmpty || !versions.bxzeb().balyw<xwuwx>().visqd())
+			if (versions.IsEmpty || !versions.bxzeb().As<xwuwx>().visqd())
 			{
 				if (!channel.Retried && settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou))
 				{
@@ -64,8 +64,8 @@ namespace pririvia
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello has no key_share or supported_groups.", Tls13AlertDescription.MissingExtension, null);
 			}
-			OneOrMany<KeyShareEntry> clientShares = sharesExtension.bxzeb().balyw<KeyShareClientHelloExtension>().ClientShares;
-			ArraySlice<NamedGroup> clientGroups = groupsExtension.bxzeb().balyw<NamedGroupListClientHelloExtension>().NamedGroups;
+			OneOrMany<KeyShareEntry> clientShares = sharesExtension.bxzeb().As<KeyShareClientHelloExtension>().ClientShares;
+			ArraySlice<NamedGroup> clientGroups = groupsExtension.bxzeb().As<NamedGroupListClientHelloExtension>().NamedGroups;
 			KeyShareEntry clientShare = default(KeyShareEntry);
 			bool shareFound = false;
 			Optional<NamedGroup> retryGroup = Optional<NamedGroup>.mxgcc;
@@ -100,11 +100,11 @@ namespace pririvia
 			bool pskDhe = false;
 			if (pskExtension.nfdht && !channel.Retried)
 			{
-				cawsf modes = modesExtension.bxzeb().balyw<cawsf>();
+				cawsf modes = modesExtension.bxzeb().As<cawsf>();
 				pskDhe = shareFound && modes.mqpxg() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_dhe_ke);
 				bool ke = modes.cswhn() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_ke);
-				OneOrMany<PskIdentity> identities = pskExtension.bxzeb().balyw<pwhdy>().Offered.Identities;
-				for (int i = 0; (pskDhe || ke) && resumed.IsEmpty && i < identities.blagq; i++)
+				OneOrMany<PskIdentity> identities = pskExtension.bxzeb().As<pwhdy>().Offered.Identities;
+				for (int i = 0; (pskDhe || ke) && resumed.IsEmpty && i < identities.Count; i++)
 				{
 					resumed = ServerWaitForFinishedState.Cache(this.uqytf).Find(identities[i].Identity);
 					if (resumed.nfdht && resumed.bxzeb().Suite != suite)
@@ -124,10 +124,10 @@ namespace pririvia
 			}
 			Optional<TlsExtension> serverName = clientHello.wxrpn(ExtensionType.jnhcz);
 			Optional<TlsExtension> offeredProtocols = clientHello.wxrpn(ExtensionType.ttuvh);
-			OneOrMany<string> offered = offeredProtocols.nfdht ? offeredProtocols.bxzeb().balyw<ApplicationLayerProtocolNegotiationExtension>().Protocols : medna.rrboy<string>();
+			OneOrMany<string> offered = offeredProtocols.nfdht ? offeredProtocols.bxzeb().As<ApplicationLayerProtocolNegotiationExtension>().Protocols : medna.rrboy<string>();
 			TlsParameters parameters = settings.bseze.bxzeb();
-			OneOrMany<ServerName> names = serverName.nfdht ? serverName.bxzeb().balyw<yxgxg>().oaiep : medna.rrboy<ServerName>();
-			kdwpx clientHelloInfo = new kdwpx(names.blagq > 0 ? names[0].gqhzd : null, offered, parameters.uigsw, false);
+			OneOrMany<ServerName> names = serverName.nfdht ? serverName.bxzeb().As<yxgxg>().oaiep : medna.rrboy<ServerName>();
+			kdwpx clientHelloInfo = new kdwpx(names.Count > 0 ? names[0].gqhzd : null, offered, parameters.uigsw, false);
 			parameters.ohvrl(clientHelloInfo);
 			string chosen = clientHelloInfo.fhqpo;
 			string[] protocols = parameters.GetApplicationLayerProtocols();
@@ -170,7 +170,7 @@ namespace pririvia
 				{
 					continue;
 				}
-				foreach (TlsSignatureSchemeID proposed in schemesExtension.bxzeb().balyw<jtygs>().ybgyw)
+				foreach (TlsSignatureSchemeID proposed in schemesExtension.bxzeb().As<jtygs>().ybgyw)
 				{
 					if (scheme.IsEmpty && settings.veksk.bofex(proposed) && certificates.trskg(proposed) && certificates.pnrjp(candidate, proposed))
 					{
@@ -295,7 +295,7 @@ namespace pririvia
 		// finished key of the binder key (RFC 8446, 4.2.11.2).
 		private static bool BinderVerifies(bnhng clientHello, int pskIndex, KeyScheduleResult early, retps transcript)
 		{
-			pwhdy offered = clientHello.wxrpn(ExtensionType.bdmnd).bxzeb().balyw<pwhdy>();
+			pwhdy offered = clientHello.wxrpn(ExtensionType.bdmnd).bxzeb().As<pwhdy>();
 			byte[] encoded = clientHello.jqwbb.dtjxj();
 			byte[] truncated = new byte[encoded.Length - offered.aucuy()];
 			Array.Copy(encoded, truncated, truncated.Length);
@@ -310,7 +310,7 @@ namespace pririvia
 
 		private static bool Offers(OneOrMany<string> protocols, string protocol)
 		{
-			for (int i = 0; i < protocols.blagq; i++)
+			for (int i = 0; i < protocols.Count; i++)
 			{
 				if (protocols[i] == protocol)
 				{

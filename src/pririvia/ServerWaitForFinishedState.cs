@@ -36,7 +36,7 @@ namespace pririvia
 			KeyScheduleResult keys = channel.KeySchedule.yhvne(applicationKeys, transcript);
 			channel.Keys = keys;
 			Optional<TlsExtension> modes = this.edsnv.bxzeb().wxrpn(ExtensionType.bxyrf);
-			if (modes.nfdht && !(Allows(channel.Settings, PskKeyExchangeMode.psk_dhe_ke) && modes.bxzeb().balyw<cawsf>().mqpxg() || Allows(channel.Settings, PskKeyExchangeMode.psk_ke) && modes.bxzeb().balyw<cawsf>().cswhn()))
+			if (modes.nfdht && !(Allows(channel.Settings, PskKeyExchangeMode.psk_dhe_ke) && modes.bxzeb().As<cawsf>().mqpxg() || Allows(channel.Settings, PskKeyExchangeMode.psk_ke) && modes.bxzeb().As<cawsf>().cswhn()))
 			{
 				return this.Go(this.Next(HandshakeStateId.uwerr));
 			}
@@ -54,7 +54,7 @@ namespace pririvia
 		/// </summary>
 		public static bool Allows(jlhvt settings, PskKeyExchangeMode mode)
 		{
-			for (int i = 0; i < settings.ncuwj.blagq; i++)
+			for (int i = 0; i < settings.ncuwj.Count; i++)
 			{
 				if (settings.ncuwj[i] == mode)
 				{

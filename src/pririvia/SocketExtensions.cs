@@ -211,7 +211,7 @@ namespace pririvia
 			int remaining = data.igxxi;
 			while (remaining > 0)
 			{
-				int bytesRead = await channel.ReceiveAsync((ArraySegment<byte>)data.jlatj(data.igxxi - remaining)).ConfigureAwait(false);
+				int bytesRead = await channel.ReceiveAsync((ArraySegment<byte>)data.Skip(data.igxxi - remaining)).ConfigureAwait(false);
 				if (bytesRead == 0)
 				{
 					throw new System.IO.EndOfStreamException();
@@ -373,7 +373,7 @@ namespace pririvia
 			{
 				cancellation.ThrowIfCancellationRequested();
 				int bytesWritten = await channel.SendAsync((ArraySegment<byte>)data).ConfigureAwait(false);
-				data = data.jlatj(bytesWritten);
+				data = data.Skip(bytesWritten);
 			}
 		}
 

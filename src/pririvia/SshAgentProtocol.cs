@@ -78,7 +78,7 @@ namespace pririvia
 				WriteHeader(writer, length, SshAgentConstants.SSH2_AGENTC_SIGN_REQUEST);
 				writer.aiftd(keyBlob);
 				writer.pgreb(data.cdgnk, data.mszdr, data.bclaz);
-				writer.tjzrq((uint)flags);
+				writer.WriteUInt32((uint)flags);
 
 				response = SendRequest(request);
 
@@ -149,7 +149,7 @@ namespace pririvia
 					throw new SshException(StringUtil.Format(UnexpectedResponseTypeMessage, SshAgentConstants.SSH2_AGENT_IDENTITIES_ANSWER, messageType));
 				}
 
-				uint count = reader.onhyf();
+				uint count = reader.ReadUInt32();
 				// Zero keys return the result of medna.rrboy and a single key is returned
 				// directly, so an array is allocated only for two or more keys.
 				if (count == 0)
@@ -297,8 +297,8 @@ namespace pririvia
 				}
 
 				ArraySlice<string> collected = names.zkuhx();
-				// The result is taken with dvclg before names.kvwdz is called.
-				ArraySlice<string> result = collected.dvclg();
+				// The result is taken with Clone before names.kvwdz is called.
+				ArraySlice<string> result = collected.Clone();
 				names.kvwdz();
 				return result;
 			}
@@ -349,7 +349,7 @@ namespace pririvia
 				// nkkoq is decremented before the remainder is taken, and QueryExtensions reads a
 				// message type from the start of the returned bytes.
 				reader.nkkoq--;
-				return gmdog.znaqf(reader).dvclg();
+				return gmdog.znaqf(reader).Clone();
 			}
 			catch (Exception ex)
 			{
@@ -486,7 +486,7 @@ namespace pririvia
 					{
 						throw new System.IO.EndOfStreamException();
 					}
-					remaining = remaining.jlatj(bytesRead);
+					remaining = remaining.Skip(bytesRead);
 					if (remaining.ejzto && readingLength)
 					{
 						messageLength = ByteUtil.gbwcb(buffer.cdgnk, 0);

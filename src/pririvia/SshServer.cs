@@ -69,7 +69,7 @@ namespace pririvia
 
         public System.Threading.Tasks.Task chlue
         {
-            get { return listeningSource.ralkf; }
+            get { return listeningSource.Task; }
         }
 
         public System.Net.EndPoint btxic
@@ -115,7 +115,7 @@ namespace pririvia
 
         public System.Threading.Tasks.Task viwej
         {
-            get { return auxiliarySource.ralkf; }
+            get { return auxiliarySource.Task; }
         }
 
         public string uzoei
@@ -161,7 +161,7 @@ namespace pririvia
 
                         if (isFirstAccept)
                         {
-                            this.listeningSource.fsfru(VoidResult.tayck);
+                            this.listeningSource.TrySetResult(VoidResult.tayck);
                             isFirstAccept = false;
                         }
 
@@ -219,23 +219,23 @@ namespace pririvia
             }
             catch (System.OperationCanceledException)
             {
-                listeningSource.glkfo();
+                listeningSource.TrySetCanceled();
             }
             catch (System.ObjectDisposedException disposedError)
             {
-                listeningSource.glkfo();
+                listeningSource.TrySetCanceled();
 
                 if (jhzji)
                     Log(Rebex.LogLevel.Error, "Listener was unexpectedly disposed.", disposedError);
             }
             catch (System.Exception fatalError)
             {
-                listeningSource.oswpx(fatalError);
+                listeningSource.TrySetException(fatalError);
                 Log(Rebex.LogLevel.Error, "Fatal error while accepting connections.", fatalError);
             }
             finally
             {
-                listeningSource.glkfo();
+                listeningSource.TrySetCanceled();
 
                 var listener = this.listenSocket;
                 if (listener != null && (listener = System.Threading.Interlocked.CompareExchange<System.Net.Sockets.Socket>(ref this.listenSocket, null, listener)) != null)

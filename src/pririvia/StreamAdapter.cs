@@ -222,9 +222,9 @@ namespace pririvia
         /// <summary>
         /// Closes the wrapping stream.
         /// </summary>
-        protected override void aywmb()
+        protected override void OnDispose()
         {
-            base.aywmb();
+            base.OnDispose();
             // The base close runs first, and the wrapped stream is disposed only when the
             // constructor received ownsStream as true.
             if (_ownsStream)

@@ -13,7 +13,7 @@ namespace pririvia
     {
         /// <summary>
         /// ThrowIfDisposed, DisposeInternalAsync and Dispose(bool) all consult this one object, so
-        /// whichever disposal path passes the dedpc() check first decides which cleanup runs.
+        /// whichever disposal path passes the TrySet() check first decides which cleanup runs.
         /// </summary>
         private readonly AtomicFlag disposeState = new AtomicFlag();
 
@@ -21,9 +21,9 @@ namespace pririvia
         {
         }
 
-        protected void qkoax()
+        protected void ThrowIfDisposed()
         {
-            if (disposeState.mpqxd)
+            if (disposeState.IsSet)
             {
                 throw new System.ObjectDisposedException(this.GetType().Name);
             }
@@ -48,18 +48,18 @@ namespace pririvia
         }
 
         /// <summary>
-        /// Cleanup runs only when disposeState.dedpc() returns true, the same check Dispose(bool)
+        /// Cleanup runs only when disposeState.TrySet() returns true, the same check Dispose(bool)
         /// uses, so the async and sync paths share one gate rather than each tracking its own.
         /// </summary>
         protected async System.Threading.Tasks.Task DisposeInternalAsync()
         {
-            if (disposeState.dedpc())
+            if (disposeState.TrySet())
             {
                 // A false result from OnDisposeAsync means the override did not handle cleanup
                 // asynchronously, so the synchronous OnDispose runs instead.
-                if (!await kbtik().ConfigureAwait(false))
+                if (!await OnDisposeAsync().ConfigureAwait(false))
                 {
-                    aywmb();
+                    OnDispose();
                 }
             }
         }
@@ -68,7 +68,7 @@ namespace pririvia
         /// Overrides that release their resources asynchronously should return a task with true;
         /// returning false sends DisposeInternalAsync on to OnDispose.
         /// </summary>
-        protected virtual System.Threading.Tasks.Task<bool> kbtik()
+        protected virtual System.Threading.Tasks.Task<bool> OnDisposeAsync()
         {
             return TaskHelper.FalseTask;
         }
@@ -77,7 +77,7 @@ namespace pririvia
         /// Called from both disposal paths, so an override must not depend on being called with
         /// disposing true or from a particular thread.
         /// </summary>
-        protected virtual void aywmb()
+        protected virtual void OnDispose()
         {
         }
 
@@ -91,30 +91,30 @@ namespace pririvia
         }
 
         /// <summary>
-        /// When the stream implements AsyncReadStream and its xsayp flag is set, the read runs as a task and
+        /// When the stream implements AsyncReadStream and its SupportsAsyncRead flag is set, the read runs as a task and
         /// HttpLib.AsyncTask.ToAsyncResult wraps it as the IAsyncResult; otherwise the base Stream implementation is
         /// used.
         /// </summary>
         public override System.IAsyncResult BeginRead(byte[] buffer, int offset, int count, System.AsyncCallback callback, object state)
         {
             AsyncReadStream readable = (object)this as AsyncReadStream;
-            if (readable != null && readable.xsayp)
+            if (readable != null && readable.SupportsAsyncRead)
             {
-                System.Threading.Tasks.Task<int> task = readable.stxkl(buffer, offset, count, System.Threading.CancellationToken.None);
+                System.Threading.Tasks.Task<int> task = readable.ReadAsync(buffer, offset, count, System.Threading.CancellationToken.None);
                 return HttpLib.AsyncTask.ToAsyncResult(callback, state, task);
             }
             return base.BeginRead(buffer, offset, count, callback, state);
         }
 
         /// <summary>
-        /// Must make the same AsyncReadStream/xsayp test as BeginRead, because the result has to be taken by
+        /// Must make the same AsyncReadStream/SupportsAsyncRead test as BeginRead, because the result has to be taken by
         /// the same mechanism that created it; the flag must not change between the Begin and End
         /// calls.
         /// </summary>
         public override int EndRead(System.IAsyncResult asyncResult)
         {
             AsyncReadStream readable = (object)this as AsyncReadStream;
-            if (readable != null && readable.xsayp)
+            if (readable != null && readable.SupportsAsyncRead)
             {
                 return HttpLib.AsyncTask.ExtractResult<int>(asyncResult);
             }
@@ -122,13 +122,13 @@ namespace pririvia
         }
 
         /// <summary>
-        /// Same routing as BeginRead, for writes: streams implementing AsyncWriteStream with fxuuw set go
+        /// Same routing as BeginRead, for writes: streams implementing AsyncWriteStream with SupportsAsyncWrite set go
         /// through WriteAsync with no cancellation, and others fall back to the base Stream.
         /// </summary>
         public override System.IAsyncResult BeginWrite(byte[] buffer, int offset, int count, System.AsyncCallback callback, object state)
         {
             AsyncWriteStream writable = (object)this as AsyncWriteStream;
-            if (writable != null && writable.fxuuw)
+            if (writable != null && writable.SupportsAsyncWrite)
             {
                 System.Threading.Tasks.Task task = writable.WriteAsync(buffer, offset, count, System.Threading.CancellationToken.None);
                 return HttpLib.AsyncTask.ToAsyncResult(callback, state, task);
@@ -137,13 +137,13 @@ namespace pririvia
         }
 
         /// <summary>
-        /// Mirrors the AsyncWriteStream/fxuuw test of BeginWrite so the IAsyncResult is completed by the same
+        /// Mirrors the AsyncWriteStream/SupportsAsyncWrite test of BeginWrite so the IAsyncResult is completed by the same
         /// path that produced it.
         /// </summary>
         public override void EndWrite(System.IAsyncResult asyncResult)
         {
             AsyncWriteStream writable = (object)this as AsyncWriteStream;
-            if (writable != null && writable.fxuuw)
+            if (writable != null && writable.SupportsAsyncWrite)
             {
                 HttpLib.AsyncTask.ExtractResult(asyncResult);
                 return;
@@ -157,9 +157,9 @@ namespace pririvia
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (disposing && disposeState.dedpc())
+            if (disposing && disposeState.TrySet())
             {
-                aywmb();
+                OnDispose();
             }
             base.Dispose(disposing);
         }
@@ -285,7 +285,7 @@ namespace pririvia
             /// callback receives 4096, 4096 and 1808 bytes. The callback must finish with the
             /// segment before its task completes, because the next pass overwrites the same buffer.
             /// </summary>
-            public async System.Threading.Tasks.Task lajmp(System.Func<System.ArraySegment<byte>, object, System.Threading.Tasks.Task> callback, object state)
+            public async System.Threading.Tasks.Task CopyToAsync(System.Func<System.ArraySegment<byte>, object, System.Threading.Tasks.Task> callback, object state)
             {
                 // A MemoryStream is read with the synchronous Read; every other stream goes
                 // through the awaited bkqaa.qolgg call.

@@ -126,7 +126,7 @@ namespace pririvia
 			mzqld serverHello = new mzqld(data, 0, data.Length);
 			this.cipher = hello.seoif(serverHello, versions);
 			this.protocol = this.cipher.Protocol;
-			if ((FilterSupported(suites, this.protocol) & TlsCipher.yhffz(this.cipher.SuiteId)) == 0)
+			if ((FilterSupported(suites, this.protocol) & TlsCipher.GetCipherSuiteInternal(this.cipher.SuiteId)) == 0)
 				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Unexpected cipher suite.");
 			if ((this.parameters.Version & TlsVersion.TLS13) != 0 && serverHello.IsDowngradeMarked)
 				throw new TlsException(TlsAlertDescription.IllegalParameter, "The server signals a downgrade from TLS 1.3.");
@@ -137,7 +137,7 @@ namespace pririvia
 			this.extendedMasterSecret = ems && serverHello.ntqbb(kbdjy.defdb, true).igxxi == 2;
 			ArraySlice<byte> alpn = serverHello.ntqbb(kbdjy.hprtz, true);
 			if (!alpn.ejzto)
-				this.applicationProtocol = TlsExtension.Create(ExtensionType.ttuvh, alpn, HandshakeType.ServerHello).balyw<ApplicationLayerProtocolNegotiationExtension>().SelectedProtocol;
+				this.applicationProtocol = TlsExtension.Create(ExtensionType.ttuvh, alpn, HandshakeType.ServerHello).As<ApplicationLayerProtocolNegotiationExtension>().SelectedProtocol;
 			bool resumed = offered != null && offered.SessionId != null && offered.SessionId.Length > 0 && ByteUtil.hjjqi(offered.SessionId, serverHello.vltjx) && ByteUtil.hjjqi(hello.vltjx, serverHello.vltjx);
 			serverHello.urggb = resumed;
 			this.Accept(serverHello, data);

@@ -148,7 +148,7 @@ namespace pririvia
 			dswky cache = this.parameters.xvvdf();
 			TlsSession resumed = cache == null || hello.vltjx.Length == 0 ? null : cache.wwfau(hello.vltjx);
 			if (resumed != null && (resumed.IsPlaceholder || resumed.HasExtendedMasterSecret != this.extendedMasterSecret || !hello.drbeh(resumed.CipherSuite)
-				|| (allowed & TlsCipher.yhffz(resumed.CipherSuite)) == 0))
+				|| (allowed & TlsCipher.GetCipherSuiteInternal(resumed.CipherSuite)) == 0))
 				resumed = null;
 			if (resumed != null)
 				this.cipher = TlsCipher.rfkaq(resumed.CipherSuite, (int)this.protocol);
@@ -160,7 +160,7 @@ namespace pririvia
 				HelloExtensions.WriteExtendedMasterSecret(writer);
 			bool ecdhe = Tls12Client.IsEcdhe(this.cipher);
 			if (ecdhe)
-				writer.rkxnm(new byte[] { 0, 11, 0, 2, 1, 0 });
+				writer.WriteBytes(new byte[] { 0, 11, 0, 2, 1, 0 });
 			if (this.applicationProtocol != null)
 				ycfkp.neadq(writer, new[] { this.applicationProtocol });
 			byte[] sessionId = resumed != null ? hello.vltjx : cache == null ? null : CryptoHelper.GetRandomBytes(32);
@@ -193,10 +193,10 @@ namespace pririvia
 					{
 						share = new EcdheKeyShare(curve);
 						keyParameters.zzlll(3);
-						keyParameters.ykihl((ushort)curve);
+						keyParameters.WriteUInt16((ushort)curve);
 						byte[] point = share.PublicKey;
 						keyParameters.zzlll((byte)point.Length);
-						keyParameters.rkxnm(point);
+						keyParameters.WriteBytes(point);
 					}
 					else
 					{
@@ -206,13 +206,13 @@ namespace pririvia
 						secret = new BigInteger(CryptoHelper.GetRandomBytes(group.P.Length), true, true) % (p - 2) + 1;
 						foreach (byte[] value in new[] { group.P, group.G, BigInteger.ModPow(new BigInteger(group.G, true, true), secret, p).ToByteArray(true, true) })
 						{
-							keyParameters.ykihl((ushort)value.Length);
-							keyParameters.rkxnm(value);
+							keyParameters.WriteUInt16((ushort)value.Length);
+							keyParameters.WriteBytes(value);
 						}
 					}
 					byte[] signed = keyParameters.dexif();
 					ArraySlice<byte> schemes = hello.ntqbb(kbdjy.uwhdr, false);
-					int scheme = TlsSignature.Choose(leaf, this.protocol, schemes.igxxi > 2 ? schemes.jlatj(2) : ArraySlice<byte>.mlqfs);
+					int scheme = TlsSignature.Choose(leaf, this.protocol, schemes.igxxi > 2 ? schemes.Skip(2) : ArraySlice<byte>.mlqfs);
 					byte[] signature = TlsSignature.Sign(leaf, scheme, ByteUtil.dhset(ByteUtil.dhset(this.clientRandom, this.serverRandom), signed));
 					this.Send(new ServerKeyExchangeMessage(signed, scheme, signature));
 				}

@@ -19,7 +19,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         public cawsf(OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> keModes, nkpvi side) : base((ExtensionType)(ushort)45, side)
         {
-            if (keModes.lhfrp)
+            if (keModes.IsEmpty)
             {
                 throw new System.ArgumentException("keModes");
             }
@@ -51,11 +51,11 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private bool ContainsMode(Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode expected)
         {
-            if (modes.ozjnt)
+            if (modes.IsSingle)
             {
-                return modes.wfbgf == expected;
+                return modes.Single == expected;
             }
-            foreach (Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode mode in modes.ynqqe)
+            foreach (Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode mode in modes.Many)
             {
                 if (mode == expected)
                 {
@@ -70,7 +70,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
             using (BigEndianDataReader reader = lcclm.cdvvz.eavur(Data))
             {
-                if (reader.nuioy() < 1)
+                if (reader.ReadUInt16() < 1)
                 {
                     ThrowInvalidData(null, null);
                 }
@@ -117,14 +117,14 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         protected override ushort ComputeLength()
         {
-            listLength = hibds.blagq;
+            listLength = hibds.Count;
             extensionLength = (ushort)(listLength + 1);
             return extensionLength;
         }
 
         protected override void EncodeContent(PacketStream writer)
         {
-            writer.ykihl(extensionLength);
+            writer.WriteUInt16(extensionLength);
             writer.zzlll((byte)listLength);
 #pragma warning disable 168
             using (OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>.ygooa enumerator = modes.fbfeh())
@@ -301,12 +301,12 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
             using (BigEndianDataReader reader = lcclm.cdvvz.eavur(Data))
             {
-                if (reader.nuioy() < 2)
+                if (reader.ReadUInt16() < 2)
                 {
                     ThrowInvalidData(null, null);
                 }
                 ushort num;
-                if ((num = reader.nuioy()) == 0)
+                if ((num = reader.ReadUInt16()) == 0)
                 {
                     ThrowInvalidData(null, " Received empty extension.");
                 }
@@ -351,15 +351,15 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         protected override void EncodeContent(PacketStream writer)
         {
-            writer.ykihl(extensionLength);
-            writer.ykihl(listLength);
-            ArraySlice<TlsSignatureSchemeID>.krvfz enumerator = ybgyw.fyqxn();
+            writer.WriteUInt16(extensionLength);
+            writer.WriteUInt16(listLength);
+            ArraySlice<TlsSignatureSchemeID>.krvfz enumerator = ybgyw.GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
                 {
                     TlsSignatureSchemeID algorithm = enumerator.Current;
-                    writer.ykihl((ushort)algorithm);
+                    writer.WriteUInt16((ushort)algorithm);
                 }
             }
             finally {
@@ -374,7 +374,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private static TlsSignatureSchemeID ReadAlgorithm(BigEndianDataReader reader)
         {
-            return (TlsSignatureSchemeID)reader.nuioy();
+            return (TlsSignatureSchemeID)reader.ReadUInt16();
         }
 
         [ommug]
@@ -436,14 +436,14 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         public bool ivzid()
         {
-            return oaiep.lhfrp;
+            return oaiep.IsEmpty;
         }
 
         public bool fqjqv
         {
             get
             {
-                if (serverNames.ozjnt)
+                if (serverNames.IsSingle)
                 {
                     return true;
                 }
@@ -456,7 +456,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             using (BigEndianDataReader reader = lcclm.cdvvz.eavur(Data))
             {
                 ushort num;
-                if ((num = reader.nuioy()) == 0)
+                if ((num = reader.ReadUInt16()) == 0)
                 {
                     serverNames = (OneOrMany<ServerName>)ArraySlice<ServerName>.mlqfs;
                     return;
@@ -466,7 +466,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                     ThrowInvalidData(null, null);
                 }
                 int num2;
-                if ((num2 = (int)reader.nuioy()) < 1 || num2 > 65535 || 4 + num2 != Data.igxxi)
+                if ((num2 = (int)reader.ReadUInt16()) < 1 || num2 > 65535 || 4 + num2 != Data.igxxi)
                 {
                     ThrowInvalidData(null, null);
                 }
@@ -499,31 +499,31 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         protected override ushort ComputeLength()
         {
-            if (serverNames.lhfrp)
+            if (serverNames.IsEmpty)
             {
                 return 0;
             }
-            listLength = (ushort)(oaiep.ozjnt ? (3 + oaiep.wfbgf.ljgvx) : ((IEnumerable<ServerName>)oaiep.ynqqe).Aggregate(0, (total, name) => total + 1 + 2 + name.ljgvx));
+            listLength = (ushort)(oaiep.IsSingle ? (3 + oaiep.Single.ljgvx) : ((IEnumerable<ServerName>)oaiep.Many).Aggregate(0, (total, name) => total + 1 + 2 + name.ljgvx));
             extensionLength = (ushort)(listLength + 2);
             return extensionLength;
         }
 
         protected override void EncodeContent(PacketStream writer)
         {
-            writer.ykihl(extensionLength);
+            writer.WriteUInt16(extensionLength);
             if (extensionLength == 0)
             {
                 return;
             }
-            writer.ykihl(listLength);
+            writer.WriteUInt16(listLength);
             using (OneOrMany<ServerName>.ygooa enumerator = serverNames.fbfeh())
             {
                 while (enumerator.MoveNext())
                 {
                     ServerName name = enumerator.Current;
                     writer.zzlll((byte)name.pzqjf);
-                    writer.ykihl((ushort)name.ljgvx);
-                    writer.rkxnm(Rebex.EncodingTools.ASCII.GetBytes((string)name));
+                    writer.WriteUInt16((ushort)name.ljgvx);
+                    writer.WriteBytes(Rebex.EncodingTools.ASCII.GetBytes((string)name));
                 }
             }
         }
@@ -537,7 +537,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 throw new Rebex.Net.Tls13.Tls13SemanticException("Unsupported SNI name type.");
             }
             int num;
-            if ((num = (int)reader.nuioy()) < 1 || num > 65535)
+            if ((num = (int)reader.ReadUInt16()) < 1 || num > 65535)
             {
                 throw new Rebex.Net.Tls13.Tls13SyntaxException("SniExtension - invalid name length.");
             }
@@ -560,7 +560,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         public xwuwx(OneOrMany<TlsProtocolVersion> supportedVersions, nkpvi side) : base((ExtensionType)(ushort)43, side)
         {
-            if (supportedVersions.lhfrp)
+            if (supportedVersions.IsEmpty)
             {
                 throw new ArgumentNullException("versions");
             }
@@ -584,7 +584,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
             get
             {
-                return versions.wfbgf;
+                return versions.Single;
             }
         }
 
@@ -600,15 +600,15 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
             get
             {
-                return Role == nkpvi.cljfe && versions.ozjnt;
+                return Role == nkpvi.cljfe && versions.IsSingle;
             }
         }
 
         public bool visqd()
         {
-            if (versions.ozjnt)
+            if (versions.IsSingle)
             {
-                return versions.wfbgf == TlsProtocolVersion.qwamk;
+                return versions.Single == TlsProtocolVersion.qwamk;
             }
 #pragma warning disable 168
             using (OneOrMany<TlsProtocolVersion>.ygooa enumerator = wqcqm.fbfeh())
@@ -654,7 +654,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
             else
             {
-                listLength = wqcqm.blagq * 2;
+                listLength = wqcqm.Count * 2;
                 extensionLength = (ushort)(listLength + 1);
             }
             return extensionLength;
@@ -664,19 +664,19 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
             if (qmlsx)
             {
-                writer.ykihl(extensionLength);
-                writer.ykihl((ushort)versions.wfbgf);
+                writer.WriteUInt16(extensionLength);
+                writer.WriteUInt16((ushort)versions.Single);
             }
             else
             {
-                writer.ykihl(extensionLength);
+                writer.WriteUInt16(extensionLength);
                 writer.zzlll((byte)listLength);
                 using (OneOrMany<TlsProtocolVersion>.ygooa enumerator = versions.fbfeh())
                 {
                     while (enumerator.MoveNext())
                     {
                         TlsProtocolVersion version = enumerator.Current;
-                        writer.ykihl((ushort)version);
+                        writer.WriteUInt16((ushort)version);
                     }
                 }
             }
@@ -719,7 +719,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private static TlsProtocolVersion ReadVersion(BigEndianDataReader reader)
         {
-            return (TlsProtocolVersion)reader.nuioy();
+            return (TlsProtocolVersion)reader.ReadUInt16();
         }
 
         private static bool IsOdd(byte value)
@@ -736,7 +736,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 {
                     ThrowInvalidData(null, null);
                 }
-                versions = (OneOrMany<TlsProtocolVersion>)(TlsProtocolVersion)reader.nuioy();
+                versions = (OneOrMany<TlsProtocolVersion>)(TlsProtocolVersion)reader.ReadUInt16();
             }
         }
 

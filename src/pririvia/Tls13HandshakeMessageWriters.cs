@@ -24,7 +24,7 @@ namespace pririvia
 			ayice.pggai(writer, value.usmuj);
 
 			ayice.bolqp(writer,(usbcb)dtzun.gvppe(value.uzkbw));
-			ArraySlice<pvikx>.krvfz enumerator = value.uzkbw.fyqxn();
+			ArraySlice<pvikx>.krvfz enumerator = value.uzkbw.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
@@ -49,8 +49,8 @@ namespace pririvia
 	{
 		protected override void pqyon(PacketStream writer, qiibd value)
 		{
-			writer.ykihl((ushort)value.jlnjp);
-			writer.ykihl((ushort)value.ptjze.igxxi);
+			writer.WriteUInt16((ushort)value.jlnjp);
+			writer.WriteUInt16((ushort)value.ptjze.igxxi);
 			ayice.pggai(writer, value.ptjze);
 		}
 	}
@@ -62,22 +62,22 @@ namespace pririvia
 	{
 		protected override void pqyon(PacketStream writer, bnhng value)
 		{
-			writer.ykihl((ushort)value.palwr);
+			writer.WriteUInt16((ushort)value.palwr);
 
 			ayice.pggai(writer, value.jbjal);
 			
 			writer.zzlll((byte)value.otemy.igxxi);
 			ayice.pggai(writer, value.otemy);
 
-			writer.ykihl((ushort)(value.vknbe.igxxi * 2));
+			writer.WriteUInt16((ushort)(value.vknbe.igxxi * 2));
 
-			ArraySlice<ushort>.krvfz enumerator = value.vknbe.fyqxn();
+			ArraySlice<ushort>.krvfz enumerator = value.vknbe.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
 				{
 					ushort extensionValue = enumerator.Current;
-					writer.ykihl(extensionValue);
+					writer.WriteUInt16(extensionValue);
 				}
 			}
 			finally

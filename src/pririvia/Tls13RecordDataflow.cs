@@ -105,7 +105,7 @@ namespace pririvia
 					var closedError = new DataflowFailure(SafeAccessorFactory.Empty<Tls13Alert>(), (Optional<Exception>)new Tls13ReceiveChannelClosedException(), true);
 					return mywqf.ynlfr(default(klrzh), Tls13ResultHelper.rsrod<ArraySlice<byte>>(closedError));
 				}
-				segment = segment.jlatj(count);
+				segment = segment.Skip(count);
 				if (readingHeader && remaining == 0)
 				{
 					readingHeader = false;
@@ -153,7 +153,7 @@ namespace pririvia
 					var closedError = new DataflowFailure(SafeAccessorFactory.Empty<Tls13Alert>(), (Optional<Exception>)new Tls13ReceiveChannelClosedException(), true);
 					return mywqf.ynlfr(default(klrzh), Tls13ResultHelper.rsrod<ArraySlice<byte>>(closedError));
 				}
-				segment = segment.jlatj(count);
+				segment = segment.Skip(count);
 				if (readingHeader && remaining == 0)
 				{
 					readingHeader = false;
@@ -263,7 +263,7 @@ namespace pririvia
 					var message = result.swmhi;
 					channelInputState.euwix(message);
 
-					if (log.eucat(LogLevel.Verbose))
+					if (log.ShouldLog(LogLevel.Verbose))
 					{
 						LogReceivedRecord(log, message);
 					}
@@ -324,7 +324,7 @@ namespace pririvia
 
 		private static void Log(Logger log, qrwuv sendDataRequest)
 		{
-		    if (!log.eucat(LogLevel.Verbose))
+		    if (!log.ShouldLog(LogLevel.Verbose))
 		    {
 		        return;
 		    }
@@ -337,7 +337,7 @@ namespace pririvia
 
 				if (message != null)
 				{
-					log.ravyb(LogLevel.Verbose, "TLS", "Sending {0}.", message);
+					log.Log(LogLevel.Verbose, "TLS", "Sending {0}.", message);
 				}
 			}
 			else if (sendDataRequest.symfh == ContentType.lcxqf)
@@ -346,7 +346,7 @@ namespace pririvia
 
 				if (message != null)
 				{
-					log.ravyb(LogLevel.Verbose, "TLS", "Sending {0}.", message.ngwki.ToString());
+					log.Log(LogLevel.Verbose, "TLS", "Sending {0}.", message.ngwki.ToString());
 				}
 			}
 		}

@@ -164,7 +164,7 @@ namespace pririvia
 		/// <param name="stream">Buffer stream that stores serialized content.</param>
 		public void EncodeHeader(PacketStream stream)
 		{
-			stream.ykihl((ushort)extensionType);
+			stream.WriteUInt16((ushort)extensionType);
 		}
 
 		public TlsExtension ToDecoded()
@@ -191,7 +191,7 @@ namespace pririvia
 			return ExtensionType == other.ExtensionType && data.Equals(other.data);
 		}
 
-		public TExtension balyw<TExtension>() where TExtension : TlsExtension
+		public TExtension As<TExtension>() where TExtension : TlsExtension
 		{
 			var extension = this as TExtension;
 			return extension;

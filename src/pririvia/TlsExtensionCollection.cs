@@ -212,7 +212,7 @@ namespace pririvia
 		/// </summary>
 		public void Dispose()
 		{
-			if (state.mpqxd || !state.dedpc())
+			if (state.IsSet || !state.TrySet())
 			{
 				return;
 			}

@@ -112,7 +112,7 @@ namespace pririvia {
 				}
 
 				// poll always returns true when end of stream was received
-				return this.endOfStreamFlag.mpqxd || this.socket.Poll(microSeconds, mode);
+				return this.endOfStreamFlag.IsSet || this.socket.Poll(microSeconds, mode);
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
 			} catch (ObjectDisposedException) {
@@ -166,7 +166,7 @@ namespace pririvia {
 					return true;
 				} else if (result == 0) {
 					// end of stream read
-					this.endOfStreamFlag.dedpc();
+					this.endOfStreamFlag.TrySet();
 					this.DeactivateChannel();
 					return true;
 				}
@@ -844,7 +844,7 @@ namespace pririvia {
 
 		private async Task<Tls13Result<TlsVersion>> NegotiateCoreAsync() {
 
-			if (!this.securedFlag.dedpc()) {
+			if (!this.securedFlag.TrySet()) {
 				throw new InvalidOperationException("Socket is already secured.");
 			}
 
@@ -872,7 +872,7 @@ namespace pririvia {
 			Tls13Result<TlsVersion> version = await TaskExtensions.ConfigureAwait(channel.gtfza(negotiation), false);
 
 			if (version.uuzwo) {
-				iegiq.ravyb(this.logger, LogLevel.Info, "TLS", "Connection secured using cipher: {0}.", this.awhqm);
+				iegiq.Log(this.logger, LogLevel.Info, "TLS", "Connection secured using cipher: {0}.", this.awhqm);
 			}
 
 			return version;
@@ -882,9 +882,9 @@ namespace pririvia {
 
 			ArraySlice<byte> segment = ArrayUtil.AsMemory<byte>(buffer, offset, size);
 
-			if (this.receiveShutdownFlag.mpqxd) {
+			if (this.receiveShutdownFlag.IsSet) {
 				throw new TlsException("Could not receive data. (Receive) channel is invalid/disposed.");
-			} else if (this.endOfStreamFlag.mpqxd) {
+			} else if (this.endOfStreamFlag.IsSet) {
 				return TaskHelper.ZeroTask;
 			}
 
@@ -912,7 +912,7 @@ namespace pririvia {
 					false);
 
 				if (received == 0) {
-					this.endOfStreamFlag.dedpc();
+					this.endOfStreamFlag.TrySet();
 				}
 
 				return received;
@@ -937,7 +937,7 @@ namespace pririvia {
 		private async Task ShutdownCoreAsync(SocketShutdown how) {
 			try {
 				if (how == SocketShutdown.Receive) {
-					this.receiveShutdownFlag.dedpc();
+					this.receiveShutdownFlag.TrySet();
 					return;
 				}
 
@@ -948,7 +948,7 @@ namespace pririvia {
 				}
 			} finally {
 				if (how == SocketShutdown.Both) {
-					this.receiveShutdownFlag.dedpc();
+					this.receiveShutdownFlag.TrySet();
 				}
 			}
 		}

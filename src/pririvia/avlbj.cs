@@ -63,22 +63,22 @@ namespace pririvia
 
 		private static void LogError(Logger log, DataflowFailure error)
 		{
-			if (!iegiq.eucat(log, LogLevel.Error) || error.pqufu())
+			if (!iegiq.ShouldLog(log, LogLevel.Error) || error.pqufu())
 			{
 				return;
 			}
 			if (!string.IsNullOrEmpty(error.rszvx))
 			{
-				iegiq.ravyb(log, LogLevel.Error, "TLS", "An error occurred: {0}", error.rszvx);
+				iegiq.Log(log, LogLevel.Error, "TLS", "An error occurred: {0}", error.rszvx);
 			}
 			if (error.nriii.nfdht)
 			{
 				LogLevel level = (!error.afjyd()) ? LogLevel.Error : LogLevel.Debug;
-				iegiq.ravyb(log, level, "TLS", "An error occurred: {0}", error.nriii.bxzeb());
+				iegiq.Log(log, level, "TLS", "An error occurred: {0}", error.nriii.bxzeb());
 			}
 			else if (error.pmgrk.nfdht)
 			{
-				iegiq.ravyb(log, LogLevel.Error, "TLS", "An error occurred: {0}.", error.pmgrk.bxzeb());
+				iegiq.Log(log, LogLevel.Error, "TLS", "An error occurred: {0}.", error.pmgrk.bxzeb());
 			}
 		}
 

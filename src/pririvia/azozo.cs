@@ -20,10 +20,10 @@ namespace pririvia
 
 		protected override bnhng Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
-			TlsProtocolVersion version = (TlsProtocolVersion)reader.nuioy();
+			TlsProtocolVersion version = (TlsProtocolVersion)reader.ReadUInt16();
 			ArraySlice<byte> random = reader.pcoid(RandomLength);
 			ArraySlice<byte> sessionId = ReadVector8(reader);
-			int suitesLength = reader.nuioy();
+			int suitesLength = reader.ReadUInt16();
 			if (suitesLength % 2 != 0)
 			{
 				throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.Format(InvalidMessageFormat, nkpvi.ClientHello));
@@ -36,7 +36,7 @@ namespace pririvia
 
 		private static ushort ReadCipherSuite(BigEndianDataReader reader)
 		{
-			return reader.nuioy();
+			return reader.ReadUInt16();
 		}
 	}
 }

@@ -18,8 +18,8 @@ namespace pririvia
 
 		protected override NewSessionTicketMessage Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
-			uint lifetime = reader.onhyf();
-			uint ageAdd = reader.onhyf();
+			uint lifetime = reader.ReadUInt32();
+			uint ageAdd = reader.ReadUInt32();
 			ArraySlice<byte> nonce = ReadVector8(reader);
 			ArraySlice<byte> ticket = ReadVector16(reader);
 			return new NewSessionTicketMessage(lifetime, ageAdd, nonce, ticket, ReadExtensions(reader, nkpvi.NewSessionTicket), encoded);

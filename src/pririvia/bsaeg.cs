@@ -64,7 +64,7 @@ namespace pririvia
 
 		public Task<int> zjdfm
 		{
-			get { return this.completion.ralkf; }
+			get { return this.completion.Task; }
 		}
 
 		public bool rfbjs
@@ -123,12 +123,12 @@ namespace pririvia
 
 		public void zpafd(int result)
 		{
-			this.completion.fsfru(result);
+			this.completion.TrySetResult(result);
 		}
 
-		public void xubhe(Exception error)
+		public void Fail(Exception error)
 		{
-			this.completion.oswpx(error);
+			this.completion.TrySetException(error);
 		}
 
 		public void ujwwn()

@@ -2,16 +2,16 @@ namespace pririvia
 {
     internal interface bvoun
     {
-        uwjic<byte> twvdm();
-        bool iqibf
+        uwjic<byte> ToVector();
+        bool IsCarrier
         {
             get;
         }
-        long tfnmb
+        long Length
         {
             get;
         }
-        bool flxgk
+        bool IsNull
         {
             get;
         }

@@ -27,7 +27,7 @@ namespace pririvia
 			ArraySlice<byte> hkdfLabel = ArrayUtil.AsMemory<byte>(array, 0, num);
 			using (PacketStream writer = lcclm.frcfx.ehtzr(hkdfLabel))
 			{
-				writer.ykihl((ushort)outLen);
+				writer.WriteUInt16((ushort)outLen);
 				writer.zzlll((byte)labelLength);
 				ayice.pggai(writer, label);
 				writer.zzlll((byte)contextLength);

@@ -216,7 +216,7 @@ logger.mqlaf (Rebex.LogLevel.Verbose, "TLS", lowerError.ToString ());
 }
 }
 catch (Exception error) {
-iegiq.ravyb (logger, Rebex.LogLevel.Verbose, "TLS", "Tls13Channel - Exception while disposing LowerLayer: {0}", error);
+iegiq.Log (logger, Rebex.LogLevel.Verbose, "TLS", "Tls13Channel - Exception while disposing LowerLayer: {0}", error);
 }
 }
 finally {

@@ -127,11 +127,11 @@ namespace pririvia
 		{
 			protected override void pqyon(PacketStream stream, dqnuj value)
 			{
-				stream.ykihl((ushort)value.legacyVersion);
+				stream.WriteUInt16((ushort)value.legacyVersion);
 				ayice.pggai(stream, value.random);
 				stream.zzlll((byte)value.sessionId.igxxi);
 				ayice.pggai(stream, value.sessionId);
-				stream.ykihl(value.cipherSuite);
+				stream.WriteUInt16(value.cipherSuite);
 				stream.zzlll(value.compressionMethod);
 				xgsnu(stream, value);
 			}

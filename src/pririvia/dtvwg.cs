@@ -31,7 +31,7 @@ namespace pririvia
             private set { cookie = value; }
         }
 
-        public int[] yhcxq
+        public int[] Ports
         {
             get { return ports; }
             private set { ports = value; }
@@ -235,7 +235,7 @@ namespace pririvia
                                     if (y.Length > 0)
                                     {
                                         c.Port = y;
-                                        v.yhcxq = ParsePorts(y);
+                                        v.Ports = ParsePorts(y);
                                     }
 
                                     break;

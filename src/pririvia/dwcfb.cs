@@ -25,7 +25,7 @@ throw new ArgumentNullException ("scopedServices");
 if (endPointRole == ConnectionEnd.cnwjg) {
 throw new ArgumentException ("endPointRole");
 }
-if (allowedTlsVersions.lhfrp || ( allowedTlsVersions.ozjnt && allowedTlsVersions.wfbgf != TlsProtocolVersion.qwamk || allowedTlsVersions.lempn && !allowedTlsVersions.qzdkg.fivkg (IsTls13) )) {
+if (allowedTlsVersions.IsEmpty || ( allowedTlsVersions.IsSingle && allowedTlsVersions.Single != TlsProtocolVersion.qwamk || allowedTlsVersions.IsMany && !allowedTlsVersions.qzdkg.fivkg (IsTls13) )) {
 throw new ArgumentException ("TLS 1.3 is not allowed.", "allowedTlsVersions");
 }
 qwqay = endPointRole;

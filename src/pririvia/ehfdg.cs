@@ -67,7 +67,7 @@ namespace pririvia
 		protected override async Task<int> qdhsb(itgee item, TaskSource<int> itemCompletion, ftjoc flowMode)
 		{
 			await item.tghpu(this).ConfigureAwait(false);
-			return await itemCompletion.ralkf.ConfigureAwait(false);
+			return await itemCompletion.Task.ConfigureAwait(false);
 		}
 
 		protected override Task<int> saxcp(ArraySlice<byte> buffer, ftjoc flowMode, CancellationToken cancellationToken, TimeSpan timeout)
@@ -86,17 +86,17 @@ namespace pririvia
 				while (next.jkbnv != null)
 				{
 					await this.ixkxo(next.jkbnv, next.yymuk).ConfigureAwait(false);
-					if (completion.ralkf.IsCompleted)
+					if (completion.Task.IsCompleted)
 					{
 						break;
 					}
 					next = this.oheon(buffer, this.yosur, completion, cancellationToken, timeout);
 				}
-				if (next.jkbnv == null && !completion.ralkf.IsCompleted)
+				if (next.jkbnv == null && !completion.Task.IsCompleted)
 				{
 					return next.dymbz;
 				}
-				return await completion.ralkf.ConfigureAwait(false);
+				return await completion.Task.ConfigureAwait(false);
 			}
 			finally
 			{
@@ -121,11 +121,11 @@ namespace pririvia
 				Task run = this.sajtr((Tls13Result<qrwuv>)send.tgjzz, send.xoyhc);
 				this.rehzw.xteme = run;
 				await run.ConfigureAwait(false);
-				int sent = await completion.ralkf.ConfigureAwait(false);
+				int sent = await completion.Task.ConfigureAwait(false);
 				if (flag && sendDataInfo.wbjoj == ContentType.Alert)
 				{
 					// close_notify was written
-					this.vvoiz.mzitt.fsfru(sent);
+					this.vvoiz.mzitt.TrySetResult(sent);
 				}
 				if (nextOptions.nfdht)
 				{

@@ -18,7 +18,7 @@ namespace pririvia
 		/// <summary>
 		/// Enters the lock; dispose the result to leave it.
 		/// </summary>
-		public Task<IDisposable> beyxt()
+		public Task<IDisposable> EnterSurroundedByCleanupAsync()
 		{
 			return this.fnpoa(CancellationToken.None);
 		}

@@ -17,7 +17,7 @@ namespace pririvia
 			}
 			return delegate(Tls13Result<Tls13HandshakeMessage> message, VoidResult state, DataflowContext context)
 			{
-				if (message.uuzwo && context != null && iegiq.eucat(context.rkdhy, LogLevel.Debug) && !message.swmhi.tgtud)
+				if (message.uuzwo && context != null && iegiq.ShouldLog(context.rkdhy, LogLevel.Debug) && !message.swmhi.tgtud)
 				{
 					iegiq.sxnlz(context.rkdhy, LogLevel.Debug, "TLS", "The {0} processes {1}.", role.gmkam, message.swmhi.bctmp());
 				}
@@ -33,7 +33,7 @@ namespace pririvia
 			}
 			return delegate(Tls13Result<HandshakeTransition> result, VoidResult state, DataflowContext context)
 			{
-				if (result.uuzwo && context != null && iegiq.eucat(context.rkdhy, LogLevel.Debug))
+				if (result.uuzwo && context != null && iegiq.ShouldLog(context.rkdhy, LogLevel.Debug))
 				{
 					iegiq.sxnlz(context.rkdhy, LogLevel.Debug, "TLS", "The {0} handshake is in state {1}.", role.gmkam, result.swmhi.iflct);
 				}

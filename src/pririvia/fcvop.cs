@@ -11,7 +11,7 @@ namespace pririvia
 		/// <summary>
 		/// Creates the exception for an argument outside its allowed range.
 		/// </summary>
-		public static ArgumentOutOfRangeException fsbrm(string paramName, object actualValue, string message)
+		public static ArgumentOutOfRangeException InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName(string paramName, object actualValue, string message)
 		{
 			return new ArgumentOutOfRangeException(paramName, actualValue, message);
 		}

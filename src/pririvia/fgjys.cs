@@ -166,7 +166,7 @@ namespace pririvia
 		/// <summary>
 		/// Releases the unmanaged resources used by the <see cref="Stream"/> and optionally releases the managed resources.
 		/// </summary>
-		protected override void aywmb()
+		protected override void OnDispose()
 		{
 			lock (this.syncRoot)
 			{
@@ -187,7 +187,7 @@ namespace pririvia
 				if (this.content.ofsqi)
 					this.innerStream.Dispose();
 
-				base.aywmb();
+				base.OnDispose();
 			}
 			finally
 			{

@@ -33,7 +33,7 @@ namespace pririvia
 				int offset = 0;
 				while (offset < records.igxxi)
 				{
-					int sent = await lowerLayer.SendAsync((ArraySegment<byte>)records.jlatj(offset)).ConfigureAwait(false);
+					int sent = await lowerLayer.SendAsync((ArraySegment<byte>)records.Skip(offset)).ConfigureAwait(false);
 					if (sent <= 0)
 					{
 						throw new Rebex.Net.Tls13.Tls13Exception("Could not send data. The channel is closed.");

@@ -29,7 +29,7 @@ namespace pririvia
 					using (BigEndianDataReader reader = lcclm.cdvvz.eavur(record.swmhi.uizqx))
 					{
 						Tls13Alert alert = alertReader.trcjr(reader);
-						iegiq.ravyb(log, LogLevel.Verbose, "TLS", "Received {0}.", alert);
+						iegiq.Log(log, LogLevel.Verbose, "TLS", "Received {0}.", alert);
 						return alert;
 					}
 				}

@@ -21,7 +21,7 @@ namespace pririvia
 		/// Passes everything written so far, whatever the current position, to the callback as one
 		/// segment; an empty stream makes no call.
 		/// </summary>
-		public Task lajmp(Func<ArraySegment<byte>, object, Task> callback, object state)
+		public Task CopyToAsync(Func<ArraySegment<byte>, object, Task> callback, object state)
 		{
 			if (Length == 0)
 				return Task.CompletedTask;

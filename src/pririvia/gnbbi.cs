@@ -1384,7 +1384,7 @@ namespace pririvia
 									rdyte(Rebex.LogLevel.Verbose, "StartReceiveAsync received end of data.");
 									break;
 								}
-								remaining = remaining.jlatj(count);
+								remaining = remaining.Skip(count);
 								received += count;
 							}
 							catch (Exception ex)
@@ -2365,7 +2365,7 @@ namespace pririvia
 			{
 				try
 				{
-					if (!timeoutCheckGate.dedpc())
+					if (!timeoutCheckGate.TrySet())
 					{
 						rdyte(Rebex.LogLevel.Verbose, "Previous instance of TimeoutCheckAsync method already in progress. Exiting.");
 						return;
@@ -2745,7 +2745,7 @@ namespace pririvia
 					chsne.Cancel();
 					lifetime.wishc(reason);
 					await TaskExtensions.ConfigureAwait(delayedSendTask, false);
-					using (await TaskExtensions.ConfigureAwait<IDisposable>(sendLock.beyxt(), false))
+					using (await TaskExtensions.ConfigureAwait<IDisposable>(sendLock.EnterSurroundedByCleanupAsync(), false))
 					{
 						lifetime.dfvor();
 					}

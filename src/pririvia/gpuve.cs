@@ -38,7 +38,7 @@ namespace pririvia
 		}
 
 
-		public void qqtrp(T item)
+		public void Enqueue(T item)
 		{
 			ThrowIfDisposed();
 			AddItem(item);
@@ -52,7 +52,7 @@ namespace pririvia
 			return TaskHelper.CompletedTask;
 		}
 
-		public Task<T> vnznf(CancellationToken cancellationToken)
+		public Task<T> DequeueAsync(CancellationToken cancellationToken)
 		{
 			ThrowIfDisposed();
 

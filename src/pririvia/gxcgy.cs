@@ -43,9 +43,9 @@ namespace pririvia
                 ArraySlice<byte> combinedSecret;
                 switch (hybridKeyPair.NamedGroup)
                 {
-                    case NamedGroup.vcnod: combinedSecret = ArrayUtil.AsMemory(kemSecret).dbmed((ArraySlice<byte>)classicalSecret); break;
+                    case NamedGroup.vcnod: combinedSecret = ArrayUtil.AsMemory(kemSecret).ConcatWith((ArraySlice<byte>)classicalSecret); break;
                     case NamedGroup.rjlln:
-                    case NamedGroup.bqlpa: combinedSecret = ArrayUtil.AsMemory(classicalSecret).dbmed(ArrayUtil.AsMemory(kemSecret)); break;
+                    case NamedGroup.bqlpa: combinedSecret = ArrayUtil.AsMemory(classicalSecret).ConcatWith(ArrayUtil.AsMemory(kemSecret)); break;
                     default: throw new ArgumentOutOfRangeException();
                 }
 

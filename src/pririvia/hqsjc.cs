@@ -83,7 +83,7 @@ namespace pririvia
         }
         public bool edgfi
         {
-            get {return ticketState.mpqxd;}
+            get {return ticketState.IsSet;}
         }
         /// <summary>
         /// Gets or sets the alpn protocol.
@@ -105,7 +105,7 @@ namespace pririvia
         }
         public bool ogbzv()
         {
-            return ticketState.dedpc();
+            return ticketState.TrySet();
         }
         public bool zxokt()
         {

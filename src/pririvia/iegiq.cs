@@ -9,14 +9,14 @@ namespace pririvia
 	/// </summary>
 	internal static class iegiq
 	{
-		public static bool eucat(this Logger log, LogLevel level)
+		public static bool ShouldLog(this Logger log, LogLevel level)
 		{
-			return log != null && log.eucat(level);
+			return log != null && log.ShouldLog(level);
 		}
 
-		public static void ravyb(this Logger log, LogLevel level, string area, string format, object arg0)
+		public static void Log(this Logger log, LogLevel level, string area, string format, object arg0)
 		{
-			if (eucat(log, level))
+			if (ShouldLog(log, level))
 			{
 				log.mqlaf(level, area, string.Format(CultureInfo.InvariantCulture, format, arg0));
 			}
@@ -24,7 +24,7 @@ namespace pririvia
 
 		public static void sxnlz(this Logger log, LogLevel level, string area, string format, object arg0, object arg1)
 		{
-			if (eucat(log, level))
+			if (ShouldLog(log, level))
 			{
 				log.mqlaf(level, area, string.Format(CultureInfo.InvariantCulture, format, arg0, arg1));
 			}
@@ -34,7 +34,7 @@ namespace pririvia
 		{
 			if (log != null)
 			{
-				log.ravyb(level, area, format, args);
+				log.Log(level, area, format, args);
 			}
 		}
 
@@ -43,7 +43,7 @@ namespace pririvia
 		/// </summary>
 		public static void fwcon(this Logger log, LogLevel level, string area, string message, Exception error)
 		{
-			if (eucat(log, level))
+			if (ShouldLog(log, level))
 			{
 				log.mqlaf(level, area, message + " " + error);
 			}
@@ -54,7 +54,7 @@ namespace pririvia
 		/// </summary>
 		public static void gaqur(this Logger log, LogLevel level, string area, string message, ArraySlice<byte> data)
 		{
-			if (eucat(log, level))
+			if (ShouldLog(log, level))
 			{
 				ArraySegment<byte> segment = data;
 				log.drvoq(level, area, message, segment.Array, segment.Offset, segment.Count);

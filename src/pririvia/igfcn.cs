@@ -49,11 +49,11 @@ namespace pririvia
 			}
 			if (offset < 0) 
 			{
-				throw ExceptionHelper.fsbrm("offset",offset,"Offset is negative.");
+				throw ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName("offset",offset,"Offset is negative.");
 			}
 			if (count < 0) 
 			{
-				throw ExceptionHelper.fsbrm("count",count,"Count is negative.");
+				throw ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName("count",count,"Count is negative.");
 			}
 			if ((offset + count) > (buffer.Length))
             {

@@ -56,7 +56,7 @@ namespace pririvia
 		private static int ReadLength24(BigEndianDataReader reader)
 		{
 			int high = reader.chgzi();
-			return (high << 16) | reader.nuioy();
+			return (high << 16) | reader.ReadUInt16();
 		}
 	}
 }

@@ -105,7 +105,7 @@ namespace pririvia
                 {
                     using (ArraySlice<pvikx>.krvfz enumerator = 
                         chainEncoder.ctgxh(p0, p1.qulqu)
-                        .fyqxn())
+                        .GetEnumerator())
                     {
                         while (enumerator.MoveNext())
                         {

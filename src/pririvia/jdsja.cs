@@ -316,17 +316,17 @@ namespace pririvia {
                 ArraySlice<byte> buffered = ArrayUtil.AsMemory<byte>(this.readBuffer, this.bufferPosition, count);
                 buffered.rmlud(buffer);
                 total += count;
-                buffer = buffer.jlatj(count);
+                buffer = buffer.Skip(count);
                 this.bufferPosition += count;
             }
             // Later receives write straight into the caller's buffer, which is replaced by
-            // jlatj(received) each time, until ejzto is true or a receive returns 0.
+            // Skip(received) each time, until ejzto is true or a receive returns 0.
             while (!buffer.ejzto) {
                 int received = await this.ReceiveCoreAsync(buffer).ConfigureAwait(false);
                 if (received == 0) {
                     break;
                 }
-                buffer = buffer.jlatj(received);
+                buffer = buffer.Skip(received);
                 total += received;
             }
             return total;

@@ -75,10 +75,10 @@ namespace pririvia
 		public bool rlpvx => this.subsystem != null;
 
 		/// <summary> Gets a <see cref="Task{T}" /> representing the exit status of a remote command executed using an SSH application protocol sub-system. </summary>
-		public Task<SshChannelExitStatus> ewimg { get { return this.exitStatusSource.ralkf; } }
+		public Task<SshChannelExitStatus> ewimg { get { return this.exitStatusSource.Task; } }
 
 		/// <summary> Gets a <see cref="Task"/> representing the status of the asynchronous channel shutdown. </summary>
-		public Task yoxty { get { return this.shutdownSource.ralkf; } }
+		public Task yoxty { get { return this.shutdownSource.Task; } }
 
 		bool gquqe.hycdu => (this.state & drvnp.znqem) == drvnp.znqem;
 		int gquqe.dralv => this.localChannelId;
@@ -162,7 +162,7 @@ namespace pririvia
 			}
 			public void SetData(int dataTypeCode, byte[] buffer, int offset, int count)
 			{
-				ArgumentChecks.iauve(buffer, offset, count);
+				ArgumentChecks.CheckRange(buffer, offset, count);
 				this.SetData(ArrayUtil.AsMemory(buffer, offset, count), dataTypeCode);
 			}
 			public void SetData(ArraySlice<byte> data, int dataTypeCode)
@@ -273,7 +273,7 @@ namespace pririvia
 
 		public async Task<int> drimr(int dataType, byte[] buffer, int offset, int count)
 		{
-			ArgumentChecks.iauve(buffer, offset, count);
+			ArgumentChecks.CheckRange(buffer, offset, count);
 			return await TaskExtensions.ConfigureAwait<int>(this.vstis(dataType, ArrayUtil.AsMemory<byte>(buffer, offset, count)), false);
 		}
 
@@ -325,7 +325,7 @@ namespace pririvia
 				await TaskExtensions.ConfigureAwait(this.SendAsync(packet), false);
 				sent += packetSize;
 				Interlocked.Add(ref this.bytesSent, packetSize);
-				data = data.jlatj(packetSize);
+				data = data.Skip(packetSize);
 				remaining -= packetSize;
 			}
 			return sent;
@@ -368,7 +368,7 @@ namespace pririvia
 			{
 				ChannelPacket channelPacket = null;
 				Task sendTask;
-				using (await TaskExtensions.ConfigureAwait<IDisposable>(this.sendLock.beyxt(), false))
+				using (await TaskExtensions.ConfigureAwait<IDisposable>(this.sendLock.EnterSurroundedByCleanupAsync(), false))
 				{
 					if ((this.sendState & SendState.CloseSent) != 0)
 					{
@@ -607,7 +607,7 @@ namespace pririvia
 			{
 				case PacketType.ChannelWindowAdjust:
 					{
-						uint increment = reader.onhyf();
+						uint increment = reader.ReadUInt32();
 						long windowSize;
 						lock (this.syncRoot)
 						{
@@ -684,7 +684,7 @@ namespace pririvia
 						this.state |= drvnp.znqem;
 						noSubsystemOnClose = this.subsystem == null;
 					}
-					this.exitStatusSource.fsfru(this.receivedExitStatus);
+					this.exitStatusSource.TrySetResult(this.receivedExitStatus);
 					if (noSubsystemOnClose)
 					{
 						return TaskExtensions.AsPlainTask(this.bohwq(null));
@@ -831,14 +831,14 @@ namespace pririvia
 					this.remoteWindowAvailable.spxtt();
 					if (alreadyShutDown)
 					{
-						await TaskExtensions.ConfigureAwait<VoidResult>(this.shutdownSource.ralkf, false);
+						await TaskExtensions.ConfigureAwait<VoidResult>(this.shutdownSource.Task, false);
 						return;
 					}
 					TaskSource<bool> request = this.pendingRequest;
 					if (request != null)
 					{
 						this.pendingRequest = null;
-						request.glkfo();
+						request.TrySetCanceled();
 					}
 					if (!this.subsystem.oyoki.IsCompleted)
 					{
@@ -852,7 +852,7 @@ namespace pririvia
 			}
 			finally
 			{
-				this.shutdownSource.fsfru(VoidResult.tayck);
+				this.shutdownSource.TrySetResult(VoidResult.tayck);
 			}
 		}
 		public void Dispose()

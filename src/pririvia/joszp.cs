@@ -115,21 +115,21 @@ namespace pririvia
             else
             {
                 writer.getrk(parameters.Counter);
-                writer.rkxnm(parameters.Seed);
+                writer.WriteBytes(parameters.Seed);
             }
 
-            writer.rkxnm(parameters.Q);
-            writer.rkxnm(parameters.P);
-            writer.rkxnm(parameters.G);
+            writer.WriteBytes(parameters.Q);
+            writer.WriteBytes(parameters.P);
+            writer.WriteBytes(parameters.G);
 
             if (isPrivate)
             {
                 writer.vnakw(pLength);
-                writer.rkxnm(parameters.X);
+                writer.WriteBytes(parameters.X);
                 return blob;
             }
 
-            writer.rkxnm(parameters.Y);
+            writer.WriteBytes(parameters.Y);
             return blob;
         }
 

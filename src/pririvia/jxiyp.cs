@@ -146,7 +146,7 @@ namespace pririvia
 			this.zzlll((byte)(value ? 1 : 0));
 		}
 
-		public void ykihl(ushort value)
+		public void WriteUInt16(ushort value)
 		{
 			int i = this.Advance(2);
 			ByteUtil.rclpj(this.buffer, i, value);
@@ -158,7 +158,7 @@ namespace pririvia
 			ByteUtil.xcfps(this.buffer, i, value);
 		}
 
-		public void tjzrq(uint value)
+		public void WriteUInt32(uint value)
 		{
 			this.hihor((int)value);
 		}
@@ -175,7 +175,7 @@ namespace pririvia
 		/// <summary>
 		/// Writes the bytes with no length prefix.
 		/// </summary>
-		public void rkxnm(byte[] data)
+		public void WriteBytes(byte[] data)
 		{
 			int i = this.Advance(data.Length);
 			Buffer.BlockCopy(data, 0, this.buffer, i, data.Length);

@@ -57,9 +57,9 @@ namespace pririvia
 						else
 						{
 							OneOrMany<mziyi> pendingMessages = nextState.pcggc;
-							if (pendingMessages.ozjnt && pendingMessages.wfbgf.ngwki.tgtud)
+							if (pendingMessages.IsSingle && pendingMessages.Single.ngwki.tgtud)
 							{
-								pending = pendingMessages.wfbgf.ngwki;
+								pending = pendingMessages.Single.ngwki;
 								state = targetState;
 							}
 							else

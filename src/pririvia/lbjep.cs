@@ -56,7 +56,7 @@ namespace pririvia
 					this.rows = reader.nbtge();
 					break;
 				case "exit-status":
-					this.exitStatus = reader.onhyf();
+					this.exitStatus = reader.ReadUInt32();
 					break;
 				case "exit-signal":
 					this.signalName = ReadString(reader);
@@ -153,7 +153,7 @@ namespace pririvia
 			writer.mxvof(this.requestType);
 			writer.quymd(this.wantReply);
 			if (this.requestType == "exit-status")
-				writer.tjzrq(this.exitStatus);
+				writer.WriteUInt32(this.exitStatus);
 		}
 
 		private static string ReadString(PacketStream reader)

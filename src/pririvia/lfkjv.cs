@@ -1,8 +1,8 @@
 /*
  * Write-only stream that forwards each written block to a consumer callback, one block at a time.
- * The consumer calls lajmp with its callback; lajmp completes readerSignal (exposed as rogfu) and
+ * The consumer calls CopyToAsync with its callback; CopyToAsync completes readerSignal (exposed as rogfu) and
  * then waits on writerSignal (kqjuw). Each WriteAsync takes writeLock, checks the byte count
- * against contentLength, invokes the callback and waits for it to finish. Disposal through kbtik
+ * against contentLength, invokes the callback and waits for it to finish. Disposal through OnDisposeAsync
  * cancels pending writes, clears the callback under the same lock and signals writerSignal,
  * recording a failure when fewer bytes arrived than declared. bxref disposes and then rethrows
  * that failure.
@@ -42,7 +42,7 @@ namespace pririvia
         // Callback
         private object callbackState;
         /// <summary>
-        /// Stored by lajmp and cleared by kbtik; a null value makes WriteAsync throw
+        /// Stored by CopyToAsync and cleared by OnDisposeAsync; a null value makes WriteAsync throw
         /// ObjectDisposedException.
         /// </summary>
         private Func<ArraySegment<byte>, object, Task> callback;
@@ -57,38 +57,38 @@ namespace pririvia
         private readonly CleanupHelper writeLock;
 
 
-        bool bvoun.iqibf
+        bool bvoun.IsCarrier
         {
             get { return false; }
         }
 
-        long bvoun.tfnmb
+        long bvoun.Length
         {
             get { throw new NotSupportedException(); }
         }
 
-        bool bvoun.flxgk
+        bool bvoun.IsNull
         {
             get { return false; }
         }
 
         /// <summary>
-        /// The consumer interface is this stream itself, so lajmp below is the uploader's entry
+        /// The consumer interface is this stream itself, so CopyToAsync below is the uploader's entry
         /// point.
         /// </summary>
-        uwjic<byte> bvoun.twvdm()
+        uwjic<byte> bvoun.ToVector()
         {
             return this;
         }
 
         public Task rogfu
         {
-            get { return readerSignal.ralkf; }
+            get { return readerSignal.Task; }
         }
 
         public Task kqjuw
         {
-            get { return writerSignal.ralkf; }
+            get { return writerSignal.Task; }
         }
 
         public lfkjv(long size, CancellationToken cancellationToken)
@@ -102,7 +102,7 @@ namespace pririvia
             writeLock = new CleanupHelper();
 
             // When the caller's token cannot be cancelled, one source serves both roles, which is
-            // why kbtik disposes disposeSource separately only when the two differ.
+            // why OnDisposeAsync disposes disposeSource separately only when the two differ.
             disposeSource = cancellationSource = new CancellationTokenSource();
             if (cancellationToken.CanBeCanceled)
                 cancellationSource = CancellationTokenSource.CreateLinkedTokenSource(disposeSource.Token, cancellationToken);
@@ -118,10 +118,10 @@ namespace pririvia
 
 
         /// <summary>
-        /// Runs on the consumer side and completes only when writerSignal is signalled in kbtik, so
+        /// Runs on the consumer side and completes only when writerSignal is signalled in OnDisposeAsync, so
         /// the consumer stays inside this call for the whole upload.
         /// </summary>
-        async Task uwjic<byte>.lajmp(Func<ArraySegment<byte>, object, Task> cb, object state)
+        async Task uwjic<byte>.CopyToAsync(Func<ArraySegment<byte>, object, Task> cb, object state)
         {
             // Set the callback parameters.
             callbackState = state;
@@ -131,26 +131,26 @@ namespace pririvia
             readerSignal.imgfp(null);
 
             // Wait for the producer/writer to unblock this call.
-            await TaskExtensions.ConfigureAwait(writerSignal.ralkf, false);
+            await TaskExtensions.ConfigureAwait(writerSignal.Task, false);
         }
 
         internal async Task bxref()
         {
             // Awaits disposal first so that the failure checked below includes a short-length
-            // error set by kbtik.
+            // error set by OnDisposeAsync.
             await TaskExtensions.ConfigureAwait(DisposeAsync(), false);
 
             if (failure != null)
                 throw failure;
         }
 
-        protected override void aywmb()
+        protected override void OnDispose()
         {
             // This is a synchronous wait on purpose.
-            TaskExtensions.WaitForResult(kbtik());
+            TaskExtensions.WaitForResult(OnDisposeAsync());
         }
 
-        protected override async Task<bool> kbtik()
+        protected override async Task<bool> OnDisposeAsync()
         {
             try
             {
@@ -165,16 +165,16 @@ namespace pririvia
                     callback = null;
 
                     // Example: with contentLength 10 and 6 bytes written, an HttpException is
-                    // recorded and passed to writerSignal.oswpx.
+                    // recorded and passed to writerSignal.TrySetException.
                     if (contentLength != null && bytesWritten < contentLength.Value)
                     {
                         failure = new HttpException("More data expected according to the specified ContentLength.", HttpInternal.HttpExceptionStatus.RequestCanceled);
-                        writerSignal.oswpx(failure);
+                        writerSignal.TrySetException(failure);
                     }
                     else
                     {
                         // disposes the request buffer
-                        writerSignal.fsfru(null);
+                        writerSignal.TrySetResult(null);
                     }
                 }
             }
@@ -182,7 +182,7 @@ namespace pririvia
             {
                 // Any error while closing still signals writerSignal, here with an HttpException
                 // carrying the error message.
-                writerSignal.fsfru(new HttpException(StringUtil.Format("Http request failed: {0}", ex.Message), HttpInternal.HttpExceptionStatus.UnknownError));
+                writerSignal.TrySetResult(new HttpException(StringUtil.Format("Http request failed: {0}", ex.Message), HttpInternal.HttpExceptionStatus.UnknownError));
             }
             finally
             {
@@ -194,7 +194,7 @@ namespace pririvia
         }
 
 
-        bool AsyncWriteStream.fxuuw
+        bool AsyncWriteStream.SupportsAsyncWrite
         {
             get { return true; }
         }
@@ -242,7 +242,7 @@ namespace pririvia
                     Func<ArraySegment<byte>, object, Task> cb = callback;
                     token.ThrowIfCancellationRequested();
 
-                    // The callback is null both before lajmp has supplied one and after kbtik has
+                    // The callback is null both before CopyToAsync has supplied one and after OnDisposeAsync has
                     // cleared it.
                     if (cb == null)
                         throw new ObjectDisposedException("HttpRequestStreamDirect");
@@ -259,7 +259,7 @@ namespace pririvia
             finally
             {
                 // Only the linked source created here is disposed; the stream's own sources are
-                // released by kbtik.
+                // released by OnDisposeAsync.
                 linkedSource?.Dispose();
             }
         }

@@ -55,14 +55,14 @@ namespace pririvia
         private void EnsureWritable()
         {
             // Cancellation is checked before the sent state, so a write that is both cancelled and
-            // late reports RequestCanceled. qkoax runs only when both checks pass.
+            // late reports RequestCanceled. ThrowIfDisposed runs only when both checks pass.
             if (cancellation.IsCancellationRequested)
                 throw new WebException("Operation was canceled.", null, WebExceptionStatus.RequestCanceled, null);
 
             if (!IsNotSent())
                 throw new InvalidOperationException("Unable to write data to data buffer after the HTTP request has been sent.");
 
-            qkoax();
+            ThrowIfDisposed();
         }
 
 
@@ -118,7 +118,7 @@ namespace pririvia
             buffer.WriteByte(value);
         }
 
-        bool AsyncWriteStream.fxuuw
+        bool AsyncWriteStream.SupportsAsyncWrite
         {
             get { return true; }
         }
@@ -173,7 +173,7 @@ namespace pririvia
             throw new NotImplementedException();
         }
 
-        protected override Task<bool> kbtik()
+        protected override Task<bool> OnDisposeAsync()
         {
             return TaskHelper.TrueTask;
         }

@@ -53,7 +53,7 @@ namespace pririvia
 				return new mbtwu.agdnh(dataRecord, contentType, false);
 			}
 			tocrq additionalData = ishli.akerd(dataRecord.igxxi, contentType, cipherSuite.kszpc());
-			nocpt tag = new nocpt(dataRecord.jlatj(dataRecord.igxxi - (int)cipherSuite.ivzqc), cipherSuite.ivzqc);
+			nocpt tag = new nocpt(dataRecord.Skip(dataRecord.igxxi - (int)cipherSuite.ivzqc), cipherSuite.ivzqc);
 			mvtep.adifu(cipherSuite.swrlq, cipherSuite.lhnju, readRecordCounter.eccag);
 			ArraySlice<byte> plainText = dataRecord.etzdn(0, dataRecord.igxxi - (int)cipherSuite.ivzqc).tjirn();
 			try
@@ -127,8 +127,8 @@ namespace pririvia
 					{
 						return contentTypeCheck.dubsm;
 					}
-					version = (TlsProtocolVersion)reader.nuioy();
-					length = reader.nuioy();
+					version = (TlsProtocolVersion)reader.ReadUInt16();
+					length = reader.ReadUInt16();
 				}
 				Tls13Result<VoidResult> lengthCheck = this.ibqnh(length);
 				if (lengthCheck.xphpp)
@@ -141,13 +141,13 @@ namespace pririvia
 			{
 				header = recordHeader.bxzeb();
 			}
-			ArraySlice<byte> body = input.jlatj(5);
+			ArraySlice<byte> body = input.Skip(5);
 			if (body.igxxi < header.mjcgp)
 			{
 				int cb = header.mjcgp - body.igxxi;
 				return new DeserializeRecordResult(jhimg.wnlol, ArraySlice<byte>.mlqfs, ArraySlice<byte>.mlqfs, input, header.nnfrk, null, header, cb);
 			}
-			ArraySlice<byte> rest = body.jlatj(header.mjcgp);
+			ArraySlice<byte> rest = body.Skip(header.mjcgp);
 			Tls13Result<DeserializeRecordResult> result = Tls13ResultHelper.enaoq<mbtwu.agdnh, njqrw, ArraySlice<byte>, ArraySlice<byte>, DeserializeRecordResult>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(this.decryptRecord(body.etzdn(0, header.mjcgp), recordProtection, readRecordCounter, header.nnfrk), mbtwu.checkMaxPlainTextSize), mbtwu.checkContentTypeAndContentRules), mbtwu.createResult, header, rest, input);
 			if (result.uuzwo && result.swmhi.ajzmt != ContentType.hauqx)
 			{

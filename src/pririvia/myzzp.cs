@@ -20,7 +20,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the task this source completes.
 		/// </summary>
-		public Task<T> ralkf
+		public Task<T> Task
 		{
 			get { return this.source.Task; }
 		}
@@ -28,7 +28,7 @@ namespace pririvia
 		/// <summary>
 		/// Completes the task with the result; returns false if it has already completed.
 		/// </summary>
-		public bool fsfru(T result)
+		public bool TrySetResult(T result)
 		{
 			return this.source.TrySetResult(result);
 		}
@@ -44,7 +44,7 @@ namespace pririvia
 		/// <summary>
 		/// Faults the task with the exception; returns false if it has already completed.
 		/// </summary>
-		public bool oswpx(Exception exception)
+		public bool TrySetException(Exception exception)
 		{
 			return this.source.TrySetException(exception);
 		}
@@ -52,7 +52,7 @@ namespace pririvia
 		/// <summary>
 		/// Cancels the task; returns false if it has already completed.
 		/// </summary>
-		public bool glkfo()
+		public bool TrySetCanceled()
 		{
 			return this.source.TrySetCanceled();
 		}

@@ -106,14 +106,14 @@ namespace pririvia
 		{
 			if (offset < 0)
 			{
-				throw ExceptionHelper.fsbrm("offset", offset, StringUtil.Format("Negative offset ({0}).", new object[]
+				throw ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName("offset", offset, StringUtil.Format("Negative offset ({0}).", new object[]
 				{
 					offset
 				}));
 			}
 			if (count < 0)
 			{
-				throw ExceptionHelper.fsbrm("count", count, StringUtil.Format("Negative byte count ({0}).", new object[]
+				throw ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName("count", count, StringUtil.Format("Negative byte count ({0}).", new object[]
 				{
 					count
 				}));

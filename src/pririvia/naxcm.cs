@@ -243,7 +243,7 @@ namespace pririvia
                 }
                 catch (Exception ex)
                 {
-                    iegiq.ravyb(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - Exception while shutdown: {0}", ex);
+                    iegiq.Log(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - Exception while shutdown: {0}", ex);
                 }
             }
             finally
@@ -332,7 +332,7 @@ namespace pririvia
             }
             if (error != null)
             {
-                operation.xubhe(error);
+                operation.Fail(error);
                 await this.jrwtu(error, operation.inotm, null).ConfigureAwait(false);
             }
         }
@@ -380,7 +380,7 @@ namespace pririvia
             if (error != null)
             {
                 await this.jrwtu(error, message.sexfw, message.faeaa()).ConfigureAwait(false);
-                message.sexfw.oswpx(error);
+                message.sexfw.TrySetException(error);
             }
             try
             {
@@ -512,10 +512,10 @@ namespace pririvia
             TaskSource<int> stateCompletion = this.state.mzitt;
             try
             {
-                if (!this.state.qkbue || !this.state.inche.mpqxd)
+                if (!this.state.qkbue || !this.state.inche.IsSet)
                 {
-                    alertCompletion.fsfru(-1);
-                    stateCompletion.fsfru(-1);
+                    alertCompletion.TrySetResult(-1);
+                    stateCompletion.TrySetResult(-1);
                     return;
                 }
                 Tls13Result<qrwuv> alert = this.khlpk();
@@ -534,8 +534,8 @@ namespace pririvia
             }
             catch (Exception ex)
             {
-                alertCompletion.oswpx(ex);
-                stateCompletion.oswpx(ex);
+                alertCompletion.TrySetException(ex);
+                stateCompletion.TrySetException(ex);
             }
         }
 
@@ -579,7 +579,7 @@ namespace pririvia
             Exception reported = exception;
             try
             {
-                iegiq.ravyb(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - An exception occurred: {0}", exception);
+                iegiq.Log(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - An exception occurred: {0}", exception);
                 reported = Tls13Exception.WrapAsTls13Exception(exception);
                 return edxms(exception, context);
             }
@@ -587,7 +587,7 @@ namespace pririvia
             {
                 if (failedCompletion != null)
                 {
-                    failedCompletion.oswpx(reported);
+                    failedCompletion.TrySetException(reported);
                 }
             }
         }
@@ -610,7 +610,7 @@ namespace pririvia
             }
             catch (Exception ex)
             {
-                iegiq.ravyb(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - Exception while invalidating channel: {0}", ex);
+                iegiq.Log(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - Exception while invalidating channel: {0}", ex);
             }
             finally
             {
@@ -705,7 +705,7 @@ namespace pririvia
                 int chunk = Math.Min(target.igxxi, this.pendingData.igxxi);
                 this.pendingData.etzdn(0, chunk).rmlud(target);
                 copied += chunk;
-                this.pendingData = this.pendingData.jlatj(chunk);
+                this.pendingData = this.pendingData.Skip(chunk);
                 if (this.pendingData.ejzto)
                 {
                     vvfyb.cjowx(this.pendingBuffer);
@@ -715,7 +715,7 @@ namespace pririvia
                 {
                     return copied;
                 }
-                target = target.jlatj(chunk);
+                target = target.Skip(chunk);
                 hasData = this.kzvfi();
             }
             return copied;
@@ -795,7 +795,7 @@ namespace pririvia
                 if (error != null)
                 {
                     await this.jrwtu(error, operation.inotm, null).ConfigureAwait(false);
-                    operation.xubhe(error);
+                    operation.Fail(error);
                 }
             }
             finally
@@ -814,7 +814,7 @@ namespace pririvia
             {
                 try
                 {
-                    iegiq.ravyb(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - An exception occurred: {0}", error);
+                    iegiq.Log(this.frcyj, LogLevel.Verbose, "TLS", "TlsDataFlowChannel - An exception occurred: {0}", error);
                     Exception channelException = zupzv.qhnlz(error, operation);
                     bool isClosure = zupzv.pqufu(error);
                     if (naxcm.IsIgnoredReceiveError(operation, isClosure))
@@ -860,7 +860,7 @@ namespace pririvia
                     {
                         await this.jrwtu(channelException, operation.inotm, context).ConfigureAwait(false);
                     }
-                    operation.xubhe(channelException);
+                    operation.Fail(channelException);
                 }
                 catch (Exception ex)
                 {
@@ -877,7 +877,7 @@ namespace pririvia
             if (failure != null)
             {
                 await this.jrwtu(failure, operation.inotm, null).ConfigureAwait(false);
-                operation.xubhe(failure);
+                operation.Fail(failure);
             }
         }
 
@@ -889,7 +889,7 @@ namespace pririvia
                 int copied = this.nfvmi(buffer, ArraySlice<byte>.mlqfs);
                 if (receiveCompletion != null)
                 {
-                    receiveCompletion.fsfru(copied);
+                    receiveCompletion.TrySetResult(copied);
                 }
                 return new naxcm.crlzu
                 {
@@ -905,7 +905,7 @@ namespace pririvia
             {
                 if (receiveCompletion != null)
                 {
-                    receiveCompletion.fsfru(-255);
+                    receiveCompletion.TrySetResult(-255);
                 }
                 return new naxcm.crlzu
                 {

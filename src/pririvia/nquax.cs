@@ -11,7 +11,7 @@ namespace pririvia
 		/// <summary>
 		/// Adds an item.
 		/// </summary>
-		void qqtrp(T item);
+		void Enqueue(T item);
 
 		/// <summary>
 		/// Adds an item; the task completes once it is added.
@@ -21,7 +21,7 @@ namespace pririvia
 		/// <summary>
 		/// Takes an item, waiting until one is there.
 		/// </summary>
-		Task<T> vnznf(CancellationToken cancellationToken);
+		Task<T> DequeueAsync(CancellationToken cancellationToken);
 
 		/// <summary>
 		/// Copies the items that are there now.

@@ -24,7 +24,7 @@ namespace pririvia
 
 		// Sets/Gets Buffer size to use for sending data.
 		// null to use default (based on operating system).
-		public int? vkmqa
+		public int? SendBufferSize
 		{
 			// A null value leaves the operating system default in place. It is applied only when
 			// qdxel creates the listener and ArgumentChecks.juqah is false.
@@ -34,7 +34,7 @@ namespace pririvia
 
 		// Sets/Gets Buffer size to use for receiving data.
 		// null to use default (based on operating system).
-		public int? xhfpp
+		public int? ReceiveBufferSize
 		{
 			get { return hofbg; }
 			set { hofbg = value; }
@@ -68,7 +68,7 @@ namespace pririvia
 
 		// Process endpoint argument asynchronously.
 
-		public async Task<EndPoint> jlcmk(EndPoint endpoint)
+		public async Task<EndPoint> ConnectAsync(EndPoint endpoint)
 		{
 			IPEndPoint ip = endpoint as IPEndPoint;
 			if (ip == null)

@@ -20,10 +20,10 @@ namespace pririvia
 
 		protected override dqnuj Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
-			TlsProtocolVersion version = (TlsProtocolVersion)reader.nuioy();
+			TlsProtocolVersion version = (TlsProtocolVersion)reader.ReadUInt16();
 			ArraySlice<byte> random = reader.pcoid(RandomLength);
 			ArraySlice<byte> sessionId = ReadVector8(reader);
-			ushort cipherSuite = reader.nuioy();
+			ushort cipherSuite = reader.ReadUInt16();
 			byte compressionMethod = reader.chgzi();
 			rkqxa extensions = ReadExtensions(reader, nkpvi.ServerHello);
 			return new dqnuj(version, random, sessionId, cipherSuite, compressionMethod, extensions, encoded);

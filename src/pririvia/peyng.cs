@@ -9,10 +9,10 @@ namespace pririvia
 	internal interface AsyncReadStream
 	{
 		/// <summary>
-		/// True when stxkl should serve the stream's Begin/End read calls.
+		/// True when ReadAsync should serve the stream's Begin/End read calls.
 		/// </summary>
-		bool xsayp { get; }
+		bool SupportsAsyncRead { get; }
 
-		Task<int> stxkl(byte[] buffer, int offset, int count, CancellationToken cancellationToken);
+		Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken);
 	}
 }

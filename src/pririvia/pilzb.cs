@@ -51,8 +51,8 @@ namespace pririvia
 		{
 			writer.hihor(this.recipientChannel);
 			writer.hihor(this.senderChannel);
-			writer.tjzrq((uint)this.initialWindowSize);
-			writer.tjzrq(this.maximumPacketSize);
+			writer.WriteUInt32((uint)this.initialWindowSize);
+			writer.WriteUInt32(this.maximumPacketSize);
 		}
 	}
 }

@@ -64,7 +64,7 @@ namespace pririvia
 		{
 			using (var reader = lcclm.cdvvz.eavur(Data))
 			{
-				var length = reader.nuioy();
+				var length = reader.ReadUInt16();
 				if (length + 2 != Data.igxxi)
 				{
 					ThrowInvalidData();
@@ -75,7 +75,7 @@ namespace pririvia
 				}
 				else
 				{
-					selectedIdentity = reader.nuioy();
+					selectedIdentity = reader.ReadUInt16();
 				}
 				if (!gmdog.wsobb(reader))
 				{
@@ -91,14 +91,14 @@ namespace pririvia
 
 		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.ykihl(ComputeLength());
+			stream.WriteUInt16(ComputeLength());
 			if (Role == nkpvi.ClientHello)
 			{
 				offered.PackTo(stream);
 			}
 			else
 			{
-				stream.ykihl(selectedIdentity);
+				stream.WriteUInt16(selectedIdentity);
 			}
 		}
 	}

@@ -75,7 +75,7 @@ namespace pririvia
 		/// <summary>
 		/// Fails the operation.
 		/// </summary>
-		void xubhe(Exception error);
+		void Fail(Exception error);
 
 		/// <summary>
 		/// Marks the operation's data as delivered.

@@ -13,7 +13,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets whether the flag is set.
 		/// </summary>
-		public bool mpqxd
+		public bool IsSet
 		{
 			get { return Volatile.Read(ref this.state) != 0; }
 		}
@@ -21,7 +21,7 @@ namespace pririvia
 		/// <summary>
 		/// Sets the flag; returns true only if this call changed it from clear to set.
 		/// </summary>
-		public bool dedpc()
+		public bool TrySet()
 		{
 			return Interlocked.CompareExchange(ref this.state, 1, 0) == 0;
 		}

@@ -503,7 +503,7 @@ namespace pririvia
 		public void Dispose()
 		{
 			jdesw();
-			iegiq.ravyb(logger, LogLevel.Debug, "SocksServer", "SOCKS5 session #{0} ended.", debbi);
+			iegiq.Log(logger, LogLevel.Debug, "SocksServer", "SOCKS5 session #{0} ended.", debbi);
 		}
 
 		private class SocksRequest

@@ -35,7 +35,7 @@ namespace pririvia
 		
 		public void Dispose()
 		{
-			if (this.suppressCleanupSwitch.mpqxd)
+			if (this.suppressCleanupSwitch.IsSet)
 			{
 				return;
 			}
@@ -45,7 +45,7 @@ namespace pririvia
 		
 		public Task DisposeAsync()
 		{
-			if (!this.suppressCleanupSwitch.mpqxd)
+			if (!this.suppressCleanupSwitch.IsSet)
 			{
 				return this.innerChannel.DisposeAsync();
 			}
@@ -67,7 +67,7 @@ namespace pririvia
 		
 		public Task ShutdownAsync()
 		{
-			if (!this.suppressCleanupSwitch.mpqxd)
+			if (!this.suppressCleanupSwitch.IsSet)
 			{
 				return this.innerChannel.ShutdownAsync();
 			}

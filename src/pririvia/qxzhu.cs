@@ -71,7 +71,7 @@ namespace pririvia
 		{
 			get
 			{
-				return this.state.ralkf;
+				return this.state.Task;
 			}
 		}
 
@@ -112,7 +112,7 @@ namespace pririvia
 			}
 			catch (Exception ex)
 			{
-				this.state.oswpx(ex);
+				this.state.TrySetException(ex);
 				throw;
 			}
 
@@ -123,7 +123,7 @@ namespace pririvia
 			}
 			catch (Exception ex)
 			{
-				this.state.oswpx(ex);
+				this.state.TrySetException(ex);
 				throw;
 			}
 
@@ -134,7 +134,7 @@ namespace pririvia
 			}
 			catch (Exception ex)
 			{
-				this.state.oswpx(ex);
+				this.state.TrySetException(ex);
 				throw;
 			}
 
@@ -145,7 +145,7 @@ namespace pririvia
 			}
 			catch (Exception ex)
 			{
-				this.state.oswpx(ex);
+				this.state.TrySetException(ex);
 				throw;
 			}
 
@@ -156,7 +156,7 @@ namespace pririvia
 			}
 			catch (Exception ex)
 			{
-				this.state.oswpx(ex);
+				this.state.TrySetException(ex);
 				throw;
 			}
 
@@ -321,7 +321,7 @@ namespace pririvia
 			}
 			catch (Exception ex)
 			{
-				this.state.oswpx(ex);
+				this.state.TrySetException(ex);
 				throw;
 			}
 		}
@@ -478,7 +478,7 @@ namespace pririvia
 			catch (SshException ex)
 			{
 				SshException wrapped = new SshException(ex);
-				this.state.oswpx(ex);
+				this.state.TrySetException(ex);
 				throw wrapped;
 			}
 			catch (Exception ex)
@@ -489,18 +489,18 @@ namespace pririvia
 				});
 				SshException failure = new SshException(true, SshProblem.andnk, "Key exchange failed.", ex);
 				failure.cjdgr();
-				this.state.oswpx(ex);
+				this.state.TrySetException(ex);
 				throw failure;
 			}
 
 			SshException unexpected = this.session.qabkm(SshProblem.PacketParseError, "Unexpected packet received.", true);
-			this.state.oswpx(unexpected);
+			this.state.TrySetException(unexpected);
 			throw unexpected;
 		}
 
 		internal void diqxv()
 		{
-			this.state.glkfo();
+			this.state.TrySetCanceled();
 		}
 
 		public async Task DisposeAsync()
@@ -523,7 +523,7 @@ namespace pririvia
 			}
 			finally
 			{
-				this.state.glkfo();
+				this.state.TrySetCanceled();
 			}
 		}
 

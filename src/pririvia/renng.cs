@@ -18,7 +18,7 @@ namespace pririvia
 
 		protected override qiibd Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
-			TlsSignatureSchemeID algorithm = (TlsSignatureSchemeID)reader.nuioy();
+			TlsSignatureSchemeID algorithm = (TlsSignatureSchemeID)reader.ReadUInt16();
 			return new qiibd(algorithm, ReadVector16(reader), encoded);
 		}
 	}

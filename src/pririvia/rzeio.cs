@@ -35,7 +35,7 @@ namespace pririvia
 		/// </summary>
 		protected static void xgsnu(PacketStream writer, rkqxa extensions)
 		{
-			writer.ykihl((ushort)extensions.aiybo());
+			writer.WriteUInt16((ushort)extensions.aiybo());
 			foreach (TlsExtension extension in extensions.vgore)
 			{
 				extension.Encode(writer);

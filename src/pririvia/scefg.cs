@@ -1,5 +1,5 @@
 /*
- * Hands out one shared disposable handle each time lockState.dedpc() returns true. Disposing that
+ * Hands out one shared disposable handle each time lockState.TrySet() returns true. Disposing that
  * handle calls Release, which throws InvalidOperationException when lockState.aenzy() returns
  * false. Every successful caller receives the same handle instance.
  */
@@ -15,7 +15,7 @@ namespace pririvia
 		private readonly AtomicFlag lockState;
 		private readonly ReleaseHandle releaseHandle;
 
-		public bool aiqhw { get { return lockState.mpqxd; } }
+		public bool aiqhw { get { return lockState.IsSet; } }
 
 		public scefg()
 		{
@@ -28,7 +28,7 @@ namespace pririvia
 		/// </summary>
 		public bool bazvr(out IDisposable handle)
 		{
-			if (!lockState.dedpc())
+			if (!lockState.TrySet())
 			{
 				handle = null;
 				return false;

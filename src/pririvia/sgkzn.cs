@@ -56,14 +56,14 @@ namespace pririvia
                 case NamedGroup.vcnod:
                     peerPair = (sgkzn)(object)peer;
                     combined = mlKemKeyPair.GetSharedSecret(peer, namedGroup);
-                    combined = combined.dbmed(peerPair.ghwyu.GetSharedSecret(peer, namedGroup));
-                    return (ArraySlice<byte>)combined.dvclg();
+                    combined = combined.ConcatWith(peerPair.ghwyu.GetSharedSecret(peer, namedGroup));
+                    return (ArraySlice<byte>)combined.Clone();
 
                 case NamedGroup.rjlln:
                 case NamedGroup.bqlpa:
                     combined = ((sgkzn)(object)peer).ghwyu.GetSharedSecret(peer, namedGroup);
-                    combined = combined.dbmed(mlKemKeyPair.GetSharedSecret(peer, namedGroup));
-                    return (ArraySlice<byte>)combined.dvclg();
+                    combined = combined.ConcatWith(mlKemKeyPair.GetSharedSecret(peer, namedGroup));
+                    return (ArraySlice<byte>)combined.Clone();
 
                 default:
                     throw new ArgumentOutOfRangeException("namedGroup", namedGroup, null);
@@ -120,7 +120,7 @@ namespace pririvia
 
         private AsymmetricKeyPair CreateP384Hybrid(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == 1665) {
-                ArraySlice<byte> ciphertext = newPublicKey.jlatj(97);
+                ArraySlice<byte> ciphertext = newPublicKey.Skip(97);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
@@ -129,11 +129,11 @@ namespace pririvia
             }
 
             if (role == ConnectionEnd.botwi && newPublicKey.bclaz == 1665) {
-                ArraySlice<byte> mlKemPublicKey = newPublicKey.jlatj(97);
+                ArraySlice<byte> mlKemPublicKey = newPublicKey.Skip(97);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.GenerateForNamedGroup(mlKemPublicKey, namedGroup, role);
                 mlKemPart.Validate();
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.etzdn(0, 97), namedGroup, role);
-                return new sgkzn(classicalPart.PublicKey.dbmed(mlKemPart.PublicKey), classicalPart, mlKemPart);
+                return new sgkzn(classicalPart.PublicKey.ConcatWith(mlKemPart.PublicKey), classicalPart, mlKemPart);
             }
 
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
@@ -141,7 +141,7 @@ namespace pririvia
 
         private AsymmetricKeyPair CreateP256Hybrid(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == P256MlKem768CiphertextLength) {
-                ArraySlice<byte> ciphertext = newPublicKey.jlatj(65);
+                ArraySlice<byte> ciphertext = newPublicKey.Skip(65);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
@@ -150,11 +150,11 @@ namespace pririvia
             }
 
             if (role == ConnectionEnd.botwi && newPublicKey.bclaz == P256MlKem768PublicKeyLength) {
-                ArraySlice<byte> mlKemPublicKey = newPublicKey.jlatj(65);
+                ArraySlice<byte> mlKemPublicKey = newPublicKey.Skip(65);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.GenerateForNamedGroup(mlKemPublicKey, namedGroup, role);
                 mlKemPart.Validate();
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.etzdn(0, 65), namedGroup, role);
-                return new sgkzn(classicalPart.PublicKey.dbmed(mlKemPart.PublicKey), classicalPart, mlKemPart);
+                return new sgkzn(classicalPart.PublicKey.ConcatWith(mlKemPart.PublicKey), classicalPart, mlKemPart);
             }
 
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");
@@ -166,7 +166,7 @@ namespace pririvia
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.jlatj(1088), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.Skip(1088), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
@@ -174,8 +174,8 @@ namespace pririvia
                 ArraySlice<byte> mlKemPublicKey = newPublicKey.etzdn(0, 1184);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.GenerateForNamedGroup(mlKemPublicKey, namedGroup, role);
                 mlKemPart.Validate();
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.jlatj(1184), namedGroup, role);
-                return new sgkzn(mlKemPart.PublicKey.dbmed(classicalPart.PublicKey), classicalPart, mlKemPart);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.Skip(1184), namedGroup, role);
+                return new sgkzn(mlKemPart.PublicKey.ConcatWith(classicalPart.PublicKey), classicalPart, mlKemPart);
             }
 
             throw new Tls13SemanticException("Invalid 'newPublicKey' length.");

@@ -20,8 +20,8 @@ namespace pririvia
 		{
 			this.channelType = Encoding.UTF8.GetString(reader.zzcdx());
 			this.senderChannel = reader.nbtge();
-			this.initialWindowSize = reader.onhyf();
-			this.maximumPacketSize = reader.onhyf();
+			this.initialWindowSize = reader.ReadUInt32();
+			this.maximumPacketSize = reader.ReadUInt32();
 		}
 
 		/// <summary>

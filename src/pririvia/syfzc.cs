@@ -16,7 +16,7 @@ namespace pririvia
 
 		public override void ljgen(PacketStream writer)
 		{
-			writer.tjzrq(this.increment);
+			writer.WriteUInt32(this.increment);
 		}
 	}
 }

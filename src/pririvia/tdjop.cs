@@ -123,7 +123,7 @@ namespace pririvia
 			{
 				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Unexpected cipher suite.");
 			}
-			TlsCipherSuite tlsCipherSuite = TlsCipher.yhffz(tlsCipherSuiteId);
+			TlsCipherSuite tlsCipherSuite = TlsCipher.GetCipherSuiteInternal(tlsCipherSuiteId);
 			if (tlsCipherSuite == 0)
 			{
 				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Unsupported cipher suite.");
@@ -493,8 +493,8 @@ namespace pririvia
 			}
 			try
 			{
-				itttu alpnExtension = rwkzy.Create(ExtensionType.ttuvh, tlvSegment, nkpvi.ziyzf).balyw<itttu>();
-				if (!alpnExtension.IsRequest || alpnExtension.Protocols.lhfrp)
+				itttu alpnExtension = rwkzy.Create(ExtensionType.ttuvh, tlvSegment, nkpvi.ziyzf).As<itttu>();
+				if (!alpnExtension.IsRequest || alpnExtension.Protocols.IsEmpty)
 				{
 					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.Format("ClientHello.ApplicationLayerProtocolNegotiation extension is invalid.", new object[0]));
 				}
@@ -515,7 +515,7 @@ namespace pririvia
 			}
 			try
 			{
-				yxgxg serverNameExtension = rwkzy.Create(ExtensionType.jnhcz, tlvSegment, nkpvi.ziyzf).balyw<yxgxg>();
+				yxgxg serverNameExtension = rwkzy.Create(ExtensionType.jnhcz, tlvSegment, nkpvi.ziyzf).As<yxgxg>();
 				if (serverNameExtension.ivzid() || !serverNameExtension.fqjqv)
 				{
 					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.Format("ClientHello.ServerName extension is invalid.", new object[0]));

@@ -10,7 +10,7 @@ namespace pririvia
 	{
 		public static Tls13Result<T> vlrbj<T>(Exception exception, object message, Logger log)
 		{
-			if (log != null && iegiq.eucat(log, LogLevel.Debug))
+			if (log != null && iegiq.ShouldLog(log, LogLevel.Debug))
 			{
 				iegiq.sxnlz(log, LogLevel.Debug, "TLS", "Processing {0} failed: {1}", message, exception);
 			}

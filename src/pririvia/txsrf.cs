@@ -11,7 +11,7 @@ namespace pririvia
 		/// <summary>
 		/// True when WriteAsync should serve the stream's Begin/End write calls.
 		/// </summary>
-		bool fxuuw { get; }
+		bool SupportsAsyncWrite { get; }
 
 		Task WriteAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken);
 	}

@@ -319,11 +319,11 @@ namespace pririvia
             catch (Exception ex)
             {
                 // Only an exception thrown synchronously by the function lands here. It is handed
-                // to a new TaskSource<object> through oswpx, and that object's ralkf is returned as the
+                // to a new TaskSource<object> through TrySetException, and that object's Task is returned as the
                 // task.
                 TaskSource<object> source = new TaskSource<object>();
-                source.oswpx(ex);
-                return source.ralkf;
+                source.TrySetException(ex);
+                return source.Task;
             }
         }
 
@@ -348,8 +348,8 @@ namespace pririvia
             catch (Exception ex)
             {
                 TaskSource<TResult> source = new TaskSource<TResult>();
-                source.oswpx(ex);
-                return source.ralkf;
+                source.TrySetException(ex);
+                return source.Task;
             }
         }
 
@@ -437,9 +437,9 @@ namespace pririvia
         public static Task Delay(int milliseconds)
         {
             // -1 is let through because new TimeSpan(0, 0, 0, 0, -1) equals Infinite. For example,
-            // 250 becomes a 250 ms TimeSpan, while -2 throws the exception built by ExceptionHelper.fsbrm.
+            // 250 becomes a 250 ms TimeSpan, while -2 throws the exception built by ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName.
             if (milliseconds < -1)
-                throw ExceptionHelper.fsbrm("milliseconds", milliseconds, "Invalid argument.");
+                throw ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName("milliseconds", milliseconds, "Invalid argument.");
             return Delay(new TimeSpan(0, 0, 0, 0, milliseconds));
         }
 
@@ -466,7 +466,7 @@ namespace pririvia
                 if (delay == TimeSpan.Zero)
                     return CompletedTask;
                 if (delay != Infinite)
-                    throw ExceptionHelper.fsbrm("delay", delay, "Invalid argument.");
+                    throw ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName("delay", delay, "Invalid argument.");
             }
 
             // For Infinite nothing ever completes tcs, so the returned task stays pending for
@@ -497,7 +497,7 @@ namespace pririvia
             // -1 reaches the TimeSpan overload as Infinite, where the task can then finish only
             // through the token.
             if (milliseconds < -1)
-                throw ExceptionHelper.fsbrm("milliseconds", milliseconds, "Invalid argument.");
+                throw ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName("milliseconds", milliseconds, "Invalid argument.");
             return Delay(new TimeSpan(0, 0, 0, 0, milliseconds), cancellationToken);
         }
         /// <summary>
@@ -524,7 +524,7 @@ namespace pririvia
                 if (delay == TimeSpan.Zero)
                     return CompletedTask;
                 if (delay != Infinite)
-                    throw ExceptionHelper.fsbrm("delay", delay, "Invalid argument.");
+                    throw ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName("delay", delay, "Invalid argument.");
             }
             // A cancellation already requested returns a cancelled task without creating a timer
             // or registration; it also satisfies FromCanceled's requirement that cancellation be
@@ -1347,13 +1347,13 @@ namespace pririvia
         public CryptographicObjectCollection() : base(AsnType.axsqx) { }
 
         /// <summary>
-        /// All three arguments are ignored: every call creates a new klrxe, adds it to wsbum and
+        /// All three arguments are ignored: every call creates a new klrxe, adds it to Items and
         /// returns it, so each call grows the collection by one.
         /// </summary>
         IAsnNode IAsnNode.dmwqb(AsnType type, bool option, int size)
         {
             var cryptoObject = new klrxe();
-            wsbum.Add(cryptoObject);
+            Items.Add(cryptoObject);
             return cryptoObject;
         }
 

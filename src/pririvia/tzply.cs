@@ -236,7 +236,7 @@ namespace pririvia
 			}
 		}
 
-		public ArraySlice<T> jlatj(int start)
+		public ArraySlice<T> Skip(int start)
 		{
 			if (start < 0 || start > count)
 			{
@@ -293,7 +293,7 @@ namespace pririvia
 			return list.Count == 1 ? list[0] : new ArraySlice<T>(list.ToArray(), total);
 		}
 
-		public ArraySlice<T> dbmed(ArraySlice<T> other)
+		public ArraySlice<T> ConcatWith(ArraySlice<T> other)
 		{
 			return new ArraySlice<T>(new[] { this, other }, count + other.count);
 		}
@@ -338,7 +338,7 @@ namespace pririvia
 				throw new ArgumentNullException("predicate");
 			}
 
-			krvfz enumerator = fyqxn();
+			krvfz enumerator = GetEnumerator();
 			while (enumerator.MoveNext())
 			{
 				if (predicate(enumerator.Current))
@@ -372,7 +372,7 @@ namespace pririvia
 			return result;
 		}
 
-		public ArraySlice<T> dvclg()
+		public ArraySlice<T> Clone()
 		{
 			return new ArraySlice<T>(dtjxj());
 		}
@@ -382,7 +382,7 @@ namespace pririvia
 		/// </summary>
 		public ArraySlice<T> tjirn()
 		{
-			return parts == null ? this : dvclg();
+			return parts == null ? this : Clone();
 		}
 
 		public void rmlud(ArraySlice<T> destination)
@@ -422,19 +422,19 @@ namespace pririvia
 			}
 		}
 
-		public krvfz fyqxn()
+		public krvfz GetEnumerator()
 		{
 			return new krvfz(this);
 		}
 
 		IEnumerator<T> IEnumerable<T>.GetEnumerator()
 		{
-			return fyqxn();
+			return GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			return fyqxn();
+			return GetEnumerator();
 		}
 
 		#endregion

@@ -65,13 +65,13 @@ namespace pririvia
 
 		private static Tls13Result<ArraySlice<byte>> SkipWritten(nitrb r, ArraySlice<byte> payload)
 		{
-			return payload.jlatj(r.ecqte.jzplc);
+			return payload.Skip(r.ecqte.jzplc);
 		}
 
 		private static void WriteHeaderStart(PacketStream stagingWriter, ContentType contentType, TlsProtocolVersion version)
 		{
 			stagingWriter.zzlll((byte)contentType);
-			stagingWriter.ykihl((ushort)version);
+			stagingWriter.WriteUInt16((ushort)version);
 		}
 
 		private static sjivi CreateResult(pcoaz writeRecordCounter, PacketStream bigEndianWriter, int n, byte[] array, ulong previousCounter)
@@ -98,7 +98,7 @@ namespace pririvia
 		private static void WritePlainRecord(vbduc header, PacketStream bigEndianWriter)
 		{
 			uflfq.WriteHeaderStart(bigEndianWriter, header.ttibt, header.qglqr);
-			bigEndianWriter.ykihl(header.jzplc);
+			bigEndianWriter.WriteUInt16(header.jzplc);
 			ayice.pggai(bigEndianWriter, header.pbefv);
 		}
 
@@ -112,7 +112,7 @@ namespace pririvia
 				bigEndianWriter.kmzrg = length;
 			}
 			uflfq.WriteHeaderStart(bigEndianWriter, ContentType.tnmgc, TlsProtocolVersion.ksvou);
-			bigEndianWriter.ykihl((ushort)num2);
+			bigEndianWriter.WriteUInt16((ushort)num2);
 			ArraySlice<byte> additionalData = gmdog.ynfms(bigEndianWriter, 0, num);
 			ayice.pggai(bigEndianWriter, record.vysqm);
 			bigEndianWriter.zzlll((byte)record.hfxyb);

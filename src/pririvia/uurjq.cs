@@ -24,7 +24,7 @@ namespace pririvia
 		{
 			using (var reader = lcclm.cdvvz.eavur(Data))
 			{
-				paddingLength = reader.nuioy();
+				paddingLength = reader.ReadUInt16();
 				reader.sklwb(paddingLength);
 				if (!gmdog.wsobb(reader))
 				{
@@ -40,7 +40,7 @@ namespace pririvia
 
 		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.ykihl((ushort)paddingLength);
+			stream.WriteUInt16((ushort)paddingLength);
 			stream.vnakw(paddingLength);
 		}
 	}

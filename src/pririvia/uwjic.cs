@@ -11,6 +11,6 @@ namespace pririvia
 		/// <summary>
 		/// Calls the callback with each segment in turn and waits for its task before the next one.
 		/// </summary>
-		Task lajmp(Func<ArraySegment<T>, object, Task> callback, object state);
+		Task CopyToAsync(Func<ArraySegment<T>, object, Task> callback, object state);
 	}
 }

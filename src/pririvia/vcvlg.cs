@@ -21,7 +21,7 @@ namespace pririvia
 		public vcvlg()
 		{
 			this.inche = new AtomicFlag();
-			this.inche.dedpc();
+			this.inche.TrySet();
 			this.mzitt = new TaskSource<int>();
 		}
 
@@ -40,7 +40,7 @@ namespace pririvia
 		/// </summary>
 		public Task hosob
 		{
-			get { return this.mzitt.ralkf; }
+			get { return this.mzitt.Task; }
 		}
 
 		/// <summary>
@@ -58,7 +58,7 @@ namespace pririvia
 		/// </summary>
 		public bool qkbue
 		{
-			get { return !this.invalidated.mpqxd; }
+			get { return !this.invalidated.IsSet; }
 		}
 
 		/// <summary>
@@ -66,7 +66,7 @@ namespace pririvia
 		/// </summary>
 		public bool vavxr
 		{
-			get { return this.receiveClosed.mpqxd; }
+			get { return this.receiveClosed.IsSet; }
 		}
 
 		/// <summary>
@@ -74,7 +74,7 @@ namespace pririvia
 		/// </summary>
 		public bool xzolw()
 		{
-			return this.shutdownStarted.dedpc();
+			return this.shutdownStarted.TrySet();
 		}
 
 		/// <summary>
@@ -82,9 +82,9 @@ namespace pririvia
 		/// </summary>
 		public void myaju()
 		{
-			this.shutdownStarted.dedpc();
-			this.closed.dedpc();
-			this.mzitt.fsfru(-1);
+			this.shutdownStarted.TrySet();
+			this.closed.TrySet();
+			this.mzitt.TrySetResult(-1);
 		}
 
 		/// <summary>
@@ -92,7 +92,7 @@ namespace pririvia
 		/// </summary>
 		public void imzew()
 		{
-			this.invalidated.dedpc();
+			this.invalidated.TrySet();
 		}
 
 		/// <summary>
@@ -104,7 +104,7 @@ namespace pririvia
 			{
 				this.ynirg = error;
 			}
-			this.receiveClosed.dedpc();
+			this.receiveClosed.TrySet();
 		}
 
 		/// <summary>
@@ -112,7 +112,7 @@ namespace pririvia
 		/// </summary>
 		public void wlssa()
 		{
-			this.receiveClosed.dedpc();
+			this.receiveClosed.TrySet();
 		}
 
 		/// <summary>
@@ -120,11 +120,11 @@ namespace pririvia
 		/// </summary>
 		public void ngylm(Func<Exception, Exception> wrap)
 		{
-			if (this.ynirg.nfdht && this.invalidated.mpqxd)
+			if (this.ynirg.nfdht && this.invalidated.IsSet)
 			{
 				throw wrap(this.ynirg.bxzeb());
 			}
-			if (this.closed.mpqxd)
+			if (this.closed.IsSet)
 			{
 				throw wrap(new InvalidOperationException("The TLS channel has been closed."));
 			}
@@ -135,7 +135,7 @@ namespace pririvia
 		/// </summary>
 		public void vzpwq(Func<Exception, Exception> wrap)
 		{
-			if (this.ynirg.nfdht && this.invalidated.mpqxd)
+			if (this.ynirg.nfdht && this.invalidated.IsSet)
 			{
 				throw wrap(this.ynirg.bxzeb());
 			}
@@ -146,7 +146,7 @@ namespace pririvia
 		/// </summary>
 		public void vjobd<T>(string message)
 		{
-			if (this.disposed.mpqxd)
+			if (this.disposed.IsSet)
 			{
 				throw new ObjectDisposedException(typeof(T).Name, message);
 			}
@@ -157,7 +157,7 @@ namespace pririvia
 		/// </summary>
 		public void dtkok()
 		{
-			this.disposed.dedpc();
+			this.disposed.TrySet();
 		}
 	}
 }

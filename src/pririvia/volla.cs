@@ -117,7 +117,7 @@ namespace pririvia
 			}
 		}
 
-		public bool eucat(LogLevel level)
+		public bool ShouldLog(LogLevel level)
 		{
 			ILogWriter writer = this.writer;
 			return writer != null && writer.Level <= level;
@@ -132,9 +132,9 @@ namespace pririvia
 			}
 		}
 
-		public void ravyb(LogLevel level, string area, string format, params object[] args)
+		public void Log(LogLevel level, string area, string format, params object[] args)
 		{
-			if (this.eucat(level))
+			if (this.ShouldLog(level))
 			{
 				this.mqlaf(level, area, string.Format(CultureInfo.InvariantCulture, format, args));
 			}
@@ -147,7 +147,7 @@ namespace pririvia
 
 		public void WriteFormat(LogLevel level, string area, string format, params object[] args)
 		{
-			this.ravyb(level, area, format, args);
+			this.Log(level, area, format, args);
 		}
 
 		/// <summary>
@@ -163,7 +163,7 @@ namespace pririvia
 		/// </summary>
 		public void WriteLine(LogLevel level, string format, params object[] args)
 		{
-			if (this.eucat(level))
+			if (this.ShouldLog(level))
 			{
 				this.WriteLine(level, string.Format(CultureInfo.InvariantCulture, format, args));
 			}

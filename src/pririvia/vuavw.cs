@@ -65,7 +65,7 @@ namespace pririvia
 				pending.cavud.Clear();
 				bool keyChanged = vuavw.IsDifferent(nextDataHandshakeState.jrbre, pending.tkkad);
 				OneOrMany<mziyi> pendingMessages = nextDataHandshakeState.pcggc;
-				int count = pendingMessages.blagq;
+				int count = pendingMessages.Count;
 				for (int i = 0; i < count; i++)
 				{
 					pendingMessages = nextDataHandshakeState.pcggc;

@@ -40,7 +40,7 @@ namespace pririvia
 		{
 			using (var reader = lcclm.cdvvz.eavur(Data))
 			{
-				var length = reader.nuioy();
+				var length = reader.ReadUInt16();
 				if (length + 2 != Data.igxxi)
 				{
 					ThrowInvalidData();
@@ -71,8 +71,8 @@ namespace pririvia
 					else
 					{
 						// responder_id_list and request_extensions
-						reader.sklwb(reader.nuioy());
-						reader.sklwb(reader.nuioy());
+						reader.sklwb(reader.ReadUInt16());
+						reader.sklwb(reader.ReadUInt16());
 					}
 				}
 				if (!gmdog.wsobb(reader))

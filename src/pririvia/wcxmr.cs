@@ -25,8 +25,8 @@ namespace pririvia
 		{
 			using (var reader = lcclm.cdvvz.eavur(Data))
 			{
-				var extensionLength = reader.nuioy();
-				var length = reader.nuioy();
+				var extensionLength = reader.ReadUInt16();
+				var length = reader.ReadUInt16();
 				if (length == 0 || length + 2 != extensionLength)
 				{
 					ThrowInvalidData();
@@ -46,8 +46,8 @@ namespace pririvia
 
 		protected override void EncodeContent(PacketStream stream)
 		{
-			stream.ykihl(ComputeLength());
-			stream.ykihl((ushort)cookie.igxxi);
+			stream.WriteUInt16(ComputeLength());
+			stream.WriteUInt16((ushort)cookie.igxxi);
 			ayice.pggai(stream, cookie);
 		}
 	}

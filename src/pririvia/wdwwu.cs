@@ -35,7 +35,7 @@ namespace pririvia
 		/// </summary>
 		public virtual void enbsy()
 		{
-			this.completion.fsfru(0);
+			this.completion.TrySetResult(0);
 		}
 
 		public Task tghpu(uiixp channel)

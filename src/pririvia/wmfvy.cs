@@ -73,7 +73,7 @@ namespace pririvia
 			jlhvt settings = state.fkcdy;
 			TlsSignatureSchemeID signatureAlgorithm = certificateVerify.jlnjp;
 			pririvia.Optional<rwkzy> extension = clientHello.wxrpn(ExtensionType.nvxap);
-			pririvia.ArraySlice<TlsSignatureSchemeID> offeredAlgorithms = extension.bxzeb().balyw<jtygs>().ybgyw;
+			pririvia.ArraySlice<TlsSignatureSchemeID> offeredAlgorithms = extension.bxzeb().As<jtygs>().ybgyw;
 			if (!offeredAlgorithms.fivkg((TlsSignatureSchemeID algorithm) => algorithm == signatureAlgorithm))
 			{
 				return pririvia.DataflowFailure.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not allowed by the ClientHello-SignatureAlgorithms extension.");
@@ -140,10 +140,10 @@ namespace pririvia
 			}
 			else
 			{
-				iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Verifying server certificate ('{0}').", chain.LeafCertificate.GetSubjectName());
+				iegiq.Log(this.lfkpo, LogLevel.Debug, "TLS", "Verifying server certificate ('{0}').", chain.LeafCertificate.GetSubjectName());
 			}
 			TlsCertificateAcceptance tlsCertificateAcceptance = service.skbpj(chain, verificationOptions);
-			iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Certificate verification result: {0}.", tlsCertificateAcceptance);
+			iegiq.Log(this.lfkpo, LogLevel.Debug, "TLS", "Certificate verification result: {0}.", tlsCertificateAcceptance);
 			if (tlsCertificateAcceptance != TlsCertificateAcceptance.Accept)
 			{
 				return pririvia.DataflowFailure.dnghv("ClientWaitForCertificateVerifyState/verifyCertificate - " + StringUtil.Format(CertificateValidationFailedMessage, tlsCertificateAcceptance), mqvco.ToAlertDescription(tlsCertificateAcceptance), CertificateVerifier.oniju(tlsCertificateAcceptance, "server", chain, verificationOptions.gqhzd));
@@ -162,7 +162,7 @@ namespace pririvia
 			{
 				return pririvia.DataflowFailure.avcil("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - CertificateEntry contains StatusRequest extension (OCSP) but ClientHello did not offer StatusRequest extension.");
 			}
-			wcjoh statusRequest = statusExtension.bxzeb().balyw<wcjoh>();
+			wcjoh statusRequest = statusExtension.bxzeb().As<wcjoh>();
 			if (!statusRequest.riqov)
 			{
 				return pririvia.DataflowFailure.zaiij("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - StatusRequest extension does not contain OSCP response.");
@@ -178,9 +178,9 @@ namespace pririvia
 
 		private pririvia.Tls13Result<pririvia.VoidResult> ValidateSignature(CertificateChain chain, qiibd certificateVerify, pririvia.ArraySlice<byte> signedContent)
 		{
-			if (iegiq.eucat(this.lfkpo, LogLevel.Debug))
+			if (iegiq.ShouldLog(this.lfkpo, LogLevel.Debug))
 			{
-				iegiq.ravyb(this.lfkpo, LogLevel.Debug, "TLS", "Verifying server identity (CertificateVerify message with {0} signature).", mqvco.ToString(certificateVerify.jlnjp));
+				iegiq.Log(this.lfkpo, LogLevel.Debug, "TLS", "Verifying server identity (CertificateVerify message with {0} signature).", mqvco.ToString(certificateVerify.jlnjp));
 			}
 			if (!this.certificateService.dvnrv(chain.LeafCertificate, certificateVerify.ptjze, certificateVerify.jlnjp, signedContent, ConnectionEnd.txvgr))
 			{

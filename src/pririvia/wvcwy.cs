@@ -34,7 +34,7 @@ namespace pririvia
 		/// </summary>
 		public bool vezue()
 		{
-			return this.settings.gnuzd.lhfrp;
+			return this.settings.gnuzd.IsEmpty;
 		}
 
 		/// <summary>
@@ -42,7 +42,7 @@ namespace pririvia
 		/// </summary>
 		public bool qqtyj()
 		{
-			return !this.settings.gnuzd.lhfrp;
+			return !this.settings.gnuzd.IsEmpty;
 		}
 
 		public override bool tgtud

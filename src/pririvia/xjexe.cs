@@ -96,7 +96,7 @@ namespace pririvia
 		/// <summary>
 		/// Checks a buffer, offset and count argument triple.
 		/// </summary>
-		public static void iauve(byte[] buffer, int offset, int count)
+		public static void CheckRange(byte[] buffer, int offset, int count)
 		{
 			pklrb(buffer, "buffer", offset, "offset", count, "count");
 		}

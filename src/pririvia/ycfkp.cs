@@ -18,13 +18,13 @@ namespace pririvia
 				names[i] = Rebex.EncodingTools.UTF8.GetBytes(protocols[i]);
 				listLength += 1 + names[i].Length;
 			}
-			writer.ykihl(16); // extension type
-			writer.ykihl((ushort)(listLength + 2)); // extension length
-			writer.ykihl((ushort)listLength); // protocol name list length
+			writer.WriteUInt16(16); // extension type
+			writer.WriteUInt16((ushort)(listLength + 2)); // extension length
+			writer.WriteUInt16((ushort)listLength); // protocol name list length
 			foreach (byte[] name in names)
 			{
 				writer.zzlll((byte)name.Length);
-				writer.rkxnm(name);
+				writer.WriteBytes(name);
 			}
 		}
 
@@ -34,12 +34,12 @@ namespace pririvia
 		public static void iqmkn(PacketStream writer, string serverName)
 		{
 			byte[] name = Rebex.EncodingTools.ASCII.GetBytes(serverName);
-			writer.ykihl(0); // extension type
-			writer.ykihl((ushort)(name.Length + 5)); // extension length
-			writer.ykihl((ushort)(name.Length + 3)); // server name list length
+			writer.WriteUInt16(0); // extension type
+			writer.WriteUInt16((ushort)(name.Length + 5)); // extension length
+			writer.WriteUInt16((ushort)(name.Length + 3)); // server name list length
 			writer.zzlll(0); // name type (host_name)
-			writer.ykihl((ushort)name.Length);
-			writer.rkxnm(name);
+			writer.WriteUInt16((ushort)name.Length);
+			writer.WriteBytes(name);
 		}
 
 		/// <summary>
@@ -48,11 +48,11 @@ namespace pririvia
 		/// </summary>
 		public static void qidhw(PacketStream writer)
 		{
-			writer.ykihl(5); // extension type
-			writer.ykihl(5); // extension length
+			writer.WriteUInt16(5); // extension type
+			writer.WriteUInt16(5); // extension length
 			writer.zzlll(1); // status type (ocsp)
-			writer.ykihl(0); // responder ID list length
-			writer.ykihl(0); // request extensions length
+			writer.WriteUInt16(0); // responder ID list length
+			writer.WriteUInt16(0); // request extensions length
 		}
 
 		/// <summary>
@@ -61,8 +61,8 @@ namespace pririvia
 		/// </summary>
 		public static void ckzez(PacketStream writer, int length)
 		{
-			writer.ykihl(21); // extension type
-			writer.ykihl((ushort)(length - 4)); // extension length
+			writer.WriteUInt16(21); // extension type
+			writer.WriteUInt16((ushort)(length - 4)); // extension length
 			writer.vnakw(length - 4);
 		}
 	}

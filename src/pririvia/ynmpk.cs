@@ -72,11 +72,11 @@ namespace pririvia
 
 		private static void LogReceived(Logger log, Tls13HandshakeMessage message)
 		{
-			if (iegiq.eucat(log, LogLevel.Debug))
+			if (iegiq.ShouldLog(log, LogLevel.Debug))
 			{
-				iegiq.ravyb(log, LogLevel.Debug, "TLS", "HandshakeMessage:{0} was received.", message.bctmp());
+				iegiq.Log(log, LogLevel.Debug, "TLS", "HandshakeMessage:{0} was received.", message.bctmp());
 			}
-			iegiq.ravyb(log, LogLevel.Verbose, "TLS", "Received {0}.", message);
+			iegiq.Log(log, LogLevel.Verbose, "TLS", "Received {0}.", message);
 		}
 
 		private static ArraySlice<byte> CombineData(DeserializeRecordResult layerProtocol, tujim<Tls13HandshakeMessage> state)

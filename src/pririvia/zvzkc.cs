@@ -211,21 +211,21 @@ namespace pririvia
             writer.getrk(length);
 
             // P
-            writer.rkxnm(parameters.P);
+            writer.WriteBytes(parameters.P);
 
             // G
-            writer.rkxnm(parameters.G);
+            writer.WriteBytes(parameters.G);
 
             // public key
             if (hasPublicKey)
             {
-                writer.rkxnm(parameters.Y);
+                writer.WriteBytes(parameters.Y);
             }
 
             // private key
             if (hasPrivateKey)
             {
-                writer.rkxnm(parameters.X);
+                writer.WriteBytes(parameters.X);
             }
 
             return blob;

@@ -84,7 +84,7 @@ namespace pririvia
 			return this.buffer[this.start + this.position++];
 		}
 
-		public ushort nuioy()
+		public ushort ReadUInt16()
 		{
 			this.Need(2);
 			int i = this.start + this.position;
@@ -94,7 +94,7 @@ namespace pririvia
 
 		public short mezlg()
 		{
-			return (short)this.nuioy();
+			return (short)this.ReadUInt16();
 		}
 
 		public int nbtge()
@@ -105,7 +105,7 @@ namespace pririvia
 			return HttpLib.Impl.BigIntegers.ReadInt32BigEndian(this.buffer, i);
 		}
 
-		public uint onhyf()
+		public uint ReadUInt32()
 		{
 			return (uint)this.nbtge();
 		}

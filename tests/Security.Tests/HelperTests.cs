@@ -20,17 +20,17 @@ namespace Security.Tests
 		{
 			var flag = new AtomicFlag();
 			Assert.False(flag.aenzy());
-			Assert.True(flag.dedpc());
-			Assert.False(flag.dedpc());
-			Assert.True(flag.mpqxd);
+			Assert.True(flag.TrySet());
+			Assert.False(flag.TrySet());
+			Assert.True(flag.IsSet);
 			Assert.True(flag.aenzy());
 			Assert.False(flag.aenzy());
-			Assert.False(flag.mpqxd);
+			Assert.False(flag.IsSet);
 
 			// Of many threads racing to set it, exactly one wins.
 			var raced = new AtomicFlag();
 			int winners = 0;
-			Parallel.For(0, 64, _ => { if (raced.dedpc()) Interlocked.Increment(ref winners); });
+			Parallel.For(0, 64, _ => { if (raced.TrySet()) Interlocked.Increment(ref winners); });
 			Assert.Equal(1, winners);
 		}
 
@@ -38,21 +38,21 @@ namespace Security.Tests
 		public async Task TaskSourceKeepsTheFirstOutcome()
 		{
 			var done = new TaskSource<int>();
-			Assert.True(done.fsfru(7));
-			Assert.False(done.fsfru(8));
-			Assert.False(done.oswpx(new InvalidOperationException()));
-			Assert.False(done.glkfo());
+			Assert.True(done.TrySetResult(7));
+			Assert.False(done.TrySetResult(8));
+			Assert.False(done.TrySetException(new InvalidOperationException()));
+			Assert.False(done.TrySetCanceled());
 			done.imgfp(9);
-			Assert.Equal(7, await done.ralkf);
+			Assert.Equal(7, await done.Task);
 
 			var failed = new TaskSource<int>();
 			var error = new MarkerException();
-			Assert.True(failed.oswpx(error));
-			Assert.Same(error, await Assert.ThrowsAsync<MarkerException>(() => failed.ralkf));
+			Assert.True(failed.TrySetException(error));
+			Assert.Same(error, await Assert.ThrowsAsync<MarkerException>(() => failed.Task));
 
 			var cancelled = new TaskSource<int>();
-			Assert.True(cancelled.glkfo());
-			Assert.True(cancelled.ralkf.IsCanceled);
+			Assert.True(cancelled.TrySetCanceled());
+			Assert.True(cancelled.Task.IsCanceled);
 		}
 
 		[Fact]
@@ -224,7 +224,7 @@ namespace Security.Tests
 			var copy = new MemoryStream();
 			// A non-memory stream goes through the task-based reads.
 			var source = new NonSeekableStream(new MemoryStream(data)).AsSegmentSource(4096);
-			await source.lajmp(async (segment, state) =>
+			await source.CopyToAsync(async (segment, state) =>
 			{
 				sizes.Add(segment.Count);
 				await copy.WriteAsync(segment.Array, segment.Offset, segment.Count);

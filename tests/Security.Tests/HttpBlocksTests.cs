@@ -55,8 +55,8 @@ namespace Security.Tests
 
 			Assert.False(hasErrors);
 			Assert.Equal(3, parsed.Count);
-			Assert.Equal(new[] { 80, 8080 }, parsed[1].yhcxq);
-			Assert.Null(parsed[0].yhcxq);
+			Assert.Equal(new[] { 80, 8080 }, parsed[1].Ports);
+			Assert.Null(parsed[0].Ports);
 
 			var container = new CookieContainer();
 			foreach (var item in parsed)
@@ -120,7 +120,7 @@ namespace Security.Tests
 			// Exactly the declared length reaches the consumer.
 			var received = new MemoryStream();
 			var exact = new lfkjv(4, CancellationToken.None);
-			Task consumer = ((uwjic<byte>)exact).lajmp((segment, state) =>
+			Task consumer = ((uwjic<byte>)exact).CopyToAsync((segment, state) =>
 			{
 				received.Write(segment.Array, segment.Offset, segment.Count);
 				return Task.CompletedTask;
@@ -133,14 +133,14 @@ namespace Security.Tests
 
 			// One byte too many is refused whole.
 			var tooLong = new lfkjv(4, CancellationToken.None);
-			consumer = ((uwjic<byte>)tooLong).lajmp((segment, state) => Task.CompletedTask, null);
+			consumer = ((uwjic<byte>)tooLong).CopyToAsync((segment, state) => Task.CompletedTask, null);
 			await tooLong.WriteAsync(new byte[3], 0, 3, CancellationToken.None);
 			await Assert.ThrowsAsync<IOException>(() => tooLong.WriteAsync(new byte[2], 0, 2, CancellationToken.None));
 			await Assert.ThrowsAsync<HttpException>(() => tooLong.bxref());
 
 			// Closing short of the declared length fails both sides.
 			var tooShort = new lfkjv(4, CancellationToken.None);
-			consumer = ((uwjic<byte>)tooShort).lajmp((segment, state) => Task.CompletedTask, null);
+			consumer = ((uwjic<byte>)tooShort).CopyToAsync((segment, state) => Task.CompletedTask, null);
 			await tooShort.WriteAsync(new byte[3], 0, 3, CancellationToken.None);
 			var error = await Assert.ThrowsAsync<HttpException>(() => tooShort.bxref());
 			Assert.Equal(HttpInternal.HttpExceptionStatus.RequestCanceled, error.Status);

@@ -100,17 +100,17 @@ namespace Security.Tests
 		public void InternalLoggerPassesOnlyEnabledMessagesToItsWriter()
 		{
 			var log = new Logger(typeof(LoggingTests));
-			Assert.False(log.eucat(LogLevel.Error));
+			Assert.False(log.ShouldLog(LogLevel.Error));
 			log.mqlaf(LogLevel.Error, "TLS", "no writer yet");
-			Assert.False(iegiq.eucat(null, LogLevel.Error));
-			iegiq.ravyb(null, LogLevel.Error, "TLS", "no logger {0}", 1);
+			Assert.False(iegiq.ShouldLog(null, LogLevel.Error));
+			iegiq.Log(null, LogLevel.Error, "TLS", "no logger {0}", 1);
 
 			var writer = new ListWriter { Level = LogLevel.Debug };
 			log.Writer = writer;
-			Assert.False(log.eucat(LogLevel.Verbose));
+			Assert.False(log.ShouldLog(LogLevel.Verbose));
 			log.mqlaf(LogLevel.Verbose, "TLS", "too detailed");
-			iegiq.ravyb(log, LogLevel.Verbose, "TLS", "too detailed {0}", 1);
-			log.ravyb(LogLevel.Debug, "TLS", "Sending {0}.", 42);
+			iegiq.Log(log, LogLevel.Verbose, "TLS", "too detailed {0}", 1);
+			log.Log(LogLevel.Debug, "TLS", "Sending {0}.", 42);
 			log.WriteLine(LogLevel.Info, "Service started.");
 			iegiq.fwcon(log, LogLevel.Error, "TLS", "An error occurred:", new InvalidOperationException("boom"));
 			iegiq.gaqur(log, LogLevel.Debug, "TLS", "Received:", new ArraySlice<byte>(new byte[] { 1, 2, 0x41, 4 }, 1, 2));

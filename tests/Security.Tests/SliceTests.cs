@@ -16,7 +16,7 @@ namespace Security.Tests
 			Assert.Equal(3, slice.mszdr);
 			Assert.Equal(1, slice.zsskh(4));
 			Assert.Equal(-1, slice.zsskh(6));
-			Assert.True(slice.jlatj(3).ejzto);
+			Assert.True(slice.Skip(3).ejzto);
 
 			slice[0] = 9;
 			Assert.Equal(9, data[3]);
@@ -27,7 +27,7 @@ namespace Security.Tests
 		{
 			byte[] first = { 1, 2, 3 };
 			byte[] second = { 4, 5 };
-			ArraySlice<byte> joined = ArrayUtil.AsMemory(first).dbmed(ArrayUtil.AsMemory(second));
+			ArraySlice<byte> joined = ArrayUtil.AsMemory(first).ConcatWith(ArrayUtil.AsMemory(second));
 
 			Assert.True(joined.smspx);
 			Assert.Equal(5, joined.igxxi);
@@ -40,7 +40,7 @@ namespace Security.Tests
 			joined[4] = 7;
 			Assert.Equal(7, second[1]);
 
-			ArraySlice<byte> contiguous = joined.dbmed(new byte[] { 6 }).tjirn();
+			ArraySlice<byte> contiguous = joined.ConcatWith(new byte[] { 6 }).tjirn();
 			Assert.True(contiguous.thgji);
 			Assert.Equal(new byte[] { 1, 2, 3, 4, 7, 6 }, contiguous.cdgnk);
 		}
@@ -53,7 +53,7 @@ namespace Security.Tests
 			Assert.Throws<ArgumentNullException>(() => ArrayUtil.AsMemory<byte>(null, 0, 0));
 			Assert.Throws<ArgumentNullException>(() => new ArraySlice<byte>(null, "buffer", 0, "offset", 1, "count"));
 			Assert.Throws<ArgumentOutOfRangeException>(() => slice.etzdn(2, 3));
-			Assert.Throws<ArgumentOutOfRangeException>(() => slice.jlatj(5));
+			Assert.Throws<ArgumentOutOfRangeException>(() => slice.Skip(5));
 			Assert.Throws<ArgumentOutOfRangeException>(() => slice[4]);
 			Assert.Throws<ArgumentException>(() => slice.rmlud(new byte[3]));
 			Assert.True(new ArraySlice<byte>(null).IsNull);

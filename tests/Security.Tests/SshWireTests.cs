@@ -204,7 +204,7 @@ namespace Security.Tests
 
 				AgentMessageHandler<byrex> client = new AgentMessageHandler<byrex>(SshAuthenticationAgentType.OpenSsh);
 				OneOrMany<SshAgentKey> keys = client.GetKeys();
-				Assert.Equal(2, keys.blagq);
+				Assert.Equal(2, keys.Count);
 				SshAgentKey listed = keys[0], rsaKey = keys[1];
 				Assert.Equal(fingerprint, listed.rgdeq.ToString());
 				Assert.Equal("agent key", listed.weoko);
@@ -222,7 +222,7 @@ namespace Security.Tests
 
 				// A locked agent lists nothing and refuses a wrong password.
 				client.Lock("secret");
-				Assert.Equal(0, client.GetKeys().blagq);
+				Assert.Equal(0, client.GetKeys().Count);
 				Assert.Throws<SshException>(() => client.Unlock("wrong"));
 				client.Unlock("secret");
 

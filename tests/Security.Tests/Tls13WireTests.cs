@@ -108,7 +108,7 @@ namespace Security.Tests
 			Assert.Equal(NamedGroup.x25519, share.Group);
 			Assert.Equal(32, share.KeyExchange.Length);
 			Assert.Contains(TlsSignatureSchemeID.RSA_PSS_RSAE_SHA256, Get<jtygs>(hello, ExtensionType.SignatureAlgorithms).ybgyw);
-			Assert.Equal(new[] { "h2", "http/1.1" }, Get<ApplicationLayerProtocolNegotiationExtension>(hello, ExtensionType.ApplicationLayerProtocolNegotiation).Protocols.ynqqe);
+			Assert.Equal(new[] { "h2", "http/1.1" }, Get<ApplicationLayerProtocolNegotiationExtension>(hello, ExtensionType.ApplicationLayerProtocolNegotiation).Protocols.Many);
 			Assert.True(Get<cawsf>(hello, ExtensionType.PskKeyExchangeModes).mqpxg());
 
 			// Written back from the values read: the seven extensions are made anew from their

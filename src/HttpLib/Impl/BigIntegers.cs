@@ -548,8 +548,8 @@ namespace HttpLib.Impl
             if (x == null || y == null)
                 return false;
 
-            ArgumentChecks.iauve(x, ox, length);
-            ArgumentChecks.iauve(y, oy, length);
+            ArgumentChecks.CheckRange(x, ox, length);
+            ArgumentChecks.CheckRange(y, oy, length);
 
             int x0 = ox;
             int y0 = oy;
@@ -578,8 +578,8 @@ namespace HttpLib.Impl
             if (x == null || y == null)
                 return false;
 
-            ArgumentChecks.iauve(x, ox, length);
-            ArgumentChecks.iauve(y, oy, length);
+            ArgumentChecks.CheckRange(x, ox, length);
+            ArgumentChecks.CheckRange(y, oy, length);
 
             var b = false;
             for (int i = 0; i < length; i++)
@@ -656,7 +656,7 @@ namespace HttpLib.Impl
             if (buffer == null)
                 throw new ArgumentNullException("buffer");
 
-            ArgumentChecks.iauve(buffer, offset, count);
+            ArgumentChecks.CheckRange(buffer, offset, count);
 
             var ret = new byte[count];
             Array.Copy(buffer, offset, ret, 0, count);

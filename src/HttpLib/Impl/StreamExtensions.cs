@@ -46,9 +46,9 @@ namespace HttpLib.Impl
             Task<int> task;
 
             var ss = stream as AsyncReadStream;
-            if (ss != null && ss.xsayp)
+            if (ss != null && ss.SupportsAsyncRead)
             {
-                task = ss.stxkl(buffer, offset, count, cancellationToken);
+                task = ss.ReadAsync(buffer, offset, count, cancellationToken);
             }
             else if ((stream is MemoryStream) || (stream is MemoryBufferStream))
             {
@@ -97,7 +97,7 @@ namespace HttpLib.Impl
             Task task;
 
             var ss = stream as AsyncWriteStream;
-            if (ss != null && ss.fxuuw)
+            if (ss != null && ss.SupportsAsyncWrite)
             {
                 task = ss.WriteAsync(buffer, offset, count, cancellationToken);
             }

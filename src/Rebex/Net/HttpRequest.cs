@@ -455,7 +455,7 @@ namespace Rebex.Net
 
 					// 307 and 308 repeat the request as it was; 303, and 301 or 302 after a POST, continue with GET.
 					bool sameMethod = code == 307 || code == 308 || (code != 303 && !string.Equals(currentMethod, "POST", StringComparison.OrdinalIgnoreCase));
-					if (sameMethod && body != null && !body.iqibf)
+					if (sameMethod && body != null && !body.IsCarrier)
 					{
 						// A body that was streamed cannot be sent again.
 						this.address = uri;
@@ -468,7 +468,7 @@ namespace Rebex.Net
 						currentMethod = string.Equals(currentMethod, "HEAD", StringComparison.OrdinalIgnoreCase) ? "HEAD" : "GET";
 						body = null;
 					}
-					this.logger.ravyb(LogLevel.Info, "HTTP", "Redirected ({0}) to {1}.", code, next);
+					this.logger.Log(LogLevel.Info, "HTTP", "Redirected ({0}) to {1}.", code, next);
 					uri = next;
 					reader = null;
 					continue;
@@ -564,7 +564,7 @@ namespace Rebex.Net
 				string scheme;
 				if (challenge != null && this.creator.SessionCache.TryGetAuthentication(basic.UserName, challenge, host, uri.Port, uri.AbsolutePath, out scheme, out authorization))
 				{
-					this.logger.ravyb(LogLevel.Debug, "HTTP", "Pre-authenticating with {0}.", scheme);
+					this.logger.Log(LogLevel.Debug, "HTTP", "Pre-authenticating with {0}.", scheme);
 				}
 			}
 

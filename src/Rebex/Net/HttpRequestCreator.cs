@@ -177,7 +177,7 @@ namespace Rebex.Net
 
 		internal void Log(LogLevel level, string area, string format, params object[] args)
 		{
-			this.logger.ravyb(level, area, format, args);
+			this.logger.Log(level, area, format, args);
 		}
 
 		/// <summary>

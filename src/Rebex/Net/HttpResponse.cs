@@ -90,7 +90,7 @@ namespace Rebex.Net
 			{
 				// whe Add fails (e.g. the header name or value is invalid), we just lose that header,
 				// but other headers should be ok... so ignore this exception and continue
-				response.logger.ravyb(LogLevel.Debug, "HTTP", "Unable to process HTTP header '{0}': {1}", name, value);
+				response.logger.Log(LogLevel.Debug, "HTTP", "Unable to process HTTP header '{0}': {1}", name, value);
 			}
 
 			var isSetCookie = string.Equals(name, "Set-Cookie", StringComparison.OrdinalIgnoreCase);
@@ -109,24 +109,24 @@ namespace Rebex.Net
 				if (allParsedCookies == null || allParsedCookies.Count == 0)
 				{
 					if (isGarbage)
-						response.logger.ravyb(LogLevel.Debug, "HTTP", "Unable to parse cookie: {0}", value);
+						response.logger.Log(LogLevel.Debug, "HTTP", "Unable to parse cookie: {0}", value);
 					else
-						response.logger.ravyb(LogLevel.Debug, "HTTP", "Received empty cookie.");
+						response.logger.Log(LogLevel.Debug, "HTTP", "Received empty cookie.");
 					return;
 				}
 				// A partly unparseable header still keeps every cookie that did parse.
 				if (isGarbage)
 				{
-					response.logger.ravyb(LogLevel.Debug, "HTTP", "Unable to parse part of the cookie: {0}", value);
+					response.logger.Log(LogLevel.Debug, "HTTP", "Unable to parse part of the cookie: {0}", value);
 				}
 
 				foreach (var cookieX in allParsedCookies)
 				{
 					var cookie = cookieX.NetCookie;
-					var validPorts = cookieX.yhcxq;
+					var validPorts = cookieX.Ports;
 					try
 					{
-						response.logger.ravyb(LogLevel.Debug, "HTTP", "Received cookie: {0}", cookie);
+						response.logger.Log(LogLevel.Debug, "HTTP", "Received cookie: {0}", cookie);
 
 						// If no Domain or Path attribute is given, the domain or path (respectively) of the host that responded with the Set-Cookie header.
 						var cookieDomainNotSet = string.IsNullOrEmpty(cookie.Domain);
@@ -139,7 +139,7 @@ namespace Rebex.Net
 							// continue also keeps it out of the response's Cookies collection.
 							if (validPorts != null && Array.IndexOf(validPorts, response.socketUri.Port) < 0)
 							{
-								response.logger.ravyb(LogLevel.Debug, "HTTP", "Skipping cookie '{0}' (not for port {1}).", cookie.Name, response.socketUri.Port);
+								response.logger.Log(LogLevel.Debug, "HTTP", "Skipping cookie '{0}' (not for port {1}).", cookie.Name, response.socketUri.Port);
 								continue;
 							}
 							// The container receives the cookie before the default domain and path
@@ -166,7 +166,7 @@ namespace Rebex.Net
 					catch (CookieException)
 					{
 						// if a cookie cannot be processed, continue with other cookies (do not break connection)
-						response.logger.ravyb(LogLevel.Debug, "HTTP", "Unable to process cookie: {0}", value);
+						response.logger.Log(LogLevel.Debug, "HTTP", "Unable to process cookie: {0}", value);
 					}
 				}
 			}

@@ -255,7 +255,7 @@ namespace Rebex.Net
 			this.lastChallenge = null;
 			this.lastAuthorization = authorization;
 			this.lastUserName = null;
-			bool replayable = body == null || body.iqibf;
+			bool replayable = body == null || body.IsCarrier;
 			SspiAuthentication sspi = null;
 			NetworkCredential used = null;
 			try
@@ -459,7 +459,7 @@ namespace Rebex.Net
 			}
 			this.CloseChannel();
 
-			this.logWriter.ravyb(LogLevel.Info, "HTTP", "Connecting to {0}:{1}.", this.Hostname, this.Port);
+			this.logWriter.Log(LogLevel.Info, "HTTP", "Connecting to {0}:{1}.", this.Hostname, this.Port);
 			Tuple<ISocketChannel, gjvnh> connection;
 			try
 			{
@@ -524,10 +524,10 @@ namespace Rebex.Net
 
 		private async Task WriteRequestAsync(string method, Uri uri, WebHeaderCollection headers, bvoun body, long contentLength, string authorization, gyhal machine)
 		{
-			bool hasBody = body != null && !body.flxgk;
-			if (hasBody && contentLength < 0 && body.iqibf)
+			bool hasBody = body != null && !body.IsNull;
+			if (hasBody && contentLength < 0 && body.IsCarrier)
 			{
-				contentLength = body.tfnmb;
+				contentLength = body.Length;
 			}
 
 			StringBuilder head = new StringBuilder();
@@ -571,7 +571,7 @@ namespace Rebex.Net
 			if (hasBody)
 			{
 				long sent = 0;
-				await body.twvdm().lajmp(async (segment, state) =>
+				await body.ToVector().CopyToAsync(async (segment, state) =>
 				{
 					machine.qzglk();
 					if (segment.Count == 0)
@@ -593,7 +593,7 @@ namespace Rebex.Net
 				{
 					await this.SendAsync(LastChunk, cancellation).ConfigureAwait(false);
 				}
-				this.logWriter.ravyb(LogLevel.Debug, "HTTP", "Sent {0} bytes of request body.", sent);
+				this.logWriter.Log(LogLevel.Debug, "HTTP", "Sent {0} bytes of request body.", sent);
 			}
 		}
 

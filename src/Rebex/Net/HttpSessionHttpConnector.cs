@@ -47,7 +47,7 @@ namespace Rebex.Net
 			}
 			if (port <= 0 || port > 65535)
 			{
-				throw ExceptionHelper.fsbrm(nameof(port), port, "Port is out of range of valid values.");
+				throw ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName(nameof(port), port, "Port is out of range of valid values.");
 			}
 
 			try
@@ -106,10 +106,10 @@ namespace Rebex.Net
 				var endPoint = new DnsEndPoint(this.Hostname, this.Port);
 				var ds = (DirectSocket)proxy.Create(Timeout, endPoint);
 				if (this.SendBufferSize > 0)
-					ds.vkmqa = this.SendBufferSize;
+					ds.SendBufferSize = this.SendBufferSize;
 				if (this.ReceiveBufferSize > 0)
-					ds.xhfpp = this.ReceiveBufferSize;
-				await ds.jlcmk(endPoint).ConfigureAwait(false);
+					ds.ReceiveBufferSize = this.ReceiveBufferSize;
+				await ds.ConnectAsync(endPoint).ConfigureAwait(false);
 				socket = ds.DetachSocket();
 				socket.Timeout = Timeout;
 			}
@@ -131,7 +131,7 @@ namespace Rebex.Net
 
 			if (EnableSSL)
 			{
-				if (this.LogWriter.eucat(LogLevel.Debug))
+				if (this.LogWriter.ShouldLog(LogLevel.Debug))
 					this.LogDebug("HTTP", "Creating TlsSocket.");
 
 				// switch to a secure connection using SSL

@@ -29,7 +29,7 @@ namespace Rebex.Net
 		/// </summary>
 		internal void llhqg(LogLevel level, string area, string format, object[] args)
 		{
-			this.logger.ravyb(level, area, format, args);
+			this.logger.Log(level, area, format, args);
 		}
 	}
 }

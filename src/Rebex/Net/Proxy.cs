@@ -60,7 +60,7 @@ namespace Rebex.Net
 		{
 			Logger log = new Logger(typeof(Proxy));
 			log.Writer = this.logWriter;
-			log.ravyb(LogLevel.Debug, "Proxy", "Connecting to {0} directly.", endPoint);
+			log.Log(LogLevel.Debug, "Proxy", "Connecting to {0} directly.", endPoint);
 			return new DirectSocket { emkbc = timeout };
 		}
 	}

@@ -28,7 +28,7 @@ namespace Rebex.Net {
 
 
 			if (callSenderEndOfFileSwitch == null) {
-				callSenderEndOfFileSwitchInternal.dedpc();
+				callSenderEndOfFileSwitchInternal.TrySet();
 			}
 
 			stopIoCompletionSource = new TaskSource<VoidResult>();
@@ -37,25 +37,25 @@ namespace Rebex.Net {
 
 		public Task StopIoCompleted {
 			get {
-				return this.stopIoCompletionSource.ralkf;
+				return this.stopIoCompletionSource.Task;
 			}
 		}
 
-		bool AsyncWriteStream.fxuuw {
+		bool AsyncWriteStream.SupportsAsyncWrite {
 			get {
 				return true;
 			}
 		}
 
 		public async Task WriteAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken) {
-			qkoax();
+			ThrowIfDisposed();
 
 			var segment = new ArraySlice<byte>(buffer, "buffer", offset, "offset", count, "count");
 			await WriteCoreAsync(segment, cancellationToken).ConfigureAwait(false);
 		}
 
 		async Task<int> ervld.SendAsync(ArraySegment<byte> segment) {
-			qkoax();
+			ThrowIfDisposed();
 
 			await WriteCoreAsync((ArraySlice<byte>)segment, CancellationToken.None).ConfigureAwait(false);
 			return segment.Count;
@@ -63,7 +63,7 @@ namespace Rebex.Net {
 
 		/// <inheritdoc />
 		public override void Write(byte[] buffer, int offset, int count) {
-			qkoax();
+			ThrowIfDisposed();
 
 			var segment = new ArraySlice<byte>(buffer, "buffer", offset, "offset", count, "count");
 			TaskExtensions.WaitAndUnwrap(TaskExtensions.AsTask(WriteCoreAsync(segment, CancellationToken.None)));
@@ -77,23 +77,23 @@ namespace Rebex.Net {
 
 		/// <inheritdoc />
 		public override void EndWrite(IAsyncResult asyncResult) {
-			qkoax();
+			ThrowIfDisposed();
 
 			HttpLib.AsyncTask.ExtractResult(asyncResult);
 		}
 
 		/// <inheritdoc />
 		public override void Flush() {
-			qkoax();
+			ThrowIfDisposed();
 		}
 
 		async Task ervld.ShutdownAsync() {
-			qkoax();
+			ThrowIfDisposed();
 
 			await StopIoAsync().ConfigureAwait(false);
 		}
 
-		protected override async Task<bool> kbtik() {
+		protected override async Task<bool> OnDisposeAsync() {
 			await StopIoAsync().ConfigureAwait(false);
 
 			if (gdeht.xlyat(streamBehavior) && streamOwner != null) {
@@ -112,7 +112,7 @@ namespace Rebex.Net {
 		}
 
 		/// <inheritdoc />
-		protected override void aywmb() {
+		protected override void OnDispose() {
 			TaskExtensions.WaitAndUnwrap(StopIoAsync());
 
 			if (gdeht.xlyat(streamBehavior) && streamOwner != null) {
@@ -184,16 +184,16 @@ namespace Rebex.Net {
 		public async Task StopIoAsync() {
 			cancellationTokenSource.Cancel();
 
-			if (!stopIoCompletionSource.ralkf.IsCompleted) {
-				if (callDisposableDerivedClass.dedpc()) {
-					stopIoCompletionSource.fsfru(VoidResult.tayck);
+			if (!stopIoCompletionSource.Task.IsCompleted) {
+				if (callDisposableDerivedClass.TrySet()) {
+					stopIoCompletionSource.TrySetResult(VoidResult.tayck);
 				}
 				else {
-					await stopIoCompletionSource.ralkf.ConfigureAwait(false);
+					await stopIoCompletionSource.Task.ConfigureAwait(false);
 				}
 			}
 
-			if (gdeht.zfvbx(streamBehavior) && callSenderEndOfFileSwitchInternal.mpqxd && callSenderEndOfFileSwitchInternal.aenzy()) {
+			if (gdeht.zfvbx(streamBehavior) && callSenderEndOfFileSwitchInternal.IsSet && callSenderEndOfFileSwitchInternal.aenzy()) {
 				try {
 					await sender.hnzej().ConfigureAwait(false);
 				}
@@ -217,7 +217,7 @@ namespace Rebex.Net {
 		private async Task WriteCoreAsync(ArraySlice<byte> segment, CancellationToken cancellationToken) {
 			CancellationTokenSource tokenSource = cancellationTokenSource;
 			try {
-				if (!callDisposableDerivedClass.dedpc()) {
+				if (!callDisposableDerivedClass.TrySet()) {
 					throw new InvalidOperationException(PreviousWriteOperationStillRunningMessage);
 				}
 
@@ -239,7 +239,7 @@ namespace Rebex.Net {
 							throw new ObjectDisposedException("SshChannelWriteStream");
 						}
 
-						segment = segment.jlatj(bytesWritten);
+						segment = segment.Skip(bytesWritten);
 					}
 				}
 				catch (OperationCanceledException) {
@@ -260,7 +260,7 @@ namespace Rebex.Net {
 				callDisposableDerivedClass.aenzy();
 
 				if (cancellationTokenSource.IsCancellationRequested) {
-					stopIoCompletionSource.fsfru(VoidResult.tayck);
+					stopIoCompletionSource.TrySetResult(VoidResult.tayck);
 				}
 			}
 		}

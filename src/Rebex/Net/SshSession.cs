@@ -256,7 +256,7 @@ namespace Rebex.Net
 
 		internal void lysdr(LogLevel level, string format, object[] args)
 		{
-			this.logger.ravyb(level, "SSH", format, args);
+			this.logger.Log(level, "SSH", format, args);
 		}
 
 		/// <summary>

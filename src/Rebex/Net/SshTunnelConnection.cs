@@ -270,7 +270,7 @@ namespace Co.Rebex.Net
         /// </summary>
         public Task TunnelStopped
         {
-            get { return tunnelStopped.ralkf; }
+            get { return tunnelStopped.Task; }
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace Co.Rebex.Net
         /// </summary>
         public Task TunnelStarted
         {
-            get { return tunnelStarted.ralkf; }
+            get { return tunnelStarted.Task; }
         }
 
         /// <summary>
@@ -331,7 +331,7 @@ namespace Co.Rebex.Net
             if (localState != ServiceStatus.Running)
                 WriteToLogLocal(LogLevel.Error, "Ssh Channel EOF received in invalid Tunnel state. {0}. EOF ignored.", localState);
 
-            toSendQueue.qqtrp(ArraySlice<byte>.Empty);
+            toSendQueue.Enqueue(ArraySlice<byte>.Empty);
             return TaskHelper.CompletedTask;
         }
 
@@ -342,12 +342,12 @@ namespace Co.Rebex.Net
 
             try
             {
-                await tunnelStarted.ralkf.ConfigureAwait(false);
+                await tunnelStarted.Task.ConfigureAwait(false);
                 token.ThrowIfCancellationRequested();
 
                 while (true)
                 {
-                    ArraySlice<byte> data = await toSendQueue.vnznf(token);
+                    ArraySlice<byte> data = await toSendQueue.DequeueAsync(token);
 
                     ArraySlice<byte> item = data;
 
@@ -420,7 +420,7 @@ namespace Co.Rebex.Net
 
             int dataToProcessLength = data.Count;
 
-            if (stopRequested.mpqxd)
+            if (stopRequested.IsSet)
             {
                 WriteToLogLocal(LogLevel.Debug, "Tunnel Stop requested. Data in Process method ignored.");
                 return TaskHelper.CompletedTask;
@@ -432,7 +432,7 @@ namespace Co.Rebex.Net
 
             try
             {
-                toSendQueue.qqtrp(data);
+                toSendQueue.Enqueue(data);
             }
             catch (Exception x)
             {
@@ -458,12 +458,12 @@ namespace Co.Rebex.Net
         /// <param name="closeType">Origin of the shutdown.</param>
         private async Task ShutdownAsync(Exception exception, CloseType closeType)
         {
-            if (!stopRequested.dedpc())
+            if (!stopRequested.TrySet())
             {
                 if (closeType == CloseType.Error || closeType == CloseType.Shutdown)
                     return;
 
-                await tunnelStopped.ralkf.ConfigureAwait(false);
+                await tunnelStopped.Task.ConfigureAwait(false);
                 return;
             }
 
@@ -471,7 +471,7 @@ namespace Co.Rebex.Net
             {
                 try
                 {
-                    tunnelStarted.glkfo();
+                    tunnelStarted.TrySetCanceled();
                     threadCancellationTokenSource.Cancel();
 
                     switch (closeType)
@@ -528,8 +528,8 @@ namespace Co.Rebex.Net
             }
             finally
             {
-                tunnelStarted.glkfo();
-                tunnelStopped.fsfru(pririvia.VoidResult.tayck);
+                tunnelStarted.TrySetCanceled();
+                tunnelStopped.TrySetResult(pririvia.VoidResult.tayck);
             }
         }
 
@@ -537,7 +537,7 @@ namespace Co.Rebex.Net
         {
             try
             {
-                await tunnelStarted.ralkf.ConfigureAwait(false);
+                await tunnelStarted.Task.ConfigureAwait(false);
                 token.ThrowIfCancellationRequested();
 
                 var buffer = new byte[65536];
@@ -560,7 +560,7 @@ namespace Co.Rebex.Net
                     {
                         int number = await channel.SendAsync(byteArray, token).ConfigureAwait(false);
                         WriteToLogLocal(LogLevel.Verbose, "Passed {0} bytes of data received via TCP socket to SSH channel.", number);
-                        byteArray = byteArray.jlatj(number);
+                        byteArray = byteArray.Skip(number);
                     }
                 }
             }
@@ -622,8 +622,8 @@ namespace Co.Rebex.Net
             Interlocked.Increment(ref isDisposed);
             await base.CleanupAsync().ConfigureAwait(false);
 
-            tunnelStarted.glkfo();
-            tunnelStopped.fsfru(pririvia.VoidResult.tayck);
+            tunnelStarted.TrySetCanceled();
+            tunnelStopped.TrySetResult(pririvia.VoidResult.tayck);
             toSendQueue.Dispose();
 
             try
@@ -646,9 +646,9 @@ namespace Co.Rebex.Net
             if (channel == null)
             {
                 InvalidOperationException notInitialized = new InvalidOperationException(ChannelNotSetMessage);
-                tunnelStarted.oswpx(notInitialized);
-                tunnelStopped.oswpx(notInitialized);
-                return tunnelStopped.ralkf;
+                tunnelStarted.TrySetException(notInitialized);
+                tunnelStopped.TrySetException(notInitialized);
+                return tunnelStopped.Task;
             }
 
             WriteToLogLocal(LogLevel.Debug, "Starting tunnel.");
@@ -661,17 +661,17 @@ namespace Co.Rebex.Net
                 CancellationToken token = threadCancellationTokenSource.Token;
                 receiveLoopTask = TaskHelper.StartNewUnwrapped(() => ReceiveFromSocketLoopAsync(token));
                 sendLoopTask = TaskHelper.StartNewUnwrapped(() => ProcessReceivedDataFromSocketLoopAsync(token));
-                tunnelStarted.fsfru(pririvia.VoidResult.tayck);
+                tunnelStarted.TrySetResult(pririvia.VoidResult.tayck);
                 WriteToLogLocal(LogLevel.Info, "StartAsync method completed.");
             }
             catch (Exception x)
             {
-                tunnelStarted.oswpx(x);
+                tunnelStarted.TrySetException(x);
                 WriteToLogLocal(LogLevel.Error, "StartAsync method completed with error.{0}", x);
                 throw;
             }
 
-            return tunnelStopped.ralkf;
+            return tunnelStopped.Task;
         }
 
 		/// <summary>
@@ -679,7 +679,7 @@ namespace Co.Rebex.Net
 		/// </summary>
 		public override async Task StopAsync()
 		{
-            if (LogWriterInternal.eucat(LogLevel.Verbose))
+            if (LogWriterInternal.ShouldLog(LogLevel.Verbose))
                 LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.Format("Entering '{0}' overridden StopAsync method.", ServiceName));
 
             try
@@ -691,7 +691,7 @@ namespace Co.Rebex.Net
                 WriteToLogLocal(LogLevel.Error, "An error occured while calling StopTunnelCoreAsync. {0}", x);
             }
 
-            if (baseStopCalled.dedpc())
+            if (baseStopCalled.TrySet())
             {
                 try
                 {
@@ -706,19 +706,19 @@ namespace Co.Rebex.Net
                 }
                 finally
                 {
-                    stopCompleted.fsfru(pririvia.VoidResult.tayck);
+                    stopCompleted.TrySetResult(pririvia.VoidResult.tayck);
                 }
             }
             else
             {
-                if (LogWriterInternal.eucat(LogLevel.Verbose))
+                if (LogWriterInternal.ShouldLog(LogLevel.Verbose))
                     LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.Format("Base '{0}' StopAsync method already called.", ServiceName));
             }
 
-            if (LogWriterInternal.eucat(LogLevel.Verbose))
+            if (LogWriterInternal.ShouldLog(LogLevel.Verbose))
                 LogWriterInternal.WriteLine(LogLevel.Verbose, StringUtil.Format("Exiting '{0}' overridden StopAsync method.", ServiceName));
 
-            await stopCompleted.ralkf.ConfigureAwait(false);
+            await stopCompleted.Task.ConfigureAwait(false);
 		}
 
         [Conditional("DEBUG")]

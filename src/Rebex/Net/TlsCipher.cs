@@ -187,7 +187,7 @@ namespace Rebex.Net
 			return id;
 		}
 
-		internal static TlsCipherSuite yhffz(TlsCipherSuiteId id)
+		internal static TlsCipherSuite GetCipherSuiteInternal(TlsCipherSuiteId id)
 		{
 			TlsCipherSuite suite;
 			if (id == TlsCipherSuiteId.NULL || !Enum.IsDefined(typeof(TlsCipherSuiteId), id) || !Enum.TryParse(id.ToString(), false, out suite))

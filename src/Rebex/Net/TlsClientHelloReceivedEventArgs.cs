@@ -86,7 +86,7 @@ namespace Rebex.Net
 							{
 								if(!System.Linq.Enumerable.Any<string>(this.info.nqiwc, protocol => string.Equals(protocol, value, System.StringComparison.Ordinal)))
 									{
-										throw ExceptionHelper.fsbrm("value", value, "Given application protocol was not advertised by the client.");
+										throw ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName("value", value, "Given application protocol was not advertised by the client.");
 									}
 							}
 						this.applicationProtocol = value;
@@ -95,7 +95,7 @@ namespace Rebex.Net
 		public System.Collections.Generic.IEnumerable<string> GetApplicationProtocols()
 			{
 				System.Collections.Generic.IEnumerable<string> result;
-				if(!this.info.nqiwc.lhfrp)
+				if(!this.info.nqiwc.IsEmpty)
 					{
 						result = System.Linq.Enumerable.ToArray<string>(this.info.nqiwc);
 					}

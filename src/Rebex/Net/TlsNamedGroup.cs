@@ -164,7 +164,7 @@ namespace Rebex.Net
             isAvailable = null;
         }
 
-        internal TlsKeyShare citfm()
+        internal TlsKeyShare CreateKeyShare()
         {
             return new TlsKeyShare(NamedGroup, GenerateKeyShareInClientHello);
         }

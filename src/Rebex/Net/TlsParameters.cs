@@ -488,7 +488,7 @@ namespace Rebex.Net
 		/// <returns>Enumeration of key exchange modes.</returns>
 		public System.Collections.Generic.IEnumerable<TlsPskKeyExchangeMode> GetPskKeyExchangeModes()
 		{
-			return pskModeConfig.immau.dvclg();
+			return pskModeConfig.immau.Clone();
 		}
 
 		/// <summary>
@@ -527,7 +527,7 @@ namespace Rebex.Net
 		/// <returns>Collection of named groups.</returns>
 		public System.Collections.Generic.IEnumerable<TlsNamedGroup> GetNamedGroups()
 		{
-			return GetNamedGroupConfig().vzxto.dvclg();
+			return GetNamedGroupConfig().vzxto.Clone();
 		}
 
 		/// <summary>
@@ -549,7 +549,7 @@ namespace Rebex.Net
 				{
 					throw new System.ArgumentException(pririvia.StringUtil.Format("The 'namedGroups' array contains a null item at index {0}.", i), "namedGroups");
 				}
-				pririvia.TlsKeyShare groupId = tlsNamedGroup.citfm();
+				pririvia.TlsKeyShare groupId = tlsNamedGroup.CreateKeyShare();
 				if (System.Linq.Enumerable.Contains(array, groupId))
 				{
 					throw new System.ArgumentException(pririvia.StringUtil.Format("Duplicate named group '{0}'.", tlsNamedGroup.Name), "namedGroups");
@@ -559,7 +559,7 @@ namespace Rebex.Net
 			CheckNotInUse();
 			lock (syncRoot)
 			{
-				namedGroupConfig = new MiscellaneousParameters((pririvia.ArraySlice<TlsNamedGroup>)namedGroups, (pririvia.ArraySlice<pririvia.TlsKeyShare>)array, false, namedGroupConfig.orcuo);
+				namedGroupConfig = new MiscellaneousParameters((pririvia.ArraySlice<TlsNamedGroup>)namedGroups, (pririvia.ArraySlice<pririvia.TlsKeyShare>)array, false, namedGroupConfig.ConfigVersion);
 			}
 		}
 
@@ -569,7 +569,7 @@ namespace Rebex.Net
 		/// <returns>Collection of signature schemes.</returns>
 		public System.Collections.Generic.IEnumerable<TlsSignatureScheme> GetSignatureSchemes()
 		{
-			return GetSignatureSchemeConfig().iajzf.dvclg();
+			return GetSignatureSchemeConfig().iajzf.Clone();
 		}
 
 		/// <summary>
@@ -607,7 +607,7 @@ namespace Rebex.Net
 			return GetNamedGroupConfig();
 		}
 
-		internal void mteek(MiscellaneousParameters config)
+		internal void SetMiscData(MiscellaneousParameters config)
 		{
 			lock (syncRoot)
 			{
@@ -702,7 +702,7 @@ namespace Rebex.Net
 			}
 		}
 
-		internal pririvia.ypqje dhuaj
+		internal pririvia.ypqje ClientHelloHandler
 		{
 			get
 			{
@@ -937,7 +937,7 @@ namespace Rebex.Net
 			{
 				if (value < 512 || value > 16384)
 				{
-					throw pririvia.ExceptionHelper.fsbrm("value", value, "Unsupported key size.");
+					throw pririvia.ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName("value", value, "Unsupported key size.");
 				}
 				minimumDhKeySize = value;
 			}
@@ -1282,7 +1282,7 @@ namespace Rebex.Net
 			}
 			else
 			{
-				dhuaj.iayst(clientHelloInfo);
+				ClientHelloHandler.iayst(clientHelloInfo);
 			}
 		}
 
@@ -1309,7 +1309,7 @@ namespace Rebex.Net
 					chainBuilder = pririvia.nsrvw.klagi;
 					break;
 				default:
-					throw pririvia.ExceptionHelper.fsbrm("value", value, "Argument is out of range of valid values.");
+					throw pririvia.ExceptionHelper.InternalAddArgumentOutOfRangeExceptionWithMessageAndParamName("value", value, "Argument is out of range of valid values.");
 				}
 				certificateChainMode = value;
 			}
@@ -1387,7 +1387,7 @@ namespace Rebex.Net
 						array[num++] = new TlsNamedGroup(TlsNamedGroup.Secp521r1.Name, false);
 					}
 				}
-				pririvia.TlsKeyShare[] ids = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pririvia.ArrayUtil.AsMemory(array, 0, num), group => group.citfm()));
+				pririvia.TlsKeyShare[] ids = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pririvia.ArrayUtil.AsMemory(array, 0, num), group => group.CreateKeyShare()));
 				config = new MiscellaneousParameters(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(array, num)), ids, true, revision);
 			}
 			System.Threading.Interlocked.CompareExchange(ref defaultNamedGroupConfig, config, previous);
@@ -1436,7 +1436,7 @@ namespace Rebex.Net
 			lock (syncRoot)
 			{
 				MiscellaneousParameters groups = namedGroupConfig;
-				int cmp = groups.orcuo;
+				int cmp = groups.ConfigVersion;
 				if (Rebex.Security.Cryptography.CryptoHelper.CheckConfigurationChanged(ref cmp))
 				{
 					groups = RefreshNamedGroupConfig(cmp);
@@ -1644,7 +1644,7 @@ namespace Rebex.Net
 
 			public pririvia.ArraySlice<pririvia.NamedGroup> mmekt => availableKeyExchanges;
 
-			public int orcuo
+			public int ConfigVersion
 			{
 				get
 				{
@@ -1661,10 +1661,10 @@ namespace Rebex.Net
 				allGroupIds = groupIds;
 				allGroups = groups;
 				availableGroups = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(groups, group => group.IsAvailable));
-				availableGroupIds = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(availableGroups, group => group.citfm()));
+				availableGroupIds = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(availableGroups, group => group.CreateKeyShare()));
 				availableKeyExchanges = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(availableGroupIds, id => id.vjadx));
 				gkvzz = isDefault;
-				orcuo = revision;
+				ConfigVersion = revision;
 			}
 
 			public MiscellaneousParameters csthj(int revision)

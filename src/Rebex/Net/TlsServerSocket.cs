@@ -128,7 +128,7 @@ namespace Rebex.Net
 				}
 
 				parameters.CertificateVerifier = new DefaultCertificateValidator(this, parameters.CertificateVerifier);
-				parameters.dhuaj = new pririvia.bbmyh(this, this, parameters.dhuaj);
+				parameters.ClientHelloHandler = new pririvia.bbmyh(this, this, parameters.ClientHelloHandler);
 
 				this.Logger.Write(LogLevel.Info, "TLS", "Starting TLS negotiation.");
 				base.SetParameters(parameters);
@@ -267,12 +267,12 @@ namespace Rebex.Net
 		private void SetFallbackMiscData(TlsParameters.MiscellaneousParameters value)
 		{
 			TlsParameters.MiscellaneousParameters data = value;
-			int configVersion = data.orcuo;
+			int configVersion = data.ConfigVersion;
 
 			if (CryptoHelper.CheckConfigurationChanged(ref configVersion))
 			{
 				TlsNamedGroup[] supGroups = TlsNamedGroup.GetAll().ToArray();
-				pririvia.TlsKeyShare[] eccurve = supGroups.Select(x => x.citfm()).ToArray();
+				pririvia.TlsKeyShare[] eccurve = supGroups.Select(x => x.CreateKeyShare()).ToArray();
 				TlsParameters.MiscellaneousParameters configData = new TlsParameters.MiscellaneousParameters(
 					supGroups,
 					eccurve,
@@ -283,7 +283,7 @@ namespace Rebex.Net
 				data = configData;
 			}
 
-			this.tlsParameters.mteek(data);
+			this.tlsParameters.SetMiscData(data);
 		}
 
 		private class EmptyTlsSettings : SslSettings

@@ -239,7 +239,7 @@ namespace Rebex.Net
 			{
 				// the channel below is not closed with the TLS channel: the socket stays its owner's
 				var keepSocket = new pririvia.AtomicFlag();
-				keepSocket.dedpc();
+				keepSocket.TrySet();
 				channel = new pririvia.quivn(channel, keepSocket);
 			}
 			options.mdemm = channel;

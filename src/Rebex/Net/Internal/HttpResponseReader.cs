@@ -175,7 +175,7 @@ namespace Rebex.Net.Internal
 			this.version = parsed;
 			this.statusCode = (HttpStatusCode)code;
 			this.statusDescription = parts.Length > 2 ? parts[2] : string.Empty;
-			this.machine.zghxk.ravyb(LogLevel.Info, "HTTP", "Received response: {0}", line);
+			this.machine.zghxk.Log(LogLevel.Info, "HTTP", "Received response: {0}", line);
 		}
 
 		private void SetFraming()

@@ -67,7 +67,7 @@ namespace Rebex.Net.Protocol
 		{
 			byte[] part = new byte[count];
 			Buffer.BlockCopy(data, offset, part, 0, count);
-			this.rkxnm(part);
+			this.WriteBytes(part);
 		}
 
 		public void WriteSsh2BinaryString(byte[] data)

@@ -78,7 +78,7 @@ namespace Rebex.Net.Servers
 
 			try
 			{
-				if (LogWriterInternal.eucat(LogLevel.Debug))
+				if (LogWriterInternal.ShouldLog(LogLevel.Debug))
 					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Entering '{0}' StartAsync method.", ServiceName));
 
 				await ChangeStateAsync(ServiceStatus.NotStarted, ServiceStatus.Starting)
@@ -100,7 +100,7 @@ namespace Rebex.Net.Servers
 				if (m_processingTask.IsFaulted || m_processingTask.IsCanceled)
 					await m_processingTask.ConfigureAwait(false);
 
-				if (LogWriterInternal.eucat(LogLevel.Debug))
+				if (LogWriterInternal.ShouldLog(LogLevel.Debug))
 					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Exiting '{0}' StartAsync method. Success.", ServiceName));
 			}
 			catch (Exception ex)
@@ -128,7 +128,7 @@ namespace Rebex.Net.Servers
 
 			try
 			{
-				if (LogWriterInternal.eucat(LogLevel.Debug))
+				if (LogWriterInternal.ShouldLog(LogLevel.Debug))
 					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Entering '{0}' StopAsync method.", ServiceName));
 
 				await ChangeStateAsync(ServiceStatus.Running, ServiceStatus.Stopping)
@@ -148,7 +148,7 @@ namespace Rebex.Net.Servers
 				await ChangeStateAsync(ServiceStatus.Stopping, ServiceStatus.Stopped)
 					.ConfigureAwait(false);
 
-				if (LogWriterInternal.eucat(LogLevel.Debug))
+				if (LogWriterInternal.ShouldLog(LogLevel.Debug))
 					LogWriterInternal.WriteLine(LogLevel.Debug, StringUtil.Format("Exiting '{0}' StopAsync method. Success.", ServiceName));
 			}
 			catch (Exception ex)
@@ -200,7 +200,7 @@ namespace Rebex.Net.Servers
 		protected virtual async Task CleanupAsync()
 		{
 			ServiceStatus status;
-			using (await m_cleanup.beyxt().ConfigureAwait(false))
+			using (await m_cleanup.EnterSurroundedByCleanupAsync().ConfigureAwait(false))
 			{
 				status = m_status;
 				if (m_disposed)
@@ -238,7 +238,7 @@ namespace Rebex.Net.Servers
 
 		private async Task SwitchStateOnException(Exception serviceException)
 		{
-			using (await m_cleanup.beyxt().ConfigureAwait(false))
+			using (await m_cleanup.EnterSurroundedByCleanupAsync().ConfigureAwait(false))
 			{
 				m_status = ServiceStatus.Faulted;
 
@@ -249,7 +249,7 @@ namespace Rebex.Net.Servers
 
 		private async Task ChangeStateAsync(ServiceStatus fromState, ServiceStatus toState)
 		{
-			using (await m_cleanup.beyxt().ConfigureAwait(false))
+			using (await m_cleanup.EnterSurroundedByCleanupAsync().ConfigureAwait(false))
 			{
 				if (m_status != fromState)
 				{

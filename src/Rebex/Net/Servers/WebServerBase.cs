@@ -154,7 +154,7 @@ namespace Rebex.Net.Servers
 					throw;
 				}
 
-				LogWriterInternal.ravyb(LogLevel.Info, LogArea, "Listening on {0}.", m_endPoint);
+				LogWriterInternal.Log(LogLevel.Info, LogArea, "Listening on {0}.", m_endPoint);
 
 				using (var slots = new SemaphoreSlim(m_maxConnections > 0 ? m_maxConnections : int.MaxValue))
 				{
@@ -192,7 +192,7 @@ namespace Rebex.Net.Servers
 					await Task.WhenAll(connections).ConfigureAwait(false);
 				}
 
-				LogWriterInternal.ravyb(LogLevel.Info, LogArea, "Stopped listening on {0}.", m_endPoint);
+				LogWriterInternal.Log(LogLevel.Info, LogArea, "Stopped listening on {0}.", m_endPoint);
 			}
 			finally
 			{
@@ -228,7 +228,7 @@ namespace Rebex.Net.Servers
 			var channel = new CommunicationChannel(socket);
 			try
 			{
-				LogWriterInternal.ravyb(LogLevel.Debug, LogArea, "Connection from {0}.", remote);
+				LogWriterInternal.Log(LogLevel.Debug, LogArea, "Connection from {0}.", remote);
 				var buffer = new tusez<byte>(4096);
 				bool keepAlive = true;
 				while (keepAlive)
@@ -241,13 +241,13 @@ namespace Rebex.Net.Servers
 					}
 					catch (FormatException ex)
 					{
-						LogWriterInternal.ravyb(LogLevel.Info, LogArea, "Malformed request from {0}: {1}", remote, ex.Message);
+						LogWriterInternal.Log(LogLevel.Info, LogArea, "Malformed request from {0}: {1}", remote, ex.Message);
 						request = null;
 						response = new HttpResponseMessage(HttpStatusCode.BadRequest);
 					}
 					catch (NotSupportedException ex)
 					{
-						LogWriterInternal.ravyb(LogLevel.Info, LogArea, "Unsupported request from {0}: {1}", remote, ex.Message);
+						LogWriterInternal.Log(LogLevel.Info, LogArea, "Unsupported request from {0}: {1}", remote, ex.Message);
 						request = null;
 						response = new HttpResponseMessage(HttpStatusCode.NotImplemented);
 					}
@@ -258,14 +258,14 @@ namespace Rebex.Net.Servers
 					keepAlive = request != null && m_keepAlive != false && WantsKeepAlive(request);
 					if (request != null)
 					{
-						LogWriterInternal.ravyb(LogLevel.Debug, LogArea, "{0} {1} from {2}.", request.Method, request.RequestUri.PathAndQuery, remote);
+						LogWriterInternal.Log(LogLevel.Debug, LogArea, "{0} {1} from {2}.", request.Method, request.RequestUri.PathAndQuery, remote);
 						try
 						{
 							response = await m_requestHandler(request, stopToken).ConfigureAwait(false) ?? new HttpResponseMessage(HttpStatusCode.NotFound);
 						}
 						catch (Exception ex) when (!stopToken.IsCancellationRequested)
 						{
-							LogWriterInternal.ravyb(LogLevel.Error, LogArea, "Request handler failed: {0}", ex);
+							LogWriterInternal.Log(LogLevel.Error, LogArea, "Request handler failed: {0}", ex);
 							response = new HttpResponseMessage(HttpStatusCode.InternalServerError);
 						}
 					}
@@ -281,7 +281,7 @@ namespace Rebex.Net.Servers
 			}
 			catch (Exception ex)
 			{
-				LogWriterInternal.ravyb(LogLevel.Debug, LogArea, "Connection from {0} ended: {1}", remote, ex.Message);
+				LogWriterInternal.Log(LogLevel.Debug, LogArea, "Connection from {0} ended: {1}", remote, ex.Message);
 			}
 			finally
 			{

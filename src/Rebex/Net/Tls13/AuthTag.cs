@@ -23,7 +23,7 @@ namespace Rebex.Net.Tls13
             if (value.Count != length)
                 throw new ArgumentException("value");
 
-            this.bytes = value.dvclg();
+            this.bytes = value.Clone();
             this.length = length;
             this.isValid = true;
         }

@@ -125,11 +125,11 @@ namespace Rebex.Net.Tls13
 			switch (namedGroup)
 			{
 				case NamedGroup.X25519MLKEM768:
-					publicKey = postQuantumKeyPair.PublicKey.dbmed(classicKeyPair.PublicKey);
+					publicKey = postQuantumKeyPair.PublicKey.ConcatWith(classicKeyPair.PublicKey);
 					break;
 				case NamedGroup.SecP256r1MLKEM768:
 				case NamedGroup.SecP384r1MLKEM1024:
-					publicKey = classicKeyPair.PublicKey.dbmed(postQuantumKeyPair.PublicKey);
+					publicKey = classicKeyPair.PublicKey.ConcatWith(postQuantumKeyPair.PublicKey);
 					break;
 				default:
 					throw new ArgumentOutOfRangeException("namedGroup", namedGroup, null);

@@ -115,7 +115,7 @@ namespace Rebex.Net.Tls13
             int written = await stream.WriteAsync((ArraySegment<byte>)remaining);
             while (written < remaining.Length)
             {
-                remaining = remaining.jlatj(written);
+                remaining = remaining.Skip(written);
                 written = await stream.WriteAsync((ArraySegment<byte>)remaining);
             }
 

@@ -144,7 +144,7 @@ namespace Rebex.Net.Tls13
             }
 
             var certificates = this.CreateCertificateChain(certificateChain, chainMode);
-            return new TlsCertificateMessage(certificateRequestContext, certificates.dvclg());
+            return new TlsCertificateMessage(certificateRequestContext, certificates.Clone());
         }
 
         public virtual pririvia.ArraySlice<TlsCertificate> CreateCertificateChain(CertificateChain chain, ChainModes chainMode)
@@ -264,7 +264,7 @@ namespace Rebex.Net.Tls13
 
             var chain = new CertificateChain();
 
-            using (var certEnumerator = tlsCertificates.fyqxn())
+            using (var certEnumerator = tlsCertificates.GetEnumerator())
             {
                 while (certEnumerator.MoveNext())
                 {

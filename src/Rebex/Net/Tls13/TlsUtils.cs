@@ -680,7 +680,7 @@ namespace Rebex.Net.Tls13
 				case EmptyRenegotiationInfoScsv:
 					return "TLS_EMPTY_RENEGOTIATION_INFO_SCSV";
 			}
-			TlsCipherSuite tlsCipherSuite = TlsCipher.yhffz((TlsCipherSuiteId)cs);
+			TlsCipherSuite tlsCipherSuite = TlsCipher.GetCipherSuiteInternal((TlsCipherSuiteId)cs);
 			if (tlsCipherSuite == 0)
 			{
 				return ToStringCore((ushort)cs, 2);

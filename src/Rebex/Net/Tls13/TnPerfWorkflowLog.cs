@@ -27,7 +27,7 @@ namespace Rebex.Net.Tls13
 
                 var result = new DataflowFailure(tlsException.Tls13Alert, (pririvia.Optional<Exception>)tlsException, false);
 
-                data.xubhe(tlsException);
+                data.Fail(tlsException);
 
                 return (pririvia.Tls13Result<TOutput>)result;
             }
@@ -43,7 +43,7 @@ namespace Rebex.Net.Tls13
                         syntaxException.Message,
                         syntaxException);
 
-                    data.xubhe(syntaxException);
+                    data.Fail(syntaxException);
 
                     return (pririvia.Tls13Result<TOutput>)result;
                 }
@@ -53,7 +53,7 @@ namespace Rebex.Net.Tls13
 
                     var result = (DataflowFailure)exception;
 
-                    data.xubhe(exception);
+                    data.Fail(exception);
 
                     return (pririvia.Tls13Result<TOutput>)result;
                 }

@@ -47,7 +47,7 @@ namespace Rebex.Security.Certificates
 			public override void iekrt()
 			{
 				base.iekrt();
-				owner.wsbum.Add(new Certificate(xrtrc));
+				owner.Items.Add(new Certificate(xrtrc));
 			}
 		}
 	}

@@ -51,7 +51,7 @@ namespace Rebex.Security.Cryptography
 		/// Returns the live list, not a copy, so changes made through it skip ValidateItem and
 		/// CheckReadOnly, even after MakeReadOnly.
 		/// </summary>
-		internal IList<T> wsbum
+		internal IList<T> Items
 		{
 			get { return _items; }
 		}
@@ -59,7 +59,7 @@ namespace Rebex.Security.Cryptography
 		/// <summary>
 		/// This change is one-way: after it, every mutating hook throws CryptographicException.
 		/// </summary>
-		internal void yiwae()
+		internal void MakeReadOnly()
 		{
 			_isReadOnly = true;
 		}
