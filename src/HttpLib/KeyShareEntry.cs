@@ -69,7 +69,7 @@ namespace HttpLib
 			}
 			stream.WriteUInt16((ushort)this.Group);
 			stream.WriteUInt16((ushort)this.KeyExchange.Length);
-			stream.WriteBytes(this.KeyExchange.dtjxj());
+			stream.WriteBytes(this.KeyExchange.ToArray());
 		}
 
 		public static KeyShareEntry ReadFrom(pririvia.BigEndianDataReader reader)

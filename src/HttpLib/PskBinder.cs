@@ -72,7 +72,7 @@ namespace HttpLib
 			}
 			ThrowIfUninitialized();
 			packetStream.zzlll((byte)this.mValue.Length);
-			packetStream.WriteBytes(this.mValue.dtjxj());
+			packetStream.WriteBytes(this.mValue.ToArray());
 		}
 
 		public static PskBinder FromReader(pririvia.BigEndianDataReader reader)

@@ -99,7 +99,7 @@ namespace HttpLib
 			}
 			ThrowIfUninitialized();
 			stream.WriteUInt16((ushort)this.mIdentity.Length);
-			stream.WriteBytes(this.mIdentity.dtjxj());
+			stream.WriteBytes(this.mIdentity.ToArray());
 			stream.WriteUInt32(this.mObfuscatedTicketAge);
 		}
 

@@ -22,7 +22,7 @@ namespace pririvia
 		public int affdt(ArraySlice<byte> input, ArraySlice<byte> output, ArraySlice<byte> nonce, ArraySlice<byte> tag, ArraySlice<byte> additionalData)
 		{
 			this.aes.Encrypt(nonce.yrttp, Apart(input, output), output.yrttp, tag.yrttp, additionalData.yrttp);
-			return input.bclaz;
+			return input.Count;
 		}
 
 		/// <summary>
@@ -32,7 +32,7 @@ namespace pririvia
 		public int ixwkp(ArraySlice<byte> input, ArraySlice<byte> output, ArraySlice<byte> nonce, ArraySlice<byte> tag, ArraySlice<byte> additionalData)
 		{
 			this.aes.Decrypt(nonce.yrttp, Apart(input, output), tag.yrttp, output.yrttp, additionalData.yrttp);
-			return input.bclaz;
+			return input.Count;
 		}
 
 		/// <summary>
@@ -41,7 +41,7 @@ namespace pririvia
 		/// </summary>
 		private static ArraySegment<byte> Apart(ArraySlice<byte> input, ArraySlice<byte> output)
 		{
-			return input.yrttp.AsSpan().Overlaps(output.yrttp, out int shift) && shift != 0 ? input.dtjxj() : input.yrttp;
+			return input.yrttp.AsSpan().Overlaps(output.yrttp, out int shift) && shift != 0 ? input.ToArray() : input.yrttp;
 		}
 
 		public void Dispose()

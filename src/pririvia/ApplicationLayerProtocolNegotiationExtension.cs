@@ -199,7 +199,7 @@ namespace pririvia
 				while (enumerator.MoveNext())
 				{
 					var name = enumerator.Current;
-					stream.zzlll((byte)name.igxxi);
+					stream.zzlll((byte)name.Count);
 					ayice.pggai(stream, name);
 				}
 			}
@@ -223,7 +223,7 @@ namespace pririvia
 				CheckListLength(extensionLength);
 				var listLength = reader.ReadUInt16();
 				var names = ReadProtocolNames(reader, listLength);
-				if (names.igxxi != 1)
+				if (names.Count != 1)
 				{
 					throw new Tls13SemanticException(SingleSelectedProtocolMessage);
 				}

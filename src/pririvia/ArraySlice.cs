@@ -117,11 +117,9 @@ namespace pririvia
 
 		#region Public methods/properties
 
-		public static readonly ArraySlice<T> mlqfs = default(ArraySlice<T>);
-
 		public static readonly ArraySlice<T> Empty = default(ArraySlice<T>);
 
-		public T[] cdgnk
+		public T[] Array
 		{
 			get
 			{
@@ -130,33 +128,13 @@ namespace pririvia
 			}
 		}
 
-		public int mszdr
+		public int Offset
 		{
 			get
 			{
 				ThrowIfParts();
 				return offset;
 			}
-		}
-
-		public T[] Array
-		{
-			get { return cdgnk; }
-		}
-
-		public int Offset
-		{
-			get { return mszdr; }
-		}
-
-		public int bclaz
-		{
-			get { return count; }
-		}
-
-		public int igxxi
-		{
-			get { return count; }
 		}
 
 		public int Count
@@ -167,11 +145,6 @@ namespace pririvia
 		public int Length
 		{
 			get { return count; }
-		}
-
-		public bool ejzto
-		{
-			get { return count == 0; }
 		}
 
 		public bool IsEmpty
@@ -185,11 +158,6 @@ namespace pririvia
 		public bool IsNull
 		{
 			get { return array == null && parts == null; }
-		}
-
-		public bool thgji
-		{
-			get { return parts == null; }
 		}
 
 		public bool IsFlatArray
@@ -243,10 +211,10 @@ namespace pririvia
 				throw new ArgumentOutOfRangeException("start");
 			}
 
-			return etzdn(start, count - start);
+			return Slice(start, count - start);
 		}
 
-		public ArraySlice<T> etzdn(int start, int length)
+		public ArraySlice<T> Slice(int start, int length)
 		{
 			if (start < 0 || start > count)
 			{
@@ -280,14 +248,14 @@ namespace pririvia
 				}
 
 				int n = Math.Min(part.count - start, length);
-				list.Add(part.etzdn(start, n));
+				list.Add(part.Slice(start, n));
 				start = 0;
 				length -= n;
 			}
 
 			if (list.Count == 0)
 			{
-				return mlqfs;
+				return Empty;
 			}
 
 			return list.Count == 1 ? list[0] : new ArraySlice<T>(list.ToArray(), total);
@@ -365,16 +333,16 @@ namespace pririvia
 			return this[0];
 		}
 
-		public T[] dtjxj()
+		public T[] ToArray()
 		{
 			var result = new T[count];
-			rmlud(result);
+			CopyTo(result);
 			return result;
 		}
 
 		public ArraySlice<T> Clone()
 		{
-			return new ArraySlice<T>(dtjxj());
+			return new ArraySlice<T>(ToArray());
 		}
 
 		/// <summary>
@@ -385,7 +353,7 @@ namespace pririvia
 			return parts == null ? this : Clone();
 		}
 
-		public void rmlud(ArraySlice<T> destination)
+		public void CopyTo(ArraySlice<T> destination)
 		{
 			if (count > destination.count)
 			{
@@ -397,7 +365,7 @@ namespace pririvia
 				int position = 0;
 				foreach (ArraySlice<T> part in parts)
 				{
-					part.rmlud(destination.etzdn(position, part.count));
+					part.CopyTo(destination.Slice(position, part.count));
 					position += part.count;
 				}
 			}
@@ -412,7 +380,7 @@ namespace pririvia
 						break;
 					}
 
-					etzdn(position, n).rmlud(part);
+					Slice(position, n).CopyTo(part);
 					position += n;
 				}
 			}

@@ -345,7 +345,7 @@ namespace pririvia
         {
             return new bzcau<ArraySlice<T>>(new ArraySlice<T>(array, offset, count), _ =>
             {
-                pool.awylk(_.cdgnk, false);
+                pool.awylk(_.Array, false);
             });
         }
         static Tuple<T[], int> Concatenate<T>(params T[][] arrays)

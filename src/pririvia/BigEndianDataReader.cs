@@ -30,10 +30,10 @@ namespace pririvia
 		/// </summary>
 		protected void efctj(ArraySlice<byte> data)
 		{
-			this.buffer = data.cdgnk;
-			this.start = data.mszdr;
+			this.buffer = data.Array;
+			this.start = data.Offset;
 			this.position = 0;
-			this.length = data.bclaz;
+			this.length = data.Count;
 		}
 
 		/// <summary>

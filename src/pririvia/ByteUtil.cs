@@ -108,7 +108,7 @@ namespace pririvia
 		/// </summary>
 		public static bool fxoyp(ArraySlice<byte> a, ArraySlice<byte> b)
 		{
-			return CryptographicOperations.FixedTimeEquals(new ReadOnlySpan<byte>(a.cdgnk, a.mszdr, a.bclaz), new ReadOnlySpan<byte>(b.cdgnk, b.mszdr, b.bclaz));
+			return CryptographicOperations.FixedTimeEquals(new ReadOnlySpan<byte>(a.Array, a.Offset, a.Count), new ReadOnlySpan<byte>(b.Array, b.Offset, b.Count));
 		}
 
 		public static byte[] dhset(byte[] first, byte[] second)

@@ -59,7 +59,7 @@ namespace pririvia
 		public CertificateAuthoritiesExtension(ArraySlice<DistinguishedName> authorities, nkpvi role)
 			: base(ExtensionType.pljqn, role)
 		{
-			if (authorities.ejzto)
+			if (authorities.IsEmpty)
 			{
 				throw new ArgumentException(@"authorities");
 			}
@@ -97,9 +97,9 @@ namespace pririvia
 
 		protected override ushort ComputeLength()
 		{
-			encodedNames = new byte[Authorities.bclaz][];
+			encodedNames = new byte[Authorities.Count][];
 			var length = 0;
-			for (var i = 0; i < authorities.igxxi; i++)
+			for (var i = 0; i < authorities.Count; i++)
 			{
 				var name = authorities[i].ToArray();
 

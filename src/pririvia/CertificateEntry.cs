@@ -43,13 +43,13 @@ namespace pririvia
 			switch (type)
 			{
 				case vqcoy.nhses:
-					if (certData.ejzto)
+					if (certData.IsEmpty)
 					{
 						throw new ArgumentNullException("certData");
 					}
 					break;
 				case vqcoy.evbop:
-					if (asn1SubjectPublicKeyInfo.ejzto)
+					if (asn1SubjectPublicKeyInfo.IsEmpty)
 					{
 						throw new ArgumentNullException("asn1SubjectPublicKeyInfo");
 					}

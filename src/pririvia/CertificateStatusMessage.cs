@@ -35,7 +35,7 @@ namespace pririvia {
 
 		public override int ihbac {
 			get {
-				return data.bclaz;
+				return data.Count;
 			}
 		}
 
@@ -50,7 +50,7 @@ namespace pririvia {
 
 		public override void soemo(byte[] buffer, int offset) {
 			base.soemo(buffer, offset);
-			data.Skip(4).rmlud(ArrayUtil.AsMemory<byte>(buffer, offset + 4));
+			data.Skip(4).CopyTo(ArrayUtil.AsMemory<byte>(buffer, offset + 4));
 		}
 
 		private void Parse() {
@@ -65,17 +65,17 @@ namespace pririvia {
 				// get OCSP response length
 				usbcb resp_length = new usbcb(a[3], a[2], a[1]);
 
-				// The length must be nonzero and cover exactly what follows it; if a.bclaz is 104,
+				// The length must be nonzero and cover exactly what follows it; if a.Count is 104,
 				// the field must read 100.
-				if (((int)resp_length == 0) || ((int)resp_length != (a.bclaz - 4))) {
+				if (((int)resp_length == 0) || ((int)resp_length != (a.Count - 4))) {
 					throw new Rebex.Net.TlsException(TlsAlertDescription.InsufficientSecurity, "Invalid CertificateStatus data.");
 				}
 
 				// extract response buffer
-				ArraySlice<byte> b = a.etzdn(4, (int)resp_length);
+				ArraySlice<byte> b = a.Slice(4, (int)resp_length);
 
 				// construct OCSP response
-				OcspResponse = kvtrp.tirbj(new MemoryStream(b.dtjxj()), null);
+				OcspResponse = kvtrp.tirbj(new MemoryStream(b.ToArray()), null);
 			} catch (Rebex.Net.TlsException) {
 				// TLS errors from the checks pass through unchanged; any other parsing failure is
 				// wrapped with ERR_ROCP_PARSING.

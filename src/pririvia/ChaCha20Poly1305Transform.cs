@@ -19,13 +19,13 @@ namespace pririvia
 		public int affdt(ArraySlice<byte> input, ArraySlice<byte> output, ArraySlice<byte> nonce, ArraySlice<byte> tag, ArraySlice<byte> additionalData)
 		{
 			this.cipher.Encrypt(nonce.yrttp, input.yrttp, output.yrttp, tag.yrttp, additionalData.yrttp);
-			return input.bclaz;
+			return input.Count;
 		}
 
 		public int ixwkp(ArraySlice<byte> input, ArraySlice<byte> output, ArraySlice<byte> nonce, ArraySlice<byte> tag, ArraySlice<byte> additionalData)
 		{
 			this.cipher.Decrypt(nonce.yrttp, input.yrttp, tag.yrttp, output.yrttp, additionalData.yrttp);
-			return input.bclaz;
+			return input.Count;
 		}
 
 		public void Dispose()

@@ -51,8 +51,8 @@ namespace pririvia
 				return Build(channel, random, sessionId, cookie, Optional<pwhdy>.mxgcc, false);
 			}
 			PskSessionTicket ticket = offered.bxzeb();
-			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(ticket.Psk), channel.HashWith(ticket.Suite, ArraySlice<byte>.mlqfs));
-			byte[] placeholder = new byte[early.gjwzy.ypqon.nectw.igxxi];
+			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(ticket.Psk), channel.HashWith(ticket.Suite, ArraySlice<byte>.Empty));
+			byte[] placeholder = new byte[early.gjwzy.ypqon.nectw.Count];
 			uint age = ticket.ObfuscatedAge(DateTime.UtcNow);
 			bnhng truncated = Build(channel, random, sessionId, cookie, PreSharedKey(ticket, age, placeholder), true);
 			byte[] binder = rwcgu.Hmac(early.gjwzy.ypqon, channel.HashWith(ticket.Suite, truncated.jqwbb));
@@ -130,7 +130,7 @@ namespace pririvia
 				extensions.AddUnique(preSharedKey.bxzeb());
 			}
 			ArraySlice<StandardCipherSuite> suites = settings.tpdqd;
-			ushort[] suiteCodes = new ushort[suites.igxxi];
+			ushort[] suiteCodes = new ushort[suites.Count];
 			for (int i = 0; i < suiteCodes.Length; i++)
 			{
 				suiteCodes[i] = (ushort)suites[i];

@@ -18,7 +18,7 @@ namespace pririvia
 			{
 				return this.Unexpected(message);
 			}
-			if (message.iyahv.igxxi != 0)
+			if (message.iyahv.Count != 0)
 			{
 				return DataflowFailure.iwfdv("ClientWaitForCertificateState - The certificate_request_context of a handshake CertificateRequest is not empty.");
 			}
@@ -32,11 +32,11 @@ namespace pririvia
 
 		public override Tls13Result<HandshakeTransition> VisitCertificate(hvhzr message)
 		{
-			if (message.uzkbw.igxxi == 0)
+			if (message.uzkbw.Count == 0)
 			{
 				return DataflowFailure.dnghv("ClientWaitForCertificateState - The server sent no certificate.", Tls13AlertDescription.DecodeError, null);
 			}
-			if (message.usmuj.igxxi != 0)
+			if (message.usmuj.Count != 0)
 			{
 				return DataflowFailure.iwfdv("ClientWaitForCertificateState - The certificate_request_context of the server's Certificate is not empty.");
 			}

@@ -25,7 +25,7 @@ namespace pririvia
 			{
 				ApplicationLayerProtocolNegotiationExtension selected = alpn.bxzeb().As<ApplicationLayerProtocolNegotiationExtension>();
 				Optional<TlsExtension> offered = this.edsnv.bxzeb().wxrpn(ExtensionType.ttuvh);
-				if (offered.IsEmpty || !selected.HasSelectedProtocol || Array.IndexOf(offered.bxzeb().As<ApplicationLayerProtocolNegotiationExtension>().Protocols.qzdkg.dtjxj(), selected.SelectedProtocol) < 0)
+				if (offered.IsEmpty || !selected.HasSelectedProtocol || Array.IndexOf(offered.bxzeb().As<ApplicationLayerProtocolNegotiationExtension>().Protocols.qzdkg.ToArray(), selected.SelectedProtocol) < 0)
 				{
 					return DataflowFailure.iwfdv("ClientWaitForEncryptedExtensionsState - The server chose an ALPN protocol that was not offered.");
 				}

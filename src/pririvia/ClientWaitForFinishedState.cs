@@ -23,7 +23,7 @@ namespace pririvia
 			rwcgu channel = this.Channel;
 			KeyScheduleResult handshakeKeys = channel.HandshakeKeys;
 			byte[] expected = channel.VerifyData(handshakeKeys.gjwzy.opuvg);
-			if (!CryptographicOperations.FixedTimeEquals(expected, message.VerifyData.dtjxj()))
+			if (!CryptographicOperations.FixedTimeEquals(expected, message.VerifyData.ToArray()))
 			{
 				return DataflowFailure.qsxhk("ClientWaitForFinishedState - The server's Finished does not verify.");
 			}

@@ -36,7 +36,7 @@ namespace pririvia
 			{
 				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected a version other than TLS 1.3.");
 			}
-			if (!serverHello.SessionId.dtjxj().AsSpan().SequenceEqual(clientHello.otemy.dtjxj()))
+			if (!serverHello.SessionId.ToArray().AsSpan().SequenceEqual(clientHello.otemy.ToArray()))
 			{
 				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello does not echo the legacy_session_id.");
 			}
@@ -72,7 +72,7 @@ namespace pririvia
 			}
 			this.jfnwm(serverHello);
 			retps transcript = this.enxnb.bxzeb();
-			fpvae psk = new fpvae(ArraySlice<byte>.mlqfs);
+			fpvae psk = new fpvae(ArraySlice<byte>.Empty);
 			Optional<TlsExtension> selected = serverHello.wxrpn(ExtensionType.bdmnd);
 			if (selected.nfdht)
 			{
@@ -80,12 +80,12 @@ namespace pririvia
 				PskSessionTicket ticket = null;
 				foreach (PskSessionTicket candidate in channel.Settings.gnuzd)
 				{
-					if (ticket == null && offered.nfdht && candidate.Ticket.dtjxj().AsSpan().SequenceEqual(offered.bxzeb().As<pwhdy>().Offered.Identities[0].Identity.dtjxj()))
+					if (ticket == null && offered.nfdht && candidate.Ticket.ToArray().AsSpan().SequenceEqual(offered.bxzeb().As<pwhdy>().Offered.Identities[0].Identity.ToArray()))
 					{
 						ticket = candidate;
 					}
 				}
-				if (ticket == null || selected.bxzeb().As<pwhdy>().SelectedIdentity != 0 || channel.HashWith(ticket.Suite, ArraySlice<byte>.mlqfs).dmcyi != transcript.dmcyi)
+				if (ticket == null || selected.bxzeb().As<pwhdy>().SelectedIdentity != 0 || channel.HashWith(ticket.Suite, ArraySlice<byte>.Empty).dmcyi != transcript.dmcyi)
 				{
 					return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected a pre-shared key that was not offered for its suite.");
 				}

@@ -19,7 +19,7 @@ namespace pririvia
 			: this()
 		{
 			// Field check.
-			if (value.ejzto)
+			if (value.IsEmpty)
 			{
 				throw new ArgumentNullException("value");
 			}

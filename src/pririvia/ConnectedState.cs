@@ -22,7 +22,7 @@ namespace pririvia
 			rwcgu channel = this.Channel;
 			channel.Tickets.Add(message);
 			KeyScheduleResult keys = channel.Keys.bxzeb();
-			byte[] psk = ((ArraySlice<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(message.Nonce), keys.gjwzy.bqvvp.rxrbg.igxxi, keys.umuex)).dtjxj();
+			byte[] psk = ((ArraySlice<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(message.Nonce), keys.gjwzy.bqvvp.rxrbg.Count, keys.umuex)).ToArray();
 			Optional<lbkas> session = this.uqytf.xqecj;
 			if (session.nfdht)
 			{

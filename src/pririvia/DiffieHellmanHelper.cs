@@ -209,7 +209,7 @@ namespace pririvia
 		}
 
 		/// <summary>
-		/// Non-throwing check that also requires Y.bclaz to equal P's byte length, so an in-range
+		/// Non-throwing check that also requires Y.Count to equal P's byte length, so an in-range
 		/// value of a different length still fails.
 		/// </summary>
 		public static bool IsValidPublicKey(DiffieHellmanParameters parameters, ArraySlice<byte> Y)
@@ -217,10 +217,10 @@ namespace pririvia
 			byte[] P = parameters.P;
 
 			BigInteger BP = BigInteger.iqxta(P);
-			BigInteger BY = BigInteger.iqxta(Y.dtjxj());
+			BigInteger BY = BigInteger.iqxta(Y.ToArray());
 
 			// The range test keeps 1 < Y < P - 1; for P = 23 that allows 2 to 21.
-			bool validLength = Y.bclaz == P.Length;
+			bool validLength = Y.Count == P.Length;
 			bool validRange = BY > (BigInteger)1 &&
 			                  BY < BP - (BigInteger)1;
 

@@ -107,13 +107,13 @@ namespace pririvia
 		protected override void EncodeContent(PacketStream stream)
 		{
 			stream.WriteUInt16(totalLength);
-			stream.WriteUInt16((ushort)earlyData.Data.igxxi);
+			stream.WriteUInt16((ushort)earlyData.Data.Count);
 			ayice.pggai(stream, earlyData.Data);
 		}
 
 		protected override ushort ComputeLength()
 		{
-			totalLength = (ushort)(earlyData.Data.igxxi + 2); // DataLength + HeaderLength
+			totalLength = (ushort)(earlyData.Data.Count + 2); // DataLength + HeaderLength
 			return totalLength;
 		}
 	}

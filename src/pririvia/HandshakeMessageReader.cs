@@ -54,7 +54,7 @@ namespace pririvia
 			{
 				throw new ArgumentException("The header is not of a " + this.MessageType + " message.", "header");
 			}
-			if (data.igxxi < header.Length)
+			if (data.Count < header.Length)
 			{
 				return new tujim<Tls13HandshakeMessage>(header, data);
 			}
@@ -63,7 +63,7 @@ namespace pririvia
 			encoded[1] = (byte)(header.Length >> 16);
 			encoded[2] = (byte)(header.Length >> 8);
 			encoded[3] = (byte)header.Length;
-			data.etzdn(0, header.Length).rmlud(new ArraySlice<byte>(encoded, vsylb.HeaderLength, header.Length));
+			data.Slice(0, header.Length).CopyTo(new ArraySlice<byte>(encoded, vsylb.HeaderLength, header.Length));
 			T0 message;
 			using (BigEndianDataReader reader = this.readers.eavur(new ArraySlice<byte>(encoded, vsylb.HeaderLength, header.Length)))
 			{
@@ -89,7 +89,7 @@ namespace pririvia
 		/// </summary>
 		public static Optional<vsylb> ReadHeader(ArraySlice<byte> data)
 		{
-			if (data.igxxi < vsylb.HeaderLength)
+			if (data.Count < vsylb.HeaderLength)
 			{
 				return Optional<vsylb>.mxgcc;
 			}

@@ -40,7 +40,7 @@ namespace pririvia
 		{
 			this = default(yamrj);
 
-			if (hash.igxxi != (int)rnazv.yknkl(hashAlgorithmId))
+			if (hash.Count != (int)rnazv.yknkl(hashAlgorithmId))
 			{
 				throw new ArgumentException(@"hash");
 			}
@@ -53,7 +53,7 @@ namespace pririvia
 		/// Returns the hash bytes.
 		/// </summary>
 		public ArraySlice<byte> qczrg => _hash;
-		public int ttrtb => qczrg.igxxi;
+		public int ttrtb => qczrg.Count;
 		public bool jfwyu => _Initialized;
 		public HashingAlgorithmId xdizo => _hashAlgorithmId;
 
@@ -156,7 +156,7 @@ namespace pririvia
 			_preBaseSecretKeyDerivationProcessInfo = preBaseSecretKeyDerivationProcessInfo;
 			_preBaseSecretHashSizeInBytes = preBaseSecretHashSizeInBytes;
 
-			if (preBaseSecretKeyDerivationProcessInfo.teufm.igxxi != (int)preBaseSecretHashSizeInBytes)
+			if (preBaseSecretKeyDerivationProcessInfo.teufm.Count != (int)preBaseSecretHashSizeInBytes)
 			{
 				throw new ArgumentException(@"secret");
 			}
@@ -290,7 +290,7 @@ namespace pririvia
 			_resumptionSecretKeyDerivationProcessInfo = resumptionSecretKeyDerivationProcessInfo;
 			_resumptionSecretHashSizeInBytes = resumptionSecretHashSizeInBytes;
 
-			if (resumptionSecretKeyDerivationProcessInfo.teufm.igxxi != (int)resumptionSecretHashSizeInBytes)
+			if (resumptionSecretKeyDerivationProcessInfo.teufm.Count != (int)resumptionSecretHashSizeInBytes)
 			{
 				throw new ArgumentException(@"secret");
 			}
@@ -396,7 +396,7 @@ namespace pririvia
 		{
 			this = default(ivwhy);
 
-			if (preBaseSecretDerivationProcess.ejzto)
+			if (preBaseSecretDerivationProcess.IsEmpty)
 			{
 				throw new ArgumentNullException(@"secret");
 			}
@@ -537,7 +537,7 @@ namespace pririvia
 			_serverSecretKeyDerivationProcessInfo = serverSecretKeyDerivationProcessInfo;
 			_serverSecretHashSizeInBytes = serverSecretHashSizeInBytes;
 
-			if (serverSecretKeyDerivationProcessInfo.teufm.igxxi != (int)serverSecretHashSizeInBytes)
+			if (serverSecretKeyDerivationProcessInfo.teufm.Count != (int)serverSecretHashSizeInBytes)
 			{
 				throw new ArgumentException(@"secret");
 			}

@@ -76,7 +76,7 @@ namespace pririvia
 
 		protected override int wfrlc()
 		{
-			return 4 + 4 + 1 + this.nonce.igxxi + 2 + this.ticket.igxxi + this.ExtensionsLength;
+			return 4 + 4 + 1 + this.nonce.Count + 2 + this.ticket.Count + this.ExtensionsLength;
 		}
 
 		protected override nkpvi yagfi()
@@ -102,9 +102,9 @@ namespace pririvia
 				stream.WriteUInt16((ushort)value.lifetime);
 				stream.WriteUInt16((ushort)(value.ageAdd >> 16));
 				stream.WriteUInt16((ushort)value.ageAdd);
-				stream.zzlll((byte)value.nonce.igxxi);
+				stream.zzlll((byte)value.nonce.Count);
 				ayice.pggai(stream, value.nonce);
-				stream.WriteUInt16((ushort)value.ticket.igxxi);
+				stream.WriteUInt16((ushort)value.ticket.Count);
 				ayice.pggai(stream, value.ticket);
 				xgsnu(stream, value);
 			}

@@ -182,7 +182,7 @@ namespace pririvia
 		[Pure]
 		public static implicit operator OneOrMany<T0>(ArraySlice<T0> itemsView)
 		{
-			return new OneOrMany<T0>(itemsView.dtjxj());
+			return new OneOrMany<T0>(itemsView.ToArray());
 		}
 
 		[Pure]

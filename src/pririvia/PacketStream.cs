@@ -306,7 +306,7 @@ namespace pririvia
 		/// </summary>
 		public ArraySlice<byte> ijcdu()
 		{
-			ArraySlice<byte> result = this.buffer == null ? ArraySlice<byte>.mlqfs : this.dxzmm();
+			ArraySlice<byte> result = this.buffer == null ? ArraySlice<byte>.Empty : this.dxzmm();
 			base.Dispose();
 			return result;
 		}

@@ -98,12 +98,12 @@ namespace pririvia
 		{
 			var hashData = ArrayUtil.AsReadOnlyMemory<byte>(array, ibStart, cbSize);
 
-			if (hashData.bclaz + this.m_nextKeyIndex >= 16 || final)
+			if (hashData.Count + this.m_nextKeyIndex >= 16 || final)
 			{
-				if (hashData.bclaz + this.m_nextKeyIndex >= 16 && this.m_nextKeyIndex > 0)
+				if (hashData.Count + this.m_nextKeyIndex >= 16 && this.m_nextKeyIndex > 0)
 				{
 					var padSize = 16 - this.m_nextKeyIndex;
-					hashData.etzdn(0, padSize).rmlud(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, this.m_nextKeyIndex, padSize));
+					hashData.Slice(0, padSize).CopyTo(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, this.m_nextKeyIndex, padSize));
 					hashData = hashData.Skip(padSize);
 
 					this.ProcessBlocks(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, 0, 16), true);
@@ -111,16 +111,16 @@ namespace pririvia
 					this.m_nextKeyIndex = 0;
 				}
 
-				var cbLast = hashData.bclaz % 16;
+				var cbLast = hashData.Count % 16;
 
-				if (hashData.bclaz >= 16)
+				if (hashData.Count >= 16)
 				{
-					this.ProcessBlocks(hashData.etzdn(0, hashData.bclaz - cbLast), true);
+					this.ProcessBlocks(hashData.Slice(0, hashData.Count - cbLast), true);
 				}
 
 				if (cbLast > 0)
 				{
-					hashData.etzdn(hashData.bclaz - cbLast, cbLast).rmlud(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, this.m_nextKeyIndex));
+					hashData.Slice(hashData.Count - cbLast, cbLast).CopyTo(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, this.m_nextKeyIndex));
 
 					if (final)
 					{
@@ -136,8 +136,8 @@ namespace pririvia
 			}
 			else
 			{
-				hashData.rmlud(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, this.m_nextKeyIndex));
-				this.m_nextKeyIndex += hashData.bclaz;
+				hashData.CopyTo(ArrayUtil.AsReadOnlyMemory<byte>(this.m_buffer, this.m_nextKeyIndex));
+				this.m_nextKeyIndex += hashData.Count;
 			}
 		}
 
@@ -190,7 +190,7 @@ namespace pririvia
 
 		private void SetKey(ArraySlice<byte> key)
 		{
-			if (key.bclaz != 32)
+			if (key.Count != 32)
 				throw new ArgumentException(ssscf, "key");
 
 			this.m_isFinal = false;
@@ -216,17 +216,17 @@ namespace pririvia
 
 		private void ProcessBlocks(ArraySlice<byte> data, bool addHighBit)
 		{
-			dcgui words = wowib.wjyqd(data.cdgnk, data.mszdr, data.igxxi, true);
+			dcgui words = wowib.wjyqd(data.Array, data.Offset, data.Count, true);
 
 			try
 			{
 				ulong[] values = words.qlacv;
-				int count = data.bclaz >> 3;
+				int count = data.Count >> 3;
 				int index = 0;
 
 				if (!words.zpduu)
 				{
-					index = data.mszdr >> 3;
+					index = data.Offset >> 3;
 				}
 
 				while (count > 0)
@@ -541,15 +541,15 @@ namespace pririvia
 			{
 				this = default(PackedLittleEndianKeySource);
 				this.keyData = keyData;
-				this.valueCount = keyData.bclaz >> 3; // valueCount = keyData.Size / 8
-				this.byteOffset = keyData.mszdr;
+				this.valueCount = keyData.Count >> 3; // valueCount = keyData.Size / 8
+				this.byteOffset = keyData.Offset;
 			}
 
 			public ulong this[int index]
 			{
 				get
 				{
-					var buffer = this.keyData.cdgnk;
+					var buffer = this.keyData.Array;
 					var bufferOffset = this.byteOffset + index * 8;
 
 					var l0 = (uint) (buffer[bufferOffset++] // 0

@@ -17,7 +17,7 @@ namespace pririvia
 			this.identity = identity;
 		}
 
-		public PskSessionTicket(ArraySlice<byte> ticket, byte[] psk, StandardCipherSuite suite, uint ageAdd, uint lifetime, DateTime received) : this(Convert.ToHexString(ticket.dtjxj()))
+		public PskSessionTicket(ArraySlice<byte> ticket, byte[] psk, StandardCipherSuite suite, uint ageAdd, uint lifetime, DateTime received) : this(Convert.ToHexString(ticket.ToArray()))
 		{
 			this.Ticket = ticket;
 			this.Psk = psk;

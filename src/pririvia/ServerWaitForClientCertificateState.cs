@@ -23,13 +23,13 @@ namespace pririvia
 			{
 				return this.Unexpected(message);
 			}
-			if (message.usmuj.igxxi != 0)
+			if (message.usmuj.Count != 0)
 			{
 				return DataflowFailure.iwfdv("ServerWaitForClientCertificateState - The certificate_request_context of the client's Certificate is not empty.");
 			}
 			uzttb certificates = this.uqytf.yjjtd;
 			CertificateChain chain = new CertificateChain();
-			if (message.uzkbw.igxxi > 0)
+			if (message.uzkbw.Count > 0)
 			{
 				Optional<CertificateChain> parsed = certificates.jhelu(message.uzkbw);
 				if (parsed.IsEmpty)

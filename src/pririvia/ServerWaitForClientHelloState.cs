@@ -179,7 +179,7 @@ namespace pririvia
 					}
 				}
 			}
-			if (clientHelloInfo.quxhz.igxxi == 0)
+			if (clientHelloInfo.quxhz.Count == 0)
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - No server certificate is configured.", Tls13AlertDescription.HandshakeFailure, null);
 			}
@@ -213,7 +213,7 @@ namespace pririvia
 				channel.StartTranscript(suite, false);
 			}
 			retps transcript = this.enxnb.bxzeb();
-			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(resumed != null ? resumed.Psk : ArraySlice<byte>.mlqfs), transcript);
+			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(resumed != null ? resumed.Psk : ArraySlice<byte>.Empty), transcript);
 			if (resumed != null && !BinderVerifies(clientHello, pskIndex, early, transcript))
 			{
 				return DataflowFailure.qsxhk("ServerWaitForClientHelloState - The PSK binder does not verify.");
@@ -264,17 +264,17 @@ namespace pririvia
 				TlsExtensionCollection requested = TlsExtensionCollection.Rent();
 				requested.AddUnique(new jtygs(ExtensionType.nvxap, channel.Settings.veksk, nkpvi.CertificateRequest));
 				ArraySlice<DistinguishedName> authorities = this.uqytf.zvaab.lfecl(channel.Settings.lqxkc);
-				if (authorities.igxxi > 0)
+				if (authorities.Count > 0)
 				{
 					requested.AddUnique(new CertificateAuthoritiesExtension(authorities, nkpvi.CertificateRequest));
 				}
-				ggiib certificateRequest = new ggiib(ArraySlice<byte>.mlqfs, requested);
+				ggiib certificateRequest = new ggiib(ArraySlice<byte>.Empty, requested);
 				this.jfnwm(certificateRequest);
 				flight.Add(new mziyi(certificateRequest, handshakeKeys));
 			}
 			if (resumed == null)
 			{
-				hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, ArraySlice<byte>.mlqfs, ConnectionEnd.txvgr);
+				hvhzr certificateMessage = this.uqytf.yjjtd.CreateCertificateMessage(chain, ArraySlice<byte>.Empty, ConnectionEnd.txvgr);
 				this.jfnwm(certificateMessage);
 				flight.Add(new mziyi(certificateMessage, handshakeKeys));
 				ArraySlice<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme, (ArraySlice<byte>)transcript.oydnr, ConnectionEnd.txvgr);
@@ -296,7 +296,7 @@ namespace pririvia
 		private static bool BinderVerifies(bnhng clientHello, int pskIndex, KeyScheduleResult early, retps transcript)
 		{
 			pwhdy offered = clientHello.wxrpn(ExtensionType.bdmnd).bxzeb().As<pwhdy>();
-			byte[] encoded = clientHello.jqwbb.dtjxj();
+			byte[] encoded = clientHello.jqwbb.ToArray();
 			byte[] truncated = new byte[encoded.Length - offered.aucuy()];
 			Array.Copy(encoded, truncated, truncated.Length);
 			byte[] binder;
@@ -305,7 +305,7 @@ namespace pririvia
 				hash.ezudj(truncated);
 				binder = rwcgu.Hmac(early.gjwzy.ypqon, hash);
 			}
-			return CryptographicOperations.FixedTimeEquals(binder, offered.Offered.Binders[pskIndex].Value.dtjxj());
+			return CryptographicOperations.FixedTimeEquals(binder, offered.Offered.Binders[pskIndex].Value.ToArray());
 		}
 
 		private static bool Offers(OneOrMany<string> protocols, string protocol)

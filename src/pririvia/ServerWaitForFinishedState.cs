@@ -26,7 +26,7 @@ namespace pririvia
 		{
 			rwcgu channel = this.Channel;
 			byte[] expected = channel.VerifyData(channel.HandshakeKeys.gjwzy.suijr);
-			if (!CryptographicOperations.FixedTimeEquals(expected, message.VerifyData.dtjxj()))
+			if (!CryptographicOperations.FixedTimeEquals(expected, message.VerifyData.ToArray()))
 			{
 				return DataflowFailure.qsxhk("ServerWaitForFinishedState - The client's Finished does not verify.");
 			}
@@ -42,7 +42,7 @@ namespace pririvia
 			}
 			byte[] nonce = RandomNumberGenerator.GetBytes(NonceLength);
 			byte[] identity = RandomNumberGenerator.GetBytes(TicketLength);
-			byte[] psk = ((ArraySlice<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(nonce), (int)transcript.yzutt, transcript.dmcyi)).dtjxj();
+			byte[] psk = ((ArraySlice<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(nonce), (int)transcript.yzutt, transcript.dmcyi)).ToArray();
 			uint ageAdd = System.BitConverter.ToUInt32(RandomNumberGenerator.GetBytes(4), 0);
 			Cache(this.uqytf).Add(new PskSessionTicket(identity, psk, channel.Suite, ageAdd, TicketLifetime, System.DateTime.UtcNow));
 			NewSessionTicketMessage newSessionTicket = new NewSessionTicketMessage(TicketLifetime, ageAdd, nonce, identity, TlsExtensionCollection.Rent());

@@ -208,10 +208,10 @@ namespace pririvia
 		// Receive data until the whole buffer is filled
 		public static async Task ReceiveAllAsync(this afufr channel, ArraySlice<byte> data)
 		{
-			int remaining = data.igxxi;
+			int remaining = data.Count;
 			while (remaining > 0)
 			{
-				int bytesRead = await channel.ReceiveAsync((ArraySegment<byte>)data.Skip(data.igxxi - remaining)).ConfigureAwait(false);
+				int bytesRead = await channel.ReceiveAsync((ArraySegment<byte>)data.Skip(data.Count - remaining)).ConfigureAwait(false);
 				if (bytesRead == 0)
 				{
 					throw new System.IO.EndOfStreamException();
@@ -369,7 +369,7 @@ namespace pririvia
 		// Send data until the whole buffer is written
 		private static async Task SendAllCoreAsync(ervld channel, ArraySlice<byte> data, CancellationToken cancellation)
 		{
-			while (!data.ejzto)
+			while (!data.IsEmpty)
 			{
 				cancellation.ThrowIfCancellationRequested();
 				int bytesWritten = await channel.SendAsync((ArraySegment<byte>)data).ConfigureAwait(false);

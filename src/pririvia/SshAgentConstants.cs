@@ -56,9 +56,9 @@ namespace pririvia
 		private ArraySlice<byte> _contents;
 		/// <summary>
 		/// Shared request that QueryExtensions sends, with the name query and
-		/// ArraySlice&lt;byte&gt;.mlqfs as contents; its setters are private, so it cannot be changed.
+		/// ArraySlice&lt;byte&gt;.Empty as contents; its setters are private, so it cannot be changed.
 		/// </summary>
-		public static readonly SshAgentExtension Query = new SshAgentExtension(SshAgentConstants.QueryExtensionName, ArraySlice<byte>.mlqfs);
+		public static readonly SshAgentExtension Query = new SshAgentExtension(SshAgentConstants.QueryExtensionName, ArraySlice<byte>.Empty);
 
 		public SshAgentExtension(string extensionType, ArraySlice<byte> contents)
 		{

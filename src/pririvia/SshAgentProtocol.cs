@@ -66,7 +66,7 @@ namespace pririvia
 			// The length counts the type byte and the key blob's 4-byte prefix (5), the blob, the
 			// data's prefix and the data, and the 4-byte flags. For example, a 51-byte blob and 32
 			// bytes of data give 96, and the buffer adds 4 for the outer prefix, making 100.
-			int length = 5 + keyBlob.Length + 4 + data.bclaz + 4;
+			int length = 5 + keyBlob.Length + 4 + data.Count + 4;
 			ArraySlice<byte> request = RentBuffer(length + 4);
 			// Initialised so that the finally block can pass response.Buffer to ReleaseBuffer on
 			// every path, including failures before SendRequest.
@@ -77,7 +77,7 @@ namespace pririvia
 				using PacketStream writer = lcclm.frcfx.ehtzr(request);
 				WriteHeader(writer, length, SshAgentConstants.SSH2_AGENTC_SIGN_REQUEST);
 				writer.aiftd(keyBlob);
-				writer.pgreb(data.cdgnk, data.mszdr, data.bclaz);
+				writer.pgreb(data.Array, data.Offset, data.Count);
 				writer.WriteUInt32((uint)flags);
 
 				response = SendRequest(request);
@@ -321,7 +321,7 @@ namespace pririvia
 			// The type byte and the name's prefix (5), the name, the contents' prefix (4) and the
 			// contents. For example, a 5-byte name with 10 bytes of contents gives 24 and a
 			// 28-byte buffer.
-			int length = 5 + typeBytes.Length + 4 + sshAgentExtension.Contents.bclaz;
+			int length = 5 + typeBytes.Length + 4 + sshAgentExtension.Contents.Count;
 			ArraySlice<byte> request = RentBuffer(length + 4);
 			AgentResponse response = default(AgentResponse);
 			try
@@ -329,7 +329,7 @@ namespace pririvia
 				using PacketStream writer = lcclm.frcfx.ehtzr(request);
 				WriteHeader(writer, length, SshAgentConstants.SSH_AGENTC_EXTENSION);
 				writer.aiftd(typeBytes);
-				writer.aiftd(sshAgentExtension.Contents.dtjxj());
+				writer.aiftd(sshAgentExtension.Contents.ToArray());
 				response = SendRequest(request);
 				BigEndianDataReader reader = response.Reader;
 				ThrowIfSendFailed(response);
@@ -405,12 +405,12 @@ namespace pririvia
 
 		protected static void ReleaseBuffer(ArraySlice<byte> buffer)
 		{
-			// Buffers whose ejzto is set are skipped; Exchange uses the same test to tell that a
+			// Buffers whose IsEmpty is set are skipped; Exchange uses the same test to tell that a
 			// slice has been fully read.
-			if (!buffer.ejzto)
+			if (!buffer.IsEmpty)
 			{
 				jaqwi.wzhun(buffer);
-				SharedArrayPool<byte>.zjdur.awylk(buffer.cdgnk, false);
+				SharedArrayPool<byte>.zjdur.awylk(buffer.Array, false);
 			}
 		}
 
@@ -461,7 +461,7 @@ namespace pririvia
 		internal static AgentResponse Exchange<TCommunicator>(ArraySlice<byte> request, SshAuthenticationAgentType agentType, int timeout) where TCommunicator : AgentMessage
 		{
 			var communicator = default(TCommunicator);
-			ArraySlice<byte> buffer = ArraySlice<byte>.mlqfs;
+			ArraySlice<byte> buffer = ArraySlice<byte>.Empty;
 
 			try
 			{
@@ -470,7 +470,7 @@ namespace pririvia
 				buffer = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(InitialResponseBufferSize));
 				// At first only the 4-byte length prefix is requested; remaining shrinks by each
 				// read until it is empty.
-				ArraySlice<byte> remaining = buffer.etzdn(0, SshAgentConstants.LengthPrefixSize);
+				ArraySlice<byte> remaining = buffer.Slice(0, SshAgentConstants.LengthPrefixSize);
 				bool readingLength = true;
 				uint messageLength = 0u;
 				int bytesRead;
@@ -487,9 +487,9 @@ namespace pririvia
 						throw new System.IO.EndOfStreamException();
 					}
 					remaining = remaining.Skip(bytesRead);
-					if (remaining.ejzto && readingLength)
+					if (remaining.IsEmpty && readingLength)
 					{
-						messageLength = ByteUtil.gbwcb(buffer.cdgnk, 0);
+						messageLength = ByteUtil.gbwcb(buffer.Array, 0);
 						// Lengths above 65540 are refused before any allocation; for example, a
 						// prefix of 70000 throws.
 						if (messageLength > SshAgentConstants.MaxMessageSize)
@@ -503,21 +503,21 @@ namespace pririvia
 						if (messageLength + 4 > InitialResponseBufferSize)
 						{
 							ArraySlice<byte> larger = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(size + 4), 0, size + 4);
-							ArraySlice<byte> header = buffer.etzdn(0, SshAgentConstants.LengthPrefixSize);
-							header.rmlud(larger);
+							ArraySlice<byte> header = buffer.Slice(0, SshAgentConstants.LengthPrefixSize);
+							header.CopyTo(larger);
 							ReleaseBuffer(buffer);
 							buffer = larger;
 						}
 						// The second phase reads the body right after the prefix, and the loop
 						// ends once it is filled.
-						remaining = buffer.etzdn(SshAgentConstants.LengthPrefixSize, (int)messageLength);
+						remaining = buffer.Slice(SshAgentConstants.LengthPrefixSize, (int)messageLength);
 						readingLength = false;
 					}
 				}
-				while (!remaining.ejzto);
+				while (!remaining.IsEmpty);
 				
 				// The reader covers only the body, so parsing starts at the message type byte.
-				BigEndianDataReader reader = lcclm.cdvvz.eavur(buffer.etzdn(SshAgentConstants.LengthPrefixSize, (int)messageLength));
+				BigEndianDataReader reader = lcclm.cdvvz.eavur(buffer.Slice(SshAgentConstants.LengthPrefixSize, (int)messageLength));
 
 				return new AgentResponse { Length = messageLength, Buffer = buffer, Reader = reader };
 			}
@@ -614,7 +614,7 @@ namespace pririvia
 			// rsa-sha2-512 selects reiqy.wkegk.
 			reiqy flags = GetSignatureFlags(algorithm);
 
-			byte[] signature = _client.Sign(this, data, flags).dtjxj();
+			byte[] signature = _client.Sign(this, data, flags).ToArray();
 			return transform ? ByteUtil.jevlu(signature) : signature;
 		}
 

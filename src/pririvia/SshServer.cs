@@ -406,10 +406,10 @@ namespace pririvia
         {
             var buffer = ijcdu();
 
-            if (buffer.ejzto)
+            if (buffer.IsEmpty)
                 return;
 
-            puewb.obwmu.qxkfd(buffer.cdgnk);
+            puewb.obwmu.qxkfd(buffer.Array);
         }
     }
 

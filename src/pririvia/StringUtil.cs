@@ -660,7 +660,7 @@ namespace pririvia
 
 			for (int i = 0; i < data.Length; i += 8)
 			{
-				DecodeBlock(chars.etzdn(i, 8), ref output);
+				DecodeBlock(chars.Slice(i, 8), ref output);
 			}
 
 			return output.jtupx();
@@ -698,7 +698,7 @@ namespace pririvia
 
 			// Each character adds 5 bits, so eight characters make 40 bits with the first one
 			// highest; '=' is neither letter nor digit, so it adds nothing and leaves zero bits.
-			for (int i = 0; i < block.bclaz; i++)
+			for (int i = 0; i < block.Count; i++)
 			{
 				if (i > 0)
 				{

@@ -132,11 +132,11 @@ namespace pririvia
 				throw new TlsException(TlsAlertDescription.IllegalParameter, "The server signals a downgrade from TLS 1.3.");
 			this.serverRandom = serverHello.rpouo;
 			ArraySlice<byte> renegotiation = serverHello.ntqbb(kbdjy.ikdwa, false);
-			if (!renegotiation.ejzto && (renegotiation.igxxi != 1 || renegotiation[0] != 0))
+			if (!renegotiation.IsEmpty && (renegotiation.Count != 1 || renegotiation[0] != 0))
 				throw new TlsException(TlsAlertDescription.HandshakeFailure, "Invalid renegotiation_info extension.");
-			this.extendedMasterSecret = ems && serverHello.ntqbb(kbdjy.defdb, true).igxxi == 2;
+			this.extendedMasterSecret = ems && serverHello.ntqbb(kbdjy.defdb, true).Count == 2;
 			ArraySlice<byte> alpn = serverHello.ntqbb(kbdjy.hprtz, true);
-			if (!alpn.ejzto)
+			if (!alpn.IsEmpty)
 				this.applicationProtocol = TlsExtension.Create(ExtensionType.ttuvh, alpn, HandshakeType.ServerHello).As<ApplicationLayerProtocolNegotiationExtension>().SelectedProtocol;
 			bool resumed = offered != null && offered.SessionId != null && offered.SessionId.Length > 0 && ByteUtil.hjjqi(offered.SessionId, serverHello.vltjx) && ByteUtil.hjjqi(hello.vltjx, serverHello.vltjx);
 			serverHello.urggb = resumed;
@@ -254,7 +254,7 @@ namespace pririvia
 			if (localChain != null)
 			{
 				Certificate own = localChain.LeafCertificate;
-				int scheme = TlsSignature.Choose(own, this.protocol, ArraySlice<byte>.mlqfs);
+				int scheme = TlsSignature.Choose(own, this.protocol, ArraySlice<byte>.Empty);
 				this.Send(new CertificateVerifyMessage(scheme, TlsSignature.Sign(own, scheme, this.TranscriptBytes())));
 			}
 			this.SendChangeCipherSpec();

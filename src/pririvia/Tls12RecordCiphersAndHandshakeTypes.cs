@@ -37,8 +37,8 @@ namespace pririvia
 			Array.Copy(buffer, 0, dqqvp, 8, 5); 
 			Array.Copy(dqqvp, 0, zphqt, 4, 8);
 			ArraySlice<byte> plaintextBuffer = new ArraySlice<byte>(buffer, 5, (int)length - 5); 
-			ArraySlice<byte> tmp1 = new ArraySlice<byte>(buffer, 13, plaintextBuffer.bclaz); 
-			ArraySlice<byte> tmp2 = new ArraySlice<byte>(buffer, 13 + plaintextBuffer.bclaz, 16);
+			ArraySlice<byte> tmp1 = new ArraySlice<byte>(buffer, 13, plaintextBuffer.Count); 
+			ArraySlice<byte> tmp2 = new ArraySlice<byte>(buffer, 13 + plaintextBuffer.Count, 16);
 			int additionalBytes = encryptor.affdt(
 					plaintextBuffer, tmp1, cynjw, tmp2, wbudh);
 			// The 16-byte tag and the 13 bytes of header and explicit part are added. For example,
@@ -90,7 +90,7 @@ namespace pririvia
 			try
 			{
 				ArraySlice<byte> src = new ArraySlice<byte>(buffer, 13, length - 5);
-				ArraySlice<byte> data1 = new ArraySlice<byte>(buffer, 5, src.bclaz);
+				ArraySlice<byte> data1 = new ArraySlice<byte>(buffer, 5, src.Count);
 				return decryptor.ixwkp(src, data1, cynjw, mac, wbudh) + 5;
 			}
 			catch (Exception inner)
@@ -159,7 +159,7 @@ namespace pririvia
 			// ciphertext.
 			additionalBytes = encryptor.affdt(
 					tmp1, tmp1,
-					nonceBuffer, ArrayUtil.AsMemory<byte>(buffer, 5 + tmp1.bclaz, 16),
+					nonceBuffer, ArrayUtil.AsMemory<byte>(buffer, 5 + tmp1.Count, 16),
 					additionalDataBuffer);
 			// Only the tag and the header are added. For example, a return of 100 gives 121, and
 			// the header length becomes 116.
@@ -223,7 +223,7 @@ namespace pririvia
 	/// <summary>
 	/// Every field except SelectedChain and Description is fixed at construction or through
 	/// SetAvailableChains. The three-argument constructor starts with
-	/// ArraySlice&lt;CertificateChain&gt;.mlqfs as the available chains.
+	/// ArraySlice&lt;CertificateChain&gt;.Empty as the available chains.
 	/// </summary>
 	internal class CertificateRequestInfo
 	{
@@ -236,7 +236,7 @@ namespace pririvia
 		private string description;
 
 		public CertificateRequestInfo(string hostName, OneOrMany<string> issuers, bool flag) : 
-				this(hostName, issuers, ArraySlice<CertificateChain>.mlqfs, flag)
+				this(hostName, issuers, ArraySlice<CertificateChain>.Empty, flag)
 		{
 		}
 

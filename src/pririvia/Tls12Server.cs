@@ -67,7 +67,7 @@ namespace pririvia
 		public static bool OffersTls13(byte[] hello)
 		{
 			ArraySlice<byte> versions = new tdjop(hello, 0, hello.Length).ntqbb(kbdjy.bybzk, false);
-			for (int i = 1; i + 1 < versions.igxxi; i += 2)
+			for (int i = 1; i + 1 < versions.Count; i += 2)
 			{
 				if (versions[i] == 3 && versions[i + 1] == 4)
 					return true;
@@ -212,7 +212,7 @@ namespace pririvia
 					}
 					byte[] signed = keyParameters.dexif();
 					ArraySlice<byte> schemes = hello.ntqbb(kbdjy.uwhdr, false);
-					int scheme = TlsSignature.Choose(leaf, this.protocol, schemes.igxxi > 2 ? schemes.Skip(2) : ArraySlice<byte>.mlqfs);
+					int scheme = TlsSignature.Choose(leaf, this.protocol, schemes.Count > 2 ? schemes.Skip(2) : ArraySlice<byte>.Empty);
 					byte[] signature = TlsSignature.Sign(leaf, scheme, ByteUtil.dhset(ByteUtil.dhset(this.clientRandom, this.serverRandom), signed));
 					this.Send(new ServerKeyExchangeMessage(signed, scheme, signature));
 				}

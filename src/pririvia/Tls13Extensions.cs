@@ -261,7 +261,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             case ExtensionType.nvxap:
             case ExtensionType.dwhji:
             {
-                if (supportedSignatureAlgorithms.ejzto)
+                if (supportedSignatureAlgorithms.IsEmpty)
                 {
                     throw new ArgumentNullException("supportedSignatureAlgorithms");
                 }
@@ -344,7 +344,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         protected override ushort ComputeLength()
         {
-            listLength = (ushort)(ybgyw.igxxi * 2);
+            listLength = (ushort)(ybgyw.Count * 2);
             extensionLength = (ushort)(listLength + 2);
             return extensionLength;
         }
@@ -458,7 +458,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 ushort num;
                 if ((num = reader.ReadUInt16()) == 0)
                 {
-                    serverNames = (OneOrMany<ServerName>)ArraySlice<ServerName>.mlqfs;
+                    serverNames = (OneOrMany<ServerName>)ArraySlice<ServerName>.Empty;
                     return;
                 }
                 if (num < 2)
@@ -466,7 +466,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                     ThrowInvalidData(null, null);
                 }
                 int num2;
-                if ((num2 = (int)reader.ReadUInt16()) < 1 || num2 > 65535 || 4 + num2 != Data.igxxi)
+                if ((num2 = (int)reader.ReadUInt16()) < 1 || num2 > 65535 || 4 + num2 != Data.Count)
                 {
                     ThrowInvalidData(null, null);
                 }
@@ -752,11 +752,11 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         public iukck(ArraySlice<byte> x, ArraySlice<byte> y)
         {
             this = default(iukck);
-            if (x.ejzto)
+            if (x.IsEmpty)
             {
                 throw new ArgumentNullException("x");
             }
-            if (y.ejzto)
+            if (y.IsEmpty)
             {
                 throw new ArgumentNullException("y");
             }

@@ -44,7 +44,7 @@ namespace pririvia
 
 		protected override int wfrlc()
 		{
-			return this.verifyData.igxxi;
+			return this.verifyData.Count;
 		}
 
 		protected override nkpvi yagfi()

@@ -9,7 +9,7 @@ namespace pririvia
 	{
 		protected override void pqyon(PacketStream writer, ggiib value)
 		{
-			writer.zzlll((byte)value.iyahv.igxxi);
+			writer.zzlll((byte)value.iyahv.Count);
 			ayice.pggai(writer, value.iyahv);
 			
 			xgsnu(writer, value);
@@ -20,7 +20,7 @@ namespace pririvia
 	{
 		protected override void pqyon(PacketStream writer, hvhzr value)
 		{
-			writer.zzlll((byte)value.usmuj.igxxi);
+			writer.zzlll((byte)value.usmuj.Count);
 			ayice.pggai(writer, value.usmuj);
 
 			ayice.bolqp(writer,(usbcb)dtzun.gvppe(value.uzkbw));
@@ -32,7 +32,7 @@ namespace pririvia
 					pvikx cookie = enumerator.Current;
 					ArraySlice<byte> extensionValue = cookie.GetData();
 					
-					ayice.bolqp(writer,(usbcb)extensionValue.igxxi);
+					ayice.bolqp(writer,(usbcb)extensionValue.Count);
 					ayice.pggai(writer, extensionValue);
 					
 					xgsnu(writer, cookie.ExtensionHolder);
@@ -50,7 +50,7 @@ namespace pririvia
 		protected override void pqyon(PacketStream writer, qiibd value)
 		{
 			writer.WriteUInt16((ushort)value.jlnjp);
-			writer.WriteUInt16((ushort)value.ptjze.igxxi);
+			writer.WriteUInt16((ushort)value.ptjze.Count);
 			ayice.pggai(writer, value.ptjze);
 		}
 	}
@@ -66,10 +66,10 @@ namespace pririvia
 
 			ayice.pggai(writer, value.jbjal);
 			
-			writer.zzlll((byte)value.otemy.igxxi);
+			writer.zzlll((byte)value.otemy.Count);
 			ayice.pggai(writer, value.otemy);
 
-			writer.WriteUInt16((ushort)(value.vknbe.igxxi * 2));
+			writer.WriteUInt16((ushort)(value.vknbe.Count * 2));
 
 			ArraySlice<ushort>.krvfz enumerator = value.vknbe.GetEnumerator();
 			try

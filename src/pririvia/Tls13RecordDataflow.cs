@@ -92,7 +92,7 @@ namespace pririvia
 			var buffer = ArrayUtil.AsMemory(SharedArrayPool<byte>.zjdur.ammrv(tomxv), 0, tomxv);
 			int received = 0;
 
-			var segment = buffer.etzdn(0, remaining);
+			var segment = buffer.Slice(0, remaining);
 			var socketChannel = receiveState.zywpm;
 
 			while (remaining > 0)
@@ -123,13 +123,13 @@ namespace pririvia
 						break;
 					}
 					remaining = length;
-					segment = buffer.etzdn(received, remaining);
+					segment = buffer.Slice(received, remaining);
 				}
 			}
 
 			receiveParams.bjovb = 0;
 
-			var info = Tls13ResultHelper.pnsdd<ArraySlice<byte>>(buffer.etzdn(0, received));
+			var info = Tls13ResultHelper.pnsdd<ArraySlice<byte>>(buffer.Slice(0, received));
 			return mywqf.ynlfr(receiveState, info);
 		}
 
@@ -141,7 +141,7 @@ namespace pririvia
 			var buffer = ArrayUtil.AsMemory(SharedArrayPool<byte>.zjdur.ammrv(tomxv), 0, tomxv);
 			int received = 0;
 
-			var segment = buffer.etzdn(0, remaining);
+			var segment = buffer.Slice(0, remaining);
 
 			while (remaining > 0)
 			{
@@ -171,13 +171,13 @@ namespace pririvia
 						break;
 					}
 					remaining = length;
-					segment = buffer.etzdn(received, remaining);
+					segment = buffer.Slice(received, remaining);
 				}
 			}
 
 			receiveParams.bjovb = 0;
 
-			var info = Tls13ResultHelper.pnsdd<ArraySlice<byte>>(buffer.etzdn(0, received));
+			var info = Tls13ResultHelper.pnsdd<ArraySlice<byte>>(buffer.Slice(0, received));
 			return mywqf.ynlfr(receiveState, info);
 		}
 
@@ -187,7 +187,7 @@ namespace pririvia
 
             result.nriii.allxi(delegate(Exception exception)
             {
-                ((TlsException) exception).zkpvo(bytes.dtjxj(), 0, 4);
+                ((TlsException) exception).zkpvo(bytes.ToArray(), 0, 4);
             }, delegate { });
 			return result;
 		}

@@ -25,7 +25,7 @@ namespace pririvia
 
 		public Optional<PskSessionTicket> Find(ArraySlice<byte> identity)
 		{
-			string key = Convert.ToHexString(identity.dtjxj());
+			string key = Convert.ToHexString(identity.ToArray());
 			lock (this.tickets)
 			{
 				PskSessionTicket ticket;

@@ -71,7 +71,7 @@ namespace pririvia
 			extensionType = type;
 			data = rawData;
 			role = senderRole;
-			length = (ushort)(2 + rawData.igxxi);
+			length = (ushort)(2 + rawData.Count);
 		}
 
 		/// <summary>
@@ -169,7 +169,7 @@ namespace pririvia
 
 		public TlsExtension ToDecoded()
 		{
-			if (!data.ejzto || !IsSent)
+			if (!data.IsEmpty || !IsSent)
 			{
 				return this;
 			}
@@ -235,7 +235,7 @@ namespace pririvia
 		/// <returns></returns>
 		public override string ToString()
 		{
-			return StringUtil.Format("{0}: data=byte[{1}]", mqvco.ToString(ExtensionType), Data.igxxi);
+			return StringUtil.Format("{0}: data=byte[{1}]", mqvco.ToString(ExtensionType), Data.Count);
 		}
 
 		protected virtual ushort? ComputeTotalLength()
@@ -252,7 +252,7 @@ namespace pririvia
 
 		private void EncodeBody(PacketStream stream)
 		{
-			if (!data.ejzto)
+			if (!data.IsEmpty)
 			{
 				ayice.pggai(stream, data);
 				return;
@@ -287,7 +287,7 @@ namespace pririvia
 				case ExtensionType.ifyos:
 					return senderRole == nkpvi.ziyzf
 						? (TlsExtension)new nbtyr(rawData, senderRole)
-						: (rawData.igxxi <= 4
+						: (rawData.Count <= 4
 							? new xglyr(rawData, senderRole)
 							: (TlsExtension)new xvkyk(rawData, senderRole));
 				case ExtensionType.wratu:

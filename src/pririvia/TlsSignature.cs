@@ -26,7 +26,7 @@ namespace pririvia
 			int[] preferred = { 0x0400 | signature, 0x0500 | signature, 0x0600 | signature, 0x0200 | signature };
 			foreach (int scheme in preferred)
 			{
-				for (int i = 0; i + 1 < offered.igxxi; i += 2)
+				for (int i = 0; i + 1 < offered.Count; i += 2)
 				{
 					if ((offered[i] << 8) + offered[i + 1] == scheme)
 						return scheme;

@@ -468,7 +468,7 @@ namespace pririvia {
 				// return null if there is no encryption
 				return this.sessionState.IsEmpty ?
 					null :
-					zoozl.nzpfb<lbkas, byte[]>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.aanjd.dtjxj()).oqxwy(null);
+					zoozl.nzpfb<lbkas, byte[]>(zoozl.omuxz<lbkas>(this.sessionState, x => x.edgfi), x => x.aanjd.ToArray()).oqxwy(null);
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
 			}
@@ -615,14 +615,14 @@ namespace pririvia {
 
 			// throw an exception if there are no usable named groups
 			ArraySlice<TlsNamedGroup> namedGroups = groups.siasy;
-			if (namedGroups.ejzto) {
+			if (namedGroups.IsEmpty) {
 				throw new TlsException(
 						tcpcj.Fatal, TlsAlertDescription.HandshakeFailure, "Unable to use TLS 1.3. No usable named groups are available.", (Exception)null);
 			}
 
 			// throw an exception if there are no usable signature algorithms
 			ArraySlice<TlsSignatureSchemeID> signatureAlgorithms = this.parameters.txdpo().uoohq;
-			if (signatureAlgorithms.ejzto) {
+			if (signatureAlgorithms.IsEmpty) {
 				throw new TlsException(
 						tcpcj.Fatal, TlsAlertDescription.HandshakeFailure, "All usable signature algorithms have been disabled.", (Exception)null);
 			}

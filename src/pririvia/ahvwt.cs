@@ -75,7 +75,7 @@ namespace pririvia
         {
             using (global::pririvia.BCryptNative.SafeSecretHandle agreedSecret = this.AgreeSecret())
             {
-                return DeriveKey(global::pririvia.ArraySlice<global::pririvia.ahvtg>.mlqfs, agreedSecret, "TRUNCATE");
+                return DeriveKey(global::pririvia.ArraySlice<global::pririvia.ahvtg>.Empty, agreedSecret, "TRUNCATE");
             }
         }
 
@@ -94,7 +94,7 @@ namespace pririvia
                 if (count == 0)
                 {
                     // if no other parameters are specified, the hash algorithm is passed directly in pbInput
-                    return DeriveKey(global::pririvia.ArraySlice<global::pririvia.ahvtg>.mlqfs, agreedSecret, "HMAC", global::pririvia.BCryptNative.KdfUseSecretAsHmacKeyFlag);
+                    return DeriveKey(global::pririvia.ArraySlice<global::pririvia.ahvtg>.Empty, agreedSecret, "HMAC", global::pririvia.BCryptNative.KdfUseSecretAsHmacKeyFlag);
                 }
 
                 // create parameter set
@@ -189,7 +189,7 @@ namespace pririvia
             string kdf,
             int flags = 0)
         {
-            using (global::pririvia.rpiah buffers = parameterSet.ejzto ? null : new rpiah(parameterSet))
+            using (global::pririvia.rpiah buffers = parameterSet.IsEmpty ? null : new rpiah(parameterSet))
             {
                 global::pririvia.BCryptNative.BCryptBufferDesc bufferDescriptor = buffers != null ? buffers.ljguy() : global::pririvia.rpiah.mxmsi;
 
@@ -219,7 +219,7 @@ namespace pririvia
                 if (count == 0)
                 {
                     // if no other parameters are specified, the hash algorithm is passed directly in pbInput
-                    return DeriveKey(global::pririvia.ArraySlice<global::pririvia.ahvtg>.mlqfs, agreedSecret, "HASH");
+                    return DeriveKey(global::pririvia.ArraySlice<global::pririvia.ahvtg>.Empty, agreedSecret, "HASH");
                 }
 
                 // create parameter set

@@ -55,7 +55,7 @@ namespace pririvia
 
         public void ezudj(ArraySlice<byte> data) {
             ArraySlice<byte> segment = data.tjirn();
-            if (!data.ejzto) {
+            if (!data.IsEmpty) {
                 if (cachedHash.jfwyu) {
                     cachedHash = default(yamrj);
                     if (buffer.Length > 0) {
@@ -64,8 +64,8 @@ namespace pririvia
                     }
                 }
 
-                buffer.Write(segment.cdgnk, segment.mszdr, segment.igxxi);
-                transform.Process(segment.cdgnk, segment.mszdr, segment.igxxi);
+                buffer.Write(segment.Array, segment.Offset, segment.Count);
+                transform.Process(segment.Array, segment.Offset, segment.Count);
             }
         }
 

@@ -10,12 +10,12 @@ namespace pririvia
 		/// </summary>
 		public static void pggai(PacketStream writer, ArraySlice<byte> data)
 		{
-			if (data.igxxi == 0)
+			if (data.Count == 0)
 			{
 				return;
 			}
-			data.rmlud(gmdog.ynfms(writer, 0, data.igxxi));
-			writer.nkkoq += data.igxxi;
+			data.CopyTo(gmdog.ynfms(writer, 0, data.Count));
+			writer.nkkoq += data.Count;
 		}
 
 		/// <summary>

@@ -113,7 +113,7 @@ namespace pririvia
 
 		protected override int wfrlc()
 		{
-			return 2 + this.random.igxxi + 1 + this.sessionId.igxxi + 2 + 2 * this.cipherSuites.igxxi + 1 + this.compressionMethods.igxxi + this.ExtensionsLength;
+			return 2 + this.random.Count + 1 + this.sessionId.Count + 2 + 2 * this.cipherSuites.Count + 1 + this.compressionMethods.Count + this.ExtensionsLength;
 		}
 
 		protected override nkpvi yagfi()

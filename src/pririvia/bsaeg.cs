@@ -69,7 +69,7 @@ namespace pririvia
 
 		public bool rfbjs
 		{
-			get { return this.buffer.ejzto; }
+			get { return this.buffer.IsEmpty; }
 		}
 
 		public bool pctzv

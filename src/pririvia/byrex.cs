@@ -43,7 +43,7 @@ namespace pririvia {
             /// to a multiple of 16, the block size CryptProtectMemory requires. For the seven bytes
             /// of "Pageant" this gives 7 + 1 + 15 = 23, and 23 &amp; ~15 = 16.
             /// </summary>
-            public static readonly int jhuvp = cmdzu.ewfyy.bclaz + 1 + 16 - 1 & ~(16 - 1);
+            public static readonly int jhuvp = cmdzu.ewfyy.Count + 1 + 16 - 1 & ~(16 - 1);
 
             [DllImport("secur32.dll", CharSet = CharSet.Unicode, EntryPoint = "GetUserNameExW", ExactSpelling = true, SetLastError = true)]
             public static extern byte GetUserNameExW(int nameFormat, [Out] char[] lpNameBuffer, ref uint nSize);
@@ -74,18 +74,18 @@ namespace pririvia {
             /// <summary>
             /// Returns the text form of a SHA-256 hash over two inputs in this order: a four-byte
             /// value written from the buffer length, then the buffer after CryptProtectMemory has
-            /// changed it in place with flag 1. jaqwi.wzhun and ewfyy.rmlud prepare the buffer
+            /// changed it in place with flag 1. jaqwi.wzhun and ewfyy.CopyTo prepare the buffer
             /// before protection. Changing the order, the length or the contents changes the pipe
             /// name that results.
             /// </summary>
             [System.Security.SecuritySafeCritical]
             private static string ComputeProtectedHash() {
-                ArraySlice<byte> buffer = ArraySlice<byte>.mlqfs;
-                ArraySlice<byte> lengthPrefix = ArraySlice<byte>.mlqfs;
+                ArraySlice<byte> buffer = ArraySlice<byte>.Empty;
+                ArraySlice<byte> lengthPrefix = ArraySlice<byte>.Empty;
                 try {
                     buffer = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(cmdzu.jhuvp), 0, cmdzu.jhuvp);
                     jaqwi.wzhun<byte>(buffer);
-                    ewfyy.rmlud(buffer);
+                    ewfyy.CopyTo(buffer);
                     // Pinning keeps the array at a fixed address for the native call, and tnctw
                     // releases the pin even if that call throws.
                     ppdke pinned = (ppdke)buffer;
@@ -99,22 +99,22 @@ namespace pririvia {
                         using (Rebex.Security.Cryptography.IHashTransform transform = hashAlgorithm.CreateTransform()) {
                             // The four-byte value is hashed before the buffer itself.
                             lengthPrefix = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(4), 0, 4);
-                            ByteUtil.xcfps(lengthPrefix.cdgnk, 0, buffer.bclaz);
-                            transform.Process(lengthPrefix.cdgnk, 0, lengthPrefix.bclaz);
-                            transform.Process(buffer.cdgnk, buffer.mszdr, buffer.bclaz);
+                            ByteUtil.xcfps(lengthPrefix.Array, 0, buffer.Count);
+                            transform.Process(lengthPrefix.Array, 0, lengthPrefix.Count);
+                            transform.Process(buffer.Array, buffer.Offset, buffer.Count);
                             return StringUtil.ToHex(transform.GetHash());
                         }
                     }
                 }
                 finally {
-                    // Both pooled arrays go back through awylk even when hashing throws; ejzto
+                    // Both pooled arrays go back through awylk even when hashing throws; IsEmpty
                     // covers the case where the allocation never happened.
-                    if (!buffer.ejzto) {
-                        SharedArrayPool<byte>.zjdur.awylk(buffer.cdgnk, true);
+                    if (!buffer.IsEmpty) {
+                        SharedArrayPool<byte>.zjdur.awylk(buffer.Array, true);
                     }
 
-                    if (!lengthPrefix.ejzto) {
-                        SharedArrayPool<byte>.zjdur.awylk(lengthPrefix.cdgnk, true);
+                    if (!lengthPrefix.IsEmpty) {
+                        SharedArrayPool<byte>.zjdur.awylk(lengthPrefix.Array, true);
                     }
                 }
             }
@@ -127,7 +127,7 @@ namespace pririvia {
             /// </summary>
             [System.Security.SecuritySafeCritical]
             private static string GetPrincipalUserName() {
-                ArraySlice<char> nameBuffer = ArraySlice<char>.mlqfs;
+                ArraySlice<char> nameBuffer = ArraySlice<char>.Empty;
                 try {
                     uint size = 0u;
                     cmdzu.GetUserNameExW(8, null, ref size);
@@ -135,20 +135,20 @@ namespace pririvia {
                         return cmdzu.GetPlainUserName();
                     }
                     nameBuffer = ArrayUtil.AsMemory<char>(SharedArrayPool<char>.zjdur.ammrv((int)size), 0, (int)size);
-                    byte result = cmdzu.GetUserNameExW(8, nameBuffer.cdgnk, ref size);
+                    byte result = cmdzu.GetUserNameExW(8, nameBuffer.Array, ref size);
                     int error = Marshal.GetLastWin32Error();
                     if (result == 0) {
                         throw new Rebex.Net.SshException(StringUtil.Format("Cannot connect to Pageant pipe. Method GetUserNameExW failed with error: '{0:x8}'.", error));
                     }
                     // Keeps only the part before the first '@', so "user@domain" yields "user".
                     // Without an '@', the buffer's final slot is dropped.
-                    int atIndex = Array.IndexOf<char>(nameBuffer.cdgnk, '@');
-                    ArraySlice<char> userPart = atIndex > -1 ? nameBuffer.etzdn(0, atIndex) : nameBuffer.etzdn(0, nameBuffer.bclaz - 1);
-                    return new string(userPart.cdgnk, userPart.mszdr, userPart.bclaz);
+                    int atIndex = Array.IndexOf<char>(nameBuffer.Array, '@');
+                    ArraySlice<char> userPart = atIndex > -1 ? nameBuffer.Slice(0, atIndex) : nameBuffer.Slice(0, nameBuffer.Count - 1);
+                    return new string(userPart.Array, userPart.Offset, userPart.Count);
                 }
                 finally {
-                    if (!nameBuffer.ejzto) {
-                        SharedArrayPool<char>.zjdur.awylk(nameBuffer.cdgnk, true);
+                    if (!nameBuffer.IsEmpty) {
+                        SharedArrayPool<char>.zjdur.awylk(nameBuffer.Array, true);
                     }
                 }
             }
@@ -160,7 +160,7 @@ namespace pririvia {
             /// </summary>
             [System.Security.SecuritySafeCritical]
             private static string GetPlainUserName() {
-                ArraySlice<char> nameBuffer = ArraySlice<char>.mlqfs;
+                ArraySlice<char> nameBuffer = ArraySlice<char>.Empty;
                 try {
                     uint size = 0u;
                     cmdzu.GetUserNameW(null, ref size);
@@ -169,15 +169,15 @@ namespace pririvia {
                         throw new Rebex.Net.SshException(StringUtil.Format("Cannot connect to Pageant pipe. Method GetUserName failed with error: '{0:x8}'.", error));
                     }
                     nameBuffer = ArrayUtil.AsMemory<char>(SharedArrayPool<char>.zjdur.ammrv((int)size), 0, (int)size);
-                    if (cmdzu.GetUserNameW(nameBuffer.cdgnk, ref size) == 0) {
+                    if (cmdzu.GetUserNameW(nameBuffer.Array, ref size) == 0) {
                         int lastError = Marshal.GetLastWin32Error();
                         throw new Rebex.Net.SshException(StringUtil.Format("Cannot connect to Pageant pipe. Method GetUserName failed with error: '{0:x8}'.", lastError));
                     }
-                    return new string(nameBuffer.cdgnk, nameBuffer.mszdr, nameBuffer.bclaz - 1);
+                    return new string(nameBuffer.Array, nameBuffer.Offset, nameBuffer.Count - 1);
                 }
                 finally {
-                    if (!nameBuffer.ejzto) {
-                        SharedArrayPool<char>.zjdur.awylk(nameBuffer.cdgnk, true);
+                    if (!nameBuffer.IsEmpty) {
+                        SharedArrayPool<char>.zjdur.awylk(nameBuffer.Array, true);
                     }
                 }
             }
@@ -217,15 +217,15 @@ namespace pririvia {
         /// Writes the whole segment in one call and reports its full length as sent.
         /// </summary>
         public int yvjfz(ArraySlice<byte> buffer) {
-            pipe.Write(buffer.cdgnk, buffer.mszdr, buffer.bclaz);
-            return buffer.bclaz;
+            pipe.Write(buffer.Array, buffer.Offset, buffer.Count);
+            return buffer.Count;
         }
         /// <summary>
         /// A single Read may return fewer bytes than the segment holds, and returns zero once the
         /// other end has closed, so exact lengths need a loop.
         /// </summary>
         public int bnwuh(ArraySlice<byte> buffer) {
-            return pipe.Read(buffer.cdgnk, buffer.mszdr, buffer.bclaz);
+            return pipe.Read(buffer.Array, buffer.Offset, buffer.Count);
         }
         public void Dispose() {
             cmpkk();

@@ -18,7 +18,7 @@ namespace pririvia
 
 		public cuusc(ArraySlice<byte> iv, cjfch ivLength)
 		{
-			if (iv.igxxi != (int)ivLength)
+			if (iv.Count != (int)ivLength)
 			{
 				throw new ArgumentException("iv");
 			}

@@ -20,8 +20,8 @@ namespace pririvia
 
 		private static ArraySlice<byte> kzqgj(KeyScheduleLabel label, tzupz context, int outLen)
 		{
-			int contextLength = context.epxml.igxxi;
-			int labelLength = label.succi.igxxi;
+			int contextLength = context.epxml.Count;
+			int labelLength = label.succi.Count;
 			int num = 4 + labelLength + contextLength;
 			byte[] array = SharedArrayPool<byte>.zjdur.ammrv(num);
 			ArraySlice<byte> hkdfLabel = ArrayUtil.AsMemory<byte>(array, 0, num);

@@ -129,7 +129,7 @@ namespace pririvia
 		/// </summary>
 		public byte[] xqitk(int length)
 		{
-			byte[] value = this.data.Peek(length).dtjxj();
+			byte[] value = this.data.Peek(length).ToArray();
 			this.data.pjnde(length);
 			return value;
 		}

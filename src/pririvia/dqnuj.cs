@@ -88,7 +88,7 @@ namespace pririvia
 		/// </summary>
 		public bool IsHelloRetryRequest
 		{
-			get { return this.random.igxxi == mhqsw.ofxmg.Length && this.random.dtjxj().AsSpan().SequenceEqual(mhqsw.ofxmg); }
+			get { return this.random.Count == mhqsw.ofxmg.Length && this.random.ToArray().AsSpan().SequenceEqual(mhqsw.ofxmg); }
 		}
 
 		public override string bctmp()
@@ -103,7 +103,7 @@ namespace pririvia
 
 		protected override int wfrlc()
 		{
-			return 2 + this.random.igxxi + 1 + this.sessionId.igxxi + 2 + 1 + this.ExtensionsLength;
+			return 2 + this.random.Count + 1 + this.sessionId.Count + 2 + 1 + this.ExtensionsLength;
 		}
 
 		protected override nkpvi yagfi()
@@ -129,7 +129,7 @@ namespace pririvia
 			{
 				stream.WriteUInt16((ushort)value.legacyVersion);
 				ayice.pggai(stream, value.random);
-				stream.zzlll((byte)value.sessionId.igxxi);
+				stream.zzlll((byte)value.sessionId.Count);
 				ayice.pggai(stream, value.sessionId);
 				stream.WriteUInt16(value.cipherSuite);
 				stream.zzlll(value.compressionMethod);

@@ -14,7 +14,7 @@ namespace pririvia
 			int length = 0;
 			foreach (CertificateEntry entry in entries)
 			{
-				length += 3 + entry.GetData().igxxi + 2 + entry.aiybo();
+				length += 3 + entry.GetData().Count + 2 + entry.aiybo();
 			}
 			return length;
 		}

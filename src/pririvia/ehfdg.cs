@@ -223,7 +223,7 @@ namespace pririvia
 					{
 						break;
 					}
-					ftqrp operation = new ftqrp(bfdop.hqhcf, ArraySlice<byte>.mlqfs, this.yosur, this.fjnxj, this.ptnch(), new TaskSource<int>(), this.ovhyq, CancellationToken.None, this.hwstd.iroar, true);
+					ftqrp operation = new ftqrp(bfdop.hqhcf, ArraySlice<byte>.Empty, this.yosur, this.fjnxj, this.ptnch(), new TaskSource<int>(), this.ovhyq, CancellationToken.None, this.hwstd.iroar, true);
 					DataflowContext operationContext = this.rcooo(operation);
 					Tls13Result<itgee> result = await this.handlers.ejbqu(operation, operationContext).ConfigureAwait(false);
 					if (result.xphpp)

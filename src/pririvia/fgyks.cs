@@ -31,7 +31,7 @@ namespace pririvia
 			{
 				ArraySlice<byte> records = operation.ekuda;
 				int offset = 0;
-				while (offset < records.igxxi)
+				while (offset < records.Count)
 				{
 					int sent = await lowerLayer.SendAsync((ArraySegment<byte>)records.Skip(offset)).ConfigureAwait(false);
 					if (sent <= 0)
@@ -41,7 +41,7 @@ namespace pririvia
 					offset += sent;
 				}
 				state.fdmgr += offset;
-				return mywqf.ynlfr<itgee, txpdy>(state, new rmnlk(operation, operation.vopyh.igxxi));
+				return mywqf.ynlfr<itgee, txpdy>(state, new rmnlk(operation, operation.vopyh.Count));
 			};
 		}
 	}

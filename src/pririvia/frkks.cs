@@ -58,9 +58,9 @@ namespace pririvia
 		/// </summary>
 		public void gqfsn(ArraySlice<T> range)
 		{
-			this.Reserve(range.bclaz);
-			range.rmlud(new ArraySlice<T>(this.items, this.count, range.bclaz));
-			this.count += range.bclaz;
+			this.Reserve(range.Count);
+			range.CopyTo(new ArraySlice<T>(this.items, this.count, range.Count));
+			this.count += range.Count;
 		}
 
 		/// <summary>
@@ -120,7 +120,7 @@ namespace pririvia
 		/// </summary>
 		public ArraySlice<T> zkuhx()
 		{
-			return this.items == null ? ArraySlice<T>.mlqfs : new ArraySlice<T>(this.items, 0, this.count);
+			return this.items == null ? ArraySlice<T>.Empty : new ArraySlice<T>(this.items, 0, this.count);
 		}
 
 		/// <summary>

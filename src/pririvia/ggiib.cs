@@ -39,7 +39,7 @@ namespace pririvia
 
 		protected override int wfrlc()
 		{
-			return 1 + this.context.igxxi + this.ExtensionsLength;
+			return 1 + this.context.Count + this.ExtensionsLength;
 		}
 
 		protected override nkpvi yagfi()

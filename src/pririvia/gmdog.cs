@@ -77,7 +77,7 @@ namespace pririvia
 		{
 			int from = writer.nkkoq + offset;
 			writer.efdvl(from + length);
-			return writer.dxzmm().etzdn(from, length);
+			return writer.dxzmm().Slice(from, length);
 		}
 	}
 }

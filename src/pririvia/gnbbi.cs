@@ -98,8 +98,8 @@ namespace pririvia
 
 			public ReceiveResult()
 			{
-				buffer = ArraySlice<byte>.mlqfs;
-				received = ArraySlice<byte>.mlqfs;
+				buffer = ArraySlice<byte>.Empty;
+				received = ArraySlice<byte>.Empty;
 				RequiredLength = NoLength;
 			}
 
@@ -1060,7 +1060,7 @@ namespace pririvia
 			{
 				lifetime.jbiny();
 			}
-			packetReader = new epidi(ArraySlice<byte>.mlqfs);
+			packetReader = new epidi(ArraySlice<byte>.Empty);
 			delayedPackets = new lzqqj<DelayedPacket>();
 		}
 
@@ -1340,8 +1340,8 @@ namespace pririvia
 				do
 				{
 					ArraySlice<byte> all = receiveBuffer.dxzmm();
-					ArraySlice<byte> pending = all.etzdn(receiveBuffer.nkkoq, receiveBuffer.kmzrg - receiveBuffer.nkkoq);
-					if (pending.bclaz >= required)
+					ArraySlice<byte> pending = all.Slice(receiveBuffer.nkkoq, receiveBuffer.kmzrg - receiveBuffer.nkkoq);
+					if (pending.Count >= required)
 					{
 						required = await TaskExtensions.ConfigureAwait<int>(ProcessSafeAsync(), false);
 						if (required <= 0)
@@ -1411,13 +1411,13 @@ namespace pririvia
 								rdyte(Rebex.LogLevel.Debug, "StartReceiveAsync receive channel disposed.");
 							}
 						}
-						while (!remaining.ejzto && error == null && lifetime.vavxr);
+						while (!remaining.IsEmpty && error == null && lifetime.vavxr);
 						if (aborted)
 						{
 							fuxnm(Rebex.LogLevel.Verbose, "Last required receive length: '{0}' bytes. Received '{1}' bytes.", required, received);
 						}
-						ArraySlice<byte> receivedData = start.etzdn(0, received);
-						ArraySlice<byte> whole = ArrayUtil.AsMemory<byte>(data, 0, receiveBuffer.kmzrg + receivedData.bclaz);
+						ArraySlice<byte> receivedData = start.Slice(0, received);
+						ArraySlice<byte> whole = ArrayUtil.AsMemory<byte>(data, 0, receiveBuffer.kmzrg + receivedData.Count);
 						result.Set(receivedData, whole, required, error);
 						required = await TaskExtensions.ConfigureAwait<int>(ProcessReceivedAsync(result), false);
 					}
@@ -1444,7 +1444,7 @@ namespace pririvia
 				{
 					return OnReceiveFailedAsync(result.Error);
 				}
-				if (result.Received.bclaz == 0)
+				if (result.Received.Count == 0)
 				{
 					return OnConnectionClosedAsync(null);
 				}
@@ -1452,10 +1452,10 @@ namespace pririvia
 				{
 					if (sessionState == miutx.lxpzk)
 					{
-						transferredBytes += result.Received.bclaz;
+						transferredBytes += result.Received.Count;
 					}
 				}
-				receiveBuffer.kmzrg = result.Buffer.bclaz;
+				receiveBuffer.kmzrg = result.Buffer.Count;
 			}
 			catch (Exception ex)
 			{
@@ -1624,7 +1624,7 @@ namespace pririvia
 		private async Task<int> ProcessIdentificationAsync()
 		{
 			ArraySlice<byte> data = receiveBuffer.dxzmm();
-			data = data.etzdn(0, receiveBuffer.kmzrg);
+			data = data.Slice(0, receiveBuffer.kmzrg);
 			int lineEnd = data.zsskh(10);
 			bool found = lineEnd >= 0;
 			if (!found)

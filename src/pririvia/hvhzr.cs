@@ -52,7 +52,7 @@ namespace pririvia
 
 		protected override int wfrlc()
 		{
-			return 1 + this.context.igxxi + 3 + dtzun.gvppe(this.entries);
+			return 1 + this.context.Count + 3 + dtzun.gvppe(this.entries);
 		}
 
 		protected override nkpvi yagfi()

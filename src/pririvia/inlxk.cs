@@ -30,12 +30,12 @@ namespace pririvia
 				while (reader.nkkoq < end)
 				{
 					ArraySlice<byte> data = reader.pcoid(ReadLength24(reader));
-					if (data.igxxi == 0)
+					if (data.Count == 0)
 					{
 						throw new System.InvalidOperationException("Empty certificate.");
 					}
 					rkqxa extensions = ReadExtensions(reader, nkpvi.Certificate);
-					entries.Add(new CertificateEntry(vqcoy.X509, ArraySlice<byte>.mlqfs, data, extensions));
+					entries.Add(new CertificateEntry(vqcoy.X509, ArraySlice<byte>.Empty, data, extensions));
 				}
 				if (reader.nkkoq != end)
 				{

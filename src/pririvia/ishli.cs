@@ -23,8 +23,8 @@ namespace pririvia
 				throw new ArgumentOutOfRangeException("encryptedRecordLength");
 			}
 			ArraySlice<byte> bytes = buffer.Bytes;
-			byte[] array = bytes.cdgnk;
-			int offset = bytes.mszdr;
+			byte[] array = bytes.Array;
+			int offset = bytes.Offset;
 			array[offset] = (byte)contentType;
 			array[offset + 1] = 3;
 			array[offset + 2] = 3;

@@ -41,14 +41,14 @@ namespace pririvia
             for (int i = 0; i < certificates.Count; i++)
             {
                 ArraySlice<byte> data = certificates[i];
-                p0[p1] = (byte)(data.igxxi >> 16 & 255);
-                p0[p1 + 1] = (byte)(data.igxxi >> 8 & 255);
-                p0[p1 + 2] = (byte)(data.igxxi & 255);
+                p0[p1] = (byte)(data.Count >> 16 & 255);
+                p0[p1 + 1] = (byte)(data.Count >> 8 & 255);
+                p0[p1 + 2] = (byte)(data.Count & 255);
                 p1 += 3;
                 // p0 must hold ihbac bytes from the starting offset, because every entry is copied
                 // in here.
-                data.rmlud(new ArraySlice<byte>(p0, p1));
-                p1 += data.igxxi;
+                data.CopyTo(new ArraySlice<byte>(p0, p1));
+                p1 += data.Count;
             }
         }
 
@@ -60,7 +60,7 @@ namespace pririvia
             CertificateChain certificateChain = new CertificateChain();
             foreach (ArraySlice<byte> current in certificates)
             {
-                Certificate certificate = new Certificate(current.dtjxj());
+                Certificate certificate = new Certificate(current.ToArray());
                 certificateChain.Add(certificate);
             }
             return certificateChain;
@@ -118,7 +118,7 @@ namespace pririvia
             // Each entry counts its 3-byte prefix, which matches what soemo writes.
             certificatesLength = 0;
             for (int i = 0; i < certificates.Count; i++)
-                certificatesLength += 3 + certificates[i].igxxi;
+                certificatesLength += 3 + certificates[i].Count;
         }
     }
 }

@@ -20,9 +20,9 @@ namespace pririvia
 					wzhun(part);
 				}
 			}
-			else if (!slice.ejzto)
+			else if (!slice.IsEmpty)
 			{
-				Array.Clear(slice.cdgnk, slice.mszdr, slice.bclaz);
+				Array.Clear(slice.Array, slice.Offset, slice.Count);
 			}
 		}
 
@@ -33,9 +33,9 @@ namespace pririvia
 
 		public static ArraySlice<T> unemq<T>(ArraySlice<T> first, ArraySlice<T> second)
 		{
-			var result = new T[first.bclaz + second.bclaz];
-			first.rmlud(result);
-			second.rmlud(new ArraySlice<T>(result, first.bclaz));
+			var result = new T[first.Count + second.Count];
+			first.CopyTo(result);
+			second.CopyTo(new ArraySlice<T>(result, first.Count));
 			return result;
 		}
 	}

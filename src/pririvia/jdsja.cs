@@ -102,7 +102,7 @@ namespace pririvia {
             try {
                 int num = await receive.ConfigureAwait(false);
                 if (num > 0) {
-                    this.Logger.drvoq(Rebex.LogLevel.Verbose, "HTTP", "Received data:", buffer.cdgnk, buffer.mszdr, num);
+                    this.Logger.drvoq(Rebex.LogLevel.Verbose, "HTTP", "Received data:", buffer.Array, buffer.Offset, num);
                 } else {
                     this.Logger.mqlaf(Rebex.LogLevel.Verbose, "HTTP", "Socket closed by the server.");
                     await this.CloseSocketAsync().ConfigureAwait(false);
@@ -311,17 +311,17 @@ namespace pririvia {
             if (this.pendingReceive != null) {
                 await this.yghoj(true).ConfigureAwait(false);
             }
-            if (this.bufferPosition < this.bufferLength && !buffer.ejzto) {
-                int count = Math.Min(this.bufferLength - this.bufferPosition, buffer.igxxi);
+            if (this.bufferPosition < this.bufferLength && !buffer.IsEmpty) {
+                int count = Math.Min(this.bufferLength - this.bufferPosition, buffer.Count);
                 ArraySlice<byte> buffered = ArrayUtil.AsMemory<byte>(this.readBuffer, this.bufferPosition, count);
-                buffered.rmlud(buffer);
+                buffered.CopyTo(buffer);
                 total += count;
                 buffer = buffer.Skip(count);
                 this.bufferPosition += count;
             }
             // Later receives write straight into the caller's buffer, which is replaced by
-            // Skip(received) each time, until ejzto is true or a receive returns 0.
-            while (!buffer.ejzto) {
+            // Skip(received) each time, until IsEmpty is true or a receive returns 0.
+            while (!buffer.IsEmpty) {
                 int received = await this.ReceiveCoreAsync(buffer).ConfigureAwait(false);
                 if (received == 0) {
                     break;

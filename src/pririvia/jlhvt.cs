@@ -91,17 +91,17 @@ namespace pririvia
 			ArraySlice<NamedGroup> clientNamedGroups,
 			ArraySlice<TlsSignatureSchemeID> signatureAlgorithms)
 		{
-			if (cipherSuites.ejzto)
+			if (cipherSuites.IsEmpty)
 			{
 				throw new ArgumentException("Collection cannot be empty.", nameof(cipherSuites));
 			}
 
-			if (namedGroupsInfos.ejzto)
+			if (namedGroupsInfos.IsEmpty)
 			{
 				throw new ArgumentException("Collection cannot be empty.", nameof(namedGroupsInfos));
 			}
 
-			if (signatureAlgorithms.ejzto)
+			if (signatureAlgorithms.IsEmpty)
 			{
 				throw new ArgumentException("Collection cannot be empty.", nameof(signatureAlgorithms));
 			}

@@ -141,7 +141,7 @@ namespace pririvia
 						writer.hihor(this.dataTypeCode);
 					}
 					var payload = this.data.Value;
-					writer.pgreb(payload.cdgnk, payload.mszdr, payload.igxxi);
+					writer.pgreb(payload.Array, payload.Offset, payload.Count);
 				}
 			}
 			public ChannelPacket(int recipientChannel) : base(default(PacketType))
@@ -198,8 +198,8 @@ namespace pririvia
 				};
 				if (this.data != null)
 				{
-					var buffer = ArrayUtil.AsMemory(new byte[this.data.Value.bclaz]);
-					this.data.Value.rmlud(buffer);
+					var buffer = ArrayUtil.AsMemory(new byte[this.data.Value.Count]);
+					this.data.Value.CopyTo(buffer);
 					copy.data = buffer;
 				}
 				else
@@ -280,8 +280,8 @@ namespace pririvia
 		public async Task<int> oeaao(int dataType, ArraySlice<byte> data, CancellationToken cancellationToken)
 		{
 			int sent = 0;
-			int remaining = data.bclaz;
-			while (!data.ejzto)
+			int remaining = data.Count;
+			while (!data.IsEmpty)
 			{
 				int packetSize;
 				lock (this.syncRoot)
@@ -321,7 +321,7 @@ namespace pririvia
 					continue;
 				}
 				this.session.sglbh(LogLevel.Debug, "Preparing 'outgoing' packet. Packet size: {0} bytes.", packetSize);
-				var packet = new OutgoingPacket(data.etzdn(0, packetSize), dataType);
+				var packet = new OutgoingPacket(data.Slice(0, packetSize), dataType);
 				await TaskExtensions.ConfigureAwait(this.SendAsync(packet), false);
 				sent += packetSize;
 				Interlocked.Add(ref this.bytesSent, packetSize);
@@ -456,7 +456,7 @@ namespace pririvia
 		{
 			ArraySlice<byte> data;
 			var buffer = reader.dxzmm();
-			data = buffer.etzdn(reader.nkkoq, length);
+			data = buffer.Slice(reader.nkkoq, length);
 			reader.ijcdu();
 			await TaskExtensions.ConfigureAwait(this.subsystem.gasts(data), false);
 			await TaskExtensions.ConfigureAwait(this.AdjustLocalWindowAsync(), false);

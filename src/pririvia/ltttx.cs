@@ -47,9 +47,9 @@ namespace pririvia
         }
 
         private ivwhy DeriveAgreedSecret(ArraySlice<byte> peerPublicKey, KeyDerivationParameters parameters) {
-            using KeyMaterialDeriver keyMaterialDeriver = smaqd.GetKeyMaterialDeriver(peerPublicKey.dtjxj());
+            using KeyMaterialDeriver keyMaterialDeriver = smaqd.GetKeyMaterialDeriver(peerPublicKey.ToArray());
             byte[] array = keyMaterialDeriver.DeriveKeyMaterial(parameters);
-            if (namedGroup == NamedGroup.ruyck && ByteUtil.fxoyp((ArraySlice<byte>)smaqd.dilvg(peerPublicKey.dtjxj()), (ArraySlice<byte>)lmhsz.scxgm)) {
+            if (namedGroup == NamedGroup.ruyck && ByteUtil.fxoyp((ArraySlice<byte>)smaqd.dilvg(peerPublicKey.ToArray()), (ArraySlice<byte>)lmhsz.scxgm)) {
                 throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (Optional<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)47));
             }
 
@@ -60,7 +60,7 @@ namespace pririvia
             if (!DiffieHellmanHelper.TryGetGroup(namedGroup.ToFfdheGroup(), out DiffieHellmanParameters groupParameters))
                 throw new Tls13HandshakeException("Unsupported FFDHE group.");
 
-            byte[] p = smaqd.dilvg(peerPublicKey.dtjxj());
+            byte[] p = smaqd.dilvg(peerPublicKey.ToArray());
             p = ByteUtil.pcdvb(p, groupParameters.P.Length);
             return new ivwhy((ArraySlice<byte>)nhizn.ezdhc((ArraySlice<byte>)parameters.HmacKey, new fpvae((ArraySlice<byte>)p), (int)rnazv.yknkl(parameters.HashAlgorithm), parameters.HashAlgorithm));
         }

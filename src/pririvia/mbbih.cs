@@ -12,7 +12,7 @@ namespace pririvia
 
 		public mbbih(ArraySlice<byte> value)
 		{
-			if (value.ejzto)
+			if (value.IsEmpty)
 			{
 				throw new ArgumentException("value");
 			}

@@ -24,7 +24,7 @@ namespace pririvia
 			Tls13Result<DeserializeRecordResult> result;
 			try
 			{
-				result = ((!bytes.ejzto) ? this.Deserialize(bytes, recordHeader, recordProtection, readRecordCounter) : ((Tls13Result<DeserializeRecordResult>)DeserializeRecordResult.evmlh));
+				result = ((!bytes.IsEmpty) ? this.Deserialize(bytes, recordHeader, recordProtection, readRecordCounter) : ((Tls13Result<DeserializeRecordResult>)DeserializeRecordResult.evmlh));
 			}
 			catch (Exception x)
 			{
@@ -44,7 +44,7 @@ namespace pririvia
 
 		protected virtual Tls13Result<mbtwu.agdnh> rtgvj(ArraySlice<byte> dataRecord, otnfj cipherSuite, dkfdl readRecordCounter, ContentType contentType)
 		{
-			if (contentType == ContentType.xgrru && dataRecord.igxxi == 2)
+			if (contentType == ContentType.xgrru && dataRecord.Count == 2)
 			{
 				return new mbtwu.agdnh(dataRecord, contentType, false);
 			}
@@ -52,10 +52,10 @@ namespace pririvia
 			{
 				return new mbtwu.agdnh(dataRecord, contentType, false);
 			}
-			tocrq additionalData = ishli.akerd(dataRecord.igxxi, contentType, cipherSuite.kszpc());
-			nocpt tag = new nocpt(dataRecord.Skip(dataRecord.igxxi - (int)cipherSuite.ivzqc), cipherSuite.ivzqc);
+			tocrq additionalData = ishli.akerd(dataRecord.Count, contentType, cipherSuite.kszpc());
+			nocpt tag = new nocpt(dataRecord.Skip(dataRecord.Count - (int)cipherSuite.ivzqc), cipherSuite.ivzqc);
 			mvtep.adifu(cipherSuite.swrlq, cipherSuite.lhnju, readRecordCounter.eccag);
-			ArraySlice<byte> plainText = dataRecord.etzdn(0, dataRecord.igxxi - (int)cipherSuite.ivzqc).tjirn();
+			ArraySlice<byte> plainText = dataRecord.Slice(0, dataRecord.Count - (int)cipherSuite.ivzqc).tjirn();
 			try
 			{
 				cipherSuite.gdahg(plainText, plainText, cipherSuite.lhnju, tag, additionalData);
@@ -65,11 +65,11 @@ namespace pririvia
 				ThrowHelper.urqrt(ex);
 				return DataflowFailure.yunbb(ex);
 			}
-			if (plainText.igxxi > 16385)
+			if (plainText.Count > 16385)
 			{
 				return DataflowFailure.pilbc("RecordDeserializer/DecryptRecord - TLS inner plain text max size exceeded. The length MUST NOT exceed  2 ^ 14 + 1  bytes.");
 			}
-			int num = plainText.igxxi - 1;
+			int num = plainText.Count - 1;
 			while (num >= 0 && plainText[num] == 0)
 			{
 				num--;
@@ -78,14 +78,14 @@ namespace pririvia
 			{
 				return DataflowFailure.dmlcd("RecordDeserializer/DecryptRecord - Clear text contains only zero bytes (padding).");
 			}
-			ArraySlice<byte> bytes = plainText.etzdn(0, num + 1);
-			ContentType innerContentType = (ContentType)bytes[bytes.igxxi - 1];
+			ArraySlice<byte> bytes = plainText.Slice(0, num + 1);
+			ContentType innerContentType = (ContentType)bytes[bytes.Count - 1];
 			Tls13Result<VoidResult> contentTypeCheck = this.kmdln(innerContentType);
 			if (contentTypeCheck.xphpp)
 			{
 				return contentTypeCheck.dubsm;
 			}
-			return new mbtwu.agdnh(bytes.etzdn(0, bytes.igxxi - 1), innerContentType, true);
+			return new mbtwu.agdnh(bytes.Slice(0, bytes.Count - 1), innerContentType, true);
 		}
 
 		protected virtual Tls13Result<VoidResult> ibqnh(ushort cipherTextLength)
@@ -109,9 +109,9 @@ namespace pririvia
 		private Tls13Result<DeserializeRecordResult> Deserialize(ArraySlice<byte> bytes, Optional<njqrw> recordHeader, Optional<IReadIVSetter> recordProtection, dkfdl readRecordCounter)
 		{
 			ArraySlice<byte> input = bytes;
-			if (input.igxxi < 5)
+			if (input.Count < 5)
 			{
-				return new DeserializeRecordResult(jhimg.wnlol, ArraySlice<byte>.mlqfs, ArraySlice<byte>.mlqfs, input, default(ContentType), null, Optional<njqrw>.mxgcc, 0);
+				return new DeserializeRecordResult(jhimg.wnlol, ArraySlice<byte>.Empty, ArraySlice<byte>.Empty, input, default(ContentType), null, Optional<njqrw>.mxgcc, 0);
 			}
 			njqrw header;
 			if (recordHeader.IsEmpty)
@@ -142,18 +142,18 @@ namespace pririvia
 				header = recordHeader.bxzeb();
 			}
 			ArraySlice<byte> body = input.Skip(5);
-			if (body.igxxi < header.mjcgp)
+			if (body.Count < header.mjcgp)
 			{
-				int cb = header.mjcgp - body.igxxi;
-				return new DeserializeRecordResult(jhimg.wnlol, ArraySlice<byte>.mlqfs, ArraySlice<byte>.mlqfs, input, header.nnfrk, null, header, cb);
+				int cb = header.mjcgp - body.Count;
+				return new DeserializeRecordResult(jhimg.wnlol, ArraySlice<byte>.Empty, ArraySlice<byte>.Empty, input, header.nnfrk, null, header, cb);
 			}
 			ArraySlice<byte> rest = body.Skip(header.mjcgp);
-			Tls13Result<DeserializeRecordResult> result = Tls13ResultHelper.enaoq<mbtwu.agdnh, njqrw, ArraySlice<byte>, ArraySlice<byte>, DeserializeRecordResult>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(this.decryptRecord(body.etzdn(0, header.mjcgp), recordProtection, readRecordCounter, header.nnfrk), mbtwu.checkMaxPlainTextSize), mbtwu.checkContentTypeAndContentRules), mbtwu.createResult, header, rest, input);
+			Tls13Result<DeserializeRecordResult> result = Tls13ResultHelper.enaoq<mbtwu.agdnh, njqrw, ArraySlice<byte>, ArraySlice<byte>, DeserializeRecordResult>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(this.decryptRecord(body.Slice(0, header.mjcgp), recordProtection, readRecordCounter, header.nnfrk), mbtwu.checkMaxPlainTextSize), mbtwu.checkContentTypeAndContentRules), mbtwu.createResult, header, rest, input);
 			if (result.uuzwo && result.swmhi.ajzmt != ContentType.hauqx)
 			{
 				readRecordCounter.pfsvp();
 			}
-			if (result.xphpp && !rest.ejzto)
+			if (result.xphpp && !rest.IsEmpty)
 			{
 				result = result.dubsm.ssyxq(rest);
 			}
@@ -162,17 +162,17 @@ namespace pririvia
 
 		private static Tls13Result<DeserializeRecordResult> CreateResult(mbtwu.agdnh decryptRecordResult, njqrw header, ArraySlice<byte> completeRecord, ArraySlice<byte> context)
 		{
-			return new DeserializeRecordResult(jhimg.bbsac, context.etzdn(0, 5 + decryptRecordResult.nwgvk.igxxi), decryptRecordResult.nwgvk, completeRecord, decryptRecordResult.ptpde, new bool?(decryptRecordResult.nseal), header, 0);
+			return new DeserializeRecordResult(jhimg.bbsac, context.Slice(0, 5 + decryptRecordResult.nwgvk.Count), decryptRecordResult.nwgvk, completeRecord, decryptRecordResult.ptpde, new bool?(decryptRecordResult.nseal), header, 0);
 		}
 
 		private static Tls13Result<mbtwu.agdnh> CheckContentTypeAndContentRules(mbtwu.agdnh dataDecrypted)
 		{
-			return (!dataDecrypted.nwgvk.ejzto || (dataDecrypted.ptpde != ContentType.xgrru && dataDecrypted.ptpde != ContentType.lcxqf)) ? ((Tls13Result<mbtwu.agdnh>)dataDecrypted) : DataflowFailure.dmlcd("RecordDeserializer/checkContentTypeAndContentRules - Handshake and alert protocols does not allow empty record.");
+			return (!dataDecrypted.nwgvk.IsEmpty || (dataDecrypted.ptpde != ContentType.xgrru && dataDecrypted.ptpde != ContentType.lcxqf)) ? ((Tls13Result<mbtwu.agdnh>)dataDecrypted) : DataflowFailure.dmlcd("RecordDeserializer/checkContentTypeAndContentRules - Handshake and alert protocols does not allow empty record.");
 		}
 
 		private static Tls13Result<mbtwu.agdnh> CheckMaxPlainTextSize(mbtwu.agdnh dataDecrypted)
 		{
-			return (dataDecrypted.nwgvk.igxxi <= 16384) ? ((Tls13Result<mbtwu.agdnh>)dataDecrypted) : DataflowFailure.pilbc("RecordDeserializer/checkMaxPlainTextSize - TLS plain text max size exceeded. The length MUST NOT exceed 16384 bytes.");
+			return (dataDecrypted.nwgvk.Count <= 16384) ? ((Tls13Result<mbtwu.agdnh>)dataDecrypted) : DataflowFailure.pilbc("RecordDeserializer/checkMaxPlainTextSize - TLS plain text max size exceeded. The length MUST NOT exceed 16384 bytes.");
 		}
 
 		private static void CheckReadRecordCounter(dkfdl readRecordCounter)

@@ -18,7 +18,7 @@ namespace pririvia
 				Certificate certificate = chain[i];
 				if (i > 0 && (mode == nsrvw.LeafOnly || (mode == nsrvw.WithoutRoot && certificate.IsSelfSigned)))
 					break;
-				entries.Add(new CertificateEntry(vqcoy.nhses, ArraySlice<byte>.mlqfs, certificate.GetRawCertData(), null));
+				entries.Add(new CertificateEntry(vqcoy.nhses, ArraySlice<byte>.Empty, certificate.GetRawCertData(), null));
 			}
 			return entries.ToArray();
 		}

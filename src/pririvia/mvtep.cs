@@ -13,16 +13,16 @@ namespace pririvia
 		/// </summary>
 		public static void adifu(ArraySlice<byte> iv, ArraySlice<byte> nonce, ulong sequenceNumber)
 		{
-			int length = iv.igxxi;
-			if (length < 8 || nonce.igxxi != length)
+			int length = iv.Count;
+			if (length < 8 || nonce.Count != length)
 			{
 				throw new ArgumentException("nonce");
 			}
-			iv.rmlud(nonce);
+			iv.CopyTo(nonce);
 			for (int i = 0; i < 8; i++)
 			{
-				int index = nonce.mszdr + length - 1 - i;
-				nonce.cdgnk[index] ^= (byte)(sequenceNumber >> (8 * i));
+				int index = nonce.Offset + length - 1 - i;
+				nonce.Array[index] ^= (byte)(sequenceNumber >> (8 * i));
 			}
 		}
 	}

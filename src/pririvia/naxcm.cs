@@ -108,7 +108,7 @@ namespace pririvia
             this.lgnll = new CancellationTokenSource();
             this.ovhyq = new CancellationTokenSource();
             this.abandonedOperations = Enumerable.Empty<DataflowRequest>();
-            this.pendingData = this.pendingBuffer = ArraySlice<byte>.mlqfs;
+            this.pendingData = this.pendingBuffer = ArraySlice<byte>.Empty;
         }
 
         public int fjnxj
@@ -260,7 +260,7 @@ namespace pririvia
 
         public Task<int> kzsdv(ftjoc flowMode, TimeSpan timeout)
         {
-            return saxcp(ArraySlice<byte>.mlqfs, flowMode, CancellationToken.None, timeout);
+            return saxcp(ArraySlice<byte>.Empty, flowMode, CancellationToken.None, timeout);
         }
 
         public async Task qdzah(qoeut receivedMessage)
@@ -285,7 +285,7 @@ namespace pririvia
                 int received = 0;
                 if (receivedMessage.xzknm == ContentType.tnmgc)
                 {
-                    if (data.ejzto)
+                    if (data.IsEmpty)
                     {
                         this.frcyj.mqlaf(LogLevel.Verbose, "TLS", "TlsDataFlowChannel - Received empty application data.");
                         if (!this.zeolf)
@@ -632,7 +632,7 @@ namespace pririvia
 
         protected int bqrxv()
         {
-            return this.receivedQueue.Sum((ArraySlice<byte> segment) => segment.igxxi) + this.pendingData.igxxi;
+            return this.receivedQueue.Sum((ArraySlice<byte> segment) => segment.Count) + this.pendingData.Count;
         }
 
         protected virtual void wsgur(bsaeg operation)
@@ -664,7 +664,7 @@ namespace pririvia
 
         protected bool kzvfi()
         {
-            return !this.pendingData.ejzto || this.receivedQueue.Count > 0;
+            return !this.pendingData.IsEmpty || this.receivedQueue.Count > 0;
         }
 
         protected virtual Task qjvlc(itgee item, DataflowContext context)
@@ -683,7 +683,7 @@ namespace pririvia
         {
             int copied = 0;
             bool hasData = this.kzvfi();
-            if (!data.ejzto)
+            if (!data.IsEmpty)
             {
                 if (!hasData)
                 {
@@ -695,21 +695,21 @@ namespace pririvia
                     this.lvquv(data);
                 }
             }
-            int requested = target.bclaz;
+            int requested = target.Count;
             while (hasData)
             {
-                if (this.pendingData.ejzto)
+                if (this.pendingData.IsEmpty)
                 {
                     this.pendingData = this.pendingBuffer = this.receivedQueue.Dequeue();
                 }
-                int chunk = Math.Min(target.igxxi, this.pendingData.igxxi);
-                this.pendingData.etzdn(0, chunk).rmlud(target);
+                int chunk = Math.Min(target.Count, this.pendingData.Count);
+                this.pendingData.Slice(0, chunk).CopyTo(target);
                 copied += chunk;
                 this.pendingData = this.pendingData.Skip(chunk);
-                if (this.pendingData.ejzto)
+                if (this.pendingData.IsEmpty)
                 {
                     vvfyb.cjowx(this.pendingBuffer);
-                    this.pendingBuffer = ArraySlice<byte>.mlqfs;
+                    this.pendingBuffer = ArraySlice<byte>.Empty;
                 }
                 if (requested == copied)
                 {
@@ -884,9 +884,9 @@ namespace pririvia
         protected virtual naxcm.crlzu oheon(ArraySlice<byte> buffer, Optional<KeyScheduleResult> currentOptions, TaskSource<int> receiveCompletion, CancellationToken cancellationToken, TimeSpan timeout)
         {
             this.ieoaa();
-            if (!buffer.ejzto && this.kzvfi())
+            if (!buffer.IsEmpty && this.kzvfi())
             {
-                int copied = this.nfvmi(buffer, ArraySlice<byte>.mlqfs);
+                int copied = this.nfvmi(buffer, ArraySlice<byte>.Empty);
                 if (receiveCompletion != null)
                 {
                     receiveCompletion.TrySetResult(copied);
@@ -897,11 +897,11 @@ namespace pririvia
                     dymbz = copied
                 };
             }
-            if (buffer.ejzto && !this.vvoiz.vavxr)
+            if (buffer.IsEmpty && !this.vvoiz.vavxr)
             {
                 this.state.vzpwq(isrzu);
             }
-            if (buffer.ejzto && this.kzvfi())
+            if (buffer.IsEmpty && this.kzvfi())
             {
                 if (receiveCompletion != null)
                 {
@@ -933,7 +933,7 @@ namespace pririvia
                 throw new ArgumentNullException("sendDataInfo");
             }
             ArraySlice<byte> data = sendDataInfo.emdfw;
-            if (data.ejzto)
+            if (data.IsEmpty)
             {
                 if (sendDataInfo.wbjoj == ContentType.xgrru || sendDataInfo.wbjoj == ContentType.lcxqf)
                 {
@@ -964,7 +964,7 @@ namespace pririvia
 
         private bool ShouldQueueData(DataflowRequest operation, int received, ArraySlice<byte> data)
         {
-            return operation.rfbjs && received == 0 && (!data.ejzto || this.kzvfi());
+            return operation.rfbjs && received == 0 && (!data.IsEmpty || this.kzvfi());
         }
 
         private static bool IsNotCompleted(DataflowRequest operation)

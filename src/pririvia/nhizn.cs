@@ -19,7 +19,7 @@ namespace pririvia
 				throw new ArgumentException("inputKeyingMaterial");
 			}
 			byte[] prk = new byte[hashLength];
-			int written = HKDF.Extract(HashingAlgorithm.GetName(hashAlgorithm), inputKeyingMaterial.hnfdr.dtjxj(), salt.dtjxj(), prk);
+			int written = HKDF.Extract(HashingAlgorithm.GetName(hashAlgorithm), inputKeyingMaterial.hnfdr.ToArray(), salt.ToArray(), prk);
 			if (written != hashLength)
 			{
 				throw new ArgumentException("hashLength");
@@ -33,7 +33,7 @@ namespace pririvia
 		public static mbbih pbpar(szrfj pseudoRandomKey, ArraySlice<byte> info, int hashLength, int outputLength, HashingAlgorithmId hashAlgorithm)
 		{
 			ArraySlice<byte> prk = pseudoRandomKey;
-			if (prk.igxxi < hashLength)
+			if (prk.Count < hashLength)
 			{
 				throw new ArgumentException("pseudoRandomKey");
 			}
@@ -42,7 +42,7 @@ namespace pririvia
 				throw new ArgumentOutOfRangeException("outputLength");
 			}
 			byte[] okm = new byte[outputLength];
-			HKDF.Expand(HashingAlgorithm.GetName(hashAlgorithm), prk.dtjxj(), okm, info.dtjxj());
+			HKDF.Expand(HashingAlgorithm.GetName(hashAlgorithm), prk.ToArray(), okm, info.ToArray());
 			return new mbbih(okm);
 		}
 	}

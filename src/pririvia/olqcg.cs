@@ -18,7 +18,7 @@ namespace pririvia
 
         public ArraySlice<byte> bfufb => sharedSecret;
 
-        public olqcg(tawsh mlKemAlgorithmInfo, Optional<gceld> key, ArraySlice<byte> publicKey, ArraySlice<byte> encapsulatedKey, ArraySlice<byte> secret) : base(!encapsulatedKey.ejzto ? encapsulatedKey : publicKey)
+        public olqcg(tawsh mlKemAlgorithmInfo, Optional<gceld> key, ArraySlice<byte> publicKey, ArraySlice<byte> encapsulatedKey, ArraySlice<byte> secret) : base(!encapsulatedKey.IsEmpty ? encapsulatedKey : publicKey)
         {
             if (mlKemAlgorithmInfo == null)
                 throw new System.ArgumentNullException("mlKemAlgorithmInfo");
@@ -35,7 +35,7 @@ namespace pririvia
         }
 
         public override AsymmetricKeyPair GenerateForNamedGroup(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
-            if (newPublicKey.ejzto) {
+            if (newPublicKey.IsEmpty) {
                 throw new System.ArgumentException("Invalid newPublicKey", "newPublicKey");
             }
 
@@ -43,7 +43,7 @@ namespace pririvia
         }
 
         public override void Validate() {
-            using gceld encapsulator = ydzqe.bnscl(algorithmInfo.bxzeb().Id, PublicKey.dtjxj());
+            using gceld encapsulator = ydzqe.bnscl(algorithmInfo.bxzeb().Id, PublicKey.ToArray());
             encapsulator.ylgcd(out var encapsulated, out var secret);
             ciphertext = (ArraySlice<byte>)encapsulated;
             sharedSecret = (ArraySlice<byte>)secret;
@@ -57,11 +57,11 @@ namespace pririvia
             tawsh info = algorithmInfo;
             Optional<gceld> keyObject = key;
             ArraySlice<byte>? optional = publicKey;
-            ArraySlice<byte> publicKeyValue = optional.HasValue ? optional.GetValueOrDefault() : ArraySlice<byte>.mlqfs;
+            ArraySlice<byte> publicKeyValue = optional.HasValue ? optional.GetValueOrDefault() : ArraySlice<byte>.Empty;
             optional = encapsulatedKey;
-            ArraySlice<byte> encapsulatedKeyValue = optional.HasValue ? optional.GetValueOrDefault() : ArraySlice<byte>.mlqfs;
+            ArraySlice<byte> encapsulatedKeyValue = optional.HasValue ? optional.GetValueOrDefault() : ArraySlice<byte>.Empty;
             optional = secret;
-            return new olqcg(info, keyObject, publicKeyValue, encapsulatedKeyValue, optional.HasValue ? optional.GetValueOrDefault() : ArraySlice<byte>.mlqfs);
+            return new olqcg(info, keyObject, publicKeyValue, encapsulatedKeyValue, optional.HasValue ? optional.GetValueOrDefault() : ArraySlice<byte>.Empty);
         }
 
         protected override void OnDispose(bool disposing) {

@@ -17,9 +17,9 @@ namespace pririvia
 
 		private ppdke(ArraySlice<byte> slice)
 		{
-			this.handle = GCHandle.Alloc(slice.cdgnk, GCHandleType.Pinned);
-			this.offset = slice.mszdr;
-			this.count = slice.bclaz;
+			this.handle = GCHandle.Alloc(slice.Array, GCHandleType.Pinned);
+			this.offset = slice.Offset;
+			this.count = slice.Count;
 		}
 
 		public static explicit operator ppdke(ArraySlice<byte> slice)

@@ -65,7 +65,7 @@ namespace pririvia
 			using (var reader = lcclm.cdvvz.eavur(Data))
 			{
 				var length = reader.ReadUInt16();
-				if (length + 2 != Data.igxxi)
+				if (length + 2 != Data.Count)
 				{
 					ThrowInvalidData();
 				}

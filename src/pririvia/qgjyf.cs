@@ -45,7 +45,7 @@ namespace pririvia
 			}
 			rzpls hashLength = hashService.yzutt;
 			yklat salt = yklat.rnzas(hashService.dmcyi);
-			fpvae effectivePsk = psk.hnfdr.ejzto ? new fpvae(hashService.dmcyi.wcoaq()) : psk;
+			fpvae effectivePsk = psk.hnfdr.IsEmpty ? new fpvae(hashService.dmcyi.wcoaq()) : psk;
 			vhdvp earlySecret = new vhdvp(nhizn.ezdhc((ArraySlice<byte>)salt, effectivePsk, (int)hashLength, hashService.dmcyi), hashLength);
 			slzdx clientEarlyTrafficSecret = new slzdx(czfez.czdqm((ivwhy)earlySecret, mhqsw.tfzkq, hashService.oydnr, hashService.dmcyi), hashLength);
 			ktknm earlyExporterSecret = new ktknm(czfez.czdqm((ivwhy)earlySecret, mhqsw.cgift, hashService.yhlkm, hashService.dmcyi), hashLength);
@@ -213,14 +213,14 @@ namespace pririvia
 		private static slzdx UpdateClientSecret(slzdx secret, HashingAlgorithmId hashAlgorithm)
 		{
 			rzpls hashLength = rnazv.yknkl(hashAlgorithm);
-			return new slzdx(czfez.tmwyj((ivwhy)secret, mhqsw.outbm, new tzupz(ArraySlice<byte>.mlqfs), (int)hashLength, hashAlgorithm), hashLength);
+			return new slzdx(czfez.tmwyj((ivwhy)secret, mhqsw.outbm, new tzupz(ArraySlice<byte>.Empty), (int)hashLength, hashAlgorithm), hashLength);
 		}
 		
 		
 		private static dchbc UpdateServerSecret(dchbc secret, HashingAlgorithmId hashAlgorithm)
 		{
 			rzpls hashLength = rnazv.yknkl(hashAlgorithm);
-			return new dchbc(czfez.tmwyj((ivwhy)secret, mhqsw.outbm, new tzupz(ArraySlice<byte>.mlqfs), (int)hashLength, hashAlgorithm), hashLength);
+			return new dchbc(czfez.tmwyj((ivwhy)secret, mhqsw.outbm, new tzupz(ArraySlice<byte>.Empty), (int)hashLength, hashAlgorithm), hashLength);
 		}
 		
 		
@@ -336,13 +336,13 @@ namespace pririvia
 		
 		private static ArraySlice<byte> DeriveIv(ivwhy secret, HashingAlgorithmId hashAlgorithm, cjfch ivLength)
 		{
-			return (ArraySlice<byte>)czfez.tmwyj(secret, mhqsw.nwuqn, new tzupz(ArraySlice<byte>.mlqfs), (int)ivLength, hashAlgorithm);
+			return (ArraySlice<byte>)czfez.tmwyj(secret, mhqsw.nwuqn, new tzupz(ArraySlice<byte>.Empty), (int)ivLength, hashAlgorithm);
 		}
 		
 		
 		private static ArraySlice<byte> DeriveKey(ivwhy secret, HashingAlgorithmId hashAlgorithm, tzwar keyLength)
 		{
-			return (ArraySlice<byte>)czfez.tmwyj(secret, mhqsw.lajrq, new tzupz(ArraySlice<byte>.mlqfs), keyLength.lshqa, hashAlgorithm);
+			return (ArraySlice<byte>)czfez.tmwyj(secret, mhqsw.lajrq, new tzupz(ArraySlice<byte>.Empty), keyLength.lshqa, hashAlgorithm);
 		}
 		
 		
@@ -366,7 +366,7 @@ namespace pririvia
 				secret = deriver.cymic(keyShare.PublicKey, new KeyDerivationParameters
 				{
 					HashAlgorithm = hashService.dmcyi,
-					HmacKey = salt.rozsl.dtjxj(),
+					HmacKey = salt.rozsl.ToArray(),
 					KeyDerivationFunction = HmacKeyDerivationFunction
 				}, out sharedSecret);
 			}

@@ -51,7 +51,7 @@ namespace pririvia
 
 		protected override int wfrlc()
 		{
-			return 2 + 2 + this.signature.igxxi;
+			return 2 + 2 + this.signature.Count;
 		}
 
 		protected override nkpvi yagfi()

@@ -251,7 +251,7 @@ namespace pririvia
 				case dzgtc.uuxji:
 					byte hostLength = await TaskExtensions.ConfigureAwait<byte>(buffer.wdkqa(), false);
 					await TaskExtensions.ConfigureAwait(buffer.oyqhd(hostLength + 2), false);
-					string host = buffer.lewxf<string>(hostLength, data => Encoding.ASCII.GetString(data.cdgnk, data.mszdr, hostLength));
+					string host = buffer.lewxf<string>(hostLength, data => Encoding.ASCII.GetString(data.Array, data.Offset, hostLength));
 					port = buffer.svtwf();
 					endPoint = new DnsEndPoint(host, port);
 					break;
@@ -329,9 +329,9 @@ namespace pririvia
 			buffer.qiyvs(AuthVersion, null);
 			byte userNameLength = buffer.mbrbd();
 			await TaskExtensions.ConfigureAwait(buffer.oyqhd(userNameLength + 1), false);
-			string userName = buffer.lewxf<string>(userNameLength, data => Encoding.ASCII.GetString(data.cdgnk, data.mszdr, userNameLength));
+			string userName = buffer.lewxf<string>(userNameLength, data => Encoding.ASCII.GetString(data.Array, data.Offset, userNameLength));
 			byte passwordLength = buffer.mbrbd();
-			string password = await TaskExtensions.ConfigureAwait<string>(buffer.mqbqg<string>(passwordLength, data => Encoding.ASCII.GetString(data.cdgnk, data.mszdr, passwordLength)), false);
+			string password = await TaskExtensions.ConfigureAwait<string>(buffer.mqbqg<string>(passwordLength, data => Encoding.ASCII.GetString(data.Array, data.Offset, passwordLength)), false);
 			bool valid = await TaskExtensions.ConfigureAwait<bool>(validationCallback(userName, password), false);
 			gfmxj status = valid ? gfmxj.fqvml : gfmxj.bctku;
 			await TaskExtensions.ConfigureAwait(SendCodeAsync(channel, AuthVersion, (byte)status), false);

@@ -162,7 +162,7 @@ namespace pririvia
 			{
 				if (i == 0 && replaceFirstMessage)
 				{
-					byte[] digest = HashingAlgorithm.ComputeHash(hash.dmcyi, this.unhashed[0].dtjxj());
+					byte[] digest = HashingAlgorithm.ComputeHash(hash.dmcyi, this.unhashed[0].ToArray());
 					byte[] messageHash = new byte[4 + digest.Length];
 					messageHash[0] = (byte)nkpvi.MessageHash;
 					messageHash[3] = (byte)digest.Length;
@@ -234,8 +234,8 @@ namespace pririvia
 		/// </summary>
 		public static byte[] Hmac(ivwhy secret, retps hash)
 		{
-			byte[] finishedKey = ((ArraySlice<byte>)czfez.tmwyj(secret, mhqsw.ibtwl, new tzupz(ArraySlice<byte>.mlqfs), (int)hash.yzutt, hash.dmcyi)).dtjxj();
-			byte[] transcriptHash = ((ArraySlice<byte>)hash.oydnr).dtjxj();
+			byte[] finishedKey = ((ArraySlice<byte>)czfez.tmwyj(secret, mhqsw.ibtwl, new tzupz(ArraySlice<byte>.Empty), (int)hash.yzutt, hash.dmcyi)).ToArray();
+			byte[] transcriptHash = ((ArraySlice<byte>)hash.oydnr).ToArray();
 			return System.Security.Cryptography.CryptographicOperations.HmacData(HashingAlgorithm.GetName(hash.dmcyi), finishedKey, transcriptHash);
 		}
 

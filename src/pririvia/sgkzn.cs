@@ -84,27 +84,27 @@ namespace pririvia
         }
 
         public static bool IsValidX25519MLKem768Key(ConnectionEnd role, ArraySlice<byte> keyShare) {
-            if (role == ConnectionEnd.txvgr && keyShare.bclaz == X25519MlKem768CiphertextLength) {
+            if (role == ConnectionEnd.txvgr && keyShare.Count == X25519MlKem768CiphertextLength) {
                 return true;
             }
 
-            return role == ConnectionEnd.botwi && keyShare.bclaz == X25519MlKem768PublicKeyLength;
+            return role == ConnectionEnd.botwi && keyShare.Count == X25519MlKem768PublicKeyLength;
         }
 
         public static bool IsValidSecP256r1MLKem768Key(ConnectionEnd role, ArraySlice<byte> keyShare) {
-            if (role == ConnectionEnd.txvgr && keyShare.bclaz == P256MlKem768CiphertextLength) {
+            if (role == ConnectionEnd.txvgr && keyShare.Count == P256MlKem768CiphertextLength) {
                 return true;
             }
 
-            return role == ConnectionEnd.botwi && keyShare.bclaz == P256MlKem768PublicKeyLength;
+            return role == ConnectionEnd.botwi && keyShare.Count == P256MlKem768PublicKeyLength;
         }
 
         public static bool IsValidSecP384r1MLKem1024Key(ConnectionEnd role, ArraySlice<byte> keyShare) {
-            if (role == ConnectionEnd.txvgr && keyShare.bclaz == 1665) {
+            if (role == ConnectionEnd.txvgr && keyShare.Count == 1665) {
                 return true;
             }
 
-            return role == ConnectionEnd.botwi && keyShare.bclaz == 1665;
+            return role == ConnectionEnd.botwi && keyShare.Count == 1665;
         }
 
         public override void Validate() {
@@ -119,20 +119,20 @@ namespace pririvia
         }
 
         private AsymmetricKeyPair CreateP384Hybrid(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
-            if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == 1665) {
+            if (role == ConnectionEnd.txvgr && newPublicKey.Count == 1665) {
                 ArraySlice<byte> ciphertext = newPublicKey.Skip(97);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.etzdn(0, 97), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.Slice(0, 97), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
-            if (role == ConnectionEnd.botwi && newPublicKey.bclaz == 1665) {
+            if (role == ConnectionEnd.botwi && newPublicKey.Count == 1665) {
                 ArraySlice<byte> mlKemPublicKey = newPublicKey.Skip(97);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.GenerateForNamedGroup(mlKemPublicKey, namedGroup, role);
                 mlKemPart.Validate();
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.etzdn(0, 97), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.Slice(0, 97), namedGroup, role);
                 return new sgkzn(classicalPart.PublicKey.ConcatWith(mlKemPart.PublicKey), classicalPart, mlKemPart);
             }
 
@@ -140,20 +140,20 @@ namespace pririvia
         }
 
         private AsymmetricKeyPair CreateP256Hybrid(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
-            if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == P256MlKem768CiphertextLength) {
+            if (role == ConnectionEnd.txvgr && newPublicKey.Count == P256MlKem768CiphertextLength) {
                 ArraySlice<byte> ciphertext = newPublicKey.Skip(65);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.etzdn(0, 65), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.Slice(0, 65), namedGroup, role);
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
-            if (role == ConnectionEnd.botwi && newPublicKey.bclaz == P256MlKem768PublicKeyLength) {
+            if (role == ConnectionEnd.botwi && newPublicKey.Count == P256MlKem768PublicKeyLength) {
                 ArraySlice<byte> mlKemPublicKey = newPublicKey.Skip(65);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.GenerateForNamedGroup(mlKemPublicKey, namedGroup, role);
                 mlKemPart.Validate();
-                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.etzdn(0, 65), namedGroup, role);
+                EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.Slice(0, 65), namedGroup, role);
                 return new sgkzn(classicalPart.PublicKey.ConcatWith(mlKemPart.PublicKey), classicalPart, mlKemPart);
             }
 
@@ -161,8 +161,8 @@ namespace pririvia
         }
 
         private AsymmetricKeyPair CreateX25519Hybrid(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
-            if (role == ConnectionEnd.txvgr && newPublicKey.bclaz == X25519MlKem768CiphertextLength) {
-                ArraySlice<byte> ciphertext = newPublicKey.etzdn(0, 1088);
+            if (role == ConnectionEnd.txvgr && newPublicKey.Count == X25519MlKem768CiphertextLength) {
+                ArraySlice<byte> ciphertext = newPublicKey.Slice(0, 1088);
                 tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
                 Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
@@ -170,8 +170,8 @@ namespace pririvia
                 return new sgkzn(newPublicKey, classicalPart, mlKemPart);
             }
 
-            if (role == ConnectionEnd.botwi && newPublicKey.bclaz == X25519MlKem768PublicKeyLength) {
-                ArraySlice<byte> mlKemPublicKey = newPublicKey.etzdn(0, 1184);
+            if (role == ConnectionEnd.botwi && newPublicKey.Count == X25519MlKem768PublicKeyLength) {
+                ArraySlice<byte> mlKemPublicKey = newPublicKey.Slice(0, 1184);
                 olqcg mlKemPart = (olqcg)(object)mlKemKeyPair.GenerateForNamedGroup(mlKemPublicKey, namedGroup, role);
                 mlKemPart.Validate();
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.Skip(1184), namedGroup, role);

@@ -11,7 +11,7 @@ namespace pririvia
 			hashHashSizeInBytes.phhfq();
 			this.secret = secretValue;
 			this.hashSizeInBytes = hashHashSizeInBytes;
-			bool flag3 = secretValue.teufm.igxxi != (int)hashHashSizeInBytes;
+			bool flag3 = secretValue.teufm.Count != (int)hashHashSizeInBytes;
 			if (flag3)
 			{
 				throw new ArgumentException("secret");

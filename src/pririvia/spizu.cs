@@ -52,7 +52,7 @@ namespace pririvia
             // encrypt
             Array.Copy(view, 0, _lengthBytes, 0, 4);
             ArraySlice<byte> in_data = new ArraySlice<byte>(view, 4, packet_length);
-            ArraySlice<byte> out_data = new ArraySlice<byte>(view, 4 + in_data.bclaz, 16);
+            ArraySlice<byte> out_data = new ArraySlice<byte>(view, 4 + in_data.Count, 16);
             packet_length = this._cipher.affdt(in_data, in_data, _keySegment, out_data, _lengthSegment);
 
             IncrementSequenceNumber();

@@ -15,7 +15,7 @@ namespace pririvia
 
 		public szrfj(ArraySlice<byte> value)
 		{
-			if (value.ejzto)
+			if (value.IsEmpty)
 			{
 				throw new ArgumentException("value");
 			}

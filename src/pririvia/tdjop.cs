@@ -156,7 +156,7 @@ namespace pririvia
 		}
 		private T FindSupportedGroup<T>(Func<NamedCurve, T> p0, T p1)
 		{
-			byte[] array = this.ntqbb(kbdjy.dwdwf, false).dtjxj();
+			byte[] array = this.ntqbb(kbdjy.dwdwf, false).ToArray();
 			if (array.Length < 2)
 			{
 				return p1;
@@ -182,14 +182,14 @@ namespace pririvia
 			if (this.protocolVersion > 770 && (p0 & TlsVersion.TLS12) != TlsVersion.None)
 			{
 				ArraySlice<byte> tlvSegment = this.ntqbb(kbdjy.bybzk, false);
-				if (!tlvSegment.ejzto)
+				if (!tlvSegment.IsEmpty)
 				{
-					if (tlvSegment.bclaz < 2)
+					if (tlvSegment.Count < 2)
 					{
 						throw new TlsException(TlsAlertDescription.HandshakeFailure, "Invalid extension data.");
 					}
 					int num = 1 + (int)tlvSegment[0];
-					if ((num & 1) != 1 || num != tlvSegment.bclaz)
+					if ((num & 1) != 1 || num != tlvSegment.Count)
 					{
 						throw new TlsException(TlsAlertDescription.HandshakeFailure, "Invalid extension data.");
 					}
@@ -261,9 +261,9 @@ namespace pririvia
 		public byte[] bxvwr()
 		{
 			ArraySlice<byte> tlvSegment = this.ntqbb(kbdjy.ikdwa, false);
-			if (!tlvSegment.ejzto)
+			if (!tlvSegment.IsEmpty)
 			{
-				return tlvSegment.dtjxj();
+				return tlvSegment.ToArray();
 			}
 			if (!this.secureRenegotiation.HasValue)
 			{
@@ -278,7 +278,7 @@ namespace pririvia
 		public bool dctmk()
 		{
 			ArraySlice<byte> tlvSegment = this.ntqbb(kbdjy.defdb, true);
-			return tlvSegment.igxxi == 2 && tlvSegment[0] == 0 && tlvSegment[1] == 0;
+			return tlvSegment.Count == 2 && tlvSegment[0] == 0 && tlvSegment[1] == 0;
 		}
 		public override void soemo(byte[] p0, int p1)
 		{
@@ -487,9 +487,9 @@ namespace pririvia
 		public OneOrMany<string> wxzba()
 		{
 			ArraySlice<byte> tlvSegment = this.ntqbb(kbdjy.hprtz, true);
-			if (tlvSegment.ejzto)
+			if (tlvSegment.IsEmpty)
 			{
-				return (OneOrMany<string>)ArraySlice<string>.mlqfs;
+				return (OneOrMany<string>)ArraySlice<string>.Empty;
 			}
 			try
 			{
@@ -509,7 +509,7 @@ namespace pririvia
 		public string heekh()
 		{
 			ArraySlice<byte> tlvSegment = this.ntqbb(kbdjy.pnnbx, true);
-			if (tlvSegment.ejzto)
+			if (tlvSegment.IsEmpty)
 			{
 				return null;
 			}

@@ -18,7 +18,7 @@ namespace pririvia
 
 		public tkpic(ArraySlice<byte> key, tzwar keyLength)
 		{
-			if (key.igxxi != keyLength.lshqa)
+			if (key.Count != keyLength.lshqa)
 			{
 				throw new ArgumentException("key");
 			}

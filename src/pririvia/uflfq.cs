@@ -37,8 +37,8 @@ namespace pririvia
 
 		protected virtual Tls13Result<sjivi> yhckz(ArraySlice<byte> payload, ContentType contentType, Optional<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter, TlsProtocolVersion version)
 		{
-			int recordCount = (payload.igxxi >> 14) + 1;
-			int size = checked((payload.igxxi == 0 ? 4096 : payload.igxxi) + (recordCount << 8) + recordCount * 5);
+			int recordCount = (payload.Count >> 14) + 1;
+			int size = checked((payload.Count == 0 ? 4096 : payload.Count) + (recordCount << 8) + recordCount * 5);
 			byte[] buffer = SharedArrayPool<byte>.zjdur.ammrv(size);
 			using (PacketStream bigEndianWriter = lcclm.frcfx.ehtzr((ArraySlice<byte>)buffer))
 			{
@@ -58,7 +58,7 @@ namespace pririvia
 					}
 					rest = remaining.swmhi;
 				}
-				while (!rest.ejzto);
+				while (!rest.IsEmpty);
 				return remaining.uuzwo ? ((Tls13Result<sjivi>)uflfq.CreateResult(writeRecordCounter, bigEndianWriter, size, buffer, previousCounter)) : new Tls13Result<sjivi>(remaining.dubsm);
 			}
 		}
@@ -126,14 +126,14 @@ namespace pririvia
 
 		private static Tls13Result<nitrb> CreateRecord(vbduc header, nfahe generator)
 		{
-			uint emptyRecordLength = (uint)((header.pbefv.ejzto && header.ttibt == ContentType.tnmgc) ? ((int)generator.suigs(uflfq.maxPaddingLength)) : 0);
+			uint emptyRecordLength = (uint)((header.pbefv.IsEmpty && header.ttibt == ContentType.tnmgc) ? ((int)generator.suigs(uflfq.maxPaddingLength)) : 0);
 			return new nitrb(header, (int)emptyRecordLength);
 		}
 
 		private static Tls13Result<vbduc> CreateHeader(ArraySlice<byte> payload, ContentType contentType, TlsProtocolVersion version)
 		{
-			int n = Math.Min(payload.igxxi, 16384);
-			return new vbduc(contentType, payload.etzdn(0, n), version);
+			int n = Math.Min(payload.Count, 16384);
+			return new vbduc(contentType, payload.Slice(0, n), version);
 		}
 
 		protected virtual void ccxot(bool disposing)

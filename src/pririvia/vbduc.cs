@@ -18,7 +18,7 @@ namespace pririvia
 
 		public vbduc(ContentType contentType, ArraySlice<byte> fragment, TlsProtocolVersion version)
 		{
-			if (fragment.igxxi > ushort.MaxValue)
+			if (fragment.Count > ushort.MaxValue)
 			{
 				throw new ArgumentOutOfRangeException("fragment");
 			}
@@ -39,7 +39,7 @@ namespace pririvia
 
 		public ushort jzplc
 		{
-			get { return (ushort)this.fragment.igxxi; }
+			get { return (ushort)this.fragment.Count; }
 		}
 
 		public ArraySlice<byte> pbefv

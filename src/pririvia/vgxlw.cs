@@ -183,7 +183,7 @@ namespace pririvia
 			{
 				ThrowHelper.ThrowObjectDisposed(this.GetType());
 			}
-			if (key.igxxi != keyLength.lshqa)
+			if (key.Count != keyLength.lshqa)
 			{
 				throw new ArgumentException("The key does not fit the cipher suite.", "key");
 			}

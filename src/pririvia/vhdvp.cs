@@ -12,7 +12,7 @@ namespace pririvia
 			hashHashSizeInBytes.phhfq();
 			this.secret = secretValue;
 			this.hashSizeInBytes = hashHashSizeInBytes;
-			bool flag3 = secretValue.qxtii.igxxi != (int)hashHashSizeInBytes;
+			bool flag3 = secretValue.qxtii.Count != (int)hashHashSizeInBytes;
 			if (flag3)
 			{
 				throw new ArgumentException("secret");

@@ -15,10 +15,10 @@ namespace pririvia
         public static void cjowx(this ArraySlice<byte> p0)
         {
             if (!caubj.hunqx) return;
-            if (p0.ejzto) return;
-            if (p0.thgji)
+            if (p0.IsEmpty) return;
+            if (p0.IsFlatArray)
             {
-                SharedArrayPool<byte>.zjdur.awylk(p0.cdgnk, caubj.ycrza);
+                SharedArrayPool<byte>.zjdur.awylk(p0.Array, caubj.ycrza);
             }
             else
             {
@@ -40,7 +40,7 @@ namespace pririvia
                     CollectBuffers(part, p1);
                     continue;
                 }
-                p1.Add(part.cdgnk);
+                p1.Add(part.Array);
             }
         }
     }

@@ -41,7 +41,7 @@ namespace pririvia
 			using (var reader = lcclm.cdvvz.eavur(Data))
 			{
 				var length = reader.ReadUInt16();
-				if (length + 2 != Data.igxxi)
+				if (length + 2 != Data.Count)
 				{
 					ThrowInvalidData();
 				}
@@ -84,7 +84,7 @@ namespace pririvia
 
 		protected override ushort ComputeLength()
 		{
-			return (ushort)(Data.igxxi - 2);
+			return (ushort)(Data.Count - 2);
 		}
 
 		protected override void EncodeContent(PacketStream stream)

@@ -41,13 +41,13 @@ namespace pririvia
 
 		protected override ushort ComputeLength()
 		{
-			return (ushort)(2 + cookie.igxxi);
+			return (ushort)(2 + cookie.Count);
 		}
 
 		protected override void EncodeContent(PacketStream stream)
 		{
 			stream.WriteUInt16(ComputeLength());
-			stream.WriteUInt16((ushort)cookie.igxxi);
+			stream.WriteUInt16((ushort)cookie.Count);
 			ayice.pggai(stream, cookie);
 		}
 	}

@@ -128,7 +128,7 @@ namespace pririvia
 			_copyDataPtr = Marshal.AllocHGlobal(PageantNativeMethods.CopyDataStructSize);
 			Marshal.StructureToPtr(copyData, _copyDataPtr, false);
 			_viewStream = _mapping.CreateViewStream(0, PageantNativeMethods.AgentMaxMessageLength);
-			_viewStream.Write(request.cdgnk, request.mszdr, request.bclaz);
+			_viewStream.Write(request.Array, request.Offset, request.Count);
 			// Rewinding makes bnwuh read from offset 0, where Exchange expects the reply's
 			// four-byte length prefix.
 			_viewStream.Position = 0;
@@ -141,14 +141,14 @@ namespace pririvia
 				throw new SshException(SendFailedMessage);
 			}
 
-			return request.bclaz;
+			return request.Count;
 		}
 
 		public int bnwuh(ArraySlice<byte> buffer)
 		{
 			// Reads continue from the view's current position, so successive calls walk forward
 			// through the reply.
-			return _viewStream.Read(buffer.cdgnk, buffer.mszdr, buffer.bclaz);
+			return _viewStream.Read(buffer.Array, buffer.Offset, buffer.Count);
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace pririvia
 		{
 			return delegate(DeserializeRecordResult record, VoidResult state, DataflowContext context)
 			{
-				ArraySlice<byte> data = copyData ? (ArraySlice<byte>)record.uizqx.dtjxj() : record.uizqx;
+				ArraySlice<byte> data = copyData ? (ArraySlice<byte>)record.uizqx.ToArray() : record.uizqx;
 				itgee response = new qoeut(context.tmvfy, ContentType.ApplicationData, data);
 				return mywqf.ynlfr<Tls13Result<itgee>, VoidResult>(state, Tls13ResultHelper.pnsdd<itgee>(response));
 			};
@@ -45,7 +45,7 @@ namespace pririvia
 				qoeut batch = operation.ixdpr;
 				if (batch == null)
 				{
-					batch = new qoeut(operation, ContentType.Handshake, ArraySlice<byte>.mlqfs);
+					batch = new qoeut(operation, ContentType.Handshake, ArraySlice<byte>.Empty);
 					operation.ixdpr = batch;
 				}
 				batch.jibcn.Add(result);

@@ -58,7 +58,7 @@ namespace pririvia
 					return withLength ? new ArraySlice<byte>(data, i + 2, length + 2) : new ArraySlice<byte>(data, i + 4, length);
 				i += 4 + length;
 			}
-			return ArraySlice<byte>.mlqfs;
+			return ArraySlice<byte>.Empty;
 		}
 
 		public override void Write(byte[] data, int offset)

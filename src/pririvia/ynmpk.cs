@@ -21,7 +21,7 @@ namespace pririvia
 			{
 				ynmpk.ReadResult result = ynmpk.ReadMessages(deserializer, previousState, layerProtocol, context, log);
 				tujim<Tls13HandshakeMessage> state = result.State;
-				if (!state.cnbvr.ejzto)
+				if (!state.cnbvr.IsEmpty)
 				{
 					layerProtocol.ipuss();
 				}
@@ -56,7 +56,7 @@ namespace pririvia
 				}
 				data = state.cnbvr;
 			}
-			while (messageRead && !data.ejzto && !finished);
+			while (messageRead && !data.IsEmpty && !finished);
 			int count = messages.Count;
 			if (messages.Count == 0)
 			{
@@ -81,7 +81,7 @@ namespace pririvia
 
 		private static ArraySlice<byte> CombineData(DeserializeRecordResult layerProtocol, tujim<Tls13HandshakeMessage> state)
 		{
-			if (state.cnbvr.ejzto)
+			if (state.cnbvr.IsEmpty)
 			{
 				return layerProtocol.uizqx;
 			}

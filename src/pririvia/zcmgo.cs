@@ -17,7 +17,7 @@ namespace pririvia
 			CertificateEntry entry = (CertificateEntry)arg;
 			StringBuilder text = new StringBuilder();
 			text.Append(CertificateEntry.EntryName).Append(": type=").Append(entry.CertificateType);
-			text.Append(", data=byte[").Append(entry.GetData().igxxi).Append(']');
+			text.Append(", data=byte[").Append(entry.GetData().Count).Append(']');
 			foreach (TlsExtension extension in entry.vgore)
 			{
 				text.Append(", ").Append(extension);

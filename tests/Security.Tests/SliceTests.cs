@@ -10,13 +10,13 @@ namespace Security.Tests
 		public void SlicesShareTheArrayWithRelativeOffsets()
 		{
 			byte[] data = { 0, 1, 2, 3, 4, 5, 6, 7 };
-			ArraySlice<byte> slice = ArrayUtil.AsMemory<byte>(data, 2, 5).etzdn(1, 3);
+			ArraySlice<byte> slice = ArrayUtil.AsMemory<byte>(data, 2, 5).Slice(1, 3);
 
-			Assert.Equal(new byte[] { 3, 4, 5 }, slice.dtjxj());
-			Assert.Equal(3, slice.mszdr);
+			Assert.Equal(new byte[] { 3, 4, 5 }, slice.ToArray());
+			Assert.Equal(3, slice.Offset);
 			Assert.Equal(1, slice.zsskh(4));
 			Assert.Equal(-1, slice.zsskh(6));
-			Assert.True(slice.Skip(3).ejzto);
+			Assert.True(slice.Skip(3).IsEmpty);
 
 			slice[0] = 9;
 			Assert.Equal(9, data[3]);
@@ -30,19 +30,19 @@ namespace Security.Tests
 			ArraySlice<byte> joined = ArrayUtil.AsMemory(first).ConcatWith(ArrayUtil.AsMemory(second));
 
 			Assert.True(joined.smspx);
-			Assert.Equal(5, joined.igxxi);
-			Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, joined.dtjxj());
+			Assert.Equal(5, joined.Count);
+			Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, joined.ToArray());
 			Assert.Equal(3, joined.zsskh(4));
-			Assert.Equal(new byte[] { 3, 4 }, joined.etzdn(2, 2).dtjxj());
-			Assert.Throws<InvalidOperationException>(() => joined.cdgnk);
+			Assert.Equal(new byte[] { 3, 4 }, joined.Slice(2, 2).ToArray());
+			Assert.Throws<InvalidOperationException>(() => joined.Array);
 
 			// Nothing is copied: a write through the joined view lands in the second array.
 			joined[4] = 7;
 			Assert.Equal(7, second[1]);
 
 			ArraySlice<byte> contiguous = joined.ConcatWith(new byte[] { 6 }).tjirn();
-			Assert.True(contiguous.thgji);
-			Assert.Equal(new byte[] { 1, 2, 3, 4, 7, 6 }, contiguous.cdgnk);
+			Assert.True(contiguous.IsFlatArray);
+			Assert.Equal(new byte[] { 1, 2, 3, 4, 7, 6 }, contiguous.Array);
 		}
 
 		[Fact]
@@ -52,10 +52,10 @@ namespace Security.Tests
 
 			Assert.Throws<ArgumentNullException>(() => ArrayUtil.AsMemory<byte>(null, 0, 0));
 			Assert.Throws<ArgumentNullException>(() => new ArraySlice<byte>(null, "buffer", 0, "offset", 1, "count"));
-			Assert.Throws<ArgumentOutOfRangeException>(() => slice.etzdn(2, 3));
+			Assert.Throws<ArgumentOutOfRangeException>(() => slice.Slice(2, 3));
 			Assert.Throws<ArgumentOutOfRangeException>(() => slice.Skip(5));
 			Assert.Throws<ArgumentOutOfRangeException>(() => slice[4]);
-			Assert.Throws<ArgumentException>(() => slice.rmlud(new byte[3]));
+			Assert.Throws<ArgumentException>(() => slice.CopyTo(new byte[3]));
 			Assert.True(new ArraySlice<byte>(null).IsNull);
 		}
 

@@ -54,7 +54,7 @@ namespace Security.Tests
 				Assert.Equal(expected, message.jlnjp);
 
 				byte[] content = Enumerable.Repeat((byte)0x20, 64).Concat(Encoding.ASCII.GetBytes("TLS 1.3, server CertificateVerify\0")).Concat(hash).ToArray();
-				byte[] signature = message.ptjze.dtjxj();
+				byte[] signature = message.ptjze.ToArray();
 				byte[] publicKey = new X509Certificate2(raw).PublicKey.EncodedKeyValue.RawData;
 				Assert.True(key is RSA r ? r.VerifyData(content, signature, HashAlgorithmName.SHA256, RSASignaturePadding.Pss)
 					: key is ECDsa e ? e.VerifyData(content, signature, HashAlgorithmName.SHA256, DSASignatureFormat.Rfc3279DerSequence)

@@ -101,18 +101,18 @@ namespace Security.Tests
 				byte[] record;
 				if (protection.IsEmpty)
 				{
-					record = new byte[5 + payload.igxxi];
+					record = new byte[5 + payload.Count];
 					record[0] = (byte)type;
 					record[1] = 3;
 					record[2] = 3;
-					record[3] = (byte)(payload.igxxi >> 8);
-					record[4] = (byte)payload.igxxi;
-					payload.dtjxj().CopyTo(record, 5);
+					record[3] = (byte)(payload.Count >> 8);
+					record[4] = (byte)payload.Count;
+					payload.ToArray().CopyTo(record, 5);
 				}
 				else
 				{
 					KeyScheduleResult keys = protection.bxzeb();
-					record = new uflfq(new DefaultRandomGeneratorFactory()).otsox(payload, type, keys.zkklu, keys.mnvef).swmhi.ytpad.dtjxj();
+					record = new uflfq(new DefaultRandomGeneratorFactory()).otsox(payload, type, keys.zkklu, keys.mnvef).swmhi.ytpad.ToArray();
 				}
 				this.stream.Write(record, 0, record.Length);
 			}
@@ -144,22 +144,22 @@ namespace Security.Tests
 						Assert.True(read.uuzwo, read.xphpp ? read.dubsm.rszvx + " " + read.dubsm.nriii.xsyee(e => e.ToString(), () => "") : "");
 						if (read.swmhi.ajzmt == ContentType.ApplicationData)
 						{
-							return Encoding.ASCII.GetString(read.swmhi.uizqx.dtjxj());
+							return Encoding.ASCII.GetString(read.swmhi.uizqx.ToArray());
 						}
-						Assert.True(read.swmhi.ajzmt == ContentType.Handshake, read.swmhi.ajzmt + " " + Convert.ToHexString(read.swmhi.uizqx.dtjxj()));
-						content = read.swmhi.uizqx.dtjxj();
+						Assert.True(read.swmhi.ajzmt == ContentType.Handshake, read.swmhi.ajzmt + " " + Convert.ToHexString(read.swmhi.uizqx.ToArray()));
+						content = read.swmhi.uizqx.ToArray();
 					}
-					byte[] joined = new byte[this.pending.Length + content.igxxi];
+					byte[] joined = new byte[this.pending.Length + content.Count];
 					this.pending.CopyTo(joined, 0);
-					content.dtjxj().CopyTo(joined, this.pending.Length);
+					content.ToArray().CopyTo(joined, this.pending.Length);
 					content = joined;
 					this.pending = new byte[0];
-					while (content.igxxi > 0)
+					while (content.Count > 0)
 					{
 						tujim<Tls13HandshakeMessage> message = this.reader.pnvjz(content);
 						if (message.glner.IsEmpty)
 						{
-							this.pending = content.dtjxj();
+							this.pending = content.ToArray();
 							break;
 						}
 						content = message.cnbvr;
@@ -335,7 +335,7 @@ namespace Security.Tests
 					Assert.Equal(HandshakeStateId.opdko, client.State);
 					client.Send("GET / HTTP/1.0\r\n\r\n");
 					Assert.StartsWith("HTTP/1.0 200 ok", client.Receive());
-					Assert.Equal(connection == 0, session.aanjd.igxxi > 0);
+					Assert.Equal(connection == 0, session.aanjd.Count > 0);
 					ticket = session.aotnq;
 					Assert.NotNull(ticket);
 				}

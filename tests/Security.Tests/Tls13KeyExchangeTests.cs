@@ -33,8 +33,8 @@ namespace Security.Tests
 				var parameters = new KeyDerivationParameters { KeyDerivationFunction = "HMAC", HashAlgorithm = HashingAlgorithmId.SHA256, HmacKey = new byte[32] };
 				ivwhy serverSecret = helper.drtiy(ConnectionEnd.Client, serverKeys).cymic(serverKeys.PublicKey, parameters, out _);
 				ivwhy clientSecret = helper.drtiy(ConnectionEnd.Server, clientKeys).cymic(clientKeys.PublicKey, parameters, out _);
-				Assert.Equal(32, serverSecret.teufm.igxxi);
-				Assert.Equal(serverSecret.teufm.dtjxj(), clientSecret.teufm.dtjxj());
+				Assert.Equal(32, serverSecret.teufm.Count);
+				Assert.Equal(serverSecret.teufm.ToArray(), clientSecret.teufm.ToArray());
 			}
 		}
 

@@ -48,22 +48,22 @@ namespace Security.Tests
 			var transcript = new RfcTranscript { Hash = Hex("860c06edc07858ee8e78f0e7428c58edd6b43f2ca3e6e95f02ed063cf0e1cad8") };
 			using (var keySchedule = new qgjyf(new KeyAgreementHelper(), new vgxlw()))
 			{
-				KeyScheduleResult early = keySchedule.vkyvn(ConnectionEnd.Server, new fpvae(ArraySlice<byte>.mlqfs), transcript);
-				Assert.Equal(Hex("33ad0a1c607ec03b09e6cd9893680ce210adf300aa1f2660e1b22e10f170f92a"), early.gjwzy.fpvfw.fgkfr.dtjxj());
+				KeyScheduleResult early = keySchedule.vkyvn(ConnectionEnd.Server, new fpvae(ArraySlice<byte>.Empty), transcript);
+				Assert.Equal(Hex("33ad0a1c607ec03b09e6cd9893680ce210adf300aa1f2660e1b22e10f170f92a"), early.gjwzy.fpvfw.fgkfr.ToArray());
 
 				// The handshake secret comes from the X25519 shared secret
 				// 8bd4054fb55b9d63fdfbacf9f04b9f0d35e6d63f537563efd46272900f89492d.
 				KeyScheduleResult handshake = keySchedule.tjtoq(early, transcript, keyShare, NamedGroup.x25519, Suite);
-				Assert.Equal(Hex("1dc826e93606aa6fdc0aadc12f741b01046aa6b99f691ed221a9f0ca043fbeac"), handshake.gjwzy.fpvfw.fgkfr.dtjxj());
-				Assert.Equal(Hex("b3eddb126e067f35a780b3abf45e2d8f3b1a950738f52e9600746a0e27a55a21"), handshake.gjwzy.suijr.itvzj.dtjxj());
-				Assert.Equal(Hex("b67b7d690cc16c4e75e54213cb2d37b4e9c912bcded9105d42befd59d391ad38"), handshake.gjwzy.opuvg.woznm.dtjxj());
+				Assert.Equal(Hex("1dc826e93606aa6fdc0aadc12f741b01046aa6b99f691ed221a9f0ca043fbeac"), handshake.gjwzy.fpvfw.fgkfr.ToArray());
+				Assert.Equal(Hex("b3eddb126e067f35a780b3abf45e2d8f3b1a950738f52e9600746a0e27a55a21"), handshake.gjwzy.suijr.itvzj.ToArray());
+				Assert.Equal(Hex("b67b7d690cc16c4e75e54213cb2d37b4e9c912bcded9105d42befd59d391ad38"), handshake.gjwzy.opuvg.woznm.ToArray());
 
 				// The client's Finished under the client handshake key and IV.
 				var records = new uflfq(new DefaultRandomGeneratorFactory());
 				byte[] finished = Hex("14000020a8ec436d677634ae525ac1fcebe11a039ec17694fac6e98527b642f2edd5ce61");
 				Assert.Equal(
 					Hex("17030300357" + "5ec4dc238cce60b298044a71e219c56cc77b0517fe9b93c7a4bfc44d87f38f80338ac98fc46deb384bd1caeacab6867d726c40546"),
-					records.otsox(finished, ContentType.Handshake, handshake.zkklu, handshake.mnvef).swmhi.ytpad.dtjxj());
+					records.otsox(finished, ContentType.Handshake, handshake.zkklu, handshake.mnvef).swmhi.ytpad.ToArray());
 
 				// A record under the server handshake key and IV: its EncryptedExtensions with no extensions.
 				byte[] header = Hex("1703030017");
@@ -76,19 +76,19 @@ namespace Security.Tests
 				var reader = new mbtwu(lcclm.cdvvz);
 				Tls13Result<DeserializeRecordResult> read = reader.lkepp(sealedRecord, Optional<njqrw>.mxgcc, handshake.gmmob, handshake.mnvef);
 				Assert.Equal(ContentType.Handshake, read.swmhi.ajzmt);
-				Assert.Equal(Hex("080000020000"), read.swmhi.uizqx.dtjxj());
+				Assert.Equal(Hex("080000020000"), read.swmhi.uizqx.ToArray());
 
 				transcript.Hash = Hex("9608102a0f1ccc6db6250b7b7e417b1a000eaada3daae4777a7686c9ff83df13");
 				KeyScheduleResult application = keySchedule.mgrmi(handshake, transcript);
-				Assert.Equal(Hex("18df06843d13a08bf2a449844c5f8a478001bc4d4c627984d5a41da8d0402919"), application.gjwzy.fpvfw.fgkfr.dtjxj());
-				Assert.Equal(Hex("9e40646ce79a7f9dc05af8889bce6552875afa0b06df0087f792ebb7c17504a5"), application.gjwzy.suijr.itvzj.dtjxj());
-				Assert.Equal(Hex("a11af9f05531f856ad47116b45a950328204b4f44bfb6b3a4b4f1f3fcb631643"), application.gjwzy.opuvg.woznm.dtjxj());
+				Assert.Equal(Hex("18df06843d13a08bf2a449844c5f8a478001bc4d4c627984d5a41da8d0402919"), application.gjwzy.fpvfw.fgkfr.ToArray());
+				Assert.Equal(Hex("9e40646ce79a7f9dc05af8889bce6552875afa0b06df0087f792ebb7c17504a5"), application.gjwzy.suijr.itvzj.ToArray());
+				Assert.Equal(Hex("a11af9f05531f856ad47116b45a950328204b4f44bfb6b3a4b4f1f3fcb631643"), application.gjwzy.opuvg.woznm.ToArray());
 
 				// The client's application data (bytes 0 to 49) under the client application key and IV.
 				byte[] data = Enumerable.Range(0, 50).Select(i => (byte)i).ToArray();
 				Assert.Equal(
 					Hex("1703030043a23f7054b62c94d0affafe8228ba55cbefacea42f914aa66bcab3f2b9819a8a5b46b395bd54a9a20441e2b62974e1f5a6292a2977014bd1e3deae63aeebb21694915e4"),
-					records.otsox(data, ContentType.ApplicationData, application.zkklu, application.mnvef).swmhi.ytpad.dtjxj());
+					records.otsox(data, ContentType.ApplicationData, application.zkklu, application.mnvef).swmhi.ytpad.ToArray());
 
 				// The server's answer, its second record under the server application key and IV (the
 				// first is its NewSessionTicket); a copy with one changed byte is refused.
@@ -99,7 +99,7 @@ namespace Security.Tests
 				Assert.True(reader.lkepp(changed, Optional<njqrw>.mxgcc, application.gmmob, application.mnvef).xphpp);
 				read = reader.lkepp(serverRecord, Optional<njqrw>.mxgcc, application.gmmob, application.mnvef);
 				Assert.Equal(ContentType.ApplicationData, read.swmhi.ajzmt);
-				Assert.Equal(data, read.swmhi.uizqx.dtjxj());
+				Assert.Equal(data, read.swmhi.uizqx.ToArray());
 				Assert.Equal(2UL, application.mnvef.eccag);
 			}
 		}

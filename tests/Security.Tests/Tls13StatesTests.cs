@@ -25,7 +25,7 @@ namespace Security.Tests
 			PrivatePublicServerKeyPair client = channel.KeyPairs.Create(ConnectionEnd.Client, NamedGroup.x25519);
 			PrivatePublicServerKeyPair server = channel.KeyPairs.Create(ConnectionEnd.Server, NamedGroup.x25519);
 			ArraySlice<byte> serverShare = server.WithOtherPartyPublicKey(client.PublicKey, ConnectionEnd.Client).GetSharedSecret(server);
-			KeyScheduleResult early = channel.KeySchedule.vkyvn(ConnectionEnd.Server, new fpvae(ArraySlice<byte>.mlqfs), transcript);
+			KeyScheduleResult early = channel.KeySchedule.vkyvn(ConnectionEnd.Server, new fpvae(ArraySlice<byte>.Empty), transcript);
 			channel.HandshakeKeys = channel.KeySchedule.tjtoq(early, transcript, client.WithOtherPartyPublicKey(serverShare, ConnectionEnd.Server), NamedGroup.x25519, Suite);
 			return (gqvsh)factory.iobgr(start, HandshakeStateId.fdkwt, services);
 		}

@@ -75,7 +75,7 @@ namespace Security.Tests
 		{
 			tujim<Tls13HandshakeMessage> result = CreateReader().pnvjz(message);
 			Assert.True(result.glner.nfdht);
-			Assert.Equal(0, result.cnbvr.igxxi);
+			Assert.Equal(0, result.cnbvr.Count);
 			return Assert.IsType<bnhng>(result.glner.bxzeb());
 		}
 
@@ -129,14 +129,14 @@ namespace Security.Tests
 			}
 			Assert.Equal(7, extensions.vgore.Count(extension => extension.Data.IsNull));
 			bnhng written = new bnhng(hello.palwr, hello.jbjal, hello.otemy, hello.vknbe, hello.ewwbk, extensions);
-			Assert.Equal(message, written.jqwbb.dtjxj());
-			Assert.Equal(message, hello.jqwbb.dtjxj());
+			Assert.Equal(message, written.jqwbb.ToArray());
+			Assert.Equal(message, hello.jqwbb.ToArray());
 
 			// A message that has not fully arrived is kept for the next record.
 			tujim<Tls13HandshakeMessage> partial = CreateReader().pnvjz(message.Take(100).ToArray());
 			Assert.True(partial.glner.IsEmpty);
 			Assert.Equal(message.Length - 4, partial.gigkx.bxzeb().Length);
-			Assert.Equal(96, partial.cnbvr.igxxi);
+			Assert.Equal(96, partial.cnbvr.Count);
 
 			// A message whose fields run past its stated length is refused.
 			Assert.Throws<Tls13SyntaxException>(() => CreateReader().pnvjz(WithLength(message, message.Length - 1)));
@@ -161,15 +161,15 @@ namespace Security.Tests
 			TlsExtensionCollection extensions = new TlsExtensionCollection();
 			extensions.AddUnique(new xwuwx(new[] { TlsProtocolVersion.Tls13 }, HandshakeType.ClientHello));
 			extensions.AddUnique(psk);
-			byte[] whole = new bnhng(TlsProtocolVersion.Tls12, new byte[32], new byte[0], new ushort[] { 0x1301 }, new byte[1], extensions).jqwbb.dtjxj();
-			byte[] truncated = new bnhng(TlsProtocolVersion.Tls12, new byte[32], new byte[0], new ushort[] { 0x1301 }, new byte[1], extensions, psk).jqwbb.dtjxj();
+			byte[] whole = new bnhng(TlsProtocolVersion.Tls12, new byte[32], new byte[0], new ushort[] { 0x1301 }, new byte[1], extensions).jqwbb.ToArray();
+			byte[] truncated = new bnhng(TlsProtocolVersion.Tls12, new byte[32], new byte[0], new ushort[] { 0x1301 }, new byte[1], extensions, psk).jqwbb.ToArray();
 
 			Assert.Equal(2 + 1 + 32, psk.aucuy());
 			Assert.Equal(whole.Take(whole.Length - psk.aucuy()), truncated);
 			Assert.Equal(whole.Length - 4, truncated[1] << 16 | truncated[2] << 8 | truncated[3]);
 
 			pwhdy read = Get<pwhdy>(Read(whole), ExtensionType.PreSharedKey);
-			Assert.Equal(new byte[] { 1, 2, 3 }, read.Offered.Identities[0].Identity.dtjxj());
+			Assert.Equal(new byte[] { 1, 2, 3 }, read.Offered.Identities[0].Identity.ToArray());
 			Assert.Equal(7u, read.Offered.Identities[0].ObfuscatedTicketAge);
 		}
 

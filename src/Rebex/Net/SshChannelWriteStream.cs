@@ -231,7 +231,7 @@ namespace Rebex.Net {
 				CancellationToken token = tokenSource.Token;
 
 				try {
-					while (!segment.ejzto) {
+					while (!segment.IsEmpty) {
 						token.ThrowIfCancellationRequested();
 
 						int bytesWritten = await sender.oeaao(type, segment, token).ConfigureAwait(false);

@@ -117,7 +117,7 @@ namespace Rebex.Net
 					}
 				this.Socket = socket;
 				this.info = info;
-				this.serverCertificates = info.thzvt.dtjxj() ?? TlsParameters.akzxk;
+				this.serverCertificates = info.thzvt.ToArray() ?? TlsParameters.akzxk;
 				this.applicationProtocol = info.fhqpo;
 			}
 	}

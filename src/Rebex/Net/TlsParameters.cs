@@ -1072,11 +1072,11 @@ namespace Rebex.Net
 			{
 				return false;
 			}
-			if (cnunh().siasy.ejzto)
+			if (cnunh().siasy.IsEmpty)
 			{
 				return false;
 			}
-			if (txdpo().uoohq.ejzto)
+			if (txdpo().uoohq.IsEmpty)
 			{
 				return false;
 			}
@@ -1150,8 +1150,8 @@ namespace Rebex.Net
 			InitializeCipherSuites();
 			InitializePskModes();
 			int revision = -1;
-			defaultNamedGroupConfig = new MiscellaneousParameters(pririvia.ArraySlice<TlsNamedGroup>.mlqfs, pririvia.ArraySlice<pririvia.TlsKeyShare>.mlqfs, true, revision);
-			defaultSignatureSchemeConfig = new ideoz(pririvia.ArraySlice<TlsSignatureScheme>.mlqfs, true, revision);
+			defaultNamedGroupConfig = new MiscellaneousParameters(pririvia.ArraySlice<TlsNamedGroup>.Empty, pririvia.ArraySlice<pririvia.TlsKeyShare>.Empty, true, revision);
+			defaultSignatureSchemeConfig = new ideoz(pririvia.ArraySlice<TlsSignatureScheme>.Empty, true, revision);
 		}
 
 		void pririvia.mgklr.lhgom(string name, object value)
@@ -1227,11 +1227,11 @@ namespace Rebex.Net
 
 		internal static void lthtu(pririvia.ArraySlice<Rebex.Security.Certificates.CertificateChain> chains, System.Func<string, System.Exception> createException)
 		{
-			if (chains.ejzto)
+			if (chains.IsEmpty)
 			{
 				throw createException("Server certificate was not specified.");
 			}
-			for (int i = 0; i < chains.igxxi; i++)
+			for (int i = 0; i < chains.Count; i++)
 			{
 				Rebex.Security.Certificates.CertificateChain certificateChain = chains[i];
 				if (certificateChain == null)
@@ -1354,7 +1354,7 @@ namespace Rebex.Net
 			MiscellaneousParameters config;
 			if (!TlsNamedGroup.RequiredKeyPairsExist())
 			{
-				config = new MiscellaneousParameters(pririvia.ArraySlice<TlsNamedGroup>.mlqfs, pririvia.ArraySlice<pririvia.TlsKeyShare>.mlqfs, true, revision);
+				config = new MiscellaneousParameters(pririvia.ArraySlice<TlsNamedGroup>.Empty, pririvia.ArraySlice<pririvia.TlsKeyShare>.Empty, true, revision);
 			}
 			else
 			{
@@ -1456,7 +1456,7 @@ namespace Rebex.Net
 			ideoz previous = signatureSchemeConfig;
 			TlsSignatureScheme.RefreshAll();
 			ideoz result;
-			if (previous.iajzf.ejzto && previous.uityq)
+			if (previous.iajzf.IsEmpty && previous.uityq)
 			{
 				result = CreateDefaultSignatureSchemeConfig(previous, revision);
 			}
@@ -1477,7 +1477,7 @@ namespace Rebex.Net
 			MiscellaneousParameters previous = namedGroupConfig;
 			TlsNamedGroup.InitializeKeyPairs();
 			MiscellaneousParameters result;
-			if (previous.gkvzz && previous.vzxto.ejzto)
+			if (previous.gkvzz && previous.vzxto.IsEmpty)
 			{
 				result = namedGroupConfig = CreateDefaultNamedGroupConfig(previous, revision);
 			}

@@ -27,8 +27,8 @@ namespace Rebex.Net
 		private EventHandler<TlsClientHelloReceivedEventArgs> clientHelloReceived;
 
 		private static TlsParameters.MiscellaneousParameters fallbackMiscData = new TlsParameters.MiscellaneousParameters(
-			pririvia.ArraySlice<TlsNamedGroup>.mlqfs,
-			pririvia.ArraySlice<pririvia.TlsKeyShare>.mlqfs,
+			pririvia.ArraySlice<TlsNamedGroup>.Empty,
+			pririvia.ArraySlice<pririvia.TlsKeyShare>.Empty,
 			false,
 			-1);
 

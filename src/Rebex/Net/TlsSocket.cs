@@ -280,7 +280,7 @@ namespace Rebex.Net
 				downgrade = FindDowngrade(ex);
 			}
 			this.impl = null;
-			await this.NegotiateLegacyAsync(downgrade.ClientHelloRawData.dtjxj(), downgrade.ReplayReceivedData.dtjxj()).ConfigureAwait(false);
+			await this.NegotiateLegacyAsync(downgrade.ClientHelloRawData.ToArray(), downgrade.ReplayReceivedData.ToArray()).ConfigureAwait(false);
 		}
 
 		private static Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException FindDowngrade(Exception ex)

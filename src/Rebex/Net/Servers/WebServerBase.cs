@@ -310,7 +310,7 @@ namespace Rebex.Net.Servers
 				}
 			}
 
-			string header = Encoding.Latin1.GetString(buffer.Peek(headerLength).dtjxj());
+			string header = Encoding.Latin1.GetString(buffer.Peek(headerLength).ToArray());
 			buffer.pjnde(headerLength + HeaderEnd.Length);
 			string[] lines = header.Split("\r\n");
 			string[] requestLine = lines[0].Split(' ');
@@ -353,7 +353,7 @@ namespace Rebex.Net.Servers
 					if (!await ReceiveMoreAsync(channel, buffer, stopToken).ConfigureAwait(false))
 						throw new FormatException("The connection closed within the request body.");
 				}
-				byte[] body = buffer.Peek((int)contentLength).dtjxj();
+				byte[] body = buffer.Peek((int)contentLength).ToArray();
 				buffer.pjnde((int)contentLength);
 				request.Content = new ByteArrayContent(body);
 				foreach (KeyValuePair<string, string> pair in contentHeaders)

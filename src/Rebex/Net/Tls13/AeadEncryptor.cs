@@ -57,7 +57,7 @@ namespace Rebex.Net.Tls13
 		/// </summary>
 		internal static IDisposable CreateCipher(StandardCipherSuite cipherSuite, pririvia.ArraySlice<byte> key, out int tagLength)
 		{
-			byte[] keyBytes = key.dtjxj();
+			byte[] keyBytes = key.ToArray();
 			tagLength = 16;
 			switch (cipherSuite)
 			{

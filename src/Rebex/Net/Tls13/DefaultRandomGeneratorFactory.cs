@@ -22,7 +22,7 @@ namespace Rebex.Net.Tls13
 
 		public UInt32 GetUInt32()
 		{
-			return BitConverter.ToUInt32(GetRandomBytes(sizeof(UInt32)).cdgnk, 0);
+			return BitConverter.ToUInt32(GetRandomBytes(sizeof(UInt32)).Array, 0);
 		}
 
 		public UInt32 NextValue(UInt32 maxDistinctValues)

@@ -244,7 +244,7 @@ namespace Rebex.Net.Tls13
 
             var transcriptHashToSign = new byte[paddingArray.Length + transcriptHash.Count];
             Buffer.BlockCopy(paddingArray, 0, transcriptHashToSign, 0, paddingArray.Length);
-            Buffer.BlockCopy(transcriptHash.cdgnk, transcriptHash.mszdr, transcriptHashToSign,
+            Buffer.BlockCopy(transcriptHash.Array, transcriptHash.Offset, transcriptHashToSign,
                 paddingArray.Length, transcriptHash.Count);
 
             var parameters = CreateSignatureParameters(selectedSignatureAlgorithm);
@@ -339,7 +339,7 @@ namespace Rebex.Net.Tls13
 
             var transcriptHashToSign = new byte[paddingArray.Length + transcriptHash.Count];
             Buffer.BlockCopy(paddingArray, 0, transcriptHashToSign, 0, paddingArray.Length);
-            Buffer.BlockCopy(transcriptHash.cdgnk, transcriptHash.mszdr, transcriptHashToSign,
+            Buffer.BlockCopy(transcriptHash.Array, transcriptHash.Offset, transcriptHashToSign,
                 paddingArray.Length, transcriptHash.Count);
 
             var parameters = CreateSignatureParameters(signatureAlgorithm);

@@ -19,11 +19,11 @@ namespace Rebex.Net.Tls13.Compatibility
 		
 		public Tls13DowngradeRequiredException(ConnectionEnd endPointRole, TlsProtocolVersion requestedTlsVersion, ArraySlice<byte> clientHelloRawData, ArraySlice<byte> replayReceivedData) : base(StringUtil.Format(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.ToDescriptionString(requestedTlsVersion)))
 		{
-			if (clientHelloRawData.ejzto)
+			if (clientHelloRawData.IsEmpty)
 			{
 				throw new ArgumentException("clientHelloRawData");
 			}
-			if (replayReceivedData.ejzto)
+			if (replayReceivedData.IsEmpty)
 			{
 				throw new ArgumentException("replayReceivedData");
 			}
