@@ -43,9 +43,9 @@ namespace pririvia
             // context. Otherwise the dispatcher falls back to an AsyncOperation on the current
             // SynchronizationContext.
             var found = misic.kucbh(anrop.pgwfm, Thread.CurrentThread.ManagedThreadId);
-            if (found.nfdht)
+            if (found.HasValue)
             {
-                return new CallbackDispatcher(found.bxzeb());
+                return new CallbackDispatcher(found.GetValue());
             }
             else
             {

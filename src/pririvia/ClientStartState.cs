@@ -34,9 +34,9 @@ namespace pririvia
 			}
 			byte[] random = RandomNumberGenerator.GetBytes(RandomLength);
 			byte[] sessionId = channel.Settings.zyhli ? RandomNumberGenerator.GetBytes(RandomLength) : new byte[0];
-			bnhng clientHello = Build(channel, random, sessionId, Optional<TlsExtension>.mxgcc);
+			bnhng clientHello = Build(channel, random, sessionId, Optional<TlsExtension>.None);
 			this.jfnwm(clientHello);
-			return new HandshakeTransition(this.Next(HandshakeStateId.yowin), new mziyi(clientHello, Optional<KeyScheduleResult>.mxgcc), Optional<KeyScheduleResult>.mxgcc);
+			return new HandshakeTransition(this.Next(HandshakeStateId.yowin), new mziyi(clientHello, Optional<KeyScheduleResult>.None), Optional<KeyScheduleResult>.None);
 		}
 
 		/// <summary>
@@ -48,9 +48,9 @@ namespace pririvia
 			Optional<PskSessionTicket> offered = OfferedTicket(channel);
 			if (offered.IsEmpty)
 			{
-				return Build(channel, random, sessionId, cookie, Optional<pwhdy>.mxgcc, false);
+				return Build(channel, random, sessionId, cookie, Optional<pwhdy>.None, false);
 			}
-			PskSessionTicket ticket = offered.bxzeb();
+			PskSessionTicket ticket = offered.GetValue();
 			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(ticket.Psk), channel.HashWith(ticket.Suite, ArraySlice<byte>.Empty));
 			byte[] placeholder = new byte[early.gjwzy.ypqon.nectw.Count];
 			uint age = ticket.ObfuscatedAge(DateTime.UtcNow);
@@ -69,7 +69,7 @@ namespace pririvia
 					return ticket;
 				}
 			}
-			return Optional<PskSessionTicket>.mxgcc;
+			return Optional<PskSessionTicket>.None;
 		}
 
 		private static Optional<pwhdy> PreSharedKey(PskSessionTicket ticket, uint age, byte[] binder)
@@ -99,9 +99,9 @@ namespace pririvia
 			{
 				extensions.AddUnique(new wcjoh(StatusRequest, nkpvi.ClientHello));
 			}
-			if (settings.bseze.nfdht)
+			if (settings.bseze.HasValue)
 			{
-				string[] protocols = settings.bseze.bxzeb().GetApplicationLayerProtocols();
+				string[] protocols = settings.bseze.GetValue().GetApplicationLayerProtocols();
 				if (protocols != null && protocols.Length > 0)
 				{
 					extensions.AddUnique(new ApplicationLayerProtocolNegotiationExtension((OneOrMany<string>)protocols, nkpvi.ClientHello));
@@ -120,14 +120,14 @@ namespace pririvia
 				shares.Add(new KeyShareEntry(share.NamedGroup, share.PublicKey));
 			}
 			extensions.AddUnique(new KeyShareClientHelloExtension((OneOrMany<KeyShareEntry>)shares.ToArray(), nkpvi.ClientHello));
-			if (cookie.nfdht)
+			if (cookie.HasValue)
 			{
-				extensions.AddUnique(new wcxmr(cookie.bxzeb().Data, nkpvi.ClientHello));
+				extensions.AddUnique(new wcxmr(cookie.GetValue().Data, nkpvi.ClientHello));
 			}
-			if (preSharedKey.nfdht)
+			if (preSharedKey.HasValue)
 			{
 				extensions.AddUnique(new cawsf(settings.ncuwj, nkpvi.ClientHello));
-				extensions.AddUnique(preSharedKey.bxzeb());
+				extensions.AddUnique(preSharedKey.GetValue());
 			}
 			ArraySlice<StandardCipherSuite> suites = settings.tpdqd;
 			ushort[] suiteCodes = new ushort[suites.Count];
@@ -135,11 +135,11 @@ namespace pririvia
 			{
 				suiteCodes[i] = (ushort)suites[i];
 			}
-			if (settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou) && settings.bseze.nfdht)
+			if (settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou) && settings.bseze.HasValue)
 			{
-				suiteCodes = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(suiteCodes, Tls12Client.GetLegacySuiteCodes(settings.bseze.bxzeb())));
+				suiteCodes = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(suiteCodes, Tls12Client.GetLegacySuiteCodes(settings.bseze.GetValue())));
 			}
-			return new bnhng(TlsProtocolVersion.ksvou, random, sessionId, suiteCodes, new byte[] { 0 }, extensions, truncated ? preSharedKey : Optional<pwhdy>.mxgcc);
+			return new bnhng(TlsProtocolVersion.ksvou, random, sessionId, suiteCodes, new byte[] { 0 }, extensions, truncated ? preSharedKey : Optional<pwhdy>.None);
 		}
 	}
 }

@@ -41,9 +41,9 @@ namespace pririvia
 				return DataflowFailure.iwfdv("ClientWaitForCertificateState - The certificate_request_context of the server's Certificate is not empty.");
 			}
 			Optional<lbkas> session = this.uqytf.xqecj;
-			if (session.nfdht)
+			if (session.HasValue)
 			{
-				session.bxzeb().aanjd = message.uzkbw[0].Certificate;
+				session.GetValue().aanjd = message.uzkbw[0].Certificate;
 			}
 			this.jfnwm(message);
 			return this.Go(this.Next(HandshakeStateId.qmhch));

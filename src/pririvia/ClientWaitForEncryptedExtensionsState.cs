@@ -21,18 +21,18 @@ namespace pririvia
 				return DataflowFailure.avcil("ClientWaitForEncryptedExtensionsState - EncryptedExtensions holds an extension of the ServerHello.");
 			}
 			Optional<TlsExtension> alpn = message.wxrpn(ExtensionType.ttuvh);
-			if (alpn.nfdht)
+			if (alpn.HasValue)
 			{
-				ApplicationLayerProtocolNegotiationExtension selected = alpn.bxzeb().As<ApplicationLayerProtocolNegotiationExtension>();
-				Optional<TlsExtension> offered = this.edsnv.bxzeb().wxrpn(ExtensionType.ttuvh);
-				if (offered.IsEmpty || !selected.HasSelectedProtocol || Array.IndexOf(offered.bxzeb().As<ApplicationLayerProtocolNegotiationExtension>().Protocols.qzdkg.ToArray(), selected.SelectedProtocol) < 0)
+				ApplicationLayerProtocolNegotiationExtension selected = alpn.GetValue().As<ApplicationLayerProtocolNegotiationExtension>();
+				Optional<TlsExtension> offered = this.edsnv.GetValue().wxrpn(ExtensionType.ttuvh);
+				if (offered.IsEmpty || !selected.HasSelectedProtocol || Array.IndexOf(offered.GetValue().As<ApplicationLayerProtocolNegotiationExtension>().Protocols.qzdkg.ToArray(), selected.SelectedProtocol) < 0)
 				{
 					return DataflowFailure.iwfdv("ClientWaitForEncryptedExtensionsState - The server chose an ALPN protocol that was not offered.");
 				}
 				Optional<lbkas> session = this.uqytf.xqecj;
-				if (session.nfdht)
+				if (session.HasValue)
 				{
-					session.bxzeb().ceozc = selected.SelectedProtocol;
+					session.GetValue().ceozc = selected.SelectedProtocol;
 				}
 			}
 			this.jfnwm(message);

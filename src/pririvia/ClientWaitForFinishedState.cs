@@ -28,21 +28,21 @@ namespace pririvia
 				return DataflowFailure.qsxhk("ClientWaitForFinishedState - The server's Finished does not verify.");
 			}
 			this.jfnwm(message);
-			retps transcript = this.enxnb.bxzeb();
+			retps transcript = this.enxnb.GetValue();
 			KeyScheduleResult applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
 			Optional<ggiib> request = this.dcxdw<ggiib>(nkpvi.CertificateRequest);
 			List<mziyi> messages = new List<mziyi>();
-			if (request.nfdht)
+			if (request.HasValue)
 			{
-				CertificateChain chain = channel.Settings.bseze.nfdht ? channel.Settings.bseze.bxzeb().Certificate : null;
-				Optional<TlsSignatureSchemeID> scheme = chain != null && chain.LeafCertificate != null && chain.LeafCertificate.HasPrivateKey() ? this.ChooseScheme(request.bxzeb(), chain) : Optional<TlsSignatureSchemeID>.mxgcc;
-				hvhzr certificateMessage = scheme.nfdht ? this.uqytf.yjjtd.CreateCertificateMessage(chain, request.bxzeb().iyahv, ConnectionEnd.botwi) : new hvhzr(request.bxzeb().iyahv, new CertificateEntry[0]);
+				CertificateChain chain = channel.Settings.bseze.HasValue ? channel.Settings.bseze.GetValue().Certificate : null;
+				Optional<TlsSignatureSchemeID> scheme = chain != null && chain.LeafCertificate != null && chain.LeafCertificate.HasPrivateKey() ? this.ChooseScheme(request.GetValue(), chain) : Optional<TlsSignatureSchemeID>.None;
+				hvhzr certificateMessage = scheme.HasValue ? this.uqytf.yjjtd.CreateCertificateMessage(chain, request.GetValue().iyahv, ConnectionEnd.botwi) : new hvhzr(request.GetValue().iyahv, new CertificateEntry[0]);
 				this.jfnwm(certificateMessage);
 				messages.Add(new mziyi(certificateMessage, handshakeKeys));
-				if (scheme.nfdht)
+				if (scheme.HasValue)
 				{
-					ArraySlice<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme.bxzeb(), (ArraySlice<byte>)transcript.oydnr, ConnectionEnd.botwi);
-					qiibd certificateVerify = new qiibd(scheme.bxzeb(), signature);
+					ArraySlice<byte> signature = this.uqytf.yjjtd.Sign(chain.LeafCertificate, scheme.GetValue(), (ArraySlice<byte>)transcript.oydnr, ConnectionEnd.botwi);
+					qiibd certificateVerify = new qiibd(scheme.GetValue(), signature);
 					this.jfnwm(certificateVerify);
 					messages.Add(new mziyi(certificateVerify, handshakeKeys));
 				}
@@ -60,14 +60,14 @@ namespace pririvia
 		{
 			Optional<TlsExtension> schemes = request.wxrpn(ExtensionType.nvxap);
 			uzttb certificates = this.uqytf.yjjtd;
-			foreach (TlsSignatureSchemeID scheme in schemes.bxzeb().As<jtygs>().ybgyw)
+			foreach (TlsSignatureSchemeID scheme in schemes.GetValue().As<jtygs>().ybgyw)
 			{
 				if (this.Channel.Settings.veksk.bofex(scheme) && certificates.trskg(scheme) && certificates.pnrjp(chain, scheme))
 				{
 					return scheme;
 				}
 			}
-			return Optional<TlsSignatureSchemeID>.mxgcc;
+			return Optional<TlsSignatureSchemeID>.None;
 		}
 	}
 }

@@ -22,7 +22,7 @@ namespace pririvia
 		public override Tls13Result<HandshakeTransition> VisitServerHello(dqnuj serverHello)
 		{
 			rwcgu channel = this.Channel;
-			bnhng clientHello = this.edsnv.bxzeb();
+			bnhng clientHello = this.edsnv.GetValue();
 			Optional<TlsExtension> versionExtension = serverHello.wxrpn(ExtensionType.bgixh);
 			if (versionExtension.IsEmpty)
 			{
@@ -32,7 +32,7 @@ namespace pririvia
 				}
 				return DataflowFailure.dnghv("ClientWaitForServerHelloState - The server does not support TLS 1.3.", Tls13AlertDescription.ProtocolVersion, null);
 			}
-			if (versionExtension.bxzeb().As<xwuwx>().xjras != TlsProtocolVersion.qwamk || serverHello.LegacyVersion != TlsProtocolVersion.ksvou)
+			if (versionExtension.GetValue().As<xwuwx>().xjras != TlsProtocolVersion.qwamk || serverHello.LegacyVersion != TlsProtocolVersion.ksvou)
 			{
 				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected a version other than TLS 1.3.");
 			}
@@ -55,12 +55,12 @@ namespace pririvia
 			}
 			Optional<TlsExtension> keyShareExtension = serverHello.wxrpn(ExtensionType.ifyos);
 			Optional<TlsExtension> modes = clientHello.wxrpn(ExtensionType.bxyrf);
-			bool pskOnly = keyShareExtension.IsEmpty && serverHello.fejid(ExtensionType.bdmnd) && modes.nfdht && modes.bxzeb().As<cawsf>().cswhn();
+			bool pskOnly = keyShareExtension.IsEmpty && serverHello.fejid(ExtensionType.bdmnd) && modes.HasValue && modes.GetValue().As<cawsf>().cswhn();
 			if (keyShareExtension.IsEmpty && !pskOnly)
 			{
 				return DataflowFailure.dnghv("ClientWaitForServerHelloState - ServerHello has no key_share.", Tls13AlertDescription.MissingExtension, null);
 			}
-			KeyShareEntry serverShare = pskOnly ? default(KeyShareEntry) : keyShareExtension.bxzeb().As<KeyShareServerHelloExtension>().ServerShare;
+			KeyShareEntry serverShare = pskOnly ? default(KeyShareEntry) : keyShareExtension.GetValue().As<KeyShareServerHelloExtension>().ServerShare;
 			PrivatePublicServerKeyPair ownShare = pskOnly ? null : channel.KeyShares.Find(share => share.NamedGroup == serverShare.Group);
 			if (!pskOnly && (ownShare == null || !channel.KeyPairs.IsOtherPartyKeyValid(ConnectionEnd.txvgr, serverShare.Group, serverShare.KeyExchange)))
 			{
@@ -71,21 +71,21 @@ namespace pririvia
 				channel.StartTranscript(suite, false);
 			}
 			this.jfnwm(serverHello);
-			retps transcript = this.enxnb.bxzeb();
+			retps transcript = this.enxnb.GetValue();
 			fpvae psk = new fpvae(ArraySlice<byte>.Empty);
 			Optional<TlsExtension> selected = serverHello.wxrpn(ExtensionType.bdmnd);
-			if (selected.nfdht)
+			if (selected.HasValue)
 			{
 				Optional<TlsExtension> offered = clientHello.wxrpn(ExtensionType.bdmnd);
 				PskSessionTicket ticket = null;
 				foreach (PskSessionTicket candidate in channel.Settings.gnuzd)
 				{
-					if (ticket == null && offered.nfdht && candidate.Ticket.ToArray().AsSpan().SequenceEqual(offered.bxzeb().As<pwhdy>().Offered.Identities[0].Identity.ToArray()))
+					if (ticket == null && offered.HasValue && candidate.Ticket.ToArray().AsSpan().SequenceEqual(offered.GetValue().As<pwhdy>().Offered.Identities[0].Identity.ToArray()))
 					{
 						ticket = candidate;
 					}
 				}
-				if (ticket == null || selected.bxzeb().As<pwhdy>().SelectedIdentity != 0 || channel.HashWith(ticket.Suite, ArraySlice<byte>.Empty).dmcyi != transcript.dmcyi)
+				if (ticket == null || selected.GetValue().As<pwhdy>().SelectedIdentity != 0 || channel.HashWith(ticket.Suite, ArraySlice<byte>.Empty).dmcyi != transcript.dmcyi)
 				{
 					return DataflowFailure.iwfdv("ClientWaitForServerHelloState - ServerHello selected a pre-shared key that was not offered for its suite.");
 				}
@@ -96,7 +96,7 @@ namespace pririvia
 			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, psk, transcript);
 			if (pskOnly)
 			{
-				keys = channel.KeySchedule.tjtoq(early, transcript, Optional<PrivatePublicServerKeyPair>.mxgcc, null, suite);
+				keys = channel.KeySchedule.tjtoq(early, transcript, Optional<PrivatePublicServerKeyPair>.None, null, suite);
 			}
 			else
 			{
@@ -108,9 +108,9 @@ namespace pririvia
 			channel.HandshakeKeys = keys;
 			channel.Keys = keys;
 			Optional<lbkas> session = this.uqytf.xqecj;
-			if (session.nfdht)
+			if (session.HasValue)
 			{
-				session.bxzeb().coorl = TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, pskOnly ? NamedGroup.axptm : serverShare.Group, suite);
+				session.GetValue().coorl = TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, pskOnly ? NamedGroup.axptm : serverShare.Group, suite);
 			}
 			return new HandshakeTransition(this.Next(HandshakeStateId.vzwmw), medna.rrboy<mziyi>(), keys);
 		}
@@ -128,9 +128,9 @@ namespace pririvia
 			{
 				return DataflowFailure.iwfdv("ClientWaitForServerHelloState - HelloRetryRequest would not change the ClientHello.");
 			}
-			if (keyShareExtension.nfdht)
+			if (keyShareExtension.HasValue)
 			{
-				NamedGroup group = keyShareExtension.bxzeb().As<KeyShareClientHelloRetryRequestExtension>().SelectedGroup;
+				NamedGroup group = keyShareExtension.GetValue().As<KeyShareClientHelloRetryRequestExtension>().SelectedGroup;
 				bool offered = false;
 				foreach (TlsKeyShare info in channel.Settings.xdtii)
 				{
@@ -152,7 +152,7 @@ namespace pririvia
 			this.jfnwm(retryRequest);
 			bnhng secondHello = ClientStartState.Build(channel, clientHello.jbjal, clientHello.otemy, cookie);
 			this.jfnwm(secondHello);
-			return new HandshakeTransition(this, new mziyi(secondHello, Optional<KeyScheduleResult>.mxgcc), Optional<KeyScheduleResult>.mxgcc);
+			return new HandshakeTransition(this, new mziyi(secondHello, Optional<KeyScheduleResult>.None), Optional<KeyScheduleResult>.None);
 		}
 	}
 }

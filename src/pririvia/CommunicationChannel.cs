@@ -477,7 +477,7 @@ namespace pririvia
 		{
 			get
 			{
-				return Optional<Rebex.Net.ISocket>.mxgcc;
+				return Optional<Rebex.Net.ISocket>.None;
 			}
 		}
 

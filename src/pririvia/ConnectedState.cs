@@ -21,12 +21,12 @@ namespace pririvia
 			}
 			rwcgu channel = this.Channel;
 			channel.Tickets.Add(message);
-			KeyScheduleResult keys = channel.Keys.bxzeb();
+			KeyScheduleResult keys = channel.Keys.GetValue();
 			byte[] psk = ((ArraySlice<byte>)czfez.tmwyj(keys.gjwzy.bqvvp, mhqsw.vrlba, new tzupz(message.Nonce), keys.gjwzy.bqvvp.rxrbg.Count, keys.umuex)).ToArray();
 			Optional<lbkas> session = this.uqytf.xqecj;
-			if (session.nfdht)
+			if (session.HasValue)
 			{
-				session.bxzeb().aotnq = new PskSessionTicket(message.Ticket, psk, channel.Suite, message.AgeAdd, message.Lifetime, System.DateTime.UtcNow);
+				session.GetValue().aotnq = new PskSessionTicket(message.Ticket, psk, channel.Suite, message.AgeAdd, message.Lifetime, System.DateTime.UtcNow);
 			}
 			return this.Go(this);
 		}
@@ -34,7 +34,7 @@ namespace pririvia
 		public override Tls13Result<HandshakeTransition> VisitKeyUpdate(KeyUpdateMessage message)
 		{
 			rwcgu channel = this.Channel;
-			KeyScheduleResult keys = this.UpdateReceiving(channel.Keys.bxzeb());
+			KeyScheduleResult keys = this.UpdateReceiving(channel.Keys.GetValue());
 			channel.Keys = keys;
 			if (!message.UpdateRequested)
 			{
@@ -51,7 +51,7 @@ namespace pririvia
 		private Tls13Result<HandshakeTransition> SendKeyUpdate(bool updateRequested)
 		{
 			rwcgu channel = this.Channel;
-			KeyScheduleResult keys = channel.Keys.bxzeb();
+			KeyScheduleResult keys = channel.Keys.GetValue();
 			KeyScheduleResult updated = this.UpdateSending(keys);
 			channel.Keys = updated;
 			return new HandshakeTransition(this, new mziyi(new KeyUpdateMessage(updateRequested), keys), updated);
@@ -77,7 +77,7 @@ namespace pririvia
 			KeyScheduleResult updated = this.Channel.KeySchedule.pbujs(current);
 			rqadu secrets = current.gjwzy;
 			rqadu next = updated.gjwzy;
-			KeyScheduleResult result = new otoyy(current.oxkck, current.krmps, sending ? updated.zkklu : current.zkklu, sending ? current.gmmob : updated.gmmob, Optional<IWriteIVSetter>.mxgcc, Optional<IReadIVSetter>.mxgcc, new rqadu(secrets.fpvfw, sending ? secrets.suijr : next.suijr, sending ? next.opuvg : secrets.opuvg, secrets.ypqon, secrets.bqvvp), current.umuex, current.ijuub, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, sending ? current.mnvef.mlkea() : current.mnvef.wzner(), default(ArraySlice<byte>?)).lzver();
+			KeyScheduleResult result = new otoyy(current.oxkck, current.krmps, sending ? updated.zkklu : current.zkklu, sending ? current.gmmob : updated.gmmob, Optional<IWriteIVSetter>.None, Optional<IReadIVSetter>.None, new rqadu(secrets.fpvfw, sending ? secrets.suijr : next.suijr, sending ? next.opuvg : secrets.opuvg, secrets.ypqon, secrets.bqvvp), current.umuex, current.ijuub, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, sending ? current.mnvef.mlkea() : current.mnvef.wzner(), default(ArraySlice<byte>?)).lzver();
 			if (sending)
 			{
 				current.cgogt();

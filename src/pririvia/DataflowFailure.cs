@@ -24,7 +24,7 @@ namespace pririvia
 		{
 		}
 
-		public DataflowFailure(Tls13Alert alert) : this((Optional<Tls13Alert>)alert, Optional<Exception>.mxgcc, alert.dmuvu == Tls13AlertDescription.vphxy, null)
+		public DataflowFailure(Tls13Alert alert) : this((Optional<Tls13Alert>)alert, Optional<Exception>.None, alert.dmuvu == Tls13AlertDescription.vphxy, null)
 		{
 		}
 
@@ -62,11 +62,11 @@ namespace pririvia
 
 		public Tls13Alert qlcza()
 		{
-			if (this.alert.nfdht)
+			if (this.alert.HasValue)
 			{
-				return this.alert.bxzeb();
+				return this.alert.GetValue();
 			}
-			Tls13AlertDescription description = this.exception.nfdht ? this.exception.bxzeb().hnelf() : Tls13AlertDescription.okiri;
+			Tls13AlertDescription description = this.exception.HasValue ? this.exception.GetValue().hnelf() : Tls13AlertDescription.okiri;
 			return new Tls13Alert(Tls13AlertLevel._ipcg, description);
 		}
 
@@ -80,7 +80,7 @@ namespace pririvia
 		/// </summary>
 		public bool wzjae()
 		{
-			return this.alert.nfdht || this.exception.nfdht;
+			return this.alert.HasValue || this.exception.HasValue;
 		}
 
 		/// <summary>
@@ -89,11 +89,11 @@ namespace pririvia
 		/// </summary>
 		public bool zvtks()
 		{
-			if (this.exception.nfdht && this.exception.bxzeb() is Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException)
+			if (this.exception.HasValue && this.exception.GetValue() is Rebex.Net.Tls13.Compatibility.Tls13DowngradeRequiredException)
 			{
 				return false;
 			}
-			return !this.alert.nfdht || !this.alert.bxzeb().zpnsq();
+			return !this.alert.HasValue || !this.alert.GetValue().zpnsq();
 		}
 
 		/// <summary>
@@ -101,7 +101,7 @@ namespace pririvia
 		/// </summary>
 		public bool cujmu()
 		{
-			return this.exception.nfdht && (this.exception.bxzeb() is Rebex.Net.Tls13.Tls13ReceiveChannelClosedException || this.exception.bxzeb() is System.Net.Sockets.SocketException || this.exception.bxzeb() is ObjectDisposedException);
+			return this.exception.HasValue && (this.exception.GetValue() is Rebex.Net.Tls13.Tls13ReceiveChannelClosedException || this.exception.GetValue() is System.Net.Sockets.SocketException || this.exception.GetValue() is ObjectDisposedException);
 		}
 
 		/// <summary>
@@ -109,7 +109,7 @@ namespace pririvia
 		/// </summary>
 		public bool afjyd()
 		{
-			return this.exception.nfdht && (this.exception.bxzeb() is OperationCanceledException || this.exception.bxzeb() is Rebex.Net.Tls13.Tls13ReceiveChannelClosedException);
+			return this.exception.HasValue && (this.exception.GetValue() is OperationCanceledException || this.exception.GetValue() is Rebex.Net.Tls13.Tls13ReceiveChannelClosedException);
 		}
 
 		/// <summary>
@@ -125,7 +125,7 @@ namespace pririvia
 
 		public static DataflowFailure oeipm(Optional<Exception> exception)
 		{
-			return new DataflowFailure(Optional<Tls13Alert>.mxgcc, exception, false);
+			return new DataflowFailure(Optional<Tls13Alert>.None, exception, false);
 		}
 
 		public static DataflowFailure yunbb(Exception exception)

@@ -365,7 +365,7 @@ namespace pririvia
                 return;
             }
 
-            rbyea keyUpdate = message.swmhi.jrbre.bxzeb().mnvef;
+            rbyea keyUpdate = message.swmhi.jrbre.GetValue().mnvef;
             if (ReferenceEquals(_observedKeyUpdate, keyUpdate))
             {
                 return;
@@ -495,9 +495,9 @@ namespace pririvia
                 }
 
                 Exception error = alert.nriii.oqxwy(new Tls13Exception(alert.pmgrk.xsyee<string>(description => description.ToString(), () => ewbaw)));
-                if (_lastAlertReceived != null && _lastAlertReceived.nriii.nfdht && !zupzv.myabb(alert))
+                if (_lastAlertReceived != null && _lastAlertReceived.nriii.HasValue && !zupzv.myabb(alert))
                 {
-                    error = new AggregateException(error, _lastAlertReceived.nriii.bxzeb());
+                    error = new AggregateException(error, _lastAlertReceived.nriii.GetValue());
                 }
 
                 CompleteHandshakeTask(error);

@@ -8,7 +8,7 @@ namespace pririvia
 	{
 		static DeserializeRecordResult()
 		{
-			DeserializeRecordResult.evmlh = new DeserializeRecordResult(jhimg.djkrs, ArraySlice<byte>.Empty, ArraySlice<byte>.Empty, ArraySlice<byte>.Empty, ContentType.tnmgc, null, Optional<njqrw>.mxgcc, 0);
+			DeserializeRecordResult.evmlh = new DeserializeRecordResult(jhimg.djkrs, ArraySlice<byte>.Empty, ArraySlice<byte>.Empty, ArraySlice<byte>.Empty, ContentType.tnmgc, null, Optional<njqrw>.None, 0);
 		}
 
 		public DeserializeRecordResult(jhimg type, ArraySlice<byte> contentBytes, ArraySlice<byte> completeRecord, ArraySlice<byte> context, ContentType contentType, bool? emptyRecord, Optional<njqrw> recordHeader, int missingBytesToReadInRecordsCount = 0)
@@ -170,7 +170,7 @@ namespace pririvia
 
 		public static DeserializeRecordResult zuyts(ArraySlice<byte> bytes)
 		{
-			return new DeserializeRecordResult(jhimg.djkrs, ArraySlice<byte>.Empty, ArraySlice<byte>.Empty, bytes, default(ContentType), null, Optional<njqrw>.mxgcc, 0);
+			return new DeserializeRecordResult(jhimg.djkrs, ArraySlice<byte>.Empty, ArraySlice<byte>.Empty, bytes, default(ContentType), null, Optional<njqrw>.None, 0);
 		}
 
 		private Optional<njqrw> recordHeader;

@@ -45,7 +45,7 @@ namespace pririvia
 			{
 				return new tujim<Tls13HandshakeMessage>(header, data);
 			}
-			return this.yqgco(data.Skip(vsylb.HeaderLength), header.bxzeb());
+			return this.yqgco(data.Skip(vsylb.HeaderLength), header.GetValue());
 		}
 
 		public tujim<Tls13HandshakeMessage> yqgco(ArraySlice<byte> data, vsylb header)
@@ -91,7 +91,7 @@ namespace pririvia
 		{
 			if (data.Count < vsylb.HeaderLength)
 			{
-				return Optional<vsylb>.mxgcc;
+				return Optional<vsylb>.None;
 			}
 			return new vsylb((nkpvi)data[0], (int)new usbcb(data[3], data[2], data[1]));
 		}

@@ -12,7 +12,7 @@ namespace pririvia
 
 		private readonly Optional<KeyScheduleResult> keys;
 
-		public HandshakeTransition(HandshakeState target) : this(target, medna.rrboy<mziyi>(), Optional<KeyScheduleResult>.mxgcc)
+		public HandshakeTransition(HandshakeState target) : this(target, medna.rrboy<mziyi>(), Optional<KeyScheduleResult>.None)
 		{
 		}
 

@@ -154,11 +154,11 @@ namespace pririvia
 			if (schemeNull.IsEmpty)
 				return 0;
 
-			var scheme = schemeNull.bxzeb();
+			var scheme = schemeNull.GetValue();
 			if (!scheme.IsAvailableInTLS12)
 				return 0;
 
-			writer.WriteUInt16((ushort)scheme.Tls12Algorithm.bxzeb());
+			writer.WriteUInt16((ushort)scheme.Tls12Algorithm.GetValue());
 			return 1;
 		}
 

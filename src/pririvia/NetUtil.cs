@@ -276,9 +276,9 @@ namespace pririvia
 				throw new InvalidOperationException("Unable to acquire transport stream.");
 			}
 
-			// The stream owns the socket that bxzeb returns, so closing the stream closes it too,
+			// The stream owns the socket that GetValue returns, so closing the stream closes it too,
 			// and reads and writes use the original socket's timeout.
-			var ns = new NetworkStream(m.opbnk.bxzeb(), true)
+			var ns = new NetworkStream(m.opbnk.GetValue(), true)
 				{
 					ReadTimeout = socket.Timeout,
 					WriteTimeout = socket.Timeout,

@@ -11,7 +11,7 @@ namespace pririvia
 		/// <summary>
 		/// The absent value.
 		/// </summary>
-		public static readonly Optional<T> mxgcc = default(Optional<T>);
+		public static readonly Optional<T> None = default(Optional<T>);
 
 		private readonly T value;
 		private readonly bool present;
@@ -30,7 +30,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets whether a value is present.
 		/// </summary>
-		public bool nfdht
+		public bool HasValue
 		{
 			get { return this.present; }
 		}
@@ -46,7 +46,7 @@ namespace pririvia
 		/// <summary>
 		/// Returns the value; throws when none is present.
 		/// </summary>
-		public T bxzeb()
+		public T GetValue()
 		{
 			if (!this.present)
 				throw new InvalidOperationException("No value is present.");
@@ -104,21 +104,6 @@ namespace pririvia
 			if (this.present != other.present)
 				return false;
 			return !this.present || EqualityComparer<T>.Default.Equals(this.value, other.value);
-		}
-
-		public static Optional<T> None
-		{
-			get { return mxgcc; }
-		}
-
-		public bool HasValue
-		{
-			get { return this.present; }
-		}
-
-		public T GetValue()
-		{
-			return this.bxzeb();
 		}
 	}
 }

@@ -18,7 +18,7 @@ namespace pririvia
 		/// </summary>
 		public static Optional<T> Empty<T>()
 		{
-			return Optional<T>.mxgcc;
+			return Optional<T>.None;
 		}
 	}
 }

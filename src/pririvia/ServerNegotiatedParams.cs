@@ -134,7 +134,7 @@ namespace pririvia
 			get
 			{
 				plpwc();
-				return HelloRetryRequest.nfdht;
+				return HelloRetryRequest.HasValue;
 			}
 		}
 

@@ -36,7 +36,7 @@ namespace pririvia
 				{
 					return DataflowFailure.wnpzp("ServerWaitForClientCertificateState - Cannot build the client's certificate chain.");
 				}
-				chain = parsed.bxzeb();
+				chain = parsed.GetValue();
 			}
 			TlsCertificateAcceptance acceptance = certificates.skbpj(chain, default(ServerName));
 			if (acceptance != TlsCertificateAcceptance.Accept)
@@ -54,9 +54,9 @@ namespace pririvia
 			}
 			this.kqyvz = chain;
 			Optional<lbkas> session = this.uqytf.xqecj;
-			if (session.nfdht)
+			if (session.HasValue)
 			{
-				session.bxzeb().aypbj = new kozse(session.bxzeb().aypbj.bxzeb().rhmob, chain);
+				session.GetValue().aypbj = new kozse(session.GetValue().aypbj.GetValue().rhmob, chain);
 			}
 			return this.Go(this.Next(HandshakeStateId.rwnqh));
 		}
@@ -73,7 +73,7 @@ namespace pririvia
 			{
 				return DataflowFailure.iwfdv("ServerWaitForClientCertificateState - The client's CertificateVerify uses a signature scheme that was not requested or does not fit its certificate.");
 			}
-			ArraySlice<byte> transcriptHash = (ArraySlice<byte>)this.enxnb.bxzeb().oydnr;
+			ArraySlice<byte> transcriptHash = (ArraySlice<byte>)this.enxnb.GetValue().oydnr;
 			if (!certificates.dvnrv(this.kqyvz.LeafCertificate, certificateVerify.ptjze, scheme, transcriptHash, ConnectionEnd.botwi))
 			{
 				return DataflowFailure.qsxhk("ServerWaitForClientCertificateState - Bad Client CertificateVerify.Signature.");

@@ -32,7 +32,7 @@ namespace pririvia
 			rwcgu channel = this.Channel;
 			jlhvt settings = channel.Settings;
 			Optional<TlsExtension> versions = clientHello.wxrpn(ExtensionType.bgixh);
-			if (versions.IsEmpty || !versions.bxzeb().As<xwuwx>().visqd())
+			if (versions.IsEmpty || !versions.GetValue().As<xwuwx>().visqd())
 			{
 				if (!channel.Retried && settings.vsosv.qzdkg.bofex(TlsProtocolVersion.ksvou))
 				{
@@ -64,11 +64,11 @@ namespace pririvia
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello has no key_share or supported_groups.", Tls13AlertDescription.MissingExtension, null);
 			}
-			OneOrMany<KeyShareEntry> clientShares = sharesExtension.bxzeb().As<KeyShareClientHelloExtension>().ClientShares;
-			ArraySlice<NamedGroup> clientGroups = groupsExtension.bxzeb().As<NamedGroupListClientHelloExtension>().NamedGroups;
+			OneOrMany<KeyShareEntry> clientShares = sharesExtension.GetValue().As<KeyShareClientHelloExtension>().ClientShares;
+			ArraySlice<NamedGroup> clientGroups = groupsExtension.GetValue().As<NamedGroupListClientHelloExtension>().NamedGroups;
 			KeyShareEntry clientShare = default(KeyShareEntry);
 			bool shareFound = false;
-			Optional<NamedGroup> retryGroup = Optional<NamedGroup>.mxgcc;
+			Optional<NamedGroup> retryGroup = Optional<NamedGroup>.None;
 			foreach (TlsKeyShare info in settings.xdtii)
 			{
 				foreach (KeyShareEntry share in clientShares)
@@ -91,25 +91,25 @@ namespace pririvia
 			}
 			Optional<TlsExtension> pskExtension = clientHello.wxrpn(ExtensionType.bdmnd);
 			Optional<TlsExtension> modesExtension = clientHello.wxrpn(ExtensionType.bxyrf);
-			if (pskExtension.nfdht && modesExtension.IsEmpty)
+			if (pskExtension.HasValue && modesExtension.IsEmpty)
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - ClientHello offers a PSK without psk_key_exchange_modes.", Tls13AlertDescription.MissingExtension, null);
 			}
-			Optional<PskSessionTicket> resumed = Optional<PskSessionTicket>.mxgcc;
+			Optional<PskSessionTicket> resumed = Optional<PskSessionTicket>.None;
 			int pskIndex = 0;
 			bool pskDhe = false;
-			if (pskExtension.nfdht && !channel.Retried)
+			if (pskExtension.HasValue && !channel.Retried)
 			{
-				cawsf modes = modesExtension.bxzeb().As<cawsf>();
+				cawsf modes = modesExtension.GetValue().As<cawsf>();
 				pskDhe = shareFound && modes.mqpxg() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_dhe_ke);
 				bool ke = modes.cswhn() && ServerWaitForFinishedState.Allows(settings, PskKeyExchangeMode.psk_ke);
-				OneOrMany<PskIdentity> identities = pskExtension.bxzeb().As<pwhdy>().Offered.Identities;
+				OneOrMany<PskIdentity> identities = pskExtension.GetValue().As<pwhdy>().Offered.Identities;
 				for (int i = 0; (pskDhe || ke) && resumed.IsEmpty && i < identities.Count; i++)
 				{
 					resumed = ServerWaitForFinishedState.Cache(this.uqytf).Find(identities[i].Identity);
-					if (resumed.nfdht && resumed.bxzeb().Suite != suite)
+					if (resumed.HasValue && resumed.GetValue().Suite != suite)
 					{
-						resumed = Optional<PskSessionTicket>.mxgcc;
+						resumed = Optional<PskSessionTicket>.None;
 					}
 					pskIndex = i;
 				}
@@ -120,18 +120,18 @@ namespace pririvia
 				{
 					return DataflowFailure.dnghv("ServerWaitForClientHelloState - No named group in common.", Tls13AlertDescription.HandshakeFailure, null);
 				}
-				return this.Retry(clientHello, suite, retryGroup.bxzeb());
+				return this.Retry(clientHello, suite, retryGroup.GetValue());
 			}
 			Optional<TlsExtension> serverName = clientHello.wxrpn(ExtensionType.jnhcz);
 			Optional<TlsExtension> offeredProtocols = clientHello.wxrpn(ExtensionType.ttuvh);
-			OneOrMany<string> offered = offeredProtocols.nfdht ? offeredProtocols.bxzeb().As<ApplicationLayerProtocolNegotiationExtension>().Protocols : medna.rrboy<string>();
-			TlsParameters parameters = settings.bseze.bxzeb();
-			OneOrMany<ServerName> names = serverName.nfdht ? serverName.bxzeb().As<yxgxg>().oaiep : medna.rrboy<ServerName>();
+			OneOrMany<string> offered = offeredProtocols.HasValue ? offeredProtocols.GetValue().As<ApplicationLayerProtocolNegotiationExtension>().Protocols : medna.rrboy<string>();
+			TlsParameters parameters = settings.bseze.GetValue();
+			OneOrMany<ServerName> names = serverName.HasValue ? serverName.GetValue().As<yxgxg>().oaiep : medna.rrboy<ServerName>();
 			kdwpx clientHelloInfo = new kdwpx(names.Count > 0 ? names[0].gqhzd : null, offered, parameters.uigsw, false);
 			parameters.ohvrl(clientHelloInfo);
 			string chosen = clientHelloInfo.fhqpo;
 			string[] protocols = parameters.GetApplicationLayerProtocols();
-			if (chosen == null && offeredProtocols.nfdht && protocols != null && protocols.Length > 0)
+			if (chosen == null && offeredProtocols.HasValue && protocols != null && protocols.Length > 0)
 			{
 				foreach (string protocol in protocols)
 				{
@@ -142,19 +142,19 @@ namespace pririvia
 					return DataflowFailure.dnghv("ServerWaitForClientHelloState - No application protocol in common.", Tls13AlertDescription.NoApplicationProtocol, null);
 				}
 			}
-			Optional<TlsExtension> alpn = Optional<TlsExtension>.mxgcc;
+			Optional<TlsExtension> alpn = Optional<TlsExtension>.None;
 			if (chosen != null)
 			{
 				alpn = new ApplicationLayerProtocolNegotiationExtension((OneOrMany<string>)chosen, nkpvi.EncryptedExtensions);
 				Optional<lbkas> session = this.uqytf.xqecj;
-				if (session.nfdht)
+				if (session.HasValue)
 				{
-					session.bxzeb().ceozc = chosen;
+					session.GetValue().ceozc = chosen;
 				}
 			}
-			if (resumed.nfdht)
+			if (resumed.HasValue)
 			{
-				return this.Flight(clientHello, suite, pskDhe ? clientShare : Optional<KeyShareEntry>.mxgcc, null, default(TlsSignatureSchemeID), alpn, resumed.bxzeb(), pskIndex);
+				return this.Flight(clientHello, suite, pskDhe ? clientShare : Optional<KeyShareEntry>.None, null, default(TlsSignatureSchemeID), alpn, resumed.GetValue(), pskIndex);
 			}
 			Optional<TlsExtension> schemesExtension = clientHello.wxrpn(ExtensionType.nvxap);
 			if (schemesExtension.IsEmpty)
@@ -163,14 +163,14 @@ namespace pririvia
 			}
 			uzttb certificates = this.uqytf.yjjtd;
 			CertificateChain chain = null;
-			Optional<TlsSignatureSchemeID> scheme = Optional<TlsSignatureSchemeID>.mxgcc;
+			Optional<TlsSignatureSchemeID> scheme = Optional<TlsSignatureSchemeID>.None;
 			foreach (CertificateChain candidate in clientHelloInfo.quxhz)
 			{
 				if (chain != null || candidate == null || candidate.LeafCertificate == null || !candidate.LeafCertificate.HasPrivateKey())
 				{
 					continue;
 				}
-				foreach (TlsSignatureSchemeID proposed in schemesExtension.bxzeb().As<jtygs>().ybgyw)
+				foreach (TlsSignatureSchemeID proposed in schemesExtension.GetValue().As<jtygs>().ybgyw)
 				{
 					if (scheme.IsEmpty && settings.veksk.bofex(proposed) && certificates.trskg(proposed) && certificates.pnrjp(candidate, proposed))
 					{
@@ -187,7 +187,7 @@ namespace pririvia
 			{
 				return DataflowFailure.dnghv("ServerWaitForClientHelloState - No signature scheme in common for the server certificate.", Tls13AlertDescription.HandshakeFailure, null);
 			}
-			return this.Flight(clientHello, suite, clientShare, chain, scheme.bxzeb(), alpn, null, 0);
+			return this.Flight(clientHello, suite, clientShare, chain, scheme.GetValue(), alpn, null, 0);
 		}
 
 		private Tls13Result<HandshakeTransition> Retry(bnhng clientHello, StandardCipherSuite suite, NamedGroup group)
@@ -200,7 +200,7 @@ namespace pririvia
 			extensions.AddUnique(new KeyShareClientHelloRetryRequestExtension(group, nkpvi.ServerHello));
 			dqnuj retryRequest = new dqnuj(TlsProtocolVersion.ksvou, mhqsw.ofxmg, clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(retryRequest);
-			return new HandshakeTransition(this, new mziyi(retryRequest, Optional<KeyScheduleResult>.mxgcc), Optional<KeyScheduleResult>.mxgcc);
+			return new HandshakeTransition(this, new mziyi(retryRequest, Optional<KeyScheduleResult>.None), Optional<KeyScheduleResult>.None);
 		}
 
 		// The server's flight; with a ticket the PSK binder is checked first, the ServerHello selects
@@ -212,7 +212,7 @@ namespace pririvia
 			{
 				channel.StartTranscript(suite, false);
 			}
-			retps transcript = this.enxnb.bxzeb();
+			retps transcript = this.enxnb.GetValue();
 			KeyScheduleResult early = channel.KeySchedule.vkyvn(channel.PeerRole, new fpvae(resumed != null ? resumed.Psk : ArraySlice<byte>.Empty), transcript);
 			if (resumed != null && !BinderVerifies(clientHello, pskIndex, early, transcript))
 			{
@@ -220,15 +220,15 @@ namespace pririvia
 			}
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
 			extensions.AddUnique(new xwuwx((OneOrMany<TlsProtocolVersion>)TlsProtocolVersion.qwamk, nkpvi.ServerHello));
-			Optional<PrivatePublicServerKeyPair> sharedKeys = Optional<PrivatePublicServerKeyPair>.mxgcc;
+			Optional<PrivatePublicServerKeyPair> sharedKeys = Optional<PrivatePublicServerKeyPair>.None;
 			NamedGroup? group = null;
-			if (clientShare.nfdht)
+			if (clientShare.HasValue)
 			{
-				group = clientShare.bxzeb().Group;
-				PrivatePublicServerKeyPair own = channel.KeyPairs.Create(ConnectionEnd.Server, clientShare.bxzeb().Group);
+				group = clientShare.GetValue().Group;
+				PrivatePublicServerKeyPair own = channel.KeyPairs.Create(ConnectionEnd.Server, clientShare.GetValue().Group);
 				channel.KeyShares.Add(own);
-				sharedKeys = own.WithOtherPartyPublicKey(clientShare.bxzeb().KeyExchange, ConnectionEnd.botwi);
-				extensions.AddUnique(new KeyShareServerHelloExtension(new KeyShareEntry(clientShare.bxzeb().Group, sharedKeys.bxzeb().GetSharedSecret(own)), nkpvi.ServerHello));
+				sharedKeys = own.WithOtherPartyPublicKey(clientShare.GetValue().KeyExchange, ConnectionEnd.botwi);
+				extensions.AddUnique(new KeyShareServerHelloExtension(new KeyShareEntry(clientShare.GetValue().Group, sharedKeys.GetValue().GetSharedSecret(own)), nkpvi.ServerHello));
 			}
 			if (resumed != null)
 			{
@@ -237,28 +237,28 @@ namespace pririvia
 			dqnuj serverHello = new dqnuj(TlsProtocolVersion.ksvou, RandomNumberGenerator.GetBytes(RandomLength), clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(serverHello);
 			KeyScheduleResult handshakeKeys = channel.KeySchedule.tjtoq(early, transcript, sharedKeys, group, suite);
-			if (sharedKeys.nfdht)
+			if (sharedKeys.HasValue)
 			{
-				sharedKeys.bxzeb().Dispose();
+				sharedKeys.GetValue().Dispose();
 			}
 			channel.HandshakeKeys = handshakeKeys;
 			Optional<lbkas> session = this.uqytf.xqecj;
-			if (session.nfdht)
+			if (session.HasValue)
 			{
-				session.bxzeb().coorl = resumed != null ? TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, group ?? default(NamedGroup), suite) : TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, group.Value, suite, chain.LeafCertificate.KeyAlgorithm);
-				session.bxzeb().aypbj = new kozse(chain, Optional<CertificateChain>.mxgcc);
+				session.GetValue().coorl = resumed != null ? TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, group ?? default(NamedGroup), suite) : TlsUtils.CreateCipher(TlsProtocolVersion.qwamk, group.Value, suite, chain.LeafCertificate.KeyAlgorithm);
+				session.GetValue().aypbj = new kozse(chain, Optional<CertificateChain>.None);
 			}
 			TlsExtensionCollection encrypted = TlsExtensionCollection.Rent();
-			if (alpn.nfdht)
+			if (alpn.HasValue)
 			{
-				encrypted.AddUnique(alpn.bxzeb());
+				encrypted.AddUnique(alpn.GetValue());
 			}
 			kybxk encryptedExtensions = new kybxk(encrypted);
 			this.jfnwm(encryptedExtensions);
 			List<mziyi> flight = new List<mziyi>();
-			flight.Add(new mziyi(serverHello, Optional<KeyScheduleResult>.mxgcc));
+			flight.Add(new mziyi(serverHello, Optional<KeyScheduleResult>.None));
 			flight.Add(new mziyi(encryptedExtensions, handshakeKeys));
-			bool requestCertificate = resumed == null && this.Channel.Settings.bseze.bxzeb().AcceptableAuthorities != null;
+			bool requestCertificate = resumed == null && this.Channel.Settings.bseze.GetValue().AcceptableAuthorities != null;
 			if (requestCertificate)
 			{
 				TlsExtensionCollection requested = TlsExtensionCollection.Rent();
@@ -295,7 +295,7 @@ namespace pririvia
 		// finished key of the binder key (RFC 8446, 4.2.11.2).
 		private static bool BinderVerifies(bnhng clientHello, int pskIndex, KeyScheduleResult early, retps transcript)
 		{
-			pwhdy offered = clientHello.wxrpn(ExtensionType.bdmnd).bxzeb().As<pwhdy>();
+			pwhdy offered = clientHello.wxrpn(ExtensionType.bdmnd).GetValue().As<pwhdy>();
 			byte[] encoded = clientHello.jqwbb.ToArray();
 			byte[] truncated = new byte[encoded.Length - offered.aucuy()];
 			Array.Copy(encoded, truncated, truncated.Length);

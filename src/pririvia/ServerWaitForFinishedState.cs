@@ -31,12 +31,12 @@ namespace pririvia
 				return DataflowFailure.qsxhk("ServerWaitForFinishedState - The client's Finished does not verify.");
 			}
 			this.jfnwm(message);
-			retps transcript = this.enxnb.bxzeb();
-			KeyScheduleResult applicationKeys = channel.KeySchedule.sukjw(channel.Keys.bxzeb());
+			retps transcript = this.enxnb.GetValue();
+			KeyScheduleResult applicationKeys = channel.KeySchedule.sukjw(channel.Keys.GetValue());
 			KeyScheduleResult keys = channel.KeySchedule.yhvne(applicationKeys, transcript);
 			channel.Keys = keys;
-			Optional<TlsExtension> modes = this.edsnv.bxzeb().wxrpn(ExtensionType.bxyrf);
-			if (modes.nfdht && !(Allows(channel.Settings, PskKeyExchangeMode.psk_dhe_ke) && modes.bxzeb().As<cawsf>().mqpxg() || Allows(channel.Settings, PskKeyExchangeMode.psk_ke) && modes.bxzeb().As<cawsf>().cswhn()))
+			Optional<TlsExtension> modes = this.edsnv.GetValue().wxrpn(ExtensionType.bxyrf);
+			if (modes.HasValue && !(Allows(channel.Settings, PskKeyExchangeMode.psk_dhe_ke) && modes.GetValue().As<cawsf>().mqpxg() || Allows(channel.Settings, PskKeyExchangeMode.psk_ke) && modes.GetValue().As<cawsf>().cswhn()))
 			{
 				return this.Go(this.Next(HandshakeStateId.uwerr));
 			}
@@ -69,7 +69,7 @@ namespace pririvia
 		/// </summary>
 		public static zcjtj Cache(ijnsf services)
 		{
-			return services.mdbnt.nfdht ? services.mdbnt.bxzeb() : Tls13TicketCache.Shared;
+			return services.mdbnt.HasValue ? services.mdbnt.GetValue() : Tls13TicketCache.Shared;
 		}
 	}
 }

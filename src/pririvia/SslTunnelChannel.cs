@@ -215,7 +215,7 @@ namespace pririvia
 		{
 			get
 			{
-				return Optional<System.Net.Sockets.Socket>.mxgcc;
+				return Optional<System.Net.Sockets.Socket>.None;
 			}
 		}
 

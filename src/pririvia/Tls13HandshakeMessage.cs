@@ -82,7 +82,7 @@ namespace pririvia
 		/// </summary>
 		public virtual Optional<VoidResult> ipiqy()
 		{
-			return Optional<VoidResult>.mxgcc;
+			return Optional<VoidResult>.None;
 		}
 
 		/// <summary>

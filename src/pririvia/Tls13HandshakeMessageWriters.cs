@@ -91,9 +91,9 @@ namespace pririvia
 			
 			xgsnu(writer, value);
 
-			if (value.iglvy.nfdht)
+			if (value.iglvy.HasValue)
 			{
-				writer.kmzrg -= value.iglvy.bxzeb().aucuy();
+				writer.kmzrg -= value.iglvy.GetValue().aucuy();
 			}
 		}
 	}
@@ -110,9 +110,9 @@ namespace pririvia
 		public tujim(Optional<T0> extension, ArraySlice<byte> cookie)
 		{
 			mxlai = extension;
-			lqcky = extension.nfdht
-				? (Optional<vsylb>)extension.bxzeb().naimd
-				: Optional<vsylb>.mxgcc;
+			lqcky = extension.HasValue
+				? (Optional<vsylb>)extension.GetValue().naimd
+				: Optional<vsylb>.None;
 			mfgam = cookie;
 		}
 
@@ -124,7 +124,7 @@ namespace pririvia
 		public tujim(Optional<vsylb> cipherInfo, ArraySlice<byte> cookie)
 		{
 			lqcky = cipherInfo;
-			mxlai = Optional<T0>.mxgcc;
+			mxlai = Optional<T0>.None;
 			mfgam = cookie;
 		}
 

@@ -247,7 +247,7 @@ namespace pririvia
 			    
                 Tls13Result<DeserializeRecordResult> result;
 
-				if ((result = deserializer.lkepp(recordBytes, Optional<njqrw>.mxgcc, channelInputState.ujmxr, channelInputState.xbyqd)).uuzwo && channelInputState.frvxm)
+				if ((result = deserializer.lkepp(recordBytes, Optional<njqrw>.None, channelInputState.ujmxr, channelInputState.xbyqd)).uuzwo && channelInputState.frvxm)
 				{
 				    // the number of 0-RTT bytes received exceeded the limit, turning the rest bytes (starting at this record) into 1-RTT bytes
 					resultValue.fdzvt = true;

@@ -31,12 +31,12 @@ namespace pririvia
 				PskSessionTicket ticket;
 				if (!this.tickets.TryGetValue(key, out ticket))
 				{
-					return Optional<PskSessionTicket>.mxgcc;
+					return Optional<PskSessionTicket>.None;
 				}
 				if (DateTime.UtcNow >= ticket.Received.AddSeconds(ticket.Lifetime))
 				{
 					this.tickets.Remove(key);
-					return Optional<PskSessionTicket>.mxgcc;
+					return Optional<PskSessionTicket>.None;
 				}
 				return ticket;
 			}

@@ -74,7 +74,7 @@ namespace pririvia
 		{
 			get
 			{
-				return Count == 0 ? Optional<TlsExtension>.mxgcc : (Optional<TlsExtension>)base.vwprr(Count - 1).Value;
+				return Count == 0 ? Optional<TlsExtension>.None : (Optional<TlsExtension>)base.vwprr(Count - 1).Value;
 			}
 		}
 
@@ -109,7 +109,7 @@ namespace pririvia
 				return extension;
 
 			}
-			return Optional<TlsExtension>.mxgcc;
+			return Optional<TlsExtension>.None;
 		}
 
 		#endregion IndexerDerivedClass
@@ -271,7 +271,7 @@ namespace pririvia
 			{
 				get
 				{
-					return Optional<TlsExtension>.mxgcc;
+					return Optional<TlsExtension>.None;
 				}
 			}
 
@@ -288,7 +288,7 @@ namespace pririvia
 			/// </summary>
 			public Optional<TlsExtension> wxrpn(ExtensionType type)
 			{
-				return Optional<TlsExtension>.mxgcc;
+				return Optional<TlsExtension>.None;
 			}
 
 			/// <summary>

@@ -81,12 +81,12 @@ namespace pririvia {
 
 			this.channelHolder = ptwwx.vuukd(this.innerChannel);
 
-			this.sessionState = Optional<lbkas>.mxgcc;
+			this.sessionState = Optional<lbkas>.None;
 
 			this.tlsSocket = options.fpihj ?? TlsSocket.mqbqd();
 			this.ownsTlsSocket = options.fpihj == null;
 
-			this.activeChannel = this.secureChannel = Optional<nwnjh>.mxgcc;
+			this.activeChannel = this.secureChannel = Optional<nwnjh>.None;
 
 			this.hjtib = this.tlsSocket.Parameters;
 
@@ -106,9 +106,9 @@ namespace pririvia {
 		public bool Poll(int microSeconds, SocketSelectMode mode) {
 			try {
 
-				if (this.activeChannel.nfdht) {
+				if (this.activeChannel.HasValue) {
 					// poll the secure channel for more data
-					return this.PollChannel(microSeconds, this.activeChannel.bxzeb());
+					return this.PollChannel(microSeconds, this.activeChannel.GetValue());
 				}
 
 				// poll always returns true when end of stream was received
@@ -270,8 +270,8 @@ namespace pririvia {
 				Optional<nwnjh> channel = this.activeChannel;
 				this.DeactivateChannel();
 
-				if (channel.nfdht) {
-					channel.bxzeb().Dispose();
+				if (channel.HasValue) {
+					channel.GetValue().Dispose();
 				}
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
@@ -300,8 +300,8 @@ namespace pririvia {
 			try {
 				this.DeactivateChannel();
 
-				if (this.secureChannel.nfdht) {
-					this.secureChannel.bxzeb().Dispose();
+				if (this.secureChannel.HasValue) {
+					this.secureChannel.GetValue().Dispose();
 				} else {
 					this.socket.Close();
 				}
@@ -370,8 +370,8 @@ namespace pririvia {
 				this.timeouts.iriih(value);
 
 				Optional<Socket> nativeSocket = ztmnx.uwscv(this.socket).srovw;
-				if (nativeSocket.nfdht)
-					nativeSocket.bxzeb().ReceiveTimeout = this.timeouts.dtmyv;
+				if (nativeSocket.HasValue)
+					nativeSocket.GetValue().ReceiveTimeout = this.timeouts.dtmyv;
 				else
 					this.socket.Timeout = this.timeouts.dtmyv;
 			}
@@ -388,8 +388,8 @@ namespace pririvia {
 				this.timeouts.wwvtz(value);
 
 				Optional<Socket> nativeSocket = ztmnx.uwscv(this.socket).srovw;
-				if (nativeSocket.nfdht)
-					nativeSocket.bxzeb().SendTimeout = this.timeouts.rpdft;
+				if (nativeSocket.HasValue)
+					nativeSocket.GetValue().SendTimeout = this.timeouts.rpdft;
 				else
 					this.socket.Timeout = this.timeouts.rpdft;
 			}
@@ -520,7 +520,7 @@ namespace pririvia {
 
 		public bool ovyud {
 			get {
-				return this.activeChannel.nfdht;
+				return this.activeChannel.HasValue;
 			}
 		}
 
@@ -632,7 +632,7 @@ namespace pririvia {
 			// load the stored sessions (if any)
 			OneOrMany<PskSessionTicket> sessions;
 			if (this.parameters.Session != null && this.parameters.Session.IsPsk) {
-				sessions = (OneOrMany<PskSessionTicket>)this.parameters.Session.PskTicket.bxzeb();
+				sessions = (OneOrMany<PskSessionTicket>)this.parameters.Session.PskTicket.GetValue();
 			} else {
 				sessions = medna.rrboy<PskSessionTicket>();
 			}
@@ -663,7 +663,7 @@ namespace pririvia {
 		}
 
 		private void DeactivateChannel() {
-			this.activeChannel = Optional<nwnjh>.mxgcc;
+			this.activeChannel = Optional<nwnjh>.None;
 
 			if (this.channelHolder != null) {
 				this.channelHolder.idxec = null;
@@ -743,8 +743,8 @@ namespace pririvia {
 
 			try {
 
-				Task sendTask = this.activeChannel.nfdht ?
-					this.activeChannel.bxzeb().SendAsync((ArraySegment<byte>)segment) :
+				Task sendTask = this.activeChannel.HasValue ?
+					this.activeChannel.GetValue().SendAsync((ArraySegment<byte>)segment) :
 					TaskTimeout.TimeoutAfter<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
 
 				return HttpLib.AsyncTask.ToAsyncResult(callback, state, sendTask);
@@ -768,8 +768,8 @@ namespace pririvia {
 
 			try {
 
-				Task receiveTask = this.activeChannel.nfdht ?
-					this.activeChannel.bxzeb().ReceiveAsync((ArraySegment<byte>)segment) :
+				Task receiveTask = this.activeChannel.HasValue ?
+					this.activeChannel.GetValue().ReceiveAsync((ArraySegment<byte>)segment) :
 					TaskTimeout.TimeoutAfter<int>(this.innerChannel.ReceiveAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
 
 				return HttpLib.AsyncTask.ToAsyncResult(callback, state, receiveTask);
@@ -812,7 +812,7 @@ namespace pririvia {
 			}
 
 			try {
-				return this.activeChannel.bxzeb().ukftg();
+				return this.activeChannel.GetValue().ukftg();
 			} catch (Tls13Exception e) {
 				throw TlsException.umfjs(e);
 			} catch (ObjectDisposedException) {
@@ -867,7 +867,7 @@ namespace pririvia {
 			// assign the secure channel
 			this.channelHolder.idxec = channel;
 			this.activeChannel = this.secureChannel = new Optional<nwnjh>(channel);
-			this.sessionState.bxzeb().kzjcf = channel.wektl;
+			this.sessionState.GetValue().kzjcf = channel.wektl;
 
 			Tls13Result<TlsVersion> version = await TaskExtensions.ConfigureAwait(channel.gtfza(negotiation), false);
 
@@ -906,8 +906,8 @@ namespace pririvia {
 				}
 
 				int received = await TaskExtensions.ConfigureAwait(
-					this.activeChannel.nfdht ?
-						this.activeChannel.bxzeb().ReceiveAsync((ArraySegment<byte>)segment) :
+					this.activeChannel.HasValue ?
+						this.activeChannel.GetValue().ReceiveAsync((ArraySegment<byte>)segment) :
 						TaskExtensions.ToCompletedTask<int>(this.socket.Receive(buffer, offset, size, SocketFlags.None)),
 					false);
 
@@ -927,11 +927,11 @@ namespace pririvia {
 
 			ArraySlice<byte> segment = ArrayUtil.AsMemory<byte>(buffer, offset, size);
 
-			if (!this.activeChannel.nfdht) {
+			if (!this.activeChannel.HasValue) {
 				return TaskTimeout.TimeoutAfter<int>(this.innerChannel.SendAsync((ArraySegment<byte>)segment), TimeSpan.FromMilliseconds(this.Timeout));
 			}
 
-			return this.activeChannel.bxzeb().SendAsync((ArraySegment<byte>)segment);
+			return this.activeChannel.GetValue().SendAsync((ArraySegment<byte>)segment);
 		}
 
 		private async Task ShutdownCoreAsync(SocketShutdown how) {
@@ -941,8 +941,8 @@ namespace pririvia {
 					return;
 				}
 
-				if (this.activeChannel.nfdht) {
-					await TaskExtensions.ConfigureAwait(this.activeChannel.bxzeb().ShutdownAsync(), false);
+				if (this.activeChannel.HasValue) {
+					await TaskExtensions.ConfigureAwait(this.activeChannel.GetValue().ShutdownAsync(), false);
 				} else {
 					rnjtp.tffhl(() => this.socket.Shutdown(how));
 				}
@@ -957,8 +957,8 @@ namespace pririvia {
 			try {
 				this.DeactivateChannel();
 
-				if (this.secureChannel.nfdht) {
-					await TaskExtensions.ConfigureAwait(this.secureChannel.bxzeb().DisposeAsync(), false);
+				if (this.secureChannel.HasValue) {
+					await TaskExtensions.ConfigureAwait(this.secureChannel.GetValue().DisposeAsync(), false);
 				} else {
 					this.socket.Close();
 				}

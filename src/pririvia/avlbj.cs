@@ -71,20 +71,20 @@ namespace pririvia
 			{
 				iegiq.Log(log, LogLevel.Error, "TLS", "An error occurred: {0}", error.rszvx);
 			}
-			if (error.nriii.nfdht)
+			if (error.nriii.HasValue)
 			{
 				LogLevel level = (!error.afjyd()) ? LogLevel.Error : LogLevel.Debug;
-				iegiq.Log(log, level, "TLS", "An error occurred: {0}", error.nriii.bxzeb());
+				iegiq.Log(log, level, "TLS", "An error occurred: {0}", error.nriii.GetValue());
 			}
-			else if (error.pmgrk.nfdht)
+			else if (error.pmgrk.HasValue)
 			{
-				iegiq.Log(log, LogLevel.Error, "TLS", "An error occurred: {0}.", error.pmgrk.bxzeb());
+				iegiq.Log(log, LogLevel.Error, "TLS", "An error occurred: {0}.", error.pmgrk.GetValue());
 			}
 		}
 
 		private static void WriteAlert(ArraySlice<byte> data, Tls13Alert alert, uiixp channel, bool isClosure, Func<DataflowFailure, DataflowContext, Task> onError)
 		{
-			TaskExtensions.ContinueOnDefault<int, Task>(channel.xmofr(new zdajc(data, ContentType.Alert, alert), Optional<KeyScheduleResult>.mxgcc, Optional<KeyScheduleResult>.mxgcc, isClosure), async delegate(Task<int> writeTask)
+			TaskExtensions.ContinueOnDefault<int, Task>(channel.xmofr(new zdajc(data, ContentType.Alert, alert), Optional<KeyScheduleResult>.None, Optional<KeyScheduleResult>.None, isClosure), async delegate(Task<int> writeTask)
 			{
 				if (writeTask.IsFaulted)
 				{

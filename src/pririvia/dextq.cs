@@ -19,7 +19,7 @@ namespace pririvia
 
 		private dextq()
 		{
-			this.previous = Optional<HandshakeTransition>.mxgcc;
+			this.previous = Optional<HandshakeTransition>.None;
 		}
 
 		public dextq(HandshakeTransition previous)

@@ -89,7 +89,7 @@ zvoxc provider = lowerLayer as zvoxc;
 if (provider != null) {
 return SafeAccessorFactory.fjyaq<zvoxc> (provider);
 }
-return Optional<zvoxc>.mxgcc;
+return Optional<zvoxc>.None;
 }
 vmgjl GetAvailableSource () {
 if (!hrzeo.IsCompleted) {
@@ -102,14 +102,14 @@ vmgjl source = lowerLayer as vmgjl;
 if (source != null) {
 return SafeAccessorFactory.fjyaq<vmgjl> (source);
 }
-return Optional<vmgjl>.mxgcc;
+return Optional<vmgjl>.None;
 }
 Optional<vmgjl> CreateUpperAvailableSource () {
 vmgjl source = receiver as vmgjl;
 if (source != null) {
 return SafeAccessorFactory.fjyaq<vmgjl> (source);
 }
-return Optional<vmgjl>.mxgcc;
+return Optional<vmgjl>.None;
 }
 [System.Diagnostics.Conditional ("DEBUG")]
 protected void sbezh () {

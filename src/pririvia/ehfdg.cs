@@ -127,7 +127,7 @@ namespace pririvia
 					// close_notify was written
 					this.vvoiz.mzitt.TrySetResult(sent);
 				}
-				if (nextOptions.nfdht)
+				if (nextOptions.HasValue)
 				{
 					await this.ylyvt(nextOptions).ConfigureAwait(false);
 				}

@@ -9,13 +9,13 @@ namespace pririvia
 	/// </summary>
 	internal class ftqrp : bsaeg
 	{
-		private static readonly Optional<IReadIVSetter> Unprotected = Optional<IReadIVSetter>.mxgcc;
+		private static readonly Optional<IReadIVSetter> Unprotected = Optional<IReadIVSetter>.None;
 
 		public ftqrp(bfdop kind, ArraySlice<byte> buffer, Optional<KeyScheduleResult> keys, int channelId, long id, TaskSource<int> completion, CancellationTokenSource cancellationSource, CancellationToken cancellationToken, TimeSpan timeout, bool lastReceiveFlag)
 			: base(kind, buffer, channelId, id, completion, cancellationSource, cancellationToken, timeout)
 		{
-			this.ujmxr = keys.nfdht ? keys.bxzeb().gmmob : Unprotected;
-			this.xbyqd = keys.nfdht ? (dkfdl)keys.bxzeb().mnvef : new rbyea(0);
+			this.ujmxr = keys.HasValue ? keys.GetValue().gmmob : Unprotected;
+			this.xbyqd = keys.HasValue ? (dkfdl)keys.GetValue().mnvef : new rbyea(0);
 			this.mdxwp = lastReceiveFlag;
 		}
 

@@ -2779,7 +2779,7 @@ namespace pririvia
 		{
 			if (stopReason == StopReason.Disconnect)
 			{
-				return Optional<Exception>.mxgcc;
+				return Optional<Exception>.None;
 			}
 			if (stopReason == StopReason.Receive)
 			{
@@ -2811,13 +2811,13 @@ namespace pririvia
 					if (message != null)
 					{
 						rdyte(Rebex.LogLevel.Info, "Stopped receiving packets. " + message);
-						return Optional<Exception>.mxgcc;
+						return Optional<Exception>.None;
 					}
 				}
 				if (reason is Rebex.Net.SshException && ((Rebex.Net.SshException)reason).xrixz)
 				{
 					rdyte(Rebex.LogLevel.Info, "Stopped receiving packets.");
-					return Optional<Exception>.mxgcc;
+					return Optional<Exception>.None;
 				}
 			}
 			return (Optional<Exception>)reason;

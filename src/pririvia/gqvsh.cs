@@ -146,8 +146,8 @@ namespace pririvia
 			{
 				return this.Go(this);
 			}
-			HandshakeTransition previous = message.Previous.bxzeb();
-			return new HandshakeTransition(this, previous.pcggc, previous.jrbre.nfdht ? previous.jrbre : this.channel.Keys);
+			HandshakeTransition previous = message.Previous.GetValue();
+			return new HandshakeTransition(this, previous.pcggc, previous.jrbre.HasValue ? previous.jrbre : this.channel.Keys);
 		}
 
 		protected virtual Tls13Result<HandshakeTransition> bitmh(qiibd certificateVerify)

@@ -30,13 +30,13 @@ namespace pririvia
             NamedGroup type = hybridKeyPair.NamedGroup;
             if (type == NamedGroup.vcnod || type == NamedGroup.rjlln || type == NamedGroup.bqlpa) {
                 sgkzn keyPair = (sgkzn)(object)hybridKeyPair.KeyPair;
-                byte[] classicalSecret = keyPair.Algorithm.bxzeb().dilvg(keyPair.ghwyu.PublicKey.ToArray());
+                byte[] classicalSecret = keyPair.Algorithm.GetValue().dilvg(keyPair.ghwyu.PublicKey.ToArray());
                 if (hybridKeyPair.NamedGroup == NamedGroup.vcnod && ByteUtil.fxoyp((ArraySlice<byte>)classicalSecret, (ArraySlice<byte>)lmhsz.scxgm)) {
                     throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (Optional<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)(byte)47));
                 }
                 byte[] kemSecret;
                 if (endpointRole == ConnectionEnd.txvgr) {
-                    kemSecret = keyPair.axdvu.Kem.bxzeb().qoizv(keyPair.axdvu.jothe.ToArray());
+                    kemSecret = keyPair.axdvu.Kem.GetValue().qoizv(keyPair.axdvu.jothe.ToArray());
                 } else {
                     kemSecret = keyPair.axdvu.bfufb.ToArray();
                 }

@@ -25,8 +25,8 @@ namespace pririvia
         public hqsjc()
         {
             ticketState = new AtomicFlag();
-            aypbj = Optional<kozse>.mxgcc;
-            coorl = Optional<TlsCipher>.mxgcc;
+            aypbj = Optional<kozse>.None;
+            coorl = Optional<TlsCipher>.None;
             ceozc = string.Empty;
             kzjcf = -1;
             vpeow = null;

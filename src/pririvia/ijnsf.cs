@@ -16,8 +16,8 @@ namespace pririvia
 
 		public ijnsf()
 		{
-			this.xqecj = Optional<lbkas>.mxgcc;
-			this.mdbnt = Optional<zcjtj>.mxgcc;
+			this.xqecj = Optional<lbkas>.None;
+			this.mdbnt = Optional<zcjtj>.None;
 		}
 
 		/// <summary>

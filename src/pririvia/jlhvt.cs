@@ -120,7 +120,7 @@ namespace pririvia
 			_isCompressionEnabled = false;
 			_isCompatibilityModeEnabled = caubj.nlkvj;
 			
-			_userTlsParameters = Optional<Rebex.Net.TlsParameters>.mxgcc;
+			_userTlsParameters = Optional<Rebex.Net.TlsParameters>.None;
 			_preSharedKeys = medna.rrboy<PskSessionTicket>();
 			_pskKeyExchangeModes = defaultPskKeyExchangeModes;
 			_preSharedKeyCipherSuites = preSharedKeyCipherSuites;
@@ -409,9 +409,9 @@ namespace pririvia
 				{
 					return true;
 				}
-				if(_userTlsParameters.nfdht)
+				if(_userTlsParameters.HasValue)
 				{
-					var userTlsParameters = _userTlsParameters.bxzeb();
+					var userTlsParameters = _userTlsParameters.GetValue();
 					return (userTlsParameters.Options & Rebex.Net.TlsOptions.DisableClientHelloPadding) == 0 && userTlsParameters.kplyx > -1;
 				}
 				return false;
@@ -431,7 +431,7 @@ namespace pririvia
 					return _clientHelloPaddingSize.Value;
 				}
 
-				return !_userTlsParameters.nfdht ? -1 : _userTlsParameters.bxzeb().kplyx;
+				return !_userTlsParameters.HasValue ? -1 : _userTlsParameters.GetValue().kplyx;
 			}
 			set => _clientHelloPaddingSize = Math.Max(-1, value);
 		}
@@ -444,7 +444,7 @@ namespace pririvia
 			get
 			{
 				izmvw();
-				return !bseze.nfdht ? _sendOcspStatusRequest : bseze.bxzeb().SendOcspStatusRequest;
+				return !bseze.HasValue ? _sendOcspStatusRequest : bseze.GetValue().SendOcspStatusRequest;
 			}
 			set
 			{
@@ -460,9 +460,9 @@ namespace pririvia
 		{
 			get
 			{
-				return !_userTlsParameters.IsEmpty && _userTlsParameters.bxzeb().sidyk != null
-					? new Optional<dswky>(_userTlsParameters.bxzeb().sidyk)
-					: Optional<dswky>.mxgcc;
+				return !_userTlsParameters.IsEmpty && _userTlsParameters.GetValue().sidyk != null
+					? new Optional<dswky>(_userTlsParameters.GetValue().sidyk)
+					: Optional<dswky>.None;
 			}
 		}
 
@@ -490,9 +490,9 @@ namespace pririvia
 				return;
 			}
 
-			if (bseze.nfdht && bseze.bxzeb().sidyk != null)
+			if (bseze.HasValue && bseze.GetValue().sidyk != null)
 			{
-				_extensionData.mdbnt = Optional<zcjtj>.mxgcc;
+				_extensionData.mdbnt = Optional<zcjtj>.None;
 			}
 
 			_extensionData.hvltl();

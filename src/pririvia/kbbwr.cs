@@ -85,7 +85,7 @@ namespace pririvia
                 channelSettings.psavi.xqecj = new Optional<lbkas>(new hqsjc());
 
             connectionState = new uvzjw(wrapper, bufferSettings.vzesi.vwfif, wrapper.svtfj, channelSettings.qwqay,
-                channelSettings.psavi.xqecj.bxzeb(), true);
+                channelSettings.psavi.xqecj.GetValue(), true);
 
             Func<Tls13Result<DeserializeRecordResult>, Tls13Result<Tls13Alert>> forwardedMessageFactory = fllab.pdlqu(_stateActionManager, log);
             Func<Tls13Result<Tls13Alert>, VoidResult, DataflowContext, Task<StepResult<VoidResult, Tls13Result<Tls13Alert>>>> forwardedMessageSendAction =

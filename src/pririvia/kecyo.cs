@@ -10,7 +10,7 @@ namespace pririvia
 	{
 		public const string dbpfe = "Handshake transition is not allowed: Initial state {0} - target state {1} - message {2}.";
 
-		private static readonly Tls13Result<HandshakeTransition> EmptyResult = new Tls13Result<HandshakeTransition>(DataflowFailure.oeipm(Optional<Exception>.mxgcc));
+		private static readonly Tls13Result<HandshakeTransition> EmptyResult = new Tls13Result<HandshakeTransition>(DataflowFailure.oeipm(Optional<Exception>.None));
 
 		public static Func<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, Tls13Result<HandshakeTransition>>> siuia(HandshakeState initialState, atlwj stateFactory, bixhn descriptor)
 		{
@@ -34,7 +34,7 @@ namespace pririvia
 				Tls13Result<HandshakeTransition> result = kecyo.EmptyResult;
 				do
 				{
-					Tls13HandshakeMessage message = pending.bxzeb();
+					Tls13HandshakeMessage message = pending.GetValue();
 					result = message.jajxd(state);
 					if (result.xphpp)
 					{
@@ -64,13 +64,13 @@ namespace pririvia
 							}
 							else
 							{
-								pending = Optional<Tls13HandshakeMessage>.mxgcc;
+								pending = Optional<Tls13HandshakeMessage>.None;
 								state = targetState;
 							}
 						}
 					}
 				}
-				while (pending.nfdht && result.uuzwo);
+				while (pending.HasValue && result.uuzwo);
 				return mywqf.ynlfr<Tls13Result<HandshakeTransition>, HandshakeState>(state, result);
 			};
 		}

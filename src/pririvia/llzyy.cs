@@ -29,7 +29,7 @@ namespace pririvia
 			{
 				return new tujim<Tls13HandshakeMessage>(header, data);
 			}
-			return this.yqgco(data.Skip(vsylb.HeaderLength), header.bxzeb());
+			return this.yqgco(data.Skip(vsylb.HeaderLength), header.GetValue());
 		}
 
 		public tujim<Tls13HandshakeMessage> yqgco(ArraySlice<byte> data, vsylb header)

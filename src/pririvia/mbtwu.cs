@@ -35,11 +35,11 @@ namespace pririvia
 
 		protected virtual Tls13Result<mbtwu.agdnh> sfsoe(ArraySlice<byte> dataRecord, Optional<IReadIVSetter> recordProtection, dkfdl readRecordCounter, ContentType contentType)
 		{
-			if (!recordProtection.nfdht)
+			if (!recordProtection.HasValue)
 			{
 				return new mbtwu.agdnh(dataRecord, contentType, false);
 			}
-			return this.rtgvj(dataRecord, recordProtection.bxzeb(), readRecordCounter, contentType);
+			return this.rtgvj(dataRecord, recordProtection.GetValue(), readRecordCounter, contentType);
 		}
 
 		protected virtual Tls13Result<mbtwu.agdnh> rtgvj(ArraySlice<byte> dataRecord, otnfj cipherSuite, dkfdl readRecordCounter, ContentType contentType)
@@ -111,7 +111,7 @@ namespace pririvia
 			ArraySlice<byte> input = bytes;
 			if (input.Count < 5)
 			{
-				return new DeserializeRecordResult(jhimg.wnlol, ArraySlice<byte>.Empty, ArraySlice<byte>.Empty, input, default(ContentType), null, Optional<njqrw>.mxgcc, 0);
+				return new DeserializeRecordResult(jhimg.wnlol, ArraySlice<byte>.Empty, ArraySlice<byte>.Empty, input, default(ContentType), null, Optional<njqrw>.None, 0);
 			}
 			njqrw header;
 			if (recordHeader.IsEmpty)
@@ -139,7 +139,7 @@ namespace pririvia
 			}
 			else
 			{
-				header = recordHeader.bxzeb();
+				header = recordHeader.GetValue();
 			}
 			ArraySlice<byte> body = input.Skip(5);
 			if (body.Count < header.mjcgp)

@@ -15,7 +15,7 @@ namespace pririvia
 			TValue value;
 			if (dictionary.TryGetValue(key, out value))
 				return new Optional<TValue>(value);
-			return Optional<TValue>.mxgcc;
+			return Optional<TValue>.None;
 		}
 	}
 }

@@ -95,7 +95,7 @@ namespace pririvia
             if (tlsDataFlowChannelData == null) { throw new ArgumentNullException("tlsDataFlowChannelData"); }
             this.channelId = tlsDataFlowChannelData.opfwz;
             this.state = new vcvlg();
-            this.yosur = Optional<KeyScheduleResult>.mxgcc;
+            this.yosur = Optional<KeyScheduleResult>.None;
             this.frcyj = tlsDataFlowChannelData.xtvxf;
             this.contextFactory = tlsDataFlowChannelData.dnahi;
             this.jxyzw = rnjtp.tiszk<DataflowFailure, DataflowContext>(tlsDataFlowChannelData.zvxmn);
@@ -214,7 +214,7 @@ namespace pririvia
 
         public virtual Task<int> SendAsync(ArraySegment<byte> data)
         {
-            return xmofr(new zdajc(data, ContentType.tnmgc), Optional<KeyScheduleResult>.mxgcc, Optional<KeyScheduleResult>.mxgcc, false);
+            return xmofr(new zdajc(data, ContentType.tnmgc), Optional<KeyScheduleResult>.None, Optional<KeyScheduleResult>.None, false);
         }
 
         public virtual async Task ShutdownAsync()
@@ -476,11 +476,11 @@ namespace pririvia
         {
             return wxxpv(delegate
             {
-                if (this.yosur.nfdht)
+                if (this.yosur.HasValue)
                 {
                     if (this.activeOperations.Count == 0 || this.lastSendOperation == null)
                     {
-                        this.yosur.bxzeb().hduza().Dispose();
+                        this.yosur.GetValue().hduza().Dispose();
                     }
                     else
                     {
@@ -519,7 +519,7 @@ namespace pririvia
                     return;
                 }
                 Tls13Result<qrwuv> alert = this.khlpk();
-                qrwuv operation = this.bxywn(naxcm.xkqlp, Optional<KeyScheduleResult>.mxgcc, alertCompletion, CancellationToken.None);
+                qrwuv operation = this.bxywn(naxcm.xkqlp, Optional<KeyScheduleResult>.None, alertCompletion, CancellationToken.None);
                 DataflowContext context = this.contextFactory(operation);
                 this.wsgur(operation);
                 if (this.zeolf)

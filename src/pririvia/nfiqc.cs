@@ -57,7 +57,7 @@ namespace pririvia
 				case HandshakeStateId.fxjnp:
 					return new ClientWaitForCertificateState(this, channel, from, p1);
 				case HandshakeStateId.qmhch:
-					return new wmfvy(this, from, channel, p2.yjjtd, p2.xqecj.bxzeb());
+					return new wmfvy(this, from, channel, p2.yjjtd, p2.xqecj.GetValue());
 				case HandshakeStateId.fdkwt:
 					return new ClientWaitForFinishedState(this, channel, from);
 				case HandshakeStateId.opdko:

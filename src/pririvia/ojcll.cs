@@ -6,7 +6,7 @@ namespace pririvia
 		{
 			if (string.IsNullOrEmpty(name))
 			{
-				return Optional<Tls12SignatureAlgorithm>.mxgcc;
+				return Optional<Tls12SignatureAlgorithm>.None;
 			}
 			switch (name.ToLowerInvariant())
 			{
@@ -37,7 +37,7 @@ namespace pririvia
 				case "ecdsa_sha1":
 					return (Optional<Tls12SignatureAlgorithm>)Tls12SignatureAlgorithm.wsbdu;
 				default:
-					return Optional<Tls12SignatureAlgorithm>.mxgcc;
+					return Optional<Tls12SignatureAlgorithm>.None;
 			}
 		}
 	}

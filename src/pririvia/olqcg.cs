@@ -39,11 +39,11 @@ namespace pririvia
                 throw new System.ArgumentException("Invalid newPublicKey", "newPublicKey");
             }
 
-            return mvyxo(algorithmInfo.bxzeb(), Optional<gceld>.mxgcc, newPublicKey);
+            return mvyxo(algorithmInfo.GetValue(), Optional<gceld>.None, newPublicKey);
         }
 
         public override void Validate() {
-            using gceld encapsulator = ydzqe.bnscl(algorithmInfo.bxzeb().Id, PublicKey.ToArray());
+            using gceld encapsulator = ydzqe.bnscl(algorithmInfo.GetValue().Id, PublicKey.ToArray());
             encapsulator.ylgcd(out var encapsulated, out var secret);
             ciphertext = (ArraySlice<byte>)encapsulated;
             sharedSecret = (ArraySlice<byte>)secret;

@@ -40,7 +40,7 @@ namespace pririvia
 		private bool ownsDecryptor;
 
 		public otoyy(ConnectionEnd role, KeyScheduleType type, Optional<IWriteIVSetter> encryptor, Optional<IReadIVSetter> decryptor, rqadu secrets, HashingAlgorithmId hashAlgorithm, StandardCipherSuite cipherSuite, rbyea counters)
-			: this(role, type, encryptor, decryptor, Optional<IWriteIVSetter>.mxgcc, Optional<IReadIVSetter>.mxgcc, secrets, hashAlgorithm, cipherSuite, Optional<KeyScheduleResult>.mxgcc, counters, null)
+			: this(role, type, encryptor, decryptor, Optional<IWriteIVSetter>.None, Optional<IReadIVSetter>.None, secrets, hashAlgorithm, cipherSuite, Optional<KeyScheduleResult>.None, counters, null)
 		{
 		}
 
@@ -162,7 +162,7 @@ namespace pririvia
 		/// </summary>
 		public override IDisposable hduza()
 		{
-			return new OwnedProtections(this.ownsEncryptor ? this.encryptor : Optional<IWriteIVSetter>.mxgcc, this.ownsDecryptor ? this.decryptor : Optional<IReadIVSetter>.mxgcc);
+			return new OwnedProtections(this.ownsEncryptor ? this.encryptor : Optional<IWriteIVSetter>.None, this.ownsDecryptor ? this.decryptor : Optional<IReadIVSetter>.None);
 		}
 
 		private sealed class OwnedProtections : IDisposable
@@ -179,13 +179,13 @@ namespace pririvia
 
 			public void Dispose()
 			{
-				if (this.encryptor.nfdht)
+				if (this.encryptor.HasValue)
 				{
-					this.encryptor.bxzeb().Dispose();
+					this.encryptor.GetValue().Dispose();
 				}
-				if (this.decryptor.nfdht)
+				if (this.decryptor.HasValue)
 				{
-					this.decryptor.bxzeb().Dispose();
+					this.decryptor.GetValue().Dispose();
 				}
 			}
 		}

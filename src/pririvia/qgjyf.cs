@@ -50,7 +50,7 @@ namespace pririvia
 			slzdx clientEarlyTrafficSecret = new slzdx(czfez.czdqm((ivwhy)earlySecret, mhqsw.tfzkq, hashService.oydnr, hashService.dmcyi), hashLength);
 			ktknm earlyExporterSecret = new ktknm(czfez.czdqm((ivwhy)earlySecret, mhqsw.cgift, hashService.yhlkm, hashService.dmcyi), hashLength);
 			rqadu secrets = new rqadu(earlySecret, clientEarlyTrafficSecret, default(dchbc), earlyExporterSecret, default(eosff));
-			return new otoyy(role, KeyScheduleType.EarlyData, Optional<IWriteIVSetter>.mxgcc, Optional<IReadIVSetter>.mxgcc, secrets, hashService.dmcyi, default(StandardCipherSuite), trafficState).lzver();
+			return new otoyy(role, KeyScheduleType.EarlyData, Optional<IWriteIVSetter>.None, Optional<IReadIVSetter>.None, secrets, hashService.dmcyi, default(StandardCipherSuite), trafficState).lzver();
 		}
 		
 		
@@ -101,8 +101,8 @@ namespace pririvia
 			ConnectionEnd role = handshakeSecrets.oxkck;
 			Optional<IWriteIVSetter> decryptor = appSecrets.zkklu;
 			Optional<IReadIVSetter> encryptor = handshakeSecrets.gmmob;
-			Optional<IWriteIVSetter> pendingDecryptor = Optional<IWriteIVSetter>.mxgcc;
-			Optional<IReadIVSetter> pendingEncryptor = Optional<IReadIVSetter>.mxgcc;
+			Optional<IWriteIVSetter> pendingDecryptor = Optional<IWriteIVSetter>.None;
+			Optional<IReadIVSetter> pendingEncryptor = Optional<IReadIVSetter>.None;
 			rqadu secrets = handshakeSecrets.gjwzy;
 			HashingAlgorithmId hashAlgorithm = handshakeSecrets.umuex;
 			StandardCipherSuite cipherSuite = handshakeSecrets.ijuub;
@@ -156,7 +156,7 @@ namespace pririvia
 		public KeyScheduleResult nnrdw(KeyScheduleResult current)
 		{
 			KeyScheduleResult updated = this.pbujs(current);
-			KeyScheduleResult result = new otoyy(updated.oxkck, updated.krmps, updated.zkklu, current.gmmob, Optional<IWriteIVSetter>.mxgcc, Optional<IReadIVSetter>.mxgcc, new rqadu(current.gjwzy.fpvfw, updated.gjwzy.suijr, current.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, current.mnvef.mlkea(), default(ArraySlice<byte>?)).lzver();
+			KeyScheduleResult result = new otoyy(updated.oxkck, updated.krmps, updated.zkklu, current.gmmob, Optional<IWriteIVSetter>.None, Optional<IReadIVSetter>.None, new rqadu(current.gjwzy.fpvfw, updated.gjwzy.suijr, current.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, current.mnvef.mlkea(), default(ArraySlice<byte>?)).lzver();
 			current.cgogt();
 			updated.yifvl();
 			return result;
@@ -166,7 +166,7 @@ namespace pririvia
 		public KeyScheduleResult vwspn(KeyScheduleResult current)
 		{
 			KeyScheduleResult updated = this.pbujs(current);
-			KeyScheduleResult result = new otoyy(updated.oxkck, updated.krmps, current.zkklu, updated.gmmob, Optional<IWriteIVSetter>.mxgcc, Optional<IReadIVSetter>.mxgcc, new rqadu(current.gjwzy.fpvfw, current.gjwzy.suijr, updated.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, current.mnvef.wzner(), default(ArraySlice<byte>?)).lzver();
+			KeyScheduleResult result = new otoyy(updated.oxkck, updated.krmps, current.zkklu, updated.gmmob, Optional<IWriteIVSetter>.None, Optional<IReadIVSetter>.None, new rqadu(current.gjwzy.fpvfw, current.gjwzy.suijr, updated.gjwzy.opuvg, current.gjwzy.ypqon, current.gjwzy.bqvvp), current.umuex, current.ijuub, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, current.mnvef.wzner(), default(ArraySlice<byte>?)).lzver();
 			current.yifvl();
 			updated.cgogt();
 			return result;
@@ -179,11 +179,11 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("handshakeSecretsWithAppSecretsEncryptor");
 			}
-			if (handshakeSecretsWithAppSecretsEncryptor.krmps != KeyScheduleType.HandshakeWithAppSecretsEncryptor || handshakeSecretsWithAppSecretsEncryptor.ecfwz.IsEmpty || handshakeSecretsWithAppSecretsEncryptor.ecfwz.bxzeb().krmps != KeyScheduleType.Application)
+			if (handshakeSecretsWithAppSecretsEncryptor.krmps != KeyScheduleType.HandshakeWithAppSecretsEncryptor || handshakeSecretsWithAppSecretsEncryptor.ecfwz.IsEmpty || handshakeSecretsWithAppSecretsEncryptor.ecfwz.GetValue().krmps != KeyScheduleType.Application)
 			{
 				throw new ArgumentException("handshakeSecretsWithAppSecretsEncryptor");
 			}
-			return handshakeSecretsWithAppSecretsEncryptor.ecfwz.bxzeb();
+			return handshakeSecretsWithAppSecretsEncryptor.ecfwz.GetValue();
 		}
 		
 		
@@ -243,7 +243,7 @@ namespace pririvia
 			yklat salt = DeriveNextSalt(lastKeyScheduleResult.gjwzy.fpvfw, hashService);
 			ConnectionEnd role = lastKeyScheduleResult.oxkck;
 			ArraySlice<byte>? sharedSecret = default(ArraySlice<byte>?);
-			ivwhy handshakeSecret = keyShare.nfdht ? this.DeriveSharedSecret(role, hashService, keyShare.bxzeb(), salt, out sharedSecret) : ExtractWithoutKeyShare(hashService, salt);
+			ivwhy handshakeSecret = keyShare.HasValue ? this.DeriveSharedSecret(role, hashService, keyShare.GetValue(), salt, out sharedSecret) : ExtractWithoutKeyShare(hashService, salt);
 			vhdvp secret = new vhdvp((szrfj)handshakeSecret, hashService.yzutt);
 			return this.DeriveTrafficSecrets(lastKeyScheduleResult, keyScheduleType, hashService, cipherSuite, secret, mhqsw.qmsye, mhqsw.quqdk, sharedSecret);
 		}
@@ -274,7 +274,7 @@ namespace pririvia
 			bool deferDecryptor = isServer && keyScheduleType == KeyScheduleType.HandshakeLimited;
 			bool deferEncryptor = !isServer && keyScheduleType == KeyScheduleType.HandshakeLimited;
 			rqadu previousSecrets = lastKeyScheduleResult.gjwzy;
-			return new otoyy(role, keyScheduleType, deferDecryptor ? Optional<IWriteIVSetter>.mxgcc : SafeAccessorFactory.fjyaq<IWriteIVSetter>(decryptor), deferEncryptor ? Optional<IReadIVSetter>.mxgcc : SafeAccessorFactory.fjyaq<IReadIVSetter>(encryptor), deferDecryptor ? SafeAccessorFactory.fjyaq<IWriteIVSetter>(decryptor) : Optional<IWriteIVSetter>.mxgcc, deferEncryptor ? SafeAccessorFactory.fjyaq<IReadIVSetter>(encryptor) : Optional<IReadIVSetter>.mxgcc, new rqadu(secret, clientSecret, serverSecret, previousSecrets.ypqon, previousSecrets.bqvvp), hashAlgorithm, cipherSuite, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, lastKeyScheduleResult.mnvef.edwdb(new ulong?(0UL), new ulong?(0UL), default(ulong?)), sharedSecret).lzver();
+			return new otoyy(role, keyScheduleType, deferDecryptor ? Optional<IWriteIVSetter>.None : SafeAccessorFactory.fjyaq<IWriteIVSetter>(decryptor), deferEncryptor ? Optional<IReadIVSetter>.None : SafeAccessorFactory.fjyaq<IReadIVSetter>(encryptor), deferDecryptor ? SafeAccessorFactory.fjyaq<IWriteIVSetter>(decryptor) : Optional<IWriteIVSetter>.None, deferEncryptor ? SafeAccessorFactory.fjyaq<IReadIVSetter>(encryptor) : Optional<IReadIVSetter>.None, new rqadu(secret, clientSecret, serverSecret, previousSecrets.ypqon, previousSecrets.bqvvp), hashAlgorithm, cipherSuite, (Optional<KeyScheduleResult>)(KeyScheduleResult)null, lastKeyScheduleResult.mnvef.edwdb(new ulong?(0UL), new ulong?(0UL), default(ulong?)), sharedSecret).lzver();
 		}
 		
 		

@@ -17,8 +17,8 @@ namespace pririvia
 			: base(bfdop.spumr, sendDataInfo.emdfw, channelId, id, completion, cancellationSource, cancellationToken, Timeout.InfiniteTimeSpan)
 		{
 			this.sendDataInfo = sendDataInfo;
-			this.wpmtl = keys.nfdht ? keys.bxzeb().zkklu : Optional<IWriteIVSetter>.mxgcc;
-			this.zyfcq = keys.nfdht ? (pcoaz)keys.bxzeb().mnvef : new rbyea(0);
+			this.wpmtl = keys.HasValue ? keys.GetValue().zkklu : Optional<IWriteIVSetter>.None;
+			this.zyfcq = keys.HasValue ? (pcoaz)keys.GetValue().mnvef : new rbyea(0);
 			this.lmdie = keys;
 		}
 
@@ -43,7 +43,7 @@ namespace pririvia
 		/// </summary>
 		public Optional<object> obdou
 		{
-			get { return this.sendDataInfo.ffgqx == null ? Optional<object>.mxgcc : this.sendDataInfo.ffgqx; }
+			get { return this.sendDataInfo.ffgqx == null ? Optional<object>.None : this.sendDataInfo.ffgqx; }
 		}
 
 		/// <summary>
@@ -81,9 +81,9 @@ namespace pririvia
 		/// </summary>
 		public void xutbh()
 		{
-			if (this.lmdie.nfdht)
+			if (this.lmdie.HasValue)
 			{
-				this.retiredKeys = this.lmdie.bxzeb().hduza();
+				this.retiredKeys = this.lmdie.GetValue().hduza();
 			}
 		}
 

@@ -51,8 +51,8 @@ namespace pririvia
 			this.id = id;
 			this.services = services;
 			this.log = log;
-			this.transcript = Optional<retps>.mxgcc;
-			this.Keys = Optional<KeyScheduleResult>.mxgcc;
+			this.transcript = Optional<retps>.None;
+			this.Keys = Optional<KeyScheduleResult>.None;
 		}
 
 		/// <summary>
@@ -183,9 +183,9 @@ namespace pririvia
 		/// </summary>
 		public void Add(Tls13HandshakeMessage message)
 		{
-			if (this.transcript.nfdht)
+			if (this.transcript.HasValue)
 			{
-				this.transcript.bxzeb().ezudj(message.jqwbb);
+				this.transcript.GetValue().ezudj(message.jqwbb);
 			}
 			else
 			{
@@ -212,7 +212,7 @@ namespace pririvia
 			{
 				return (T)message;
 			}
-			return Optional<T>.mxgcc;
+			return Optional<T>.None;
 		}
 
 		/// <summary>
@@ -225,7 +225,7 @@ namespace pririvia
 		/// </summary>
 		public byte[] VerifyData(ivwhy trafficSecret)
 		{
-			return Hmac(trafficSecret, this.transcript.bxzeb());
+			return Hmac(trafficSecret, this.transcript.GetValue());
 		}
 
 		/// <summary>
@@ -244,7 +244,7 @@ namespace pririvia
 		/// </summary>
 		public retps HashWith(StandardCipherSuite suite, ArraySlice<byte> data)
 		{
-			retps hash = this.transcript.nfdht ? this.transcript.bxzeb().ghdbv() : this.hashes.setbd(suite);
+			retps hash = this.transcript.HasValue ? this.transcript.GetValue().ghdbv() : this.hashes.setbd(suite);
 			hash.ezudj(data);
 			return hash;
 		}
@@ -260,9 +260,9 @@ namespace pririvia
 			{
 				share.Dispose();
 			}
-			if (this.transcript.nfdht)
+			if (this.transcript.HasValue)
 			{
-				this.transcript.bxzeb().Dispose();
+				this.transcript.GetValue().Dispose();
 			}
 			this.keySchedule.Dispose();
 			this.keyPairs.Dispose();

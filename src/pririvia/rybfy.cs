@@ -63,7 +63,7 @@ namespace pririvia
 				{
 					return new Optional<zcjtj>(this.sessionCache);
 				}
-				return Optional<zcjtj>.mxgcc;
+				return Optional<zcjtj>.None;
 			}
 		}
 		

@@ -121,7 +121,7 @@ namespace pririvia
         private AsymmetricKeyPair CreateP384Hybrid(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             if (role == ConnectionEnd.txvgr && newPublicKey.Count == 1665) {
                 ArraySlice<byte> ciphertext = newPublicKey.Skip(97);
-                tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
+                tawsh algorithmInfo = mlKemKeyPair.cfqyu.GetValue();
                 Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.Slice(0, 97), namedGroup, role);
@@ -142,7 +142,7 @@ namespace pririvia
         private AsymmetricKeyPair CreateP256Hybrid(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             if (role == ConnectionEnd.txvgr && newPublicKey.Count == P256MlKem768CiphertextLength) {
                 ArraySlice<byte> ciphertext = newPublicKey.Skip(65);
-                tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
+                tawsh algorithmInfo = mlKemKeyPair.cfqyu.GetValue();
                 Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.Slice(0, 65), namedGroup, role);
@@ -163,7 +163,7 @@ namespace pririvia
         private AsymmetricKeyPair CreateX25519Hybrid(ArraySlice<byte> newPublicKey, NamedGroup namedGroup, ConnectionEnd role) {
             if (role == ConnectionEnd.txvgr && newPublicKey.Count == X25519MlKem768CiphertextLength) {
                 ArraySlice<byte> ciphertext = newPublicKey.Slice(0, 1088);
-                tawsh algorithmInfo = mlKemKeyPair.cfqyu.bxzeb();
+                tawsh algorithmInfo = mlKemKeyPair.cfqyu.GetValue();
                 Optional<gceld> mlKemKey = mlKemKeyPair.Kem;
                 olqcg mlKemPart = olqcg.mvyxo(algorithmInfo, mlKemKey, null, ciphertext);
                 EcdsaParameterInfo classicalPart = (EcdsaParameterInfo)(object)classicalKeyPair.GenerateForNamedGroup(newPublicKey.Skip(1088), namedGroup, role);

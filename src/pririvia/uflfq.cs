@@ -83,10 +83,10 @@ namespace pririvia
 
 		private static Tls13Result<nitrb> WriteRecord(nitrb record, Optional<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter, PacketStream bigEndianWriter)
 		{
-			bool flag = recordProtection.nfdht;
+			bool flag = recordProtection.HasValue;
 			if (flag)
 			{
-				uflfq.WriteProtectedRecord(record, recordProtection.bxzeb(), writeRecordCounter, bigEndianWriter);
+				uflfq.WriteProtectedRecord(record, recordProtection.GetValue(), writeRecordCounter, bigEndianWriter);
 			}
 			else
 			{

@@ -120,9 +120,9 @@ namespace pririvia
 		/// </summary>
 		public void ngylm(Func<Exception, Exception> wrap)
 		{
-			if (this.ynirg.nfdht && this.invalidated.IsSet)
+			if (this.ynirg.HasValue && this.invalidated.IsSet)
 			{
-				throw wrap(this.ynirg.bxzeb());
+				throw wrap(this.ynirg.GetValue());
 			}
 			if (this.closed.IsSet)
 			{
@@ -135,9 +135,9 @@ namespace pririvia
 		/// </summary>
 		public void vzpwq(Func<Exception, Exception> wrap)
 		{
-			if (this.ynirg.nfdht && this.invalidated.IsSet)
+			if (this.ynirg.HasValue && this.invalidated.IsSet)
 			{
-				throw wrap(this.ynirg.bxzeb());
+				throw wrap(this.ynirg.GetValue());
 			}
 		}
 

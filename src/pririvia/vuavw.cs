@@ -43,7 +43,7 @@ namespace pririvia
 			public gunof()
 			{
 				this.rwgiu = false;
-				this.tkkad = Optional<KeyScheduleResult>.mxgcc;
+				this.tkkad = Optional<KeyScheduleResult>.None;
 				this.qjvfh = false;
 				this.cavud = new List<Task>(DefaultTaskCapacity);
 			}
@@ -76,7 +76,7 @@ namespace pririvia
 						item.ibrad();
 						Tls13HandshakeMessage message = item.ngwki;
 						bool isLast = vuavw.IsLastIndex(count, i);
-						Optional<KeyScheduleResult> nextKey = (!(isLast & keyChanged)) ? Optional<KeyScheduleResult>.mxgcc : nextDataHandshakeState.jrbre;
+						Optional<KeyScheduleResult> nextKey = (!(isLast & keyChanged)) ? Optional<KeyScheduleResult>.None : nextDataHandshakeState.jrbre;
 						vuavw.WriteChangeCipherSpec(dataFlowChannel, pending);
 						Task<int> task = dataFlowChannel.bzoqp(new zdajc(message.jqwbb, ContentType.Handshake, item, !pending.rwgiu), currentKey, nextKey);
 						pending.cavud.Add(task);
@@ -103,7 +103,7 @@ namespace pririvia
 			{
 				return;
 			}
-			Task<int> item = dataFlowChannel.bzoqp(new zdajc((ArraySegment<byte>)rxqaz.zmnol.azjaz, ContentType.hauqx), Optional<KeyScheduleResult>.mxgcc, Optional<KeyScheduleResult>.mxgcc);
+			Task<int> item = dataFlowChannel.bzoqp(new zdajc((ArraySegment<byte>)rxqaz.zmnol.azjaz, ContentType.hauqx), Optional<KeyScheduleResult>.None, Optional<KeyScheduleResult>.None);
 			pending.cavud.Add(item);
 			pending.qjvfh = true;
 		}

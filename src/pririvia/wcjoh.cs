@@ -25,7 +25,7 @@ namespace pririvia
 		/// </summary>
 		public bool riqov
 		{
-			get { return response.nfdht; }
+			get { return response.HasValue; }
 		}
 
 		/// <summary>

@@ -56,24 +56,24 @@ namespace pririvia
 
 		private pririvia.Tls13Result<pririvia.VoidResult> UpdateCipherSignatureAlgorithm(TlsSignatureSchemeID signatureAlgorithm)
 		{
-			if (this.tlsConnectionInfo.coorl.nfdht)
+			if (this.tlsConnectionInfo.coorl.HasValue)
 			{
-				this.tlsConnectionInfo.coorl = this.tlsConnectionInfo.coorl.bxzeb().pweuj(mqvco.ToKeyAlgorithm(signatureAlgorithm));
+				this.tlsConnectionInfo.coorl = this.tlsConnectionInfo.coorl.GetValue().pweuj(mqvco.ToKeyAlgorithm(signatureAlgorithm));
 			}
 			return pririvia.VoidResult.tayck;
 		}
 
 		private pririvia.Tls13Result<CertificateChain> ParseCertificate(qiibd certificateVerify)
 		{
-			wvcwy state = base.dcxdw<wvcwy>(nkpvi.edfob).bxzeb();
+			wvcwy state = base.dcxdw<wvcwy>(nkpvi.edfob).GetValue();
 			pririvia.Optional<bnhng> clientHelloOption = this.edsnv;
-			bnhng clientHello = clientHelloOption.bxzeb();
+			bnhng clientHello = clientHelloOption.GetValue();
 			pririvia.Optional<hvhzr> certificateOption = base.dcxdw<hvhzr>(nkpvi.ttdtw);
-			hvhzr certificateMessage = certificateOption.bxzeb();
+			hvhzr certificateMessage = certificateOption.GetValue();
 			jlhvt settings = state.fkcdy;
 			TlsSignatureSchemeID signatureAlgorithm = certificateVerify.jlnjp;
 			pririvia.Optional<rwkzy> extension = clientHello.wxrpn(ExtensionType.nvxap);
-			pririvia.ArraySlice<TlsSignatureSchemeID> offeredAlgorithms = extension.bxzeb().As<jtygs>().ybgyw;
+			pririvia.ArraySlice<TlsSignatureSchemeID> offeredAlgorithms = extension.GetValue().As<jtygs>().ybgyw;
 			if (!offeredAlgorithms.fivkg((TlsSignatureSchemeID algorithm) => algorithm == signatureAlgorithm))
 			{
 				return pririvia.DataflowFailure.iwfdv("ClientWaitForCertificateVerifyState/parseCertificate  - CertificateVerify signature uses signature algorithm which is not allowed by the ClientHello-SignatureAlgorithms extension.");
@@ -87,7 +87,7 @@ namespace pririvia
 			{
 				return pririvia.DataflowFailure.wnpzp("ClientWaitForCertificateVerifyState/parseCertificate  - Cannot build valid certificate chain.");
 			}
-			CertificateChain chain = chainOption.bxzeb();
+			CertificateChain chain = chainOption.GetValue();
 			pririvia.Tls13Result<CertificateChain> result;
 			try
 			{
@@ -107,7 +107,7 @@ namespace pririvia
 										(pririvia.VoidResult first, pririvia.VoidResult second) => new pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>(first, second)),
 									new pririvia.shihk<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>>(delegate(pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult> previous)
 									{
-										return new pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>(previous, this.enxnb.bxzeb().oydnr);
+										return new pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>(previous, this.enxnb.GetValue().oydnr);
 									})),
 								new pririvia.shihk<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.Tls13Result<pririvia.VoidResult>>((pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj> previous) => this.ValidateSignature(chain, certificateVerify, (pririvia.ArraySlice<byte>)previous.sygkw)),
 								(pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj> previous, pririvia.VoidResult unit) => new pririvia.ptoqe<pririvia.jyjfw<pririvia.hdgei<pririvia.VoidResult, pririvia.VoidResult>, pririvia.yamrj>, pririvia.VoidResult>(previous, unit)),
@@ -158,16 +158,16 @@ namespace pririvia
 			{
 				return pririvia.VoidResult.tayck;
 			}
-			if (!this.edsnv.bxzeb().fejid(ExtensionType.szfsf) && statusExtension.nfdht)
+			if (!this.edsnv.GetValue().fejid(ExtensionType.szfsf) && statusExtension.HasValue)
 			{
 				return pririvia.DataflowFailure.avcil("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - CertificateEntry contains StatusRequest extension (OCSP) but ClientHello did not offer StatusRequest extension.");
 			}
-			wcjoh statusRequest = statusExtension.bxzeb().As<wcjoh>();
+			wcjoh statusRequest = statusExtension.GetValue().As<wcjoh>();
 			if (!statusRequest.riqov)
 			{
 				return pririvia.DataflowFailure.zaiij("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - StatusRequest extension does not contain OSCP response.");
 			}
-			kvtrp ocspResponse = statusRequest.jtoag.bxzeb();
+			kvtrp ocspResponse = statusRequest.jtoag.GetValue();
 			if (ocspResponse.grwmm != kfxpl.xqtmt)
 			{
 				return pririvia.DataflowFailure.zaiij("ClientWaitForCertificateVerifyState/tryAssociateOcspResponseWithCertificate - " + StringUtil.Format(OcspStatusMessage, ocspResponse.grwmm));

@@ -43,15 +43,15 @@ namespace pririvia
 			bool finished = false;
 			do
 			{
-				state = ((!state.gigkx.nfdht) ? deserializer.pnvjz(data) : deserializer.yqgco(data, state.gigkx.bxzeb()));
+				state = ((!state.gigkx.HasValue) ? deserializer.pnvjz(data) : deserializer.yqgco(data, state.gigkx.GetValue()));
 				messageRead = false;
-				if (state.glner.nfdht)
+				if (state.glner.HasValue)
 				{
-					Tls13HandshakeMessage message = state.glner.bxzeb();
+					Tls13HandshakeMessage message = state.glner.GetValue();
 					ynmpk.LogReceived(log, message);
 					messages.Add(message);
-					finished = message.ipiqy().nfdht;
-					state = new tujim<Tls13HandshakeMessage>(Optional<vsylb>.mxgcc, state.cnbvr);
+					finished = message.ipiqy().HasValue;
+					state = new tujim<Tls13HandshakeMessage>(Optional<vsylb>.None, state.cnbvr);
 					messageRead = true;
 				}
 				data = state.cnbvr;

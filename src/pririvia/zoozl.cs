@@ -14,7 +14,7 @@ namespace pririvia
 		{
 			if (map == null)
 				throw new ArgumentNullException("map");
-			return source.nfdht ? new Optional<TResult>(map(source.bxzeb())) : Optional<TResult>.mxgcc;
+			return source.HasValue ? new Optional<TResult>(map(source.GetValue())) : Optional<TResult>.None;
 		}
 
 		/// <summary>
@@ -24,7 +24,7 @@ namespace pririvia
 		{
 			if (predicate == null)
 				throw new ArgumentNullException("predicate");
-			return source.nfdht && predicate(source.bxzeb()) ? source : Optional<T>.mxgcc;
+			return source.HasValue && predicate(source.GetValue()) ? source : Optional<T>.None;
 		}
 
 		/// <summary>
@@ -32,7 +32,7 @@ namespace pririvia
 		/// </summary>
 		public static Optional<T> ujuae<T>(Optional<Optional<T>> source)
 		{
-			return source.nfdht ? source.bxzeb() : Optional<T>.mxgcc;
+			return source.HasValue ? source.GetValue() : Optional<T>.None;
 		}
 	}
 }

@@ -31,7 +31,7 @@ namespace pririvia
 					native = channel.opbnk.oqxwy(null);
 				}
 			}
-			return new ztmnx(native == null ? Optional<Socket>.mxgcc : native);
+			return new ztmnx(native == null ? Optional<Socket>.None : native);
 		}
 	}
 }

@@ -15,13 +15,13 @@ namespace pririvia
 		/// </summary>
 		public static Exception qhnlz(DataflowFailure error, DataflowRequest operation)
 		{
-			if (error.nriii.nfdht)
+			if (error.nriii.HasValue)
 			{
-				return error.nriii.bxzeb();
+				return error.nriii.GetValue();
 			}
-			if (error.pmgrk.nfdht)
+			if (error.pmgrk.HasValue)
 			{
-				Tls13Alert alert = error.pmgrk.bxzeb();
+				Tls13Alert alert = error.pmgrk.GetValue();
 				string message = alert.zpnsq()
 					? StringUtil.Format("The remote connection end sent a {0}.", alert)
 					: StringUtil.Format("The connection failed with a {0}.", alert);
@@ -43,7 +43,7 @@ namespace pririvia
 		/// </summary>
 		public static bool eoeof(DataflowFailure error)
 		{
-			return error.nriii.nfdht && error.nriii.bxzeb() is Tls13DowngradeRequiredException;
+			return error.nriii.HasValue && error.nriii.GetValue() is Tls13DowngradeRequiredException;
 		}
 
 		/// <summary>
@@ -51,7 +51,7 @@ namespace pririvia
 		/// </summary>
 		public static bool iukvz(DataflowFailure error)
 		{
-			return error.nriii.nfdht && error.nriii.bxzeb() is Tls13ReceiveChannelClosedException;
+			return error.nriii.HasValue && error.nriii.GetValue() is Tls13ReceiveChannelClosedException;
 		}
 
 		/// <summary>
@@ -59,7 +59,7 @@ namespace pririvia
 		/// </summary>
 		public static bool nxgav(DataflowFailure error, DataflowRequest operation)
 		{
-			return error.pmgrk.nfdht && error.pmgrk.bxzeb().zpnsq();
+			return error.pmgrk.HasValue && error.pmgrk.GetValue().zpnsq();
 		}
 
 		/// <summary>
@@ -67,7 +67,7 @@ namespace pririvia
 		/// </summary>
 		public static bool myabb(DataflowFailure error)
 		{
-			return error.pmgrk.nfdht && error.pmgrk.bxzeb().dmuvu == Tls13AlertDescription.vphxy;
+			return error.pmgrk.HasValue && error.pmgrk.GetValue().dmuvu == Tls13AlertDescription.vphxy;
 		}
 
 		/// <summary>
@@ -75,7 +75,7 @@ namespace pririvia
 		/// </summary>
 		public static bool wrcsn(DataflowFailure error)
 		{
-			return error.pmgrk.nfdht && error.pmgrk.bxzeb().dmuvu == Tls13AlertDescription.BadRecordMac;
+			return error.pmgrk.HasValue && error.pmgrk.GetValue().dmuvu == Tls13AlertDescription.BadRecordMac;
 		}
 	}
 }

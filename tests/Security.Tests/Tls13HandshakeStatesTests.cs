@@ -90,9 +90,9 @@ namespace Security.Tests
 					item.ibrad();
 					this.Write(item.ngwki.jqwbb, ContentType.Handshake, item.cjtav);
 				}
-				if (step.jrbre.nfdht)
+				if (step.jrbre.HasValue)
 				{
-					this.keys = step.jrbre.bxzeb();
+					this.keys = step.jrbre.GetValue();
 				}
 			}
 
@@ -111,7 +111,7 @@ namespace Security.Tests
 				}
 				else
 				{
-					KeyScheduleResult keys = protection.bxzeb();
+					KeyScheduleResult keys = protection.GetValue();
 					record = new uflfq(new DefaultRandomGeneratorFactory()).otsox(payload, type, keys.zkklu, keys.mnvef).swmhi.ytpad.ToArray();
 				}
 				this.stream.Write(record, 0, record.Length);
@@ -140,7 +140,7 @@ namespace Security.Tests
 						byte[] record = new byte[5 + body.Length];
 						header.CopyTo(record, 0);
 						body.CopyTo(record, 5);
-						Tls13Result<DeserializeRecordResult> read = new mbtwu(lcclm.cdvvz).lkepp(record, Optional<njqrw>.mxgcc, this.keys.gmmob, this.keys.mnvef);
+						Tls13Result<DeserializeRecordResult> read = new mbtwu(lcclm.cdvvz).lkepp(record, Optional<njqrw>.None, this.keys.gmmob, this.keys.mnvef);
 						Assert.True(read.uuzwo, read.xphpp ? read.dubsm.rszvx + " " + read.dubsm.nriii.xsyee(e => e.ToString(), () => "") : "");
 						if (read.swmhi.ajzmt == ContentType.ApplicationData)
 						{
@@ -163,7 +163,7 @@ namespace Security.Tests
 							break;
 						}
 						content = message.cnbvr;
-						this.Handle(message.glner.bxzeb());
+						this.Handle(message.glner.GetValue());
 					}
 				}
 				return null;
@@ -271,7 +271,7 @@ namespace Security.Tests
 				Client client = Connect(tcp.GetStream(), verifier, out session, WithKey(clientCertificate), NamedGroup.x25519);
 				if (!trusted)
 				{
-					Assert.Equal(Tls13AlertDescription.UnknownCa, client.Error.pmgrk.bxzeb().dmuvu);
+					Assert.Equal(Tls13AlertDescription.UnknownCa, client.Error.pmgrk.GetValue().dmuvu);
 					return;
 				}
 				client.Handle(new dntlj());
@@ -281,7 +281,7 @@ namespace Security.Tests
 				Assert.Equal("x-test", session.ceozc);
 				Assert.Equal("localhost", verifier.CommonName);
 				Assert.Equal("CN=localhost", verifier.Chain.LeafCertificate.GetSubjectName());
-				Assert.Equal(TlsProtocol.TLS13, session.coorl.bxzeb().Protocol);
+				Assert.Equal(TlsProtocol.TLS13, session.coorl.GetValue().Protocol);
 				Assert.Equal("CN=client", clientSubject);
 				await server;
 			}

@@ -74,7 +74,7 @@ namespace Security.Tests
 					gcm.Encrypt(Hex("5d313eb2671276ee13000b30"), Hex("080000020000" + "16"), new Span<byte>(sealedRecord, 5, 7), new Span<byte>(sealedRecord, 12, 16), header);
 				}
 				var reader = new mbtwu(lcclm.cdvvz);
-				Tls13Result<DeserializeRecordResult> read = reader.lkepp(sealedRecord, Optional<njqrw>.mxgcc, handshake.gmmob, handshake.mnvef);
+				Tls13Result<DeserializeRecordResult> read = reader.lkepp(sealedRecord, Optional<njqrw>.None, handshake.gmmob, handshake.mnvef);
 				Assert.Equal(ContentType.Handshake, read.swmhi.ajzmt);
 				Assert.Equal(Hex("080000020000"), read.swmhi.uizqx.ToArray());
 
@@ -96,8 +96,8 @@ namespace Security.Tests
 				byte[] changed = (byte[])serverRecord.Clone();
 				changed[20] ^= 1;
 				application.mnvef.pfsvp();
-				Assert.True(reader.lkepp(changed, Optional<njqrw>.mxgcc, application.gmmob, application.mnvef).xphpp);
-				read = reader.lkepp(serverRecord, Optional<njqrw>.mxgcc, application.gmmob, application.mnvef);
+				Assert.True(reader.lkepp(changed, Optional<njqrw>.None, application.gmmob, application.mnvef).xphpp);
+				read = reader.lkepp(serverRecord, Optional<njqrw>.None, application.gmmob, application.mnvef);
 				Assert.Equal(ContentType.ApplicationData, read.swmhi.ajzmt);
 				Assert.Equal(data, read.swmhi.uizqx.ToArray());
 				Assert.Equal(2UL, application.mnvef.eccag);

@@ -411,7 +411,7 @@ namespace Security.Tests
 					Assert.NotNull(session);
 					if (changedKey)
 					{
-						pririvia.PskSessionTicket ticket = session.PskTicket.bxzeb();
+						pririvia.PskSessionTicket ticket = session.PskTicket.GetValue();
 						byte[] psk = (byte[])ticket.Psk.Clone();
 						psk[0] ^= 1;
 						session = new TlsSession(new pririvia.PskSessionTicket(ticket.Ticket, psk, ticket.Suite, ticket.AgeAdd, ticket.Lifetime, ticket.Received));

@@ -21,7 +21,7 @@ namespace Security.Tests
 			channel = start.Channel;
 			channel.StartTranscript(Suite, false);
 			channel.Add(new Tls13FinishedMessage(new byte[32]));
-			retps transcript = channel.Transcript.bxzeb();
+			retps transcript = channel.Transcript.GetValue();
 			PrivatePublicServerKeyPair client = channel.KeyPairs.Create(ConnectionEnd.Client, NamedGroup.x25519);
 			PrivatePublicServerKeyPair server = channel.KeyPairs.Create(ConnectionEnd.Server, NamedGroup.x25519);
 			ArraySlice<byte> serverShare = server.WithOtherPartyPublicKey(client.PublicKey, ConnectionEnd.Client).GetSharedSecret(server);
@@ -44,12 +44,12 @@ namespace Security.Tests
 
 			Tls13Result<HandshakeTransition> refused = new Tls13FinishedMessage(bad).jajxd(state);
 			Assert.True(refused.xphpp);
-			Assert.Equal(Tls13AlertDescription.DecryptError, refused.dubsm.pmgrk.bxzeb().dmuvu);
+			Assert.Equal(Tls13AlertDescription.DecryptError, refused.dubsm.pmgrk.GetValue().dmuvu);
 
 			Tls13Result<HandshakeTransition> accepted = new Tls13FinishedMessage(good).jajxd(state);
 			Assert.Equal(HandshakeStateId.opdko, accepted.swmhi.iflct);
 			Assert.IsType<Tls13FinishedMessage>(accepted.swmhi.pcggc[0].ngwki);
-			Assert.Equal(KeyScheduleType.Application, accepted.swmhi.jrbre.bxzeb().krmps);
+			Assert.Equal(KeyScheduleType.Application, accepted.swmhi.jrbre.GetValue().krmps);
 		}
 
 		// A state refuses a message it does not expect with unexpected_message.
@@ -60,7 +60,7 @@ namespace Security.Tests
 			HandshakeState start = factory.xesto(1, new ijnsf(), new Logger(typeof(Tls13StatesTests)));
 			Tls13Result<HandshakeTransition> result = new Tls13FinishedMessage(new byte[32]).jajxd(start);
 			Assert.True(result.xphpp);
-			Assert.Equal(Tls13AlertDescription.UnexpectedMessage, result.dubsm.pmgrk.bxzeb().dmuvu);
+			Assert.Equal(Tls13AlertDescription.UnexpectedMessage, result.dubsm.pmgrk.GetValue().dmuvu);
 		}
 	}
 }

@@ -74,14 +74,14 @@ namespace Security.Tests
 		private static bnhng Read(byte[] message)
 		{
 			tujim<Tls13HandshakeMessage> result = CreateReader().pnvjz(message);
-			Assert.True(result.glner.nfdht);
+			Assert.True(result.glner.HasValue);
 			Assert.Equal(0, result.cnbvr.Count);
-			return Assert.IsType<bnhng>(result.glner.bxzeb());
+			return Assert.IsType<bnhng>(result.glner.GetValue());
 		}
 
 		private static T Get<T>(bnhng hello, ExtensionType type) where T : TlsExtension
 		{
-			return Assert.IsAssignableFrom<T>(hello.wxrpn(type).bxzeb());
+			return Assert.IsAssignableFrom<T>(hello.wxrpn(type).GetValue());
 		}
 
 		// Sets the 24-bit length of the message header.
@@ -135,7 +135,7 @@ namespace Security.Tests
 			// A message that has not fully arrived is kept for the next record.
 			tujim<Tls13HandshakeMessage> partial = CreateReader().pnvjz(message.Take(100).ToArray());
 			Assert.True(partial.glner.IsEmpty);
-			Assert.Equal(message.Length - 4, partial.gigkx.bxzeb().Length);
+			Assert.Equal(message.Length - 4, partial.gigkx.GetValue().Length);
 			Assert.Equal(96, partial.cnbvr.Count);
 
 			// A message whose fields run past its stated length is refused.

@@ -436,7 +436,7 @@ namespace Rebex.Net
 				{
 					throw new System.ArgumentException(pririvia.StringUtil.Format("Unsupported cipher suite '{0}'.", tlsSymmetricCipherSuite), "schemes");
 				}
-				Rebex.Net.Tls13.StandardCipherSuite value = mapped.bxzeb();
+				Rebex.Net.Tls13.StandardCipherSuite value = mapped.GetValue();
 				if (seen.myckm(value))
 				{
 					throw new System.ArgumentException(pririvia.StringUtil.Format("Duplicate cipher suite '{0}'.", tlsSymmetricCipherSuite), "schemes");
@@ -1342,8 +1342,8 @@ namespace Rebex.Net
 		{
 			defaultCipherSuites = new Rebex.Net.Tls13.StandardCipherSuite[2]
 			{
-				TlsSymmetricCipherSuite.TLS_AES_128_GCM_SHA256.vhdke().bxzeb(),
-				TlsSymmetricCipherSuite.TLS_AES_256_GCM_SHA384.vhdke().bxzeb()
+				TlsSymmetricCipherSuite.TLS_AES_128_GCM_SHA256.vhdke().GetValue(),
+				TlsSymmetricCipherSuite.TLS_AES_256_GCM_SHA384.vhdke().GetValue()
 			};
 			defaultCipherSuiteIds = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(defaultCipherSuites, cipherSuiteToId));
 			defaultSymmetricCipherSuites = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(defaultCipherSuites, suite => new TlsSymmetricCipherSuite(suite.ToString())));
@@ -1579,8 +1579,8 @@ namespace Rebex.Net
 			public ideoz(pririvia.ArraySlice<TlsSignatureScheme> schemes, bool isDefault, int revision)
 			{
 				iajzf = schemes;
-				uoohq = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(iajzf, scheme => scheme.IsAvailableInTLS13), scheme => scheme.Tls13Scheme.bxzeb()));
-				ntnhz = System.Linq.Enumerable.ToDictionary(System.Linq.Enumerable.Where(schemes, scheme => scheme.Tls12Algorithm.nfdht), scheme => scheme.Tls12Algorithm.bxzeb());
+				uoohq = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(iajzf, scheme => scheme.IsAvailableInTLS13), scheme => scheme.Tls13Scheme.GetValue()));
+				ntnhz = System.Linq.Enumerable.ToDictionary(System.Linq.Enumerable.Where(schemes, scheme => scheme.Tls12Algorithm.HasValue), scheme => scheme.Tls12Algorithm.GetValue());
 				uityq = isDefault;
 				vpmqe = revision;
 			}

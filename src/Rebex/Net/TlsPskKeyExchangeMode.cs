@@ -6,7 +6,7 @@ namespace Rebex.Net {
 				throw new System.ArgumentException("name");
 			}
 			this.Name = name;
-			this.Mode = mode.bxzeb();
+			this.Mode = mode.GetValue();
 		}
 		public TlsPskKeyExchangeMode(string name) : this(name, Rebex.Net.Tls13.TlsUtils.ParsePskKeyExchangeMode(name)) {
 		}

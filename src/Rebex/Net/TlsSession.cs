@@ -45,7 +45,7 @@ namespace Rebex.Net {
 			this.remoteCertificateChain = remoteCertificateChain;
 			this.localCertificateChain = localCertificateChain;
 			this.hasExtendedMasterSecret = hasExtendedMasterSecret;
-			this.pskTicket = pririvia.Optional<pririvia.PskSessionTicket>.mxgcc;
+			this.pskTicket = pririvia.Optional<pririvia.PskSessionTicket>.None;
 		}
 		internal TlsSession(pririvia.PskSessionTicket pskSessionTicket) {
 			if (pskSessionTicket == null) {
@@ -129,7 +129,7 @@ namespace Rebex.Net {
 		}
 		internal bool IsPsk {
 			get {
-				return this.PskTicket.nfdht;
+				return this.PskTicket.HasValue;
 			}
 		}
 		internal bool IsPlaceholder {

@@ -219,7 +219,7 @@ namespace Rebex.Net {
 			if (this.Tls13Scheme.IsEmpty) {
 				return false;
 			}
-			ushort code = (ushort)this.Tls13Scheme.bxzeb();
+			ushort code = (ushort)this.Tls13Scheme.GetValue();
 			if (code >= 2074 && code <= 2076) {
 				return true;
 			}
@@ -231,7 +231,7 @@ namespace Rebex.Net {
 			this.IsSha1 = this.ComputeIsSha1();
 		}
 		private bool ComputeIsSha1() {
-			return this.Tls12Algorithm.nfdht && (this.Tls12Algorithm.bxzeb() & (pririvia.Tls12SignatureAlgorithm)65280) == (pririvia.Tls12SignatureAlgorithm)512;
+			return this.Tls12Algorithm.HasValue && (this.Tls12Algorithm.GetValue() & (pririvia.Tls12SignatureAlgorithm)65280) == (pririvia.Tls12SignatureAlgorithm)512;
 		}
 		private bool ComputeAvailableInTls12() {
 			if (this.Tls12Algorithm.IsEmpty) {
@@ -240,7 +240,7 @@ namespace Rebex.Net {
 			bool sha256Supported = HashingAlgorithm.IsSupported(HashingAlgorithmId.SHA256);
 			bool sha384Supported = HashingAlgorithm.IsSupported(HashingAlgorithmId.SHA384);
 			bool sha512Supported = HashingAlgorithm.IsSupported(HashingAlgorithmId.SHA512);
-			switch (this.Tls12Algorithm.bxzeb()) {
+			switch (this.Tls12Algorithm.GetValue()) {
 			case pririvia.Tls12SignatureAlgorithm.rkgzz:
 				return sha256Supported;
 			case pririvia.Tls12SignatureAlgorithm.lruwf:
@@ -273,7 +273,7 @@ namespace Rebex.Net {
 			if (this.Tls13Scheme.IsEmpty) {
 				return false;
 			}
-			switch (this.Tls13Scheme.bxzeb()) {
+			switch (this.Tls13Scheme.GetValue()) {
 			case pririvia.TlsSignatureSchemeID.iasbw:
 				return AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.ECDsa, "1.3.132.0.34", 0);
 			case pririvia.TlsSignatureSchemeID.yxjiw:
@@ -345,20 +345,20 @@ namespace Rebex.Net {
 		private static readonly TlsSignatureScheme ecdsaSecp256r1Sha256 = new TlsSignatureScheme("ecdsa_secp256r1_sha256", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1027, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1027);
 		private static readonly TlsSignatureScheme ecdsaSecp384r1Sha384 = new TlsSignatureScheme("ecdsa_secp384r1_sha384", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1283, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1283);
 		private static readonly TlsSignatureScheme ecdsaSecp521r1Sha512 = new TlsSignatureScheme("ecdsa_secp521r1_sha512", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)1539, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)1539);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha256 = new TlsSignatureScheme("rsa_pss_rsae_sha256", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2052);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha384 = new TlsSignatureScheme("rsa_pss_rsae_sha384", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2053);
-		private static readonly TlsSignatureScheme rsaPssRsaeSha512 = new TlsSignatureScheme("rsa_pss_rsae_sha512", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2054);
-		private static readonly TlsSignatureScheme rsaPssPssSha256 = new TlsSignatureScheme("rsa_pss_pss_sha256", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2057);
-		private static readonly TlsSignatureScheme rsaPssPssSha384 = new TlsSignatureScheme("rsa_pss_pss_sha384", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2058);
-		private static readonly TlsSignatureScheme rsaPssPssSha512 = new TlsSignatureScheme("rsa_pss_pss_sha512", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2059);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha256 = new TlsSignatureScheme("rsa_pss_rsae_sha256", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.None, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2052);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha384 = new TlsSignatureScheme("rsa_pss_rsae_sha384", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.None, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2053);
+		private static readonly TlsSignatureScheme rsaPssRsaeSha512 = new TlsSignatureScheme("rsa_pss_rsae_sha512", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.None, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2054);
+		private static readonly TlsSignatureScheme rsaPssPssSha256 = new TlsSignatureScheme("rsa_pss_pss_sha256", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.None, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2057);
+		private static readonly TlsSignatureScheme rsaPssPssSha384 = new TlsSignatureScheme("rsa_pss_pss_sha384", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.None, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2058);
+		private static readonly TlsSignatureScheme rsaPssPssSha512 = new TlsSignatureScheme("rsa_pss_pss_sha512", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.None, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2059);
 		private static readonly TlsSignatureScheme rsaPkcs1Sha1 = new TlsSignatureScheme("rsa_pkcs1_sha1", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)513, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)513);
 		private static readonly TlsSignatureScheme ed25519 = new TlsSignatureScheme("ed25519", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2055, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2055);
-		private static readonly TlsSignatureScheme ed448 = new TlsSignatureScheme("ed448", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2056);
+		private static readonly TlsSignatureScheme ed448 = new TlsSignatureScheme("ed448", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.None, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2056);
 		private static readonly TlsSignatureScheme ecdsaSha1 = new TlsSignatureScheme("ecdsa_sha1", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)515, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)515);
-		private static readonly TlsSignatureScheme dsaSha1 = new TlsSignatureScheme("dsa_sha1", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)514, pririvia.Optional<pririvia.TlsSignatureSchemeID>.mxgcc);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP256r1Sha256 = new TlsSignatureScheme("ecdsa_brainpoolP256r1tls13_sha256", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2074);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP384r1Sha384 = new TlsSignatureScheme("ecdsa_brainpoolP384r1tls13_sha384", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2075);
-		private static readonly TlsSignatureScheme ecdsaBrainpoolP512r1Sha512 = new TlsSignatureScheme("ecdsa_brainpoolP512r1tls13_sha512", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.mxgcc, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2076);
+		private static readonly TlsSignatureScheme dsaSha1 = new TlsSignatureScheme("dsa_sha1", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)514, pririvia.Optional<pririvia.TlsSignatureSchemeID>.None);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP256r1Sha256 = new TlsSignatureScheme("ecdsa_brainpoolP256r1tls13_sha256", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.None, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2074);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP384r1Sha384 = new TlsSignatureScheme("ecdsa_brainpoolP384r1tls13_sha384", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.None, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2075);
+		private static readonly TlsSignatureScheme ecdsaBrainpoolP512r1Sha512 = new TlsSignatureScheme("ecdsa_brainpoolP512r1tls13_sha512", pririvia.Optional<pririvia.Tls12SignatureAlgorithm>.None, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2076);
 		private static readonly TlsSignatureScheme mldsa44 = new TlsSignatureScheme("mldsa44", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2308, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2308);
 		private static readonly TlsSignatureScheme mldsa65 = new TlsSignatureScheme("mldsa65", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2309, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2309);
 		private static readonly TlsSignatureScheme mldsa87 = new TlsSignatureScheme("mldsa87", (pririvia.Optional<pririvia.Tls12SignatureAlgorithm>)(pririvia.Tls12SignatureAlgorithm)2310, (pririvia.Optional<pririvia.TlsSignatureSchemeID>)(pririvia.TlsSignatureSchemeID)2310);

@@ -81,7 +81,7 @@ namespace Rebex.Net
 					return (Optional<StandardCipherSuite>)suite;
 				}
 			}
-			return Optional<StandardCipherSuite>.mxgcc;
+			return Optional<StandardCipherSuite>.None;
 		}
 
 		/// <summary>

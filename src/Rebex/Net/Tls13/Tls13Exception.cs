@@ -19,7 +19,7 @@ namespace Rebex.Net.Tls13
 		/// <summary>
 		/// Initializes a new instance of the <see cref="Tls13Exception"/> class with a default error message and no alert.
 		/// </summary>
-		public Tls13Exception() : this(Optional<Tls13Alert>.mxgcc)
+		public Tls13Exception() : this(Optional<Tls13Alert>.None)
 		{
 		}
 		/// <summary>
@@ -33,7 +33,7 @@ namespace Rebex.Net.Tls13
 		/// Initializes a new instance of the <see cref="Tls13Exception"/> class with a specified error message and without alert.
 		/// </summary>
 		/// <param name="message">A message that describes the error.</param>
-		public Tls13Exception(string message) : this(message, Optional<Tls13Alert>.mxgcc)
+		public Tls13Exception(string message) : this(message, Optional<Tls13Alert>.None)
 		{
 		}
 		/// <summary>
@@ -50,7 +50,7 @@ namespace Rebex.Net.Tls13
 		/// </summary>
 		/// <param name="message">The error message that explains the reason for the exception.</param>
 		/// <param name="innerException">The exception that is the cause of the current exception.</param>
-		public Tls13Exception(string message, Exception innerException) : this(message, innerException, Optional<Tls13Alert>.mxgcc)
+		public Tls13Exception(string message, Exception innerException) : this(message, innerException, Optional<Tls13Alert>.None)
 		{
 		}
 		/// <summary>
@@ -63,9 +63,9 @@ namespace Rebex.Net.Tls13
 		public Tls13Exception(string message, Exception innerException, Optional<Tls13Alert> alert) : base(message, innerException)
 		{
 			Tls13Alert = alert;
-			if (alert.nfdht)
+			if (alert.HasValue)
 			{
-				var alertDescription = alert.bxzeb();
+				var alertDescription = alert.GetValue();
 				Alert = new hekuv((byte)alertDescription.aiazr, (byte)alertDescription.dmuvu);
 				var severityFatal = alertDescription.lpcpu();
 				yhcyw = severityFatal;
@@ -112,7 +112,7 @@ namespace Rebex.Net.Tls13
 		/// <returns>Instance of <see cref="Tls13Exception"/>.</returns>
 		public static Tls13Exception CreateGeneralTls13Exception(string message, Exception currentException)
 		{
-			return CreateGeneralTls13Exception(message, currentException, Optional<Tls13Alert>.mxgcc);
+			return CreateGeneralTls13Exception(message, currentException, Optional<Tls13Alert>.None);
 		}
 		/// <summary>
 		/// Creates the general TLS 1.3 exception.

@@ -15,21 +15,21 @@ namespace Rebex.Net.Tls13
 		/// <summary>
 		/// Constructs a default instance of <see cref="Tls13ReceiveChannelClosedException" />.
 		/// </summary>
-		public Tls13ReceiveChannelClosedException() : base("Receive channel closed (read 0 bytes).", Optional<Tls13Alert>.mxgcc)
+		public Tls13ReceiveChannelClosedException() : base("Receive channel closed (read 0 bytes).", Optional<Tls13Alert>.None)
 		{
 		}
 
 		/// <summary>
 		/// Constructs an instance of <see cref="Tls13ReceiveChannelClosedException" /> with the specified error message.
 		/// </summary>
-		public Tls13ReceiveChannelClosedException(string message) : base(message, Optional<Tls13Alert>.mxgcc)
+		public Tls13ReceiveChannelClosedException(string message) : base(message, Optional<Tls13Alert>.None)
 		{
 		}
 
 		/// <summary>
 		/// Constructs an instance of <see cref="Tls13ReceiveChannelClosedException" /> with the specified error message and inner exception.
 		/// </summary>
-		public Tls13ReceiveChannelClosedException(string message, Exception innerException) : base(message, innerException, Optional<Tls13Alert>.mxgcc)
+		public Tls13ReceiveChannelClosedException(string message, Exception innerException) : base(message, innerException, Optional<Tls13Alert>.None)
 		{
 		}
 		
