@@ -134,13 +134,13 @@ namespace pririvia
         {
             try
             {
-                if (received.xphpp)
+                if (received.IsError)
                 {
-                    await TaskExtensions.ConfigureAwait(ProcessMessageAsync(Tls13ResultHelper.rsrod<HandshakeTransition>(received.dubsm), policy), false);
+                    await TaskExtensions.ConfigureAwait(ProcessMessageAsync(Tls13ResultHelper.rsrod<HandshakeTransition>(received.Error), policy), false);
                     return;
                 }
 
-                qoeut messages = received.swmhi;
+                qoeut messages = received.Value;
                 int count = messages.jibcn.Count;
                 for (int i = 0; i < count; i++)
                 {
@@ -335,9 +335,9 @@ namespace pririvia
                 Task<Tls13Result<TlsVersion>> handshakeCompletion = _initiateHandshake.xteme.Task;
                 if (handshakeCompletion.IsCompleted)
                 {
-                    if (message.uuzwo)
+                    if (message.IsValue)
                     {
-                        _handshakeStateAfterStart = message.swmhi.iflct;
+                        _handshakeStateAfterStart = message.Value.iflct;
                     }
 
                     ObserveKeyUpdate(message);
@@ -360,12 +360,12 @@ namespace pririvia
 
         private void ObserveKeyUpdate(Tls13Result<HandshakeTransition> message)
         {
-            if (message.xphpp || message.swmhi.iflct == HandshakeStateId.qfxoc || message.swmhi.iflct == HandshakeStateId.yruqt || message.swmhi.jrbre.IsEmpty)
+            if (message.IsError || message.Value.iflct == HandshakeStateId.qfxoc || message.Value.iflct == HandshakeStateId.yruqt || message.Value.jrbre.IsEmpty)
             {
                 return;
             }
 
-            rbyea keyUpdate = message.swmhi.jrbre.GetValue().mnvef;
+            rbyea keyUpdate = message.Value.jrbre.GetValue().mnvef;
             if (ReferenceEquals(_observedKeyUpdate, keyUpdate))
             {
                 return;

@@ -50,7 +50,7 @@ namespace pririvia
 
         public static bool khmpz(Tls13Result<ftqrp> isFirstRecord, DataflowContext cancellationToken)
         {
-	        return isFirstRecord.xphpp || isFirstRecord.swmhi.bjovb > 0 || !isFirstRecord.swmhi.mdxwp;
+	        return isFirstRecord.IsError || isFirstRecord.Value.bjovb > 0 || !isFirstRecord.Value.mdxwp;
         }
 
 		internal struct klrzh
@@ -247,20 +247,20 @@ namespace pririvia
 			    
                 Tls13Result<DeserializeRecordResult> result;
 
-				if ((result = deserializer.lkepp(recordBytes, Optional<njqrw>.None, channelInputState.ujmxr, channelInputState.xbyqd)).uuzwo && channelInputState.frvxm)
+				if ((result = deserializer.lkepp(recordBytes, Optional<njqrw>.None, channelInputState.ujmxr, channelInputState.xbyqd)).IsValue && channelInputState.frvxm)
 				{
 				    // the number of 0-RTT bytes received exceeded the limit, turning the rest bytes (starting at this record) into 1-RTT bytes
 					resultValue.fdzvt = true;
 				}
 
-				if (channelInputState.frvxm && !resultValue.fdzvt && result.xphpp && zupzv.wrcsn(result.dubsm))
+				if (channelInputState.frvxm && !resultValue.fdzvt && result.IsError && zupzv.wrcsn(result.Error))
 				{
 					log.mqlaf(LogLevel.Info, "TLS", "Error while decrypting data (skipping O-RTT data).");
 				}
 
-				if (result.uuzwo)
+				if (result.IsValue)
 				{
-					var message = result.swmhi;
+					var message = result.Value;
 					channelInputState.euwix(message);
 
 					if (log.ShouldLog(LogLevel.Verbose))
@@ -376,20 +376,20 @@ namespace pririvia
 
 			return (received, lastProcessed, cancellationToken) =>
 			{
-				if (received.xphpp)
+				if (received.IsError)
 				{
 					return mywqf.ynlfr(lastProcessed, received);
 				}
 
 				var result = Tls13ResultHelper.izgdt(
 					Tls13ResultHelper.izgdt(
-						lknnc.applicationDataValidator(received.swmhi, handshakeTaskFunc),
+						lknnc.applicationDataValidator(received.Value, handshakeTaskFunc),
 						lknnc.changeCipherSpecValidator,
 						handshakeTaskFunc),
 					lknnc.interleavingValidator,
 					lastProcessed);
 
-				return mywqf.ynlfr(received.swmhi, result);
+				return mywqf.ynlfr(received.Value, result);
 			};
 		}
 

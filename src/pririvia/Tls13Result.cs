@@ -54,11 +54,11 @@ namespace pririvia
         /// </summary>
         /// <value>The value.</value>
         /// <exception cref="System.InvalidOperationException">Tls13Result does not have value.</exception>
-        public T0 swmhi
+        public T0 Value
         {
             get
             {
-                if (!uuzwo) throw new InvalidOperationException(NoValueMessage);
+                if (!IsValue) throw new InvalidOperationException(NoValueMessage);
                 return resultValue;
             }
         }
@@ -67,11 +67,11 @@ namespace pririvia
         /// </summary>
         /// <value>The error.</value>
         /// <exception cref="System.InvalidOperationException">Tls13Result does not have error.</exception>
-        public DataflowFailure dubsm
+        public DataflowFailure Error
         {
             get
             {
-                if (!xphpp) throw new InvalidOperationException(NoErrorMessage);
+                if (!IsError) throw new InvalidOperationException(NoErrorMessage);
                 return resultError;
             }
         }
@@ -79,12 +79,12 @@ namespace pririvia
         /// Gets a value indicating whether a result is error.
         /// </summary>
         /// <value><c>true</c> if a result is error; otherwise, <c>false</c>.</value>
-        public bool xphpp => hasError;
+        public bool IsError => hasError;
         /// <summary>
         /// Gets a value indicating whether a result is value.
         /// </summary>
         /// <value><c>true</c> if a result is value; otherwise, <c>false</c>.</value>
-        public bool uuzwo => !hasError;
+        public bool IsValue => !hasError;
         /// <summary>
         /// Sums the specified error handler function.
         /// </summary>
@@ -94,7 +94,7 @@ namespace pririvia
         /// <returns></returns>
         public TR homst<TR>(shihk<DataflowFailure, TR> p0, shihk<T0, TR> p1)
         {
-            return xphpp ? p0(dubsm) : p1(swmhi);
+            return IsError ? p0(Error) : p1(Value);
         }
         /// <summary>
         /// Performs the specified error handler function action.
@@ -103,13 +103,13 @@ namespace pririvia
         /// <param name="p1">The value handler function action.</param>
         public void fbdep(Action<DataflowFailure> p0, Action<T0> p1)
         {
-            if (xphpp)
+            if (IsError)
             {
-                p0(dubsm);
+                p0(Error);
             }
             else
             {
-                p1(swmhi);
+                p1(Value);
             }
         }
         /// <summary>
@@ -173,7 +173,7 @@ namespace pririvia
         /// <returns><c>true</c> if the specified <see cref="Tls13Result{T}"/> is equal to this instance; otherwise, <c>false</c>.</returns>
         public bool Equals(Tls13Result<T0> other)
         {
-            return hasError == other.hasError && (other.uuzwo ? stdx.EqualityComparer<T0>.Default.Equals(resultValue, other.resultValue) : Equals(resultError, other.resultError));
+            return hasError == other.hasError && (other.IsValue ? stdx.EqualityComparer<T0>.Default.Equals(resultValue, other.resultValue) : Equals(resultError, other.resultError));
         }
         /// <summary>
         /// Returns a hash code for this instance.

@@ -22,7 +22,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("next");
 			}
-			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : next(result.swmhi);
+			return result.IsError ? new Tls13Result<TResult>(result.Error) : next(result.Value);
 		}
 
 		public static Tls13Result<TResult> izgdt<T, T1, TResult>(Tls13Result<T> result, Func<T, T1, Tls13Result<TResult>> next, T1 arg1)
@@ -31,7 +31,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("next");
 			}
-			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : next(result.swmhi, arg1);
+			return result.IsError ? new Tls13Result<TResult>(result.Error) : next(result.Value, arg1);
 		}
 
 		public static Tls13Result<TResult> enaoq<T, T1, T2, T3, TResult>(Tls13Result<T> result, Func<T, T1, T2, T3, Tls13Result<TResult>> next, T1 arg1, T2 arg2, T3 arg3)
@@ -40,7 +40,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("next");
 			}
-			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : next(result.swmhi, arg1, arg2, arg3);
+			return result.IsError ? new Tls13Result<TResult>(result.Error) : next(result.Value, arg1, arg2, arg3);
 		}
 
 		/// <summary>
@@ -57,7 +57,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("next");
 			}
-			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : new Tls13Result<TResult>(next(result.swmhi, arg1));
+			return result.IsError ? new Tls13Result<TResult>(result.Error) : new Tls13Result<TResult>(next(result.Value, arg1));
 		}
 
 		public static Tls13Result<TResult> hawrx<T, T1, T2, TResult>(Tls13Result<T> result, Func<T, T1, T2, TResult> next, T1 arg1, T2 arg2)
@@ -66,7 +66,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("next");
 			}
-			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : new Tls13Result<TResult>(next(result.swmhi, arg1, arg2));
+			return result.IsError ? new Tls13Result<TResult>(result.Error) : new Tls13Result<TResult>(next(result.Value, arg1, arg2));
 		}
 
 		/// <summary>
@@ -78,7 +78,7 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("map");
 			}
-			return result.xphpp ? new Tls13Result<TResult>(result.dubsm) : new Tls13Result<TResult>(map(result.swmhi));
+			return result.IsError ? new Tls13Result<TResult>(result.Error) : new Tls13Result<TResult>(map(result.Value));
 		}
 
 		/// <summary>
@@ -94,12 +94,12 @@ namespace pririvia
 			{
 				throw new ArgumentNullException("combine");
 			}
-			if (result.xphpp)
+			if (result.IsError)
 			{
-				return new Tls13Result<TResult>(result.dubsm);
+				return new Tls13Result<TResult>(result.Error);
 			}
-			Tls13Result<T1> second = next(result.swmhi);
-			return second.xphpp ? new Tls13Result<TResult>(second.dubsm) : new Tls13Result<TResult>(combine(result.swmhi, second.swmhi));
+			Tls13Result<T1> second = next(result.Value);
+			return second.IsError ? new Tls13Result<TResult>(second.Error) : new Tls13Result<TResult>(combine(result.Value, second.Value));
 		}
 	}
 }

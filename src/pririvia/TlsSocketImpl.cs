@@ -871,7 +871,7 @@ namespace pririvia {
 
 			Tls13Result<TlsVersion> version = await TaskExtensions.ConfigureAwait(channel.gtfza(negotiation), false);
 
-			if (version.uuzwo) {
+			if (version.IsValue) {
 				iegiq.Log(this.logger, LogLevel.Info, "TLS", "Connection secured using cipher: {0}.", this.awhqm);
 			}
 

@@ -29,11 +29,11 @@ namespace pririvia
 				Exception failure = null;
 				try
 				{
-					if (terminationData.uuzwo)
+					if (terminationData.IsValue)
 					{
 						return mywqf.ynlfr<Tls13Result<TRight>, VoidResult>(VoidResult.tayck, terminationData);
 					}
-					DataflowFailure error = terminationData.dubsm;
+					DataflowFailure error = terminationData.Error;
 					if (!error.wzjae() || !error.zvtks())
 					{
 						return mywqf.ynlfr<Tls13Result<TRight>, VoidResult>(VoidResult.tayck, terminationData);

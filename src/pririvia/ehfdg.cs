@@ -148,8 +148,8 @@ namespace pririvia
 
 		protected override async Task<int> ixkxo(Tls13Result<ftqrp> operation, DataflowContext context)
 		{
-			Tls13Result<itgee> result = operation.xphpp ? Tls13ResultHelper.rsrod<itgee>(operation.dubsm) : await this.handlers.ejbqu(operation, context).ConfigureAwait(false);
-			qoeut batch = result.uuzwo ? result.swmhi as qoeut : null;
+			Tls13Result<itgee> result = operation.IsError ? Tls13ResultHelper.rsrod<itgee>(operation.Error) : await this.handlers.ejbqu(operation, context).ConfigureAwait(false);
+			qoeut batch = result.IsValue ? result.Value as qoeut : null;
 			if (batch != null && batch.jibcn.Count > 0)
 			{
 				await this.handlers.bidup.gemde(batch, context).ConfigureAwait(false);
@@ -191,7 +191,7 @@ namespace pririvia
 			try
 			{
 				processed = await this.handlers.kwfod(message, context).ConfigureAwait(false);
-				response = processed.uuzwo ? processed.swmhi.izcsc : null;
+				response = processed.IsValue ? processed.Value.izcsc : null;
 			}
 			finally
 			{
@@ -201,9 +201,9 @@ namespace pririvia
 				}
 			}
 
-			if (processed.xphpp)
+			if (processed.IsError)
 			{
-				await this.handlers.bidup.gemde(Tls13ResultHelper.rsrod<qoeut>(processed.dubsm), context).ConfigureAwait(false);
+				await this.handlers.bidup.gemde(Tls13ResultHelper.rsrod<qoeut>(processed.Error), context).ConfigureAwait(false);
 				return -1;
 			}
 			qoeut batch = response as qoeut;
@@ -226,18 +226,18 @@ namespace pririvia
 					ftqrp operation = new ftqrp(bfdop.hqhcf, ArraySlice<byte>.Empty, this.yosur, this.fjnxj, this.ptnch(), new TaskSource<int>(), this.ovhyq, CancellationToken.None, this.hwstd.iroar, true);
 					DataflowContext operationContext = this.rcooo(operation);
 					Tls13Result<itgee> result = await this.handlers.ejbqu(operation, operationContext).ConfigureAwait(false);
-					if (result.xphpp)
+					if (result.IsError)
 					{
 						// the channel ends the operation first (a downgrade waits for it)
 						await this.oqcwm(result, operationContext).ConfigureAwait(false);
-						await this.handlers.bidup.gemde(Tls13ResultHelper.rsrod<qoeut>(result.dubsm), operationContext).ConfigureAwait(false);
-						if (!handshake.IsCompleted && !zupzv.eoeof(result.dubsm))
+						await this.handlers.bidup.gemde(Tls13ResultHelper.rsrod<qoeut>(result.Error), operationContext).ConfigureAwait(false);
+						if (!handshake.IsCompleted && !zupzv.eoeof(result.Error))
 						{
-							throw zupzv.qhnlz(result.dubsm, operation);
+							throw zupzv.qhnlz(result.Error, operation);
 						}
 						break;
 					}
-					batch = result.swmhi as qoeut;
+					batch = result.Value as qoeut;
 					if (batch != null && batch.jibcn.Count > 0)
 					{
 						await this.handlers.bidup.gemde(batch, operationContext).ConfigureAwait(false);

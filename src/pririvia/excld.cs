@@ -17,9 +17,9 @@ namespace pririvia
 			}
 			return delegate(Tls13Result<Tls13HandshakeMessage> message, VoidResult state, DataflowContext context)
 			{
-				if (message.uuzwo && context != null && iegiq.ShouldLog(context.rkdhy, LogLevel.Debug) && !message.swmhi.tgtud)
+				if (message.IsValue && context != null && iegiq.ShouldLog(context.rkdhy, LogLevel.Debug) && !message.Value.tgtud)
 				{
-					iegiq.sxnlz(context.rkdhy, LogLevel.Debug, "TLS", "The {0} processes {1}.", role.gmkam, message.swmhi.bctmp());
+					iegiq.sxnlz(context.rkdhy, LogLevel.Debug, "TLS", "The {0} processes {1}.", role.gmkam, message.Value.bctmp());
 				}
 				return mywqf.ynlfr<Tls13Result<Tls13HandshakeMessage>, VoidResult>(state, message);
 			};
@@ -33,9 +33,9 @@ namespace pririvia
 			}
 			return delegate(Tls13Result<HandshakeTransition> result, VoidResult state, DataflowContext context)
 			{
-				if (result.uuzwo && context != null && iegiq.ShouldLog(context.rkdhy, LogLevel.Debug))
+				if (result.IsValue && context != null && iegiq.ShouldLog(context.rkdhy, LogLevel.Debug))
 				{
-					iegiq.sxnlz(context.rkdhy, LogLevel.Debug, "TLS", "The {0} handshake is in state {1}.", role.gmkam, result.swmhi.iflct);
+					iegiq.sxnlz(context.rkdhy, LogLevel.Debug, "TLS", "The {0} handshake is in state {1}.", role.gmkam, result.Value.iflct);
 				}
 				return mywqf.ynlfr<Tls13Result<HandshakeTransition>, VoidResult>(state, result);
 			};

@@ -20,13 +20,13 @@ namespace pririvia
 			}
 			return delegate(Tls13Result<DeserializeRecordResult> record)
 			{
-				if (record.xphpp)
+				if (record.IsError)
 				{
-					return record.dubsm;
+					return record.Error;
 				}
 				try
 				{
-					using (BigEndianDataReader reader = lcclm.cdvvz.eavur(record.swmhi.uizqx))
+					using (BigEndianDataReader reader = lcclm.cdvvz.eavur(record.Value.uizqx))
 					{
 						Tls13Alert alert = alertReader.trcjr(reader);
 						iegiq.Log(log, LogLevel.Verbose, "TLS", "Received {0}.", alert);

@@ -137,30 +137,30 @@ namespace pririvia
                     do
                     {
                         StepResult<hfcod.klrzh, Tls13Result<ArraySlice<byte>>> readResult =
-                            await TaskExtensions.ConfigureAwait(context.nevxk(message.swmhi, readState, buffer), false);
+                            await TaskExtensions.ConfigureAwait(context.nevxk(message.Value, readState, buffer), false);
                         readState = readResult.uwdeu;
-                        if (readResult.fezia.xphpp) return (Tls13Result<itgee>)readResult.fezia.dubsm;
+                        if (readResult.fezia.IsError) return (Tls13Result<itgee>)readResult.fezia.Error;
 
-                        StepResult<qonau.kcspd, Tls13Result<DeserializeRecordResult>> parseResult = context.wqojw(readResult.fezia.swmhi, parseState, buffer);
-                        if (parseResult.fezia.xphpp) return (Tls13Result<itgee>)parseResult.fezia.dubsm;
+                        StepResult<qonau.kcspd, Tls13Result<DeserializeRecordResult>> parseResult = context.wqojw(readResult.fezia.Value, parseState, buffer);
+                        if (parseResult.fezia.IsError) return (Tls13Result<itgee>)parseResult.fezia.Error;
                         parseState = parseResult.uwdeu;
 
                         StepResult<DeserializeRecordResult, Tls13Result<DeserializeRecordResult>> orderResult = context.unlhc(parseResult.fezia, lastMessage, buffer);
                         lastMessage = orderResult.uwdeu;
-                        if (orderResult.fezia.xphpp) return (Tls13Result<itgee>)orderResult.fezia.dubsm;
+                        if (orderResult.fezia.IsError) return (Tls13Result<itgee>)orderResult.fezia.Error;
 
-                        DeserializeRecordResult parsedMessage = orderResult.fezia.swmhi;
+                        DeserializeRecordResult parsedMessage = orderResult.fezia.Value;
                         switch (parsedMessage.ajzmt)
                         {
                             case ContentType.tnmgc:
                                 Tls13Result<itgee> response = context.keqxt(parsedMessage, VoidResult.tayck, buffer).fezia;
-                                if (response.xphpp)
+                                if (response.IsError)
                                 {
-                                    status = Tls13ResultHelper.rsrod<mroem>(response.dubsm);
+                                    status = Tls13ResultHelper.rsrod<mroem>(response.Error);
                                     break;
                                 }
                                 result.vaqlk = true;
-                                result.izcsc = response.swmhi;
+                                result.izcsc = response.Value;
                                 break;
                             case ContentType.hauqx:
                                 result.vaqlk = false;
@@ -175,17 +175,17 @@ namespace pririvia
                                 throw new ArgumentOutOfRangeException();
                         }
                     }
-                    while (status.uuzwo && !status.swmhi.vaqlk);
+                    while (status.IsValue && !status.Value.vaqlk);
 
-                    if (!status.xphpp) return Tls13ResultHelper.pnsdd<itgee>(status.swmhi.izcsc);
+                    if (!status.IsError) return Tls13ResultHelper.pnsdd<itgee>(status.Value.izcsc);
 
-                    Tls13Result<itgee> alertMessage = new Tls13Result<itgee>(status.dubsm);
+                    Tls13Result<itgee> alertMessage = new Tls13Result<itgee>(status.Error);
                     await TaskExtensions.ConfigureAwait(context.ffbwk(alertMessage, VoidResult.tayck, buffer), false);
                     return alertMessage;
                 }
                 catch (Exception exception)
                 {
-                    Tls13Result<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, context.zzpnr);
+                    Tls13Result<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.Value, context.zzpnr);
                     await TaskExtensions.ConfigureAwait(context.ffbwk(failure, VoidResult.tayck, buffer), false);
                     return failure;
                 }
@@ -200,16 +200,16 @@ namespace pririvia
 
             foreach (Tls13Result<Tls13HandshakeMessage> record in splitResult.lihpl)
             {
-                if (record.xphpp) return (Tls13Result<mroem>)record.dubsm;
+                if (record.IsError) return (Tls13Result<mroem>)record.Error;
 
-                if (record.uuzwo && record.swmhi.naimd.ooixu == nkpvi.ngsbd)
+                if (record.IsValue && record.Value.naimd.ooixu == nkpvi.ngsbd)
                 {
                     result.vaqlk = false;
                     return (Tls13Result<mroem>)result;
                 }
 
                 Tls13Result<mroem> recordResult = await TaskExtensions.ConfigureAwait(ProcessRecordAsync(record, buffer, context), false);
-                if (recordResult.xphpp || recordResult.swmhi.vaqlk) return recordResult;
+                if (recordResult.IsError || recordResult.Value.vaqlk) return recordResult;
             }
 
             throw new Rebex.Net.Tls13.Tls13Exception("TLS 1.3 - Unexpected error.");
@@ -221,12 +221,12 @@ namespace pririvia
             result.vaqlk = true;
 
             StepResult<VoidResult, Tls13Result<Tls13Alert>> sendResult = await TaskExtensions.ConfigureAwait(context.obtae(context.hvaws(message), VoidResult.tayck, buffer), false);
-            if (sendResult.fezia.xphpp) return (Tls13Result<mroem>)sendResult.fezia.dubsm;
+            if (sendResult.fezia.IsError) return (Tls13Result<mroem>)sendResult.fezia.Error;
 
-            Tls13Result<itgee> response = context.xjuif(sendResult.fezia.swmhi, VoidResult.tayck, buffer).fezia;
-            if (response.xphpp) return (Tls13Result<mroem>)response.dubsm;
+            Tls13Result<itgee> response = context.xjuif(sendResult.fezia.Value, VoidResult.tayck, buffer).fezia;
+            if (response.IsError) return (Tls13Result<mroem>)response.Error;
 
-            result.izcsc = response.swmhi;
+            result.izcsc = response.Value;
             return (Tls13Result<mroem>)result;
         }
 
@@ -239,18 +239,18 @@ namespace pririvia
 
             Tls13Result<StepResult<HandshakeState, Tls13Result<HandshakeTransition>>> handshakeResult = Tls13ResultHelper.camxz<Tls13HandshakeMessage, HandshakeState, StepResult<HandshakeState, Tls13Result<HandshakeTransition>>>(
                 context.zgxau(record, VoidResult.tayck, buffer).fezia, context.avadk, result.rtuib);
-            if (!handshakeResult.uuzwo) return (Tls13Result<mroem>)handshakeResult.dubsm;
-            result.rtuib = handshakeResult.swmhi.uwdeu;
+            if (!handshakeResult.IsValue) return (Tls13Result<mroem>)handshakeResult.Error;
+            result.rtuib = handshakeResult.Value.uwdeu;
 
-            Tls13Result<HandshakeTransition> handshakeMessage = handshakeResult.swmhi.fezia;
-            if (handshakeMessage.xphpp) return (Tls13Result<mroem>)handshakeMessage.dubsm;
+            Tls13Result<HandshakeTransition> handshakeMessage = handshakeResult.Value.fezia;
+            if (handshakeMessage.IsError) return (Tls13Result<mroem>)handshakeMessage.Error;
 
             StepResult<VoidResult, Tls13Result<HandshakeTransition>> incomingResult = context.cbkii(handshakeMessage, VoidResult.tayck, buffer);
             Tls13Result<StepResult<vuavw.gunof, Tls13Result<HandshakeTransition>>> flightResult = Tls13ResultHelper.camxz<HandshakeTransition, vuavw.gunof, StepResult<vuavw.gunof, Tls13Result<HandshakeTransition>>>(
                 incomingResult.fezia, context.ospii, result.unuqb);
-            if (flightResult.xphpp) return (Tls13Result<mroem>)flightResult.dubsm;
-            if (flightResult.swmhi.fezia.xphpp) return (Tls13Result<mroem>)flightResult.swmhi.fezia.dubsm;
-            result.unuqb = flightResult.swmhi.uwdeu;
+            if (flightResult.IsError) return (Tls13Result<mroem>)flightResult.Error;
+            if (flightResult.Value.fezia.IsError) return (Tls13Result<mroem>)flightResult.Value.fezia.Error;
+            result.unuqb = flightResult.Value.uwdeu;
 
             if (result.unuqb.cavud.Count > 0)
             {
@@ -266,10 +266,10 @@ namespace pririvia
             }
 
             Tls13Result<StepResult<VoidResult, Tls13Result<itgee>>> responseResult = Tls13ResultHelper.hawrx<HandshakeTransition, VoidResult, DataflowContext, StepResult<VoidResult, Tls13Result<itgee>>>(
-                flightResult.swmhi.fezia, context.xketa, VoidResult.tayck, buffer);
-            if (responseResult.uuzwo && responseResult.swmhi.hrcps && responseResult.swmhi.fezia.uuzwo)
+                flightResult.Value.fezia, context.xketa, VoidResult.tayck, buffer);
+            if (responseResult.IsValue && responseResult.Value.hrcps && responseResult.Value.fezia.IsValue)
             {
-                itgee response = responseResult.swmhi.fezia.swmhi;
+                itgee response = responseResult.Value.fezia.Value;
                 result.vaqlk = response != null;
                 result.izcsc = response;
             }
@@ -288,26 +288,26 @@ namespace pririvia
             {
                 try
                 {
-                    if (message.xphpp)
+                    if (message.IsError)
                     {
-                        await TaskExtensions.ConfigureAwait(alertSendAction((Tls13Result<itgee>)message.dubsm, VoidResult.tayck, buffer), false);
-                        return Tls13ResultHelper.rsrod<itgee>(message.dubsm);
+                        await TaskExtensions.ConfigureAwait(alertSendAction((Tls13Result<itgee>)message.Error, VoidResult.tayck, buffer), false);
+                        return Tls13ResultHelper.rsrod<itgee>(message.Error);
                     }
 
-                    Tls13Result<qrwuv> convertedMessage = messageConverter(message.swmhi);
-                    if (convertedMessage.xphpp)
+                    Tls13Result<qrwuv> convertedMessage = messageConverter(message.Value);
+                    if (convertedMessage.IsError)
                     {
-                        await TaskExtensions.ConfigureAwait(alertSendAction((Tls13Result<itgee>)convertedMessage.dubsm, VoidResult.tayck, buffer), false);
-                        return Tls13ResultHelper.rsrod<itgee>(convertedMessage.dubsm);
+                        await TaskExtensions.ConfigureAwait(alertSendAction((Tls13Result<itgee>)convertedMessage.Error, VoidResult.tayck, buffer), false);
+                        return Tls13ResultHelper.rsrod<itgee>(convertedMessage.Error);
                     }
 
-                    StepResult<fgyks.txpdy, itgee> writeResult = await TaskExtensions.ConfigureAwait(writeAction(convertedMessage.swmhi, writeState, buffer), false);
+                    StepResult<fgyks.txpdy, itgee> writeResult = await TaskExtensions.ConfigureAwait(writeAction(convertedMessage.Value, writeState, buffer), false);
                     writeState = writeResult.uwdeu;
                     return Tls13ResultHelper.pnsdd<itgee>(writeResult.fezia);
                 }
                 catch (Exception exception)
                 {
-                    Tls13Result<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.swmhi, log);
+                    Tls13Result<itgee> failure = tnpgl.vlrbj<itgee>(exception, message.Value, log);
                     await TaskExtensions.ConfigureAwait(alertSendAction(failure, VoidResult.tayck, buffer), false);
                     return failure;
                 }

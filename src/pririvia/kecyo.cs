@@ -23,9 +23,9 @@ namespace pririvia
 				throw new ArgumentNullException("handshakeStateMachineDescriptor");
 			}
 			Tls13Result<HandshakeTransition> check = initialState.meivz(dextq.pxsvi);
-			if (check.xphpp)
+			if (check.IsError)
 			{
-				throw new ArgumentException(check.dubsm.rszvx, "initialState");
+				throw new ArgumentException(check.Error.rszvx, "initialState");
 			}
 			return delegate(Tls13HandshakeMessage handshakeMessage, HandshakeState currentState)
 			{
@@ -36,18 +36,18 @@ namespace pririvia
 				{
 					Tls13HandshakeMessage message = pending.GetValue();
 					result = message.jajxd(state);
-					if (result.xphpp)
+					if (result.IsError)
 					{
-						state = kecyo.EnterErrorState(result.dubsm, stateFactory, state);
+						state = kecyo.EnterErrorState(result.Error, stateFactory, state);
 					}
 					else
 					{
-						HandshakeTransition nextState = result.swmhi;
+						HandshakeTransition nextState = result.Value;
 						HandshakeState targetState = nextState.xnsdv;
 						if (!descriptor.fqlqr(state, targetState, message))
 						{
 							result = kecyo.CreateTransitionError(state, targetState, message);
-							state = kecyo.EnterErrorState(result.dubsm, stateFactory, state);
+							state = kecyo.EnterErrorState(result.Error, stateFactory, state);
 						}
 						else if (!targetState.Equals(state))
 						{
@@ -70,7 +70,7 @@ namespace pririvia
 						}
 					}
 				}
-				while (pending.HasValue && result.uuzwo);
+				while (pending.HasValue && result.IsValue);
 				return mywqf.ynlfr<Tls13Result<HandshakeTransition>, HandshakeState>(state, result);
 			};
 		}

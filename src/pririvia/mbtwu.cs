@@ -81,9 +81,9 @@ namespace pririvia
 			ArraySlice<byte> bytes = plainText.Slice(0, num + 1);
 			ContentType innerContentType = (ContentType)bytes[bytes.Count - 1];
 			Tls13Result<VoidResult> contentTypeCheck = this.kmdln(innerContentType);
-			if (contentTypeCheck.xphpp)
+			if (contentTypeCheck.IsError)
 			{
-				return contentTypeCheck.dubsm;
+				return contentTypeCheck.Error;
 			}
 			return new mbtwu.agdnh(bytes.Slice(0, bytes.Count - 1), innerContentType, true);
 		}
@@ -123,17 +123,17 @@ namespace pririvia
 				{
 					contentType = (ContentType)reader.chgzi();
 					Tls13Result<VoidResult> contentTypeCheck = this.kmdln(contentType);
-					if (contentTypeCheck.xphpp)
+					if (contentTypeCheck.IsError)
 					{
-						return contentTypeCheck.dubsm;
+						return contentTypeCheck.Error;
 					}
 					version = (TlsProtocolVersion)reader.ReadUInt16();
 					length = reader.ReadUInt16();
 				}
 				Tls13Result<VoidResult> lengthCheck = this.ibqnh(length);
-				if (lengthCheck.xphpp)
+				if (lengthCheck.IsError)
 				{
-					return lengthCheck.dubsm;
+					return lengthCheck.Error;
 				}
 				header = new njqrw(contentType, version, length);
 			}
@@ -149,13 +149,13 @@ namespace pririvia
 			}
 			ArraySlice<byte> rest = body.Skip(header.mjcgp);
 			Tls13Result<DeserializeRecordResult> result = Tls13ResultHelper.enaoq<mbtwu.agdnh, njqrw, ArraySlice<byte>, ArraySlice<byte>, DeserializeRecordResult>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(Tls13ResultHelper.hwpzu<mbtwu.agdnh, mbtwu.agdnh>(this.decryptRecord(body.Slice(0, header.mjcgp), recordProtection, readRecordCounter, header.nnfrk), mbtwu.checkMaxPlainTextSize), mbtwu.checkContentTypeAndContentRules), mbtwu.createResult, header, rest, input);
-			if (result.uuzwo && result.swmhi.ajzmt != ContentType.hauqx)
+			if (result.IsValue && result.Value.ajzmt != ContentType.hauqx)
 			{
 				readRecordCounter.pfsvp();
 			}
-			if (result.xphpp && !rest.IsEmpty)
+			if (result.IsError && !rest.IsEmpty)
 			{
-				result = result.dubsm.ssyxq(rest);
+				result = result.Error.ssyxq(rest);
 			}
 			return result;
 		}

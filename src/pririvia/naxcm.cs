@@ -767,13 +767,13 @@ namespace pririvia
                     {
                         return;
                     }
-                    if (result.xphpp)
+                    if (result.IsError)
                     {
-                        await this.uhhlt(result.dubsm, operation, context).ConfigureAwait(false);
+                        await this.uhhlt(result.Error, operation, context).ConfigureAwait(false);
                     }
                     else
                     {
-                        await this.qjvlc(result.swmhi, context).ConfigureAwait(false);
+                        await this.qjvlc(result.Value, context).ConfigureAwait(false);
                         context.uwuak();
                     }
                     this.yyutm(operation);

@@ -47,19 +47,19 @@ namespace pririvia
 				ArraySlice<byte> rest;
 				do
 				{
-					remaining = Tls13ResultHelper.izgdt<nitrb, ArraySlice<byte>, ArraySlice<byte>>(Tls13ResultHelper.enaoq<nitrb, Optional<IWriteIVSetter>, pcoaz, PacketStream, nitrb>(Tls13ResultHelper.izgdt<vbduc, nfahe, nitrb>(uflfq.createHeader(remaining.swmhi, contentType, version), uflfq.createRecord, this.randomBytesGenerator), uflfq.writeRecord, recordProtection, writeRecordCounter, bigEndianWriter), uflfq.skipWritten, remaining.swmhi);
-					if (remaining.uuzwo)
+					remaining = Tls13ResultHelper.izgdt<nitrb, ArraySlice<byte>, ArraySlice<byte>>(Tls13ResultHelper.enaoq<nitrb, Optional<IWriteIVSetter>, pcoaz, PacketStream, nitrb>(Tls13ResultHelper.izgdt<vbduc, nfahe, nitrb>(uflfq.createHeader(remaining.Value, contentType, version), uflfq.createRecord, this.randomBytesGenerator), uflfq.writeRecord, recordProtection, writeRecordCounter, bigEndianWriter), uflfq.skipWritten, remaining.Value);
+					if (remaining.IsValue)
 					{
 						writeRecordCounter.intqi();
 					}
-					if (!remaining.uuzwo)
+					if (!remaining.IsValue)
 					{
 						break;
 					}
-					rest = remaining.swmhi;
+					rest = remaining.Value;
 				}
 				while (!rest.IsEmpty);
-				return remaining.uuzwo ? ((Tls13Result<sjivi>)uflfq.CreateResult(writeRecordCounter, bigEndianWriter, size, buffer, previousCounter)) : new Tls13Result<sjivi>(remaining.dubsm);
+				return remaining.IsValue ? ((Tls13Result<sjivi>)uflfq.CreateResult(writeRecordCounter, bigEndianWriter, size, buffer, previousCounter)) : new Tls13Result<sjivi>(remaining.Error);
 			}
 		}
 

@@ -74,16 +74,16 @@ namespace Security.Tests
 			public void Handle(Tls13HandshakeMessage message)
 			{
 				Tls13Result<HandshakeTransition> result = message.jajxd(this.state);
-				if (result.xphpp)
+				if (result.IsError)
 				{
-					this.Error = result.dubsm;
+					this.Error = result.Error;
 					return;
 				}
-				HandshakeTransition step = result.swmhi;
+				HandshakeTransition step = result.Value;
 				if (!ReferenceEquals(step.xnsdv, this.state))
 				{
 					this.state = step.xnsdv;
-					step = new dextq(step).jajxd(this.state).swmhi;
+					step = new dextq(step).jajxd(this.state).Value;
 				}
 				foreach (mziyi item in step.pcggc)
 				{
@@ -112,7 +112,7 @@ namespace Security.Tests
 				else
 				{
 					KeyScheduleResult keys = protection.GetValue();
-					record = new uflfq(new DefaultRandomGeneratorFactory()).otsox(payload, type, keys.zkklu, keys.mnvef).swmhi.ytpad.ToArray();
+					record = new uflfq(new DefaultRandomGeneratorFactory()).otsox(payload, type, keys.zkklu, keys.mnvef).Value.ytpad.ToArray();
 				}
 				this.stream.Write(record, 0, record.Length);
 			}
@@ -141,13 +141,13 @@ namespace Security.Tests
 						header.CopyTo(record, 0);
 						body.CopyTo(record, 5);
 						Tls13Result<DeserializeRecordResult> read = new mbtwu(lcclm.cdvvz).lkepp(record, Optional<njqrw>.None, this.keys.gmmob, this.keys.mnvef);
-						Assert.True(read.uuzwo, read.xphpp ? read.dubsm.rszvx + " " + read.dubsm.nriii.xsyee(e => e.ToString(), () => "") : "");
-						if (read.swmhi.ajzmt == ContentType.ApplicationData)
+						Assert.True(read.IsValue, read.IsError ? read.Error.rszvx + " " + read.Error.nriii.xsyee(e => e.ToString(), () => "") : "");
+						if (read.Value.ajzmt == ContentType.ApplicationData)
 						{
-							return Encoding.ASCII.GetString(read.swmhi.uizqx.ToArray());
+							return Encoding.ASCII.GetString(read.Value.uizqx.ToArray());
 						}
-						Assert.True(read.swmhi.ajzmt == ContentType.Handshake, read.swmhi.ajzmt + " " + Convert.ToHexString(read.swmhi.uizqx.ToArray()));
-						content = read.swmhi.uizqx.ToArray();
+						Assert.True(read.Value.ajzmt == ContentType.Handshake, read.Value.ajzmt + " " + Convert.ToHexString(read.Value.uizqx.ToArray()));
+						content = read.Value.uizqx.ToArray();
 					}
 					byte[] joined = new byte[this.pending.Length + content.Count];
 					this.pending.CopyTo(joined, 0);

@@ -63,7 +63,7 @@ namespace Security.Tests
 				byte[] finished = Hex("14000020a8ec436d677634ae525ac1fcebe11a039ec17694fac6e98527b642f2edd5ce61");
 				Assert.Equal(
 					Hex("17030300357" + "5ec4dc238cce60b298044a71e219c56cc77b0517fe9b93c7a4bfc44d87f38f80338ac98fc46deb384bd1caeacab6867d726c40546"),
-					records.otsox(finished, ContentType.Handshake, handshake.zkklu, handshake.mnvef).swmhi.ytpad.ToArray());
+					records.otsox(finished, ContentType.Handshake, handshake.zkklu, handshake.mnvef).Value.ytpad.ToArray());
 
 				// A record under the server handshake key and IV: its EncryptedExtensions with no extensions.
 				byte[] header = Hex("1703030017");
@@ -75,8 +75,8 @@ namespace Security.Tests
 				}
 				var reader = new mbtwu(lcclm.cdvvz);
 				Tls13Result<DeserializeRecordResult> read = reader.lkepp(sealedRecord, Optional<njqrw>.None, handshake.gmmob, handshake.mnvef);
-				Assert.Equal(ContentType.Handshake, read.swmhi.ajzmt);
-				Assert.Equal(Hex("080000020000"), read.swmhi.uizqx.ToArray());
+				Assert.Equal(ContentType.Handshake, read.Value.ajzmt);
+				Assert.Equal(Hex("080000020000"), read.Value.uizqx.ToArray());
 
 				transcript.Hash = Hex("9608102a0f1ccc6db6250b7b7e417b1a000eaada3daae4777a7686c9ff83df13");
 				KeyScheduleResult application = keySchedule.mgrmi(handshake, transcript);
@@ -88,7 +88,7 @@ namespace Security.Tests
 				byte[] data = Enumerable.Range(0, 50).Select(i => (byte)i).ToArray();
 				Assert.Equal(
 					Hex("1703030043a23f7054b62c94d0affafe8228ba55cbefacea42f914aa66bcab3f2b9819a8a5b46b395bd54a9a20441e2b62974e1f5a6292a2977014bd1e3deae63aeebb21694915e4"),
-					records.otsox(data, ContentType.ApplicationData, application.zkklu, application.mnvef).swmhi.ytpad.ToArray());
+					records.otsox(data, ContentType.ApplicationData, application.zkklu, application.mnvef).Value.ytpad.ToArray());
 
 				// The server's answer, its second record under the server application key and IV (the
 				// first is its NewSessionTicket); a copy with one changed byte is refused.
@@ -96,10 +96,10 @@ namespace Security.Tests
 				byte[] changed = (byte[])serverRecord.Clone();
 				changed[20] ^= 1;
 				application.mnvef.pfsvp();
-				Assert.True(reader.lkepp(changed, Optional<njqrw>.None, application.gmmob, application.mnvef).xphpp);
+				Assert.True(reader.lkepp(changed, Optional<njqrw>.None, application.gmmob, application.mnvef).IsError);
 				read = reader.lkepp(serverRecord, Optional<njqrw>.None, application.gmmob, application.mnvef);
-				Assert.Equal(ContentType.ApplicationData, read.swmhi.ajzmt);
-				Assert.Equal(data, read.swmhi.uizqx.ToArray());
+				Assert.Equal(ContentType.ApplicationData, read.Value.ajzmt);
+				Assert.Equal(data, read.Value.uizqx.ToArray());
 				Assert.Equal(2UL, application.mnvef.eccag);
 			}
 		}

@@ -43,13 +43,13 @@ namespace Security.Tests
 			bad[0] ^= 1;
 
 			Tls13Result<HandshakeTransition> refused = new Tls13FinishedMessage(bad).jajxd(state);
-			Assert.True(refused.xphpp);
-			Assert.Equal(Tls13AlertDescription.DecryptError, refused.dubsm.pmgrk.GetValue().dmuvu);
+			Assert.True(refused.IsError);
+			Assert.Equal(Tls13AlertDescription.DecryptError, refused.Error.pmgrk.GetValue().dmuvu);
 
 			Tls13Result<HandshakeTransition> accepted = new Tls13FinishedMessage(good).jajxd(state);
-			Assert.Equal(HandshakeStateId.opdko, accepted.swmhi.iflct);
-			Assert.IsType<Tls13FinishedMessage>(accepted.swmhi.pcggc[0].ngwki);
-			Assert.Equal(KeyScheduleType.Application, accepted.swmhi.jrbre.GetValue().krmps);
+			Assert.Equal(HandshakeStateId.opdko, accepted.Value.iflct);
+			Assert.IsType<Tls13FinishedMessage>(accepted.Value.pcggc[0].ngwki);
+			Assert.Equal(KeyScheduleType.Application, accepted.Value.jrbre.GetValue().krmps);
 		}
 
 		// A state refuses a message it does not expect with unexpected_message.
@@ -59,8 +59,8 @@ namespace Security.Tests
 			var factory = new nfiqc();
 			HandshakeState start = factory.xesto(1, new ijnsf(), new Logger(typeof(Tls13StatesTests)));
 			Tls13Result<HandshakeTransition> result = new Tls13FinishedMessage(new byte[32]).jajxd(start);
-			Assert.True(result.xphpp);
-			Assert.Equal(Tls13AlertDescription.UnexpectedMessage, result.dubsm.pmgrk.GetValue().dmuvu);
+			Assert.True(result.IsError);
+			Assert.Equal(Tls13AlertDescription.UnexpectedMessage, result.Error.pmgrk.GetValue().dmuvu);
 		}
 	}
 }

@@ -264,11 +264,11 @@ namespace Rebex.Net
 			{
 				// a downgrade ends the TLS 1.3 negotiation with an error result that carries it
 				pririvia.Tls13Result<TlsVersion> version = await this.impl.rpkae().ConfigureAwait(false);
-				if (version.uuzwo)
+				if (version.IsValue)
 				{
 					return;
 				}
-				Exception error = version.dubsm.nriii.oqxwy(null);
+				Exception error = version.Error.nriii.oqxwy(null);
 				downgrade = FindDowngrade(error);
 				if (downgrade == null)
 				{
