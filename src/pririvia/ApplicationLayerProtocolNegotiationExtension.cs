@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 #if !REBEX_PUBLIC
 using System;
 using System.Linq;
@@ -44,7 +44,7 @@ namespace pririvia
 		/// <summary>
 		/// Creates a new AppLayerProtocolNegotiation extension.
 		/// </summary>
-		public ApplicationLayerProtocolNegotiationExtension(OneOrMany<string> appProtocolNames, nkpvi role)
+		public ApplicationLayerProtocolNegotiationExtension(OneOrMany<string> appProtocolNames, HandshakeType role)
 			: base(ExtensionType.ttuvh, role)
 		{
 			if (appProtocolNames.IsEmpty)
@@ -53,14 +53,14 @@ namespace pririvia
 			}
 
 			protocols = appProtocolNames;
-			isRequest = role == nkpvi.ziyzf;
+			isRequest = role == HandshakeType.ClientHello;
 			hasSelectedProtocol = !isRequest;
 		}
 
 		/// <summary>
 		/// Creates a new AppLayerProtocolNegotiation extension.
 		/// </summary>
-		public ApplicationLayerProtocolNegotiationExtension(ArraySlice<byte> data, nkpvi role)
+		public ApplicationLayerProtocolNegotiationExtension(ArraySlice<byte> data, HandshakeType role)
 			: base(ExtensionType.ttuvh, data, role)
 		{
 			Decode();
@@ -100,7 +100,7 @@ namespace pririvia
 
 		private void Decode()
 		{
-			if (Role == nkpvi.ziyzf)
+			if (Role == HandshakeType.ClientHello)
 			{
 				DecodeClientRequest();
 			}

@@ -300,16 +300,16 @@ namespace pririvia
             // For arrays of lengths 3 and 5, the total is 8 and the segment covers [0, 8) of the
             // pooled buffer. The count comes from the summed lengths, not from the buffer's
             // length.
-            return WrapSegment(joined.Item1, 0, joined.Item2, SharedArrayPool<T>.zjdur);
+            return WrapSegment(joined.Item1, 0, joined.Item2, SharedArrayPool<T>.Shared);
         }
         public static bzcau<ArraySlice<T>> ConcatSlice<T>(params T[][] arrays)
         {
             var joined = Concatenate<T>(arrays);
-            return WrapSlice(joined.Item1, 0, joined.Item2, SharedArrayPool<T>.zjdur);
+            return WrapSlice(joined.Item1, 0, joined.Item2, SharedArrayPool<T>.Shared);
         }
         public static bzcau<ArraySegment<T>> RentSegment<T>(int length)
         {
-            return RentSegmentFrom<T>(SharedArrayPool<T>.zjdur, length);
+            return RentSegmentFrom<T>(SharedArrayPool<T>.Shared, length);
         }
         public static bzcau<ArraySegment<T>> RentSegmentFrom<T>(this SharedArrayPool<T> pool, int length)
         {
@@ -317,7 +317,7 @@ namespace pririvia
         }
         public static bzcau<ArraySlice<T>> RentSlice<T>(int length)
         {
-            return RentSliceFrom<T>(SharedArrayPool<T>.zjdur, length);
+            return RentSliceFrom<T>(SharedArrayPool<T>.Shared, length);
         }
         public static bzcau<ArraySlice<T>> RentSliceFrom<T>(this SharedArrayPool<T> pool, int length)
         {
@@ -352,7 +352,7 @@ namespace pririvia
         {
             // A null element among the arrays makes Sum throw before anything is rented.
             var total = arrays.Sum(_ => _.Length);
-            var buffer = SharedArrayPool<T>.zjdur.ammrv(total);
+            var buffer = SharedArrayPool<T>.Shared.ammrv(total);
             var position = 0;
             foreach (var array in arrays)
             {
@@ -363,29 +363,29 @@ namespace pririvia
         }
     }
     /// <summary>
-    /// All four members work against SharedArrayPool&lt;T0&gt;.zjdur and pass true when returning arrays,
+    /// All four members work against SharedArrayPool&lt;T0&gt;.Shared and pass true when returning arrays,
     /// whereas BufferLeases passes false.
     /// </summary>
     struct SharedArrayAllocator<T0> : uypao<T0>
     {
         public pxdkp<T0> qejmx(int length)
         {
-            var array = SharedArrayPool<T0>.zjdur.ammrv(length);
+            var array = SharedArrayPool<T0>.Shared.ammrv(length);
             // The same array is carried twice, once cast to ArraySlice<T0> and once raw, so kzcab can
             // return it.
             return new pxdkp<T0>((ArraySlice<T0>)array, array);
         }
         public void kzcab(pxdkp<T0> buffer)
         {
-            SharedArrayPool<T0>.zjdur.awylk(buffer.cwwcc, true);
+            SharedArrayPool<T0>.Shared.awylk(buffer.cwwcc, true);
         }
         public T0[] hfjrv(int length)
         {
-            return SharedArrayPool<T0>.zjdur.ammrv(length);
+            return SharedArrayPool<T0>.Shared.ammrv(length);
         }
         public void dfexi(T0[] array)
         {
-            SharedArrayPool<T0>.zjdur.awylk(array, true);
+            SharedArrayPool<T0>.Shared.awylk(array, true);
         }
 
     }

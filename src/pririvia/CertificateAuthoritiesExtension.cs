@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 #if !REBEX_PUBLIC
 using System;
 
@@ -45,7 +45,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="data"></param>
 		/// <param name="role"></param>
-		public CertificateAuthoritiesExtension(ArraySlice<byte> data, nkpvi role)
+		public CertificateAuthoritiesExtension(ArraySlice<byte> data, HandshakeType role)
 			: base(ExtensionType.pljqn, data, role)
 		{
 			Decode();
@@ -56,7 +56,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="authorities"></param>
 		/// <param name="role"></param>
-		public CertificateAuthoritiesExtension(ArraySlice<DistinguishedName> authorities, nkpvi role)
+		public CertificateAuthoritiesExtension(ArraySlice<DistinguishedName> authorities, HandshakeType role)
 			: base(ExtensionType.pljqn, role)
 		{
 			if (authorities.IsEmpty)

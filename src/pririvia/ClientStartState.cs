@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -75,7 +75,7 @@ namespace pririvia
 		private static Optional<pwhdy> PreSharedKey(PskSessionTicket ticket, uint age, byte[] binder)
 		{
 			OfferedPskEntry entry = new OfferedPskEntry(new PskIdentity(ticket.Ticket, age), new PskBinder(binder));
-			return new pwhdy(entry, nkpvi.ClientHello);
+			return new pwhdy(entry, HandshakeType.ClientHello);
 		}
 
 		private static bnhng Build(rwcgu channel, ArraySlice<byte> random, ArraySlice<byte> sessionId, Optional<TlsExtension> cookie, Optional<pwhdy> preSharedKey, bool truncated)
@@ -86,25 +86,25 @@ namespace pririvia
 			IPAddress address;
 			if (serverName.klpdt && !IPAddress.TryParse(serverName.gqhzd, out address))
 			{
-				extensions.AddUnique(new yxgxg((OneOrMany<ServerName>)serverName, nkpvi.ClientHello));
+				extensions.AddUnique(new yxgxg((OneOrMany<ServerName>)serverName, HandshakeType.ClientHello));
 			}
 			List<NamedGroup> groups = new List<NamedGroup>();
 			foreach (TlsKeyShare info in settings.xdtii)
 			{
 				groups.Add(info.vjadx);
 			}
-			extensions.AddUnique(new NamedGroupListClientHelloExtension(groups.ToArray(), nkpvi.ClientHello));
-			extensions.AddUnique(new jtygs(ExtensionType.nvxap, settings.veksk, nkpvi.ClientHello));
+			extensions.AddUnique(new NamedGroupListClientHelloExtension(groups.ToArray(), HandshakeType.ClientHello));
+			extensions.AddUnique(new jtygs(ExtensionType.nvxap, settings.veksk, HandshakeType.ClientHello));
 			if (settings.lmmvh)
 			{
-				extensions.AddUnique(new wcjoh(StatusRequest, nkpvi.ClientHello));
+				extensions.AddUnique(new wcjoh(StatusRequest, HandshakeType.ClientHello));
 			}
 			if (settings.bseze.HasValue)
 			{
 				string[] protocols = settings.bseze.GetValue().GetApplicationLayerProtocols();
 				if (protocols != null && protocols.Length > 0)
 				{
-					extensions.AddUnique(new ApplicationLayerProtocolNegotiationExtension((OneOrMany<string>)protocols, nkpvi.ClientHello));
+					extensions.AddUnique(new ApplicationLayerProtocolNegotiationExtension((OneOrMany<string>)protocols, HandshakeType.ClientHello));
 				}
 			}
 			List<TlsProtocolVersion> versions = new List<TlsProtocolVersion>();
@@ -113,20 +113,20 @@ namespace pririvia
 			{
 				versions.Add(TlsProtocolVersion.ksvou);
 			}
-			extensions.AddUnique(new xwuwx((OneOrMany<TlsProtocolVersion>)versions.ToArray(), nkpvi.ClientHello));
+			extensions.AddUnique(new xwuwx((OneOrMany<TlsProtocolVersion>)versions.ToArray(), HandshakeType.ClientHello));
 			List<KeyShareEntry> shares = new List<KeyShareEntry>();
 			foreach (PrivatePublicServerKeyPair share in channel.KeyShares)
 			{
 				shares.Add(new KeyShareEntry(share.NamedGroup, share.PublicKey));
 			}
-			extensions.AddUnique(new KeyShareClientHelloExtension((OneOrMany<KeyShareEntry>)shares.ToArray(), nkpvi.ClientHello));
+			extensions.AddUnique(new KeyShareClientHelloExtension((OneOrMany<KeyShareEntry>)shares.ToArray(), HandshakeType.ClientHello));
 			if (cookie.HasValue)
 			{
-				extensions.AddUnique(new wcxmr(cookie.GetValue().Data, nkpvi.ClientHello));
+				extensions.AddUnique(new wcxmr(cookie.GetValue().Data, HandshakeType.ClientHello));
 			}
 			if (preSharedKey.HasValue)
 			{
-				extensions.AddUnique(new cawsf(settings.ncuwj, nkpvi.ClientHello));
+				extensions.AddUnique(new cawsf(settings.ncuwj, HandshakeType.ClientHello));
 				extensions.AddUnique(preSharedKey.GetValue());
 			}
 			ArraySlice<StandardCipherSuite> suites = settings.tpdqd;

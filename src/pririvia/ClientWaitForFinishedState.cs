@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -30,7 +30,7 @@ namespace pririvia
 			this.jfnwm(message);
 			retps transcript = this.enxnb.GetValue();
 			KeyScheduleResult applicationKeys = channel.KeySchedule.mgrmi(handshakeKeys, transcript);
-			Optional<ggiib> request = this.dcxdw<ggiib>(nkpvi.CertificateRequest);
+			Optional<ggiib> request = this.dcxdw<ggiib>(HandshakeType.CertificateRequest);
 			List<mziyi> messages = new List<mziyi>();
 			if (request.HasValue)
 			{

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using HttpLib;
 using Rebex.Net;

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 #if !REBEX_PUBLIC
 using System;
 
@@ -26,13 +26,13 @@ namespace pririvia
 		/// </summary>
 		/// <param name="data"></param>
 		/// <param name="role"></param>
-		public EarlyDataIndicationExtension(ConcealedEarlyData data, nkpvi role)
+		public EarlyDataIndicationExtension(ConcealedEarlyData data, HandshakeType role)
 			: base(ExtensionType.tqzzd, role)
 		{
 			earlyData = data;
 		}
 
-		public EarlyDataIndicationExtension(ArraySlice<byte> data, nkpvi role)
+		public EarlyDataIndicationExtension(ArraySlice<byte> data, HandshakeType role)
 			: base(ExtensionType.tqzzd, data, role)
 		{
 			Decode();

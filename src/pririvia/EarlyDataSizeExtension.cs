@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 #if !REBEX_PUBLIC
 using System;
 
@@ -22,12 +22,12 @@ namespace pririvia
 		/// </summary>
 		/// <param name="maxSize">Maximum size of the data receivable in the early data phase.</param>
 		/// <param name="role"></param>
-		public EarlyDataSizeExtension(uint? maxSize, nkpvi role) : base(ExtensionType.naneb, role)
+		public EarlyDataSizeExtension(uint? maxSize, HandshakeType role) : base(ExtensionType.naneb, role)
 		{
 			maxEarlyDataSize = maxSize;
 		}
 
-		public EarlyDataSizeExtension(ArraySlice<byte> data, nkpvi role) : base(ExtensionType.naneb, data, role)
+		public EarlyDataSizeExtension(ArraySlice<byte> data, HandshakeType role) : base(ExtensionType.naneb, data, role)
 		{
 			Decode();
 		}

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using Rebex.Net.Tls13;
 
@@ -31,7 +31,7 @@ namespace pririvia
 		/// <summary>
 		/// The type of the messages read.
 		/// </summary>
-		protected abstract nkpvi MessageType { get; }
+		protected abstract HandshakeType MessageType { get; }
 
 		/// <summary>
 		/// Reads the fields of the body; encoded is the whole message, header included.
@@ -93,7 +93,7 @@ namespace pririvia
 			{
 				return Optional<vsylb>.None;
 			}
-			return new vsylb((nkpvi)data[0], (int)new usbcb(data[3], data[2], data[1]));
+			return new vsylb((HandshakeType)data[0], (int)new usbcb(data[3], data[2], data[1]));
 		}
 
 		/// <summary>
@@ -116,7 +116,7 @@ namespace pririvia
 		/// Reads an extensions block into a new collection; role is the type of the message (or
 		/// Certificate for the block of a certificate entry).
 		/// </summary>
-		protected static rkqxa ReadExtensions(BigEndianDataReader reader, nkpvi role)
+		protected static rkqxa ReadExtensions(BigEndianDataReader reader, HandshakeType role)
 		{
 			int end = reader.ReadUInt16() + reader.nkkoq;
 			if (end > reader.kmzrg)

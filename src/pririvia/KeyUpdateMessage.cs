@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -46,9 +46,9 @@ namespace pririvia
 			return 1;
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.KeyUpdate;
+			return HandshakeType.KeyUpdate;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

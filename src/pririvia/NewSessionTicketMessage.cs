@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -79,9 +79,9 @@ namespace pririvia
 			return 4 + 4 + 1 + this.nonce.Count + 2 + this.ticket.Count + this.ExtensionsLength;
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.NewSessionTicket;
+			return HandshakeType.NewSessionTicket;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

@@ -172,7 +172,7 @@ namespace pririvia
 					if ((buffer = Interlocked.CompareExchange(ref this.m_buffer, null, buffer)) != null)
 					{
 						this.ZeroMemory(buffer);
-						SharedArrayPool<byte>.zjdur.awylk(buffer, false);
+						SharedArrayPool<byte>.Shared.awylk(buffer, false);
 					}
 				}
 			}
@@ -208,7 +208,7 @@ namespace pririvia
 
 			if (this.m_buffer == null)
 			{
-				this.m_buffer = SharedArrayPool<byte>.zjdur.ammrv(InputBlockSize);
+				this.m_buffer = SharedArrayPool<byte>.Shared.ammrv(InputBlockSize);
 			}
 
 			this.ZeroMemory(this.m_buffer);

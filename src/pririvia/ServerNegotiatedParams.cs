@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 #if !REBEX_PUBLIC
 using System;
 using System.Collections.Generic;
@@ -320,9 +320,9 @@ namespace pririvia
 			return 0;
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.ktyvu;
+			return HandshakeType.ServerHello;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

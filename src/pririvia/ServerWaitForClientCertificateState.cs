@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using Rebex.Net;
 using Rebex.Net.Tls13;
 using Rebex.Security.Certificates;

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -145,7 +145,7 @@ namespace pririvia
 			Optional<TlsExtension> alpn = Optional<TlsExtension>.None;
 			if (chosen != null)
 			{
-				alpn = new ApplicationLayerProtocolNegotiationExtension((OneOrMany<string>)chosen, nkpvi.EncryptedExtensions);
+				alpn = new ApplicationLayerProtocolNegotiationExtension((OneOrMany<string>)chosen, HandshakeType.EncryptedExtensions);
 				Optional<lbkas> session = this.uqytf.xqecj;
 				if (session.HasValue)
 				{
@@ -196,8 +196,8 @@ namespace pririvia
 			channel.Retried = true;
 			channel.StartTranscript(suite, true);
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
-			extensions.AddUnique(new xwuwx((OneOrMany<TlsProtocolVersion>)TlsProtocolVersion.qwamk, nkpvi.ServerHello));
-			extensions.AddUnique(new KeyShareClientHelloRetryRequestExtension(group, nkpvi.ServerHello));
+			extensions.AddUnique(new xwuwx((OneOrMany<TlsProtocolVersion>)TlsProtocolVersion.qwamk, HandshakeType.ServerHello));
+			extensions.AddUnique(new KeyShareClientHelloRetryRequestExtension(group, HandshakeType.ServerHello));
 			dqnuj retryRequest = new dqnuj(TlsProtocolVersion.ksvou, mhqsw.ofxmg, clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(retryRequest);
 			return new HandshakeTransition(this, new mziyi(retryRequest, Optional<KeyScheduleResult>.None), Optional<KeyScheduleResult>.None);
@@ -219,7 +219,7 @@ namespace pririvia
 				return DataflowFailure.qsxhk("ServerWaitForClientHelloState - The PSK binder does not verify.");
 			}
 			TlsExtensionCollection extensions = TlsExtensionCollection.Rent();
-			extensions.AddUnique(new xwuwx((OneOrMany<TlsProtocolVersion>)TlsProtocolVersion.qwamk, nkpvi.ServerHello));
+			extensions.AddUnique(new xwuwx((OneOrMany<TlsProtocolVersion>)TlsProtocolVersion.qwamk, HandshakeType.ServerHello));
 			Optional<PrivatePublicServerKeyPair> sharedKeys = Optional<PrivatePublicServerKeyPair>.None;
 			NamedGroup? group = null;
 			if (clientShare.HasValue)
@@ -228,11 +228,11 @@ namespace pririvia
 				PrivatePublicServerKeyPair own = channel.KeyPairs.Create(ConnectionEnd.Server, clientShare.GetValue().Group);
 				channel.KeyShares.Add(own);
 				sharedKeys = own.WithOtherPartyPublicKey(clientShare.GetValue().KeyExchange, ConnectionEnd.botwi);
-				extensions.AddUnique(new KeyShareServerHelloExtension(new KeyShareEntry(clientShare.GetValue().Group, sharedKeys.GetValue().GetSharedSecret(own)), nkpvi.ServerHello));
+				extensions.AddUnique(new KeyShareServerHelloExtension(new KeyShareEntry(clientShare.GetValue().Group, sharedKeys.GetValue().GetSharedSecret(own)), HandshakeType.ServerHello));
 			}
 			if (resumed != null)
 			{
-				extensions.AddUnique(new pwhdy((ushort)pskIndex, nkpvi.ServerHello));
+				extensions.AddUnique(new pwhdy((ushort)pskIndex, HandshakeType.ServerHello));
 			}
 			dqnuj serverHello = new dqnuj(TlsProtocolVersion.ksvou, RandomNumberGenerator.GetBytes(RandomLength), clientHello.otemy, (ushort)suite, 0, extensions);
 			this.jfnwm(serverHello);
@@ -262,11 +262,11 @@ namespace pririvia
 			if (requestCertificate)
 			{
 				TlsExtensionCollection requested = TlsExtensionCollection.Rent();
-				requested.AddUnique(new jtygs(ExtensionType.nvxap, channel.Settings.veksk, nkpvi.CertificateRequest));
+				requested.AddUnique(new jtygs(ExtensionType.nvxap, channel.Settings.veksk, HandshakeType.CertificateRequest));
 				ArraySlice<DistinguishedName> authorities = this.uqytf.zvaab.lfecl(channel.Settings.lqxkc);
 				if (authorities.Count > 0)
 				{
-					requested.AddUnique(new CertificateAuthoritiesExtension(authorities, nkpvi.CertificateRequest));
+					requested.AddUnique(new CertificateAuthoritiesExtension(authorities, HandshakeType.CertificateRequest));
 				}
 				ggiib certificateRequest = new ggiib(ArraySlice<byte>.Empty, requested);
 				this.jfnwm(certificateRequest);

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System.Security.Cryptography;
 using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 

@@ -1,5 +1,5 @@
 /*
- * The process-wide array pool: zjdur hands out the one instance, ammrv rents an array of at least
+ * The process-wide array pool: Shared hands out the one instance, ammrv rents an array of at least
  * the requested length from ArrayPool<T>.Shared, and awylk gives it back, cleared first when asked.
  */
 using System.Buffers;
@@ -12,7 +12,7 @@ namespace pririvia
 	/// <typeparam name="T">Element type.</typeparam>
 	internal sealed class SharedArrayPool<T>
 	{
-		public static readonly SharedArrayPool<T> zjdur = new SharedArrayPool<T>();
+		public static readonly SharedArrayPool<T> Shared = new SharedArrayPool<T>();
 
 		private SharedArrayPool()
 		{

@@ -1,5 +1,5 @@
 /*
- * Gets arrays from SharedArrayPool<T>.zjdur.ammrv and hands them back through awylk with true, either bare
+ * Gets arrays from SharedArrayPool<T>.Shared.ammrv and hands them back through awylk with true, either bare
  * or wrapped in a pxdkp<T> that holds a ArraySlice<T> over the same array.
  */
 namespace pririvia
@@ -12,24 +12,24 @@ namespace pririvia
 	{
 		public pxdkp<T> qejmx(int minimumLength)
 		{
-			var array = SharedArrayPool<T>.zjdur.ammrv(minimumLength);
+			var array = SharedArrayPool<T>.Shared.ammrv(minimumLength);
 
 			return new pxdkp<T>(new ArraySlice<T>(array), array);
 		}
 
 		public void kzcab(pxdkp<T> owner)
 		{
-			SharedArrayPool<T>.zjdur.awylk(owner.cwwcc, true);
+			SharedArrayPool<T>.Shared.awylk(owner.cwwcc, true);
 		}
 
 		public T[] hfjrv(int minimumLength)
 		{
-			return SharedArrayPool<T>.zjdur.ammrv(minimumLength);
+			return SharedArrayPool<T>.Shared.ammrv(minimumLength);
 		}
 
 		public void dfexi(T[] array)
 		{
-			SharedArrayPool<T>.zjdur.awylk(array, true);
+			SharedArrayPool<T>.Shared.awylk(array, true);
 		}
 	}
 }

@@ -410,13 +410,13 @@ namespace pririvia
 			if (!buffer.IsEmpty)
 			{
 				jaqwi.wzhun(buffer);
-				SharedArrayPool<byte>.zjdur.awylk(buffer.Array, false);
+				SharedArrayPool<byte>.Shared.awylk(buffer.Array, false);
 			}
 		}
 
 		private static ArraySlice<byte> RentBuffer(int length)
 		{
-			return ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(length), 0, length);
+			return ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.Shared.ammrv(length), 0, length);
 		}
 
 		private static void ThrowIfSendFailed(AgentResponse response)
@@ -467,7 +467,7 @@ namespace pririvia
 			{
 				communicator.gfbyy(agentType, timeout);
 				communicator.yvjfz(request);
-				buffer = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(InitialResponseBufferSize));
+				buffer = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.Shared.ammrv(InitialResponseBufferSize));
 				// At first only the 4-byte length prefix is requested; remaining shrinks by each
 				// read until it is empty.
 				ArraySlice<byte> remaining = buffer.Slice(0, SshAgentConstants.LengthPrefixSize);
@@ -502,7 +502,7 @@ namespace pririvia
 						// copied before the initial buffer goes back to the pool.
 						if (messageLength + 4 > InitialResponseBufferSize)
 						{
-							ArraySlice<byte> larger = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(size + 4), 0, size + 4);
+							ArraySlice<byte> larger = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.Shared.ammrv(size + 4), 0, size + 4);
 							ArraySlice<byte> header = buffer.Slice(0, SshAgentConstants.LengthPrefixSize);
 							header.CopyTo(larger);
 							ReleaseBuffer(buffer);

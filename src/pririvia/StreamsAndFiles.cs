@@ -220,7 +220,7 @@ namespace pririvia
             cancellationToken.ThrowIfCancellationRequested();
             // A pooled buffer may be longer than requested, so reads use buffer.Length rather than
             // 8192.
-            byte[] buffer = useBufferPool ? SharedArrayPool<byte>.zjdur.ammrv(8192) : new byte[8192];
+            byte[] buffer = useBufferPool ? SharedArrayPool<byte>.Shared.ammrv(8192) : new byte[8192];
             try
             {
                 int read;
@@ -237,7 +237,7 @@ namespace pririvia
                 // when a read, write or cancellation throws.
                 if (useBufferPool)
                 {
-                    SharedArrayPool<byte>.zjdur.awylk(buffer, true);
+                    SharedArrayPool<byte>.Shared.awylk(buffer, true);
                 }
             }
         }
@@ -290,7 +290,7 @@ namespace pririvia
                 // A MemoryStream is read with the synchronous Read; every other stream goes
                 // through the awaited bkqaa.qolgg call.
                 System.IO.MemoryStream memoryStream = (object)stream as System.IO.MemoryStream;
-                byte[] buffer = SharedArrayPool<byte>.zjdur.ammrv(chunkSize);
+                byte[] buffer = SharedArrayPool<byte>.Shared.ammrv(chunkSize);
                 try
                 {
                     bool endOfStream = false;
@@ -329,7 +329,7 @@ namespace pririvia
                 {
                     if (buffer != null)
                     {
-                        SharedArrayPool<byte>.zjdur.awylk(buffer, true);
+                        SharedArrayPool<byte>.Shared.awylk(buffer, true);
                     }
                 }
             }

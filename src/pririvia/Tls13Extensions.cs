@@ -1,6 +1,6 @@
 using rwkzy = pririvia.TlsExtension;
 using mqvco = Rebex.Net.Tls13.TlsUtils;
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +17,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private ushort extensionLength;
         private int listLength;
 
-        public cawsf(OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> keModes, nkpvi side) : base((ExtensionType)(ushort)45, side)
+        public cawsf(OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> keModes, HandshakeType side) : base((ExtensionType)(ushort)45, side)
         {
             if (keModes.IsEmpty)
             {
@@ -26,7 +26,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             modes = keModes;
         }
 
-        public cawsf(ArraySlice<byte> data, nkpvi side) : base((ExtensionType)(ushort)45, data, side)
+        public cawsf(ArraySlice<byte> data, HandshakeType side) : base((ExtensionType)(ushort)45, data, side)
         {
             Parse();
         }
@@ -254,7 +254,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private ushort listLength;
         private ushort extensionLength;
 
-        public jtygs(ExtensionType extensionType, ArraySlice<TlsSignatureSchemeID> supportedSignatureAlgorithms, nkpvi side) : base(extensionType, side)
+        public jtygs(ExtensionType extensionType, ArraySlice<TlsSignatureSchemeID> supportedSignatureAlgorithms, HandshakeType side) : base(extensionType, side)
         {
             switch (extensionType)
             {
@@ -273,7 +273,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             }
         }
 
-        public jtygs(ExtensionType extensionType, ArraySlice<byte> data, nkpvi side) : base(extensionType, data, side)
+        public jtygs(ExtensionType extensionType, ArraySlice<byte> data, HandshakeType side) : base(extensionType, data, side)
         {
             switch (extensionType)
             {
@@ -403,7 +403,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private const string InvalidNameLengthMessage = "SniExtension - invalid name length.";
 
-        public yxgxg(OneOrMany<ServerName> names, nkpvi side) : base((ExtensionType)(ushort)0, side)
+        public yxgxg(OneOrMany<ServerName> names, HandshakeType side) : base((ExtensionType)(ushort)0, side)
         {
 #pragma warning disable 168
             using (OneOrMany<ServerName>.ygooa enumerator = names.fbfeh())
@@ -421,7 +421,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             serverNames = names;
         }
 
-        public yxgxg(ArraySlice<byte> data, nkpvi side) : base((ExtensionType)(ushort)0, data, side)
+        public yxgxg(ArraySlice<byte> data, HandshakeType side) : base((ExtensionType)(ushort)0, data, side)
         {
             Parse();
         }
@@ -558,7 +558,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private ushort extensionLength;
         private int listLength;
 
-        public xwuwx(OneOrMany<TlsProtocolVersion> supportedVersions, nkpvi side) : base((ExtensionType)(ushort)43, side)
+        public xwuwx(OneOrMany<TlsProtocolVersion> supportedVersions, HandshakeType side) : base((ExtensionType)(ushort)43, side)
         {
             if (supportedVersions.IsEmpty)
             {
@@ -567,7 +567,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             versions = supportedVersions;
         }
 
-        public xwuwx(ArraySlice<byte> data, nkpvi side) : base((ExtensionType)(ushort)43, data, side)
+        public xwuwx(ArraySlice<byte> data, HandshakeType side) : base((ExtensionType)(ushort)43, data, side)
         {
             Parse();
         }
@@ -592,7 +592,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
             get
             {
-                return Role == nkpvi.ziyzf;
+                return Role == HandshakeType.ClientHello;
             }
         }
 
@@ -600,7 +600,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         {
             get
             {
-                return Role == nkpvi.cljfe && versions.IsSingle;
+                return Role == HandshakeType.ServerHello && versions.IsSingle;
             }
         }
 
@@ -684,7 +684,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private void Parse()
         {
-            if (Role == nkpvi.cljfe)
+            if (Role == HandshakeType.ServerHello)
             {
                 ParseSelectedVersion();
             }
@@ -832,7 +832,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 {
         private const string UnknownExtensionMessage = "Could not process unknown extension {0}.";
 
-        public gaqiz(ExtensionType extensionType, ArraySlice<byte> data, nkpvi side) : base(extensionType, data, side)
+        public gaqiz(ExtensionType extensionType, ArraySlice<byte> data, HandshakeType side) : base(extensionType, data, side)
         {
         }
 
@@ -849,12 +849,12 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
     internal class lewbo : bixhn
 {
-        public bool ppyfa(HandshakeStateId offered, HandshakeStateId selected, nkpvi side)
+        public bool ppyfa(HandshakeStateId offered, HandshakeStateId selected, HandshakeType side)
         {
             return true;
         }
 
-        public bool nkwbo(HandshakeState offered, HandshakeState selected, nkpvi side)
+        public bool nkwbo(HandshakeState offered, HandshakeState selected, HandshakeType side)
         {
             return true;
         }

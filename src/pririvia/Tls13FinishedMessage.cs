@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -47,9 +47,9 @@ namespace pririvia
 			return this.verifyData.Count;
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.Finished;
+			return HandshakeType.Finished;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

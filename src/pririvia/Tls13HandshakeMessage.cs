@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 
 namespace pririvia
@@ -93,7 +93,7 @@ namespace pririvia
 		/// <summary>
 		/// The message type.
 		/// </summary>
-		protected abstract nkpvi yagfi();
+		protected abstract HandshakeType yagfi();
 
 		/// <summary>
 		/// Calls the visitor method for this message.

@@ -89,7 +89,7 @@ namespace pririvia
 			int remaining = HeaderLength;
 			bool readingHeader = true;
 
-			var buffer = ArrayUtil.AsMemory(SharedArrayPool<byte>.zjdur.ammrv(tomxv), 0, tomxv);
+			var buffer = ArrayUtil.AsMemory(SharedArrayPool<byte>.Shared.ammrv(tomxv), 0, tomxv);
 			int received = 0;
 
 			var segment = buffer.Slice(0, remaining);
@@ -138,7 +138,7 @@ namespace pririvia
 			int remaining = HeaderLength;
 			bool readingHeader = true;
 
-			var buffer = ArrayUtil.AsMemory(SharedArrayPool<byte>.zjdur.ammrv(tomxv), 0, tomxv);
+			var buffer = ArrayUtil.AsMemory(SharedArrayPool<byte>.Shared.ammrv(tomxv), 0, tomxv);
 			int received = 0;
 
 			var segment = buffer.Slice(0, remaining);

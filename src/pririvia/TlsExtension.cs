@@ -1,5 +1,5 @@
 using mqvco = Rebex.Net.Tls13.TlsUtils;
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using nbtyr = HttpLib.KeyShareClientHelloExtension;
 using xglyr = HttpLib.KeyShareClientHelloRetryRequestExtension;
 using xvkyk = HttpLib.KeyShareServerHelloExtension;
@@ -29,7 +29,7 @@ namespace pririvia
 		private ExtensionType extensionType; // Encoding extension type.
 		
 		[ommug]
-		private nkpvi role; // Role (Client/Server) which sent this message.
+		private HandshakeType role; // Role (Client/Server) which sent this message.
 
 		#region Abstract
 
@@ -54,7 +54,7 @@ namespace pririvia
 		/// </summary>
 		/// <param name="type"></param>
 		/// <param name="senderRole"></param>
-		protected TlsExtension(ExtensionType type, nkpvi senderRole)
+		protected TlsExtension(ExtensionType type, HandshakeType senderRole)
 		{
 			extensionType = type;
 			role = senderRole;
@@ -66,7 +66,7 @@ namespace pririvia
 		/// <param name="type"></param>
 		/// <param name="rawData"></param>
 		/// <param name="senderRole"></param>
-		protected TlsExtension(ExtensionType type, ArraySlice<byte> rawData, nkpvi senderRole)
+		protected TlsExtension(ExtensionType type, ArraySlice<byte> rawData, HandshakeType senderRole)
 		{
 			extensionType = type;
 			data = rawData;
@@ -80,7 +80,7 @@ namespace pririvia
 		/// <param name="type"></param>
 		/// <param name="senderRole"></param>
 		/// <param name="contentLength"></param>
-		protected TlsExtension(ExtensionType type, nkpvi senderRole, ushort contentLength)
+		protected TlsExtension(ExtensionType type, HandshakeType senderRole, ushort contentLength)
 			: this(type, contentLength)
 		{
 			role = senderRole;
@@ -95,7 +95,7 @@ namespace pririvia
 		{
 			extensionType = type;
 			length = (ushort)(HeaderLength + contentLength);
-			role = nkpvi.uuacp; // Means that it is not dependent with it.
+			role = HandshakeType.HelloRequest; // Means that it is not dependent with it.
 		}
 
 		#endregion Constructors
@@ -134,7 +134,7 @@ namespace pririvia
 		/// <summary>
 		/// Gets the calling site role of the extension.
 		/// </summary>
-		public nkpvi Role => role;
+		public HandshakeType Role => role;
 
 		/// <summary>
 		/// Serialize the derived class object.
@@ -272,7 +272,7 @@ namespace pririvia
 		/// <param name="rawData">data holder</param>
 		/// <param name="senderRole"></param>
 		/// <returns>Instance of TlsExtension object.</returns>
-		public static TlsExtension Create(ExtensionType type, ArraySlice<byte> rawData, nkpvi senderRole)
+		public static TlsExtension Create(ExtensionType type, ArraySlice<byte> rawData, HandshakeType senderRole)
 		{
 			switch (type)
 			{
@@ -285,7 +285,7 @@ namespace pririvia
 				case ExtensionType.naneb:
 					return new EarlyDataSizeExtension(rawData, senderRole);
 				case ExtensionType.ifyos:
-					return senderRole == nkpvi.ziyzf
+					return senderRole == HandshakeType.ClientHello
 						? (TlsExtension)new nbtyr(rawData, senderRole)
 						: (rawData.Count <= 4
 							? new xglyr(rawData, senderRole)

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -11,14 +11,14 @@ namespace pririvia
 		{
 		}
 
-		protected override nkpvi MessageType
+		protected override HandshakeType MessageType
 		{
-			get { return nkpvi.EncryptedExtensions; }
+			get { return HandshakeType.EncryptedExtensions; }
 		}
 
 		protected override kybxk Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
-			return new kybxk(ReadExtensions(reader, nkpvi.EncryptedExtensions), encoded);
+			return new kybxk(ReadExtensions(reader, HandshakeType.EncryptedExtensions), encoded);
 		}
 	}
 }

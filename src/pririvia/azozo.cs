@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -13,9 +13,9 @@ namespace pririvia
 		{
 		}
 
-		protected override nkpvi MessageType
+		protected override HandshakeType MessageType
 		{
-			get { return nkpvi.ClientHello; }
+			get { return HandshakeType.ClientHello; }
 		}
 
 		protected override bnhng Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
@@ -26,11 +26,11 @@ namespace pririvia
 			int suitesLength = reader.ReadUInt16();
 			if (suitesLength % 2 != 0)
 			{
-				throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.Format(InvalidMessageFormat, nkpvi.ClientHello));
+				throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.Format(InvalidMessageFormat, HandshakeType.ClientHello));
 			}
 			ArraySlice<ushort> cipherSuites = gmdog.ykied(reader, ReadCipherSuite, suitesLength / 2);
 			ArraySlice<byte> compressionMethods = ReadVector8(reader);
-			rkqxa extensions = ReadExtensions(reader, nkpvi.ClientHello);
+			rkqxa extensions = ReadExtensions(reader, HandshakeType.ClientHello);
 			return new bnhng(version, random, sessionId, cipherSuites, compressionMethods, extensions, encoded);
 		}
 

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -11,9 +11,9 @@ namespace pririvia
 		{
 		}
 
-		protected override nkpvi MessageType
+		protected override HandshakeType MessageType
 		{
-			get { return nkpvi.NewSessionTicket; }
+			get { return HandshakeType.NewSessionTicket; }
 		}
 
 		protected override NewSessionTicketMessage Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
@@ -22,7 +22,7 @@ namespace pririvia
 			uint ageAdd = reader.ReadUInt32();
 			ArraySlice<byte> nonce = ReadVector8(reader);
 			ArraySlice<byte> ticket = ReadVector16(reader);
-			return new NewSessionTicketMessage(lifetime, ageAdd, nonce, ticket, ReadExtensions(reader, nkpvi.NewSessionTicket), encoded);
+			return new NewSessionTicketMessage(lifetime, ageAdd, nonce, ticket, ReadExtensions(reader, HandshakeType.NewSessionTicket), encoded);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 
 namespace pririvia
@@ -116,9 +116,9 @@ namespace pririvia
 			return 2 + this.random.Count + 1 + this.sessionId.Count + 2 + 2 * this.cipherSuites.Count + 1 + this.compressionMethods.Count + this.ExtensionsLength;
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.ClientHello;
+			return HandshakeType.ClientHello;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

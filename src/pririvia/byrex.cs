@@ -83,7 +83,7 @@ namespace pririvia {
                 ArraySlice<byte> buffer = ArraySlice<byte>.Empty;
                 ArraySlice<byte> lengthPrefix = ArraySlice<byte>.Empty;
                 try {
-                    buffer = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(cmdzu.jhuvp), 0, cmdzu.jhuvp);
+                    buffer = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.Shared.ammrv(cmdzu.jhuvp), 0, cmdzu.jhuvp);
                     jaqwi.wzhun<byte>(buffer);
                     ewfyy.CopyTo(buffer);
                     // Pinning keeps the array at a fixed address for the native call, and tnctw
@@ -98,7 +98,7 @@ namespace pririvia {
                     using (Rebex.Security.Cryptography.HashingAlgorithm hashAlgorithm = new Rebex.Security.Cryptography.HashingAlgorithm(Rebex.Security.Cryptography.HashingAlgorithmId.SHA256)) {
                         using (Rebex.Security.Cryptography.IHashTransform transform = hashAlgorithm.CreateTransform()) {
                             // The four-byte value is hashed before the buffer itself.
-                            lengthPrefix = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.zjdur.ammrv(4), 0, 4);
+                            lengthPrefix = ArrayUtil.AsMemory<byte>(SharedArrayPool<byte>.Shared.ammrv(4), 0, 4);
                             ByteUtil.xcfps(lengthPrefix.Array, 0, buffer.Count);
                             transform.Process(lengthPrefix.Array, 0, lengthPrefix.Count);
                             transform.Process(buffer.Array, buffer.Offset, buffer.Count);
@@ -110,11 +110,11 @@ namespace pririvia {
                     // Both pooled arrays go back through awylk even when hashing throws; IsEmpty
                     // covers the case where the allocation never happened.
                     if (!buffer.IsEmpty) {
-                        SharedArrayPool<byte>.zjdur.awylk(buffer.Array, true);
+                        SharedArrayPool<byte>.Shared.awylk(buffer.Array, true);
                     }
 
                     if (!lengthPrefix.IsEmpty) {
-                        SharedArrayPool<byte>.zjdur.awylk(lengthPrefix.Array, true);
+                        SharedArrayPool<byte>.Shared.awylk(lengthPrefix.Array, true);
                     }
                 }
             }
@@ -134,7 +134,7 @@ namespace pririvia {
                     if (Marshal.GetLastWin32Error() != 234L) {
                         return cmdzu.GetPlainUserName();
                     }
-                    nameBuffer = ArrayUtil.AsMemory<char>(SharedArrayPool<char>.zjdur.ammrv((int)size), 0, (int)size);
+                    nameBuffer = ArrayUtil.AsMemory<char>(SharedArrayPool<char>.Shared.ammrv((int)size), 0, (int)size);
                     byte result = cmdzu.GetUserNameExW(8, nameBuffer.Array, ref size);
                     int error = Marshal.GetLastWin32Error();
                     if (result == 0) {
@@ -148,7 +148,7 @@ namespace pririvia {
                 }
                 finally {
                     if (!nameBuffer.IsEmpty) {
-                        SharedArrayPool<char>.zjdur.awylk(nameBuffer.Array, true);
+                        SharedArrayPool<char>.Shared.awylk(nameBuffer.Array, true);
                     }
                 }
             }
@@ -168,7 +168,7 @@ namespace pririvia {
                     if (error != 122) {
                         throw new Rebex.Net.SshException(StringUtil.Format("Cannot connect to Pageant pipe. Method GetUserName failed with error: '{0:x8}'.", error));
                     }
-                    nameBuffer = ArrayUtil.AsMemory<char>(SharedArrayPool<char>.zjdur.ammrv((int)size), 0, (int)size);
+                    nameBuffer = ArrayUtil.AsMemory<char>(SharedArrayPool<char>.Shared.ammrv((int)size), 0, (int)size);
                     if (cmdzu.GetUserNameW(nameBuffer.Array, ref size) == 0) {
                         int lastError = Marshal.GetLastWin32Error();
                         throw new Rebex.Net.SshException(StringUtil.Format("Cannot connect to Pageant pipe. Method GetUserName failed with error: '{0:x8}'.", lastError));
@@ -177,7 +177,7 @@ namespace pririvia {
                 }
                 finally {
                     if (!nameBuffer.IsEmpty) {
-                        SharedArrayPool<char>.zjdur.awylk(nameBuffer.Array, true);
+                        SharedArrayPool<char>.Shared.awylk(nameBuffer.Array, true);
                     }
                 }
             }

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -29,9 +29,9 @@ namespace pririvia
 			return 0;
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.EndOfEarlyData;
+			return HandshakeType.EndOfEarlyData;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

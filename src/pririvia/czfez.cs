@@ -23,7 +23,7 @@ namespace pririvia
 			int contextLength = context.epxml.Count;
 			int labelLength = label.succi.Count;
 			int num = 4 + labelLength + contextLength;
-			byte[] array = SharedArrayPool<byte>.zjdur.ammrv(num);
+			byte[] array = SharedArrayPool<byte>.Shared.ammrv(num);
 			ArraySlice<byte> hkdfLabel = ArrayUtil.AsMemory<byte>(array, 0, num);
 			using (PacketStream writer = lcclm.frcfx.ehtzr(hkdfLabel))
 			{

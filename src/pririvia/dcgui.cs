@@ -31,7 +31,7 @@ namespace pririvia
 		/// </summary>
 		public void amuzl()
 		{
-			SharedArrayPool<ulong>.zjdur.awylk(this.words, true);
+			SharedArrayPool<ulong>.Shared.awylk(this.words, true);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -54,9 +54,9 @@ namespace pririvia
 			return 0;
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.PseudoEmpty;
+			return HandshakeType.PseudoEmpty;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 
 namespace pririvia
@@ -106,9 +106,9 @@ namespace pririvia
 			return 2 + this.random.Count + 1 + this.sessionId.Count + 2 + 1 + this.ExtensionsLength;
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.ServerHello;
+			return HandshakeType.ServerHello;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

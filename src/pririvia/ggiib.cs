@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -42,9 +42,9 @@ namespace pririvia
 			return 1 + this.context.Count + this.ExtensionsLength;
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.CertificateRequest;
+			return HandshakeType.CertificateRequest;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using Rebex.Security.Certificates;
 
@@ -78,7 +78,7 @@ namespace pririvia
 		/// </summary>
 		protected Optional<bnhng> edsnv
 		{
-			get { return this.channel.Find<bnhng>(nkpvi.ClientHello); }
+			get { return this.channel.Find<bnhng>(HandshakeType.ClientHello); }
 		}
 
 		/// <summary>
@@ -101,7 +101,7 @@ namespace pririvia
 		/// <summary>
 		/// The last message of the type sent or received.
 		/// </summary>
-		protected Optional<T> dcxdw<T>(nkpvi type) where T : Tls13HandshakeMessage
+		protected Optional<T> dcxdw<T>(HandshakeType type) where T : Tls13HandshakeMessage
 		{
 			return this.channel.Find<T>(type);
 		}

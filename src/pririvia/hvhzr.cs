@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -55,9 +55,9 @@ namespace pririvia
 			return 1 + this.context.Count + 3 + dtzun.gvppe(this.entries);
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.Certificate;
+			return HandshakeType.Certificate;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

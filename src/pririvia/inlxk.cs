@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -11,9 +11,9 @@ namespace pririvia
 		{
 		}
 
-		protected override nkpvi MessageType
+		protected override HandshakeType MessageType
 		{
-			get { return nkpvi.Certificate; }
+			get { return HandshakeType.Certificate; }
 		}
 
 		protected override hvhzr Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
@@ -34,7 +34,7 @@ namespace pririvia
 					{
 						throw new System.InvalidOperationException("Empty certificate.");
 					}
-					rkqxa extensions = ReadExtensions(reader, nkpvi.Certificate);
+					rkqxa extensions = ReadExtensions(reader, HandshakeType.Certificate);
 					entries.Add(new CertificateEntry(vqcoy.X509, ArraySlice<byte>.Empty, data, extensions));
 				}
 				if (reader.nkkoq != end)

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using tyiwo = Rebex.Net.Tls13.DefaultRandomGeneratorFactory;
 using uvzjw = pririvia.DataflowHandshakeController;
 using System;
@@ -202,7 +202,7 @@ namespace pririvia
             {
                 if (record.IsError) return (Tls13Result<mroem>)record.Error;
 
-                if (record.IsValue && record.Value.naimd.ooixu == nkpvi.ngsbd)
+                if (record.IsValue && record.Value.naimd.ooixu == HandshakeType.PseudoEmpty)
                 {
                     result.vaqlk = false;
                     return (Tls13Result<mroem>)result;
@@ -338,46 +338,46 @@ namespace pririvia
         {
             onidu peerAcceptableProtocolVersions = new onidu();
 
-            return new llzyy(new Dictionary<nkpvi, repnk>()
+            return new llzyy(new Dictionary<HandshakeType, repnk>()
             {
                 {
-                    nkpvi.Certificate,
+                    HandshakeType.Certificate,
                     new inlxk(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
                 },
                 {
-                    nkpvi.CertificateRequest,
+                    HandshakeType.CertificateRequest,
                     new tgirj(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
                 },
                 {
-                    nkpvi.CertificateVerify,
+                    HandshakeType.CertificateVerify,
                     new renng(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
                 },
                 {
-                    nkpvi.ClientHello,
+                    HandshakeType.ClientHello,
                     new azozo(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
                 },
                 {
-                    nkpvi.ServerHello,
+                    HandshakeType.ServerHello,
                     new owddi(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
                 },
                 {
-                    nkpvi.EncryptedExtensions,
+                    HandshakeType.EncryptedExtensions,
                     new ambeg(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
                 },
                 {
-                    nkpvi.EndOfEarlyData,
+                    HandshakeType.EndOfEarlyData,
                     new kzdug(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
                 },
                 {
-                    nkpvi.Finished,
+                    HandshakeType.Finished,
                     new srrde(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
                 },
                 {
-                    nkpvi.KeyUpdate,
+                    HandshakeType.KeyUpdate,
                     new odhlm(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
                 },
                 {
-                    nkpvi.NewSessionTicket,
+                    HandshakeType.NewSessionTicket,
                     new bmdgc(peerAcceptableProtocolVersions, binaryRepresentationBufferFactory)
                 },
             }, peerAcceptableProtocolVersions, binaryRepresentationBufferFactory);

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using Rebex;
 using Rebex.Net;
 using Rebex.Net.Tls13;
@@ -88,7 +88,7 @@ namespace pririvia
 
 		public static bool hbptx(Tls13Result<Tls13HandshakeMessage> result, DataflowContext context)
 		{
-			return result.homst((DataflowFailure error) => true, (Tls13HandshakeMessage handshakeMessage) => handshakeMessage.naimd.ooixu != nkpvi.ngsbd);
+			return result.homst((DataflowFailure error) => true, (Tls13HandshakeMessage handshakeMessage) => handshakeMessage.naimd.ooixu != HandshakeType.PseudoEmpty);
 		}
 
 		private static Tls13Result<HandshakeTransition> CreateTransitionError(HandshakeState fromState, HandshakeState toState, Tls13HandshakeMessage message)

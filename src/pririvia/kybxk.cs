@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -29,9 +29,9 @@ namespace pririvia
 			return this.ExtensionsLength;
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.EncryptedExtensions;
+			return HandshakeType.EncryptedExtensions;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using System.Collections.Generic;
 using Rebex.Net.Tls13;
@@ -11,9 +11,9 @@ namespace pririvia
 	/// </summary>
 	internal class llzyy : repnk
 	{
-		private readonly Dictionary<nkpvi, repnk> readers;
+		private readonly Dictionary<HandshakeType, repnk> readers;
 
-		public llzyy(Dictionary<nkpvi, repnk> readers, onidu versions, momci buffers)
+		public llzyy(Dictionary<HandshakeType, repnk> readers, onidu versions, momci buffers)
 		{
 			if (readers == null)
 			{

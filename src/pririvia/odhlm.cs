@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -11,9 +11,9 @@ namespace pririvia
 		{
 		}
 
-		protected override nkpvi MessageType
+		protected override HandshakeType MessageType
 		{
-			get { return nkpvi.KeyUpdate; }
+			get { return HandshakeType.KeyUpdate; }
 		}
 
 		protected override KeyUpdateMessage Read(BigEndianDataReader reader, ArraySlice<byte> encoded)

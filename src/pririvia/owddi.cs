@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -13,9 +13,9 @@ namespace pririvia
 		{
 		}
 
-		protected override nkpvi MessageType
+		protected override HandshakeType MessageType
 		{
-			get { return nkpvi.ServerHello; }
+			get { return HandshakeType.ServerHello; }
 		}
 
 		protected override dqnuj Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
@@ -25,7 +25,7 @@ namespace pririvia
 			ArraySlice<byte> sessionId = ReadVector8(reader);
 			ushort cipherSuite = reader.ReadUInt16();
 			byte compressionMethod = reader.chgzi();
-			rkqxa extensions = ReadExtensions(reader, nkpvi.ServerHello);
+			rkqxa extensions = ReadExtensions(reader, HandshakeType.ServerHello);
 			return new dqnuj(version, random, sessionId, cipherSuite, compressionMethod, extensions, encoded);
 		}
 	}

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using HttpLib;
 
@@ -19,7 +19,7 @@ namespace pririvia
 		/// <summary>
 		/// Makes the ClientHello form with the offered identities and binders.
 		/// </summary>
-		public pwhdy(OfferedPskEntry offeredPsks, nkpvi role) : base(ExtensionType.bdmnd, role)
+		public pwhdy(OfferedPskEntry offeredPsks, HandshakeType role) : base(ExtensionType.bdmnd, role)
 		{
 			if (!offeredPsks.IsInitialized)
 			{
@@ -31,12 +31,12 @@ namespace pririvia
 		/// <summary>
 		/// Makes the ServerHello form with the index of the identity the server chose.
 		/// </summary>
-		public pwhdy(ushort selected, nkpvi role) : base(ExtensionType.bdmnd, role)
+		public pwhdy(ushort selected, HandshakeType role) : base(ExtensionType.bdmnd, role)
 		{
 			selectedIdentity = selected;
 		}
 
-		public pwhdy(ArraySlice<byte> data, nkpvi role) : base(ExtensionType.bdmnd, data, role)
+		public pwhdy(ArraySlice<byte> data, HandshakeType role) : base(ExtensionType.bdmnd, data, role)
 		{
 			Decode();
 		}
@@ -69,7 +69,7 @@ namespace pririvia
 				{
 					ThrowInvalidData();
 				}
-				if (Role == nkpvi.ClientHello)
+				if (Role == HandshakeType.ClientHello)
 				{
 					offered = OfferedPskEntry.ReadFrom(reader);
 				}
@@ -86,13 +86,13 @@ namespace pririvia
 
 		protected override ushort ComputeLength()
 		{
-			return Role == nkpvi.ClientHello ? (ushort)offered.GetRawLength() : (ushort)2;
+			return Role == HandshakeType.ClientHello ? (ushort)offered.GetRawLength() : (ushort)2;
 		}
 
 		protected override void EncodeContent(PacketStream stream)
 		{
 			stream.WriteUInt16(ComputeLength());
-			if (Role == nkpvi.ClientHello)
+			if (Role == HandshakeType.ClientHello)
 			{
 				offered.PackTo(stream);
 			}

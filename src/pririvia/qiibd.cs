@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -54,9 +54,9 @@ namespace pririvia
 			return 2 + 2 + this.signature.Count;
 		}
 
-		protected override nkpvi yagfi()
+		protected override HandshakeType yagfi()
 		{
-			return nkpvi.CertificateVerify;
+			return HandshakeType.CertificateVerify;
 		}
 
 		protected override Tls13Result<HandshakeTransition> umvri(HandshakeState visitor)

@@ -69,7 +69,7 @@ namespace pririvia
 		/// </returns>
 		private async Task CopyAsync(ISocketChannel source, ISocketChannel target, int bufferSize, bool fromClient)
 		{
-			using (bzcau<ArraySegment<byte>> rented = nxavl.qkfum<byte>(SharedArrayPool<byte>.zjdur, bufferSize))
+			using (bzcau<ArraySegment<byte>> rented = nxavl.qkfum<byte>(SharedArrayPool<byte>.Shared, bufferSize))
 			{
 				ArraySegment<byte> segment = rented.pwpyg;
 				while (true)
@@ -297,7 +297,7 @@ namespace pririvia
 			ushort port;
 			byte[] address = EncodeEndPoint(endPoint, out addressType, out port);
 			int length = 6 + address.Length;
-			byte[] reply = SharedArrayPool<byte>.zjdur.ammrv(length);
+			byte[] reply = SharedArrayPool<byte>.Shared.ammrv(length);
 			try
 			{
 				reply[0] = SocksVersion;
@@ -310,7 +310,7 @@ namespace pririvia
 			}
 			finally
 			{
-				SharedArrayPool<byte>.zjdur.awylk(reply, false);
+				SharedArrayPool<byte>.Shared.awylk(reply, false);
 			}
 		}
 
@@ -349,7 +349,7 @@ namespace pririvia
 		/// </returns>
 		private static async Task SendCodeAsync(ervld channel, byte code, byte code2)
 		{
-			byte[] data = SharedArrayPool<byte>.zjdur.ammrv(2);
+			byte[] data = SharedArrayPool<byte>.Shared.ammrv(2);
 			data[0] = code;
 			data[1] = code2;
 			try
@@ -358,7 +358,7 @@ namespace pririvia
 			}
 			finally
 			{
-				SharedArrayPool<byte>.zjdur.awylk(data, false);
+				SharedArrayPool<byte>.Shared.awylk(data, false);
 			}
 		}
 

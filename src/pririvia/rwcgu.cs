@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using System.Collections.Generic;
 using Rebex.Net.Tls13;
@@ -21,7 +21,7 @@ namespace pririvia
 
 		private readonly Logger log;
 
-		private readonly Dictionary<nkpvi, Tls13HandshakeMessage> messages = new Dictionary<nkpvi, Tls13HandshakeMessage>();
+		private readonly Dictionary<HandshakeType, Tls13HandshakeMessage> messages = new Dictionary<HandshakeType, Tls13HandshakeMessage>();
 
 		private readonly List<ArraySlice<byte>> unhashed = new List<ArraySlice<byte>>();
 
@@ -164,7 +164,7 @@ namespace pririvia
 				{
 					byte[] digest = HashingAlgorithm.ComputeHash(hash.dmcyi, this.unhashed[0].ToArray());
 					byte[] messageHash = new byte[4 + digest.Length];
-					messageHash[0] = (byte)nkpvi.MessageHash;
+					messageHash[0] = (byte)HandshakeType.MessageHash;
 					messageHash[3] = (byte)digest.Length;
 					digest.CopyTo(messageHash, 4);
 					hash.ezudj(messageHash);
@@ -205,7 +205,7 @@ namespace pririvia
 		/// <summary>
 		/// The last message of the type.
 		/// </summary>
-		public Optional<T> Find<T>(nkpvi type) where T : Tls13HandshakeMessage
+		public Optional<T> Find<T>(HandshakeType type) where T : Tls13HandshakeMessage
 		{
 			Tls13HandshakeMessage message;
 			if (this.messages.TryGetValue(type, out message) && message is T)

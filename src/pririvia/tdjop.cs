@@ -1,7 +1,7 @@
 using lgsrb = pririvia.yjfte;
 using rwkzy = pririvia.TlsExtension;
 using itttu = pririvia.ApplicationLayerProtocolNegotiationExtension;
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using Rebex;
 using static Rebex.EncodingTools;
 using Rebex.Net;
@@ -493,7 +493,7 @@ namespace pririvia
 			}
 			try
 			{
-				itttu alpnExtension = rwkzy.Create(ExtensionType.ttuvh, tlvSegment, nkpvi.ziyzf).As<itttu>();
+				itttu alpnExtension = rwkzy.Create(ExtensionType.ttuvh, tlvSegment, HandshakeType.ClientHello).As<itttu>();
 				if (!alpnExtension.IsRequest || alpnExtension.Protocols.IsEmpty)
 				{
 					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.Format("ClientHello.ApplicationLayerProtocolNegotiation extension is invalid.", new object[0]));
@@ -515,7 +515,7 @@ namespace pririvia
 			}
 			try
 			{
-				yxgxg serverNameExtension = rwkzy.Create(ExtensionType.jnhcz, tlvSegment, nkpvi.ziyzf).As<yxgxg>();
+				yxgxg serverNameExtension = rwkzy.Create(ExtensionType.jnhcz, tlvSegment, HandshakeType.ClientHello).As<yxgxg>();
 				if (serverNameExtension.ivzid() || !serverNameExtension.fqjqv)
 				{
 					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.Format("ClientHello.ServerName extension is invalid.", new object[0]));

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -11,15 +11,15 @@ namespace pririvia
 		{
 		}
 
-		protected override nkpvi MessageType
+		protected override HandshakeType MessageType
 		{
-			get { return nkpvi.CertificateRequest; }
+			get { return HandshakeType.CertificateRequest; }
 		}
 
 		protected override ggiib Read(BigEndianDataReader reader, ArraySlice<byte> encoded)
 		{
 			ArraySlice<byte> context = ReadVector8(reader);
-			return new ggiib(context, ReadExtensions(reader, nkpvi.CertificateRequest), encoded);
+			return new ggiib(context, ReadExtensions(reader, HandshakeType.CertificateRequest), encoded);
 		}
 	}
 }

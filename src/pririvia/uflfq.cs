@@ -39,7 +39,7 @@ namespace pririvia
 		{
 			int recordCount = (payload.Count >> 14) + 1;
 			int size = checked((payload.Count == 0 ? 4096 : payload.Count) + (recordCount << 8) + recordCount * 5);
-			byte[] buffer = SharedArrayPool<byte>.zjdur.ammrv(size);
+			byte[] buffer = SharedArrayPool<byte>.Shared.ammrv(size);
 			using (PacketStream bigEndianWriter = lcclm.frcfx.ehtzr((ArraySlice<byte>)buffer))
 			{
 				Tls13Result<ArraySlice<byte>> remaining = Tls13ResultHelper.pnsdd<ArraySlice<byte>>(payload);

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -10,7 +10,7 @@ namespace pririvia
 		[ommug]
 		private int paddingLength;
 
-		public uurjq(ArraySlice<byte> data, nkpvi role) : base(ExtensionType.vdqmh, data, role)
+		public uurjq(ArraySlice<byte> data, HandshakeType role) : base(ExtensionType.vdqmh, data, role)
 		{
 			Decode();
 		}

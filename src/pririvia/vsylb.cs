@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -12,11 +12,11 @@ namespace pririvia
 		/// </summary>
 		public const int HeaderLength = 4;
 
-		private readonly nkpvi type;
+		private readonly HandshakeType type;
 
 		private readonly int length;
 
-		public vsylb(nkpvi type, int length)
+		public vsylb(HandshakeType type, int length)
 		{
 			this.type = type;
 			this.length = length;
@@ -25,7 +25,7 @@ namespace pririvia
 		/// <summary>
 		/// The message type.
 		/// </summary>
-		public nkpvi ooixu
+		public HandshakeType ooixu
 		{
 			get { return this.type; }
 		}

@@ -18,7 +18,7 @@ namespace pririvia
             if (p0.IsEmpty) return;
             if (p0.IsFlatArray)
             {
-                SharedArrayPool<byte>.zjdur.awylk(p0.Array, caubj.ycrza);
+                SharedArrayPool<byte>.Shared.awylk(p0.Array, caubj.ycrza);
             }
             else
             {
@@ -27,7 +27,7 @@ namespace pririvia
                 foreach (var overlap in overlaps)
                 {
                     if (overlap == null) continue;
-                    SharedArrayPool<byte>.zjdur.awylk(overlap, caubj.ycrza);
+                    SharedArrayPool<byte>.Shared.awylk(overlap, caubj.ycrza);
                 }
             }
         }

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using System.IO;
 using System.Security.Cryptography;
 
@@ -15,7 +15,7 @@ namespace pririvia
 		[ommug]
 		private Optional<kvtrp> response;
 
-		public wcjoh(ArraySlice<byte> data, nkpvi role) : base(ExtensionType.szfsf, data, role)
+		public wcjoh(ArraySlice<byte> data, HandshakeType role) : base(ExtensionType.szfsf, data, role)
 		{
 			Decode();
 		}
@@ -51,7 +51,7 @@ namespace pririvia
 					{
 						ThrowInvalidData();
 					}
-					if (Role == nkpvi.Certificate)
+					if (Role == HandshakeType.Certificate)
 					{
 						int responseLength = (int)new usbcb(Data[5], Data[4], Data[3]);
 						reader.sklwb(3);

@@ -1,4 +1,4 @@
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {
@@ -11,7 +11,7 @@ namespace pririvia
 		[ommug]
 		private ArraySlice<byte> cookie;
 
-		public wcxmr(ArraySlice<byte> data, nkpvi role) : base(ExtensionType.pkvjh, data, role)
+		public wcxmr(ArraySlice<byte> data, HandshakeType role) : base(ExtensionType.pkvjh, data, role)
 		{
 			Decode();
 		}

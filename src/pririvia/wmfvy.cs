@@ -1,5 +1,5 @@
 using mqvco = Rebex.Net.Tls13.TlsUtils;
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 using rwkzy = pririvia.TlsExtension;
 using System;
 using Rebex;
@@ -65,10 +65,10 @@ namespace pririvia
 
 		private pririvia.Tls13Result<CertificateChain> ParseCertificate(qiibd certificateVerify)
 		{
-			wvcwy state = base.dcxdw<wvcwy>(nkpvi.edfob).GetValue();
+			wvcwy state = base.dcxdw<wvcwy>(HandshakeType.PseudoClientStartHandshake).GetValue();
 			pririvia.Optional<bnhng> clientHelloOption = this.edsnv;
 			bnhng clientHello = clientHelloOption.GetValue();
-			pririvia.Optional<hvhzr> certificateOption = base.dcxdw<hvhzr>(nkpvi.ttdtw);
+			pririvia.Optional<hvhzr> certificateOption = base.dcxdw<hvhzr>(HandshakeType.Certificate);
 			hvhzr certificateMessage = certificateOption.GetValue();
 			jlhvt settings = state.fkcdy;
 			TlsSignatureSchemeID signatureAlgorithm = certificateVerify.jlnjp;

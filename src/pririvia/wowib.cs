@@ -12,7 +12,7 @@ namespace pririvia
 		/// </summary>
 		public static dcgui wjyqd(byte[] array, int offset, int count, bool littleEndian)
 		{
-			ulong[] words = SharedArrayPool<ulong>.zjdur.ammrv((count + 7) >> 3);
+			ulong[] words = SharedArrayPool<ulong>.Shared.ammrv((count + 7) >> 3);
 
 			for (int i = 0; i < count; i++)
 			{

@@ -194,7 +194,7 @@ namespace Security.Tests
 
 			public Task<int> SendAsync(ArraySlice<byte> data, CancellationToken cancellationToken)
 			{
-				byte[] answer = SharedArrayPool<byte>.zjdur.ammrv(data.Count);
+				byte[] answer = SharedArrayPool<byte>.Shared.ammrv(data.Count);
 				Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(data.Array, data.Offset, data.Count).ToUpperInvariant(), 0, data.Count, answer, 0);
 				Tunnel.ProcessAsync(new ArraySlice<byte>(answer, 0, data.Count));
 				return Task.FromResult(data.Count);

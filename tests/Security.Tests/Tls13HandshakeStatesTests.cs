@@ -15,7 +15,7 @@ using Rebex.Net.Tls13;
 using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 using Rebex.Security.Certificates;
 using Xunit;
-using nkpvi = Rebex.Net.HandshakeType;
+using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace Security.Tests
 {
@@ -51,17 +51,17 @@ namespace Security.Tests
 			{
 				this.connected = connected;
 				this.stream = stream;
-				var readers = new Dictionary<nkpvi, repnk>();
+				var readers = new Dictionary<HandshakeType, repnk>();
 				var versions = new onidu();
-				readers[nkpvi.ClientHello] = new azozo(versions, lcclm.cdvvz);
-				readers[nkpvi.ServerHello] = new owddi(versions, lcclm.cdvvz);
-				readers[nkpvi.EncryptedExtensions] = new ambeg(versions, lcclm.cdvvz);
-				readers[nkpvi.CertificateRequest] = new tgirj(versions, lcclm.cdvvz);
-				readers[nkpvi.Certificate] = new inlxk(versions, lcclm.cdvvz);
-				readers[nkpvi.CertificateVerify] = new renng(versions, lcclm.cdvvz);
-				readers[nkpvi.Finished] = new srrde(versions, lcclm.cdvvz);
-				readers[nkpvi.NewSessionTicket] = new bmdgc(versions, lcclm.cdvvz);
-				readers[nkpvi.KeyUpdate] = new odhlm(versions, lcclm.cdvvz);
+				readers[HandshakeType.ClientHello] = new azozo(versions, lcclm.cdvvz);
+				readers[HandshakeType.ServerHello] = new owddi(versions, lcclm.cdvvz);
+				readers[HandshakeType.EncryptedExtensions] = new ambeg(versions, lcclm.cdvvz);
+				readers[HandshakeType.CertificateRequest] = new tgirj(versions, lcclm.cdvvz);
+				readers[HandshakeType.Certificate] = new inlxk(versions, lcclm.cdvvz);
+				readers[HandshakeType.CertificateVerify] = new renng(versions, lcclm.cdvvz);
+				readers[HandshakeType.Finished] = new srrde(versions, lcclm.cdvvz);
+				readers[HandshakeType.NewSessionTicket] = new bmdgc(versions, lcclm.cdvvz);
+				readers[HandshakeType.KeyUpdate] = new odhlm(versions, lcclm.cdvvz);
 				this.reader = new llzyy(readers, versions, lcclm.cdvvz);
 				this.state = start;
 			}

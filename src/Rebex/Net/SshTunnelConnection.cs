@@ -363,7 +363,7 @@ namespace Co.Rebex.Net
                     Interlocked.Add(ref this.remainingBufferSize, queueItemBytesCount);
                     await channel.AdjustWindowAsync().ConfigureAwait(false);
 
-                    SharedArrayPool<byte>.zjdur.awylk(item.Array, false);
+                    SharedArrayPool<byte>.Shared.awylk(item.Array, false);
                 }
             }
             catch (OperationCanceledException ex)
