@@ -1,4 +1,3 @@
-using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 
 namespace pririvia

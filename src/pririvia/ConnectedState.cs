@@ -1,4 +1,3 @@
-using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace pririvia
 {

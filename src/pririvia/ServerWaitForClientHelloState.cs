@@ -1,4 +1,3 @@
-using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;

@@ -1,4 +1,3 @@
-using HandshakeType = Rebex.Net.HandshakeType;
 using System.Security.Cryptography;
 using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 

@@ -1,4 +1,3 @@
-using HandshakeType = Rebex.Net.HandshakeType;
 using Rebex;
 using Rebex.Net;
 using Rebex.Net.Tls13;

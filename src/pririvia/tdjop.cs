@@ -1,7 +1,6 @@
 using lgsrb = pririvia.yjfte;
 using rwkzy = pririvia.TlsExtension;
 using itttu = pririvia.ApplicationLayerProtocolNegotiationExtension;
-using HandshakeType = Rebex.Net.HandshakeType;
 using Rebex;
 using static Rebex.EncodingTools;
 using Rebex.Net;

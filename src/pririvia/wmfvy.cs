@@ -1,5 +1,4 @@
 using mqvco = Rebex.Net.Tls13.TlsUtils;
-using HandshakeType = Rebex.Net.HandshakeType;
 using rwkzy = pririvia.TlsExtension;
 using System;
 using Rebex;

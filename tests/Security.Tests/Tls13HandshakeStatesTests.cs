@@ -15,7 +15,6 @@ using Rebex.Net.Tls13;
 using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 using Rebex.Security.Certificates;
 using Xunit;
-using HandshakeType = Rebex.Net.HandshakeType;
 
 namespace Security.Tests
 {
