@@ -14,14 +14,14 @@ using Rebex.Security.Cryptography;
 using Rebex.Security.Cryptography.Pkcs;
 using pririvia;
 using ksmln = pririvia.qiibd;
-using pvikx = pririvia.CertificateEntry;
+using CertificateEntry = pririvia.CertificateEntry;
 
 namespace HttpLib {
     interface ICertificateProvider : System.IDisposable {
-        ArraySlice<pvikx> EncodeChainWithOptions(Rebex.Security.Certificates.CertificateChain chain, nsrvw options);
-        ArraySlice<pvikx> EncodeChain(Rebex.Security.Certificates.CertificateChain chain);
+        ArraySlice<CertificateEntry> EncodeChainWithOptions(Rebex.Security.Certificates.CertificateChain chain, nsrvw options);
+        ArraySlice<CertificateEntry> EncodeChain(Rebex.Security.Certificates.CertificateChain chain);
         ksmln Sign(Rebex.Security.Certificates.Certificate certificate, System.Collections.Generic.IEnumerable<TlsSignatureSchemeID> algorithms, ArraySlice<byte> data, ConnectionEnd options);
-        Optional<Rebex.Security.Certificates.CertificateChain> DecodeChain(ArraySlice<pvikx> encoded);
+        Optional<Rebex.Security.Certificates.CertificateChain> DecodeChain(ArraySlice<CertificateEntry> encoded);
         bool Verify(Rebex.Security.Certificates.Certificate certificate, ArraySlice<byte> data, TlsSignatureSchemeID algorithm, ArraySlice<byte> signature, ConnectionEnd options);
         Optional<Rebex.Security.Certificates.CertificateChain> FindChainsByIssuers(ArraySlice<Rebex.Security.Certificates.DistinguishedName> issuers);
         Optional<Rebex.Security.Certificates.CertificateChain> SelectChains(ArraySlice<Rebex.Security.Certificates.CertificateChain> chains, ArraySlice<TlsSignatureSchemeID> signatureAlgorithms, ArraySlice<TlsSignatureSchemeID> certificateAlgorithms);

@@ -1,5 +1,5 @@
-using sqkza = pririvia.HandshakeMessage;
-using ysoir = pririvia.ContentType;
+using HandshakeMessage = pririvia.HandshakeMessage;
+using ContentType = pririvia.ContentType;
 namespace pririvia
 {
 	internal abstract class HandshakeStateMachine
@@ -26,9 +26,9 @@ namespace pririvia
 			currentState = result.ozfrm;
 		}
 
-		internal static void ProcessReceived(ref Tls12HandshakeState currentState, sqkza message, Rebex.Net.TlsConnectionEnd localRole)
+		internal static void ProcessReceived(ref Tls12HandshakeState currentState, HandshakeMessage message, Rebex.Net.TlsConnectionEnd localRole)
 		{
-			bool isInbound = message.MessageType == ysoir.yilyy;
+			bool isInbound = message.MessageType == ContentType.yilyy;
 			var result = isInbound ? Current.ReceivedHandshake(currentState, (yjfte)message, localRole) : Current.ReceivedChangeCipherSpec(currentState, localRole);
 
 			if (result.ftwux)
@@ -37,9 +37,9 @@ namespace pririvia
 			currentState = result.ozfrm;
 		}
 
-		internal static void ProcessSent(ref Tls12HandshakeState currentState, sqkza message, Rebex.Net.TlsConnectionEnd localRole)
+		internal static void ProcessSent(ref Tls12HandshakeState currentState, HandshakeMessage message, Rebex.Net.TlsConnectionEnd localRole)
 		{
-			bool isInbound = message.MessageType == ysoir.yilyy;
+			bool isInbound = message.MessageType == ContentType.yilyy;
 			var result = isInbound ? Current.SentHandshake(currentState, (yjfte)message, localRole) : Current.SentChangeCipherSpec(currentState, localRole);
 
 			if (result.ftwux)
@@ -48,12 +48,12 @@ namespace pririvia
 			currentState = result.ozfrm;
 		}
 
-		private static void ThrowUnexpected(sqkza message, bool isInbound)
+		private static void ThrowUnexpected(HandshakeMessage message, bool isInbound)
 		{
 			ThrowUnexpectedMessage(GetMessageName(message, isInbound));
 		}
 
-		private static string GetMessageName(sqkza message, bool isInbound)
+		private static string GetMessageName(HandshakeMessage message, bool isInbound)
 		{
 			return isInbound ? ((yjfte)message).qxqpo.ToString() : "ChangeCipherSpec";
 		}

@@ -1,5 +1,5 @@
 using System;
-using wuesd = Rebex.Net.Tls13.IV;
+using IV = Rebex.Net.Tls13.IV;
 
 namespace pririvia
 {
@@ -8,6 +8,6 @@ namespace pririvia
 	/// </summary>
 	internal interface IReadIVSetter : jvepg, IDisposable
 	{
-		void glbro(wuesd p0);
+		void glbro(IV p0);
 	}
 }

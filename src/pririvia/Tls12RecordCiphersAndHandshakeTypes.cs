@@ -1,4 +1,4 @@
-using ysoir = pririvia.ContentType;
+using ContentType = pririvia.ContentType;
 /*
  * Record ciphers turn one record held in a byte array into its protected form and back, in place,
  * and return the new total length including the 5-byte header. Each cipher keeps its own sequence
@@ -313,12 +313,12 @@ namespace pririvia
 	[Serializable]
 	internal abstract class HandshakeMessage
 	{
-		private ysoir messageType;
+		private ContentType messageType;
 
 		public abstract int Length { get; }
 		public abstract void Write(byte[] data, int offset);
 
-		public ysoir MessageType { get { return messageType; } }
+		public ContentType MessageType { get { return messageType; } }
 		/// <summary>
 		/// Write must fill exactly Length bytes starting at the given offset, because ToArray sizes
 		/// the array from Length.
@@ -330,7 +330,7 @@ namespace pririvia
 			return data;
 		}
 
-		public HandshakeMessage(ysoir type)
+		public HandshakeMessage(ContentType type)
 		{
 			messageType = type;
 		}
@@ -347,7 +347,7 @@ namespace pririvia
 			data[offset] = 1;
 		}
 
-		public ChangeCipherSpecMessage() : base(ysoir.cpycc) { }
+		public ChangeCipherSpecMessage() : base(ContentType.cpycc) { }
 		
 		public static readonly ChangeCipherSpecMessage Instance = new ChangeCipherSpecMessage();
 	}

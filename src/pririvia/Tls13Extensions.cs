@@ -1,5 +1,5 @@
-using rwkzy = pririvia.TlsExtension;
-using mqvco = Rebex.Net.Tls13.TlsUtils;
+using TlsExtension = pririvia.TlsExtension;
+using TlsUtils = Rebex.Net.Tls13.TlsUtils;
 using HandshakeType = Rebex.Net.HandshakeType;
 using System;
 using System.Collections.Generic;
@@ -8,7 +8,7 @@ using System.Linq;
 namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 {
 
-    internal class cawsf : rwkzy, System.IEquatable<cawsf>
+    internal class cawsf : TlsExtension, System.IEquatable<cawsf>
 {
         public const string imemn = "PskKeyExchangeModesExtension - PskKeyExchangeMode '{0}' is undefined.";
 
@@ -89,7 +89,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private static Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode ReadMode(BigEndianDataReader reader)
         {
             Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode pskKeyExchangeMode = (Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode)reader.chgzi();
-            if (!mqvco.IsPskKeyExchangeMode(pskKeyExchangeMode))
+            if (!TlsUtils.IsPskKeyExchangeMode(pskKeyExchangeMode))
             {
                 throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.Format("PskKeyExchangeModesExtension - PskKeyExchangeMode '{0}' is undefined.", (object)pskKeyExchangeMode));
             }
@@ -243,7 +243,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         }
     }
 
-    internal class jtygs : rwkzy, System.IEquatable<jtygs>
+    internal class jtygs : TlsExtension, System.IEquatable<jtygs>
 {
         public const int lbvkc = 2;
 
@@ -381,7 +381,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private static System.Func<BigEndianDataReader, TlsSignatureSchemeID> algorithmReader = new System.Func<BigEndianDataReader, TlsSignatureSchemeID>(ReadAlgorithm);
     }
 
-    internal class yxgxg : rwkzy, System.IEquatable<yxgxg>
+    internal class yxgxg : TlsExtension, System.IEquatable<yxgxg>
 {
         private const ushort ServerNameExtensionType = 0;
         public const int mqoyn = 1;
@@ -532,7 +532,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private static ServerName ReadServerName(BigEndianDataReader reader)
         {
             mewcz nameType = (mewcz)reader.chgzi();
-            if (!mqvco.IsServerNameType(nameType))
+            if (!TlsUtils.IsServerNameType(nameType))
             {
                 throw new Rebex.Net.Tls13.Tls13SemanticException("Unsupported SNI name type.");
             }
@@ -548,7 +548,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private static System.Func<BigEndianDataReader, ServerName> serverNameReader = new System.Func<BigEndianDataReader, ServerName>(ReadServerName);
     }
 
-    internal class xwuwx : rwkzy, System.IEquatable<xwuwx>
+    internal class xwuwx : TlsExtension, System.IEquatable<xwuwx>
 {
         private const int MinLength = 2;
         private const int MaxLength = 254;
@@ -828,7 +828,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
     }
 
-    internal class gaqiz : rwkzy
+    internal class gaqiz : TlsExtension
 {
         private const string UnknownExtensionMessage = "Could not process unknown extension {0}.";
 

@@ -1,4 +1,4 @@
-using pvikx = pririvia.CertificateEntry;
+using CertificateEntry = pririvia.CertificateEntry;
 using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 using Rebex.Net.Tls13;
 using Rebex;
@@ -24,12 +24,12 @@ namespace pririvia
 			ayice.pggai(writer, value.usmuj);
 
 			ayice.bolqp(writer,(usbcb)dtzun.gvppe(value.uzkbw));
-			ArraySlice<pvikx>.krvfz enumerator = value.uzkbw.GetEnumerator();
+			ArraySlice<CertificateEntry>.krvfz enumerator = value.uzkbw.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
 				{
-					pvikx cookie = enumerator.Current;
+					CertificateEntry cookie = enumerator.Current;
 					ArraySlice<byte> extensionValue = cookie.GetData();
 					
 					ayice.bolqp(writer,(usbcb)extensionValue.Count);

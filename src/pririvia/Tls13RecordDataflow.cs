@@ -1,4 +1,4 @@
-using mqvco = Rebex.Net.Tls13.TlsUtils;
+using TlsUtils = Rebex.Net.Tls13.TlsUtils;
 using System;
 using System.Threading.Tasks;
 using Rebex;
@@ -112,7 +112,7 @@ namespace pririvia
 					if (!receiveState.ycspe)
 					{
 						receiveState = new klrzh(receiveState.dbvav, receiveState.zywpm, true);
-						if (!mqvco.IsSupportedVersion((TlsProtocolVersion) (ushort) (buffer[1] << 8 | buffer[2])))
+						if (!TlsUtils.IsSupportedVersion((TlsProtocolVersion) (ushort) (buffer[1] << 8 | buffer[2])))
 						{
 							return mywqf.ynlfr(receiveState, CreateUnsupportedVersionError(buffer));
 						}
@@ -160,7 +160,7 @@ namespace pririvia
 					if (!receiveState.ycspe)
 					{
 						receiveState = new klrzh(receiveState.dbvav, receiveState.zywpm, true);
-						if (!mqvco.IsSupportedVersion((TlsProtocolVersion) (ushort) (buffer[1] << 8 | buffer[2])))
+						if (!TlsUtils.IsSupportedVersion((TlsProtocolVersion) (ushort) (buffer[1] << 8 | buffer[2])))
 						{
 							return mywqf.ynlfr(receiveState, CreateUnsupportedVersionError(buffer));
 						}
@@ -275,7 +275,7 @@ namespace pririvia
 
 		private static void LogReceivedRecord(Logger log, DeserializeRecordResult message)
 		{
-			iegiq.gaqur(log, LogLevel.Verbose, "TLS", StringUtil.Format("Received TLS packet ({0}):", mqvco.ToString(message.ajzmt)), message.uizqx);
+			iegiq.gaqur(log, LogLevel.Verbose, "TLS", StringUtil.Format("Received TLS packet ({0}):", TlsUtils.ToString(message.ajzmt)), message.uizqx);
 		}
 	}
 
@@ -329,7 +329,7 @@ namespace pririvia
 		        return;
 		    }
 
-			iegiq.gaqur(log, LogLevel.Verbose, "TLS", StringUtil.Format("Sending TLS packet ({0}):", mqvco.ToString(sendDataRequest.symfh)), sendDataRequest.vopyh);
+			iegiq.gaqur(log, LogLevel.Verbose, "TLS", StringUtil.Format("Sending TLS packet ({0}):", TlsUtils.ToString(sendDataRequest.symfh)), sendDataRequest.vopyh);
 
 			if (sendDataRequest.symfh == ContentType.xgrru)
 			{

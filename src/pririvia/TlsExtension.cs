@@ -1,9 +1,9 @@
-using mqvco = Rebex.Net.Tls13.TlsUtils;
+using TlsUtils = Rebex.Net.Tls13.TlsUtils;
 using HandshakeType = Rebex.Net.HandshakeType;
-using nbtyr = HttpLib.KeyShareClientHelloExtension;
-using xglyr = HttpLib.KeyShareClientHelloRetryRequestExtension;
-using xvkyk = HttpLib.KeyShareServerHelloExtension;
-using zmsvy = HttpLib.NamedGroupListClientHelloExtension;
+using KeyShareClientHelloExtension = HttpLib.KeyShareClientHelloExtension;
+using KeyShareClientHelloRetryRequestExtension = HttpLib.KeyShareClientHelloRetryRequestExtension;
+using KeyShareServerHelloExtension = HttpLib.KeyShareServerHelloExtension;
+using NamedGroupListClientHelloExtension = HttpLib.NamedGroupListClientHelloExtension;
 #if !REBEX_PUBLIC
 using System;
 using System.Text;
@@ -108,7 +108,7 @@ namespace pririvia
 		/// <summary>
 		/// Returns a value indicating whether an extension is a pre-shared key.
 		/// </summary>
-		public bool IsPreSharedKey => mqvco.IsPreSharedKey(extensionType);
+		public bool IsPreSharedKey => TlsUtils.IsPreSharedKey(extensionType);
 
 		/// <summary>
 		/// Gets an actual data of the extension.
@@ -235,7 +235,7 @@ namespace pririvia
 		/// <returns></returns>
 		public override string ToString()
 		{
-			return StringUtil.Format("{0}: data=byte[{1}]", mqvco.ToString(ExtensionType), Data.Count);
+			return StringUtil.Format("{0}: data=byte[{1}]", TlsUtils.ToString(ExtensionType), Data.Count);
 		}
 
 		protected virtual ushort? ComputeTotalLength()
@@ -247,7 +247,7 @@ namespace pririvia
 		{
 			prefix = prefix ?? string.Empty;
 			suffix = suffix ?? string.Empty;
-			throw new Tls13SyntaxException(StringUtil.Format(InvalidDataFormat, prefix, mqvco.ToString(ExtensionType), suffix));
+			throw new Tls13SyntaxException(StringUtil.Format(InvalidDataFormat, prefix, TlsUtils.ToString(ExtensionType), suffix));
 		}
 
 		private void EncodeBody(PacketStream stream)
@@ -286,12 +286,12 @@ namespace pririvia
 					return new EarlyDataSizeExtension(rawData, senderRole);
 				case ExtensionType.ifyos:
 					return senderRole == HandshakeType.ClientHello
-						? (TlsExtension)new nbtyr(rawData, senderRole)
+						? (TlsExtension)new KeyShareClientHelloExtension(rawData, senderRole)
 						: (rawData.Count <= 4
-							? new xglyr(rawData, senderRole)
-							: (TlsExtension)new xvkyk(rawData, senderRole));
+							? new KeyShareClientHelloRetryRequestExtension(rawData, senderRole)
+							: (TlsExtension)new KeyShareServerHelloExtension(rawData, senderRole));
 				case ExtensionType.wratu:
-					return new zmsvy(rawData, senderRole);
+					return new NamedGroupListClientHelloExtension(rawData, senderRole);
 				case ExtensionType.bdmnd:
 					return new pwhdy(rawData, senderRole);
 				case ExtensionType.pkvjh:

@@ -1,5 +1,5 @@
-using lirsq = Rebex.Net.ISocket;
-using vrmhf = Rebex.Net.ISocketExt;
+using ISocket = Rebex.Net.ISocket;
+using ISocketExt = Rebex.Net.ISocketExt;
 namespace pririvia {
 	using System;
 	using System.Net;
@@ -12,7 +12,7 @@ namespace pririvia {
 	using Rebex.Security.Certificates;
 	using Rebex.Security.Authentication;
 
-	internal class TlsSocketImpl : bpbbn, lirsq, vrmhf, IDisposable, ytzxs, ISocketChannel, ervld, dttlb, afufr
+	internal class TlsSocketImpl : bpbbn, ISocket, ISocketExt, IDisposable, ytzxs, ISocketChannel, ervld, dttlb, afufr
 	{
 
 		public const int nsnyo = 60000;

@@ -1,4 +1,4 @@
-using mbctc = Rebex.Net.IServerTlsInternal;
+using IServerTlsInternal = Rebex.Net.IServerTlsInternal;
 using Rebex;
 using Rebex.Net;
 using System;
@@ -7,9 +7,9 @@ namespace pririvia
 	class bbmyh : ypqje
 	{
 		private readonly TlsServerSocket socket;
-		private readonly mbctc owner;
+		private readonly IServerTlsInternal owner;
 		private readonly ypqje inner;
-		public bbmyh(TlsServerSocket socket, mbctc owner, ypqje inner)
+		public bbmyh(TlsServerSocket socket, IServerTlsInternal owner, ypqje inner)
 			{
 				if(socket == null)
 					{

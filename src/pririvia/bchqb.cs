@@ -1,4 +1,4 @@
-using wuesd = Rebex.Net.Tls13.IV;
+using IV = Rebex.Net.Tls13.IV;
 using Rebex.Net.Tls13;
 using System;
 
@@ -6,6 +6,6 @@ namespace pririvia
 {
     internal interface bchqb : oihmz, npesy, IDisposable
     {
-        void nhcgg(wuesd p0);
+        void nhcgg(IV p0);
     }
 }

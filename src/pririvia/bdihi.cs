@@ -1,4 +1,4 @@
-using rkamy = Rebex.Net.Tls13.RecordProtectorState;
+using RecordProtectorState = Rebex.Net.Tls13.RecordProtectorState;
 using Rebex.Net.Tls13;
 using System;
 
@@ -6,9 +6,9 @@ namespace pririvia
 {
     internal interface bdihi : ctfry, IDisposable
     {
-        isycf mkfon(StandardCipherSuite p0, nuyfi p1, rkamy p2);
+        isycf mkfon(StandardCipherSuite p0, nuyfi p1, RecordProtectorState p2);
         isycf kdheu(StandardCipherSuite p0, nuyfi p1);
-        IWriteIVSetter ecgfz(StandardCipherSuite p0, nuyfi p1, rkamy p2);
+        IWriteIVSetter ecgfz(StandardCipherSuite p0, nuyfi p1, RecordProtectorState p2);
         IWriteIVSetter udkbx(StandardCipherSuite p0, nuyfi p1);
     }
 }

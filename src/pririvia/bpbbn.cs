@@ -1,12 +1,12 @@
-using lirsq = Rebex.Net.ISocket;
-using vrmhf = Rebex.Net.ISocketExt;
+using ISocket = Rebex.Net.ISocket;
+using ISocketExt = Rebex.Net.ISocketExt;
 using Rebex.Net;
 using System;
 using System.Threading.Tasks;
 
 namespace pririvia
 {
-    internal interface bpbbn : IDisposable, lirsq, vrmhf, ytzxs
+    internal interface bpbbn : IDisposable, ISocket, ISocketExt, ytzxs
     {
         Task rynez();
         Task<int> ReceiveAsync(ArraySegment<byte> buffer);

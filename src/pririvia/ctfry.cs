@@ -1,5 +1,5 @@
-using zuetk = Rebex.Net.Tls13.MessageLength;
-using ukbez = Rebex.Security.Cryptography.HashingAlgorithmId;
+using MessageLength = Rebex.Net.Tls13.MessageLength;
+using HashingAlgorithmId = Rebex.Security.Cryptography.HashingAlgorithmId;
 using Rebex.Net.Tls13;
 using System;
 
@@ -10,8 +10,8 @@ namespace pririvia
         tzwar hmqdg(StandardCipherSuite p0);
         bool wblye(StandardCipherSuite p0);
         cjfch yfnut(StandardCipherSuite p0);
-        zuetk zvard(StandardCipherSuite p0);
-        ukbez vagyn(StandardCipherSuite p0);
+        MessageLength zvard(StandardCipherSuite p0);
+        HashingAlgorithmId vagyn(StandardCipherSuite p0);
         ArraySlice<StandardCipherSuite> epfgj();
     }
 }

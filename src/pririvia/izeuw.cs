@@ -5,7 +5,7 @@
  * and soemo rely on. soemo writes the 24-bit total, then each entry, and ihlwi turns the blocks
  * back into Certificate objects.
  */
-using pvikx = pririvia.CertificateEntry;
+using CertificateEntry = pririvia.CertificateEntry;
 using Rebex.Net;
 using Rebex.Security.Certificates;
 using System;
@@ -103,13 +103,13 @@ namespace pririvia
             {
                 using (msefr chainEncoder = new msefr())
                 {
-                    using (ArraySlice<pvikx>.krvfz enumerator = 
+                    using (ArraySlice<CertificateEntry>.krvfz enumerator = 
                         chainEncoder.ctgxh(p0, p1.qulqu)
                         .GetEnumerator())
                     {
                         while (enumerator.MoveNext())
                         {
-                            pvikx current = enumerator.Current;
+                            CertificateEntry current = enumerator.Current;
                             certificates.Add(current.Certificate);
                         }
                     }

@@ -1,4 +1,4 @@
-using rkamy = Rebex.Net.Tls13.RecordProtectorState;
+using RecordProtectorState = Rebex.Net.Tls13.RecordProtectorState;
 using Rebex.Net.Tls13;
 using System;
 
@@ -6,9 +6,9 @@ namespace pririvia
 {
     internal interface jdxon : IDisposable, ctfry
     {
-        jvepg isfch(StandardCipherSuite p0, nuyfi p1, rkamy p2);
+        jvepg isfch(StandardCipherSuite p0, nuyfi p1, RecordProtectorState p2);
         jvepg fnrjj(StandardCipherSuite p0, nuyfi p1);
-        IReadIVSetter capjx(StandardCipherSuite p0, nuyfi p1, rkamy p2);
+        IReadIVSetter capjx(StandardCipherSuite p0, nuyfi p1, RecordProtectorState p2);
         IReadIVSetter emrck(StandardCipherSuite p0, nuyfi p1);
     }
 }

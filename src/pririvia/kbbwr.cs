@@ -1,6 +1,6 @@
 using HandshakeType = Rebex.Net.HandshakeType;
 using tyiwo = Rebex.Net.Tls13.DefaultRandomGeneratorFactory;
-using uvzjw = pririvia.DataflowHandshakeController;
+using DataflowHandshakeController = pririvia.DataflowHandshakeController;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -43,7 +43,7 @@ namespace pririvia
             znmca<bkunh> bufferPool = new znmca<bkunh>(BufferPoolSize, CreatePooledBuffer);
             bkunh applicationDataBuffer = null;
             bkunh handshakeBuffer = null;
-            uvzjw connectionState = null;
+            DataflowHandshakeController connectionState = null;
 
             Func<DataflowRequest, DataflowContext> getBuffer = bufferType =>
             {
@@ -84,7 +84,7 @@ namespace pririvia
             if (channelSettings.psavi.xqecj.IsEmpty)
                 channelSettings.psavi.xqecj = new Optional<lbkas>(new hqsjc());
 
-            connectionState = new uvzjw(wrapper, bufferSettings.vzesi.vwfif, wrapper.svtfj, channelSettings.qwqay,
+            connectionState = new DataflowHandshakeController(wrapper, bufferSettings.vzesi.vwfif, wrapper.svtfj, channelSettings.qwqay,
                 channelSettings.psavi.xqecj.GetValue(), true);
 
             Func<Tls13Result<DeserializeRecordResult>, Tls13Result<Tls13Alert>> forwardedMessageFactory = fllab.pdlqu(_stateActionManager, log);

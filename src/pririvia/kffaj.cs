@@ -1,4 +1,4 @@
-using rkamy = Rebex.Net.Tls13.RecordProtectorState;
+using RecordProtectorState = Rebex.Net.Tls13.RecordProtectorState;
 using Rebex.Net.Tls13;
 using System;
 
@@ -6,9 +6,9 @@ namespace pririvia
 {
     internal interface kffaj :IDisposable, ctfry
     {
-        bchqb vcxcd(StandardCipherSuite p0, tkpic p1, rkamy p2);
+        bchqb vcxcd(StandardCipherSuite p0, tkpic p1, RecordProtectorState p2);
         bchqb fxxmg(StandardCipherSuite p0, tkpic p1);
-        IWriteIVSetter pgfdf(StandardCipherSuite p0, tkpic p1, rkamy p2);
+        IWriteIVSetter pgfdf(StandardCipherSuite p0, tkpic p1, RecordProtectorState p2);
         IWriteIVSetter vpzwn(StandardCipherSuite p0, tkpic p1);
     }
 }

@@ -1,6 +1,6 @@
-using tocrq = Rebex.Net.Tls13.AeadAdditionalData;
-using nocpt = Rebex.Net.Tls13.AuthTag;
-using mqvco = Rebex.Net.Tls13.TlsUtils;
+using AeadAdditionalData = Rebex.Net.Tls13.AeadAdditionalData;
+using AuthTag = Rebex.Net.Tls13.AuthTag;
+using TlsUtils = Rebex.Net.Tls13.TlsUtils;
 using System;
 using System.Runtime.CompilerServices;
 using Rebex;
@@ -52,8 +52,8 @@ namespace pririvia
 			{
 				return new mbtwu.agdnh(dataRecord, contentType, false);
 			}
-			tocrq additionalData = ishli.akerd(dataRecord.Count, contentType, cipherSuite.kszpc());
-			nocpt tag = new nocpt(dataRecord.Skip(dataRecord.Count - (int)cipherSuite.ivzqc), cipherSuite.ivzqc);
+			AeadAdditionalData additionalData = ishli.akerd(dataRecord.Count, contentType, cipherSuite.kszpc());
+			AuthTag tag = new AuthTag(dataRecord.Skip(dataRecord.Count - (int)cipherSuite.ivzqc), cipherSuite.ivzqc);
 			mvtep.adifu(cipherSuite.swrlq, cipherSuite.lhnju, readRecordCounter.eccag);
 			ArraySlice<byte> plainText = dataRecord.Slice(0, dataRecord.Count - (int)cipherSuite.ivzqc).tjirn();
 			try
@@ -99,7 +99,7 @@ namespace pririvia
 
 		protected virtual Tls13Result<VoidResult> kmdln(ContentType contentType)
 		{
-			if (mqvco.IsContentType(contentType))
+			if (TlsUtils.IsContentType(contentType))
 			{
 				return VoidResult.tayck;
 			}

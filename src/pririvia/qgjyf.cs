@@ -1,4 +1,4 @@
-using wuesd = Rebex.Net.Tls13.IV;
+using IV = Rebex.Net.Tls13.IV;
 using System;
 using System.Diagnostics;
 using Rebex.Net.Tls13;
@@ -266,7 +266,7 @@ namespace pririvia
 			cjfch ivLength = this.aeadTransformProvider.yfnut(cipherSuite);
 			cuusc clientIv = DeriveClientIv(clientSecret, ivLength, hashAlgorithm);
 			tkpic serverKey = DeriveServerKey(serverSecret, keyLength, hashAlgorithm);
-			wuesd serverIv = DeriveServerIv(serverSecret, ivLength, hashAlgorithm);
+			IV serverIv = DeriveServerIv(serverSecret, ivLength, hashAlgorithm);
 			ConnectionEnd role = lastKeyScheduleResult.oxkck;
 			bool isServer = role == ConnectionEnd.txvgr;
 			IWriteIVSetter decryptor = isServer ? CreateClientDecryptor(this.aeadTransformProvider, cipherSuite, clientKey, clientIv) : CreateServerDecryptor(this.aeadTransformProvider, cipherSuite, serverKey, serverIv);
@@ -278,7 +278,7 @@ namespace pririvia
 		}
 		
 		
-		private static IReadIVSetter CreateServerEncryptor(tsgbu provider, StandardCipherSuite cipherSuite, tkpic key, wuesd iv)
+		private static IReadIVSetter CreateServerEncryptor(tsgbu provider, StandardCipherSuite cipherSuite, tkpic key, IV iv)
 		{
 			IReadIVSetter encryptor = provider.dwxqq(cipherSuite, key);
 			encryptor.glbro(iv);
@@ -294,7 +294,7 @@ namespace pririvia
 		}
 		
 		
-		private static IWriteIVSetter CreateServerDecryptor(kffaj provider, StandardCipherSuite cipherSuite, tkpic key, wuesd iv)
+		private static IWriteIVSetter CreateServerDecryptor(kffaj provider, StandardCipherSuite cipherSuite, tkpic key, IV iv)
 		{
 			IWriteIVSetter decryptor = provider.vpzwn(cipherSuite, key);
 			decryptor.nhcgg(iv);
@@ -310,9 +310,9 @@ namespace pririvia
 		}
 		
 		
-		private static wuesd DeriveServerIv(dchbc secret, cjfch ivLength, HashingAlgorithmId hashAlgorithm)
+		private static IV DeriveServerIv(dchbc secret, cjfch ivLength, HashingAlgorithmId hashAlgorithm)
 		{
-			return new wuesd(DeriveIv((ivwhy)secret, hashAlgorithm, ivLength), ivLength);
+			return new IV(DeriveIv((ivwhy)secret, hashAlgorithm, ivLength), ivLength);
 		}
 		
 		

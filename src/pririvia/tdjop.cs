@@ -1,6 +1,6 @@
 using lgsrb = pririvia.yjfte;
-using rwkzy = pririvia.TlsExtension;
-using itttu = pririvia.ApplicationLayerProtocolNegotiationExtension;
+using TlsExtension = pririvia.TlsExtension;
+using ApplicationLayerProtocolNegotiationExtension = pririvia.ApplicationLayerProtocolNegotiationExtension;
 using Rebex;
 using static Rebex.EncodingTools;
 using Rebex.Net;
@@ -492,7 +492,7 @@ namespace pririvia
 			}
 			try
 			{
-				itttu alpnExtension = rwkzy.Create(ExtensionType.ttuvh, tlvSegment, HandshakeType.ClientHello).As<itttu>();
+				ApplicationLayerProtocolNegotiationExtension alpnExtension = TlsExtension.Create(ExtensionType.ttuvh, tlvSegment, HandshakeType.ClientHello).As<ApplicationLayerProtocolNegotiationExtension>();
 				if (!alpnExtension.IsRequest || alpnExtension.Protocols.IsEmpty)
 				{
 					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.Format("ClientHello.ApplicationLayerProtocolNegotiation extension is invalid.", new object[0]));
@@ -514,7 +514,7 @@ namespace pririvia
 			}
 			try
 			{
-				yxgxg serverNameExtension = rwkzy.Create(ExtensionType.jnhcz, tlvSegment, HandshakeType.ClientHello).As<yxgxg>();
+				yxgxg serverNameExtension = TlsExtension.Create(ExtensionType.jnhcz, tlvSegment, HandshakeType.ClientHello).As<yxgxg>();
 				if (serverNameExtension.ivzid() || !serverNameExtension.fqjqv)
 				{
 					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.Format("ClientHello.ServerName extension is invalid.", new object[0]));

@@ -1,4 +1,4 @@
-using tocrq = Rebex.Net.Tls13.AeadAdditionalData;
+using AeadAdditionalData = Rebex.Net.Tls13.AeadAdditionalData;
 using System;
 using System.Runtime.CompilerServices;
 using Rebex;
@@ -118,7 +118,7 @@ namespace pririvia
 			bigEndianWriter.zzlll((byte)record.hfxyb);
 			bigEndianWriter.vnakw(record.wlxdz);
 			mvtep.adifu(cipherSuite.swrlq, cipherSuite.lhnju, counter.pmcuv);
-			tocrq associatedData = ishli.akerd(num2, ContentType.tnmgc, cipherSuite.kszpc());
+			AeadAdditionalData associatedData = ishli.akerd(num2, ContentType.tnmgc, cipherSuite.kszpc());
 			ArraySlice<byte> plainText = gmdog.ynfms(bigEndianWriter, 0, (int)cipherSuite.ivzqc);
 			cipherSuite.xvebf(additionalData, additionalData, cipherSuite.lhnju, plainText, associatedData);
 			bigEndianWriter.nkkoq += (int)cipherSuite.ivzqc;

@@ -1,5 +1,5 @@
-using mqvco = Rebex.Net.Tls13.TlsUtils;
-using rwkzy = pririvia.TlsExtension;
+using TlsUtils = Rebex.Net.Tls13.TlsUtils;
+using TlsExtension = pririvia.TlsExtension;
 using System;
 using Rebex;
 using Rebex.Net;
@@ -57,7 +57,7 @@ namespace pririvia
 		{
 			if (this.tlsConnectionInfo.coorl.HasValue)
 			{
-				this.tlsConnectionInfo.coorl = this.tlsConnectionInfo.coorl.GetValue().pweuj(mqvco.ToKeyAlgorithm(signatureAlgorithm));
+				this.tlsConnectionInfo.coorl = this.tlsConnectionInfo.coorl.GetValue().pweuj(TlsUtils.ToKeyAlgorithm(signatureAlgorithm));
 			}
 			return pririvia.VoidResult.tayck;
 		}
@@ -71,7 +71,7 @@ namespace pririvia
 			hvhzr certificateMessage = certificateOption.GetValue();
 			jlhvt settings = state.fkcdy;
 			TlsSignatureSchemeID signatureAlgorithm = certificateVerify.jlnjp;
-			pririvia.Optional<rwkzy> extension = clientHello.wxrpn(ExtensionType.nvxap);
+			pririvia.Optional<TlsExtension> extension = clientHello.wxrpn(ExtensionType.nvxap);
 			pririvia.ArraySlice<TlsSignatureSchemeID> offeredAlgorithms = extension.GetValue().As<jtygs>().ybgyw;
 			if (!offeredAlgorithms.fivkg((TlsSignatureSchemeID algorithm) => algorithm == signatureAlgorithm))
 			{
@@ -145,14 +145,14 @@ namespace pririvia
 			iegiq.Log(this.lfkpo, LogLevel.Debug, "TLS", "Certificate verification result: {0}.", tlsCertificateAcceptance);
 			if (tlsCertificateAcceptance != TlsCertificateAcceptance.Accept)
 			{
-				return pririvia.DataflowFailure.dnghv("ClientWaitForCertificateVerifyState/verifyCertificate - " + StringUtil.Format(CertificateValidationFailedMessage, tlsCertificateAcceptance), mqvco.ToAlertDescription(tlsCertificateAcceptance), CertificateVerifier.oniju(tlsCertificateAcceptance, "server", chain, verificationOptions.gqhzd));
+				return pririvia.DataflowFailure.dnghv("ClientWaitForCertificateVerifyState/verifyCertificate - " + StringUtil.Format(CertificateValidationFailedMessage, tlsCertificateAcceptance), TlsUtils.ToAlertDescription(tlsCertificateAcceptance), CertificateVerifier.oniju(tlsCertificateAcceptance, "server", chain, verificationOptions.gqhzd));
 			}
 			return pririvia.VoidResult.tayck;
 		}
 
 		private pririvia.Tls13Result<pririvia.VoidResult> TryAssociateOcspResponseWithCertificate(hvhzr certificateMessage, CertificateChain chain)
 		{
-			pririvia.Optional<rwkzy> statusExtension = certificateMessage.uzkbw.lnkrp().wxrpn(ExtensionType.szfsf);
+			pririvia.Optional<TlsExtension> statusExtension = certificateMessage.uzkbw.lnkrp().wxrpn(ExtensionType.szfsf);
 			if (statusExtension.IsEmpty)
 			{
 				return pririvia.VoidResult.tayck;
@@ -179,7 +179,7 @@ namespace pririvia
 		{
 			if (iegiq.ShouldLog(this.lfkpo, LogLevel.Debug))
 			{
-				iegiq.Log(this.lfkpo, LogLevel.Debug, "TLS", "Verifying server identity (CertificateVerify message with {0} signature).", mqvco.ToString(certificateVerify.jlnjp));
+				iegiq.Log(this.lfkpo, LogLevel.Debug, "TLS", "Verifying server identity (CertificateVerify message with {0} signature).", TlsUtils.ToString(certificateVerify.jlnjp));
 			}
 			if (!this.certificateService.dvnrv(chain.LeafCertificate, certificateVerify.ptjze, certificateVerify.jlnjp, signedContent, ConnectionEnd.txvgr))
 			{

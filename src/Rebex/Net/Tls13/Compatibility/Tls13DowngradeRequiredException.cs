@@ -1,4 +1,4 @@
-using mqvco = Rebex.Net.Tls13.TlsUtils;
+using TlsUtils = Rebex.Net.Tls13.TlsUtils;
 using System;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -17,7 +17,7 @@ namespace Rebex.Net.Tls13.Compatibility
 		public const string TLS13_DOWNGRADE_REQUIRED_ERROR = "{0} requested downgrade to {1}.";
 		
 		
-		public Tls13DowngradeRequiredException(ConnectionEnd endPointRole, TlsProtocolVersion requestedTlsVersion, ArraySlice<byte> clientHelloRawData, ArraySlice<byte> replayReceivedData) : base(StringUtil.Format(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), mqvco.ToDescriptionString(requestedTlsVersion)))
+		public Tls13DowngradeRequiredException(ConnectionEnd endPointRole, TlsProtocolVersion requestedTlsVersion, ArraySlice<byte> clientHelloRawData, ArraySlice<byte> replayReceivedData) : base(StringUtil.Format(TLS13_DOWNGRADE_REQUIRED_ERROR, GetRoleName(endPointRole), TlsUtils.ToDescriptionString(requestedTlsVersion)))
 		{
 			if (clientHelloRawData.IsEmpty)
 			{
