@@ -14,7 +14,6 @@ using Rebex.Security.Cryptography;
 using Rebex.Security.Cryptography.Pkcs;
 using pririvia;
 using ksmln = pririvia.qiibd;
-using CertificateEntry = pririvia.CertificateEntry;
 
 namespace HttpLib {
     interface ICertificateProvider : System.IDisposable {

@@ -1,5 +1,3 @@
-using HandshakeMessage = pririvia.HandshakeMessage;
-using ContentType = pririvia.ContentType;
 namespace pririvia
 {
 	internal abstract class HandshakeStateMachine

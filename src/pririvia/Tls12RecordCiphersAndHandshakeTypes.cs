@@ -1,4 +1,3 @@
-using ContentType = pririvia.ContentType;
 /*
  * Record ciphers turn one record held in a byte array into its protected form and back, in place,
  * and return the new total length including the 5-byte header. Each cipher keeps its own sequence

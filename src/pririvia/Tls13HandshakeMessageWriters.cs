@@ -1,4 +1,3 @@
-using CertificateEntry = pririvia.CertificateEntry;
 using Rebex.Net.Tls13.HandshakeProtocol.Extensions;
 using Rebex.Net.Tls13;
 using Rebex;

@@ -1,5 +1,3 @@
-using ISocket = Rebex.Net.ISocket;
-using ISocketExt = Rebex.Net.ISocketExt;
 namespace pririvia {
 	using System;
 	using System.Net;

@@ -1,4 +1,3 @@
-using IServerTlsInternal = Rebex.Net.IServerTlsInternal;
 using Rebex;
 using Rebex.Net;
 using System;

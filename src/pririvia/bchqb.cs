@@ -1,4 +1,3 @@
-using IV = Rebex.Net.Tls13.IV;
 using Rebex.Net.Tls13;
 using System;
 

@@ -1,5 +1,3 @@
-using ISocket = Rebex.Net.ISocket;
-using ISocketExt = Rebex.Net.ISocketExt;
 using Rebex.Net;
 using System;
 using System.Threading.Tasks;

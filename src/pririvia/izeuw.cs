@@ -5,7 +5,6 @@
  * and soemo rely on. soemo writes the 24-bit total, then each entry, and ihlwi turns the blocks
  * back into Certificate objects.
  */
-using CertificateEntry = pririvia.CertificateEntry;
 using Rebex.Net;
 using Rebex.Security.Certificates;
 using System;

@@ -1,4 +1,3 @@
-using RecordProtectorState = Rebex.Net.Tls13.RecordProtectorState;
 using Rebex.Net.Tls13;
 using System;
 

@@ -1,4 +1,3 @@
-using IV = Rebex.Net.Tls13.IV;
 using System;
 using System.Diagnostics;
 using Rebex.Net.Tls13;

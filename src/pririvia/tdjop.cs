@@ -1,6 +1,4 @@
 using lgsrb = pririvia.yjfte;
-using TlsExtension = pririvia.TlsExtension;
-using ApplicationLayerProtocolNegotiationExtension = pririvia.ApplicationLayerProtocolNegotiationExtension;
 using Rebex;
 using static Rebex.EncodingTools;
 using Rebex.Net;

@@ -1,4 +1,3 @@
-using TlsUtils = Rebex.Net.Tls13.TlsUtils;
 using System;
 using System.Reflection;
 using System.Runtime.Serialization;
