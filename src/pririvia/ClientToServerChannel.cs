@@ -173,9 +173,9 @@ namespace pririvia
 		}
 
 		// Is data available with specified timeout?
-		public bool hzjzc(int milliseconds)
+		public bool hzjzc(int microSeconds)
 		{
-			return simpleSocket.hzjzc(milliseconds);
+			return simpleSocket.hzjzc(microSeconds);
 		}
 
 		// Receive data from socket...
