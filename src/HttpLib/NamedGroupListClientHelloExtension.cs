@@ -59,7 +59,7 @@ namespace HttpLib
 					base.ThrowInvalidData(null, null);
 				}
 				int count = length / 2;
-				this.mList = (pririvia.ArraySlice<NamedGroup>)pririvia.gmdog.ykied<NamedGroup>(reader, sNamedGroupReader, count);
+				this.mList = pririvia.gmdog.ykied<NamedGroup>(reader, sNamedGroupReader, count);
 				if (!pririvia.gmdog.wsobb(reader))
 				{
 					base.ThrowInvalidData(null, null);

@@ -458,7 +458,7 @@ if (status == StatusSuccess)
 {
 return;
 }
-throw new CryptographicException(status == StatusAuthTagMismatch ? "Authentication tag check failed." : StringUtil.Format("CNG error (0x{0:X8}).", (object)status));
+throw new CryptographicException(status == StatusAuthTagMismatch ? "Authentication tag check failed." : StringUtil.Format("CNG error (0x{0:X8}).", status));
 }
 [SuppressUnmanagedCodeSecurity]
 public interface ICipher

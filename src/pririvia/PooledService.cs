@@ -161,14 +161,14 @@ namespace pririvia
 
             if (!IsTransitionAllowed(current, newState))
             {
-                throw new InvalidOperationException(StringUtil.Format(InvalidTransitionMessage, (object)current, (object)newState));
+                throw new InvalidOperationException(StringUtil.Format(InvalidTransitionMessage, current, newState));
             }
 
             lock (stateLock)
             {
                 if (current != state)
                 {
-                    throw new InvalidOperationException(StringUtil.Format(UnexpectedStateMessage, (object)current, (object)newState));
+                    throw new InvalidOperationException(StringUtil.Format(UnexpectedStateMessage, current, newState));
                 }
 
                 state = newState;
@@ -194,7 +194,7 @@ namespace pririvia
                     return false;
                 case ServiceStatus.Disposed:
                 default:
-                    throw new ArgumentException(StringUtil.Format("Invalid state {0}", (object)from));
+                    throw new ArgumentException(StringUtil.Format("Invalid state {0}", from));
             }
         }
     }

@@ -195,8 +195,8 @@ namespace pririvia
 
             // Example: head bytes 00 00 00 0C 04 give packetLength 12 and paddingLength 4, so the
             // payload is 12 - 4 - 1 = 7 bytes and the method returns 16.
-            int packetLength = (int)buffer[offset + 1] * 65536 + (int)buffer[offset + 2] * 256 + (int)buffer[offset + 3];
-            int paddingLength = (int)buffer[offset + 4];
+            int packetLength = buffer[offset + 1] * 65536 + buffer[offset + 2] * 256 + buffer[offset + 3];
+            int paddingLength = buffer[offset + 4];
 
             if (paddingLength < 4)
                 throw this.CreateInvalidPacketException();
@@ -227,7 +227,7 @@ namespace pririvia
             payload = this.UsePooledBuffers ? this.AllocateBuffer(length) : this._buffer;
 
             // The payload starts after the 4 length bytes and the padding-length byte.
-            Array.Copy((Array)packet.Array, packet.Offset + 5, (Array)payload, 0, this._payloadLength);
+            Array.Copy(packet.Array, packet.Offset + 5, payload, 0, this._payloadLength);
 
             int payloadLength = this._payloadLength;
             // Resetting to -1 lets the next GetHeadSize and DecodeLength run.
@@ -254,13 +254,13 @@ namespace pririvia
             int length = count + paddingLength + 1;
 
             if (length > 16777215)
-                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.Format("Attempt to send a packet that is too long - {0} bytes.", (object)length));
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.Format("Attempt to send a packet that is too long - {0} bytes.", length));
 
             // ByteUtil.xcfps gets the length before the padding-length byte at index 4 is set and the
             // payload is copied in at index 5.
             ByteUtil.xcfps(packet, 0, length);
             packet[4] = (byte)paddingLength;
-            Array.Copy((Array)payload, 0, (Array)packet, 5, count);
+            Array.Copy(payload, 0, packet, 5, count);
             // The padding bytes after the payload are filled by _random, which Close disposes.
             this._random.fvfqc(packet, count + 5, paddingLength);
             ++this._sequenceNumber;
@@ -443,7 +443,7 @@ namespace pririvia
                     // Any compressor state other than oaxjt.zzusm after writing is treated as
                     // output that did not fit into the packet.
                     if (this._compressor.jxmao != oaxjt.zzusm)
-                        throw new Rebex.Net.SshException(SshProblem.bfkcq, "Error while compressing data.", (Exception)new InvalidOperationException("Compressed block size too long."));
+                        throw new Rebex.Net.SshException(SshProblem.bfkcq, "Error while compressing data.", new InvalidOperationException("Compressed block size too long."));
                 }
                 catch (Exception ex)
                 {
@@ -454,7 +454,7 @@ namespace pririvia
             }
             else
             {
-                Array.Copy((Array)payload, 0, (Array)packet, offset + 5, count);
+                Array.Copy(payload, 0, packet, offset + 5, count);
             }
 
             return count;
@@ -525,7 +525,7 @@ namespace pririvia
             // and only then is that region encrypted in place; the MAC stays unencrypted after it.
             count = this.CompressPayload(payload, count, packet, offset);
             int length = this.WriteHeaderAndPadding(packet, offset, count);
-            this.ComputeMac(packet, offset, length).CopyTo((Array)packet, offset + length);
+            this.ComputeMac(packet, offset, length).CopyTo(packet, offset + length);
             this._cipher.TransformBlock(packet, offset, length, packet, offset);
 
             // The return value is the end position in packet, so with an ignore packet it covers
@@ -549,7 +549,7 @@ namespace pririvia
             int length = count + paddingLength + 1;
 
             if (length > 16777215)
-                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.Format("Attempt to send a packet that is too long - {0} bytes.", (object)length));
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.Format("Attempt to send a packet that is too long - {0} bytes.", length));
 
             ByteUtil.xcfps(packet, offset, length);
             packet[offset + 4] = (byte)paddingLength;
@@ -618,7 +618,7 @@ namespace pririvia
                 // Uncompressed payloads are copied into _buffer, grown first if count does not
                 // fit.
                 this.EnsureCapacity(count, true);
-                Array.Copy((Array)packet.Array, packet.Offset + 5, (Array)this._buffer, 0, count);
+                Array.Copy(packet.Array, packet.Offset + 5, this._buffer, 0, count);
                 payload = this._buffer;
                 if (this.UsePooledBuffers)
                     this._buffer = sytor.hntcq;
@@ -681,7 +681,7 @@ namespace pririvia
             // An empty old buffer is neither copied nor released.
             bool flag = from.Length != 0;
             if (preserve & flag)
-                Array.Copy((Array)from, 0, (Array)this._buffer, 0, from.Length);
+                Array.Copy(from, 0, this._buffer, 0, from.Length);
             if (!flag || !this.UsePooledBuffers)
                 return;
             this.ReleaseBuffer(from);
@@ -716,8 +716,8 @@ namespace pririvia
             this._mainKey = new byte[32];
             // The 64-byte key is split: bytes 0 to 31 key the main cipher, bytes 32 to 63 key the
             // header cipher.
-            Array.Copy((Array)key, 32, (Array)this._headerKey, 0, 32);
-            Array.Copy((Array)key, 0, (Array)this._mainKey, 0, 32);
+            Array.Copy(key, 32, this._headerKey, 0, 32);
+            Array.Copy(key, 0, this._mainKey, 0, 32);
             this._nonce = new byte[12];
             this._polyKey = new byte[32];
             this._headerCipher = lgsss.sumny(this._headerKey, this._nonce, 0, aepyw.xxmpb);
@@ -748,7 +748,7 @@ namespace pririvia
             // The main cipher is reset to the same nonce, and its first 32 output bytes, produced
             // by encrypting zeros, become the Poly key for this packet.
             this._mainCipher.mxwnj(this._nonce, 0);
-            Array.Clear((Array)this._polyKey, 0, this._polyKey.Length);
+            Array.Clear(this._polyKey, 0, this._polyKey.Length);
             this._mainCipher.fsefi(this._polyKey, 0, 32, this._polyKey, 0);
 
             packet[4] = (byte)paddingLength;
@@ -810,7 +810,7 @@ namespace pririvia
             // Encrypt-then-MAC: the 4 length bytes stay plaintext, only the bytes after them are
             // encrypted, and the MAC is computed over the length plus that ciphertext.
             this._cipher.TransformBlock(packet, 4, length, packet, 4);
-            this.ComputeMac(packet, 0, 4 + length).CopyTo((Array)packet, 4 + length);
+            this.ComputeMac(packet, 0, 4 + length).CopyTo(packet, 4 + length);
 
             return 4 + length + this._macSize;
         }
@@ -831,7 +831,7 @@ namespace pririvia
             int length = count + paddingLength + 1;
 
             if (length > 16777215)
-                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.Format("Attempt to send a packet that is too long - {0} bytes.", (object)length));
+                throw new Rebex.Net.SshException(SshProblem.PacketParseError, StringUtil.Format("Attempt to send a packet that is too long - {0} bytes.", length));
 
             ByteUtil.xcfps(packet, 0, length);
             packet[4] = (byte)paddingLength;

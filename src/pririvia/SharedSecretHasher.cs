@@ -39,14 +39,14 @@ namespace pririvia {
             byte[] block = hasher.ComputeHash(null, buffer.ToArray());
             // Cutting the buffer back to the exchange hash drops the letter and session id, so
             // each later block hashes the secret, the exchange hash and all earlier blocks.
-            buffer.SetLength((long)exchangeHash.Length);
+            buffer.SetLength(exchangeHash.Length);
             byte[] key = new byte[length];
             int filled = 0;
             while (true) {
                 // With 20-byte blocks and length 48, the copies are 20, 20 and then 8 bytes, so
                 // three hashes are computed.
                 int count = System.Math.Min(block.Length, length - filled);
-                System.Array.Copy((System.Array)block, 0, (System.Array)key, filled, count);
+                System.Array.Copy(block, 0, key, filled, count);
                 filled += count;
                 if (filled == length) {
                     break;

@@ -74,7 +74,7 @@ namespace pririvia
 				throw new InvalidOperationException("Not enough data.");
 			}
 			// Combines four bytes with the most significant first, so 00 00 01 02 gives 258.
-			int result = (int)(this.buffer[this.position] * 16777216 + this.buffer[this.position + 1] * 65536 + this.buffer[this.position + 2] * 256 + this.buffer[this.position + 3]);
+			int result = this.buffer[this.position] * 16777216 + this.buffer[this.position + 1] * 65536 + this.buffer[this.position + 2] * 256 + this.buffer[this.position + 3];
 			this.position += 4;
 			this.remaining -= 4;
 			return (uint)result;

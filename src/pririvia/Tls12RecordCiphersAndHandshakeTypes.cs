@@ -35,7 +35,7 @@ namespace pririvia
 			// carries the plaintext length.
 			Array.Copy(buffer, 0, dqqvp, 8, 5); 
 			Array.Copy(dqqvp, 0, zphqt, 4, 8);
-			ArraySlice<byte> plaintextBuffer = new ArraySlice<byte>(buffer, 5, (int)length - 5); 
+			ArraySlice<byte> plaintextBuffer = new ArraySlice<byte>(buffer, 5, length - 5); 
 			ArraySlice<byte> tmp1 = new ArraySlice<byte>(buffer, 13, plaintextBuffer.Count); 
 			ArraySlice<byte> tmp2 = new ArraySlice<byte>(buffer, 13 + plaintextBuffer.Count, 16);
 			int additionalBytes = encryptor.affdt(
@@ -74,7 +74,7 @@ namespace pririvia
 		/// </summary>
 		public override int yvkkq(byte[] buffer, int length)
 		{
-			ArraySlice<byte> mac = new ArraySlice<byte>(buffer, (int)length - 16, 16);
+			ArraySlice<byte> mac = new ArraySlice<byte>(buffer, length - 16, 16);
 			Array.Copy(buffer, 5, zphqt, 4, 8);
 			// Removes the 8 explicit bytes and the 16-byte tag. For example, 129 becomes 105, so
 			// the header records 100, the same value the encryptor put in its additional data.
@@ -153,7 +153,7 @@ namespace pririvia
 			               
 			ArraySlice<byte> tmp1;
 			int additionalBytes;
-			tmp1 = new ArraySlice<byte>(buffer, 5, (int)length - 5);
+			tmp1 = new ArraySlice<byte>(buffer, 5, length - 5);
 			// The record is encrypted in place at offset 5, and the tag goes right after the
 			// ciphertext.
 			additionalBytes = encryptor.affdt(
@@ -187,7 +187,7 @@ namespace pririvia
 
 		public override int yvkkq(byte[] buffer, int length)
 		{
-			ArraySlice<byte> mac = new ArraySlice<byte>(buffer, (int)length - 16, 16);
+			ArraySlice<byte> mac = new ArraySlice<byte>(buffer, length - 16, 16);
 			// Only the tag is removed before the header is rewritten, which matches the length the
 			// encryptor used as additional data.
 			length -= 16;

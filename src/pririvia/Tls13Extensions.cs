@@ -75,7 +75,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                     ThrowInvalidData(null, null);
                 }
                 byte count = reader.chgzi();
-                modes = ((count == 1) ? (OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)ReadMode(reader) : (OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)gmdog.ykied<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(reader, modeReader, (int)count));
+                modes = ((count == 1) ? (OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)ReadMode(reader) : (OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>)gmdog.ykied<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode>(reader, modeReader, count));
                 if (!gmdog.wsobb(reader))
                 {
                     ThrowInvalidData(null, null);
@@ -91,7 +91,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode pskKeyExchangeMode = (Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode)reader.chgzi();
             if (!TlsUtils.IsPskKeyExchangeMode(pskKeyExchangeMode))
             {
-                throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.Format("PskKeyExchangeModesExtension - PskKeyExchangeMode '{0}' is undefined.", (object)pskKeyExchangeMode));
+                throw new Rebex.Net.Tls13.Tls13SyntaxException(StringUtil.Format("PskKeyExchangeModesExtension - PskKeyExchangeMode '{0}' is undefined.", pskKeyExchangeMode));
             }
             return pskKeyExchangeMode;
         }
@@ -314,8 +314,8 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 {
                     ThrowInvalidData(null, null);
                 }
-                int count = (int)(num / 2);
-                algorithms = (ArraySlice<TlsSignatureSchemeID>)gmdog.ykied<TlsSignatureSchemeID>(reader, algorithmReader, count);
+                int count = num / 2;
+                algorithms = gmdog.ykied<TlsSignatureSchemeID>(reader, algorithmReader, count);
                 if (!gmdog.wsobb(reader))
                 {
                     ThrowInvalidData(null, null);
@@ -447,7 +447,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 {
                     return true;
                 }
-                return !((IEnumerable<ServerName>)serverNames).GroupBy(name => name.pzqjf).Any(group => group.Count() > 1);
+                return !serverNames.GroupBy(name => name.pzqjf).Any(group => group.Count() > 1);
             }
         }
 
@@ -466,7 +466,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                     ThrowInvalidData(null, null);
                 }
                 int num2;
-                if ((num2 = (int)reader.ReadUInt16()) < 1 || num2 > 65535 || 4 + num2 != Data.Count)
+                if ((num2 = reader.ReadUInt16()) < 1 || num2 > 65535 || 4 + num2 != Data.Count)
                 {
                     ThrowInvalidData(null, null);
                 }
@@ -503,7 +503,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             {
                 return 0;
             }
-            listLength = (ushort)(oaiep.IsSingle ? (3 + oaiep.Single.ljgvx) : ((IEnumerable<ServerName>)oaiep.Many).Aggregate(0, (total, name) => total + 1 + 2 + name.ljgvx));
+            listLength = (ushort)(oaiep.IsSingle ? (3 + oaiep.Single.ljgvx) : oaiep.Many.Aggregate(0, (total, name) => total + 1 + 2 + name.ljgvx));
             extensionLength = (ushort)(listLength + 2);
             return extensionLength;
         }
@@ -537,7 +537,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 throw new Rebex.Net.Tls13.Tls13SemanticException("Unsupported SNI name type.");
             }
             int num;
-            if ((num = (int)reader.ReadUInt16()) < 1 || num > 65535)
+            if ((num = reader.ReadUInt16()) < 1 || num > 65535)
             {
                 throw new Rebex.Net.Tls13.Tls13SyntaxException("SniExtension - invalid name length.");
             }
@@ -708,7 +708,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
                 {
                     ThrowInvalidData(null, null);
                 }
-                int count = (int)(length / 2);
+                int count = length / 2;
                 versions = ((count == 1) ? (OneOrMany<TlsProtocolVersion>)ReadVersion(reader) : (OneOrMany<TlsProtocolVersion>)gmdog.ykied<TlsProtocolVersion>(reader, versionReader, count));
                 if (!gmdog.wsobb(reader))
                 {
@@ -838,12 +838,12 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         protected override void EncodeContent(PacketStream writer)
         {
-            throw new NotImplementedException(StringUtil.Format("Could not process unknown extension {0}.", (object)ExtensionType));
+            throw new NotImplementedException(StringUtil.Format("Could not process unknown extension {0}.", ExtensionType));
         }
 
         protected override ushort ComputeLength()
         {
-            throw new NotImplementedException(StringUtil.Format("Could not process unknown extension {0}.", (object)ExtensionType));
+            throw new NotImplementedException(StringUtil.Format("Could not process unknown extension {0}.", ExtensionType));
         }
     }
 

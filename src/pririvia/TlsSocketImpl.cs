@@ -652,9 +652,9 @@ namespace pririvia {
 			negotiation.gnuzd = sessions;
 			negotiation.ncuwj = this.parameters.vkayu();
 			negotiation.lmmvh = this.parameters.SendOcspStatusRequest;
-			negotiation.kldmw.yjjtd = (uzttb)certificateHandler;
-			negotiation.kldmw.zvaab = (eggcg)certificateHandler;
-			negotiation.kldmw.hoanm = (ypqje)certificateValidator;
+			negotiation.kldmw.yjjtd = certificateHandler;
+			negotiation.kldmw.zvaab = certificateHandler;
+			negotiation.kldmw.hoanm = certificateValidator;
 			negotiation.kldmw.xqecj = this.sessionState;
 
 			return negotiation;
@@ -857,7 +857,7 @@ namespace pririvia {
 			ConnectionEnd role = this.hjtib.Entity != TlsConnectionEnd.Client ? ConnectionEnd.txvgr : ConnectionEnd.botwi;
 
 			dwcfb settings = new dwcfb(
-				role, (htbxx)this.timeouts, fhfqi.mloza(this.parameters), negotiation.kldmw);
+				role, this.timeouts, fhfqi.mloza(this.parameters), negotiation.kldmw);
 
 			// instantiate the secure channel
 			djwae channel = new djwae(this.innerChannel, this.tlsContext, this.logger, settings);

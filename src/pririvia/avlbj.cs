@@ -89,7 +89,7 @@ namespace pririvia
 				if (writeTask.IsFaulted)
 				{
 					ThrowHelper.urqrt(writeTask.Exception);
-					await TaskExtensions.ConfigureAwait(onError((DataflowFailure)writeTask.Exception, (DataflowContext)iolih.jxlxe), false);
+					await TaskExtensions.ConfigureAwait(onError((DataflowFailure)writeTask.Exception, iolih.jxlxe), false);
 				}
 			});
 		}

@@ -25,7 +25,7 @@ iiwgt receiver;
 ervld sender;
 hjjsz dataFlow;
 
-public djwae (ISocketChannel lowerLayer, pczeh dataFlowEntryNodesFactory, dwcfb channelSettings): this (lowerLayer, dataFlowEntryNodesFactory, ( Logger )widbd.yjovd, channelSettings) {
+public djwae (ISocketChannel lowerLayer, pczeh dataFlowEntryNodesFactory, dwcfb channelSettings): this (lowerLayer, dataFlowEntryNodesFactory, widbd.yjovd, channelSettings) {
 }
 
 public djwae (ISocketChannel lowerLayer, pczeh dataFlowEntryNodesFactory, Logger logger, dwcfb channelSettings) {

@@ -72,7 +72,7 @@ namespace pririvia
             int num = p1 + 4;
             if (p1 + p2 < num + 3)
                 throw new TlsException(TlsAlertDescription.lsghb, StringUtil.Format("Invalid {0} message.", "Certificate"));
-            int num2 = (int)p0[num] * 65536 + (int)p0[num + 1] * 256 + (int)p0[num + 2];
+            int num2 = p0[num] * 65536 + p0[num + 1] * 256 + p0[num + 2];
             certificatesLength = num2;
             num += 3;
             int num3 = num + num2;
@@ -83,7 +83,7 @@ namespace pririvia
             {
                 if (p1 + p2 < num + 3)
                     throw new TlsException(TlsAlertDescription.lsghb, StringUtil.Format("Invalid {0} message.", "Certificate"));
-                num2 = (int)p0[num] * 65536 + (int)p0[num + 1] * 256 + (int)p0[num + 2];
+                num2 = p0[num] * 65536 + p0[num + 1] * 256 + p0[num + 2];
                 if (p1 + p2 < num + 3 + num2 || num3 < num + 3 + num2)
                     throw new TlsException(TlsAlertDescription.lsghb, StringUtil.Format("Invalid {0} message.", "Certificate"));
                 byte[] array = new byte[num2];

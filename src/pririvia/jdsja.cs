@@ -218,7 +218,7 @@ namespace pririvia {
             }
             byte result = this.readBuffer[this.bufferPosition];
             this.bufferPosition++;
-            return (int)result;
+            return result;
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace pririvia {
             if (!this.weuvq(true)) {
                 return -1;
             }
-            return (int)this.readBuffer[this.bufferPosition];
+            return this.readBuffer[this.bufferPosition];
         }
 
         /// <summary>

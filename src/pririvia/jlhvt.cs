@@ -141,9 +141,9 @@ namespace pririvia
 			ArraySlice<TlsSignatureSchemeID> signatureAlgorithms)
 			: this(
 				cipherSuites,
-				(ArraySlice<ushort>)((IEnumerable<Rebex.Net.Tls13.StandardCipherSuite>)cipherSuites).Select(cipherSuite => (ushort)cipherSuite).ToArray(),
+				(ArraySlice<ushort>)cipherSuites.Select(cipherSuite => (ushort)cipherSuite).ToArray(),
 				namedGroupsInfos,
-				(ArraySlice<NamedGroup>)((IEnumerable<TlsKeyShare>)namedGroupsInfos).Select(namedGroupInfo => namedGroupInfo.vjadx).ToArray(),
+				(ArraySlice<NamedGroup>)namedGroupsInfos.Select(namedGroupInfo => namedGroupInfo.vjadx).ToArray(),
 				signatureAlgorithms)
 		{
 		}
@@ -160,8 +160,8 @@ namespace pririvia
 			ArraySlice<TlsSignatureSchemeID> signatureAlgorithms)
 			: this(
 				cipherSuites,
-				(ArraySlice<ushort>)((IEnumerable<Rebex.Net.Tls13.StandardCipherSuite>)cipherSuites).Select(cipherSuite => (ushort)cipherSuite).ToArray(),
-				(ArraySlice<TlsKeyShare>)((IEnumerable<NamedGroup>)clientNamedGroups).Select(namedGroup => new TlsKeyShare(namedGroup, true)).ToArray(),
+				(ArraySlice<ushort>)cipherSuites.Select(cipherSuite => (ushort)cipherSuite).ToArray(),
+				(ArraySlice<TlsKeyShare>)clientNamedGroups.Select(namedGroup => new TlsKeyShare(namedGroup, true)).ToArray(),
 				clientNamedGroups,
 				signatureAlgorithms)
 		{

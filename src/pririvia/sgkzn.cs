@@ -57,13 +57,13 @@ namespace pririvia
                     peerPair = (sgkzn)(object)peer;
                     combined = mlKemKeyPair.GetSharedSecret(peer, namedGroup);
                     combined = combined.ConcatWith(peerPair.ghwyu.GetSharedSecret(peer, namedGroup));
-                    return (ArraySlice<byte>)combined.Clone();
+                    return combined.Clone();
 
                 case NamedGroup.rjlln:
                 case NamedGroup.bqlpa:
                     combined = ((sgkzn)(object)peer).ghwyu.GetSharedSecret(peer, namedGroup);
                     combined = combined.ConcatWith(mlKemKeyPair.GetSharedSecret(peer, namedGroup));
-                    return (ArraySlice<byte>)combined.Clone();
+                    return combined.Clone();
 
                 default:
                     throw new ArgumentOutOfRangeException("namedGroup", namedGroup, null);

@@ -158,7 +158,7 @@ namespace pririvia
 			{
 				return p1;
 			}
-			int num = 2 + (int)(array[0] * 256 + array[1]);
+			int num = 2 + (array[0] * 256 + array[1]);
 			if ((num & 1) != 0 || num > array.Length)
 			{
 				return p1;
@@ -185,7 +185,7 @@ namespace pririvia
 					{
 						throw new TlsException(TlsAlertDescription.HandshakeFailure, "Invalid extension data.");
 					}
-					int num = 1 + (int)tlvSegment[0];
+					int num = 1 + tlvSegment[0];
 					if ((num & 1) != 1 || num != tlvSegment.Count)
 					{
 						throw new TlsException(TlsAlertDescription.HandshakeFailure, "Invalid extension data.");
@@ -247,7 +247,7 @@ namespace pririvia
 		{
 			for (int i = 0; i < this.cipherSuites.Length; i += 2)
 			{
-				TlsCipherSuiteId arg = (TlsCipherSuiteId)(((int)this.cipherSuites[i] << 8) + (int)this.cipherSuites[i + 1]);
+				TlsCipherSuiteId arg = (TlsCipherSuiteId)((this.cipherSuites[i] << 8) + this.cipherSuites[i + 1]);
 				if (p0(arg))
 				{
 					return true;
@@ -337,10 +337,10 @@ namespace pririvia
 			{
 				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ClientHello"));
 			}
-			this.protocolVersion = ((int)p0[p1 + 1] << 8) + (int)p0[p1 + 2];
-			int num = ((int)p0[p1 + 3] << 8) + (int)p0[p1 + 4];
-			int num2 = ((int)p0[p1 + 5] << 8) + (int)p0[p1 + 6];
-			int num3 = ((int)p0[p1 + 7] << 8) + (int)p0[p1 + 8];
+			this.protocolVersion = (p0[p1 + 1] << 8) + p0[p1 + 2];
+			int num = (p0[p1 + 3] << 8) + p0[p1 + 4];
+			int num2 = (p0[p1 + 5] << 8) + p0[p1 + 6];
+			int num3 = (p0[p1 + 7] << 8) + p0[p1 + 8];
 			if (num % 3 != 0 || 9 + num + num2 + num3 > p2)
 			{
 				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ClientHello"));
@@ -386,16 +386,16 @@ namespace pririvia
 			{
 				throw new TlsException(TlsAlertDescription.DecodeError, StringUtil.Format("Invalid {0} message.", "ClientHello"));
 			}
-			if (p0[p1 + 4 + 32 + 2] < 0 || p0[p1 + 4 + 32 + 2] > 32 || p2 - (int)p0[p1 + 4 + 32 + 2] - 42 < 0)
+			if (p0[p1 + 4 + 32 + 2] < 0 || p0[p1 + 4 + 32 + 2] > 32 || p2 - p0[p1 + 4 + 32 + 2] - 42 < 0)
 			{
 				throw new TlsException(TlsAlertDescription.DecodeError, "Message with invalid SessionID.");
 			}
 			int num = p1 + p2;
-			this.protocolVersion = ((int)p0[p1 + 4] << 8) + (int)p0[p1 + 5];
+			this.protocolVersion = (p0[p1 + 4] << 8) + p0[p1 + 5];
 			this.random = new byte[32];
 			Array.Copy(p0, p1 + 4 + 2, this.random, 0, 32);
 			p1 += 32 + 6;
-			int num2 = (int)p0[p1];
+			int num2 = p0[p1];
 			this.sessionId = new byte[num2];
 			p1++;
 			if (num2 > 0)
@@ -403,7 +403,7 @@ namespace pririvia
 				Array.Copy(p0, p1, this.sessionId, 0, num2);
 				p1 += num2;
 			}
-			num2 = ((int)p0[p1] << 8) + (int)p0[p1 + 1];
+			num2 = (p0[p1] << 8) + p0[p1 + 1];
 			this.cipherSuites = new byte[num2];
 			p1 += 2;
 			if (num2 > 0)
@@ -411,7 +411,7 @@ namespace pririvia
 				Array.Copy(p0, p1, this.cipherSuites, 0, num2);
 				p1 += num2;
 			}
-			num2 = (int)p0[p1];
+			num2 = p0[p1];
 			this.compressionMethods = new byte[num2];
 			p1++;
 			if (num2 > 0)
@@ -421,7 +421,7 @@ namespace pririvia
 			}
 			if (num >= p1 + 2)
 			{
-				num2 = ((int)p0[p1] << 8) + (int)p0[p1 + 1];
+				num2 = (p0[p1] << 8) + p0[p1 + 1];
 				p1 += 2;
 				if (num < p1 + num2)
 				{

@@ -60,7 +60,7 @@ namespace pririvia
 			int count = messages.Count;
 			if (messages.Count == 0)
 			{
-				messages.Add((Tls13HandshakeMessage)tflqt.gvdpj);
+				messages.Add(tflqt.gvdpj);
 			}
 			else if (count > 1)
 			{

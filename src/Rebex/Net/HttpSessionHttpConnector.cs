@@ -216,7 +216,7 @@ namespace Rebex.Net
 			var tlsAlert = exception.Alert;
 			if (tlsAlert != null)
 			{
-				switch ((TlsAlertDescription)tlsAlert.Description)
+				switch (tlsAlert.Description)
 				{
 					case TlsAlertDescription.BadCertificate:
 					case TlsAlertDescription.UnsupportedCertificate:

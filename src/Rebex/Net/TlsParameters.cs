@@ -975,7 +975,7 @@ namespace Rebex.Net
 		/// <returns>An array containing the protocols determined by the socket owner. They are sorted in client preference order.</returns>
 		public string[] GetApplicationLayerProtocols()
 		{
-			return (string[])((applicationLayerProtocols.Length == 0) ? wmjsi : ((string[])applicationLayerProtocols.Clone()));
+			return (applicationLayerProtocols.Length == 0) ? wmjsi : ((string[])applicationLayerProtocols.Clone());
 		}
 
 		internal bool khybu
