@@ -76,8 +76,7 @@ namespace pririvia
 			{
 				return false;
 			}
-			bool flag = obj is KeyScheduleLabel;
-			return flag && this.Equals((KeyScheduleLabel)obj);
+			return obj is KeyScheduleLabel && this.Equals((KeyScheduleLabel)obj);
 		}
 
 		public override int GetHashCode()
@@ -87,8 +86,7 @@ namespace pririvia
 
 		public void qkoxz()
 		{
-			bool flag = !this.lgfpe;
-			if (flag)
+			if (!this.lgfpe)
 			{
 				ThrowHelper.ThrowMisuseOfStruct<KeyScheduleLabel>();
 			}

@@ -193,8 +193,7 @@ namespace pririvia
 
 		public TExtension As<TExtension>() where TExtension : TlsExtension
 		{
-			var extension = this as TExtension;
-			return extension;
+			return this as TExtension;
 		}
 
 		/// <summary>

@@ -66,8 +66,7 @@ namespace pririvia
                 return "/";
             }
 
-            var newPath = path.Substring(0, includeSlash ? sepPos + 1 : sepPos);
-            return newPath;
+            return path.Substring(0, includeSlash ? sepPos + 1 : sepPos);
         }
 
         /// <summary>

@@ -14,8 +14,7 @@ namespace pririvia
 								hash = (value[i] ^ hash) * 16777619;
 							}
 					}
-				UInt32 result = hash;
-				return result;
+				return hash;
 			}
 	}
 }

@@ -11,8 +11,7 @@ namespace pririvia
 			hashHashSizeInBytes.phhfq();
 			this.secret = secretValue;
 			this.hashSizeInBytes = hashHashSizeInBytes;
-			bool flag3 = secretValue.teufm.Count != (int)hashHashSizeInBytes;
-			if (flag3)
+			if (secretValue.teufm.Count != (int)hashHashSizeInBytes)
 			{
 				throw new ArgumentException("secret");
 			}
@@ -29,8 +28,7 @@ namespace pririvia
 
 		public void marqg()
 		{
-			bool flag = !this.kluun;
-			if (flag)
+			if (!this.kluun)
 			{
 				ThrowHelper.ThrowMisuseOfStruct<ktknm>();
 			}
@@ -63,8 +61,7 @@ namespace pririvia
 			{
 				return false;
 			}
-			bool flag = obj is ktknm;
-			return flag && this.Equals((ktknm)obj);
+			return obj is ktknm && this.Equals((ktknm)obj);
 		}
 
 		public override int GetHashCode()

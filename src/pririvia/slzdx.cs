@@ -11,8 +11,7 @@ namespace pririvia
 			hashHashSizeInBytes.phhfq();
 			this.secret = secretValue;
 			this.hashSizeInBytes = hashHashSizeInBytes;
-			bool flag3 = secretValue.teufm.Count != (int)hashHashSizeInBytes;
-			if (flag3)
+			if (secretValue.teufm.Count != (int)hashHashSizeInBytes)
 			{
 				throw new ArgumentException("secret");
 			}
@@ -29,8 +28,7 @@ namespace pririvia
 
 		public void axkro()
 		{
-			bool flag = !this.sjpum;
-			if (flag)
+			if (!this.sjpum)
 			{
 				ThrowHelper.ThrowMisuseOfStruct<slzdx>();
 			}
@@ -63,8 +61,7 @@ namespace pririvia
 			{
 				return false;
 			}
-			bool flag = obj is slzdx;
-			return flag && this.Equals((slzdx)obj);
+			return obj is slzdx && this.Equals((slzdx)obj);
 		}
 
 		public override int GetHashCode()

@@ -495,8 +495,7 @@ namespace pririvia
 				{
 					throw new TlsException(TlsAlertDescription.IllegalParameter, StringUtil.Format("ClientHello.ApplicationLayerProtocolNegotiation extension is invalid.", new object[0]));
 				}
-				OneOrMany<string> protocolNameList = alpnExtension.Protocols;
-				return protocolNameList;
+				return alpnExtension.Protocols;
 			}
 			catch (Tls13Exception)
 			{

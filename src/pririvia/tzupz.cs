@@ -39,8 +39,7 @@ namespace pririvia
 			{
 				return false;
 			}
-			bool flag = obj is tzupz;
-			return flag && this.Equals((tzupz)obj);
+			return obj is tzupz && this.Equals((tzupz)obj);
 		}
 
 		public override int GetHashCode()
@@ -50,8 +49,7 @@ namespace pririvia
 
 		public static implicit operator ArraySlice<byte>(tzupz context)
 		{
-			bool flag = !context.qoish;
-			if (flag)
+			if (!context.qoish)
 			{
 				ThrowHelper.ThrowMisuseOfStruct<tzupz>();
 			}

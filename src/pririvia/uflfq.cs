@@ -83,8 +83,7 @@ namespace pririvia
 
 		private static Tls13Result<nitrb> WriteRecord(nitrb record, Optional<IWriteIVSetter> recordProtection, pcoaz writeRecordCounter, PacketStream bigEndianWriter)
 		{
-			bool flag = recordProtection.HasValue;
-			if (flag)
+			if (recordProtection.HasValue)
 			{
 				uflfq.WriteProtectedRecord(record, recordProtection.GetValue(), writeRecordCounter, bigEndianWriter);
 			}

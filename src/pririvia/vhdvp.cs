@@ -12,8 +12,7 @@ namespace pririvia
 			hashHashSizeInBytes.phhfq();
 			this.secret = secretValue;
 			this.hashSizeInBytes = hashHashSizeInBytes;
-			bool flag3 = secretValue.qxtii.Count != (int)hashHashSizeInBytes;
-			if (flag3)
+			if (secretValue.qxtii.Count != (int)hashHashSizeInBytes)
 			{
 				throw new ArgumentException("secret");
 			}
@@ -30,8 +29,7 @@ namespace pririvia
 
 		public void nxoik()
 		{
-			bool flag = !this.tnjiu;
-			if (flag)
+			if (!this.tnjiu)
 			{
 				ThrowHelper.ThrowMisuseOfStruct<vhdvp>();
 			}
@@ -64,8 +62,7 @@ namespace pririvia
 			{
 				return false;
 			}
-			bool flag = obj is vhdvp;
-			return flag && this.Equals((vhdvp)obj);
+			return obj is vhdvp && this.Equals((vhdvp)obj);
 		}
 
 		public override int GetHashCode()

@@ -344,8 +344,7 @@ namespace Rebex.Net.Tls13
 
             var parameters = CreateSignatureParameters(signatureAlgorithm);
 
-            var result = key.VerifyMessage(transcriptHashToSign, signedData.ToArray(), parameters);
-            return result;
+            return key.VerifyMessage(transcriptHashToSign, signedData.ToArray(), parameters);
         }
 
         public virtual pririvia.Optional<CertificateChain> TryCreateCertificates(pririvia.ArraySlice<DistinguishedName> distinguishedNames)
