@@ -491,7 +491,7 @@ namespace pririvia
             if (mode == System.Security.Cryptography.CipherMode.CBC)
             {
                 this._ignorePacket = new byte[5];
-                this._ignorePacket[0] = (byte)2;
+                this._ignorePacket[0] = (byte)Rebex.Net.Protocol.PacketType.Ignore;
             }
 
             this._cipher = cipher;

@@ -17,7 +17,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private ushort extensionLength;
         private int listLength;
 
-        public cawsf(OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> keModes, HandshakeType side) : base((ExtensionType)(ushort)45, side)
+        public cawsf(OneOrMany<Rebex.Net.Tls13.HandshakeProtocol.Extensions.PskKeyExchangeMode> keModes, HandshakeType side) : base(ExtensionType.PskKeyExchangeModes, side)
         {
             if (keModes.IsEmpty)
             {
@@ -26,7 +26,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             modes = keModes;
         }
 
-        public cawsf(ArraySlice<byte> data, HandshakeType side) : base((ExtensionType)(ushort)45, data, side)
+        public cawsf(ArraySlice<byte> data, HandshakeType side) : base(ExtensionType.PskKeyExchangeModes, data, side)
         {
             Parse();
         }
@@ -403,7 +403,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
 
         private const string InvalidNameLengthMessage = "SniExtension - invalid name length.";
 
-        public yxgxg(OneOrMany<ServerName> names, HandshakeType side) : base((ExtensionType)(ushort)0, side)
+        public yxgxg(OneOrMany<ServerName> names, HandshakeType side) : base(ExtensionType.ServerName, side)
         {
 #pragma warning disable 168
             using (OneOrMany<ServerName>.ygooa enumerator = names.fbfeh())
@@ -421,7 +421,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             serverNames = names;
         }
 
-        public yxgxg(ArraySlice<byte> data, HandshakeType side) : base((ExtensionType)(ushort)0, data, side)
+        public yxgxg(ArraySlice<byte> data, HandshakeType side) : base(ExtensionType.ServerName, data, side)
         {
             Parse();
         }
@@ -558,7 +558,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
         private ushort extensionLength;
         private int listLength;
 
-        public xwuwx(OneOrMany<TlsProtocolVersion> supportedVersions, HandshakeType side) : base((ExtensionType)(ushort)43, side)
+        public xwuwx(OneOrMany<TlsProtocolVersion> supportedVersions, HandshakeType side) : base(ExtensionType.SupportedVersions, side)
         {
             if (supportedVersions.IsEmpty)
             {
@@ -567,7 +567,7 @@ namespace pririvia /* TLS 1.3 IMPLEMENTATION */
             versions = supportedVersions;
         }
 
-        public xwuwx(ArraySlice<byte> data, HandshakeType side) : base((ExtensionType)(ushort)43, data, side)
+        public xwuwx(ArraySlice<byte> data, HandshakeType side) : base(ExtensionType.SupportedVersions, data, side)
         {
             Parse();
         }

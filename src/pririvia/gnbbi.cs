@@ -1027,7 +1027,7 @@ namespace pririvia
 			this.sourceId = sourceId;
 			this.kind = kind;
 			peerName = (((int)kind == 0) ? "server" : "client");
-			packetLogLevel = (Rebex.LogLevel)(((int)kind == 0) ? 20 : 10);
+			packetLogLevel = ((int)kind == 0) ? Rebex.LogLevel.Debug : Rebex.LogLevel.Verbose;
 			localVersion = parameters.kxrsm();
 			this.localEndPoint = localEndPoint;
 			this.remoteEndPoint = remoteEndPoint;
@@ -1204,12 +1204,12 @@ namespace pririvia
 						{
 							if (kind == piwub.skjwq)
 							{
-								if ((int)log.Level < 10)
+								if (log.Level < Rebex.LogLevel.Verbose)
 								{
 									logData = sendBuffer.dexif();
 								}
 							}
-							else if ((int)kind == 0 && (int)log.Level <= 10)
+							else if ((int)kind == 0 && log.Level <= Rebex.LogLevel.Verbose)
 							{
 								if ((type == PacketType.UserAuthRequest || type == PacketType.UserAuthInfoResponse) && !IsSensitiveLoggingAllowed(log))
 								{
@@ -1768,7 +1768,7 @@ namespace pririvia
 			else
 			{
 				int number = (int)type;
-				if (number == 94 || number == 95)
+				if (number == (int)PacketType.ChannelData || number == (int)PacketType.ChannelExtendedData)
 				{
 					lock (syncRoot)
 					{
@@ -1779,7 +1779,7 @@ namespace pririvia
 			Rebex.ILogWriter log = logWriter;
 			if (log != null)
 			{
-				if ((int)kind == 0 && (int)log.Level <= 10)
+				if ((int)kind == 0 && log.Level <= Rebex.LogLevel.Verbose)
 				{
 					string message = StringUtil.Format("Received packet {0} ({1} bytes).", PacketTypeExtensions.GetProtocolName(type), reader.kmzrg);
 					log.Write(Rebex.LogLevel.Verbose, sourceType, sourceId, "SSH", message, reader.xswxd(), 0, reader.kmzrg);

@@ -32,7 +32,7 @@ namespace pririvia
                 sgkzn keyPair = (sgkzn)(object)hybridKeyPair.KeyPair;
                 byte[] classicalSecret = keyPair.Algorithm.GetValue().dilvg(keyPair.ghwyu.PublicKey.ToArray());
                 if (hybridKeyPair.NamedGroup == NamedGroup.vcnod && ByteUtil.fxoyp((ArraySlice<byte>)classicalSecret, (ArraySlice<byte>)lmhsz.scxgm)) {
-                    throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (Optional<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)(byte)47));
+                    throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (Optional<Tls13Alert>)new Tls13Alert(Tls13AlertLevel.Fatal, Tls13AlertDescription.IllegalParameter));
                 }
                 byte[] kemSecret;
                 if (endpointRole == ConnectionEnd.txvgr) {

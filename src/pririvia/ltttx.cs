@@ -50,7 +50,7 @@ namespace pririvia
             using KeyMaterialDeriver keyMaterialDeriver = smaqd.GetKeyMaterialDeriver(peerPublicKey.ToArray());
             byte[] array = keyMaterialDeriver.DeriveKeyMaterial(parameters);
             if (namedGroup == NamedGroup.ruyck && ByteUtil.fxoyp((ArraySlice<byte>)smaqd.dilvg(peerPublicKey.ToArray()), (ArraySlice<byte>)lmhsz.scxgm)) {
-                throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (Optional<Tls13Alert>)new Tls13Alert((Tls13AlertLevel)(byte)2, (Tls13AlertDescription)47));
+                throw new Tls13HandshakeException("Invalid shared secret derived from X25519 key exchange.", (Optional<Tls13Alert>)new Tls13Alert(Tls13AlertLevel.Fatal, Tls13AlertDescription.IllegalParameter));
             }
 
             return new ivwhy((ArraySlice<byte>)array);

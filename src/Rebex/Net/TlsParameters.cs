@@ -463,7 +463,7 @@ namespace Rebex.Net
 		{
 			if (cipherSuites.Length == 0)
 			{
-				throw new TlsException((pririvia.tcpcj)2, (pririvia.TlsAlertDescription)40, "All usable cipher suites have been disabled.");
+				throw new TlsException(pririvia.tcpcj.Fatal, pririvia.TlsAlertDescription.HandshakeFailure, "All usable cipher suites have been disabled.");
 			}
 			if (!Rebex.Security.Cryptography.CryptoHelper.UseFipsAlgorithmsOnly)
 			{
@@ -476,7 +476,7 @@ namespace Rebex.Net
 			Rebex.Net.Tls13.StandardCipherSuite[] array = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(cipherSuites, isFipsCipherSuite));
 			if (array.Length == 0)
 			{
-				throw new TlsException((pririvia.tcpcj)2, (pririvia.TlsAlertDescription)40, "All usable cipher suites have been disabled.");
+				throw new TlsException(pririvia.tcpcj.Fatal, pririvia.TlsAlertDescription.HandshakeFailure, "All usable cipher suites have been disabled.");
 			}
 			ushort[] ids = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(array, cipherSuiteToId));
 			return new autro(array, ids);
@@ -1212,7 +1212,7 @@ namespace Rebex.Net
 			{
 				if (certificateChain != null && certificateChain.LeafCertificate != null && !certificateChain.LeafCertificate.HasPrivateKey())
 				{
-					throw new TlsException((pririvia.tcpcj)2, (pririvia.TlsAlertDescription)40, "Specified server certificate has no associated private key.");
+					throw new TlsException(pririvia.tcpcj.Fatal, pririvia.TlsAlertDescription.HandshakeFailure, "Specified server certificate has no associated private key.");
 				}
 			}
 		}
@@ -1221,7 +1221,7 @@ namespace Rebex.Net
 		{
 			if (Entity == TlsConnectionEnd.Server)
 			{
-				lthtu(chains, message => new TlsException((pririvia.tcpcj)2, (pririvia.TlsAlertDescription)40, message));
+				lthtu(chains, message => new TlsException(pririvia.tcpcj.Fatal, pririvia.TlsAlertDescription.HandshakeFailure, message));
 			}
 		}
 
