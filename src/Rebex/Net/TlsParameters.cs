@@ -1387,8 +1387,9 @@ namespace Rebex.Net
 						array[num++] = new TlsNamedGroup(TlsNamedGroup.Secp521r1.Name, false);
 					}
 				}
+				System.Array.Resize(ref array, num);
 				pririvia.TlsKeyShare[] ids = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pririvia.ArrayUtil.AsMemory(array, 0, num), group => group.CreateKeyShare()));
-				config = new MiscellaneousParameters(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(array, num)), ids, true, revision);
+				config = new MiscellaneousParameters(array, ids, true, revision);
 			}
 			System.Threading.Interlocked.CompareExchange(ref defaultNamedGroupConfig, config, previous);
 			return config;
