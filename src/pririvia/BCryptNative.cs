@@ -317,7 +317,7 @@ public static extern uint BCryptHashData(
 [DllImport("Bcrypt.dll", EntryPoint = "BCryptDuplicateHash", SetLastError = true, CharSet = CharSet.Unicode)]
 public static extern uint BCryptDuplicateHash(
 [In]SafeHashHandle hashHandle,
-SafeHashHandle newHash,
+[Out]out SafeHashHandle newHash,
 [In]SafeHGlobalHandle hashObject,
 [In]int hashObjectSize,
 [In]uint dwFlags);

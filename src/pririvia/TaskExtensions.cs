@@ -425,10 +425,10 @@ namespace pririvia
 
             if (task.IsCompleted)
             {
-                _ = task.IsFaulted;
+                _ = task.Exception;
                 return;
             }
-            ContinueOnDefault(task, t => { _ = t.IsFaulted; });
+            ContinueOnDefault(task, t => { _ = t.Exception; });
         }
 
         private static Task ContinueWithDefault(Task task, Action<Task> continuation, CancellationToken cancellationToken, TaskContinuationOptions continuationOptions)

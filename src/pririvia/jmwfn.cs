@@ -406,16 +406,16 @@ namespace pririvia
 					{
 						this.sendState |= SendState.CloseSent;
 					}
-				}
-				if (packet.RawPacket != null)
-				{
-					sendTask = this.session.fcsrj(packet.RawPacket);
-				}
-				else
-				{
-					channelPacket = this.packetPool.ojgda();
-					packet.ApplyTo(channelPacket);
-					sendTask = this.session.fcsrj(channelPacket);
+					if (packet.RawPacket != null)
+					{
+						sendTask = this.session.fcsrj(packet.RawPacket);
+					}
+					else
+					{
+						channelPacket = this.packetPool.ojgda();
+						packet.ApplyTo(channelPacket);
+						sendTask = this.session.fcsrj(channelPacket);
+					}
 				}
 				await TaskExtensions.ConfigureAwait(sendTask, false);
 				if (channelPacket != null)

@@ -136,6 +136,40 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void ForgottenTasksHaveTheirFaultsObserved()
+		{
+			var errors = new System.Collections.Concurrent.ConcurrentBag<Exception>();
+			EventHandler<UnobservedTaskExceptionEventArgs> handler = (sender, e) => errors.Add(e.Exception.InnerException);
+			TaskScheduler.UnobservedTaskException += handler;
+			try
+			{
+				// One task has faulted before it is forgotten, the other faults after.
+				ForgetFaultedTasks(out Exception early, out Exception late);
+				GC.Collect();
+				GC.WaitForPendingFinalizers();
+				GC.Collect();
+				Assert.DoesNotContain(early, errors);
+				Assert.DoesNotContain(late, errors);
+			}
+			finally
+			{
+				TaskScheduler.UnobservedTaskException -= handler;
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private static void ForgetFaultedTasks(out Exception early, out Exception late)
+		{
+			early = new MarkerException();
+			late = new MarkerException();
+			TaskExtensions.Forget(Task.FromException(early));
+			var pending = new TaskCompletionSource<int>();
+			TaskExtensions.Forget(pending.Task);
+			pending.SetException(late);
+			SpinWait.SpinUntil(() => false, 100);
+		}
+
+		[Fact]
 		public async Task ServiceFollowsItsLifecycle()
 		{
 			var service = new IdleService();

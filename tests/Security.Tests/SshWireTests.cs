@@ -258,5 +258,39 @@ namespace Security.Tests
 				Directory.Delete(dir, true);
 			}
 		}
+
+		[Fact]
+		public async System.Threading.Tasks.Task ChannelWriteStreamRefusesWritesWhileOneIsSending()
+		{
+			var sender = new GatedSender();
+			var stream = new SshChannelWriteStream(sender);
+			System.Threading.Tasks.Task first = stream.WriteAsync(new byte[4], 0, 4, System.Threading.CancellationToken.None);
+			// A refused write leaves the running one in progress: the next write is refused too.
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.IsType<InvalidOperationException>(stream.WriteAsync(new byte[1], 0, 1, System.Threading.CancellationToken.None).Exception?.InnerException);
+			}
+			Assert.Equal(1, sender.Calls);
+			sender.Gate.SetResult(4);
+			await first;
+		}
+
+		private sealed class GatedSender : gquqe
+		{
+			public readonly System.Threading.Tasks.TaskCompletionSource<int> Gate = new System.Threading.Tasks.TaskCompletionSource<int>();
+			public int Calls;
+			public System.Threading.Tasks.Task<int> oeaao(int p0, ArraySlice<byte> p1, System.Threading.CancellationToken p2) { Calls++; return Gate.Task; }
+			public System.Threading.Tasks.Task<int> jaivf(byte[] p0, int p1, int p2) => throw new NotSupportedException();
+			public System.Threading.Tasks.Task<int> drimr(int p0, byte[] p1, int p2, int p3) => throw new NotSupportedException();
+			public System.Threading.Tasks.Task<int> hllsr(ArraySlice<byte> p0) => throw new NotSupportedException();
+			public System.Threading.Tasks.Task<int> enfto(ArraySlice<byte> p0, System.Threading.CancellationToken p1) => throw new NotSupportedException();
+			public System.Threading.Tasks.Task<int> vstis(int p0, ArraySlice<byte> p1) => throw new NotSupportedException();
+			public System.Threading.Tasks.Task iawwb() => throw new NotSupportedException();
+			public System.Threading.Tasks.Task bohwq(int? p0) => throw new NotSupportedException();
+			public System.Threading.Tasks.Task hnzej() => throw new NotSupportedException();
+			public string smjzk => null;
+			public bool hycdu => false;
+			public int dralv => 0;
+		}
 	}
 }

@@ -216,11 +216,11 @@ namespace Rebex.Net {
 
 		private async Task WriteCoreAsync(ArraySlice<byte> segment, CancellationToken cancellationToken) {
 			CancellationTokenSource tokenSource = cancellationTokenSource;
-			try {
-				if (!callDisposableDerivedClass.TrySet()) {
-					throw new InvalidOperationException(PreviousWriteOperationStillRunningMessage);
-				}
+			if (!callDisposableDerivedClass.TrySet()) {
+				throw new InvalidOperationException(PreviousWriteOperationStillRunningMessage);
+			}
 
+			try {
 				tokenSource.Token.ThrowIfCancellationRequested();
 				cancellationToken.ThrowIfCancellationRequested();
 
