@@ -166,7 +166,7 @@ namespace Security.Tests
 			var pending = new TaskCompletionSource<int>();
 			TaskExtensions.Forget(pending.Task);
 			pending.SetException(late);
-			SpinWait.SpinUntil(() => false, 100);
+			Thread.Sleep(100);
 		}
 
 		[Fact]
